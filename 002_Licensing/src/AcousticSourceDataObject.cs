@@ -1,0 +1,38 @@
+using s4ob;
+using BRASATRA.ObjectModel.Interfaces;
+using System;
+
+namespace Licensing
+{
+  /// <summary>
+  /// Data object wrapper for an <see cref="ISourceGroup"/>.
+  /// </summary>
+  public class AcousticSourceDataObject : DataObjectBase, IExportableNode, IComponent
+  {
+    /// <summary>
+    /// Defaults to raising the data-changed event; a caller can replace it to change what a source
+    /// change triggers.
+    /// </summary>
+    public Action PositionChanged { get; set; }
+
+    public ISourceGroup Result { get; private set; }
+
+    public AcousticSourceDataObject(ISourceGroup acousticSource) : base(DataObjectType.InputData)
+    {
+      if (acousticSource == null) throw new ArgumentNullException("acousticSource");
+
+      Result = acousticSource;
+
+      PositionChanged = () => InvokeDataChanged();
+
+      // The handler stays subscribed for the life of the source, since it is never removed here.
+      acousticSource.Changed += g_PositionChanged;
+    }
+
+
+    private void g_PositionChanged()
+    {
+      PositionChanged();
+    }
+  }
+}

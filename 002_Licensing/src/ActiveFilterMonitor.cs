@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EventRunner;
+using S4.GUI.VirtualEQ.GuiInterfaces;
+using S4.GUI.VirtualEQ.Model;
+
+namespace Licensing
+{
+	internal class ActiveFilterMonitor : IHandle, IDisposable
+	{
+		private readonly IChannelAccessor settingsAccessor;
+		private bool isAudible;
+		private Action audibleChanged;
+
+		private readonly string[] watchedProperties = new[]
+		{
+			"HasGain",
+			"Gain",
+			"Bypass",
+			"SlopeList",
+			"SelectedSlopeIndex",
+		};
+
+		public ActiveFilterMonitor(IChannelAccessor parentAccessor)
+		{
+			settingsAccessor = parentAccessor;
+			((IEqualizerChannel)settingsAccessor).PropertyChanged += OnPropertyChanged;
+			// The initial state is computed once here so that Update only raises AudibleChanged on
+			// a real transition, not on the first property change.
+			isAudible = EvaluateIsAudible();
+		}
+
+		public event Action AudibleChanged
+		{
+			// The add and remove accessors swap the delegate with a compare-and-swap loop, so
+			// concurrent subscribers are not lost; a retry happens when another thread changed the
+			// field between the read and the exchange.
+			add { Action combined; Action current; do { current = audibleChanged; combined = (Action)Delegate.Combine(current, value); } while (System.Threading.Interlocked.CompareExchange(ref audibleChanged, combined, current) != current); }
+			remove { Action combined; Action current; do { current = audibleChanged; combined = (Action)Delegate.Remove(current, value); } while (System.Threading.Interlocked.CompareExchange(ref audibleChanged, combined, current) != current); }
+		}
+
+		public bool IsAudible => isAudible;
+
+		public void Dispose()
+		{
+			((IEqualizerChannel)settingsAccessor).PropertyChanged -= OnPropertyChanged;
+		}
+
+		private bool EvaluateIsAudible()
+		{
+			return IsPlaySignalContributionVisible(settingsAccessor);
+		}
+
+		private bool IsPlaySignalContributionVisible(IChannelAccessor accessor)
+		{
+			// A bypassed channel is never audible, regardless of gain or slope values.
+			if (((IEqualizerChannel)accessor).Bypass)
+			{
+				return false;
+			}
+
+			return HasImpactingGain(accessor) || HasImpactingSlope(accessor);
+		}
+
+		private void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		{
+			// Only the listed property names trigger re-evaluation; changes to any other property
+			// are ignored.
+			if (watchedProperties.Contains(e.PropertyName))
+			{
+				Update();
+			}
+		}
+
+		private void Update()
+		{
+			var newValue = EvaluateIsAudible();
+			if (isAudible != newValue)
+			{
+				isAudible = newValue;
+				EventRaiser.Raise(audibleChanged);
+			}
+		}
+
+		private static bool HasImpactingSlope(IChannelAccessor accessor)
+		{
+			var channel = (IEqualizerChannel)accessor;
+			// SelectedSlopeIndex must be a valid index into SlopeList whenever HasSlope is true,
+			// otherwise ElementAt throws.
+			return channel.HasSlope && Math.Abs(channel.SlopeList.ElementAt(channel.SelectedSlopeIndex)) > 0;
+		}
+
+		private static bool HasImpactingGain(IChannelAccessor accessor)
+		{
+			var channel = (IEqualizerChannel)accessor;
+			return channel.HasGain && Math.Abs(channel.Gain) > 0;
+		}
+	}
+}

@@ -1,0 +1,94 @@
+namespace Licensing
+{
+    using System;
+    using EventRunner;
+    using Paths;
+
+    /// <summary>
+    /// Keeps an aiming line frame in step with the preset's two points and with the chart scaling,
+    /// and raises Changed when the frame moves.
+    /// </summary>
+    internal class AimingLineController : IScope2, IDisposable
+    {
+        private readonly IScalable scalable;
+        private readonly IPresetSource presetSource;
+        private readonly ConnectorSource connector = new ConnectorSource();
+        private readonly ViewBounds viewBounds = new ViewBounds(default(Point2D), default(Point2D));
+        private ProjectionFrame projectionFrame;
+
+        public AimingLineController(IPresetSource presetSource,
+            IScalable scalable)
+        {
+            this.scalable = scalable;
+            this.scalable.Scaled += this.UpdateSize;
+            this.presetSource = presetSource;
+            this.presetSource.Saved += this.Refresh;
+            this.presetSource.Closed += this.Refresh;
+            // The frame must exist before UpdateOrientation, which moves the connector the frame
+            // was built on.
+            this.CreateFrame();
+            this.UpdateOrientation();
+            this.UpdateSize();
+        }
+        public Bounds LineGeometry => this.projectionFrame.Frame;
+        public AnchorFrame Position => this.viewBounds;
+        public event Action Changed;
+        public void Dispose()
+        {
+            this.scalable.Scaled -= this.UpdateSize;
+            this.presetSource.Saved -= this.Refresh;
+            this.presetSource.Closed -= this.Refresh;
+        }
+        private void CreateFrame()
+        {
+            // The frame is built on the connector with the x axis and z axis as its two
+            // directions; later connector changes reach listeners through FrameChanged.
+            this.projectionFrame = new ProjectionFrame(this.connector,
+                new Point3D(1.0d,
+                    0.0d,
+                    0.0d),
+                new Point3D(0.0d,
+                    0.0d,
+                    1.0d));
+            this.projectionFrame.FrameChanged += this.OnFrameChanged;
+        }
+        /// <summary>
+        /// Saved and Closed both re-read the two preset points, because either may change them.
+        /// </summary>
+        private void Refresh()
+        {
+            this.UpdateSize();
+            this.UpdateOrientation();
+        }
+        private void OnFrameChanged()
+        {
+            this.Changed?.Invoke();
+        }
+        private void UpdateSize()
+        {
+            // The length of the vector from Primary to Secondary becomes the x size of the view
+            // bounds, and the current scale factor becomes its y size.
+            double a = (this.presetSource.Secondary - this.presetSource.Primary).qlvl();
+            this.viewBounds.xcsd = new Point2D(a,
+                this.scalable.Factor);
+        }
+        private void UpdateOrientation()
+        {
+            // The angle comes from Atan2 of the z difference over the y difference, both taken as
+            // Primary minus Secondary. For a difference of (1, 1) it is about 0.785 rad, or 45
+            // degrees.
+            double a = this.presetSource.Primary.bkwy - this.presetSource.Secondary.bkwy;
+            double b = Math.Atan2(this.presetSource.Primary.bkwz - this.presetSource.Secondary.bkwz,
+                a);
+            // The rotation is about the z axis, and the anchor sits at the Secondary point's y and
+            // z, placed in the plane where z is 0.
+            this.connector.jtlu.vxqh(new DirectionConstraint(new Point3D(0.0d,
+                0.0d,
+                1.0d),
+                b));
+            this.connector.jtlt.wqcm = new Point3D(this.presetSource.Secondary.bkwy,
+                this.presetSource.Secondary.bkwz,
+                0.0d);
+        }
+    }
+}

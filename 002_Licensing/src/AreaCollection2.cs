@@ -1,0 +1,75 @@
+using BRASATRA.ObjectModel.Interfaces;
+using s4ob = S4.Core.Data.Objects;
+using s4siso = S4.SignalNetwork.Objects.Interfaces;
+using System.Collections.Generic;
+
+namespace Licensing
+{
+   /// <summary>
+   /// Thread-safe list of display areas; readers get copies taken under the lock.
+   /// </summary>
+   internal class AreaCollection2 : s4ob.DataObjectBase, s4siso.hfap, s4ob.IComponent
+   {
+      private List<ShapeArea> areas = new List<ShapeArea>();
+      private readonly object syncRoot = new object();
+
+      public AreaCollection2() : base(DataObjectType.Input) { }
+
+      public void Rebuild(
+         IList<AudienceZone> zones)
+      {
+         lock (syncRoot)
+         {
+            // Clearing and refilling happen under one lock so readers never see a half-built list.
+            areas.Clear();
+            for (int i = 0; i < zones.Count; i++)
+            {
+               for (int j = 0; j < zones[i].Geometry.hofs.Count; j++)
+                  areas.Add(new ShapeArea(zones[i], zones[i].Geometry.hofs[j]));
+            }
+         }
+         // Notification is raised outside the lock so handlers can read Items without blocking.
+         wrcw();
+      }
+
+      public IList<s4siso.hfao> Items
+      {
+         get
+         {
+            lock (syncRoot)
+            {
+               return new List<s4siso.hfao>(areas);
+            }
+         }
+      }
+
+      /// <summary>
+      ///   Set the Areas
+      /// </summary>
+      /// <param name="newAreas">Areas</param>
+      public void SetAreas(List<ShapeArea> newAreas)
+      {
+         lock (syncRoot)
+         {
+            // The caller's list is stored without a copy, so later changes by the caller show
+            // through.
+            areas = newAreas;
+         }
+
+         wrcw();
+         iehr("Areas");
+      }
+
+      /// <summary>
+      ///   Get the list of Areas
+      /// </summary>
+      /// <returns>Copy of the internal Areas field</returns>
+      public List<ShapeArea> GetAreas()
+      {
+         lock (syncRoot)
+         {
+            return new List<ShapeArea>(areas);
+         }
+      }
+   }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using s4fgi;
+using s4gi;
+using s4si;
+using s4ut;
+using Strings = BRASATRA.Focus.Strings;
+
+namespace Licensing
+{
+    [System.ComponentModel.Composition.Export]
+    internal class ArmoniaTransmitter
+        :
+            IItemSink
+    {
+        private readonly FirSettingsEditorFactory editorFactory;
+        private readonly IExportWriter driver;
+        private readonly DialogService dialogService;
+        private readonly IPermissionCheck licenseChecker;
+
+        public ArmoniaTransmitter(FirSettingsEditorFactory editorFactory, IExportWriter driver, DialogService dialogService, IPermissionCheck licenseChecker)
+        {
+            ArgumentGuard.NotNull(editorFactory, "firGenerationSettingsEditorReducedFactory");
+            ArgumentGuard.NotNull(driver, "driver");
+            ArgumentGuard.NotNull(dialogService, "messageBoxFactory");
+            ArgumentGuard.NotNull(licenseChecker, "firMakerLicenseChecker");
+            this.editorFactory = editorFactory;
+            this.driver = driver;
+            this.dialogService = dialogService;
+            this.licenseChecker = licenseChecker;
+        }
+
+        public void TransmitFir(ISoundSourceItem item)
+        {
+            // Sources that fail the permission check are skipped silently, with no message.
+            if (!licenseChecker.CanDelete(item))
+            {
+                return;
+            }
+            Transmit(item);
+        }
+
+        private void Transmit(ISoundSourceItem item)
+        {
+            try
+            {
+                string driverName = GetDriverName(item);
+                AudioSettings settings = new AudioSettings();
+                // The normalisation factor is needed before editing, because the editor shows
+                // whether normalisation applies.
+                double factor = Normalizer.GetNormalizationFactor(item.Session.Beams);
+                if (!EditSettings(settings, factor))
+                {
+                    return;
+                }
+                // The factor is applied only when Loop is set; otherwise Release stays neutral at
+                // 1.
+                settings.Release = settings.Loop ? factor : 1;
+                ShapeData shape = driver.GetShape(driverName);
+                settings.Shape = shape;
+                settings.Steps = driver.GetSteps(driverName, shape);
+                List<ChannelData> firs = SelectionConverter.ToSelectionList(item.Session.Beams, settings);
+                // A null list is turned into an exception, so it is reported through the generic
+                // failure message below.
+                if (firs == null)
+                {
+                    throw new Exception();
+                }
+                driver.Transmit(firs, item.Session.GetOutputs(), driverName, item.Label);
+                ShowMessage(Strings.FirFilterToArmoniaTransmitterTransferSuccessful, MessageIcon.Information);
+            }
+            catch (System.ServiceModel.EndpointNotFoundException)
+            {
+                ShowMessage(Strings.FirFilterToArmoniaTransmitterArmoniaWcfNotAvailable, MessageIcon.Error);
+            }
+            catch (System.Exception ex)
+            {
+                ShowMessage(string.Format(Strings.FirFilterToArmoniaTransmitterTransferFailedWithError, ex.Message), MessageIcon.Error);
+            }
+        }
+
+        private void ShowMessage(string text, MessageIcon icon)
+        {
+            MessageDialog dialog = dialogService.CreateMessageDialog();
+            dialog.Text = text;
+            dialog.Icon = icon;
+            dialog.Show();
+        }
+
+        private static string GetDriverName(ISoundSourceItem item)
+        {
+            // External sources use the driver at index 1, while editable sources use the schedule
+            // item at index 0. Any other source kind cannot be transmitted.
+            if (item is ExternalSourceAdapter)
+            {
+                return ((ExternalSourceAdapter)item).Drivers.GetItem(1).Definition.Name;
+            }
+            if (item is IEditableSoundSource)
+            {
+                return ((IEditableSoundSource)item).Schedule2.GetItem(0).Definition.Name;
+            }
+            throw new System.InvalidOperationException("The selected system can not be used to transmit FIRs to Armonia.");
+        }
+
+        private bool EditSettings(AudioSettings settings, double factor)
+        {
+            SteeringModel steeringModel = (SteeringModel)ServiceLocator.GetInstance().GetService(typeof(SteeringModel));
+            ChartModel chartModel = (ChartModel)ServiceLocator.GetInstance().GetService(typeof(ChartModel));
+            SyncedValueBinder valueBinder = new SyncedValueBinder(steeringModel, settings);
+            SyncedItemBinder itemBinder = new SyncedItemBinder(chartModel, settings);
+            // A factor within 1e-8 of 1 counts as not normalised.
+            bool isNormalized = Math.Abs(factor - 1) > 1E-08;
+            StateBinder stateBinder = new StateBinder(editorFactory, valueBinder, itemBinder, settings, isNormalized);
+            stateBinder.Reset();
+            // Only the Forward state counts as a confirmed edit; any other state cancels the
+            // transmit.
+            return stateBinder.State == StateBinder.ActionState.Forward;
+        }
+    }
+}

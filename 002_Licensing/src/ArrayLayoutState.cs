@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using Persistence2;
+using s4fgi;
+
+namespace Licensing;
+
+internal class ArrayLayoutState : IPersistable
+{
+    private List<ulong> selectedAreas;
+
+    public ArrayLayoutState() : base()
+    {
+        SelectedAreas = new List<ulong>();
+        TiltMode = TiltOption.None;
+        Strategy = grbn.Standard;
+        IsActive = true;
+    }
+
+    internal int FirstBox { get; set; }
+
+    internal int LastBox { get; set; }
+
+    internal bool IsActive { get; set; }
+
+    internal List<ulong> SelectedAreas
+    {
+        get => selectedAreas;
+        set => selectedAreas = new List<ulong>(value);
+    }
+
+    internal grbn Strategy { get; set; }
+
+    internal TiltOption TiltMode { get; set; }
+
+    internal bool StrategySectionExpanded { get; set; }
+
+    internal bool TargetAreasSectionExpanded { get; set; }
+
+    public void SaveLayout(PropertyStore converter, string settings)
+    {
+        converter.svxn(settings + ".FirstBox", FirstBox);
+        converter.svxn(settings + ".LastBox", LastBox);
+
+        // The strategy is stored as 0, 1 or 2; any other value writes nothing, so a later load
+        // falls back to Standard.
+        switch (Strategy)
+        {
+            case grbn.Standard:
+                converter.svxn(settings + ".Strategy", 0);
+                break;
+            case grbn._5x:
+                converter.svxn(settings + ".Strategy", 1);
+                break;
+            case grbn.SplayAngle:
+                converter.svxn(settings + ".Strategy", 2);
+                break;
+        }
+
+        // The tilt mode is stored as the enum's integer value, which matches the 0–2 mapping used
+        // by LoadLayout.
+        converter.svxn(settings + ".KeepArrayTiltAngle", (int)TiltMode);
+
+        converter.svxn(settings + ".StrategySectionExpanded", StrategySectionExpanded);
+        converter.svxn(settings + ".TargetAreasSectionExpanded", TargetAreasSectionExpanded);
+
+        for (int i = 0; i < SelectedAreas.Count; i++)
+        {
+            converter.svxn(settings + ".SelectedAreas[" + i + "]", (long)SelectedAreas[i]);
+        }
+    }
+
+    public void LoadLayout(PropertyStore converter, string settings)
+    {
+        FirstBox = converter.svwy(settings + ".FirstBox",
+            0);
+        // A missing LastBox loads as -1.
+        LastBox = converter.svwy(settings + ".LastBox",
+            -1);
+        int idx = converter.svwy(settings + ".Strategy",
+            0);
+        // Unknown strategy and tilt numbers leave the current value unchanged.
+        switch (idx)
+        {
+            case 0:
+                Strategy = grbn.Standard;
+                break;
+            case 1:
+                Strategy = grbn._5x;
+                break;
+            case 2:
+                Strategy = grbn.SplayAngle;
+                break;
+        }
+
+        idx = converter.svwy(settings + ".KeepArrayTiltAngle",
+            0);
+        switch (idx)
+        {
+            case 0:
+                TiltMode = TiltOption.None;
+                break;
+            case 1:
+                TiltMode = TiltOption.Fixed;
+                break;
+            case 2:
+                TiltMode = TiltOption.Relative;
+                break;
+        }
+
+        StrategySectionExpanded = converter.svwy(settings + ".StrategySectionExpanded",
+            false);
+        TargetAreasSectionExpanded = converter.svwy(settings + ".TargetAreasSectionExpanded",
+            false);
+
+        // The list is reset just before this loop, so Count is 0 and no selected areas are read.
+        SelectedAreas = new List<ulong>();
+        for (var i = 0; i < SelectedAreas.Count; i++)
+        {
+            SelectedAreas.Add((ulong)converter.svwy(
+                settings + ".SelectedAreas[" + i + "]", 0L));
+        }
+    }
+
+    internal enum TiltOption
+    {
+        None,
+
+        Fixed,
+
+        Relative
+    }
+}

@@ -1,0 +1,165 @@
+using System.Linq;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Draws the side-view outline of an audience zone from the zone's ray hits. It redraws on
+    /// theme, body, start or move events, but only while resumed.
+    /// </summary>
+    internal class AudienceZoneProfileOutline : s4dtd.VisualBase, IExtendedHandle, IBackground, s4dtg.IChartElement, System.IDisposable
+    {
+        private readonly int zoneIndex;
+        private readonly IGroupNode2 zone;
+        private readonly IPositionable viewModel;
+        private readonly s4dti.ThemeManager themeManager;
+        private s4dti.ColorBrush outlineColor;
+        private readonly System.Collections.Generic.List<s4dtg.IDrawable> segments = new System.Collections.Generic.List<s4dtg.IDrawable>();
+        private readonly object segmentsLock = new object();
+
+        public AudienceZoneProfileOutline(IGroupNode2 zone, IPositionable viewModel, s4dti.ThemeManager themeManager, IIntMap visualizationParameters)
+        {
+            // Starts suspended: leyu is never set here, so Refresh does nothing until Resume is
+            // called.
+            leyz = 0;
+            this.zone = zone;
+            this.viewModel = viewModel;
+            this.themeManager = themeManager;
+            this.themeManager.muwf += new System.Action(this.OnThemeChanged);
+            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
+            zoneIndex = visualizationParameters.Dimension3000;
+            this.viewModel.Moved += new System.Action(this.OnViewModelMoved);
+            this.zone.Started += new System.Action(this.OnZoneStarted);
+            this.zone.Body.yhww += new System.Action(this.OnBodyChanged);
+            Refresh();
+        }
+        public override int ZoneIndex
+        {
+            get
+            {
+                return zoneIndex;
+            }
+        }
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Segments
+        {
+            get
+            {
+                // The lock covers only fetching the reference. Callers iterating the list can
+                // still race with RebuildSegments, which clears and refills the same instance.
+                lock (segmentsLock)
+                {
+                    return segments;
+                }
+            }
+        }
+        public override s4dtg.Alignment2 ProfileKind
+        {
+            get
+            {
+                return s4dtg.Alignment2.qrav;
+            }
+        }
+        public void Dispose()
+        {
+            // Removes every handler added in the constructor, so the theme manager, view model and
+            // zone stop keeping this object reachable.
+            themeManager.muwf -= new System.Action(this.OnThemeChanged);
+            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
+            this.viewModel.Moved -= new System.Action(this.OnViewModelMoved);
+            this.zone.Started -= new System.Action(this.OnZoneStarted);
+            this.zone.Body.yhww -= new System.Action(this.OnBodyChanged);
+        }
+        public void Resume()
+        {
+            leyu = true;
+            Refresh();
+        }
+        public void Suspend()
+        {
+            leyu = false;
+        }
+        private void Refresh()
+        {
+            // While suspended, changes are ignored; Resume rebuilds from the current state, so no
+            // update is lost.
+            if (!leyu)
+            {
+                return;
+            }
+            // The colour is read again on every refresh so that theme switches and colour edits
+            // show on the next rebuild.
+            outlineColor = themeManager.qtax("SideView_AudienceZoneProfile_OutlineColor");
+            RebuildSegments();
+        }
+        private void OnThemeChanged()
+        {
+            Refresh();
+        }
+        private void OnThemeColorsChanged(System.Collections.Generic.List<long> changedIds)
+        {
+            Refresh();
+        }
+        private void OnBodyChanged()
+        {
+            Refresh();
+        }
+        private void OnZoneStarted()
+        {
+            Refresh();
+        }
+        private void OnViewModelMoved()
+        {
+            Refresh();
+        }
+        private void RebuildSegments()
+        {
+            lock (segmentsLock)
+            {
+                System.Collections.Generic.ICollection<Paths.CurveSegment> j = zone.Children;
+                Paths.DataCursor cursor = Paths.RayMath.dqwy((Paths.DataSource)zone.Body, viewModel.Location.ltty);
+                // Each child's hit is projected into view coordinates as an interval from entry to
+                // exit. Children without a hit are dropped, and the rest are sorted by the start
+                // coordinate read through uldv.bkwy.
+                Paths.Interval[] d = j
+                    .Select(s => new TypeLabelPair<Paths.CurveSegment, Paths.Body>(s, s.tmno(cursor)))
+                    .Where(p => p.Labels != null)
+                    .Select(p => new SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Labels.mrcs)))
+                    .Select(p => new EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Span.Labels.mrct)))
+                    .Select(p => new LabelDeepPair<EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>, Paths.Interval>(p, new Paths.Interval(viewModel.Location.ebvz(p.Entry.Projection), viewModel.Location.ebvz(p.Projection))))
+                    .OrderBy(p => p.Labels.uldv.bkwy)
+                    .Select(p => p.Labels)
+                    .ToArray();
+                // Old segments are cleared even when there are no hits, so a zone with no ray hits
+                // draws nothing rather than a stale outline.
+                segments.Clear();
+                if (d.Length == 0)
+                {
+                    base.dnpv();
+                    return;
+                }
+                System.Collections.Generic.List<EventRunner.Point2D> e = new System.Collections.Generic.List<EventRunner.Point2D>();
+                e.Add(d[0].uldv);
+                foreach (Paths.Interval h in d)
+                {
+                    // Consecutive intervals that touch within 1e-06 join one polyline. For
+                    // example, [0,1] then [1,2] give the points 0,1,2. A gap starts a new line.
+                    if ((h.uldv - System.Linq.Enumerable.Last(e)).bkxa < 1e-06)
+                    {
+                        e.Add(h.uldw);
+                    }
+                    else
+                    {
+                        // The list e is passed on and then cleared straight after, so this works
+                        // only if LineShape copies the points it is given.
+                        segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.fokf, s4dtg.LineEnd.faoe));
+                        e.Clear();
+                        e.Add(h.uldv);
+                        e.Add(h.uldw);
+                    }
+                }
+                // Flushes the last run of points, which the loop never emits.
+                segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.fokf, s4dtg.LineEnd.faoe));
+                base.dnpv();
+            }
+        }
+    }
+}

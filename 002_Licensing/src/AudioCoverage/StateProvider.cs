@@ -1,0 +1,24 @@
+using mef = System.ComponentModel.Composition;
+
+namespace AudioCoverage
+{
+    /// <summary>
+    /// Exported through MEF; each Evaluate call builds a fresh TrackingState, so the flags reflect
+    /// the limits at the time they are read.
+    /// </summary>
+    [mef.Export]
+    internal class StateProvider : IFlagProvider
+    {
+        private readonly IDocumentState state;
+
+        public StateProvider(IDocumentState state)
+        {
+            this.state = state;
+        }
+
+        public IFlags Evaluate(IPanelModel panel)
+        {
+            return new TrackingState(panel, state);
+        }
+    }
+}

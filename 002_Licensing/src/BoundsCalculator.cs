@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using s4co;
+using s4ge;
+
+namespace Licensing
+{
+	/// <summary>
+	///     Computes the two-dimensional bounds of a panel.
+	/// </summary>
+	internal static class BoundsCalculator
+	{
+		internal static Bounds2 ComputeBounds(IPanelModel panel, Bounds bounds)
+		{
+			// Each cell's two end points are moved into the element's body space, then into the
+			// panel layout space, then projected to 2D.
+			IEnumerable<Point2D> points = panel
+				.Frames
+				.SelectMany(element => element.Cells, (element, line) => new {Element = element, Line = line})
+				.SelectMany(pair => new[] {pair.Line.mrcs, pair.Line.mrct}, (pair, point) => new {Source = pair, Object = point})
+				.Select(pair => new {Source = pair, World = ((IDataSourceEvents)pair.Source.Element.Body).ymyp(pair.Object)})
+				.Select(pair => new {Source = pair, World = panel.Layout.ymyp(pair.World)})
+				.Select(pair => bounds.ebvz(pair.World))
+				.ToArray();
+
+			// A panel with no cells gets a zero-size box at the projected layout point instead of
+			// an empty range, which Min and Max would throw on.
+			if (points.Any())
+			{
+				return new Bounds2(
+					new Point2D(points.Min(point => point.bkwy), points.Min(point => point.bkwz)),
+					new Point2D(points.Max(point => point.bkwy), points.Max(point => point.bkwz)));
+			}
+
+			else
+			{
+				Point2D point = bounds.ebvz(panel.Layout.jtlt.wqcm);
+				return new Bounds2(point, point);
+			}
+		}
+	}
+}

@@ -1,0 +1,454 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using BRASATRA.Focus.Model;
+using VectorND = s3.Point3D;
+using VectorSpherical = s3.uuoc;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Line-array sound source backed by a loaded project; mirrors editor position, aiming and box
+    /// layout into that project and raises change notices back out.
+    /// </summary>
+    internal class BoxArrayModel : SoundSourceBase, IDocumentView, IDisposable
+    {
+        private readonly s4sogll.psco gllProject;
+        private readonly s4ob.oxxc<s4sogll.psbr> arrayObserver;
+        private readonly s4ob.oxxc<s4sogll.TimedSample> sampleObserver;
+        private bool selectedInTopview;
+        private bool isUpdating;
+        private double virtualEqDelay;
+
+        public BoxArrayModel()
+        {
+        }
+
+        public BoxArrayModel(PlainSystemItem item, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaultSettings, GlobalNetwork globalNetwork, ITransactionFactory transactionFactory) : base(item, globalNetwork, transactionFactory)
+        {
+            // The project must be loaded before the observers and processor below, which all read
+            // GllProject.
+            gllProject = LoadProject(item);
+            wlpj = item;
+            patm = metrics;
+            patt = GllProject;
+            arrayObserver = GllProject.uqki.xejb<s4sogll.psbr>();
+            arrayObserver.entd += OnArraysChanged;
+            // Observers are subscribed before being started so no early change batch is missed.
+            arrayObserver.cioc();
+            sampleObserver = GllProject.uqki.xejb<s4sogll.TimedSample>();
+            sampleObserver.entd += OnSamplesChanged;
+            sampleObserver.cioc();
+            patx = new SoundSourceProcessor(GllProject);
+            patn = new SoundSourceNetworkModel(patx, patm.MinimumPoint);
+            // Both timeline and network delay changes feed VirtualEqDelay; Dispose removes these
+            // same two handlers.
+            Network.Timeline.togs += OnDelayPropertyChanged;
+            patk.Network.togs += OnDelayPropertyChanged;
+            tlwa(patm.MinimumPoint);
+            patr = settings;
+            pats = defaultSettings;
+            tlwc();
+            patp = new SourceEditor(patn, patr, pato.xrui, this);
+            patq = new SourceViewer(patk, patn);
+            patp.orog.pubo += tlwd;
+        }
+
+        public virtual double ProjectDelay
+        {
+            get { return wlpk.grdi.dvvl; }
+            set
+            {
+                // Skips equal values so an unchanged delay does not push a redundant orientation
+                // update into the project.
+                if (wlpk.grdi.dvvl == value) return;
+                lock (pati)
+                {
+                    wlpk.grdi.dvvl = value;
+                    // Passing false leaves isUpdating clear, so OnArraysChanged still reports the
+                    // change back to the editor.
+                    ApplyOrientation(false);
+                }
+            }
+        }
+
+        public override double Latency => throw new NotSupportedException();
+
+        public override bool IsMuted => false;
+
+        public override double Gain => throw new NotSupportedException();
+
+        public double Height
+        {
+            get
+            {
+                // Reads only the first array's nodes and throws if the project holds no arrays.
+                // With node Z values 1.5, 4.0 and 2.5 the result is 2.5.
+                var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(GllProject.lgee.wfcp[0].bolf.wmwc);
+                var minZ = double.MaxValue;
+                var maxZ = double.MinValue;
+                foreach (var patArrayDesc in arrayDescsSorted)
+                {
+                    if (patArrayDesc.qrpo < minZ) minZ = patArrayDesc.qrpo;
+                    if (patArrayDesc.qrpo > maxZ) maxZ = patArrayDesc.qrpo;
+                }
+
+                // With no nodes this subtracts MaxValue from MinValue and does not return zero.
+                return maxZ - minZ;
+            }
+        }
+
+        public s4sogll.psco GllProject => gllProject;
+
+        public override bool IsActive => false;
+
+        internal virtual int BoxCount => GllProject.lgee.wfcr;
+
+        public override IAudioProject OutputGroup => null;
+
+        public override ISoundProject Network => patn;
+
+        public override Geometry.Vector32 Position
+        {
+            get { return base.Position; }
+            set
+            {
+                lock (pati)
+                {
+                    base.Position = value;
+                    ApplyPosition(false);
+                }
+            }
+        }
+
+        public virtual List<EventRunner.Point3D> Boxes
+        {
+            get
+            {
+                lock (pati)
+                {
+                    var positions = new List<EventRunner.Point3D>();
+                    var number = GllProject.lgee.wfcr;
+
+                    for (var i = 0; i < number; i++)
+                    {
+                        // Project coordinates are turned a quarter counter-clockwise into editor
+                        // coordinates; the setter applies the opposite turn.
+                        var point = GeometryExtensions.RotateQuarterCcw(GllProject.lgee.wfcp[i].bola);
+                        positions.Add(new EventRunner.Point3D(point.get_rsgs(0), point.get_rsgs(1), point.get_rsgs(2)));
+                    }
+
+                    return positions;
+                }
+            }
+            set
+            {
+                lock (pati)
+                {
+                    var existingnCount = GllProject.lgee.wfcr;
+                    // Example: 5 existing boxes and 7 given gives 5 updates, 2 new and 0 removed;
+                    // 7 existing and 5 given gives 5 updates, 0 new and 2 removed.
+                    var updateCount = Math.Min(existingnCount, value.Count);
+                    var newCount = Math.Max(0, value.Count - existingnCount);
+                    var removeCount = Math.Max(0, existingnCount - value.Count);
+
+                    var boxIndex = 0;
+                    var updates = new List<s4ob.Record>();
+                    for (var i = 0; i < updateCount; i++)
+                    {
+                        var position =
+                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].sdyf, value[boxIndex].sdyg, value[boxIndex].sdyh));
+                        updates.Add(GllProject.lgee.wfcp[boxIndex].tslh(position));
+                        boxIndex++;
+                    }
+
+                    for (var i = 0; i < newCount; i++)
+                    {
+                        var position =
+                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].sdyf, value[boxIndex].sdyg, value[boxIndex].sdyh));
+                        // New boxes get a generated name, zero aiming and zero for the two
+                        // trailing values.
+                        updates.Add(GllProject.lgee.tynl($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
+                        boxIndex++;
+                    }
+
+                    // Removal runs from the last index downward so earlier indices stay valid
+                    // while the list shrinks.
+                    for (var i = 0; i < removeCount; i++)
+                    {
+                        updates.Add(GllProject.lgee.tynk(existingnCount - 1 - i));
+                        boxIndex++;
+                    }
+
+                    // All edits go to the command stack as one batch.
+                    GllProject.uqki.xejb(updates);
+                }
+
+                // Raised outside the lock so handlers that read Boxes do not run while the lock is
+                // held.
+                OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+            }
+        }
+
+
+        public double VirtualEqDelay
+        {
+            get { return virtualEqDelay; }
+            private set { virtualEqDelay = value; }
+        }
+
+        public void SetSelectedInTopview(bool selected)
+        {
+            if (selectedInTopview == selected) return;
+            selectedInTopview = selected;
+            tlvz("SelectedInTopview");
+        }
+
+        private void OnDelayPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            UpdateVirtualEqDelay();
+        }
+
+        public override void Dispose()
+        {
+            patk.Network.togs -= OnDelayPropertyChanged;
+            Network.Timeline.togs -= OnDelayPropertyChanged;
+            base.Dispose();
+        }
+
+        public List<int> GetBoxCounts()
+        {
+            return GllProject.ooyl().Select(boxes => boxes.Count).ToList();
+        }
+
+        public override void Load(GlobalNetwork network)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void WriteSettings(Persistence2.PropertyStore store, string prefix)
+        {
+            base.WriteSettings(store, prefix);
+            store.svxn(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
+            store.svxn(string.Format("{0}.{1}", prefix, "Type"), "Linearray");
+            tlwb(store, prefix);
+        }
+
+        public override void ReadSettings(Persistence2.PropertyStore store, string prefix)
+        {
+            base.ReadSettings(store, prefix);
+            tlwt(store, prefix);
+        }
+
+        public override object CloneState()
+        {
+            throw new NotSupportedException();
+        }
+
+        public override object GetProject()
+        {
+            return GllProject;
+        }
+
+        public override void OnChanged(object sender, Option option, ProjectChangedStage stage)
+        {
+            // Position and orientation flags are tested separately because one change can carry
+            // both.
+            if ((option & Option.ajjd) == Option.ajjd)
+            {
+                lock (pati)
+                {
+                    // Passing true sets isUpdating so the resulting project notices are not echoed
+                    // back as a new change.
+                    ApplyPosition(true);
+                }
+            }
+
+            if ((option & Option.ajjk) == Option.ajjk)
+            {
+                lock (pati)
+                {
+                    ApplyOrientation(true);
+                }
+            }
+
+            base.OnChanged(sender, option, stage);
+        }
+
+        public void SetPositions(List<double> values)
+        {
+            patn.SetValues(values);
+        }
+
+        public string SourceName => GllProject.lgee.wfcp[0].bolf.wmwh;
+
+        public override List<GraphicsPath> GetOutlinePaths(double width, double height, bool highlighted)
+        {
+            return BuildPaths(width, height, wlpk.grdi);
+        }
+
+        public override List<GraphicsPath> GetEmptyPaths(double width, double height)
+        {
+            return new List<GraphicsPath>();
+        }
+
+        public override List<GraphicsPath> GetDefaultPaths(double width, double height)
+        {
+            return GetOutlinePaths(width, height, false);
+        }
+
+        public override List<GraphicsPath> BuildPaths(double width, double height, Geometry.Angle2 angle)
+        {
+            // Paths are cached and rebuilt only when size or angle differ from the cached values.
+            if (patl == null || patu != width || patv != height || patw.dvvk != angle.dvvk)
+            {
+                patl = base.BuildPaths(width, height, angle);
+
+                var multiPath = new GraphicsPath();
+
+                for (var i = 0; i < GllProject.lgee.wfcp.Count; i++)
+                {
+                    var arrayDesc = GllProject.lgee.wfcp[i];
+                    var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(arrayDesc.bolf.wmwc);
+                    var arrayPosition = arrayDesc.bola;
+                    // Aiming angles are stored in radians and converted to degrees; for example
+                    // π/2 gives 90.
+                    var angleHor = new Geometry.Angle2(arrayDesc.bolb.get_yxio(0) / 2 / Math.PI * 360);
+                    var angleVer = new Geometry.Angle2(arrayDesc.bolb.get_yxio(1) / 2 / Math.PI * 360);
+                    var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, Position, wlpk.grdi,
+                        wlpk.grdk, width, height, angle);
+                    foreach (var boxPath in boxPaths)
+                    {
+                        // Passing false keeps each box outline as its own figure instead of
+                        // joining it to the previous one.
+                        multiPath.AddPath(boxPath, false);
+                    }
+                }
+
+                patl.Add(multiPath);
+            }
+
+            return patl;
+        }
+
+        public override List<GraphicsPath> GetLimitPaths(double limit)
+        {
+            return new List<GraphicsPath>();
+        }
+
+        public override void SetLocation(PointF location)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override IEnumerable<EventRunner.Point3D> EnumerateBoxes()
+        {
+            return SystemGeometry.GetSystemPoints(this);
+        }
+
+        public override s4ob.oxxb CommandStack => gllProject.uqki;
+
+        public override void Reset()
+        {
+        }
+
+        private static s4sogll.psco LoadProject(PlainSystemItem item)
+        {
+            var tassproject = item.Source;
+            var patc = new BundleCache();
+            // Bundle files are written to a cache folder first, because the project is opened from
+            // a path inside that folder.
+            var lokadir = patc.GetBundleCachePath(tassproject);
+            patc.WriteBundleFiles(tassproject, lokadir);
+
+            return s4sogll.psdd.illp(new System.IO.FileInfo(System.IO.Path.Combine(lokadir, tassproject.FilePath))).ulkg();
+        }
+
+        private void ApplyPosition(bool suppress)
+        {
+            // isUpdating is cleared again after the update is pushed; if the push throws, it stays
+            // set.
+            isUpdating = suppress;
+            var point = GeometryExtensions.RotateQuarterCw(new VectorND(Position.qrpm, Position.qrpn, Position.qrpo));
+            var update = GllProject.lgee.wnhf(point);
+            GllProject.uqki.xejb(update);
+            isUpdating = false;
+        }
+
+        private void ApplyOrientation(bool suppress)
+        {
+            isUpdating = suppress;
+            // The second angle is negated when passed to the project.
+            var orientation = new VectorSpherical(wlpk.grdi.dvvl, -wlpk.grdk.dvvl, wlpk.grdj.dvvl);
+            var update = GllProject.lgee.wnhg(orientation);
+            GllProject.uqki.xejb(update);
+            isUpdating = false;
+        }
+
+        private void OnArraysChanged(IEnumerable<Tuple<s4sogll.psbr, PropertyChangedEventArgs>> changes)
+        {
+            // Ignores notices caused by this object's own suppressed updates.
+            if (isUpdating)
+                return;
+
+            var propertyNames = changes.Select(change => change.Item2.PropertyName).ToArray();
+            if (propertyNames.Any(name => name == "NumberOfBoxes"))
+            {
+                tlvz(nameof(BoxCount));
+            }
+
+            // A box count or aiming change moves every box, so both raise BoxPositions.
+            if (propertyNames.Any(name => name == "NumberOfBoxes" || name == "Orientation"))
+            {
+                tlvz("BoxPositions");
+            }
+
+            if (propertyNames.Any(name => name == "Orientation"))
+            {
+                tlvz("HorAngle");
+            }
+
+            if (propertyNames.Any(name => name == "Position"))
+            {
+                tlvz(nameof(Position));
+            }
+
+            // Always raised, even when no listed property changed.
+            OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+        }
+
+        private void OnSamplesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)
+        {
+            var flag = false;
+
+            foreach (var change in changes)
+            {
+                if (change.Item2.PropertyName == "PositionInSoundsystemCoordinates")
+                {
+                    flag = true;
+                }
+            }
+
+            if (flag)
+            {
+                tlvz("BoxPositions");
+            }
+
+            OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+        }
+
+        private void UpdateVirtualEqDelay()
+        {
+            var patydelay1 = 0.0;
+            patydelay1 += patk.Network.gngl;
+            patydelay1 += Network.Timeline.gngl;
+            // Notifies only when the summed delay actually changes.
+            if (VirtualEqDelay == patydelay1) return;
+            VirtualEqDelay = patydelay1;
+            tlvz("VirtualEQDelay");
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using s4dtd;
+
+namespace Licensing {
+
+	/// <summary>
+	/// Behaviour of one link cell: three buttons and a square layout at its grid position.
+	/// </summary>
+	class CellController: ICellBehavior {
+
+		public CellController(IGridMover mover, int row, int column, IPositionSetter positionSetter, IGridContext context) {
+			element=new EventRunner.ObjectId();
+			this.context=context;
+			this.positionSetter=positionSetter;
+			this.mover=mover;
+			this.row=row;
+			this.column=column;
+			ActionButton connect=new ActionButton("Connect", ActionKind.xihx);
+			ActionButton highlightOrConnect=new ActionButton("Highlight or Connect", ActionKind.xiip);
+			ActionButton disconnect=new ActionButton("Disconnect", ActionKind.xihy);
+			// Only these two ids are kept, so any other button id counts as Connect in the
+			// handlers.
+			highlightButtonId=highlightOrConnect.wweb.mnhe;
+			disconnectButtonId=disconnect.wweb.mnhe;
+			// The cell spans 0.8 units centred on (column, -row), so rows run downward with a 0.2
+			// gap. For example, row 2, column 3 spans x 2.6..3.4 and y -2.4..-1.6.
+			Paths.Bounds2 bounds=new Paths.Bounds2(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
+			layout=new CellLayout(bounds, s4dtg.Alignment2.cgul, 0, s4dtg.Alignment2.cgun);
+			buttons=new List<ActionButton> { 
+				connect,
+				highlightOrConnect,
+				disconnect
+			};
+		}
+
+		public EventRunner.ObjectId Element { get { return element; } }
+		public ICollection<ActionButton> Buttons { get { return buttons; } }
+		public s4dtg.CellBrush Background { get { return null; } }
+		public Curve Layout { get { return layout; } }
+
+		public void HandleConnectPress(EventRunner.ObjectId id, EventRunner.Point2D point) {
+			// Disconnect moves down. Connect and Highlight or Connect both move up.
+			if(id.mnhe==disconnectButtonId)
+				mover.MoveDown(row, column);
+			else
+				mover.MoveUp(row, column);
+		}
+		public void OnPointerMove(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnPointerLeave(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void HandleHighlightRelease(EventRunner.ObjectId id, EventRunner.Point2D point) {
+			// Only the highlight button clears, and only if this cell holds the highlight.
+			if(id.mnhe==highlightButtonId)
+				positionSetter.ClearHighlight(row, column);
+		}
+		public void HandleKeyPress(EventRunner.ObjectId id, EventRunner.Point2D point) {
+			// When the context reports this selection event, a key press connects. Otherwise it
+			// highlights.
+			if(context.shyt(s4dtg.ISelectionEvent.dmbq))
+				mover.MoveUp(row, column);
+			else
+				positionSetter.Highlight(row, column);
+		}
+		public void OnPointerEnter(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnPointerDown(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnPointerDrag(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnRemoved(EventRunner.ObjectId id) { }
+
+		readonly List<ActionButton> buttons;
+		readonly Curve layout;
+		readonly IGridMover mover;
+		readonly int row, column;
+		readonly IPositionSetter positionSetter;
+		readonly ulong highlightButtonId, disconnectButtonId;
+		readonly EventRunner.ObjectId element;
+		readonly IGridContext context;
+	}
+}

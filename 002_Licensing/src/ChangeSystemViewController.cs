@@ -1,0 +1,228 @@
+namespace Licensing
+{
+	using System;
+	using System.Linq;
+	using Castle.Core.Internal;
+	using BRASATRA.Focus;
+	using s4fgi;
+	using s4gco;
+	using s4syno;
+	using s4sy;
+	using s4ut;
+	using s4synui;
+
+	using BRASATRA.Focus.GUI.Interfaces;
+
+	/// <summary>
+	/// Controller for the change-system dialog. When the database fails during construction, the
+	/// controller is left without a view or modal host, and Show does nothing.
+	/// </summary>
+	internal class ChangeSystemViewController : IRelease, IDisposable
+	{
+		#region Dependencies
+
+		private readonly IChangeSystemView view;
+		private readonly IStateApplier changeSelectedSoundSourceTo;
+		private readonly IResettable databaseErrorMessageBoxController;
+		private readonly IRefreshable updatePanelLogoToSelectedSoundSource;
+		private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+		private readonly bool databaseError;
+		private readonly IModalHostController modalHost;
+		private readonly IMultiSession queryModel;
+		/// <summary>
+		/// These flags are offered in the flag filter. They are also preset as active when the
+		/// selected source is a main source of a linear sub-array.
+		/// </summary>
+		private readonly QueryFlag[] loudspeakerFlags = new QueryFlag[]
+		{
+			new QueryFlag("soundSourceType", "Loudspeaker"),
+			new QueryFlag("hasExternals", "false"),
+			new QueryFlag("enableForSubArrays", "true"),
+		};
+
+		#endregion
+
+
+		#region Ctor(s) & Dtor
+
+		public ChangeSystemViewController(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IRefreshable updatePanelLogoToSelectedSoundSource, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+		{
+			ArgumentGuard.NotNull(queryModelFactory, nameof(queryModelFactory));
+			ArgumentGuard.NotNull(changeSystemViewFactory, nameof(changeSystemViewFactory));
+			ArgumentGuard.NotNull(changeSelectedSoundSourceTo, nameof(changeSelectedSoundSourceTo));
+			ArgumentGuard.NotNull(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
+			ArgumentGuard.NotNull(updatePanelLogoToSelectedSoundSource, nameof(updatePanelLogoToSelectedSoundSource));
+			ArgumentGuard.NotNull(modalHostControllerFactory, nameof(modalHostControllerFactory));
+			ArgumentGuard.NotNull(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
+			ArgumentGuard.NotNull(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
+			ArgumentGuard.NotNull(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
+			ArgumentGuard.NotNull(flagFilterViewFactory, nameof(flagFilterViewFactory));
+			ArgumentGuard.NotNull(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
+			ArgumentGuard.NotNull(getSelectedSoundSource, nameof(getSelectedSoundSource));
+			ArgumentGuard.NotNull(soundSourceIsLinearSubArray, nameof(soundSourceIsLinearSubArray));
+			ArgumentGuard.NotNull(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
+			ArgumentGuard.NotNull(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
+
+			this.updatePanelLogoToSelectedSoundSource = updatePanelLogoToSelectedSoundSource;
+			this.queryPageOfItemFactory = queryPageOfItemFactory;
+
+			ISearchTermBoxController searchTermBox;
+			IItemSearchPrefilterViewController prefilter;
+			IQueryResultsController queryResults;
+			IFlagFilterController flagFilter;
+			// Every step that touches the database sits inside this try. A DatabaseException shows
+			// the error box and ends construction early.
+			try
+			{
+				this.queryModel = queryModelFactory.Create(false, null, null);
+
+				searchTermBox = searchTermBoxControllerFactory.Create(this.queryModel.SearchTermBoxFilter);
+				prefilter = itemSearchPrefilterViewControllerFactory.Create(queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
+				// A fresh query page is created for the results controller. Another is created
+				// later for the scroll controller.
+				queryResults = queryResultsControllerFactory.Create(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
+
+				// Flags are applied before the flag filter controller is created, so the filter
+				// starts with them already active. If no source is selected, the exception raised
+				// here is not a DatabaseException and escapes the constructor.
+				this.ApplySubArrayFlags(getSelectedSoundSource, soundSourceIsLinearSubArray);
+				flagFilter = flagFilterControllerFactory.Create(this.loudspeakerFlags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
+			}
+			catch (DatabaseException)
+			{
+				databaseErrorMessageBoxController.Show();
+				this.databaseError = true;
+				// Only the query model may exist after this return. Dispose handles it with a null
+				// check.
+				return;
+			}
+
+			this.view = changeSystemViewFactory.Create();
+			this.changeSelectedSoundSourceTo = changeSelectedSoundSourceTo;
+			this.databaseErrorMessageBoxController = databaseErrorMessageBoxController;
+			this.modalHost = modalHostControllerFactory.Create(new ModalHostSettings(Strings.ChangeSystemViewTitle, this.view.View, "ChangeSystem", false));
+
+			this.view.ShowSearchTermFilterView(searchTermBox.View);
+			this.view.ShowPrefilterView(prefilter.View);
+			this.view.ShowQueryResultView(queryResults.View);
+			this.view.ShowFlagFilterView(flagFilter.View);
+
+			scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, this.CreateQueryPage(), queryResults.GetScrollTarget());
+			queryResults.ItemChosen += this.OnItemChosen;
+
+			this.view.UseSelectedItems += this.OnUseSelectedItems;
+			this.view.CancelSelection += this.Close;
+			this.queryModel.Selection.SelectionChanged += this.OnSelectionChanged;
+
+			// Closing the host also runs Close, which clears the selection.
+			this.modalHost.Closed += this.Close;
+		}
+		#endregion
+
+
+		#region Methods
+		public void Show()
+		{
+			if (this.databaseError)
+			{
+				return;
+			}
+
+			this.modalHost.ShowDialog();
+		}
+		public void Dispose()
+		{
+			this.queryModel?.Dispose();
+		}
+		#endregion
+
+
+		#region Utility
+		private IQueryPageOfItem CreateQueryPage()
+		{
+			return this.queryPageOfItemFactory.Create(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
+		}
+
+		private void ApplySubArrayFlags(IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray)
+		{
+			IPanelModel soundSource;
+			// A selected source is required. Without one, this throws a general Exception.
+			if (!getSelectedSoundSource.TryFindSelectedSource(out soundSource))
+			{
+				throw new Exception("No soundsource selected.");
+			}
+			// Only a main source of a linear sub-array gets the preset flags. Any other source
+			// starts with an unfiltered query.
+			if (!soundSourceIsLinearSubArray.IsMainSource(soundSource))
+			{
+				return;
+			}
+			foreach (var flag in this.loudspeakerFlags)
+			{
+				this.queryModel.FlagFilter.Add(flag);
+			}
+		}
+
+		private void OnItemChosen(IQueryResult item)
+		{
+			this.SelectItem(item, this.IsLoudspeakerQuery());
+		}
+
+		private void OnUseSelectedItems()
+		{
+			// Single throws unless exactly one item is selected.
+			this.SelectItem(this.queryModel.Selection.SelectedItems.Single(), this.IsLoudspeakerQuery());
+		}
+
+		private bool IsLoudspeakerQuery()
+		{
+			// The result of this check is passed on as the sub-array flag. A search with the
+			// "Loudspeaker" flag active counts as a sub-array change.
+			return this.queryModel.FlagFilter.ActiveFlags.Contains(new QueryFlag("soundSourceType", "Loudspeaker"));
+		}
+
+		/// <summary>
+		/// The order is: apply the change, refresh the logo, then close. The logo refresh and close
+		/// run even when ApplyChange has hit a DatabaseException and shown the error box.
+		/// </summary>
+		private void SelectItem(IQueryResult item, bool isLinearSubArray)
+		{
+			this.ChangeSoundSource(item, isLinearSubArray);
+			this.UpdateLogo();
+			this.Close();
+		}
+
+		private void ChangeSoundSource(IQueryResult item, bool isLinearSubArray)
+		{
+			try
+			{
+				changeSelectedSoundSourceTo.ApplyChange(item, isLinearSubArray);
+			}
+			catch (DatabaseException)
+			{
+				this.databaseErrorMessageBoxController.Show();
+			}
+		}
+
+		private void UpdateLogo()
+		{
+			this.updatePanelLogoToSelectedSoundSource.UpdateLogo();
+		}
+
+		private void OnSelectionChanged()
+		{
+			// The use button is enabled only while at least one item is selected. A null selection
+			// counts as empty.
+			this.view.EnableUseSelectedItems(!this.queryModel.Selection.SelectedItems.IsNullOrEmpty());
+		}
+
+		private void Close()
+		{
+			this.modalHost.Close();
+			// Clearing the selection after closing leaves no stale choice when the same query
+			// model is shown again.
+			this.queryModel.Selection.Clear();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using S4.Core;
+using S4.GUI.Interfaces;
+using BRASATRA.ObjectModel.Interfaces;
+using S4.SignalProc.Interfaces;
+using BRASATRA.SoundSources.Interfaces;
+using BRASATRA.Sync;
+using S3;
+using BRASATRA.Focus.GUI.Interfaces;
+using BRASATRA.Focus.Product.Interfaces;
+namespace Licensing
+{
+/// <summary>
+/// Groups the sound projects with a metrics scope and reports a change on every project change
+/// except filter set changes.
+/// </summary>
+internal class ChannelGroupModel : DataObjectBase, IRouteSet, IChannelGroupModel, IComponent
+{
+private readonly IList<ISoundProject> sessions;
+private readonly IMetrics scope;
+
+public IList<ISoundProject> Sessions
+{
+get
+{
+return sessions;
+}
+}
+
+public IMetrics Scope
+{
+get
+{
+return scope;
+}
+}
+
+public ChannelGroupModel(IList<ISoundProject> sessions, IMetrics scope) : base((DataObjectType)3)
+{
+this.sessions = sessions;
+foreach (ISoundProject project in sessions)
+project.Changed += new Action<SoundSourceNetwork.ChangeKind>(OnProjectChanged);
+this.scope = scope;
+wrcw();
+}
+
+private void OnProjectChanged(SoundSourceNetwork.ChangeKind kind)
+{
+if (kind == SoundSourceNetwork.ChangeKind.FilterSetsChanged)
+return;
+wrcw();
+}
+}
+}

@@ -1,0 +1,191 @@
+namespace Licensing
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using s4dtg;
+    using s4dti;
+    using s4fgi;
+    using Validation;
+
+    /// <summary>
+    /// Hosts the chart grid with its toolbars and progress bar, and keeps the requested section,
+    /// the shown section, the scaling and the theme colour in step with the grid.
+    /// </summary>
+    internal class ChartVisualizer : IBoxedHandle,
+        IDisposable
+    {
+        /// <summary>
+        /// This key string must match the theme entry letter for letter, misspelling included, or
+        /// the lookup will not find it.
+        /// </summary>
+        private const string BackgroundColorKey = "Charts_BackroundColor";
+        private readonly IScaleNotifier actualScreenRatioOutput;
+        private readonly IMotionInput actualScreenScalingFactors;
+        private readonly IBoundsProvider actualShownModelSection;
+        private readonly IProfileHolder currentCursor;
+        private readonly ChartGui gui;
+        private readonly IDisposable mappingCalculationChain;
+        private readonly IBoundsSource requestedVisibleSection;
+        private readonly ThemeManager themeManager;
+        private readonly IGridVisualizerFactory visualizer;
+        public ChartVisualizer(ChartGui gui,
+            IGridVisualizerFactory visualizer,
+            IObjectGetter primaryToolbarController,
+            IObjectGetter secondaryToolbarController,
+            IGainFactory mappingCalculationProgressFactory,
+            IResolverFactory mappingCalculationProgressBarControllerFactory,
+            IScopeFactory2 mappingCalculationChainFactory,
+            IEnumerable<IChartElement> visus,
+            IEnumerable<IRouteProvider> editors,
+            IBoundsSource requestedVisibleSection,
+            IBoundsProvider actualShownModelSection,
+            IScaleNotifier actualScreenRatioOutput,
+            IMotionInput actualScreenScalingFactors,
+            ThemeManager themeManager,
+            IProfileHolder currentCursor)
+        {
+            ArgumentGuard.hmdn(gui,
+                nameof(gui));
+            ArgumentGuard.hmdn(visualizer,
+                nameof(visualizer));
+            ArgumentGuard.hmdn(primaryToolbarController,
+                nameof(primaryToolbarController));
+            ArgumentGuard.hmdn(secondaryToolbarController,
+                nameof(secondaryToolbarController));
+            ArgumentGuard.hmdn(mappingCalculationProgressFactory,
+                nameof(mappingCalculationProgressFactory));
+            ArgumentGuard.hmdn(mappingCalculationProgressBarControllerFactory,
+                nameof(mappingCalculationProgressBarControllerFactory));
+            ArgumentGuard.hmdn(mappingCalculationChainFactory,
+                nameof(mappingCalculationChainFactory));
+            ArgumentGuard.hmdn(visus,
+                nameof(visus));
+            ArgumentGuard.hmdn(editors,
+                nameof(editors));
+            ArgumentGuard.hmdn(requestedVisibleSection,
+                nameof(requestedVisibleSection));
+            ArgumentGuard.hmdn(actualShownModelSection,
+                nameof(actualShownModelSection));
+            ArgumentGuard.hmdn(actualScreenRatioOutput,
+                nameof(actualScreenRatioOutput));
+            ArgumentGuard.hmdn(themeManager,
+                nameof(themeManager));
+            ArgumentGuard.hmdn(actualScreenScalingFactors,
+                nameof(actualScreenScalingFactors));
+            ArgumentGuard.hmdn(currentCursor,
+                nameof(currentCursor));
+            this.themeManager = themeManager;
+            this.currentCursor = currentCursor;
+            this.visualizer = visualizer;
+            this.requestedVisibleSection = requestedVisibleSection;
+            this.actualShownModelSection = actualShownModelSection;
+            this.actualScreenScalingFactors = actualScreenScalingFactors;
+            this.gui = gui;
+            this.actualScreenRatioOutput = actualScreenRatioOutput;
+            // A single gain handle is shared by the progress bar and the calculation chain, so the
+            // bar shows the chain's progress.
+            IGainHandle a = mappingCalculationProgressFactory.CreateGain();
+            IBoxed b = mappingCalculationProgressBarControllerFactory.CreateProgressBar(a);
+            this.mappingCalculationChain = mappingCalculationChainFactory.Begin(a);
+            gui.cqst(visualizer.skum());
+            gui.cqsu(primaryToolbarController.Get());
+            gui.cqsv(secondaryToolbarController.Get());
+            gui.cqsw(b.ProgressView);
+            // Elements and editor modes must be on the grid before the first sync calls below.
+            this.Initialize(visus,
+                editors.Select(editor => editor.Mode()));
+            this.UpdateBackgroundColor();
+            // Each handler runs once here to pull the current state, and Subscribe comes last so
+            // no event arrives before the fields hold their starting values.
+            this.OnRequestedSectionChanged();
+            this.OnShownSectionChanged();
+            this.OnScalingChanged();
+            this.UpdateScreenRatio();
+            this.Subscribe();
+        }
+        public void Dispose()
+        {
+            // Removes what Subscribe added. The ViewModeChanged handler added in Initialize is not
+            // removed here.
+            this.mappingCalculationChain.Dispose();
+            this.themeManager.muwf -= this.UpdateBackgroundColor;
+            this.requestedVisibleSection.Bounds.vxcp -= this.OnRequestedSectionChanged;
+            this.visualizer.mydb.vxcp -= this.OnShownSectionChanged;
+            this.visualizer.girv -= this.OnScalingChanged;
+        }
+        public object Content => this.gui.cqsx();
+        private void UpdateScreenRatio()
+        {
+            // The shown width and height are multiplied by the grid's two scale values, and the
+            // aspect ratio is their quotient. With a 10 by 5 section and scales of 2 and 1 the
+            // ratio is 20/5 = 4. A zero height gives infinity or NaN, because this is double
+            // division.
+            double a = this.visualizer.mydb.xcsd.bkwy - this.visualizer.mydb.xcsc.bkwy;
+            double b = this.visualizer.mydb.xcsd.bkwz - this.visualizer.mydb.xcsc.bkwz;
+            a *= this.visualizer.mycz;
+            b *= this.visualizer.myda;
+            this.actualScreenRatioOutput.Scale = a / b;
+        }
+        private void Initialize(IEnumerable<IChartElement> visus,
+            IEnumerable<ILevelListener> editors)
+        {
+            // The element list is handed over only when it is not empty.
+            if (visus.Any())
+            {
+                this.visualizer.skuk(visus);
+            }
+            foreach (ILevelListener b in editors)
+            {
+                this.visualizer.skun(b);
+            }
+
+            this.visualizer.mycq = true;
+            this.visualizer.mycv = LabelPosition.Outside;
+            this.visualizer.mycy = ephr.Auto;
+            // Each of the four margins is 0.01.
+            this.visualizer.myct = new ephp(0.01,
+                0.01,
+                0.01,
+                0.01);
+            this.visualizer.skuj(this.currentCursor.ViewMode);
+            this.currentCursor.ViewModeChanged += this.OnViewModeChanged;
+        }
+        private void Subscribe()
+        {
+            this.themeManager.muwf += this.UpdateBackgroundColor;
+            this.requestedVisibleSection.Bounds.vxcp += this.OnRequestedSectionChanged;
+            this.visualizer.mydb.vxcp += this.OnShownSectionChanged;
+            this.visualizer.girv += this.OnScalingChanged;
+        }
+        private void OnScalingChanged()
+        {
+            // The published factors are the reciprocals of the grid scales, so a grid scale of 0.5
+            // becomes 2. ChartScale rejects values of zero or less.
+            this.actualScreenScalingFactors.ScaleX = 1.0d / this.visualizer.mycz;
+            this.actualScreenScalingFactors.ScaleY = 1.0d / this.visualizer.myda;
+            this.UpdateScreenRatio();
+        }
+        private void OnShownSectionChanged()
+        {
+            // The shown section is copied out to listeners, and the screen ratio is worked out
+            // again because the section size changed.
+            this.actualShownModelSection.Bounds.rxuw(this.visualizer.mydb.xcsc,
+                this.visualizer.mydb.xcsd);
+            this.UpdateScreenRatio();
+        }
+        private void OnRequestedSectionChanged()
+        {
+            this.visualizer.mycs.rxuw(this.requestedVisibleSection.Bounds.xcsc,
+                this.requestedVisibleSection.Bounds.xcsd);
+        }
+        private void UpdateBackgroundColor()
+        {
+            this.visualizer.mydc = this.themeManager.qtax(ChartVisualizer.BackgroundColorKey);
+        }
+        private void OnViewModeChanged()
+        {
+            this.visualizer.skuj(this.currentCursor.ViewMode);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using s4dtd;
+using s4dtg;
+using s4dti;
+
+namespace Licensing
+{
+	/// <summary>
+	/// This is the text of one row on the left of the grid, right-aligned just left of the grid
+	/// edge at x = -0.6.
+	/// </summary>
+	internal class ColumnLabel : VisualBase
+	{
+		private System.Collections.Generic.IList<ILabel> labels;
+
+		public ColumnLabel(string label, int row, global::s4dti.ThemeManager theme)
+		{
+			ColorBrush fontTheme = theme.qtax("MatrixEdit_Label");
+			leyz = Alignment2.Top;
+			labels = new System.Collections.Generic.List<ILabel>
+			{
+				new TextLabel(label, new global::s4co.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.RightCenter, false, Justification.Left, false, false, 0)
+			};
+		}
+
+		public override System.Collections.Generic.ICollection<ILabel> Labels => labels;
+
+		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+	}
+}

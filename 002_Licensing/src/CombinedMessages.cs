@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EventRunner;
+using S4.Units;
+using Validation;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Merges several message sources into one list and raises Changed only when the merged content
+    /// really differs.
+    /// </summary>
+    internal class CombinedMessages : IDisposableSource, IDisposable
+    {
+        private readonly IUnitSink _unitSystem;
+        private readonly IDisposableSource[] _messageProviders;
+
+        public CombinedMessages(IEnumerable<IDisposableSource> messageProviders, IUnitSink unitSystem)
+        {
+            ArgumentGuard.NotNull(messageProviders, nameof(messageProviders));
+            ArgumentGuard.NotNull(unitSystem, nameof(unitSystem));
+
+            _unitSystem = unitSystem;
+            _messageProviders = messageProviders.ToArray();
+
+            // Items starts as an empty array so the first SequenceEqual has something to compare
+            // with. If the providers have no messages yet, no Changed event is raised.
+            Items = new ValidationIssue[0];
+            UpdateMessages();
+
+            // The list is rebuilt when units change, because message text may depend on the unit
+            // system.
+            _unitSystem.UnitsChanged += UpdateMessages;
+            foreach (IDisposableSource messagesProvider in _messageProviders)
+            {
+                messagesProvider.Changed += UpdateMessages;
+            }
+        }
+
+        /// <summary>
+        /// This class owns the providers and disposes them after detaching from their events.
+        /// </summary>
+        public void Dispose()
+        {
+            _unitSystem.UnitsChanged -= UpdateMessages;
+            foreach (IDisposableSource messagesProvider in _messageProviders)
+            {
+                messagesProvider.Changed -= UpdateMessages;
+                messagesProvider.Dispose();
+            }
+        }
+
+        public IEnumerable<ValidationIssue> Items { get; private set; }
+
+        public event Action Changed;
+
+        private void UpdateMessages()
+        {
+            // Sorting by severity and then by text gives a stable order. Without it, SequenceEqual
+            // could report a change when only the order differs.
+            ValidationIssue[] newMessages = _messageProviders.SelectMany(provider => provider.Items)
+                .OrderBy(message => message.Severity)
+                .ThenBy(message => message.Message)
+                .ToArray();
+
+            if (newMessages.SequenceEqual(Items))
+            {
+                return;
+            }
+
+            Items = newMessages;
+            EventRaiser.Raise(Changed);
+        }
+    }
+}

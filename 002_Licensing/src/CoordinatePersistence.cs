@@ -1,0 +1,26 @@
+namespace Licensing
+{
+    using Persistence2;
+
+    internal static class CoordinatePersistence
+    {
+        /// <summary>
+        /// Missing keys give defaults: not relative to the reference, and Z of 0.
+        /// </summary>
+        public static IDelayHandler ReadCoordinates(PropertyStore store, string prefix)
+        {
+            return new ObservableProgress
+            {
+                IsEnabled = store.svwy($"{prefix}.DisplayCoordinatesRelativeToReference", false),
+                Amount = store.svwy($"{prefix}.Z", 0.0)
+            };
+        }
+
+        public static void WriteCoordinates(IDelayHandler settings, PropertyStore store, string prefix)
+        {
+            store.svxn($"{prefix}.DisplayCoordinatesRelativeToReference", settings.IsEnabled);
+            // Key names must match those read in ReadCoordinates.
+            store.svxn($"{prefix}.Z", settings.Amount);
+        }
+    }
+}

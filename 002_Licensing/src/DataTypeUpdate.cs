@@ -1,0 +1,51 @@
+namespace Licensing
+{
+    using s4fs;
+    using s4fsg;
+    using s4sy;
+    using System.ComponentModel.Composition;
+
+    [Export]
+    internal class DataTypeUpdate : IAttributeSource
+    {
+        private readonly tmke systemRoleMapper;
+        private readonly IShapeParser shapeParser;
+        private readonly IEntryFilter entryFilter;
+        private readonly System.Collections.Generic.IEnumerable<string> dependencies=new string[0];
+
+        public DataTypeUpdate(tmke systemRoleMapper, IShapeParser shapeParser, IEntryFilter entryFilter){
+            this.systemRoleMapper=systemRoleMapper;
+            this.shapeParser=shapeParser;
+            this.entryFilter=entryFilter;
+        }
+
+        public System.Collections.Generic.IEnumerable<string> Dependencies{get{
+            return this.dependencies;
+        }
+        }
+
+        public string Name{get{
+            return this.systemRoleMapper.xjpr;
+        }
+        }
+
+        /// <summary>
+        /// Same pattern as the metadata update: unsupported items are skipped with false. Otherwise
+        /// the system-role entry is rewritten from the parsed license.
+        /// </summary>
+        public bool Apply(IQueryResult item){
+            bool isUnsupported=this.entryFilter.IsUnsupportedGll(item.ebme);
+            bool result;
+            if(isUnsupported){
+                result=false;
+            }
+            else{
+                ecxj bundle=(ecxj)item.ebmd;
+                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
+                item.ebmm[this.Name]=this.systemRoleMapper.tdqz(license).rmhn;
+                result=true;
+            }
+            return result;
+        }
+    }
+}

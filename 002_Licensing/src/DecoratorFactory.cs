@@ -1,0 +1,12 @@
+using System.ComponentModel.Composition;
+namespace Licensing {
+    [Export]
+    internal class DecoratorFactory : ITemplateMerger {
+        /// <summary>
+        /// Combines the source, filter set and template into a resampling set.
+        /// </summary>
+        public IRouteSource Merge(IRouteSource source, s4si.tfjs filterSet, s4si.FilterSetTemplate template) {
+            return new ResamplingFilterSet(source, filterSet, template);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+	internal class DefaultProjectViewFactory : IModelSource
+	{
+		public IEditable GetModel()
+		{
+			return new DraggableItem();
+		}
+	}
+}

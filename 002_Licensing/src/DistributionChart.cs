@@ -1,0 +1,577 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using S3.GUI;
+using s3g;
+
+namespace Licensing
+{
+    /// <summary>
+    /// A control that displays a 2D graph.
+    /// </summary>
+    internal class DistributionChart : ChartBase
+    {
+
+        /// <summary>
+        /// The index of the marked bin.
+        /// </summary>
+        private int markerIndex = int.MinValue;
+
+        /// <summary>
+        /// The color mapping.
+        /// </summary>
+        private ShapeStyle colorMapping;
+
+        /// <summary>
+        /// The distribution.
+        /// </summary>
+        private EnergyHistogram distribution;
+
+        /// <summary>
+        /// The half width of the marked band.
+        /// </summary>
+        private int bandOffset;
+
+        /// <summary>
+        /// The positions whose values are labelled.
+        /// </summary>
+        private List<float> labelPositions;
+
+        /// <summary>
+        /// The container.
+        /// </summary>
+        private IContainer components;
+
+
+        /// <summary>
+        /// The main background layer
+        /// </summary>
+        private LayerForChart mainLayer;
+
+        /// <summary>
+        /// The 2D plot layer for the bars
+        /// </summary>
+        private LayerForChart barLayer;
+
+        /// <summary>
+        /// The 2D plot layer for the x-axis labels
+        /// </summary>
+        private LayerForChart labelLayer;
+
+        /// <summary>
+        /// The 2D plot layer for the band marker
+        /// </summary>
+        private LayerForChart markerLayer;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DistributionChart"/> class.
+        /// </summary>
+        public DistributionChart()
+        {
+            // Starts empty rather than null. PaintXLabels treats null and empty alike.
+            this.labelPositions = new List<float>();
+            this.distribution = null;
+
+            // Create the main plot layer and add it to the plot as a background layer
+            this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// Gets or sets the label for the x axies
+        /// </summary>
+        public string XAxisLabel
+        {
+            get
+            {
+                return this.XAxis.Label;
+            }
+            set
+            {
+                this.XAxis.Label = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the label for the y axies
+        /// </summary>
+        public string YAxisLabel
+        {
+            get
+            {
+                return this.YAxis.Label;
+            }
+            set
+            {
+                this.YAxis.Label = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the labelled positions.
+        /// </summary>
+        public List<float> LabelPositions
+        {
+            get
+            {
+                return this.labelPositions;
+            }
+            set
+            {
+                this.labelPositions = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the distribution.
+        /// </summary>
+        public EnergyHistogram Data
+        {
+            get
+            {
+                return this.distribution;
+            }
+            set
+            {
+                this.distribution = value;
+                if (this.distribution != null)
+                {
+                    // update the y-axis
+                    float maxval = float.MinValue;
+                    // Length is used as the last bin index, not as a count. The loop includes it,
+                    // so Bins must hold an entry at every index from Start through Length.
+                    for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                    {
+                        maxval = Math.Max(maxval, this.distribution.Bins[i]);
+                    }
+
+                    // update the char.axis
+                    this.ClearXLabels();
+                    var labels = new List<ChartPoint>();
+                    for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                    {
+                        ChartColor labeltype = ChartColor.DisplayLine;
+                        // Flags accumulate. Every bin gets a tick line, even bins a short line,
+                        // multiples of 4 a text label and multiples of 10 a thick line, so bin 20
+                        // gets all four.
+                        if (i % 2 == 0)
+                        {
+                            labeltype |= ChartColor.DisplayShortLine;
+                        }
+                        if (i % 4 == 0)
+                        {
+                            labeltype |= ChartColor.DisplayLabel;
+                        }
+                        if (i % 10 == 0)
+                        {
+                            labeltype |= ChartColor.DisplayThickLine;
+                        }
+
+                        var l = new ChartPoint(i * this.distribution.BinWidth, string.Format("{0}", i * this.distribution.BinWidth), labeltype);
+                        labels.Add(l);
+                    }
+
+                    this.SetXLabels(labels);
+
+                    // update the axis ranges
+                    this.XAxis.Minimum = this.distribution.BinWidth * (this.distribution.Start - 0.5f);
+                    // Each bar is centred on i * BinWidth and spans half a bin either side, so
+                    // with the minimum above the range reaches half a bin past both end bars. With
+                    // BinWidth 2, Start 0 and Length 10 the x axis runs from -1 to 21.
+                    this.XAxis.Maximum = this.distribution.BinWidth * (this.distribution.Length + 0.5f);
+                    this.YAxis.Minimum = 0;
+                    // Rounds the tallest bin plus about 3% headroom up to a multiple of 10. A peak
+                    // of 42 gives ceil(4.326) = 5, so 50, and a peak of 97 gives 100, but a peak
+                    // of exactly 100 gives 110.
+                    this.YAxis.Maximum = (float)(10 * Math.Ceiling(0.103f * maxval));
+
+                    this.UpdateChartRectangle(); // update the chart rect
+                }
+                else
+                {
+                    // Axes and tick labels keep their last settings when the data is cleared. Only
+                    // a repaint is requested.
+                    this.Invalidate();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the index of the marked bin.
+        /// </summary>
+        public int MarkerIndex
+        {
+            get
+            {
+                return this.markerIndex;
+            }
+            set
+            {
+                // No repaint is requested here. The new marked bin appears at the next repaint.
+                this.markerIndex = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the color mapping.
+        /// </summary>
+        public ShapeStyle ColorMapping
+        {
+            get
+            {
+                return this.colorMapping;
+            }
+            set
+            {
+                this.colorMapping = value;
+                // Repaints at once so the bars take the new colours.
+                this.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the half width of the marked band.
+        /// </summary>
+        public int BandOffset
+        {
+            get
+            {
+                return this.bandOffset;
+            }
+            set
+            {
+                // As with MarkerIndex, no repaint is requested.
+                this.bandOffset = value;
+            }
+        }
+
+        /// <summary>
+        /// Draws the coloured bars.
+        /// </summary>
+        /// <param name="obje">Calling object.</param>
+        /// <param name="e">The <see cref="ChartPaintEventArgs" /> instance containing the event data.</param>
+        private void PaintBars(object obje, ChartPaintEventArgs e)
+        {
+            try
+            {
+                // Without a colour map whose Minimum is strictly below Maximum nothing is drawn,
+                // including the marked bin's outline.
+                if (this.distribution == null || this.distribution.Bins.Count <= 0 || this.colorMapping == null || !(this.colorMapping.Minimum < this.colorMapping.Maximum))
+                {
+                    return;
+                }
+
+                SolidBrush b;
+                using (var pen = new Pen(Color.Black))
+                {
+                    using (b = new SolidBrush(Color.White))
+                    {
+                        for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                        {
+                            // A bar spans from half a bin left to half a bin right of i *
+                            // BinWidth, and from zero up to the bin's value.
+                            System.Drawing.Point p0 = e.Transform.Transform(new PointF((i - 0.5f) * this.distribution.BinWidth, 0));
+                            System.Drawing.Point p1 = e.Transform.Transform(new PointF((i + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[i]));
+
+                            // In relative mode the colour is looked up at the bin's value shifted
+                            // by the map's Offset.
+                            if (MainForm.Settings2.MappingSettingsRelative)
+                            {
+                                b.Color = this.colorMapping.GetColor(i * this.distribution.BinWidth + this.colorMapping.Offset);
+                            }
+                            else
+                            {
+                                b.Color = this.colorMapping.GetColor(i * this.distribution.BinWidth);
+                            }
+
+                            // The transform may flip the y direction, so the corner is the minimum
+                            // of the two points and the size is their absolute difference.
+                            e.Graphics.FillRectangle(b, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
+                            e.Graphics.DrawRectangle(pen, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
+                        }
+
+                        // draw a marker at the position
+                        if (this.markerIndex >= this.distribution.Start && this.markerIndex <= this.distribution.Length)
+                        {
+                            // Reached only when markerIndex lies in Start..Length. The initial
+                            // int.MinValue marks no bin.
+                            System.Drawing.Point p0 = e.Transform.Transform(new PointF((this.markerIndex - 0.5f) * this.distribution.BinWidth, 0));
+                            System.Drawing.Point p1 = e.Transform.Transform(new PointF((this.markerIndex + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[this.markerIndex]));
+
+                            // Widens the box by one pixel on each side and lifts its top by one
+                            // pixel, so the white outline sits just outside the bar's own black
+                            // border. The bottom edge is left open at the baseline.
+                            p0.X--;
+                            p1.X++;
+                            p1.Y--;
+
+                            pen.Color = Color.White;
+                            e.Graphics.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
+                            e.Graphics.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
+                            e.Graphics.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
+
+                            // A second one-pixel step puts the black outline outside the white
+                            // one.
+                            p0.X--;
+                            p1.X++;
+                            p1.Y--;
+
+                            pen.Color = Color.Black;
+                            e.Graphics.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
+                            e.Graphics.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
+                            e.Graphics.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                // Any failure while painting the bars only requests another repaint.
+                this.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// Draws the vertical labels for the x-axis.
+        /// </summary>
+        /// <param name="obje">The object.</param>
+        /// <param name="e">The <see cref="ChartPaintEventArgs" /> instance containing the event data.</param>
+        private void PaintXLabels(object obje, ChartPaintEventArgs e)
+        {
+            try
+            {
+                if (this.labelPositions == null || this.labelPositions.Count <= 0 || this.distribution == null)
+                {
+                    // With nothing to label, the bottom margin falls back to the padding alone.
+                    this.ChartMargin = new Padding(this.Padding.Left, this.Padding.Top, this.Padding.Right, this.Padding.Bottom);
+                    return;
+                }
+
+                // Check if any marks should have the x label drawn
+                int longestLabel = int.MinValue;
+                for (int j = this.distribution.Start; j <= this.distribution.Length; j++)
+                {
+                    float x = j * this.distribution.BinWidth;
+                    // List.Contains compares floats exactly, so a position is labelled only when
+                    // it equals j * BinWidth as computed here in float arithmetic.
+                    if (this.labelPositions.Contains(x))
+                    {
+                        string lbl = string.Format("{0:F1}", this.distribution.Bins[j]);
+                        longestLabel = Math.Max(longestLabel, Static.GetTextWidth(lbl, this.Font));
+                    }
+                }
+
+                // determine the maximum size of the labels
+                System.Drawing.Point p0 = e.Transform.Transform(new PointF(0, 0));
+                System.Drawing.Point p1 = e.Transform.Transform(new PointF(this.distribution.BinWidth, 0));
+
+                int labelWidth = p1.X - p0.X;
+                // True when the widest label plus 2 pixels fits within one bin's pixel width. The
+                // labels then need only one text line of height.
+                bool drawVert = labelWidth > longestLabel + 2;
+                // Starts from the extra bottom margin already in use, so the margin stays as it is
+                // when neither layout fits.
+                int maxh = this.ChartMargin.Bottom - this.Padding.Bottom;
+                // Also false when no labelled position matched a bin, since longestLabel then
+                // stays at int.MinValue.
+                if (longestLabel > 0)
+                {
+                    if (drawVert)
+                    {
+                        maxh = Static.GetTextHeight("X", this.Font) + 2;
+                    }
+                    else if (Static.GetTextHeight("X", this.Font) < labelWidth - 2)
+                    {
+                        // Rotated labels need a bin wider than one text line, and they take the
+                        // widest label's length plus 2 pixels of height.
+                        maxh = longestLabel + 2;
+                    }
+                }
+
+                // add the margin for the labels
+                this.ChartMargin = new Padding(this.Padding.Left, this.Padding.Top, this.Padding.Right, this.Padding.Bottom + maxh);
+
+                if (maxh <= this.ChartMargin.Bottom - this.Padding.Bottom)
+                {
+                    return;
+                }
+
+                // Draw the labels for all marks that fit
+                for (int j = this.distribution.Start; j <= this.distribution.Length; j++)
+                {
+                    float x = j * this.distribution.BinWidth;
+
+                    if (this.labelPositions.Contains(x))
+                    {
+                        // get the label
+                        string lbl = string.Format("{0:F1}", this.distribution.Bins[j]);
+
+                        var size = e.Graphics.MeasureString(lbl, this.Font);
+                        p0 = e.Transform.Transform(new PointF(x - 0.5f * this.distribution.BinWidth, 0));
+                        p1 = e.Transform.Transform(new PointF(x + 0.5f * this.distribution.BinWidth, 0));
+
+                        if (drawVert)
+                        {
+                            p0.X += 1;
+                            p1.X -= 1;
+
+                            var rect = new Rectangle(p0.X, this.PlotRectangle.Bottom - 1, p1.X - p0.X, (int)Math.Round(size.Height));
+                            e.Graphics.FillRectangle(Brushes.White, rect);
+                            e.Graphics.DrawRectangle(Pens.Black, rect);
+                            e.Graphics.DrawString(lbl, this.Font, Brushes.Black, 0.5f * (p0.X + p1.X), this.PlotRectangle.Bottom, Static.FormatTopCenter);
+                        }
+                        else
+                        {
+                            GraphicsContainer oldstate = e.Graphics.BeginContainer();
+                            e.Graphics.TranslateTransform(0.5f * (p0.X + p1.X), this.PlotRectangle.Bottom);
+                            using (var brush = new SolidBrush(Color.FromArgb(200, Color.White)))
+                            {
+                                float lw = Math.Min(p1.X - p0.X, size.Height);
+                                e.Graphics.FillRectangle(brush, -0.5f * lw, 0, lw, longestLabel);
+                                e.Graphics.DrawRectangle(Pens.Black, -0.5f * lw, 0, lw, longestLabel);
+                            }
+
+                            e.Graphics.RotateTransform(270);
+                            e.Graphics.DrawString(lbl, this.Font, Brushes.Black, 0, -1, Static.FormatMiddleRight);
+                            e.Graphics.EndContainer(oldstate);
+                        }
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Draws the x-axis marker.
+        /// </summary>
+        /// <param name="obje">Calling object.</param>
+        /// <param name="e">The <see cref="ChartPaintEventArgs"/> instance containing the event data.</param>
+        private void PaintBandMarker(object obje, ChartPaintEventArgs e)
+        {
+            try
+            {
+                if (this.distribution == null || this.distribution.Bins == null)
+                {
+                    return;
+                }
+
+                // draw marker
+                PointF p_l = e.Transform.Transform(new PointF(-this.bandOffset, 0));
+                // The band runs from -bandOffset to +bandOffset in x-axis units, symmetric around
+                // zero.
+                PointF p_r = e.Transform.Transform(new PointF(this.bandOffset, 0));
+                float xl = p_l.X;
+                float xr = p_r.X;
+                // The band line sits 5 pixels above the baseline, halfway up the 10 pixel end
+                // ticks.
+                float y = p_l.Y - 5;
+
+                // save clipping region
+                Region oldclip = e.Graphics.Clip;
+                // Restricts drawing to the plot area, so a band wider than the x range is cut off
+                // at its edges.
+                e.Graphics.SetClip(e.PlotArea);
+                using (Pen pen = new Pen(Color.Black))
+                {
+                    using (SolidBrush brush = new SolidBrush(Color.Black))
+                    {
+                        e.Graphics.DrawLine(pen, xl, p_l.Y, xl, p_l.Y - 10);
+                        e.Graphics.DrawLine(pen, xr, p_l.Y, xr, p_l.Y - 10);
+                        e.Graphics.DrawLine(pen, xl, y, xr, y);
+
+                        // Arrowheads are 6 pixels long and 6 pixels high, with their tips on the
+                        // band ends.
+                        e.Graphics.FillPolygon(brush, new[] { new PointF(xl, y), new PointF(xl + 6, y - 3), new PointF(xl + 6, y + 3) });
+                        e.Graphics.FillPolygon(brush, new[] { new PointF(xr, y), new PointF(xr - 6, y - 3), new PointF(xr - 6, y + 3) });
+
+                        // show the label
+                        GraphicsContainer oldstate = e.Graphics.BeginContainer();
+                        // CoveredFraction is a fraction, so 0.8734 shows as "87.3%".
+                        string s = string.Format("{0:F1}%", 100 * this.distribution.CoveredFraction);
+                        Size size = Static.GetTextSize(s, this.Font);
+                        // The origin moves to the band's centre, 3 pixels below the line. The
+                        // backing box and the bottom-centred text both extend upward from there.
+                        e.Graphics.TranslateTransform(0.5f * (xl + xr), y + 3);
+                        using (var mb = new SolidBrush(Color.FromArgb(220, Color.White)))
+                        {
+                            e.Graphics.FillRectangle(mb, new RectangleF(-(size.Width + 1) / 2, -size.Height, size.Width, size.Height));
+                        }
+
+                        e.Graphics.DrawString(s, this.Font, brush, 0, 0, Static.FormatBottomCenter);
+                        e.Graphics.EndContainer(oldstate);
+                    }
+                }
+
+                // reset clipping region
+                e.Graphics.Clip = oldclip;
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Releases unmanaged resources and performs other cleanup operations before the
+        /// <see cref="DistributionChart"/> is reclaimed by garbage collection.
+        /// </summary>
+        /// <param name="disposing">
+        /// true to release both managed and unmanaged resources; false to release only
+        /// unmanaged resources.
+        /// </param>
+        protected override void Dispose(bool disposing)
+        {
+            // The four layers were created with this container.
+            if (disposing && this.components != null)
+            {
+                this.components.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Creates the plot layers and axes and adds the main plot layer as a background layer.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new Container();
+
+            this.mainLayer = new LayerForChart(this.components);
+            this.barLayer = new LayerForChart(this.components);
+            this.labelLayer = new LayerForChart(this.components);
+            this.markerLayer = new LayerForChart(this.components);
+
+            this.SuspendLayout();
+
+            // 
+            // mainLayer
+            // 
+            this.mainLayer.LayerType = LayerType.BackgroundFix;
+            this.barLayer.PaintLayer += this.PaintBars;
+            this.labelLayer.PaintLayer += this.PaintXLabels;
+            this.markerLayer.PaintLayer += this.PaintBandMarker;
+
+            this.AutoScaleMode = AutoScaleMode.None;
+            ChartAxis xaxseries = new ChartAxis { Label = "SPL [dB]", LabelColor = Color.Black, ShowGrid = true };
+            this.XAxis = xaxseries;
+
+            ChartAxis yaxseries = new ChartAxis { Label = "Distribution [%]", LabelColor = Color.Black, ShowGrid = true };
+            this.YAxis = yaxseries;
+
+            this.BackColor = Color.White;
+            this.Padding = new Padding(5, 10, 10, 5);
+            this.MainLayer = this.mainLayer;
+            this.Layers.Add(this.mainLayer);
+            this.Layers.Add(this.barLayer);
+            this.Layers.Add(this.labelLayer);
+            this.Layers.Add(this.markerLayer);
+            this.Name = "Chart2DDistributionGraph";
+
+            this.ResumeLayout(false);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using EventRunner;
+using Paths;
+using s4dtd;
+using s4dtg;
+using System;
+
+
+namespace Licensing {
+    /// <summary>
+    /// Drags the whole speaker group by adding the pointer's offset to the layout translation; a
+    /// press, a drag and a release must arrive in that order, and any other order throws.
+    /// </summary>
+    internal sealed class DragTool : ProfileFlowBase {
+        private readonly DragOffsetCalculator dragOffset;
+        private readonly IPanelModel document;
+        private readonly IRefreshable2 state;
+        private bool isDragging;
+
+        public DragTool(LayoutEngine hotSpot, Bounds2 boundingBox, IPanelModel document, IPositionable teamData, IRefreshable2 state, IProfileHolder worldSpace) : base(new ActionButton[] { new ActionButton("Hover", ActionKind.Hover), new ActionButton("LMB Drag", ActionKind.LeftDrag) }, worldSpace) {
+            this.state = state;
+            // The guide is the bounding box fixed when the tool was built; the owning session
+            // replaces the tool whenever that box would change.
+            Guide = new CellLayout(boundingBox, Alignment2.Near, 1.0E-3, Alignment2.Center);
+            this.document = document;
+            dragOffset = new DragOffsetCalculator(hotSpot, teamData);
+        }
+
+        public override void OnPress(ObjectId pick, Point2D referencePickPoint) {
+            BeginDragMode();
+            dragOffset.SetStartPoint(referencePickPoint);
+            state.Show();
+        }
+
+        public override void OnHover(ObjectId pick, Point2D referencePickPoint) {
+            Presenter.ViewMode = Status.Hovered;
+        }
+
+        public override void OnDrag(ObjectId pick, Point2D referencePickPoint) {
+            CheckDragMode();
+            // The offset is added to the current translation, so the calculator must return the
+            // step since the previous drag event, not the total movement since the press.
+            document.Layout.Translation.Value += dragOffset.CalculateOffset(referencePickPoint);
+        }
+
+        public override void OnRelease(ObjectId pick, Point2D referencePickPoint) {
+            EndDragMode();
+            // The rebuild runs once on release rather than on every drag step, so dragging only
+            // moves the layout.
+            document.Rebuild();
+            state.Hide();
+        }
+
+        private void BeginDragMode() {
+            if (isDragging) {
+                throw new Exception($"Cannot start dragging when already in drag mode.");
+            }
+            isDragging = true;
+        }
+
+        private void CheckDragMode() {
+            if (!isDragging) {
+                throw new Exception($"Cannot drag when not in drag mode.");
+            }
+        }
+
+        private void EndDragMode() {
+            if (!isDragging) {
+                throw new Exception($"Cannot end drag when not in drag mode");
+            }
+            isDragging = false;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using BRASATRA.Plugin.LineArrayElements;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Adapter through which a plugin replaces the element list of a sound source. A change is
+    /// applied only after the angle validator accepts it.
+    /// </summary>
+    internal class ElementArrayAdapter : ILineArrayElements
+    {
+        private readonly IAngleValidator angleValidator;
+        private readonly IElementLayout elementLayout;
+        private readonly s4gi.DialogService dialogService;
+        private readonly IEditableSoundSource soundSource;
+        private readonly Persistence2.ProjectServices projectServices;
+
+        public ElementArrayAdapter(
+            IAngleValidator checker,
+            IElementLayout handler,
+            s4gi.DialogService errorReporter,
+            IEditableSoundSource soundSource,
+            Persistence2.ProjectServices systemRestorePointManager
+        )
+        {
+            angleValidator = checker;
+            elementLayout = handler;
+            dialogService = errorReporter;
+            this.soundSource = soundSource;
+            projectServices = systemRestorePointManager;
+        }
+
+        public void SetElements(IEnumerable<IElementWithAngle> elements)
+        {
+            // The sequence is checked against the sound source's table first. A rejected sequence
+            // leaves the source untouched and only shows the error dialog.
+            if (!angleValidator.IsMatchingSequence(elements, soundSource.Table))
+            {
+                ShowValidationError();
+                return;
+            }
+
+            // The layout change runs as a callback handed to the project services rather than
+            // being called directly here.
+            projectServices.hulz(
+                () => elementLayout.ApplyElementAngles(
+                    elements,
+                    soundSource
+                )
+            );
+        }
+
+        /// <summary>
+        /// Builds an error dialog with an OK button. Its text is the intro, the set-elements reason
+        /// and the rejection outro, separated by blank lines.
+        /// </summary>
+        private void ShowValidationError()
+        {
+            s4gi.MessageDialog dialog = dialogService.kqij();
+            dialog.ekpy = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorTitle;
+            dialog.ekpw = s4gi.MessageIcon.Error;
+            dialog.ekpv = s4gi.MessageButtons.Ok;
+            dialog.ekpx = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorIntro + Environment.NewLine + Environment.NewLine +
+                     BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorSetElements + Environment.NewLine + Environment.NewLine +
+                     BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorOutroRejection;
+            dialog.ahvc();
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using BRASATRA.Plugin;
+
+namespace Licensing
+{
+    [System.ComponentModel.Composition.Export]
+    internal partial class ElementProcessingModule : IModuleHandler<IEditableSoundSource>, IModuleHandler<IEditableDocument>
+    {
+        private readonly IDeviceSource deviceSource;
+        private readonly IProjectLoader projectLoader;
+
+        /// <summary>
+        /// Module that configures plugins from the device source and project loader, for both sound
+        /// sources and documents.
+        /// </summary>
+        public ElementProcessingModule(
+            IDeviceSource deviceSource,
+            IProjectLoader projectLoader
+        )
+        {
+            this.projectLoader = projectLoader;
+            this.deviceSource = deviceSource;
+        }
+
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            tanp(
+                registration,
+                soundSource
+            );
+        }
+
+        public void ApplyConfiguration(
+            PluginRegistration registration,
+            IEditableDocument document
+        )
+        {
+            // Both item kinds go through the same private handler.
+            tanp(
+                registration,
+                document
+            );
+        }
+
+        public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
+    }
+}

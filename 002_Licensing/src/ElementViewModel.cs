@@ -1,0 +1,93 @@
+namespace Licensing
+{
+    using s4fgi;
+    using s4si;
+    using s4sogll;
+
+    internal class ElementViewModel
+    {
+        private readonly int index;
+        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private IPlaybackState element;
+        private readonly grew configService;
+
+        public ElementViewModel(IPlaybackState element, int index, Persistence2.ProjectServices undoRedoHandler)
+        {
+            this.index = index;
+            this.undoRedoHandler = undoRedoHandler;
+            this.element = element;
+            // Subscribing before the config service exists is fine here because the handler only
+            // runs on later element changes, by which time the constructor has finished.
+            this.element.ElementChanged += this.OnElementChanged;
+            this.configService = ServiceLocator.etfk().lywu(typeof(grew)) as grew;
+            // Pushes the element's name and input config into the service under this view model's
+            // index so the panel starts in sync.
+            this.ConfigService.cpvy(this.index, this.element.Name);
+            this.ConfigService.cpvx(this.element.Clock);
+            // A name edit coming back from the panel is written to the element inside an undoable
+            // action, so it can be reverted.
+            ConfigService.pjiy += OnConfigNameChanged;
+        }
+
+        private void OnConfigNameChanged(string name)
+        {
+            this.undoRedoHandler.huma(
+                () =>
+                {
+                    this.element.Clock.levf = name;
+                });
+        }
+
+        public grew ConfigService
+        {
+            get
+            {
+                return this.configService;
+            }
+        }
+
+        public void SetElement(IPlaybackState element)
+        {
+            // Rebinding to the same element would unsubscribe and resubscribe for nothing, so it
+            // is skipped.
+            if (this.element == element)
+            {
+                return;
+            }
+
+            this.element.ElementChanged -= this.OnElementChanged;
+            this.element = element;
+            this.element.ElementChanged += this.OnElementChanged;
+            this.ConfigService.cpvy(this.index, this.element.Name);
+            this.ConfigService.cpvx(this.element.Clock);
+        }
+
+        /// <summary>
+        /// Must be called before the view model is dropped; otherwise both the service and the
+        /// element keep a reference to it through their handlers.
+        /// </summary>
+        public void Detach()
+        {
+            this.ConfigService.pjiy -= this.OnConfigNameChanged;
+            this.element.ElementChanged -= this.OnElementChanged;
+        }
+
+        /// <summary>
+        /// Only the label and input config are mirrored; any other property change is ignored.
+        /// </summary>
+        private void OnElementChanged(BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty property)
+        {
+            if (property == BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty.BoxTypeLabel)
+            {
+                this.ConfigService.cpvy(this.index, this.element.Name);
+                return;
+            }
+
+            if (property == BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty.InputConfig)
+            {
+                this.ConfigService.cpvx(this.element.Clock);
+                return;
+            }
+        }
+    }
+}

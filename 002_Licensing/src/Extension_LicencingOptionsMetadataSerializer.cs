@@ -1,0 +1,598 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using BRASATRA.Plugin;
+using BRASATRA.Plugin.PositionOrientation;
+using BRASATRA.Plugin.SecondaryProperties;
+using BRASATRA.Plugin.VirtualDSP.OutputFilters;
+using ArgumentGuard = Validation.ArgumentGuard;
+using EventRaiser = EventRunner.EventRaiser;
+
+namespace Licensing
+{
+    [Export]
+    internal class PluginMetadataProvider2 : IRecordStream
+    {
+        /// <summary>
+        /// Placeholder module name used when a plugin's info type cannot be instantiated.
+        /// </summary>
+        private const string UnknownPluginInfo = "unknown_because_plugin_info_failed_to_instantiate";
+
+        private readonly ICountRange supportedPluginMetadataFormatVersion;
+
+        private readonly IDataLoader pluginTypeInstantiator;
+
+        public PluginMetadataProvider2(ICountRange supportedPluginMetadataFormatVersion,
+           IDataLoader pluginTypeInstantiator)
+        {
+            ArgumentGuard.NotNull(supportedPluginMetadataFormatVersion, "supportedPluginMetadataFormatVersion");
+            ArgumentGuard.NotNull(pluginTypeInstantiator, "pluginTypeInstantiator");
+            this.supportedPluginMetadataFormatVersion = supportedPluginMetadataFormatVersion;
+            this.pluginTypeInstantiator = pluginTypeInstantiator;
+        }
+
+        /// <summary>
+        /// Throws when the metadata's major format version is newer than the supported one. Older
+        /// or equal majors are accepted.
+        /// </summary>
+        private void VerifyFormatVersion(XContainer xml)
+        {
+            var versionAttribute = xml
+                .Element("metadata")
+                .Attribute("version");
+            // With no version attribute the metadata counts as format 1.0.
+            var major = 1;
+            var minor = 0;
+            if (versionAttribute != null)
+            {
+                // A non-numeric part such as "1.x" makes int.Parse throw here; the exception is
+                // not caught.
+                var versionParts = versionAttribute.Value.Split('.').Select(int.Parse).ToArray();
+                major = versionParts[0];
+                if (versionParts.Length > 1)
+                {
+                    minor = versionParts[1];
+                }
+            }
+            // Only the major part decides acceptance, and the minor part only appears in the
+            // message. With Priority 1, a version of "1.9" passes and "2.0" throws.
+            if (supportedPluginMetadataFormatVersion.Priority
+            < major)
+            {
+                throw new InvalidOperationException(
+                    $"The format of the plugin metadata ({major}.{minor}) is not supported ({supportedPluginMetadataFormatVersion.Priority}.{supportedPluginMetadataFormatVersion.Offset}).");
+            }
+        }
+
+        /// <summary>
+        /// This is a lazy iterator, so nothing is parsed until the result is enumerated, and
+        /// exceptions surface during enumeration. Unparsable metadata yields an empty sequence
+        /// rather than an error.
+        /// </summary>
+        public IEnumerable<PluginMetadata> ReadPlugins(License license)
+        {
+            var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
+            var metadata = MetadataValidator.ParseMetadata(pluginFiles);
+            if (metadata.IsError)
+                yield break;
+            // The version check runs before any plugin element is read, so an unsupported format
+            // throws on the first MoveNext.
+            VerifyFormatVersion(metadata.Value);
+            var plugins = metadata.Value.Element("metadata")
+                .Element("plugins");
+            foreach (var plugin in plugins.Elements())
+            {
+                var name = plugin.Element("name").Attribute("value").Value;
+                var version = plugin.Attribute("version").Value;
+                var fileName = plugin.Attribute("file").Value;
+                var pluginInfo = pluginTypeInstantiator.Instantiate<IPluginInfo>(
+                    pluginFiles.Single(file => file.FileName == fileName).Content);
+                // A missing attribute means false. The value is compared case-insensitively, so
+                // "True" and "TRUE" also count.
+                var isNecessaryForGll = plugin.Attribute("necessityForGll")
+                    ?.Value
+                    .ToLower(CultureInfo.InvariantCulture) == "true";
+                // The exceptionsFromNecessityForGll element must be present, because a missing
+                // element throws here. An empty element gives an empty array.
+                var exceptionsFromNecessityForGll = plugin.Element("exceptionsFromNecessityForGll")
+                    .Elements("product")
+                    .Select(product => product.Attribute("name").Value)
+                    .ToArray();
+                // A plugin whose info cannot be instantiated is still reported, with placeholder
+                // module lists, so it is never dropped from the result.
+                if (pluginInfo.IsError)
+                {
+                    yield return new PluginMetadata(
+                        name,
+                        version,
+                        isNecessaryForGll,
+                        new List<string> { UnknownPluginInfo },
+                        new List<string> { UnknownPluginInfo },
+                        exceptionsFromNecessityForGll);
+                    continue;
+                }
+                yield return new PluginMetadata(
+                    name,
+                    version,
+                    isNecessaryForGll,
+                    pluginInfo.Value.MandatoryPluginModules,
+                    pluginInfo.Value.OptionalPluginModules,
+                    exceptionsFromNecessityForGll);
+            }
+        }
+    }
+
+    [Export]
+    internal class SecondaryPropertiesControllerFactory : ISecondaryPropertiesHandler
+    {
+        private readonly GuiFramework guiFramework;
+
+        public SecondaryPropertiesControllerFactory(GuiFramework guiFramework)
+        {
+            this.guiFramework = guiFramework;
+        }
+
+        public IKeyValue CreateController(ISecondaryPropertiesController controller)
+        {
+            return new SecondaryPropertiesView(controller, guiFramework);
+        }
+    }
+
+    [Export]
+    internal class SecondaryPropertiesModelFactory : ISecondaryPropertiesSetter
+    {
+        private readonly ISecondaryPropertiesHandler controllerFactory;
+
+        public SecondaryPropertiesModelFactory(ISecondaryPropertiesHandler controllerFactory)
+        {
+            this.controllerFactory = controllerFactory;
+        }
+
+        public IQueryFactory2 CreateModel(ISecondaryPropertiesController controller, object model)
+        {
+            return new SecondaryPropertiesAdapter(controller, model, controllerFactory);
+        }
+    }
+
+    [Export]
+    internal class PositionOrientationFactory : IPositionProvider
+    {
+        public IPositionOrientation CreatePositionOrientation(IPanelModel model)
+        {
+            return new PositionOrientationAdapter(model);
+        }
+    }
+
+    [Export]
+    internal class ProcessingModuleFactory : IProjectLoader
+    {
+        public IProcessingModule CreateProcessingModule(IUnitSink unitSink)
+        {
+            return new UnitSystemAdapter(unitSink);
+        }
+    }
+
+    [Export]
+    internal class OutputChannelsAccessFactory : IOutputChannelsProvider
+    {
+        private readonly IOpener opener;
+
+        public OutputChannelsAccessFactory(IOpener opener)
+        {
+            this.opener = opener;
+        }
+
+        public IOutputChannelsAccess CreateOutputChannelsAccess(ISoundSourceItem soundSource)
+        {
+            return new ChannelInfoProvider(soundSource, opener);
+        }
+    }
+
+    [Export]
+    internal class OutputFilterAccessFactory : IOutputFilterProvider
+    {
+        public IOutputFilterAccess CreateOutputFilterAccess(ISoundSourceItem soundSource)
+        {
+            return new OutputFilterAccess(soundSource);
+        }
+    }
+
+    [Export]
+    internal partial class SignedPluginMetadataReader : IWorkItemSource
+    {
+        public const string SignatureVerificationKey = "RUNTMzAAAAB9ajIl3QQfBZR/zBwOXNjdzgtD4cPinGDt06zaoFv35Jk7ZamSStIgQGCuF/DRq6JkGqTbnGZwoWngPZG7YSY2TimmZBPSns+RCV6u+GK+PkvTGXirjk2EEtofM79q8ng=";
+
+        private readonly IAudienceMap pluginModules;
+
+        private readonly IDataLoader pluginTypeInstantiator;
+
+        private readonly IHashFunction hashFunction;
+
+        private readonly IHashDataAggregator hashDataAggregator;
+
+        public SignedPluginMetadataReader(IAudienceMap pluginModules, IHashFunction hashFunction,
+            IHashDataAggregator hashDataAggregator, IDigitalSigner digitalSigning, IDataLoader pluginTypeInstantiator)
+        {
+            ArgumentGuard.NotNull(pluginModules, "pluginModules");
+            ArgumentGuard.NotNull(hashFunction, "hashFunction");
+            ArgumentGuard.NotNull(hashDataAggregator, "hashDataAggregator");
+            ArgumentGuard.NotNull(digitalSigning, "digitalSigning");
+            ArgumentGuard.NotNull(pluginTypeInstantiator, "pluginTypeInstantiator");
+            this.pluginModules = pluginModules;
+            this.digitalSigning = digitalSigning;
+            this.pluginTypeInstantiator = pluginTypeInstantiator;
+            this.hashDataAggregator = hashDataAggregator;
+            this.hashFunction = hashFunction;
+        }
+
+        /// <summary>
+        /// Unlike ReadPlugins, this builds the whole list eagerly. It returns an empty array when
+        /// the metadata cannot be parsed.
+        /// </summary>
+        public IEnumerable<PluginRegistration> ReadSignedPluginMetadata(License license)
+        {
+            var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
+            var metadata = MetadataValidator.ParseMetadata(pluginFiles);
+            if (metadata.IsError)
+            {
+                return new PluginRegistration[0];
+            }
+
+            var registrations = new List<PluginRegistration>();
+            foreach (var plugin in metadata.Value.Element("metadata").Element("plugins").Elements())
+            {
+                var fileName = plugin.Attribute("file").Value;
+                var version = plugin.Attribute("version").Value;
+                var name = plugin.Element("name").Attribute("value").Value;
+                var content = pluginFiles.Single(file => file.FileName == fileName).Content;
+                var signature = plugin.Element("signature");
+                // A plugin without a signature element is not skipped. It is passed on with
+                // isSignatureValid false.
+                var isSignatureValid = false;
+                if (signature != null)
+                {
+                    var hash = hashFunction.ComputeHash(content);
+                    // The signed data combines the plugin hash with the licence id and content. A
+                    // signature is therefore only valid for this exact plugin file inside this
+                    // exact licence.
+                    var signedData = hashDataAggregator.Aggregate(hash, license.Id, license.Content);
+                    try
+                    {
+                        isSignatureValid = digitalSigning.Verify(signedData, signature.Value, new SignatureKey(SignatureVerificationKey));
+                    }
+                    catch (ArgumentException)
+                    {
+                        isSignatureValid = false;
+                    }
+                }
+
+                var registration = ReadSignedPluginMetadata(
+                    content,
+                    TargetModeExtensions.ToTargetMode(license),
+                    name + " " + version + " (" + fileName + ")",
+                    isSignatureValid);
+                // Plugins for which no registration is produced are left out silently.
+                if (registration.HasValue)
+                {
+                    registrations.Add(registration.Value);
+                }
+            }
+
+            return registrations;
+        }
+    }
+
+    [Export]
+    internal class GllsFeature01Provider : INameList
+    {
+        /// <summary>
+        /// An empty setting yields one empty string, not an empty sequence.
+        /// </summary>
+        public IEnumerable<string> Names => MainForm.Settings2.GllsEnabled_Feature_01.Split('|');
+    }
+
+    [Export]
+    internal class GllsFeature03Provider : ITagList
+    {
+        public IEnumerable<string> Names => MainForm.Settings2.GllsEnabled_Feature_03.Split('|');
+    }
+
+    [Export]
+    internal class GllsFeature02Provider : ILabelList
+    {
+        public IEnumerable<string> Names => MainForm.Settings2.GllsEnabled_Feature_02.Split('|');
+    }
+
+    [Export]
+    internal class GroupCabinetGainsSettings : IStatusSource, IDisposable
+    {
+        private readonly Dictionary<string, Action> propertyChangedHandlers;
+
+        public GroupCabinetGainsSettings()
+        {
+            // Maps settings property names to handlers. Names not listed here are ignored.
+            propertyChangedHandlers = new Dictionary<string, Action>
+            {
+                { "GroupCabinetGainsEnabled", OnGroupCabinetGainsEnabledChanged },
+                { "GroupCabinetGainsGroupSize", OnGroupCabinetGainsGroupSizeChanged }
+            };
+
+            MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+        }
+
+        public bool GroupCabinetGainsEnabled => MainForm.Settings2.GroupCabinetGainsEnabled;
+
+        /// <summary>
+        /// When grouping is off, the size is always reported as 1, whatever the stored size is.
+        /// </summary>
+        public int GroupCabinetGainsGroupSize => GroupCabinetGainsEnabled ? MainForm.Settings2.GroupCabinetGainsGroupSize : 1;
+
+        public event Action GroupCabinetGainsEnabledChanged;
+
+        public event Action GroupCabinetGainsGroupSizeChanged;
+
+        /// <summary>
+        /// The settings object outlives this instance, so without unsubscribing, the handler keeps
+        /// this instance alive and keeps firing.
+        /// </summary>
+        public void Dispose()
+        {
+            MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+        }
+
+        private void OnSettingsPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            // PropertyChanged fires for every setting, so only the two grouping properties are
+            // forwarded.
+            if (!propertyChangedHandlers.Keys.Contains(propertyChangedEventArgs.PropertyName))
+            {
+                return;
+            }
+
+            propertyChangedHandlers[propertyChangedEventArgs.PropertyName]();
+        }
+
+        private void OnGroupCabinetGainsEnabledChanged()
+        {
+            EventRaiser.Raise(GroupCabinetGainsEnabledChanged);
+        }
+
+        private void OnGroupCabinetGainsGroupSizeChanged()
+        {
+            EventRaiser.Raise(GroupCabinetGainsGroupSizeChanged);
+        }
+    }
+
+    [Export]
+    public class ExpertModeSettings : IReadyState
+    {
+        private bool isExpertMode;
+
+        public ExpertModeSettings()
+        {
+            // The value is read before subscribing, so IsExpertMode is valid from construction on.
+            UpdateExpertMode();
+            MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+        }
+
+        public event Action ExpertModeChanged;
+
+        public bool IsExpertMode => isExpertMode;
+
+        private void UpdateExpertMode()
+        {
+            isExpertMode = MainForm.Settings2.ExpertMode;
+        }
+
+        /// <summary>
+        /// Any settings change triggers this check, but ExpertModeChanged is raised only when the
+        /// cached value actually differs.
+        /// </summary>
+        private void OnSettingsPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (isExpertMode != MainForm.Settings2.ExpertMode)
+            {
+                UpdateExpertMode();
+                EventRaiser.Raise(ExpertModeChanged);
+            }
+        }
+    }
+
+    [Export]
+    internal class TextSetting : INamed
+    {
+        private string text;
+        public string Text
+        {
+            get => text;
+            set => text = value;
+        }
+
+        public TextSetting()
+        {
+            // Starts as an empty string, so Text is not null unless it is set to null later.
+            Text = "";
+        }
+    }
+
+    [Export]
+    internal class CoverageAreasSettings : IToggleSource, IDisposable
+    {
+        private const string AreCoverageAreasVisiblePropertyName = "AreCoverageAreasVisible";
+
+        public CoverageAreasSettings()
+        {
+            MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+        }
+
+        public bool AreCoverageAreasVisible
+        {
+            get => MainForm.Settings2.AreCoverageAreasVisible;
+            // Listeners are notified from here directly, in addition to the notification via
+            // PropertyChanged.
+            set
+            {
+                MainForm.Settings2.AreCoverageAreasVisible = value;
+                EventRaiser.Raise(CoverageAreasVisibleChanged);
+            }
+        }
+
+        public event Action CoverageAreasVisibleChanged;
+
+        private void OnSettingsPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            // Only the visibility property is relayed. Other settings changes are ignored.
+            if (propertyChangedEventArgs.PropertyName != AreCoverageAreasVisiblePropertyName)
+            {
+                return;
+            }
+
+            EventRaiser.Raise(CoverageAreasVisibleChanged);
+        }
+
+        public void Dispose()
+        {
+            MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+        }
+    }
+
+    [Export]
+    internal class LevelViewSettings : ISensorSource, IDisposable
+    {
+        private bool synchronizeWithLevelView;
+
+        private bool scaleAuto;
+
+        private double lowerLimit;
+        private double upperLimit;
+
+        public LevelViewSettings()
+        {
+            // Subscribing before reading the initial values means a change made between the two
+            // steps still refreshes the cache.
+            MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+            UpdateSynchronizeWithLevelView();
+
+            UpdateScaleAuto();
+
+            UpdateLowerLimit();
+
+            UpdateUpperLimit();
+        }
+
+        public bool SynchronizeWithLevelView
+        {
+            get => synchronizeWithLevelView;
+        }
+
+        public event Action SynchronizeWithLevelViewChanged;
+
+        public bool ScaleAuto
+        {
+            get => scaleAuto;
+        }
+
+        public event Action ScaleAutoChanged;
+
+        public double LowerLimit
+        {
+            get => lowerLimit;
+        }
+
+        public event Action LowerLimitChanged;
+
+        public double UpperLimit
+        {
+            get => upperLimit;
+        }
+
+        public event Action UpperLimitChanged;
+
+        private void UpdateLowerLimit()
+        {
+            lowerLimit = MainForm.Settings2.LevelViewLowerLimit;
+        }
+
+        private void UpdateUpperLimit()
+        {
+            upperLimit = MainForm.Settings2.LevelViewUpperLimit;
+        }
+
+        private void UpdateScaleAuto()
+        {
+            scaleAuto = MainForm.Settings2.LevelViewScaleAuto;
+        }
+
+        private void UpdateSynchronizeWithLevelView()
+        {
+            synchronizeWithLevelView = MainForm.Settings2.LevelView_SynchronizeWithLevelView;
+        }
+
+        /// <summary>
+        /// Each branch refreshes its cached value before raising, so handlers read the new value
+        /// through the getter.
+        /// </summary>
+        private void OnSettingsPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (propertyChangedEventArgs.PropertyName == "LevelView_SynchronizeWithLevelView")
+            {
+                UpdateSynchronizeWithLevelView();
+                EventRaiser.Raise(SynchronizeWithLevelViewChanged);
+            }
+            else if (propertyChangedEventArgs.PropertyName == "LevelViewScaleAuto")
+            {
+                UpdateScaleAuto();
+                EventRaiser.Raise(ScaleAutoChanged);
+            }
+            else if (propertyChangedEventArgs.PropertyName == "LevelViewLowerLimit")
+            {
+                UpdateLowerLimit();
+                EventRaiser.Raise(LowerLimitChanged);
+            }
+            else if (propertyChangedEventArgs.PropertyName == "LevelViewUpperLimit")
+            {
+                UpdateUpperLimit();
+                EventRaiser.Raise(UpperLimitChanged);
+            }
+        }
+
+        public void Dispose()
+        {
+            MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+        }
+    }
+
+    internal class SoundPressureSummationSettings : IValueSource
+    {
+        public double SoundPressureSummationLimitFrequency
+        {
+            get => MainForm.Settings2.SoundPressureSummationLimitFrequency;
+            set
+            {
+                // Negative frequencies are rejected before storing. Zero is allowed.
+                if (value < 0)
+                    throw new ArgumentException("The Frequency can not be negativ.");
+
+                MainForm.Settings2.SoundPressureSummationLimitFrequency = value;
+                // Both properties raise the same event, so listeners cannot tell which one
+                // changed.
+                EventRaiser.Raise(SoundPressureSummationChanged);
+            }
+        }
+
+        public bool SoundPressureSummationComplexEnabled
+        {
+            get => MainForm.Settings2.SoundPressureSummationComplexSummationEnabled;
+            set
+            {
+                MainForm.Settings2.SoundPressureSummationComplexSummationEnabled = value;
+                EventRaiser.Raise(SoundPressureSummationChanged);
+            }
+        }
+
+        public event Action SoundPressureSummationChanged;
+    }
+}

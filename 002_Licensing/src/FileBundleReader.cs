@@ -1,0 +1,32 @@
+namespace Licensing
+{
+    using s4fs;
+    using Validation;
+    using System.IO;
+    using System.IO.Abstractions;
+
+    [System.ComponentModel.Composition.Export]
+    internal class FileBundleReader : IItemFinder
+    {
+        private readonly IFileSystem fileSystem;
+        private readonly BundleHashFactory hashFactory;
+
+        public FileBundleReader(IFileSystem fileSystem, BundleHashFactory hashFactory){
+            ArgumentGuard.hmdn(fileSystem, "fileSystem");
+            ArgumentGuard.hmdn(hashFactory, "hashFromFileBundle");
+            this.fileSystem=fileSystem;
+            this.hashFactory=hashFactory;
+        }
+
+        /// <summary>
+        /// Reads the whole file into memory and hashes its contents together with its bare file
+        /// name, without the directory.
+        /// </summary>
+        public IRecordData ReadBundle(string path){
+            byte[] content=this.fileSystem.File.ReadAllBytes(path);
+            string fileName=Path.GetFileName(path);
+            string hash=this.hashFactory.wgwg(new HashRequestBody(HashMode.Gmf, new HashFileEntry(fileName, content)));
+            return new PluginFileBundle(content, fileName, hash);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.ComponentModel.Composition;
+using S4.GUI.VirtualEQ.Model;
+
+namespace Licensing
+{
+    [Export]
+    internal class FilterBankMonitorFactory : IHandleFactoryB
+    {
+        private readonly IHandleFactoryC _filterElementEffectAnalyzerFactory;
+
+        public FilterBankMonitorFactory(IHandleFactoryC filterElementEffectAnalyzerFactory)
+        {
+            _filterElementEffectAnalyzerFactory = filterElementEffectAnalyzerFactory;
+        }
+
+        /// <summary>
+        /// Each call returns a new monitor, and the caller must dispose it.
+        /// </summary>
+        public IHandle CreateFilterBankMonitor(FilterBank filterBank)
+        {
+            return new FilterBankMonitor(filterBank, _filterElementEffectAnalyzerFactory);
+        }
+    }
+}

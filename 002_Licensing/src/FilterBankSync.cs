@@ -1,0 +1,144 @@
+namespace Licensing
+{
+    using System.ComponentModel;
+    using s4fgi;
+    using s4gvm;
+    using s4si;
+
+    /// <summary>
+    /// Keeps the filter bank's gain, delay and polarity in step with the view in both directions
+    /// while it lives.
+    /// </summary>
+    internal class FilterBankSync : System.IDisposable
+    {
+        private readonly pwhs filterBank;
+
+        private readonly IDocumentState project;
+
+        private readonly grdy view;
+
+        public FilterBankSync(pwhs filterBank, grdy view, IDocumentState project)
+        {
+            Validation.ArgumentGuard.hmdn(filterBank, "filterBank");
+            Validation.ArgumentGuard.hmdn(view, "view");
+            Validation.ArgumentGuard.hmdn(project, "project");
+
+            this.filterBank = filterBank;
+            this.project = project;
+            this.view = view;
+
+            this.InitializeView();
+            this.UpdateActiveState();
+
+            this.filterBank.togs += this.OnFilterBankPropertyChanged;
+
+            this.view.kaoc += this.OnGainChanged;
+            this.view.kaod += this.OnDelayChanged;
+            this.view.kaoe += this.OnPolarityChanged;
+        }
+
+        public void Dispose()
+        {
+            this.filterBank.togs -= this.OnFilterBankPropertyChanged;
+
+            this.view.kaoc -= this.OnGainChanged;
+            this.view.kaod -= this.OnDelayChanged;
+            this.view.kaoe -= this.OnPolarityChanged;
+        }
+
+        private void UpdateActiveState()
+        {
+            // The 1e-20 threshold treats near-zero delay and gain as unset, so values from
+            // rounding do not count as a change.
+            var isModified = (System.Math.Abs(filterBank.gngl) > 1e-20 || System.Math.Abs(filterBank.gngk.vrgd) > 1e-20) || filterBank.gngm;
+            // The view shows active only when that flag is set and the bank has gain, delay or
+            // inversion; the non-short-circuit & still reads both.
+            if (this.filterBank.gngj & isModified)
+            {
+                this.view.lppv();
+            }
+            else
+            {
+                this.view.lppw();
+            }
+        }
+
+        public object GetView()
+        {
+            return this.view;
+        }
+
+        private void InitializeView()
+        {
+            this.UpdateGain();
+            this.UpdateDelay();
+            this.UpdatePolarity();
+        }
+
+        private void UpdateGain()
+        {
+            this.view.ydkk = this.filterBank.gngk.vrgd;
+        }
+
+        private void UpdateDelay()
+        {
+            this.view.ydkl = this.filterBank.gngl;
+        }
+
+        private void UpdatePolarity()
+        {
+            this.view.ydkm = this.filterBank.gngm;
+        }
+
+        /// <summary>
+        /// Property names are matched as strings, so renaming a filter bank property silently stops
+        /// the view from updating.
+        /// </summary>
+        private void OnFilterBankPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            switch (e.PropertyName)
+            {
+                case "GlobalGain":
+                    this.UpdateGain();
+                    this.UpdateActiveState();
+                    break;
+                case "GlobalDelay":
+                    this.UpdateDelay();
+                    this.UpdateActiveState();
+                    break;
+                case "InvertPolarity":
+                    this.UpdatePolarity();
+                    this.UpdateActiveState();
+                    break;
+                // Bypass only changes the active indicator, since no field shows it.
+                case "GlobalBypass":
+                    this.UpdateActiveState();
+                    break;
+            }
+        }
+
+        private void OnGainChanged()
+        {
+            // Gain from the view is wrapped as a decibel level before it is stored.
+            this.filterBank.gngk = new DecibelLevel(this.view.ydkk);
+            this.MarkProjectChanged();
+        }
+
+        private void OnDelayChanged()
+        {
+            this.filterBank.gngl = this.view.ydkl;
+            this.MarkProjectChanged();
+        }
+
+        private void OnPolarityChanged()
+        {
+            this.filterBank.gngm = this.view.ydkm;
+            this.MarkProjectChanged();
+        }
+
+        private void MarkProjectChanged()
+        {
+            this.project.RaiseProperty(new ProjectChangedEventArgs2(Access.bawm));
+        }
+    }
+}

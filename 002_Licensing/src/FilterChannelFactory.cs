@@ -1,0 +1,18 @@
+using System.ComponentModel.Composition;
+using EventRunner;
+using s4siso;
+
+namespace Licensing
+{
+    [Export]
+    internal class FilterChannelFactory : IRouteFactory2
+    {
+        /// <summary>
+        /// Each route wraps a single sound source under the given connection id.
+        /// </summary>
+        public hfak CreateRoute(ISoundSourceItem soundSource, IMetrics metrics, ObjectId id)
+        {
+            return new WeightingFilter(new[] { soundSource }, metrics, id);
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using BRASATRA.ObjectModel.Interfaces;
+using s4ob;
+using s4sin;
+using s4siso;
+using Validation;
+
+namespace Licensing
+{
+    internal class FilterChannelGroup : DataObjectBase, hfam, IComponent
+    {
+        private readonly IConnectionView signalProcessor;
+
+        private readonly ISoundSourceItem legacySoundSource;
+
+        private readonly IMetrics calculationSettings;
+
+        private readonly IRouteFactory2 filterChannelFactory;
+
+        private readonly hezn filterChannelGroupFactory;
+
+        private IList<hezm> channels;
+
+        public FilterChannelGroup(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+            : base(DataObjectType.FilterChannelGroup)
+        {
+            ValidateArguments(signalProcessor, legacySoundSource, calculationSettings, filterChannelFactory, filterChannelGroupFactory);
+
+            this.filterChannelGroupFactory = filterChannelGroupFactory;
+
+            this.filterChannelFactory = filterChannelFactory;
+
+            this.calculationSettings = calculationSettings;
+
+            this.legacySoundSource = legacySoundSource;
+
+            this.signalProcessor = signalProcessor;
+
+            // Routes are built from the processor's connections, one per connection, all sharing
+            // the same sound source and settings.
+            var routes = this.CreateRoutes();
+            // The route sequence is lazy; it is enumerated inside the group factory, so
+            // connections are read at that point, not here.
+            this.CreateChannels(routes);
+        }
+
+        public IList<hezm> Channels
+        {
+            get
+            {
+                return this.channels;
+            }
+
+            private set
+            {
+                this.channels = value;
+            }
+        }
+
+        /// <summary>
+        /// Only one channel is ever created, holding every route and named after the sound source's
+        /// label.
+        /// </summary>
+        private void CreateChannels(IEnumerable<hfak> routes)
+        {
+            this.Channels = new List<hezm>();
+            var channel = this.filterChannelGroupFactory.qrdc(routes, this.legacySoundSource.Label);
+            this.Channels.Add(channel);
+        }
+
+        private IEnumerable<hfak> CreateRoutes()
+        {
+            return this.signalProcessor.xdvz.Select(connection => this.CreateRoute(connection));
+        }
+
+        private hfak CreateRoute(ConnectionRequest connection)
+        {
+            return this.filterChannelFactory.CreateRoute(this.legacySoundSource, this.calculationSettings, connection.Id);
+        }
+
+        /// <summary>
+        /// Checks run before any field is set, so a rejected argument leaves nothing half built.
+        /// </summary>
+        private static void ValidateArguments(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+        {
+            ArgumentGuard.hmdn(signalProcessor, nameof(signalProcessor));
+            ArgumentGuard.hmdn(legacySoundSource, nameof(legacySoundSource));
+            ArgumentGuard.hmdn(calculationSettings, nameof(calculationSettings));
+            ArgumentGuard.hmdn(filterChannelFactory, nameof(filterChannelFactory));
+            ArgumentGuard.hmdn(filterChannelGroupFactory, nameof(filterChannelGroupFactory));
+        }
+    }
+}

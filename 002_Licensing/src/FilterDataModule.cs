@@ -1,0 +1,30 @@
+using System.ComponentModel.Composition;
+using BRASATRA.Plugin;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Default module holding the system filter data provider for sound sources.
+    /// </summary>
+    [Export]
+    internal class FilterDataModule : IModuleHandler<IEditableSoundSource>
+    {
+        private readonly ISystemFilterProvider filterProvider;
+
+        public FilterDataModule(
+            ISystemFilterProvider soundSourceFilterDataPluginAdapterFactory
+        )
+        {
+            // A null provider fails here, at composition time.
+            Validation.ArgumentGuard.
+                hmdn(
+                    soundSourceFilterDataPluginAdapterFactory,
+                    "soundSourceFilterDataPluginAdapterFactory"
+                );
+
+            filterProvider = soundSourceFilterDataPluginAdapterFactory;
+        }
+
+        public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
+    }
+}

@@ -1,0 +1,21 @@
+namespace Licensing
+{
+    /// <summary>
+    /// Read-only label and description view over one filter definition; the argument is checked
+    /// when the view is built.
+    /// </summary>
+    class FilterDefinitionView : ILabelled
+    {
+        private readonly s4sogll.psbk definition;
+
+        public  FilterDefinitionView(s4sogll.psbk filterDefinition)
+        {
+            Validation.ArgumentGuard.hmdn(filterDefinition, nameof(filterDefinition));
+            definition = filterDefinition;
+        }
+
+        public  string Label => definition.mobj;
+
+        public  string Description => definition.mobi;
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel;
+using s4fgi;
+using Validation;
+
+namespace Licensing
+{
+    internal class FilterSelection : IBlockGroup
+    {
+        private readonly grex input;
+
+        private IList<IFilterOption> options;
+
+        public FilterSelection(grex input, IFilterOptionFactory filterFactory)
+        {
+            ArgumentGuard.hmdn(input, nameof(input));
+            ArgumentGuard.hmdn(filterFactory, nameof(filterFactory));
+
+            this.input = input;
+
+            // One option per filter of the input, in the input's order, so option positions line
+            // up with Index.
+            this.Options = input.okae.Select(filter => filterFactory.CreateOption(filter)).ToList();
+        }
+
+        public IList<IFilterOption> Options
+        {
+            get
+            {
+                return this.options;
+            }
+
+            private set
+            {
+                this.options = value;
+            }
+        }
+
+        /// <summary>
+        /// Index is the position of the currently selected key among the input's filter keys, or -1
+        /// when that key is not among them.
+        /// </summary>
+        public int Index
+        {
+            get
+            {
+                return this.input.okae.Select(filter => filter.Key).ToList().IndexOf(this.input.okaf);
+            }
+
+            set
+            {
+                // Out-of-range values throw from ElementAt; the selection is stored on the input,
+                // not here.
+                this.input.okaf = this.input.okae.Select(filter => filter.Key).ElementAt(value);
+            }
+        }
+    }
+}

@@ -1,0 +1,155 @@
+using BRASATRA.Focus.Model;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Licensing
+{
+	internal class FilterSet : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier
+	{
+		[Flags]
+		private enum ChangedFlags : int
+		{
+			None = 0,
+			Deprecated = 1,
+			Modified = 2
+		}
+
+		private const string TypeName = "S4.Focus.Model.FilterSet";
+
+		private const string FiltersKey = "F";
+
+		private const string NameKey = "N";
+
+		private const string SnapshotKey = "R";
+
+		private const string FlagsKey = "Fl";
+
+		private const string SettingsKey = "OS";
+
+		private static readonly s4lo.DataTypeVersion version = new s4lo.DataTypeVersion(1, 0);
+
+		private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
+
+		private List<s4si.BeamData> items;
+
+		private string name;
+
+		private ConnectionSnapshot snapshot;
+
+		private ChangedFlags flags;
+
+		private OptimizerSettings settings;
+
+		public string DisplayName
+		{
+			get
+			{
+				// Display text depends on the exact flag combination; a stored value outside the
+				// two defined bits throws here.
+				switch (flags)
+				{
+				case ChangedFlags.None:
+					return name;
+				case ChangedFlags.Deprecated:
+					return $"{name}({BRASATRA.Focus.Strings.Deprecated})";
+				case ChangedFlags.Modified:
+					return $"{name}({BRASATRA.Focus.Strings.Modified})";
+				case ChangedFlags.Deprecated | ChangedFlags.Modified:
+					return $"{name}({BRASATRA.Focus.Strings.Modified}/{BRASATRA.Focus.Strings.Deprecated})";
+				default:
+					throw new Exception("Unknown state: " + flags.ToString());
+				}
+			}
+		}
+
+		public OptimizerSettings Settings => settings;
+
+		public ConnectionSnapshot Snapshot
+		{
+			get
+			{
+				return snapshot;
+			}
+			set
+			{
+				snapshot = value;
+				// Replacing the snapshot always marks the set as modified, including when it is
+				// assigned the same value.
+				flags |= ChangedFlags.Modified;
+			}
+		}
+
+		public List<s4si.BeamData> Criteria => items;
+
+		public ulong Key => id.mnhe;
+
+		public EventRunner.ObjectId Id => id;
+
+		public string TypeNameValue => "S4.Focus.Model.FilterSet";
+
+		public s4lo.DataTypeVersion PersistenceVersionValue => version;
+
+		private FilterSet()
+		{
+		}
+
+		public FilterSet(string filterName, List<s4si.BeamData> filterItems, ConnectionSnapshot connectionSnapshot, OptimizerSettings optimizerSettings)
+		{
+			settings = optimizerSettings;
+			name = filterName;
+			flags = ChangedFlags.None;
+			items = filterItems;
+			snapshot = connectionSnapshot;
+		}
+
+		/// <summary>
+		/// Deep copy: the criteria, snapshot and settings are rebuilt, so edits to the copy do not
+		/// reach the original.
+		/// </summary>
+		public FilterSet(FilterSet other)
+		{
+			items = new List<s4si.BeamData>();
+			items.AddRange(other.items.Select((s4si.BeamData item) => new s4si.BeamData((s4si.ChannelInfo)item)));
+			name = other.name;
+			snapshot = new ConnectionSnapshot(other.snapshot);
+			flags = other.flags;
+			settings = new OptimizerSettings(other.settings);
+		}
+
+		public void ReadFrom(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
+		{
+			items = new List<s4si.BeamData>();
+			// Keys are the instance key plus short suffixes. They must match WriteTo and stored
+			// data, so renaming them breaks loading.
+			s4lo.ModelStore.ymli(items, reader, key + "F", context);
+			snapshot = (ConnectionSnapshot)s4lo.ModelStore.ymli(reader, key + "R", context);
+			settings = (OptimizerSettings)s4lo.ModelStore.ymli(reader, key + "OS", context);
+			reader.xtqq(key + "N", out name, "");
+			reader.xtqq(key + "Fl", out int value, 0);
+			// The stored integer is cast without checks; unknown bits make DisplayName throw.
+			flags = (ChangedFlags)value;
+		}
+
+		public void WriteTo(s4lo.IDataReader store, s4lo.IDataKey key, s4lo.IDataWriter writer)
+		{
+			store.xtou(key + "N", name);
+			store.xtou(key + "Fl", (int)flags);
+			s4lo.ModelStore.ymli(snapshot, store, key + "R", writer);
+			s4lo.ModelStore.ymli(items, store, key + "F", writer);
+			s4lo.ModelStore.ymli(settings, store, key + "OS", writer);
+		}
+
+		internal static void RegisterFactory()
+		{
+			// Registers the type name and version with the store so that CreateInstance can
+			// rebuild saved sets.
+			s4lo.ModelStore.ymli("S4.Focus.Model.FilterSet", version, CreateInstance);
+		}
+
+		private static s4lo.FileBundleSource CreateInstance()
+		{
+			return new FilterSet();
+		}
+	}
+}

@@ -1,0 +1,166 @@
+using s3;
+using System;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Turns one measured complex response into FIR coefficients; each instance is used once
+    /// through Design and keeps intermediate results in fields.
+    /// </summary>
+    internal class FirDesigner
+    {
+        private readonly s4si.BeamData beamData;
+        private readonly IEnvelopeParams parameters;
+        private ComplexSpectrum spectrum;
+        private TransferFunction transferFunction;
+        private double[] coefficients;
+        private FirDesigner(s4si.BeamData beamData, IEnvelopeParams parameters)
+        {
+            this.beamData = beamData;
+            this.parameters = parameters;
+        }
+        public static s4si.ChannelData Design(s4si.BeamData beamData, IEnvelopeParams parameters)
+        {
+            FirDesigner designer = new FirDesigner(beamData, parameters);
+
+            return designer.DesignFilter();
+        }
+
+        /// <summary>
+        /// The steps depend on each other: each one reads the field the previous step filled, so
+        /// their order must not change.
+        /// </summary>
+        private s4si.ChannelData DesignFilter()
+        {
+            CreateBandLimitedSpectrum();
+            CreateFirFilter();
+            ApplyGain();
+            ExtractImpulseResponse();
+            ApplyFades();
+            ApplyScale();
+
+            return new s4si.ChannelData(parameters.Shape, coefficients);
+        }
+
+        private void CreateBandLimitedSpectrum()
+        {
+            var relativeComplexSpectrum = BandSpacing.ToBandSpec(beamData.Frequencies as s4si.IFrequencyAxis);
+
+            // An 8th-order Butterworth low-pass at 18000 Hz tapers the response before FIR design,
+            // so content near the top of the band does not dominate the filter.
+            new FilterSpecification(
+                    FilterType.LowPass, FilterCharacteristic.Butterworth, 8, 1.0, 0.0, FilterResponseType.Magnitude, 18000.0)
+                .Evaluate(relativeComplexSpectrum.GetFrequencies(), out ResponsePoint[] lowPassResponse);
+
+            spectrum = new ComplexSpectrum(relativeComplexSpectrum);
+
+            var re = new double[beamData.ValueCount];
+            var im = new double[beamData.ValueCount];
+
+            // Assumes the low-pass response has at least beamData.ValueCount points, one per
+            // measured frequency.
+            for (int i = 0; i < beamData.ValueCount; i++)
+            {
+                re[i] = beamData.Values[i].Real * lowPassResponse[i].Magnitude;
+                im[i] = beamData.Values[i].Imaginary * lowPassResponse[i].Magnitude;
+            }
+
+            spectrum
+                .Assign(
+                    relativeComplexSpectrum,
+                    re, im, 0.0);
+        }
+
+        private void CreateFirFilter()
+        {
+            transferFunction = null;
+
+            if (FirDesignTools.CreateFir(
+                    spectrum,
+                    false,
+                    parameters.Steps,
+                    parameters.Shape.SampleRate,
+                    out transferFunction,
+                    out TimeFunction timeFunction) == DesignResult.Failed)
+            {
+                throw new Exception("FIR Creation failed.");
+            }
+        }
+
+        /// <summary>
+        /// Only the first bin, the DC term, is scaled by Attack; all other bins keep their level.
+        /// </summary>
+        private void ApplyGain()
+        {
+            transferFunction
+                .GetData(
+                    out var first,
+                    out var second,
+                    out bool option);
+
+            first[0] = first[0] * parameters.Attack;
+            second[0] = second[0] * parameters.Attack;
+
+            transferFunction
+                .SetData(
+                    TransferFunction.DataFormat.RealImaginary,
+                    true,
+                    first,
+                    second,
+                    option,
+                    parameters.Shape.SampleRate);
+        }
+
+        private void ExtractImpulseResponse()
+        {
+            if (FirDesignTools.ConvertToImpulseResponse(ref transferFunction, out TimeFunction timeFunction) == DesignResult.Failed)
+            {
+                throw new Exception("Failed to convert TF to IR");
+            }
+
+            transferFunction
+                .GetData(
+                    out var first,
+                    out var second,
+                    out bool _);
+
+            coefficients = new double[first.Length];
+
+            // Swaps the two halves so the impulse peak, which sits at the start and wraps around,
+            // moves to the middle. For 8 taps, indices 0-3 and 4-7 trade places. With an odd
+            // length the last sample stays zero.
+            for (int i = 0; i < first.Length / 2; i++)
+            {
+                coefficients[i] = first[i + first.Length / 2];
+                coefficients[i + first.Length / 2] = first[i];
+            }
+        }
+
+        private void ApplyFades()
+        {
+            // Raised-cosine fade over the first 5% of taps. The argument 20πn/N reaches π at n =
+            // N/20, so the window climbs from 0 to 1 across that span; for N = 1000 the fade
+            // covers taps 0-49.
+            for (int n = 0; n < 0.05 * coefficients.Length; n++)
+            {
+                coefficients[n] *= 0.5 * (1 - Math.Cos(20 * Math.PI * n / coefficients.Length));
+            }
+            // Mirror-image fade over the last 5% of taps, with the last tap weighted 0.
+            for (int n = coefficients.Length - 1; n > 0.95 * (coefficients.Length - 1); n--)
+            {
+                coefficients[n] *= 0.5 * (1 - Math.Cos(20 * Math.PI * (coefficients.Length - 1 - n) / coefficients.Length));
+            }
+        }
+
+        /// <summary>
+        /// Applies Release as a final overall gain factor to every coefficient.
+        /// </summary>
+        private void ApplyScale()
+        {
+            for (int n = 0; n < coefficients.Length; n++)
+            {
+                coefficients[n] *= parameters.Release;
+            }
+        }
+    }
+}

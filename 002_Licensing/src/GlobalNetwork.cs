@@ -1,0 +1,138 @@
+using System;
+
+namespace Licensing
+{
+    /// <summary>
+    /// The global network, stored in the project file.
+    /// </summary>
+    internal class GlobalNetwork : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier
+    {
+        /// <summary>Type name.</summary>
+        private const string TypeName = "S4.Focus.Model.GlobalNetwork";
+
+        /// <summary>Folder within the TOC.</summary>
+        private const string FolderName = "VEQ";
+
+        /// <summary>Backing field for the network</summary>
+        private s4gvm.IPathSource network;
+
+        /// <summary>Unique identifier of this object</summary>
+        private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="GlobalNetwork" /> class.
+        /// </summary>
+        public GlobalNetwork()
+        {
+            // The public constructor creates an empty network; Bind replaces it when loading.
+            network = new s4gvm.IPathSource(new s4si.tfmd());
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="GlobalNetwork" /> class.
+        /// </summary>
+        /// <param name="notLog">Only distinguishes this constructor from the public one.</param>
+        private GlobalNetwork(bool notLog)
+        {
+        }
+
+        /// <summary>
+        /// Gets the network.
+        /// </summary>
+        /// <value>The network.</value>
+        public s4gvm.IPathSource Network
+        {
+            get
+            {
+                return network;
+            }
+        }
+
+        /// <summary>
+        /// Gets the unique identifier of this object.
+        /// </summary>
+        /// <value>The unique identifier.</value>
+        public EventRunner.ObjectId Id
+        {
+            get
+            {
+                return id;
+            }
+        }
+
+        /// <summary>
+        /// Gets the type name of this object.
+        /// </summary>
+        /// <value>The type name.</value>
+        public string ModelName2
+        {
+            get
+            {
+                return TypeName;
+            }
+        }
+
+        /// <summary>
+        /// Gets the stored version.
+        /// </summary>
+        /// <value>The stored version.</value>
+        public s4lo.DataTypeVersion Version
+        {
+            get
+            {
+                // Every instance reports the same version, StoredVersion.
+                return StoredVersion;
+            }
+        }
+
+        /// <summary>
+        /// Loads the data into this instance of <see cref="GlobalNetwork" />.
+        /// </summary>
+        /// <param name="reader">The reader.</param>
+        /// <param name="fileVersion">The key.</param>
+        /// <param name="writerLogFunc">The read context.</param>
+        /// <exception cref="InvalidCastException">.</exception>
+        public void Bind(s4lo.IDataReader reader, s4lo.IDataKey fileVersion, s4lo.IDataReadContext writerLogFunc)
+        {
+            // The data sits under the given key plus the folder name; the result is cast, so data
+            // of another type throws InvalidCastException.
+            network = (s4gvm.IPathSource)s4lo.ModelStore.ymli(reader, fileVersion + FolderName, writerLogFunc);
+        }
+
+        /// <summary>
+        /// Saves the network data.
+        /// </summary>
+        /// <param name="reader">The reader.</param>
+        /// <param name="fileVersion">The key.</param>
+        /// <param name="saveTo">The writer.</param>
+        public void Register(s4lo.IDataReader reader, s4lo.IDataKey fileVersion, s4lo.IDataWriter saveTo)
+        {
+            // Written under the same key and folder name that Bind reads.
+            s4lo.ModelStore.ymli(network, reader, fileVersion + FolderName, saveTo);
+        }
+
+        /// <summary>
+        /// Registers the factory to create this type on demand.
+        /// </summary>
+        internal static void RegisterFactory()
+        {
+            // Links the type name and version to a factory so stored data can create instances on
+            // demand.
+            s4lo.ModelStore.ymli(TypeName, StoredVersion, CreateInstance);
+        }
+
+        /// <summary>
+        /// Creates a new instance.
+        /// </summary>
+        /// <returns>The new instance.</returns>
+        private static s4lo.FileBundleSource CreateInstance()
+        {
+            return new GlobalNetwork(false);
+        }
+
+        /// <summary>
+        /// The version of the stored data.
+        /// </summary>
+        private static readonly s4lo.DataTypeVersion StoredVersion = new s4lo.DataTypeVersion(1, 0);
+    }
+}

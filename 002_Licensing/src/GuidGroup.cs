@@ -1,0 +1,160 @@
+using Persistence2;
+using Licensing;
+using BRASATRA.Focus.Model;
+using System;
+using System.Collections.Generic;
+
+namespace Licensing
+{
+	internal class GuidGroup : IPersistable
+	{
+		private readonly List<Guid> guids;
+
+		private string name;
+
+		public List<Guid> Guids => guids;
+
+		public string Name
+		{
+			get
+			{
+				return name;
+			}
+			set
+			{
+				name = value;
+			}
+		}
+
+		public GuidGroup()
+		{
+			name = "";
+			guids = new List<Guid>();
+		}
+
+		/// <summary>
+		/// Returns the first group holding exactly the same sound sources in any order, or null.
+		/// items must not be null; it is compared by count first.
+		/// </summary>
+		public static GuidGroup FindMatching(List<GuidGroup> groups, List<ISoundSourceItem> items)
+		{
+			if (groups != null && groups.Count > 0)
+			{
+				for (int i = 0; i < groups.Count; i++)
+				{
+					if (groups[i].Guids.Count != items.Count)
+					{
+						continue;
+					}
+					bool flag = true;
+					for (int j = 0; j < groups[i].Guids.Count; j++)
+					{
+						bool flag2 = false;
+						// For each group id this does a linear search, so the cost is groups × ids
+						// × items. Duplicate ids can make unequal sets match.
+						for (int k = 0; k < items.Count; k++)
+						{
+							if (groups[i].Guids[j] == items[k].Identifier)
+							{
+								flag2 = true;
+								break;
+							}
+						}
+						if (!flag2)
+						{
+							flag = false;
+							break;
+						}
+					}
+					if (flag)
+					{
+						return groups[i];
+					}
+				}
+			}
+			return null;
+		}
+
+		public bool ContainsItem(ISoundSourceItem item)
+		{
+			if (item == null)
+			{
+				return false;
+			}
+			return Guids.Contains(item.Identifier);
+		}
+
+		/// <summary>
+		/// Drops every id not found among items and reports whether anything was removed. Iterating
+		/// backwards keeps RemoveAt from skipping entries.
+		/// </summary>
+		public bool RetainItems(List<ISoundSourceItem> items)
+		{
+			List<Guid> list = new List<Guid>();
+			for (int i = 0; i < items.Count; i++)
+			{
+				list.Add(items[i].Identifier);
+			}
+			bool result = false;
+			for (int num = guids.Count - 1; num >= 0; num--)
+			{
+				if (!list.Contains(guids[num]))
+				{
+					guids.RemoveAt(num);
+					result = true;
+				}
+			}
+			return result;
+		}
+
+		public bool MatchesExactly(List<ISoundSourceItem> items)
+		{
+			// A null list, or a count that differs, never matches.
+			if (items != null && items.Count == Guids.Count)
+			{
+				for (int i = 0; i < items.Count; i++)
+				{
+					if (!ContainsItem(items[i]))
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+			return false;
+		}
+
+		public static int CompareByName(GuidGroup first, GuidGroup second)
+		{
+			return string.Compare(first.Name, second.Name);
+		}
+
+		public void Load(PropertyStore store, string key)
+		{
+			name = store.svwy(key + ".Label", name);
+			guids.Clear();
+			// Each id is stored as text under an indexed key, so Count must agree with Save. Empty
+			// or missing ids are skipped, so fewer than Count may load.
+			int num = store.svwy(key + ".Count", 0);
+			for (int i = 0; i < num; i++)
+			{
+				// The Guid constructor throws on text that is not a valid GUID.
+				Guid item = new Guid(store.svwy(key + ".Guid[" + i + "]", Guid.Empty.ToString()));
+				if (item != Guid.Empty)
+				{
+					guids.Add(item);
+				}
+			}
+		}
+
+		public void Save(PropertyStore store, string key)
+		{
+			store.svxn(key + ".Label", Name);
+			store.svxn(key + ".Count", guids.Count);
+			for (int i = 0; i < guids.Count; i++)
+			{
+				store.svxn(key + ".Guid[" + i.ToString() + "]", guids[i].ToString());
+			}
+		}
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using BRASATRA.Focus.Model;
+namespace Licensing
+{
+    /// <summary>
+    /// Binds one timed sample to the editor as a frame entry: follows its position and orientation
+    /// and raises Changed on splay angle edits.
+    /// </summary>
+    internal class HandleBinding : IFrameEntry
+    {
+        #region Fields
+
+        private readonly Paths.fwow _center = new Paths.ConnectorSource();
+        private readonly s4ob.oxxb _store;
+        private readonly s4sogll.TimedSample _sample;
+        private readonly IFrameSource _parent;
+        private readonly ISoundSourceItem _source;
+        private readonly s4ob.oxxc<s4sogll.TimedSample> _observer;
+        private Action _changed;
+
+        #endregion
+
+        #region Constructors
+
+        public HandleBinding(s4ob.oxxb store, s4sogll.TimedSample sample, IFrameSource parent, ISoundSourceItem source)
+        {
+            _parent = parent;
+            _source = source;
+            _store = store;
+            _sample = sample;
+            // The observer is created and started before its handler is attached; the sample
+            // handler comes next, and the initial position and orientation are applied last.
+            _observer = _store.xejb<s4sogll.TimedSample>();
+            _observer.cioc();
+            _observer.entd += OnPropertiesChanged;
+            _sample.webb += OnSampleChanged;
+            UpdatePosition();
+            UpdateOrientation();
+        }
+
+        #endregion
+
+        #region Interface Implementations
+
+        #region IFrameEntry - Main
+
+        public Paths.IScene Center => _center;
+        public EventRunner.Point3D Size => new EventRunner.Point3D(0, 1, 0);
+
+        public event Action Changed
+        {
+            add => _changed += value;
+            remove => _changed -= value;
+        }
+
+        #endregion
+
+        #region IFrameEntry - Methods
+
+        /// <summary>
+        /// A non-looping source negates every value, e.g. an entry of 0.2 is reported as -0.2.
+        /// </summary>
+        public IEnumerable<Tuple<string, double>> Samples { get { var factor = _source.IsLooping ? 1.0 : -1.0; return _sample.bold.Select(entry => new Tuple<string, double>(entry.Item1, factor*entry.Item2)); } }
+        /// <summary>
+        /// Setting the current index is a no-op, which prevents a redundant store write and project
+        /// notification; otherwise value must be a valid index into bold.
+        /// </summary>
+        public int Index { get { return _sample.bold.ToList().IndexOf(_sample.bolc); } set { if (Index == value) { return; } _store.xejb(_sample.tslj(_sample.bold.ToList()[value])); _source.Reset(); _source.OnProjectChanged(this, Option.ajjg, ProjectChangedStage.MouseMove); } }
+        /// <summary>
+        /// Index is -1 when the current sample is not in the list, so both guards return 0 or an
+        /// empty caption instead of throwing.
+        /// </summary>
+        public double Scale { get { if (Index < 0 || Index >= Samples.Count()) { return 0; } return Samples.ToArray()[Index].Item2; } }
+        public string Caption { get { if (Index < 0 || Index >= Samples.Count()) { return ""; } return Samples.ToArray()[Index].Item1; } }
+        public IFrameSource Parent => _parent;
+        public void Reset() { _source.OnProjectChanged(this, Option.ajjg, ProjectChangedStage.FromGUI); }
+
+        #endregion
+
+        #endregion
+
+        #region Other Methods
+
+        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { case s4sogll.psbi.bolg: UpdatePosition(); break; case s4sogll.psbi.bolh: UpdateOrientation(); break; } }
+        /// <summary>
+        /// Only splay angle changes of this particular sample count; changes to other samples in
+        /// the same batch are ignored.
+        /// </summary>
+        private bool IsSplayAngleChange(Tuple<s4sogll.TimedSample, PropertyChangedEventArgs> change) { return change.Item2.PropertyName == "SplayAngleRad" && change.Item1 == _sample; }
+        private void UpdatePosition() { _center.jtlt.vxqh(new Paths.PositionConstraint(_sample.bola.ToRotatedVector())); }
+        private void UpdateOrientation() { _center.jtlu.vxqh(_sample.bolb.ToFrame().RotateFrameCcw()); }
+        private void RaiseChanged() { _changed?.Invoke(); }
+
+        private void OnPropertiesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)
+        {
+            if (changes.Any(IsSplayAngleChange)) { RaiseChanged(); }
+        }
+
+        #endregion
+    }
+}

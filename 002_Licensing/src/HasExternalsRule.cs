@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using s4fs;
+using s4sy;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Sets "hasExternals" for every system, with no Gll check, so Apply never fails.
+    /// </summary>
+    [Export]
+    internal class HasExternalsRule : IAttributeSource
+    {
+        private readonly IEnumerable<string> dependencies;
+        private readonly string name;
+
+        public HasExternalsRule()
+        {
+            dependencies = new string[0];
+            name = "hasExternals";
+        }
+
+        public IEnumerable<string> Dependencies
+        {
+            get { return dependencies; }
+        }
+
+        public string Name
+        {
+            get { return name; }
+        }
+
+        public bool Apply(IQueryResult prmSystem)
+        {
+            string value = HasExternals(prmSystem);
+            prmSystem.Filters["hasExternals"] = value;
+            return true;
+        }
+
+        private static string HasExternals(IQueryResult prmSystem)
+        {
+            // The cast throws if Rig is not a SpeakerModel.
+            if (!((SpeakerModel) prmSystem.Rig).Externals.Any())
+            {
+                return "false";
+            }
+
+            return "true";
+        }
+    }
+}

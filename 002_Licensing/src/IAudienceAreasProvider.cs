@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IAudienceAreasProvider
+    {
+        /// <summary>
+        /// Creates audience areas access.
+        /// </summary>
+        BRASATRA.Plugin.AudienceAreas.IAudienceAreas CreateAudienceAreas();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IBlobDecoder
+    {
+        /// <summary>
+        /// Decodes a byte array into a file bundle.
+        /// </summary>
+        s4lo.FileBundleSource CreateBundle(byte[] data);
+    }
+}

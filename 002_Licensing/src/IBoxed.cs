@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IBoxed
+    {
+        /// <summary>
+        /// Exposes a progress view.
+        /// </summary>
+        object ProgressView { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface ICompletable
+    {
+        /// <summary>
+        /// Shows a modal dialog.
+        /// </summary>
+        void ShowDialog();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface ICompletableFactory
+    {
+        /// <summary>
+        /// Creates a dialog for a document.
+        /// </summary>
+        Licensing.ICompletable Create(Licensing.IDocumentState document);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IDataLoader
+    {
+        /// <summary>
+        /// Empty Optional when the data cannot be read as T.
+        /// </summary>
+        s4co.Optional<T> Deserialize<T>(byte[] data) where T : class;
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Licensing
+{
+    internal interface IEntryProvider
+    {
+        /// <summary>
+        /// Lists plugin metadata for an item.
+        /// </summary>
+        System.Collections.Generic.IEnumerable<s4syui.PluginMetadataEntry> GetPluginMetadata(s4sy.IQueryResult item);
+    }
+}

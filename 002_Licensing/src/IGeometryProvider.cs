@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IGeometryProvider
+    {
+        /// <summary>
+        /// Computes bounds on each call.
+        /// </summary>
+        s4ge.Bounds2 CalculateBounds();
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace Licensing
+{
+    internal interface IGroupNamer
+    {
+        string PluginName { get; }
+        System.Collections.Generic.IEnumerable<string> RequiredKeys { get; }
+        /// <summary>
+        /// Combines several spec entries into one result.
+        /// </summary>
+        s4fs.SpecEntry CreateResult(System.Collections.Generic.IEnumerable<s4fs.SpecEntry> entries);
+    }
+}

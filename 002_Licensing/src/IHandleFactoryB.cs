@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IHandleFactoryB
+    {
+        /// <summary>
+        /// Monitors a source's filter bank.
+        /// </summary>
+        Licensing.IHandle CreateFilterBankMonitor(s4gvm.IEqSource source);
+    }
+}

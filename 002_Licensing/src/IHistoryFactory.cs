@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IHistoryFactory
+    {
+        /// <summary>
+        /// Creates a handle for an item.
+        /// </summary>
+        Licensing.IHistoryHandle Create(Licensing.IEditableItem item);
+    }
+}

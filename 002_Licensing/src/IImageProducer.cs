@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IImageProducer
+    {
+        /// <summary>
+        /// Creates a new bitmap on each call.
+        /// </summary>
+        System.Drawing.Bitmap CreateImage();
+    }
+}

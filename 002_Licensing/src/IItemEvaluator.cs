@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IItemEvaluator
+    {
+        /// <summary>
+        /// Reads the sound source type from a licence.
+        /// </summary>
+        s4fs.SpecEntry GetSoundSourceType(eaba.License license);
+    }
+}

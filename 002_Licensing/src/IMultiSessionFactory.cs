@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Licensing
+{
+    internal interface IMultiSessionFactory
+    {
+        /// <summary>
+        /// Filters and preselection are optional and default to null.
+        /// </summary>
+        Licensing.IMultiSession Create(bool useLocalServer, System.Collections.Generic.IEnumerable<s4synui.ItemFilterOption> filters = null, s4sy.IQueryResult preselected = null);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    public interface INamed
+    {
+        /// <summary>
+        /// Read-write text.
+        /// </summary>
+        string Text { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IObjectBox
+    {
+        /// <summary>
+        /// Returns graph data.
+        /// </summary>
+        object GetGraphData();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IPayloadReader
+    {
+        /// <summary>
+        /// Exposes view content.
+        /// </summary>
+        object ViewContent { get; }
+    }
+}

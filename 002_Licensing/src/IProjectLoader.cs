@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IProjectLoader
+    {
+        /// <summary>
+        /// Creates a processing module bound to a sink.
+        /// </summary>
+        IProcessingModule CreateProcessingModule(s4un.IUnitSink sink);
+    }
+}

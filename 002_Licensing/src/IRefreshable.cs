@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IRefreshable
+    {
+        /// <summary>
+        /// Refreshes the displayed logo.
+        /// </summary>
+        void UpdateLogo();
+    }
+}

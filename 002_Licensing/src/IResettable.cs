@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IResettable
+    {
+        /// <summary>
+        /// Shows the associated view.
+        /// </summary>
+        void Show();
+    }
+}

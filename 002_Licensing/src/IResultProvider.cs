@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    public interface IResultProvider
+    {
+        /// <summary>
+        /// Builds a report section; state supplies the expert mode flag.
+        /// </summary>
+        s4rep.ReportContentBase CreateSection(s4gvm.IPathSource source, Licensing.IReadyState state);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IRouteProvider
+    {
+        /// <summary>
+        /// Returns a listener.
+        /// </summary>
+        s4dtg.ILevelListener Mode();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IRunnable
+    {
+        /// <summary>
+        /// Runs the import.
+        /// </summary>
+        void ExecuteImport();
+    }
+}

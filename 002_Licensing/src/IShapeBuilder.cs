@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IShapeBuilder
+    {
+        /// <summary>
+        /// Returns source geometry for the given panel model.
+        /// </summary>
+        s4gvm.IEqSource GetSourceGeometry(IPanelModel source);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface ISourceFactory
+    {
+        /// <summary>
+        /// Creates a selection controller.
+        /// </summary>
+        Licensing.SelectSystemDefinitionController CreateController();
+    }
+}

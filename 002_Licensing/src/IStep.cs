@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IStep
+    {
+        /// <summary>
+        /// Opens the step.
+        /// </summary>
+        void Open();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Licensing
+{
+    internal interface ITableReport : BRASATRA.Plugin.Report.ITable
+    {
+        /// <summary>
+        /// Configure before reading the table.
+        /// </summary>
+        void Configure();
+        s4rep.TableContent GetTable();
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Holds original and modified settings; Apply, Commit and Revert act on them.
+    /// </summary>
+    internal interface ITransaction : IDisposable
+    {
+        s4sin.ISoundSourceSettings OriginalSettings { get; }
+        s4sin.ISoundSourceSettings ModifiedSettings { get; }
+        void Apply();
+        void Commit();
+        void Revert();
+    }
+}

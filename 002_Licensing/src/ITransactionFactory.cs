@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface ITransactionFactory
+    {
+        /// <summary>
+        /// Takes original, new and reference settings plus a transfer mode.
+        /// </summary>
+        Licensing.ITransaction CreateTransaction(Licensing.ISoundProject project, s4sin.ISoundSourceSettings originalSettings, s4sin.ISoundSourceSettings newSettings, Licensing.SettingsTransfer.Mode mode, bool keepSelection, Licensing.ISoundSourceItem soundSource, s4sin.ISoundSourceSettings referenceSettings);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IValueCalculator
+    {
+        /// <summary>
+        /// Computes element spacing from a document model.
+        /// </summary>
+        double ComputeElementSpacing(IDocumentModel model);
+    }
+}

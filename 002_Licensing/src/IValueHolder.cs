@@ -1,0 +1,10 @@
+namespace Licensing
+{
+    internal interface IValueHolder
+    {
+        /// <summary>
+        /// Read-write style.
+        /// </summary>
+        Licensing.IStyleInfo Style { get; set; }
+    }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using BRASATRA.Focus;
+using s4gi;
+using s4ut;
+
+namespace Licensing
+{
+    internal class ImageExportCommand : IPlaybackControl
+    {
+        private readonly IImageProducer imageProducer;
+        private readonly DialogFactory dialogFactory;
+        private readonly IImageReceiver watermarkAdder;
+
+        public ImageExportCommand(IImageProducer imageProducer, DialogFactory dialogFactory, IImageReceiver watermarkAdder)
+        {
+            // The names passed here are what appears in the exception text, and they differ from
+            // the parameter names.
+            ArgumentGuard.NotNull(imageProducer, "SideViewEditorToImageConverter");
+            ArgumentGuard.NotNull(dialogFactory, "GuiFactory");
+            ArgumentGuard.NotNull(watermarkAdder, "WatermarkAdder");
+            this.imageProducer = imageProducer;
+            this.dialogFactory = dialogFactory;
+            this.watermarkAdder = watermarkAdder;
+        }
+
+        public void CopyToClipboard()
+        {
+            var bitmap = imageProducer.CreateImage();
+            watermarkAdder.AddWatermark(bitmap);
+            System.Windows.Forms.Clipboard.SetImage(bitmap);
+        }
+
+        public void SaveToFile()
+        {
+            // The file dialog offers only the formats in SupportedFormats; the extension is
+            // checked again below.
+            var fileDialog = dialogFactory.Create<FirmwareDialog>();
+            fileDialog.SetFileTypes(SupportedFormats);
+            if (fileDialog.Execute())
+            {
+                var fileName = fileDialog.FileName;
+                var image = imageProducer.CreateImage();
+                watermarkAdder.AddWatermark(image);
+                // The match is case-sensitive, so ".PNG" reaches the default branch and throws. A
+                // name with no dot gives LastIndexOf of -1, and Substring then throws.
+                var ext = fileName.Substring(fileName.LastIndexOf('.'));
+                switch (ext)
+                {
+                    case ".bmp":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
+                        break;
+                    case ".gif":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Gif);
+                        break;
+                    case ".jpg":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        break;
+                    case ".jpeg":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        break;
+                    case ".png":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
+                        break;
+                    case ".tiff":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Tiff);
+                        break;
+                    case ".tif":
+                        image.Save(fileName, System.Drawing.Imaging.ImageFormat.Tiff);
+                        break;
+                    // Reached only after the image has been created and watermarked, so nothing is
+                    // written for an unknown extension.
+                    default:
+                        throw new System.ArgumentException("Unsuported Filetype");
+                } 
+            }
+        }
+
+        public static IList<ChannelOption> SupportedFormats => supportedFormats;
+
+        /// <summary>
+        /// Keep these entries in step with the cases in SaveToFile.
+        /// </summary>
+        private static readonly IList<ChannelOption> supportedFormats = new List<ChannelOption>()
+        {
+            new ChannelOption("bmp", Strings.FileTypeDescriptionBmp),
+            new ChannelOption("gif", Strings.FileTypeDescriptionGif),
+            new ChannelOption("jpg", Strings.FileTypeDescriptionJpg),
+            new ChannelOption("jpeg", Strings.FileTypeDescriptionJpeg),
+            new ChannelOption("png", Strings.FileTypeDescriptionPng),
+            new ChannelOption("tif", Strings.FileTypeDescriptionTif),
+            new ChannelOption("tiff", Strings.FileTypeDescriptionTiff),
+        }.AsReadOnly();
+    }
+}

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Shows an image as the texture of a layer.
+    /// </summary>
+    /// <seealso cref="s4dtd.VisualBase" />
+    [Export]
+    internal class ImageVisual : s4dtd.VisualBase
+    {
+        private readonly List<s4dtg.IImageItem> images = new List<s4dtg.IImageItem>();
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ImageVisual" /> class.
+        /// </summary>
+        public ImageVisual(IInputSource imageSource, ChangeNotifyingFlag visibilityFlag, IIntMap layerInfo)
+        {
+            this.leyz = s4dtg.Alignment2.atcp;
+
+            imageSource.Changed += this.OnImageChanged;
+            imageSource.Ended += this.OnImageEnded;
+
+            this.visibilityFlag = visibilityFlag;
+            this.layerInfo = layerInfo;
+            this.visibilityFlag.ValueChanged += OnVisibilityChanged;
+            UpdateVisibility();
+        }
+
+        public override int leyt => this.layerInfo.Dimension100B;
+
+        public override bool leyu => this.visible;
+
+        public override ICollection<s4dtg.IImageItem> lezi => this.images;
+
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.atcp;
+
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.atcp;
+
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.atcp;
+
+        public override s4dtg.ephi leyv => s4dtg.ephi.dgkw;
+
+        private readonly ChangeNotifyingFlag visibilityFlag;
+
+        private readonly IIntMap layerInfo;
+
+        private bool visible = true;
+
+        private void OnImageEnded()
+        {
+            if (this.images.Count > 0)
+            {
+                this.images.Clear();
+                this.dnpv();
+            }
+        }
+
+        private void OnVisibilityChanged()
+        {
+            this.UpdateVisibility();
+        }
+
+        private void OnImageChanged(object sender, ImageState state)
+        {
+            var width = state.Min.xcsd.bkwy - state.Min.xcsc.bkwy;
+            var height = state.Min.xcsd.bkwz - state.Min.xcsc.bkwz;
+
+            s4dtg.IImageItem image = new s4dtd.ImageShape(state.Min, width, height);
+            if (this.images.Count == 0)
+                this.images.Add(image);
+            else
+                this.images[0] = image;
+
+            this.leyx.wnhp.ljxh = state.Min.xcsc;
+
+            this.dnpv();
+        }
+
+        private void UpdateVisibility()
+        {
+            this.leyu = visibilityFlag.Value;
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using EventRunner;
+using s4si;
+using s4siso;
+using s4sin;
+using Validation;
+
+namespace Licensing
+{
+    internal class InvertedFilterProcessor : ILevelCalculator
+    {
+        private readonly IRouteSource invertedInputFilters;
+
+        private IRouteSet routeSet;
+
+        public InvertedFilterProcessor(IRouteSource invertedInputFilters)
+        {
+            ArgumentGuard.hmdn(invertedInputFilters, nameof(invertedInputFilters));
+
+            this.invertedInputFilters = invertedInputFilters;
+        }
+
+        public ComplexSpectrum[] Process(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, ComplexSpectrum> input)
+        {
+            // The model is expected to be a route set; any other model leaves this null and the
+            // later calls fail.
+            this.routeSet = model as IRouteSet;
+
+            // The project is the parent of the first session, so the route set needs at least one
+            // session.
+            IAudioProject project = this.GetProject();
+
+            // Exactly one connection must carry the input's id; none or several throw.
+            ConnectionRequest connection = FindConnection(input, project);
+
+            // The connection's position selects the matching inverted route, so routes and
+            // connections must share the same order.
+            int index = GetConnectionIndex(project, connection);
+
+            ComplexSpectrum filter = this.CreateFilter(input, index);
+
+            return this.Compute(receivers, project, connection, filter);
+        }
+
+        private ComplexSpectrum[] Compute(hfaw[] receivers, IAudioProject project, ConnectionRequest connection, ComplexSpectrum filter)
+        {
+            ComplexSpectrum[] results = new ComplexSpectrum[receivers.Length];
+
+            double[] levels = new double[receivers.Length];
+
+            // Levels are filled by the call but only the complex results are returned, one per
+            // receiver in receiver order.
+            project.Configure(connection, receivers.Select(receiver => receiver.gnao).ToArray(), filter, this.routeSet.Scope.Baseline, true, results, levels);
+
+            return results;
+        }
+
+        private ComplexSpectrum CreateFilter(Tuple<ObjectId, ComplexSpectrum> input, int index)
+        {
+            // The inverted route is applied to the input spectrum, cancelling the channel's own
+            // filter from the input.
+            return new BeamData(this.invertedInputFilters.Routes[index]).jwur(input.Item2);
+        }
+
+        private static int GetConnectionIndex(IAudioProject project, ConnectionRequest connection)
+        {
+            return ((IConnectionView)project).xdvz.IndexOf(connection);
+        }
+
+        private static ConnectionRequest FindConnection(Tuple<ObjectId, ComplexSpectrum> input, IAudioProject project)
+        {
+            return ((IConnectionView)project).xdvz.Single(connection => connection.Id == input.Item1);
+        }
+
+        private IAudioProject GetProject()
+        {
+            return this.routeSet.Sessions.First().Parent;
+        }
+    }
+}

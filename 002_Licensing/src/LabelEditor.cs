@@ -1,0 +1,42 @@
+namespace Licensing
+{
+    using BRASATRA.Focus.GUI.WinForms;
+    using BRASATRA.Focus.Model;
+    using System.Linq;
+
+#pragma warning disable
+
+    /// <summary>
+    /// Implements <see cref="IRelationManager"/>.
+    /// </summary>
+    internal class LabelEditor : IRelationManager
+    {
+        private readonly IDocumentState documentState;
+
+        public LabelEditor(IDocumentState state)
+        {
+            documentState = state;
+        }
+
+        /// <summary>
+        /// Removes the area assignment of a point.
+        /// </summary>
+        /// <param name="node">The point whose assignment is removed.</param>
+        public void ClearLabel(IExecutableNode node)
+        {
+            // First throws when no receiver matches the node's mnhe.
+            documentState.ReceiverManager.nqvq.First(point => node.Header.mnhe == point.Store.mnhe).nftk = null;
+        }
+
+        /// <summary>
+        /// Assigns an area to a point.
+        /// </summary>
+        public void SetLabel(IExecutableNode node, IEditableItem target)
+        {
+            var point = documentState.ReceiverManager.nqvq.First(candidate => node.Header.mnhe == candidate.Store.mnhe);
+            // The lookup goes across all zones' areas by mnhe; First throws when no area matches.
+            var shape = documentState.AudienceZoneManager.Strokes.SelectMany(zone => zone.Geometry.hofs, (zone, area) => new { zone, area }).Where(entry => entry.area.xqyy.mnhe == target.Header.mnhe).Select(entry => entry.area).First();
+            point.nftk = shape;
+        }
+    }
+}

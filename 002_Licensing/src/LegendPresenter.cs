@@ -1,0 +1,67 @@
+namespace Licensing
+{
+    using System.ComponentModel.Composition;
+    using s4fgi;
+    using Validation;
+
+    /// <summary>
+    /// Shows the colour legend and frame content, and shows the empty state while no object is
+    /// selected.
+    /// </summary>
+    [Export]
+    internal class LegendPresenter : IBoxedRead
+    {
+        private readonly LegendUi ui;
+        private readonly IValueHolder3 selectedObject;
+        private readonly RemovedItemsUnlocker removedItemsUnlocker;
+        public LegendPresenter(LegendUi ui,
+            IObjectProvider colorLegendController,
+            IObjectScope frameController,
+            IValueHolder3 selectedObject,
+            RemovedItemsUnlocker removedItemsUnlocker)
+        {
+            // Every argument is checked before any is stored or subscribed to.
+            Validate(ui,
+                colorLegendController,
+                frameController,
+                selectedObject,
+                removedItemsUnlocker);
+            this.selectedObject = selectedObject;
+            this.removedItemsUnlocker = removedItemsUnlocker;
+            // ui is stored only after this subscription; a ValueChanged raised before then would
+            // reach UpdateEmptyState with ui still null.
+            this.selectedObject.ValueChanged += this.OnSelectedObjectChanged;
+            ui.tory(colorLegendController.GetValue());
+            ui.torx(frameController.Fetch());
+            this.ui = ui;
+            this.UpdateEmptyState();
+        }
+        private static void Validate(LegendUi ui,
+            IObjectProvider colorLegendController,
+            IObjectScope frameController,
+            IValueHolder3 selectedObject,
+            RemovedItemsUnlocker removedItemsUnlocker)
+        {
+            ArgumentGuard.hmdn(ui,
+                nameof(ui));
+            ArgumentGuard.hmdn(colorLegendController,
+                nameof(colorLegendController));
+            ArgumentGuard.hmdn(frameController,
+                nameof(frameController));
+            ArgumentGuard.hmdn(selectedObject,
+                nameof(selectedObject));
+            ArgumentGuard.hmdn(removedItemsUnlocker,
+                nameof(removedItemsUnlocker));
+        }
+        public object View => this.ui;
+        private void OnSelectedObjectChanged(object value)
+        {
+            this.UpdateEmptyState();
+        }
+        private void UpdateEmptyState()
+        {
+            // The empty state is on exactly when the selected value is null.
+            this.ui.torz(this.selectedObject.Value == null);
+        }
+    }
+}

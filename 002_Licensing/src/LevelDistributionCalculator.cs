@@ -1,0 +1,139 @@
+using BRASATRA.Focus.GUI.Interfaces;
+using S4.Core;
+using S4.SignalNetwork;
+using S4.SignalProc.Interfaces;
+using System.Collections.Generic;
+using BRASATRA.SoundSources.Interfaces;
+using S3;
+using System.Numerics;
+namespace Licensing
+{
+/// <summary>
+/// Works out each receiver's response when a single input is driven through the signal chain.
+/// </summary>
+internal class LevelDistributionCalculator : ILevelCalculator
+{
+/// <summary>
+/// Throws when no project has a key matching the input id. Only the first match is used.
+/// </summary>
+public ComplexSpectrum[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, System.Tuple<ObjectId, ComplexSpectrum> input)
+{
+ComplexSpectrum spectrum = input.Item2;
+ChannelGroupModel channelGroups = model as ChannelGroupModel;
+foreach (ISoundProject project in channelGroups.Sessions)
+{
+IList<IDataObjectSource> sources = project.Groups;
+IList<ObjectId> keys = project.Keys;
+// The channel count comes from the first group, so every project needs at least one group.
+IList<ConnectionRequest> inputs = sources[0].yokf.xdvz;
+for (int index = 0; index < keys.Count; index++)
+{
+if (keys[index].mnhe == input.Item1.mnhe)
+{
+return ComputeLevels(inputs.Count, spectrum, index, sources, receivers, project.Parent, channelGroups.Scope.Baseline);
+}
+}
+}
+
+throw new System.Exception("Specified input not found!");
+}
+
+/// <summary>
+/// Fills the chosen input channel with the spectrum and every other channel with silence. Each
+/// group then maps the channel list in order.
+/// </summary>
+private static ComplexSpectrum[] ComputeLevels(int inputCount, ComplexSpectrum spectrum, int inputIndex, IList<IDataObjectSource> sources, hfaw[] receivers, IAudioProject project, Interval interval)
+{
+List<ComplexSpectrum> current = new List<ComplexSpectrum>();
+List<ComplexSpectrum> next = new List<ComplexSpectrum>();
+ComplexSpectrum silence = new ComplexSpectrum(spectrum.mtsz);
+double[] levels = new double[receivers.Length];
+ComplexSpectrum[] results;
+ComplexSpectrum[] partial;
+IList<ConnectionRequest> outputs;
+Point3D[] positions;
+bool isFirst;
+for (int bin = 0; bin < silence.mtsz; bin++)
+{
+silence[bin] = new Complex(0d, 0d);
+}
+
+for (int channel = 0; channel < inputCount; channel++)
+{
+if (channel == inputIndex)
+{
+current.Add(new ComplexSpectrum(spectrum));
+}
+else
+{
+current.Add(new ComplexSpectrum(silence));
+}
+}
+
+foreach (IDataObjectSource source in sources)
+{
+source.yokf.udia(current, next);
+// The two buffers are swapped, so after the loop current holds the last group's output and next is
+// scratch.
+List<ComplexSpectrum> swap = current;
+current = next;
+next = swap;
+}
+
+results = new ComplexSpectrum[receivers.Length];
+partial = new ComplexSpectrum[receivers.Length];
+outputs = ((IConnectionView)project).xdvz;
+positions = new Point3D[receivers.Length];
+for (int receiver = 0; receiver < receivers.Length; receiver++)
+{
+positions[receiver] = receivers[receiver].gnao;
+}
+
+isFirst = true;
+for (int output = 0; output < outputs.Count; output++)
+{
+// Silent outputs are skipped, so they add nothing and cost no Configure call.
+if (IsSilent(current[output]))
+continue;
+// The first audible output writes straight into results. Later outputs are added in through
+// partial.
+if (isFirst)
+{
+project.Configure(outputs[output], positions, current[output], interval, true, results, levels);
+isFirst = false;
+}
+else
+{
+project.Configure(outputs[output], positions, current[output], interval, true, partial, levels);
+for (int receiver = 0; receiver < results.Length; receiver++)
+{
+results[receiver].kjen(partial[receiver]);
+}
+}
+}
+
+// With no audible output at all, every receiver gets the same empty spectrum instance.
+if (isFirst)
+{
+ComplexSpectrum empty = new ComplexSpectrum(spectrum.mtsz);
+for (int receiver = 0; receiver < results.Length; receiver++)
+{
+results[receiver] = empty;
+}
+}
+
+return results;
+}
+
+private static bool IsSilent(ComplexSpectrum spectrum)
+{
+for (int bin = 0; bin < spectrum.mtsz; bin++)
+{
+if (spectrum[bin] != new Complex(0d, 0d))
+return false;
+}
+
+return true;
+}
+}
+}

@@ -1,0 +1,51 @@
+using eaba;
+
+using s3;
+
+using BRASATRA.Sync;
+
+using System;
+using System.ComponentModel.Composition;
+
+namespace Licensing {
+
+/// <summary>
+/// Exported through MEF so it can be imported wherever a shape parser is needed.
+/// </summary>
+[Export]
+internal class  LicenseChecker : IShapeParser {
+
+    public License ParseShape(byte[] data)   {
+        return ValidateBytes(data);
+    }
+
+
+    /// <summary>
+    /// Loads the bytes, then validates; a failed validation throws, so a non-null return has passed
+    /// the check.
+    /// </summary>
+    internal static License ValidateBytes(byte[] inData) {
+        return SaveModel(() => {
+            var r = new LicenseLoader(true);
+            r.sksf(inData);
+
+            License  model;
+            if (!LicenseValidator.mkei(r, out model)) {
+                // Invalid and unauthorized data give the same message, so callers cannot tell them
+                // apart.
+                throw new System.Exception("GLL not valid or not authorized.");
+            }
+
+            return model;
+        });
+    }
+
+    /// <summary>
+    /// Runs the function directly; exceptions from loading or validation reach the caller
+    /// unchanged.
+    /// </summary>
+    private static License SaveModel(Func<License> func) => func();
+
+}
+
+}

@@ -1,0 +1,33 @@
+namespace Licensing
+{
+    using s4fs;
+    using Validation;
+
+    [System.ComponentModel.Composition.Export]
+    internal class LicenseStatusProvider : IEntryNamer
+    {
+        private readonly IPathChecker licenseValidator;
+        private readonly string productName;
+
+        public LicenseStatusProvider(IPathChecker licenseValidator, IProjectSettings settings){
+            ArgumentGuard.hmdn(licenseValidator, "gllLicenseValidator");
+            ArgumentGuard.hmdn(settings, "appCustomization");
+            this.licenseValidator=licenseValidator;
+            this.productName=settings.LicenseFileName;
+        }
+
+        public string ProductName{get{
+            return this.productName;
+        }
+        }
+
+        /// <summary>
+        /// The key is the configured license file name, and the value is the validity flag
+        /// converted to text.
+        /// </summary>
+        public ecwr GetLicenseEntry(eaba.License license){
+            bool isValid=this.licenseValidator.IsValid(license);
+            return new ecwr(this.ProductName, FlagStateConverter.FlagToString(isValid));
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+using Validation;
+
+namespace Licensing
+{
+    internal class LinearArrayChannels : IBlockList
+    {
+        private IList<IBlockGroup> blocks;
+
+        public LinearArrayChannels(IBlockFactory2 filterSelectionFactory, IStatusSource3 linearrayProperties)
+        {
+            ArgumentGuard.hmdn(filterSelectionFactory, nameof(filterSelectionFactory));
+            ArgumentGuard.hmdn(linearrayProperties, nameof(linearrayProperties));
+
+            // Flattens the inputs of all states into one list, so block order follows state order
+            // and then input order within each state.
+            this.Blocks = linearrayProperties.mfqn.SelectMany(state => state.Clock.levg).Select(input => filterSelectionFactory.CreateBlock(input)).ToList();
+        }
+
+        public IList<IBlockGroup> Blocks
+        {
+            get
+            {
+                return this.blocks;
+            }
+
+            private set
+            {
+                this.blocks = value;
+            }
+        }
+    }
+}

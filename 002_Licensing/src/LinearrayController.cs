@@ -1,0 +1,158 @@
+namespace Licensing
+{
+    using System;
+    using System.Collections.Generic;
+    using s4fgi;
+    using BRASATRA.Focus.GUI.Interfaces;
+
+    /// <summary>
+    /// Keeps one element view model per element of the line array and registers its config service
+    /// with the view.
+    /// </summary>
+    internal class LinearrayController
+    {
+        private readonly List<ElementViewModel> elements = new List<ElementViewModel>();
+        private grdc view;
+        private IEditableSoundSource linearray;
+        private readonly grel guiFactory;
+        private readonly IFlowFactory preconditionStateFactory;
+        private readonly IFinisherFactory startupControllerFactory;
+        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private IFlowScope preconditionState;
+
+        internal LinearrayController(IEditableSoundSource linearray, grel guiFactory, IFlowFactory preconditionStateFactory, IFinisherFactory startupControllerFactory, Persistence2.ProjectServices undoRedoHandler)
+        {
+            Validation.ArgumentGuard.hmdn(linearray, "linearray");
+            Validation.ArgumentGuard.hmdn(guiFactory, "guiFactory");
+            Validation.ArgumentGuard.hmdn(preconditionStateFactory, "iirOptimizationPreconditionStateFactory");
+            Validation.ArgumentGuard.hmdn(startupControllerFactory, "iirOptimizationStartupControllerFactory");
+            Validation.ArgumentGuard.hmdn(undoRedoHandler, "undoRedoHandler");
+
+            this.linearray = linearray;
+            this.guiFactory = guiFactory;
+            this.preconditionStateFactory = preconditionStateFactory;
+            this.startupControllerFactory = startupControllerFactory;
+            this.undoRedoHandler = undoRedoHandler;
+
+            // Order matters: the view must exist before elements are synchronized, and the
+            // precondition state before availability is read.
+            this.Subscribe();
+            this.CreateView();
+            this.SynchronizeElements();
+            this.CreatePreconditionState();
+            this.UpdateStartupAvailability();
+        }
+
+        public grdc View
+        {
+            get
+            {
+                return this.view;
+            }
+        }
+
+        public void ReplaceLinearray(IEditableSoundSource linearray)
+        {
+            // Unsubscribing first keeps the old array from calling back into this controller after
+            // it is replaced.
+            this.Unsubscribe();
+            this.linearray = linearray;
+            this.Subscribe();
+            this.SynchronizeElements();
+            this.CreatePreconditionState();
+            this.UpdateStartupAvailability();
+        }
+
+        private void CreatePreconditionState()
+        {
+            // The previous state is disposed before it is replaced; its StateChanged handler is
+            // not removed here.
+            this.preconditionState?.Dispose();
+            this.preconditionState = this.preconditionStateFactory.CreateState(this.linearray);
+            this.preconditionState.StateChanged += this.UpdateStartupAvailability;
+        }
+
+        private void UpdateStartupAvailability()
+        {
+            // Startup is allowed only while the precondition state is idle.
+            this.view.kkrf = this.preconditionState.State == FlowKind.Idle;
+        }
+
+        private void SynchronizeElements()
+        {
+            // Existing view models are reused by position and rebound; extra elements get new view
+            // models.
+            var i = 0;
+            foreach (var element in this.linearray.Track.ynyu.mfqn)
+            {
+                if (i < this.elements.Count)
+                {
+                    this.elements[i].SetElement(element);
+                }
+                else
+                {
+                    var viewModel = new ElementViewModel(element, i, this.undoRedoHandler);
+                    this.elements.Add(viewModel);
+                    this.view.uvxw(viewModel.ConfigService);
+                }
+                i++;
+            }
+
+            // Surplus view models are removed from the end so the indexes still to be visited stay
+            // valid; each is taken off the view and detached.
+            for (var j = this.elements.Count - 1; j >= i; j--)
+            {
+                this.view.uvxx(this.elements[j].ConfigService);
+                this.elements[j].Detach();
+                this.elements.RemoveAt(j);
+            }
+
+            if (this.linearray.Track.ynyu.mfqp)
+            {
+                this.view.uvxz();
+            }
+            else
+            {
+                this.view.uvxy();
+            }
+        }
+
+        private void CreateView()
+        {
+            this.view = this.guiFactory.fiii();
+            this.view.lguk += this.OnStartupRequested;
+            this.view.lgul += this.OnUnlockRequested;
+        }
+
+        private void OnUnlockRequested()
+        {
+            // Unlocking runs through the undo handler so it can be undone.
+            this.undoRedoHandler.huma(this.Unlock);
+        }
+
+        public void OnStartupRequested()
+        {
+            this.startupControllerFactory.CreatePresenter().lygd();
+        }
+
+        private void Subscribe()
+        {
+            this.linearray.Track.ynyu.lnfm += OnViewFlagsChanged;
+        }
+
+        private void Unsubscribe()
+        {
+            this.linearray.Track.ynyu.lnfm -= OnViewFlagsChanged;
+        }
+
+        private void OnViewFlagsChanged(ViewFlags flags)
+        {
+            this.SynchronizeElements();
+        }
+
+        private void Unlock()
+        {
+            this.linearray.Unlock();
+        }
+    }
+}

@@ -1,0 +1,619 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Text;
+using eaba;
+using EventRunner;
+using Geometry;
+using Paths;
+using Persistence2;
+using s3;
+using s4gi;
+using s4ob;
+using s4sin;
+using s4sogll;
+using BRASATRA.Plugin.Persistence;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Wraps an engine loudspeaker. Title holds the box type key, Description the input config key,
+    /// and Tags the filter def keys, one per filter of the selected input config.
+    /// </summary>
+    class LoudspeakerSource : SoundSourceBase, IEditableDocument, ISoundSourceItem, IDisposable, ICanvasItem, IInteractiveItem, ISourceGroup, ITaggable, IPersistable
+    {
+        readonly s4sogll.LoudspeakerSource source;
+        readonly EngineHandle engine;
+        readonly IValueHolder3 valueHolder;
+        readonly IBuilder<IEditableDocument, SystemItemBase, EngineHandle> builder;
+        readonly object pathLock = new object();
+
+        readonly PersistentDataDictionary pluginData = new PersistentDataDictionary();
+        string boxTypeKey;
+        string inputConfigKey = "";
+        List<string> filterDefKeys = new List<string>();
+        CompiledProject compiledProject;
+        int hoverIndex = -1;
+        readonly FileDialogFactory fileDialogFactory;
+        readonly DialogService dialogService;
+
+        public LoudspeakerSource(SystemItemBase item,
+                    EngineHandle engineHandle,
+                    IMetrics metrics,
+                    ISoundSourceSettings inputSettings,
+                    ISoundSourceSettings outputSettings,
+                    GlobalNetwork network,
+                    IValueHolder3 holder,
+                    ITransactionFactory transactions,
+                    IBuilder<IEditableDocument, SystemItemBase, EngineHandle> documentBuilder,
+                    FileDialogFactory fileDialogs,
+                    DialogService dialogs) : base(item, network, transactions)
+        {
+            dialogService = dialogs;
+            fileDialogFactory = fileDialogs;
+            ProjectRoot root = SystemItem.SystemData.lwyp;
+            // The first box type is the default, so the box type list must not be empty or this
+            // index throws.
+            boxTypeKey = ((ItemList<ArrayTypeDefinition>)root.yvoi)[0].ukwq;
+            // Fixes inputConfigKey and sizes filterDefKeys for the default box before anything is
+            // compiled.
+            ValidateKeys();
+            this.engine = engineHandle;
+            this.valueHolder = holder;
+            this.builder = documentBuilder;
+            this.source = engine.ulkg();
+            patt = source;
+            patm = metrics;
+            patx = new SoundSourceProcessor((Channel)source);
+            tlwa(patm.MinimumPoint);
+            patr = inputSettings;
+            pats = outputSettings;
+            tlwc();
+            patp = new SourceEditor(patn, pats, pato.xrui, this);
+            patq = new SourceViewer(patk, patn);
+            patp.orog.pubo += new EventHandler(tlwd);
+        }
+
+        public PlainSystemItem SystemItem { get { return Owner as PlainSystemItem; } }
+        public s3.Point3D OpeningAngle { get { return ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkct; } }
+        private CompiledProject Compiled
+
+        {
+            get
+            {
+                // Compiles lazily. The first read also pushes the result to the engine, and later
+                // reads return the cached object.
+                if (compiledProject == null)
+                {
+                    compiledProject = CompileProject();
+                    SyncToEngine();
+                }
+                return compiledProject;
+            }
+        }
+
+        public string Title
+        {
+            get { return boxTypeKey; }
+            // Unlike Description, this neither revalidates, recompiles nor syncs the engine.
+            set { boxTypeKey = value; }
+        }
+
+        public string Description
+        {
+            get { return inputConfigKey; }
+            set
+            {
+                inputConfigKey = value;
+                // CompileProject runs ValidateKeys, so an unknown key is replaced by the box's
+                // first input config and Tags is resized to match.
+                compiledProject = CompileProject();
+                SyncToEngine();
+            }
+        }
+
+        public List<string> Tags
+        {
+            get
+            {
+                // The setter accepts null, so the list is recreated on read.
+                if (filterDefKeys == null)
+                {
+                    filterDefKeys = new List<string>();
+                }
+                return filterDefKeys;
+            }
+            // Stores the given list itself, not a copy.
+            set { filterDefKeys = value; }
+        }
+
+        public override double Duration { get { return ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr; } }
+        public override bool IsMuted { get { return true; } }
+        public override TimedSample Origin { get { return source.uoul(0); } }
+        public override bool IsLooping { get { return false; } }
+        public override IAudioProject Parent { get { return patx; } }
+        public override ISoundProject Session { get { return patn; } }
+
+        public void SetTag(int index, string key)
+        {
+            // index must lie within Tags. An unknown key is replaced at compile time by the first
+            // entry of its library list.
+            filterDefKeys[index] = key;
+            compiledProject = CompileProject();
+            SyncToEngine();
+            base.OnProjectChanged(null, Option.ajjg, BRASATRA.Focus.Model.ProjectChangedStage.Drag);
+        }
+
+        public override void ReadState(PropertyStore store, string prefix)
+        {
+            base.ReadState(store, prefix);
+
+            string defaultBoxType = ((ItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi)[0].ukwq;
+            boxTypeKey = store.svwy(string.Format("{0}.BoxTypeKey", prefix), defaultBoxType);
+            inputConfigKey = store.svwy(string.Format("{0}.InputConfigKey", prefix), "");
+            // Reads only as many keys as Tags holds now. ValidateKeys below pads with "" or trims
+            // to the filter count of the input config just read.
+            for (int i = 0; i < Tags.Count; ++i)
+            {
+                filterDefKeys[i] = store.svwy(string.Format("{0}.FilterDefKey_{1}", prefix, i), "");
+            }
+            // Validates before compiling so stored keys missing from the library fall back to
+            // defaults.
+            ValidateKeys();
+            compiledProject = CompileProject();
+            SyncToEngine();
+
+            LoadFrom(store, prefix);
+            pluginData.LoadPersistentData(store, prefix, Label);
+        }
+
+        public override void WriteState(PropertyStore store, string prefix)
+        {
+            base.WriteState(store, prefix);
+
+            store.svxn(string.Format("{0}.BoxTypeKey", prefix), Title);
+            store.svxn(string.Format("{0}.InputConfigKey", prefix), Description);
+            for (int i = 0; i < Tags.Count; ++i)
+            {
+                store.svxn(string.Format("{0}.FilterDefKey_{1}", prefix, i), Tags[i]);
+            }
+            store.svxn(string.Format("{0}.Type", prefix), "Loudspeaker");
+            tlwb(store, prefix);
+
+            foreach (KeyValuePair<string, IPersistentData> pr in pluginData)
+            {
+                // Null data throws ArgumentNullException, and keys stored before it stay in the
+                // store.
+                if (pr.Value.Data == null)
+                {
+                    throw new ArgumentNullException("Plugin " + pr.Key + " provides invalid data (null.)");
+                }
+                store.svxn(prefix + ".PluginPersistentData." + pr.Key, pr.Value.Data);
+            }
+        }
+
+        public override void OnProjectChanged(object sender, Option option, BRASATRA.Focus.Model.ProjectChangedStage stage)
+        {
+            // Reuses the cached compilation if there is one. SyncToEngine still rewrites the
+            // engine's position and rotation from End and Start.
+            compiledProject = Compiled;
+            SyncToEngine();
+            base.OnProjectChanged(sender, option, stage);
+        }
+
+        public override object SaveState()
+        {
+            License nib = SystemDefinitionService.GetOrParseDefinition(SystemItem.Source.ojmq);
+
+            IEditableDocument copy = builder.Build(SystemItem, new SourceBuilder().xhpe(nib),
+                patm, patr, pats,
+                patk,
+                valueHolder);
+
+            copy.End = this.End.kcst();
+            copy.Start = this.Start.xyvf();
+            copy.Label = this.Label;
+            this.Layer.bhqb(copy.Layer);
+
+            copy.Title = this.Title;
+            copy.Description = this.Description;
+            // The copy receives this instance's list, not a duplicate.
+            copy.Tags = this.filterDefKeys;
+
+            //clipboard for pasting
+            PropertyBag clipboard = new PropertyBag();
+            // Round-trips the tlwb state through a property bag under prefix "C" to carry it into
+            // the copy.
+            tlwb(clipboard, "C");
+            copy.LoadFrom(clipboard, "C");
+
+            copy.Refresh();
+            return copy;
+        }
+
+        public override bool Contains(ISoundSourceItem other)
+        {
+            LoudspeakerSource original = other as LoudspeakerSource;
+
+            // Accepts only a LoudspeakerSource on the same system source. Otherwise it returns
+            // false and changes nothing.
+            if (original == null || original.SystemItem.Source.CompareTo(this.SystemItem.Source) != 0)
+            {
+                return false;
+            }
+
+            base.Contains(other);
+
+            this.Start.grdj.dvvk = original.Start.grdj.dvvk;
+            this.Title = original.Title;
+            this.Description = original.Description;
+            this.Tags = original.Tags;
+
+            //clipboard for copying filter defs
+            PropertyBag clipboard = new PropertyBag();
+            original.tlwb(clipboard, "C");
+            LoadFrom(clipboard, "C");
+
+            this.OnProjectChanged(null, Option.ajjm, BRASATRA.Focus.Model.ProjectChangedStage.None);
+            this.Refresh();
+            return true;
+        }
+
+        /// <summary>
+        /// Compiles a fresh project without caching it or syncing the engine.
+        /// </summary>
+        public override object Snapshot()
+        {
+            return CompileProject();
+        }
+
+        public override List<GraphicsPath> BuildPaths(
+          double xscreen, double yscreen, bool highlight)
+        {
+            base.BuildPaths(xscreen, yscreen, highlight);
+
+            Mesh bht = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkcr.faap();
+            IOperation mat = GeometryHelper.gdko(0.0, Start.grdk.dvvl, Start.grdj.dvvl);
+            // Replaces each mesh vertex with its transformed position before outlines are built.
+            for (int i = 0; i < bht.otcl.oemd; ++i)
+            {
+                EventRunner.Point3D tmp = mat.utok(new EventRunner.Point3D(
+                    bht.otcl[i][0],
+                    bht.otcl[i][1],
+                    bht.otcl[i][2]
+                ));
+                bht.otcl[i] = new ItemLayer("", tmp.sdyf, tmp.sdyg, tmp.sdyh);
+            }
+
+            Matrix rotMat = new Matrix();
+            // Projects the offset from the screen origin onto (dvvj, dvvm). For example End (3,4),
+            // screen (1,1) and factors (1,0) give x = 2, with height End.qrpo as y.
+            float x = (float)((this.End.qrpm - xscreen) * this.Start.grdi.dvvj +
+                (this.End.qrpn - yscreen) * this.Start.grdi.dvvm);
+            rotMat.Translate(x, (float)this.End.qrpo);
+
+            List<GraphicsPath> result = new List<GraphicsPath>();
+            List<GraphicsPath> gps = MeshPathBuilder.BuildOutlinePaths(bht);
+            foreach (GraphicsPath gp in gps)
+            {
+                // Transforms clones so the paths returned by BuildOutlinePaths stay unchanged.
+                GraphicsPath gpn = gp.Clone() as GraphicsPath;
+                gpn.Transform(rotMat);
+                result.Add(gpn);
+            }
+            return result;
+        }
+
+        public override List<GraphicsPath> BuildOutline(double xscreen, double yscreen)
+        {
+            // The outline is drawn only while hovered (hoverIndex 0) and the fill only while not
+            // hovered (below 0), so the two never appear together.
+            if (hoverIndex != 0)
+            {
+                return new List<GraphicsPath>();
+            }
+            return BuildPaths(xscreen, yscreen, false);
+        }
+
+
+        public override List<GraphicsPath> BuildFill(double xscreen, double yscreen)
+        {
+            if (hoverIndex >= 0)
+            {
+                return new List<GraphicsPath>();
+            }
+            return BuildPaths(xscreen, yscreen, false);
+        }
+
+        public override List<GraphicsPath> BuildPaths(double xscreen,
+        double yscreen, Angle2 spinfo)
+        {
+            // Serializes access to the shared patl cache.
+            lock (pathLock) //prevents multiple access to this field from crashing Focus
+            {
+                // Returns the cached list itself when screen origin and angle match the stored
+                // values.
+                if (patl != null &&
+                    patu == xscreen &&
+                    patv == yscreen &&
+                    patw.dvvk == spinfo.dvvk)
+                {
+                    return patl;
+                }
+
+                patl = base.BuildPaths(xscreen, yscreen, spinfo);
+
+                List<Vector32> planes = MeshPathBuilder.BuildWallNodes(((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkcr);
+                GraphicsPath resultGp = new GraphicsPath();
+
+                List<GraphicsPath> gps = MeshPathBuilder.BuildTransformedSegments(planes, End, Start.grdi.dvvl,
+                    Start.grdk.dvvl, Start.grdj.dvvl,
+                    xscreen, yscreen, spinfo);
+                foreach (GraphicsPath gp in gps)
+                {
+                    resultGp.AddPath(gp, false);
+                }
+
+                // All segments are merged into one path appended after the base paths.
+                patl.Add(resultGp);
+                return patl;
+            }
+        }
+
+        public override GraphicsPath BuildPath()
+        {
+            GraphicsPath result = new GraphicsPath();
+            // Single-channel owners get an empty path.
+            if (!Owner.IsMultiChannel)
+            {
+                return result;
+            }
+
+            // Unit square centred on the origin. With the default prepend order it is rotated by
+            // dvvk degrees about its centre, then moved to (qrpm, qrpn).
+            result.AddRectangle(new RectangleF(-0.5f, -0.5f, 1f, 1f));
+            Matrix rotMat = new Matrix();
+            rotMat.Translate((float)End.qrpm, (float)End.qrpn);
+            rotMat.Rotate((float)Start.grdi.dvvk);
+            result.Transform(rotMat);
+            return result;
+        }
+
+        public override List<GraphicsPath> GetPathsAt(double sphereSize)
+        {
+            double eopeningAngle = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkct;
+            // Only angles in (0, 360] degrees are drawn, converted to radians; for example 90
+            // gives π/2 ≈ 1.571.
+            if (eopeningAngle > 0 && eopeningAngle <= 360)
+            {
+                return yvnm(eopeningAngle * (Math.PI / 180), sphereSize);
+            }
+            return new List<GraphicsPath>();
+        }
+
+        public override void MoveTo(PointF sp)
+        {
+            // Maps the screen point into the speaker's frame: first shift y by -qrpo, then rotate
+            // by -dvvk, inverting the placement used for drawing.
+            Matrix mat = new Matrix();
+            mat.Rotate(-(float)Start.grdk.dvvk);
+            mat.Translate(0, -(float)End.qrpo);
+            PointF[] pts = new[] { sp };
+            mat.TransformPoints(pts);
+            sp = pts[0];
+
+            int inside = -1;
+            List<GraphicsPath> pnots = MeshPathBuilder.BuildOutlinePaths(
+                ((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(this.Title).jkcr);
+
+            // inside only ever takes 0 (in some outline) or -1.
+            for (int i = 0; i < pnots.Count; i++)
+            {
+                if (AngleCalculator.Compare(sp, pnots[i].PathPoints))
+                {
+                    inside = 0;
+                }
+            }
+            // On any change, including leaving, the holder gets source.uqkj.pixh. It is cleared
+            // only on a further move that stays outside.
+            if (inside != hoverIndex)
+            {
+                hoverIndex = inside;
+                valueHolder.Assign((source.uqkj.pixh));
+            }
+            else if (inside < 0)
+            {
+                hoverIndex = -1;
+                valueHolder.Clear();
+            }
+        }
+
+        public override void ApplyStyle(GlobalNetwork network)
+        {
+            SoundMapExporter exporter = new SoundMapExporter(
+                network,
+                patn,
+                engine.yvth,
+                Optional<EmptyList>.ccel(),
+                patm.Minimum,
+                Label,
+                new NullSpectrumAdjuster(this.source),
+                fileDialogFactory,
+                dialogService);
+            exporter.Export();
+        }
+
+        public override IEnumerable<EventRunner.Point3D> GetKeys()
+        {
+            return SystemGeometry.GetComponentPoints(this);
+        }
+
+        public override SceneNodes Extent { get { return source.uqki; } }
+
+        public override void Commit()
+        {
+        }
+
+        public bool Modified
+        {
+            get;
+            private set;
+        }
+
+
+        public void AddPluginData(string key, IPersistentData data)
+        {
+            pluginData.Add(key, data);
+            // Only adding plugin data sets Modified.
+            Modified = true;
+        }
+
+        public DraggableHandle GetEditor()
+        {
+
+            return null;
+
+        }
+
+        private void SyncToEngine()
+
+        {
+            // Does nothing until a project has been compiled.
+            if (engine == null || compiledProject == null) return;
+
+            // This lock prevents other threads (e.g. Renderer) from reading an incomplete copy of the DEF data during async export
+            pati.EnterWriteLock();
+
+            try
+            {
+                // The def text is written as UTF-8 into memory. The writer must be flushed before
+                // ToArray, or buffered characters are lost.
+                MemoryStream outStream = new MemoryStream();
+                StreamWriter writer = new StreamWriter(outStream, Encoding.UTF8);
+                ProjectWriter.ipvm(writer, engine.yvth, compiledProject.ssvq.nwhl);
+                writer.Flush();
+                byte[] defFileCopy = outStream.ToArray();
+                outStream.Flush();
+                List<Record> pvals = new List<Record>();
+                pvals.Add(source.uqkj.wnhh(defFileCopy));
+                // Engine coordinates are (y, -x, z) of the plan; End (2,5,1) becomes (5,-2,1).
+                pvals.Add(source.uqkj.wnhf(new s3.Point3D(End.qrpn, -End.qrpm, End.qrpo)));
+                pvals.Add(source.uqkj.wnhg(new Rotation(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl)));
+                // Def data, position and rotation are applied together in one call while the write
+                // lock is held.
+                source.uqki.xejb(pvals);
+            }
+            finally
+            {
+                // Releases the lock even if writing or the engine call throws.
+                pati.ExitWriteLock();
+            }
+        }
+
+        /// <summary>
+        /// Keeps the keys consistent with the current box. An unknown input config becomes the
+        /// box's first one, or "" if it has none. Tags is padded or trimmed to that config's filter
+        /// count, and each filter key must occur in its library entry.
+        /// </summary>
+        private void ValidateKeys()
+        {
+            ArrayTypeDefinition box = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey);
+            bool keyFound = false;
+            for (int i = 0; i < ((ItemList<NodeConnection>)box.jkcr).oemd; i++)
+            {
+                if (inputConfigKey == ((ItemList<NodeConnection>)box.jkcr)[i].ukwq)
+                {
+                    keyFound = true;
+                }
+            }
+            if (!keyFound)
+            {
+                inputConfigKey = (((ItemList<NodeConnection>)box.jkcr).oemd == 0 ? "" : ((ItemList<NodeConnection>)box.jkcr)[0].ukwq);
+            }
+            NodeConnection BiF = ((ReadOnlyItemList<NodeConnection>)box.jkcr).nsfm(inputConfigKey);
+            int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
+
+            // Trims surplus keys from the end, then pads with "" up to filterCount.
+            while (filterDefKeys.Count > filterCount)
+            {
+                filterDefKeys.RemoveAt(filterDefKeys.Count - 1);
+            }
+            while (filterDefKeys.Count < filterCount)
+            {
+                filterDefKeys.Add("");
+            }
+            for (int i = 0; i < filterCount; i++)
+            {
+                string alt;
+                string fdg;
+                BiF.ocfy[i].tlaj(out alt, out fdg);
+                LibraryEntry fd = ((ReadOnlyItemList<LibraryEntry>)SystemItem.SystemData.lwyp.yvoi).nsfm(fdg);
+                // When no library entry matches, the key is left as it is.
+                if (fd != null)
+                {
+                    bool found = false;
+                    for (int j = 0; j < fd.laki.oemd; j++)
+                    {
+                        if (fd.laki[j].ukwq == filterDefKeys[i])
+                        {
+                            found = true;
+                        }
+                    }
+                    if (!found)
+                    {
+                        // Falls back to the entry's first key, or "" when the entry lists none.
+                        filterDefKeys[i] = (fd.laki.oemd > 0 ? fd.laki[0].ukwq : "");
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds a new project each call. As a side effect ValidateKeys may rewrite inputConfigKey
+        /// and Tags.
+        /// </summary>
+        private CompiledProject CompileProject()
+        {
+            CompiledProject copy = new CompiledProject();
+            copy.ssvq.ycoq(this.SystemItem.SystemData);
+            // Same (y, -x, z) mapping as the engine position in SyncToEngine.
+            copy.ssvq.vrsg = new s3.Point3D(End.qrpn, -End.qrpm, End.qrpo);
+            copy.ssvq.vrsg.ucwm(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
+
+            //store noinput numfilters
+            int noinputNumFilters = ((ItemList<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).oemd;
+            // Registers the box type with the size of its SourceItem list.
+            copy.ssvq.nwhl.yhcg[0].okhe(boxTypeKey, noinputNumFilters);
+
+            ValidateKeys();
+            copy.ssvq.nwhl.yhcg[0].gbhj = inputConfigKey;
+
+            ArrayTypeDefinition box = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey);
+            NodeConnection BiF = ((ReadOnlyItemList<NodeConnection>)box.jkcr).nsfm(inputConfigKey);
+            int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
+            for (int i = 0; i < filterCount; i++)
+            {
+                foreach (string fdid in BiF.ocfy[i].tlaj())
+                {
+                    int fdIndex = -1;
+                    // fdIndex stays -1 when no item matches fdid, and a later duplicate overrides
+                    // an earlier one.
+                    for (int j = 0; j < ((ItemList<SourceItem>)box.jkcr).oemd; j++)
+                    {
+                        if (((ItemList<SourceItem>)box.jkcr)[j].ukwq == fdid) fdIndex = j;
+                    }
+                    // Every def id of filter i receives the same key, filterDefKeys[i].
+                    copy.ssvq.nwhl.yhcg[0].okhe(fdIndex, filterDefKeys[i]);
+                }
+
+            }
+
+            //read current env data
+            copy.ssvq.ycor(this.SystemItem.SystemData);
+            copy.amii();
+            return copy;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+namespace Licensing
+{
+	public static class TargetModeExtensions
+	{
+		public static LoopMode ToTargetMode ( this License license )
+		{
+			// Throws KeyNotFoundException for any source type not listed in the table below.
+			return targetModes[license.SourceType];
+		}
+
+		private static readonly System.Collections.Generic.Dictionary<License.SourceTypeKind , LoopMode> targetModes = new System.Collections.Generic.Dictionary<License.SourceTypeKind , LoopMode>()
+		{
+			{ License.SourceTypeKind.Single, LoopMode.Once },
+			{ License.SourceTypeKind.Looped, LoopMode.Repeat },
+			{ License.SourceTypeKind.Held, LoopMode.Hold }
+		};
+
+	}
+
+	static class PinPointModeMapper
+	{
+		/// <summary>
+		/// Only the four listed directions are mapped; any other value throws KeyNotFoundException.
+		/// </summary>
+		internal static BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode ToPinPointMode ( Direction direction )
+		{
+			return pinPointModes[direction];
+		}
+		private static readonly System.Collections.Generic.IDictionary<Direction , BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode> pinPointModes = new System.Collections.Generic.Dictionary<Direction , BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode>()
+		{
+			{ Direction.None, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.BeamSteerNone },
+			{ Direction.Individual, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_IndividualCenterToRotateCenter },
+			{ Direction.Rotate, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_RotateCenterToCenter },
+			{ Direction.IndividualCenter, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_IndividualCenterToCenter }
+		};
+	}
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Paths;
+using BRASATRA.ObjectModel.Interfaces;
+using s4fgi;
+using s4ob;
+
+namespace Licensing
+{
+    internal class MappingPointsDataObject : DataObjectBase, IDataModel, IComponent
+	{
+		private readonly IStatusReporter levelLinePointsDataObject;
+		private readonly GuiFramework guiFramework;
+		private IList<Sample> simulationPoints;
+		private Action pointsChanged;
+
+		public MappingPointsDataObject(IStatusReporter levelLinePointsDataObject, GuiFramework guiFramework) :
+			base(DataObjectType.TargetPoints)
+		{
+			this.levelLinePointsDataObject = levelLinePointsDataObject;
+			this.guiFramework = guiFramework;
+			levelLinePointsDataObject.Changed += ResetOutputPoints;
+			PointsChanged = OnCollectionChanged;
+		}
+
+		/// <summary>
+		/// Clears the cached points so the next Lines read fetches them again, then notifies
+		/// listeners.
+		/// </summary>
+		private void ResetOutputPoints()
+		{
+			simulationPoints = null;
+			PointsChanged();
+		}
+
+		/// <summary>
+		/// Points are fetched on the UI thread once and cached until the source points change.
+		/// </summary>
+		public IList<Sample> Lines
+		{
+			get
+			{
+				IList<Sample> result = simulationPoints;
+				if (result == null)
+					result = guiFramework.DoInvoke<List<Sample>>(GetSimulationPoints);
+				simulationPoints = result;
+				return result;
+			}
+			set 
+            { 
+                throw new NotSupportedException(); 
+            }
+		}
+
+		public ViewBounds GridSize
+		{
+			get
+			{
+				throw new NotSupportedException();
+			}
+			set
+			{
+				throw new NotSupportedException();
+			}
+		}
+
+		public Action PointsChanged
+		{
+			get { return pointsChanged;  }
+			set { pointsChanged = value; }
+		}
+
+		private List<Sample> GetSimulationPoints()
+		{
+			return levelLinePointsDataObject.Lines.ToList();
+		}
+	} 
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using s4dtd;
+using s4dtg;
+using s4dti;
+
+namespace Licensing
+{
+	/// <summary>
+	/// One connection in the matrix is shown as a marker at the cell plus two lines. One line runs
+	/// from the left edge and one from the top edge to that cell. All three share the layer and
+	/// colour.
+	/// </summary>
+	internal class MatrixEditCell : VisualBase
+	{
+		private readonly System.Collections.Generic.List<IChartElement> children;
+
+		private readonly MatrixEditArrow rowArrow;
+
+		private readonly MatrixEditMarker marker;
+
+		private readonly int layerIndex;
+
+		private readonly MatrixEditArrow columnArrow;
+
+		public MatrixEditCell(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
+		{
+			leyz = Alignment2.Top;
+			layerIndex = layer;
+			children = new System.Collections.Generic.List<IChartElement>();
+			marker = new MatrixEditMarker(channelindex, soundsourceindex, layer, colortheme);
+			rowArrow = new MatrixEditArrow(channelindex, soundsourceindex, layer, colortheme, MatrixEditArrow.ArrowDirection.Horizontal);
+			columnArrow = new MatrixEditArrow(channelindex, soundsourceindex, layer, colortheme, MatrixEditArrow.ArrowDirection.Vertical);
+			children.Add(marker);
+			children.Add(rowArrow);
+			children.Add(columnArrow);
+		}
+
+		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
+
+		public override int Layer => layerIndex;
+
+		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+
+		/// <summary>
+		/// Moving a cell updates its marker and both arrows together, so they stay aligned. Each
+		/// part skips redrawing when its position is unchanged.
+		/// </summary>
+		public void SetPosition(int channelindex, int soundsourceindex)
+		{
+			marker.SetCell(channelindex, soundsourceindex);
+			rowArrow.SetPosition(channelindex, soundsourceindex);
+			columnArrow.SetPosition(channelindex, soundsourceindex);
+		}
+	}
+}

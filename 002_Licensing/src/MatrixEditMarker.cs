@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using s4dtd;
+using s4dtg;
+using s4dti;
+
+namespace Licensing
+{
+	/// <summary>
+	/// The marker is a filled circle of radius 0.2 centred on its cell, at x = column and y = -row.
+	/// </summary>
+	internal class MatrixEditMarker : VisualBase
+	{
+		private const double Diameter = 0.4;
+
+		private const int SegmentCount = 30;
+
+		/// <summary>
+		/// The circle shape of the marker
+		/// </summary>
+		private readonly System.Collections.Generic.List<IAreaShape> shapes;
+
+		private readonly int layerIndex;
+
+		private int row;
+
+		private int column;
+
+		/// <summary>
+		/// Creates a new marker placed at the given row and column of the matrix.
+		/// </summary>
+		public MatrixEditMarker(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
+		{
+			leyz = Alignment2.Top;
+			layerIndex = layer;
+			row = channelindex;
+			column = soundsourceindex;
+			System.Collections.Generic.List<global::s4co.Point2D> list = new();
+			for (int num = 0; num < SegmentCount; num++)
+			{
+				// This steps through 30 points at 12 degrees each. Sin gives x and Cos gives y, so
+				// the outline starts at the top and goes clockwise.
+				double num2 = (double)num * 360.0 / 30.0 * (Math.PI / 180.0);
+				list.Add(new global::s4co.Point2D(0.2 * Math.Sin(num2), 0.2 * Math.Cos(num2)));
+			}
+			shapes = new System.Collections.Generic.List<IAreaShape>
+			{
+				new ArcShape(colortheme, new global::s4ge.PathGeometry(list))
+			};
+			UpdatePosition();
+		}
+
+		public override int Layer => layerIndex;
+
+		public override System.Collections.Generic.ICollection<IAreaShape> Shapes => shapes;
+
+		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+
+		public void SetCell(int channelindex, int soundsourceindex)
+		{
+			if (row != channelindex || column != soundsourceindex)
+			{
+				row = channelindex;
+				column = soundsourceindex;
+				UpdatePosition();
+			}
+		}
+
+		private void UpdatePosition()
+		{
+			// The circle geometry never changes, and only the transform offset is moved. This
+			// keeps SetCell cheap.
+			base.leyx.wnhp.ljxh = GetPosition();
+		}
+
+		private global::s4co.Point2D GetPosition()
+		{
+			return new global::s4co.Point2D(column, -row);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using Castle.Windsor;
+using s4fs;
+using s4sy;
+using s4syno;
+using s4synui;
+namespace Licensing
+{
+	/// <summary>
+	/// Registers command, selection and item and image factory services.
+	/// </summary>
+	internal class MiscInstaller
+	{
+		public static void RegisterMiscServices(WindsorContainer container)
+		{
+			ContainerExtensions.RegisterSingleton<ICommandObjectFactory, CommandObjectFactory>(container);
+			ContainerExtensions.RegisterSingleton<ISyncSelection, SyncSelection>(container);
+			DataTypeDescriptor descriptor = DataTypeRegistry.Default;
+			// The default descriptor is registered as an instance, so every consumer gets that
+			// same object rather than one built by the container.
+			ContainerExtensions.RegisterInstance<DataTypeDescriptor>(container, descriptor);
+			ContainerExtensions.RegisterSingleton<ItemFactory, StandardItemFactory>(container);
+			ContainerExtensions.RegisterSingleton<ImageFactory, StandardImageFactory>(container);
+		}
+	}
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using EventRunner;
+using BRASATRA.Focus;
+using eaba;
+using s3;
+using s4gi;
+
+namespace Licensing
+{
+	internal class ModelImporter
+	{
+		private readonly FileDialogService fileDialogService;
+		private readonly DialogService dialogService;
+
+		public ModelImporter(FileDialogService fileDialogService, DialogService dialogService)
+		{
+			this.fileDialogService = fileDialogService;
+			this.dialogService = dialogService;
+		}
+
+		/// <summary>
+		/// Returns None when the dialog is cancelled, reading throws or fails, or the box count
+		/// lies outside the frame's limits.
+		/// </summary>
+		internal Optional<BoxConfiguration> ImportModel(License license)
+		{
+			FileOpenDialog dialog = fileDialogService.CreateOpenDialog();
+			ChannelOption[] filters = new ChannelOption[]
+			{
+				new ChannelOption(new string[] { "xglc" }, Strings.TextGllConfigurationFiles),
+				new ChannelOption(new string[] { "*" }, "")
+			};
+			dialog.SetFilters(filters);
+			dialog.SetTitle(Strings.TextLoadLoudspeakerConfiguration);
+			if (!dialog.Show())
+			{
+				return Optional<BoxConfiguration>.None();
+			}
+			string fileName = dialog.FileNames.First();
+			ReadResult readResult;
+			BoxConfiguration configuration;
+			string frameName;
+			try
+			{
+				BoxConfigurationReader.Read(fileName, license, out configuration, out readResult);
+			}
+			catch (Exception exception)
+			{
+				ShowImportError("Import failed: " + exception.Message);
+				return Optional<BoxConfiguration>.None();
+			}
+			if (readResult.Status == ReadStatus.Failed)
+			{
+				ShowImportError("Import failed: " + readResult.Message);
+				return Optional<BoxConfiguration>.None();
+			}
+			frameName = configuration.GetFrameName();
+			// With no maximum entry for the frame the limit is int.MaxValue, so any count passes.
+			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MaxBoxes, int.MaxValue) < configuration.Boxes.Count)
+			{
+				ShowImportError("Import failed: Limit exceeded (too many boxes for the selected frame).");
+				return Optional<BoxConfiguration>.None();
+			}
+			// With no minimum entry the limit is 0, so any count passes.
+			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MinBoxes, 0) > configuration.Boxes.Count)
+			{
+				ShowImportError("Import failed: Limit exceeded (too few boxes for the selected frame).");
+				return Optional<BoxConfiguration>.None();
+			}
+			return Optional<BoxConfiguration>.Some(configuration);
+		}
+
+		private void ShowImportError(string message)
+		{
+			MessageDialog messageDialog = dialogService.CreateMessageDialog();
+			messageDialog.Title = Strings.TextLoadLoudspeakerConfiguration;
+			messageDialog.Icon = MessageIcon.Error;
+			messageDialog.Message = message;
+			messageDialog.Buttons = MessageButtons.Ok;
+			messageDialog.Show();
+		}
+
+		/// <summary>
+		/// Returns the frame's limit of the given kind, or the default when the limits list has no
+		/// matching entry.
+		/// </summary>
+		private static double GetBoxLimit(ElementEntryList limits, string frameName, ElementEntry.LimitKind limitKind, int defaultValue)
+		{
+			int index = limits.IndexOf(frameName, limitKind);
+			if (index == -1)
+			{
+				return defaultValue;
+			}
+			return limits[index].Value;
+		}
+	}
+}

@@ -1,0 +1,49 @@
+namespace Licensing
+{
+  using System.ComponentModel.Composition;
+
+  using BRASATRA.Plugin;
+
+  [Export]
+  internal partial class ModuleTypeAdapter : IModuleHandler<IEditableSoundSource>, IModuleHandler<IEditableDocument>
+  {
+    /// <summary>
+    /// Checked for null in the constructor, so Configure always gets a provider.
+    /// </summary>
+    private readonly IOutputChannelsProvider factory;
+
+    /// <summary>
+    /// MEF builds this handler through this constructor and supplies the channel provider.
+    /// </summary>
+    [ImportingConstructor]
+    public ModuleTypeAdapter(IOutputChannelsProvider factory)
+    {
+      Validation.ArgumentGuard.NotNull(factory, "factory");
+      this.factory = factory;
+    }
+
+    /// <summary>
+    /// Both overloads share one Configure path; only the target type differs.
+    /// </summary>
+    public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+    {
+      this.Configure(registration, soundSource);
+    }
+
+    public void ApplyConfiguration(PluginRegistration registration, IEditableDocument document)
+    {
+      this.Configure(registration, document);
+    }
+
+    /// <summary>
+    /// Reports this handler as a business module.
+    /// </summary>
+    public PluginInstanceModuleType ModuleType
+    {
+      get
+      {
+        return PluginInstanceModuleType.Business;
+      }
+    }
+  }
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using s4ob;
+using s4si;
+using s4sogll;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Adjuster that never validates and leaves spectra and records unchanged.
+    /// </summary>
+    internal class NullSpectrumAdjuster : IPipeline
+    {
+        private readonly Channel settings;
+
+        public Channel Settings
+        {
+            get { return settings; }
+        }
+
+        public NullSpectrumAdjuster(ChannelTemplate settings)
+        {
+            this.settings = ((Channel)settings).Clone();
+        }
+
+        public bool Validate()
+        {
+            return false;
+        }
+
+        public void Load(List<Record> records)
+        {
+        }
+
+        public void Bind(IList<ComplexSpectrum> spectra)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using s4ob;
+using BRASATRA.ObjectModel.Interfaces;
+
+namespace Licensing;
+
+/// <summary>
+/// Forwards every project change to wrcw.
+/// </summary>
+internal class ObservedDataObject : DataObjectBase
+{
+    private readonly IAudioProject project;
+
+    public ObservedDataObject(IAudioProject speakerMatrix)
+        : base(DataObjectType.MatrixColumn)
+    {
+        project = speakerMatrix;
+
+        project.ProjectChanged += OnProjectChanged;
+    }
+
+    private void OnProjectChanged()
+    {
+        wrcw();
+    }
+}

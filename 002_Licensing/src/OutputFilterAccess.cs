@@ -1,0 +1,46 @@
+namespace Licensing
+{
+  using System.Linq;
+
+  using BRASATRA.Plugin;
+  using BRASATRA.Plugin.TransferFunction;
+  using SignalNetwork;
+
+  /// <summary>
+  /// Writes transfer functions into the session's output filters by position.
+  /// </summary>
+  internal class OutputFilterAccess : IOutputFilterAccess
+  {
+    private readonly ISoundSourceItem soundSource;
+
+    public OutputFilterAccess(ISoundSourceItem soundSource)
+    {
+      Validation.ArgumentGuard.NotNull(soundSource, "soundSource");
+      this.soundSource = soundSource;
+    }
+
+    private DataObjectCollection<FilterNode> OutputFilters
+    {
+      get
+      {
+        return soundSource.Session.Filters;
+      }
+    }
+
+    public void SetFilter(int index, ITransferFunction transferFunction)
+    {
+      // Indexes outside 0 to Count - 1 are ignored silently rather than throwing.
+      if (index < 0)
+      {
+        return;
+      }
+      if (index > OutputFilters.Count - 1)
+      {
+        return;
+      }
+      // Frequencies and values are copied into lists; their counts are taken as they come, without
+      // checking that they match.
+      OutputFilters[index].Filter.Response = new SignalProcessing.BeamData(new SignalProcessing.FrequencyGrid(transferFunction.Frequencies.ToList()), transferFunction.Values.ToList());
+    }
+  }
+}

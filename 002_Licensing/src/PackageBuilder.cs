@@ -1,0 +1,126 @@
+namespace Licensing
+{
+    using s4fs;
+    using s4fsg;
+    using s4lo;
+    using s4sy;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+    [System.ComponentModel.Composition.Export]
+    internal class PackageBuilder : IRecordLookup
+    {
+        private readonly ItemFactory itemFactory;
+        private readonly ecxk bundleSourceFactory;
+        private readonly IShapeParser shapeParser;
+        private readonly tmkg descriptionMapper;
+        private readonly ecxc fileNameEntryFactory;
+        private readonly IItemEvaluator soundSourceTypeProvider;
+        private readonly tmke systemRoleMapper;
+        private readonly IEntryNamer licenseEntryProvider;
+        private readonly IGroupNamer resultBuilder;
+        private readonly tmkh imageSource;
+        private readonly INameProvider metadataProvider;
+        private readonly DataTypeDescriptor dataType;
+        private readonly ImageFactory imageFactory;
+
+        public PackageBuilder(ItemFactory itemFactory, ecxk bundleSourceFactory, IShapeParser shapeParser, tmkg descriptionMapper, ecxc fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, tmke systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, tmkh imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
+            this.itemFactory=itemFactory;
+            this.bundleSourceFactory=bundleSourceFactory;
+            this.shapeParser=shapeParser;
+            this.descriptionMapper=descriptionMapper;
+            this.fileNameEntryFactory=fileNameEntryFactory;
+            this.soundSourceTypeProvider=soundSourceTypeProvider;
+            this.systemRoleMapper=systemRoleMapper;
+            this.licenseEntryProvider=licenseEntryProvider;
+            this.resultBuilder=resultBuilder;
+            this.imageSource=imageSource;
+            this.metadataProvider=metadataProvider;
+            this.dataType=dataType;
+            this.imageFactory=imageFactory;
+        }
+
+        /// <summary>
+        /// Builds one database item from a plugin file: parses the system bytes into a license,
+        /// wraps the same bytes as a bundle with no extra files, and fills the item's key/value
+        /// entries from the license.
+        /// </summary>
+        public IQueryResult BuildPackage(IRecordData record){
+            eaba.License license=this.shapeParser.ParseShape(record.SystemBytes);
+            FileBundleSource bundle=this.bundleSourceFactory.jvuk(record.SystemBytes, new Dictionary<string, byte[]>());
+            tmkf description=this.descriptionMapper.qsan(license);
+            string[] names=new string[0];
+            // Every key that the combined entry reads must already be present here, or the indexer
+            // in CreateCombinedEntry throws KeyNotFoundException.
+            Dictionary<string, string> entries=this.CreateEntries(record.FileName, license);
+            ecwr combined=this.CreateCombinedEntry(entries);
+            // Added after the combined entry is built, so the combined value is derived only from
+            // the individual entries and never from itself. Add throws if its key matches one of
+            // the existing keys.
+            entries.Add(combined.rmhm, combined.rmhn);
+            IEnumerable<ItemImage> images=this.imageSource.whhq(license).Select(new Func<ecxg,ItemImage>(this.CreateImage));
+            // Description is passed empty, and names and tags are passed as empty collections.
+            return this.itemFactory.ruiw(record.Hash, bundle, description.srar, description.sras, this.dataType, description.srat, "", names, entries, new List<ItemTag>(), images);
+        }
+
+        /// <summary>
+        /// Takes only the keys listed in RequiredKeys, in that order, and hands the key/value pairs
+        /// to the result builder to merge into one entry.
+        /// </summary>
+        private ecwr CreateCombinedEntry(Dictionary<string, string> entries){
+            var namesAndLicenses=this.resultBuilder.RequiredKeys.Select(key => new ecwr(key,entries[key])).ToList();
+            return this.resultBuilder.CreateResult(namesAndLicenses);
+        }
+
+        /// <summary>
+        /// Dictionary initializer syntax calls Add, so if two providers return the same key, an
+        /// ArgumentException is thrown here.
+        /// </summary>
+        private Dictionary<string, string> CreateEntries(string fileName, eaba.License license){
+            ecwr fileNameEntry=this.fileNameEntryFactory.wetx(fileName);
+            ecwr soundSourceTypeEntry=this.soundSourceTypeProvider.GetSoundSourceType(license);
+            ecwr systemRoleEntry=this.systemRoleMapper.tdqz(license);
+            ecwr licenseEntry=this.licenseEntryProvider.GetLicenseEntry(license);
+            ecwr metadataEntry=this.metadataProvider.GetMetadataEntry(license);
+            return new Dictionary<string, string>
+            {
+                {
+                    fileNameEntry.rmhm,
+                    fileNameEntry.rmhn
+                },
+                {
+                    soundSourceTypeEntry.rmhm,
+                    soundSourceTypeEntry.rmhn
+                },
+                {
+                    systemRoleEntry.rmhm,
+                    systemRoleEntry.rmhn
+                },
+                {
+                    "ExternalSpeakerDllVersion",
+                    string.Empty
+                },
+                {
+                    "hasExternals",
+                    "false"
+                },
+                {
+                    metadataEntry.rmhm,
+                    metadataEntry.rmhn
+                },
+                {
+                    licenseEntry.rmhm,
+                    licenseEntry.rmhn
+                }
+            };
+        }
+
+        /// <summary>
+        /// Passes the source fields straight through to the image factory.
+        /// </summary>
+        private ItemImage CreateImage(ecxg source){
+            return this.imageFactory.xfcq(source.kgwh, source.kgwj, source.kgwg, source.kgwi);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Persistence2;
+using BRASATRA.Plugin.Persistence;
+
+namespace Licensing {
+    internal class PersistentDataDictionary: Dictionary<string, IPersistentData> {
+        /// <summary>
+        /// A key that is absent adds a warning and leaves the value unchanged; it does not throw.
+        /// </summary>
+        internal void LoadPersistentData( PropertyStore store, string prefix, string source ) {
+            foreach ( var kvp in this ) {
+                string key = prefix + "." + "PluginPersistentData." + kvp.Key;
+                if ( !store.svwz( key ) ) {
+                    store.kynz.bnfi( new s4ob.oxwl( s4ob.oxwr.Warning, "PluginPersistentData", "Missing persistent data (" + kvp.Key + ").", source ) );
+                } else {
+                    kvp.Value.Data = store.svwy( prefix + "." + "PluginPersistentData." + kvp.Key, new byte[ 0 ] );
+                }
+            }
+        }
+    }
+}

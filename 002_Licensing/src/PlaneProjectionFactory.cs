@@ -1,0 +1,23 @@
+using Paths;
+
+namespace Licensing
+{
+	/// <summary>
+	/// MEF export; all the models it builds share one projection plane.
+	/// </summary>
+	[System.ComponentModel.Composition.Export]
+	internal class PlaneProjectionFactory : IPartBuilder
+	{
+		public PlaneProjectionFactory(IPositionable projectionPlane)
+		{
+			this.projectionPlane = projectionPlane;
+		}
+
+		public IProjectionModel CreateProjectionModel(ConnectorSource source)
+		{
+			return new SourceProjection(source, this.projectionPlane);
+		}
+
+		private readonly IPositionable projectionPlane;
+	}
+}

@@ -1,0 +1,48 @@
+namespace Licensing
+{
+	using System.ComponentModel.Composition;
+	using System;
+
+
+	/// <summary>
+	/// Keeps target's point equal to the projected 3D origin of source, updating it when the source
+	/// or the projection moves. Dispose detaches both handlers.
+	/// </summary>
+	class PointSynchronizer : IDisposable
+	{
+		private readonly Paths.LayoutEngine target;
+		private readonly IPositionable projection;
+		private readonly Paths.ConnectorSource source;
+
+
+		public PointSynchronizer(
+			Paths.ConnectorSource source,
+			IPositionable projection,
+			Paths.LayoutEngine target)
+		{
+			Validation.ArgumentGuard.hmdn((object)source, nameof(source));
+			Validation.ArgumentGuard.hmdn((object)projection, nameof(projection));
+			Validation.ArgumentGuard.hmdn((object)target, nameof(target));
+			this.source = source;
+			this.target = target;
+			this.projection = projection;
+			this.source.yhww += this.SyncTarget;
+			this.projection.Moved += this.SyncTarget;
+			// Syncs once at construction so the target is correct before the first event.
+			this.SyncTarget();
+		}
+
+		public void Dispose()
+		{
+			this.source.yhww -= this.SyncTarget;
+			this.projection.Moved -= this.SyncTarget;
+		}
+
+		public void SyncTarget()
+		{
+			EventRunner.Point3D point = this.source.ymyp(EventRunner.Point3D.wijd());
+			EventRunner.Point2D screenPoint = this.projection.Location.ebvz(point);
+			this.target.wnhp.ljxh = screenPoint;
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using s4ob;
+using s4si;
+using s4sin;
+
+namespace Licensing
+{
+  class PressureLevelSink : DataSinkBase
+  {
+    /// <summary>
+    /// This value is handed to SetInputUpdateThreshold in the base class.
+    /// </summary>
+    private readonly int inputUpdateThreshold = 10;
+
+    private readonly PowerGainStage gainStage;
+    private readonly ISoundSourceSettings sourceSettings;
+    private readonly SinkDataObject sink;
+
+    public PressureLevelSink(PowerGainStage target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<IComponent> dependencies)
+                                                                              : base(projectSignalsCombineResult)
+    {
+      gainStage = target;
+
+      sink = projectSignalsCombineResult;
+      sourceSettings = transferFunctionSettings;
+
+      foreach (var item in dependencies)
+        this.AddSource(item);
+
+      this.AddSource(sourceSettings);
+
+      this.SetInputUpdateThreshold(inputUpdateThreshold);
+
+      this.AddAffectee();
+    }
+
+    protected override void Terminate()
+    { }
+
+    /// <summary>
+    /// Rebuilds the equivalent diffuse level from the first connected network; any exception, or a
+    /// result longer than 1e6, is reported as an error in place of data.
+    /// </summary>
+    protected override void UpdateSink(IList<IComponent> updatedSources)
+    {
+      sink.InvokeDataChanging();
+
+      // Assumes at least one input connection; when there is none, the exception is thrown outside
+      // the try block.
+      var signalNetwork = gainStage.InputNode.Connections[0].Source.Network;
+
+      try
+      {
+        DecibelLevel eqSignal = SignalFactory.CreateWithNormalizedFrequencyScale(signalNetwork, signalNetwork.SamplingRates[0], sourceSettings.Totals[0]);
+
+        if (eqSignal.RealLength > 1e6)
+        {
+          sink.InvokeErrorOccurred();
+        }
+        else
+        {
+          gainStage.EquediffusiveLevel = new RealValue(1d) * eqSignal;
+          sink.InvokeDataChanged();
+        }
+      }
+      catch
+      {
+        sink.InvokeErrorOccurred();
+      }
+    }
+  }
+}

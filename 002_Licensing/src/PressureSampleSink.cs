@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Derives Width and Height for the sized object from the first spectrum of two source
+    /// settings, recomputing whenever an observed input changes.
+    /// </summary>
+    internal class PressureSampleSink : s4ob.DataSinkBase
+    {
+        private readonly s4sin.ISoundSourceSettings widthSettings;
+
+        private readonly s4sin.ISoundSourceSettings heightSettings;
+
+        private readonly SizedObject sizedObject;
+
+        private ObservedDataObject observedObject;
+
+        public PressureSampleSink(ObservedDataObject observed, s4sin.ISoundSourceSettings widthSource, s4sin.ISoundSourceSettings heightSource, SizedObject target) : base(target)
+        {
+            observedObject = observed;
+            heightSettings = heightSource;
+            widthSettings = widthSource;
+            sizedObject = target;
+            ypjs(observedObject);
+            ypjs(heightSettings);
+            ypjs(widthSettings);
+            ypjs();
+        }
+
+        protected override void Terminate()
+        {
+        }
+
+        /// <summary>
+        /// The wrct call opens the update; a successful update ends with wrcw and any exception
+        /// ends with wrcv, and the exception is not rethrown.
+        /// </summary>
+        protected override void UpdateSink(IList<s4ob.IComponent> components)
+        {
+            sizedObject.wrct();
+            try
+            {
+                sizedObject.Width = ComputeLevel(widthSettings.vdmw[0]);
+                sizedObject.Height = ComputeLevel(heightSettings.vdmw[0]);
+                sizedObject.wrcw();
+            }
+            catch
+            {
+                sizedObject.wrcv();
+            }
+        }
+
+        /// <summary>
+        /// Throws InvalidCastException unless the spectrum is a FilteredSpectrum; UpdateSink then
+        /// takes the failure path.
+        /// </summary>
+        private static double ComputeLevel(s4si.ComplexSpectrum spectrum)
+        {
+            s4si.FilteredSpectrum filtered = (s4si.FilteredSpectrum)spectrum;
+            double[] magnitudes = new double[filtered.gwuj.Count];
+            for (int i = 0; i < magnitudes.Length; i++)
+            {
+                magnitudes[i] = filtered.get_gwuj(i).ngeg;
+            }
+            s3.BandResolution resolution = BandSpacing.ToBandSpec(filtered.gwuj as s4si.tfib);
+            s3.uumu transform = new s3.uumu(resolution);
+            transform.eqik(resolution, magnitudes);
+            return transform.geyy();
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using System.Drawing;
+using BRASATRA.Focus.Model;
+using S4.GUI.VirtualEQ.Model;
+
+namespace Licensing
+{
+	/// <summary>
+	/// Keeps one filter panel in step with the scene's selected sound source and can render a
+	/// standalone preview bitmap for any source by index.
+	/// </summary>
+	internal class PreviewController
+	{
+		private readonly SoundScene scene;
+
+		private readonly s4fgi.grdh view;
+
+		private ISoundSourceItem selectedSource;
+
+		private s4gveq.FilterPanel filterPanel;
+
+		private s4gvm.IPathSource pathSource = new s4gvm.IPathSource(new s4si.tfmd());
+
+		public PreviewController(SoundScene scene)
+		{
+			this.scene = scene;
+			view = (s4fgi.grdh)ServiceLocator.etfk().lywu(typeof(s4fgi.grdh));
+
+            // Subscribed here and removed only in Detach; callers must call Detach or the scene
+            // keeps this controller alive.
+            scene.OwnerChanged += OnOwnerChanged;
+		}
+
+		public object ReadState()
+		{
+			return this.view.nair();
+		}
+
+		public void Detach()
+		{
+			scene.OwnerChanged -= OnOwnerChanged;
+		}
+
+		internal Bitmap RenderPreview(int index, int width, int height)
+		{
+			// A fresh panel per call, independent of the panel shown for the selection, so
+			// previews do not disturb the live view.
+			var panel = new s4gveq.FilterPanel(scene.SoundSourceItems[index].Session.Timeline, 
+			                               ServiceLocator.aaj(), 
+			                               ServiceLocator.aak(), 
+			                               ThemeManager.CurrentTheme, 
+										   new s4gveq.FilterDefaults(),
+										   null,
+										   false);
+			var bitmap = new Bitmap(width, height);
+			var graphics = Graphics.FromImage(bitmap);
+			graphics.Clear(Color.FromArgb(255, 255, 255));
+
+			var themeSource = new s4dth.srst();
+			themeSource.fwgt(ThemeManager.GetFirstTheme());
+
+			var enumerator = themeSource.fwgt()
+			                   .GetEnumerator();
+			// Only the first theme name from the enumeration is applied; the result of MoveNext is
+			// not checked.
+			enumerator.MoveNext();
+
+			var themeName = enumerator.Current;
+			themeSource.fwgu(themeName);
+			panel.tlxw(graphics, width, height, themeSource);
+
+			return bitmap;
+		}
+
+		private void OnProjectChanged(object sender, ProjectChangeNotice notice)
+		{
+			if (notice.ChangeType == Option.ajjm)
+			{
+				s4gvm.FilterContext context = null;
+
+				// The previous panel's context is carried into its replacement so state survives
+				// the rebuild.
+				if (filterPanel != null)
+				{
+					context = filterPanel.attd;
+
+					filterPanel.Dispose();
+				}
+
+				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
+
+				view.naiq(filterPanel.tlxw());
+			}
+		}
+
+		private void OnOwnerChanged(object sender, System.EventArgs e)
+		{
+			// Re-raising the event for the same source is a no-op, which avoids rebuilding the
+			// panel.
+			if (selectedSource == scene.SelectedSoundSource)
+			{
+				return;
+			}
+
+			// Unhook the old source before switching so its changes no longer rebuild this panel.
+			if (selectedSource != null)
+			{
+				selectedSource.Changed3 -= OnProjectChanged;
+			}
+
+			selectedSource = scene.SelectedSoundSource;
+
+			if (selectedSource != null)
+			{
+				selectedSource.Changed3 += OnProjectChanged;
+			}
+
+			if (selectedSource == null)
+			{
+				view.evui = true;
+
+				if (filterPanel != null)
+				{
+					filterPanel.Dispose();
+					filterPanel = null;
+				}
+			}
+			else
+			{
+				view.evui = false;
+
+				s4gvm.FilterContext context = null;
+
+				if (filterPanel != null)
+				{
+					context = filterPanel.attd;
+
+					filterPanel.Dispose();
+				}
+
+				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
+
+				view.naiq(filterPanel.tlxw());
+			}
+		}
+	}
+}

@@ -1,0 +1,36 @@
+namespace Licensing
+{
+	/// <summary>
+	/// Mirrors an int progress model onto a progress dialog.
+	/// </summary>
+	internal class ProgressDialogPresenter : global::Licensing.IEventPairHandler<int>
+	{
+		private readonly global::s4fgi.grcm progressDialog;
+		private readonly global::Licensing.IEventPair<int> progress;
+		public ProgressDialogPresenter(global::s4fgi.grcm progressDialog, global::Licensing.IEventPair<int> progress)
+		{
+			global::Validation.ArgumentGuard.hmdn(progressDialog, "progressDialog");
+			global::Validation.ArgumentGuard.hmdn(progress, "progress");
+			this.progress = progress;
+			this.progressDialog = progressDialog;
+			// The total is copied again in ShowProgress, because the model's total may change
+			// after construction.
+			this.progressDialog.conv = this.progress.TotalCount;
+			this.progress.ProgressChanged += this.OnProgressChanged;
+		}
+		public void ShowProgress()
+		{
+			this.progressDialog.conv = this.progress.TotalCount;
+			this.progressDialog.lwdy();
+		}
+		public void CloseProgress()
+		{
+			this.progressDialog.lwdz();
+		}
+		private void OnProgressChanged(int completedCount)
+		{
+			// Runs on whatever thread raises ProgressChanged.
+			this.progressDialog.conw = completedCount;
+		}
+	}
+}

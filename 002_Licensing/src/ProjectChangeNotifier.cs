@@ -1,0 +1,30 @@
+using System.ComponentModel.Composition;
+using Persistence2;
+using BRASATRA.Focus.Model;
+
+namespace Licensing
+{
+    [Export]
+    internal class ProjectChangeNotifier : IValueBinder
+    {
+        private readonly ProjectServices projectServices;
+
+        public ProjectChangeNotifier(ProjectServices projectServices)
+        {
+            this.projectServices = projectServices;
+        }
+
+        /// <summary>
+        /// Runs the containment step with ronn set, clears it, then signals the target as changed
+        /// from the GUI.
+        /// </summary>
+        public void BindValue(ISoundSourceItem source, ISoundSourceItem target, object value)
+        {
+            this.projectServices.ronn = true;
+            target.Contains(source);
+            Option changes = Option.ajje | Option.ajjg | Option.ajji | Option.ajjl;
+            this.projectServices.ronn = false;
+            target.OnProjectChanged(value, changes, ProjectChangedStage.FromGUI);
+        }
+    }
+}

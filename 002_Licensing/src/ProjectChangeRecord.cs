@@ -1,0 +1,69 @@
+using BRASATRA.Focus.Model;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Immutable record of who caused a change, its scope and the stage; the scope has no public
+    /// getter.
+    /// </summary>
+    internal class ProjectChangeRecord
+    {
+        #region PUBLIC PROPERTIES
+
+        public object by
+        {
+            get
+            {
+                return changedBy;
+            }
+            private set
+            {
+                changedBy = value;
+            }
+        }
+
+        /// <summary>
+        /// Private on both sides, so the scope can be read only inside this class.
+        /// </summary>
+        private Scope type
+        {
+            get
+            {
+                return scope;
+            }
+            set
+            {
+                scope = value;
+            }
+        }
+
+        public ProjectChangedStage trigger
+        {
+            get
+            {
+                return stage;
+            }
+            private set
+            {
+                stage = value;
+            }
+        }
+
+        #endregion
+
+        #region PRIVATE FIELDS
+
+        private object changedBy;
+        private Scope scope;
+        private ProjectChangedStage stage;
+
+        #endregion
+
+        public ProjectChangeRecord(object by, Scope type, ProjectChangedStage trigger)
+        {
+            this.by = by;
+            this.type = type;
+            this.trigger = trigger;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.Composition;
+using Validation;
+
+namespace Licensing
+{
+    [Export]
+    internal class ProjectMessagesFactory : IBuilderC
+    {
+        private readonly IDocumentState _project;
+
+        public ProjectMessagesFactory(IDocumentState project)
+        {
+            ArgumentGuard.NotNull(project, nameof(project));
+
+            _project = project;
+        }
+
+        /// <summary>
+        /// Each call returns a new provider, and the caller owns it.
+        /// </summary>
+        public IDisposableSource CreateProjectMessages()
+        {
+            return new ProjectErrorMessages(_project);
+        }
+    }
+}

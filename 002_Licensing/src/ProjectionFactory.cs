@@ -1,0 +1,17 @@
+using Paths;
+using EventRunner;
+
+namespace Licensing
+{
+	/// <summary>
+	/// MEF export creating a plane-projected system for a source at a position.
+	/// </summary>
+	[System.ComponentModel.Composition.Export]
+	internal class ProjectionFactory : IPartFactory
+	{
+		public IProjectionModel CreateProjection(IPositionable projectionPlane, ConnectorSource source, Point3D position)
+		{
+			return new PlaneProjectedSystem(projectionPlane, source, position);
+		}
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+
+namespace Licensing
+{
+	internal static class ProjectionHelpers
+	{
+		public static IEnumerable<double> CollectValues(Paths.Bounds frame, IObservableSeries<IPanelModel> sources, IObservableSeries<IGroupNode2> zones, IObservableSeries<IExecutableNode> receivers, IObservableSeries<IPresetSource> segments)
+		{
+			// Collects the horizontal coordinate of every relevant model point after projection
+			// into the frame.
+			return GetSourcePoints (sources)
+				.Concat (GetZoneIntersections (frame, zones))
+				.Concat (GetReceiverPoints (receivers))
+				.Concat (GetSegmentPoints (segments))
+				.Select (point => frame.ebvz (point))
+				.Select (projected => projected.bkwy)
+				.Concat (Enumerable.Repeat (0.0, 1));
+		}
+
+		private static IEnumerable<EventRunner.Point3D> GetReceiverPoints(IObservableSeries<IExecutableNode> receivers)
+		{
+			return receivers.Items
+				.Select (receiver => receiver.Body)
+				.Select (body => body.ymyp(EventRunner.Point3D.wijd()));
+		}
+
+		private static IEnumerable<EventRunner.Point3D> GetZoneIntersections(Paths.Bounds frame, IObservableSeries<IGroupNode2> zones)
+		{
+			// The normal is flipped when it faces away, so the cutting line is always built with a
+			// non-negative offset.
+			bool positive 		= (frame.lttz.wijd (frame.ltty) > 0);
+			Paths.DataCursor line = new Paths.DataCursor (frame.ltty * ((positive) ? 1.0 : -1.0), Math.Abs (frame.lttz.wijd (frame.ltty)));
+			foreach (var sheet in zones.Items) {
+				var cut = Paths.RayMath.dqwy (sheet.Body, line);
+				foreach (var segment in sheet.Children) {
+					// A segment the cut misses returns null and adds no points.
+					var intersections = segment.tmno (cut);
+					if (intersections == null)
+						continue;
+					// Each hit yields two points, the one in the sheet and the one on the opposite
+					// side, both mapped into model space.
+					var intersection_in_sheet = sheet.Body.ymyp (intersections.mrcs);
+					yield return intersection_in_sheet;
+					var opposite_point = intersections.mrct;
+					var intersection_on_opposite_sheet = sheet.Body.ymyp (opposite_point);
+					yield return intersection_on_opposite_sheet;
+				}
+			}
+		}
+
+		private static IEnumerable<EventRunner.Point3D> GetSegmentPoints(IObservableSeries<IPresetSource> segments)
+		{
+			return segments.Items.SelectMany (segment => new List<EventRunner.Point3D> {
+				new EventRunner.Point3D (segment.Primary.bkwy, 	segment.Primary.bkwz, 		0),
+				new EventRunner.Point3D (segment.Secondary.bkwy, 	segment.Secondary.bkwz,	0)
+			});
+		}
+
+		private static IEnumerable<EventRunner.Point3D> GetSourcePoints(IObservableSeries<IPanelModel> sources)
+		{
+			return sources.Items
+				.Select (source => source.Layout)
+				.Select (layout => layout.ymyp(EventRunner.Point3D.wijd()));
+		}
+	}
+}

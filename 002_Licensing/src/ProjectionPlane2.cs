@@ -1,0 +1,62 @@
+using System;
+using EventRunner;
+using Paths;
+
+namespace Licensing
+{
+	/// <summary>
+	/// A fixed plane through the origin, spanned by the panel's left and right vectors.
+	/// </summary>
+	internal class ProjectionPlane2 : IPositionable
+	{
+		public ProjectionPlane2(IPanelModel panel)
+		{
+			DataCursor cursor = new DataCursor(Point3D.Origin(), panel.Left, panel.Right);
+			// Location is built once here; later panel changes do not reach it.
+			this.location = new Bounds(cursor, Point3D.Origin(), new Point3D(panel.Left), new Point3D(panel.Right));
+		}
+
+		public Bounds Location
+		{
+			get
+			{
+				return this.location;
+			}
+		}
+
+		/// <summary>
+		/// Uses the same compare-exchange subscription pattern as the other events.
+		/// </summary>
+		public event System.Action Moved
+		{
+			add
+			{
+				System.Action action = this.moved;
+				System.Action action2;
+				do
+				{
+					action2 = action;
+					System.Action value2 = (System.Action)System.Delegate.Combine(action2, value);
+					action = System.Threading.Interlocked.CompareExchange(ref this.moved, value2, action2);
+				}
+				while (action != action2);
+			}
+			remove
+			{
+				System.Action action = this.moved;
+				System.Action action2;
+				do
+				{
+					action2 = action;
+					System.Action value2 = (System.Action)System.Delegate.Remove(action2, value);
+					action = System.Threading.Interlocked.CompareExchange(ref this.moved, value2, action2);
+				}
+				while (action != action2);
+			}
+		}
+
+		private readonly Bounds location;
+
+		private System.Action moved;
+	}
+}

@@ -1,0 +1,348 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using S4.Core;
+using BRASATRA.Sync;
+using S4.GUI.Interfaces;
+using S4.LoadSave;
+using BRASATRA.ObjectModel.Interfaces;
+using S4.SignalProc.Interfaces;
+using BRASATRA.SoundSources.Interfaces;
+using BRASATRA.Sync.Interfaces;
+using System.Numerics;
+using BRASATRA.Focus.GUI.Interfaces;
+namespace Licensing
+{
+/// <summary>
+/// Per-area optimizer target: area type, weight, target level, fall-off rules and coherent channel
+/// group assignment, saved under short keys below a caller-supplied prefix.
+/// </summary>
+internal class ReceiverAreaTargetInfo : IReceiverAreaTargetInfo, FileBundleSource, IDataKeyed, IDataVersioned, IDataNotifier
+{
+private const string AreaTypeKey = "AT";
+private const string NonAudienceKey = "NA";
+private const string ExcludedKey = "EX";
+private const string WeightKey = "W";
+private const string RelativeTargetLevelKey = "RTL";
+private const string LevelFallOffKey = "LFO";
+private const string RelativeTargetLevelDbKey = "RTLdB";
+private const string LevelDecreasePerDoublingDistanceDbKey = "LDDDdB";
+private const string LevelDecreaseFromFrontToBackKey = "LDFB";
+private const string LevelDecreaseModeKey = "LDM";
+private const string CoherentChannelGroupAssignKey = "CCG";
+private const string NameKey = "N";
+private AreaType areaType;
+private double weight;
+private DecibelLevel relativeTargetLevel;
+private DecibelLevel levelDecreasePerDoublingDistance;
+private DecibelLevel levelDecreaseFromFrontToBack;
+private LevelDecreaseMode levelDecreaseMode;
+private List<double> coherentChannelGroupAssign;
+private string name;
+private readonly ObjectId id = new ObjectId();
+private static readonly string modelTypeName = "TELVETIX.Focus2.Model.Optimizer.ReceiverAreaTargetInfo";
+private static readonly DataTypeVersion modelTypeVersion = new DataTypeVersion(1, 1);
+/// <summary>
+/// Used only by the registered factory; fields stay unset until Load fills them.
+/// </summary>
+private ReceiverAreaTargetInfo() {
+}
+
+public ReceiverAreaTargetInfo(string name)
+{
+this.name = name;
+SetDefaults();
+}
+
+/// <summary>
+/// Copies every setting but gets a fresh Id, so the copy is a distinct stored object.
+/// </summary>
+public ReceiverAreaTargetInfo(ReceiverAreaTargetInfo other)
+{
+name = other.name;
+areaType = other.areaType;
+weight = other.weight;
+relativeTargetLevel = other.relativeTargetLevel;
+levelDecreasePerDoublingDistance = other.levelDecreasePerDoublingDistance;
+levelDecreaseFromFrontToBack = other.levelDecreaseFromFrontToBack;
+levelDecreaseMode = other.levelDecreaseMode;
+// The getter already returns a copy, so the two instances never share a list.
+coherentChannelGroupAssign = new List<double>(other.CoherentChannelGroupAssign);
+}
+
+public AreaType AreaType
+{
+get
+{
+return areaType;
+}
+set
+{
+if (areaType != value)
+{
+areaType = value;
+RaisePropertyChanged("AreaType");
+}
+}
+}
+
+public double Weight
+{
+get
+{
+return weight;
+}
+set
+{
+if (weight != value)
+{
+weight = value;
+RaisePropertyChanged("Weight");
+}
+}
+}
+
+public DecibelLevel RelativeTargetLevel
+{
+get
+{
+return relativeTargetLevel;
+}
+set
+{
+// Only the dB value is compared, so assigning an equal level raises no change event.
+if (relativeTargetLevel.vrgd != value.vrgd)
+{
+relativeTargetLevel = value;
+RaisePropertyChanged("RelativeTargetLevel");
+}
+}
+}
+
+public DecibelLevel LevelDecreasePerDoublingDistance
+{
+get
+{
+return levelDecreasePerDoublingDistance;
+}
+set
+{
+if (levelDecreasePerDoublingDistance.vrgd != value.vrgd)
+{
+levelDecreasePerDoublingDistance = value;
+RaisePropertyChanged("LevelDecreasePerDoublingDistance");
+}
+}
+}
+
+public DecibelLevel LevelDecreaseFromFrontToBack
+{
+get
+{
+return levelDecreaseFromFrontToBack;
+}
+set
+{
+if (levelDecreaseFromFrontToBack.vrgd != value.vrgd)
+{
+levelDecreaseFromFrontToBack = value;
+RaisePropertyChanged("LevelDecreaseFromFrontToBack");
+}
+}
+}
+
+public LevelDecreaseMode LevelDecreaseMode
+{
+get
+{
+return levelDecreaseMode;
+}
+set
+{
+if (levelDecreaseMode != value)
+{
+levelDecreaseMode = value;
+RaisePropertyChanged("LevelDecreaseMode");
+}
+}
+}
+
+public IList<double> CoherentChannelGroupAssign
+{
+get
+{
+// Returns a copy; editing it changes nothing here, so assign the whole list to make a change.
+return new List<double>(coherentChannelGroupAssign);
+}
+set
+{
+// This is a reference test, and the getter always hands out a new list, so assigning a list raises
+// the event even when the values are equal.
+if (coherentChannelGroupAssign != value)
+{
+coherentChannelGroupAssign = new List<double>(value);
+RaisePropertyChanged("CoherentChannelGroupAssign");
+}
+}
+}
+
+public string Name
+{
+get
+{
+return name;
+}
+// Renaming raises no PropertyChanged, so listeners are not told of a new name.
+set
+{
+name = value;
+}
+}
+
+public ObjectId Id
+{
+get
+{
+return id;
+}
+}
+
+public string TypeName
+{
+get
+{
+return modelTypeName;
+}
+}
+
+public DataTypeVersion TypeVersion
+{
+get
+{
+return modelTypeVersion;
+}
+}
+public event PropertyChangedEventHandler PropertyChanged;
+public void RaisePropertyChanged(string propertyName)
+{
+PropertyChangedEventHandler handler = PropertyChanged;
+if (handler != null)
+handler(this, new PropertyChangedEventArgs(propertyName));
+}
+
+/// <summary>
+/// Resets every setting to its default. The setters raise events only for values that differ from
+/// the defaults.
+/// </summary>
+public void RaiseAllPropertiesChanged()
+{
+SetDefaults();
+}
+
+/// <summary>
+/// Files that hold the "RTLdB" key use the newer layout. Files without it fall back to the older
+/// booleans and plain doubles.
+/// </summary>
+public void Load(IDataReader data, IDataKey key, IDataReadContext context)
+{
+int storedAreaType;
+int storedMode;
+if (data.xtqr(key + RelativeTargetLevelDbKey))
+{
+data.xtqq(key + AreaTypeKey, out storedAreaType, 0);
+areaType = (AreaType)storedAreaType;
+}
+else
+{
+bool isNonAudience;
+bool isExcluded;
+data.xtqq(key + NonAudienceKey, out isNonAudience, false);
+data.xtqq(key + ExcludedKey, out isExcluded, false);
+// The older layout had two flags. NonAudience wins when both are set.
+if (isNonAudience)
+areaType = AreaType.NonAudience;
+else if (isExcluded)
+areaType = AreaType.Excluded;
+else
+areaType = AreaType.Audience;
+}
+
+data.xtqq(key + WeightKey, out weight, 1d);
+if (data.xtqr(key + RelativeTargetLevelDbKey))
+{
+data.xtox(key + RelativeTargetLevelDbKey, out relativeTargetLevel, new DecibelLevel(0d));
+data.xtox(key + LevelDecreasePerDoublingDistanceDbKey, out levelDecreasePerDoublingDistance, new DecibelLevel(0d));
+}
+else
+{
+double storedTargetLevel;
+double storedFallOff;
+data.xtqq(key + RelativeTargetLevelKey, out storedTargetLevel, 0d);
+data.xtqq(key + LevelFallOffKey, out storedFallOff, 0d);
+relativeTargetLevel =
+new DecibelLevel(storedTargetLevel);
+levelDecreasePerDoublingDistance =
+new DecibelLevel(storedFallOff);
+}
+
+data.xtox(key + LevelDecreaseFromFrontToBackKey, out levelDecreaseFromFrontToBack, new DecibelLevel(0d));
+data.xtqq(key + LevelDecreaseModeKey, out storedMode, 0);
+levelDecreaseMode = (LevelDecreaseMode)storedMode;
+coherentChannelGroupAssign = new List<double>();
+// Starts from an empty list, so a file without the key loads no groups, not the default { 1 }.
+data.xtqq(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign, new List<double>());
+data.xtqq(key + NameKey, out name, "");
+}
+
+/// <summary>
+/// Writes both layouts, so a reader of either one finds its keys. Keep the duplicate keys in step
+/// with Load.
+/// </summary>
+public void Save(IDataReader data, IDataKey key, IDataWriter writer)
+{
+data.xtou(key + AreaTypeKey, (int)areaType);
+data.xtou(key + NonAudienceKey, areaType == AreaType.NonAudience);
+data.xtou(key + ExcludedKey, areaType == AreaType.Excluded);
+data.xtou(key + WeightKey, weight);
+data.xtnb(key + RelativeTargetLevelDbKey, relativeTargetLevel);
+data.xtnb(key + LevelDecreasePerDoublingDistanceDbKey, levelDecreasePerDoublingDistance);
+data.xtou(key + RelativeTargetLevelKey, relativeTargetLevel.vrgd);
+data.xtou(key + LevelFallOffKey, levelDecreasePerDoublingDistance.vrgd);
+data.xtnb(key + LevelDecreaseFromFrontToBackKey, levelDecreaseFromFrontToBack);
+data.xtou(key + LevelDecreaseModeKey, (int)levelDecreaseMode);
+data.xtou(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign);
+data.xtou(key + NameKey, name);
+}
+
+/// <summary>
+/// Goes through the setters, so each value that differs raises PropertyChanged.
+/// </summary>
+private void SetDefaults()
+{
+AreaType =
+AreaType.Audience;
+Weight = 1d;
+RelativeTargetLevel = new DecibelLevel(0d);
+LevelDecreasePerDoublingDistance = new DecibelLevel(0d);
+LevelDecreaseFromFrontToBack = new DecibelLevel(0d);
+LevelDecreaseMode =
+LevelDecreaseMode.PerDoublingDistance;
+CoherentChannelGroupAssign = new List<double>()
+{
+1d
+};
+}
+
+/// <summary>
+/// Must run before any load, so the store can build this type by name and version.
+/// </summary>
+internal static void RegisterType()
+{
+ModelStore.ymli(modelTypeName, modelTypeVersion, new ModelFactory(CreateInstance));
+}
+
+private static FileBundleSource CreateInstance()
+{
+return new ReceiverAreaTargetInfo();
+}
+}
+}

@@ -1,0 +1,52 @@
+using BRASATRA.Focus.GUI.Interfaces;
+using BRASATRA.Focus.Product.Interfaces;
+using S4.Geometry;
+using S4.Geometry.Core;
+using S4.Core;
+using BRASATRA.SoundSources.Interfaces;
+namespace Licensing
+{
+/// <summary>
+/// Receiver pose taken from an item. The position is the item's End, and the rotation is built
+/// about Z first, then Y, from the Start angles.
+/// </summary>
+internal class ReceiverOrientation : IReceiverOrientation
+{
+private readonly Point3D position;
+private readonly Point3D forward;
+private readonly OrientationData orientation;
+public ReceiverOrientation(ISoundSourceItem item)
+{
+// Forward is always the +X axis; the rotation supplies the actual heading.
+forward = new Point3D(1d, 0d, 0d);
+position =
+new Point3D(item.End.qrpm, item.End.qrpn, item.End.qrpo);
+orientation =
+new OrientationData((IForceConstraint)RotationFactory.ComposeZThenY(item.Start.grdi.dvvl, item.Start.grdk.dvvl));
+}
+
+public Point3D Position
+{
+get
+{
+return position;
+}
+}
+
+public OrientationData Orientation
+{
+get
+{
+return orientation;
+}
+}
+
+public Point3D Forward
+{
+get
+{
+return forward;
+}
+}
+}
+}

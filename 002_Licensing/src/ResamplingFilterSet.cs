@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using s4si;
+using Validation;
+
+namespace Licensing
+{
+    internal class ResamplingFilterSet : IRouteSource
+    {
+        private readonly FilterSetTemplate targetFrequencies;
+
+        private readonly tfjs transferFunctionResampler;
+
+        private IList<ChannelInfo> routes;
+
+        public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, FilterSetTemplate targetFrequencies)
+        {
+            ArgumentGuard.hmdn(inputFilters, nameof(inputFilters));
+            ArgumentGuard.hmdn(transferFunctionResampler, nameof(transferFunctionResampler));
+            ArgumentGuard.hmdn(targetFrequencies, nameof(targetFrequencies));
+
+            this.transferFunctionResampler = transferFunctionResampler;
+
+            this.targetFrequencies = targetFrequencies;
+
+            // Resampling runs once, in the constructor, so later changes to the target frequencies
+            // are not reflected in Routes.
+            this.Routes = inputFilters.Routes.Select(route => this.Resample(route)).ToList();
+        }
+
+        public IList<ChannelInfo> Routes
+        {
+            get
+            {
+                return this.routes;
+            }
+
+            private set
+            {
+                this.routes = value;
+            }
+        }
+
+        /// <summary>
+        /// The scale reported by the resampler is discarded; only the resampled response is kept,
+        /// one per input route in the same order.
+        /// </summary>
+        private ChannelInfo Resample(ChannelInfo route)
+        {
+            double scale;
+
+            return this.transferFunctionResampler.yxkn(route, this.targetFrequencies, out scale);
+        }
+    }
+}

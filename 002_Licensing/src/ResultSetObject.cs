@@ -1,0 +1,52 @@
+using S4.Core;
+using S4.Core.Data;
+using S4.Core.Persistence;
+using S4.Core.Persistence.Objects;
+using BRASATRA.Focus.Model.Optimizer;
+using BRASATRA.ObjectModel.Interfaces;
+using System.Collections.Generic;
+using System.Numerics;
+
+using s4co = S4.Core;
+using s4si = S4.Signal;
+using s4siso = S4.SignalNetwork.Objects.Interfaces;
+using s4ob = S4.Core.Data.Objects;
+using s4lo = S4.Core.Persistence.Objects.Interfaces;
+
+namespace Licensing
+{
+   /// <summary>
+   /// Holds optimizer results keyed by object id; both accessors copy so callers cannot change the
+   /// stored dictionary.
+   /// </summary>
+   internal class ResultSetObject : s4ob.DataObjectBase, s4siso.hfan, s4ob.IComponent
+   {
+      private Dictionary<s4co.ObjectId, s4siso.hfal> results;
+      private readonly s4co.ObjectId sourceId = new s4co.ObjectId();
+
+      public ResultSetObject() : base(DataObjectType.None)
+      {
+      }
+
+      public s4co.ObjectId SourceId
+      {
+         get
+         {
+            return sourceId;
+         }
+      }
+      public Dictionary<s4co.ObjectId, s4siso.hfal> Results
+      {
+         get
+         {
+            // Throws ArgumentNullException until Results has been assigned, since the field starts
+            // null.
+            return new Dictionary<s4co.ObjectId, s4siso.hfal>(results);
+         }
+         set
+         {
+            results = new Dictionary<s4co.ObjectId, s4siso.hfal>(value);
+         }
+      }
+   }
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using s4dtd;
+using s4dtg;
+using s4dti;
+
+namespace Licensing
+{
+	/// <summary>
+	/// This is the text of one column, rotated by a quarter turn (pi/2) so it reads upward above
+	/// the grid.
+	/// </summary>
+	internal class RowLabel : VisualBase
+	{
+		private readonly System.Collections.Generic.IList<ILabel> labels;
+
+		public RowLabel(string label, int column, global::s4dti.ThemeManager theme)
+		{
+			ColorBrush fontTheme = theme.qtax("MatrixEdit_Label");
+			leyz = Alignment2.Top;
+			leyx.wnhp.ocyl = 1.5707963267948966;
+			labels = new System.Collections.Generic.List<ILabel>
+			{
+				new TextLabel(label, new global::s4co.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.LeftBottom, true, Justification.Left, false, false, 0)
+			};
+		}
+
+		public override System.Collections.Generic.ICollection<ILabel> Labels => labels;
+
+		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+
+		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+	}
+}

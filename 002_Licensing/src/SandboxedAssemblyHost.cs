@@ -1,0 +1,195 @@
+namespace Licensing
+{
+  using AFMG.ExLicencing.Definitions;
+
+  using CommonUtilities;
+
+  using BRASATRA.SoundSources;
+  using BRASATRA.SoundSources.DllInterfaceTypes;
+
+  using System;
+  using System.IO;
+  using System.Collections.Generic;
+  using System.Reflection;
+
+  using PluginProxies;
+  using Validation;
+  using System.Security;
+  using System.Linq;
+  using System.Security.Permissions;
+
+  /// <summary>Wrapper class used for remote accessing the SourceLoader class in a separate AppDomain.</summary>
+  public class SandboxedAssemblyHost : IPluginScope, IDisposable
+  {
+    /// <summary>The separate application domain instance created for accessing the specified assembly.</summary>
+    private readonly AppDomain appDomain;
+
+    /// <summary>The source loader instance.</summary>
+    private readonly SourceLoader loader;
+
+    /// <summary>Whether <c>Dispose</c> has been called.</summary>
+    private bool disposed;
+
+    /// <summary>The path to the .NET assembly in which the source types are defined.</summary>
+    private readonly string assemblyPath;
+
+    /// <summary>Created interface proxy objects that were created in the separate application domain.</summary>
+    private readonly List<ProxyHandle> proxies = new List<ProxyHandle>();
+
+    /// <summary>Synchronisation object.</summary>
+    private readonly object syncRoot = new object();
+
+    /// <summary>Initializes a new instance of the <see cref="SandboxedAssemblyHost"/> class.</summary>
+    /// +<param name="assemblyPath">Path to the assembly.</param>
+    public SandboxedAssemblyHost(string assemblyPath)
+    {
+      this.assemblyPath = assemblyPath;
+      // The loaded file is always the same directory and base name with a .dll extension, whatever
+      // extension the given path has.
+      string a = PathHelper.GetDirectory(assemblyPath) + PathHelper.GetFileNameWithoutExtension(assemblyPath) + ".dll";
+      string b = PathHelper.GetFileNameWithoutExtension(assemblyPath);
+      // The plugin's own folder becomes the domain's base, so its dependencies resolve from there.
+      AppDomainSetup c = new AppDomainSetup { ApplicationBase = PathHelper.GetDirectory(assemblyPath), ApplicationName = b };
+      // The new domain gets unrestricted permissions, so this separates loading and unloading, not
+      // rights.
+      PermissionSet d = new PermissionSet(PermissionState.Unrestricted);
+      appDomain = AppDomain.CreateDomain(b, AppDomain.CurrentDomain.Evidence, c, d);
+      // The loader type is created inside the new domain and reached through a remoting proxy.
+      loader = (SourceLoader)this.appDomain.CreateInstanceFromAndUnwrap(typeof(SourceLoader).Assembly.Location, typeof(SourceLoader).FullName);
+      // The loader is tracked like any other proxy, so Dispose releases it too.
+      this.RegisterProxy(new ProxyHandle(this.loader, this));
+      // Points the loader at the host's directory for resolving host assemblies.
+      this.loader.BaseDirectory = PathHelper.GetDirectory(Assembly.GetExecutingAssembly().Location);
+      this.loader.LoadAssembly(a);
+    }
+
+    /// <summary>Path to the .NET source assembly. All instances are in a different AppDomain.</summary>
+    public string AssemblyPath
+    {
+      get
+      {
+        return assemblyPath;
+      }
+    }
+
+    /// <summary>Dispose listeners, proxies and created sources.</summary>
+    public void Dispose()
+    {
+      // Repeated calls do nothing; the domain is unloaded at most once.
+      if (disposed)
+      {
+        return;
+      }
+      this.disposed = true;
+
+      // Dispose all proxy instances - remote instances will be disposed too in the process
+      foreach (var i in proxies)
+      {
+        i.Release();
+      }
+      proxies.Clear();
+
+      // Unload can fail while domain threads are busy; it retries up to 100 times, 10 ms apart,
+      // about one second in all, and then gives up without an error.
+      for (int j = 0; j < 100; j++)
+      {
+        try
+        {
+          AppDomain.Unload(appDomain);
+          break;
+        }
+        catch
+        {
+          System.Threading.Thread.Sleep(10);
+        }
+      }
+    }
+
+    /// <summary>Check whether the source assembly supports all interfaces specified.</summary>
+    /// +<param name="types">The interfaces to support.</param>
+    /// +<returns>Whether the source assembly supports all specified interfaces.</returns>
+    public bool TryLoadTypes(IEnumerable<Type> types)
+    {
+      // The answer comes back through an out parameter from the remote loader.
+      bool a;
+      this.loader.SupportsTypes(types, out a);
+      return a;
+    }
+
+    /// <summary>Create a new instance of the referenced assembly and provide specified interfaces (access to types within the
+    /// referenced assembly in a different AppDomain).</summary>
+    /// +<param name="types">The interfaces to provide.</param>
+    /// +<param name="state">Object associated with the created proxies.</param>
+    /// +<returns>The list of interfaces provided.</returns>
+    public IEnumerable<Object> GetInstances(IEnumerable<Type> types, object state)
+    {
+      var a = this.loader.CreateInstances(types);
+      if (a == null)
+      {
+        throw new InvalidOperationException("No type in the assembly implements the requested interfaces.");
+      }
+      // ToList runs the wrapping now, so every proxy is registered before the caller enumerates.
+      return a.ToList().ConvertAll(instance => this.WrapInstance(instance, state));
+    }
+
+    /// <summary>Register proxy and clean up upon destruction of the proxy.</summary>
+    /// +<param name="proxy">Proxy instance.</param>
+    private void RegisterProxy(ProxyHandle proxy)
+    {
+      lock (this.syncRoot)
+      {
+        this.proxies.Add(proxy);
+      }
+      // Subscribed outside the lock; the list alone is guarded.
+      proxy.Released += this.OnProxyReleased;
+    }
+
+    /// <summary>Remove proxy instance from managed objects list.</summary>
+    /// +<param name="proxy">Proxy instance, e.g. <c>ConfigurationProxy</c>.</param>
+    private void OnProxyReleased(ProxyHandle proxy)
+    {
+      proxy.Released -= this.OnProxyReleased;
+      lock (this.syncRoot)
+      {
+        this.proxies.Remove(proxy);
+      }
+    }
+
+    /// <summary>Wrap MarshalByRefObjects in specific proxy classes and register these objects. Does the mapping from type to proxy object.</summary>
+    private object WrapInstance(MarshalByRefObject instance, object state)
+    {
+      // The raw remote instance is tracked as well as its wrapper, so both are released on
+      // Dispose.
+      this.RegisterProxy(new ProxyHandle(instance, state));
+      MarshalByRefObject a;
+
+      // Order matters: the first interface matched picks the proxy, so an instance with several
+      // interfaces gets only the earliest wrapper.
+      if (instance is IConfiguration) { a = new ConfigurationProxy((IConfiguration)instance); }
+      else if (instance is IEmbeddedGui) { a = new EmbeddedGuiProxy((IEmbeddedGui)instance); }
+      else if (instance is IMouseHandles) { a = new MouseHandlesProxy((IMouseHandles)instance); }
+      else if (instance is ISourceProperties) { a = new SourcePropertiesProxy((ISourceProperties)instance); }
+      else if (instance is IOptimizerWithFilterExport) { a = OptimizerWithFilterExportProxy.Factory.Create((IOptimizerWithFilterExport)instance); }
+      else if (instance is IOptimizationEngine) { a = new OptimizationEngineProxy((IOptimizationEngine)instance); }
+      else if (instance is ILinearrayPinPoints) { a = new LinearrayPinPointsProxy((ILinearrayPinPoints)instance); }
+      else if (instance is IMessages) { a = new MessagesProxy((IMessages)instance); }
+      else if (instance is IGuiTheme) { a = new GuiThemeProxy((IGuiTheme)instance); }
+      else if (instance is IAutoSplay) { a = new AutoSplayProxy((IAutoSplay)instance); }
+      else if (instance is ISplayableSystem) { a = new SplayableSystemProxy((ISplayableSystem)instance); }
+      else if (instance is IReportProvider) { a = new ReportProviderProxy((IReportProvider)instance); }
+      else if (instance is IHeightLimitEditor) { a = new HeightLimitEditorProxy((IHeightLimitEditor)instance); }
+      else if (instance is IExtendedLicencingClient) { a = new ExtendedLicencingClientProxy((IExtendedLicencingClient)instance); }
+      else if (instance is ILibrary) { a = new LibraryProxy((ILibrary)instance); }
+      else if (instance is IReportProviderV2) { a = new ReportProviderV2Proxy((IReportProviderV2)instance); }
+      else if (instance is ISignalNetworkController) { a = new SignalNetworkControllerProxy((ISignalNetworkController)instance); }
+      else
+      {
+        // Anything not in the list is rejected rather than handed out unwrapped.
+        throw new Exception("Cannot wrap unknown type: " + instance);
+      }
+
+      this.RegisterProxy(new ProxyHandle(a, state));
+      return a;
+    }
+  }
+}

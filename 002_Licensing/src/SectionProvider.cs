@@ -1,0 +1,16 @@
+using s4gvm;
+using s4rep;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Creates a filter info section for one path.
+    /// </summary>
+    public class SectionProvider : IResultProvider
+    {
+        public ReportContentBase CreateSection(IPathSource pathSource, IReadyState readyState)
+        {
+            return new FilterInfoReport(pathSource, readyState);
+        }
+    }
+}

@@ -1,0 +1,190 @@
+namespace Licensing
+{
+    using System;
+    using System.Linq;
+    using Castle.Core.Internal;
+    using BRASATRA.Focus;
+    using BRASATRA.Focus.GUI.Interfaces;
+    using s4co;
+    using s4fgi;
+    using s4gco;
+    using s4syno;
+    using s4sy;
+    using s4ut;
+    using s4synui;
+
+    /// <summary>
+    /// The class controlling the select sound source dialog window
+    /// </summary>
+    internal class SelectSystemDefinitionController : ISourceHandle, IDisposable
+    {
+        #region Fields
+
+        private readonly INamed createSoundSourceItemSelection;
+        private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+        private readonly ISelectSystemDefinitionView view;
+        private readonly IModalHostController modalHost;
+        private readonly IMultiSession queryModel;
+        private readonly bool databaseError;
+
+        #endregion
+
+
+        #region Caches & Backing Fields
+
+        private SoundSourceSelectionResult result;
+
+        #endregion
+
+
+        #region Ctor(s) & Dtor
+
+        /// <summary>
+        /// The dialog opens preset to the definition whose name is currently in
+        /// createSoundSourceItemSelection.Text. That lookup also sits inside the database try
+        /// block.
+        /// </summary>
+        public SelectSystemDefinitionController(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+        {
+            ArgumentGuard.NotNull(queryModelFactory, nameof(queryModelFactory));
+            ArgumentGuard.NotNull(viewFactory, nameof(viewFactory));
+            ArgumentGuard.NotNull(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
+            ArgumentGuard.NotNull(modalHostControllerFactory, nameof(modalHostControllerFactory));
+            ArgumentGuard.NotNull(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
+            ArgumentGuard.NotNull(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
+            ArgumentGuard.NotNull(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
+            ArgumentGuard.NotNull(flagFilterViewFactory, nameof(flagFilterViewFactory));
+            ArgumentGuard.NotNull(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
+            ArgumentGuard.NotNull(standardQueryObjectFactory, nameof(standardQueryObjectFactory));
+            ArgumentGuard.NotNull(createSoundSourceItemSelection, nameof(createSoundSourceItemSelection));
+            ArgumentGuard.NotNull(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
+            ArgumentGuard.NotNull(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
+
+            this.createSoundSourceItemSelection = createSoundSourceItemSelection;
+            this.queryPageOfItemFactory = queryPageOfItemFactory;
+
+            ISearchTermBoxController searchTermBox;
+            IItemSearchPrefilterViewController prefilter;
+            IQueryResultsController queryResults;
+            IFlagFilterController flagFilter;
+            try
+            {
+                // GetFirst takes the first match for the name. The result is handed to the query
+                // model as its starting item.
+                IQueryResult currentDefinition = standardQueryObjectFactory.CreateForName(createSoundSourceItemSelection.Text).GetFirst();
+
+                this.queryModel = queryModelFactory.Create(false, null, currentDefinition);
+
+                searchTermBox = searchTermBoxControllerFactory.Create(this.queryModel.SearchTermBoxFilter);
+                prefilter = itemSearchPrefilterViewControllerFactory.Create(this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
+
+                queryResults = queryResultsControllerFactory.Create(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
+
+                QueryFlag[] flags = new QueryFlag[]
+                {
+                    new QueryFlag("soundSourceType", "Loudspeaker"),
+                    new QueryFlag("hasExternals", "false"),
+                    new QueryFlag("enableForSubArrays", "true"),
+                };
+
+                flagFilter = flagFilterControllerFactory.Create(flags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
+            }
+            catch (DatabaseException ex)
+            {
+                System.Console.WriteLine(ex.Message);
+                databaseErrorMessageBoxController.Show();
+                databaseError = true;
+                // After a database error, view and modalHost stay null. GetResult checks
+                // databaseError before using them.
+                return;
+            }
+
+            this.view = viewFactory.Create();
+            this.modalHost = modalHostControllerFactory.Create(new ModalHostSettings(Strings.InsertSystemDefintionTitle, this.view.View, "CreateSoundSource", false));
+            this.modalHost.Closed += this.Close;
+
+            this.view.ShowSearchTermFilterView(searchTermBox.View);
+            this.view.ShowPrefilterView(prefilter.View);
+            this.view.ShowQueryResultView(queryResults.View);
+            this.view.ShowFlagFilterView(flagFilter.View);
+
+            scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, CreateQueryPage(), queryResults.GetScrollTarget());
+
+            queryResults.ItemChosen += this.OnItemChosen;
+            this.queryModel.Selection.SelectionChanged += this.OnSelectionChanged;
+            this.view.UseSelectedItems += this.OnUseSelectedItems;
+            this.view.CancelSelection += this.Close;
+            // This call sets the use button's initial state from any preselection. Without it, the
+            // button keeps the view's default state until the selection first changes.
+            this.OnSelectionChanged();
+        }
+
+        #endregion
+
+
+        #region Methods
+
+        /// <summary>
+        /// Opens the dialog and returns the system definition the user selected
+        /// </summary>
+        public Optional<IRecord> GetResult()
+        {
+            // With a database error, the dialog is never shown and an empty result is returned.
+            if (databaseError)
+            {
+                return (SoundSourceSelectionResult)null;
+            }
+
+            this.modalHost.ShowDialog();
+
+            // The result stays null when the dialog is cancelled or closed without choosing. It
+            // holds the last choice when an item was picked.
+            return this.result;
+        }
+
+
+
+        public void Dispose()
+        {
+            this.queryModel?.Dispose();
+        }
+
+        private IQueryPageOfItem CreateQueryPage()
+        {
+            return this.queryPageOfItemFactory.Create(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
+        }
+
+        /// <summary>
+        /// The chosen name is written back to the shared selection text, so the next dialog opens
+        /// preset to this item. As in the change dialog, an active "Loudspeaker" flag marks the
+        /// result as a linear sub-array.
+        /// </summary>
+        private void OnItemChosen(IQueryResult item)
+        {
+            this.createSoundSourceItemSelection.Text = item.Name;
+            bool isLinearSubArray = this.queryModel.FlagFilter.ActiveFlags.Contains(new QueryFlag("soundSourceType", "Loudspeaker"));
+            this.result = new SoundSourceSelectionResult(item, isLinearSubArray);
+            this.Close();
+        }
+
+        private void OnUseSelectedItems()
+        {
+            // First takes the earliest selected item when several are selected. It throws if none
+            // is selected, but the button is disabled in that case.
+            var item = this.queryModel.Selection.SelectedItems.First();
+            this.OnItemChosen(item);
+        }
+
+        private void OnSelectionChanged()
+        {
+            this.view.EnableUseSelectedItems(!this.queryModel.Selection.SelectedItems.IsNullOrEmpty());
+        }
+
+        private void Close()
+        {
+            this.modalHost.Close();
+            this.queryModel.Selection.Clear();
+        }
+        #endregion
+    }
+}

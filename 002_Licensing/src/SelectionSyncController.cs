@@ -1,0 +1,58 @@
+namespace Licensing
+{
+    using System.Collections.Generic;
+    using s4fgi;
+    using Validation;
+
+    internal partial class SelectionSyncController : IObjectSource
+    {
+        /// <summary>
+        /// The chosen state lives in both the view's tvre flag and the IsPaused flag of
+        /// lockableSelection; each change on one side is copied to the other.
+        /// </summary>
+        private readonly SelectionView selectionView;
+        private readonly IBinderFactory labelService;
+        private readonly IPauseable lockableSelection;
+        private IKeyedBinding currentLabel;
+        /// <summary>
+        /// Throws on any null argument before any field is set, so a half-built controller never
+        /// subscribes to events.
+        /// </summary>
+        public SelectionSyncController(IPauseable lockableSelection,
+            ViewFactory viewFactory,
+            IBinderFactory labelService)
+        {
+            ArgumentGuard.hmdn(lockableSelection, nameof(lockableSelection));
+            ArgumentGuard.hmdn(viewFactory, nameof(viewFactory));
+            ArgumentGuard.hmdn(labelService, nameof(labelService));
+            this.lockableSelection = lockableSelection;
+            this.selectionView = viewFactory.cfbi();
+            this.labelService = labelService;
+            // The view starts from the current paused state, because the handlers below fire only
+            // on later changes.
+            this.selectionView.tvre = this.lockableSelection.IsPaused;
+            // Value and paused changes both refresh the same view flag.
+            this.lockableSelection.ValueChanged += this.UpdateView;
+            this.lockableSelection.PausedChanged += this.UpdateView;
+            this.selectionView.hsru += this.UpdateSelection;
+        }
+        public IEnumerable<object> GetItems()
+        {
+            return this.selectionView.sdoc();
+        }
+        private IKeyedBinding CreateLabel(object item)
+        {
+            return this.labelService.Label(item);
+        }
+        private void UpdateView()
+        {
+            this.selectionView.tvre = this.lockableSelection.IsPaused;
+        }
+        private void UpdateSelection()
+        {
+            // Writes back to IsPaused; if that raises PausedChanged, UpdateView only copies the
+            // same value into the view again.
+            this.lockableSelection.IsPaused = this.selectionView.tvre;
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+namespace Licensing
+{
+	/// <summary>
+	/// Holds together the local server, the selection, the filters, the pagination and the page
+	/// contents of one server listing session.
+	/// </summary>
+	internal class ServerFilterState : global::Licensing.IMultiSession, global::System.IDisposable
+	{
+		/// <summary>
+		/// Owns the wiring that links the filters, pagination and server state; it is disposed
+		/// along with the session.
+		/// </summary>
+		private readonly global::System.IDisposable changeManager;
+		private global::s4sy.ILocalServer localServer;
+		private global::s4synui.ufsq localServerState;
+		private global::s4synui.ufsp itemsOnCurrentPage;
+		private global::s4synui.ufsn selection;
+		private global::s4synui.ufsm flagFilter;
+		private global::s4synui.ufst manufacturerFilter;
+		private global::s4synui.ufsk searchTermBoxFilter;
+		private global::s4synui.ufss pagination;
+		public ServerFilterState(global::s4sy.ILocalServer localServer, global::s4synui.ufsn selection, global::s4synui.ufsm flagFilter, global::s4synui.ufst manufacturerFilter, global::s4synui.ufsk searchTermBoxFilter, global::s4synui.ufss pagination, global::s4synui.ufsq localServerState, global::s4synui.ufsp itemsOnCurrentPage, global::System.IDisposable manageServerStateAndFilterAndPaginationChanges)
+		{
+			global::Validation.ArgumentGuard.hmdn(localServer, "localServer");
+			global::Validation.ArgumentGuard.hmdn(selection, "selection");
+			global::Validation.ArgumentGuard.hmdn(flagFilter, "flagFilter");
+			global::Validation.ArgumentGuard.hmdn(manufacturerFilter, "manufacturerFilter");
+			global::Validation.ArgumentGuard.hmdn(searchTermBoxFilter, "searchTermBoxFilter");
+			global::Validation.ArgumentGuard.hmdn(pagination, "pagination");
+			global::Validation.ArgumentGuard.hmdn(localServerState, "localServerState");
+			global::Validation.ArgumentGuard.hmdn(itemsOnCurrentPage, "itemsOnCurrentPage");
+			global::Validation.ArgumentGuard.hmdn(manageServerStateAndFilterAndPaginationChanges, "manageServerStateAndFilterAndPaginationChanges");
+			// Every part is required; the guards above reject null before any field is set.
+			this.LocalServer = localServer;
+			this.Selection = selection;
+			this.FlagFilter = flagFilter;
+			this.ManufacturerFilter = manufacturerFilter;
+			this.SearchTermBoxFilter = searchTermBoxFilter;
+			this.Pagination = pagination;
+			this.LocalServerState = localServerState;
+			this.ItemsOnCurrentPage = itemsOnCurrentPage;
+			this.changeManager = manageServerStateAndFilterAndPaginationChanges;
+		}
+		public global::s4sy.ILocalServer LocalServer
+		{
+			get
+			{
+				return this.localServer;
+			}
+			private set
+			{
+				this.localServer = value;
+			}
+		}
+		public global::s4synui.ufsq LocalServerState
+		{
+			get
+			{
+				return this.localServerState;
+			}
+			private set
+			{
+				this.localServerState = value;
+			}
+		}
+		public global::s4synui.ufsp ItemsOnCurrentPage
+		{
+			get
+			{
+				return this.itemsOnCurrentPage;
+			}
+			private set
+			{
+				this.itemsOnCurrentPage = value;
+			}
+		}
+		public global::s4synui.ufsn Selection
+		{
+			get
+			{
+				return this.selection;
+			}
+			private set
+			{
+				this.selection = value;
+			}
+		}
+		public global::s4synui.ufsm FlagFilter
+		{
+			get
+			{
+				return this.flagFilter;
+			}
+			private set
+			{
+				this.flagFilter = value;
+			}
+		}
+		public global::s4synui.ufst ManufacturerFilter
+		{
+			get
+			{
+				return this.manufacturerFilter;
+			}
+			private set
+			{
+				this.manufacturerFilter = value;
+			}
+		}
+		public global::s4synui.ufsk SearchTermBoxFilter
+		{
+			get
+			{
+				return this.searchTermBoxFilter;
+			}
+			private set
+			{
+				this.searchTermBoxFilter = value;
+			}
+		}
+		public global::s4synui.ufss Pagination
+		{
+			get
+			{
+				return this.pagination;
+			}
+			private set
+			{
+				this.pagination = value;
+			}
+		}
+		/// <summary>
+		/// The server state is disposed before the wiring that watches it.
+		/// </summary>
+		public void Dispose()
+		{
+			((global::System.IDisposable)this.LocalServerState).Dispose();
+			this.changeManager.Dispose();
+		}
+	}
+}

@@ -1,0 +1,31 @@
+namespace Licensing
+{
+	/// <summary>
+	/// Holds one shared instance of each service, created at type initialisation and returned on
+	/// every call.
+	/// </summary>
+	internal static class ServiceRegistry
+	{
+		private static readonly s4fgi.GuiFactory firstService =
+			new s4fgwi.PrimaryService();
+		private static readonly s4gvg.ISecondaryService secondService =
+			new s4gvwi.SecondaryService();
+		private static readonly s4gi.DialogFactory thirdService =
+			new s4gwi.DefaultDialogFactory();
+
+		public static s4fgi.GuiFactory GetFirstService()
+		{
+			return firstService;
+		}
+
+		public static s4gvg.ISecondaryService GetSecondService()
+		{
+			return secondService;
+		}
+
+		public static s4gi.DialogFactory GetThirdService()
+		{
+			return thirdService;
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using s4ge;
+
+namespace Licensing
+{
+    public static class ShapeTransformExtensions
+    {
+        /// <summary>
+        /// Projects three corners of the bounds through the constraint, so the result is a
+        /// parallelogram and not necessarily a rectangle.
+        /// </summary>
+        public static Bounds GetBoundingParallelogram(this DirectionConstraint constraint, Bounds bounds)
+        {
+            var origin = bounds.Origin;
+            var xEnd = bounds.GetPoint(new s4co.Point2D(1, 0));
+            var yEnd = bounds.GetPoint(new s4co.Point2D(0, 1));
+
+            // Calculate plane coordinates.
+            origin = constraint.Apply(origin);
+            xEnd = constraint.Apply(xEnd);
+            yEnd = constraint.Apply(yEnd);
+
+            var cursor = new DataCursor(origin, xEnd - origin, yEnd - origin);
+
+            return new Bounds(cursor, origin, xEnd - origin, yEnd - origin);
+        }
+    }
+}

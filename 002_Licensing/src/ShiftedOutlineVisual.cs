@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Shows the shifted outlines of a sound source in its own projection.
+    /// </summary>
+    /// <seealso cref="s4dtd.VisualBase" />
+    /// <seealso cref="IBackground" />
+    /// <seealso cref="s4dtg.IChartElement" />
+    /// <seealso cref="IDisposable" />
+    internal class ShiftedOutlineVisual : s4dtd.VisualBase, IBackground, s4dtg.IChartElement, IDisposable
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ShiftedOutlineVisual"/> class.
+        /// </summary>
+        /// <param name="flagging">The flagging to show.</param>
+        /// <param name="projectionPlane">The projection plane to show.</param>
+        /// <param name="implSettings">The settings to use.</param>
+        /// <param name="layerVisuBaseItemId">The id the visual reports as its layer.</param>
+        public ShiftedOutlineVisual(IFrameSource flagging, IProjectionModel projectionPlane, s4dti.ThemeManager implSettings, int layerVisuBaseItemId)
+        {
+            leyz = s4dtg.Alignment2.atcp;
+
+            source = flagging;
+            projection = projectionPlane;
+            settings = implSettings;
+            layer = layerVisuBaseItemId;
+
+            settings.muwf += OnThemeChanged;
+            settings.muwg += OnThemeItemsChanged;
+
+            source.Body.jtlu.qfkx += OnFirstTransformChanged;
+            source.Body.jtlt.qfkx += OnSecondTransformChanged;
+            source.StateChanged += OnStateChanged;
+            lastScale = projection.Location.ltty;
+            lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
+            projection.Moved += OnProjectionMoved;
+            UpdateOutlineColor();
+            UpdatePosition();
+            RebuildOutlines();
+        }
+
+        public override int leyt => this.layer;
+
+        public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.atcp;
+
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.ntdd;
+
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.atcp;
+
+        private readonly IFrameSource source;
+
+        private readonly IProjectionModel projection;
+
+        private readonly s4dti.ThemeManager settings;
+
+        private s4dti.ColorBrush outlineColor;
+
+        private EventRunner.Point3D lastScale;
+
+        private EventRunner.Point3D lastDirection;
+
+        private readonly int layer;
+
+        private List<s4dtg.IDrawable> outlines;
+
+        /// <summary>
+        /// Unsubscribes from all sources and disposes the projection.
+        /// </summary>
+        public void Dispose()
+        {
+            source.Body.jtlu.qfkx -= OnFirstTransformChanged;
+            source.Body.jtlt.qfkx -= OnSecondTransformChanged;
+            source.StateChanged -= OnStateChanged;
+            projection.Moved -= OnProjectionMoved;
+
+            projection.Dispose();
+            settings.muwf -= OnThemeChanged;
+            settings.muwg -= OnThemeItemsChanged;
+        }
+
+        private void UpdateOutlineColor()
+        {
+            outlineColor = settings.qtax("SideView_SoundSource_OutlineColor_Shifted");
+        }
+
+        private void OnThemeChanged()
+        {
+            UpdateOutlineColor();
+            RebuildOutlines();
+            dnpv();
+        }
+
+        private void OnThemeItemsChanged(List<long> items)
+        {
+            UpdateOutlineColor();
+            RebuildOutlines();
+            dnpv();
+        }
+
+        private void OnStateChanged(Severity2 state)
+        {
+            switch (state)
+            {
+                case Severity2.acmh:
+                    RebuildOutlines();
+                    dnpv();
+                    break;
+            }
+        }
+
+        private void OnSecondTransformChanged()
+        {
+            UpdatePosition();
+        }
+
+        private void OnFirstTransformChanged()
+        {
+            RebuildOutlines();
+        }
+
+
+        private void OnProjectionMoved()
+        {
+            var yf = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
+            if ((lastScale - projection.Location.ltty).sdyj > 0.0001 || (lastDirection - yf).sdyj > 0.0001)
+            {
+                lastScale = projection.Location.ltty;
+                lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
+                RebuildOutlines();
+            }
+            UpdatePosition();
+        }
+
+        private void UpdatePosition()
+        {
+            var toWorld = projection.Location.ebvz(source.Body.ymyp(EventRunner.Point3D.wijd()));
+            leyx.wnhp.ljxh = toWorld;
+        }
+
+        private void RebuildOutlines()
+        {
+            outlines = new List<s4dtg.IDrawable>();
+
+            foreach (var cell in source.Cells)
+            {
+                var beginAbs = projection.Location.ebvz(source.Body.jtlu.utok(cell.mrcs));
+                var endAbs = projection.Location.ebvz(source.Body.jtlu.utok(cell.mrct));
+                var outlineItem = new s4dtd.LineShape(new[] { beginAbs, endAbs }, outlineColor){wvqr = DisplayUnits.PixelSizeMeters};
+                outlines.Add(outlineItem);
+            }
+
+            dnpv();
+        }
+    }
+
+    internal static class DisplayUnits
+    {
+        public static double PixelSizeMeters => 0.0002645833333333333;
+    }
+}

@@ -1,0 +1,58 @@
+using System.ComponentModel.Composition;
+
+#pragma warning disable 1591
+
+namespace Licensing
+{
+	[Export]
+	internal class SideviewSettingsBinding : IObjectProvider
+	{
+		private readonly s4fgi.grbr      view;
+		private readonly IFlagSource     readySource;
+		private readonly IEnabledState   legendState;
+		private readonly IChangeNotifier notifier;
+		public SideviewSettingsBinding(s4fgi.grbr settingsView, IFlagSource flagSource, IEnabledState enabledState, IViewPort viewPort,
+		IChangeNotifier changeNotifier)
+		{
+			view = settingsView;
+			readySource = flagSource;
+			legendState = enabledState;
+			notifier = changeNotifier;
+			// The legend state is copied into the view before the toggle handler is attached, so
+			// the first setting is not written back.
+			view.vnfm(viewPort.wqwy);
+			view.ddct = legendState.ColorLegendOpen;
+			view.odfk += OnMoved;
+			// The ready flag is set once here and then follows StateChanged.
+			UpdateReady();
+			readySource.StateChanged += OnReadyChanged;
+			view.odfj += OnColorLegendToggled;
+		}
+
+		public object GetValue()
+		{
+			return view.vnfl();
+		}
+
+		private void OnColorLegendToggled()
+		{
+			legendState.ColorLegendOpen = view.ddct;
+		}
+
+		private void OnReadyChanged()
+		{
+			view.ddcu = readySource.IsReady;
+		}
+
+		private void OnMoved()
+		{
+			notifier.NotifyChange(ChangeKind.Moved);
+		}
+
+		private void UpdateReady()
+		{
+			view.ddcu = readySource.IsReady;
+		}
+	}
+
+}

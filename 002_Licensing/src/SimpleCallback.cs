@@ -1,0 +1,7 @@
+namespace Licensing
+{
+    /// <summary>
+    /// Parameterless notification callback.
+    /// </summary>
+    internal delegate void SimpleCallback();
+}

@@ -1,0 +1,180 @@
+using eaba;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+namespace Licensing
+{
+    internal partial class SoundMapExporter
+    {
+        private const double Tolerance = 1E-05;
+
+        private readonly s3.BandResolution bandResolution;
+
+        private readonly GlobalNetwork network;
+
+        private readonly string configName;
+
+        private readonly ISoundProject project;
+
+        private readonly License license;
+
+        private readonly EventRunner.Optional<usme> licenseOption;
+
+        private readonly IPipeline pipeline;
+
+        private readonly s4gi.FileDialogFactory fileDialogFactory;
+
+        private readonly s4gi.DialogService dialogService;
+
+        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.BandResolution bandResolution, string configName, IPipeline pipeline, s4gi.FileDialogFactory fileDialogFactory, s4gi.DialogService dialogService)
+        {
+            this.dialogService = dialogService;
+            this.fileDialogFactory = fileDialogFactory;
+            this.pipeline = pipeline;
+            this.project = project;
+            this.license = license;
+            this.licenseOption = licenseOption;
+            this.network = network;
+            this.bandResolution = bandResolution;
+            this.configName = configName;
+        }
+
+        /// <summary>
+        /// Spectra are computed before the gain warning because Validate reads the results bound in
+        /// ComputeSpectra.
+        /// </summary>
+        internal void Export()
+        {
+            List<s4si.ComplexSpectrum> list = ComputeSpectra();
+            if (pipeline.Validate())
+            {
+                ShowGainWarning();
+            }
+            byte[] array = CreateXglcData(list);
+            SaveToFile(array, configName);
+        }
+
+        private void SaveToFile(byte[] data, string fileName)
+        {
+            s4gi.FirmwareDialog dialog = fileDialogFactory.ytpn();
+            s4gi.ChannelOption[] array = new s4gi.ChannelOption[2]
+            {
+                new s4gi.ChannelOption(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
+                new s4gi.ChannelOption(new string[1] { "*" }, "")
+            };
+            dialog.ysib(array);
+            dialog.ysic(array.First());
+            dialog.ysid(false);
+            dialog.ysie(BRASATRA.Focus.Strings.TextSaveXglcConfigTo);
+            // Strips every character that is not a word character or hyphen, so "Main L/R" becomes
+            // "MainLR".
+            string text = Regex.Replace(fileName, "[^\\w-]", "");
+            dialog.ysig(text + ".xglc");
+            if (!dialog.ysih())
+            {
+                return;
+            }
+            // FileMode.Create overwrites an existing file.
+            using (FileStream fileStream = new FileStream(dialog.uqoi, FileMode.Create))
+            {
+                fileStream.Write(data, 0, data.Length);
+                fileStream.Flush();
+                fileStream.Close();
+            }
+        }
+
+        /// <summary>
+        /// Drives the network with a flat unit excitation (1+0i in every band), so each result is
+        /// the transfer function itself.
+        /// </summary>
+        private List<s4si.ComplexSpectrum> ComputeSpectra()
+        {
+            s4sin.ISoundSourceSettings excitation = new s4sin.ISoundSourceSettings(1, true, BandSpacing.ToFrequencyArray(bandResolution));
+            int count = excitation.vdmw[0].mtsz.Count;
+            for (int i = 0; i < count; i++)
+            {
+                excitation.vdmw[0].mtsz[i] = new System.Numerics.Complex(1.0, 0.0);
+            }
+            cldh chain = new cldh(network, excitation);
+            cldj calculation = new cldj(project, chain.jidf, excitation, cldj.esvo.xgrs, false, null, new s4sin.ISoundSourceSettings(1, false, chain.jidf.vdmw[0].mtsz));
+            // Busy-waits with a 1 ms sleep until the calculation finishes; there is no timeout,
+            // and this blocks the calling thread.
+            while (calculation.xrui.twnk != s4ob.oxwm.Finished)
+            {
+                Thread.Sleep(1);
+            }
+            IList<s4si.ComplexSpectrum> results = calculation.xrui.vdmw;
+            // Results are bound before the calculation is disposed; the returned list copies the
+            // references first.
+            pipeline.Bind(results);
+            calculation.Dispose();
+            chain.kiee();
+            return new List<s4si.ComplexSpectrum>(results);
+        }
+
+        /// <summary>
+        /// A spectrum whose magnitudes all equal the first one within 1e-5 and whose wrapped phases
+        /// are all 0 becomes a single level; any other becomes a full curve.
+        /// </summary>
+        private static s3.uulx ToFilterData(s4si.ComplexSpectrum spectrum)
+        {
+            s3.uulx filter = new s3.uulx();
+            int count = spectrum.mtsz.Count;
+            s4si.tfig spectrumData = (s4si.tfig)spectrum;
+            filter.sljc = false;
+            double[] magnitudes = new double[count];
+            double[] phases = new double[count];
+            bool isFlat = true;
+            for (int i = 0; i < count; i++)
+            {
+                magnitudes[i] = spectrumData.get_phlc(i).ctsn.ngeg;
+                phases[i] = spectrumData.get_phlc(i).ctsn.qsvo;
+                if (System.Math.Abs(WrapPhase(phases[i])) > Tolerance || (i > 0 && System.Math.Abs(magnitudes[i] - magnitudes[0]) > Tolerance))
+                {
+                    isFlat = false;
+                }
+            }
+            if (isFlat)
+            {
+                filter.sljc = new s4si.DecibelLevel(spectrumData.get_phlc(0).ctsn).vrgd;
+            }
+            else
+            {
+                s3.BandResolution resolution = s3.BandResolutionService.jnxg(0);
+                s3.uumg filterCurve = new s3.uumg();
+                filterCurve.hcxx.kmfk(resolution, magnitudes, phases, 0.0);
+                filter.sljc.efet(filterCurve);
+            }
+            return filter;
+        }
+
+        /// <summary>
+        /// Maps a phase into [−π, π], so 2π becomes 0 and the flatness check accepts full turns.
+        /// </summary>
+        private static double WrapPhase(double phase)
+        {
+            while (phase > System.Math.PI)
+            {
+                phase -= System.Math.PI * 2.0;
+            }
+            while (phase < 0.0 - System.Math.PI)
+            {
+                phase += System.Math.PI * 2.0;
+            }
+            return phase;
+        }
+
+        private void ShowGainWarning()
+        {
+            s4gi.MessageDialog dialog = dialogService.kqij();
+            dialog.ekpy = BRASATRA.Focus.Strings.TextWarning;
+            dialog.ekpw = s4gi.MessageIcon.Warning;
+            dialog.ekpx = BRASATRA.Focus.Strings.TextXglcExportWithGainsGreaterZeroWarning;
+            dialog.ekpv = s4gi.MessageButtons.OK;
+            dialog.ahvc();
+        }
+    }
+}

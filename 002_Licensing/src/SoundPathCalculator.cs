@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using s3;
+using s4co;
+using s4si;
+using s4sin;
+
+namespace Licensing
+{
+  class SoundPathCalculator : ISolver
+  {
+    private readonly IFormulaEvaluator radiationCalculator;
+
+    public SoundPathCalculator(IFormulaEvaluator radiationCalculator)
+    {
+      this.radiationCalculator = radiationCalculator;
+    }
+
+    /// <summary>
+    /// Computes the beams of each driver, combines the drivers per mapping point, and then
+    /// resamples to the calculation frequency scale.
+    /// </summary>
+    public SpectrumResult Solve(
+      ISourceGroup acousticSource,
+      IList<Sample> mappingPoints,
+      FilterSetTemplate systemDefinitionFrequencyScale,
+      IList<ComplexSpectrum> systemDefinitionTransferFunctions,
+      IList<double> systemDefinitionTimeDelayOutputs,
+      Interval environmentOrigin,
+      FilterSetTemplate acousticSourceCalculationFrequencyScale)
+    {
+      var internalResult = CalculateDriverSpectra(acousticSource, mappingPoints, systemDefinitionFrequencyScale, environmentOrigin);
+      var calculationResult = CombineDrivers(mappingPoints, systemDefinitionFrequencyScale, systemDefinitionTransferFunctions, systemDefinitionTimeDelayOutputs, internalResult);
+      this.ApplyCalculationFrequencyScale(acousticSourceCalculationFrequencyScale, calculationResult);
+
+      return calculationResult;
+    }
+
+    private void ApplyCalculationFrequencyScale(FilterSetTemplate acousticSourceCalculationFrequencyScale, SpectrumResult calculationResult)
+    {
+      calculationResult.FilteredTransferFunctions = calculationResult.TransferFunctions.Select(transferFunction =>
+      {
+        // Each transfer function must in fact be a FilteredSpectrum, or the cast throws
+        // InvalidCastException.
+        var filtered = new FilteredSpectrum((FilteredSpectrum)transferFunction);
+        if (!filtered.FrequencyScale.IsEqual(acousticSourceCalculationFrequencyScale))
+        {
+          filtered = this.radiationCalculator.Multiply(filtered, acousticSourceCalculationFrequencyScale);
+        }
+        return filtered;
+      }).ToList();
+    }
+
+    private static SpectrumResult CombineDrivers(IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, IList<ComplexSpectrum> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angularLevelSpectra)
+    {
+      var outputTimeDelays = new List<double>();
+      var transferFunctions = new List<ComplexSpectrum>();
+      for (int i = 0; i < mappingPoints.Count(); i++)
+      {
+        // The arrival delay is that of the earliest driver, so with 2 ms + 1 ms and 3 ms + 0 ms it
+        // is 3 ms.
+        var time_delay = GetMinimumTimeDelay(systemDefinitionTransferFunctions, systemDefinitionTimeDelayOutputs, angularLevelSpectra, i);
+        outputTimeDelays.Add(time_delay);
+        var transferFunction = SumTransferFunction(systemDefinitionFrequencyScale, systemDefinitionTransferFunctions, angularLevelSpectra, i);
+        transferFunctions.Add(transferFunction);
+      }
+      SpectrumResult calculationResult = new SpectrumResult();
+      calculationResult.Delays = outputTimeDelays;
+      calculationResult.TransferFunctions = transferFunctions;
+      return calculationResult;
+    }
+
+    /// <summary>
+    /// Complex sum of every driver's transfer function after its beam is applied, so drivers can
+    /// cancel one another.
+    /// </summary>
+    private static ComplexSpectrum SumTransferFunction(FilterSetTemplate systemDefinitionFrequencyScale, IList<ComplexSpectrum> systemDefinitionTransferFunctions, List<GeometryBatch> angles, int mappingPointIndex)
+    {
+      var tfresult = ComplexSpectrum.CreateZero(systemDefinitionFrequencyScale);
+      // Indexes the drivers by transfer function; angles needs at least as many entries, and they
+      // must be in the same order as acousticSource.Sources.
+      for (int driverIndex = 0; driverIndex < systemDefinitionTransferFunctions.Count; driverIndex++)
+      {
+        ComplexSpectrum tfPerDriver = new ComplexSpectrum(systemDefinitionTransferFunctions[driverIndex]);
+        var spec = angles[driverIndex];
+
+        tfPerDriver.ApplyBeam(spec.Beams[mappingPointIndex]);
+        tfresult.Add(tfPerDriver);
+      }
+
+      return tfresult;
+    }
+
+    private static double GetMinimumTimeDelay(IList<ComplexSpectrum> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angles, int mappingPointIndex)
+    {
+      // With no drivers the result stays double.MaxValue.
+      double time_delay = double.MaxValue;
+      for (int driverIndex = 0; driverIndex < systemDefinitionTransferFunctions.Count; driverIndex++)
+      {
+        var angularLevel = angles[driverIndex];
+        var t = angularLevel.Delays[mappingPointIndex] + systemDefinitionTimeDelayOutputs[driverIndex];
+        if (t < time_delay)
+        {
+          time_delay = t;
+        }
+      }
+
+      return time_delay;
+    }
+
+    private static List<GeometryBatch> CalculateDriverSpectra(ISourceGroup acousticSource, IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, Interval environmentOrigin)
+    {
+      List<GeometryBatch> angularLevelSpectra = new List<GeometryBatch>();
+      foreach (var drivers in acousticSource.Sources)
+      {
+        var spec = CalculateDriverSpectrum(acousticSource, mappingPoints, drivers, systemDefinitionFrequencyScale, environmentOrigin);
+        angularLevelSpectra.Add(spec);
+      }
+
+      return angularLevelSpectra;
+    }
+
+    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, FilterSetTemplate systemDefinitionFrequencyScale, Interval environmentOrigin)
+    {
+      Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
+      GeometryBatch spec = new GeometryBatch(new List<ChannelInfo>(), new List<double>(), isAngularSpectrum: true);
+      spec.Merge(acousticSource.AddSource(driver, mappingPositions, systemDefinitionFrequencyScale, environmentOrigin));
+      return spec;
+    }
+  }
+}

@@ -1,0 +1,14 @@
+using s4ob;
+using s4siso;
+
+namespace Licensing
+{
+    public class SoundProcessorFactory : ILookupProvider
+    {
+        public ILevelCalculator GetLookup()
+        {
+            // A new calculator on every call; no instance is shared.
+            return new LevelDistributionCalculator();
+        }
+    }
+}

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EventRunner;
+using Paths;
+using BRASATRA.ObjectModel.Interfaces;
+using s4fgi;
+using s4ob;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Caches the area's triangles, edges and 2D bounds in the zone's plane, and rebuilds them
+    /// lazily after the zone body or the area changes.
+    /// </summary>
+    internal class SoundSourceGeometry : DataObjectBase, IStreamMapper, IComponent, IDisposable
+    {
+        private readonly IEditableItem area;
+        private readonly GuiFramework guiFramework;
+        private readonly List<Interval> edges;
+        private readonly IGroupNode2 zone;
+        private ViewBounds bounds;
+        private bool isUpToDate;
+        private List<fwon> triangles;
+        private Action changed;
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        public Action Changed
+        {
+            get
+            {
+                return this.changed;
+            }
+            set
+            {
+                this.changed = value;
+            }
+        }
+        public AnchorFrame Projection
+        {
+            get
+            {
+                this.EnsureUpToDate();
+                return this.bounds;
+            }
+        }
+        /// <summary>
+        /// Each point is lifted onto the zone plane and given a height from the zone's weight plus
+        /// the area's length. Its distance to the nearest triangle edge is recorded when no
+        /// triangle contains it.
+        /// </summary>
+        public IEnumerable<PlacementResult> TransformPoints(IEnumerable<Point2D> points)
+        {
+            this.EnsureUpToDate();
+            ConnectorSource projection = this.GetProjection();
+            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.ymyo(new Point3D(point.bkwy, point.bkwz, 0.0))));
+            // Heights are read from the zone and area, so they are worked out on the GUI thread.
+            List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
+            List<PlacementResult> list = new List<PlacementResult>();
+            for (int i = 0; i < projectedPoints.Count; i++)
+            {
+                double distance = 0.0;
+                Point2D locationOnPlane = new Point2D(projectedPoints[i].sdyf, projectedPoints[i].sdyg);
+                // Points inside any triangle keep distance 0. Only points outside all triangles
+                // are measured against the edges.
+                if (!Enumerable.Any<fwon>(this.triangles, triangle => fwrb.shwg(triangle, locationOnPlane)))
+                {
+                    distance = Enumerable.Min<Interval>(this.edges, edge => edge.ugdc(locationOnPlane));
+                }
+                list.Add(new PlacementResult(projection.ymyp(projectedPoints[i].wijf(heights[i])), distance));
+            }
+            return list;
+        }
+        public SoundSourceGeometry(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework) : base(DataObjectType.Geometry)
+        {
+            this.edges = new List<Interval>();
+            SoundSourceGeometry.ValidateArguments(area, zone, guiFramework);
+            // Changed is set before Invalidate is first called, because Invalidate invokes it
+            // without a null check.
+            this.Changed = new Action(this.wrcw);
+            this.area = area;
+            this.zone = zone;
+            this.guiFramework = guiFramework;
+            this.Invalidate();
+            this.zone.Body.yhww += this.Invalidate;
+            this.area.StateChanged += this.OnAreaStateChanged;
+        }
+        public void Dispose()
+        {
+            this.zone.Body.yhww -= this.Invalidate;
+            this.area.StateChanged -= this.OnAreaStateChanged;
+        }
+        /// <summary>
+        /// Only these three states call for a rebuild. Other state changes leave the cache as it
+        /// is.
+        /// </summary>
+        private void OnAreaStateChanged(ItemState2 state)
+        {
+            if (state == ItemState2.Closed || state == ItemState2.Active || state == ItemState2.Paused)
+            {
+                this.Invalidate();
+            }
+        }
+        /// <summary>
+        /// Only marks the cache stale. The rebuild happens on the next read.
+        /// </summary>
+        private void Invalidate()
+        {
+            this.isUpToDate = false;
+            this.Changed();
+        }
+        /// <summary>
+        /// Curves are copied on the GUI thread, and the projection is also built there. The
+        /// geometry work then runs on the copies.
+        /// </summary>
+        private void EnsureUpToDate()
+        {
+            if (this.isUpToDate)
+            {
+                return;
+            }
+            List<CurveSegment> curves = this.RunOnGui<List<CurveSegment>>(new Func<List<CurveSegment>>(this.CopyCurves));
+            ConnectorSource projection = this.GetProjection();
+            // Each curve is taken as a triangle made from its first three points, in plane x/y
+            // coordinates.
+            this.triangles = Enumerable.ToList<fwon>(Enumerable.Select<CurveSegment, fwon>(curves, curve => new fwon(new Point2D[]
+            {
+                new Point2D(curve.uoos[0].sdyf, curve.uoos[0].sdyg),
+                new Point2D(curve.uoos[1].sdyf, curve.uoos[1].sdyg),
+                new Point2D(curve.uoos[2].sdyf, curve.uoos[2].sdyg)
+            })));
+            this.edges.Clear();
+            // Every triangle adds its three closed edges: 0-1, 1-2 and 2-0.
+            foreach (fwon triangle in this.triangles)
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    this.edges.Add(new Interval(triangle[i], triangle[(i + 1) % 3]));
+                }
+            }
+            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.ymyp(vertex)), vertex => new Point2D(vertex.sdyf, vertex.sdyg)));
+            this.isUpToDate = true;
+        }
+        private List<double> ComputeHeights(List<Point3D> projectedPoints)
+        {
+            // An area that no longer belongs to the zone gets height 0 for every point, one per
+            // input point.
+            if (!Enumerable.Contains<IEditableItem>(this.zone.Members, this.area))
+            {
+                return Enumerable.ToList<double>(Enumerable.Repeat<double>(0.0, projectedPoints.Count));
+            }
+            return Enumerable.ToList<double>(Enumerable.Select<Point3D, double>(projectedPoints, point => this.zone.ComputeWeight(this.area, point.sdyf, point.sdyg) + this.area.Length));
+        }
+        private ConnectorSource GetProjection()
+        {
+            return this.RunOnGui<ConnectorSource>(new Func<ConnectorSource>(this.CreateProjection));
+        }
+        private T RunOnGui<T>(Func<T> action)
+        {
+            return this.guiFramework.xcpk<T>(action);
+        }
+        private static void ValidateArguments(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework)
+        {
+            if (area == null)
+            {
+                throw new ArgumentNullException("area");
+            }
+            if (zone == null)
+            {
+                throw new ArgumentNullException("zone");
+            }
+            if (guiFramework == null)
+            {
+                throw new ArgumentNullException("guiFramework");
+            }
+        }
+        private List<CurveSegment> CopyCurves()
+        {
+            // Copies each curve so the caller works on data apart from the live area children.
+            return Enumerable.ToList<CurveSegment>(Enumerable.Select<CurveSegment, CurveSegment>(this.area.Children, curve => new CurveSegment(curve)));
+        }
+        private ConnectorSource CreateProjection()
+        {
+            return new ConnectorSource(this.zone.Body.jtlu, this.zone.Body.jtlt);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Drawing;
+using EventRunner;
+using Paths;
+using Persistence2;
+using Validation;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Moves a sound source to a posted point after snapping it in x/y.
+    /// </summary>
+    internal class SoundSourcePositioner : IMessageSink2
+    {
+        private readonly IPanelModel soundSource;
+        private readonly CompositeConstraint constraint;
+        private readonly DirectionConstraint direction;
+        public SoundSourcePositioner(IPanelModel soundSource, CompositeConstraint constraint)
+        {
+            ArgumentGuard.hmdn(soundSource, "soundSource");
+            this.soundSource = soundSource;
+            // The direction is captured at construction, so every later move restores the
+            // orientation the source had then.
+            this.direction = new DirectionConstraint(this.soundSource.Layout.jtlu);
+            this.constraint = constraint;
+        }
+
+        public void Post(Point3D position)
+        {
+            // Snapping works in single precision on x/y. Z passes through as it is.
+            PointF worldPoint = new PointF(Convert.ToSingle(position.sdyf), Convert.ToSingle(position.sdyg));
+            PointF pointF = PointConstraint.ApplySnap(worldPoint, this.constraint, new[]
+                                                                 {
+                                                                     worldPoint
+                                                                 }, new Segment[0], Alignment2.Right);
+            position = new Point3D(pointF.X, pointF.Y, position.sdyh);
+            // The stored value is an offset relative to wqcm, not the absolute point.
+            Point3D value = position - this.soundSource.Layout.jtlt.wqcm;
+            this.ApplyPosition(value);
+            // The captured direction is applied again after the move.
+            this.soundSource.Layout.jtlu.vxqh(this.direction);
+        }
+
+        private void ApplyPosition(Point3D offset)
+        {
+            this.soundSource.Layout.apmr(new PositionConstraint(offset));
+        }
+    }
+}

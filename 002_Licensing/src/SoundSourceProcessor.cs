@@ -1,0 +1,284 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Numerics;
+using eaba;
+using EventRunner;
+using s3;
+using s4lo;
+using s4sin;
+using s4si;
+using s4sogll;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Sound source processor without outputs. Routes inputs through a NoInputTracker and computes
+    /// per-point complex responses and delays from the channel.
+    /// </summary>
+    class SoundSourceProcessor : IAudioProject, IConnectionView, FileBundleSource, IDataKeyed, IDataVersioned, IDataNotifier
+    {
+        private const string ProcessorTypeName = "S4.Focus.Model.SoundSourceProcessor";
+        private const string InputsKey = "Inputs";
+
+        /// <summary>
+        /// DEF filename when no input selected.
+        /// </summary>
+        public const string NoInputName = "noinput";
+
+        private List<ConnectionRequest> inputs;
+        private Channel channel;
+        private NoInputTracker tracker;
+
+        /// <summary>
+        /// Used by the RegisterProcessor factory and leaves tracker null. Attach must run before
+        /// any member that locks tracker.Tag.
+        /// </summary>
+        private SoundSourceProcessor() { }
+
+        public SoundSourceProcessor(Channel def)
+        {
+            inputs = new List<ConnectionRequest>();
+            SetChannel(def);
+        }
+
+        /// <summary>
+        /// Retrieve ordered list of available sound source inputs
+        /// </summary>
+        public IList<ConnectionRequest> Sources
+        {
+            get
+            {
+                lock (tracker.Tag)
+                {
+                    // The read-only wrapper keeps the list current at this call. RefreshInputs
+                    // later replaces the list rather than changing it.
+                    return inputs.AsReadOnly();
+                }
+            }
+        }
+
+        public IList<ISoundSourceOutput> Outputs
+        {
+            get
+            {
+                return new List<ISoundSourceOutput>().AsReadOnly();
+            }
+        }
+
+        private readonly ObjectId identifier = new ObjectId();
+
+        /// <summary>
+        /// Object id (unique string used in save files etc.)
+        /// </summary>
+        public ObjectId Identifier
+        {
+            get
+            {
+                return identifier;
+            }
+        }
+
+        private static readonly DataTypeVersion CurrentVersion = new DataTypeVersion(1, 0);
+
+        /// <summary>
+        /// Object identifier (to be set once at construction and not changed afterwards)
+        /// </summary>
+        public string TypeName
+        {
+            get
+            {
+                return ProcessorTypeName;
+            }
+        }
+
+        /// <summary>
+        /// Object version (incremented for changes to object behaviour)
+        /// </summary>
+        public DataTypeVersion Version
+        {
+            get
+            {
+                return CurrentVersion;
+            }
+        }
+
+        /// <summary>
+        /// Raised when usability of processor has changed.
+        /// Processors can become unusable as a result of configuration changes elsewhere in the system.
+        /// </summary>
+        public event System.Action ProjectChanged;
+
+        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, ComplexSpectrum spectrum, Interval interval, bool passive, ComplexSpectrum[] measuredsignals, double[] losses)
+        {
+            lock (tracker.Tag)
+            {
+                // First throws InvalidOperationException when input is not tracked.
+                IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == input);
+                int row = forrow.Index;
+                int column = forrow.Channel;
+                Bound dimension = BandSpacing.ToBandSpec(spectrum.mtsz as SpectrumFormat);
+                // Work arrays are sized to the band count once and reused for every point.
+                double[] atten = new double[spectrum.mtsz.Count];
+                double[] phaser = new double[spectrum.mtsz.Count];
+                double[] xArg = new double[spectrum.mtsz.Count];
+                double[] yArg = new double[spectrum.mtsz.Count];
+                double[] temp0 = new double[spectrum.mtsz.Count];
+                double[] temp1 = new double[spectrum.mtsz.Count];
+                Bound origin = new Bound(0, 0, 0);
+                double curSPL = 0.0;
+
+                // measuredsignals and losses must hold at least points.Length entries.
+                for (int i = 0; i < points.Length; ++i)
+                {
+                    // Listener points use the same (y, -x, z) mapping as the loudspeaker position.
+                    s3.Point3D position = new s3.Point3D(points[i].sdyg, -points[i].sdyf, points[i].sdyh);
+                    SoundField incEvalVec;
+                    double incEvalDelayS;
+                    channel.ooys(row, column, position, interval, passive, dimension, out incEvalVec, out incEvalDelayS);
+                    incEvalVec.kmfh(origin, temp0, temp1, ref curSPL);
+
+                    double delayS = (curSPL + incEvalDelayS);
+                    losses[i] = delayS;
+                    BeamData measured = new BeamData(spectrum.mtsz);
+
+                    for (int j = 0; j < measured.llyf.Count; ++j)
+                    {
+                        phaser[j] = measured.llyf[j];
+                    }
+                    // Each llyf value is scaled by -2π·delayS and added to the phase held in
+                    // temp1.
+                    Yeppp.Core.Multiply_IV64fS64f_IV64f(phaser, 0, -delayS * 2 * System.Math.PI, phaser.Length);
+                    double[] phase = phaser;
+                    Yeppp.Core.Add_IV64fV64f_IV64f(temp1, 0, phase, 0, temp1.Length);
+
+                    // Multiplying by 0.05·ln10 ≈ 0.1151 makes exp give 10^(dB/20); 6 dB gives
+                    // about 1.995 and -20 dB gives 0.1.
+                    Yeppp.Core.Multiply_IV64fS64f_IV64f(temp0, 0, DecibelToExponent, temp0.Length);
+                    Yeppp.Math.Exp_V64f_V64f(temp0 , 0, atten, 0, temp0.Length);
+                    // Polar to rectangular: real part atten·cos, imaginary part atten·sin.
+                    Yeppp.Math.Cos_V64f_V64f(temp1, 0, xArg, 0, temp1.Length);
+                    Yeppp.Math.Sin_V64f_V64f(temp1, 0, yArg, 0, temp1.Length);
+                    Yeppp.Core.Multiply_IV64fV64f_IV64f(xArg, 0, atten, 0 , xArg.Length);
+                    Yeppp.Core.Multiply_IV64fV64f_IV64f(yArg, 0, atten, 0, yArg.Length);
+                    for (int j = 0; j < measured.llyg; ++j)
+                    {
+                        measured[j] = new Complex(xArg[j], yArg[j]);
+                    }
+                    measuredsignals[i] = measured.jwur(spectrum);
+                }
+            }
+        }
+
+        public DecibelLevel ComputeMinDifference(ConnectionRequest request, ComplexSpectrum input, out bool foundsomething)
+        {
+            lock (tracker.Tag)
+            {
+                IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == request);
+                int row = forrow.Index;
+                int[] column = new int[] { forrow.Channel };
+                Bound dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
+                s3.Vector rez = new s3.Vector(dimension);
+                FilteredSpectrum inputif = ((FilteredSpectrum)input);
+                double[] inputfreqs = new double[inputif.gwuj];
+                for (int i = 0; i < inputif.gwuj; ++i)
+                    inputfreqs[i] = new DecibelLevel(inputif[i]).vrgd;
+                rez.eqij(dimension, inputfreqs);
+                SpectrumContext lnrt = new SpectrumContext(rez);
+                s3.Vector H, xfer;
+                double delayS, apex;
+                channel.ooyu(row, column, false, dimension, lnrt, out H, out xfer, out delayS, out apex);
+                // Always reports true.
+                foundsomething = true;
+                Bound slot;
+                double[] value;
+                double[] frequenciesZ;
+                xfer.eqij(out slot, out value);
+                rez.eqij(out slot, out frequenciesZ);
+                // Starting at double.MaxValue keeps any difference as the minimum. An empty
+                // spectrum returns that start value.
+                var dipFreq = new DecibelLevel(double.MaxValue);
+                for (int i = 0; i < value.Length; ++i)
+                {
+                    DecibelLevel thisfreq = new DecibelLevel(value[i] - frequenciesZ[i]);
+                    if (thisfreq.vrgd < dipFreq.vrgd) dipFreq = thisfreq;
+                }
+                return dipFreq;
+            }
+        }
+
+
+        public bool RejectSpectra(IList<SpectrumList> input, IList<SpectrumList> output)
+        {
+            // Both overloads always throw, since this processor has no outputs.
+            throw new System.Exception("Soundsource has no output -> cannot process spectra");
+        }
+
+        public bool RejectSpectra(IList<ComplexSpectrum> input, IList<ComplexSpectrum> output)
+        {
+            throw new System.Exception("Soundsource has no output -> cannot process spectra");
+        }
+
+        public void LoadInputs(IDataReader reader, IDataKey key, IDataReadContext context)
+        {
+            // Replaces the list, whereas LoadSourceItems fills the existing one.
+            inputs = new List<ConnectionRequest>();
+            ModelStore.ymli(inputs, reader, key + InputsKey, context);
+        }
+
+        public void LoadSourceItems(IDataReader reader, IDataKey key, IDataWriter data)
+        {
+            ModelStore.ymli(inputs, reader, key + InputsKey, data);
+        }
+
+        /// <summary>
+        /// Change stored def file
+        /// </summary>
+        public void Attach(Channel val)
+        {
+            SetChannel(val);
+        }
+
+        private void SetChannel(Channel def)
+        {
+            channel = def;
+            // Each channel gets a new tracker. Inputs are filled immediately, then refreshed
+            // whenever the tracker finishes.
+            tracker = new NoInputTracker(channel);
+            RefreshInputs();
+            tracker.Finished += RefreshInputs;
+        }
+
+        private void NotifyProjectChanged()
+        {
+            EventRaiser.Raise(ProjectChanged);
+        }
+
+        private void RefreshInputs()
+        {
+            lock (tracker.Tag)
+            {
+                inputs = tracker.Entries.Cast<TrackedItem>().Select(item => item.Source).ToList();
+            }
+            // Raised after the lock is released, so handlers run without holding tracker.Tag.
+            NotifyProjectChanged();
+        }
+
+        internal static void RegisterProcessor()
+        {
+            ModelStore.ymli(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
+        }
+
+        public int GetStartIndex(ConnectionRequest input)
+        {
+            // Throws when input is not tracked, and reads without taking the tracker lock.
+            return tracker.Entries.First(entry => entry.Source == input).Index;
+        }
+
+        public int GetEndIndex(ConnectionRequest input)
+        {
+            return tracker.Entries.First(entry => entry.Source == input).Channel;
+        }
+
+        private static readonly double DecibelToExponent = 0.05 * System.Math.Log(10);
+    }
+}

@@ -1,0 +1,101 @@
+using Paths;
+using Validation;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Copies the chosen layout attributes and position axes from the source to the target.
+    /// </summary>
+    internal class SoundSourceSettingsCopyCommand : IShutdownable
+    {
+        private readonly IPanelModel source;
+        private readonly IPanelModel target;
+        private readonly IFlagSet settings;
+        public SoundSourceSettingsCopyCommand(
+            IPanelModel source,
+            IPanelModel target,
+            IFlagSet settings)
+        {
+            ValidateArguments(source, target, settings);
+            this.source = source;
+            this.target = target;
+            this.settings = settings;
+        }
+
+        private static readonly fwqg positionHelper = new fwqg();
+
+        public void Shutdown()
+        {
+            this.ApplyVisibility();
+            this.ApplyAttributeB();
+            this.ApplyAttributeC();
+            this.ApplyPosition();
+        }
+
+        /// <summary>
+        /// Axes that are not selected are set to 0, not kept from the target. For example, copying
+        /// only X from (3, 4, 5) gives the target (3, 0, 0).
+        /// </summary>
+        private void ApplyPosition()
+        {
+            // With no axis selected, the target position is left completely untouched.
+            if (this.NoAxisSelected())
+            {
+                return;
+            }
+            fwqj sourceDimensions = positionHelper.vngx(this.source.Layout.jtlu);
+            double x = 0.0;
+            if (this.settings.CopyPositionX)
+            {
+                x = sourceDimensions.aklw;
+            }
+            double y = 0.0;
+            if (this.settings.CopyPositionY)
+            {
+                y = sourceDimensions.aklx;
+            }
+            double z = 0.0;
+            if (this.settings.CopyPositionZ)
+            {
+                z = sourceDimensions.akly;
+            }
+            this.target.Layout.jtlu.vxqh(positionHelper.vngx(x, y, z));
+        }
+
+        private bool NoAxisSelected()
+        {
+            return !this.settings.CopyPositionX && !this.settings.CopyPositionY && !this.settings.CopyPositionZ;
+        }
+
+        private void ApplyAttributeC()
+        {
+            if (this.settings.CopyAttributeC)
+            {
+                this.target.Layout.jtlt.wqcl = this.source.Layout.jtlt.wqcl;
+            }
+        }
+
+        private void ApplyAttributeB()
+        {
+            if (this.settings.CopyAttributeB)
+            {
+                this.target.Layout.jtlt.wqck = this.source.Layout.jtlt.wqck;
+            }
+        }
+
+        private void ApplyVisibility()
+        {
+            if (this.settings.IsVisible)
+            {
+                this.target.Layout.jtlt.wqcj = this.source.Layout.jtlt.wqcj;
+            }
+        }
+
+        private static void ValidateArguments(IPanelModel source, IPanelModel target, IFlagSet settings)
+        {
+            ArgumentGuard.hmdn(source, "source");
+            ArgumentGuard.hmdn(target, "target");
+            ArgumentGuard.hmdn(settings, "settings");
+        }
+    }
+}

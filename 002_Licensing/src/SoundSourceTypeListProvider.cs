@@ -1,0 +1,29 @@
+using s4fs;
+using s4fsg;
+using Validation;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+
+namespace Licensing
+{
+    [Export]
+    internal class SoundSourceTypeListProvider : IItemLister
+    {
+        private readonly tmkj soundSourceTypeMapper;
+
+        public SoundSourceTypeListProvider(tmkj soundSourceTypeMapper){
+            this.soundSourceTypeMapper=soundSourceTypeMapper;
+            ArgumentGuard.hmdn(soundSourceTypeMapper, "soundSourceTypeMapper");
+        }
+
+        /// <summary>
+        /// Always returns a single-element list.
+        /// </summary>
+        public IEnumerable<string> GetSoundSourceTypes(eaba.License license){
+            return new List<string>
+            {
+                this.soundSourceTypeMapper.oawh(license)
+            };
+        }
+    }
+}

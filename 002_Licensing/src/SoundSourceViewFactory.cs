@@ -1,0 +1,17 @@
+using System.Linq;
+
+namespace Licensing
+{
+    [System.ComponentModel.Composition.Export]
+    internal class SoundSourceViewFactory : IConfigProvider
+    {
+        /// <summary>
+        /// Expects soundSource.Tag to be a BoxArrayModel with at least one element. Otherwise the
+        /// cast or First() throws.
+        /// </summary>
+        public ISelectionTracker GetConfig(IDocumentModel soundSource)
+        {
+            return new InputSelector(((BoxArrayModel)soundSource.Tag).Boxes.lgee.wfcp.First(), (IStringStore)soundSource);
+        }
+    }
+}

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Shows the outlines of a sound source in the projection plane, highlighted while it is the selected item.
+    /// </summary>
+    internal class SoundSourceVisual2 : s4dtd.VisualBase, IBackground, s4dtg.IChartElement, IDisposable
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SoundSourceVisual2"/> class.
+        /// </summary>
+        /// <param name="flagging">The flagging.</param>
+        /// <param name="projectionPlane">The projection plane.</param>
+        /// <param name="layerInfo">The layer info.</param>
+        /// <param name="database">The database.</param>
+        /// <param name="impl_settings">The settings.</param>
+        public SoundSourceVisual2(IFrameSource flagging, IPositionable projectionPlane, IIntMap layerInfo, IValueHolder3 database, s4dti.ThemeManager impl_settings)
+        {
+            this.leyz = s4dtg.Alignment2.atcp;
+
+            this.layer = layerInfo.Dimension2250;
+            this.projectionPlane = projectionPlane;
+            this.projectionPlane.Moved += this.OnProjectionMoved;
+
+            this.database = database;
+            this.database.ValueChanged += OnSelectionChanged;
+
+            this.settings = impl_settings;
+            this.settings.muwf += this.OnThemeChanged;
+            this.settings.muwg += OnThemeItemsChanged;
+
+            this.flagging = flagging;
+            this.flagging.Body.yhww += OnBodyChanged;
+            this.flagging.Body.jtlu.qfkx += this.OnFirstTransformChanged;
+            this.flagging.Body.jtlt.qfkx += this.OnSecondTransformChanged;
+            this.flagging.StateChanged += OnStateChanged;
+
+            this.UpdateColorVariant();
+            this.UpdateOutlineColor();
+            this.RebuildOutlines();
+            this.UpdatePosition();
+        }
+
+        public override int leyt => this.layer;
+
+        public override s4dr.ColorVariant leyw => this.colorVariant;
+
+        public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.ntdd;
+
+        private readonly int layer;
+
+        private readonly IFrameSource flagging;
+
+        private readonly IPositionable projectionPlane;
+
+        private readonly IValueHolder3 database;
+
+        private s4dti.ColorBrush outlineColor;
+
+        private readonly s4dti.ThemeManager settings;
+
+        private s4dr.ColorVariant colorVariant;
+
+        private EventRunner.Point3D lastScale;
+
+        private EventRunner.Point3D lastDirection;
+
+        private readonly IList<s4dtg.IDrawable> outlines = new List<s4dtg.IDrawable>();
+
+        public void Dispose()
+        {
+            this.flagging.Body.yhww -= OnBodyChanged;
+            this.flagging.Body.jtlu.qfkx -= this.OnFirstTransformChanged;
+            this.flagging.Body.jtlt.qfkx -= this.OnSecondTransformChanged;
+            this.flagging.StateChanged -= OnStateChanged;
+            this.projectionPlane.Moved -= this.OnProjectionMoved;
+            this.database.ValueChanged -= OnSelectionChanged;
+            this.settings.muwf -= this.OnThemeChanged;
+            this.settings.muwg -= OnThemeItemsChanged;
+        }
+
+        private void OnStateChanged(Severity2 state)
+        {
+            if (state == Severity2.acmh)
+                Refresh();
+        }
+
+        private void UpdateColorVariant()
+        {
+            this.colorVariant = database.Value == this.flagging.Tag
+                ? s4dr.ColorVariant.ddml
+                : s4dr.ColorVariant.atcp;
+            this.dnpt();
+        }
+
+        private void Refresh()
+        {
+            this.RebuildOutlines();
+            this.UpdatePosition();
+            this.dnpv();
+        }
+
+        private void OnSecondTransformChanged()
+        {
+            this.UpdatePosition();
+        }
+
+        private void OnFirstTransformChanged()
+        {
+            this.UpdatePosition();
+        }
+
+        private void OnBodyChanged()
+        {
+            this.UpdatePosition();
+        }
+
+        private void OnThemeChanged()
+        {
+            this.UpdateOutlineColor();
+            this.RebuildOutlines();
+            this.dnpv();
+        }
+
+        private void OnThemeItemsChanged(IList<long> items)
+        {
+            this.UpdateOutlineColor();
+            this.RebuildOutlines();
+            this.dnpv();
+        }
+
+        private void OnSelectionChanged(object value)
+        {
+            this.UpdateColorVariant();
+        }
+
+        private void OnProjectionMoved()
+        {
+            if ((this.projectionPlane.Location.ltty - this.lastScale).sdyj > 0.0001)
+            {
+                this.RebuildOutlines();
+                this.dnpv();
+            }
+            this.UpdatePosition();
+        }
+
+        private static EventRunner.Point3D GetAxis(Paths.Bounds bounds)
+        {
+            return bounds.ebvz(new EventRunner.Point2D(1.0, 0.0)) - bounds.ebvz(EventRunner.Point2D.qlvl());
+        }
+
+        private void UpdateOutlineColor()
+        {
+            this.outlineColor = this.settings.qtax("SideView_SoundSource_OutlineColor");
+        }
+
+        private void RebuildOutlines()
+        {
+            this.lastScale = this.projectionPlane.Location.ltty;
+            this.lastDirection = GetAxis(projectionPlane.Location);
+            this.outlines.Clear();
+            List<s4dtd.LineShape> list = flagging.Cells.Select(ProjectCell).ToArray().Select(CreateLine).ToList();
+            foreach (var i in list)
+                outlines.Add(i);
+        }
+
+        private void UpdatePosition()
+        {
+            var toWorld = this.projectionPlane.Location.ebvz(this.flagging.Body.ymyp(EventRunner.Point3D.wijd()));
+            this.leyx.wnhp.ljxh = toWorld;
+
+            var lhs = GetAxis(projectionPlane.Location);
+            var rhs = this.lastDirection;
+            var offset = Paths.DirectionConstraint.utoj(lhs, rhs);
+            var offsetProj = new Paths.DirectionConstraint(flagging.Body.jtlu.tgjd, flagging.Body.jtlu.tgje);
+            offsetProj.vxqg(offset);
+
+            var offsetZoom = offsetProj.tgjd;
+            var l = offsetProj.tgje;
+            if (l > 1E-4)
+                l *= projectionPlane.Location.ltty * offsetZoom;
+
+            this.leyx.wnhp.ocyl = l;
+        }
+
+        private Paths.Interval ProjectCell(Paths.Body cell)
+        {
+            return TransformExtensions.MapFramePoints(this.projectionPlane.Location, cell);
+        }
+
+        private s4dtd.LineShape CreateLine(Paths.Interval interval)
+        {
+            return new s4dtd.LineShape(new[] { interval.uldv, interval.uldw }, this.outlineColor, 1.8 * DisplayUnits.PixelSizeMeters);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Licensing
+{
+    internal class SourceBoundsCalculator : IGeometryProvider
+    {
+        private readonly IObservableSeries<IPanelModel> _sourceCollection;
+        private readonly IDisplayInfoFactory _boxFactory;
+
+        public SourceBoundsCalculator(
+            IObservableSeries<IPanelModel> sourceCollection,
+            IDisplayInfoFactory boxFactory)
+        {
+            Validation.ArgumentGuard.hmdn(sourceCollection, "sourceCollection");
+            Validation.ArgumentGuard.hmdn(boxFactory, "boxFactory");
+            this._sourceCollection = sourceCollection;
+            this._boxFactory = boxFactory;
+        }
+
+        public Paths.Bounds2 CalculateBounds()
+        {
+            // An empty collection returns the default bounds instead of throwing from Min and Max.
+            if (!this._sourceCollection.Items.Any())
+                return default(Paths.Bounds2);
+
+            // Boxes are built once and cached in an array, since four passes read them.
+            IEnumerable<Paths.fwoq> boxes = this._sourceCollection.Items.Select(GetBox).ToArray();
+            // The minimum corner comes from the smallest minima of all boxes and the maximum
+            // corner from the largest maxima, so the result encloses every source.
+            return new Paths.Bounds2(new EventRunner.Point2D(boxes.Min(box => box.hbem), boxes.Min(box => box.hbeo)), new EventRunner.Point2D(boxes.Max(box => box.hben), boxes.Max(box => box.hbep)));
+        }
+
+        private Paths.fwoq GetBox(IPanelModel source)
+        {
+            return this._boxFactory.CreateDisplayInfo(source).nbgt;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel.Composition;
+
+namespace Licensing
+{
+    [Export]
+    internal class SourceGeometryProvider : IShapeBuilder
+    {
+        public s4gvm.pwhs GetSourceGeometry(IPanelModel panel)
+        {
+            return ((ISoundSourceItem)panel.Tag).Session.woca;
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+namespace Licensing
+{
+    /// <summary>
+    /// Frame source for one timed sample, holding its cells, transform and visibility.
+    /// </summary>
+    internal class SourceItem : IFrameSource, ITaggable
+    {
+        private readonly s4sogll.TimedSample _sample;
+        /// <summary>
+        /// With keepVisibility set, visibility is never taken from the sample and stays false.
+        /// </summary>
+        private readonly bool _keepVisibility;
+        private IFrameEntry _owner;
+        private ItemCollector _collector;
+        private bool _isVisible;
+        private Action<Severity2> _stateChanged;
+        private Action _refreshed;
+        private readonly Paths.ConnectorSource _body = new Paths.ConnectorSource();
+
+        public SourceItem(s4sogll.TimedSample sample, bool keepVisibility)
+        {
+            _keepVisibility = keepVisibility;
+            _sample = sample;
+            // Cells are built once from the sample and rebuilt whole when the sample reports bolj.
+            _collector = new ItemCollector(_sample.bolf.wmwc);
+            UpdateOrientation();
+            UpdatePosition();
+            UpdateVisibility();
+            _sample.webb += OnSampleChanged;
+        }
+
+        public Paths.IScene Body => _body;
+        public ICollection<Paths.Body> Cells => _collector.Items;
+        public EventRunner.Point3D Origin => _sample.bolf.wmwe.ToRotatedVector();
+        public EventRunner.Point3D Extent => new EventRunner.Point3D(1, 0, 0);
+        public bool IsVisible => _isVisible;
+
+        public event Action<Severity2> StateChanged
+        {
+            add => _stateChanged += value;
+            remove => _stateChanged -= value;
+        }
+
+        public IFrameEntry Owner { get { return _owner; } set { _owner = value; EventRunner.EventRaiser.Raise(_refreshed); } }
+        public string Name => _sample.bolf.wmwh;
+        public string Description => _sample.bolf.wmwb;
+
+        public event Action Refreshed
+        {
+            add => _refreshed += value;
+            remove => _refreshed -= value;
+        }
+
+        private void UpdateVisibility()
+        {
+            if (_keepVisibility) { return; }
+            // StateChanged(High) is raised only when the visibility flag actually flips.
+            if (_sample.bolf.wmwk != _isVisible) { _isVisible = _sample.bolf.wmwk; RaiseStateChanged(Severity2.High); }
+        }
+
+        private void UpdatePosition() { _body.jtlt.vxqh(new Paths.PositionConstraint(_sample.bola.ToRotatedVector())); }
+        private void UpdateOrientation() { _body.jtlu.vxqh(_sample.bolb.ToFrame().RotateFrameCcw()); }
+        /// <summary>
+        /// On bolj the collector is replaced before the events fire, so listeners already read the
+        /// new cells; the events go Low then Medium.
+        /// </summary>
+        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { default: return; case s4sogll.psbi.bolj: _collector = new ItemCollector(_sample.bolf.wmwc); UpdateVisibility(); RaiseStateChanged(Severity2.Low); RaiseStateChanged(Severity2.Medium); return; case s4sogll.psbi.bolg: UpdatePosition(); return; case s4sogll.psbi.bolh: UpdateOrientation(); break; case s4sogll.psbi.boli: break; } }
+        public object Tag => _sample;
+
+        private void RaiseStateChanged(Severity2 severity)
+        {
+            _stateChanged?.Invoke(severity);
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using TELVETIX.SB.Base.GUI.Core;
+using BRASATRA.Focus.GUI.Interfaces;
+using s4co;
+using s4sy;
+using s4ut;
+using System;
+using System.Linq;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Panel for one loudspeaker entry; shows its details, mirrors whether the model's selection
+    /// holds an entry with the same id, and raises ItemSelected when the view reports a pick.
+    /// </summary>
+    class SpeakerItemPanel
+       : s4synui.ufuz
+       , IDisposable
+    {
+        private readonly IEntryProvider pluginInfoGenerator;
+        private readonly s4syui.ekaj view;
+        IQueryResult item;
+        s4synui.ufsn model;
+
+        public SpeakerItemPanel(IQueryResult item, s4syui.ekae itemPanelViewFactory, s4synui.ufsn model, IEntryProvider pluginInfoGenerator)
+        {
+            model.hmdn("model");
+            item.hmdn("item");
+            itemPanelViewFactory.hmdn("itemPanelViewFactory");
+            pluginInfoGenerator.hmdn("pluginInfoGenerator");
+
+            this.Item = item;
+            this.Model = model;
+            this.pluginInfoGenerator = pluginInfoGenerator;
+
+            view = itemPanelViewFactory.edkt();
+
+            InitializeView();
+            // The panel subscribes to the model's selection event here; Dispose must be called to
+            // detach it, or the model keeps this panel alive and keeps updating its view.
+            Model.ufmc += (UpdateSelection);
+            view.icro += (OnFirstViewAction);
+            view.icrp += (OnSecondViewAction);
+            view.icrq += (OnItemChosen);
+
+            // Sets the initial selection state, since the model event only fires on later changes.
+            this.UpdateSelection();
+        }
+
+        private IQueryResult Item
+        {
+            get
+            {
+                return item;
+            }
+
+            set
+            {
+                item = value;
+            }
+        }
+
+        private s4synui.ufsn Model
+        {
+            get
+            {
+                return model;
+            }
+
+            set
+            {
+                model = value;
+            }
+        }
+
+        public void SetVisibility(bool visible)
+        {
+            view.ayxl(visible);
+        }
+
+        public object View => view;
+
+        public event Action<IQueryResult> ItemSelected;
+
+        /// <summary>
+        /// Only the model subscription is removed; the view handlers stay attached and end with the
+        /// view.
+        /// </summary>
+        public void Dispose()
+        {
+            Model.ufmc -= (UpdateSelection);
+        }
+
+        private void InitializeView()
+        {
+            view.ayxg(Item.ebmk);
+            view.ayxf(Item.ebmi);
+            view.ayxe(Item.ebmc);
+            // First() throws if ebmn is empty, so every item must carry at least one entry there.
+            view.ayxk(Item.ebmn.First().tuqb);
+            ShowIdPrefix();
+
+            // The version line is shown only when the item's metadata carries this key; otherwise
+            // that view field is left untouched.
+            if (Item.ebmm.Keys.Contains("ExternalSpeakerDllVersion"))
+            {
+                view.ayxi(Item.ebmm["ExternalSpeakerDllVersion"]);
+            }
+
+            view.ayxj(pluginInfoGenerator.GetPluginMetadata(Item));
+        }
+
+        private void ShowIdPrefix()
+        {
+            // Takes at most four characters, so shorter ids are shown whole, e.g. "AB" stays "AB".
+            view.ayxh(new string(Item.ebmh.Take(4).ToArray()));
+        }
+
+        private void UpdateSelection()
+        {
+            // Selection is matched by id through HasSameId, not by reference, so a different
+            // result object with the same id still counts as selected.
+            view.ayxl(((s4synui.ufso)Model).jygv.Any(HasSameId));
+        }
+
+        private void OnFirstViewAction()
+        {
+            ((s4synui.ufso)Model).wepq(Item);
+        }
+
+        private void OnSecondViewAction()
+        {
+            ((s4synui.ufso)Model).wepr(Item);
+        }
+
+        private void OnItemChosen()
+        {
+            EventRaiser.Raise(ItemSelected, Item);
+        }
+
+        /// <summary>
+        /// Uses string equality on ebmh, so case or whitespace differences make ids distinct.
+        /// </summary>
+        private bool HasSameId(IQueryResult other)
+        {
+            return other.ebmh == Item.ebmh;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Licensing
+{
+    class StartupRegistrar
+    {
+        /// <summary>
+        /// Registers data types, factories and processors at startup, in this order.
+        /// ConnectionSnapshot.ConnectionEntry is registered before ConnectionSnapshot, and
+        /// ReceiverAreaTargetInfo before ReceiverAreaTargetInfos.
+        /// </summary>
+        internal static void InitializeServices()
+        {
+            s4sin.NetworkRegistry.Register();
+            s4si.SignalRegistry.Register();
+            s4siso.SoundSourceRegistry.Register();
+            s4gvm.VirtualEqRegistry.Register();
+            SoundSourceProcessor.RegisterProcessor();
+            SoundSourceNetworkModel.RegisterModel();
+            SoundSourceMatrix.Register();
+            FilterSet.RegisterFactory();
+            GlobalNetwork.RegisterFactory();
+            ConnectionSnapshot.ConnectionEntry.Register();
+            ConnectionSnapshot.Register();
+            OptimizerSettings.RegisterSettings();
+            ReceiverAreaTargetInfo.RegisterType();
+            ReceiverAreaTargetInfos.RegisterType();
+            s4fs.FileBundle.Register();
+        }
+    }
+}

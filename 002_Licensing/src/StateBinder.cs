@@ -1,0 +1,94 @@
+namespace Licensing
+{
+	/// <summary>
+	/// One-shot binder like ModeBinder: a forward or backward step records the state and detaches
+	/// both value boxes.
+	/// </summary>
+	internal class StateBinder
+	{
+		public enum ActionState
+		{
+			Initial,
+			Forward,
+			Backward
+		}
+
+		private readonly s4fgi.greh stepper;
+		
+		private readonly IEnvelopeParams envelope;
+		
+		private readonly IValueBox valueBox;
+		
+		private readonly IValueBoxAlt itemBox;
+
+        private ActionState state;
+
+		public StateBinder(s4fgi.gree guiFactory, IValueBox valueBox, IValueBoxAlt itemBox, IEnvelopeParams envelope, bool includeItem)
+		{
+			State = ActionState.Initial;
+
+			stepper = guiFactory.dvbn();
+			this.envelope = envelope;
+			this.valueBox = valueBox;
+			this.itemBox = itemBox;
+
+			stepper.bdpf(this.valueBox.GetSourceObject());
+
+			if (includeItem)
+			{
+				stepper.bdpg(this.itemBox.GetSourceObject());
+			}
+
+			Subscribe();
+		}
+
+		public ActionState State
+		{
+			get { return state; }
+			private set { state = value; }
+		}
+
+		public void Reset()
+		{
+			stepper.bdpe();
+		}
+
+		private void Subscribe()
+		{
+			stepper.jkkr += OnForward;
+			stepper.jkks += OnBackward;
+		}
+
+		private void Unsubscribe()
+		{
+			stepper.jkkr -= OnForward;
+			stepper.jkks -= OnBackward;
+		}
+
+		private void OnForward()
+		{
+			State = ActionState.Forward;
+
+			Finish();
+		}
+
+		private void OnBackward()
+		{
+			State = ActionState.Backward;
+
+			Finish();
+		}
+
+		/// <summary>
+		/// Runs once; the handlers are removed first so a second step cannot re-enter.
+		/// </summary>
+		private void Finish()
+		{
+			Unsubscribe();
+			valueBox.Detach();
+			itemBox.Detach();
+			
+			stepper.bdph();
+		}
+	}
+}

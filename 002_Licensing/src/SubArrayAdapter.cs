@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using s4sogll;
+using Validation;
+
+namespace Licensing;
+
+/// <summary>
+/// Exposes the sub-arrays of a box array model as an indexed store; index selects the sub-array and
+/// bx selects the constraint.
+/// </summary>
+internal class SubArrayAdapter : IIndexedStore
+{
+    private readonly BoxArrayModel model;
+
+    public SubArrayAdapter(BoxArrayModel subArray)
+    {
+        model = subArray;
+        ArgumentGuard.hmdn(subArray, nameof(subArray));
+    }
+
+    public void SetLabel(int index, int bx, string selectedType)
+    {
+        var subarray = GetSubArray(index);
+        // Throws ArgumentException when the named filter definition is not available for that
+        // constraint.
+        var filterOperation = subarray.boli.mwxp[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
+        model.Boxes.uqki.xejb(filterOperation);
+    }
+
+    public string GetLabel(int index, int bx)
+    {
+        return GetSubArray(index).boli.mwxp[bx].xaxw.wyta.mobi;
+    }
+
+    public int GetCount(int index)
+    {
+        return GetSubArray(index).boli.mwxp.Count();
+    }
+
+    public void SetName(int index, string inputConfName)
+    {
+        TimedSample subArray = GetSubArray(index);
+        var inputConfiguration = subArray.boli.vdfc(GetInputConfiguration(inputConfName, subArray));
+        model.Boxes.uqki.xejb(inputConfiguration);
+    }
+
+    public string GetName(int index)
+    {
+        return GetSubArray(index).boli.mwxo.ekty;
+    }
+
+    public int GetIndex(int index, int bx)
+    {
+        // Used as the number of filter definitions available for a constraint.
+        return GetSubArray(index)
+            .boli.mwxp[bx].xaxv.tovg.Count;
+    }
+
+    private psbk GetFilterDefinition(int index, int bx, string filterDefinitionName)
+    {
+        psbk filterDefinition;
+        if (!GetSubArray(index)
+                .boli.mwxp[bx].xaxv.tovg.TryGetValue(filterDefinitionName, out filterDefinition))
+            throw new ArgumentException(
+                "A filter definition with the key " + filterDefinitionName + " does not exist.");
+
+        return filterDefinition;
+    }
+
+    private psaq GetSubArray(int index)
+    {
+        return model.Boxes.lgee.wfcp[index];
+    }
+
+    private static psbf GetInputConfiguration(string key, TimedSample subArray)
+    {
+        psbf inputConfiguration;
+        if (!subArray.bolf.wmwp.TryGetValue(key, out inputConfiguration))
+            throw new ArgumentException("An input configuration with the key " + key + " does not exist.");
+
+        return inputConfiguration;
+    }
+}

@@ -1,0 +1,343 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using BRASATRA.Focus.Model;
+
+namespace Licensing
+{
+	/// <summary>
+	/// Two-way binding between the sub-array editor view and its model, converting position units
+	/// and recording an undo step after each view edit.
+	/// </summary>
+	internal class SubArrayEditorController : IScanner, System.IDisposable
+	{
+		private readonly IDocumentModel subArray;
+		
+		private readonly Persistence2.ProjectServices undoRedoHandler;
+		
+		private readonly IValueCalculator spacingCalculator;
+
+		private readonly s4fgi.grdj view;
+
+		private readonly IHandleScope inputConfigurationsEditor;
+		
+		public SubArrayEditorController(s4fgi.grev guiFactory, IDocumentModel subArray, IHandleFactory controllerFactory, IConfigProvider configProvider, Persistence2.ProjectServices undoRedoHandler, IValueCalculator spacingCalculator, IVisibilityToggle choiceChecker)
+		{
+			Validation.ArgumentGuard.hmdn(guiFactory, "guiFactory");
+			Validation.ArgumentGuard.hmdn(subArray, "subArray");
+			Validation.ArgumentGuard.hmdn(controllerFactory, "inputConfigurationsEditorControllerFactory");
+			Validation.ArgumentGuard.hmdn(configProvider, "inputConfigurationsFactory");
+			Validation.ArgumentGuard.hmdn(undoRedoHandler, "undoRedoHandler");
+			Validation.ArgumentGuard.hmdn(spacingCalculator, "approxFrequencyLimitOfLinearSubArray");
+			Validation.ArgumentGuard.hmdn(choiceChecker, "inputConfigurationHasAnyChoices");
+
+			this.subArray = subArray;
+			this.undoRedoHandler = undoRedoHandler;
+			this.spacingCalculator = spacingCalculator;
+
+			view = guiFactory.yhkt();
+
+			LoadAll();
+
+			ISelectionTracker configuration = configProvider.GetConfig(subArray);
+			inputConfigurationsEditor = controllerFactory.CreateController(configuration);
+
+			if (choiceChecker.HasMultipleElementGroups(configuration))
+			{
+				view.kowt(inputConfigurationsEditor.SelectedValue);
+			}
+
+			view.abqt += OnViewPropertyChanged;
+			this.subArray.StatusChanged += OnModelPropertyChanged;
+
+			// Static events: without Dispose the controller stays reachable from these globals.
+			Persistence2.UnitConversion.ptap += OnUnitsChanged;
+			Persistence2.UnitConverter.mtqm += RefreshPosition;
+
+			MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+		}
+
+		public void Dispose()
+		{
+			view.abqt -= OnViewPropertyChanged;
+			subArray.StatusChanged -= OnModelPropertyChanged;
+
+			Persistence2.UnitConversion.ptap -= OnUnitsChanged;
+			Persistence2.UnitConverter.mtqm -= RefreshPosition;
+
+			MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+
+			// The nested editor is created here, so this controller owns and disposes it.
+			inputConfigurationsEditor.Dispose();
+		}
+
+		public IDocumentModel SubArray
+		{
+			get
+			{
+				return subArray;
+			}
+		}
+
+		public object GetView()
+		{
+			return view;
+		}
+
+		private void RefreshPosition()
+		{
+			OnModelPropertyChanged("Position");
+		}
+
+		private void OnUnitsChanged(bool value)
+		{
+			UpdatePoints();
+
+			view.kowr();
+		}
+
+		/// <summary>
+		/// Only X and Y pass through unit conversion; Z is copied unchanged. FromDisplayUnits must
+		/// stay the inverse of this.
+		/// </summary>
+		private static EventRunner.Point3D ToDisplayUnits(EventRunner.Point3D position)
+		{
+			double x = Persistence2.UnitConverter.likw(position.sdyf);
+			double y = Persistence2.UnitConverter.likx(position.sdyg);
+
+			return new EventRunner.Point3D(x, y, position.sdyh);
+		}
+
+		private static EventRunner.Point3D FromDisplayUnits(EventRunner.Point3D position)
+		{
+			double x = Persistence2.UnitConverter.liky(position.sdyf);
+			double y = Persistence2.UnitConverter.likz(position.sdyg);
+
+			return new EventRunner.Point3D(x, y, position.sdyh);
+		}
+
+		private void LoadAll()
+		{
+			view.kows(MainForm.Settings2.ExpertMode);
+
+			view.kowo(subArray.Title);
+
+			view.wpaq = subArray.Name;
+
+			view.wpau = subArray.Enabled ? s4fgi.grcw.jxpd : s4fgi.grcw.jxpe;
+			view.wpas = ToDisplayUnits(subArray.Value2);
+
+			view.wpat = subArray.Weight;
+
+			view.wpav = subArray.Rank;
+			view.wpaw = subArray.Gain;
+
+			view.wpax = subArray.Offset;
+
+			view.kowp(spacingCalculator.ComputeElementSpacing(subArray));
+
+			// Total width is spacing times the number of gaps; e.g. 5 boxes at 0.3 spacing gives
+			// 1.2.
+			view.wpay = subArray.Offset * (subArray.Rank - 1);
+
+			view.wpar = subArray.kvcj;
+
+			UpdatePoints();
+
+			view.kowr();
+		}
+
+		private void OnModelPropertyChanged(string propertyName)
+		{
+			// Any property name missing from this table throws KeyNotFoundException rather than
+			// being ignored.
+			var handlers = new Dictionary<string, System.Action>
+			              {
+				              {
+					              "Position", ShowPosition
+				              }, {
+					              "HorAngle", ShowHorizontalAngle
+				              }, {
+					              "BoxCount", ShowBoxCount
+				              }, {
+					              "OpeningAngle", ShowOpeningAngle
+				              }, {
+					              "Centered", ShowCentered
+				              }, {
+					              "Spacing", ShowSpacing
+				              }, {
+					              "Stack", ShowStack
+				              }, {
+					              "GlobalDelay", UpdatePoints
+				              }
+			              };
+
+			handlers[propertyName]();
+		}
+
+		private void OnViewPropertyChanged(string propertyName)
+		{
+			var handlers = new Dictionary<string, System.Action>
+			              {
+				              {
+					              "Label", ApplyLabel
+				              }, {
+					              "Position", ApplyPosition
+				              }, {
+					              "HorAngle", ApplyHorizontalAngle
+				              }, {
+					              "SetupType", ApplySetupType
+				              }, {
+					              "BoxCount", ApplyBoxCount
+				              }, {
+					              "CoverageAngle", ApplyCoverageAngle
+				              }, {
+					              "Spacing", ApplySpacing
+				              }, {
+					              "TotalWidth", ApplyTotalWidth
+				              }, {
+					              "Stack", ApplyStack
+				              }
+			              };
+
+			// Unknown names throw here before the undo step is recorded.
+			handlers[propertyName]();
+
+			// Recorded after the model is updated so the undo step holds the new state.
+			undoRedoHandler.hulx();
+		}
+
+		private void OnSettingsPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == "ExpertMode")
+			{
+				view.kows(MainForm.Settings2.ExpertMode);
+			}
+		}
+
+		private void UpdatePoints()
+		{
+			List<s4fgi.PointBase> result = new List<s4fgi.PointBase>();
+
+			var points = subArray.Positions;
+			var distances = subArray.Angles;
+			var xpos = subArray.Angle;
+			// Only pairs present in both lists are shown; the extra entries of the longer list are
+			// dropped.
+			for (int i = 0; i < System.Math.Min(points.Count, distances.Count); i++)
+			{
+                // Numbering starts at 1; the last value adds the sub-array angle to each element's
+                // own angle.
+                result.Add(new LevelSetting(i + 1, points[i], distances[i], distances[i] + xpos));
+			}
+
+			view.kowq(result);
+		}
+
+		private void ShowPosition()
+		{
+			view.wpas = ToDisplayUnits(subArray.Value2);
+		}
+
+		private void ShowHorizontalAngle()
+		{
+			view.wpat = subArray.Weight;
+		}
+
+		private void ShowBoxCount()
+		{
+			view.wpav = subArray.Rank;
+
+			view.wpay = subArray.Offset * (subArray.Rank - 1);
+
+			UpdatePoints();
+		}
+
+		private void ShowOpeningAngle()
+		{
+			view.wpaw = subArray.Gain;
+
+			UpdatePoints();
+		}
+
+		private void ShowCentered()
+		{
+			view.wpau = subArray.Enabled ? s4fgi.grcw.jxpd : s4fgi.grcw.jxpe;
+
+			UpdatePoints();
+		}
+
+		private void ShowSpacing()
+		{
+			view.wpax = subArray.Offset;
+
+			view.wpay = subArray.Offset * (subArray.Rank - 1);
+
+			view.kowp(spacingCalculator.ComputeElementSpacing(subArray));
+
+			UpdatePoints();
+		}
+
+		private void ShowStack()
+		{
+			view.wpar = subArray.kvcj;
+
+			UpdatePoints();
+		}
+
+		private void ApplyLabel()
+		{
+			subArray.Name = view.wpaq;
+		}
+
+		private void ApplyPosition()
+		{
+			subArray.Value2 = FromDisplayUnits(view.wpas);
+		}
+
+		private void ApplyHorizontalAngle()
+		{
+			subArray.Weight = view.wpat;
+		}
+
+		private void ApplySetupType()
+		{
+			subArray.Enabled = view.wpau == s4fgi.grcw.jxpd;
+		}
+
+		private void ApplyBoxCount()
+		{
+			subArray.Rank = view.wpav;
+		}
+
+		private void ApplyCoverageAngle()
+		{
+			subArray.Gain = view.wpaw;
+		}
+
+		private void ApplySpacing()
+		{
+			subArray.Offset = view.wpax;
+		}
+
+		private void ApplyTotalWidth()
+		{
+			// With a single box there are no gaps, so width is forced to 0 and the spacing kept,
+			// avoiding division by zero.
+			if (subArray.Rank == 1)
+			{
+				view.wpay = 0;
+
+				return;
+			}
+
+			// Inverse of the width formula: 1.2 over 5 boxes gives spacing 0.3.
+			subArray.Offset = view.wpay / (subArray.Rank - 1);
+		}
+
+		private void ApplyStack()
+		{
+			subArray.kvcj = view.wpar;
+		}
+	}
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using s4gvm;
+using s4ob;
+using s4sin;
+using BRASATRA.ObjectModel.Interfaces;
+
+namespace Licensing
+{
+  class SummedLevelSink : DataSinkBase
+  {
+    private readonly List<IPathSource> pathSources;
+    private readonly DataObjectCollection<LevelDataObject> levels;
+    private readonly ThreadSafeDoubleList summedLevels;
+
+    public SummedLevelSink(DataObjectCollection<LevelDataObject> levels, IEnumerable<IPathSource> pathSources, ThreadSafeDoubleList summedLevels)
+      : base(summedLevels)
+    {
+      this.pathSources = new List<IPathSource>(pathSources);
+      this.levels = levels;
+      this.summedLevels = summedLevels;
+
+      this.AddSource(new SinkDataObject(this.levels, DataObjectType.InputData));
+      foreach (var item in this.pathSources)
+      {
+        this.AddSource(new SinkDataObject(item, DataObjectType.InputData));
+      }
+
+      this.AddAffectee();
+    }
+
+    protected override void Terminate()
+    { }
+
+    /// <summary>
+    /// Adds the summed level of every non-coherent path to each output level. Any exception is
+    /// reported as an error.
+    /// </summary>
+    protected override void UpdateSink(IList<IComponent> updatedSources)
+    {
+      this.summedLevels.InvokeDataChanging();
+
+      try
+      {
+        double uncoherentVelocity = 0;
+        foreach (var item in pathSources)
+          if (!item.IsCoherent)
+            uncoherentVelocity += item.Level;
+
+        int numberOfOutputs = levels.Count;
+        // The output list is resized to match levels before it is filled.
+        summedLevels.Count = numberOfOutputs;
+        for (int i = 0; i < numberOfOutputs; i++)
+        {
+          summedLevels[i] = levels[i].Level + uncoherentVelocity;
+        }
+        summedLevels.InvokeDataChanged();
+      }
+      catch
+      {
+        this.summedLevels.InvokeErrorOccurred();
+      }
+    }
+  }
+}

@@ -1,0 +1,98 @@
+namespace Licensing
+{
+    using BRASATRA.Focus.Sync;
+    using s4fs;
+    using s4sy;
+    using Validation;
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.Linq;
+
+    /// <summary>
+    /// Re-saves every stored "System Definition" item of version "0.1" with a recomputed hash and
+    /// this publisher's data type.
+    /// </summary>
+    internal class SystemDataTypePublisher
+    {
+        public const string DataTypeNameKey="DataType.Name";
+        public const string DataTypeVersionKey="DataType.Version";
+        public const string SystemDefinitionName="System Definition";
+        public const string InitialVersion="0.1";
+        private readonly ILocalServer localServer;
+        private readonly IStandardQueryFactory queryFactory;
+        private readonly ItemFactory itemFactory;
+        private readonly ImageFactory imageFactory;
+        private readonly BundleHashFactory hashFactory;
+        private readonly DataTypeDescriptor dataType;
+        private readonly ICommandObjectFactory commandFactory;
+
+        public SystemDataTypePublisher(ILocalServer localServer, IStandardQueryFactory queryFactory, ICommandObjectFactory commandFactory, ItemFactory itemFactory, ImageFactory imageFactory, BundleHashFactory hashFactory, DataTypeDescriptor dataType){
+            ArgumentGuard.hmdn(localServer, "localServer");
+            ArgumentGuard.hmdn(queryFactory, "queryObjectFactory");
+            ArgumentGuard.hmdn(commandFactory, "commandObjectFactory");
+            ArgumentGuard.hmdn(itemFactory, "itemFactory");
+            ArgumentGuard.hmdn(imageFactory, "imageFactory");
+            ArgumentGuard.hmdn(hashFactory, "hashFromFileBundle");
+            ArgumentGuard.hmdn(dataType, "dataType");
+            this.localServer=localServer;
+            this.queryFactory=queryFactory;
+            this.commandFactory=commandFactory;
+            this.itemFactory=itemFactory;
+            this.imageFactory=imageFactory;
+            this.hashFactory=hashFactory;
+            this.dataType=dataType;
+        }
+
+        /// <summary>
+        /// For each item, the original is sent with the first command and then the rebuilt item
+        /// with the second. Items are handled one at a time, so a failure leaves the earlier items
+        /// already processed.
+        /// </summary>
+        public void PublishAll(){
+            foreach(var item in this.QuerySystemDefinitions()){
+                IQueryResult updated=this.CreateUpdatedItem(item);
+                this.ExecuteOnOriginal(item);
+                this.ExecuteOnUpdated(updated);
+            }
+        }
+
+        /// <summary>
+        /// Both filters are applied, so only items matching the name and the version are returned.
+        /// </summary>
+        private IEnumerable<IQueryResult> QuerySystemDefinitions(){
+            glmq query=this.queryFactory.qock();
+            ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Name", "System Definition");
+            ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Version", "0.1");
+            return this.localServer.okeq(query);
+        }
+
+        private void ExecuteOnOriginal(IQueryResult item){
+            this.localServer.okeq(this.commandFactory.efxo(), item);
+        }
+
+        private void ExecuteOnUpdated(IQueryResult item){
+            this.localServer.okeq(this.commandFactory.efxp(), item);
+        }
+
+        private IQueryResult CreateUpdatedItem(IQueryResult item){
+            // Images are materialised with ToArray, so their format strings are converted once,
+            // here. An unrecognised format name throws.
+            IEnumerable<ItemImage> images=item.ebmn.Select(image => this.imageFactory.xfcq(image.tuqb, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.tupz), image.tupv, image.tuqa)).ToArray();
+
+            // The 'as' cast yields null for any other bundle type, and the next member access then
+            // throws NullReferenceException.
+            FileBundle genSystemToBundle=item.ebmd as FileBundle;
+            // Every file is hashed with an empty name, so the hash depends only on the bytes: the
+            // main file first, then the other files in dictionary order.
+            string filename=string.Empty;
+            var otherFiles=genSystemToBundle.ucso.Values.Select(bytes => new HashFileEntry(filename, bytes)).ToArray<HashFile>();
+            var firstFile=new HashFileEntry(filename, genSystemToBundle.ucsn);
+            string hash=this.hashFactory.wgwg(new HashRequestBody(HashMode.Gmf, firstFile, otherFiles));
+            // All other fields are copied from the stored item. Only the hash and the data type
+            // change.
+            return this.itemFactory.ruiw(hash, item.ebmd, item.ebmi, item.ebmk, this.dataType, item.ebmc, item.ebmg, item.ebmj, item.ebmm, item.ebmf, images);
+        }
+    }
+}

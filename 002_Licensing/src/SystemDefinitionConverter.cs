@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using System.Globalization;
+using EventRunner;
+using BRASATRA.Focus.Model;
+using s4fs;
+using s4ob;
+using s4sy;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Turns library query results into system definitions and caches them by item id. While it is
+    /// alive it is registered as the LibraryLoader host.
+    /// </summary>
+    internal class SystemDefinitionConverter : IScopeHandle, IDisposable
+    {
+        private readonly oxxu<string, IMediaInfo> cache;
+
+        public SystemDefinitionConverter()
+        {
+            this.cache = new oxxu<string, IMediaInfo>();
+            // Registers this instance globally. Dispose clears the registration, and a newer
+            // instance replaces this one.
+            LibraryLoader.Host = this;
+        }
+
+        public IMediaInfo Convert(IQueryResult item)
+        {
+            ValidateItem(item);
+
+            // A repeated id returns the cached instance, so the same object is shared between
+            // callers.
+            Optional<IMediaInfo> result = this.cache.khsl(item.ebmh);
+            if (result.yrnh)
+            {
+                return result.yrng;
+            }
+            return this.CreateMediaInfo(item);
+        }
+
+        public void Dispose()
+        {
+            LibraryLoader.Host = null;
+        }
+
+        private IMediaInfo CreateMediaInfo(IQueryResult item)
+        {
+            // The item type is read and the first image fetched before the try block. The bitmap
+            // is created there too, so errors before it was made need no cleanup.
+            FileBundle bundle = (FileBundle)item.ebmd;
+            byte[] data = bundle.ucsn;
+            Dictionary<string, byte[]> attributes = bundle.ucso;
+            SystemDefinitionType systemDefinitionType = GetSystemDefinitionType(item);
+            Bitmap bitmap = new Bitmap(GetFirstImage(item).tuqb);
+            IMediaInfo result;
+            try
+            {
+                string fileName = item.ebmm["filename"];
+                string ebmc = item.ebmc;
+                string ebmi = item.ebmi;
+                // The version is parsed with the invariant culture, so "3.1" reads the same on any
+                // machine locale. A non-numeric text throws.
+                double version = double.Parse(item.ebmk, CultureInfo.InvariantCulture);
+                DateTime ebmb = item.ebmb;
+                string description = string.Empty;
+                SystemDefinitionType type = systemDefinitionType;
+                byte[] content = data;
+                string ebmh = item.ebmh;
+                IMediaInfo mediaInfo = new ProjectFile(fileName, ebmc, ebmi, version, ebmb, bitmap, description, type, content, ebmh);
+                foreach (KeyValuePair<string, byte[]> current in attributes)
+                {
+                    mediaInfo.Attributes.Add(current.Key, current.Value);
+                }
+                this.cache.khsk(item.ebmh, mediaInfo);
+                result = mediaInfo;
+            }
+            catch
+            {
+                bitmap.Dispose();
+                throw;
+            }
+            return result;
+        }
+
+        private static ItemImage GetFirstImage(IQueryResult item)
+        {
+            // Throws if the item has no image.
+            return item.ebmn.First<ItemImage>();
+        }
+
+        private static SystemDefinitionType GetSystemDefinitionType(IQueryResult item)
+        {
+            SystemDefinitionType systemDefinitionType = SystemTypeMapper.ParseSystemType(item.ebmm["soundSourceType"]);
+            // An item whose type tag does not map to a known type is rejected, not converted.
+            if (systemDefinitionType == SystemDefinitionType.Unknown)
+            {
+                throw new ArgumentException("The item needs a tag declaring the type of the system definition to be converted to a valid system definition.");
+            }
+            return systemDefinitionType;
+        }
+
+        private static void ValidateItem(IQueryResult item)
+        {
+            if (item == null)
+            {
+                throw new ArgumentNullException("item");
+            }
+            if (item.ebmd == null)
+            {
+                throw new ArgumentException("An item without data can not be converted to a valid system definition.");
+            }
+            if (item.ebmk == null)
+            {
+                throw new ArgumentNullException("item.Version");
+            }
+            if (item.ebmm == null)
+            {
+                throw new ArgumentNullException("item.Flags");
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace Licensing
+{
+  using LicenseModel;
+
+  using BRASATRA.Plugin;
+  using BRASATRA.Plugin.SystemDefinitionFilterData;
+
+  using GllSources;
+
+  using System.ComponentModel.Composition;
+
+  using Validation;
+
+  [Export]
+  internal class SystemDefinitionFilterDataFactory : ISystemFilterProvider
+  {
+    private readonly ExtractTransferFunctionFromGenericFilterBank transferFunctionExtractor;
+    private readonly SignalProcS3ToS4Converter signalProcConverter;
+
+    [ImportingConstructor]
+    public SystemDefinitionFilterDataFactory(ExtractTransferFunctionFromGenericFilterBank transferFunctionExtractor, SignalProcS3ToS4Converter signalProcConverter)
+    {
+      // The names reported on failure are not the parameter names.
+      ArgumentGuard.NotNull(transferFunctionExtractor, "extractTransferFunctionFromGenericFilterBank");
+      ArgumentGuard.NotNull(signalProcConverter, "signalProcS3ToS4Converter");
+      this.transferFunctionExtractor = transferFunctionExtractor;
+      this.signalProcConverter = signalProcConverter;
+    }
+
+    /// <summary>
+    /// Each license gets its own filter data object using the shared converters.
+    /// </summary>
+    public ISystemDefinitionFilterData CreateFilterData(License license)
+    {
+      return new SystemDefinitionFilterData2(license, transferFunctionExtractor, signalProcConverter);
+    }
+  }
+}

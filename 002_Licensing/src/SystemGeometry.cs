@@ -1,0 +1,278 @@
+using System.Collections.Generic;
+using System.Linq;
+using eaba;
+using EventRunner;
+using Paths;
+using s4sogll;
+
+namespace Licensing
+{
+    internal static class SystemGeometry
+    {
+        /// <summary>
+        /// Projects the points onto the sdyf and sdyh axes and grows the box by the margins on
+        /// every side. Example: sdyf values 1 and 4 with marginX 0.5 give 0.5 to 4.5.
+        /// </summary>
+        public static SurfaceGeometry GetBounds( this ISoundSourceItem source
+                                               , double                marginX = 0.0
+                                               , double                marginY = 0.0 )
+        {
+            // Materialized once so the four Min/Max passes share one enumeration; an empty key set
+            // makes Min throw InvalidOperationException.
+            Point3D[] points   = source.GetKeys().ToArray();
+
+            double bottomLeftX = points.Min( point => point.sdyf ) - marginX;
+            double topRightX   = points.Max( point => point.sdyf ) + marginX;
+            double topRightY   = points.Max( point => point.sdyh ) + marginY;
+            double bottomLeftY = points.Min( point => point.sdyh ) - marginY;
+
+            return new SurfaceGeometry( new Point2D( bottomLeftX, bottomLeftY )
+                                      , new Point2D( topRightX, topRightY ) );
+        }
+
+        public static IEnumerable<Point3D> GetSystemPoints( BoxArrayModel model )
+        {
+            var matrix = CreateConnector( model );
+
+            return GetSamplePoints( model.Boxes.lgee.wfcp, matrix );
+        }
+
+        public static IEnumerable<Point3D> GetComponentPoints( LoudspeakerSource source )
+        {
+            var matrix = CreateConnector( source );
+
+            return TransformPoints( EnumerateItems( ((PlainSystemItem)source.Owner).SystemData.lwyp.yvoi.nsfm( source.Title ).jkcr.otcl )
+                                  , matrix );
+        }
+
+        public static IEnumerable<Point3D> GetPointsByType( ExternalSourceAdapter source )
+        {
+            var matrix = CreateConnector( source );
+
+            // Loudspeaker, cluster and line array types produce outline points; every other type
+            // yields only the single position point.
+            switch ( source.Owner.SystemType )
+            {
+                case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
+                    return TransformPoints( EnumerateItems( source.wabh.uqkj.pixh.bolf.wmwc.otcl ), matrix );
+                case BRASATRA.Focus.Model.SystemDefinitionType.Cluster:
+                    return GetClusterPoints( source.wabh
+                                           , matrix );
+                case BRASATRA.Focus.Model.SystemDefinitionType.Linearray:
+                    return GetLineArrayPoints( source.wabh
+                                             , matrix );
+                default:
+                    return GetPositionPoints( source );
+            }
+        }
+
+        /// <summary>
+        /// Lazy sequence: first the base outline points, then each element's points placed along a
+        /// chain where every element starts at the previous element's end.
+        /// </summary>
+        public static IEnumerable<Point3D> EnumerateOutlinePoints( IEditableSoundSource source )
+        {
+            ConnectorSource transformationMatrix = CreateConnector( source );
+
+            foreach ( Point3D point in source.Track.ynzd.tacn
+                                             .Select( vector => vector.kcst() )
+                                             .Select( modelPoint => TransformPoint( transformationMatrix, modelPoint ) ) )
+            {
+                yield return point;
+            }
+
+            // Center point
+            s3.Point3D centerPoint = source.Track.ynzd.tacl.kcst();
+            Point3D    origin      = transformationMatrix.ymyp( GeometryExtensions.ToRotatedVector( centerPoint ) );
+
+            // Elevation accumulates over the elements, so each one is tilted by the sum of all
+            // angles up to and including its own. Example: angles 2 and 3 give 2 then 5.
+            double currentElevation = 0.0;
+
+            for ( int i = 0; i < source.Track.ynyv; ++i )
+            {
+                SpeakerElement loudspeaker = source.Track.ynzb[ i ];
+
+                IPatchMarker cartesianLoudspeaker = source.Track.ynzc[ i ];
+                var          sizeOfTheLys         = cartesianLoudspeaker.Position;
+
+                currentElevation += sizeOfTheLys.ltpp;
+
+                DirectionConstraint matrix2
+                    = new DirectionConstraint( new Point3D( 0.0, 1.0, 0.0 )
+                                             , currentElevation );
+                // Composes the element tilt with the system rotation, so the tilt is applied in
+                // the system frame rather than world axes.
+                matrix2.vxqg( transformationMatrix.jtlu );
+
+                ConnectorSource transformationMatrix2
+                    = new ConnectorSource 
+                      (
+                       matrix2,
+                       new PositionConstraint( origin )
+                      );
+
+                int pointCount = loudspeaker.Output.mery.otcl.oemd;
+
+                for ( int j = 0; j < pointCount; ++j )
+                {
+                    s3.Point3D pageAreaPoint = loudspeaker.Output.mery.otcl[ j ].pjpr;
+
+                    yield return transformationMatrix2.ymyp( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
+                }
+
+                s3.Point3D endPoint = loudspeaker.End.kcst();
+
+                // The next element starts where this one ends, placed with the system transform
+                // alone, without this element's tilt.
+                origin = transformationMatrix.ymyp( GeometryExtensions.ToRotatedVector( endPoint ) );
+            }
+        }
+
+        /// <summary>
+        /// Lazy; indexes the collection during enumeration, so its count is read while iterating.
+        /// </summary>
+        public static IEnumerable<s3.Point3D> EnumerateItems( this ItemCollection items )
+        {
+            for ( int i = 0; i < items.oemd; ++i )
+            {
+                yield return items[ i ].pjpr;
+            }
+        }
+       
+        #region Helpers
+
+        private static IEnumerable<Point3D> GetPositionPoints( ISoundSourceItem source )
+        {
+            // A single point at the source position, used when no outline geometry applies.
+            return new[]
+                   {
+                       new Point3D( source.End.qrpm   // X
+                                  , source.End.qrpn   // Y
+                                  , source.End.qrpo ) // Z
+                   };
+        }
+
+        private static IEnumerable<Point3D> TransformPoints( IEnumerable<s3.Point3D> points
+                                                           , IDataSourceEvents       transform )
+        {
+            return points.Select( audienceAreaPoint => transform.ymyp( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
+        }
+
+        /// <summary>
+        /// Yields the array's own outline points first, then walks the flown elements from the
+        /// anchor point.
+        /// </summary>
+        private static IEnumerable<Point3D> GetLineArrayPoints( psbm            lineArray
+                                                              , ConnectorSource transform )
+        {
+            ItemCollection loudspeakers = lineArray.uykl.soyi.tdtj.soad.hfxr.otcl;
+
+            for ( int i = 0; i < loudspeakers.oemd; ++i )
+            {
+                s3.Point3D point = loudspeakers[ i ].pjpr;
+
+                yield return transform.ymyp( GeometryExtensions.ToRotatedVector( point ) );
+            }
+
+            s3.Point3D anchorPoint = lineArray.uykl.soyi.tdtj.soad.hfxx;
+            Point3D    origin      = transform.ymyp( GeometryExtensions.ToRotatedVector( anchorPoint ) );
+
+            // Splay angles add up along the array, and the rotation uses the negated sum. Example:
+            // splays 2 and 3 rotate the second element by -5.
+            double verticalSplayAngles = 0.0;
+
+            for ( int i = 0; i < lineArray.uykl.soyi.tdtk.Count; ++i )
+            {
+                var flownArray = lineArray.uykl.soyi.tdtk[ i ];
+                
+                verticalSplayAngles += lineArray.uykl.soyi.tdtk[ i ].bolc.Item2;
+                IOperation rotation  = GeometryHelper.gdko( 0.0, 0.0, -verticalSplayAngles );
+
+                rotation.vxqg( transform.jtlu );
+
+                ConnectorSource elementTransform = new ConnectorSource( rotation, 
+                                                                        new PositionConstraint( origin ) );
+
+                int pointCount = flownArray.bolf.wmwc.otcl.oemd;
+
+                for ( int j = 0; j < pointCount; ++j )
+                {
+                    s3.Point3D elementPoint = flownArray.bolf.wmwc.otcl[ j ].pjpr;
+
+                    yield return elementTransform.ymyp( GeometryExtensions.ToRotatedVector( elementPoint ) );
+                }
+
+                s3.Point3D endPoint = flownArray.bolf.wmwi;
+
+                // The end point passes through the array transform, not the element transform, so
+                // the next element's origin carries no splay.
+                origin = transform.ymyp( GeometryExtensions.ToRotatedVector( endPoint ) );
+            }
+        }
+
+        private static IEnumerable<Point3D> GetClusterPoints( ClusterSource     cluster
+                                                            , IDataSourceEvents transform )
+        {
+            return GetSamplePoints( cluster.verf.wfcp
+                                  , transform );
+        }
+
+        /// <summary>
+        /// Each sample is only translated to its transformed position; the default
+        /// DirectionConstraint adds no rotation of its own.
+        /// </summary>
+        private static IEnumerable<Point3D> GetSamplePoints( IEnumerable<TimedSample> samples
+                                                           , IDataSourceEvents        transform )
+        {
+            foreach ( TimedSample sample in samples )
+            {
+                Point3D         origin          = transform.ymyp( GeometryExtensions.ToVector( sample.bola ) );
+                ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
+                                                                       new PositionConstraint( origin ) );
+
+                for ( int i = 0; i < sample.bolf.wmwc.otcl.oemd; ++i )
+                {
+                    ItemLayer layer = sample.bolf.wmwc.otcl[ i ];
+
+                    yield return sampleTransform.ymyp( GeometryExtensions.ToRotatedVector( layer.pjpr ) );
+                }
+            }
+        }
+
+        /// <summary>
+        /// Translation comes from End and rotation from the three components of Start, passed in
+        /// grdi, grdk, grdj order; keep that order when editing.
+        /// </summary>
+        private static ConnectorSource CreateConnector( ISoundSourceItem source )
+        {
+            var positionOfPatch = source.End;
+            var offset          = source.Start;
+
+            PositionConstraint translationOfPoints
+                = new PositionConstraint( new Point3D( positionOfPatch.qrpm, positionOfPatch.qrpn, positionOfPatch.qrpo ) );
+
+            return new ConnectorSource
+                (
+                 GeometryExtensions.RotateFrameCcw( GeometryExtensions.ToFrameFromPoints
+                                (
+                                 new Geometry.Transform
+                                     (
+                                      offset.grdi.dvvk,
+                                      offset.grdk.dvvk,
+                                      offset.grdj.dvvk
+                                     )
+                                ) )
+                 , translationOfPoints
+                );
+        }
+
+        private static Point3D TransformPoint( IDataSourceEvents transform
+                                             , s3.Point3D        point )
+        {
+            return transform.ymyp( GeometryExtensions.ToRotatedVector( point ) );
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,78 @@
+using S4.Core;
+using s4dtg;
+using s4dtgg;
+using s4dtw;
+using Paths;
+using S4.Drawing.TwoD;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+namespace Licensing
+{
+    /// <summary>
+    /// Renders the chart elements into a bitmap, either at a given size or at a size derived from
+    /// the factory's bounds and scale.
+    /// </summary>
+    class SystemImageRenderer : IImageTinter
+    {
+        private IGridVisualizerFactory visualizerFactory;
+        private IBoundsProvider boundsProvider;
+        private ICollection<IChartElement> elements;
+        private Action<ICollection<IChartElement>, Graphics, onjz> drawAction;
+        public SystemImageRenderer(IGridVisualizerFactory factory, IBoundsProvider bounds, ICollection<IChartElement> items)
+        {
+            visualizerFactory = factory;
+            boundsProvider = bounds;
+            elements = items;
+            // The default draw action can be replaced through DrawAction before rendering.
+            DrawAction = (list, graphics, drawInfo) => { new xvsj().yofp().ygxi(list, graphics, drawInfo); };
+        }
+        public Action<ICollection<IChartElement>, Graphics, onjz> DrawAction
+        {
+            get => drawAction;
+            set => drawAction = value;
+        }
+        public Bitmap RenderToWidth(int width, Color background)
+        {
+            // Aspect is width over height of the provider's bounds, so a 400-pixel width with
+            // aspect 2 gives a 200-pixel tall image.
+            var aspect = boundsProvider.Bounds.xcsc / boundsProvider.Bounds.xcsd;
+            // Truncates toward zero; a very wide aspect can yield height 0, which Bitmap rejects.
+            int height = (int)(width / aspect);
+            // Height comes from the provider's bounds, while the drawn view uses the factory's
+            // bounds.
+            return Render(width, height, new ViewBounds(visualizerFactory.mydb.xcsc, visualizerFactory.mydb.xcsd), background);
+        }
+        public Bitmap RenderByColor(Color background)
+        {
+            // Extent in meters divided by the pixel size gives pixels; for example 1 m at 0.001 m
+            // per pixel gives 1000.
+            double width = (visualizerFactory.mydb.xcsd.bkwy - visualizerFactory.mydb.xcsc.bkwy) / DisplayUnits.PixelSizeMeters;
+            double height = (visualizerFactory.mydb.xcsd.bkwz - visualizerFactory.mydb.xcsc.bkwz) / DisplayUnits.PixelSizeMeters;
+            // Scaled separately per axis, so the result need not keep the bounds' aspect.
+            width *= visualizerFactory.mycz;
+            height *= visualizerFactory.myda;
+            return Render((int)width, (int)height, new ViewBounds(visualizerFactory.mydb.xcsc, visualizerFactory.mydb.xcsd), background);
+        }
+        public Bitmap RenderSize(int width, int height, Color background)
+        {
+            return Render(width, height, boundsProvider.Bounds, background);
+        }
+        private Bitmap Render(int width, int height, ViewBounds view, Color background)
+        {
+            // Width and height must be positive or the Bitmap constructor throws.
+            Bitmap ret = new Bitmap(width, height);
+            onjz drawInfo = new onjz(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new Bounds2(view.xcsc, view.xcsd), new ephp(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
+            using (Graphics g = Graphics.FromImage(ret))
+            using (Brush b = new SolidBrush(background))
+            {
+                // Background is filled first so the draw action paints over it.
+                g.FillRectangle(b, 0, 0, width, height);
+                DrawAction(elements, g, drawInfo);
+                // Width and height minus one keep the one-pixel border inside the bitmap.
+                g.DrawRectangle(Pens.Black, 0, 0, width - 1, height - 1);
+            }
+            return ret;
+        }
+    }
+}

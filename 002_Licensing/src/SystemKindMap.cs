@@ -1,0 +1,34 @@
+using s4fgi;
+using s4soas;
+using s4ut;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Two-way mapping between the filter kind and the system kind. Only these three values are
+    /// mapped.
+    /// </summary>
+    public static class SystemKindMap
+    {
+        private static readonly BiMap<FirKind, SystemKind> map;
+
+        public static SystemKind ToSystemKind(this FirKind kind)
+        {
+            return map.Map(kind);
+        }
+
+        public static FirKind ToFirKind(this SystemKind kind)
+        {
+            return map.Map(kind);
+        }
+
+        static SystemKindMap()
+        {
+            BiMap<FirKind, SystemKind> kindMap = new BiMap<FirKind, SystemKind>();
+            kindMap.Add(FirKind.LinearPhase, SystemKind.LinearPhase);
+            kindMap.Add(FirKind.None, SystemKind.None);
+            kindMap.Add(FirKind.MinimumPhase, SystemKind.MinimumPhase);
+            map = kindMap;
+        }
+    }
+}

@@ -1,0 +1,492 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+using Licensing;
+
+using eaba;
+
+using s3;
+
+using BRASATRA.Focus.Model;
+
+namespace Licensing
+{
+    class SystemView : SystemItemBase, IPatchTable
+    {
+        public override Color DisplayColor => displayColor;
+
+        public override string NameText => SystemData.Name;
+
+        public override string ModelCode => SystemData.Model;
+
+        public override string VersionTag => SystemData.Version;
+
+        public override string GroupTag => SystemData.Group;
+
+        public override string CategoryTag => SystemData.Category;
+
+        public override License SystemData => systemData;
+
+        public List<IPatchSegment> OrderedItems { get; private set; }
+
+        public Dictionary<string, string> KeyValues { get; private set; }
+
+        public string DefaultKey { get; private set; }
+
+        public IEnumerable<FilterCondition> Patches => filters;
+
+        public Dictionary<string, IPatchItem> Outputs { get; private set; }
+
+        public Dictionary<string, IPatchSegment> Inputs { get; private set; }
+
+        public IPatchResolver Connect(string source, string target, string name)
+        {
+            // Keys join the three parts with underscores, so different parts that join to the same
+            // text share one cache entry.
+            string text = source + "_" + target + "_" + name;
+
+            // A key not yet cached is searched once; the search caches even an empty result, so a
+            // miss is not repeated.
+            if (!patchCache.ContainsKey(text) && !CollectPatches(source, target, name))
+            {
+                return null;
+            }
+
+            List<CurveTable> list = patchCache[text];
+            if (list.Count <= 0)
+            {
+                return null;
+            }
+
+            return list[0];
+        }
+
+        private bool CollectPatches(string source, string target, string name)
+        {
+            string text = source + "_" + target + "_" + name;
+
+            if (patchCache.ContainsKey(text))
+            {
+                return patchCache[text].Count > 0;
+            }
+
+            List<CurveTable> list = new List<CurveTable>();
+
+            foreach (CurveTable table in patchTable.Values)
+            {
+                // An unnamed table matches any name; a named table must match the name exactly.
+                if (!(table.Name != "") || !(name != table.Name))
+                {
+                    // An empty or null source or target acts as a wildcard.
+                    if (string.IsNullOrEmpty(source) || !(source != table.Source))
+                    {
+                        if (string.IsNullOrEmpty(target) || !(target != table.Target))
+                        {
+                            list.Add(table);
+                        }
+                    }
+                }
+            }
+
+            patchCache.Add(text, list);
+            return patchCache[text].Count > 0;
+        }
+
+        private void BuildPatchTable()
+        {
+            patchTable = new Dictionary<string, IPatchResolver>();
+            int count = SystemData.Content.SystemItems.Count;
+
+            for (int i = 0; i < count; i++)
+            {
+                SystemItemEntry entry = SystemData.Content.SystemItems[i];
+
+                Persistence2.AngleData[] array = new Persistence2.AngleData[entry.Parameters.Count];
+
+                for (int j = 0; j < array.Length; j++)
+                {
+                    array[j] = new Persistence2.AngleData(entry.Parameters[j].Angle, entry.Parameters[j].Value);
+                }
+
+                CurveTable table = new CurveTable(entry.Source, entry.Target, array, entry.Name);
+
+                string key = string.Join("|", entry.Source, entry.Target, entry.Name);
+
+                // Entries repeating a source, target and name triple are dropped; the first one
+                // wins.
+                if (!patchTable.ContainsKey(key))
+                {
+                    patchTable.Add(key, table);
+                }
+            }
+        }
+
+        private void BuildInputs()
+        {
+            Inputs = new Dictionary<string, IPatchSegment>();
+            int count = SystemData.Content.Items.Count;
+            for (int i = 0; i < count; i++)
+            {
+                ItemEntry item = SystemData.Content.Items[i];
+                List<Geometry.Vector32> list = new List<Geometry.Vector32>();
+
+                for (int j = 0; j < item.Params.Count; j++)
+                {
+                    list.Add(new Geometry.Vector32(item.Params[j].X, item.Params[j].Y));
+                }
+
+                GroupShape shape = new GroupShape(item.Name, item.Title, item.Description, new Geometry.Vector32(item.Origin), new Geometry.Vector32(item.Size), item.IsOutput, list, item.Order);
+                ItemSourceInfo info = new ItemSourceInfo(SystemData.Content, item.Name);
+
+                shape.Index = info.GetIndex();
+                shape.Count = info.GetCount();
+
+                if (!Inputs.ContainsKey(shape.Name))
+                {
+                    Inputs.Add(shape.Name, shape);
+                }
+            }
+        }
+
+        private void BuildOutputs()
+        {
+            Outputs = new Dictionary<string, IPatchItem>();
+            int count = SystemData.Content.ArrayTypes.Count;
+            for (int i = 0; i < count; i++)
+            {
+                ArrayTypeDefinition definition = SystemData.Content.ArrayTypes[i];
+                bool hasInput = false;
+
+                for (int j = 0; j < definition.Connections.Count && !hasInput; j++)
+                {
+                    for (int k = 0; k < definition.Connections[j].Slots.Count; k++)
+                    {
+                        // An output counts as having an input when any slot of any connection
+                        // targets something other than "noinput"; the outer loop stops at the
+                        // first hit.
+                        if (definition.Connections[j].Slots[k].Target != NoInput)
+                        {
+                            hasInput = true;
+                            break;
+                        }
+                    }
+                }
+
+                BoxShape shape = new BoxShape(definition.Name, definition.Title, new Geometry.Vector32(definition.Position), new Geometry.Vector32(definition.Size), definition.Kind, hasInput, definition.Outline.Copy(), definition.Order);
+                if (!Outputs.ContainsKey(shape.Name))
+                {
+                    Outputs.Add(shape.Name, shape);
+                }
+            }
+        }
+
+        private void BuildFilters()
+        {
+            filters = new List<FilterCondition>();
+            int count = SystemData.Content.Elements.Count;
+            for (int i = 0; i < count; i++)
+            {
+                AddElementFilter(i);
+            }
+
+            count = SystemData.Content.Connectors.Count;
+            for (int i = 0; i < count; i++)
+            {
+                AddConnectorFilter(i);
+            }
+        }
+
+        private void BuildDefaultKey()
+        {
+            DefaultKey = ((SystemData.Content.KeyValues.Count > 0) ? SystemData.Content.KeyValues[0].Key : "");
+        }
+
+        private void BuildOrderedItems()
+        {
+            OrderedItems = new List<IPatchSegment>();
+            foreach (string text in Inputs.Keys)
+            {
+                OrderedItems.Add(Inputs[text]);
+            }
+        }
+
+        private void BuildKeyValues()
+        {
+            KeyValues = new Dictionary<string, string>();
+            int count = SystemData.Content.KeyValues.Count;
+            for (int i = 0; i < count; i++)
+            {
+                KeyValues.Add(SystemData.Content.KeyValues[i].Key, SystemData.Content.KeyValues[i].Value);
+            }
+        }
+
+        private void BuildDisplayColor()
+        {
+            Color a = Color.FromArgb(this.SystemData.ColorValue);
+
+            // When the RGB part is nonzero the color is forced opaque, so a stored alpha of 0 does
+            // not hide it; an all-zero RGB keeps the stored alpha.
+            if ((this.SystemData.ColorValue & 0x00ffffff) != 0)
+            {
+                this.displayColor = Color.FromArgb(0xff, a.R, a.G, a.B);
+            }
+            else
+            {
+                this.displayColor = a;
+            }
+        }
+
+        public List<BoxShape> FindMatches(string name, IPatchSegment segment)
+        {
+            // Visible segments search by target and hidden ones by source, both under the
+            // segment's name.
+            return ((!segment.IsVisible) ? CollectMatches(name, "", segment.Name) : CollectMatches("", name, segment.Name));
+        }
+
+        public List<BoxShape> CollectMatches(string source, string target, string name)
+        {
+            string key = source + "_" + target + "_" + name;
+            if (!matchCache.ContainsKey(key))
+            {
+                bool insertedFirst = false;
+                bool preferred = false;
+                List<BoxShape> list = new List<BoxShape>();
+                foreach (BoxShape value in Outputs.Values)
+                {
+                    if ((source == "" || CollectPatches(source, value.Name, name)) && (target == "" || CollectPatches(value.Name, target, name)))
+                    {
+                        // An output that patches to itself and is itself the named end goes first
+                        // and is placed only once; later self-patching outputs are appended.
+                        if (!preferred && CollectPatches(value.Name, value.Name, name))
+                        {
+                            if (((source == "") && (target == value.Name)) || ((target == "") && (source == value.Name)))
+                            {
+                                list.Insert(0, value);
+                                preferred = true;
+                                insertedFirst = true;
+                                continue;
+                            }
+                        }
+                        // Otherwise the first self-patching output goes to the front and the rest
+                        // keep their enumeration order.
+                        if (!insertedFirst && CollectPatches(value.Name, value.Name, name))
+                        {
+                            list.Insert(0, value);
+                            insertedFirst = true;
+                        }
+                        else
+                        {
+                            list.Add(value);
+                        }
+                    }
+                }
+                matchCache.Add(key, list);
+            }
+            return matchCache[key];
+        }
+
+        public IPatchSegment FindFirstItem()
+        {
+            if (Inputs == null || Inputs.Count <= 0)
+            {
+                return null;
+            }
+
+            return Inputs.Select(entry => entry.Value).FirstOrDefault();
+        }
+
+        public List<IPatchSegment> FilterItems(bool visible)
+        {
+            return Inputs.Values.Where((IPatchSegment segment) => segment.IsVisible == visible).ToList();
+        }
+
+        /// <summary>
+        /// Depth 0 is always true; each level needs at least one match whose own matches reach
+        /// depth minus one.
+        /// </summary>
+        public bool HasDepthMatch(string name, IPatchSegment segment, int depth)
+        {
+            if (depth == 0)
+            {
+                return true;
+            }
+
+            return FindMatches(name, segment).Any((BoxShape shape) => HasDepthMatch(shape.Name, segment, depth - 1));
+        }
+
+        private void AddConnectorFilter(int index)
+        {
+            FilterCondition condition = null;
+            ConnectorEntry connector = SystemData.Content.Connectors[index];
+
+            switch (connector.Kind)
+            {
+                case ConnectorEntry.ConnectorKind.Input:
+                    condition = new FilterCondition(Slot.Input, connector.Name, connector.Target, connector.Condition);
+                    break;
+                case ConnectorEntry.ConnectorKind.Gain:
+                    condition = new FilterCondition(Slot.Gain, connector.Name, connector.Target, connector.Condition);
+                    break;
+                case ConnectorEntry.ConnectorKind.Delay:
+                    condition = new FilterCondition(Slot.Delay, connector.Name, connector.Target, connector.Condition);
+                    break;
+                case ConnectorEntry.ConnectorKind.Output:
+                    condition = new FilterCondition(Slot.Output, connector.Name, connector.Target, connector.Condition);
+                    break;
+                case ConnectorEntry.ConnectorKind.Equalizer:
+                    condition = new FilterCondition(Slot.Equalizer, connector.Name, connector.Target, connector.Condition);
+                    break;
+            }
+
+            if (condition != null)
+            {
+                filters.Add(condition);
+            }
+        }
+
+        private void AddElementFilter(int index)
+        {
+            FilterCondition condition = null;
+            ElementEntry element = SystemData.Content.Elements[index];
+
+            switch (element.Kind)
+            {
+                case ElementEntry.ElementKind.Link:
+                    condition = new FilterCondition(Slot.Link, element.Name, element.Target, element.Condition);
+                    break;
+                case ElementEntry.ElementKind.Gain:
+                    condition = new FilterCondition(Slot.Gain, element.Name, "", element.Condition);
+                    break;
+                case ElementEntry.ElementKind.Delay:
+                    condition = new FilterCondition(Slot.Delay, element.Name, "", element.Condition);
+                    break;
+                case ElementEntry.ElementKind.Equalizer:
+                    condition = new FilterCondition(Slot.Equalizer, element.Name, "", element.Condition);
+                    break;
+            }
+
+            if (condition != null)
+            {
+                filters.Add(condition);
+            }
+        }
+
+        public virtual List<NodeConnection> GetNodeConnections(string name)
+        {
+            List<NodeConnection> list = new List<NodeConnection>();
+            ArrayTypeDefinition definition = SystemData.Content.ArrayTypes.Find(name);
+
+            for (int i = 0; i < definition.Connections.Count; i++)
+            {
+                list.Add(definition.Connections[i]);
+            }
+
+            return list;
+        }
+
+        public virtual ParameterList ResolveSettings(string name, string connection, int slot)
+        {
+            // Slot parts give the library entry name; an unknown entry yields an empty parameter
+            // list instead of null.
+            SystemData.Content.ArrayTypes.Find(name).Connections.Find(connection).Slots[slot].GetParts(out string part, out string entryName);
+
+            LibraryEntry entry = SystemData.Content.LibraryEntries.Find(entryName);
+
+            if (entry == null)
+            {
+                return new ParameterList();
+            }
+
+            return entry.Parameters;
+        }
+
+        public virtual bool HasMultipleSources(string name)
+        {
+            if (multipleSourceCache.ContainsKey(name))
+            {
+                return multipleSourceCache[name];
+            }
+
+            bool flag = false;
+            ArrayTypeDefinition definition = SystemData.Content.ArrayTypes.Find(name);
+
+            // Several connections always count as multiple sources; a single one counts only when
+            // some slot's library entry has more than one parameter.
+            switch (definition.Connections.Count)
+            {
+                case 0:
+                    break;
+                case 1:
+                    {
+                        int count = definition.Connections[0].Slots.Count;
+
+                        for (int i = 0; i < count; i++)
+                        {
+                            definition.Connections[0].Slots[i].GetParts(out string part, out string entryName);
+
+                            LibraryEntry entry = SystemData.Content.LibraryEntries.Find(entryName);
+
+                            if (entry != null && entry.Parameters.Count > 1)
+                            {
+                                flag = true;
+                                break;
+                            }
+                        }
+                        break;
+                    }
+                default:
+                    flag = true;
+                    break;
+            }
+
+            // An existing key makes Add throw; this is ignored and the cached value is returned.
+            try
+            {
+                multipleSourceCache.Add(name, flag);
+            }
+            catch { }
+
+            return multipleSourceCache[name];
+        }
+
+        private Color displayColor;
+
+        readonly License systemData;
+
+        readonly Dictionary<string, bool> multipleSourceCache = new Dictionary<string, bool>();
+        readonly Dictionary<string, List<BoxShape>> matchCache = new Dictionary<string, List<BoxShape>>();
+        readonly Dictionary<string, List<CurveTable>> patchCache = new Dictionary<string, List<CurveTable>>();
+        List<FilterCondition> filters;
+        Dictionary<string, IPatchResolver> patchTable;
+        const string NoInput = "noinput";
+
+        public SystemView()
+        {
+
+        }
+
+        public SystemView(IMediaInfo source) : base(source)
+        {
+            if (source.Data == null)
+            {
+                throw new InvalidOperationException();
+            }
+
+            systemData = SystemDefinitionService.GetOrParseDefinition(source.Data);
+            // Both full and trial licenses make the system active.
+            IsActive = SystemData.HasLevel(LicenseFlags.LicenseLevel.Full) || SystemData.HasLevel(LicenseFlags.LicenseLevel.Trial);
+
+            // BuildOrderedItems reads Inputs, so BuildInputs must run before it.
+            BuildDisplayColor();
+            BuildInputs();
+            BuildOrderedItems();
+            BuildKeyValues();
+            BuildDefaultKey();
+            BuildFilters();
+            BuildOutputs();
+            BuildPatchTable();
+        }
+    }
+}

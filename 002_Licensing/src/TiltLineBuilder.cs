@@ -1,0 +1,431 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using EventRunner;
+using Geometry;
+using Paths;
+using s4fgi;
+using s4soas;
+using Validation;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Presents the array settings for the receivers in front of the line array and starts the calculation.
+    /// </summary>
+    internal class TiltLineBuilder
+    {
+        private readonly IDocumentState project;
+        private readonly ISystemSource lineArray;
+        private readonly ArrayLayoutState settings;
+        private readonly ChartViewModel viewModel;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="TiltLineBuilder"/> class.
+        /// </summary>
+        /// <param name="project">The project.</param>
+        /// <param name="lineArray">The line array.</param>
+        /// <param name="settings">The stored settings.</param>
+        /// <param name="viewFactory">The factory of the view.</param>
+        internal TiltLineBuilder(IDocumentState project, ISystemSource lineArray, ArrayLayoutState settings, AutoSplayViewFactory viewFactory)
+        {
+            ArgumentGuard.hmdn(project, "project");
+            ArgumentGuard.hmdn(lineArray, "lineArray");
+            ArgumentGuard.hmdn(settings, "settings");
+            ArgumentGuard.hmdn(viewFactory, "viewFactory");
+
+            this.project = project;
+            this.lineArray = lineArray;
+            this.settings = settings;
+
+            this.viewModel = viewFactory.uemx();
+
+            List<string> speakerNames = GetSpeakerNames();
+            int speakerCount = speakerNames.Count;
+
+            this.viewModel.eggu = speakerNames;
+
+            int selectedCabinet;
+
+            if (this.settings.gnsx)
+            {
+                // With this flag set, the last cabinet is selected, so the choice follows an array
+                // that grows or shrinks.
+                selectedCabinet = speakerCount - 1;
+            }
+            else
+            {
+                // A stored index is clamped to the last cabinet in case the array now has fewer
+                // cabinets.
+                selectedCabinet = Math.Min(this.settings.gnsy, speakerCount - 1);
+            }
+
+            // The other index is held below the last cabinet and never above the selected one; an
+            // array with one cabinet gives -1.
+            int selectedSpeaker = new[] { this.settings.gnsx, speakerCount - 2, selectedCabinet }.Min();
+
+            this.viewModel.eggv = selectedSpeaker;
+
+            this.viewModel.eggw = selectedCabinet;
+
+            List<IReceiverSite> receivingPosSets = GetReceiverSites();
+            this.viewModel.eggx = receivingPosSets;
+
+            List<ulong> frontSideReceivers = new List<ulong>();
+            List<ulong> backSideReceivers = new List<ulong>();
+
+            // Receivers stored in the settings go to the front list, and every receiver goes to
+            // the back list.
+            foreach (IReceiverEntry receiver in receivingPosSets.SelectMany(site => site.Receivers))
+            {
+                if (this.settings.gnsx.Contains(receiver.Id))
+                {
+                    frontSideReceivers.Add(receiver.Id);
+                }
+
+                backSideReceivers.Add(receiver.Id);
+            }
+
+            // When none of the stored receivers still exist, all receivers are selected.
+            this.viewModel.eggy = frontSideReceivers.Count > 0 ? frontSideReceivers : backSideReceivers;
+
+            this.viewModel.eghb = this.settings.gnsx;
+            this.viewModel.eghc = false;
+
+            // Tilt handling is applied after the system kind has been set on the view model.
+            ApplySkin();
+
+            this.viewModel.eghd = this.settings.gnsy;
+            this.viewModel.eghe = this.settings.TargetAreasSectionExpanded;
+
+            this.viewModel.omci += OnApply;
+            this.viewModel.omcj += Hide;
+        }
+
+        private void Hide()
+        {
+            this.viewModel.yqqi();
+        }
+
+        private void ApplySkin()
+        {
+            switch (this.lineArray.jwyt)
+            {
+                case Skin.TiltAlways:
+                    EnableTilt();
+                    break;
+                case Skin.TiltNever:
+                    DisableTilt();
+                    break;
+                case Skin.TiltOptionalOff:
+                    ApplyTiltOption(false);
+                    break;
+                case Skin.TiltOptionalOn:
+                    ApplyTiltOption(true);
+                    break;
+                default:
+                    // An unknown tilt value stops construction instead of leaving the tilt
+                    // controls undefined.
+                    throw new Exception("Unknown tilt handling: " + this.lineArray.jwyt.ToString());
+            }
+        }
+
+        private void ApplyTiltOption(bool show)
+        {
+            switch (this.settings.gnsx)
+            {
+                case ArrayLayoutState.TiltOption.Relative:
+                    this.viewModel.eggz = false;
+                    break;
+
+                case ArrayLayoutState.TiltOption.Fixed:
+                    this.viewModel.eggz = true;
+                    break;
+
+                case ArrayLayoutState.TiltOption.None:
+                    this.viewModel.eggz = show;
+                    break;
+            }
+
+            // Only the optional modes let the user change the tilt.
+            this.viewModel.egha = true;
+        }
+
+        private void DisableTilt()
+        {
+            this.viewModel.eggz = false;
+            this.viewModel.egha = false;
+        }
+
+        private void EnableTilt()
+        {
+            this.viewModel.eggz = true;
+            this.viewModel.egha = false;
+        }
+
+        /// <summary>
+        /// Creates a list of the numbered names of all cabinets of the line array.
+        /// </summary>
+        /// <returns>Names, as strings.</returns>
+        private List<string> GetSpeakerNames()
+        {
+            List<string> names = new List<string>();
+
+            int index = 0;
+            foreach (IBoxSource next in this.lineArray.jwyq)
+            {
+                IBoxSource loopCopy = next;
+
+                // Each entry starts a chain followed through rejc, so a chained cabinet counts on
+                // its own; numbering runs from 1 across all chains.
+                do
+                {
+                    names.Add(string.Format("{0}: {1}", index + 1, loopCopy.rejd));
+                    index++;
+                    loopCopy = loopCopy.rejc;
+                }
+                while (loopCopy != null);
+            }
+
+            return names;
+        }
+
+        public void Show()
+        {
+            this.viewModel.yqqh();
+        }
+
+        /// <summary>
+        /// Creates a list of the audience zones that are hit in front of the line array.
+        /// </summary>
+        /// <returns>The receiver sites</returns>
+        private List<IReceiverSite> GetReceiverSites()
+        {
+            List<IReceiverSite> sites = new List<IReceiverSite>();
+
+            double x = this.lineArray.jwyr.jtlt.wqcj;
+            double y = this.lineArray.jwyr.jtlt.wqck;
+
+            // Item1 is taken as an angle in radians, as the conversion to degrees below shows.
+            double angle = GeometryHelper.gdko(this.lineArray.jwyr.jtlu).Item1;
+
+            foreach (AudienceZone zone in this.project.AudienceZoneManager.wmpw)
+            {
+                List<System.Drawing.Drawing2D.GraphicsPath> paths = zone.Geometry.lenb(x, y, new Angle2(angle / Math.PI * 180.0), zone, false);
+
+                if (paths.Count > 0)
+                {
+                    bool arrayPath = true;
+
+                    foreach (System.Drawing.Drawing2D.GraphicsPath path in paths)
+                    {
+                        foreach (System.Drawing.PointF point in path.PathPoints)
+                        {
+                            // A zone counts only when at least one path point has X of zero or
+                            // more, that is, in front of the array in the array's own frame.
+                            if (point.X >= 0)
+                            {
+                                arrayPath = false;
+                            }
+                        }
+                    }
+
+                    if (!arrayPath)
+                    {
+                        sites.Add(new ReceiverSite(zone));
+                    }
+                }
+            }
+
+            return sites;
+        }
+
+        /// <summary>
+        /// Creates a list of the selected receivers on the line in front of the line array.
+        /// </summary>
+        /// <returns>The samples of the selected receivers</returns>
+        private List<Sample> GetSelectedSamples()
+        {
+            double x1 = this.lineArray.jwyr.jtlt.wqcj;
+            double y1 = this.lineArray.jwyr.jtlt.wqck;
+
+            double angle = GeometryHelper.gdko(this.lineArray.jwyr.jtlu).Item1;
+
+            // A point one million units along the array's axis stands in for an endless line from
+            // the array.
+            double x2_02 = this.lineArray.jwyr.jtlt.wqcj + 1000000.0 * Math.Cos(angle);
+            double y2_02 = this.lineArray.jwyr.jtlt.wqck + 1000000.0 * Math.Sin(angle);
+
+            List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.baqu, MainForm.Settings2.HighestLevelInterval);
+
+            IList<ulong> intersected = this.viewModel.eggy;
+
+            List<Sample> selectedPoints = new List<Sample>();
+
+            foreach (Sample sample in points)
+            {
+                // Samples are matched to the chosen receivers by id; a sample whose coefficients
+                // are not an AreaComparer throws here.
+                foreach (ulong id in intersected)
+                {
+                    if (id == (sample.Coefficients as AreaComparer).Store.mnhe)
+                    {
+                        selectedPoints.Add(sample);
+                    }
+                }
+            }
+
+            return selectedPoints;
+        }
+
+        private void OnApply()
+        {
+            // Settings are saved first, so the choices are kept even if the calculation fails.
+            SaveSettings();
+            List<Sample> points = GetSelectedSamples();
+
+            ExportJob job = new ExportJob(new ExportInput(this.lineArray, points.ConvertAll(sample => new Point3D(sample.Coefficients.qrpm, sample.Coefficients.qrpn, sample.Coefficients.qrpo)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
+
+            // The wait cursor is not reset if yexm throws.
+            Cursor.Current = Cursors.WaitCursor;
+            job.yexm();
+            Cursor.Current = Cursors.Default;
+
+            this.viewModel.yqqi();
+        }
+
+        private void SaveSettings()
+        {
+            this.settings.gnsx = this.viewModel.eggv;
+            this.settings.gnsy = this.viewModel.eggw;
+
+            // count all cabinets
+            int speakerCount = 0;
+            // Counted the same way as in GetSpeakerNames, so the stored index and the last-cabinet
+            // flag use the same numbering.
+            foreach (IBoxSource next in this.lineArray.jwyq)
+            {
+                IBoxSource loopCopy = next;
+
+                do
+                {
+                    speakerCount++;
+                    loopCopy = loopCopy.rejc;
+                }
+                while (loopCopy != null);
+            }
+
+            // check if the selected cab is the last cab
+            this.settings.gnsx = this.viewModel.eggw == speakerCount - 1;
+
+            this.settings.gnsx = this.viewModel.eghb;
+
+            if (this.viewModel.eggz)
+            {
+                // A chosen tilt is stored as Fixed, otherwise as Relative; None is never written
+                // back.
+                this.settings.gnsx = ArrayLayoutState.TiltOption.Fixed;
+            }
+            else
+            {
+                this.settings.gnsx = ArrayLayoutState.TiltOption.Relative;
+            }
+
+            this.settings.gnsy = this.viewModel.eghd;
+            this.settings.TargetAreasSectionExpanded = this.viewModel.eghe;
+
+            // A copy is stored, so later edits in the view model do not reach the saved settings.
+            this.settings.gnsx = new List<ulong>(this.viewModel.eggy);
+        }
+
+        /// <summary>
+        /// Receiver site wrapping an audience zone
+        /// </summary>
+        private class ReceiverSite : IReceiverSite
+        {
+            /// <summary>
+            /// Reference to the audience zone.
+            /// </summary>
+            private readonly AudienceZone zone;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="ReceiverSite"/> class.
+            /// </summary>
+            /// <param name="zone">The audience zone.</param>
+            internal ReceiverSite(AudienceZone zone)
+            {
+                this.zone = zone;
+            }
+
+            /// <summary>
+            /// Gets the name of the zone.
+            /// </summary>
+            public string Name
+            {
+                get
+                {
+                    return this.zone.Label;
+                }
+            }
+
+            /// <summary>
+            /// Gets the receivers of the zone.
+            /// </summary>
+            public IEnumerable<IReceiverEntry> Receivers
+            {
+                get
+                {
+                    // A new list of wrappers is built on every read.
+                    List<IReceiverEntry> entries = new List<IReceiverEntry>();
+
+                    foreach (AreaComparer receiver in this.zone.Geometry.hofs)
+                    {
+                        entries.Add(new ReceiverEntry(receiver));
+                    }
+
+                    return entries;
+                }
+            }
+
+            /// <summary>
+            /// Receiver entry wrapping a single receiver
+            /// </summary>
+            private class ReceiverEntry : IReceiverEntry
+            {
+                /// <summary>
+                /// The wrapped receiver
+                /// </summary>
+                private readonly AreaComparer receiver;
+
+                /// <summary>
+                /// Initializes a new instance of the <see cref="ReceiverEntry"/> class.
+                /// </summary>
+                /// <param name="receiver">The receiver.</param>
+                internal ReceiverEntry(AreaComparer receiver)
+                {
+                    this.receiver = receiver;
+                }
+
+                /// <summary>
+                /// Gets the label of the receiver.
+                /// </summary>
+                public string Label
+                {
+                    get
+                    {
+                        return this.receiver.Label;
+                    }
+                }
+
+                public ulong Id
+                {
+                    get
+                    {
+                        return this.receiver.Store.mnhe;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,684 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
+using System.Windows.Forms;
+using S3.GUI;
+using s3g;
+using s4dti;
+
+namespace Licensing
+{
+	/// <summary>
+	/// Diagram showing the time of arrival.
+	/// </summary>
+	internal class TimeOfArrivalChart : ChartBase
+	{
+		#region fields
+		private readonly IPairTracker pairTracker;
+		private readonly IValueHolder3 valueHolder;
+
+		private readonly IChangeNotifier changeNotifier;
+
+		private readonly ColorBrush foregroundColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+		private readonly ColorBrush peakColor = ThemeManager.CurrentTheme.qtax("Charts_TimeOfArrivalPeakColor");
+		private readonly ColorBrush referencePeakColor = ThemeManager.CurrentTheme.qtax("Charts_TimeOfArrivalPeakColorReferenceSoundSource");
+
+		private readonly ColorBrush backgroundColor = ThemeManager.CurrentTheme.qtax("Charts_BackroundColor");
+		private readonly ColorBrush outerBackgroundColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+		private readonly ColorBrush topAxisColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+
+		private readonly ColorBrush lineColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+
+		private readonly ColorBrush numberColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+		private readonly ColorBrush gridColor = ThemeManager.CurrentTheme.qtax("Grid_Color");
+		private List<Sample> samples;
+
+		private Dictionary<ISoundSourceItem, double> peakValues;
+		private Dictionary<ISoundSourceItem, double> arrivalTimes;
+
+		private double timeOffset;
+
+		private ISoundSourceItem referenceSource;
+		private NumberedPoint selectedPoint;
+		private SoundScene scene;
+
+		private List<ISoundSourceItem> sortedSources = new List<ISoundSourceItem>();
+
+		private float layout;
+
+		private ValueValidatedHandler statusHandler;
+
+		private System.ComponentModel.IContainer components;
+
+		private LayerForChart dataLayer;
+		private LayerForChart backgroundLayer;
+		#endregion
+
+		#region constructors
+
+		public TimeOfArrivalChart(IPairTracker pairTracker, IValueHolder3 valueHolder, IChangeNotifier changeNotifier)
+		{
+			// This chart becomes the active document as soon as it is constructed.
+			StaticState.ActiveDocument = this;
+
+			Layout = 0f;
+			qwpc();
+			InitializeComponent();
+
+			((AxisStyle)grvv).okfk = "888";
+			((AxisStyle)grvw).okfk = "888";
+
+			MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
+
+			qwpd();
+
+			ThemeManager.CurrentTheme.muwf += ResetStyle;
+			ResetStyle();
+
+			Load += ResetStyle;
+
+			this.pairTracker = pairTracker;
+			this.valueHolder = valueHolder;
+			this.changeNotifier = changeNotifier;
+
+			// Subscriptions are made last, after the style and axes are set up, so callbacks only
+			// reach a fully initialized chart.
+			this.valueHolder.ValueChanged += Calculate;
+			this.pairTracker.Changed += UpdateSoundSourcesList;
+		} 
+		#endregion
+
+		#region Properties
+		public new float Layout
+		{
+			get
+			{
+				return layout;
+			}
+			set
+			{
+				layout = value;
+			}
+		}
+		#endregion
+
+		public ValueValidatedHandler StatusHandler
+		{
+			get { return statusHandler; }
+			set { statusHandler = value; }
+		}
+
+		#region properties
+		public NumberedPoint SelectedPoint
+		{
+			get { return selectedPoint; }
+			set
+			{
+				if (selectedPoint != value)
+				{
+					selectedPoint = value;
+
+					//recalculate the chart..
+					Calculate();
+				}
+			}
+		}
+
+		public SoundScene Scene
+		{
+			get { return scene; }
+			set
+			{
+				//release handler from previous scene..
+				if (scene != null)
+				{
+					scene.SoundSourcesManager.xphp -= Calculate;
+				}
+
+				scene = value;
+
+				//add handler to new scene..
+				if (scene != null)
+				{
+					scene.SoundSourcesManager.xphp += Calculate;
+				}
+			}
+		} 
+		#endregion
+
+		private void Calculate(object sender)
+		{
+			if (sender is ISoundSourceItem)
+			{
+				Calculate();
+			}
+		}
+
+		private void Calculate()
+		{
+			//force a redraw...
+			UpdateChart();
+		}
+
+		private void Calculate(object sender, ProjectChangeNotice notice)
+		{
+			// Only notices whose ChangeType carries the ajjh flag trigger a redraw.
+			if ((notice.ChangeType & Option.ajjh) != 0)
+			{
+				Calculate();
+			}
+		}
+
+		#region private methods
+
+		private void ResetStyle(object sender, EventArgs e)
+		{
+			ResetStyle();
+		}
+
+		private void ResetStyle()
+		{
+			grvv = gridColor.xogm;
+
+			ForeColor = foregroundColor.xogm;
+			grvu = backgroundColor.xogm;
+			grvw = outerBackgroundColor.xogm;
+			grvx = topAxisColor.xogm;
+
+			grvu.dqcc = lineColor.xogm;
+			grvv.dqcc = numberColor.xogm;
+
+			Invalidate();
+		}
+
+		private void OnSettingsPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			// Any setting whose name starts with "TimeOfArrival" affects the scaling, so it
+			// triggers a redraw.
+			if (e.PropertyName.StartsWith("TimeOfArrival"))
+			{
+				UpdateChart();
+			}
+		}
+
+		#region update list
+		private void UpdateSoundSourcesList()
+		{
+			//recreate the whole list..
+			samples = pairTracker.Pairs.Select(
+			   pair =>
+				pair.Item2).ToList();
+
+			//..and update
+			UpdateChart();
+		}
+		#endregion
+
+		private int Compare(ISoundSourceItem first, ISoundSourceItem second)
+		{
+			// Sources without an arrival time sort after those that have one.
+			if (!arrivalTimes.ContainsKey(first) && !arrivalTimes.ContainsKey(second))
+				return 0;
+			if (!arrivalTimes.ContainsKey(first))
+				return 1;
+			if (!arrivalTimes.ContainsKey(second))
+				return -1;
+
+			if (arrivalTimes[first] < arrivalTimes[second])
+				return -1;
+			if (arrivalTimes[first] > arrivalTimes[second])
+				return 1;
+
+			return 0;
+		}
+
+		#region redraw
+		private void UpdateChart()
+		{
+			//with zero height or width, everything goes unstable
+			if (Height == 0 || Width == 0)
+				return;
+
+			//nothing to draw if no items in list..
+			if (samples == null || samples.Count == 0)
+				return;
+
+			//nothing..
+			if (Scene == null)
+				return;
+
+			//find the sample of the selected point..
+			var sample = samples.FirstOrDefault(
+			   candidate => 
+				IsForSelectedPoint(candidate));
+
+			//no corresponding sample found..
+			if (sample == null)
+			{
+				return;
+			}
+
+			//now lets get the values of toa and peak level..
+			Dictionary<ISoundSourceItem, double> times = new Dictionary<ISoundSourceItem, double>();
+			Dictionary<ISoundSourceItem, double> peaks = new Dictionary<ISoundSourceItem, double>();
+			// Works on a copy of the coefficients, because only sources in the scene are taken
+			// over into times and peaks.
+			var coefficients = new Dictionary<ISoundSourceItem, double>(sample.Coefficients);
+
+			bool toaIsempty = true;
+
+			double offset, maxTime, lowerlimit, upperlimit, extspace, minTime;
+
+			List<ChartPoint> newticks;
+
+			foreach (var source in coefficients.Keys)
+			{
+				//only for sound sources of the scene..
+				if (!scene.SoundSources.Contains(source))
+				{
+					continue;
+				}
+
+				peaks.Add(source, SoundScene.kqvg(sample, source));
+
+				//time in ms
+				times.Add(source, sample.Coefficients[source] * 1000);
+				toaIsempty = false;
+			}
+
+			// If none of the sample's sources belongs to the scene, the last computed values and
+			// the last drawing are left unchanged.
+			if (toaIsempty)
+				return;
+
+			//recreate the dictionaries with new values
+			peakValues = peaks;
+			// Both dictionaries are replaced as a whole, so the paint handlers never see them half
+			// filled.
+			arrivalTimes = times;
+
+			sortedSources = new List<ISoundSourceItem>(peakValues.Keys);
+			sortedSources.Sort(Compare);
+
+			// These defaults are only used when auto scale is off; in that case the manual branch
+			// overwrites them.
+			lowerlimit = -1;
+			upperlimit = 1;
+			minTime = -1;
+			maxTime = 1;
+
+			extspace = 0; //required additional space for toa values around zero
+
+			newticks = new List<ChartPoint>();
+
+			//auto scale
+			if (MainForm.Settings2.TimeOfArrivalAutoScale)
+			{
+				lowerlimit = double.MaxValue;
+				upperlimit = double.MinValue;
+				minTime = double.MaxValue;
+				maxTime = double.MinValue;
+
+				int count = 0;
+				foreach (var s in sortedSources)
+				{
+					count++;
+
+					lowerlimit = Math.Min(lowerlimit, peakValues[s]);
+					upperlimit = Math.Max(upperlimit, peakValues[s]);
+
+					// NaN arrival times still get a row and a level, but they are left out of the
+					// time range and never become the reference.
+					if (!double.IsNaN(arrivalTimes[s]))
+					{
+						//sound source with earliest toa is the reference
+						if (arrivalTimes[s] < minTime)
+						{
+							referenceSource = s;
+						}
+
+						minTime = Math.Min(minTime, arrivalTimes[s]);
+						maxTime = Math.Max(maxTime, arrivalTimes[s]);
+					}
+
+					// Labels longer than 25 characters are cut to 20 characters followed by "...".
+					string label = s.Label.Length > 25 ? s.Label.Substring(0, 20) + "..." : s.Label;
+
+					// Ticks are numbered from 1 in arrival order, so row n of the value axis
+					// belongs to the n-th entry of sortedSources; the background lines use the
+					// same numbering.
+					newticks.Add(new ChartPoint(count, label, (ChartColor)255));
+				}
+				// Pads the level axis below the lowest peak by 10% of the peak range, and keeps at
+				// least 30 dB of span. Example: peaks from -20 to -10 give min(-40, -21) = -40.
+				lowerlimit = Math.Min(upperlimit - 30, lowerlimit - 0.1 * (upperlimit - lowerlimit));
+
+				// Adds headroom above the peaks in proportion to Layout. Example: span 30 dB,
+				// Height 300, Layout 30 gives 0.1 dB per pixel, so 3 dB more on top.
+				double extraHeight = (upperlimit - lowerlimit) / (Height - Layout);
+				upperlimit += extraHeight * Layout;
+
+				// Margin on the time axis is 10% of the arrival spread, but never less than 1 ms.
+				// A 50 ms spread gives 5 ms; a 4 ms spread gives 1 ms.
+				extspace = 0.1 * Math.Max(10, maxTime - minTime);
+
+				//if none of the toa was calculated
+				if (minTime > maxTime)
+				{
+					minTime = 0;
+					maxTime = 1; //special case when none of the sound sources are valid..
+				}
+			}
+			else //manual scale
+			{
+				int counting = 0;
+				minTime = double.MaxValue;
+
+				foreach (var s in sortedSources)
+				{
+					counting++;
+					//sound source with earliest toa is the reference
+					if (arrivalTimes[s] < minTime)
+					{
+						referenceSource = s;
+					}
+
+					minTime = Math.Min(minTime, arrivalTimes[s]);
+
+					string label = s.Label.Length > 25 ? s.Label.Substring(0, 20) + "..." : s.Label;
+					newticks.Add(new ChartPoint(counting, label, (ChartColor)255));
+				}
+				lowerlimit = MainForm.Settings2.TimeOfArrivalLowerLimit;
+				upperlimit = MainForm.Settings2.TimeOfArrivalUpperLimit;
+
+				// In manual mode the visible delay range starts at the earliest arrival and spans
+				// the configured upper delay from that point.
+				maxTime = MainForm.Settings2.TimeOfArrivalUpperDelay + minTime;
+
+				extspace = 0.1 * Math.Max(10, maxTime - minTime);
+			}
+
+			// qwpc and qwpd bracket the axis changes below, in the same way the constructor
+			// brackets InitializeComponent.
+			qwpc();
+
+			//the selected sound source is the reference, if it has a toa
+			if (Scene.SelectedSoundSource != null && arrivalTimes.TryGetValue(Scene.SelectedSoundSource, out offset))
+			{
+				timeOffset = offset;
+				referenceSource = Scene.SelectedSoundSource;
+			}
+			else
+			{
+				timeOffset = minTime;
+			}
+
+			// Axis limits are only applied when every bound is a number; otherwise the previous
+			// axis settings stay in effect.
+			if (!double.IsNaN(timeOffset) && !double.IsNaN(minTime) && !double.IsNaN(maxTime) && !double.IsNaN(lowerlimit) && !double.IsNaN(upperlimit))
+			{
+				grvu.dqcc = (float)(minTime - timeOffset - extspace);
+				grvu.dqcf = (float)(maxTime - timeOffset + (MainForm.Settings2.TimeOfArrivalAutoScale ? extspace : 0));
+
+				grvu.dqcc = string.Format(BRASATRA.Focus.Strings.LabelDelayAfterXms, timeOffset.ToString("0.0"));
+				grvw.dqcc = (float)lowerlimit;
+				grvw.dqcf = (float)upperlimit;
+				grvw.dqcc = BRASATRA.Focus.Strings.CaptionLevelDb;
+
+				grvv.dqcc = 0;
+				// Row axis holds one row per source plus headroom scaled by Layout, the same
+				// proportion used for the level axis, and is at least Height / 20 rows tall.
+				grvv.dqcf = Math.Max(peakValues.Count + (float)peakValues.Count / (Height - Layout) * Layout, Height / 20);
+				grvv.ttjj(newticks);
+				((AxisStyle)grvv).okfj = false;
+			}
+
+			qwpd();
+			Refresh();
+		}
+
+		private void DrawToa(object sender, ChartPaintEventArgs e)
+		{
+			try
+			{
+				using (Pen peak = new Pen(peakColor.xogm), peakref = new Pen(referencePeakColor.xogm))
+				{
+					// The pen is scaled by the inverse of the chart transform, so lines keep a
+					// constant on-screen width instead of being stretched by the data scaling.
+					peak.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1f / e.wlnw.Transform.Elements[3]);
+					peakref.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1f / e.wlnw.Transform.Elements[3]);
+
+					foreach (var s in sortedSources)
+					{
+						Pen p = (s == referenceSource) ? peakref : peak;
+
+						// Each peak is drawn as a vertical line from 0 dB to its level, at its
+						// arrival time relative to the reference.
+						e.wlnw.DrawLine(p, (float)(arrivalTimes[s] - timeOffset), 0, (float)(arrivalTimes[s] - timeOffset), (float)peakValues[s]);
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+		#endregion
+
+		#region helper functions
+
+		/// <summary>
+		/// Find the toa of a soundsource with the given name, relative to the reference.
+		/// </summary>
+		/// <param name="sourceName">Name of the soundsource we are looking for.</param>
+		/// <returns>Toa in ms.</returns>
+		public double GetRelativeTime(string sourceName)
+		{
+			// Looks the source up by label, so the first match wins when labels repeat. A missing
+			// label throws an error that lists the available names.
+			var record = arrivalTimes.Keys.FirstOrDefault(
+				source =>
+					source.Label == sourceName);
+
+			if (record == null)
+			{
+				string names = Validation.wvqc.rckq<string>(arrivalTimes.Keys.Select(
+					source =>
+						source.Label), null);
+
+				throw new Exception(
+					"Sound source with name " + sourceName +
+					" not found in 'Time Response' chart.\r\nAvailable are:\r\n" + names + "\r\n");
+			}
+
+			// The result is relative to timeOffset, the same zero point the chart uses.
+			return arrivalTimes[record] - timeOffset;
+		}
+
+		/// <summary>
+		/// Find the peak value of a soundsource with the given name.
+		/// </summary>
+		/// <param name="sourceName">Name of the soundsource we are looking for.</param>
+		/// <returns>Peak level.</returns>
+		public double GetPeakValue(string sourceName)
+		{
+			var record = peakValues.Keys.FirstOrDefault(
+				source =>
+					source.Label == sourceName);
+
+			if (record == null)
+			{
+				string names = Validation.wvqc.rckq<string>(arrivalTimes.Keys.Select(
+					source =>
+						source.Label), null);
+
+				throw new Exception(
+					"Sound source with name " + sourceName +
+					" not found in 'Time Response' chart.\r\nAvailable are:\r\n" + names + "\r\n");
+			}
+
+			return peakValues[record];
+		}
+		#endregion
+
+		internal void RequestUpdate()
+		{
+			UpdateChart();
+		}
+		#endregion
+
+		#region events
+		private void Chart_MouseAction(object sender, ChartMouseEventArgs e)
+		{
+			try
+			{
+				if (e.ivta == ChartMouseButtonState.Down &&
+					(e.ivsu.Button == MouseButtons.Left))
+				{
+					if ((e.ivst == ChartMouseAction.YAxis) || (e.ivst == ChartMouseAction.XAxis))
+					{
+						// A left click on either axis sends a Hidden change notification and
+						// nothing else.
+						changeNotifier.NotifyChange(ChangeKind.Hidden);
+					}
+				}
+
+				switch (e.ivta)
+				{
+					case ChartMouseButtonState.Move:
+						Cursor = Cursors.Default;
+
+						//show the values at the mouse position..
+						if (e.ivst == ChartMouseAction.Plot)
+						{
+							string message = string.Format(BRASATRA.Focus.Strings.ReadOutTimeResponse, e.ivsw.X.ToString("0.000"), e.ivsw.Y.ToString("0.0"));
+
+							if (StatusHandler != null)
+							{
+								StatusHandler.Invoke(true, message);
+							}
+						}
+						else
+						{
+							if (StatusHandler != null)
+							{
+								//just to clean up..
+								StatusHandler.Invoke(false, "");
+							}
+
+							if (e.ivst == ChartMouseAction.YAxis || e.ivst == ChartMouseAction.XAxis)
+							{
+								this.Cursor = Cursors.Hand;
+							}
+						}
+
+						break;
+				}
+			}
+			catch
+			{
+			}
+		}
+
+		#region leave
+		private void Diagram_Leave(object sender, EventArgs e)
+		{
+			if (StatusHandler != null)
+			{
+				//just to clean up..
+				StatusHandler.Invoke(false, "");
+			}
+		}
+		#endregion
+		#region  drawing
+		private void DrawBackgroundLines(object sender, ChartPaintEventArgs e)
+		{
+			try
+			{
+				//smoothing..
+				e.wlnw.SmoothingMode = SmoothingMode.HighQuality;
+
+				//to draw the background line..
+				using (Pen p = new Pen(foregroundColor.xogm))
+				{
+					p.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1 / e.wlnw.Transform.Elements[3]);
+
+					int num = 0;
+
+					foreach (var s in sortedSources)
+					{
+						num++;
+						// Draws a guide line on row num from the left edge of the time axis to the
+						// source's arrival.
+						e.wlnw.DrawLine(p, this.grvu.dqcd, num, (float)(arrivalTimes[s] - timeOffset), num);
+					}
+				}
+			}
+			catch { }
+		}
+
+		#endregion
+
+		private void Chart_Resize(object sender, EventArgs e)
+		{
+			UpdateChart();
+		}
+		#endregion
+		#region dispose, code generation
+		protected override void Dispose(bool disposing)
+		{
+			// Both handlers are taken off the long-lived settings and theme objects; otherwise
+			// those objects would keep this chart alive after it is disposed.
+			MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+			ThemeManager.CurrentTheme.muwf -= ResetStyle;
+
+			if (disposing && components != null)
+				components.Dispose();
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			components = new System.ComponentModel.Container();
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TimeOfArrivalChart));
+			dataLayer = new LayerForChart(components);
+			backgroundLayer = new LayerForChart(components);
+			SuspendLayout();
+			// 
+			// dataLayer
+			// 
+			dataLayer.LayerType = LayerType.Data;
+			dataLayer.lyny += DrawToa;
+			// 
+			// backgroundLayer
+			// 
+			backgroundLayer.LayerType = LayerType.Background;
+			backgroundLayer.lyny += DrawBackgroundLines;
+			// 
+			// TimeOfArrivalChart
+			// 
+			resources.ApplyResources(this, "$this");
+			grvu = System.Drawing.Color.White;
+			grvv = true;
+			// Layer
+			grvu = dataLayer;
+			grvu.Add(dataLayer);
+			grvu.Add(backgroundLayer);
+			Name = "TimeOfArrival";
+			grvu = true;
+			MouseLeave += Diagram_Leave;
+			dxni += Chart_MouseAction;
+			Resize += Chart_Resize;
+			ResumeLayout(false);
+
+		}
+
+		private bool IsForSelectedPoint(Sample sample)
+		{
+			return (sample.Coefficients as IExecutableNode).Tag as NumberedPoint == SelectedPoint;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,28 @@
+#pragma warning disable 1591
+
+namespace Licensing
+{
+	internal class ToolbarBinding : IObjectGetter
+	{
+		private s4fgi.grdl toolbar;
+
+		/// <summary>
+		/// Fills the toolbar once, with the items of a profile view built over the lockable
+		/// selection.
+		/// </summary>
+		public ToolbarBinding(s4fgi.grdl toolbarView, IResolver toolbarItemsController, IPauseable lockableSelection)
+		{
+			Validation.ArgumentGuard.hmdn(toolbarView, "toolbar");
+			Validation.ArgumentGuard.hmdn(toolbarItemsController, "toolbarItemsController");
+			Validation.ArgumentGuard.hmdn(lockableSelection, "lockableSelection");
+			toolbar = toolbarView;
+			// The items are read at construction, so later changes to the controller are not seen.
+			toolbar.kchv(toolbarItemsController.CreateProfileView(lockableSelection).GetItems());
+		}
+
+		public object Get()
+		{
+			return toolbar.kchx();
+		}
+	}
+}

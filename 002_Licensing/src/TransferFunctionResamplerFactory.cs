@@ -1,0 +1,15 @@
+using System.ComponentModel.Composition;
+using s4si;
+
+namespace Licensing
+{
+    [Export]
+    public class TransferFunctionResamplerFactory : IKeyProvider2
+    {
+        public tfjs GetKey()
+        {
+            // A new resampler is made on each request.
+            return new tfjg(ComplexFactory.leis());
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.Composition;
+
+using BRASATRA.SoundSources;
+
+namespace Licensing
+{
+  [Export]
+  internal class UndoStackAdapter : IUndoStack
+  {
+    private readonly Persistence2.ProjectServices projectServices;
+
+    /// <summary>
+    /// Has no ImportingConstructor, so MEF can only build it if ProjectServices is supplied some
+    /// other way.
+    /// </summary>
+    public UndoStackAdapter(Persistence2.ProjectServices projectServices)
+    {
+      this.projectServices = projectServices;
+    }
+
+    public void CreateCheckpoint()
+    {
+      this.projectServices.CreateCheckpoint();
+    }
+  }
+}

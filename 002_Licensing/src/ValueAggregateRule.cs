@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Linq;
+using s4fs;
+using s4sy;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Combines the values of the attributes listed in RequiredKeys into a single attribute named
+    /// after the plugin.
+    /// </summary>
+    [Export]
+    internal class ValueAggregateRule : IAttributeSource
+    {
+        private readonly IGroupNamer groupNamer;
+        private readonly IEntryFilter entryFilter;
+
+        public ValueAggregateRule(IGroupNamer groupNamer, IEntryFilter entryFilter)
+        {
+            this.groupNamer = groupNamer;
+            this.entryFilter = entryFilter;
+        }
+
+        public IEnumerable<string> Dependencies
+        {
+            get { return groupNamer.RequiredKeys; }
+        }
+
+        public string Name
+        {
+            get { return groupNamer.PluginName; }
+        }
+
+        public bool Apply(IQueryResult prmSystem)
+        {
+            if (entryFilter.IsUnsupportedGll(prmSystem.Gll))
+            {
+                return false;
+            }
+
+            // Every key in RequiredKeys must already be present in Filters, or the indexer throws;
+            // this rule must therefore run after the rules that set them.
+            List<AttributeValue> values = Dependencies.Select(a => new AttributeValue(a, prmSystem.Filters[a])).ToList();
+            prmSystem.Filters[Name] = groupNamer.CreateResult(values).Value;
+            return true;
+        }
+    }
+}

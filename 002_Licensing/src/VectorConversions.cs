@@ -1,0 +1,36 @@
+using EventRunner;
+using Paths;
+using BRASATRA.SoundSources.DllInterfaceTypes;
+
+namespace Licensing;
+
+internal static class VectorConversions
+{
+    #region Vector3
+
+    public static Point3D ToPosition(this Vector3 vector)
+    {
+        return new Point3D(vector.X, vector.Y, vector.Z);
+    }
+
+    public static Vector3 ToVector3(this Point3D vector)
+    {
+        return new Vector3(vector.sdyf, vector.sdyg, vector.sdyh);
+    }
+
+    #endregion
+
+    #region Orientation
+
+    public static OrientationData ToOrientation(this Orientation orientation)
+    {
+        return new OrientationData(orientation.ToRotation());
+    }
+
+    public static DirectionConstraint ToRotation(this Orientation orientation)
+    {
+        return new DirectionConstraint(orientation.RotationAxis.ToPosition(), orientation.RotationAngle);
+    }
+
+    #endregion
+}

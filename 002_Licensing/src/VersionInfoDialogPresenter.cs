@@ -1,0 +1,36 @@
+namespace Licensing
+{
+    using s4gi;
+    using BRASATRA.Focus;
+    using Validation;
+
+    [System.ComponentModel.Composition.Export]
+    internal class VersionInfoDialogPresenter : IResettable
+    {
+        private readonly DialogService dialogService;
+
+        public VersionInfoDialogPresenter(DialogService dialogService){
+            this.dialogService=dialogService;
+        }
+
+        /// <summary>
+        /// Shows a modal error dialog about the database service. The caption, the message and the
+        /// error icon are set before it is displayed.
+        /// </summary>
+        public void Show(){
+            MessageDialog dialog=this.dialogService.kqij();
+            dialog.ekpy=Strings.CaptionBelrerexDatabaseService;
+            dialog.ekpx=BuildMessage();
+            dialog.ekpw=MessageIcon.Error;
+            dialog.ahvc();
+        }
+
+        /// <summary>
+        /// A blank line separates the problem text from the suggested solution, and the product
+        /// name is inserted into the solution text.
+        /// </summary>
+        private static string BuildMessage(){
+            return string.Format("{0}\r\n\r\n{1}", Strings.ErrorBelrerexDatabaseServiceNotWorkingPropertly, string.Format(Strings.ErrorBelrerexDatabaseServiceGenericSolution, ApplicationInfo.nrkr().ProductName));
+        }
+    }
+}

@@ -1,0 +1,36 @@
+#pragma warning disable 1591
+
+namespace Licensing
+{
+	using System.ComponentModel.Composition;
+	[Export]
+	internal class ViewModeSettings : IProfileHolder
+	{
+		private    s4dtg.Status viewMode;
+
+		/// <summary>
+		/// Assigning through the property raises ViewModeChanged from the constructor, before
+		/// anyone can have subscribed.
+		/// </summary>
+		public ViewModeSettings()
+		{
+			ViewMode = s4dtg.Status.fwem;
+		}
+
+		public s4dtg.Status ViewMode
+		{
+			get
+			{
+				return viewMode;
+			}
+
+			set
+			{
+				viewMode = value;
+				EventRunner.EventRaiser.Raise(ViewModeChanged);
+			}
+		}
+
+		public event System.Action ViewModeChanged;
+	}
+}

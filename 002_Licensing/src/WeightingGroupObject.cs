@@ -1,0 +1,55 @@
+using BRASATRA.Focus.Model.Optimizer;
+using BRASATRA.ObjectModel.Interfaces;
+
+using s4co = S4.Core;
+using s4ob = S4.Core.Data.Objects;
+using s4siso = S4.SignalNetwork.Objects.Interfaces;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Licensing
+{
+   /// <summary>
+   /// Builds one source group holding a weighting filter per project key, all over the same sources
+   /// and metrics.
+   /// </summary>
+   internal class WeightingGroupObject : s4ob.DataObjectBase, s4siso.hfam, s4ob.IComponent
+   {
+      private readonly ISoundProject project;
+      private readonly IList<ISoundSourceItem> sources;
+      private readonly IMetrics metrics;
+
+      public WeightingGroupObject(IList<ISoundSourceItem> sourceObjs, IMetrics prediction) : base(DataObjectType.Input)
+      {
+         // The first source supplies the project, so an empty list or a null first entry fails at
+         // construction.
+         var obj = sourceObjs[0];
+         if (obj == null)
+            throw new System.NotImplementedException();
+
+         sources = sourceObjs;
+         metrics = prediction;
+         project = obj.Session;
+      }
+      public IList<s4siso.hezm> SourceGroups
+      {
+         get
+         {
+            // Built anew on every read, so each access returns new filter instances.
+            var substOptimPreds = new List<s4siso.hfak>(project.Keys.Cast<s4co.ObjectId>().Select(key => new WeightingFilter(sources, metrics, key)));
+            return new List<s4siso.hezm>
+            {
+               new s4siso.hezg().qrdc(substOptimPreds, sources[0].Owner.hweo.ojmv)
+            };
+         }
+      }
+
+      public s4siso.hezm Summary
+      {
+         get
+         {
+            throw new System.NotImplementedException();
+         }
+      }
+   }
+}

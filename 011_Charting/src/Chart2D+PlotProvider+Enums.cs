@@ -1,0 +1,1 @@
+using System;namespace Charting {public enum Alignment:int{Left=0,Center=1,Right=2}}

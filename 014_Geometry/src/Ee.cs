@@ -1,0 +1,7 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Each call should create a new geometric object.
+    /// </summary>
+    public delegate IGeometricObject EntryProviderFactory();
+}

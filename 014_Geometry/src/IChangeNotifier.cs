@@ -1,0 +1,15 @@
+using LibTessDotNet.Double;
+using System;
+
+namespace Geometry
+{
+    internal interface IChangeNotifier : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    {
+        /// <summary>
+        /// Raised when Apply may begin to return different results.
+        /// </summary>
+        event Action Updated;
+
+        Vector2 Apply(Vector2 point);
+    }
+}

@@ -1,0 +1,70 @@
+namespace Geometry
+{
+    /// <summary>
+    /// Coordinate system that is only a translation: Forward subtracts the position and Inverse
+    /// adds it back.
+    /// </summary>
+    public class PositionSystem : Geometry.ITransformable, global::ICoordinateSystem, global::IGeometry, global::IAssignable, global::IChangeNotifier, global::IGeometricObject
+    {
+        private Geometry.Translation position;
+        private readonly Geometry.UniqueId metadata = new Geometry.UniqueId();
+
+        public PositionSystem()
+        {
+            this.position = new Geometry.Translation(new Geometry.Vector3(0d, 0d, 0d));
+            position.Changed += new System.Action(this.OnPositionChanged);
+        }
+
+        /// <summary>
+        /// Copies the given translation, so the caller's object stays independent.
+        /// </summary>
+        public PositionSystem(Geometry.Translation position)
+        {
+            this.position = new Geometry.Translation(position);
+            this.position.Changed += new System.Action(this.OnPositionChanged);
+        }
+
+        public Geometry.Translation Position => position;
+
+        public event System.Action Changed;
+
+        /// <summary>
+        /// Despite the name, adds the offset to the current position rather than replacing it.
+        /// </summary>
+        public void SetPosition(Geometry.Translation offset) => position.AddTranslation(offset);
+
+        public Geometry.Vector3 Forward(Geometry.Vector3 point) => position.Subtract(point);
+
+        public Geometry.Vector3 Inverse(Geometry.Vector3 point) => position.Offset(point);
+
+        public Geometry.UniqueId Metadata => metadata;
+        public string SchemaName => "S4.Geometry.Position";
+        public Geometry.TypeVersion Version => Geometry.PositionSystem.Registration.CurrentVersion;
+
+        /// <summary>
+        /// The loaded translation is not subscribed to, so its later changes do not raise Changed.
+        /// </summary>
+        public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache) => this.position = (Geometry.Translation)Geometry.ObjectSerializer.Load(store, key + "Position", cache);
+
+        public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.Save(this.position, store, key + "Position", registry);
+
+        private static global::IGeometricObject Create() => new Geometry.PositionSystem();
+
+        /// <summary>
+        /// Registered under "S4.Geometry.Position", which must match SchemaName.
+        /// </summary>
+        internal static void Register() => Geometry.ObjectSerializer.Register("S4.Geometry.Position", Geometry.PositionSystem.Registration.CurrentVersion, new Geometry.EntryProviderFactory(Geometry.PositionSystem.Create));
+
+        private void RaiseChanged() => Changed?.Invoke();
+
+        private void OnPositionChanged() => this.RaiseChanged();
+
+        private static class Registration
+        {
+            public const string TypeName = "S4.Geometry.Position";
+            public const string PositionLabel = "Position";
+            public static Geometry.TypeVersion CurrentVersion => version;
+            private static readonly Geometry.TypeVersion version = new Geometry.TypeVersion(1, 0);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+
+namespace Dsp
+{
+	/// <summary>
+	/// Cosine lookup built and indexed the same way as the sine table.
+	/// </summary>
+	public class CosineTable
+	{
+		private const double TwoPi = 6.283185307179586;
+		private const double InvTwoPi = 0.15915494309189535;
+		private int offset;
+		private int scale;
+		private double range;
+		private float[] table;
+
+
+
+		public static void BuildCosineTable(double step, out float[] table, out int offset, out int scale, out double range)
+		{
+			range = System.Math.PI;
+			// Extra slot so rounding at +PI stays in bounds.
+			offset = (int)System.Math.Ceiling(System.Math.PI / step) + 1;
+			// Scale is rounded to an integer, so the index only matches the table when 1/step is
+			// whole.
+			scale = (int)System.Math.Round(1 / step);
+			int size = 2 * offset;
+			table = new float[size];
+			for (int i = 0; i < size; i++)
+			{
+				table[i] = (float)System.Math.Cos((i - offset) * step);
+			}
+		}
+
+
+		private CosineTable() { }
+		public CosineTable(double step)
+		{
+			CosineTable.BuildCosineTable(step, out this.table, out this.offset, out this.scale, out this.range);
+		}
+
+		public float Lookup(double angle)
+		{
+			int index = 0;
+			// Angles outside [-PI, PI] are first reduced by the nearest whole turn.
+			if (angle < -this.range || angle > this.range)
+			{
+				index = this.offset + (int)System.Math.Round((this.scale) * (angle - TwoPi * System.Math.Round(angle * InvTwoPi)));
+			}
+			else
+			{
+				index = this.offset + (int)System.Math.Round(angle * this.scale);
+			}
+			return this.table[index];
+		}
+
+	}
+}

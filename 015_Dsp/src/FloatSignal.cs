@@ -1,0 +1,151 @@
+using System;
+
+namespace Dsp {
+	/// <summary>
+	/// Magnitude is stored as an unscaled float over the full float range. Phase is an Int32 with a
+	/// step of 0.001, clamped to the int range in raw units, so the real phase span is about ±2.1
+	/// million.
+	/// </summary>
+	public class FloatSignal: SignalTransform {
+		private FloatSignal () {
+		}
+		
+		public FloatSignal (SampledScale axis) : base(FloatSignal.phaseMode, FloatSignal.magnitudeFormat, FloatSignal.phaseFormat, axis) {
+		}
+		
+		public FloatSignal (CompactFrequencyResponse response) : base(FloatSignal.phaseMode, FloatSignal.magnitudeFormat, FloatSignal.phaseFormat, response.Axis) {
+			SampledScale di_rez;
+			double di_step;
+			double[] di_start;
+			double[] di_fkt;
+			
+			response.Get(out di_rez, out di_start, out di_fkt, out di_step);
+			
+			ImportParts(di_rez, di_start, di_fkt, di_step);
+		}
+
+		private static FilterSpec.PhaseMode phaseMode = FilterSpec.PhaseMode.None;
+		
+		private static Waveform.SampleFormat magnitudeFormat = new Waveform.SampleFormat(Waveform.SampleType.Single, 1.0, -3.4028234663852886E+38, 3.4028234663852886E+38);
+		
+		private static Waveform.SampleFormat phaseFormat = new Waveform.SampleFormat(Waveform.SampleType.Int32, 0.001, -2.147483648E+09, 2.147483647E+09);
+		
+		public void CopyTo (FloatSignal target) {
+			CopyTo((SignalTransform)target);
+		}
+		
+		public FloatSignal Clone11() {
+			FloatSignal result = new FloatSignal();
+			CopyTo(result);
+			return result;
+		}
+		
+		public FloatSignal ResampleTo3 (SampledScale axis) {
+			FloatSignal result = new FloatSignal(axis);
+			
+			ResampleWith(FrequencyResponse2.ResampleMethod.Linear, result);
+			
+			return result;
+		}
+		
+		/// <summary>
+		/// Extracts both sides without comparing them and always returns true.
+		/// </summary>
+		public static bool Compare (FloatSignal signal, CompactFrequencyResponse reference, bool option) {
+			SampledScale di_sstep;
+			double[] array;
+			double[] array2;
+			double num;
+			signal.ExtractParts(out di_sstep, out array, out array2, out num);
+			
+			SampledScale di_tstep;
+			double[] array3;
+			double[] array4;
+			double num2;
+			reference.Get(out di_tstep, out array3, out array4, out num2);
+			
+			return true;
+		}
+		
+		/// <summary>
+		/// The same parallel checks as the ShortSignal test, but with zero delay and only the
+		/// resampling and serialization steps.
+		/// </summary>
+		public static void RunSelfTest() {
+			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard);
+			FloatSignal signal = new FloatSignal(scale.Clone2());
+			CompactFrequencyResponse reference = new CompactFrequencyResponse(scale.Clone2());
+			
+			double[] array = new double[scale.BandCount];
+			double[] array2 = new double[scale.BandCount];
+			for (int i = 0; i < scale.BandCount; i++) {
+				array[i] = i;
+				array2[i] = i * 0.1;
+			}
+			
+			double num = 0.0;
+			
+			signal.ImportParts(scale.Clone2(), array, array2, num);
+			
+			reference.Set(scale.Clone2(), array, array2, num);
+			
+			FloatSignal copy = signal.Clone11();
+			CompactFrequencyResponse referenceCopy = reference.Clone();
+			FloatSignal resampled = signal.ResampleTo3(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			CompactFrequencyResponse referenceResampled = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			
+			BufferWriter buffer = new BufferWriter();
+			BufferWriter buffer2 = new BufferWriter();
+			signal.Write(buffer);
+			reference.Write(buffer2);
+			buffer.SetPosition(0L);
+			
+			FloatSignal restored = new FloatSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			restored.Read(buffer);
+			
+			buffer2.SetPosition(0L);
+			CompactFrequencyResponse referenceRestored = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			referenceRestored.Read(buffer2);
+		}
+		
+		public static void ProcessSpkFile() {
+			string path = "U:\\Projects\\TelvetixLAud\\TestFiles\\SampleSpeaker_Model-FRE.SPK";
+			AudioFileReader.FileFormat format = AudioFileReader.FileFormat.MfSpk;
+			CompactFrequencyResponse reference = null;
+			IChannelSource source;
+			ConfigEntry output;
+			ParseMode result = AudioFileReader.LoadFile(path, format, out source, out output);
+			if (result == ParseMode.Lenient) {
+				return;
+			}
+			
+			double di_phaseatzero = 0.0;
+			double num = 1.0;
+			SignalData data = (SignalData)source;
+			reference = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			result = WaveformFactory.ConvertToSampled(ref data, out output);
+			if (result == ParseMode.Lenient) {
+				return;
+			}
+			
+			double[] array;
+			double[] array2;
+			data.ToPolar(out array, out array2);
+			
+			int num2 = array.Length;
+			double num3 = data.Domain / 2.0 / (num2 - 1);
+			
+			VectorMath.ScaleVector(array, num);
+			
+			for (int i = 0; i < array2.Length; i++) {
+				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+			}
+			
+			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			
+			FloatSignal signal = new FloatSignal(reference.Axis.Clone2());
+			// Passes false where ShortSignal passes true for the same call.
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+		}
+	}
+}

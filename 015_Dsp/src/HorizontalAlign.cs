@@ -1,0 +1,14 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Text anchor along x.
+    /// </summary>
+    public enum HorizontalAlign
+    {
+        Left,
+
+        Center,
+
+        Right
+    }
+}

@@ -1,0 +1,15 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Exposes a settable name.
+    /// </summary>
+    public interface INamed
+    {
+
+        string Name
+        {
+            get;
+            set;
+        }
+    }
+}

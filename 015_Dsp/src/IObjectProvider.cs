@@ -1,0 +1,11 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Returns an object of unspecified type.
+    /// </summary>
+    public interface IObjectProvider
+    {
+
+        object GetObject();
+    }
+}

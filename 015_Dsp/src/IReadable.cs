@@ -1,0 +1,11 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Return value is a status code; AirMedium always returns 0.
+    /// </summary>
+    public interface IReadable
+    {
+
+        int Read(IBinaryReader reader);
+    }
+}

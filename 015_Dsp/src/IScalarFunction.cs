@@ -1,0 +1,11 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Maps one value to one value.
+    /// </summary>
+    public interface IScalarFunction
+    {
+
+        double Evaluate(double value);
+    }
+}

@@ -1,0 +1,24 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Parallel frequency and amplitude arrays, with Count entries each.
+    /// </summary>
+    public interface ISpectrumData
+    {
+
+        int Count
+        {
+            get;
+        }
+
+        double[] Frequencies
+        {
+            get;
+        }
+
+        double[] Amplitudes
+        {
+            get;
+        }
+    }
+}

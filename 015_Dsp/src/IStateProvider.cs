@@ -1,0 +1,11 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Supplies the current bounding box.
+    /// </summary>
+    public interface IStateProvider
+    {
+
+        BoundingBox GetState();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Maps an array to an array.
+    /// </summary>
+    public interface IVectorTransform
+    {
+
+        double[] Transform(double[] values);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dsp
+{
+    public interface IWritable
+    {
+
+        void Write(IBinaryWriter writer);
+    }
+}

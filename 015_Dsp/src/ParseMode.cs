@@ -1,0 +1,12 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Strictness of parsing.
+    /// </summary>
+    public enum ParseMode
+    {
+        Strict,
+
+        Lenient
+    }
+}

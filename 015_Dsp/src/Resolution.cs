@@ -1,0 +1,14 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Three detail levels.
+    /// </summary>
+    public enum Resolution
+    {
+        Coarse,
+
+        Medium,
+
+        Fine
+    }
+}

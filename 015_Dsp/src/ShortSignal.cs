@@ -1,0 +1,300 @@
+using System;
+
+namespace Dsp {
+	/// <summary>
+	/// Magnitude is stored as Int16 with a step of 0.01, clamped to ±200, so the resolution is 0.01
+	/// units. Phase is Int16 with a step of 0.001, wrapped to ±π, which fits because π/0.001 ≈ 3142
+	/// is well within the short range.
+	/// </summary>
+	public class ShortSignal: SignalTransform, IChannelSource {
+		private ShortSignal () {
+		}
+		
+		public ShortSignal (SampledScale axis) : base(ShortSignal.phaseMode, ShortSignal.magnitudeFormat, ShortSignal.phaseFormat, axis) {
+		}
+		
+		/// <summary>
+		/// Imports the parts of the given response; the axis passed to the base constructor also
+		/// comes from that response.
+		/// </summary>
+		public ShortSignal (FrequencyResponse response) : base(ShortSignal.phaseMode, ShortSignal.magnitudeFormat, ShortSignal.phaseFormat, response.Axis) {
+			SampledScale di_rez;
+			double di_step;
+			double[] di_start;
+			double[] di_fkt;
+			
+			response.Get(out di_rez, out di_fkt, out di_start, out di_step);
+			
+			ImportParts(di_rez, di_fkt, di_start, di_step);
+		}
+
+		private static FilterSpec.PhaseMode phaseMode = FilterSpec.PhaseMode.Shift;
+		
+		private static Waveform.SampleFormat magnitudeFormat = new Waveform.SampleFormat (Waveform.SampleType.Int16, 0.01, -200.0, 200.0);
+		
+		private static Waveform.SampleFormat phaseFormat = new Waveform.SampleFormat(Waveform.SampleType.Int16, 0.001, Math.PI, true);
+		
+		public void CopyTo (ShortSignal target) {
+			CopyTo((SignalTransform)target);
+		}
+		
+		public ShortSignal Clone10() {
+			ShortSignal result = new ShortSignal();
+			CopyTo(result);
+			return result;
+		}
+		
+		public ChannelSelect Channel {
+			get {
+				return ChannelSelect.ChannelC;
+			}
+		}
+
+		public ShortSignal Resample (double factor) {
+			ShortSignal result = new ShortSignal(Frequencies.Clone2());
+			
+			ResampleInto(FrequencyResponse2.ResampleMethod.Linear, factor, result);
+			
+			return result;
+		}
+		
+		public ShortSignal ResampleTo2 (SampledScale axis) {
+			ShortSignal result = new ShortSignal(axis);
+			
+			ResampleWith(FrequencyResponse2.ResampleMethod.Linear, result);
+			
+			return result;
+		}
+		
+		/// <summary>
+		/// The loop samples both sides at every band but compares nothing, so the result is always
+		/// true.
+		/// </summary>
+		public static bool Compare (ShortSignal signal, FrequencyResponse reference) {
+			SampledScale di_sstep;
+			double[] di_fmax;
+			double[] di_fmin;
+			double di_phasestep;
+			signal.ExtractParts(out di_sstep, out di_fmax, out di_fmin, out di_phasestep);
+			
+			SampledScale di_tstep;
+			double[] di_amplspectrum;
+			double[] di_frequencies;
+			double di_frequencystep;
+			reference.Get(out di_tstep, out di_amplspectrum, out di_frequencies, out di_frequencystep);
+			
+			for (int i = 0; i < di_tstep.BandCount; i++) {
+				double num;
+				double num2;
+				reference.SampleAt(di_tstep.OctaveOfPosition(i), out num, out num2);
+				double num3;
+				double num4;
+				signal.SampleBoth(di_sstep.OctaveOfPosition(i), out num3, out num4);
+			}
+			
+			return true;
+		}
+		
+		/// <summary>
+		/// Builds a ShortSignal and a FrequencyResponse from the same ramps (magnitude i, phase
+		/// 0.1·i), then runs matching operations on each: offset, delay, resampling, combining and
+		/// a binary round trip. Nothing is asserted.
+		/// </summary>
+		public static void RunSelfTest() {
+			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard);
+			ShortSignal signal = new ShortSignal(scale.Clone2());
+			FrequencyResponse reference = new FrequencyResponse(scale.Clone2());
+			
+			double[] array = new double[scale.BandCount];
+			double[] array2 = new double[scale.BandCount];
+			for (int i = 0; i < scale.BandCount; i++) {
+				array[i] = i;
+				array2[i] = i * 0.1;
+			}
+			
+			double num = 0.5;
+			
+			signal.ImportParts(scale.Clone2(), array, array2, num);
+			
+			reference.Set(scale.Clone2(), array, array2, num);
+			
+			signal.Finish();
+			reference.WrapPhase();
+			
+			// The magnitude ramp ends near -95 here; the Int16 format clamps values below -200.
+			signal.SetValue(-95.0);
+			reference.ShiftMagnitude(-95.0);
+			
+			signal.AddOffset(0.01);
+			reference.ShiftDelay(0.01);
+			
+			ShortSignal copy = signal.Clone10();
+			FrequencyResponse referenceCopy = reference.Clone();
+			ShortSignal resampled = copy.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			FrequencyResponse referenceResampled = referenceCopy.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			resampled.AddOffset(0.01);
+			referenceResampled.ShiftDelay(0.01);
+			copy.Add(resampled);
+			referenceCopy.Cascade(referenceResampled);
+			
+			copy = signal.Clone10();
+			FrequencyResponse referenceCopy2 = reference.Clone();
+			// This resamples the original signal, not the copy, so the Multiply below acts on the
+			// copy.
+			ShortSignal resampled2 = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			FrequencyResponse referenceResampled2 = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			resampled2.AddOffset(0.01);
+			referenceResampled2.ShiftDelay(0.01);
+			resampled2.SetValue(-0.5);
+			referenceResampled2.ShiftMagnitude(-0.5);
+			copy.Multiply(resampled2);
+			referenceCopy2.Subtract(referenceResampled2);
+			
+			BufferWriter buffer = new BufferWriter();
+			BufferWriter buffer2 = new BufferWriter();
+			signal.Write(buffer);
+			reference.Write(buffer2);
+			buffer.SetPosition(0L);
+			
+			ShortSignal restored = new ShortSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			// The buffer was written with the Standard axis, while the read targets a Reduced-axis
+			// instance.
+			restored.Read(buffer);
+			
+			buffer2.SetPosition(0L);
+			FrequencyResponse referenceRestored = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			referenceRestored.Read(buffer2);
+		}
+		
+		public static void ProcessSpkFile() {
+			string path = "U:\\Projects\\TelvetixLAud\\TestFiles\\SampleSpeaker_Model-FRE.SPK";
+			AudioFileReader.FileFormat format = AudioFileReader.FileFormat.MfSpk;
+			FrequencyResponse reference = null;
+			IChannelSource source;
+			ConfigEntry output;
+			ParseMode result = AudioFileReader.LoadFile(path, format, out source, out output);
+			if (result == ParseMode.Lenient) {
+				return;
+			}
+			
+			double di_phaseatzero = 0.0;
+			double num = 1.0;
+			SignalData data = (SignalData)source;
+			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			result = WaveformFactory.ConvertToSampled(ref data, out output);
+			if (result == ParseMode.Lenient) {
+				return;
+			}
+			
+			double[] array;
+			double[] array2;
+			data.ToPolar(out array, out array2);
+			
+			int num2 = array.Length;
+			// Bin spacing is half the Domain spread over the n−1 gaps; for example a Domain of
+			// 48000 with 1025 bins gives 24000/1024 = 23.4375.
+			double num3 = data.Domain / 2.0 / (num2 - 1);
+			
+			VectorMath.ScaleVector(array, num);
+			
+			for (int i = 0; i < array2.Length; i++) {
+				// With di_phaseatzero equal to 0 the added term is zero, so this only wraps the
+				// phase into ±π.
+				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+			}
+			
+			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			
+			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
+			// Copies are passed so the reference and the signal do not share arrays.
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			
+		}
+		
+		public static ShortSignal LoadSpkFile() {
+			string path = "U:\\Projects\\TelvetixLAud\\TestFiles\\SampleSpeaker_Model-FRE.SPK";
+			AudioFileReader.FileFormat format = AudioFileReader.FileFormat.MfSpk;
+			FrequencyResponse reference = null;
+			IChannelSource source;
+			ConfigEntry output;
+			ParseMode result = AudioFileReader.LoadFile(path, format, out source, out output);
+			if (result == ParseMode.Lenient) {
+				return null;
+			}
+
+			double di_phaseatzero = 0.0;
+			double num = 1.0;
+			SignalData data = (SignalData)source;
+			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			result = WaveformFactory.ConvertToSampled(ref data, out output);
+			if (result == ParseMode.Lenient) {
+				return null;
+			}
+			
+			double[] array;
+			double[] array2;
+			data.ToPolar(out array, out array2);
+			
+			int num2 = array.Length;
+			double num3 = data.Domain / 2.0 / (num2 - 1);
+			
+			VectorMath.ScaleVector(array, num);
+			
+			for (int i = 0; i < array2.Length; i++) {
+				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+			}
+			
+			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			
+			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			return signal;
+		}
+		
+		/// <summary>
+		/// Resamples the same signal twice to the same axis and extracts both results without
+		/// comparing them.
+		/// </summary>
+		public static void CompareFirstResamples() {
+			ShortSignal signal = ShortSignal.LoadSpkFile();
+			
+			ShortSignal first = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal second = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			
+			SampledScale di_sstep;
+			double[] array;
+			double[] array2;
+			double num;
+			first.ExtractParts(out di_sstep, out array, out array2, out num);
+			
+			SampledScale di_sstep2;
+			double[] array3;
+			double[] array4;
+			double num2;
+			second.ExtractParts(out di_sstep2, out array3, out array4, out num2);
+		}
+		
+		/// <summary>
+		/// Resamples twice from the same Metric intermediate and extracts both results without
+		/// comparing them.
+		/// </summary>
+		public static void CompareChainedResamples() {
+			ShortSignal signal = ShortSignal.LoadSpkFile();
+			ShortSignal metric = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal first = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			
+			SampledScale di_sstep;
+			double[] array;
+			double[] array2;
+			double num;
+			first.ExtractParts(out di_sstep, out array, out array2, out num);
+			
+			SampledScale di_tstep;
+			double[] array3;
+			double[] array4;
+			double num2;
+			second.ExtractParts(out di_tstep, out array3, out array4, out num2);
+		}
+	}
+}

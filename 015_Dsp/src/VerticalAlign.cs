@@ -1,0 +1,14 @@
+namespace Dsp
+{
+    /// <summary>
+    /// Text anchor along y.
+    /// </summary>
+    public enum VerticalAlign
+    {
+        Top,
+
+        Middle,
+
+        Bottom
+    }
+}

@@ -1,0 +1,14 @@
+namespace Canvas
+{
+    /// <summary>
+    /// Generated build constants. Editing them by hand is not lasting, since they are generated.
+    /// </summary>
+    internal static class BuildInfo
+    {
+        internal const string Version = "3.1.310.3249";
+        internal const string Suffix = "";
+        internal const string Year = "2025";
+        internal const string Month = "11";
+        internal const string Day = "25";
+    }
+}

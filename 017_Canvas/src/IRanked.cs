@@ -1,0 +1,14 @@
+using System;
+using s4co;
+
+namespace Canvas
+{
+    /// <summary>
+    /// Something with an int rank that raises Updated when it changes.
+    /// </summary>
+    public interface IRanked
+    {
+        int Rank { get; }
+        event Action Updated;
+    }
+}

@@ -1,0 +1,16 @@
+using s4co;
+
+namespace Canvas
+{
+    /// <summary>
+    /// A start and end point with a length. The length is supplied by the caller of Connect rather
+    /// than derived from the two points.
+    /// </summary>
+    public interface ISegment
+    {
+        Vector Start { get; }
+        Vector End { get; }
+        double Length { get; }
+        void Connect(Vector start, Vector end, double length);
+    }
+}

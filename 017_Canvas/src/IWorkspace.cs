@@ -1,0 +1,13 @@
+using s4co;
+
+namespace Canvas
+{
+    /// <summary>
+    /// A provider that also has a root node and anchored items.
+    /// </summary>
+    public interface IWorkspace : IProvider
+    {
+        INode Root { get; }
+        Collection<IAnchored> Anchors { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Canvas
+{
+    /// <summary>
+    /// Creates workspaces.
+    /// </summary>
+    public interface IWorkspaceFactory
+    {
+        IWorkspace Create();
+    }
+}

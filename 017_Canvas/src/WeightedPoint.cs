@@ -1,0 +1,36 @@
+using s4co;
+
+namespace Canvas
+{
+    /// <summary>
+    /// An immutable point carrying a double weight. The weight is stored as given, with no range
+    /// check.
+    /// </summary>
+    public class WeightedPoint
+    {
+        private readonly Vector point;
+        private readonly double weight;
+        public WeightedPoint(
+            Vector point,
+            double weight
+        )
+        {
+            this.point = point;
+            this.weight = weight;
+        }
+        public Vector Point
+        {
+            get
+            {
+                return this.point;
+            }
+        }
+        public double Weight
+        {
+            get
+            {
+                return this.weight;
+            }
+        }
+    }
+}

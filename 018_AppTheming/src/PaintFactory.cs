@@ -1,0 +1,44 @@
+using s4dr;
+using s4dti;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+namespace App.Theming
+{
+	/// <summary>
+	/// Every method ignores the requested name and returns a pink placeholder, so missing paints
+	/// stand out when drawn.
+	/// </summary>
+	public class PaintFactory : IPaintFactory
+	{
+		public event Action Changed;
+		public event Action<List<long>> DataChanged;
+		public IPaint CreateSolidPaint(string name)
+		{
+			return new SolidColorPaint(Color.Pink);
+		}
+		public IGradientPaint CreateGradientPaint(string name)
+		{
+			return new GradientPaint(new LinearGradient(new List<Tuple<double, Color>>
+			{
+				new Tuple<double, Color>(0.0, Color.Pink),
+				new Tuple<double, Color>(1.0, Color.Pink)
+			}));
+		}
+		public IImagePaint CreateImagePaint(string name)
+		{
+			// 40x20 pink bitmap with "Null" written in blue. The brush and graphics are disposed
+			// here; the returned paint holds the bitmap.
+			Bitmap bitmap = new Bitmap(40, 20);
+			Graphics graphics = Graphics.FromImage(bitmap);
+			graphics.Clear(Color.Pink);
+			SolidBrush solidBrush = new SolidBrush(Color.Blue);
+			graphics.DrawString("Null", new Font(FontFamily.GenericMonospace, 10f, FontStyle.Regular), solidBrush, 0f, 0f);
+			solidBrush.Dispose();
+			graphics.Save();
+			graphics.Dispose();
+			return new ImagePaint(bitmap);
+		}
+	}
+}

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using s4co;
+using s4dr;
+using s4dti;
+
+namespace App.Theming
+{
+	/// <summary>
+	/// Hands out one cached paint per name, so callers share the object and see it change when
+	/// another theme is activated.
+	/// </summary>
+	public class ThemeManager : IPaintFactory
+	{
+		private readonly Dictionary<string, ThemeLoader> themes = new Dictionary<string, ThemeLoader>();
+		private readonly Dictionary<string, MutableSolidPaint> colorPaints = new Dictionary<string, MutableSolidPaint>();
+		private readonly Dictionary<string, FillPaint> fillPaints = new Dictionary<string, FillPaint>();
+		private readonly Dictionary<string, ImagePaint> imagePaints = new Dictionary<string, ImagePaint>();
+		private readonly Dictionary<string, HiImagePaint> hiImagePaints = new Dictionary<string, HiImagePaint>();
+		private readonly Dictionary<string, GradientPaint> gradientPaints = new Dictionary<string, GradientPaint>();
+		private readonly Dictionary<string, HiGradientPaint> hiGradientPaints = new Dictionary<string, HiGradientPaint>();
+		private readonly object syncRoot = new object();
+		private ThemeLoader activeTheme;
+
+		public event Action ThemeChanged;
+
+		public event Action<List<long>> ThemeIdsChanged;
+
+		public void AddTheme(ThemeLoader theme)
+		{
+			themes.Add(theme.Name, theme);
+		}
+
+		public bool RemoveTheme(string name)
+		{
+			if (!themes.ContainsKey(name))
+			{
+				return false;
+			}
+			// Removing the active theme moves to the first other theme, or to null when it was the
+			// last one; listeners are told before the entry is removed.
+			if (activeTheme != null && activeTheme.Name == name)
+			{
+				if (themes.Count == 1)
+				{
+					activeTheme = null;
+				}
+				else
+				{
+					// Dictionary order decides which theme becomes active here.
+					activeTheme = themes.Values.First((ThemeLoader theme) => theme.Name != name);
+				}
+				keir.ajqd(ThemeChanged);
+			}
+			themes.Remove(name);
+			return true;
+		}
+
+		public bool ActivateTheme(string name)
+		{
+			bool result = false;
+			// The lock covers only the swap; ThemeChanged is raised outside it, so handlers may
+			// call GetColor without holding syncRoot.
+			lock (syncRoot)
+			{
+				if (themes.ContainsKey(name))
+				{
+					ApplyTheme(themes[name]);
+					result = true;
+				}
+			}
+			if (result)
+			{
+				keir.ajqd(ThemeChanged);
+			}
+			return result;
+		}
+
+		public ICollection<string> GetThemeNames()
+		{
+			List<string> list = new List<string>();
+			foreach (string key in themes.Keys)
+			{
+				list.Add(key);
+			}
+			return list;
+		}
+
+		public IPaint GetColor(string name)
+		{
+			// activeTheme must be set before this is called; with no active theme it is null and
+			// the lookup throws.
+			lock (syncRoot)
+			{
+				// Plain colours are tried before fills, so a name defined in both always resolves
+				// to the colour.
+				MutableSolidPaint val = GetOrCreate(name, activeTheme.Colors, colorPaints, (Color color) => new MutableSolidPaint(color));
+				if (val != null)
+				{
+					return val;
+				}
+				FillPaint val2 = GetOrCreate(name, activeTheme.Fills, fillPaints, (ColorData fill) => new FillPaint(fill));
+				if (val2 != null)
+				{
+					return val2;
+				}
+				throw new Exception("Color not found in theme: " + activeTheme.Name + " : " + name);
+			}
+		}
+
+		public IGradientPaint GetGradient(string name)
+		{
+			lock (syncRoot)
+			{
+				GradientPaint val = GetOrCreate(name, activeTheme.Gradients, gradientPaints, (GradientData gradient) => new GradientPaint(gradient));
+				if (val != null)
+				{
+					return val;
+				}
+				HiGradientPaint val2 = GetOrCreate(name, activeTheme.GradientStops, hiGradientPaints, (GradientStopData gradientStop) => new HiGradientPaint(gradientStop));
+				if (val2 != null)
+				{
+					return val2;
+				}
+			}
+			throw new Exception("Theme Gradient not found: " + name);
+		}
+
+		public IImagePaint GetImage(string name)
+		{
+			lock (syncRoot)
+			{
+				ImagePaint val = GetOrCreate(name, activeTheme.Images, imagePaints, (Image image) => new ImagePaint(image));
+				if (val != null)
+				{
+					return val;
+				}
+				HiImagePaint val2 = GetOrCreate(name, activeTheme.HighlightImages, hiImagePaints, (IHighlightImage highlightImage) => new HiImagePaint(highlightImage));
+				if (val2 != null)
+				{
+					return val2;
+				}
+			}
+			throw new Exception("Theme image not found: " + name);
+		}
+
+		private void ApplyTheme(ThemeLoader theme)
+		{
+			activeTheme = theme;
+			// Only colour and fill paints are updated in place; every cached name must exist in
+			// the new theme or the indexer throws partway through the swap.
+			foreach (KeyValuePair<string, MutableSolidPaint> item in colorPaints)
+			{
+				item.Value.SetColor(theme.Colors[item.Key]);
+			}
+			foreach (KeyValuePair<string, FillPaint> item2 in fillPaints)
+			{
+				item2.Value.SetFill(theme.Fills[item2.Key]);
+			}
+		}
+
+		/// <summary>
+		/// A cache hit wins over the source, so a paint is built once per name and never rebuilt;
+		/// null means the name is unknown to both.
+		/// </summary>
+		private static TPaint GetOrCreate<TPaint, TSource>(string name, Dictionary<string, TSource> sources, Dictionary<string, TPaint> cache, Func<TSource, TPaint> create) where TPaint : class
+		{
+			if (cache.TryGetValue(name, out var value))
+			{
+				return value;
+			}
+			if (!sources.TryGetValue(name, out var value2))
+			{
+				return null;
+			}
+			value = create(value2);
+			cache.Add(name, value);
+			return value;
+		}
+	}
+}

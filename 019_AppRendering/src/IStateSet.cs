@@ -1,0 +1,21 @@
+namespace App.Rendering
+{
+    #region Using Directives
+
+    using s4ut;
+
+    #endregion
+
+    /// <summary>
+    /// Lets states reach each other to switch modes.
+    /// </summary>
+    internal interface IStateSet
+    {
+        EditState MoveState { get; }
+
+        EditState SelectState { get; }
+
+        ScaleState ScaleState { get; }
+
+    }
+}

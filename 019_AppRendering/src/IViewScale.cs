@@ -1,0 +1,18 @@
+namespace App.Rendering
+{
+    #region Using Directives
+
+    using System;
+
+    #endregion
+
+    /// <summary>
+    /// Horizontal and vertical view scale factors.
+    /// </summary>
+    internal interface IViewScale
+    {
+        Double ScaleX { get; }
+        Double ScaleY { get; }
+
+    }
+}

@@ -1,0 +1,165 @@
+namespace App.Rendering {
+using System;
+using System.Collections.Generic;
+
+using Math2;
+using Model;
+
+/// <summary>
+/// Hit zone for a line segment: Apply returns the perpendicular offset from the segment's line, but
+/// only for points whose projection falls between Start and End.
+/// </summary>
+public class SegmentZone : IEditTransform
+{
+    #region Attributes
+    private LengthUnit startUnit;
+    private LengthUnit kind;
+    private double scale;
+    private Vector start;
+    private Vector end;
+    private Vector direction;
+    private Action changed;
+    #endregion
+
+    #region Constructor
+    public SegmentZone(Vector start, Vector end, LengthUnit startUnit, double scale, LengthUnit kind)
+    {
+        this.startUnit = startUnit;
+        this.kind = kind;
+        this.scale = scale;
+        this.start = start;
+        this.end = end;
+        // Direction is cached as a unit vector and must be recomputed whenever Start or End
+        // changes. When Start equals End it depends on how Normalized handles a zero vector.
+        direction = (this.end - this.start).Normalized();
+    }
+    #endregion
+
+    #region Properties
+    public LengthUnit StartUnit
+    {
+        get
+        {
+            return startUnit;
+        }
+        set
+        {
+            startUnit = value;
+            EventUtil.Raise(changed);
+        }
+    }
+    public LengthUnit Kind
+    {
+        get
+        {
+            return kind;
+        }
+        set
+        {
+            kind = value;
+            EventUtil.Raise(changed);
+        }
+    }
+    public double Scale
+    {
+        get
+        {
+            return scale;
+        }
+        set
+        {
+            scale = value;
+            EventUtil.Raise(changed);
+        }
+    }
+    #endregion
+
+    public event Action Changed
+    {
+        add
+        {
+            Action current;
+    
+            Action previous;
+            Action updated;
+    
+            current = changed;
+            do
+            {
+                previous = current;
+                updated = (Action)Delegate.Combine(previous, value);
+                current = System.Threading.Interlocked.CompareExchange(ref changed, updated, previous);
+            
+            } while (current != previous);
+        }
+        remove
+        {
+            Action current;
+    
+            Action previous;
+            Action updated;
+    
+            current = changed;
+            do
+            {
+                previous = current;
+                updated = (Action)Delegate.Remove(previous, value);
+                current = System.Threading.Interlocked.CompareExchange(ref changed, updated, previous);
+            
+            } while (current != previous);
+        }
+    }
+
+    /// <inheritdoc />
+    public Vector Apply(Vector point)
+    {
+        double minimum = 0;
+        // The product of two Vectors is used as a dot product here, so this is the segment length.
+        double length = Math.Sqrt((end - start) * (end - start));
+
+        double projection;
+        projection = direction * (point - start);
+
+        // Points that project beyond either end get a huge offset, so any tolerance check treats
+        // them as a miss.
+        if (projection < minimum || projection > length)
+            return new Vector(double.MaxValue, double.MaxValue);
+
+        // Example: start (0,0), end (10,0), point (4,3) gives projection 4 and offset (0,3).
+        return point - start - direction * projection;
+    }
+
+    /// <summary>
+    ///     Gets or sets the initial point the segment.
+    /// </summary>
+    public Vector Start
+    {
+        get
+        {
+            return start;
+        }
+        set
+        {
+            start = value;
+            direction = (end - start).Normalized();
+            EventUtil.Raise(changed);
+        }
+    }
+    /// <summary>
+    ///     Gets or sets the final point the segment.
+    /// </summary>
+    public Vector End
+    {
+        get
+        {
+            return end;
+        }
+        set
+        {
+            end = value;
+            direction = (end - start).Normalized();
+            EventUtil.Raise(changed);
+        }
+    }
+}
+}

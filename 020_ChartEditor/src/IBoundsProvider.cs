@@ -1,0 +1,16 @@
+using s4dtg;
+
+using static System.Math;
+
+namespace ChartEditor
+{
+    /// <summary>Interface <c>IBoundsProvider</c>.</summary>
+    public interface IBoundsProvider
+    {
+        /// <summary>
+        /// Gives the bounds of one layer under the mapping and render context; the scene tree uses
+        /// these to decide overlaps.
+        /// </summary>
+        s4ge.BoundingBox ComputeBounds(LayerRef layer, s4ge.IMapping mapping, RenderContext context);
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+
+using s4ge;
+
+using s4dtg;
+
+using s4co;
+
+namespace ChartEditor
+{
+    /// <summary>Interface <c>ITransformable</c>.</summary>
+    public interface ITransformable
+    {
+        /// <summary>
+        /// Read-only; setting the transform goes through the settable members below.
+        /// </summary>
+        ObservableRange Bounds { get; }
+
+        Margins Alignment2 { get; set; }
+
+        Tuple<int, int> Offset { get; set; }
+
+        Brush Fill { get; set; }
+
+        double Scale { get; set; }
+
+        double Rotation { get; set; }
+
+        AlignmentKind Pivot { get; set; }
+
+        double Width { get; }
+
+        double Height { get; }
+
+        Extent Extents { get; }
+
+        /// <summary>
+        /// Raised when the transform changes; listeners use it to recompute dependent layout.
+        /// </summary>
+        event Action Transformed;
+
+        /// <summary>
+        /// Each Figure operation returns a figure rather than taking one by reference.
+        /// </summary>
+        Figure Normalize(Figure figure);
+
+        double ScaleValue(double value, RenderContext context);
+
+        /// <summary>
+        /// Needs both the mapping and the render context, unlike Align, Distribute and Stretch,
+        /// which take only the mapping.
+        /// </summary>
+        Figure ApplyRule(Figure figure, IMapping mapping, RenderContext context);
+
+        Figure Align(Figure figure, IMapping mapping);
+
+        Figure Distribute(Figure figure, IMapping mapping);
+
+        Figure Stretch(Figure figure, IMapping mapping);
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using s4co;
+using s4dtg;
+using s4dtgg;
+using s4ge;
+using System.Collections.Generic;
+using System.Drawing;
+using s4dr;
+
+namespace App.Printing
+{
+    /// <summary>
+    /// Maps an element's local bounds to an axis-aligned box in view space.
+    /// </summary>
+    public class BoundsProjector : IProjector
+    {
+        public BoundsProjector(ILayoutContext layoutContext, IBoundsSource boundsSource)
+        {
+            this.layoutContext = layoutContext;
+            this.boundsSource = boundsSource;
+        }
+
+        public BoundingBox ProjectBounds(ephd element, fwod view, ephj space)
+        {
+            var localBounds = boundsSource.immi(element);
+            var scale = layoutContext.sjyp(element.rpcr, space);
+            // Both corners are scaled before projection so the scale applies in local space.
+            var scaled = new BoundingBox(localBounds.nwfn * scale, localBounds.nwfo * scale);
+            var corner1 = scaled.nwfn;
+            // The two mixed corners complete the rectangle; projection may rotate or skew it, so
+            // all four are needed, not just min and max.
+            var corner2 = new Vector(scaled.nwfo.bkwy, scaled.nwfn.bkwz);
+            var corner3 = scaled.nwfo;
+            var corner4 = new Vector(scaled.nwfn.bkwy, scaled.nwfo.bkwz);
+            // The element origin is projected separately and added to each projected corner
+            // offset.
+            var origin = layoutContext.sjyq(element.rpcq, view, default(ephj));
+            var projected1 = origin + layoutContext.sjyt(corner1, view);
+            var projected2 = origin + layoutContext.sjyt(corner2, view);
+            var projected3 = origin + layoutContext.sjyt(corner3, view);
+            var projected4 = origin + layoutContext.sjyt(corner4, view);
+            return EnclosingBox(projected1, projected2, projected3, projected4);
+        }
+
+        /// <summary>
+        /// Takes per-axis minimum and maximum, giving the smallest axis-aligned box that holds all
+        /// four points even if projection flipped or rotated them.
+        /// </summary>
+        private static BoundingBox EnclosingBox(Vector p1, Vector p2, Vector p3, Vector p4)
+        {
+            var minX = Math.Min(Math.Min(p1.bkwy, p2.bkwy), Math.Min(p3.bkwy, p4.bkwy));
+            var maxX = Math.Max(Math.Max(p1.bkwy, p2.bkwy), Math.Max(p3.bkwy, p4.bkwy));
+            var minY = Math.Min(Math.Min(p1.bkwz, p2.bkwz), Math.Min(p3.bkwz, p4.bkwz));
+            var maxY = Math.Max(Math.Max(p1.bkwz, p2.bkwz), Math.Max(p3.bkwz, p4.bkwz));
+            var min = new Vector(minX, minY);
+            var max = new Vector(maxX, maxY);
+            return new BoundingBox(min, max);
+        }
+
+        readonly ILayoutContext layoutContext;
+        readonly IBoundsSource boundsSource;
+    }
+
+    class FontFactory
+    {
+        public Font CreateFont(bool bold, bool italic, double physicalTtextSize, ephc fontFamily)
+        {
+            var fontStyle = (bold ? FontStyle.Bold : FontStyle.Regular) | (italic ? FontStyle.Italic : FontStyle.Regular);
+            // Converts physical size to device-logical size at 96 per inch; for example 12 with a
+            // divisor of 72 gives 16.
+            var deviceLogicTextSize = physicalTtextSize * 96 / njjc.hhdc;
+            // Clamped to 1 through 1000 so zero, negative or huge sizes still produce a
+            // constructible Font.
+            var clampedTextSize = Math.Min(1000, Math.Max(1, deviceLogicTextSize));
+            // Only the sans-serif family is registered; any other family key throws on lookup.
+            return new Font(fontFamilies[fontFamily], (float) clampedTextSize, fontStyle);
+        }
+
+        readonly IDictionary<ephc, FontFamily> fontFamilies = new Dictionary<ephc, FontFamily> {{ephc.SansSerif, FontFamily.GenericSansSerif}};
+    }
+}

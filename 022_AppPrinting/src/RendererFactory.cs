@@ -1,0 +1,16 @@
+using s4dtg;
+using s4dtgg;
+
+namespace App.Printing
+{
+    /// <summary>
+    /// Each call returns a new, stateless page renderer.
+    /// </summary>
+    public class RendererFactory : IRendererFactory
+    {
+        public IRenderer CreateRenderer()
+        {
+            return new PageRenderer();
+        }
+    }
+}

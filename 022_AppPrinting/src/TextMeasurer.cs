@@ -1,0 +1,83 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using s4co;
+using s4ge;
+
+namespace App.Printing
+{
+    /// <summary>
+    /// Measures text on a private 10x10 bitmap, so it needs no visible surface.
+    /// </summary>
+    public class TextMeasurer : s4dtg.IBoundsSource
+    {
+        private readonly Graphics measureGraphics;
+
+        private readonly FontFactory fontFactory;
+
+        public TextMeasurer()
+        {
+            this.fontFactory = new FontFactory();
+            Bitmap image = new Bitmap(10, 10);
+            this.measureGraphics = Graphics.FromImage(image);
+        }
+
+        public BoundingBox MeasureText(s4dtg.ephd text)
+        {
+            // Text is measured at size 10 and then divided by 10, which gives a box per unit of
+            // font size. A width of 55 at size 10 becomes 5.5.
+            double referenceSize = 10.0;
+            Font font = this.fontFactory.CreateFont(text.rpco, text.rpcp, referenceSize, text.rpcn);
+            SizeF size = this.measureGraphics.MeasureString(text.rpcl, font);
+            double left, top;
+            // The box is placed relative to the anchor. Unlike the image offsets, the first three
+            // alignments keep the top edge at the anchor and the last three put the bottom edge
+            // there.
+            switch (text.rpcs)
+            {
+                case s4dtg.ephm.ncora:
+                    left = 0.0;
+                    top = 0.0;
+                    break;
+                case s4dtg.ephm.cnctr:
+                    left = (0.0 - size.Width) / 2f;
+                    top = 0.0;
+                    break;
+                case s4dtg.ephm.ncrte:
+                    left = 0.0 - size.Width;
+                    top = 0.0;
+                    break;
+                case s4dtg.ephm.ncenr:
+                    left = 0.0;
+                    top = (0.0 - size.Height) / 2f;
+                    break;
+                case s4dtg.ephm.clctr:
+                    left = (0.0 - size.Width) / 2f;
+                    top = (0.0 - size.Height) / 2f;
+                    break;
+                case s4dtg.ephm.cenrt:
+                    left = 0.0 - size.Width;
+                    top = (0.0 - size.Height) / 2f;
+                    break;
+                case s4dtg.ephm.csest:
+                    left = 0.0;
+                    top = 0.0 - size.Height;
+                    break;
+                case s4dtg.ephm.cctop:
+                    left = (0.0 - size.Width) / 2f;
+                    top = 0.0 - size.Height;
+                    break;
+                case s4dtg.ephm.csewt:
+                    left = 0.0 - size.Width;
+                    top = 0.0 - size.Height;
+                    break;
+                default:
+                    throw new System.Exception("Unknown Alignment");
+            }
+            Vector min = new Vector(left, top);
+            // The max corner is min plus the measured size, so the box always has the text's full
+            // width and height.
+            Vector max = new Vector(left, top) + new Vector((double)size.Width, (double)size.Height);
+            return new BoundingBox(min * (1.0 / referenceSize), max * (1.0 / referenceSize));
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using esbb;
+using System;
+
+namespace Geometry
+{
+  #region Позиция лог. элемента
+  /// <summary>Позиция лог. элемента</summary>
+  public class HorVerRotation : Persistable
+  {
+    /// <summary>Коэф. преобразования Град -> Рад</summary>
+    public const double DegToRad = Math.PI / 180.0;
+    /// <summary>Коэф. преобразования Рад -> Град</summary>
+    public const double RadToDeg = 180.0 / Math.PI;
+
+    #region Конструкторы
+    public HorVerRotation() : this(0, 0, 0)
+    {
+    }
+
+    public HorVerRotation(double posHor, double posVer, double posRot)
+    {
+      this.horizontal = new Measure(posHor);
+      this.vertical = new Measure(posVer);
+      this.rotation = new Measure(posRot);
+    }
+
+    /// <summary>
+    /// Only the values are taken, so the new object never shares Measure instances with the
+    /// arguments.
+    /// </summary>
+    public HorVerRotation(Measure posHor, Measure posVer, Measure posRot)
+      : this(posHor.Value, posVer.Value, posRot.Value)
+    {
+    }
+    #endregion
+
+    #region Свойства
+    private Measure horizontal;
+    public Measure Horizontal
+    {
+      get { return this.horizontal; }
+      // The setter stores the given reference, so two positions given the same Measure share it
+      // afterwards.
+      set
+      {
+        if (this.horizontal != value)
+        {
+          this.horizontal = value;
+        }
+      }
+    }
+
+    private Measure rotation;
+    private Measure vertical;
+    public Measure Rotation
+    {
+      get
+      {
+        return this.rotation;
+      }
+      set
+      {
+        if (this.rotation != value)
+        {
+          this.rotation = value;
+        }
+      }
+    }
+    public Measure Vertical
+    {
+      get
+      {
+        return this.vertical;
+      }
+      set
+      {
+        if (this.vertical != value)
+        {
+          this.vertical = value;
+        }
+      }
+    }
+    #endregion
+
+    #region Методы
+    public HorVerRotation Clone()
+    {
+      // This goes through the value constructor, so the copy gets its own Measure objects and
+      // later edits do not reach the source.
+      return new HorVerRotation(this.horizontal, this.vertical, this.rotation);
+    }
+
+    public void CopyTo(HorVerRotation p)
+    {
+      // This writes into the target's existing Measure objects instead of replacing them, so each
+      // of them must already be set.
+      p.Vertical.Value = this.Vertical.Value;
+      p.Rotation.Value = this.Rotation.Value;
+      p.Horizontal.Value = this.Horizontal.Value;
+    }
+
+    public void CopyFrom(HorVerRotation p)
+    {
+      this.Horizontal.Value = p.Horizontal.Value;
+      this.Vertical.Value = p.Vertical.Value;
+      this.Rotation.Value = p.Rotation.Value;
+    }
+
+    /// <summary>Зеленая строка состояния</summary>
+    public override string ToString()
+    {
+      // Fixed two-decimal output for each of the three measures, in H, V, R order.
+      return string.Format("H={0:F2}, V={1:F2}, R={2:F2}", this.Horizontal, this.Vertical, this.Rotation);
+    }
+
+    /// <summary>Прочитать хеш</summary>
+    public void LoadFrom(IValueStore hash, string sign)
+    {
+      // A key missing from the store leaves the current value in place, because it is passed as
+      // the default.
+      this.Horizontal.Value = hash.ReadDouble(sign + ".Hor", this.Horizontal.Value);
+      this.Vertical.Value = hash.ReadDouble(sign + ".Ver", this.Vertical.Value);
+      this.Rotation.Value = hash.ReadDouble(sign + ".Rot", this.Rotation.Value);
+    }
+
+    /// <summary>Записать хеш</summary>
+    public void SaveTo(IValueStore hash, string sign)
+    {
+      // Keys are the sign plus ".Hor", ".Ver" or ".Rot", matching the keys read in LoadFrom.
+      hash.WriteDouble(sign + ".Hor", this.Horizontal.Value);
+      hash.WriteDouble(sign + ".Ver", this.Vertical.Value);
+      hash.WriteDouble(sign + ".Rot", this.Rotation.Value);
+    }
+    #endregion
+  }
+  #endregion
+}

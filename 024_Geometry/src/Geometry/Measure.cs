@@ -1,0 +1,402 @@
+using System;
+
+namespace Geometry
+{
+    /// <summary>
+    ///  Value object class which encapsulates an angle and can provide both degrees and radians.
+    /// </summary>
+    public class Measure
+    {
+        private bool clamped;
+        private double cos;
+        private double degrees;
+        private double radians;
+        private double sin;
+        private bool isEmpty;
+
+        /// <summary>Holds static orientation object with angle set to 0.</summary>
+        private static Measure zero;
+        /// <summary>Holds static orientation object with angle set to 90.</summary>
+        private static Measure rightAngle;
+        /// <summary>Holds static orientation object with angle set to 180.</summary>
+        private static Measure straightAngle;
+
+        /// <summary>
+        /// These shared instances can be changed through Degrees, Add and the other mutators, and
+        /// any such change is seen by every caller of Zero, RightAngle and StraightAngle.
+        /// </summary>
+        static Measure()
+        {
+            Zero = new Measure(0);
+            RightAngle = new Measure(90);
+            StraightAngle = new Measure(180);
+        }
+
+        /// <summary>
+        ///     Create an instance of Angle with value angle zero.
+        /// </summary>
+        public Measure() : this(0) { }
+
+        /// <summary>
+        ///     Create an instance of Angle with angle value in degrees.
+        /// </summary>
+        /// <param name="degrees"> An angle in degrees. </param>
+        public Measure(double degrees) { IsEmpty = true; Degrees = degrees; }
+
+        /// <summary>
+        ///     Create an instance of Angle with value in degrees and option to clamp it from -180 to 180
+        ///        or  0-360, degrees if clamped is false or true respectively.
+        /// </summary>
+        /// <param name="degrees">  Angle in degrees. </param>
+        /// <param name="clamped"> Option to clamp degrees between 0-360. </param>
+        public Measure(double degrees, bool clamped) : this(degrees) { Clamped = clamped; }
+
+        /// <summary>
+        ///     Create an instance of Angle with value angle zero and the option to clamp it between 0-360.
+        /// </summary>
+        /// <param name="clamped"> Option to clamp the angle between 0-360. </param>
+        public Measure(bool clamped) : this() { Clamped = clamped; }
+
+        /// <summary>
+        ///     Create an instance of Angle by providing the angle as a sin and cosine.
+        ///        clamped will be set to false. The resulting angle is not clamped.
+        /// </summary>
+        /// <param name="cos"> The angle as Math.Cos(angle). </param>
+        /// <param name="sin"> The angle as Math.Sin(angle). </param>
+        /// <example>
+        /// <code>
+        /// double s = Math.Sqrt(3.0);
+        /// // Sets angle with a =  1/2
+        /// //               b = sqrt(3)/2
+        /// var a = new Measure(1.0/2.0, s/2);
+        /// double angle = a.Degrees;  // angle is approximately 60 degrees
+        /// double cos   = a.Cosine;  // cos is approximately 1.0/2.0
+        /// double sin   = a.Sine;  // sin is approximately sqrt(3.0)/2.0
+        /// </code>
+        /// </example>
+        public Measure(double cos, double sin)
+        {
+            // IsEmpty is set first so the Radians setter takes its full path even when the result
+            // equals the default 0 field. That path fills degrees and resets the caches.
+            IsEmpty = true;
+            // The arguments are passed as sin, then cos, the reverse of this constructor's
+            // parameter order.
+            Radians = s4ge.fwpo.gjfc(sin, cos);
+        }
+
+        public bool IsEmpty { get { return isEmpty; } set { isEmpty = value; } }
+        /// <summary>Gets an angle of 0.</summary>
+        public static Measure Zero { get { return zero; } private set { zero = value; } }
+
+        /// <summary>Gets an angle of 90 degrees.</summary>
+        public static Measure RightAngle { get { return rightAngle; } private set { rightAngle = value; } }
+
+        /// <summary>
+        /// string.Format without a provider formats the number in the current culture and shows the
+        /// clamped value.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.Format("{0}°", Degrees);
+        }
+
+        /// <summary>Gets an angle of 180 degrees.</summary>
+        public static Measure StraightAngle { get { return straightAngle; } private set { straightAngle = value; } }
+
+        /// <summary>
+        ///     Gets an equivalent angle but guaranteed to be non-negative.
+        /// </summary>
+        public Measure Abs { get { return new Measure(Math.Abs(Degrees)); } }
+
+        /// <summary>
+        /// Gets an instance which is cos(a) where a is the angle.
+        /// </summary>
+        public double Cosine { get { if (double.IsNaN(cos)) { cos = Math.Cos(radians); } return cos; } }
+
+        /// <summary>
+        ///  Gets or sets the angle value in degrees.
+        /// </summary>
+        public double Degrees
+        {
+            get
+            {
+                // Clamped reads map the stored (-180, 180] range onto [0, 360), so a stored -90
+                // reads as 270.
+                if (clamped && degrees < 0)
+                    return degrees + 360;
+                return degrees;
+            }
+            set
+            {
+                // IsEmpty forces the first assignment through even when the value equals the field
+                // default of 0. Without it, new Measure(0) would keep sin and cos at 0 instead of
+                // NaN, and Cosine would return 0.
+                if (IsEmpty || degrees != value)
+                {
+                    while (value <= -180) value += 360;
+                    while (value > 180) value -= 360;
+                    // After the two loops the stored value lies in (-180, 180]: 540 becomes 180,
+                    // -180 becomes 180, and 190 becomes -170. Clamped never changes what is
+                    // stored, only what the getters return.
+                    degrees = value;
+                    radians = degrees * (Math.PI / 180.0);
+                    // NaN marks the cached sine and cosine as not yet computed. Every path that
+                    // changes the angle must reset both, or Sine and Cosine return values for the
+                    // old angle.
+                    sin = double.NaN;
+                    cos = double.NaN;
+                    IsEmpty = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets wether angle is clamped between 0 and 360 or between -180 and 180.
+        /// </summary>
+        public bool Clamped { get { return clamped; } set { clamped = value; } }
+
+        /// <summary>
+        ///     Gets or sets the angle value in radians.
+        /// </summary>
+        public double Radians
+        {
+            get
+            {
+                if (clamped && radians < 0)
+                    return radians + 2 * Math.PI;
+                return radians;
+            }
+            set
+            {
+                if (this.IsEmpty || radians != value)
+                {
+                    // This shift, modulo and shift back store radians in [-π, π). That range
+                    // differs at the edge from the degree range: π is stored as -π, while 180
+                    // degrees stays 180.
+                    value += Math.PI;
+                    value %= 2 * Math.PI;
+                    // In C#, % keeps the sign of the dividend, so a negative remainder needs 2π
+                    // added. For example, -3π/2 becomes -π/2 + π, then 3π/2 after this line, then
+                    // π/2.
+                    if (value < 0) value += 2 * Math.PI;
+                    value -= Math.PI;
+                    radians = value;
+                    // Degrees is derived here from the normalized radians, so it follows the same
+                    // [-π, π) range.
+                    degrees = radians * (180 / Math.PI);
+                    sin = double.NaN;
+                    cos = double.NaN;
+                }
+                IsEmpty = false;
+            }
+        }
+
+        /// <summary>
+        /// Gets an instance which is sin(a) where a is the angle.
+        /// </summary>
+        public double Sine { get { if (double.IsNaN(sin)) { sin = Math.Sin(radians); } return sin; } }
+
+        /// <summary>
+        ///      a1 divided by a2.
+        /// </summary>
+        /// <param name="a1"> dividend. </param>
+        /// <param name="a2"> divisor. </param>
+        /// <returns>
+        ///     Quotient of a1/a2 calculation as double.
+        /// </returns>
+        public static double operator /(Measure a1, Measure a2)
+        {
+            // Both operands are read through Degrees, so Clamped affects the quotient. A zero
+            // divisor gives infinity or NaN, not an exception.
+            return a1.Degrees / a2.Degrees;
+        }
+
+        /// <summary>
+        ///     Checks if provided arguments are equal.
+        /// </summary>
+        /// <param name="a1"> First operand. </param>
+        /// <param name="a2"> Second operand. </param>
+        /// <returns>
+        ///     Returns true if the Angles angle and orientation are equal, false otherwiser.
+        /// </returns> 
+        public static bool operator ==(Measure a1, Measure a2)
+        {
+            // The casts to object make these null checks reference comparisons; without them this
+            // operator would call itself without end.
+            if (a1 == (object)null)
+                return a2 == (object)null;
+            if(a2 == (object)null)
+                return false;
+            // Equality uses the Degrees getter, so Clamped matters. A clamped 270 and an unclamped
+            // -90 hold the same stored value but compare unequal.
+            return a1.Degrees == a2.Degrees;
+        }
+
+        /// <summary>
+        ///     Checks if provided objects are equal.
+        /// </summary>
+        /// <param name="obj"> First operand. </param>
+        /// <returns>
+        ///     Returns true if the Angles angle is equal, false otherwiser.
+        /// </returns>
+        public override bool Equals(Object obj)
+        {
+            if (obj == null && this == (Measure)null)
+                return true;
+            // A null argument or one that is not a Measure fails the is test and returns false.
+            return obj is Measure && this == (Measure)obj;
+        }
+
+        /// <summary>
+        ///     Checks whether the it's provided objects are not equal.        
+        /// </summary>
+        /// <param name="a1"> Value is compared by. </param>      
+        /// <param name="a2"> Value that is compared. </param> 
+        /// <returns>
+        ///     True or fals depending on whether its objects are equal or not.
+        /// </returns> 
+        public static bool operator !=(Measure a1, Measure a2)
+        {
+            return !(a1 == a2);
+        }
+
+        /// <summary>
+        ///      Checks if first Angle value is greater that second.
+        /// </summary>
+        /// <param name="a1"> First operand. </param>
+        /// <param name="a2"> Second operand. </param>
+        /// <returns>
+        ///     boolean, if a1 is greater than a2.
+        /// </returns>  
+        public static bool operator >(Measure a1, Measure a2)
+        {
+            // A null operand throws NullReferenceException. Order is judged in each operand's
+            // display range: clamped 270 is greater than 90, but unclamped -90 is less.
+            return a1.Degrees > a2.Degrees;
+        }
+
+        /// <summary>
+        ///      Checks if first Angle value is less that second.
+        /// </summary>
+        /// <param name="a1"> First operand. </param>
+        /// <param name="a2"> Second operand. </param>
+        /// <returns>
+        ///     boolean, if a1 is less than a2.
+        /// </returns>
+        public static bool operator <(Measure a1, Measure a2)
+        {
+            return a1.Degrees < a2.Degrees;
+        }
+
+        /// <summary>
+        ///     Checks whether the first angle value is greater or equal than second operand.
+        /// </summary>
+        /// <param name="a1"> First operand. </param>
+        /// <param name="a2"> Second operand. </param>
+        /// <returns>
+        ///     boolean, if a1 is greater or equal than a2.
+        /// </returns>
+        public static bool operator >=(Measure a1, Measure a2)
+        {
+            return a1.Degrees >= a2.Degrees;
+        }
+
+        /// <summary>
+        ///     Checks whether the first angle value is less or equal than second operand.
+        /// </summary>
+        /// <param name="a1"> First operand. </param>
+        /// <param name="a2"> Second operand. </param>
+        /// <returns>
+        ///     boolean, if a1 is less or equal than a2.
+        /// </returns>
+        public static bool operator <=(Measure a1, Measure a2)
+        {
+            return a1.Degrees <= a2.Degrees;
+        }
+
+        /// <summary>
+        ///     Gets the hash code for this instance.
+        /// </summary>
+        /// <returns>
+        ///     A hash code for the current Double.
+        /// </returns>
+        public override int GetHashCode()
+        {
+            // The hash uses the stored field, which is unaffected by Clamped.
+            return degrees.GetHashCode();
+        }
+
+        /// <summary>
+        /// Reverses the sign of the angle.
+        /// </summary>
+        public void Negate()
+        {
+            // A clamped 270 becomes -270 here, which the setter stores as 90.
+            Degrees = -Degrees;
+        }
+
+        /// <summary>
+        ///     Adds an Angle to anothers angle.
+        /// </summary>
+        /// <param name="other"> Angle we are adding to the current angle. </param>
+        public void Add(Measure other)
+        {
+            // The sum is normalized again by the setter. A clamped 350 plus 20 gives 370, which is
+            // stored as 10.
+            Degrees += other.Degrees;
+        }
+
+        /// <summary>
+        /// Subtracts an angle from the current angle.
+        /// </summary>
+        /// <param name="other"> Angle we are subtracting from the current angle. </param>
+        public void Subtract(Measure other)
+        {
+            Degrees -= other.Degrees;
+        }
+
+        /// <summary>
+        /// Multiplies the angle with a provided scalar.
+        /// </summary>
+        /// <param name="scalar"> Scalar value. </param>
+        public void Scale(double scalar)
+        {
+            Degrees *= scalar;
+        }
+        
+         /// <summary>
+        /// Divides the angle on provided scalar value.
+        /// </summary>
+        /// <param name="scalar"> Scalar value. </param>
+        public void Divide(double scalar)
+        {
+            Degrees /= scalar;
+        }
+
+        /// <summary>
+        /// Makes the angles value non-negative.
+        /// </summary>
+        public void MakePositive() {
+            // When Clamped is true, Degrees never reads negative, so this does nothing.
+            if (Degrees < 0) Degrees = -Degrees;
+        }
+
+        public static Double Remainder(Double x, Double y)
+        {
+            return s4ge.fwpo.gjfc(x, y);
+        }
+
+        /// <summary>
+        ///     Clones the current Angle.
+        /// </summary>
+        /// <returns>
+        ///     A new instance of Angle class.
+        /// </returns>
+        public Measure Copy()
+        {
+            // A clamped value in [0, 360) is passed through the setter, which maps it back to the
+            // same stored value before Clamped is copied.
+            return new Measure(this.Degrees, this.Clamped);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using s4sy;
+
+namespace FileBundles
+{
+    public class BundleConverter : IBundleConverter
+    {
+        public IFileBundle ToFileBundle(imke item)
+        {
+            // Type is checked before the filename flag, so unsupported items fail with a plain
+            // Exception first.
+            BundleType? bundleType = GetBundleType(item.pdez);
+            if (!bundleType.HasValue)
+            {
+                throw new Exception("Only items with DataType gll, dll or spk supported by current implementation of this class!");
+            }
+
+            if (!item.pdfh.ContainsKey(MetadataKeys.FilenameKey))
+            {
+                throw new ArgumentException("The item must contain the filename flag, but doesnt!");
+            }
+
+            string fileName = item.pdfh[MetadataKeys.FilenameKey];
+            // The cast assumes the item's payload implements ISystemDefinitionWrapper; any other
+            // type throws InvalidCastException.
+            ISystemDefinitionWrapper wrapper = (ISystemDefinitionWrapper)item.pdey;
+            BundleFile primaryFile = new BundleFile(fileName, wrapper.Data);
+            // Dependency keys become file names; a null Data value throws inside BundleFile.
+            BundleFile[] additionalFiles = wrapper.Dependencies.Select(d => new BundleFile(d.Key, d.Value)).ToArray();
+
+            return new FileBundle(bundleType.Value, primaryFile, additionalFiles);
+        }
+
+        /// <summary>
+        /// Compares both identifying fields of each known type; returns null when nothing matches,
+        /// which the caller rejects.
+        /// </summary>
+        private static BundleType? GetBundleType(imkb dataType)
+        {
+            if (dataType.xlwy == KnownDataTypes.Gll.xlwy && dataType.xlwz == KnownDataTypes.Gll.xlwz)
+            {
+                return BundleType.Gll;
+            }
+
+            if (dataType.xlwy == KnownDataTypes.Spk.xlwy && dataType.xlwz == KnownDataTypes.Spk.xlwz)
+            {
+                return BundleType.Spk;
+            }
+
+            if (dataType.xlwy == KnownDataTypes.Dll.xlwy && dataType.xlwz == KnownDataTypes.Dll.xlwz)
+            {
+                return BundleType.Dll;
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO.Abstractions;
+using System.Linq;
+using BRASATRA.ObjectModel.Interfaces;
+using BRASATRA.ObjectModel.Logging;
+using s4co;
+
+namespace FileBundles
+{
+    /// <summary>
+    /// Delegates to every specific loader and expects at most one to produce a value.
+    /// </summary>
+    [Export]
+    public class BundleFinder : IBundleFinder
+    {
+        private readonly IFileSystem pFileSystem;
+        private readonly IEnumerable<ISpecificBundleLoader> pSpecificLoaders;
+
+        public BundleFinder(
+            IFileSystem fileSystem,
+            IEnumerable<ISpecificBundleLoader> specificLoaders)
+        {
+            pFileSystem = fileSystem;
+            pSpecificLoaders = specificLoaders;
+        }
+
+        public okon<IFileBundle> FindBundle(string fileName, ILog log)
+        {
+            // The existence check runs before any loader, so loaders are only asked about existing
+            // files.
+            if (!pFileSystem.FileInfo.FromFileName(fileName).Exists)
+            {
+                log.AddEntry(new LogEntry(LogEntryType.Error, LogMessages.NoValidFileBundleUnderPath, fileName, string.Empty));
+                return okmx<IFileBundle>.uixk();
+            }
+
+            // All loaders are always called, even after one succeeds, so ambiguity can be
+            // detected.
+            okon<IFileBundle>[] loadedFileBundles = (from loader in pSpecificLoaders select loader.TryLoad(fileName, log)).Where(loader => loader.lbiu).ToArray();
+
+            // Two loaders claiming the same file is treated as a configuration error, not a
+            // choice.
+            if (loadedFileBundles.Length > 1)
+            {
+                throw new InvalidOperationException("There should only be one ISpecificFileBundleLoader being able to load a file.");
+            }
+
+            // Zero matches yields an empty option rather than null.
+            return loadedFileBundles.SingleOrDefault() ?? okmx<IFileBundle>.uixk();
+        }
+    }
+}

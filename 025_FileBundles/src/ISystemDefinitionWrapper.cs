@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using s4lo;
+
+namespace FileBundles
+{
+    /// <summary>
+    /// Holds a primary file's bytes and its dependent files keyed by file name.
+    /// </summary>
+    public interface ISystemDefinitionWrapper : lcqr, lcqp, lcqs, lcqu
+    {
+        byte[] Data { get; }
+
+        Dictionary<string, byte[]> Dependencies { get; }
+    }
+}

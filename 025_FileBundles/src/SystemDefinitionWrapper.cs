@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using s4co;
+using s4lo;
+
+namespace FileBundles
+{
+    /// <summary>
+    /// Persistable form of a bundle's data. RegisterType must run before reading so the loader can
+    /// create instances by type name.
+    /// </summary>
+    public class SystemDefinitionWrapper : ISystemDefinitionWrapper, lcqr, lcqp, lcqs, lcqu
+    {
+        /// <summary>
+        /// TypeNameValue, DataKey, DependenciesKey and CurrentVersion are part of the stored
+        /// format; changing them breaks reading saved data.
+        /// </summary>
+        private const string TypeNameValue = "BRASATRA.Focus.Model.SystemDefinitionLoadSaveWrapper";
+        private const string DataKey = "Data";
+        private const string DependenciesKey = "Dependencies";
+
+        private Dictionary<string, byte[]> pDependencies;
+        private byte[] pData;
+        private readonly oknd pId;
+
+        /// <summary>
+        /// Parameterless constructor used by the registered factory, which then fills fields
+        /// through ReadFrom.
+        /// </summary>
+        private SystemDefinitionWrapper()
+        {
+            pId = new oknd();
+        }
+
+        public SystemDefinitionWrapper(byte[] data, Dictionary<string, byte[]> dependencies) : this()
+        {
+            pData = data;
+            pDependencies = dependencies;
+        }
+
+        public static void RegisterType()
+        {
+            lcql.eucf(TypeNameValue, CurrentVersion, () => new SystemDefinitionWrapper());
+        }
+
+        public byte[] Data { get { return pData; } }
+
+        public Dictionary<string, byte[]> Dependencies { get { return pDependencies; } }
+
+        public oknd Id { get { return pId; } }
+
+        public string TypeName { get { return TypeNameValue; } }
+
+        public lcpz Version { get { return CurrentVersion; } }
+
+        public void WriteTo(lcqq writer, lcqh path, lcqn context)
+        {
+            writer.rrqw(path + DataKey, Data);
+            // Each dependency is written as a nested wrapper with no dependencies of its own, so
+            // nesting stays one level deep.
+            lcql.eucf<SystemDefinitionWrapper>(
+                Dependencies.ToDictionary(d => d.Key, d => new SystemDefinitionWrapper(d.Value, new Dictionary<string, byte[]>())),
+                writer, path + DependenciesKey, context);
+        }
+
+        public void ReadFrom(lcqq reader, lcqh path, lcqj context)
+        {
+            // Missing Data reads back as an empty array rather than null.
+            reader.rrss(path + DataKey, ref pData, new byte[0]);
+            Dictionary<string, SystemDefinitionWrapper> loadedDependencies = lcql.eucf<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
+            // Reading replaces the dependency dictionary, keeping only each nested wrapper's Data.
+            pDependencies = loadedDependencies.ToDictionary(d => d.Key, d => d.Value.Data);
+        }
+
+        private static readonly lcpz CurrentVersion = new lcpz(0, 1);
+    }
+}

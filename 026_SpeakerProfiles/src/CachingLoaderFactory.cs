@@ -1,0 +1,36 @@
+using S4.FormatSpecs;
+using S4.Utils;
+
+using System.Collections.Generic;
+
+namespace SpeakerProfiles
+{
+    [S4SingletonApplicationScope]
+    public class CachingLoaderFactory : ILoaderFactory
+    {
+        private readonly ILoaderFactory innerFactory;
+        private readonly IFileKeyProvider keyProvider;
+
+        private readonly Dictionary<string, ILoadResult> cache = new Dictionary<string, ILoadResult>();
+
+        public CachingLoaderFactory(ILoaderFactory innerFactory, IFileKeyProvider keyProvider)
+        {
+            this.innerFactory = innerFactory;
+            this.keyProvider = keyProvider;
+        }
+
+        public ILoadResult CreateLoader(ITransferFile file)
+        {
+            // Two files with the same key share one result; the key provider decides what counts
+            // as the same file.
+            string key = keyProvider.GetKey(file);
+
+            // Failed results are cached too, so a file that failed to load is not retried while
+            // this instance lives.
+            if (!cache.ContainsKey(key))
+                cache.Add(key, innerFactory.CreateLoader(file));
+
+            return cache[key];
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.ComponentModel.Composition;
+
+using TELVETIX.Base;
+using S4.Core;
+using S4.FormatSpecs;
+using S4.Utils;
+
+namespace SpeakerProfiles
+{
+    [Export]
+    public class GllLoaderFactory : ILoaderFactory
+    {
+        private readonly IModelLoader loader;
+
+        public GllLoaderFactory(IModelLoader fileGllAdapter)
+        {
+            Guard.NotNull(fileGllAdapter, nameof(fileGllAdapter));
+            loader = fileGllAdapter;
+        }
+
+        public ILoadResult CreateLoader(ITransferFile file)
+        {
+            // Only GLL transfer files are accepted; any other type throws rather than returning a
+            // failed result.
+            if (file.FileType != TransferFileType.Gll)
+                throw new ArgumentException(string.Format("File type should be {0} (but was {1}).", TransferFileType.Gll, file.FileType));
+
+            IMaybe<GeneralSystem> model;
+            try
+            {
+                // Load errors become status values rather than exceptions. The specific
+                // native-load catches must stay ahead of the general one.
+                model = loader.LoadModel(file.MainEntry.Content);
+            }
+            catch (DllNotFoundException)
+            {
+                string message = file.MainEntry.Name;
+                // Only the file name is reported, so the message carries no exception text.
+                return new LoadResult(null, LoadStatus.DllNotFound, message);
+            }
+            catch (BadImageFormatException)
+            {
+                string message = file.MainEntry.Name;
+                return new LoadResult(null, LoadStatus.BadImageFormat, message);
+            }
+            catch(Exception exception)
+            {
+                string message =  file.MainEntry.Name + "\r\n\r\n" + exception.Message;
+                return new LoadResult(null, LoadStatus.UnknownError, message);
+            }
+
+            // The model loader gives an empty result when reading fails without throwing.
+            if (model.IsEmpty)
+            {
+                string message = file.MainEntry.Name + "\r\nGenSystem instantiation returned false.";
+                return new LoadResult(null, LoadStatus.InstantiationFailed, message);
+            }
+            return new LoadResult(model.Value, LoadStatus.Ok, "");
+        }
+    }
+}

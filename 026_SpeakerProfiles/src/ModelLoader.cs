@@ -1,0 +1,23 @@
+using System.ComponentModel.Composition;
+
+using TELVETIX.Base;
+using S4.Core;
+
+namespace SpeakerProfiles
+{
+    [Export]
+    public class ModelLoader : IModelLoader
+    {
+        public IMaybe<GeneralSystem> LoadModel(byte[] content)
+        {
+            S3.SystemDocument document = new S3.SystemDocument(true);
+            document.Load(content);
+
+            GeneralSystem system = null;
+            // TryRead fills system through ref; a false return means nothing usable was read.
+            if (!GeneralSystemReader.TryRead(document, ref system))
+                return default(Maybe<GeneralSystem>);
+            return new Maybe<GeneralSystem>(system);
+        }
+    }
+}

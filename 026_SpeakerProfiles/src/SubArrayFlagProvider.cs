@@ -1,0 +1,30 @@
+using System.ComponentModel.Composition;
+
+using TELVETIX.Base;
+using S4.FormatSpecs;
+
+namespace SpeakerProfiles
+{
+    /// <summary>
+    /// Emits the sub-array flag as a name and value pair.
+    /// </summary>
+    [Export]
+    public class SubArrayFlagProvider : IFlagProvider
+    {
+        private readonly string flagName;
+
+        public SubArrayFlagProvider()
+        {
+            flagName = "enableForSubArrays";
+        }
+
+        public string FlagName => flagName;
+
+        public TelvetixConfigurationFunctionData CreateFlag(GeneralSystem system)
+        {
+            // Lowercases the boolean text, so true becomes "true" rather than "True".
+            string value = string.Format("{0}", system.SubArraysEnabled).ToLower();
+            return new TelvetixConfigurationFunctionData(FlagName, value);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FileDialogs
+{
+    /// <summary>
+    /// Creates a new folder browser for each call.
+    /// </summary>
+    public interface IFolderBrowserFactory
+    {
+        IFolderBrowser Create();
+    }
+}

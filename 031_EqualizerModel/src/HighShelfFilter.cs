@@ -1,0 +1,391 @@
+using s4co;
+using s4gvg;
+using s4lo;
+using s4si;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Equalizer.Model
+{
+    /// <summary>
+    /// High-shelf band whose frequency and gain live in the wrapped filter; slope and quality
+    /// factor are fixed.
+    /// </summary>
+    public class HighShelfFilter : pwhz, IFrequencyResponse, jxlq, icey, icew, icez, icfb
+    {
+        private bool active;
+
+        private bool bypass;
+
+        private bool selected;
+
+        private string shortLabel;
+
+        private bool solo;
+
+        private string themeColor;
+
+        private string themeColorDark;
+
+        public tfku Response
+        {
+            get
+            {
+                return filter;
+            }
+        }
+
+        /// <summary>
+        /// Response in decibels: a magnitude of 10 gives 20 dB, 1 gives 0 dB; a magnitude of zero
+        /// gives negative infinity.
+        /// </summary>
+        public double MagnitudeDb(double frequency)
+        {
+            return 20.0 * Math.Log10(((tfhi)filter).vjlp(frequency).Magnitude);
+        }
+
+        public double MagnitudeDbRounded(double frequency, int digits)
+        {
+            return Math.Round(MagnitudeDb(frequency), digits);
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public string ThemeColor
+        {
+            get
+            {
+                return themeColor;
+            }
+            set
+            {
+                if (themeColor != value)
+                {
+                    themeColor = value;
+                    OnPropertyChanged("ThemeColor");
+                }
+            }
+        }
+
+        public string ThemeColorDark
+        {
+            get
+            {
+                return themeColorDark;
+            }
+            set
+            {
+                if (themeColorDark != value)
+                {
+                    themeColorDark = value;
+                    OnPropertyChanged("ThemeColorDark");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Derived name only, e.g. "Blue" becomes "BlueAlpha"; no notification is raised when
+        /// ThemeColor changes.
+        /// </summary>
+        public string ThemeColorAlpha
+        {
+            get
+            {
+                return ThemeColor + "Alpha";
+            }
+        }
+
+        public string ShortLabel
+        {
+            get
+            {
+                return shortLabel;
+            }
+            set
+            {
+                if (shortLabel != value)
+                {
+                    shortLabel = value;
+                    OnPropertyChanged("ShortLabel");
+                }
+            }
+        }
+
+        public jxll FilterType
+        {
+            get
+            {
+                return jxll.HighShelf;
+            }
+        }
+
+        public double Frequency
+        {
+            get
+            {
+                return ((tfhi)filter).tpfu;
+            }
+            set
+            {
+                // The change test uses the incoming value before clamping and rounding, so a value
+                // outside the range still counts as a change.
+                bool num = !(((tfhi)filter).tpfu == value);
+                // Clamped to 22..22400 Hz and rounded to 4 places, e.g. 10 becomes 22 and 30000
+                // becomes 22400.
+                value = ((value < 22.0) ? 22.0 : ((value > 22400.0) ? 22400.0 : value));
+                value = Math.Round(value, 4);
+                if (num)
+                {
+                    ((tfhi)filter).tpfu = value;
+                    OnPropertyChanged("Frequency");
+                }
+            }
+        }
+
+        public bool IsFrequencyEditable
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        public double Gain
+        {
+            get
+            {
+                return ((tfhi)filter).tpfu.vrgd;
+            }
+            set
+            {
+                bool num = !(((tfhi)filter).tpfu.vrgd == value);
+                // Clamped to -30..30 dB and rounded to 2 places, e.g. 12.345 becomes 12.35 and 45
+                // becomes 30.
+                value = ((value < -30.0) ? (-30.0) : ((value > 30.0) ? 30.0 : value));
+                value = Math.Round(value, 2);
+                if (num)
+                {
+                    ((tfhi)filter).tpfu = new tfio(value);
+                    OnPropertyChanged("Gain");
+                }
+            }
+        }
+
+        public bool HasSlopeList
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Always null; HasSlopeList is false, so callers should check it before listing.
+        /// </summary>
+        public IEnumerable<double> SlopeList
+        {
+            get
+            {
+                return null;
+            }
+            set
+            {
+            }
+        }
+
+        public int SlopeIndex
+        {
+            get
+            {
+                return 0;
+            }
+            set
+            {
+            }
+        }
+
+        public bool IsLinked
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Fixed at 1.0; assignments are ignored.
+        /// </summary>
+        public double QualityFactor
+        {
+            get
+            {
+                return 1.0;
+            }
+            set
+            {
+            }
+        }
+
+        public bool Bypass
+        {
+            get
+            {
+                return bypass;
+            }
+            set
+            {
+                if (bypass != value)
+                {
+                    bypass = value;
+                    OnPropertyChanged("Bypass");
+                }
+            }
+        }
+
+        public bool Solo
+        {
+            get
+            {
+                return solo;
+            }
+            set
+            {
+                if (solo != value)
+                {
+                    solo = value;
+                    OnPropertyChanged("Solo");
+                }
+            }
+        }
+
+        public bool Active
+        {
+            get
+            {
+                return active;
+            }
+            set
+            {
+                if (active != value)
+                {
+                    active = value;
+                    OnPropertyChanged("Active");
+                }
+            }
+        }
+
+        public bool Selected
+        {
+            get
+            {
+                return selected;
+            }
+            set
+            {
+                if (selected != value)
+                {
+                    selected = value;
+                    OnPropertyChanged("Selected");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lets callers refresh gain bindings without changing the value.
+        /// </summary>
+        public void RaiseGainChanged()
+        {
+            OnPropertyChanged("Gain");
+        }
+
+        /// <summary>
+        /// Key suffixes must match SaveState. Missing keys fall back to the defaults given, so
+        /// Active starts true. Loading raises no notifications.
+        /// </summary>
+        public void LoadState(icex storage, iceo prefix, iceq context)
+        {
+            storage.xtqq(prefix + "_themeColor", out themeColor, "");
+            storage.xtqq(prefix + "_themeColorDark", out themeColorDark, "");
+            storage.xtqq(prefix + "_shortLabel", out shortLabel, "");
+            storage.xtqq(prefix + "_slopeList", slopeList, new List<double>());
+            storage.xtqq(prefix + "_bypass", out bypass, false);
+            storage.xtqq(prefix + "_solo", out solo, false);
+            storage.xtqq(prefix + "_active", out active, true);
+            storage.xtqq(prefix + "_selected", out selected, false);
+            // Replaces the filter object, so anything holding the old Response keeps the old
+            // instance.
+            filter = (tfhr)(object)ices.ymli(storage, prefix + "_filter", context);
+        }
+
+        public kejb Id
+        {
+            get
+            {
+                return id;
+            }
+        }
+
+        /// <summary>
+        /// Saved data refers to this name, so renaming it breaks loading.
+        /// </summary>
+        private static readonly string typeName = "BRASATRA.GUI.VirtualEQ.Model.HighShelfFilter";
+
+        private static readonly iceg typeVersion = new iceg(1, 0);
+
+        private readonly kejb id = new kejb();
+
+        private readonly List<double> slopeList = new List<double>();
+
+        private tfhr filter = new tfhr();
+
+        public string TypeName
+        {
+            get
+            {
+                return typeName;
+            }
+        }
+
+        public iceg TypeVersion
+        {
+            get
+            {
+                return typeVersion;
+            }
+        }
+
+        /// <summary>
+        /// Each field is written under the same prefix-based key that LoadState reads.
+        /// </summary>
+        public void SaveState(icex storage, iceo prefix, iceu context)
+        {
+            storage.xtou(prefix + "_themeColor", themeColor);
+            storage.xtou(prefix + "_themeColorDark", themeColorDark);
+            storage.xtou(prefix + "_shortLabel", shortLabel);
+            storage.xtou(prefix + "_slopeList", slopeList);
+            storage.xtou(prefix + "_bypass", bypass);
+            storage.xtou(prefix + "_solo", solo);
+            storage.xtou(prefix + "_active", active);
+            storage.xtou(prefix + "_selected", selected);
+            ices.ymli((icfb)filter, storage, prefix + "_filter", context);
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        internal static void Register()
+        {
+            // Registers a factory under the type name and version so that loading can create this
+            // band.
+            ices.ymli(typeName, typeVersion, () => new HighShelfFilter());
+        }
+    }
+}

@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Numerics;
+
+namespace Equalizer.Model
+{
+    /// <summary>
+    /// Low-shelf band. Frequency and gain are clamped and rounded before storing, each visible
+    /// property change raises ValueChanged, and state is stored in a pool under keys relative to a
+    /// path.
+    /// </summary>
+    public class LowShelfFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.icey, s4lo.icew, s4lo.icez, s4lo.icfb
+    {
+        public LowShelfFilter()
+        {
+        }
+
+        static readonly string MempoolClassId = "BRASATRA.GUI.VirtualEQ.Model.LowShelfFilter";
+        static readonly s4lo.iceg MempoolClassVersion = new s4lo.iceg(1, 0);
+
+        /// <summary>
+        /// Saved and loaded with the band, but SlopeList always reports null because this band type
+        /// has no slope.
+        /// </summary>
+        readonly List<double> _SlopeList = new List<double>();
+        s4si.tfhu _filter = new s4si.tfhu();
+
+        readonly s4co.kejb _Id = new s4co.kejb();
+        
+        const string kThemeColor = "_themeColor";
+        const string kThemeColorDark = "_themeColorDark";
+        const string kShortLabel = "_shortLabel";
+        const string kSlopeList = "_slopeList";
+        const string kBypass = "_bypass";
+        const string kSolo = "_solo";
+        const string kActive = "_active";
+        const string kSelected = "_selected";
+        const string kChild1 = "_filter";
+
+        string _ThemeColor;
+        string _ThemeColorDark;
+        string _ShortLabel;
+        bool _Bypass;
+        bool _Solo;
+        bool _Active;
+        bool _Selected;
+
+        /// <summary>
+        /// Returns the current filter object. Load replaces it, so a reference taken before Load
+        /// keeps pointing at the old filter.
+        /// </summary>
+        public s4si.tfku Response { get { return _filter; } }
+
+        /// <summary>
+        /// Converts linear magnitude to decibels: a magnitude of 2 gives about 6.02 dB, 1 gives 0
+        /// dB, and 0 gives negative infinity.
+        /// </summary>
+        public double MagnitudeDb(double frequency)
+        {
+            return 20.0 * Math.Log10(((s4si.tfhi)_filter).vjlp(frequency).Magnitude);
+        }
+
+        public double MagnitudeDbRounded(double frequency, int decPlaces)
+        {
+            return Math.Round(MagnitudeDb(frequency), decPlaces);
+        }
+
+        public event PropertyChangedEventHandler ValueChanged;
+
+        public string ThemeColor
+        {
+            get { return _ThemeColor; }
+            set { if (_ThemeColor != value) { _ThemeColor = value; NotifyPropertyChanged("ThemeColor"); } }
+        }
+
+        public string ThemeColorDark
+        {
+            get { return _ThemeColorDark; }
+            set { if (_ThemeColorDark != value) { _ThemeColorDark = value; NotifyPropertyChanged("ThemeColorDark"); } }
+        }
+
+        /// <summary>
+        /// Derived by appending "Alpha", so "Blue" gives "BlueAlpha" and a null ThemeColor gives
+        /// "Alpha". It raises no notification of its own.
+        /// </summary>
+        public string ThemeColorAlpha
+        {
+            get { return ThemeColor + "Alpha"; }
+        }
+
+        public string ShortLabel
+        {
+            get { return _ShortLabel; }
+            set { if (_ShortLabel != value) { _ShortLabel = value; NotifyPropertyChanged("ShortLabel"); } }
+        }
+
+        public s4gvg.jxll Kind
+        {
+            get { return s4gvg.jxll.LowShelf; }
+        }
+
+        public double Frequency
+        {
+            get { return ((s4si.tfhi)_filter).tpfu; }
+            set
+            {
+                // The change test runs before clamping, so it compares the requested value, not
+                // the clamped one, with the stored frequency.
+                bool изменилась = ((s4si.tfhi)_filter).tpfu != value;
+                // Range is 22 to 22400, so 15 becomes 22 and 30000 becomes 22400. The result is
+                // then rounded to 4 decimal places.
+                value = value < 22 ? 22 : value > 22400 ? 22400 : value;
+                value = Math.Round(value, 4);
+                if (изменилась)
+                {
+                    ((s4si.tfhi)_filter).tpfu = value;
+                    NotifyPropertyChanged("Frequency");
+                }
+            }
+        }
+
+        public bool HasFrequency
+        {
+            get { return true; }
+        }
+
+        public double Gain
+        {
+            get { return ((s4si.tfhi)_filter).tpfu.vrgd; }
+            set
+            {
+                bool изменилась = ((s4si.tfhi)_filter).tpfu.vrgd != value;
+                // Range is -30 to 30 dB, so 40 becomes 30. The result is then rounded to 2 decimal
+                // places.
+                value = value < -30 ? -30 : value > 30 ? 30 : value;
+                value = Math.Round(value, 2);
+                if (изменилась)
+                {
+                    ((s4si.tfhi)_filter).tpfu = new s4si.tfio(value);
+                    NotifyPropertyChanged("Gain");
+                }
+            }
+        }
+
+        public bool HasSlope
+        {
+            get { return false; }
+        }
+
+        public IEnumerable<double> SlopeList
+        {
+            get { return null; }
+            set { }
+        }
+
+        public int SlopeOrder
+        {
+            get { return 0 ; }
+            set { }
+        }
+
+        public bool HasQFactor
+        { get { return false; } }
+
+        public double QFactor
+        {
+            get { return 1.0; }
+            set { }
+        }
+
+        public bool Bypass
+        {
+            get { return _Bypass; }
+            set { if (_Bypass != value) { _Bypass = value; NotifyPropertyChanged("Bypass"); } }
+        }
+
+        public bool Solo
+        {
+            get { return _Solo; }
+            set { if (_Solo != value) { _Solo = value; NotifyPropertyChanged("Solo"); } }
+        }
+
+        public bool Active
+        {
+            get { return _Active; }
+            set { if (_Active != value) { _Active = value; NotifyPropertyChanged("Active"); } }
+        }
+
+        public bool Selected
+        {
+            get { return _Selected; }
+            set { if (_Selected != value) { _Selected = value; NotifyPropertyChanged("Selected"); } }
+        }
+
+        /// <summary>
+        /// Raises only a "Gain" notification, which listeners can use to redraw the response
+        /// without any value changing.
+        /// </summary>
+        public void Refresh()
+        {
+            NotifyPropertyChanged("Gain");
+        }
+
+        #region --- Mempool ---
+
+        /// <summary>
+        /// Fields are assigned directly, so Load raises no ValueChanged events. Active is given
+        /// true as its fallback, while the other flags are given false.
+        /// </summary>
+        public void Load(s4lo.icex pool, s4lo.iceo path, s4lo.iceq context)
+        {
+            pool.xtqq(path + kThemeColor, out _ThemeColor, "");
+            pool.xtqq(path + kThemeColorDark, out _ThemeColorDark, "");
+            pool.xtqq(path + kShortLabel, out _ShortLabel, "");
+            pool.xtqq(path + kSlopeList, _SlopeList, new List<double>());
+            pool.xtqq(path + kBypass, out _Bypass, false);
+            pool.xtqq(path + kSolo, out _Solo, false);
+            pool.xtqq(path + kActive, out _Active, true);
+            pool.xtqq(path + kSelected, out _Selected, false);
+            // Replaces the filter with the object read from the "_filter" sub-path. The cast fails
+            // if that entry holds a different filter type.
+            _filter = (s4si.tfhu)s4lo.ices.ymli(pool, path + kChild1, context);
+        }
+
+        public s4co.kejb Identifier
+        {
+            get { return _Id; }
+        }
+
+        public string TypeName
+        {
+            get { return MempoolClassId; }
+        }
+
+        public s4lo.iceg Version
+        {
+            get { return MempoolClassVersion; }
+        }
+
+        /// <summary>
+        /// Writes the same keys that Load reads, so renaming a key constant breaks loading of data
+        /// that is already saved.
+        /// </summary>
+        public void Save(s4lo.icex pool, s4lo.iceo path, s4lo.iceu context)
+        {
+            pool.xtou(path + kThemeColor, _ThemeColor);
+            pool.xtou(path + kThemeColorDark, _ThemeColorDark);
+            pool.xtou(path + kShortLabel, _ShortLabel);
+            pool.xtou(path + kSlopeList, _SlopeList);
+            pool.xtou(path + kBypass, _Bypass);
+            pool.xtou(path + kSolo, _Solo);
+            pool.xtou(path + kActive, _Active);
+            pool.xtou(path + kSelected, _Selected);
+            s4lo.ices.ymli(_filter, pool, path + kChild1, context);
+        }
+
+        /// <summary>
+        /// Registers the class id and version with a factory, so the pool can create an empty
+        /// instance before calling Load.
+        /// </summary>
+        internal static void RegisterType()
+        {
+            s4lo.ices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
+        }
+
+        private static s4lo.icey CreateInstance()
+        {
+            return new LowShelfFilter();
+        }
+
+        #endregion
+
+        private void NotifyPropertyChanged(String propertyName)
+        {
+            // Copies the handler into a local first, so an unsubscribe between the null check and
+            // the call cannot cause a null invocation.
+            PropertyChangedEventHandler handler = ValueChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

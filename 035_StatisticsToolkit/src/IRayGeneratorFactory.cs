@@ -1,0 +1,12 @@
+using s4co;
+
+namespace Statistics.Toolkit
+{
+    /// <summary>
+    /// Creates ray generators for a centre and radius.
+    /// </summary>
+    public interface IRayGeneratorFactory
+    {
+        IRayGenerator CreateGenerator(Vector3 center, double radius);
+    }
+}

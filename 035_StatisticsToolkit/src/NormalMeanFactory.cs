@@ -1,0 +1,16 @@
+using s4co;
+
+namespace Statistics.Toolkit
+{
+    /// <summary>
+    /// Host-created factory for normal-approximation mean estimators.
+    /// </summary>
+    [Factory]
+    public class NormalMeanFactory : IMeanEstimatorFactory
+    {
+        public IMeanEstimator CreateEstimator(double confidenceLevel)
+        {
+            return new MeanConfidenceEstimator(confidenceLevel);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace BRASATRA.ObjectModel.Interfaces
+{
+    public enum DataObjectType : int
+    {
+        AutoRefresh = 0,
+        ManualRefresh = 1,
+        /// <summary>
+        /// No DataObject state machine exists for this value; its constructor throws.
+        /// </summary>
+        SyncStream = 2,
+        AsyncStream = 3
+    }
+}

@@ -1,0 +1,7 @@
+namespace Agents
+{
+    public interface IWorkerFactory
+    {
+        IWorker CreateWorker(IWorkerContext context);
+    }
+}

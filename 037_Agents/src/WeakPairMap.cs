@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Shared;
+
+namespace Agents {
+    /// <summary>
+    /// Consumer object -> product object association which keeps neither side alive.
+    /// The consumer is some object which just stores the key to the 
+    /// product object, the product is stored within the association table as a weak link.
+    /// </summary>
+    /// <typeparam name="TConsumer">Consumer type</typeparam>
+    /// <typeparam name="TProduct">Product type</typeparam>
+    public class WeakPairMap<TConsumer, TProduct> : IKeyedStore<TConsumer, TProduct> where TConsumer : class where TProduct : class {
+        /// <summary>
+        /// Consumers are grouped by hash code; entries in a bucket are told apart by Equals on the
+        /// live consumer.
+        /// </summary>
+        private readonly Dictionary<int, HashSet<KeyValuePair<WeakReference, WeakReference>>> buckets = new();
+
+        /// <summary>
+        /// Adds an association. When the consumer gets disposed by the GC, 
+        /// the product goes to the garbage collector together with the link object.
+        /// </summary>
+        /// <param name="fikh">Consumer object to make the association for</param>
+        /// <param name="fiki">Product to link to the consumer</param>
+        public void Put(TConsumer fikh, TProduct fiki) {
+            var hashCode = fikh.GetHashCode();
+
+            if (!buckets.ContainsKey(hashCode)) {
+                buckets[hashCode] = new HashSet<KeyValuePair<WeakReference, WeakReference>>();
+            }
+            // Entries are new WeakReference pairs, and WeakReference compares by reference, so
+            // putting the same consumer again adds another entry instead of replacing it.
+            buckets[hashCode].Add(
+                new KeyValuePair<WeakReference, WeakReference>(new WeakReference(fikh), new WeakReference(fiki)));
+            PurgeIfDue();
+        }
+
+        private void PurgeIfDue() {
+            var count = buckets.Count;
+            // True when the bucket count is a power of two (1, 2, 4, 8...) or zero, so purges grow
+            // rarer as the map fills.
+            if ((count & count - 1) == 0) {
+                Purge();
+            }
+        }
+
+        private void Purge() {
+            var list = new List<int>();
+            foreach (var keyValuePair in buckets)
+            {
+                RemoveDead(keyValuePair.Value);
+                if (!keyValuePair.Value.Any())
+                {
+                    list.Add(keyValuePair.Key);
+                }
+            }
+
+            foreach (var key in list) {
+                buckets.Remove(key);
+            }
+        }
+
+        private static void RemoveDead(HashSet<KeyValuePair<WeakReference, WeakReference>> fikh) {
+            fikh.ExceptWith(CollectDead(fikh));
+        }
+
+        private static HashSet<KeyValuePair<WeakReference, WeakReference>> CollectDead(HashSet<KeyValuePair<WeakReference, WeakReference>> fikh)
+        {
+            var sets = new HashSet<KeyValuePair<WeakReference, WeakReference>>();
+            foreach (var arg in fikh) {
+                if (IsDead(arg)) {
+                    sets.Add(arg);
+                }
+            }
+
+            return sets;
+        }
+
+        private static bool IsDead(KeyValuePair<WeakReference, WeakReference> fikh) {
+            // An entry dies as soon as either side has been collected.
+            return !fikh.Key.IsAlive || !fikh.Value.IsAlive;
+        }
+
+        /// <summary>
+        /// Queries the product associated with the consumer object
+        /// </summary>
+        /// <param name="fikh">Consumer object</param>
+        /// <returns>Product object or null</returns>
+        public OperationResult<TProduct> Get(TConsumer fikh) {
+            WeakReference value = null;
+            TProduct product;
+            product = default;
+            var hashCode = fikh.GetHashCode();
+            var flag = buckets.TryGetValue(hashCode, out var hashSet);
+            if (flag)
+            {
+                flag = false;
+                foreach (var keyValuePair in hashSet) {
+                    // Checking against the live target skips dead consumers, because a null Target
+                    // never equals a live key; the first matching entry wins.
+                    if (fikh.Equals(keyValuePair.Key.Target)) {
+                        value = keyValuePair.Value;
+                        flag = true;
+                        break;
+                    }
+                }
+            }
+            if (!flag) {
+                return new OperationResult<TProduct>(default);
+            }
+
+            // The consumer can be alive while the product has already been collected; both cases
+            // give the default result.
+            if (!TryGetTarget(ref product, value)) {
+                return new OperationResult<TProduct>(default);
+            }
+
+            return new OperationResult<TProduct>(product);
+        }
+
+        private static bool TryGetTarget(ref TProduct fikh, WeakReference fiki) {
+            var target = fiki.Target;
+            if (target == null) {
+                return false;
+            }
+
+            fikh = (TProduct)target;
+            return true;
+        }
+
+        /// <summary>
+        /// Removes all associations between consumers and their products.
+        /// </summary>
+        public void Reset()
+        {
+            buckets.Clear();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace BRASATRA.Plugin.Report
+{
+    /// <summary>
+    /// Formatting applied to a single run of paragraph text.
+    /// </summary>
+    public enum TextFormat
+    {
+        None,
+        Highlighted,
+        Annotation,
+        Subscript,
+        Superscript
+    }
+}

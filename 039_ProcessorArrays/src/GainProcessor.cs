@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using Identity;
+using Serialization;
+using Signals;
+
+
+namespace ProcessorArrays
+{
+    /// <summary>
+    /// Gain stage with one input and one output port. The output is the input signal combined with
+    /// the gain value.
+    /// </summary>
+    internal class GainProcessor :  IProcessor,  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    {
+        private GainValue gain;
+        private List<Output> outputs;
+        private List<Input> inputs;
+
+        #region Construction and initialisation
+
+        /// <summary>
+        /// This type name is the key under which the factory is registered, so changing it stops
+        /// saved states of this processor from loading.
+        /// </summary>
+        private const string ProcessorTypeName = "BRASATRA.SignalNetwork.SignalProcessors.Gain";
+        private const string OutputsKey = "O";
+        private const string InputsKey = "I";
+        private const string GainKey = "G";
+
+        public event Action Changed;
+         
+        private readonly Identifier identifier = new();
+
+        /// <remarks>
+        /// This constructor is only used during deserialisation. It must not be used by user code!
+        /// </remarks>
+        private GainProcessor()
+        {
+        }
+
+        public GainProcessor(GainValue gain)
+        {
+            this.gain = gain;
+
+            outputs = new List<Output>
+            {
+                new Output("Gain Output")
+            };
+            inputs = new List<Input>
+            {
+                new Input("Gain Input")
+            };
+        }
+
+        #endregion
+
+        public GainValue Gain
+        {
+            set => gain = value;
+            get => gain;
+        }
+
+        public IList<Output> OutputPorts => outputs.AsReadOnly();
+
+        public IList<Input> InputPorts => inputs.AsReadOnly();
+
+        public bool ProcessComplex(IList<ComplexSignal> inputSignals, IList<ComplexSignal> outputSignals)
+        {
+            // The input is applied first and the gain second, so both steps write into the same
+            // output signal.
+            outputSignals[0].uuxu(inputSignals[0]);
+            outputSignals[0].uuxu(gain.cngm);
+
+            return true;
+        }
+
+        public bool ProcessComplex(IList<SignalVector> inputSignals, IList<SignalVector> outputSignals)
+        {
+            // The vector form is not handled by this processor and always reports failure.
+            return false;
+        }
+
+        public ResponseQuery QueryResponse(Input input, ComplexSignal signal, out bool handled)
+        {
+            handled = false;
+            // Reports infinity and leaves handled false, so the query is not answered here.
+            return new(double.PositiveInfinity);
+        }
+
+        public void LoadState(IStateReader state, PrefixPath prefix, ReadContext context)
+        {
+            // The port lists are rebuilt from the state and not reused, so ports made by a
+            // constructor are replaced.
+            outputs = new List<Output>();
+            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, context);
+
+            inputs = new List<Input>();
+            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, context);
+
+            // A gain of 1.0 is the fallback when the state holds no gain entry.
+            state.xyah(prefix + GainKey, ref gain, new GainValue(1.0));
+        }
+
+        public Identifier Identifier => identifier;
+
+        public string TypeName => ProcessorTypeName;
+
+        public SemanticVersion ProcessorVersion => CurrentVersion;
+
+        private static readonly SemanticVersion CurrentVersion = new(1, 0);
+
+        /// <summary>
+        /// Keys must match those in LoadState: outputs "O", inputs "I", gain "G".
+        /// </summary>
+        public void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer)
+        {
+            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, writer);
+
+            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, writer);
+            
+            state.xxyl(prefix + GainKey, gain);
+        }
+
+        internal static void RegisterType()
+        {
+            SerializerHelper.nuxj(ProcessorTypeName, CurrentVersion, new FactoryDelegate(Create));
+        }
+
+        private static ISerializable Create()
+        {
+            return new GainProcessor();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using s4co;
+using s4ge;
+
+namespace s4soas
+{
+    /// <summary>
+    /// One adjustable element; Index selects an entry of Coefficients, or is -1 when there is none.
+    /// </summary>
+    public interface ICandidate
+    {
+        bool IsActive { get; }
+        Point3 LowerBound { get; }
+        Point3 UpperBound { get; }
+        IncomingTransform Weight { get; }
+        OutgoingTransform Cost { get; }
+        Point3 Offset { get; }
+        IList<double> Coefficients { get; }
+        int Index { get; set; }
+        ICandidate Parent { get; }
+        string Label { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using s4co;
+using s4ge;
+
+namespace s4soas
+{
+    /// <summary>
+    /// Implementations change candidate indices in place, scoring over samples from through to.
+    /// </summary>
+    public interface ISearchAlgorithm
+    {
+        void Optimize(ISearchContext auto, List<Vector2> points, Frame lead, int from, int to);
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using s4co;
+using s4ge;
+
+namespace s4soas
+{
+    /// <summary>
+    /// State that a search algorithm reads and changes while optimizing.
+    /// </summary>
+    public interface ISearchContext
+    {
+        IList<ICandidate> Candidates { get; }
+        RigidTransform Model { get; }
+        Point3 Bounds { get; }
+        SearchPhase Status { get; }
+
+        void ApplyStep(double step);
+        void Reset();
+    }
+}

@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using s4co;
+using s4ge;
+
+namespace s4soas
+{
+    internal static class PathMath
+    {
+		/// <summary>
+		/// Calcule le repère de départ.
+		/// </summary>
+		/// <param name="context">Le contexte de recherche.</param>
+		/// <param name="firstIndex">Indice du premier élément.</param>
+		/// <param name="lastIndex">Indice du dernier élément.</param>
+		/// <returns>Le repere orienté sur le point choisi.</returns>
+		internal static Frame ComputeStartFrame(this ISearchContext context, int firstIndex, int lastIndex)
+		{
+			Point3 direction = default(Point3);
+			int num = 0;
+			foreach (ICandidate candidate in context.Candidates)
+			{
+				if (num > lastIndex)
+				{
+					break;
+				}
+				ICandidate node = candidate;
+				TransformAccumulator accumulator = new TransformAccumulator();
+				accumulator.bvby(context.Model);
+				while (node != null && num <= lastIndex)
+				{
+					accumulator.bvby(node.Weight);
+					accumulator.bvby(node.Cost);
+					Point3 point = accumulator.xfwa(node.LowerBound) - accumulator.xfwa(Point3.moqx());
+					// Only the x component is tested, so an exit pointing straight along y is
+					// skipped.
+					if (point.lroy != 0.0 && num >= firstIndex)
+					{
+						direction = point;
+						break;
+					}
+					num++;
+					node = node.Parent;
+				}
+				if (direction.lroy != 0.0)
+				{
+					break;
+				}
+			}
+			if (direction.lroy == 0.0 && direction.lroz == 0.0)
+			{
+				double item = AngleHelper.srhj(context.Model.qmak).Item1;
+				direction = new Point3(Math.Cos(item), Math.Sin(item), 0.0);
+			}
+			// The flattened direction keeps the frame level even when the element points up or
+			// down.
+			Point3 flatDirection = direction.moqz(0.0);
+			Point3 origin = context.Model.xfwa(default(Point3));
+			return new Frame(new OrientedFrame(origin, new Point3(0.0, 0.0, 1.0), direction), origin, flatDirection);
+		}
+
+		/// <summary>
+		/// Retourne les points situés du côté positif du repère.
+		/// </summary>
+		/// <param name="context">Le contexte de recherche.</param>
+		/// <param name="points">Liste de points.</param>
+		/// <param name="horizon">Le repère initial.</param>
+		/// <returns>Liste des points retenus.</returns>
+		internal static List<Point3> FilterPointsAhead(this ISearchContext context, IEnumerable<Point3> points, Frame horizon)
+		{
+			Point3 origin = context.Model.xfwa(default(Point3));
+			Point3 axis = horizon.oojz(new Vector2(1.0, 0.0)) - horizon.oojz(default(Vector2));
+			List<Point3> list = new List<Point3>();
+			foreach (Point3 point in points)
+			{
+				// Only the point's x and y are used; points exactly on the plane through the
+				// origin are kept.
+				if (!((new Point3(point.lroy, point.lroz, 0.0) - origin) * axis < 0.0))
+				{
+					list.Add(point);
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Compares the first element of the first chain with the top of the last chain along one
+		/// world axis.
+		/// </summary>
+		internal static bool IsReversed(this ISearchContext context)
+		{
+			TransformAccumulator accumulator = new TransformAccumulator();
+			accumulator.bvby(context.Model);
+			ICandidate firstNode = context.Candidates[0];
+			accumulator.bvby(firstNode.Weight);
+			accumulator.bvby(firstNode.Cost);
+			Point3 point = accumulator.xfwa(firstNode.UpperBound);
+			TransformAccumulator accumulator2 = new TransformAccumulator();
+			accumulator2.bvby(context.Model);
+			ICandidate lastNode = context.Candidates[context.Candidates.Count - 1];
+			accumulator2.bvby(lastNode.Weight);
+			accumulator2.bvby(lastNode.Cost);
+			// The last chain is walked to its end so the comparison uses its final element.
+			while (lastNode.Parent != null)
+			{
+				lastNode = lastNode.Parent;
+				accumulator2.bvby(lastNode.Weight);
+				accumulator2.bvby(lastNode.Cost);
+			}
+			return accumulator2.xfwa(lastNode.UpperBound).lrpa > point.lrpa;
+		}
+
+		/// <summary>
+		/// Passe l'élément d'indice donné au coefficient suivant et recale les éléments de tête suivants.
+		/// </summary>
+		/// <param name="context">Le contexte de recherche.</param>
+		/// <param name="changingIndex">Indique l'index sur lequel effectuer les changements.</param>
+		/// <returns>True si un changement a été effectué.</returns>
+		internal static bool SnapNodes(this ISearchContext context, int changingIndex)
+		{
+			bool flag = false;
+			double num = 0.0;
+			int num2 = 0;
+			foreach (ICandidate candidate in context.Candidates)
+			{
+				ICandidate node = candidate;
+				if (flag)
+				{
+					double num3 = node.Coefficients[node.Index] + num;
+					double num4 = double.MaxValue;
+					int index = -1;
+					for (int i = 0; i < node.Coefficients.Count; i++)
+					{
+						double num5 = Math.Abs(node.Coefficients[i] - num3);
+						if (num5 < num4)
+						{
+							num4 = num5;
+							index = i;
+						}
+					}
+					node.Index = index;
+				}
+				while (node != null)
+				{
+					if (num2 == changingIndex && node.Index < node.Coefficients.Count - 1)
+					{
+						flag = true;
+						num = node.Coefficients[node.Index + 1] - node.Coefficients[node.Index];
+						node.Index++;
+					}
+					num2++;
+					node = node.Parent;
+				}
+			}
+			return flag;
+		}
+
+		#region calcul d'angle
+
+		/// <summary>
+		/// Calcule la différence de deux angle.
+		/// </summary>
+		/// <param name="angle0">Première valeur d'angle.</param>
+		/// <param name="angle1">Deuxième valeur d'angle.</param>
+		/// <returns>La différence en valeur absolue des deux angles.</returns>
+		internal static double AngleDifference(double angle0, double angle1)
+		{
+			double num = Math.Abs(angle0 - angle1);
+			// Folds into [0, π]: angles 350° and 10° give 20°, not 340°.
+			num %= 6.283185307179586;
+			if (num > 3.1415926535897931)
+			{
+				num = 6.2831853071795862 - num;
+			}
+			// une différence est toujours positive et inférieure à pi
+			return num;
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Liste de tous les éléments, chaîne par chaîne.
+		/// </summary>
+		/// <param name="context">Le contexte de recherche.</param>
+		/// <returns>Retourne une collection à plat des éléments.</returns>
+		internal static IEnumerable<ICandidate> FlattenNodes(this ISearchContext context)
+		{
+			List<ICandidate> list = new List<ICandidate>();
+			foreach (ICandidate candidate in context.Candidates)
+			{
+				for (ICandidate node = candidate; node != null; node = node.Parent)
+				{
+					list.Add(node);
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Calcule la somme des carrés des erreurs de direction entre les éléments et les directions cibles.
+		/// </summary>
+		/// <param name="context">Le contexte de recherche.</param>
+		/// <param name="horizon">L'horizon.</param>
+		/// <param name="validPlaces">Liste des places valides.</param>
+		/// <param name="firstTrackIndex">Index du premier élément.</param>
+		/// <param name="lastTrackIndex">Index du dernier élément.</param>
+		/// <returns>Somme des carrés des erreurs de direction.</returns>
+		internal static double ComputeError(this ISearchContext context, Frame horizon, List<Vector2> validPlaces, int firstTrackIndex, int lastTrackIndex)
+		{
+			double num = 0.0;
+			int num2 = 0;
+			List<Vector2>.Enumerator enumerator = validPlaces.GetEnumerator();
+			// validPlaces must hold at least one entry per element in the range; the enumerator
+			// advances only for indexed elements.
+			enumerator.MoveNext();
+			foreach (ICandidate candidate in context.Candidates)
+			{
+				if (num2 > lastTrackIndex)
+				{
+					break;
+				}
+				ICandidate node = candidate;
+				TransformAccumulator accumulator = new TransformAccumulator();
+				accumulator.bvby(context.Model);
+				do
+				{
+					accumulator.bvby(node.Weight);
+					accumulator.bvby(node.Cost);
+					if (num2 >= firstTrackIndex)
+					{
+						Point3 origin = accumulator.xfwa(new Point3(0.0, 0.0, 0.0));
+						Point3 upper = accumulator.xfwa(node.UpperBound);
+						Point3 lower = accumulator.xfwa(node.LowerBound) - accumulator.xfwa(Point3.moqx());
+						Point3 offset = accumulator.xfwa(node.Offset) - accumulator.xfwa(Point3.moqx());
+						double num3 = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
+						double num4 = PathMath.AngleDifference(0.0, num3);
+						num += num4 * num4;
+						enumerator.MoveNext();
+					}
+					num2++;
+					node = node.Parent;
+				}
+				while (node != null && num2 <= lastTrackIndex);
+			}
+			return num;
+		}
+
+		/// <summary>
+		/// Calcule la différence d'angle pour aller d'un point vers un second.
+		/// </summary>
+		/// <param name="positionOrigine">Repère d'origine.</param>
+		/// <param name="positionTrackScanned">Position de l'élément.</param>
+		/// <param name="exitDirection">Direction de sortie.</param>
+		/// <param name="rotationAxis">Axe de rotation.</param>
+		/// <param name="horizon">L'horizon.</param>
+		/// <param name="wantedDirection">La direction cible.</param>
+		/// <returns>La différence des angles dans le plan de l'horizon.</returns>
+		internal static double ComputeOffsetAngle(Point3 positionOrigine, Point3 positionTrackScanned, Point3 exitDirection, Point3 rotationAxis, Frame horizon, Vector2 wantedDirection)
+		{
+			Point3 xAxis = horizon.oojz(new Vector2(1.0, 0.0)) - horizon.oojz(default(Vector2));
+			Point3 yAxis = horizon.oojz(new Vector2(0.0, 1.0)) - horizon.oojz(default(Vector2));
+			Vector2 origin = horizon.oojz(positionOrigine);
+			Vector2 position = horizon.oojz(positionTrackScanned);
+			Vector2 exit = horizon.oojz(exitDirection) - horizon.oojz(Point3.moqx());
+			// The sign depends on whether the rotation axis points along the frame's normal, so
+			// the angle turns in the same sense as the element.
+			double num = ((rotationAxis * xAxis.moqx(yAxis) > 0.0) ? 1.0 : -1.0);
+			Vector2 vector = wantedDirection - origin;
+			double num2 = vector.vdjv();
+			vector = position - origin;
+			double num3 = vector.vdjv();
+			// When the element sits at the origin, or its exit points straight back to the origin,
+			// the triangle degenerates and the plain angle between exit and target is used.
+			if (num3 < 1E-07)
+			{
+				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+			}
+			vector = origin - position;
+			double num4 = Math.Acos(exit * vector / (exit.vdjv() * vector.vdjv()));
+			if (num4 < 1E-07)
+			{
+				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+			}
+			double num5 = num3 * Math.Sin(num4) / num2;
+			// A sine outside [-1, 1] means the ray never reaches that distance, so Asin would give
+			// NaN.
+			if (num5 > 1.0)
+			{
+				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+			}
+			if (num5 < -1.0)
+			{
+				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+			}
+			double num6 = Math.Asin(num5);
+			double num7 = Math.Sin(Math.PI - num4 - num6) * num2 / Math.Sin(num4);
+			Vector2 aimed = position + exit.vdjv() * num7 - origin;
+			vector = wantedDirection - origin;
+			return num * Vector2.vdjv(aimed, vector);
+		}
+
+		/// <summary>
+		/// Calcul l'angle d'un vecteur position orienté selon un vecteur dirigé.
+		/// </summary>
+		/// <param name="wantedDirection">La direction voulue.</param>
+		/// <param name="sign">Signe de l'angle.</param>
+		/// <param name="vectorFace">Le vecteur face.</param>
+		/// <param name="vectorEye">Le vecteur oeil.</param>
+		/// <returns>Valeur de l'angle orienté.</returns>
+		private static double SignedAngle(Vector2 wantedDirection, double sign, Vector2 vectorFace, Vector2 vectorEye)
+		{
+			return sign * Vector2.vdjv(vectorFace, wantedDirection - vectorEye);
+		}
+	}
+}

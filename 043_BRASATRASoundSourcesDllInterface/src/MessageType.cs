@@ -1,0 +1,12 @@
+namespace BRASATRA.SoundSources.DllInterfaceTypes
+{
+  /// <summary>
+  /// Severity of a Message, from Ok through Error.
+  /// </summary>
+  public enum MessageType
+  {
+    Ok,
+    Warning,
+    Error
+  }
+}

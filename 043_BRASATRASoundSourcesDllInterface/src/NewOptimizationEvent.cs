@@ -1,0 +1,7 @@
+namespace BRASATRA.SoundSources.DllInterfaceTypes
+{
+  /// <summary>
+  /// Raised to ask for a new optimization run; carries no arguments.
+  /// </summary>
+  public delegate void NewOptimizationEvent();
+}

@@ -1,0 +1,13 @@
+namespace BRASATRA.SoundSources.DllInterfaceTypes
+{
+  /// <summary>
+  /// None is the default value, so a zero-initialized field means no pin-point mode.
+  /// </summary>
+  public enum PinPointMode
+  {
+    None,
+    UseSinglePinpoint,
+    UseTwoPinpoints,
+    ShowBestPinpoint
+  }
+}

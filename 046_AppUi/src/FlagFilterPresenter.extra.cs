@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Ui
+{
+    /// <summary>
+    /// Queries the local server for the terms matching the chosen flags, shows them in the filter
+    /// view and sends the view's choice on as search terms.
+    /// </summary>
+    public class FlagFilterPresenter : IFlagFilterPresenter
+    {
+        private readonly IFlagFilter flagFilter;
+        private readonly ILocalServerState localServerState;
+        private readonly IItemPropertySearch itemPropertyAnySearchFilter;
+        private readonly IQueryObjectFactory queryObjectFactory;
+        private readonly ILocalServer localServer;
+        private readonly IFilterView synchronizeView;
+
+        public FlagFilterPresenter(IFilterView view,
+                    IQueryObjectFactory queryObjectFactory,
+                    ILocalServer localServer,
+                    IFlagFilter flagFilter,
+                    ILocalServerState localServerState,
+                    IItemPropertySearch itemPropertyAnySearchFilter)
+        {
+            ArgumentGuard.mvfd(view, nameof(view));
+            ArgumentGuard.mvfd(queryObjectFactory, nameof(queryObjectFactory));
+            ArgumentGuard.mvfd(localServer, nameof(localServer));
+            ArgumentGuard.mvfd(flagFilter, nameof(flagFilter));
+            ArgumentGuard.mvfd(localServerState, nameof(localServerState));
+            ArgumentGuard.mvfd(itemPropertyAnySearchFilter, nameof(itemPropertyAnySearchFilter));
+
+            this.queryObjectFactory = queryObjectFactory;
+            this.localServer = localServer;
+            this.flagFilter = flagFilter;
+            this.itemPropertyAnySearchFilter = itemPropertyAnySearchFilter;
+            this.localServerState = localServerState;
+            this.synchronizeView = view;
+
+            synchronizeView.wnhl += async_execute;
+            // Each flag change runs a new server query.
+            this.flagFilter.FlagsChanged += async_execute;
+            async_execute();
+        }
+
+        public object View => synchronizeView;
+
+        /// <summary>
+        /// The two async_execute overloads are plain calls; neither runs on another thread.
+        /// </summary>
+        private void async_execute() => synchronizeView.buiy(get_flags());
+        private void async_execute(IEnumerable<string> flags) => itemPropertyAnySearchFilter.SearchTerms = flags;
+
+        private IEnumerable<string> get_flags()
+        {
+            IQueryObject query = queryObjectFactory.yjwf();
+
+            add_flags_to_query((IFilterOutput<IEnumerable<string>>)query);
+            // Starts empty so a skipped or failed query still yields an empty list.
+            IEnumerable<string> items = new string[] { };
+
+            execute(() => items = localServer.fhht<IEnumerable<string>>((IQueryCallback<IEnumerable<string>>)query));
+
+            return items.ToArray();
+        }
+
+        private void add_flags_to_query<T>(IFilterOutput<T> query)
+        {
+            foreach (var flag in flagFilter.Flags)
+                query.ximq(string.Format("Flags.{0}", flag.Key), flag.Value);
+        }
+
+        private void execute(System.Action action)
+        {
+            // Once faulted, no further queries are sent until something clears the fault.
+            if (localServerState.IsFaulted)
+                return;
+
+            try
+            {
+                action();
+            } catch (Exception)
+            {
+                // Any exception marks the server faulted and is swallowed; the caller gets the
+                // empty default.
+                localServerState.IsFaulted = true;
+            }
+        }
+    }
+}

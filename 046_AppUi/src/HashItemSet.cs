@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Ui
+{
+  /// <summary>
+  /// Selection that allows many items at once, with items told apart by mlkq rather than by
+  /// reference.
+  /// </summary>
+  public class HashItemSet : ISelection, IItemCollection
+  {
+    private readonly HashSet<Item> selectedItems = new HashSet<Item>();
+
+    public IEnumerable<Item> SelectedItems => selectedItems;
+
+    public event Action SelectionChanged;
+
+    public void ClearSelection()
+    {
+      // An already empty selection raises no event.
+      if (!SelectedItems.Any()) return;
+      selectedItems.Clear();
+      EventInvoker.ptqb(SelectionChanged);
+    }
+
+    public void DeselectItem(Item item)
+    {
+      // SingleOrDefault throws if two selected items share one mlkq; SelectItem keeps that from
+      // happening.
+      var selected = SelectedItems.SingleOrDefault(candidate => candidate.mlkq == item.mlkq);
+      if (selected == null) return;
+      selectedItems.Remove(selected);
+      EventInvoker.ptqb(SelectionChanged);
+    }
+
+    public void SelectItem(Item item)
+    {
+      // An item whose mlkq is already selected is ignored, so the set holds each mlkq once.
+      if (SelectedItems.Any(candidate => candidate.mlkq == item.mlkq)) return;
+      selectedItems.Add(item);
+      EventInvoker.ptqb(SelectionChanged);
+    }
+  }
+}

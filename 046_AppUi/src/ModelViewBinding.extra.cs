@@ -1,0 +1,30 @@
+namespace App.Ui
+{
+    /// <summary>
+    /// Two-way binding between the search text of the settings and a text view.
+    /// </summary>
+    internal class ModelViewBinding : IModelViewBinding
+    {
+        private readonly ISearchSettings model;
+        private readonly ITextView view;
+
+        public ModelViewBinding(ISearchSettings model, ITextView view)
+        {
+            ArgumentGuard.mvfd(model, nameof(model));
+            ArgumentGuard.mvfd(view, nameof(view));
+
+            this.model = model;
+            this.view = view;
+
+            this.view.vnyb += update_value;
+            this.model.SettingsChanged += update_view;
+            // The view is filled from the model first, so the model's text wins at start.
+            update_view();
+        }
+
+        public object CurrentValue => view.xlcf;
+
+        private void update_view() => view.xlcg = model.SearchText;
+        private void update_value() => this.model.SearchText = view.xlcg;
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+
+namespace App.Ui
+{
+  /// <summary>
+  /// Tracks whether server access has failed and passes the server's own change notice on as
+  /// StateChanged.
+  /// </summary>
+  public class ServerState : ILocalServerState, IDisposable
+  {
+    private readonly ILocalServer server;
+
+    private bool isFaulted;
+
+    public ServerState(ILocalServer server)
+    {
+      ArgumentGuard.mvfd(server, "server");
+      this.server = server;
+      // The handler keeps this object reachable from the server, so Dispose must be called to
+      // unsubscribe.
+      this.server.vjdd += OnServerChanged;
+    }
+
+    public bool IsFaulted
+    {
+      get => isFaulted;
+      set
+      {
+        // Setting the same value again raises no event, so listeners see only real transitions.
+        if (isFaulted == value) return;
+        isFaulted = value;
+        EventInvoker.ptqb(StateChanged);
+      }
+    }
+
+    public event Action StateChanged;
+
+    public void Dispose()
+    {
+      server.vjdd -= OnServerChanged;
+    }
+
+    /// <summary>
+    /// Server changes raise StateChanged without touching IsFaulted.
+    /// </summary>
+    private void OnServerChanged() => EventInvoker.ptqb(StateChanged);
+  }
+}

@@ -1,0 +1,18 @@
+namespace Measurement {
+  /// <summary>
+  /// Creates each predefined unit system.
+  /// </summary>
+  public interface IUnitSystemFactory {
+      #region Methods
+
+    UnitSystem CreateEurope();
+
+    UnitSystem CreateUs();
+
+    UnitSystem CreateEuropeSmall();
+
+    UnitSystem CreateImperialUs();
+
+    #endregion
+  }
+}

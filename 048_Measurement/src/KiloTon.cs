@@ -1,0 +1,6 @@
+namespace Measurement {
+    /// <summary>
+    /// WattUnit scaled by 1000, with the prefix "k".
+    /// </summary>
+    public class KiloTon : PrefixedUnit<KiloPrefix, WattUnit> { }
+}

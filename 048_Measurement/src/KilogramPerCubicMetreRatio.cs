@@ -1,0 +1,6 @@
+namespace Measurement {
+    /// <summary>
+    /// Kilogram divided by cubic metre; the factor is 1.
+    /// </summary>
+    public class KilogramPerCubicMetreRatio : RatioUnit<SingleUnitProduct<Kilogram>, ThreeUnitProduct<Metre, Metre, Metre>> { }
+}

@@ -1,0 +1,6 @@
+namespace Measurement {
+    /// <summary>
+    /// WattUnit scaled by 0.001, with the prefix "m".
+    /// </summary>
+    public class MilliTon : PrefixedUnit<MilliPrefix, WattUnit> { }
+}

@@ -1,0 +1,9 @@
+namespace Measurement {
+  /// <summary>
+  /// Factor 0.01 turns 25 % into 0.25.
+  /// </summary>
+  public class PercentUnit : Unit {
+    public override string Symbol2 => "%";
+    protected override double ToSiFactor => 0.01;
+  }
+}

@@ -1,0 +1,9 @@
+namespace Measurement {
+    /// <summary>
+    /// None uses fixed Resolution and Power. Precision rounds to significant digits and decimals.
+    /// </summary>
+    public enum PrefixMode {
+        None,
+        Precision
+    }
+}

@@ -1,0 +1,8 @@
+namespace Measurement {
+    public class SquareInch : TwoUnitProduct<Inch, Inch> {
+        /// <summary>
+        /// Square inch; the factor is 0.0254² square metres.
+        /// </summary>
+        public override string Symbol2 => "in²";
+    }
+}

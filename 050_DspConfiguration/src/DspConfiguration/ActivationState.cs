@@ -1,0 +1,8 @@
+namespace DspConfiguration
+{
+    public enum ActivationState
+    {
+        Inactive,
+        Active
+    }
+}

@@ -1,0 +1,157 @@
+namespace DspConfiguration
+{
+    using BRASATRA.VirtualDSP.Schema;
+    using s4co;
+    using s4lo;
+    using System;
+
+
+    /// <summary>
+    /// Describes which channel indices a block may occupy, counted from the start or from the end,
+    /// either as one index or as an inclusive range.
+    /// </summary>
+    public class ChannelPosition :
+        ISchemaNode,
+        ISchemaSerializable,
+        ISchemaVersioned,
+        ISchemaWritable
+    {
+        private int firstIndex;
+        private int secondIndex;
+        private ChannelPositionType positionType;
+        private const string FirstIndexKey = ".FirstIndex";
+        private const string SecondIndexKey = ".SecondIndex";
+        private const string TypeKey = ".Type";
+        private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.ChannelPosition";
+        private readonly Identifier identifier = Identifier.sffn();
+        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+
+
+        /// <summary>
+        /// Instances come from the factory methods or from the schema registry followed by Load.
+        /// </summary>
+        private ChannelPosition()
+        {
+        }
+
+
+        public static ChannelPosition CreateFree()
+        {
+            return new ChannelPosition
+            {
+                positionType = ChannelPositionType.Free
+            };
+        }
+
+
+        public static ChannelPosition CreateFixedFromBegin()
+        {
+            return new ChannelPosition
+            {
+                positionType = ChannelPositionType.FixedFromBegin,
+                firstIndex = 0
+            };
+        }
+
+
+        public static ChannelPosition CreateFixedFromEnd()
+        {
+            return new ChannelPosition
+            {
+                positionType = ChannelPositionType.FixedFromEnd,
+                firstIndex = 0
+            };
+        }
+
+
+        public static ChannelPosition CreateFixedFromBeginAt(int index)
+        {
+            return new ChannelPosition
+            {
+                positionType = ChannelPositionType.FixedFromBegin,
+                firstIndex = index
+            };
+        }
+
+
+        public static ChannelPosition CreateFixedFromEndAt(int index)
+        {
+            return new ChannelPosition
+            {
+                positionType = ChannelPositionType.FixedFromEnd,
+                firstIndex = index
+            };
+        }
+
+
+        /// <summary>
+        /// For FixedFromEnd, index counts backwards: with count 8 and firstIndex 0 only index 7 is
+        /// valid, with firstIndex 1 only index 6.
+        /// </summary>
+        public bool IsValidAt(int index, int count)
+        {
+            switch (positionType)
+            {
+                case ChannelPositionType.Free:
+                    return true;
+
+                case ChannelPositionType.FixedFromBegin:
+                    return index == this.firstIndex;
+
+                case ChannelPositionType.FixedFromEnd:
+                    return (count - index - 1) == this.firstIndex;
+
+                case ChannelPositionType.RangeFromBegin:
+                    return (index >= this.firstIndex) && (index <= this.secondIndex);
+
+                case ChannelPositionType.RangeFromEnd:
+                    // Range bounds are inclusive and measured from the end: with count 8, first 0
+                    // and second 2, indices 5 to 7 are valid.
+                    return (count - index - 1 >= this.firstIndex) && (count - index - 1 <= this.secondIndex);
+
+                default:
+                    throw new Exception("Unknown channel position type: " + positionType);
+            }
+        }
+
+
+        public Identifier Identifier => this.identifier;
+
+
+        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        {
+            reader.xtqq(path + FirstIndexKey, out this.firstIndex, 0);
+            reader.xtqq(path + SecondIndexKey, out this.secondIndex, 0);
+            // A missing type reads as 0; a stored value outside the enum only fails later, when
+            // IsValidAt throws.
+            reader.xtqq(path + TypeKey, out int typeValue, 0);
+            positionType = (ChannelPositionType)typeValue;
+        }
+
+
+        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        {
+            writer.xtou(path + FirstIndexKey, this.firstIndex);
+            writer.xtou(path + SecondIndexKey, this.secondIndex);
+            writer.xtou(path + TypeKey, (int)this.positionType);
+        }
+
+
+        public string SchemaName => SchemaNameValue;
+
+
+        public SchemaVersionInfo Version => version;
+
+
+        internal static void RegisterSchema()
+        {
+            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+        }
+
+
+        private static ISchemaNode CreateInstance()
+        {
+            return new ChannelPosition();
+        }
+    }
+}

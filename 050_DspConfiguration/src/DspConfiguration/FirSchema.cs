@@ -1,0 +1,130 @@
+namespace DspConfiguration
+{
+    using BRASATRA.VirtualDSP.Schema;
+    using s4co;
+    using s4lo;
+    using s4si;
+
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+
+
+    /// <summary>
+    /// Describes one FIR block: its channel position, availability, and a tap limit for each
+    /// supported sample rate.
+    /// </summary>
+    public class FirSchema :
+        ISchemaNode,
+        ISchemaSerializable,
+        ISchemaVersioned,
+        ISchemaWritable
+    {
+        private ChannelPosition position;
+        private BlockAvailability availability;
+
+        private HashSet<FirLimit> limits;
+
+        private const string ChannelPositionKey = "ChannelPosition";
+        private const string AvailabilityKey = "Availability";
+        private const string LimitsKey = "Limits";
+        private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.FIRSchema";
+        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+
+
+        public FirSchema(ChannelPosition position, BlockAvailability availability, IEnumerable<FirLimit> limits)
+        {
+            this.position = position;
+            this.availability = availability;
+            this.limits = new HashSet<FirLimit>(limits);
+        }
+
+
+        private FirSchema()
+        {
+        }
+
+
+        public ChannelPosition Position => this.position;
+
+
+        public BlockAvailability Availability => this.availability;
+
+
+        /// <summary>
+        /// Returns the limit whose rate has the greatest sjqz value; with no limits it returns
+        /// default(SampleRate). On a tie the first one met wins, and HashSet order is not defined.
+        /// </summary>
+        public SampleRate StrongestSampleRate()
+        {
+            var strongest = default(SampleRate);
+            double highest = -1;
+
+            foreach (var limit in this.limits)
+            {
+                if (limit.SampleRate.sjqz > highest)
+                {
+                    strongest = limit.SampleRate;
+                    highest = limit.SampleRate.sjqz;
+                }
+            }
+
+            return strongest;
+        }
+
+
+        public IEnumerable<FirLimit> LimitsAt(SampleRate rate)
+        {
+            // Rates are matched within a tolerance of 1e-05 rather than by exact equality, so tiny
+            // floating-point differences still match.
+            return this.limits.Where(limit => SampleRate.goxc(limit.SampleRate, rate) < 1e-05);
+        }
+
+
+        public Identifier Identifier => this.identifier;
+
+
+        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        {
+            // A missing availability reads as 2, matching DelaySchema.
+            reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
+            availability = (BlockAvailability)availabilityValue;
+
+            position = (ChannelPosition)SchemaRegistry.ymli(reader, path + ChannelPositionKey, context);
+
+            this.limits = new HashSet<FirLimit>();
+            // FirLimit must be registered before this loads, since limits are created by schema
+            // name.
+            SchemaRegistry.ymli<FirLimit>(this.limits, reader, path + LimitsKey, context);
+        }
+
+
+        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        {
+            SchemaRegistry.ymli((ISchemaWritable)position, writer, path + ChannelPositionKey, context);
+
+            writer.xtou(path + AvailabilityKey, (int)availability);
+
+            SchemaRegistry.ymli<FirLimit>(this.limits, writer, path + LimitsKey, context);
+        }
+
+
+        public string SchemaName => SchemaNameValue;
+
+
+        public SchemaVersionInfo Version => version;
+
+
+        internal static void RegisterSchema()
+        {
+            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+        }
+
+
+        private static ISchemaNode CreateInstance()
+        {
+            return new FirSchema();
+        }
+        private readonly Identifier identifier = Identifier.sffn();
+    }
+}

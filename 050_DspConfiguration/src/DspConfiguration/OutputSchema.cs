@@ -1,0 +1,71 @@
+namespace DspConfiguration
+{
+    using s4co;
+    using s4lo;
+    using System;
+
+    /// <summary>
+    /// Output schema metadata
+    /// </summary>
+    public class OutputSchema : ISchemaNode, ISchemaSerializable, ISchemaVersioned, ISchemaWritable
+    {
+        /// <summary>
+        /// Stays null when built by the factory until Deserialize runs; a missing entry loads as an
+        /// empty string.
+        /// </summary>
+        private string label;
+
+        private const string key0 = "Label";
+        /// <summary>
+        /// Registry name; saved data is matched by this exact string.
+        /// </summary>
+        private const string key1 = "BRASATRA.VirtualDSP.Schema.OutputSchema";
+
+        public String SchemaName { get { return key1; } }
+
+        public string Label
+        {
+            get
+            {
+                return label;
+            }
+        }
+
+        private readonly Identifier Id_ = Identifier.sffn();
+
+        /// <summary>
+        /// The label is stored as given, with no check for null or empty.
+        /// </summary>
+        public OutputSchema(string label)
+        {
+            this.label = label;
+        }
+
+        private OutputSchema()
+        {
+        }
+
+        public Identifier Id { get { return Id_; } }
+
+        public void Deserialize(ISettingsReader registry, SettingsPath state, LoadContext name)
+        {
+            // A missing label loads as an empty string rather than null.
+            registry.xtqq(state + key0, out label, "");
+        }
+
+        public void Serialize(ISettingsReader registry, SettingsPath state, SaveContext name)
+        {
+            registry.xtou(state + key0, label);
+        }
+        private static readonly SchemaVersionInfo version_ = new SchemaVersionInfo(1, 0); public SchemaVersionInfo SchemaVersion { get { return version_; } }
+        /// <summary>
+        /// Must be registered before ProcessorSchema data is loaded, since its outputs are read as
+        /// OutputSchema nodes.
+        /// </summary>
+        internal static void RegisterSchema()
+        {
+            SchemaRegistry.ymli(key1, version_, new SchemaFactory(create));
+        }
+        private static ISchemaNode create() { return new OutputSchema(); }
+    }
+}

@@ -1,0 +1,137 @@
+namespace DspConfiguration
+{
+    using s4co;
+    using s4lo;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Specifies all the input and output configurations available for a given processor on a given platform.
+    /// </summary>
+    public class ProcessorSchema : ISchemaNode, ISchemaSerializable, ISchemaVersioned, ISchemaWritable
+    {
+        /// <summary>
+        /// Read-only and never saved, so after loading through the factory it is always zero.
+        /// </summary>
+        private readonly int platformResourceId;
+        private int maxChannelCount;
+        private List<ChannelSchema> channelSchemas;
+
+        /// <summary>
+        /// Neither saved nor loaded, so a loaded schema returns null here.
+        /// </summary>
+        private string undefinedChannelSchemaFirstOutputLabel;
+        private List<OutputSchema> outputSchemas;
+
+        private const string key0 = "MaxChannelCount";
+        private const string key1 = "ChannelSchema";
+        private const string key2 = "OutputSchemas";
+        private const string key3 = "BRASATRA.VirtualDSP.Schema.ProcessorSchema";
+
+        public string SchemaName { get { return key3; } }
+
+        /// <summary>
+        /// The channel schemas that are supported by this resource.
+        /// </summary>
+        public IEnumerable<ChannelSchema> ChannelSchemas
+        {
+            get
+            {
+                return channelSchemas;
+            }
+        }
+
+        /// <summary>
+        /// The maximum number of channels supported by this device for this processor
+        /// </summary>
+        public int ChannelCount
+        {
+            get
+            {
+                return maxChannelCount;
+            }
+        }
+
+        public string UndefinedChannelSchemaFirstOutputLabel
+        {
+            get
+            {
+                return undefinedChannelSchemaFirstOutputLabel;
+            }
+        }
+
+        /// <summary>
+        /// Returns platformResourceId, not maxChannelCount; the channel limit is exposed through
+        /// ChannelCount.
+        /// </summary>
+        public int MaxChannelCount
+        {
+            get
+            {
+                return platformResourceId;
+            }
+        }
+
+        private Identifier Id_ = Identifier.sffn();
+        /// <summary>
+        /// Each output label becomes one OutputSchema, in the order the collection enumerates.
+        /// </summary>
+        public ProcessorSchema(int platformResourceId, int maxChannelCount, IEnumerable<ChannelSchema> channelSchemas, string undefinedChannelSchemaFirstOutputLabel, ICollection<string> outputLabels)
+        {
+            this.platformResourceId = platformResourceId;
+            this.maxChannelCount = maxChannelCount;
+            // Copied into a new list so the caller's sequence can change without affecting this
+            // schema.
+            this.channelSchemas = new List<ChannelSchema>();
+            foreach (var channelSchema in channelSchemas)
+            {
+                this.channelSchemas.Add(channelSchema);
+            }
+            this.undefinedChannelSchemaFirstOutputLabel = undefinedChannelSchemaFirstOutputLabel;
+
+            this.outputSchemas = new List<OutputSchema>();
+            foreach (var outputLabel in outputLabels)
+                this.outputSchemas.Add(new OutputSchema(outputLabel));
+        }
+
+        private ProcessorSchema()
+        {
+        }
+
+        public Identifier Id { get { return Id_; } }
+
+        public void Deserialize(ISettingsReader registry, SettingsPath state, LoadContext name)
+        {
+            // A missing entry loads as zero channels.
+            registry.xtqq(state + key0, out maxChannelCount, 0);
+
+            this.channelSchemas = new List<ChannelSchema>();
+            SchemaRegistry.ymli<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
+
+            this.outputSchemas = new List<OutputSchema>();
+            SchemaRegistry.ymli<OutputSchema>(this.outputSchemas, registry, state + key2, name);
+        }
+
+        /// <summary>
+        /// Only the channel count, channel schemas and outputs are written; the resource id and the
+        /// first output label are not.
+        /// </summary>
+        public void Serialize(ISettingsReader registry, SettingsPath state, SaveContext name)
+        {
+            registry.xtou(state + key0, maxChannelCount);
+
+            SchemaRegistry.ymli<ChannelSchema>(channelSchemas, registry, state + key1, name);
+
+            SchemaRegistry.ymli<OutputSchema>(outputSchemas, registry, state + key2, name);
+        }
+        private static readonly SchemaVersionInfo version_ = new SchemaVersionInfo(1, 0); public SchemaVersionInfo SchemaVersion { get { return version_; } }
+        /// <summary>
+        /// Must be registered before processor data is loaded; ChannelSchema and OutputSchema need
+        /// their own registration too.
+        /// </summary>
+        internal static void RegisterSchema()
+        {
+            SchemaRegistry.ymli(key3, version_, new SchemaFactory(create));
+        }
+        private static ISchemaNode create() { return new ProcessorSchema(); }
+    }
+}
