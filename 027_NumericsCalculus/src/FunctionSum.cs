@@ -49,6 +49,35 @@ namespace Numerics.Calculus
             }
         }
 
+        public override Expression BuildExpression()
+        {
+            Expression result = terms[0].BuildExpression();
+
+            for (int i = 1; i < terms.Count; i++)
+            {
+                result = Expression.Add(result, terms[i].BuildExpression());
+            }
+
+            return result;
+        }
+
+        public override Expression BuildDerivativeExpression(int index)
+        {
+            // A null derivative means the term is zero in that variable and is left out of the sum.
+            Expression result = null;
+
+            foreach (DifferentiableFunction term in terms)
+            {
+                Expression derivative = term.BuildDerivativeExpression(index);
+                if (derivative != null)
+                {
+                    result = result == null ? derivative : Expression.Add(result, derivative);
+                }
+            }
+
+            return result;
+        }
+
         protected override double ComputeValue(double[] point)
         {
             // The sum starts from the first term rather than zero. With one term, the result is

@@ -31,7 +31,7 @@ namespace Measurement {
         public override double ToSiPrefixed(double value)
         {
             // In Auto mode the base step is taken and the kelvin offset is then removed.
-            if (Power == PrefixMode.Auto)
+            if (Mode == PrefixMode.Auto)
                 return base.ToSiPrefixed(value) - KelvinOffset;
             return Power;
         }
@@ -39,7 +39,7 @@ namespace Measurement {
         public override double ToSiPrefixedAlt(double value)
         {
             // This is the lower-step counterpart of ToSiPrefixed, with the same offset rule.
-            if (Power == PrefixMode.Auto)
+            if (Mode == PrefixMode.Auto)
                 return base.ToSiPrefixedAlt(value) - KelvinOffset;
             return Power;
         }

@@ -30,7 +30,7 @@ namespace Measurement {
         public override double ToSiPrefixed(double value)
         {
             // 255.3722… is 459.67 / 1.8, which is 0 °F in kelvin.
-            if (Power == PrefixMode.Auto)
+            if (Mode == PrefixMode.Auto)
                 return base.ToSiPrefixed(value) - 255.37222222222223;
             // A fixed step in degrees Fahrenheit, converted to the size of a kelvin step.
             return Power / ScaleFactor;
@@ -38,7 +38,7 @@ namespace Measurement {
 
         public override double ToSiPrefixedAlt(double value)
         {
-            if (Power == PrefixMode.Auto)
+            if (Mode == PrefixMode.Auto)
                 return base.ToSiPrefixedAlt(value) - 255.37222222222223;
             return Power / ScaleFactor;
         }

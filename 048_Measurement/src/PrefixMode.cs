@@ -4,6 +4,8 @@ namespace Measurement {
     /// </summary>
     public enum PrefixMode {
         None,
-        Precision
+        Precision,
+        /// <summary>The temperature units take the base step and then shift it by their offset.</summary>
+        Auto
     }
 }
