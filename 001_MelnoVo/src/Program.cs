@@ -158,8 +158,9 @@ namespace MelnoVo
             RegistryKey regkeyPolicies = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Policies\\System");
             // The casts assume both values exist as DWORDs. A missing value gives null, the cast
             // throws, and the error ends the run through the catch in Main.
-            int iEnableLUA = (int) regkeyPolicies.GetValue("EnableLUA");
-            int iEnableVirtualization = (int) regkeyPolicies.GetValue("EnableVirtualization");
+            // Mono has no UAC and no policy key: there both read as off.
+            int iEnableLUA = regkeyPolicies == null ? 0 : (int) regkeyPolicies.GetValue("EnableLUA");
+            int iEnableVirtualization = regkeyPolicies == null ? 0 : (int) regkeyPolicies.GetValue("EnableVirtualization");
 
             string flag = "No";
             if (iEnableLUA == 1)
@@ -206,7 +207,8 @@ namespace MelnoVo
                 iCount += 1;
             }
 
-            string input = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE", EnvironmentVariableTarget.Machine);
+            // Mono keeps no machine-level variables: it answers what Windows sets for this machine.
+            string input = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE", EnvironmentVariableTarget.Machine) ?? (Environment.Is64BitOperatingSystem ? "AMD64" : "x86");
             // The machine-level PROCESSOR_ARCHITECTURE is used, not the process's own view. Any
             // value not starting with "x86" is reported as 64-bit.
             writeLog(input.StartsWith("x86") ? "(32bit)" : "(64bit)");

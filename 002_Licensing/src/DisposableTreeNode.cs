@@ -1,5 +1,5 @@
 using s4gco;
-using BRASATRA.Plugin.Interfaces;
+using BRASATRA.Plugin;
 
 namespace Licensing
 {

@@ -80,7 +80,7 @@ namespace Licensing {
         private IExternalPropertiesController propertiesController;
         private IExternalGll externalGll;
         private UnitSystemConfiguration unitConfiguration;
-        private BRASATRA.Plugin.Interfaces.IPluginInstance pluginInstance;
+        private BRASATRA.Plugin.IPluginInstance pluginInstance;
         /// <summary>
         /// Set only while the adapter applies its own record to the linearray, so that
         /// OnElementsChanged does not echo that change back into the plugin.
@@ -559,7 +559,7 @@ namespace Licensing {
         private void LoadPlugin(IGraphicItem model)
         {
             IPluginScope pluginScope = SystemDefinitionService.Current.CreateState(model);
-            if (pluginScope.TryLoadTypes(new Type[]{typeof(BRASATRA.Plugin.Interfaces.IPluginInfo)}))
+            if (pluginScope.TryLoadTypes(new Type[]{typeof(BRASATRA.Plugin.IPluginInfo)}))
             {
                 InitializePluginInstance(pluginScope);
                 return;
@@ -572,7 +572,7 @@ namespace Licensing {
             isPluginInstance = true;
             // The first instance is taken. The adapter is passed as the host, and the undo stack
             // and unit configuration are injected before any model is read.
-            pluginInstance = (BRASATRA.Plugin.Interfaces.IPluginInstance)pluginScope.GetInstances(new Type[]{typeof(BRASATRA.Plugin.Interfaces.IPluginInstance)}, this).First();
+            pluginInstance = (BRASATRA.Plugin.IPluginInstance)pluginScope.GetInstances(new Type[]{typeof(BRASATRA.Plugin.IPluginInstance)}, this).First();
             pluginInstance.InjectModel<IUndoStack>(undoStack);
             unitConfiguration = new UnitSystemConfiguration();
             pluginInstance.InjectModel<UnitSystemConfiguration>(unitConfiguration);

@@ -13,7 +13,7 @@ using System.IO;
 using System.Threading;
 using Microsoft.Win32;
 using System.ComponentModel.Composition.Hosting;
-using BRASATRA.Plugin.Interfaces;
+using BRASATRA.Plugin;
 using BRASATRA.Sync.NoSql;
 using S4.Utils;
 using eaba;

@@ -2,7 +2,7 @@ using System;
 using s4gco;
 using BRASATRA.Focus;
 using BRASATRA.ObjectModel;
-using BRASATRA.Plugin.Interfaces;
+using BRASATRA.Plugin;
 using s4fgi;
 using s4siso;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BRASATRA.ObjectModel;
-using BRASATRA.Plugin.Interfaces;
+using BRASATRA.Plugin;
 using s4gco;
 using s4fgi;
 using BRASATRA.SoundSources.DllInterfaceTypes;

@@ -67,7 +67,7 @@ namespace AppCore
 			}
 
 			CompressedBytes state = GetState();
-			if (m_history.Count > 0 && m_history[m_history.Count - 1].IsSameAs(state))
+			if (m_history.Count > 0 && m_history[m_history.Count - 1].ContentEquals(state))
 			{
 				return;
 			}

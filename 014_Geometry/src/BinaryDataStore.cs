@@ -2371,9 +2371,9 @@ namespace Geometry
 
         /// <summary>
         /// Counts and runtime versions are not stored by this format. These members throw, and
-        /// SupportsRuntimeVersion reports false.
+        /// SupportsVersion reports false.
         /// </summary>
-        internal override int GetCount(CacheKey theID)
+        internal override int ReadVersionMajor(CacheKey theID)
         {
             throw new Exception("not supported");
         }
@@ -2440,7 +2440,7 @@ namespace Geometry
         /// <summary>
         /// Always false, which matches the throwing runtime major and minor members.
         /// </summary>
-        internal override bool SupportsRuntimeVersion
+        internal override bool SupportsVersion
         {
             get { return false; }
         }

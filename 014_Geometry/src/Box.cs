@@ -171,7 +171,7 @@ namespace Geometry
         /// <summary>
         /// Gets the bindings of the instance.
         /// </summary>
-        public UniqueId Bindings
+        public UniqueId Metadata
         {
             get {
                 return this.bindings;
@@ -191,7 +191,7 @@ namespace Geometry
         /// <summary>
         /// Gets the type version descriptor.
         /// </summary>
-        public TypeVersion Descriptor {
+        public TypeVersion Version {
             get {
                 return Box.BoxSchema.Descriptor;
             }

@@ -173,7 +173,7 @@ namespace Geometry
 			// this key, the lookup finds the partly loaded instance instead of recursing without
 			// end.
 			ReferenceObjects.Entries.Add(key, ret); //The model object is added and its fetched storage data passed on.
-			ret.LoadSelf(data, key, ReferenceObjects);
+			ret.Load(data, key, ReferenceObjects);
 			return ret;
 		}
 
@@ -187,12 +187,12 @@ namespace Geometry
 			}
 
 			//If the object to save is already contained in the context:
-			if (ObjectSaveLoadContext.HasKey(instance.Id))
+			if (ObjectSaveLoadContext.HasKey(instance.Metadata))
 			{
 				//If the keys differ, just save a reference.
-				if (key != ObjectSaveLoadContext.GetId(instance.Id))
+				if (key != ObjectSaveLoadContext.GetId(instance.Metadata))
 				{
-					data.WriteCustomRuntime(key, ObjectSaveLoadContext.GetId(instance.Id).GetText());
+					data.WriteCustomRuntime(key, ObjectSaveLoadContext.GetId(instance.Metadata).GetText());
 				}
 
 				return; //Nothing else to do for a reference.
@@ -205,16 +205,16 @@ namespace Geometry
 			}
 			// The mapping is added before SaveSelf, so a cycle back to this instance is written as
 			// a reference and does not recurse.
-			ObjectSaveLoadContext.AddKeyMapping(new KeyValuePair<UniqueId, CacheKey>(instance.Id, key));
+			ObjectSaveLoadContext.AddKeyMapping(new KeyValuePair<UniqueId, CacheKey>(instance.Metadata, key));
 			data.WriteRuntimeType(key, ((SerializableBase)instance).TypeName);
 
 			if (data.SupportsVersion)
 			{
-				data.WriteRuntimeMajor(key, instance.TypeVersion.Major);
-				data.WriteRuntimeMinor(key, instance.TypeVersion.Minor);
+				data.WriteRuntimeMajor(key, instance.Version.Major);
+				data.WriteRuntimeMinor(key, instance.Version.Minor);
 			}
 
-			instance.SaveSelf(data, key, ObjectSaveLoadContext);
+			instance.Save(data, key, ObjectSaveLoadContext);
 		}
 
 		/// <summary>

@@ -524,7 +524,11 @@ namespace Geometry {
 
 		internal abstract String ReadTypeName(CacheKey key);
 
+		internal abstract Int32 ReadVersionMajor(CacheKey key);
+
 		internal abstract Int32 ReadRuntimeMajor(CacheKey key);
+
+		internal abstract Boolean SupportsVersion { get; }
 
 		internal abstract Boolean HasRuntimeType(CacheKey key);
 

@@ -3,5 +3,5 @@ namespace Geometry
     /// <summary>
     /// Each call should create a new geometric object.
     /// </summary>
-    public delegate IGeometricObject EntryProviderFactory();
+    public delegate CacheItem EntryProviderFactory();
 }

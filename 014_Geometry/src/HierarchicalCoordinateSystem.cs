@@ -4,7 +4,7 @@ namespace Geometry
     /// Chains child coordinate systems: Forward applies them first to last and Inverse last to
     /// first, so order of addition matters.
     /// </summary>
-    public class HierarchicalCoordinateSystem : Geometry.ITransformable, global::ICoordinateSystem, global::IGeometry, global::IAssignable, global::IChangeNotifier, global::IGeometricObject
+    public class HierarchicalCoordinateSystem : Geometry.ITransformable, global::ICoordinateSystem, Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
     {
         public event System.Action Changed;
 
@@ -48,7 +48,7 @@ namespace Geometry
         }
 
         public Geometry.UniqueId Metadata => metadata;
-        public string SchemaName => "S4.Geometry.HierarchicalCoordinateSystems";
+        public string TypeName => "S4.Geometry.HierarchicalCoordinateSystems";
         public Geometry.TypeVersion Version => Geometry.HierarchicalCoordinateSystem.Registration.CurrentVersion;
 
         /// <summary>
@@ -59,10 +59,10 @@ namespace Geometry
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.SaveCollection<global::ICoordinateSystem>(children, store, key + "Systems", registry);
 
-        private static global::IGeometricObject Create() => new Geometry.HierarchicalCoordinateSystem();
+        private static Geometry.CacheItem Create() => new Geometry.HierarchicalCoordinateSystem();
 
         /// <summary>
-        /// The type name and version must match SchemaName and Version, or saved data cannot be
+        /// The type name and version must match TypeName and Version, or saved data cannot be
         /// matched to this factory on load.
         /// </summary>
         internal static void Register() => Geometry.ObjectSerializer.Register("S4.Geometry.HierarchicalCoordinateSystems", Geometry.HierarchicalCoordinateSystem.Registration.CurrentVersion, new Geometry.EntryProviderFactory(Geometry.HierarchicalCoordinateSystem.Create));

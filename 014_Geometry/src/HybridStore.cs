@@ -848,7 +848,7 @@ namespace Geometry {
 
         internal override string ReadTypeName(CacheKey key) => this.store.GetRuntimeType(key);
 
-        internal override int ReadCount(CacheKey key) => this.store.GetRuntimeMajor(key);
+        internal override int ReadVersionMajor(CacheKey key) => this.store.GetRuntimeMajor(key);
 
         internal override int ReadRuntimeMajor(CacheKey key) => this.store.GetRuntimeMinor(key);
 
@@ -877,10 +877,9 @@ namespace Geometry {
         internal override void WriteNull(CacheKey key) => this.store.MarkNull(key);
 
         /// <summary>
-        /// This store reports itself as durable because its content can be written back to the
-        /// external file.
+        /// This store keeps the runtime major and minor versions of each entry.
         /// </summary>
-        internal override bool IsDurable { get => true; }
+        internal override bool SupportsVersion { get => true; }
 
         /// <summary>
         /// Only Load has behaviour attached in the constructor. Reset and any other value leave the

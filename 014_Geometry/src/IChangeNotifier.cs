@@ -3,7 +3,7 @@ using System;
 
 namespace Geometry
 {
-    internal interface IChangeNotifier : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    internal interface IChangeNotifier : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
         /// Raised when Apply may begin to return different results.

@@ -3,7 +3,7 @@ using System;
 
 namespace Geometry
 {
-    public interface IChangeTracker : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public interface IChangeTracker : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
         /// Raised when the tracked value changes; read Current afterwards, because Original holds

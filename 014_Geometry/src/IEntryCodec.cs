@@ -2,7 +2,7 @@ using LibTessDotNet.Double;
 
 namespace Geometry
 {
-    public interface IEntryCodec : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public interface IEntryCodec : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
         /// Decode is meant to reverse Encode, so a point that goes through both should come back

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Geometry
 {
-    public interface IMeshQuery : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public interface IMeshQuery : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
         /// Mesh is given as a Rectangle and Index as a Box.

@@ -1,9 +1,9 @@
 namespace Geometry
 {
-    public interface IPointTransform : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public interface IPointTransform : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
-        /// Maps a single point; the IGeometry base interfaces give it the same shared contracts as
+        /// Maps a single point; the persistence base interfaces give it the same shared contracts as
         /// the other geometry objects.
         /// </summary>
         Vector3 Offset(Vector3 point);

@@ -2,7 +2,7 @@ using System;
 
 namespace Geometry
 {
-    public interface IRangeMapper : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public interface IRangeMapper : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         /// <summary>
         /// A pair holding the lower and upper limits of the input values.

@@ -4,7 +4,7 @@ namespace Geometry
     /// Segment between two 3D points; the setters raise Changed only when the value actually
     /// differs.
     /// </summary>
-    public class LineSegment : global::IGeometry, global::IAssignable, global::IChangeNotifier, global::IGeometricObject
+    public class LineSegment : Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
     {
         private Geometry.Vector3 start;
         private Geometry.Vector3 end;
@@ -91,7 +91,7 @@ namespace Geometry
         }
 
         public Geometry.UniqueId Metadata => this.metadata;
-        public string SchemaName => "S4.Geometry.LineSegment";
+        public string TypeName => "S4.Geometry.LineSegment";
         public Geometry.TypeVersion Version => Geometry.LineSegment.Registration.CurrentVersion;
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Geometry
             Geometry.MathDataSerializer.WriteVector3(store, key + "EndPoint", this.end);
         }
 
-        private static global::IGeometricObject Create() => new Geometry.LineSegment();
+        private static Geometry.CacheItem Create() => new Geometry.LineSegment();
 
         internal static void Register() => Geometry.ObjectSerializer.Register("S4.Geometry.LineSegment", Geometry.LineSegment.Registration.CurrentVersion, new Geometry.EntryProviderFactory(Geometry.LineSegment.Create));
 

@@ -34,7 +34,7 @@ namespace Geometry
             }
         }
 
-        public UniqueId Properties
+        public UniqueId Metadata
         {
             get { return _properties; }
         }
@@ -44,7 +44,7 @@ namespace Geometry
             get { return "S4.Geometry.Orientation"; }
         }
 
-        public TypeVersion Descriptor
+        public TypeVersion Version
         {
             get
             {
@@ -52,14 +52,14 @@ namespace Geometry
             }
         }
 
-        public void Read(ValueStoreBase store, CacheKey parentId, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             // Replaces the rotation without moving the OnRotationChanged subscription onto the
             // loaded instance, so changes made later to the loaded rotation do not reach Changed.
             _rotation = (Rotation)ObjectSerializer.Load(store, parentId + "Orientation", cache);
         }
 
-        public void Write(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
         {
             ObjectSerializer.Save(_rotation, store, parentId + "Orientation", registry);
         }

@@ -6,7 +6,7 @@ namespace Geometry
 	/// Holds rotation only. Changed fires only through SetRotation, not when Rotation is changed
 	/// directly.
 	/// </summary>
-	public class Orientation2D : IEntryCodec, IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+	public class Orientation2D : IEntryCodec, SerializableBase, IGeometryObject, IPersistable, CacheItem
 	{
 		private readonly Rotation2D rotation;
 
@@ -79,7 +79,7 @@ namespace Geometry
 			}
 		}
 
-		public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+		public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
 		{
 			// Goes through SetRotation, so the loaded rotation is composed onto the current one
 			// and Changed fires during loading.
@@ -87,14 +87,14 @@ namespace Geometry
 			SetRotation(loaded);
 		}
 
-		public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+		public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
 		{
-			// Calls Save on the rotation directly, while ReadFields loads through
+			// Calls Save on the rotation directly, while Load loads through
 			// ObjectSerializer; both use the same "Rotation" key.
 			rotation.Save(store, key + "Rotation", registry);
 		}
 
-		private static IGeometricObject Create()
+		private static CacheItem Create()
 		{
 			return new Orientation2D();
 		}

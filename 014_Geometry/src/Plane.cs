@@ -119,7 +119,7 @@ namespace Geometry
             handler.Invoke(obj);
         }
 
-        public UniqueId Properties
+        public UniqueId Metadata
         {
             get { return _properties; }
         }
@@ -128,7 +128,7 @@ namespace Geometry
             get { return "S4.Geometry.Plane"; }
         }
 
-        public TypeVersion Descriptor
+        public TypeVersion Version
         {
             get
             {
@@ -141,13 +141,13 @@ namespace Geometry
         /// Reads the stored normal as saved, without normalizing it. A missing distance defaults to
         /// 0.
         /// </summary>
-        public void Read(ValueStoreBase store, CacheKey parentId, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             MathDataSerializer.ReadVector3(store, parentId + "NormalVector", out _normalVector);
             store.ReadPrimitive(parentId + "DistanceFromOrigin", out _distanceFromOrigin, 0.0);
         }
 
-        public void Write(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
         {
             MathDataSerializer.WriteVector3(store, parentId + "NormalVector", _normalVector);
             store.WritePrimitive(parentId + "DistanceFromOrigin", _distanceFromOrigin);

@@ -6,7 +6,7 @@ namespace Geometry
     /// A plane plus an orthonormal in-plane axis pair and a 2D offset, so that the given origin
     /// maps to local (0,0).
     /// </summary>
-    public class PlaneWithCoordinateSystem : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    public class PlaneWithCoordinateSystem : SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         private static readonly TypeVersion version = new TypeVersion(1, 0);
         private const string TypeNameValue = "S4.Geometry.PlaneWithCoordinateSystem";
@@ -108,12 +108,12 @@ namespace Geometry
 
         public TypeVersion Version => version;
 
-        public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
         {
             throw new NotSupportedException();
         }
 
-        public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
         {
             throw new NotSupportedException();
         }

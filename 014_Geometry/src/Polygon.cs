@@ -6,7 +6,7 @@ namespace Geometry
 	/// <summary>
 	/// Ordered list of 2D vertices; the first vertex is not repeated at the end.
 	/// </summary>
-	public class Polygon : IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+	public class Polygon : SerializableBase, IGeometryObject, IPersistable, CacheItem
 	{
 		private readonly List<Vector2> points;
 
@@ -14,7 +14,7 @@ namespace Geometry
 
 		/// <summary>
 		/// Used only by the serializer factory, which fills the points afterwards through
-		/// ReadFields.
+		/// Load.
 		/// </summary>
 		private Polygon()
 		{
@@ -88,19 +88,19 @@ namespace Geometry
 			}
 		}
 
-		public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+		public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
 		{
 			// Appends to the existing list, so reading into a polygon that already has points
 			// keeps the old ones ahead of the loaded ones.
 			MathDataSerializer.ReadVector2Collection(store, key + "Points", points);
 		}
 
-		public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+		public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
 		{
 			MathDataSerializer.WriteVector2Collection(store, key + "Points", points);
 		}
 
-		private static IGeometricObject Create()
+		private static CacheItem Create()
 		{
 			return new Polygon();
 		}

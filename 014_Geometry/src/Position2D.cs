@@ -5,7 +5,7 @@ namespace Geometry
     /// <summary>
     /// A point position expressed as a translation. Edits to the coordinates raise Changed.
     /// </summary>
-    internal class Position2D : IEntryCodec, IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+    internal class Position2D : IEntryCodec, SerializableBase, IGeometryObject, IPersistable, CacheItem
     {
         private const string TypeNameValue = "S4.Geometry.Position2D";
 
@@ -60,12 +60,12 @@ namespace Geometry
 
         public TypeVersion Version => version;
 
-        public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
         {
             throw new NotSupportedException();
         }
 
-        public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
         {
             throw new NotSupportedException();
         }

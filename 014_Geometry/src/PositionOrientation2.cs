@@ -4,7 +4,7 @@ namespace Geometry
     /// Pose made of a translation and a rotation; Forward removes the translation and then undoes
     /// the rotation, Inverse rotates and then translates.
     /// </summary>
-    public class PositionOrientation2 : Geometry.ITransformable, global::ICoordinateSystem, global::IGeometry, global::IAssignable, global::IChangeNotifier, global::IGeometricObject
+    public class PositionOrientation2 : Geometry.ITransformable, global::ICoordinateSystem, Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
     {
         private readonly Geometry.UniqueId metadata;
         private Geometry.Translation translation;
@@ -32,7 +32,7 @@ namespace Geometry
         public Geometry.Translation Position => translation;
         public Geometry.Rotation Orientation => rotation;
         public Geometry.UniqueId Metadata => metadata;
-        public string SchemaName => "S4.Geometry.PositionOrientation";
+        public string TypeName => "S4.Geometry.PositionOrientation";
         public Geometry.TypeVersion Version => Geometry.PositionOrientation2.Registration.CurrentVersion;
 
         /// <summary>
@@ -51,10 +51,10 @@ namespace Geometry
             Geometry.ObjectSerializer.Save(this.rotation, store, key + "Rotation", registry);
         }
 
-        private static global::IGeometricObject Create() => new Geometry.PositionOrientation2();
+        private static Geometry.CacheItem Create() => new Geometry.PositionOrientation2();
 
         /// <summary>
-        /// The type name must stay "S4.Geometry.PositionOrientation" to match SchemaName and
+        /// The type name must stay "S4.Geometry.PositionOrientation" to match TypeName and
         /// existing saved data.
         /// </summary>
         internal static void Register() => Geometry.ObjectSerializer.Register("S4.Geometry.PositionOrientation", Geometry.PositionOrientation2.Registration.CurrentVersion, new Geometry.EntryProviderFactory(Geometry.PositionOrientation2.Create));
@@ -82,7 +82,7 @@ namespace Geometry
             // Order matters: removing the translation before undoing the rotation keeps Forward
             // and Inverse as exact opposites.
             point = translation.Subtract(point);
-            return rotation.RotateInverse(point);
+            return rotation.Subtract(point);
         }
 
         public Geometry.Vector3 Inverse(Geometry.Vector3 point)

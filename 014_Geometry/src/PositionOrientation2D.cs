@@ -5,7 +5,7 @@ namespace Geometry
 	/// <summary>
 	/// A rotation followed by a translation. Changes to either part are passed on through Changed.
 	/// </summary>
-	public class PositionOrientation2D : IEntryCodec, IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+	public class PositionOrientation2D : IEntryCodec, SerializableBase, IGeometryObject, IPersistable, CacheItem
 	{
 		private Rotation2D rotation;
 
@@ -127,7 +127,7 @@ namespace Geometry
 			}
 		}
 
-		public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+		public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
 		{
 			// Swaps in new part objects without subscribing to them. Handlers stay on the old
 			// objects, so later edits to the loaded parts do not raise Changed.
@@ -135,14 +135,14 @@ namespace Geometry
 			rotation = (Rotation2D)ObjectSerializer.Load(store, key + "Rotation2D", cache);
 		}
 
-		public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+		public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
 		{
-			// The key names must stay equal to the ones read in ReadFields.
+			// The key names must stay equal to the ones read in Load.
 			ObjectSerializer.Save(translation, store, key + "Translation2D", registry);
 			ObjectSerializer.Save(rotation, store, key + "Rotation2D", registry);
 		}
 
-		private static IGeometricObject Create()
+		private static CacheItem Create()
 		{
 			return new PositionOrientation2D();
 		}

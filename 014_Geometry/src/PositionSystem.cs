@@ -4,7 +4,7 @@ namespace Geometry
     /// Coordinate system that is only a translation: Forward subtracts the position and Inverse
     /// adds it back.
     /// </summary>
-    public class PositionSystem : Geometry.ITransformable, global::ICoordinateSystem, global::IGeometry, global::IAssignable, global::IChangeNotifier, global::IGeometricObject
+    public class PositionSystem : Geometry.ITransformable, global::ICoordinateSystem, Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
     {
         private Geometry.Translation position;
         private readonly Geometry.UniqueId metadata = new Geometry.UniqueId();
@@ -38,7 +38,7 @@ namespace Geometry
         public Geometry.Vector3 Inverse(Geometry.Vector3 point) => position.Offset(point);
 
         public Geometry.UniqueId Metadata => metadata;
-        public string SchemaName => "S4.Geometry.Position";
+        public string TypeName => "S4.Geometry.Position";
         public Geometry.TypeVersion Version => Geometry.PositionSystem.Registration.CurrentVersion;
 
         /// <summary>
@@ -48,10 +48,10 @@ namespace Geometry
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.Save(this.position, store, key + "Position", registry);
 
-        private static global::IGeometricObject Create() => new Geometry.PositionSystem();
+        private static Geometry.CacheItem Create() => new Geometry.PositionSystem();
 
         /// <summary>
-        /// Registered under "S4.Geometry.Position", which must match SchemaName.
+        /// Registered under "S4.Geometry.Position", which must match TypeName.
         /// </summary>
         internal static void Register() => Geometry.ObjectSerializer.Register("S4.Geometry.Position", Geometry.PositionSystem.Registration.CurrentVersion, new Geometry.EntryProviderFactory(Geometry.PositionSystem.Create));
 

@@ -8,7 +8,7 @@ namespace Geometry
 	/// Axis-aligned box stored as two corners. Current is the lower-left corner and Original is the
 	/// upper-right one.
 	/// </summary>
-	public class Rectangle : IChangeTracker, IGeometry, IAssignable, global::IChangeNotifier, IGeometricObject
+	public class Rectangle : IChangeTracker, SerializableBase, IGeometryObject, IPersistable, CacheItem
 	{
 		private Vector2 lowerLeft;
 
@@ -217,19 +217,19 @@ namespace Geometry
 		/// <summary>
 		/// Writes the fields directly without raising Changed.
 		/// </summary>
-		public void ReadFields(ValueStoreBase store, CacheKey key, CacheStore cache)
+		public void Load(ValueStoreBase store, CacheKey key, CacheStore cache)
 		{
 			MathDataSerializer.ReadVector2(store, key + "LowerLeft", out lowerLeft);
 			MathDataSerializer.ReadVector2(store, key + "UpperRight", out upperRight);
 		}
 
-		public void WriteFields(ValueStoreBase store, CacheKey key, KeyRegistry registry)
+		public void Save(ValueStoreBase store, CacheKey key, KeyRegistry registry)
 		{
 			MathDataSerializer.WriteVector2(store, key + "LowerLeft", lowerLeft);
 			MathDataSerializer.WriteVector2(store, key + "UpperRight", upperRight);
 		}
 
-		private static IGeometricObject Create()
+		private static CacheItem Create()
 		{
 			return new Rectangle();
 		}

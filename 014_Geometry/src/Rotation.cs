@@ -197,7 +197,7 @@ namespace Geometry
             return new Rotation(axisAligned, angle);
         }
 
-        public UniqueId Properties
+        public UniqueId Metadata
         {
             get { return _properties; }
         }
@@ -210,7 +210,7 @@ namespace Geometry
             }
         }
 
-        public TypeVersion Descriptor
+        public TypeVersion Version
         {
             get
             {
@@ -222,7 +222,7 @@ namespace Geometry
         /// The axis is read from its own key only when the store reports that key as null;
         /// otherwise it is derived from the quaternion.
         /// </summary>
-        public void Read(ValueStoreBase store, CacheKey parentId, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             MathDataSerializer.ReadQuaternion(store, parentId + "Rotation", out _quaternion);
             if(store.IsNull(parentId + "Axis"))
@@ -235,7 +235,7 @@ namespace Geometry
             }
         }
 
-        public void Write(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
         {
             // The quaternion and axis use separate keys, "Rotation" and "Axis", both prefixed with
             // the parent key.

@@ -116,7 +116,7 @@ namespace Geometry
         /// <summary>
         /// Gets the bindings of the instance.
         /// </summary>
-        public UniqueId Bindings
+        public UniqueId Metadata
         {
             get {
                 return this.bindings;
@@ -136,7 +136,7 @@ namespace Geometry
         /// <summary>
         /// Gets the type version descriptor.
         /// </summary>
-        public TypeVersion Descriptor {
+        public TypeVersion Version {
             get {
                 return RotationSchema.Descriptor;
             }

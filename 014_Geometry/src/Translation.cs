@@ -86,9 +86,9 @@ namespace Geometry
                 OnUpdated();
             }
         }
-        public UniqueId Properties { get; } = new UniqueId();
+        public UniqueId Metadata { get; } = new UniqueId();
         public string TypeName { get { return "S4.Geometry.Translation"; } }
-        public TypeVersion Descriptor
+        public TypeVersion Version
         {
             get
             {
@@ -99,13 +99,13 @@ namespace Geometry
         /// <summary>
         /// Reading replaces the vector directly and raises no Changed event.
         /// </summary>
-        public void Read(ValueStoreBase store, CacheKey parentId, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             // The key is the parent key plus "Translation"; Write uses the same key, so the two
             // must stay in step.
             MathDataSerializer.ReadVector3(store, parentId + "Translation", out _translation);
         }
-        public void Write(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
         {
             MathDataSerializer.WriteVector3(store, parentId + "Translation", _translation);
         }

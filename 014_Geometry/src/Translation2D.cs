@@ -238,7 +238,7 @@ namespace Geometry
         /// <summary>
         /// Gets the bindings of the instance.
         /// </summary>
-        public UniqueId Bindings
+        public UniqueId Metadata
         {
             get {
                 return this.bindings;
@@ -258,7 +258,7 @@ namespace Geometry
         /// <summary>
         /// Gets the type version descriptor.
         /// </summary>
-        public TypeVersion Descriptor {
+        public TypeVersion Version {
             get {
                 return Translation2D.TranslationSchema.Descriptor;
             }

@@ -182,7 +182,7 @@ namespace Geometry
             return new LineSegment(nodes[0], nodes[1]);
         }
 
-        public UniqueId Properties
+        public UniqueId Metadata
         {
             get
             {
@@ -196,7 +196,7 @@ namespace Geometry
                 return "S4.Geometry.Triangle";
             }
         }
-        public TypeVersion Descriptor
+        public TypeVersion Version
         {
             get
             {
@@ -207,11 +207,11 @@ namespace Geometry
         /// <summary>
         /// Fills the existing array in place and raises no Changed event.
         /// </summary>
-        public void Read(ValueStoreBase store, CacheKey parentId, CacheStore cache)
+        public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             MathDataSerializer.ReadVector3Collection(store, parentId + "Triangle", _nodes);
         }
-        public void Write(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
+        public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
         {
             MathDataSerializer.WriteVector3Array(store, parentId + "Triangle", _nodes);
         }

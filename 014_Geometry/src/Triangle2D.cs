@@ -216,7 +216,7 @@ namespace Geometry
         /// <summary>
         /// Gets the bindings of the instance.
         /// </summary>
-        public UniqueId Bindings
+        public UniqueId Metadata
         {
             get {
                 return this.bindings;
@@ -236,7 +236,7 @@ namespace Geometry
         /// <summary>
         /// Gets the type version descriptor.
         /// </summary>
-        public TypeVersion Descriptor {
+        public TypeVersion Version {
             get {
                 return Triangle2D.TriangleSchema.Descriptor;
             }

@@ -80,14 +80,14 @@ namespace Dsp
             if (!FileBytes.Exists(path))
             {
                 error = ConfigEntry.FromMessage("Could not find file!"); 
-                return error.Key; 
+                return error.Mode; 
             }
 
             // Check if file is empty
             if (new System.IO.FileInfo(path).Length == 0)
             {
                 error = ConfigEntry.FromMessage("File has zero length!");
-                return error.Key; 
+                return error.Mode; 
             }
 
             // Get data
@@ -121,13 +121,13 @@ namespace Dsp
                                 out error) != default(ParseMode))
                 {
 
-                    return error.Key; 
+                    return error.Mode; 
                 }
             }
             catch 
             {
                 error = ConfigEntry.FromMessage("Could not access file reading functions! (TELVETIXLaud.dll missing?)"); 
-                return error.Key; 
+                return error.Mode; 
             }
             
             // Handle complex numbers
@@ -323,7 +323,7 @@ namespace Dsp
             }
 
             error = ConfigEntry.Empty(); 
-            return error.Key; 
+            return error.Mode; 
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace Dsp
             {
                 // Log data is resampled onto the standard log resolution, and samplingFrequency
                 // and resolution are not used.
-                SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard);
+                SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
                 response = ((ShortSignal)source).ResampleTo2(scale);
             }
             else if (WaveformFactory.ComputeResponse((SignalData)source, samplingFrequency, resolution,
@@ -390,7 +390,7 @@ namespace Dsp
             }
 
             error = ConfigEntry.Empty(); 
-            return error.Key; 
+            return error.Mode; 
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Dsp
 
             // Return data
             error = ConfigEntry.Empty();
-            return error.Key;
+            return error.Mode;
         }
 
         /// <summary>
@@ -446,7 +446,7 @@ namespace Dsp
                 if (!SupportsTimeData(format))
                 {
                     error = ConfigEntry.FromMessage("The specified file format does not support time domain data.");
-                    return error.Key; 
+                    return error.Mode; 
                 }
             }
             else if (domain == DataDomain.Frequency)
@@ -454,7 +454,7 @@ namespace Dsp
                 if (!SupportsFrequencyData(format))
                 {
                     error = ConfigEntry.FromMessage("The specified file format does not support frequency domain data.");
-                    return error.Key; 
+                    return error.Mode; 
                 }
             }
 
@@ -469,7 +469,7 @@ namespace Dsp
                     cutoff, resolution, out waveform, out error);
                 if (result == ParseMode.Lenient)
                 {
-                    return error.Key; 
+                    return error.Mode; 
                 }
                 double[] realPart, imagPart;
                 waveform.Extract(out realPart, out imagPart);
@@ -483,7 +483,7 @@ namespace Dsp
                     cutoff, resolution, out waveform, out error);
                 if (result == ParseMode.Lenient)
                 {
-                    return error.Key; 
+                    return error.Mode; 
                 }
                 double[] samples, secondPart;
                 waveform.Extract(out samples, out secondPart);
@@ -492,7 +492,7 @@ namespace Dsp
             }
             
             // The outcome is read from error, which the last called step sets.
-            return error.Key;
+            return error.Mode;
 
         }
 
@@ -511,7 +511,7 @@ namespace Dsp
             if (!SupportsTimeData(format))
             {
                 error = ConfigEntry.FromMessage("Specified file format does not support time data.");
-                return error.Key; 
+                return error.Mode; 
             }
 
             // The CLIO time format expects a second block as long as the first. The second half of
@@ -557,13 +557,13 @@ namespace Dsp
             if (realPart.Length != imagPart.Length)
             {
                 error = ConfigEntry.FromMessage("Lengths of real and imaginary part must be equal.");
-                return error.Key; 
+                return error.Mode; 
             }
 
             if (!SupportsFrequencyData(format))
             {
                 error = ConfigEntry.FromMessage("Specified file format does not support frequency data.");
-                return error.Key; 
+                return error.Mode; 
             }
 
             int nbrOfFreqLines = realPart.Length;
@@ -1816,14 +1816,14 @@ namespace Dsp
                 if (lstErrors != "")
                 {
                     error = ConfigEntry.FromMessage(lstErrors);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 lstErrors = CheckInterfaceVersion();
                 if (lstErrors != "")
                 {
                     error = ConfigEntry.FromMessage(lstErrors);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Check the version of the calling DLL
@@ -1848,7 +1848,7 @@ namespace Dsp
                 {
                     string lstDescr = "Could not open file: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 #endregion
@@ -1860,7 +1860,7 @@ namespace Dsp
                 {
                     string lstDescr = "Could not read file: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Special case e.g. if an ETM is misused as a sweep
@@ -1885,7 +1885,7 @@ namespace Dsp
                 {
                     string lstDescr = "Could not read number of channels in file: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Read general file information
@@ -1900,7 +1900,7 @@ namespace Dsp
                 {
                     string s = "Could not read file properties: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(s);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Read more channel information
@@ -1916,7 +1916,7 @@ namespace Dsp
                 {
                     string s = "Could not read channel properties: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(s);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // The reference amplitude comes from the LowCutoff field of the channel record.
@@ -1934,7 +1934,7 @@ namespace Dsp
                     data = new double[0];
                     string lstDescr = "Could not read channel data: " + System.Environment.NewLine + "Invalid number of samples";
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 data = new double[lGeneralHeader.SampleCount];
@@ -1946,7 +1946,7 @@ namespace Dsp
                 {
                     string lstDescr = "Could not read channel data: " + System.Environment.NewLine + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Close file for reading
@@ -1985,7 +1985,7 @@ namespace Dsp
                     // An unknown Datatype was spotted
                     string lstDescr = "Could not read file data: " + System.Environment.NewLine + "Unknown Data Type";
                     error = ConfigEntry.FromMessage(lstDescr);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Additional Module properties
@@ -2001,7 +2001,7 @@ namespace Dsp
                 }
 
                 error = ConfigEntry.Empty(); 
-                return error.Key; 
+                return error.Mode; 
                 #endregion
 
             }
@@ -2034,14 +2034,14 @@ namespace Dsp
                 if (sError != "")
                 {
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 sError = CheckInterfaceVersion();
                 if (sError != "")
                 {
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 float lDllVersion = GetDllVersion();
@@ -2059,7 +2059,7 @@ namespace Dsp
                 {
                     sError = "Could not open file for save.\n" + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // This module merely supports single Channel work.
@@ -2069,7 +2069,7 @@ namespace Dsp
                 {
                     sError = "Could not set number of channels.\n" + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Prepare general file info
@@ -2120,7 +2120,7 @@ namespace Dsp
                 {
                     sError = "Could not set file properties.\n" + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Write Data
@@ -2129,7 +2129,7 @@ namespace Dsp
                 {
                     sError = "Could not set channel data.\n" + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 // Done
@@ -2138,11 +2138,11 @@ namespace Dsp
                 {
                     sError = "Could not save file.\n" + GetErrorDescription(lResult);
                     error = ConfigEntry.FromMessage(sError);
-                    return error.Key; 
+                    return error.Mode; 
                 }
 
                 error = ConfigEntry.Empty(); 
-                return error.Key;
+                return error.Mode;
             }
 
             #endregion

@@ -69,7 +69,7 @@ namespace Dsp
 		{
 			get
 			{
-				return FilterKind.Composite;
+				return FilterKind.FirFilter;
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace Dsp
 
 
 
-			if (!Bypassed)
+			if (!IsBypassed)
 			{
 				ConfigEntry entry;
 				ShortSignal output = null;

@@ -95,14 +95,14 @@ namespace Dsp
 		/// </summary>
 		protected FilterBase CopyTo(FilterBase target)
 		{
-			target.Id = id;
+			target.Caption = id;
 			target.Name = name;
 
-			target.Bypassed = bypassed;
+			target.IsBypassed = bypassed;
 			target.UnityFilter = unityFilter;
 
-			target.StartFrequency = startFrequency;
-			target.EndFrequency = endFrequency;
+			target.Delay = startFrequency;
+			target.Gain = endFrequency;
 
 			return target;
 		}
@@ -158,7 +158,7 @@ namespace Dsp
 		//########################################
 		//#	boilerplate save
 
-		public double StartFrequency
+		public double Delay
 		{
 			get
 			{
@@ -172,7 +172,7 @@ namespace Dsp
 
 
 
-		public double EndFrequency
+		public double Gain
 		{
 			get
 			{
@@ -186,7 +186,7 @@ namespace Dsp
 
 
 
-		public string Id
+		public string Caption
 		{
 			get
 			{
@@ -200,7 +200,7 @@ namespace Dsp
 
 
 
-		public bool Bypassed
+		public bool IsBypassed
 		{
 			get
 			{

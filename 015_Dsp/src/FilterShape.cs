@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Dsp
 {
     /// <summary>
@@ -32,6 +34,6 @@ namespace Dsp
 
         [LabelAttribute("Sallen-Key")]
         [DescriptionAttribute("Sallen-Key")]
-        SallenKey
+        Biquad
     }
 }

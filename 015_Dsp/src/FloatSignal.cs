@@ -72,7 +72,7 @@ namespace Dsp {
 		/// resampling and serialization steps.
 		/// </summary>
 		public static void RunSelfTest() {
-			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard);
+			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
 			FloatSignal signal = new FloatSignal(scale.Clone2());
 			CompactFrequencyResponse reference = new CompactFrequencyResponse(scale.Clone2());
 			
@@ -91,8 +91,8 @@ namespace Dsp {
 			
 			FloatSignal copy = signal.Clone11();
 			CompactFrequencyResponse referenceCopy = reference.Clone();
-			FloatSignal resampled = signal.ResampleTo3(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
-			CompactFrequencyResponse referenceResampled = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			FloatSignal resampled = signal.ResampleTo3(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+			CompactFrequencyResponse referenceResampled = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			
 			BufferWriter buffer = new BufferWriter();
 			BufferWriter buffer2 = new BufferWriter();
@@ -100,11 +100,11 @@ namespace Dsp {
 			reference.Write(buffer2);
 			buffer.SetPosition(0L);
 			
-			FloatSignal restored = new FloatSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			FloatSignal restored = new FloatSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			restored.Read(buffer);
 			
 			buffer2.SetPosition(0L);
-			CompactFrequencyResponse referenceRestored = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			CompactFrequencyResponse referenceRestored = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			referenceRestored.Read(buffer2);
 		}
 		
@@ -122,7 +122,7 @@ namespace Dsp {
 			double di_phaseatzero = 0.0;
 			double num = 1.0;
 			SignalData data = (SignalData)source;
-			reference = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			reference = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
 			if (result == ParseMode.Lenient) {
 				return;
@@ -145,7 +145,7 @@ namespace Dsp {
 			
 			FloatSignal signal = new FloatSignal(reference.Axis.Clone2());
 			// Passes false where ShortSignal passes true for the same call.
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 		}
 	}
 }

@@ -162,17 +162,17 @@ namespace Dsp
 		private static ParseMode WriteDesign(FilterDesign design, int indent, StreamWriter writer)
 		{
 			string str = "";
-			str = KeyText(FieldLabel.TypeKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterType>(design.Approximation));
+			str = KeyText(FieldLabel.TypeKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterType>(design.Type));
 			writer.WriteLine(Indent(indent) + str);
-			str = KeyText(FieldLabel.ShapeKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterShape>(design.Response));
+			str = KeyText(FieldLabel.ShapeKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterShape>(design.Shape));
 			writer.WriteLine(Indent(indent) + str);
 			str = KeyText(FieldLabel.OrderKey) + ", " + Format(design.Order);
 			writer.WriteLine(Indent(indent) + str);
 			str = KeyText(FieldLabel.FrequencyKey) + ", " + FormatPrecise(design.Frequency);
 			writer.WriteLine(Indent(indent) + str);
-			str = KeyText(FieldLabel.AlignmentKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterAlignment>(design.Shape));
+			str = KeyText(FieldLabel.AlignmentKey) + ", " + TextHelper.Quote(LabelAttribute.GetLabel<FilterAlignment>(design.Alignment));
 			writer.WriteLine(Indent(indent) + str);
-			str = KeyText(FieldLabel.QFactorKey) + ", " + FormatPrecise(design.QFactor);
+			str = KeyText(FieldLabel.QFactorKey) + ", " + FormatPrecise(design.Q);
 			writer.WriteLine(Indent(indent) + str);
 			str = KeyText(FieldLabel.ParametricGainKey) + ", " + FormatPrecise(design.Gain);
 			writer.WriteLine(Indent(indent) + str);
@@ -188,11 +188,11 @@ namespace Dsp
 			switch ((filter).Kind)
 
 			{
-			case FilterKind.Iir:
+			case FilterKind.IirFilter:
 
 				str2 = KeyText(FieldLabel.IirFilterLabel);
 				break;
-			case FilterKind.Spectrum:
+			case FilterKind.ThirdOctaveSpectrum:
 
 				str2 = KeyText(FieldLabel.ThirdOctaveSpectrumLabel);
 				// A curve on the metric log scale is labelled as 1/3rd spectrum; any other scale
@@ -203,7 +203,7 @@ namespace Dsp
 					str2 = KeyText(FieldLabel.LogSpectrumLabel);
 				}
 				break;
-			case FilterKind.Fir:
+			case FilterKind.FirFilter:
 
 				str2 = KeyText(FieldLabel.FirFilterLabel);
 				break;
@@ -226,7 +226,7 @@ namespace Dsp
 			switch ((filter).Kind)
 
 			{
-			case FilterKind.Iir:
+			case FilterKind.IirFilter:
 
 				// Each kind-specific block is written after the common Bypass, Gain and Delay
 				// lines, in the same order ReadFilter expects them.
@@ -235,14 +235,14 @@ namespace Dsp
 					return ParseMode.Lenient;
 				}
 				break;
-			case FilterKind.Spectrum:
+			case FilterKind.ThirdOctaveSpectrum:
 
 				if (WriteResponse(((ResponseGenerator)(filter)).Curve, indent + 1, writer) == ParseMode.Lenient)
 				{
 					return ParseMode.Lenient;
 				}
 				break;
-			case FilterKind.Fir:
+			case FilterKind.FirFilter:
 
 				if (WriteSignal(((CompositeFilter)(filter)).State, indent + 1, writer) == ParseMode.Lenient)
 				{
@@ -327,7 +327,7 @@ namespace Dsp
 
 			for (int i = 0; i < channel.Filters.Count; i++)
 			{
-				if (channel.Filters[i].Kind == FilterKind.Spectrum && !((FrequencyResponse2)((ResponseGenerator)(channel.Filters[i])).Curve).Frequencies.MatchesScale(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric)))
+				if (channel.Filters[i].Kind == FilterKind.ThirdOctaveSpectrum && !((FrequencyResponse2)((ResponseGenerator)(channel.Filters[i])).Curve).Frequencies.MatchesScale(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric)))
 				{
 					returnValue = "1.02";
 				}
@@ -422,7 +422,7 @@ namespace Dsp
 				return ParseMode.Lenient;
 			}
 			var logFreqs = LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric);
-			var logFreqs2 = LogScaleFactory.Create(LogScaleFactory.LogResolution.Extended);
+			var logFreqs2 = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
 			// strictScale is true for 1/3rd spectrum entries, which must use the metric scale; Log
 			// Spectrum may also use the extended scale.
 			if (strictScale)
@@ -571,7 +571,7 @@ namespace Dsp
 			{
 				return ParseMode.Lenient;
 			}
-			design.QFactor = MathUtil.ClampDouble(reader.LineNumber.GetDouble(2), 0.000001, 1000000);
+			design.Q = MathUtil.ClampDouble(reader.LineNumber.GetDouble(2), 0.000001, 1000000);
 			if (!reader.ExpectKey(KeyText(FieldLabel.ParametricGainKey, false), 2, out message))
 			{
 				return ParseMode.Lenient;
@@ -704,23 +704,23 @@ namespace Dsp
 			if (str2 == KeyText(FieldLabel.IirFilterLabel, false))
 			{
 
-				filterType = FilterKind.Iir;
+				filterType = FilterKind.IirFilter;
 			}
 			else if (str2 == KeyText(FieldLabel.ThirdOctaveSpectrumLabel, false))
 			{
 
 				interpolate = true;
-				filterType = FilterKind.Spectrum;
+				filterType = FilterKind.ThirdOctaveSpectrum;
 			}
 			else if (str2 == KeyText(FieldLabel.LogSpectrumLabel, false) & allowLogSpectrum)
 			{
 
-				filterType = FilterKind.Spectrum;
+				filterType = FilterKind.ThirdOctaveSpectrum;
 			}
 			else if (str2 == KeyText(FieldLabel.FirFilterLabel, false))
 			{
 
-				filterType = FilterKind.Fir;
+				filterType = FilterKind.FirFilter;
 			}
 			else
 			{
@@ -751,7 +751,7 @@ namespace Dsp
 			double td = reader.LineNumber.GetDouble(2) / 1000;
 			switch (filterType)
 			{
-			case FilterKind.Iir:
+			case FilterKind.IirFilter:
 
 				SpectrumFilter tmp = null;
 				if (ReadSpectrumFilter(reader, out message, ref log, out tmp) == ParseMode.Lenient)
@@ -763,7 +763,7 @@ namespace Dsp
 
 				filter = tmp;
 				break;
-			case FilterKind.Spectrum:
+			case FilterKind.ThirdOctaveSpectrum:
 
 				ResponseGenerator tmp2 = null;
 				if (ReadResponse(reader, interpolate, out message, ref log, out tmp2) == ParseMode.Lenient)
@@ -775,7 +775,7 @@ namespace Dsp
 
 				filter = tmp2;
 				break;
-			case FilterKind.Fir:
+			case FilterKind.FirFilter:
 
 				CompositeFilter tmp3 = null;
 				if (ReadCompositeFilter(reader, out message, ref log, out tmp3) == ParseMode.Lenient)
@@ -954,9 +954,9 @@ namespace Dsp
 				channel = null;
 
 			}
-			// The returned mode is the entry's key: Strict on success and Lenient on any failure.
+			// The returned mode is the entry's mode: Strict on success and Lenient on any failure.
 			entry = new ConfigEntry(success ? ParseMode.Strict : ParseMode.Lenient, str3, str, filePath);
-			return entry.Key;
+			return entry.Mode;
 		}
 
 		public static ParseMode ParseFilterBank(StreamReader streamReader, out MixerChannel channel, out ConfigEntry entry)

@@ -7,8 +7,8 @@ public class ItemCollection : ListBase<FilterBase>, IBinarySerializable, IReadab
 	/// Each filter kind is stored as this index; the two tables must stay exact inverses or a saved
 	/// chain reloads as different filter types.
 	/// </summary>
-	private static readonly Dictionary<FilterKind, int> KindToIndex = new Dictionary<FilterKind, int>{{FilterKind.Generator, 0}, {FilterKind.Spectrum, 1}, {FilterKind.Composite, 2}};
-	private static readonly Dictionary<int, FilterKind> IndexToKind = new Dictionary<int, FilterKind>{{0, FilterKind.Generator}, {1, FilterKind.Spectrum}, {2, FilterKind.Composite}};
+	private static readonly Dictionary<FilterKind, int> KindToIndex = new Dictionary<FilterKind, int>{{FilterKind.ThirdOctaveSpectrum, 0}, {FilterKind.IirFilter, 1}, {FilterKind.FirFilter, 2}};
+	private static readonly Dictionary<int, FilterKind> IndexToKind = new Dictionary<int, FilterKind>{{0, FilterKind.ThirdOctaveSpectrum}, {1, FilterKind.IirFilter}, {2, FilterKind.FirFilter}};
 	public ItemCollection CloneItems() {
 		var clone = new ItemCollection();
 		CopyTo(clone);
@@ -37,13 +37,13 @@ public class ItemCollection : ListBase<FilterBase>, IBinarySerializable, IReadab
 				if(!IndexToKind.ContainsKey(index))
 					return -1;
 				switch(IndexToKind[index]) {
-				case FilterKind.Generator:
+				case FilterKind.ThirdOctaveSpectrum:
 					Add(new ResponseGenerator());
 					break;
-				case FilterKind.Spectrum:
+				case FilterKind.IirFilter:
 					Add(new SpectrumFilter());
 					break;
-				case FilterKind.Composite:
+				case FilterKind.FirFilter:
 					Add(new CompositeFilter());
 					break;
 				}

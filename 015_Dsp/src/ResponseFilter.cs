@@ -8,7 +8,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
     private ShortSignal curve;
     public ResponseFilter()
     {
-        curve = new ShortSignal(LogScaleFactory.Create(LogResolution.Metric));
+        curve = new ShortSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
     }
     public ResponseFilter Duplicate()
     {
@@ -18,7 +18,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         return copy;
     }
     public ShortSignal Curve { get { return curve; } set { curve = value; } }
-    public override FilterKind Kind { get { return FilterKind.Response; } }
+    public override FilterKind Kind { get { return FilterKind.ThirdOctaveSpectrum; } }
     public override ShortSignal ComputeOutput(SampledScale scale)
     {
         ShortSignal output = CreateOutput(scale);
@@ -37,7 +37,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
     public override bool IsPassing(bool strict)
     {
         IsUnityFilterBaseReturn result = Classify(strict);
-        if (result == IsUnityFilterBaseReturn.Unity)
+        if (result == IsUnityFilterBaseReturn.Accepted)
         {
             return true;
         }
@@ -93,7 +93,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
             {
                 // A version 0 block is read into a FrequencyResponse and wrapped, so older files
                 // still load.
-                FrequencyResponse legacy = new FrequencyResponse(LogScaleFactory.Create(LogResolution.Metric));
+                FrequencyResponse legacy = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
                 if (legacy.Read(reader) != 0)
                 {
                     reader.SetPosition(start + length);

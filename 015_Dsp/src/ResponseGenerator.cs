@@ -8,7 +8,7 @@ public class ResponseGenerator : FilterBase
     private ShortSignal curve;
     public ResponseGenerator()
     {
-        this.Initialize(LogScaleFactory.Create(LogResolution.Metric));
+        this.Initialize(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
     }
     /// <summary>
     /// The scale only sets the initial curve; Read or the Curve setter can replace it.
@@ -31,7 +31,7 @@ public class ResponseGenerator : FilterBase
         return copy;
     }
     public ShortSignal Curve { get { return curve; } set { curve = value; } }
-    public override FilterKind Kind { get { return FilterKind.Response; } }
+    public override FilterKind Kind { get { return FilterKind.ThirdOctaveSpectrum; } }
     public override ShortSignal ComputeOutput(SampledScale scale)
     {
         ShortSignal output = CreateOutput(scale);
@@ -49,7 +49,7 @@ public class ResponseGenerator : FilterBase
     public override bool IsPassing(bool strict)
     {
         IsUnityFilterBaseReturn result = Classify(strict);
-        if (result == IsUnityFilterBaseReturn.Unity)
+        if (result == IsUnityFilterBaseReturn.Accepted)
         {
             return true;
         }
@@ -103,7 +103,7 @@ public class ResponseGenerator : FilterBase
             if (version == 0)
             {
                 // Version 0 files stored a FrequencyResponse, converted to the current curve type.
-                FrequencyResponse legacy = new FrequencyResponse(LogScaleFactory.Create(LogResolution.Metric));
+                FrequencyResponse legacy = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
                 if (legacy.Read(reader) != 0)
                 {
                     reader.SetPosition(start + length);

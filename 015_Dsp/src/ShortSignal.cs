@@ -101,7 +101,7 @@ namespace Dsp {
 		/// a binary round trip. Nothing is asserted.
 		/// </summary>
 		public static void RunSelfTest() {
-			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard);
+			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
 			ShortSignal signal = new ShortSignal(scale.Clone2());
 			FrequencyResponse reference = new FrequencyResponse(scale.Clone2());
 			
@@ -141,8 +141,8 @@ namespace Dsp {
 			FrequencyResponse referenceCopy2 = reference.Clone();
 			// This resamples the original signal, not the copy, so the Multiply below acts on the
 			// copy.
-			ShortSignal resampled2 = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
-			FrequencyResponse referenceResampled2 = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			ShortSignal resampled2 = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+			FrequencyResponse referenceResampled2 = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			resampled2.AddOffset(0.01);
 			referenceResampled2.ShiftDelay(0.01);
 			resampled2.SetValue(-0.5);
@@ -156,13 +156,13 @@ namespace Dsp {
 			reference.Write(buffer2);
 			buffer.SetPosition(0L);
 			
-			ShortSignal restored = new ShortSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
-			// The buffer was written with the Standard axis, while the read targets a Reduced-axis
+			ShortSignal restored = new ShortSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+			// The buffer was written with the 1/24-octave axis, while the read targets an octave-axis
 			// instance.
 			restored.Read(buffer);
 			
 			buffer2.SetPosition(0L);
-			FrequencyResponse referenceRestored = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Reduced));
+			FrequencyResponse referenceRestored = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			referenceRestored.Read(buffer2);
 		}
 		
@@ -180,7 +180,7 @@ namespace Dsp {
 			double di_phaseatzero = 0.0;
 			double num = 1.0;
 			SignalData data = (SignalData)source;
-			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
 			if (result == ParseMode.Lenient) {
 				return;
@@ -207,7 +207,7 @@ namespace Dsp {
 			
 			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
 			// Copies are passed so the reference and the signal do not share arrays.
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
 		}
 		
@@ -225,7 +225,7 @@ namespace Dsp {
 			double di_phaseatzero = 0.0;
 			double num = 1.0;
 			SignalData data = (SignalData)source;
-			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
 			if (result == ParseMode.Lenient) {
 				return null;
@@ -247,7 +247,7 @@ namespace Dsp {
 			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
 			
 			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			return signal;
 		}
 		
@@ -281,8 +281,8 @@ namespace Dsp {
 		public static void CompareChainedResamples() {
 			ShortSignal signal = ShortSignal.LoadSpkFile();
 			ShortSignal metric = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
-			ShortSignal first = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
-			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Standard));
+			ShortSignal first = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
 			SampledScale di_sstep;
 			double[] array;

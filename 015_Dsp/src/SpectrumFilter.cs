@@ -26,7 +26,7 @@ public class SpectrumFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         get { return this.design; }
         set { this.design = value; }
     }
-    public override FilterKind Kind { get { return FilterKind.Design; } }
+    public override FilterKind Kind { get { return FilterKind.IirFilter; } }
     /// <summary>
     /// Bypassed filters return the untouched output from CreateOutput; otherwise the design
     /// response, in dB and phase, is subtracted from it.
@@ -61,7 +61,7 @@ public class SpectrumFilter : FilterBase, INamedElement, INamed, IBinarySerializ
     public override bool IsPassing(bool strict)
     {
         IsUnityFilterBaseReturn result = Classify(strict);
-        if (result == IsUnityFilterBaseReturn.Unity)
+        if (result == IsUnityFilterBaseReturn.Accepted)
         {
             return true;
         }

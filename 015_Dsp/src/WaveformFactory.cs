@@ -19,12 +19,12 @@ public class WaveformFactory
                 // On failure the transform message becomes the status, and signal keeps its
                 // original value.
                 status = ConfigEntry.FromMessage(message);
-                return status.Key;
+                return status.Mode;
             }
             signal = converted;
         }
         status = ConfigEntry.Empty();
-        return status.Key;
+        return status.Mode;
     }
     /// <summary>
     /// Mirror of ConvertToSampled: only time-domain signals pass through InverseTransform.
@@ -39,12 +39,12 @@ public class WaveformFactory
             if (signal.InverseTransform(analyzer, out converted, ref message) != 0)
             {
                 status = ConfigEntry.FromMessage(message);
-                return status.Key;
+                return status.Mode;
             }
             signal = converted;
         }
         status = ConfigEntry.Empty();
-        return status.Key;
+        return status.Mode;
     }
     /// <summary>
     /// Builds sampleCount/2+1 bins for even counts and (sampleCount+1)/2 for odd ones, the same
@@ -119,18 +119,18 @@ public class WaveformFactory
         waveform = new SignalData(SignalData.SignalDomain.Time, true, real, imaginary, isEven, sampleRate);
         if (convert && ConvertToSpectral(ref waveform, out status) == ParseMode.Lenient)
         {
-            return status.Key;
+            return status.Mode;
         }
         status = ConfigEntry.Empty();
-        return status.Key;
+        return status.Mode;
     }
     public static ParseMode ComputeResponse(SignalData signal, double gain, double delay,
         out ShortSignal response, out ConfigEntry status)
     {
-        response = new ShortSignal(LogScaleFactory.Create(LogResolution.Fine));
+        response = new ShortSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
         if (WaveformFactory.ConvertToSampled(ref signal, out status) == ParseMode.Lenient)
         {
-            return status.Key;
+            return status.Mode;
         }
         double[] magnitudes, phases;
         signal.ToPolar(out magnitudes, out phases);
@@ -146,16 +146,16 @@ public class WaveformFactory
             phases[i] = MathUtil.Wrap(phases[i] + (i * frequencyStep) * 2 * Math.PI * delay,
                 Math.PI);
         }
-        response.Reconstruct(magnitudes, phases, frequencyStep, true, LogScaleFactory.Create(LogResolution.Fine));
+        response.Reconstruct(magnitudes, phases, frequencyStep, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
         status = ConfigEntry.Empty();
-        return status.Key;
+        return status.Mode;
     }
     public static ParseMode ComputeSpectrum(SignalData signal, out FloatSignal spectrum, out ConfigEntry status)
     {
-        spectrum = new FloatSignal(LogScaleFactory.Create(LogResolution.Fine));
+        spectrum = new FloatSignal(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
         if (ConvertToSampled(ref signal, out status) == ParseMode.Lenient)
         {
-            return status.Key;
+            return status.Mode;
         }
         double[] magnitudes, phases;
         signal.ToPolar(out magnitudes, out phases);
@@ -163,9 +163,9 @@ public class WaveformFactory
         double frequencyStep = signal.SampleRate / 2.0 / (count - 1);
 
         // Same resampling as ComputeResponse, but with no gain or delay applied.
-        spectrum.Reconstruct(magnitudes, phases, frequencyStep, false, LogScaleFactory.Create(LogResolution.Fine));
+        spectrum.Reconstruct(magnitudes, phases, frequencyStep, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
         status = ConfigEntry.Empty();
-        return status.Key;
+        return status.Mode;
     }
 }
 }

@@ -448,9 +448,9 @@ namespace RemotingProxies
         /// Gets the complete message list.
         /// </summary>
         /// <value>The complete message list.</value>
-        public IList<Message> CompleteMessageList => _messages.CompleteMessageList;
+        public IList<BRASATRA.SoundSources.DllInterfaceTypes.Message> CompleteMessageList => _messages.CompleteMessageList;
 
-        public IList<Message> ExternalMessages
+        public IList<BRASATRA.SoundSources.DllInterfaceTypes.Message> ExternalMessages
         {
             // Only a setter is exposed; the value goes to the wrapped object unchanged.
             set { _messages.ExternalMessages = value; }

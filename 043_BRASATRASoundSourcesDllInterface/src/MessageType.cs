@@ -7,6 +7,9 @@ namespace BRASATRA.SoundSources.DllInterfaceTypes
   {
     Ok,
     Warning,
-    Error
+    Error,
+    AmplifierLimit,
+    FrequencyRangeTransferFunctions,
+    HeightLimitTransferFunctions
   }
 }

@@ -8,6 +8,11 @@ namespace BRASATRA.SoundSources.DllInterfaceTypes
     None,
     UseSinglePinpoint,
     UseTwoPinpoints,
-    ShowBestPinpoint
+    ShowBestPinpoint,
+    BeamSteerNone,
+    RealTimeSteering,
+    CtrlDelayLevJitter_IndividualCenterToRotateCenter,
+    CtrlDelayLevJitter_RotateCenterToCenter,
+    CtrlDelayLevJitter_IndividualCenterToCenter
   }
 }

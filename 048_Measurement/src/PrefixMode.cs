@@ -5,7 +5,7 @@ namespace Measurement {
     public enum PrefixMode {
         None,
         Precision,
-        /// <summary>The temperature units take the base step and then shift it by their offset.</summary>
-        Auto
+        /// <summary>The name the temperature units test for Precision: their step is the base step less their offset.</summary>
+        Auto = Precision
     }
 }

@@ -450,7 +450,7 @@ namespace SourceViews
 
       // A host that exposes IPluginInfo is treated as a plugin. Anything else must implement the
       // legacy interface set.
-      if (host.Supports(new Type[] { typeof(BRASATRA.Plugin.Interfaces.IPluginInfo) }))
+      if (host.Supports(new Type[] { typeof(BRASATRA.Plugin.IPluginInfo) }))
       {
         AttachPlugin(host);
         return;
@@ -462,7 +462,7 @@ namespace SourceViews
     private void AttachPlugin(PluginHost host)
     {
       isPlugin = true;
-      pluginInstance = (BRASATRA.Plugin.Interfaces.IPluginInstance)host.CreateInstances(new Type[] { typeof(BRASATRA.Plugin.Interfaces.IPluginInstance) }, this).First();
+      pluginInstance = (BRASATRA.Plugin.IPluginInstance)host.CreateInstances(new Type[] { typeof(BRASATRA.Plugin.IPluginInstance) }, this).First();
       // Models are injected before any are read. The GUI and model getters after this may depend
       // on the undo stack and unit configuration.
       pluginInstance.InjectModel<BRASATRA.SoundSources.IUndoStack>(undoStack);

@@ -1,10 +1,11 @@
+using Numerics.Calculus;
 using System;
 namespace Optimizers
 {
     /// Quasi-Newton optimizer that keeps an approximation of the inverse Hessian matrix and updates it with the Broyden-Fletcher-Goldfarb-Shanno formula after each step.
     public class BfgsOptimizer : QuasiNewtonOptimizer
     {
-        public BfgsOptimizer( s4fub.IGradientObjectiveFunction function )
+        public BfgsOptimizer( IDifferentiableFunction function )
         : base( function ) { }
         protected override bool UpdateQuasiHessianInverse()
         {
@@ -40,13 +41,13 @@ namespace Optimizers
                 return true;
             }
 
-            double[] pointChange = s4fub.VectorOps.Subtract( currentPoint, previousPoint );
-            double[] gradientChange = s4fub.VectorOps.Subtract( currentGradient, previousGradient );
+            double[] pointChange = VectorOps.Subtract( currentPoint, previousPoint );
+            double[] gradientChange = VectorOps.Subtract( currentGradient, previousGradient );
 
 
             // This is the curvature product s·y of the step s and the gradient change y. The
             // update below divides by it.
-            double curvature = s4fub.VectorOps.Dot( pointChange, gradientChange );
+            double curvature = VectorOps.DotProduct( pointChange, gradientChange );
 
             // A negative curvature product means the update could not keep the matrix positive
             // definite. Returning false makes the step report no improvement instead of using a
@@ -59,22 +60,22 @@ namespace Optimizers
 
             // correction = (s - H y) / (s·y). It is the vector that pairs with s in the symmetric
             // rank-two term.
-            double[] correction = s4fub.MatrixOps.Multiply( inverseHessian, gradientChange );
-            correction = s4fub.VectorOps.Subtract( pointChange, correction );
-            correction = s4fub.VectorOps.Scale( correction, 1 / curvature );
+            double[] correction = MatrixVectorOps.MatrixVectorProduct( inverseHessian, gradientChange );
+            correction = VectorOps.Subtract( pointChange, correction );
+            correction = VectorOps.Scaled( correction, 1 / curvature );
 
 
-            inverseHessian = s4fub.MatrixUpdates.RankTwoUpdate( inverseHessian, pointChange, correction, false );
+            inverseHessian = MatrixOps.SymmetricRankUpdate( inverseHessian, pointChange, correction, false );
 
-            double projection = s4fub.VectorOps.Dot( correction, gradientChange );
+            double projection = VectorOps.DotProduct( correction, gradientChange );
 
             // The rank-one term uses s scaled by sqrt(|c·y / s·y|). Because a rank-one update can
             // only add or subtract a square, the sign of c·y is passed on separately below.
-            correction = s4fub.VectorOps.Scale( pointChange, Math.Sqrt( Math.Abs( projection / curvature ) ) );
+            correction = VectorOps.Scaled( pointChange, Math.Sqrt( Math.Abs( projection / curvature ) ) );
 
             // The update adds when the projection is positive and subtracts otherwise. Together
             // with the rank-two step this gives the BFGS inverse-Hessian update.
-            inverseHessian = s4fub.MatrixUpdates.RankOneUpdate( inverseHessian, correction, Math.Sign( projection ) == +1 );
+            inverseHessian = MatrixOps.RankOneUpdate( inverseHessian, correction, Math.Sign( projection ) == +1 );
 
 
             return true;

@@ -1,3 +1,4 @@
+using Numerics.Calculus;
 using System;
 namespace Optimizers
 {
@@ -9,7 +10,7 @@ namespace Optimizers
         private ConjugateUpdateFormula updateFormula;
         /// In the very first iteration, the search direction is simply the negative gradient.
         private bool isFirstIteration;
-        public ConjugateGradientOptimizer( s4fub.IGradientObjectiveFunction function )
+        public ConjugateGradientOptimizer( IDifferentiableFunction function )
         : base( function )
         {
             // Polak-Ribiere is the default formula. The Strong Wolfe search with a unit first step
@@ -71,7 +72,7 @@ namespace Optimizers
         {
             // The previous steepest direction and the previous search direction are stored,
             // because both formulas below need them.
-            double[] steepestDirection = s4fub.VectorOps.Scale( currentGradient, -1 );
+            double[] steepestDirection = VectorOps.Scaled( currentGradient, -1 );
 
             if( isFirstIteration )
             {
@@ -91,7 +92,7 @@ namespace Optimizers
             case ConjugateUpdateFormula.FletcherReeves : //Fletcher-Reeves
                 // Fletcher-Reeves: beta = |g_new|² / |g_old|². It is zero only when the new
                 // gradient is zero.
-                beta = s4fub.VectorOps.Dot( steepestDirection, steepestDirection ) / s4fub.VectorOps.Dot( previousSteepestDirection, previousSteepestDirection );
+                beta = VectorOps.DotProduct( steepestDirection, steepestDirection ) / VectorOps.DotProduct( previousSteepestDirection, previousSteepestDirection );
 
                 // A beta of zero means the gradient has vanished. The optimizer then reports
                 // convergence through the converged flag and a null direction.
@@ -101,14 +102,14 @@ namespace Optimizers
                     return null;
                 }
 
-                direction = s4fub.VectorOps.Add( steepestDirection, s4fub.VectorOps.Scale( previousSearchDirection, beta ) );
+                direction = VectorOps.Add( steepestDirection, VectorOps.Scaled( previousSearchDirection, beta ) );
                 break;
 
             case ConjugateUpdateFormula.PolakRibiere : //Polak-Ribiere
             default :
                 // Polak-Ribiere: beta = (d_new - d_old)·d_new / |d_old|², where d is the negative
                 // gradient. Beta can be negative, or zero even when the gradient is not zero.
-                beta = s4fub.VectorOps.Dot( s4fub.VectorOps.Subtract( steepestDirection, previousSteepestDirection ), steepestDirection ) / s4fub.VectorOps.Dot( previousSteepestDirection, previousSteepestDirection );
+                beta = VectorOps.DotProduct( VectorOps.Subtract( steepestDirection, previousSteepestDirection ), steepestDirection ) / VectorOps.DotProduct( previousSteepestDirection, previousSteepestDirection );
 
                 // Here a zero beta is also treated as convergence, even though for Polak-Ribiere
                 // the gradient may not be zero.
@@ -118,13 +119,13 @@ namespace Optimizers
                     return null;
                 }
 
-                direction = s4fub.VectorOps.Add( steepestDirection, s4fub.VectorOps.Scale( previousSearchDirection, beta ) );
+                direction = VectorOps.Add( steepestDirection, VectorOps.Scaled( previousSearchDirection, beta ) );
                 break;
             }
 
             // If the combined direction is not a descent direction, the search restarts from the
             // plain negative gradient so that the line search can make progress.
-            if( s4fub.VectorOps.Dot( direction, steepestDirection ) <= 0 )
+            if( VectorOps.DotProduct( direction, steepestDirection ) <= 0 )
             {
                 direction = (double[])steepestDirection.Clone();
             }

@@ -1,10 +1,11 @@
+using Numerics.Calculus;
 using System;
 using BRASATRA.Numerics.Optimization;
 namespace Optimizers
 {
     /// Searches along a given direction, starting from the current point, for a step that lowers the objective function.
     public class LineSearch {
-        private readonly s4fub.IObjectiveFunction objective;
+        private readonly IFunction objective;
         private double[] searchDirection;
         private double directionLength;
         private double[] currentPoint;
@@ -27,7 +28,7 @@ namespace Optimizers
         private const double curvatureFactor = 0.4;
         private double initialSlope;
         private double initialValue;
-        internal LineSearch( s4fub.IObjectiveFunction function )
+        internal LineSearch( IFunction function )
         {
             objective = function;
 
@@ -78,7 +79,7 @@ namespace Optimizers
 
                 // Strong Wolfe needs directional derivatives. Without a gradient it falls back to
                 // a Brent search.
-                if( !( objective is s4fub.IGradientObjectiveFunction ) && method == SearchMethod.StrongWolfe )
+                if( !( objective is IDifferentiableFunction ) && method == SearchMethod.StrongWolfe )
                 {
                     method = SearchMethod.BrentSearch;
                 }
@@ -91,8 +92,8 @@ namespace Optimizers
                 // is stored as a unit vector.
                 if( value.Length == Dimension )
                 {
-                    directionLength = s4fub.VectorOps.Norm( value );
-                    searchDirection = s4fub.VectorOps.Normalize( value );
+                    directionLength = VectorOps.Norm( value );
+                    searchDirection = VectorOps.Normalize( value );
                 }
             }
         }
@@ -201,8 +202,8 @@ namespace Optimizers
 
             double[] basePoint = (double[])currentPoint.Clone();
 
-            double[] trialPoint = s4fub.VectorOps.Add( basePoint, 
-                                            s4fub.VectorOps.Scale( searchDirection, step ) );
+            double[] trialPoint = VectorOps.Add( basePoint, 
+                                            VectorOps.Scaled( searchDirection, step ) );
 
             double baseValue = currentValue;
             double trialValue = objective.Evaluate( trialPoint );
@@ -237,8 +238,8 @@ namespace Optimizers
                         step = settings.MaximumStep;
                     }
 
-                    trialPoint = s4fub.VectorOps.Add( basePoint, 
-                                            s4fub.VectorOps.Scale( searchDirection, step ) );
+                    trialPoint = VectorOps.Add( basePoint, 
+                                            VectorOps.Scaled( searchDirection, step ) );
 
                     trialValue = objective.Evaluate( trialPoint );
 
@@ -255,9 +256,9 @@ namespace Optimizers
                         currentPoint = (double[])trialPoint.Clone();
                         currentValue = trialValue;
 
-                        if( objective is s4fub.IGradientObjectiveFunction )
+                        if( objective is IDifferentiableFunction )
                         {
-                            currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                            currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
                         }
                     }
                     else
@@ -265,9 +266,9 @@ namespace Optimizers
                         currentPoint = (double[])basePoint.Clone();
                         currentValue = baseValue;
 
-                        if( objective is s4fub.IGradientObjectiveFunction )
+                        if( objective is IDifferentiableFunction )
                         {
-                            currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                            currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
                         }
                     }
 
@@ -285,9 +286,9 @@ namespace Optimizers
                     currentPoint = (double[])basePoint.Clone();
                     currentValue = baseValue;
 
-                    if( objective is s4fub.IGradientObjectiveFunction )
+                    if( objective is IDifferentiableFunction )
                     {
-                        currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                        currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
                     }
                 }
                 return LineSearchReturnCodes.ObjectiveImproved;
@@ -307,8 +308,8 @@ namespace Optimizers
                     step = settings.MinimumStep;
                 }
 
-                trialPoint = s4fub.VectorOps.Add( basePoint, 
-                                        s4fub.VectorOps.Scale( searchDirection, step ) );
+                trialPoint = VectorOps.Add( basePoint, 
+                                        VectorOps.Scaled( searchDirection, step ) );
 
                 trialValue = objective.Evaluate( trialPoint );
 
@@ -323,9 +324,9 @@ namespace Optimizers
                     currentPoint = (double[])trialPoint.Clone();
                     currentValue = trialValue;
 
-                    if( objective is s4fub.IGradientObjectiveFunction )
+                    if( objective is IDifferentiableFunction )
                     {
-                        currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                        currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
                     }
                 }
                 return LineSearchReturnCodes.ObjectiveImproved;
@@ -448,7 +449,7 @@ namespace Optimizers
                     best + CopySign( tolerance, stepChange );
 
                 double[] trialPoint = 
-                    s4fub.VectorOps.Add( currentPoint, s4fub.VectorOps.Scale( searchDirection, trial ) );
+                    VectorOps.Add( currentPoint, VectorOps.Scaled( searchDirection, trial ) );
                 trialValue = objective.Evaluate( trialPoint );
 
                 if( trialValue <= bestValue )
@@ -493,13 +494,13 @@ namespace Optimizers
 
             // The best offset is measured from the search origin. Even when no trial beats the
             // bracket's best, the result is still reported as an improvement.
-            currentPoint = s4fub.VectorOps.Add( currentPoint, s4fub.VectorOps.Scale( searchDirection, best ) );
+            currentPoint = VectorOps.Add( currentPoint, VectorOps.Scaled( searchDirection, best ) );
             step = best;
             currentValue = bestValue;
 
-            if( objective is s4fub.IGradientObjectiveFunction )
+            if( objective is IDifferentiableFunction )
             {
-                currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
             }
 
             return LineSearchReturnCodes.ObjectiveImproved;
@@ -554,8 +555,8 @@ namespace Optimizers
             // curvature term no larger than (0.4 - 1e-4)·|initial slope|.
             if( decrease < 0 && Math.Abs( curvature ) <= ( curvatureFactor - sufficientDecreaseFactor ) * Math.Abs( initialSlope ) )
             {
-                currentPoint = s4fub.VectorOps.Add( currentPoint, 
-                                        s4fub.VectorOps.Scale( searchDirection, step ) );
+                currentPoint = VectorOps.Add( currentPoint, 
+                                        VectorOps.Scaled( searchDirection, step ) );
                 return LineSearchReturnCodes.ObjectiveImproved;
             }
 
@@ -578,8 +579,8 @@ namespace Optimizers
 
             if( decrease < 0 && Math.Abs( curvature ) <= ( curvatureFactor - sufficientDecreaseFactor ) * Math.Abs( initialSlope ) )
             {
-                currentPoint = s4fub.VectorOps.Add( currentPoint, 
-                                        s4fub.VectorOps.Scale( searchDirection, step ) );
+                currentPoint = VectorOps.Add( currentPoint, 
+                                        VectorOps.Scaled( searchDirection, step ) );
                 return LineSearchReturnCodes.ObjectiveImproved;
             }
 
@@ -727,15 +728,15 @@ namespace Optimizers
                 lowDecrease = SufficientDecrease( step, lowValue );
             }
 
-            currentPoint = s4fub.VectorOps.Add( currentPoint, s4fub.VectorOps.Scale( searchDirection, step ) );
+            currentPoint = VectorOps.Add( currentPoint, VectorOps.Scaled( searchDirection, step ) );
       
             return LineSearchReturnCodes.ObjectiveImproved;
         }
 
         private double EvaluateAt( double trialStep )
         {
-            double[] trialPoint = s4fub.VectorOps.Add( currentPoint, 
-                                             s4fub.VectorOps.Scale( searchDirection, trialStep ) );
+            double[] trialPoint = VectorOps.Add( currentPoint, 
+                                             VectorOps.Scaled( searchDirection, trialStep ) );
             // This also overwrites currentValue, so after a search the stored value is the one at
             // the last trial evaluated.
             currentValue = objective.Evaluate( trialPoint );
@@ -745,8 +746,8 @@ namespace Optimizers
 
         private double DirectionalDerivativeAt( double trialStep )
         {
-            double[] trialPoint = s4fub.VectorOps.Add( currentPoint, 
-                                             s4fub.VectorOps.Scale( searchDirection, trialStep ) );
+            double[] trialPoint = VectorOps.Add( currentPoint, 
+                                             VectorOps.Scaled( searchDirection, trialStep ) );
             return DirectionalDerivative( trialPoint );
         }
 
@@ -764,13 +765,13 @@ namespace Optimizers
 
         private double DirectionalDerivative( double[] point )
         {
-            if( objective is s4fub.IGradientObjectiveFunction )
+            if( objective is IDifferentiableFunction )
             {
                 // This overwrites currentGradient with the gradient at the trial point, so it
                 // tracks the last derivative evaluated.
-                currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( point );
-                return s4fub.VectorOps.Dot( currentGradient, searchDirection ) 
-                       / s4fub.VectorOps.Norm( searchDirection );
+                currentGradient = ( objective as IDifferentiableFunction ).Gradient( point );
+                return VectorOps.DotProduct( currentGradient, searchDirection ) 
+                       / VectorOps.Norm( searchDirection );
             }
 
             throw new Exception( "Directional derivative can only "
@@ -780,7 +781,7 @@ namespace Optimizers
 
         private double DirectionalSlope( double[] gradient )
         {
-            return s4fub.VectorOps.Dot( gradient, searchDirection ) / s4fub.VectorOps.Norm( searchDirection );
+            return VectorOps.DotProduct( gradient, searchDirection ) / VectorOps.Norm( searchDirection );
         }
         private double CubicMinimum( double firstStep, double secondStep, double firstValue, 
                               double firstSlope, double secondValue, double secondSlope )
@@ -795,7 +796,7 @@ namespace Optimizers
 
             double[] rightHandSide = new double[ 4 ] { firstValue, firstSlope, secondValue, secondSlope };
 
-            double[] coefficients = s4fub.MatrixOps.Solve( system, rightHandSide );
+            double[] coefficients = MatrixVectorOps.SolveLinearSystem( system, rightHandSide );
 
             // A negligible cubic coefficient is treated as a parabola. Its minimum -b/(2c) exists
             // only for c > 0.

@@ -1,3 +1,4 @@
+using Numerics.Calculus;
 using BRASATRA.Numerics.Optimization;
 namespace Optimizers
 {
@@ -8,7 +9,7 @@ namespace Optimizers
         protected bool converged;
         protected abstract double[] ComputeSearchDirection();
         protected double gradientTolerance = 1e-06;
-        public LineSearchOptimizer( s4fub.IObjectiveFunction function )
+        public LineSearchOptimizer( IFunction function )
         : base( function )
         {
             lineSearch = new LineSearch( function );
@@ -125,8 +126,8 @@ namespace Optimizers
         {
             // Without a gradient there is no way to test for a minimum, so a search that cannot
             // improve is accepted as convergence.
-            return !( objective is s4fub.IGradientObjectiveFunction ) 
-                   || s4fub.VectorOps.Norm( currentGradient ) < gradientTolerance;
+            return !( objective is IDifferentiableFunction ) 
+                   || VectorOps.Norm( currentGradient ) < gradientTolerance;
         }
     }
 }

@@ -1,8 +1,9 @@
+using Numerics.Calculus;
 namespace Optimizers
 {
     /// Base class of the iterative optimizers. Each call of Step performs one iteration, starting from the point set through CurrentPoint.
     public abstract class Optimizer {
-        protected s4fub.IObjectiveFunction objective;
+        protected IFunction objective;
         protected double[] currentPoint;
         protected double currentValue;
         protected double[] currentGradient;
@@ -14,7 +15,7 @@ namespace Optimizers
         /// </summary>
         protected StepOutcome state = StepOutcome.NotStarted;
         protected string failureText = "";
-        public Optimizer( s4fub.IObjectiveFunction function )
+        public Optimizer( IFunction function )
         {
             objective = function;
         }
@@ -64,9 +65,9 @@ namespace Optimizers
                     {
                         currentValue = objective.Evaluate( currentPoint );
                         
-                        if( objective is s4fub.IGradientObjectiveFunction )
+                        if( objective is IDifferentiableFunction )
                         {
-                            currentGradient = ( objective as s4fub.IGradientObjectiveFunction ).Gradient( currentPoint );
+                            currentGradient = ( objective as IDifferentiableFunction ).Gradient( currentPoint );
                         }
                     }
                 }

@@ -1,3 +1,4 @@
+using Numerics.Calculus;
 namespace Optimizers
 {
     /// Quasi-Newton algorithms define a family of optimization methods that use gradients and an estimate of the inverse Hessian to determine the search directions. The estimate is updated in each iteration by the derived class.
@@ -12,7 +13,7 @@ namespace Optimizers
         /// direction and is reported as a search without improvement.
         /// </summary>
         protected abstract bool UpdateQuasiHessianInverse();
-        public QuasiNewtonOptimizer( s4fub.IGradientObjectiveFunction function )
+        public QuasiNewtonOptimizer( IDifferentiableFunction function )
         : base( function )
         {
             isFirstIteration = true;
@@ -58,7 +59,7 @@ namespace Optimizers
             previousGradient = (double[])currentGradient.Clone();
 
             // The direction is -H·g. The line search uses its length as the first step.
-            return s4fub.VectorOps.Scale( s4fub.MatrixOps.Multiply( inverseHessian, currentGradient ), -1 );
+            return VectorOps.Scaled( MatrixVectorOps.MatrixVectorProduct( inverseHessian, currentGradient ), -1 );
         }
         protected override void Reset()
         {

@@ -1,10 +1,11 @@
+using Numerics.Calculus;
 namespace Optimizers
 {
     /// A steepest descent algorithm takes a step along the negative gradient in every iteration, in an attempt to descend the curvature. The step length is determined by a line search.
     /// Steepest descent algorithms generally suffer from "zigzagging" caused by iterative line search steps perpendicular to each other.
     public class SteepestDescentOptimizer : LineSearchOptimizer
     {
-        public SteepestDescentOptimizer( s4fub.IGradientObjectiveFunction function ) : base( function )
+        public SteepestDescentOptimizer( IDifferentiableFunction function ) : base( function )
         {
             // FixedStep only brackets: it accepts the first improving point the doubling or
             // halving reaches, with no refinement.
@@ -24,7 +25,7 @@ namespace Optimizers
         {
             //Note: In steepest descent, the search direction is the 
             //      negative gradient.
-            return s4fub.VectorOps.Scale( currentGradient, -1 );
+            return VectorOps.Scaled( currentGradient, -1 );
         }
     }
 }

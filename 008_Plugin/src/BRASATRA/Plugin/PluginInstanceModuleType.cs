@@ -1,7 +1,8 @@
 namespace BRASATRA.Plugin
 {
     /// <summary>
-    /// Module kinds named in PluginModuleIdAttribute; each matches one IPluginInstance call kind.
+    /// Module kinds named in PluginModuleIdAttribute; the first five match the IPluginInstance call
+    /// kinds, the rest are the kinds the host's module handlers and contracts report.
     /// </summary>
     public enum PluginInstanceModuleType
     {
@@ -9,7 +10,16 @@ namespace BRASATRA.Plugin
         ExternalModel,
         Operation,
         ExternalGui,
-        ExternalController
+        ExternalController,
+        Data,
+        Editor,
+        Additional,
+        Default,
+        Business,
+        Persistence,
+        GoberoMaster,
+        SecondaryProperties,
+        SoundSource
     }
 
 }

@@ -11,6 +11,10 @@ namespace BRASATRA.Plugin.Report
         /// <summary>
         /// Align the text to the left and the right.
         /// </summary>
-        Stretch
+        Stretch,
+        /// <summary>
+        /// Leave the alignment to the report's own style.
+        /// </summary>
+        Neutral
     }
 }

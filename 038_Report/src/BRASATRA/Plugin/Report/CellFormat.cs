@@ -5,12 +5,21 @@ namespace BRASATRA.Plugin.Report
     /// </summary>
     public enum CellFormat
     {
+        /// <summary>
+        /// First, so a cell whose format is never set is plain text.
+        /// </summary>
+        Normal,
         Default,
         Heading,
         Highlighted,
         Warning,
         Error,
         Sucess,
-        Failure
+        Failure,
+        Header,
+        Bold,
+        Health,
+        TransparentText,
+        YellowBackground
     }
 }

@@ -1,4 +1,4 @@
-using BRASATRA.Plugin.Interfaces;
+using BRASATRA.Plugin;
 
 namespace BRASATRA.Plugin.Report
 {

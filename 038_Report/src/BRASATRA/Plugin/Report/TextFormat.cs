@@ -9,6 +9,10 @@ namespace BRASATRA.Plugin.Report
         Highlighted,
         Annotation,
         Subscript,
-        Superscript
+        Superscript,
+        Bold,
+        Italic,
+        TransparentText,
+        Warning
     }
 }

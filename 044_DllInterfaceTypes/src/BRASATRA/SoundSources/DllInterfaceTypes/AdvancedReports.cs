@@ -39,7 +39,11 @@ namespace BRASATRA.SoundSources.DllInterfaceTypes
 		Header=1,
 		Highlight=2,
 		Error=3,
-		Warning=4
+		Warning=4,
+		Body=5,
+		Section=6,
+		Link=7,
+		HeaderColumnContainer=8
 	}
 
 	public interface IReportParagraph

@@ -220,7 +220,11 @@ namespace BRASATRA.SoundSources.DllInterfaceTypes
 		/// but can be reset by the user in Offline Analysis, thereby by-passing the system integrator's configuration
 		/// anymore.
 		/// </summary>
-		SwitchabelDefaultAdjusted
+		SwitchabelDefaultAdjusted,
+		Fixed,
+		Mechanical,
+		GroundShared,
+		ControlCableLength
 	}
 
 	/// <summary>

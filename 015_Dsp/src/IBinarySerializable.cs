@@ -1,0 +1,9 @@
+namespace Dsp
+{
+    /// <summary>
+    /// An item that reads and writes itself in binary and hands out a copy of itself.
+    /// </summary>
+    public interface IBinarySerializable : IReadable, IWritable, IObjectProvider
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dsp
+{
+    /// <summary>
+    /// What holds the layers that painters draw into.
+    /// </summary>
+    public interface ILayerHost
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dsp
+{
+    /// <summary>
+    /// A serializable item with a name, as held by named lists.
+    /// </summary>
+    public interface INamedElement : IBinarySerializable, INamed
+    {
+    }
+}

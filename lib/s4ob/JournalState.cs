@@ -1,0 +1,9 @@
+namespace s4ob
+{
+    /// <summary>
+    /// The journal state object of a store; PropertyStore starts a new one on each load and save.
+    /// </summary>
+    public class JournalState
+    {
+    }
+}

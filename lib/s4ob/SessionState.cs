@@ -1,0 +1,9 @@
+namespace s4ob
+{
+    /// <summary>
+    /// The state object of a store's session; PropertyStore starts a new one on each load and save.
+    /// </summary>
+    public class SessionState
+    {
+    }
+}
