@@ -140,6 +140,12 @@ namespace MelnoVo
             string sDefaultStart = "mailto:" + sMyEmailAddress + "?subject=" + sSubj + "&body=" + "Please attach    " + sAtt + " before sending !" ;
             Process proc = new Process();
             proc.StartInfo.FileName = sDefaultStart;
+            // Mono's shell execution opens no URL: there xdg-open hands it to the default mail client.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                proc.StartInfo.FileName = "xdg-open";
+                proc.StartInfo.Arguments = "\"" + sDefaultStart + "\"";
+            }
             // Shell execution is needed so that a mailto: URL opens the registered default mail
             // client, not an executable.
             proc.StartInfo.UseShellExecute = true;
@@ -149,6 +155,12 @@ namespace MelnoVo
 
         private static void OpenFileInWindowsExplorer(string fileName)
         {
+            // Mono has no explorer.exe: there xdg-open opens the zip's folder in the file manager.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                Process.Start("xdg-open", "\"" + Path.GetDirectoryName(fileName) + "\"");
+                return;
+            }
             // /select opens the folder with the zip highlighted. The path is passed unquoted.
             Process.Start("explorer.exe", "/e,/select," + fileName);
         }

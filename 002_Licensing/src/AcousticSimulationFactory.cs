@@ -1,5 +1,5 @@
 using System.Threading;
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -20,10 +20,10 @@ namespace Licensing
       IObservableSeries<ISourceGroup> modelObjectsCollection, 
       IJobRunnerFactory directSoundSimulationAgentFactory)
     {
-      ArgumentGuard.NotNull(acousticSourceDataObjectFactory, nameof(acousticSourceDataObjectFactory));
-      ArgumentGuard.NotNull(acousticSourceInputSignalProvider, nameof(acousticSourceInputSignalProvider));
-      ArgumentGuard.NotNull(modelObjectsCollection, nameof(modelObjectsCollection));
-      ArgumentGuard.NotNull(directSoundSimulationAgentFactory, nameof(directSoundSimulationAgentFactory));
+      ArgumentGuard.ThrowIfNullNamed(acousticSourceDataObjectFactory, nameof(acousticSourceDataObjectFactory));
+      ArgumentGuard.ThrowIfNullNamed(acousticSourceInputSignalProvider, nameof(acousticSourceInputSignalProvider));
+      ArgumentGuard.ThrowIfNullNamed(modelObjectsCollection, nameof(modelObjectsCollection));
+      ArgumentGuard.ThrowIfNullNamed(directSoundSimulationAgentFactory, nameof(directSoundSimulationAgentFactory));
 
       this.dataObjectFactory = acousticSourceDataObjectFactory;
       this.inputSignalProvider = acousticSourceInputSignalProvider;
@@ -44,11 +44,11 @@ namespace Licensing
       bool isSerialFixQuest,
       ThreadPriority trd)
     {
-      ArgumentGuard.NotNull(simulationSettingsDataObject, nameof(simulationSettingsDataObject));
-      ArgumentGuard.NotNull(mappingPointsDataObject, nameof(mappingPointsDataObject));
-      ArgumentGuard.NotNull(levelSpectraDataObject, nameof(levelSpectraDataObject));
-      ArgumentGuard.NotNull(progress, nameof(progress));
-      ArgumentGuard.NotNull(directSoundCalculator, nameof(directSoundCalculator));
+      ArgumentGuard.ThrowIfNullNamed(simulationSettingsDataObject, nameof(simulationSettingsDataObject));
+      ArgumentGuard.ThrowIfNullNamed(mappingPointsDataObject, nameof(mappingPointsDataObject));
+      ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObject, nameof(levelSpectraDataObject));
+      ArgumentGuard.ThrowIfNullNamed(progress, nameof(progress));
+      ArgumentGuard.ThrowIfNullNamed(directSoundCalculator, nameof(directSoundCalculator));
 
       // The returned worker subscribes to the source collection, so it must be disposed to
       // unsubscribe.

@@ -4,7 +4,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Linq;
     using Castle.Core.Internal;
-    using EventRunner;
+    using S4.Core;
 
     /// <summary>
     /// Mirrors the panels that are sound sources of the project as source groups, kept in sync with

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -30,14 +30,14 @@ namespace Licensing
       bool isSerialFixQuest,
       ThreadPriority trd )
     {
-      ArgumentGuard.NotNull(acousticSourceDataObjectFactory, nameof(acousticSourceDataObjectFactory));
-      ArgumentGuard.NotNull(acousticSourceInputSignalProvider, nameof(acousticSourceInputSignalProvider));
-      ArgumentGuard.NotNull(acousticSources, nameof(acousticSources));
-      ArgumentGuard.NotNull(simulationSettingsDataObject, nameof(simulationSettingsDataObject));
-      ArgumentGuard.NotNull(mappingPointsDataObject, nameof(mappingPointsDataObject));
-      ArgumentGuard.NotNull(levelSpectraDataObject, nameof(levelSpectraDataObject));
-      ArgumentGuard.NotNull(directSoundSimulationAgentFactory, nameof(directSoundSimulationAgentFactory));
-      ArgumentGuard.NotNull(calculationProgress, nameof(calculationProgress));
+      ArgumentGuard.ThrowIfNullNamed(acousticSourceDataObjectFactory, nameof(acousticSourceDataObjectFactory));
+      ArgumentGuard.ThrowIfNullNamed(acousticSourceInputSignalProvider, nameof(acousticSourceInputSignalProvider));
+      ArgumentGuard.ThrowIfNullNamed(acousticSources, nameof(acousticSources));
+      ArgumentGuard.ThrowIfNullNamed(simulationSettingsDataObject, nameof(simulationSettingsDataObject));
+      ArgumentGuard.ThrowIfNullNamed(mappingPointsDataObject, nameof(mappingPointsDataObject));
+      ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObject, nameof(levelSpectraDataObject));
+      ArgumentGuard.ThrowIfNullNamed(directSoundSimulationAgentFactory, nameof(directSoundSimulationAgentFactory));
+      ArgumentGuard.ThrowIfNullNamed(calculationProgress, nameof(calculationProgress));
 
       dataObjectFactory = acousticSourceDataObjectFactory;
       inputSignalProvider = acousticSourceInputSignalProvider;

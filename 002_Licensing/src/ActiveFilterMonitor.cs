@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using S4.GUI.VirtualEQ.GuiInterfaces;
 using S4.GUI.VirtualEQ.Model;
 

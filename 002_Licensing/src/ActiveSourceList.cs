@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 namespace Licensing
 {
 	/// <summary>
@@ -16,8 +16,8 @@ namespace Licensing
 		private readonly IObservableSeries<IPanelModel> soundSources;
 		public ActiveSourceList( IDocumentState project, IObservableSeries<IPanelModel> soundSources )
 		{
-			ArgumentGuard.NotNull( project, "project" );
-			ArgumentGuard.NotNull( soundSources, "soundSources" );
+			ArgumentGuard.ThrowIfNullNamed( project, "project" );
+			ArgumentGuard.ThrowIfNullNamed( soundSources, "soundSources" );
 			this.project = project;
 			this.soundSources = soundSources;
 			this.soundSources.ItemsAdded += OnSoundSourcesChanged;

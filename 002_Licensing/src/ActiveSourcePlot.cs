@@ -3,14 +3,13 @@ namespace Licensing
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using s4co;
+	using S4.Core;
 	using s4dr;
 	using s4dti;
 	using s4dtg;
 	using s4dtd;
 	using s4dth;
-	using s4ge;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
 	/// 	Represents a highlightable circle on the TopView, 
@@ -61,9 +60,9 @@ namespace Licensing
 		/// </summary>
 		public ActiveSourcePlot(IPanelModel soundSource, IGroupState activeSources, ThemeManager theme, int layer)
 		{
-			ArgumentGuard.NotNull(soundSource, nameof(soundSource));
-			ArgumentGuard.NotNull(activeSources, nameof(activeSources));
-			ArgumentGuard.NotNull(theme, nameof(theme));
+			ArgumentGuard.ThrowIfNullNamed(soundSource, nameof(soundSource));
+			ArgumentGuard.ThrowIfNullNamed(activeSources, nameof(activeSources));
+			ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
 
 			this.SoundSource = soundSource;
 			this.activeSources = activeSources;

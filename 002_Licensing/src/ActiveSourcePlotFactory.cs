@@ -2,7 +2,7 @@ namespace Licensing
 {
 	using s4dr;
 	using s4dti;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
 	/// 	Factory for <see cref="ActiveSourcePlot"/>
@@ -20,9 +20,9 @@ namespace Licensing
 
 		public ActiveSourcePlotFactory(IGroupState activeSources, ThemeManager theme, IIntRange layers)
 		{
-			ArgumentGuard.NotNull(activeSources, nameof(activeSources));
-			ArgumentGuard.NotNull(theme, nameof(theme));
-			ArgumentGuard.NotNull(layers, nameof(layers));
+			ArgumentGuard.ThrowIfNullNamed(activeSources, nameof(activeSources));
+			ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
+			ArgumentGuard.ThrowIfNullNamed(layers, nameof(layers));
 
 			this.activeSources = activeSources;
 			this.theme = theme;

@@ -6,7 +6,7 @@ namespace Licensing
 
 	using System.Linq;
 	using System.Threading;
-	using EventRunner;
+	using S4.Core;
 
 	/// <summary>
 	/// A progressbar that automatically updates based on several progresses.

@@ -1,8 +1,8 @@
 namespace Licensing
 {
     using System;
-    using EventRunner;
-    using Paths;
+    using S4.Core;
+    using global::Geometry;
 
     /// <summary>
     /// Keeps an aiming line frame in step with the preset's two points and with the chart scaling,
@@ -77,8 +77,8 @@ namespace Licensing
             // The angle comes from Atan2 of the z difference over the y difference, both taken as
             // Primary minus Secondary. For a difference of (1, 1) it is about 0.785 rad, or 45
             // degrees.
-            double a = this.presetSource.Primary.bkwy - this.presetSource.Secondary.bkwy;
-            double b = Math.Atan2(this.presetSource.Primary.bkwz - this.presetSource.Secondary.bkwz,
+            double a = this.presetSource.Primary.X - this.presetSource.Secondary.X;
+            double b = Math.Atan2(this.presetSource.Primary.Y - this.presetSource.Secondary.Y,
                 a);
             // The rotation is about the z axis, and the anchor sits at the Secondary point's y and
             // z, placed in the plane where z is 0.
@@ -86,8 +86,8 @@ namespace Licensing
                 0.0d,
                 1.0d),
                 b));
-            this.connector.jtlt.wqcm = new Point3D(this.presetSource.Secondary.bkwy,
-                this.presetSource.Secondary.bkwz,
+            this.connector.jtlt.wqcm = new Point3D(this.presetSource.Secondary.X,
+                this.presetSource.Secondary.Y,
                 0.0d);
         }
     }

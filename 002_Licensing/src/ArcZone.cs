@@ -1,5 +1,5 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using BRASATRA.Focus.Model;
 using System;
 using System.Collections.Generic;
@@ -444,9 +444,9 @@ namespace Licensing
             return zone;
         }
 
-        public Persistence2.PropertyBag ExportProperties()
+        public Persistence2.PropertyStore ExportProperties()
         {
-            var properties = new Persistence2.PropertyBag();
+            var properties = new Persistence2.PropertyStore();
             string group = "Properties";
             properties.SetValue($"{group}.Depth", Scale);
             properties.SetValue($"{group}.SweepAngle", SweepAngle.Degrees);
@@ -559,7 +559,7 @@ namespace Licensing
             return resultValues;
         }
 
-        protected override void ReadProfile(Persistence2.PropertyStore store, string prefix)
+        protected override void ReadProfile(Persistence2.IValueStore store, string prefix)
         {
             // The depth is saved and loaded under the key "Radius", not "Depth". This key differs
             // from the one used in ExportProperties.
@@ -567,7 +567,7 @@ namespace Licensing
             SweepAngle = new global::Geometry.Angle2(store.GetValue($"{prefix}.SweepAngle", SweepAngle.Degrees));
         }
 
-        public override void WriteState(Persistence2.PropertyStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
             store.SetValue($"{prefix}.Radius", Scale);

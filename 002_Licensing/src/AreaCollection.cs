@@ -4,7 +4,6 @@ using System.Drawing;
 using S4.Core;
 using Geometry;
 using System.Drawing.Drawing2D;
-using S4.Utils;
 using Persistence2;
 using System.Linq;
 using System.ComponentModel;
@@ -33,7 +32,7 @@ namespace Licensing
         private ItemSelectedHandler areaChangedHandler;
         private ItemRemovedHandler connectionsChangedHandler;
         private Action layoutChangedHandler;
-        public AreaCollection(PropertyStore store, string path, AudienceZone zone)
+        public AreaCollection(Persistence2.IValueStore store, string path, AudienceZone zone)
         {
             areas = new List<IShapeModel>();
 
@@ -392,13 +391,13 @@ namespace Licensing
             return lst;
         }
 
-        public void LoadSettings(PropertyStore store, string path)
+        public void LoadSettings(Persistence2.IValueStore store, string path)
         {
         }
         /// <summary>
         /// Writes the areas of this layout to the store.
         /// </summary>
-        public void SaveSettings(PropertyStore store, string path)
+        public void SaveSettings(Persistence2.IValueStore store, string path)
         {
             store.WriteInt(path + ".AreaCount", areas.Count);
             for (int i = 0; i < areas.Count; i++)

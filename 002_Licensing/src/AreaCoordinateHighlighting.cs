@@ -71,8 +71,8 @@ namespace Licensing {
             labelTexts = labelTextsFactory.OpenResource(this.area);
             labelTexts.Released += new System.Action(UpdateTexts);
             this.area.StateChanged += new System.Action<ItemState2>(OnAreaStateChanged);
-            this.themeManager.muwf += new System.Action(UpdateColors);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            this.themeManager.ThemeChanged += new System.Action(UpdateColors);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             this.highlightedObject.ValueChanged += new System.Action<object>(OnHighlightedObjectChanged);
             this.scalingFactors.ScaleXChanged += new System.Action(UpdatePositions);
             this.sideViewSettings.AudienceIndicatorsChanged += new System.Action(UpdateVisibility);
@@ -105,8 +105,8 @@ namespace Licensing {
         public void Dispose() {
             labelTexts.Released -= new System.Action(UpdateTexts);
             area.StateChanged -= new System.Action<ItemState2>(OnAreaStateChanged);
-            themeManager.muwf -= new System.Action(UpdateColors);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            themeManager.ThemeChanged -= new System.Action(UpdateColors);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             highlightedObject.ValueChanged -= new System.Action<object>(OnHighlightedObjectChanged);
             scalingFactors.ScaleXChanged -= new System.Action(UpdatePositions);
             sideViewSettings.AudienceIndicatorsChanged -= new System.Action(UpdateVisibility);
@@ -161,9 +161,9 @@ namespace Licensing {
 
         private void OnAreaStateChanged(ItemState2 state) => UpdatePositions();
 
-        private s4dtd.TextLabel CreateLabel(string text, s4dtg.LabelPosition position) => new s4dtd.TextLabel(text, EventRunner.Point2D.qlvl(), GetTextColor(), TextHeight, position, false, default(s4dtg.Justification), isHighlighted, false, 0);
+        private s4dtd.TextLabel CreateLabel(string text, s4dtg.LabelPosition position) => new s4dtd.TextLabel(text, EventRunner.Point2D.Zero(), GetTextColor(), TextHeight, position, false, default(s4dtg.Justification), isHighlighted, false, 0);
 
-        private s4dti.ColorBrush GetTextColor() => themeManager.qtax("MeasureTextColor");
+        private s4dti.IPaint GetTextColor() => themeManager.GetColor("MeasureTextColor");
     }
 
     internal class AudienceAreaFrontBackLabelsFactory : IRecordFactory {
@@ -249,8 +249,8 @@ namespace Licensing {
             this.scalingFactors.ScaleXChanged += new System.Action(UpdateAll);
             zOrder = layerInfo.Dimension5600;
             this.area.StateChanged += new System.Action<ItemState2>(this.OnAreaStateChanged);
-            this.themeManager.muwf += new System.Action(UpdateReferenceLines);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(this.OnThemeChanged);
+            this.themeManager.ThemeChanged += new System.Action(UpdateReferenceLines);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnThemeChanged);
             this.referencePoint.AmountChanged += new System.Action<double>(this.OnReferencePointChanged);
             features.SnapChanged += new System.Action(UpdateFeatures);
             features.GridChanged += new System.Action(UpdateFeatures);
@@ -289,8 +289,8 @@ namespace Licensing {
 
         public void Dispose() {
             area.StateChanged -= new System.Action<ItemState2>(this.OnAreaStateChanged);
-            themeManager.muwf -= new System.Action(UpdateReferenceLines);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeChanged);
+            themeManager.ThemeChanged -= new System.Action(UpdateReferenceLines);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeChanged);
             referencePoint.AmountChanged -= new System.Action<double>(this.OnReferencePointChanged);
             features.SnapChanged -= new System.Action(UpdateFeatures);
             features.GridChanged -= new System.Action(UpdateFeatures);
@@ -367,8 +367,8 @@ namespace Licensing {
             endAngleSymbol = angleSymbolFactory.Create(zOrder, 0d);
             // Placeholders of zero length only keep the fields non-null until the first
             // UpdateReferenceLines replaces them.
-            startReferenceLine = CreateLine(EventRunner.Point2D.qlvl(), EventRunner.Point2D.qlvl());
-            endReferenceLine = CreateLine(EventRunner.Point2D.qlvl(), EventRunner.Point2D.qlvl());
+            startReferenceLine = CreateLine(EventRunner.Point2D.Zero(), EventRunner.Point2D.Zero());
+            endReferenceLine = CreateLine(EventRunner.Point2D.Zero(), EventRunner.Point2D.Zero());
             areaLengthIndicator = lengthIndicatorFactory.Create(zOrder);
             areaAngleSymbol = angleSymbolFactory.Create(zOrder, 0d);
             visuals.Add((s4dtg.IChartElement)startXIndicator);
@@ -399,22 +399,22 @@ namespace Licensing {
             // Angles are measured at the reference point (0, Amount) from the +x axis. For
             // example, a start point at (10, Amount + 10) gives pi/4. A point straight above the
             // reference gives pi/2, and Atan2(0, 0) gives 0.
-            double startAngle = System.Math.Atan2(area.StartPoint.bkwz - referencePoint.Amount, area.StartPoint.bkwy);
-            double endAngle = System.Math.Atan2(area.EndPoint.bkwz - referencePoint.Amount, area.EndPoint.bkwy);
-            double areaAngle = System.Math.Atan2(area.EndPoint.bkwz - area.StartPoint.bkwz, area.EndPoint.bkwy - area.StartPoint.bkwy);
+            double startAngle = System.Math.Atan2(area.StartPoint.Y - referencePoint.Amount, area.StartPoint.X);
+            double endAngle = System.Math.Atan2(area.EndPoint.Y - referencePoint.Amount, area.EndPoint.X);
+            double areaAngle = System.Math.Atan2(area.EndPoint.Y - area.StartPoint.Y, area.EndPoint.X - area.StartPoint.X);
             // The x arrow runs across from the vertical axis at the same height. The z arrow runs
             // up from the baseline at the same x.
-            startXIndicator.StartPoint = new EventRunner.Point2D(0d, area.StartPoint.bkwz);
+            startXIndicator.StartPoint = new EventRunner.Point2D(0d, area.StartPoint.Y);
             startXIndicator.EndPoint = area.StartPoint;
-            startZIndicator.StartPoint = new EventRunner.Point2D(area.StartPoint.bkwy, 0d);
+            startZIndicator.StartPoint = new EventRunner.Point2D(area.StartPoint.X, 0d);
             startZIndicator.EndPoint = area.StartPoint;
             startDistanceIndicator.StartPoint = reference;
             startDistanceIndicator.EndPoint = area.StartPoint;
             startAngleSymbol.leyx.wnhp.ljxh = reference;
             startAngleSymbol.AngleRadians = startAngle;
-            endXIndicator.StartPoint = new EventRunner.Point2D(0d, area.EndPoint.bkwz);
+            endXIndicator.StartPoint = new EventRunner.Point2D(0d, area.EndPoint.Y);
             endXIndicator.EndPoint = area.EndPoint;
-            endZIndicator.StartPoint = new EventRunner.Point2D(area.EndPoint.bkwy, 0d);
+            endZIndicator.StartPoint = new EventRunner.Point2D(area.EndPoint.X, 0d);
             endZIndicator.EndPoint = area.EndPoint;
             endDistanceIndicator.StartPoint = reference;
             endDistanceIndicator.EndPoint = area.EndPoint;
@@ -444,7 +444,7 @@ namespace Licensing {
 
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => UpdateReferenceLines();
 
-        private s4dti.ColorBrush GetLineColor() => themeManager.qtax("ColorPlot");
+        private s4dti.IPaint GetLineColor() => themeManager.GetColor("ColorPlot");
 
         private s4dtd.LineShape CreateLine(EventRunner.Point2D start, EventRunner.Point2D end) => new s4dtd.LineShape((System.Collections.Generic.IEnumerable<EventRunner.Point2D>)new EventRunner.Point2D[]{start, end}, GetLineColor(), 0.0001, default(s4dtg.FillMode), default(s4dtg.LineEnd));
 
@@ -499,10 +499,10 @@ namespace Licensing {
         private readonly int zOrder;
         private readonly IMotionInput scalingFactors;
         private readonly s4dti.ThemeManager themeManager;
-        private s4dti.ColorBrush color;
-        private EventRunner.Point2D endPoint = EventRunner.Point2D.qlvl();
+        private s4dti.IPaint color;
+        private EventRunner.Point2D endPoint = EventRunner.Point2D.Zero();
         private System.Collections.Generic.List<s4dtg.IDrawable> shapes = new System.Collections.Generic.List<s4dtg.IDrawable>();
-        private EventRunner.Point2D startPoint = EventRunner.Point2D.qlvl();
+        private EventRunner.Point2D startPoint = EventRunner.Point2D.Zero();
         public ArrowVisual(s4dti.ThemeManager themeManager, IMotionInput scalingFactors, int zOrder) {
             if ((object)themeManager == null) {
                 throw new System.ArgumentNullException("themeManager");
@@ -516,8 +516,8 @@ namespace Licensing {
             this.themeManager = themeManager;
             this.scalingFactors = scalingFactors;
             this.zOrder = zOrder;
-            this.themeManager.muwf += new System.Action(Refresh);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            this.themeManager.ThemeChanged += new System.Action(Refresh);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             this.scalingFactors.ScaleXChanged += new System.Action(Refresh);
             Refresh();
         }
@@ -535,8 +535,8 @@ namespace Licensing {
         }
 
         public void Dispose() {
-            themeManager.muwf -= new System.Action(Refresh);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            themeManager.ThemeChanged -= new System.Action(Refresh);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             scalingFactors.ScaleXChanged -= new System.Action(Refresh);
         }
 
@@ -569,7 +569,7 @@ namespace Licensing {
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => Refresh();
 
         private void Refresh() {
-            color = themeManager.qtax("ColorPlot");
+            color = themeManager.GetColor("ColorPlot");
             BuildShapes();
             base.dnpv();
         }
@@ -589,7 +589,7 @@ namespace Licensing {
             System.Collections.Generic.List<EventRunner.Point2D> endTick = new System.Collections.Generic.List<EventRunner.Point2D>(){new EventRunner.Point2D(0d, -0.5) * size, new EventRunner.Point2D(0d, 0.5) * size};
             System.Collections.Generic.List<EventRunner.Point2D> startHead = new System.Collections.Generic.List<EventRunner.Point2D>(){new EventRunner.Point2D(0.5, -0.5) * size, new EventRunner.Point2D(0d, 0d), new EventRunner.Point2D(0.5, 0.5) * size};
             System.Collections.Generic.List<EventRunner.Point2D> endHead = new System.Collections.Generic.List<EventRunner.Point2D>(){new EventRunner.Point2D(-0.5, -0.5) * size, new EventRunner.Point2D(0d, 0d), new EventRunner.Point2D(-0.5, 0.5) * size};
-            double angle = System.Math.Atan2(endPoint.bkwz - startPoint.bkwz, endPoint.bkwy - startPoint.bkwy);
+            double angle = System.Math.Atan2(endPoint.Y - startPoint.Y, endPoint.X - startPoint.X);
             transform.rotation = new Paths.Rotation2D(angle);
             startTick = System.Linq.Enumerable.ToList<EventRunner.Point2D>(System.Linq.Enumerable.Select<EventRunner.Point2D, EventRunner.Point2D>(System.Linq.Enumerable.Select<EventRunner.Point2D, EventRunner.Point2D>((System.Collections.Generic.IEnumerable<EventRunner.Point2D>)startTick, new System.Func<EventRunner.Point2D, EventRunner.Point2D>(transform.RotateBase)), new System.Func<EventRunner.Point2D, EventRunner.Point2D>(transform.OffsetByStart)));
             endTick = System.Linq.Enumerable.ToList<EventRunner.Point2D>(System.Linq.Enumerable.Select<EventRunner.Point2D, EventRunner.Point2D>(System.Linq.Enumerable.Select<EventRunner.Point2D, EventRunner.Point2D>((System.Collections.Generic.IEnumerable<EventRunner.Point2D>)endTick, new System.Func<EventRunner.Point2D, EventRunner.Point2D>(transform.RotateTail)), new System.Func<EventRunner.Point2D, EventRunner.Point2D>(transform.OffsetByEnd)));
@@ -670,8 +670,8 @@ namespace Licensing {
             this.layerInfo = layerInfo;
             this.referencePoint.Reset += new System.Action(UpdateVisibility);
             this.referencePoint.AmountChanged += new System.Action<double>(OnAmountChanged);
-            this.themeManager.muwf += new System.Action(Rebuild);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            this.themeManager.ThemeChanged += new System.Action(Rebuild);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             // isActive starts false, so the marker stays hidden after construction until Resume is
             // called, even when the reference point is enabled.
             Rebuild();
@@ -706,8 +706,8 @@ namespace Licensing {
         public void Dispose() {
             referencePoint.Reset -= new System.Action(UpdateVisibility);
             referencePoint.AmountChanged -= new System.Action<double>(OnAmountChanged);
-            themeManager.muwf -= new System.Action(Rebuild);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            themeManager.ThemeChanged -= new System.Action(Rebuild);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
         }
 
         public void Suspend() {
@@ -731,7 +731,7 @@ namespace Licensing {
 
         private void CreateLabels() {
             labels.Clear();
-            s4dtd.TextLabel label = new s4dtd.TextLabel("R", new EventRunner.Point2D(-0.003, 0d), themeManager.qtax("ColorPlot"), 0.00238125, s4dtg.LabelPosition.Center, false, default(s4dtg.Justification), false, false, 0);
+            s4dtd.TextLabel label = new s4dtd.TextLabel("R", new EventRunner.Point2D(-0.003, 0d), themeManager.GetColor("ColorPlot"), 0.00238125, s4dtg.LabelPosition.Center, false, default(s4dtg.Justification), false, false, 0);
             labels.Add((s4dtg.ILabel)label);
         }
 
@@ -755,7 +755,7 @@ namespace Licensing {
             }
 
             geometry = new Paths.PathGeometry(points);
-            marker = new s4dtd.ArcShape(themeManager.qtax("Rigging_AngleColor"), geometry);
+            marker = new s4dtd.ArcShape(themeManager.GetColor("Rigging_AngleColor"), geometry);
             arcs.Add((s4dtg.IAreaShape)marker);
             base.dnpv();
         }

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
-using Validation;
-using s4ob;
+using S4.Core.Data.Objects;
 
 namespace Licensing
 {
@@ -17,9 +15,9 @@ namespace Licensing
 	{
 		public AreaPointsMapper(IStreamMapper projection, INamedSource mappingResolutionSettings, IDataModel mappingPoints) : base((IComponent)mappingPoints)
 		{
-			ArgumentGuard.NotNull(projection, "projection");
-			ArgumentGuard.NotNull(mappingResolutionSettings, "mappingResolutionSettings");
-			ArgumentGuard.NotNull(mappingPoints, "mappingPoints");
+			ArgumentGuard.ThrowIfNullNamed(projection, "projection");
+			ArgumentGuard.ThrowIfNullNamed(mappingResolutionSettings, "mappingResolutionSettings");
+			ArgumentGuard.ThrowIfNullNamed(mappingPoints, "mappingPoints");
 			this.projection = projection;
 			this.mappingResolutionSettings = mappingResolutionSettings;
 			this.mappingPoints = mappingPoints;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using s4fgi;
-using s4gi;
-using s4si;
-using s4ut;
+using FileDialogs;
+using Signals;
+using Geometry;
 using Strings = BRASATRA.Focus.Strings;
 
 namespace Licensing
@@ -20,10 +20,10 @@ namespace Licensing
 
         public ArmoniaTransmitter(FirSettingsEditorFactory editorFactory, IExportWriter driver, DialogService dialogService, IPermissionCheck licenseChecker)
         {
-            ArgumentGuard.NotNull(editorFactory, "firGenerationSettingsEditorReducedFactory");
-            ArgumentGuard.NotNull(driver, "driver");
-            ArgumentGuard.NotNull(dialogService, "messageBoxFactory");
-            ArgumentGuard.NotNull(licenseChecker, "firMakerLicenseChecker");
+            ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
+            ArgumentGuard.ThrowIfNullNamed(driver, "driver");
+            ArgumentGuard.ThrowIfNullNamed(dialogService, "messageBoxFactory");
+            ArgumentGuard.ThrowIfNullNamed(licenseChecker, "firMakerLicenseChecker");
             this.editorFactory = editorFactory;
             this.driver = driver;
             this.dialogService = dialogService;

@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using Validation;
+    using global::Geometry;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;

@@ -36,7 +36,7 @@ internal class ArrayLayoutState : IPersistable
 
     internal bool TargetAreasSectionExpanded { get; set; }
 
-    public void SaveLayout(PropertyStore converter, string settings)
+    public void SaveLayout(Persistence2.IValueStore converter, string settings)
     {
         converter.svxn(settings + ".FirstBox", FirstBox);
         converter.svxn(settings + ".LastBox", LastBox);
@@ -69,7 +69,7 @@ internal class ArrayLayoutState : IPersistable
         }
     }
 
-    public void LoadLayout(PropertyStore converter, string settings)
+    public void LoadLayout(Persistence2.IValueStore converter, string settings)
     {
         FirstBox = converter.svwy(settings + ".FirstBox",
             0);

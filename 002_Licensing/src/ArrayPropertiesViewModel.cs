@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using BRASATRA.Focus;
-using EventRunner;
+using S4.Core;
 using s4siso;
 
 namespace Licensing
@@ -86,7 +86,7 @@ namespace Licensing
 
             // Changes at or below the smallest positive double are treated as no change and raise
             // no notification.
-            if ((newLocation - this.Location).sdyj <= double.Epsilon)
+            if ((newLocation - this.Location).Length <= double.Epsilon)
             {
                 return;
             }

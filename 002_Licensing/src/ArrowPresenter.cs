@@ -1,8 +1,8 @@
 namespace Licensing
 {
     using System.Collections.Generic;
-    using EventRunner;
-    using Paths;
+    using S4.Core;
+    using global::Geometry;
     using s4dr;
     using s4dtd;
     using s4dtg;
@@ -37,10 +37,10 @@ namespace Licensing
             this.leyz = Alignment2.Center;
             this.themeManager = themeManager;
             this.dimensions = dimensions;
-            this.themeManager.muwf += this.OnThemeChanged;
+            this.themeManager.ThemeChanged += this.OnThemeChanged;
             // Both theme events cause a full rebuild, because the shapes hold brushes taken at
             // build time.
-            this.themeManager.muwg += this.OnThemeChanged;
+            this.themeManager.ThemeIdsChanged += this.OnThemeChanged;
             this.shownSection = shownSection;
             this.shownSection.Bounds.vxcp += this.UpdatePosition;
             // Colours must be loaded before BuildShapes, which reads both brushes.
@@ -66,8 +66,8 @@ namespace Licensing
         }
         private void LoadColors()
         {
-            this.backgroundColor = this.themeManager.qtax("Arrow_BackgroundColor");
-            this.outlineColor = this.themeManager.qtax("Arrow_OutlineColor");
+            this.backgroundColor = this.themeManager.GetColor("Arrow_BackgroundColor");
+            this.outlineColor = this.themeManager.GetColor("Arrow_OutlineColor");
         }
         private void BuildShapes()
         {
@@ -102,8 +102,8 @@ namespace Licensing
         private void UpdatePosition()
         {
             // The anchor pairs the y of one section corner with the z of the other.
-            Point2D a = new Point2D(this.shownSection.Bounds.xcsc.bkwy,
-                this.shownSection.Bounds.xcsd.bkwz);
+            Point2D a = new Point2D(this.shownSection.Bounds.xcsc.X,
+                this.shownSection.Bounds.xcsd.Y);
             this.leyx.wnhp.ljxh = a;
         }
     }

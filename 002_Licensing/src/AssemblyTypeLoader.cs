@@ -8,7 +8,7 @@ namespace Licensing
   using System.IO;
   using System.Reflection;
   using System;
-  using Validation;
+  using global::Geometry;
 
   /// <summary>Loads plugin types from a renamed copy of an assembly written with Mono.Cecil.</summary>
   internal class AssemblyTypeLoader : IPluginScope, IDisposable

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using EventRunner;
+using S4.Core;
 using S4.GUI.VirtualEQ.Model;
 
 namespace Licensing

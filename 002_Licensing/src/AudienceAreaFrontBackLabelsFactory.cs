@@ -10,7 +10,7 @@ namespace Licensing {
         private const double Radius = 0.004;
         private readonly s4dti.ThemeManager themeManager;
         private double angleRadians;
-        private s4dti.ColorBrush color;
+        private s4dti.IPaint color;
         private System.Collections.Generic.List<s4dtg.IDrawable> shapes = new System.Collections.Generic.List<s4dtg.IDrawable>();
         /// <summary>
         /// The constructor subscribes to both theme events and draws once, so the shape list is
@@ -24,8 +24,8 @@ namespace Licensing {
             this.themeManager = themeManager;
             this.zOrder = zOrder;
             this.angleRadians = angleRadians;
-            this.themeManager.muwf += new System.Action(Refresh);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            this.themeManager.ThemeChanged += new System.Action(Refresh);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
             Refresh();
         }
 
@@ -42,8 +42,8 @@ namespace Licensing {
         }
 
         public void Dispose() {
-            themeManager.muwf -= new System.Action(Refresh);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
+            themeManager.ThemeChanged -= new System.Action(Refresh);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
         }
 
         public void Suspend() => leyu = false;
@@ -63,7 +63,7 @@ namespace Licensing {
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => Refresh();
 
         private void Refresh() {
-            color = themeManager.qtax("Rigging_AngleColor");
+            color = themeManager.GetColor("Rigging_AngleColor");
             BuildShapes();
             base.dnpv();
         }
@@ -73,8 +73,8 @@ namespace Licensing {
         /// keeps the old shapes.
         /// </summary>
         private void BuildShapes() {
-            s4dtd.LineShape baseLine = CreateLine(new System.Collections.Generic.List<EventRunner.Point2D>(){EventRunner.Point2D.qlvl(), new EventRunner.Point2D(1d, 0d) * Radius});
-            s4dtd.LineShape angleLine = CreateLine(new System.Collections.Generic.List<EventRunner.Point2D>(){EventRunner.Point2D.qlvl(), new EventRunner.Point2D(System.Math.Cos(angleRadians), System.Math.Sin(angleRadians)) * Radius});
+            s4dtd.LineShape baseLine = CreateLine(new System.Collections.Generic.List<EventRunner.Point2D>(){EventRunner.Point2D.Zero(), new EventRunner.Point2D(1d, 0d) * Radius});
+            s4dtd.LineShape angleLine = CreateLine(new System.Collections.Generic.List<EventRunner.Point2D>(){EventRunner.Point2D.Zero(), new EventRunner.Point2D(System.Math.Cos(angleRadians), System.Math.Sin(angleRadians)) * Radius});
             System.Collections.Generic.List<EventRunner.Point2D> arcPoints = new System.Collections.Generic.List<EventRunner.Point2D>();
             int index;
             double angle;

@@ -137,7 +137,7 @@ namespace Licensing
         /// <summary>
         /// Deals with the outline color of the audience area
         /// </summary>
-        private s4dti.ColorBrush m_areaEdgeOutlineColor;
+        private s4dti.IPaint m_areaEdgeOutlineColor;
 
         /// <summary>
         /// Lock object.

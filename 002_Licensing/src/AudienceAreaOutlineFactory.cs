@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Paths;
+using Geometry;
 
 namespace Licensing
 {
@@ -11,9 +11,9 @@ namespace Licensing
     {
         public AudienceAreaOutlineFactory(s4dti.ThemeManager themeManager, IIntMap layerInfo, IHistoryFactory historyFactory)
         {
-            Validation.ArgumentGuard.NotNull(themeManager);
-            Validation.ArgumentGuard.NotNull(layerInfo);
-            Validation.ArgumentGuard.NotNull(historyFactory);
+            Validation.ArgumentGuard.ThrowIfNull(themeManager);
+            Validation.ArgumentGuard.ThrowIfNull(layerInfo);
+            Validation.ArgumentGuard.ThrowIfNull(historyFactory);
 
             m_themeManager = themeManager;
             m_layerInfo = layerInfo;
@@ -22,8 +22,8 @@ namespace Licensing
 
         public IExtendedHandle Create(IEditableItem editedAreaModel, ConnectorSource connectorSource)
         {
-            Validation.ArgumentGuard.NotNull(editedAreaModel);
-            Validation.ArgumentGuard.NotNull(connectorSource);
+            Validation.ArgumentGuard.ThrowIfNull(editedAreaModel);
+            Validation.ArgumentGuard.ThrowIfNull(connectorSource);
 
             // Each outline gets a new history handle for its area. connectorSource is checked but
             // not passed on.

@@ -1,4 +1,4 @@
-using s4co;
+using S4.Core;
 using BRASATRA.Focus.GUI.Interfaces;
 using System;
 using System.Collections.Generic;

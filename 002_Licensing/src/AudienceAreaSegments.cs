@@ -1,6 +1,6 @@
 using BRASATRA.Focus.GUI.Interfaces;
-using s4ge;
-using s4co;
+using Geometry;
+using S4.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

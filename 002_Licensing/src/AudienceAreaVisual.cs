@@ -358,7 +358,7 @@ namespace Licensing
         /// <summary>
         /// Color of the edge of the audience area
         /// </summary>
-        private s4dti.ColorBrush m_areaEdgeOutlineColor;
+        private s4dti.IPaint m_areaEdgeOutlineColor;
 
         private s4dtd.LineShape m_frontLine;
         private s4dtd.LineShape m_backLine;

@@ -23,13 +23,13 @@ namespace Licensing
                               IRecordBuilder areaCoordinateHighlightingVisuFactory)
         {
             // Argument guards here
-            Validation.ArgumentGuard.NotNull(highlightedObject);
-            Validation.ArgumentGuard.NotNull(themeManager);
-            Validation.ArgumentGuard.NotNull(layerInfo);
-            Validation.ArgumentGuard.NotNull(singleSelectionForFrontDrag);
-            Validation.ArgumentGuard.NotNull(singleSelectionForBackDrag);
-            Validation.ArgumentGuard.NotNull(areaFrontBackLabelsVisuFactory);
-            Validation.ArgumentGuard.NotNull(areaCoordinateHighlightingVisuFactory);
+            Validation.ArgumentGuard.ThrowIfNull(highlightedObject);
+            Validation.ArgumentGuard.ThrowIfNull(themeManager);
+            Validation.ArgumentGuard.ThrowIfNull(layerInfo);
+            Validation.ArgumentGuard.ThrowIfNull(singleSelectionForFrontDrag);
+            Validation.ArgumentGuard.ThrowIfNull(singleSelectionForBackDrag);
+            Validation.ArgumentGuard.ThrowIfNull(areaFrontBackLabelsVisuFactory);
+            Validation.ArgumentGuard.ThrowIfNull(areaCoordinateHighlightingVisuFactory);
             
             m_themeManager = themeManager;
             m_highlightedObject = highlightedObject;
@@ -50,7 +50,7 @@ namespace Licensing
         {
             // Only the area is checked here; AudienceAreaVisual itself rejects a null
             // referencePoint.
-            Validation.ArgumentGuard.NotNull(theArea);
+            Validation.ArgumentGuard.ThrowIfNull(theArea);
 
             // Every visual made by this factory shares the same highlight, selection and factory
             // instances.

@@ -155,7 +155,7 @@ namespace Licensing
         /// </summary>
         /// <param name="store">The store.</param>
         /// <param name="name">The name.</param>
-        protected abstract void ReadProfile(Persistence2.PropertyStore store, string name);
+        protected abstract void ReadProfile(Persistence2.IValueStore store, string name);
 
         /// <summary>
         /// Gets the scale of the given area.
@@ -745,7 +745,7 @@ namespace Licensing
         /// </summary>
         /// <param name="store">The store.</param>
         /// <param name="name">The name.</param>
-        public override void ReadState(Persistence2.PropertyStore store, string name)
+        public override void ReadState(Persistence2.IValueStore store, string name)
         {
             // The base state is read first so that the values below override it. Each read falls
             // back to the current field value when the key is absent, which keeps the defaults on
@@ -761,7 +761,7 @@ namespace Licensing
             // A new collection is built from the file and assigned through the setter, which moves
             // the event subscriptions over and raises a profile change.
             this.Geometry = new AreaCollection(store, name, this);
-            this.Overlay.LoadFrom(store, name + ".LayoutBitmapSide");
+            this.Overlay.Load(store, name + ".LayoutBitmapSide");
             this.Label = store.Read(name + ".Label", Label);
 
             // The key is built as "<name>.ReferencePoint" and must match the one used in
@@ -778,12 +778,12 @@ namespace Licensing
         /// </summary>
         /// <param name="store">The store.</param>
         /// <param name="name">The name.</param>
-        public override void WriteState(Persistence2.PropertyStore store, string name)
+        public override void WriteState(Persistence2.IValueStore store, string name)
         {
             base.WriteState(store, name);
 
             this.Geometry.SaveSettings(store, name);
-            this.Overlay.SaveTo(store, name + ".LayoutBitmapSide");
+            this.Overlay.Save(store, name + ".LayoutBitmapSide");
 
             store.Write(name + ".X", this.PositionX);
             store.Write(name + ".Y", this.PositionY);

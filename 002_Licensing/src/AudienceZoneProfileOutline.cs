@@ -12,7 +12,7 @@ namespace Licensing
         private readonly IGroupNode2 zone;
         private readonly IPositionable viewModel;
         private readonly s4dti.ThemeManager themeManager;
-        private s4dti.ColorBrush outlineColor;
+        private s4dti.IPaint outlineColor;
         private readonly System.Collections.Generic.List<s4dtg.IDrawable> segments = new System.Collections.Generic.List<s4dtg.IDrawable>();
         private readonly object segmentsLock = new object();
 
@@ -24,8 +24,8 @@ namespace Licensing
             this.zone = zone;
             this.viewModel = viewModel;
             this.themeManager = themeManager;
-            this.themeManager.muwf += new System.Action(this.OnThemeChanged);
-            this.themeManager.muwg += new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
+            this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
             zoneIndex = visualizationParameters.Dimension3000;
             this.viewModel.Moved += new System.Action(this.OnViewModelMoved);
             this.zone.Started += new System.Action(this.OnZoneStarted);
@@ -62,8 +62,8 @@ namespace Licensing
         {
             // Removes every handler added in the constructor, so the theme manager, view model and
             // zone stop keeping this object reachable.
-            themeManager.muwf -= new System.Action(this.OnThemeChanged);
-            themeManager.muwg -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
+            themeManager.ThemeChanged -= new System.Action(this.OnThemeChanged);
+            themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
             this.viewModel.Moved -= new System.Action(this.OnViewModelMoved);
             this.zone.Started -= new System.Action(this.OnZoneStarted);
             this.zone.Body.yhww -= new System.Action(this.OnBodyChanged);
@@ -87,7 +87,7 @@ namespace Licensing
             }
             // The colour is read again on every refresh so that theme switches and colour edits
             // show on the next rebuild.
-            outlineColor = themeManager.qtax("SideView_AudienceZoneProfile_OutlineColor");
+            outlineColor = themeManager.GetColor("SideView_AudienceZoneProfile_OutlineColor");
             RebuildSegments();
         }
         private void OnThemeChanged()
@@ -118,14 +118,14 @@ namespace Licensing
                 Paths.DataCursor cursor = Paths.RayMath.dqwy((Paths.DataSource)zone.Body, viewModel.Location.ltty);
                 // Each child's hit is projected into view coordinates as an interval from entry to
                 // exit. Children without a hit are dropped, and the rest are sorted by the start
-                // coordinate read through uldv.bkwy.
+                // coordinate read through uldv.X.
                 Paths.Interval[] d = j
                     .Select(s => new TypeLabelPair<Paths.CurveSegment, Paths.Body>(s, s.tmno(cursor)))
                     .Where(p => p.Labels != null)
                     .Select(p => new SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Labels.mrcs)))
                     .Select(p => new EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Span.Labels.mrct)))
                     .Select(p => new LabelDeepPair<EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>, Paths.Interval>(p, new Paths.Interval(viewModel.Location.ebvz(p.Entry.Projection), viewModel.Location.ebvz(p.Projection))))
-                    .OrderBy(p => p.Labels.uldv.bkwy)
+                    .OrderBy(p => p.Labels.Start.X)
                     .Select(p => p.Labels)
                     .ToArray();
                 // Old segments are cleared even when there are no hits, so a zone with no ray hits
@@ -137,14 +137,14 @@ namespace Licensing
                     return;
                 }
                 System.Collections.Generic.List<EventRunner.Point2D> e = new System.Collections.Generic.List<EventRunner.Point2D>();
-                e.Add(d[0].uldv);
+                e.Add(d[0].Start);
                 foreach (Paths.Interval h in d)
                 {
                     // Consecutive intervals that touch within 1e-06 join one polyline. For
                     // example, [0,1] then [1,2] give the points 0,1,2. A gap starts a new line.
-                    if ((h.uldv - System.Linq.Enumerable.Last(e)).bkxa < 1e-06)
+                    if ((h.Start - System.Linq.Enumerable.Last(e)).Length < 1e-06)
                     {
-                        e.Add(h.uldw);
+                        e.Add(h.End);
                     }
                     else
                     {
@@ -152,8 +152,8 @@ namespace Licensing
                         // only if LineShape copies the points it is given.
                         segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.fokf, s4dtg.LineEnd.faoe));
                         e.Clear();
-                        e.Add(h.uldv);
-                        e.Add(h.uldw);
+                        e.Add(h.Start);
+                        e.Add(h.End);
                     }
                 }
                 // Flushes the last run of points, which the loop never emits.

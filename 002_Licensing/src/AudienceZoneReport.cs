@@ -11,10 +11,10 @@ namespace Licensing   {
 
 internal class AudienceZoneReport : s4rep.ReportContentBase   {
 
-private readonly s4dti.ThemeColor labelColor ;  //filler color
-private readonly s4dti.ThemeColor profileOutlineColor ;  //line color
-private readonly s4dti.ThemeColor zoneBackgroundColor ;  //AZ area color
-private readonly s4dti.ThemeColor zoneOutlineColor ;  //Outline color
+private readonly s4dti.IPaint labelColor ;  //filler color
+private readonly s4dti.IPaint profileOutlineColor ;  //line color
+private readonly s4dti.IPaint zoneBackgroundColor ;  //AZ area color
+private readonly s4dti.IPaint zoneOutlineColor ;  //Outline color
 private readonly IDocumentState documentState;
 
 
@@ -83,7 +83,7 @@ rows.Add(header) ;
 foreach (var area in zone.Geometry.Areas) {
 var row = new System.Collections.Generic.List<string>() ;
 row.Add(area.Label) ;
-row.Add(string.Format("{0} {1}", Units2.UnitConverter.ToDisplay(area.Length).ToString("0.00"), Units2.UnitConverter.LengthUnit)) ;
+row.Add(string.Format("{0} {1}", Units2.Units.ToDisplay(area.Length).ToString("0.00"), Units2.Units.LengthUnit)) ;
 string heightMode ;
 // End means custom height, Start means sitting, any other anchor means standing.
 if (area.HeightAnchor == Anchor.End) {
@@ -92,7 +92,7 @@ heightMode = BRASATRA.Focus.Strings.ExportCustom ;
 heightMode = BRASATRA.Focus.Strings.ExportSitting ;
 } else {
 heightMode = BRASATRA.Focus.Strings.ExportStanding ;  }
-row.Add(string.Format("{0} {1} ({2})", Units2.UnitConverter.ToDisplay(area.Area).ToString("0.00"), Units2.UnitConverter.LengthUnit, heightMode)) ;
+row.Add(string.Format("{0} {1} ({2})", Units2.Units.ToDisplay(area.Area).ToString("0.00"), Units2.Units.LengthUnit, heightMode)) ;
 rows.Add(row) ;  }  //for each area
 // The header row is always present, so rows[0] exists even for a zone with no areas.
 var table = new s4rep.ReportTable(rows.Count, rows[0].Count) ;

@@ -32,12 +32,12 @@ namespace Licensing
 			IItemFinder2 itemFinder)
 		{
 			// The strings passed here are messages, not parameter names.
-			Validation.ArgumentGuard.hmdn((object)selection, "cannot create with null selected obejct.");
-			Validation.ArgumentGuard.hmdn((object)selectedProfileFactory, "cannot create with null audience zone profile of selected zone visu factory.");
-			Validation.ArgumentGuard.hmdn((object)unselectedProfileFactory, "cannot create with null audience zone profile of unselected zone visu factory.");
-			Validation.ArgumentGuard.hmdn((object)brokenCrossingRulesFactory, "cannot create with null broken cossing rules visu factory.");
-			Validation.ArgumentGuard.hmdn((object)unselectedAreaFactory, "cannot create with null AudienceAreaInUnselectedZoneVisuFactory.");
-			Validation.ArgumentGuard.hmdn((object)selectedAreaFactory, "cannot create with null IAudienceAreaInSelectedZoneVisuFactory.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)selection, "cannot create with null selected obejct.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)selectedProfileFactory, "cannot create with null audience zone profile of selected zone visu factory.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)unselectedProfileFactory, "cannot create with null audience zone profile of unselected zone visu factory.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)brokenCrossingRulesFactory, "cannot create with null broken cossing rules visu factory.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)unselectedAreaFactory, "cannot create with null AudienceAreaInUnselectedZoneVisuFactory.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)selectedAreaFactory, "cannot create with null IAudienceAreaInSelectedZoneVisuFactory.");
 			this.selection = selection;
 			this.selectedProfileFactory = selectedProfileFactory;
 			this.unselectedProfileFactory = unselectedProfileFactory;
@@ -50,7 +50,7 @@ namespace Licensing
 
 		public IBackground CreateVisu(IGroupNode2 zone)
 		{
-			Validation.ArgumentGuard.hmdn((object)zone, "cannot create for null reference.");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)zone, "cannot create for null reference.");
 			return new AudienceZoneVisuals(
 				zone,
 				this.selection,

@@ -20,10 +20,10 @@ namespace Licensing
                               IValueHolder3 highlightedObject, s4dti.ThemeManager themeManager,
                               IIntMap layerInfo)
         {
-            Validation.ArgumentGuard.NotNull(audienceZone, "audienceZone");
-            Validation.ArgumentGuard.NotNull(highlightedObject, "highlightedObject");
-            Validation.ArgumentGuard.NotNull(themeManager, "themeManager");
-            Validation.ArgumentGuard.NotNull(layerInfo, "layerInfo");
+            Validation.ArgumentGuard.ThrowIfNullNamed(audienceZone, "audienceZone");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlightedObject, "highlightedObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(themeManager, "themeManager");
+            Validation.ArgumentGuard.ThrowIfNullNamed(layerInfo, "layerInfo");
             DefaultKind = s4dtg.Alignment2.worldLengthUnit;
             m_audienceZone = audienceZone;
             // The profile line is rebuilt only when the zone signals Finished.
@@ -141,7 +141,7 @@ namespace Licensing
         /// <summary>
         /// Outline color of the current zone
         /// </summary>
-        private s4dti.ColorBrush m_areaEdgeOutlineColor;
+        private s4dti.IPaint m_areaEdgeOutlineColor;
 
         private readonly object m_lock = new object();
 
@@ -207,7 +207,7 @@ namespace Licensing
                 m_areas.Clear();
                 // A single dashed line from the origin along x, as long as the zone's Weight, with
                 // a width of one pixel given in meters.
-                var drawCommand = new s4dtd.LineShape(new System.Collections.Generic.List<EventRunner.Point2D> { EventRunner.Point2D.Origin(), new EventRunner.Point2D(m_audienceZone.Weight, 0) }, m_areaEdgeOutlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.Dashed, s4dtg.LineEnd.Round);
+                var drawCommand = new s4dtd.LineShape(new System.Collections.Generic.List<EventRunner.Point2D> { EventRunner.Point2D.Zero(), new EventRunner.Point2D(m_audienceZone.Weight, 0) }, m_areaEdgeOutlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.Dashed, s4dtg.LineEnd.Round);
                 m_areas.Add(drawCommand);
                 RequestRedraw();
             }

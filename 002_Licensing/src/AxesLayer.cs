@@ -1,7 +1,7 @@
 using s4dtd;
 using s4dtg;
 using s4dti;
-using Validation;
+using Geometry;
 using System.Collections.Generic;
 
 namespace Licensing
@@ -21,9 +21,9 @@ namespace Licensing
 
         internal AxesLayer(ThemeManager themeManager, IMeterValues pointPositions, IIntMap layerInfo)
         {
-            ArgumentGuard.NotNull(themeManager);
-            ArgumentGuard.NotNull(pointPositions);
-            ArgumentGuard.NotNull(layerInfo);
+            ArgumentGuard.ThrowIfNull(themeManager);
+            ArgumentGuard.ThrowIfNull(pointPositions);
+            ArgumentGuard.ThrowIfNull(layerInfo);
 
             // The axes hold only children and draw nothing themselves.
             Category = Alignment2.None;

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using BRASATRA.Focus;
-using Validation;
 using s4dtd;
 using s4dtg;
 using s4dtgg;
-using s4gi;
+using FileDialogs;
 
 namespace Licensing
     {
@@ -133,7 +132,7 @@ namespace Licensing
         public IGridNode Build(IConnectionEntry elem)
             {
             // Rejects a missing entry before a node is built around it.
-            ArgumentGuard.hmdn(elem);
+            ArgumentGuard.ThrowIfNull(elem);
             return new ObservableNode(elem, map, commands);
             }
         }
@@ -198,9 +197,9 @@ namespace Licensing
         public ComponentFactory(
             DialogService dialogs, IProfileHolder profile, IBinderFactory binders)
             {
-            ArgumentGuard.hmdn(dialogs);
-            ArgumentGuard.hmdn(profile);
-            ArgumentGuard.hmdn(binders);
+            ArgumentGuard.ThrowIfNull(dialogs);
+            ArgumentGuard.ThrowIfNull(profile);
+            ArgumentGuard.ThrowIfNull(binders);
             this.dialogs    =  dialogs;
             this.profile    =  profile;
             this.binders    =   binders;
@@ -379,9 +378,9 @@ namespace Licensing
             IIntMap         map,
             IPathSource         builder)
             {
-            ArgumentGuard.hmdn(sessions);
-            ArgumentGuard.hmdn(map);
-            ArgumentGuard.hmdn(builder);
+            ArgumentGuard.ThrowIfNull(sessions);
+            ArgumentGuard.ThrowIfNull(map);
+            ArgumentGuard.ThrowIfNull(builder);
             this.sessions  =   sessions;
             this.map  =   map;
             this.builder  =   builder;
@@ -391,7 +390,7 @@ namespace Licensing
         /// </summary>
         public IGridNode FindPath(IGroupNode2 group)
             {
-            ArgumentGuard.hmdn(group);
+            ArgumentGuard.ThrowIfNull(group);
             return new SourceNode(group, sessions, map, builder);
             }
         }

@@ -19,8 +19,8 @@ namespace Licensing
         private readonly System.Collections.Generic.List<s4dtg.IDrawable> crossLines;
         private readonly System.Collections.Generic.List<s4dtg.IAreaShape> circleAreas;
         private s4dr.ColorVariant state;
-        private s4dti.ColorBrush circleColor;
-        private s4dti.ColorBrush crossColor;
+        private s4dti.IPaint circleColor;
+        private s4dti.IPaint crossColor;
         // Konstruktoren
         internal ReceiverMarkers(IExecutableNode node, IValueHolder3 selection, s4dti.ThemeManager themeManager, IIntMap layers)
         {
@@ -221,7 +221,7 @@ namespace Licensing
         {
             // The body's local origin is transformed into world space and then projected onto the
             // plan.
-            var location = this.position.Location.Project(this.body.TransformPoint(s4co.Point3D.Origin()));
+            var location = this.position.Location.Project(this.body.TransformPoint(s4co.Point3D.Zero()));
             this.Transform.Translation.Offset = location;
         }
     }
@@ -241,8 +241,8 @@ namespace Licensing
         private readonly IExecutableNode node;
         private s4dr.ColorVariant state;
         private bool highlighted;
-        private s4dti.ColorBrush outlineColor;
-        private System.Collections.Generic.List<s4dti.ColorBrush> backgroundColors;
+        private s4dti.IPaint outlineColor;
+        private System.Collections.Generic.List<s4dti.IPaint> backgroundColors;
         private s4dtd.ArrowShape flag;
         // Konstruktoren
         internal ReceiverFlagLayer(IExecutableNode node, IValueHolder3 selection, IValueHolder3 highlight, s4dti.ThemeManager themeManager, IIntMap layers)
@@ -308,7 +308,7 @@ namespace Licensing
             this.outlineColor = this.themeManager.GetColor("Receiver_FlagOutlineColor");
             // Nine colours, indexed cyclically by priority in GetFillColor. Their order defines
             // which priority gets which colour.
-            this.backgroundColors = new System.Collections.Generic.List<s4dti.ColorBrush>()
+            this.backgroundColors = new System.Collections.Generic.List<s4dti.IPaint>()
             {
                 this.themeManager.GetColor("Receiver_BackgroundColor_1"),
                 this.themeManager.GetColor("Receiver_BackgroundColor_2"),
@@ -344,7 +344,7 @@ namespace Licensing
             this.Refresh();
         }
 
-        private s4dti.ColorBrush GetFillColor()
+        private s4dti.IPaint GetFillColor()
         {
             // Priorities are assumed to start at 1: priority 1 maps to index 0, and priority 10
             // wraps back to index 0. A priority of 0 or below gives a negative index and throws.
@@ -388,7 +388,7 @@ namespace Licensing
         private readonly s4dti.ThemeManager themeManager;
         private readonly int layer;
         private readonly IExecutableNode node;
-        private s4dti.ColorBrush numberColor;
+        private s4dti.IPaint numberColor;
         private readonly System.Collections.Generic.List<s4dtg.ILabel> labels = new System.Collections.Generic.List<s4dtg.ILabel>();
         // Konstruktoren
         internal ReceiverNumberLabel(IExecutableNode node, s4dti.ThemeManager themeManager, IIntMap layers)
@@ -456,7 +456,7 @@ namespace Licensing
         private readonly System.Collections.Generic.List<s4dtg.IAreaShape> arrowHeads = new System.Collections.Generic.List<s4dtg.IAreaShape>(2);
         private readonly int layer;
 
-        private s4dti.ColorBrush color;
+        private s4dti.IPaint color;
         private double barWidth;
         // Konstruktoren
         internal ScaleBarTicks(double barWidth, IMotionInput motionInput, s4dti.ThemeManager themeManager, int layer)
@@ -559,8 +559,8 @@ namespace Licensing
         private readonly s4dti.ThemeManager themeManager;
         private readonly IDeviceSource deviceSource;
         private readonly IIntMap layers;
-        private s4dti.ColorBrush textColor;
-        private s4dti.ColorBrush boxColor;
+        private s4dti.IPaint textColor;
+        private s4dti.IPaint boxColor;
         private double step;
         private ScaleBarTicks ticks;
         // Konstruktoren

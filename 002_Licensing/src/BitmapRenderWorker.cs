@@ -1,4 +1,4 @@
-using S4.Utils;
+using Geometry;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -209,7 +209,7 @@ namespace Licensing
 
             // On the true path the canvas is already unlocked by DrawPoint, so UnlockBits below
             // only runs on success.
-            CreateCanvas(points, scale, nLayers, out region, out bitmap, out Persistence2.BitmapCanvas image);
+            CreateCanvas(points, scale, nLayers, out region, out bitmap, out Persistence2.FastBitmap image);
 
             if (DrawPoints(e, sampleTree, level, dynrange, region, scale, options, nLayers, image))
             {
@@ -224,7 +224,7 @@ namespace Licensing
             return false;
         }
 
-        private static void CreateCanvas(List<Sample> points, float scale, int layerCount, out RectangleF region, out Bitmap bitmap, out Persistence2.BitmapCanvas image)
+        private static void CreateCanvas(List<Sample> points, float scale, int layerCount, out RectangleF region, out Bitmap bitmap, out Persistence2.FastBitmap image)
         {
             // Padding grows with the number of steps so dots at the edges keep their full radius
             // inside the image.
@@ -241,13 +241,13 @@ namespace Licensing
             // is round(2 * 12 / 0.5) = 48 pixels wide.
             bitmap = new Bitmap((int)Math.Round(2 * (right - left + padding) / scale), (int)Math.Round(2 * (top - bottom + padding) / scale), PixelFormat.Format24bppRgb);
             
-            image = new Persistence2.BitmapCanvas(bitmap);
+            image = new Persistence2.FastBitmap(bitmap);
             image.LockBits(ImageLockMode.WriteOnly);
             // Clear the bitmap
             image.DrawDot(bitmap.Width / 2, bitmap.Height / 2, bitmap.Width + bitmap.Height, 0xffffff);
         }
 
-        private bool DrawPoints(DoWorkEventArgs e, Dictionary<LayerKey, List<Sample>> sampleTree, LayerKey level, ViewFlags2 mask, RectangleF region, float scale, RenderOptions options, int radius, Persistence2.BitmapCanvas image)
+        private bool DrawPoints(DoWorkEventArgs e, Dictionary<LayerKey, List<Sample>> sampleTree, LayerKey level, ViewFlags2 mask, RectangleF region, float scale, RenderOptions options, int radius, Persistence2.FastBitmap image)
         {
             foreach (var point in sampleTree[level])
             {
@@ -264,7 +264,7 @@ namespace Licensing
             return false;
         }
 
-        private bool DrawPoint(DoWorkEventArgs e, RectangleF region, float scale, RenderOptions options, int dotRadius, Persistence2.BitmapCanvas image, Sample sample)
+        private bool DrawPoint(DoWorkEventArgs e, RectangleF region, float scale, RenderOptions options, int dotRadius, Persistence2.FastBitmap image, Sample sample)
         {
             var p = new PointF((float)sample.Position.X, (float)sample.Position.Y);
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -28,8 +28,8 @@ namespace Licensing
 			if (points.Any())
 			{
 				return new Bounds2(
-					new Point2D(points.Min(point => point.bkwy), points.Min(point => point.bkwz)),
-					new Point2D(points.Max(point => point.bkwy), points.Max(point => point.bkwz)));
+					new Point2D(points.Min(point => point.X), points.Min(point => point.Y)),
+					new Point2D(points.Max(point => point.X), points.Max(point => point.Y)));
 			}
 
 			else

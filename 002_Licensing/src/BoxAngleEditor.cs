@@ -15,8 +15,8 @@ namespace Licensing
         private readonly IObservableSeries<IPanelModel> _soundSources;
         private readonly IObservableSeries<IVoiceHandle> _coverageAreas;
         private readonly IToggleSource _settings;
-        private Persistence2.AngleData[] _angles;
-        private Persistence2.AngleData _angle;
+        private Persistence2.LabeledValue[] _angles;
+        private Persistence2.LabeledValue _angle;
         private IVoiceHandle _coverageArea;
 
         private IContainer components;
@@ -88,7 +88,7 @@ namespace Licensing
         {
             // With a single angle the combo box holds no items, so the label must come from the
             // array.
-            return _angles.Count() == 1 ? _angles[0].Label : ((Persistence2.AngleData) _anglesBox.SelectedItem).Label;
+            return _angles.Count() == 1 ? _angles[0].Label : ((Persistence2.LabeledValue) _anglesBox.SelectedItem).Label;
         }
 
         private void OnSelectionChanged(object nextInLine)
@@ -253,7 +253,7 @@ namespace Licensing
 
         private static double GetSelectedAngle(ComboBox ivert)
         {
-            return ((Persistence2.AngleData) ivert.SelectedItem).ltpp;
+            return ((Persistence2.LabeledValue) ivert.SelectedItem).ltpp;
         }
 
         private void OnAnglesBoxMouseEnter(object sender, EventArgs e)

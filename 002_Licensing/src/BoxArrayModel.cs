@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using BRASATRA.Focus.Model;
 using VectorND = s3.Point3D;
-using VectorSpherical = s3.uuoc;
+using VectorSpherical = s3.Vector3;
 
 namespace Licensing
 {
@@ -160,7 +160,7 @@ namespace Licensing
                     for (var i = 0; i < updateCount; i++)
                     {
                         var position =
-                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].sdyf, value[boxIndex].sdyg, value[boxIndex].sdyh));
+                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
                         updates.Add(GllProject.lgee.wfcp[boxIndex].tslh(position));
                         boxIndex++;
                     }
@@ -168,7 +168,7 @@ namespace Licensing
                     for (var i = 0; i < newCount; i++)
                     {
                         var position =
-                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].sdyf, value[boxIndex].sdyg, value[boxIndex].sdyh));
+                            GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
                         // New boxes get a generated name, zero aiming and zero for the two
                         // trailing values.
                         updates.Add(GllProject.lgee.tynl($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
@@ -229,7 +229,7 @@ namespace Licensing
             throw new NotSupportedException();
         }
 
-        public override void WriteSettings(Persistence2.PropertyStore store, string prefix)
+        public override void WriteSettings(Persistence2.IValueStore store, string prefix)
         {
             base.WriteSettings(store, prefix);
             store.svxn(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
@@ -237,7 +237,7 @@ namespace Licensing
             tlwb(store, prefix);
         }
 
-        public override void ReadSettings(Persistence2.PropertyStore store, string prefix)
+        public override void ReadSettings(Persistence2.IValueStore store, string prefix)
         {
             base.ReadSettings(store, prefix);
             tlwt(store, prefix);

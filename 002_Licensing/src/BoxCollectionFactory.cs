@@ -7,10 +7,10 @@ namespace Licensing {
     [Export]
     internal class BoxCollectionFactory : IAsyncRunnerFactory {
         private readonly IAsyncRunner runner;
-        private readonly Persistence2.ProjectServices services;
+        private readonly Persistence2.IWorker services;
         private readonly IStatusSource status;
         private ElementCollection2 boxes;
-        public BoxCollectionFactory(IAsyncRunner runner, Persistence2.ProjectServices services, IStatusSource status) {
+        public BoxCollectionFactory(IAsyncRunner runner, Persistence2.IWorker services, IStatusSource status) {
             this.runner = runner;
             this.services = services;
             this.status = status;

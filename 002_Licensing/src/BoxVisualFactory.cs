@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using Paths;
+    using global::Geometry;
     using s4dti;
 
     /// <summary>

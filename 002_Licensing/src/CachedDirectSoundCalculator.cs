@@ -4,8 +4,8 @@ using System.Security.Cryptography;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using s3;
-using s4si;
-using s4ut;
+using Signals;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,8 +15,8 @@ namespace Licensing
     private readonly IBlockStore cache;
     public CachedDirectSoundCalculator(ISolver directSoundCalculator, IBlockStore directSoundCalculationCache)
     {
-      ArgumentGuard.NotNull(directSoundCalculator, nameof(directSoundCalculator));
-      ArgumentGuard.NotNull(directSoundCalculationCache, nameof(directSoundCalculationCache));
+      ArgumentGuard.ThrowIfNullNamed(directSoundCalculator, nameof(directSoundCalculator));
+      ArgumentGuard.ThrowIfNullNamed(directSoundCalculationCache, nameof(directSoundCalculationCache));
 
       this.directSoundCalculator = directSoundCalculator;
       cache = directSoundCalculationCache;
@@ -31,7 +31,7 @@ namespace Licensing
       FilterSetTemplate systemDefinitionFrequencyScale,
       IList<ComplexSpectrum> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
-      Interval environmentOrigin,
+      AirMedium environmentOrigin,
       FilterSetTemplate acousticSourceCalculationFrequencyScale)
     {
       var key = ComputeKey(acousticSource, mappingPoints, systemDefinitionFrequencyScale, systemDefinitionTransferFunctions, systemDefinitionTimeDelayOutputs, environmentOrigin, acousticSourceCalculationFrequencyScale);
@@ -70,7 +70,7 @@ namespace Licensing
       FilterSetTemplate systemDefinitionFrequencyScale, 
       IList<ComplexSpectrum> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
-      Interval environmentOrigin,
+      AirMedium environmentOrigin,
       FilterSetTemplate acousticSourceCalculationFrequencyScale)
     {
       using (var crypto = new Crc64HashAlgorithm(0x42F0E1EBA9EA3693UL))

@@ -1,4 +1,4 @@
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -9,8 +9,8 @@ namespace Licensing
 
     public CachedDirectSoundCalculatorFactory(ISolverFactory directSoundCalculatorFactory, IBlockStoreProvider innerCacheFactory)
     {
-      ArgumentGuard.NotNull(innerCacheFactory, nameof(innerCacheFactory));
-      ArgumentGuard.NotNull(directSoundCalculatorFactory, nameof(directSoundCalculatorFactory));
+      ArgumentGuard.ThrowIfNullNamed(innerCacheFactory, nameof(innerCacheFactory));
+      ArgumentGuard.ThrowIfNullNamed(directSoundCalculatorFactory, nameof(directSoundCalculatorFactory));
 
       this.directSoundCalculatorFactory = directSoundCalculatorFactory;
       cacheFactory = innerCacheFactory;

@@ -1,7 +1,7 @@
 using eaba;
-using s4co;
-using s4ob;
-using s4ut;
+using S4.Core;
+using S4.Core.Data.Objects;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,7 +15,7 @@ namespace Licensing
 
         public CachedSystemFactory(IShapeParser innerParser)
         {
-            ArgumentGuard.NotNull(innerParser, "genSystemFactory");
+            ArgumentGuard.ThrowIfNullNamed(innerParser, "genSystemFactory");
             this.innerParser = innerParser;
             cache = new ConcurrentCache<ulong, License>();
         }

@@ -1,4 +1,4 @@
-using Validation;
+using Geometry;
 using System.ComponentModel.Composition;
 
 namespace Licensing
@@ -26,11 +26,11 @@ namespace Licensing
         {
             // Each dependency is checked before any field is set, so a bad argument stops
             // construction before any field is assigned.
-            ArgumentGuard.hmdn(smartMemoryPooledCacheFactory, "smartMemoryPooledCacheFactory");
-            ArgumentGuard.hmdn(fileSystemPooledCacheFactory, "fileSystemPooledCacheFactory");
-            ArgumentGuard.hmdn(nullCacheFactory, "nullCacheFactory");
-            ArgumentGuard.hmdn(calculationCachingConfiguration, "calculationCachingConfiguration");
-            ArgumentGuard.hmdn(tempFolderInformation, "tempFolderInformation");
+            ArgumentGuard.ThrowIfNullNamed(smartMemoryPooledCacheFactory, "smartMemoryPooledCacheFactory");
+            ArgumentGuard.ThrowIfNullNamed(fileSystemPooledCacheFactory, "fileSystemPooledCacheFactory");
+            ArgumentGuard.ThrowIfNullNamed(nullCacheFactory, "nullCacheFactory");
+            ArgumentGuard.ThrowIfNullNamed(calculationCachingConfiguration, "calculationCachingConfiguration");
+            ArgumentGuard.ThrowIfNullNamed(tempFolderInformation, "tempFolderInformation");
             _smartMemoryPooledCacheFactory = smartMemoryPooledCacheFactory;
             _fileSystemPooledCacheFactory = fileSystemPooledCacheFactory;
             _nullCacheFactory = nullCacheFactory;

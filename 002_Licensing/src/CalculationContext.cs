@@ -4,7 +4,7 @@ using s4dti;
 using s4fgi;
 using s4fs;
 using s4gco;
-using s4gi;
+using FileDialogs;
 using Persistence2;
 using System;
 using System.Collections.Generic;
@@ -124,7 +124,7 @@ namespace Licensing
         private readonly BundleHashFactory _clock;
         private readonly DataTypeDescriptor _loggerFactory;
         private readonly IMessageSink _metricsSink;
-        private readonly ProjectServices _tracer;
+        private readonly IWorker _tracer;
         private readonly IProjectSettings _cancellation;
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace Licensing
             IValueProvider customXml, IEnableable externalCache,
             IFinisherFactory objectRegistry, IFlowFactory eventBus,
             IFactory settingsStore, IPairedProcessor<int> retryCounts, BundleHashFactory clock,
-            DataTypeDescriptor loggerFactory, IMessageSink metricsSink, ProjectServices tracer, IProjectSettings cancellation)
+            DataTypeDescriptor loggerFactory, IMessageSink metricsSink, IWorker tracer, IProjectSettings cancellation)
         {
             // Fields are set in no fixed order; no assignment depends on another, so the order can
             // change freely.
@@ -353,7 +353,7 @@ namespace Licensing
         public BundleHashFactory Clock => _clock;
         public DataTypeDescriptor LoggerFactory => _loggerFactory;
         public IMessageSink MetricsSink => _metricsSink;
-        public ProjectServices Tracer => _tracer;
+        public IWorker Tracer => _tracer;
         public IProjectSettings Cancellation => _cancellation;
 
         #region IDisposable members

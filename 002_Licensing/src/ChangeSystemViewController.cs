@@ -8,7 +8,7 @@ namespace Licensing
 	using s4gco;
 	using s4syno;
 	using s4sy;
-	using s4ut;
+	using global::Geometry;
 	using s4synui;
 
 	using BRASATRA.Focus.GUI.Interfaces;
@@ -47,21 +47,21 @@ namespace Licensing
 
 		public ChangeSystemViewController(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IRefreshable updatePanelLogoToSelectedSoundSource, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
 		{
-			ArgumentGuard.NotNull(queryModelFactory, nameof(queryModelFactory));
-			ArgumentGuard.NotNull(changeSystemViewFactory, nameof(changeSystemViewFactory));
-			ArgumentGuard.NotNull(changeSelectedSoundSourceTo, nameof(changeSelectedSoundSourceTo));
-			ArgumentGuard.NotNull(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
-			ArgumentGuard.NotNull(updatePanelLogoToSelectedSoundSource, nameof(updatePanelLogoToSelectedSoundSource));
-			ArgumentGuard.NotNull(modalHostControllerFactory, nameof(modalHostControllerFactory));
-			ArgumentGuard.NotNull(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
-			ArgumentGuard.NotNull(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
-			ArgumentGuard.NotNull(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
-			ArgumentGuard.NotNull(flagFilterViewFactory, nameof(flagFilterViewFactory));
-			ArgumentGuard.NotNull(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
-			ArgumentGuard.NotNull(getSelectedSoundSource, nameof(getSelectedSoundSource));
-			ArgumentGuard.NotNull(soundSourceIsLinearSubArray, nameof(soundSourceIsLinearSubArray));
-			ArgumentGuard.NotNull(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
-			ArgumentGuard.NotNull(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
+			ArgumentGuard.ThrowIfNullNamed(queryModelFactory, nameof(queryModelFactory));
+			ArgumentGuard.ThrowIfNullNamed(changeSystemViewFactory, nameof(changeSystemViewFactory));
+			ArgumentGuard.ThrowIfNullNamed(changeSelectedSoundSourceTo, nameof(changeSelectedSoundSourceTo));
+			ArgumentGuard.ThrowIfNullNamed(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
+			ArgumentGuard.ThrowIfNullNamed(updatePanelLogoToSelectedSoundSource, nameof(updatePanelLogoToSelectedSoundSource));
+			ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, nameof(modalHostControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(flagFilterViewFactory, nameof(flagFilterViewFactory));
+			ArgumentGuard.ThrowIfNullNamed(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(getSelectedSoundSource, nameof(getSelectedSoundSource));
+			ArgumentGuard.ThrowIfNullNamed(soundSourceIsLinearSubArray, nameof(soundSourceIsLinearSubArray));
+			ArgumentGuard.ThrowIfNullNamed(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
+			ArgumentGuard.ThrowIfNullNamed(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
 
 			this.updatePanelLogoToSelectedSoundSource = updatePanelLogoToSelectedSoundSource;
 			this.queryPageOfItemFactory = queryPageOfItemFactory;

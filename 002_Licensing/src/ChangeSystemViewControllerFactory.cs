@@ -6,7 +6,7 @@ namespace Licensing
 	using s4gco;
 	using s4sy;
 	using s4syno;
-	using s4ut;
+	using global::Geometry;
 
 	using BRASATRA.Focus.GUI.Interfaces;
 	using s4synui;

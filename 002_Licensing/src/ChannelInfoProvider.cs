@@ -6,7 +6,7 @@ namespace Licensing
 
   using BRASATRA.Plugin.VirtualDSP.OutputFilters;
   using SignalNetwork;
-  using Validation;
+  using global::Geometry;
   using System.Collections.Concurrent;
 
   /// <summary>
@@ -22,8 +22,8 @@ namespace Licensing
 
     public ChannelInfoProvider(ISoundSourceItem soundSource, IOpener inputsChangeObserverFactory)
     {
-      Validation.ArgumentGuard.NotNull(soundSource, "soundSource");
-      Validation.ArgumentGuard.NotNull(inputsChangeObserverFactory, "soundSourceProcessorInputsChangeObserverFactory");
+      Validation.ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
+      Validation.ArgumentGuard.ThrowIfNullNamed(inputsChangeObserverFactory, "soundSourceProcessorInputsChangeObserverFactory");
       this.soundSource = soundSource;
       // The subscription is opened once here and only the handler is detached in Dispose.
       inputsChangeObserver = inputsChangeObserverFactory.Open(soundSource);

@@ -1,6 +1,6 @@
 using System;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 namespace Licensing
 {
 	/// <summary>

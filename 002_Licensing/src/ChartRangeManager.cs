@@ -20,7 +20,7 @@ namespace Licensing
     private readonly IProjectSettings settings;
     private readonly ShapeStyle tvStyle;
     private readonly ShapeStyle svStyle;
-    private readonly s4dti.ThemeColor foregroundColor;
+    private readonly s4dti.IPaint foregroundColor;
     private float tvMin;
     private float tvMax;
     private float svMin;
@@ -57,7 +57,7 @@ namespace Licensing
       if (themeManager == null)
         throw new ArgumentNullException("themeManager");
       this.settings = settings;
-      foregroundColor = themeManager.qtax("Charts_ForegroundColor");
+      foregroundColor = themeManager.GetColor("Charts_ForegroundColor");
       // NaN marks a limit as not set yet. The spectrum code then falls back to the other view's
       // limit, or skips widening when it sees NaN.
       tvMin = float.NaN;

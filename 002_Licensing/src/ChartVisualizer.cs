@@ -6,7 +6,7 @@ namespace Licensing
     using s4dtg;
     using s4dti;
     using s4fgi;
-    using Validation;
+    using global::Geometry;
 
     /// <summary>
     /// Hosts the chart grid with its toolbars and progress bar, and keeps the requested section,
@@ -45,35 +45,35 @@ namespace Licensing
             ThemeManager themeManager,
             IProfileHolder currentCursor)
         {
-            ArgumentGuard.hmdn(gui,
+            ArgumentGuard.ThrowIfNullNamed(gui,
                 nameof(gui));
-            ArgumentGuard.hmdn(visualizer,
+            ArgumentGuard.ThrowIfNullNamed(visualizer,
                 nameof(visualizer));
-            ArgumentGuard.hmdn(primaryToolbarController,
+            ArgumentGuard.ThrowIfNullNamed(primaryToolbarController,
                 nameof(primaryToolbarController));
-            ArgumentGuard.hmdn(secondaryToolbarController,
+            ArgumentGuard.ThrowIfNullNamed(secondaryToolbarController,
                 nameof(secondaryToolbarController));
-            ArgumentGuard.hmdn(mappingCalculationProgressFactory,
+            ArgumentGuard.ThrowIfNullNamed(mappingCalculationProgressFactory,
                 nameof(mappingCalculationProgressFactory));
-            ArgumentGuard.hmdn(mappingCalculationProgressBarControllerFactory,
+            ArgumentGuard.ThrowIfNullNamed(mappingCalculationProgressBarControllerFactory,
                 nameof(mappingCalculationProgressBarControllerFactory));
-            ArgumentGuard.hmdn(mappingCalculationChainFactory,
+            ArgumentGuard.ThrowIfNullNamed(mappingCalculationChainFactory,
                 nameof(mappingCalculationChainFactory));
-            ArgumentGuard.hmdn(visus,
+            ArgumentGuard.ThrowIfNullNamed(visus,
                 nameof(visus));
-            ArgumentGuard.hmdn(editors,
+            ArgumentGuard.ThrowIfNullNamed(editors,
                 nameof(editors));
-            ArgumentGuard.hmdn(requestedVisibleSection,
+            ArgumentGuard.ThrowIfNullNamed(requestedVisibleSection,
                 nameof(requestedVisibleSection));
-            ArgumentGuard.hmdn(actualShownModelSection,
+            ArgumentGuard.ThrowIfNullNamed(actualShownModelSection,
                 nameof(actualShownModelSection));
-            ArgumentGuard.hmdn(actualScreenRatioOutput,
+            ArgumentGuard.ThrowIfNullNamed(actualScreenRatioOutput,
                 nameof(actualScreenRatioOutput));
-            ArgumentGuard.hmdn(themeManager,
+            ArgumentGuard.ThrowIfNullNamed(themeManager,
                 nameof(themeManager));
-            ArgumentGuard.hmdn(actualScreenScalingFactors,
+            ArgumentGuard.ThrowIfNullNamed(actualScreenScalingFactors,
                 nameof(actualScreenScalingFactors));
-            ArgumentGuard.hmdn(currentCursor,
+            ArgumentGuard.ThrowIfNullNamed(currentCursor,
                 nameof(currentCursor));
             this.themeManager = themeManager;
             this.currentCursor = currentCursor;
@@ -109,7 +109,7 @@ namespace Licensing
             // Removes what Subscribe added. The ViewModeChanged handler added in Initialize is not
             // removed here.
             this.mappingCalculationChain.Dispose();
-            this.themeManager.muwf -= this.UpdateBackgroundColor;
+            this.themeManager.ThemeChanged -= this.UpdateBackgroundColor;
             this.requestedVisibleSection.Bounds.vxcp -= this.OnRequestedSectionChanged;
             this.visualizer.mydb.vxcp -= this.OnShownSectionChanged;
             this.visualizer.girv -= this.OnScalingChanged;
@@ -121,8 +121,8 @@ namespace Licensing
             // aspect ratio is their quotient. With a 10 by 5 section and scales of 2 and 1 the
             // ratio is 20/5 = 4. A zero height gives infinity or NaN, because this is double
             // division.
-            double a = this.visualizer.mydb.xcsd.bkwy - this.visualizer.mydb.xcsc.bkwy;
-            double b = this.visualizer.mydb.xcsd.bkwz - this.visualizer.mydb.xcsc.bkwz;
+            double a = this.visualizer.mydb.xcsd.X - this.visualizer.mydb.xcsc.X;
+            double b = this.visualizer.mydb.xcsd.Y - this.visualizer.mydb.xcsc.Y;
             a *= this.visualizer.mycz;
             b *= this.visualizer.myda;
             this.actualScreenRatioOutput.Scale = a / b;
@@ -153,7 +153,7 @@ namespace Licensing
         }
         private void Subscribe()
         {
-            this.themeManager.muwf += this.UpdateBackgroundColor;
+            this.themeManager.ThemeChanged += this.UpdateBackgroundColor;
             this.requestedVisibleSection.Bounds.vxcp += this.OnRequestedSectionChanged;
             this.visualizer.mydb.vxcp += this.OnShownSectionChanged;
             this.visualizer.girv += this.OnScalingChanged;
@@ -181,7 +181,7 @@ namespace Licensing
         }
         private void UpdateBackgroundColor()
         {
-            this.visualizer.mydc = this.themeManager.qtax(ChartVisualizer.BackgroundColorKey);
+            this.visualizer.mydc = this.themeManager.GetColor(ChartVisualizer.BackgroundColorKey);
         }
         private void OnViewModeChanged()
         {

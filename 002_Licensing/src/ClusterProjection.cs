@@ -71,10 +71,10 @@ namespace Licensing
 				let endPoint = sourceEvents.ymyp(body.mrct)
 				let start = position.Location.ebvz(startPoint)
 				let end = position.Location.ebvz(endPoint)
-				let lower = start.bkwy < end.bkwy ? start : end
-				let upper = start.bkwy < end.bkwy ? end : start
+				let lower = start.X < end.X ? start : end
+				let upper = start.X < end.X ? end : start
 				let interval = new Paths.Interval(lower, upper)
-				orderby interval.uldv.bkwy
+				orderby interval.Start.X
 				select interval).ToList();
 
 			// An empty list is returned without caching, so the query runs again on the next call.
@@ -87,23 +87,23 @@ namespace Licensing
 			PointPath path = new PointPath();
 			// Sorting by the lower end's bkwy is required for merging: a span joins the current
 			// path only when it starts at that path's last point.
-			intervals.Sort((first, second) => first.uldv.bkwy.CompareTo(second.uldv.bkwy));
-			path.AddPoint(intervals[0].uldv);
+			intervals.Sort((first, second) => first.Start.X.CompareTo(second.Start.X));
+			path.AddPoint(intervals[0].Start);
 			foreach(Paths.Interval span in intervals)
 			{
 				// Spans whose start is within 0.000001 of the current end are chained; for example
 				// spans 0 to 2 and 2 to 5 give one path of 0, 2, 5, while 0 to 2 and 3 to 5 give
 				// two paths.
-				if((span.uldv - path.LastPoint).bkxa < 0.000001)
+				if((span.Start - path.LastPoint).Length < 0.000001)
 				{
-					path.AddPoint(span.uldw);
+					path.AddPoint(span.End);
 				}
 				else
 				{
 					result.Add(path);
 					path = new PointPath();
-					path.AddPoint(span.uldv);
-					path.AddPoint(span.uldw);
+					path.AddPoint(span.Start);
+					path.AddPoint(span.End);
 				}
 			}
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Forms;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {
@@ -146,7 +146,7 @@ namespace Licensing
         /// <summary>
         /// Color used for drawing the lines of the cells.
         /// </summary>
-        private s4dti.ColorBrush m_color_AreaEdgeOutline;
+        private s4dti.IPaint m_color_AreaEdgeOutline;
 
         #endregion
         #endregion

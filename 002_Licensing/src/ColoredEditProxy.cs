@@ -1,4 +1,4 @@
-using EventRunner;
+using S4.Core;
 using s4dth;
 using s4dti;
 using s4dtd;

@@ -15,11 +15,11 @@ namespace Licensing
 
 		public ColumnLabel(string label, int row, global::s4dti.ThemeManager theme)
 		{
-			ColorBrush fontTheme = theme.qtax("MatrixEdit_Label");
+			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
 			leyz = Alignment2.Top;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
-				new TextLabel(label, new global::s4co.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.RightCenter, false, Justification.Left, false, false, 0)
+				new TextLabel(label, new global::S4.Core.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.RightCenter, false, Justification.Left, false, false, 0)
 			};
 		}
 

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using S4.Units;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -18,8 +18,8 @@ namespace Licensing
 
         public CombinedMessages(IEnumerable<IDisposableSource> messageProviders, IUnitSink unitSystem)
         {
-            ArgumentGuard.NotNull(messageProviders, nameof(messageProviders));
-            ArgumentGuard.NotNull(unitSystem, nameof(unitSystem));
+            ArgumentGuard.ThrowIfNullNamed(messageProviders, nameof(messageProviders));
+            ArgumentGuard.ThrowIfNullNamed(unitSystem, nameof(unitSystem));
 
             _unitSystem = unitSystem;
             _messageProviders = messageProviders.ToArray();

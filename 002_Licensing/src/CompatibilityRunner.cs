@@ -30,13 +30,13 @@ namespace Licensing
         {
             // Each pass runs the query again, so the loop only ends if Migrate makes the current
             // entry stop matching it.
-            for (EventRunner.Result<IQueryResult> keko = NextPending(); keko.HasValue; keko = NextPending())
+            for (EventRunner.Optional<IQueryResult> keko = NextPending(); keko.HasValue; keko = NextPending())
             {
                 Migrate(keko.Value);
             }
         }
 
-        private EventRunner.Result<IQueryResult> NextPending()
+        private EventRunner.Optional<IQueryResult> NextPending()
         {
             var hasSystemsToMigrate = localServer.Execute<IEnumerable<IQueryResult>>(
                 queryFactory.In("FocusCompatibilityV3_1_13", new[] { "" }));

@@ -14,7 +14,7 @@ namespace Licensing
 		/// </summary>
 		private readonly global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement> children = new global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement>();
 		private readonly global::System.Collections.Generic.HashSet<global::IBackground> backgrounds = new global::System.Collections.Generic.HashSet<global::IBackground>();
-		public CompositeItemCollection(global::Paths.ConnectorSource connectorSource, global::Licensing.IPositionable positionable)
+		public CompositeItemCollection(global::Geometry.ConnectorSource connectorSource, global::Licensing.IPositionable positionable)
 		{
 			this.pointSynchronizer = new global::Licensing.PointSynchronizer(connectorSource, positionable, base.leyx);
 		}

@@ -2,10 +2,9 @@ namespace Licensing
 {
     using System;
     using System.Collections.Generic;
-    using Paths;
+    using global::Geometry;
     using s4dtd;
     using s4dtg;
-    using Validation;
 
     /// <summary>
     /// Groups an aiming line and a box visual that share one projection plane, and owns them and
@@ -90,17 +89,17 @@ namespace Licensing
             IPartBuilder tiltedInnerProjectionPlaneFactory,
             int layer)
         {
-            ArgumentGuard.hmdn(element,
+            ArgumentGuard.ThrowIfNullNamed(element,
                 nameof(element));
-            ArgumentGuard.hmdn(parentPosition,
+            ArgumentGuard.ThrowIfNullNamed(parentPosition,
                 nameof(parentPosition));
-            ArgumentGuard.hmdn(parent3DPosition,
+            ArgumentGuard.ThrowIfNullNamed(parent3DPosition,
                 nameof(parent3DPosition));
-            ArgumentGuard.hmdn(aimingLineVisuFactory,
+            ArgumentGuard.ThrowIfNullNamed(aimingLineVisuFactory,
                 nameof(aimingLineVisuFactory));
-            ArgumentGuard.hmdn(box2DCaseVisuFactory,
+            ArgumentGuard.ThrowIfNullNamed(box2DCaseVisuFactory,
                 nameof(box2DCaseVisuFactory));
-            ArgumentGuard.hmdn(tiltedInnerProjectionPlaneFactory,
+            ArgumentGuard.ThrowIfNullNamed(tiltedInnerProjectionPlaneFactory,
                 nameof(tiltedInnerProjectionPlaneFactory));
             this.element = element;
             this.parentPosition = parentPosition;

@@ -38,12 +38,12 @@ namespace Licensing
 
         public SystemDefinitionImporter(IQueryBuilder builder, IKeyLookupByRecord lookup, s4sy.ILocalServer localServer, s4sy.IStandardQueryFactory queryFactory, IItemCollector collector, IProjectSettings settings)
         {
-            s4ut.ArgumentGuard.hmdn(builder, "legacyExtractItemImporterOperation");
-            s4ut.ArgumentGuard.hmdn(lookup, "genSystemBundleItemImporterFactory");
-            s4ut.ArgumentGuard.hmdn(localServer, "localServer");
-            s4ut.ArgumentGuard.hmdn(queryFactory, "standardQueryObjectFactory");
-            s4ut.ArgumentGuard.hmdn(collector, "genSystemFactory");
-            s4ut.ArgumentGuard.hmdn(settings, "appCustomiztaion");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(builder, "legacyExtractItemImporterOperation");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(lookup, "genSystemBundleItemImporterFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(queryFactory, "standardQueryObjectFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(collector, "genSystemFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(settings, "appCustomiztaion");
             keyLookup = lookup;
             server = localServer;
             standardQueryFactory = queryFactory;
@@ -51,7 +51,7 @@ namespace Licensing
             projectSettings = settings;
             queryBuilder = builder;
         }
-        public System.Collections.Generic.IEnumerable<IImageInfo> ImportItems(Persistence2.PropertyStore store)
+        public System.Collections.Generic.IEnumerable<IImageInfo> ImportItems(Persistence2.IValueStore store)
         {
             // Slots whose database id is "null" come back as empty optionals. Indexes stay aligned
             // with the stored definition order.
@@ -59,14 +59,14 @@ namespace Licensing
             // Only present definitions without additional files are imported directly. The rest go
             // through the query builder.
             System.Collections.Generic.List<int> standaloneIndices = GetStandaloneIndices(store, definitions);
-            IRecordData[] records = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(standaloneIndices, (Func<int, IRecordData>)((int index) => definitions[index].yrng)));
+            IRecordData[] records = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(standaloneIndices, (Func<int, IRecordData>)((int index) => definitions[index].Value)));
             System.Collections.Generic.List<IImageInfo> items = this.CreateMissingItems(records);
             // Standalone indices are excluded so the query builder does not produce items for the
             // same definitions a second time.
             items.AddRange(this.GetRemainingItems(store, standaloneIndices));
             return items;
         }
-        private System.Collections.Generic.IEnumerable<IImageInfo> GetRemainingItems(Persistence2.PropertyStore store, System.Collections.Generic.List<int> excludedIndices)
+        private System.Collections.Generic.IEnumerable<IImageInfo> GetRemainingItems(Persistence2.IValueStore store, System.Collections.Generic.List<int> excludedIndices)
         {
             return queryBuilder.GetSystemDefinitionItems(store, excludedIndices);
         }
@@ -110,28 +110,28 @@ namespace Licensing
             s4sy.glmj condition = standardQueryFactory.qocr(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
             return server.okeq<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.glmo<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)condition);
         }
-        private static System.Collections.Generic.List<int> GetStandaloneIndices(Persistence2.PropertyStore store, EventRunner.Optional<IRecordData>[] definitions)
+        private static System.Collections.Generic.List<int> GetStandaloneIndices(Persistence2.IValueStore store, EventRunner.Optional<IRecordData>[] definitions)
         {
             System.Collections.Generic.List<int> indices = new System.Collections.Generic.List<int>();
             for (int i = 0; i < definitions.Length; i++)
             {
                 string key = string.Format("Enclosures.SystemDefinition[{0}].AdditionalFileCount", i);
                 // A missing AdditionalFileCount key is read as 0.
-                if (store.svwy(key, 0) == 0 && definitions[i].yrnh)
+                if (store.svwy(key, 0) == 0 && definitions[i].HasValue)
                 {
                     indices.Add(i);
                 }
             }
             return indices;
         }
-        private EventRunner.Optional<IRecordData>[] ReadDefinitions(Persistence2.PropertyStore store)
+        private EventRunner.Optional<IRecordData>[] ReadDefinitions(Persistence2.IValueStore store)
         {
             int count = GetDefinitionCount(store);
             // The definitions are read eagerly so that GetStandaloneIndices and the selection by
             // index can use the same array.
             return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, count), (Func<int, EventRunner.Optional<IRecordData>>)((int index) => itemCollector.ReadSystemDefinition(store, index))));
         }
-        private static int GetDefinitionCount(Persistence2.PropertyStore store)
+        private static int GetDefinitionCount(Persistence2.IValueStore store)
         {
             return store.svwy("Enclosures.SystemDefinitionCount", 0);
         }
@@ -198,13 +198,13 @@ namespace Licensing
         /// <exception cref="ArgumentNullException">If any argument is null.</exception>
         public EmptySystemDefinitionCleaner(System.IO.Abstractions.IFileSystem files, IProjectSettings settings, s4sy.IStandardQueryFactory standardQueryFactory, s4sy.ICommandObjectFactory commandObjectFactory, s4sy.ILocalServer localServer, s4gi.DialogService messageBoxFactory, System.Action closeSplashIfShown)
         {
-            s4ut.ArgumentGuard.hmdn(files, "fileSystem,");
-            s4ut.ArgumentGuard.hmdn(settings, "applicationCustomization,");
-            s4ut.ArgumentGuard.hmdn(standardQueryFactory, "standardQueryObjectFactory");
-            s4ut.ArgumentGuard.hmdn(commandObjectFactory, "commandObjectFactory");
-            s4ut.ArgumentGuard.hmdn(localServer, "localServer");
-            s4ut.ArgumentGuard.hmdn(messageBoxFactory, "messageBoxFactory");
-            s4ut.ArgumentGuard.hmdn(closeSplashIfShown, "closeSplashIfShown");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(files, "fileSystem,");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(settings, "applicationCustomization,");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(standardQueryFactory, "standardQueryObjectFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(commandObjectFactory, "commandObjectFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(messageBoxFactory, "messageBoxFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(closeSplashIfShown, "closeSplashIfShown");
             fileSystem = files;
             projectSettings = settings;
             queryFactory = standardQueryFactory;
@@ -279,11 +279,11 @@ namespace Licensing
 
         public SystemDefinitionEnumerator(IDocumentStore systemDefinitionManager, IRecordReader converter, IItemLookup systemDefinitionItemImporterFactory, IRefreshFactory fixOperationFactory, IProjectSettings appCustomization)
         {
-            s4ut.ArgumentGuard.hmdn(systemDefinitionManager, "systemDefinitionManager");
-            s4ut.ArgumentGuard.hmdn(converter, "converter");
-            s4ut.ArgumentGuard.hmdn(systemDefinitionItemImporterFactory, "systemDefinitionItemImporterFactory");
-            s4ut.ArgumentGuard.hmdn(fixOperationFactory, "fixOperationFactory");
-            s4ut.ArgumentGuard.hmdn(appCustomization, "appcustomization");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(systemDefinitionManager, "systemDefinitionManager");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(converter, "converter");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(systemDefinitionItemImporterFactory, "systemDefinitionItemImporterFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(fixOperationFactory, "fixOperationFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(appCustomization, "appcustomization");
             itemLookup = systemDefinitionItemImporterFactory;
             documentStore = systemDefinitionManager;
             recordReader = converter;
@@ -291,7 +291,7 @@ namespace Licensing
             projectSettings = appCustomization;
         }
 
-        public IEnumerable<IImageInfo> GetSystemDefinitionItems(Persistence2.PropertyStore store, IEnumerable<int> excludedIndices = null)
+        public IEnumerable<IImageInfo> GetSystemDefinitionItems(Persistence2.IValueStore store, IEnumerable<int> excludedIndices = null)
         {
             if (excludedIndices == null)
             {
@@ -301,7 +301,7 @@ namespace Licensing
 
             return this.GetDefinitions(store, excludedIndices).Select(itemLookup.Create);
         }
-        private IEnumerable<IMediaInfo> GetDefinitions(Persistence2.PropertyStore store, IEnumerable<int> excludedIndices)
+        private IEnumerable<IMediaInfo> GetDefinitions(Persistence2.IValueStore store, IEnumerable<int> excludedIndices)
         {
             int count = store.svwy("Enclosures.SystemDefinitionCount", 0);
             // A zero or negative count yields an empty result without reading any entries.
@@ -312,7 +312,7 @@ namespace Licensing
 
             return this.GetDefinitions(store, count, excludedIndices);
         }
-        private IEnumerable<IMediaInfo> GetDefinitions(Persistence2.PropertyStore store, int count, IEnumerable<int> excludedIndices)
+        private IEnumerable<IMediaInfo> GetDefinitions(Persistence2.IValueStore store, int count, IEnumerable<int> excludedIndices)
         {
             List<IMediaInfo> definitions = new List<IMediaInfo>();
             HashSet<string> seenIds = new HashSet<string>();
@@ -358,7 +358,7 @@ namespace Licensing
 
             return definitions;
         }
-        private void FixDatabaseId(Persistence2.PropertyStore store, bool hasDatabaseId, string storedId, string actualId)
+        private void FixDatabaseId(Persistence2.IValueStore store, bool hasDatabaseId, string storedId, string actualId)
         {
             if (hasDatabaseId && storedId != actualId)
             {
@@ -369,16 +369,16 @@ namespace Licensing
         {
             EventRunner.Optional<s4sy.IQueryResult> rawDefinition = documentStore.TryLoadRawDefinition(databaseId);
             // An id with no database entry is never treated as imported.
-            if (rawDefinition.yrni)
+            if (rawDefinition.IsEmpty)
             {
                 return false;
             }
 
             // The indexer is used here instead of TryGetValue, so an entry that lacks either flag
             // key throws.
-            if (rawDefinition.yrng.ebmm["FocusCompatibilityV3_1_13"] == "true" && rawDefinition.yrng.ebmm[projectSettings.LicenseFileName] == "true")
+            if (rawDefinition.Value.ebmm["FocusCompatibilityV3_1_13"] == "true" && rawDefinition.Value.ebmm[projectSettings.LicenseFileName] == "true")
             {
-                return documentStore.ListDocuments(databaseId).yrnh;
+                return documentStore.ListDocuments(databaseId).HasValue;
             }
 
             return false;
@@ -393,7 +393,7 @@ namespace Licensing
         private readonly System.IO.Abstractions.IFileSystem fileSystem;
         public DllExistenceChecker(System.IO.Abstractions.IFileSystem files)
         {
-            s4ut.ArgumentGuard.hmdn(files, "fileSystem");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(files, "fileSystem");
             fileSystem = files;
         }
         public bool DllExists(string path)
@@ -411,7 +411,7 @@ namespace Licensing
     internal class SystemDefinitionReader : IItemCollector
     {
         private const string NullId = "null";
-        public EventRunner.Optional<IRecordData> ReadSystemDefinition(Persistence2.PropertyStore store, int index)
+        public EventRunner.Optional<IRecordData> ReadSystemDefinition(Persistence2.IValueStore store, int index)
         {
             string databaseId = GetDatabaseId(store, index);
             // The string "null" is the default for a missing id key and marks an empty slot, not a
@@ -424,19 +424,19 @@ namespace Licensing
             string fileName = GetFileName(store, index);
             return new PluginFileBundle(GetData(store, index), fileName, databaseId);
         }
-        private static byte[] GetData(Persistence2.PropertyStore store, int index)
+        private static byte[] GetData(Persistence2.IValueStore store, int index)
         {
             string key = string.Format("Enclosures.SystemDefinition[{0}].Data", index);
             // Missing data reads as an empty byte array and missing filenames as an empty string;
             // these fields are never null.
             return store.svxr(key, new byte[0]);
         }
-        private static string GetFileName(Persistence2.PropertyStore store, int index)
+        private static string GetFileName(Persistence2.IValueStore store, int index)
         {
             string key = string.Format("Enclosures.SystemDefinition[{0}].Filename", index);
             return store.svwy(key, "");
         }
-        private static string GetDatabaseId(Persistence2.PropertyStore store, int index)
+        private static string GetDatabaseId(Persistence2.IValueStore store, int index)
         {
             string key = string.Format("Enclosures.SystemDefinition[{0}].DatabaseId", index);
             return store.svwy(key, NullId);
@@ -567,7 +567,7 @@ namespace Licensing
         /// <exception cref="ArgumentNullException">If any argument is null.</exception>
         public PluginCompatibilityProvider(ITextMatcher compatibilityCheck)
         {
-            s4ut.ArgumentGuard.hmdn(compatibilityCheck, "pluginCompatibilityCheck");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(compatibilityCheck, "pluginCompatibilityCheck");
 
             pluginCompatibilityCheck = compatibilityCheck;
             // This must match the key that SystemDefinitionImporter and SystemDefinitionEnumerator
@@ -719,14 +719,14 @@ namespace Licensing
         /// <exception cref="ArgumentNullException">If any argument is null.</exception>
         public SystemDefinitionImportJob(System.IO.Abstractions.IFileSystem files, System.Collections.Generic.IEnumerable<string> directories, ITextSource importFactory, IEventPairHandler<int> controller, IEventPair<int> goal, s4fgi.GuiFramework gui, s4gi.DialogService messageBoxFactory, System.Action closeSplashIfShown)
         {
-            s4ut.ArgumentGuard.hmdn(files, "fileSystem");
-            s4ut.ArgumentGuard.hmdn(directories, "inputDirectories");
-            s4ut.ArgumentGuard.hmdn(importFactory, "systemDefinitionImportFactory");
-            s4ut.ArgumentGuard.hmdn(controller, "progressController");
-            s4ut.ArgumentGuard.hmdn(goal, "progressGoal");
-            s4ut.ArgumentGuard.hmdn(gui, "guiFramework");
-            s4ut.ArgumentGuard.hmdn(messageBoxFactory, "messageBoxFactory");
-            s4ut.ArgumentGuard.hmdn(closeSplashIfShown, "closeSplashIfShown");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(files, "fileSystem");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(directories, "inputDirectories");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(importFactory, "systemDefinitionImportFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(controller, "progressController");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(goal, "progressGoal");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(gui, "guiFramework");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(messageBoxFactory, "messageBoxFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(closeSplashIfShown, "closeSplashIfShown");
             fileSystem = files;
             inputDirectories = directories;
             progressController = controller;

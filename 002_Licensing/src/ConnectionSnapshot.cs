@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using s4lo;
 
 namespace Licensing {

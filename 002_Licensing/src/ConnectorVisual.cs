@@ -20,7 +20,7 @@ namespace Licensing
 		private readonly Paths.LayoutEngine local;
 		private readonly IEventSource barriers;
 		private readonly int layer;
-		private readonly s4dti.ColorBrush lineColor = new s4dth.ArrowFill(Color.DarkGray);
+		private readonly s4dti.IPaint lineColor = new s4dth.ArrowFill(Color.DarkGray);
 
 		private readonly IList<s4dtg.IDrawable> segments = new List<s4dtg.IDrawable>();
 
@@ -122,8 +122,8 @@ namespace Licensing
 				second = this.local.xdwq(second);
 				var segment = new Paths.Interval(first, second);
 				segment = PointSnapExtensions.ClampToSegments(this.barriers, segment);
-				first = this.local.xdwp(segment.uldv);
-				second = this.local.xdwp(segment.uldw);
+				first = this.local.xdwp(segment.Start);
+				second = this.local.xdwp(segment.End);
 				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { wvqr = 1d };
 				segments.Add(line);
 			}

@@ -7,7 +7,7 @@ namespace Licensing
         /// <summary>
         /// Missing keys give defaults: not relative to the reference, and Z of 0.
         /// </summary>
-        public static IDelayHandler ReadCoordinates(PropertyStore store, string prefix)
+        public static IDelayHandler ReadCoordinates(Persistence2.IValueStore store, string prefix)
         {
             return new ObservableProgress
             {
@@ -16,7 +16,7 @@ namespace Licensing
             };
         }
 
-        public static void WriteCoordinates(IDelayHandler settings, PropertyStore store, string prefix)
+        public static void WriteCoordinates(IDelayHandler settings, Persistence2.IValueStore store, string prefix)
         {
             store.svxn($"{prefix}.DisplayCoordinatesRelativeToReference", settings.IsEnabled);
             // Key names must match those read in ReadCoordinates.

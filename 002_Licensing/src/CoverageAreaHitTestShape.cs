@@ -1,6 +1,6 @@
 using System;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using S4.DrawingTwoD.Definitions;
 using S4.DrawingTwoD.Generic;
 namespace Licensing

@@ -1,5 +1,5 @@
 using System;
-using EventRunner;
+using S4.Core;
 using S4.DrawingTwoD.Definitions;
 using S4.DrawingTwoD.GenericGui;
 namespace Licensing

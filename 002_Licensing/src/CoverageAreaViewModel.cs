@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using S4.DrawingTwoD.Definitions;
 namespace Licensing
 {

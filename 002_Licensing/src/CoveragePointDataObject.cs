@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
-using Paths;
 using BRASATRA.ObjectModel;
 namespace Licensing
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Paths;
+using Geometry;
 
 namespace Licensing
 {
@@ -71,7 +71,7 @@ namespace Licensing
             m_circleFillingColor = m_themeManager.GetColorCode("SideView_CrossingAreasWarning_CircleColor");
             m_graphicsBackgroundColor = m_themeManager.GetColorCode("Charts_BackroundColor");
             m_graphicsBorderlineColor = m_themeManager.GetColorCode("Charts_ForegroundColor");
-            s4dti.ThemeImage themeQuo = m_themeManager.ThemeQuotient("warning");
+            s4dti.IImagePaint themeQuo = m_themeManager.ThemeQuotient("warning");
             m_symbolWidth = themeQuo.SymbolLocation.Width;
             m_symbolHeight = themeQuo.SymbolLocation.Height;
         }
@@ -188,9 +188,9 @@ namespace Licensing
         private s4dtd.LineShape circle;
         private s4dtd.ArrowShape frame;
 
-        private s4dti.ColorBrush m_circleFillingColor;
-        private s4dti.ColorBrush m_graphicsBorderlineColor;
-        private s4dti.ColorBrush m_graphicsBackgroundColor;
+        private s4dti.IPaint m_circleFillingColor;
+        private s4dti.IPaint m_graphicsBorderlineColor;
+        private s4dti.IPaint m_graphicsBackgroundColor;
 
         private readonly IConnectionEntry m_miniSpeakerLine;
 

@@ -31,7 +31,7 @@ namespace Licensing
         public CultureSelector(IFileSystem fileSystem)
         {
             this.fileSystem = fileSystem;
-            Validation.ArgumentGuard.hmdn(fileSystem, "fileSystem");
+            Validation.ArgumentGuard.ThrowIfNullNamed(fileSystem, "fileSystem");
             this.availableCultures = this.FindAvailableCultures();
         }
 

@@ -21,7 +21,7 @@ namespace Licensing {
             // Starts at the entry nearest to angle 0.
             this.index = this.resolver.GetIndex(0d);
         }
-        public Units2.GainItem Position
+        public Units2.LabeledValue Position
         {
             get
             {
@@ -47,7 +47,7 @@ namespace Licensing {
                 }
                 // On a change of table, the cursor keeps the nearest angle rather than the raw
                 // index, and uses 0 when no entry is set.
-                Units2.GainItem current = this.Position;
+                Units2.LabeledValue current = this.Position;
                 double angle = current != null ? current.Value : 0d;
                 this.resolver = value;
                 if (this.resolver != null) {
@@ -62,7 +62,7 @@ namespace Licensing {
         }
         public void Shift(double value)
         {
-            this.index = Units2.GainItem.FindIndex(value, this.resolver.Routes);
+            this.index = Units2.LabeledValue.FindIndex(value, this.resolver.Routes);
         }
     }
 }

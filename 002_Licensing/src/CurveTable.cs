@@ -7,19 +7,19 @@ namespace Licensing {
     /// </summary>
     internal class CurveTable : IPatchResolver
     {
-        private readonly Units2.GainItem[] routes;
+        private readonly Units2.LabeledValue[] routes;
         private readonly string name;
         private readonly string source;
         private readonly string target;
 
-        public CurveTable(string target, string source, Units2.GainItem[] routes, string name)
+        public CurveTable(string target, string source, Units2.LabeledValue[] routes, string name)
         {
             this.routes = routes;
             this.target = target;
             this.source = source;
             this.name = name;
         }
-        public Units2.GainItem[] Routes
+        public Units2.LabeledValue[] Routes
         {
             get { return this.routes; }
         }
@@ -39,8 +39,8 @@ namespace Licensing {
         {
             // Returns the position of the entry whose angle is nearest the value, so 2.4 in a
             // table of 0,2,4 gives 1.
-            return Validation.EnumerableExtensions.MinBy<IndexAngle<int, Units2.GainItem>, double>(
-                this.Routes.Select((item, position) => new IndexAngle<int, Units2.GainItem>(position, item)),
+            return Validation.EnumerableExtensions.MinBy<IndexAngle<int, Units2.LabeledValue>, double>(
+                this.Routes.Select((item, position) => new IndexAngle<int, Units2.LabeledValue>(position, item)),
                 pair => Math.Abs(pair.Angle.Value - value)).Index;
         }
     }

@@ -58,11 +58,11 @@ namespace Licensing
         {
             // All three dependencies are required; null arguments are rejected before any field is
             // set.
-            Validation.ArgumentGuard.hmdn(localServerFactory, "localServerFactory");
-            Validation.ArgumentGuard.hmdn(
+            Validation.ArgumentGuard.ThrowIfNullNamed(localServerFactory, "localServerFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(
                 getValueFromRegistry,
                 "getValueFromRegistry");
-            Validation.ArgumentGuard.hmdn(
+            Validation.ArgumentGuard.ThrowIfNullNamed(
                 localServerConfigFactory,
                 "localServerConfigFactory");
 
@@ -148,17 +148,17 @@ namespace Licensing
 
             string directoryPath;
             string fileName;
-            if (executablePath.yrnh)
+            if (executablePath.HasValue)
             {
-                directoryPath = Path.GetDirectoryName(executablePath.yrng);
-                fileName = Path.GetFileName(executablePath.yrng);
+                directoryPath = Path.GetDirectoryName(executablePath.Value);
+                fileName = Path.GetFileName(executablePath.Value);
             }
             else
             {
                 directoryPath = this.getValueFromRegistry.pywg(
                     ServiceRegistryKey,
                     ProgramPathValue).
-                    yrng;
+                    Value;
                 fileName = "BELREREXDatabaseService.exe";
             }
 
@@ -169,7 +169,7 @@ namespace Licensing
 
             return new ServiceLaunchInfo
             {
-                FileName = fileName, DirectoryPath = directoryPath, AppDataPath = appDataPath.yrng
+                FileName = fileName, DirectoryPath = directoryPath, AppDataPath = appDataPath.Value
             };
         }
 

@@ -7,41 +7,41 @@ namespace Licensing
 
     using BRASATRA.Sync;
 
-    using S4.Utils;
+    using global::Geometry;
 
     /// <summary>
     /// The factory for default delay processors.
     /// </summary>
-    public class DelayProcessorFactory : IItemFactory2<s4sin.LevelDataObject>
+    public class DelayProcessorFactory : IItemFactory2<s4sin.ChangeableDelay>
     {
         /// <summary>
         /// Each call returns a new delay processor, so every output added by the processor set gets
         /// its own instance.
         /// </summary>
-        public s4sin.LevelDataObject CreateItem()
+        public s4sin.ChangeableDelay CreateItem()
         {
-            return new s4sin.LevelDataObject();
+            return new s4sin.ChangeableDelay();
         }
     }
 
-    public class OutputFilterFactory : IItemFactory2<s4sin.FilterNode>
+    public class OutputFilterFactory : IItemFactory2<s4sin.ChangeableFilter>
     {
-        public s4sin.FilterNode CreateItem()
+        public s4sin.ChangeableFilter CreateItem()
         {
             // The default output filter is flat: three frequency points (1 Hz, 1 kHz, 20 kHz),
             // each with a complex response of 1 + 0i.
-            return new s4sin.FilterNode(new s4sin.ParameterHolder(new s4si.BeamData(new s4si.FrequencyListTemplate(new List<double> { 1.0, 1000.0, 20000.0 }), new List<Complex> { new Complex(1.0, 0.0), new Complex(1.0, 0.0), new Complex(1.0, 0.0) }), s4si.ComplexFactory.Create()));
+            return new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(new s4si.BeamData(new s4si.FrequencyListTemplate(new List<double> { 1.0, 1000.0, 20000.0 }), new List<Complex> { new Complex(1.0, 0.0), new Complex(1.0, 0.0), new Complex(1.0, 0.0) }), new s4si.kflk()));
         }
     }
 
-    public class GainProcessorFactory : IItemFactory2<s4sin.PowerGainStage>
+    public class GainProcessorFactory : IItemFactory2<s4sin.ChangeableGain>
     {
         /// <summary>
         /// Each call returns a new gain stage, so outputs never share one.
         /// </summary>
-        public s4sin.PowerGainStage CreateItem()
+        public s4sin.ChangeableGain CreateItem()
         {
-            return new s4sin.PowerGainStage();
+            return new s4sin.ChangeableGain();
         }
     }
 }

@@ -8,10 +8,10 @@ namespace Licensing
     /// </summary>
     class DelayChannel : IDelay
     {
-        private s4sin.LevelDataObject source;
+        private s4sin.ChangeableDelay source;
         private Action valueChanged;
 
-        public DelayChannel(s4sin.LevelDataObject level)
+        public DelayChannel(s4sin.ChangeableDelay level)
         {
             source = level;
             source.tlfe += RaiseValueChanged;
@@ -31,7 +31,7 @@ namespace Licensing
             source.tlfe -= RaiseValueChanged;
         }
 
-        public s4sin.LevelDataObject Source
+        public s4sin.ChangeableDelay Source
         {
             set
             {

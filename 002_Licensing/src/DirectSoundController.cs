@@ -1,6 +1,6 @@
 using System.Linq;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 
 
 namespace Licensing
@@ -19,14 +19,14 @@ namespace Licensing
 		private bool isActive;
 		public DirectSoundController(Licensing.IFadeController statusBar, Licensing.IDocumentState project, Licensing.ISettingsSource mappingSettings, Licensing.IConfigFactory mappingPointDataObjectFactory, Licensing.IItemGroupProvider levelSpectraDataObjectFactory, Licensing.IValidity simulationSettings, Licensing.IWorkerFactory directSoundCalculationChainFactory, Licensing.ISolverFactory directSoundCalculatorFactory)
 		{
-			Validation.ArgumentGuard.NotNull(directSoundCalculatorFactory, "directSoundCalculatorFactory");
-			Validation.ArgumentGuard.NotNull(statusBar, "statusBar");
-			Validation.ArgumentGuard.NotNull(project, "project");
-			Validation.ArgumentGuard.NotNull(mappingSettings, "mappingSettings");
-			Validation.ArgumentGuard.NotNull(mappingPointDataObjectFactory, "mappingPointDataObjectFactory");
-			Validation.ArgumentGuard.NotNull(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-			Validation.ArgumentGuard.NotNull(simulationSettings, "simulationSettings");
-			Validation.ArgumentGuard.NotNull(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(statusBar, "statusBar");
+			Validation.ArgumentGuard.ThrowIfNullNamed(project, "project");
+			Validation.ArgumentGuard.ThrowIfNullNamed(mappingSettings, "mappingSettings");
+			Validation.ArgumentGuard.ThrowIfNullNamed(mappingPointDataObjectFactory, "mappingPointDataObjectFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(simulationSettings, "simulationSettings");
+			Validation.ArgumentGuard.ThrowIfNullNamed(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
 			this.statusBar = statusBar;
 			this.project = project;
 			mappingPoint = mappingPointDataObjectFactory.CreateDataObject(Licensing.ViewFlags2.OptionA);
@@ -79,8 +79,8 @@ namespace Licensing
 		/// </summary>
 		private static EventRunner.Point3D ToDisplayCoordinates(EventRunner.Point3D point)
 		{
-			double x = Persistence2.UnitConverter.ToDisplayX(point.X);
-			double y = Persistence2.UnitConverter.ToDisplayY(point.Y);
+			double x = Persistence2.OffsetTracker.ToDisplayX(point.X);
+			double y = Persistence2.OffsetTracker.ToDisplayY(point.Y);
 			return new EventRunner.Point3D(x, y, point.Z);
 		}
 	}

@@ -19,7 +19,7 @@ namespace Licensing
         private readonly IValueHolder3 highlightingSelection;
         private readonly IValueHolder3 draggedSelection;
         private readonly Paths.LayoutEngine layout;
-        private readonly Units2.ElementHost host;
+        private readonly Units2.IWorker host;
         private readonly ConnectorProjector renderer;
         private bool dragging;
         private System.Collections.Generic.List<Paths.Interval> segments;
@@ -56,7 +56,7 @@ namespace Licensing
             IEventSource events,
             Paths.LayoutEngine layout,
             IProfileHolder profile,
-            Units2.ElementHost host) : base(
+            Units2.IWorker host) : base(
                 new[] {
                     new Canvas2D.ActionButton("LMB Drag", Canvas2D.ActionKind.LeftDrag),
                     new Canvas2D.ActionButton("Hover", Canvas2D.ActionKind.Hover) },

@@ -1,5 +1,5 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using s4dtd;
 using s4dtg;
 using System;

@@ -1,6 +1,7 @@
 using System;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 
 namespace Licensing
 {

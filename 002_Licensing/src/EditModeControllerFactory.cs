@@ -56,8 +56,8 @@ namespace Licensing
             IPositionable projection,
             IBatchWriter2 writer)
         {
-            Validation.ArgumentGuard.NotNull(projection);
-            Validation.ArgumentGuard.NotNull(writer);
+            Validation.ArgumentGuard.ThrowIfNull(projection);
+            Validation.ArgumentGuard.ThrowIfNull(writer);
             this.projection = projection;
             this.writer = writer;
             // Defaults keep every property non-null: an empty id, a renderer that draws nothing,

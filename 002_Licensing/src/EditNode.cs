@@ -1,4 +1,4 @@
-using EventRunner;
+using S4.Core;
 using s4dti;
 using s4dtd;
 using s4dtg;

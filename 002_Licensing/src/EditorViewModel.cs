@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
-using EventRunner;
+using S4.Core;
 using Geometry;
 using focus = BRASATRA.Focus.Model;
 

@@ -40,7 +40,7 @@ namespace Licensing
             var angles = this.GetAnglesFor(element).ToList();
             // Angles match only when labels are equal and values agree to 5 in the comparer's
             // precision; SingleOrDefault throws if two candidates both match.
-            var match = angles.SingleOrDefault(candidate => candidate.Label == angle.Label && s4ut.DoubleComparer.AreEqual(candidate.Value, angle.Value, 5));
+            var match = angles.SingleOrDefault(candidate => candidate.Label == angle.Label && s4ut.DoubleExtensions.AlmostEquals(candidate.Value, angle.Value, 5));
             if (match != null)
             {
                 var index = angles.IndexOf(match);

@@ -14,14 +14,14 @@ namespace Licensing
         private readonly IElementLayout elementLayout;
         private readonly s4gi.DialogService dialogService;
         private readonly IEditableSoundSource soundSource;
-        private readonly Persistence2.ProjectServices projectServices;
+        private readonly Persistence2.IWorker projectServices;
 
         public ElementArrayAdapter(
             IAngleValidator checker,
             IElementLayout handler,
             s4gi.DialogService errorReporter,
             IEditableSoundSource soundSource,
-            Persistence2.ProjectServices systemRestorePointManager
+            Persistence2.IWorker systemRestorePointManager
         )
         {
             angleValidator = checker;

@@ -11,11 +11,11 @@ namespace Licensing
 	{
 		private readonly IPatchEditor element;
 		private readonly Action onChange;
-		private readonly Units2.ElementHost host;
+		private readonly Units2.IWorker host;
 		private readonly SpeakerViewModel view;
 		private IPatchSession leader;
 		private readonly object syncRoot = new object();
-		public ElementBinding(IPatchEditor editor, Action onChange, SpeakerFormats.SpeakerDef speakerDef, Units2.ElementHost host)
+		public ElementBinding(IPatchEditor editor, Action onChange, SpeakerFormats.SpeakerDef speakerDef, Units2.IWorker host)
 		{
 			this.element = editor;
 			this.element.Saved += OnMechanicsChange;

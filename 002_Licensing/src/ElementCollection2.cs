@@ -13,14 +13,14 @@ namespace Licensing
 	{
 		private readonly Action callback;
 		private readonly IAsyncRunner runner;
-		private readonly Units2.ElementHost host;
+		private readonly Units2.IWorker host;
 		private bool groupingEnabled;
 		private int groupSize;
 		private SpeakerFormats.SpeakerDef speakerDef;
 		private bool isActive;
 		private readonly List<SpeakerElement> elements = new List<SpeakerElement>();
 		private readonly List<IPatchSession> bindings = new List<IPatchSession>();
-		public ElementCollection2(Action callback, bool isActive, SpeakerFormats.SpeakerDef speakerDef, IAsyncRunner runner, Units2.ElementHost host, IStatusSource settings)
+		public ElementCollection2(Action callback, bool isActive, SpeakerFormats.SpeakerDef speakerDef, IAsyncRunner runner, Units2.IWorker host, IStatusSource settings)
 		{
 			if (speakerDef == null) {
 				throw new Exception("Cannot initialized without valid speaker def.");

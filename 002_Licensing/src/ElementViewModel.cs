@@ -1,17 +1,17 @@
 namespace Licensing
 {
     using s4fgi;
-    using s4si;
+    using Signals;
     using s4sogll;
 
     internal class ElementViewModel
     {
         private readonly int index;
-        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private readonly Persistence2.IWorker undoRedoHandler;
         private IPlaybackState element;
         private readonly grew configService;
 
-        public ElementViewModel(IPlaybackState element, int index, Persistence2.ProjectServices undoRedoHandler)
+        public ElementViewModel(IPlaybackState element, int index, Persistence2.IWorker undoRedoHandler)
         {
             this.index = index;
             this.undoRedoHandler = undoRedoHandler;

@@ -8,8 +8,8 @@ using BRASATRA.Plugin;
 using BRASATRA.Plugin.PositionOrientation;
 using BRASATRA.Plugin.SecondaryProperties;
 using BRASATRA.Plugin.VirtualDSP.OutputFilters;
-using ArgumentGuard = Validation.ArgumentGuard;
-using EventRaiser = EventRunner.EventRaiser;
+using ArgumentGuard = Geometry.ArgumentGuard;
+using EventRaiser = S4.Core.EventRaiser;
 
 namespace Licensing
 {
@@ -28,8 +28,8 @@ namespace Licensing
         public PluginMetadataProvider2(ICountRange supportedPluginMetadataFormatVersion,
            IDataLoader pluginTypeInstantiator)
         {
-            ArgumentGuard.NotNull(supportedPluginMetadataFormatVersion, "supportedPluginMetadataFormatVersion");
-            ArgumentGuard.NotNull(pluginTypeInstantiator, "pluginTypeInstantiator");
+            ArgumentGuard.ThrowIfNullNamed(supportedPluginMetadataFormatVersion, "supportedPluginMetadataFormatVersion");
+            ArgumentGuard.ThrowIfNullNamed(pluginTypeInstantiator, "pluginTypeInstantiator");
             this.supportedPluginMetadataFormatVersion = supportedPluginMetadataFormatVersion;
             this.pluginTypeInstantiator = pluginTypeInstantiator;
         }
@@ -216,11 +216,11 @@ namespace Licensing
         public SignedPluginMetadataReader(IAudienceMap pluginModules, IHashFunction hashFunction,
             IHashDataAggregator hashDataAggregator, IDigitalSigner digitalSigning, IDataLoader pluginTypeInstantiator)
         {
-            ArgumentGuard.NotNull(pluginModules, "pluginModules");
-            ArgumentGuard.NotNull(hashFunction, "hashFunction");
-            ArgumentGuard.NotNull(hashDataAggregator, "hashDataAggregator");
-            ArgumentGuard.NotNull(digitalSigning, "digitalSigning");
-            ArgumentGuard.NotNull(pluginTypeInstantiator, "pluginTypeInstantiator");
+            ArgumentGuard.ThrowIfNullNamed(pluginModules, "pluginModules");
+            ArgumentGuard.ThrowIfNullNamed(hashFunction, "hashFunction");
+            ArgumentGuard.ThrowIfNullNamed(hashDataAggregator, "hashDataAggregator");
+            ArgumentGuard.ThrowIfNullNamed(digitalSigning, "digitalSigning");
+            ArgumentGuard.ThrowIfNullNamed(pluginTypeInstantiator, "pluginTypeInstantiator");
             this.pluginModules = pluginModules;
             this.digitalSigning = digitalSigning;
             this.pluginTypeInstantiator = pluginTypeInstantiator;

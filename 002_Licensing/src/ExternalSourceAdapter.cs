@@ -6,9 +6,9 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Geometry;
-using s4ob;
+using S4.Core.Data.Objects;
 using s4sogll;
-using s4gi;
+using FileDialogs;
 using s4fap;
 using s4siso;
 using s4sisigui;
@@ -176,8 +176,8 @@ namespace Licensing {
             sourceProperties.OrientationChanged += new SourceOrientationChangedEvent(OnOrientationChanged);
             sourceProperties.PositionChanged += new SourcePositionChangedEvent(OnPositionChanged);
             Changed3 += new System.Action<object, ProjectChangeNotice>(OnHeightLimitsChanged);
-            Units2.UnitConverter.UnitsChanged += new Units2.UnitsChangedHandler(OnUnitsChanged);
-            Persistence2.UnitConverter.OriginChanged += new System.Action(OnOriginChanged);
+            Units2.Units.UnitsChanged += new Units2.BoolCallback(OnUnitsChanged);
+            Persistence2.OffsetTracker.OriginChanged += new System.Action(OnOriginChanged);
             #region copy uninjectable dependent data (model injectables)
             // Owner is assigned again here, after the plugin has been loaded from the same model.
             Owner = model;
@@ -676,7 +676,7 @@ namespace Licensing {
         private void SyncSourceProperties() {
             // The origin goes first, then units, then position. The position is given in the unit
             // system just set.
-            sourceProperties.SetOrigin(Persistence2.UnitConverter.OriginX,Persistence2.UnitConverter.OriginY, 0d);
+            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OriginX,Persistence2.OffsetTracker.OriginY, 0d);
             ApplyUnitOfLength();
             sourceProperties.SetPosition(End.X, End.Y, End.Z);
             sourceProperties.SetOrientation(Start.Azimuth.Degrees, Start.Tilt.Degrees, 0d);
@@ -684,11 +684,11 @@ namespace Licensing {
         private void ApplyUnitOfLength()
         {
             if(configuration!=null) {
-                configuration.SetUnitOfLength(Units2.UnitConverter.Convert(1f),Units2.UnitConverter.UnitName);
+                configuration.SetUnitOfLength(Units2.Units.Convert(1f),Units2.Units.UnitName);
             } else {
                 // A unit name of exactly "m" selects the first unit system; any other name selects
                 // the second.
-                unitConfiguration.ActiveUnitSystem = Units2.UnitConverter.UnitName == "m" ? (BRASATRA.SoundSources.UnitSystem)0 : (BRASATRA.SoundSources.UnitSystem)1;
+                unitConfiguration.ActiveUnitSystem = Units2.Units.UnitName == "m" ? (BRASATRA.SoundSources.UnitSystem)0 : (BRASATRA.SoundSources.UnitSystem)1;
             }
         }
 
@@ -728,8 +728,8 @@ namespace Licensing {
                 pinPoints.PinPointModeChanged-=new PinPointModeChangedEvent(OnPinPointModeChanged);
                 pinPoints.PinPointsChanged-=new PinPointsChangedEvent(OnPinPointsChanged);
             }
-            Units2.UnitConverter.UnitsChanged-=new Units2.UnitsChangedHandler(OnUnitsChanged);
-            Persistence2.UnitConverter.OriginChanged-=new System.Action(OnOriginChanged);
+            Units2.Units.UnitsChanged-=new Units2.BoolCallback(OnUnitsChanged);
+            Persistence2.OffsetTracker.OriginChanged-=new System.Action(OnOriginChanged);
             soundProject.Changed-=new System.Action<SoundSourceNetwork.ChangeKind>(OnNetworkChanged);
             // The plugin instance is disposed last, after all its events have been detached.
             if(pluginInstance != null) {
@@ -1163,7 +1163,7 @@ namespace Licensing {
         private bool IsLiveUpdate(Option type,js stage) {
             return isPluginInstance&&stage!=js.FinishedDragging&&type!=Option.AzimuthChanged;
         }
-        public override void SaveState(Persistence2.PropertyStore store,string prefix) {
+        public override void SaveState(Persistence2.IValueStore store,string prefix) {
             base.SaveState(store,prefix);
             // The plugin's opaque state is stored under the ".DLLData" key next to the base state.
             store.WriteBytes(prefix+".DLLData",GetDllData());
@@ -1177,7 +1177,7 @@ namespace Licensing {
                 return externalPersistence.GetState();
             }
         }
-        public override void LoadState(Persistence2.PropertyStore store,string prefix) {
+        public override void LoadState(Persistence2.IValueStore store,string prefix) {
             base.LoadState(store,prefix);
             // The orientation handler is detached while the plugin restores its state, so the
             // plugin's stored orientation does not overwrite the Start just loaded.
@@ -1225,7 +1225,7 @@ namespace Licensing {
             End.Z=armOrig.End.Z;
             Start.Tilt=armOrig.Start.Tilt.Copy();
             base.CopyFrom(orig);
-            Persistence2.PropertyBag temp=new Persistence2.PropertyBag();
+            Persistence2.PropertyStore temp=new Persistence2.PropertyStore();
             // The plugin state travels through a temporary bag under the prefix "C", the same key
             // layout SaveState writes.
             armOrig.SaveState(temp,"C");
@@ -1255,7 +1255,7 @@ namespace Licensing {
             ret.Start = Start.Clone();
             ret.UpdateOrientation();
             ret.SourceLabel = SourceLabel;
-            Persistence2.PropertyBag temp=new Persistence2.PropertyBag();
+            Persistence2.PropertyStore temp=new Persistence2.PropertyStore();
             // Saving into a temporary bag and loading it into the clone keeps the clone's plugin
             // state independent of this one.
             SaveState(temp,"C");
@@ -1446,15 +1446,15 @@ namespace Licensing {
             Record nvXGLC;
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
-                    nvXGLC = loudspeaker.Definition.WithOrientation(new s3.Orientation3D(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = loudspeaker.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
                     loudspeaker.Changes.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Cluster:
-                    nvXGLC = cluster.Definition.WithOrientation(new s3.Orientation3D(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = cluster.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
                     cluster.Changes.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Linearray:
-                    nvXGLC = linearray.Definition.WithOrientation(new s3.Orientation3D(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = linearray.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
                     ApplyLinearrayRecord(nvXGLC);
                     break;
             }
@@ -1554,7 +1554,7 @@ namespace Licensing {
             OnProjectChanged(this, Option.HeightLimitChanged, js.None);
         }
         private void OnOriginChanged() {
-            sourceProperties.SetOrigin(Persistence2.UnitConverter.OriginX, Persistence2.UnitConverter.OriginY, 0d);
+            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OriginX, Persistence2.OffsetTracker.OriginY, 0d);
         }
         /// <summary>
         /// Any message type outside the three handled values throws.

@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using s4fs;
-    using Validation;
+    using global::Geometry;
     using System.IO;
     using System.IO.Abstractions;
 
@@ -12,8 +12,8 @@ namespace Licensing
         private readonly BundleHashFactory hashFactory;
 
         public FileBundleReader(IFileSystem fileSystem, BundleHashFactory hashFactory){
-            ArgumentGuard.hmdn(fileSystem, "fileSystem");
-            ArgumentGuard.hmdn(hashFactory, "hashFromFileBundle");
+            ArgumentGuard.ThrowIfNullNamed(fileSystem, "fileSystem");
+            ArgumentGuard.ThrowIfNullNamed(hashFactory, "hashFromFileBundle");
             this.fileSystem=fileSystem;
             this.hashFactory=hashFactory;
         }

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using BRASATRA.Focus;
 using s4fgi;
-using s4gi;
+using FileDialogs;
 using s4gwi;
-using s4si;
+using Signals;
 
 namespace Licensing
 {

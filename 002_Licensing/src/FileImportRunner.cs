@@ -26,14 +26,14 @@ namespace Licensing
 		private global::System.Collections.Generic.List<string> notLicensedFiles;
 		public FileImportRunner(global::System.Collections.Generic.IEnumerable<string> fileNames, global::Licensing.IKeyLookup fileItemImporterFactory, global::Licensing.IDocumentStore systemDefinitionManager, global::s4fgi.GuiFramework guiFramework, global::Licensing.IEventPair<int> progress, global::Licensing.IEventPairHandler<int> progressController, global::s4gi.DialogService messageBoxFactory, global::Licensing.IResettable databaseErrorMessageBoxController)
 		{
-			global::Validation.ArgumentGuard.hmdn(fileNames, "fileNames");
-			global::Validation.ArgumentGuard.hmdn(fileItemImporterFactory, "fileItemImporterFactory");
-			global::Validation.ArgumentGuard.hmdn(systemDefinitionManager, "systemDefinitionManager");
-			global::Validation.ArgumentGuard.hmdn(guiFramework, "guiFramework");
-			global::Validation.ArgumentGuard.hmdn(progress, "progress");
-			global::Validation.ArgumentGuard.hmdn(progressController, "progressController");
-			global::Validation.ArgumentGuard.hmdn(messageBoxFactory, "messageBoxFactory");
-			global::Validation.ArgumentGuard.hmdn(databaseErrorMessageBoxController, "databaseErrorMessageBoxController");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(fileNames, "fileNames");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(fileItemImporterFactory, "fileItemImporterFactory");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(systemDefinitionManager, "systemDefinitionManager");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(guiFramework, "guiFramework");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progress, "progress");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progressController, "progressController");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(messageBoxFactory, "messageBoxFactory");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(databaseErrorMessageBoxController, "databaseErrorMessageBoxController");
 			this.databaseErrorMessageBoxController = databaseErrorMessageBoxController;
 			this.fileNames = fileNames;
 			this.fileItemImporterFactory = fileItemImporterFactory;
@@ -118,7 +118,7 @@ namespace Licensing
 		private bool IsAlreadyImported(string bundleName)
 		{
 			// Duplicates are matched by bundle name, not by file.
-			return this.systemDefinitionManager.ListDocuments(bundleName).yrnh;
+			return this.systemDefinitionManager.ListDocuments(bundleName).HasValue;
 		}
 		private void ShowResults()
 		{

@@ -82,9 +82,9 @@ namespace Licensing
                 target.Groups = source.Groups;
                 // The selection is copied only when the source says it has one; otherwise the
                 // target keeps its own.
-                if (source.Selection.yrnh)
+                if (source.Selection.HasValue)
                 {
-                    target.SetSelection(source.Selection.yrng);
+                    target.SetSelection(source.Selection.Value);
                 }
             }
         }

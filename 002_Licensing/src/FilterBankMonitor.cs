@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using S4.GUI.VirtualEQ.Model;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -22,8 +22,8 @@ namespace Licensing
 
         public FilterBankMonitor(FilterBank filterBank, IHandleFactoryC filterElementEffectAnalyzerFactory)
         {
-            ArgumentGuard.NotNull(filterBank, nameof(filterBank));
-            ArgumentGuard.NotNull(filterElementEffectAnalyzerFactory, nameof(filterElementEffectAnalyzerFactory));
+            ArgumentGuard.ThrowIfNullNamed(filterBank, nameof(filterBank));
+            ArgumentGuard.ThrowIfNullNamed(filterElementEffectAnalyzerFactory, nameof(filterElementEffectAnalyzerFactory));
 
             _filterBank = filterBank;
             _filterBank.PropertyChanged += FilterBankOnPropertyChanged;

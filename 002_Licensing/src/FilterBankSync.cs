@@ -3,7 +3,7 @@ namespace Licensing
     using System.ComponentModel;
     using s4fgi;
     using s4gvm;
-    using s4si;
+    using Signals;
 
     /// <summary>
     /// Keeps the filter bank's gain, delay and polarity in step with the view in both directions
@@ -19,9 +19,9 @@ namespace Licensing
 
         public FilterBankSync(pwhs filterBank, grdy view, IDocumentState project)
         {
-            Validation.ArgumentGuard.hmdn(filterBank, "filterBank");
-            Validation.ArgumentGuard.hmdn(view, "view");
-            Validation.ArgumentGuard.hmdn(project, "project");
+            Validation.ArgumentGuard.ThrowIfNullNamed(filterBank, "filterBank");
+            Validation.ArgumentGuard.ThrowIfNullNamed(view, "view");
+            Validation.ArgumentGuard.ThrowIfNullNamed(project, "project");
 
             this.filterBank = filterBank;
             this.project = project;

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using EventRunner;
+using S4.Core;
 using s4siso;
 
 namespace Licensing

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using BRASATRA.ObjectModel.Interfaces;
-using s4ob;
-using s4sin;
+using S4.Core.Data.Objects;
+using ProcessorArrays;
 using s4siso;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -84,11 +84,11 @@ namespace Licensing
         /// </summary>
         private static void ValidateArguments(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
         {
-            ArgumentGuard.hmdn(signalProcessor, nameof(signalProcessor));
-            ArgumentGuard.hmdn(legacySoundSource, nameof(legacySoundSource));
-            ArgumentGuard.hmdn(calculationSettings, nameof(calculationSettings));
-            ArgumentGuard.hmdn(filterChannelFactory, nameof(filterChannelFactory));
-            ArgumentGuard.hmdn(filterChannelGroupFactory, nameof(filterChannelGroupFactory));
+            ArgumentGuard.ThrowIfNullNamed(signalProcessor, nameof(signalProcessor));
+            ArgumentGuard.ThrowIfNullNamed(legacySoundSource, nameof(legacySoundSource));
+            ArgumentGuard.ThrowIfNullNamed(calculationSettings, nameof(calculationSettings));
+            ArgumentGuard.ThrowIfNullNamed(filterChannelFactory, nameof(filterChannelFactory));
+            ArgumentGuard.ThrowIfNullNamed(filterChannelGroupFactory, nameof(filterChannelGroupFactory));
         }
     }
 }

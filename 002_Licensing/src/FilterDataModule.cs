@@ -17,7 +17,7 @@ namespace Licensing
         {
             // A null provider fails here, at composition time.
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     soundSourceFilterDataPluginAdapterFactory,
                     "soundSourceFilterDataPluginAdapterFactory"
                 );

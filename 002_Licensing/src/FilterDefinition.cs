@@ -3,7 +3,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Linq;
     using BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel;
-    using s4si;
+    using Signals;
     using s4sogll;
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace Licensing
         {
             // Rejects a null definition up front instead of failing on the first member access
             // below.
-            Validation.ArgumentGuard.hmdn(filterDefinition, "filterDefinition");
+            Validation.ArgumentGuard.ThrowIfNullNamed(filterDefinition, "filterDefinition");
             this.Key = filterDefinition.mobi;
             this.Label = filterDefinition.mobj;
             // Keeps only the values of the transfer function entries, in the source's enumeration

@@ -13,7 +13,7 @@ namespace Licensing {
         private IList<s4si.ChannelInfo> values;
         public FilterDefinitionAdapter(BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel.IFilterDef filterDef) {
             // Checks the filter definition before any member is read.
-            Validation.ArgumentGuard.hmdn(filterDef, "filterDef");
+            Validation.ArgumentGuard.ThrowIfNullNamed(filterDef, "filterDef");
             Name = filterDef.Key;
             Label = filterDef.Label;
             Values = filterDef.TransferFunctions;

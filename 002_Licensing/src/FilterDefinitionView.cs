@@ -10,7 +10,7 @@ namespace Licensing
 
         public  FilterDefinitionView(s4sogll.psbk filterDefinition)
         {
-            Validation.ArgumentGuard.hmdn(filterDefinition, nameof(filterDefinition));
+            Validation.ArgumentGuard.ThrowIfNullNamed(filterDefinition, nameof(filterDefinition));
             definition = filterDefinition;
         }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel;
 using s4fgi;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -14,8 +14,8 @@ namespace Licensing
 
         public FilterSelection(grex input, IFilterOptionFactory filterFactory)
         {
-            ArgumentGuard.hmdn(input, nameof(input));
-            ArgumentGuard.hmdn(filterFactory, nameof(filterFactory));
+            ArgumentGuard.ThrowIfNullNamed(input, nameof(input));
+            ArgumentGuard.ThrowIfNullNamed(filterFactory, nameof(filterFactory));
 
             this.input = input;
 

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using s4fgi;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -14,7 +14,7 @@ namespace Licensing
 
         public FilterSelectionFactory(IFilterOptionFactory filterFactory)
         {
-            ArgumentGuard.hmdn(filterFactory, nameof(filterFactory));
+            ArgumentGuard.ThrowIfNullNamed(filterFactory, nameof(filterFactory));
 
             this.filterFactory = filterFactory;
         }

@@ -11,14 +11,14 @@ namespace Licensing
     internal class FilterSettingsViewModel : IStringHandle, System.IDisposable
     {
         private readonly IGroupNode inputFilterSettings;
-        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private readonly Persistence2.IWorker undoRedoHandler;
         private readonly grea editorView;
 
-        public FilterSettingsViewModel(IGroupNode inputFilterSettings, greb editorViewFactory, Persistence2.ProjectServices undoRedoHandler)
+        public FilterSettingsViewModel(IGroupNode inputFilterSettings, greb editorViewFactory, Persistence2.IWorker undoRedoHandler)
         {
-            Validation.ArgumentGuard.hmdn(inputFilterSettings, "inputFilterSettings");
-            Validation.ArgumentGuard.hmdn(editorViewFactory, "editorViewFactory");
-            Validation.ArgumentGuard.hmdn(undoRedoHandler, "undoRedoHandler");
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputFilterSettings, "inputFilterSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(editorViewFactory, "editorViewFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(undoRedoHandler, "undoRedoHandler");
 
             this.inputFilterSettings = inputFilterSettings;
             this.undoRedoHandler = undoRedoHandler;

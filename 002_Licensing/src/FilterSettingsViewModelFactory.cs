@@ -11,9 +11,9 @@ namespace Licensing
     internal class FilterSettingsViewModelFactory : IStringHandleFactory
     {
         private readonly greb editorViewFactory;
-        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private readonly Persistence2.IWorker undoRedoHandler;
 
-        public FilterSettingsViewModelFactory(greb editorViewFactory, Persistence2.ProjectServices undoRedoHandler)
+        public FilterSettingsViewModelFactory(greb editorViewFactory, Persistence2.IWorker undoRedoHandler)
         {
             this.editorViewFactory = editorViewFactory;
             this.undoRedoHandler = undoRedoHandler;

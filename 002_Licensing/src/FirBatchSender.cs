@@ -5,8 +5,8 @@ using System.Linq;
 using Microsoft.Win32;
 using BRASATRA.VirtualDSP.ServerDiscovery;
 using s4fgi;
-using s4gi;
-using s4ut;
+using FileDialogs;
+using Geometry;
 using Strings = BRASATRA.Focus.Strings;
 
 namespace Licensing
@@ -22,9 +22,9 @@ namespace Licensing
 
         public FirBatchSender(FirSettingsEditorFactory editorFactory, DialogService dialogService, IPermissionCheck licenseChecker)
         {
-            ArgumentGuard.NotNull(editorFactory, "firGenerationSettingsEditorReducedFactory");
-            ArgumentGuard.NotNull(dialogService, "messageBoxFactory");
-            ArgumentGuard.NotNull(licenseChecker, "firMakerLicenseChecker");
+            ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
+            ArgumentGuard.ThrowIfNullNamed(dialogService, "messageBoxFactory");
+            ArgumentGuard.ThrowIfNullNamed(licenseChecker, "firMakerLicenseChecker");
             this.editorFactory = editorFactory;
             this.dialogService = dialogService;
             this.licenseChecker = licenseChecker;

@@ -2,7 +2,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using s4synui;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,8 +15,8 @@ namespace Licensing
         private readonly IProjectSettings applicationCustomization;
         public FocusCompatibilityFilterProvider(uftw flagsMatchSpecificValuesFilterFactory, IProjectSettings applicationCustomization)
         {
-            ArgumentGuard.hmdn(flagsMatchSpecificValuesFilterFactory, "flagsMatchSpecificValuesFilterFactory");
-            ArgumentGuard.hmdn(applicationCustomization, "applicationCustomization");
+            ArgumentGuard.ThrowIfNullNamed(flagsMatchSpecificValuesFilterFactory, "flagsMatchSpecificValuesFilterFactory");
+            ArgumentGuard.ThrowIfNullNamed(applicationCustomization, "applicationCustomization");
             this.filterFactory = flagsMatchSpecificValuesFilterFactory;
             this.applicationCustomization = applicationCustomization;
         }

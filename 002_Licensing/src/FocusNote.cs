@@ -104,7 +104,7 @@ internal class FocusNote
                   break;
 
               case Slot.javh:
-                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxWeight, Units2.UnitConverter.myjg(condition.ChannelName), Units2.UnitConverter.nofk);
+                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxWeight, Units2.Units.myjg(condition.ChannelName), Units2.Units.nofk);
 
               case Slot.javi:
                   return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxTiltAngle, condition.ChannelName);
@@ -136,7 +136,7 @@ internal class FocusNote
           // "3.50" and then the unit.
           return string.Format
             (
-                "{0:F2} {1}", Units2.UnitConverter.myji(condition.ChannelName), Units2.UnitConverter.nofi
+                "{0:F2} {1}", Units2.Units.myji(condition.ChannelName), Units2.Units.nofi
             );
       }
   }

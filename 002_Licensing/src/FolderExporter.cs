@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO.Abstractions;
-using s4gi;
+using FileDialogs;
 using s4sy;
 using Strings = BRASATRA.Focus.Strings;
 

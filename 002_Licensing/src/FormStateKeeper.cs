@@ -9,7 +9,7 @@ namespace Licensing
     /// </summary>
     internal class FormStateKeeper
   {
-    private static Persistence2.PropertyBag appSettings;
+    private static Persistence2.PropertyStore appSettings;
     private readonly Form form;
     private readonly string formName;
     private readonly bool positionOnly;
@@ -29,12 +29,12 @@ namespace Licensing
       this.positionOnly = positionOnly;
     }
 
-    public static Persistence2.PropertyBag AppSettings
+    public static Persistence2.PropertyStore AppSettings
     {
       get
       {
         if (FormStateKeeper.appSettings == null)
-          FormStateKeeper.appSettings = new Persistence2.PropertyBag();
+          FormStateKeeper.appSettings = new Persistence2.PropertyStore();
         return FormStateKeeper.appSettings;
       }
     }

@@ -43,9 +43,9 @@ namespace Licensing {
                 if ( boxType == null ) {
                     throw new ArgumentException( "A box type with key '" + boxKey + "' does not exist in the given system ('" + license.lwyp + "')" );
                 }
-                int count = ((ItemList<uslg>)boxType.jkcr).oemd;
-                ((ItemList<usmc>)filter.yhcg)[ i ].okhe( boxKey, count );
-                ((ItemList<usmc>)filter.yhcg)[ i ].gbhj = track.Segments[ i ].ragh.ltpp;
+                int count = ((ListBase<uslg>)boxType.jkcr).Count;
+                ((ListBase<usmc>)filter.yhcg)[ i ].okhe( boxKey, count );
+                ((ListBase<usmc>)filter.yhcg)[ i ].gbhj = track.Segments[ i ].ragh.ltpp;
             }
             return target.ssvq.nwhl;
         }

@@ -179,7 +179,7 @@ namespace Licensing
                 return;
             }
 
-            BandResolution resolution = BandResolutionService.Get((BandResolutionService.BandResolutionKind)MainForm.Settings2.FrequencyView_BandResolution);
+            SampledScale resolution = LogScaleFactory.Create((LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
             int bandCount = resolution.BandCount;
             this.bandLabels = new string[bandCount];
             for (int band = 0; band < bandCount; band++) {
@@ -284,7 +284,7 @@ namespace Licensing
             var complete = true;
             var levels = new Dictionary<NumberedPoint, double[]>();
             foreach (var sample in this.samples) {
-                var values = SoundScene.ComputeBandLevels(sample, (BandResolutionService.BandResolutionKind)MainForm.Settings2.FrequencyView_BandResolution);
+                var values = SoundScene.ComputeBandLevels(sample, (LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
                 if (0 == values.Length)
                     complete = false;
                 // Throws if two samples map to the same point.
@@ -305,7 +305,7 @@ namespace Licensing
 
             SoundScene.GetRatedBandwidth(out double lowerFrequency, out double upperFrequency);
 
-            var resolution = BandResolutionService.Get((BandResolutionService.BandResolutionKind)MainForm.Settings2.FrequencyView_BandResolution);
+            var resolution = LogScaleFactory.Create((LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
             {
                 using (var brush = new SolidBrush(this.ratedBandwidthColor.Color)) {
                     // Shades the regions outside the rated bandwidth, from the left axis edge up

@@ -21,7 +21,7 @@ namespace Licensing
 
             var sorted = values.ToArray();
 
-            return sorted[Persistence2.PropertyBagWriter.FindClosestIndex(sorted, gain)];
+            return sorted[Persistence2.SettingsExtensions.FindClosestIndex(sorted, gain)];
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using s4si;
+using Signals;
 
 namespace Licensing
 {

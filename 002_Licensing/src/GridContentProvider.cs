@@ -3,7 +3,7 @@ namespace Licensing{internal class GridContentProvider:s4dtd.VisualBase{
 private readonly ISensorReader reader; private readonly IStepControl stepControl; private readonly IPositionPair cellSize; private readonly IModeProvider modeProvider; private readonly IGroupProvider groupProvider;
 private IGridRangeBinder rangeBinder; private readonly System.Collections.Generic.List<s4dtg.IChartElement> items=new System.Collections.Generic.List<s4dtg.IChartElement>();
 public GridContentProvider(ISensorReader reader,IStepControl stepControl,IPositionPair cellSize,IGridRangeBinder rangeBinder,IModeProvider modeProvider,IGroupProvider groupProvider){
-Validation.ArgumentGuard.NotNull(reader); Validation.ArgumentGuard.NotNull(stepControl); Validation.ArgumentGuard.NotNull(cellSize); Validation.ArgumentGuard.NotNull(rangeBinder); Validation.ArgumentGuard.NotNull(modeProvider); Validation.ArgumentGuard.NotNull(groupProvider);
+Validation.ArgumentGuard.ThrowIfNull(reader); Validation.ArgumentGuard.ThrowIfNull(stepControl); Validation.ArgumentGuard.ThrowIfNull(cellSize); Validation.ArgumentGuard.ThrowIfNull(rangeBinder); Validation.ArgumentGuard.ThrowIfNull(modeProvider); Validation.ArgumentGuard.ThrowIfNull(groupProvider);
 this.reader=reader; this.reader.GridSideChanged+=this.UpdateGridType; this.reader.GridAutoSizeChanged+=this.OnAutoSizeChanged;
 this.reader.GridDistanceChanged+=this.ApplyDistance; this.reader.GridSpacingChanged+=this.ApplySpacing;
 this.stepControl=stepControl; this.cellSize=cellSize; this.rangeBinder=rangeBinder;

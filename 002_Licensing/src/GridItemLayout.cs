@@ -9,7 +9,7 @@ namespace Licensing{internal class GridItemLayout:s4dtd.VisualBase{
 private const uint MaxElements=10000; private readonly s4dti.ThemeManager themeManager; private readonly System.Collections.Generic.LinkedList<ElementRow> rows=new System.Collections.Generic.LinkedList<ElementRow>();
 private readonly IMeterValues meterValues; private readonly int dimension; private int horizontalMin; private int horizontalMax; private int verticalMin; private int verticalMax; private int elementCount;
 public GridItemLayout(s4dti.ThemeManager themeManager,IMeterValues meterValues,IIntMap intMap){
-Validation.ArgumentGuard.NotNull(themeManager); Validation.ArgumentGuard.NotNull(meterValues); Validation.ArgumentGuard.NotNull(intMap);
+Validation.ArgumentGuard.ThrowIfNull(themeManager); Validation.ArgumentGuard.ThrowIfNull(meterValues); Validation.ArgumentGuard.ThrowIfNull(intMap);
 this.themeManager=themeManager; this.dimension=intMap.Dimension200; this.meterValues=meterValues;
 this.meterValues.HorizontalRequiredMinChanged+=this.OnHorizontalMinChanged; this.meterValues.HorizontalRequiredMaxChanged+=this.OnHorizontalMaxChanged; this.meterValues.VerticalRequiredMinChanged+=this.OnVerticalMinChanged; this.meterValues.VerticalRequiredMaxChanged+=this.OnVerticalMaxChanged;
 this.meterValues.HorizontalSpacingChanged+=this.UpdatePositions; this.meterValues.VerticalSpacingChanged+=this.UpdatePositions;

@@ -129,7 +129,7 @@ namespace Licensing
 			return string.Compare(first.Name, second.Name);
 		}
 
-		public void Load(PropertyStore store, string key)
+		public void Load(Persistence2.IValueStore store, string key)
 		{
 			name = store.svwy(key + ".Label", name);
 			guids.Clear();
@@ -147,7 +147,7 @@ namespace Licensing
 			}
 		}
 
-		public void Save(PropertyStore store, string key)
+		public void Save(Persistence2.IValueStore store, string key)
 		{
 			store.svxn(key + ".Label", Name);
 			store.svxn(key + ".Count", guids.Count);

@@ -16,9 +16,9 @@ namespace Licensing
 		private readonly IIntMap layer;
 		private readonly IEvaluator heightLimitsFactory;
 		private readonly s4dti.ThemeManager themeManager;
-		private s4dti.ColorBrush violatedColor;
-		private s4dti.ColorBrush satisfiedColor;
-		private s4dti.ColorBrush outlineColor;
+		private s4dti.IPaint violatedColor;
+		private s4dti.IPaint satisfiedColor;
+		private s4dti.IPaint outlineColor;
 		private s4dtg.IAreaShape[] shapes = new s4dtg.IAreaShape[0];
 		private ICollection<s4dtg.IDrawable> outlines = new s4dtg.IDrawable[0];
 		private IPanelModel selectedModel;
@@ -35,12 +35,12 @@ namespace Licensing
 			s4dti.ThemeManager themeManager)
 		{
 			this.leyz = (s4dtg.Alignment2)0;
-			Validation.ArgumentGuard.hmdn((object)selection, "selection");
-			Validation.ArgumentGuard.hmdn((object)models, "models");
-			Validation.ArgumentGuard.hmdn((object)projection, "projection");
-			Validation.ArgumentGuard.hmdn((object)layer, "layer");
-			Validation.ArgumentGuard.hmdn((object)heightLimitsFactory, "heightLimitsFactory");
-			Validation.ArgumentGuard.hmdn((object)themeManager, "themeManager");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)selection, "selection");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)models, "models");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)projection, "projection");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)layer, "layer");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)heightLimitsFactory, "heightLimitsFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)themeManager, "themeManager");
 			this.models = models;
 			this.projection = projection;
 			this.layer = layer;
@@ -48,7 +48,7 @@ namespace Licensing
 			this.themeManager = themeManager;
 			this.projection.Moved += this.Update;
 			selection.ValueChanged += this.OnSelectionChanged;
-			this.themeManager.muwf += this.OnThemeChanged;
+			this.themeManager.ThemeChanged += this.OnThemeChanged;
 			this.LoadColors();
 			this.leyu = false;
 			this.isActive = false;
@@ -57,9 +57,9 @@ namespace Licensing
 
 		private void LoadColors()
 		{
-			this.violatedColor = this.themeManager.qtax("HeightLimitViolated");
-			this.satisfiedColor = this.themeManager.qtax("HeightLimitSatisfied");
-			this.outlineColor = this.themeManager.qtax("HeightLimitOutline");
+			this.violatedColor = this.themeManager.GetColor("HeightLimitViolated");
+			this.satisfiedColor = this.themeManager.GetColor("HeightLimitSatisfied");
+			this.outlineColor = this.themeManager.GetColor("HeightLimitOutline");
 		}
 
 		private void OnThemeChanged()
@@ -196,10 +196,10 @@ namespace Licensing
 		private Paths.ViewBounds ComputeRange()
 		{
 			var bounds = BoundsCalculator.ComputeBounds(this.selectedModel, this.projection.Location);
-			double left = bounds.nwfn.bkwy;
+			double left = bounds.nwfn.X;
 			// defines the lower limit of the local coordinate system.
 			double lower = double.IsNegativeInfinity(this.heightLimits.Duration) ? -1E3 : this.heightLimits.Duration;
-			var right = bounds.nwfo.bkwy;
+			var right = bounds.nwfo.X;
 			// defines the upper limit of the local coordinate system.
 			double upper = double.IsPositiveInfinity(this.heightLimits.Position) ? 1E3 : this.heightLimits.Position;
 			return new Paths.ViewBounds(new EventRunner.Point2D(left, lower), new EventRunner.Point2D(right, upper));

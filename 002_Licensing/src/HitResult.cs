@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using S4.Geometry;
+    using global::Geometry;
 
 #pragma warning disable
 

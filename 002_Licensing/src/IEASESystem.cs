@@ -10,7 +10,7 @@ namespace Licensing
     /// Configure takes a single spectrum and an array of spectra together with a parallel weights
     /// array.
     /// </summary>
-    public interface IAudioProject : s4sin.IConnectionView, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.ComplexSpectrum spectrum, s3.Interval interval, bool enabled, s4si.ComplexSpectrum[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
+    public interface IAudioProject : s4sin.IConnectionView, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.ComplexSpectrum spectrum, s3.AirMedium interval, bool enabled, s4si.ComplexSpectrum[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
 
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
@@ -198,7 +198,7 @@ namespace Licensing
 
     public interface IRefreshFactory
     {
-        IRefreshable3 CreateRefreshable(Persistence2.PropertyStore store, string key, string name);
+        IRefreshable3 CreateRefreshable(Persistence2.IValueStore store, string key, string name);
     }
 
     internal interface IValueBinder
@@ -348,7 +348,7 @@ namespace Licensing
         string Description { get; set; }
         List<string> Tags { get; set; }
         void SetTag(int index, string value);
-        void LoadFrom(Persistence2.PropertyStore store, string key);
+        void LoadFrom(Persistence2.IValueStore store, string key);
     }
 
     /// <summary>
@@ -457,7 +457,7 @@ namespace Licensing
         bool CanUndo();
         bool CanRedo();
         void ChangeRange(Direction direction, int start, int end);
-        void LoadFrom(Persistence2.PropertyStore store, string key);
+        void LoadFrom(Persistence2.IValueStore store, string key);
         void Flush();
     }
 
@@ -476,8 +476,8 @@ namespace Licensing
     /// </summary>
     internal interface IProjectSession : IDocumentModel, EditorBase, IPanelModel, ITaggable, IKeyHolder, IDisposable, IStringStore
     {
-        void Load(Persistence2.PropertyStore store, string key);
-        void Save(Persistence2.PropertyStore store, string key);
+        void Load(Persistence2.IValueStore store, string key);
+        void Save(Persistence2.IValueStore store, string key);
     }
 
     public interface IDisplayInfo
@@ -529,7 +529,7 @@ namespace Licensing
     {
         event Action Changed;
         IEnumerable<s4sin.ConnectionRequest> Sources { get; }
-        GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.FilterSetTemplate template, s3.Interval interval);
+        GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.FilterSetTemplate template, s3.AirMedium interval);
         int Count { get; }
     }
 
@@ -566,7 +566,7 @@ namespace Licensing
         /// Three FindItem overloads and FindItemOrCreate report through the out flag whether the
         /// returned item was newly created.
         /// </summary>
-        ISoundSourceItem FindItem(Persistence2.PropertyStore store, IMediaInfo info, string key, IMetrics metrics, out bool created);
+        ISoundSourceItem FindItem(Persistence2.IValueStore store, IMediaInfo info, string key, IMetrics metrics, out bool created);
         ISoundSourceItem FindItem(IMediaInfo info, IMetrics metrics, out bool created);
         ISoundSourceItem FindItemOrCreate(IMediaInfo info, IMetrics metrics, out bool created);
         void Remove(ISoundSourceItem item);
@@ -627,7 +627,7 @@ namespace Licensing
     /// <summary>
     /// T must be a reference type that implements IDataObjectSource.
     /// </summary>
-    public interface IItemFactory2<T> where T : class, s4sin.IDataObjectSource
+    public interface IItemFactory2<T> where T : class, s4sin.IChangeNotifier
     {
         T CreateItem();
     }
@@ -635,14 +635,14 @@ namespace Licensing
     /// <summary>
     /// Adds a settable data object collection of T to IIndexer's Current and Seek.
     /// </summary>
-    public interface IItemHolder<T> : IIndexer where T : class, s4sin.IDataObjectSource
+    public interface IItemHolder<T> : IIndexer where T : class, s4sin.IChangeNotifier
     {
-        s4sin.DataObjectCollection<T> Items { get; set; }
+        s4sin.IProcessorList<T> Items { get; set; }
     }
 
     public interface IIndexer
     {
-        s4sin.IDataObjectSource Current { get; }
+        s4sin.IChangeNotifier Current { get; }
         void Seek(int index);
     }
 
@@ -657,14 +657,14 @@ namespace Licensing
     internal interface ISoundProject : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IDisposable
     {
         IList<s4si.BeamData> Items { get; }
-        s4sin.DataObjectCollection<s4sin.LevelDataObject> Layers { get; }
+        s4sin.IProcessorList<s4sin.ChangeableDelay> Layers { get; }
         s4gvm.IPathSource Timeline { get; }
         SoundSourceNetwork.FilterMode Mode { get; set; }
-        IList<s4sin.IDataObjectSource> Sources { get; }
-        IList<s4sin.IDataObjectSource> Selected { get; }
-        IList<s4sin.IDataObjectSource> Groups { get; }
+        IList<s4sin.IChangeNotifier> Sources { get; }
+        IList<s4sin.IChangeNotifier> Selected { get; }
+        IList<s4sin.IChangeNotifier> Groups { get; }
         IList<EventRunner.ObjectId> Keys { get; }
-        s4sin.PowerGainStage Metadata { get; }
+        s4sin.ChangeableGain Metadata { get; }
         SoundSourceMatrix Settings { get; }
         IAudioProject Parent { get; }
         IEnumerable<Tuple<ulong, string>> Names { get; }
@@ -766,7 +766,7 @@ namespace Licensing
 
     internal interface IPatchResolver
     {
-        Persistence2.AngleData[] Routes { get; }
+        Persistence2.LabeledValue[] Routes { get; }
         string Name { get; }
         string Source { get; }
         string Target { get; }
@@ -819,13 +819,13 @@ namespace Licensing
         /// includeHidden decides whether hidden segments are returned.
         /// </summary>
         List<BoxShape> GetSegments(int index, bool includeHidden);
-        Persistence2.AngleData[] GetPoints(int index);
+        Persistence2.LabeledValue[] GetPoints(int index);
         double GetLength();
         string GetLabel();
         bool CanEdit();
         bool CanMove();
-        void Load(Persistence2.PropertyStore store, string key);
-        void Save(Persistence2.PropertyStore store, string key);
+        void Load(Persistence2.IValueStore store, string key);
+        void Save(Persistence2.IValueStore store, string key);
         bool Contains(int index, IPatchItem item);
         void Insert(IPatchSegment segment, IEnumerable<IPatchItem> items);
         /// <summary>
@@ -846,7 +846,7 @@ namespace Licensing
 
     internal interface IPatchMarker
     {
-        Persistence2.AngleData Position { get; }
+        Persistence2.LabeledValue Position { get; }
         int Index { get; set; }
         IPatchResolver Resolver { get; set; }
         /// <summary>

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Returns an Optional, so a missing id yields an empty value.
         /// </summary>
-        s4co.Optional<Licensing.IRecordData> ReadSystemDefinition(esbb.PropertyStore store, int id);
+        s4co.Optional<Licensing.IRecordData> ReadSystemDefinition(esbb.IValueStore store, int id);
     }
 }

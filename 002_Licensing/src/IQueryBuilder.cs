@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// A null ids argument is the default.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Licensing.IImageInfo> GetSystemDefinitionItems(esbb.PropertyStore store, System.Collections.Generic.IEnumerable<int> ids = null);
+        System.Collections.Generic.IEnumerable<Licensing.IImageInfo> GetSystemDefinitionItems(esbb.IValueStore store, System.Collections.Generic.IEnumerable<int> ids = null);
     }
 }

@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Imports items from a property store.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Licensing.IImageInfo> ImportItems(esbb.PropertyStore store);
+        System.Collections.Generic.IEnumerable<Licensing.IImageInfo> ImportItems(esbb.IValueStore store);
     }
 }

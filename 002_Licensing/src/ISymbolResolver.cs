@@ -5,6 +5,6 @@ namespace Licensing
     /// </summary>
     public interface ISymbolResolver
     {
-        s4dth.ThemeData LoadTheme(string themeName);
+        s4dti.ThemeLoader LoadTheme(string themeName);
     }
 }

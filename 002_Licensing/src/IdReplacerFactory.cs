@@ -8,7 +8,7 @@ namespace Licensing
         /// <summary>
         /// Creates the replacer that swaps one definition id for another in the given settings.
         /// </summary>
-        public IRefreshable3 CreateRefreshable(PropertyStore projectSettings, string idToBeReplaced, string replacementId)
+        public IRefreshable3 CreateRefreshable(Persistence2.IValueStore projectSettings, string idToBeReplaced, string replacementId)
         {
             return new SystemDefinitionIdReplacer(projectSettings, idToBeReplaced, replacementId);
         }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BRASATRA.Focus;
-using s4gi;
-using s4ut;
+using FileDialogs;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,9 +15,9 @@ namespace Licensing
         {
             // The names passed here are what appears in the exception text, and they differ from
             // the parameter names.
-            ArgumentGuard.NotNull(imageProducer, "SideViewEditorToImageConverter");
-            ArgumentGuard.NotNull(dialogFactory, "GuiFactory");
-            ArgumentGuard.NotNull(watermarkAdder, "WatermarkAdder");
+            ArgumentGuard.ThrowIfNullNamed(imageProducer, "SideViewEditorToImageConverter");
+            ArgumentGuard.ThrowIfNullNamed(dialogFactory, "GuiFactory");
+            ArgumentGuard.ThrowIfNullNamed(watermarkAdder, "WatermarkAdder");
             this.imageProducer = imageProducer;
             this.dialogFactory = dialogFactory;
             this.watermarkAdder = watermarkAdder;

@@ -196,16 +196,16 @@ namespace Licensing
     /// </summary>
     internal class SpectrumSample : IMetrics
     {
-        private s3.Interval baseline;
+        private s3.AirMedium baseline;
 
         // The discrete time resolution
-        private s3.Bound minimum;
+        private s3.SampledScale minimum;
 
         // The discrete frequency resolution
         private s4si.FilterSetTemplate minimumPoint;
 
         // The discrete impulse response length
-        private s3.Bound maximum;
+        private s3.SampledScale maximum;
 
         // The discrete impulse response length
         private s4si.FilterSetTemplate maximumPoint;
@@ -213,14 +213,14 @@ namespace Licensing
         // The complex transfer function for the IR
         private s4si.ComplexSpectrum step;
 
-        public s3.Interval Baseline
+        public s3.AirMedium Baseline
         {
             get { return this.baseline; }
             private set { this.baseline = value; }
         }
 
         // The discrete time resolution
-        public s3.Bound Minimum
+        public s3.SampledScale Minimum
         {
             get { return this.minimum; }
             private set { this.minimum = value; }
@@ -234,7 +234,7 @@ namespace Licensing
         }
 
         // The discrete impulse response length
-        public s3.Bound Maximum
+        public s3.SampledScale Maximum
         {
             get { return this.maximum; }
             private set { this.maximum = value; }
@@ -254,7 +254,7 @@ namespace Licensing
             private set { this.step = value; }
         }
 
-        public SpectrumSample(s3.Interval baseline, s3.Bound timeResolution, s3.Bound responseLength, eaba.SpectrumContext context)
+        public SpectrumSample(s3.AirMedium baseline, s3.SampledScale timeResolution, s3.SampledScale responseLength, eaba.SpectrumContext context)
         {
             Minimum = timeResolution;
             MinimumPoint = BandSpacing.ToFrequencyArray(timeResolution);
@@ -274,7 +274,7 @@ namespace Licensing
             // Compose an impulse response.
             Step = new s4si.ComplexSpectrum(MinimumPoint);
             {
-                s3.Bound axis;
+                s3.SampledScale axis;
                 double[] values;
 
                 ((s3.SpectrumTransform)context.Evaluate(0.0, timeResolution)).GetSamples(out axis, out values);

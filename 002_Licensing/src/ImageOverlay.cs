@@ -4,7 +4,7 @@ using System.Linq;
 using System.Drawing;
 using System.Drawing.Imaging;
 using S4.Core;
-using S4.Core.Geometry;
+using Geometry;
 using BRASATRA.Focus.Model;
 
 
@@ -214,7 +214,7 @@ namespace Licensing
         {
             try
             {
-                // The file bytes are kept so SaveTo can store the original file instead of a
+                // The file bytes are kept so Save can store the original file instead of a
                 // re-encoded image.
                 m_RawData = File.ReadAllBytes(path);
                 Bitmap bitmap = new Bitmap(new MemoryStream(m_RawData));
@@ -246,7 +246,7 @@ namespace Licensing
         /// </summary>
         /// <param name="stream">the stream to save to</param>
         /// <param name="constPrefix">The prefix of all elements related to this item</param>
-        public void SaveTo(Persistence2.PropertyStore stream, string constPrefix)
+        public void Save(Persistence2.IValueStore stream, string constPrefix)
         {
             // The IsEmpty flag written here is tested only for an image being present, not for the
             // IsEmpty property.
@@ -269,7 +269,7 @@ namespace Licensing
                 }
                 else
                 {
-                    stream.WriteData(constPrefix + ".Image", Persistence2.PropertyBag.ImageToString(m_Image));
+                    stream.WriteData(constPrefix + ".Image", Persistence2.PropertyStore.ImageToString(m_Image));
                 }
             }
             else
@@ -283,7 +283,7 @@ namespace Licensing
         /// </summary>
         /// <param name="stream">The stream to load from</param>
         /// <param name="constPrefix">The prefix of all elements related to this item</param>
-        public void LoadFrom(Persistence2.PropertyStore stream, string constPrefix)
+        public void Load(Persistence2.IValueStore stream, string constPrefix)
         {
             // When the key is missing, the current state decides whether the instance counts as
             // empty.
@@ -312,7 +312,7 @@ namespace Licensing
                     {
                         try
                         {
-                            SetImage(Persistence2.PropertyBag.StringToImage(imageText));
+                            SetImage(Persistence2.PropertyStore.StringToImage(imageText));
                         }
                         catch
                         {

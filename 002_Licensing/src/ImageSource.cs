@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using EventRunner;
+using S4.Core;
 namespace Licensing
 {
 	/// <summary>
@@ -48,7 +48,7 @@ namespace Licensing
 		}
 		private double GetPixelsPerMeter()
 		{
-			return ( new Point2D( overlay.PointB.X, overlay.PointB.Y ) - new Point2D( overlay.PointA.X, overlay.PointA.Y ) ).Length()
+			return ( new Point2D( overlay.PointB.X, overlay.PointB.Y ) - new Point2D( overlay.PointA.X, overlay.PointA.Y ) ).Length
 				/ overlay.Distance;
 		}
 		public void Draw( Bitmap image, double scale, double heightMeters, Point2D position, Point2D pointA, Point2D pointB )
@@ -63,7 +63,7 @@ namespace Licensing
 			double pixelsPerMeter = image.Height / heightMeters;
 			// Distance is stored so that GetPixelsPerMeter later yields image.Height divided by
 			// heightMeters again.
-			overlay.Distance = ( float ) ( ( pointB - pointA ).Length() / pixelsPerMeter );
+			overlay.Distance = ( float ) ( ( pointB - pointA ).Length / pixelsPerMeter );
 			RaiseInvalidated();
 		}
 		public event Action Invalidated;

@@ -64,8 +64,8 @@ namespace Licensing
 
         private void OnImageChanged(object sender, ImageState state)
         {
-            var width = state.Min.xcsd.bkwy - state.Min.xcsc.bkwy;
-            var height = state.Min.xcsd.bkwz - state.Min.xcsc.bkwz;
+            var width = state.Min.xcsd.X - state.Min.xcsc.X;
+            var height = state.Min.xcsd.Y - state.Min.xcsc.Y;
 
             s4dtg.IImageItem image = new s4dtd.ImageShape(state.Min, width, height);
             if (this.images.Count == 0)

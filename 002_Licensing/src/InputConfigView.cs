@@ -14,8 +14,8 @@ namespace Licensing
 
         public InputConfigView(s4sogll.psbf inputConfigDefinition, IStringStore speaker, bool isLfe)
         {
-            Validation.ArgumentGuard.hmdn(inputConfigDefinition, nameof(inputConfigDefinition));
-            Validation.ArgumentGuard.hmdn(speaker, nameof(speaker));
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigDefinition, nameof(inputConfigDefinition));
+            Validation.ArgumentGuard.ThrowIfNullNamed(speaker, nameof(speaker));
             definition = inputConfigDefinition;
             this.speaker = speaker;
             // Nodes are built once here, so later changes to the definition's channels are not

@@ -1,8 +1,9 @@
 using System;
-using s4co;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
 using s4dtd;
 using s4dtg;
-using s4ge;
+using Geometry;
 
 namespace Licensing
 {
@@ -313,8 +314,8 @@ namespace Licensing
 		{
 			// Direction is the difference between the plane points for plot (0,0) and (1,0), so it
 			// points along the plane's negative x axis, with height dropped.
-			Point3D delta = plane.Location.ebvz(Point2D.qlvl()) - plane.Location.ebvz(new Point2D(1.0, 0.0));
-			return new Point2D(delta.sdyf, delta.sdyg);
+			Point3D delta = plane.Location.ebvz(Point2D.Zero()) - plane.Location.ebvz(new Point2D(1.0, 0.0));
+			return new Point2D(delta.X, delta.Y);
 		}
 
 		/// <summary>
@@ -332,7 +333,7 @@ namespace Licensing
 		private bool TryFindNearest(Point3D site, out HitResult result)
 		{
 			// The search uses the horizontal coordinates plus the height as a separate argument.
-			return hitTester.TryFindClosest(tiltedPlanes, new Point2D(site.sdyf, site.sdyg), site.sdyh, out result);
+			return hitTester.TryFindClosest(tiltedPlanes, new Point2D(site.X, site.Y), site.Z, out result);
 		}
 
 		/// <summary>

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using s4si;
-using Validation;
+using Signals;
+using Geometry;
 
 namespace Licensing
 {
@@ -12,7 +12,7 @@ namespace Licensing
 
         public InverseFilterSet(IRouteSource inputFilters)
         {
-            ArgumentGuard.hmdn(inputFilters, nameof(inputFilters));
+            ArgumentGuard.ThrowIfNullNamed(inputFilters, nameof(inputFilters));
 
             // Routes keep the input order, so index i here still matches channel i of the input
             // set.

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using EventRunner;
-using s4si;
+using S4.Core;
+using Signals;
 using s4siso;
-using s4sin;
-using Validation;
+using ProcessorArrays;
+using Geometry;
 
 namespace Licensing
 {
@@ -16,7 +16,7 @@ namespace Licensing
 
         public InvertedFilterProcessor(IRouteSource invertedInputFilters)
         {
-            ArgumentGuard.hmdn(invertedInputFilters, nameof(invertedInputFilters));
+            ArgumentGuard.ThrowIfNullNamed(invertedInputFilters, nameof(invertedInputFilters));
 
             this.invertedInputFilters = invertedInputFilters;
         }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using eaba;
-using Paths;
+using Geometry;
 
 namespace Licensing
 {

@@ -16,7 +16,7 @@ namespace Licensing
 			this.scopeBuilder = scopeBuilder;
 			this.alternativeScopeBuilder = alternativeScopeBuilder;
 		}
-		public global::Licensing.IExtendedHandle CreatePager(global::Licensing.IPanelModel panel, global::Paths.LayoutEngine layoutEngine, int offset, int count)
+		public global::Licensing.IExtendedHandle CreatePager(global::Licensing.IPanelModel panel, global::Geometry.LayoutEngine layoutEngine, int offset, int count)
 		{
 			// A new visual factory is made for each pager because it depends on the panel's layout
 			// and the layout engine passed in.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using s4gi;
+using FileDialogs;
 using s4sy;
 using Strings = BRASATRA.Focus.Strings;
 

@@ -3,7 +3,7 @@ namespace Licensing
     using System.Linq;
     using System.Drawing;
     using BRASATRA.Focus.Model;
-    using S4.Geometry;
+    using global::Geometry;
 
 #pragma warning disable
 
@@ -34,16 +34,16 @@ namespace Licensing
 
             // The drag end is the clicked x/y shifted by the offset, for example (1,2) with offset
             // (0.5,-1) gives (1.5,1).
-            var dragEnd = new PointF((float)position.sdyf + (float)offset.bkwy, (float)position.sdyg + (float)offset.bkwz);
+            var dragEnd = new PointF((float)position.X + (float)offset.X, (float)position.Y + (float)offset.Y);
 
-            point.nftk = new PointF((float)position.sdyf, (float)position.sdyg);
-            point.ApplyDrag(new PointF((float)position.sdyf, (float)position.sdyg),
+            point.nftk = new PointF((float)position.X, (float)position.Y);
+            point.ApplyDrag(new PointF((float)position.X, (float)position.Y),
                        dragEnd,
                           null,
                           false);
 
             // Set the plane.
-            point.nftk = position.sdyh;
+            point.nftk = position.Z;
 
             if (area != null)
             {

@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System.ComponentModel.Composition;
     using s4fgi;
-    using Validation;
+    using global::Geometry;
 
     /// <summary>
     /// Shows the colour legend and frame content, and shows the empty state while no object is
@@ -42,15 +42,15 @@ namespace Licensing
             IValueHolder3 selectedObject,
             RemovedItemsUnlocker removedItemsUnlocker)
         {
-            ArgumentGuard.hmdn(ui,
+            ArgumentGuard.ThrowIfNullNamed(ui,
                 nameof(ui));
-            ArgumentGuard.hmdn(colorLegendController,
+            ArgumentGuard.ThrowIfNullNamed(colorLegendController,
                 nameof(colorLegendController));
-            ArgumentGuard.hmdn(frameController,
+            ArgumentGuard.ThrowIfNullNamed(frameController,
                 nameof(frameController));
-            ArgumentGuard.hmdn(selectedObject,
+            ArgumentGuard.ThrowIfNullNamed(selectedObject,
                 nameof(selectedObject));
-            ArgumentGuard.hmdn(removedItemsUnlocker,
+            ArgumentGuard.ThrowIfNullNamed(removedItemsUnlocker,
                 nameof(removedItemsUnlocker));
         }
         public object View => this.ui;

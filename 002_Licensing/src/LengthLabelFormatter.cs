@@ -26,11 +26,11 @@ namespace Licensing
             string xyPositionFormat,
             IDeviceSource deviceSource)
         {
-            s4ut.ArgumentGuard.NotNull(positionWithSplFormat);
-            s4ut.ArgumentGuard.NotNull(positionFormat);
-            s4ut.ArgumentGuard.NotNull(xyPositionWithSplFormat);
-            s4ut.ArgumentGuard.NotNull(xyPositionFormat);
-            s4ut.ArgumentGuard.NotNull(deviceSource);
+            s4ut.ArgumentGuard.ThrowIfNull(positionWithSplFormat);
+            s4ut.ArgumentGuard.ThrowIfNull(positionFormat);
+            s4ut.ArgumentGuard.ThrowIfNull(xyPositionWithSplFormat);
+            s4ut.ArgumentGuard.ThrowIfNull(xyPositionFormat);
+            s4ut.ArgumentGuard.ThrowIfNull(deviceSource);
 
             this.positionWithSplFormat = positionWithSplFormat;
             this.positionFormat = positionFormat;

@@ -1,6 +1,6 @@
 using BRASATRA.Focus.GUI.Interfaces;
 using S4.Core;
-using S4.SignalNetwork;
+using ProcessorArrays;
 using S4.SignalProc.Interfaces;
 using System.Collections.Generic;
 using BRASATRA.SoundSources.Interfaces;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using s4fgi;
-using s4ob;
-using s4si;
+using S4.Core.Data.Objects;
+using Signals;
 
 namespace Licensing
 {
@@ -35,7 +35,7 @@ namespace Licensing
 		/// Reference amplitude shared by the dB-to-linear and attenuation conversions, so summed
 		/// and reference levels use the same scale.
 		/// </summary>
-		private readonly RealValue referenceAmplitude = new RealValue(2.828427);
+		private readonly GainValue referenceAmplitude = new GainValue(2.828427);
 		private readonly bool calculationAborted;
 		private int onAxisFrequencyIndex;
 		private float overallProgress;

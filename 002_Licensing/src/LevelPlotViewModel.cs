@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System;
     using System.ComponentModel.Composition;
-    using EventRunner;
+    using S4.Core;
 
     /// <summary>
     /// Exposes the current mapping resolution and raises LevelsChanged when the

@@ -200,7 +200,7 @@ namespace Licensing {
         /// </summary>
         private void HandleRecordsCompleted(object sender, IStateView view) {
             Samples = view.Owner.Samples.Where(x => x.IsSelected).ToList();
-            UiDispatcher.Invoke(RefreshData);
+            UiDispatcher.RunOnUi(RefreshData);
         }
 
         /// <summary>

@@ -15,11 +15,10 @@ using Microsoft.Win32;
 using System.ComponentModel.Composition.Hosting;
 using BRASATRA.Plugin;
 using BRASATRA.Sync.NoSql;
-using S4.Utils;
+using Geometry;
 using eaba;
 using s3;
 using s4sy;
-using Validation;
 
 namespace Licensing
 {
@@ -120,7 +119,7 @@ namespace Licensing
         /// </summary>
         public static string PrepareCachePath(IMediaInfo media, IValueStore store) {
             var folder = store.GetBundleCachePath(media);
-            wvpn.qlwd(folder);
+            DirectoryAccess.EnsureDirectory(folder);
             store.WriteBundleFiles(media, folder);
             return Path.Combine(folder, Path.ChangeExtension(media.FilePath, ".dll"));
         }

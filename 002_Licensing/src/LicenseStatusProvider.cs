@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using s4fs;
-    using Validation;
+    using global::Geometry;
 
     [System.ComponentModel.Composition.Export]
     internal class LicenseStatusProvider : IEntryNamer
@@ -10,8 +10,8 @@ namespace Licensing
         private readonly string productName;
 
         public LicenseStatusProvider(IPathChecker licenseValidator, IProjectSettings settings){
-            ArgumentGuard.hmdn(licenseValidator, "gllLicenseValidator");
-            ArgumentGuard.hmdn(settings, "appCustomization");
+            ArgumentGuard.ThrowIfNullNamed(licenseValidator, "gllLicenseValidator");
+            ArgumentGuard.ThrowIfNullNamed(settings, "appCustomization");
             this.licenseValidator=licenseValidator;
             this.productName=settings.LicenseFileName;
         }

@@ -1,5 +1,5 @@
-using s4sin;
-using Validation;
+using ProcessorArrays;
+using Geometry;
 
 namespace Licensing;
 
@@ -10,8 +10,8 @@ internal class LicensedSoundSourceFactory : ISoundSourceCreator
 
     public LicensedSoundSourceFactory(ISoundSourceFactory legacySoundSourceFactory, IPathChecker gllLicenseValidator)
     {
-        ArgumentGuard.hmdn(gllLicenseValidator, nameof(gllLicenseValidator));
-        ArgumentGuard.hmdn(legacySoundSourceFactory, nameof(legacySoundSourceFactory));
+        ArgumentGuard.ThrowIfNullNamed(gllLicenseValidator, nameof(gllLicenseValidator));
+        ArgumentGuard.ThrowIfNullNamed(legacySoundSourceFactory, nameof(legacySoundSourceFactory));
         soundSourceFactory = legacySoundSourceFactory;
         licenseValidator = gllLicenseValidator;
     }

@@ -1,5 +1,5 @@
 using TELVETIX;
-using EventRunner;
+using S4.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using TELVETIX.SB.Base;
-using EventRunner;
+using S4.Core;
 using System.ComponentModel.Composition;
 namespace Licensing {
 /// <summary>

@@ -1,6 +1,6 @@
 using TELVETIX.SB.Base;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using System;
 namespace Licensing {
 /// <summary>

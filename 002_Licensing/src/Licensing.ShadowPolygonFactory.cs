@@ -1,6 +1,6 @@
 using TELVETIX;
 using TELVETIX.SB.Base;
-using Paths;
+using Geometry;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 namespace Licensing {

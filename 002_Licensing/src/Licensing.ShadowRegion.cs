@@ -1,8 +1,7 @@
 using TELVETIX;
 using TELVETIX.SB.Base;
-using EventRunner;
-using Paths;
-using Validation;
+using S4.Core;
+using Geometry;
 using System;
 using System.Linq;
 namespace Licensing {

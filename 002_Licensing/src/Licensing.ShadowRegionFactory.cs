@@ -1,7 +1,6 @@
 using TELVETIX;
 using TELVETIX.SB.Base;
-using Paths;
-using Validation;
+using Geometry;
 using System.ComponentModel.Composition;
 namespace Licensing {
 /// <summary>

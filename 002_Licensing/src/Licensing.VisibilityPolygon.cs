@@ -1,6 +1,6 @@
-using EventRunner;
-using Paths;
-using Validation;
+using S4.Core;
+using Geometry;
+using Segment2D = Geometry.Interval;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,9 +20,9 @@ private PathGeometry anchor;
 public PathGeometry Anchor { get { return (anchor); } }
 private readonly ICollection<PointPath> polylines;
 public VisibilityPolygon(Interval firstRay, Interval secondRay, ICollection<PointPath> polylines) {
-ArgumentGuard.NotNull(firstRay, "firstRay");
-ArgumentGuard.NotNull(secondRay, "secondRay");
-ArgumentGuard.NotNull(polylines, "polylines");
+ArgumentGuard.ThrowIfNullNamed(firstRay, "firstRay");
+ArgumentGuard.ThrowIfNullNamed(secondRay, "secondRay");
+ArgumentGuard.ThrowIfNullNamed(polylines, "polylines");
 this.polylines = polylines;
 this.OrderRays(firstRay, secondRay);
 this.Build();
@@ -90,7 +90,7 @@ BoundaryPoint pathEnd = this.PathEndTowardFirst(hit);
 points.AddRange(VisibilityPolygon.CollectPoints(hit, pathEnd));
 points.Add(hit.Point);
 points = this.FilterVisible(points);
-Point2D intersection = Point2D.Empty();
+Point2D intersection = Point2D.Zero();
 if (!(this.TryIntersectSecond(points, ref intersection))) {
 return (new List<Point2D>());
 }
@@ -103,7 +103,7 @@ BoundaryPoint pathEnd = this.PathEndTowardSecond(hit);
 points.Add(hit.Point);
 points.AddRange(VisibilityPolygon.CollectPoints(pathEnd, hit));
 points = this.FilterVisible(points);
-Point2D intersection = Point2D.Empty();
+Point2D intersection = Point2D.Zero();
 if (!(this.TryIntersectFirst(points, ref intersection))) {
 return (new List<Point2D>());
 }
@@ -235,7 +235,7 @@ PointPath path = boundary.Path;
 // Reads LastPoint[boundary.Index + 1]. This relies on a hit segment always having a following
 // vertex.
 return (new BoundaryPoint(((VisibilityPolygon.NormalizeAngle(Point2D.AngleBetween((ray.End - ray.Start), (path.LastPoint[(boundary.Index + 1)] - ray.Start))) * direction) 
-            < (Math.PI * direction))? (path.LastPoint.Count - 1): -1, Point2D.Empty(), path));
+            < (Math.PI * direction))? (path.LastPoint.Count - 1): -1, Point2D.Zero(), path));
 }
 /// <summary>
 /// Adds a small 1e-05 offset before wrapping, so an angle just under 2pi from rounding becomes near

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 using s4soas;
 namespace Licensing
 {
@@ -368,12 +368,12 @@ namespace Licensing
 			editor.Dispose();
 		}
 
-		public void Load(esbb.PropertyStore store, string prefix)
+		public void Load(esbb.IValueStore store, string prefix)
 		{
 			sourceArray.LoadSettings(store, prefix);
 		}
 
-		public void Save(esbb.PropertyStore store, string prefix)
+		public void Save(esbb.IValueStore store, string prefix)
 		{
 			sourceArray.WriteSettings(store, prefix);
 		}

@@ -14,13 +14,13 @@ namespace Licensing
     private readonly IAngleValidator angleValidator;
     private readonly IElementLayout elementLayout;
     private readonly DialogService dialogService;
-    private readonly ProjectServices projectServices;
+    private readonly IWorker projectServices;
 
     /// <summary>
     /// MEF supplies the validator, layout, dialog and project services.
     /// </summary>
     [ImportingConstructor]
-    public LineArrayElementsFactory(IAngleValidator angleValidator, IElementLayout elementLayout, DialogService dialogService, ProjectServices projectServices)
+    public LineArrayElementsFactory(IAngleValidator angleValidator, IElementLayout elementLayout, DialogService dialogService, IWorker projectServices)
     {
       this.angleValidator = angleValidator;
       this.elementLayout = elementLayout;

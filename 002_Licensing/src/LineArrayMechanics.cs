@@ -148,8 +148,8 @@ namespace Licensing
         /// <summary>
         /// Translation Container between IElement objects and underlying article config elements
         /// </summary>
-        private readonly Validation.BiMap<IElement, IFrameSource> translations =
-            new Validation.BiMap<IElement, IFrameSource>();
+        private readonly Validation.BiDictionary<IElement, IFrameSource> translations =
+            new Validation.BiDictionary<IElement, IFrameSource>();
 
         /// <summary>
         /// List of all underlying article config elements, which relate to the IElements in
@@ -193,7 +193,7 @@ namespace Licensing
 
         public IFrameSource GetSource(IElement element)
         {
-            // The BiMap lookup is keyed by element, so an element from an earlier rebuild is no
+            // The BiDictionary lookup is keyed by element, so an element from an earlier rebuild is no
             // longer found.
             return this.translations[element];
         }

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,9 +15,9 @@ namespace Licensing
             IPluginRegistry pluginInstanceStore,
             IBuilderA sortedMessagesDecoratorFactory)
         {
-            ArgumentGuard.NotNull(unitSystem, nameof(unitSystem));
-            ArgumentGuard.NotNull(pluginInstanceStore, nameof(pluginInstanceStore));
-            ArgumentGuard.NotNull(sortedMessagesDecoratorFactory, nameof(sortedMessagesDecoratorFactory));
+            ArgumentGuard.ThrowIfNullNamed(unitSystem, nameof(unitSystem));
+            ArgumentGuard.ThrowIfNullNamed(pluginInstanceStore, nameof(pluginInstanceStore));
+            ArgumentGuard.ThrowIfNullNamed(sortedMessagesDecoratorFactory, nameof(sortedMessagesDecoratorFactory));
 
             _unitSystem = unitSystem;
             _pluginInstanceStore = pluginInstanceStore;

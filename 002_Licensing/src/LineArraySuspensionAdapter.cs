@@ -19,7 +19,7 @@ namespace Licensing
         )
         {
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     soundSource,
 
                     "soundSource"

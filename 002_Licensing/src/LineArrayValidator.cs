@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using esbb;
-using s4ut;
+using Persistence2;
+using Geometry;
 
 namespace Licensing
 {
@@ -59,7 +59,7 @@ namespace Licensing
                 }
                 // Each element's angle to the next must equal one allowed route to 5 in the
                 // comparer's precision; the last element's angle is never checked.
-                if (!resolver.Routes.Any(route => DoubleComparer.AreEqual(route.Value, element.AngleToNextElement, 5)))
+                if (!resolver.Routes.Any(route => DoubleExtensions.AlmostEquals(route.Value, element.AngleToNextElement, 5)))
                 {
                     return true;
                 }

@@ -414,7 +414,7 @@ namespace Licensing
 		/// Loading constructor: ReadState goes through the guarded setters, so loaded ends equal to
 		/// the default opposite end are dropped.
 		/// </summary>
-		public LineElement(Persistence2.PropertyStore store, string key)
+		public LineElement(Persistence2.IValueStore store, string key)
 		{
 			dragStartAngle = new Angle2();
 			LayoutImage = new ImageOverlay();
@@ -541,7 +541,7 @@ namespace Licensing
 			return new LineElement(startX, startY, endX, endY, Label);
 		}
 
-		public override void ReadState(Persistence2.PropertyStore store, string key)
+		public override void ReadState(Persistence2.IValueStore store, string key)
 		{
 			base.ReadState(store, key);
 			// Defaults match the parameterless constructor: a line from (-5, 0) to (5, 0).
@@ -552,13 +552,13 @@ namespace Licensing
 			StartY = store.svwy(key + ".Y1", 0.0);
 			EndX = store.svwy(key + ".X2", 5.0);
 			EndY = store.svwy(key + ".Y2", 0.0);
-			LayoutImage.LoadFrom(store, key + ".LayoutBitmapSide");
+			LayoutImage.Load(store, key + ".LayoutBitmapSide");
 		}
 
-		public override void WriteState(Persistence2.PropertyStore store, string key)
+		public override void WriteState(Persistence2.IValueStore store, string key)
 		{
 			base.WriteState(store, key);
-			LayoutImage.SaveTo(store, key + ".LayoutBitmapSide");
+			LayoutImage.Save(store, key + ".LayoutBitmapSide");
 			store.svxn(key + ".Label", Label);
 			store.svxn(key + ".X1", startX);
 			store.svxn(key + ".Y1", startY);

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using S4.Drawing.TwoD;
 using BRASATRA.Focus;
 using BRASATRA.ObjectModel;
-using S4.Utils;
+using Geometry;
 
 partial class LineShape : IDiagramItem
 {

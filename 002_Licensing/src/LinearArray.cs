@@ -6,15 +6,15 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using eaba;
-using esbb;
+using Persistence2;
 using s3;
-using s4co;
+using S4.Core;
 using s4fgi;
 using s4fm;
-using s4ge;
-using s4gi;
-using s4ob;
-using s4sin;
+using Geometry;
+using FileDialogs;
+using S4.Core.Data.Objects;
+using ProcessorArrays;
 using s4sogll;
 using BRASATRA.Focus;
 using BRASATRA.Focus.Model;
@@ -467,7 +467,7 @@ namespace Licensing
                 copy.Insert(importedConfiguration.Value);
             }
 
-            PropertyBag bag = new PropertyBag();
+            PropertyStore bag = new PropertyStore();
             SaveTo(bag, "C");
             copy.LoadFrom(bag, "C");
             copy.Refresh();
@@ -495,7 +495,7 @@ namespace Licensing
         /// The base state is read first, then the rigging, then the import. The filters are
         /// re-applied after the gain synchronizer is rebuilt for the loaded style.
         /// </summary>
-        public override void ReadState(PropertyStore store, string prefix)
+        public override void ReadState(Persistence2.IValueStore store, string prefix)
         {
             LoadBase(store, prefix);
             // The track can be missing when the parameterless constructor was used.
@@ -541,7 +541,7 @@ namespace Licensing
         /// The rigging is written under ".Rigging" and the import under ImportedXglcKey, matching
         /// what ReadState and LoadRigging read back.
         /// </summary>
-        public override void WriteState(PropertyStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
             store.Write(prefix + ".Type", "Linearray");
@@ -1035,12 +1035,12 @@ namespace Licensing
         {
         }
 
-        protected virtual void LoadBase(PropertyStore store, string prefix)
+        protected virtual void LoadBase(Persistence2.IValueStore store, string prefix)
         {
             base.ReadState(store, prefix);
         }
 
-        protected virtual void LoadRigging(PropertyStore store, string prefix)
+        protected virtual void LoadRigging(Persistence2.IValueStore store, string prefix)
         {
             Track.Load(store, prefix + ".Rigging");
             Flush();
@@ -1144,7 +1144,7 @@ namespace Licensing
             {
                 SpeakerElement speaker = Track.Items[i];
                 ArrayTypeDefinition definition = ((ReadOnlyItemList<ArrayTypeDefinition>)library.Entries).Find(speaker.Output.TypeName);
-                int inputCount = ((ItemList<InputDefinition>)definition.Connections).Count;
+                int inputCount = ((ListBase<InputDefinition>)definition.Connections).Count;
                 configuration.Elements[i].SetType(speaker.Output.TypeName, inputCount);
                 configuration.Elements[i].ConfigurationName = Track.Segments[i].Selected.Name;
                 if (importedConfiguration.HasValue)

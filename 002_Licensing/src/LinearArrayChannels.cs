@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -10,8 +10,8 @@ namespace Licensing
 
         public LinearArrayChannels(IBlockFactory2 filterSelectionFactory, IStatusSource3 linearrayProperties)
         {
-            ArgumentGuard.hmdn(filterSelectionFactory, nameof(filterSelectionFactory));
-            ArgumentGuard.hmdn(linearrayProperties, nameof(linearrayProperties));
+            ArgumentGuard.ThrowIfNullNamed(filterSelectionFactory, nameof(filterSelectionFactory));
+            ArgumentGuard.ThrowIfNullNamed(linearrayProperties, nameof(linearrayProperties));
 
             // Flattens the inputs of all states into one list, so block order follows state order
             // and then input order within each state.

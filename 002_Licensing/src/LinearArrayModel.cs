@@ -390,7 +390,7 @@ namespace Licensing {
         /// Angle options for the connector above box index. The pair is swapped when the frame is
         /// not visible, and an empty array is returned when there is no route.
         /// </summary>
-        public Persistence2.AngleData[] GetPoints(int index) {
+        public Persistence2.LabeledValue[] GetPoints(int index) {
             string first = Items[index].Output.Name;
             string second = index == 0 ? Current.Name : Items[index - 1].Output.Name;
             if (!Current.IsVisible) {
@@ -402,7 +402,7 @@ namespace Licensing {
             if (route != null) {
                 return route.Routes;
             }
-            return new Persistence2.AngleData[0];
+            return new Persistence2.LabeledValue[0];
         }
         /// <summary>
         /// Sets box index's output. If the chain then breaks, the next box is changed to something
@@ -479,7 +479,7 @@ namespace Licensing {
             for (int i = 0; i < Index; i++) {
                 key = key + "|" + Items[i].Output.Name;
             }
-            return Persistence2.NumberParser.aigh(key);
+            return Persistence2.Helpers.aigh(key);
         }
         /// <summary>
         /// True only when every adjacent pair, including frame to first box, has a route.
@@ -521,7 +521,7 @@ namespace Licensing {
         /// Each key falls back to the current value when it is missing. Unlocked during load so
         /// that setting per-box gains is not held back by the lock.
         /// </summary>
-        public virtual void Load(Persistence2.PropertyStore store, string prefix) {
+        public virtual void Load(Persistence2.IValueStore store, string prefix) {
             IsLocked = false;
             string frameKey = store.svwy(prefix + ".FrameKey", Current.Name);
             if (system.Inputs.ContainsKey(frameKey)) {
@@ -553,7 +553,7 @@ namespace Licensing {
             Count = store.svwy(prefix + ".GainGroupSize", MainForm.Settings2.GroupCabinetGainsGroupSize);
             Clear();
         }
-        public virtual void Save(Persistence2.PropertyStore store, string prefix) {
+        public virtual void Save(Persistence2.IValueStore store, string prefix) {
             store.svxn(prefix + ".GainGroupEnable", IsLocked);
             store.svxn(prefix + ".GainGroupSize", Count);
             store.svxn(prefix + ".FrameKey", Current.Name);

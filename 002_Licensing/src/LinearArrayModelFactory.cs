@@ -6,8 +6,8 @@ namespace Licensing {
     /// </summary>
     [Export]
     internal class LinearArrayModelFactory : IAsyncRunner {
-        private readonly Persistence2.ProjectServices services;
-        public LinearArrayModelFactory(Persistence2.ProjectServices services) {
+        private readonly Persistence2.IWorker services;
+        public LinearArrayModelFactory(Persistence2.IWorker services) {
             this.services = services;
         }
         public IPatchSession RunAsync(IPatchEditor editor, System.Action changed, s4sogll.LinearrayBlock block) {

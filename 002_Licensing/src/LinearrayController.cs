@@ -17,16 +17,16 @@ namespace Licensing
         private readonly grel guiFactory;
         private readonly IFlowFactory preconditionStateFactory;
         private readonly IFinisherFactory startupControllerFactory;
-        private readonly Persistence2.ProjectServices undoRedoHandler;
+        private readonly Persistence2.IWorker undoRedoHandler;
         private IFlowScope preconditionState;
 
-        internal LinearrayController(IEditableSoundSource linearray, grel guiFactory, IFlowFactory preconditionStateFactory, IFinisherFactory startupControllerFactory, Persistence2.ProjectServices undoRedoHandler)
+        internal LinearrayController(IEditableSoundSource linearray, grel guiFactory, IFlowFactory preconditionStateFactory, IFinisherFactory startupControllerFactory, Persistence2.IWorker undoRedoHandler)
         {
-            Validation.ArgumentGuard.hmdn(linearray, "linearray");
-            Validation.ArgumentGuard.hmdn(guiFactory, "guiFactory");
-            Validation.ArgumentGuard.hmdn(preconditionStateFactory, "iirOptimizationPreconditionStateFactory");
-            Validation.ArgumentGuard.hmdn(startupControllerFactory, "iirOptimizationStartupControllerFactory");
-            Validation.ArgumentGuard.hmdn(undoRedoHandler, "undoRedoHandler");
+            Validation.ArgumentGuard.ThrowIfNullNamed(linearray, "linearray");
+            Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(preconditionStateFactory, "iirOptimizationPreconditionStateFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(startupControllerFactory, "iirOptimizationStartupControllerFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(undoRedoHandler, "undoRedoHandler");
 
             this.linearray = linearray;
             this.guiFactory = guiFactory;

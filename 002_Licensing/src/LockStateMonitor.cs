@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
-    using Validation;
+    using global::Geometry;
 
     /// <summary>
     /// When any tagged item whose tag equals the lockable selection's value is removed from one of
@@ -14,11 +14,11 @@ namespace Licensing
     {
         public LockStateMonitor(IObservableSeries<IGroupNode2> groupNodes, IObservableSeries<IPanelModel> panels, IObservableSeries<IExecutableNode> executableNodes, IObservableSeries<IPresetSource> presetSources, IPauseable lockableSelection)
         {
-            ArgumentGuard.hmdn(groupNodes);
-            ArgumentGuard.hmdn(panels);
-            ArgumentGuard.hmdn(executableNodes);
-            ArgumentGuard.hmdn(presetSources);
-            ArgumentGuard.hmdn(lockableSelection);
+            ArgumentGuard.ThrowIfNull(groupNodes);
+            ArgumentGuard.ThrowIfNull(panels);
+            ArgumentGuard.ThrowIfNull(executableNodes);
+            ArgumentGuard.ThrowIfNull(presetSources);
+            ArgumentGuard.ThrowIfNull(lockableSelection);
 
             this.groupNodes = groupNodes;
             this.panels = panels;

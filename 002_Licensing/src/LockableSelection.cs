@@ -1,5 +1,5 @@
 using System;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {

@@ -16,7 +16,7 @@ namespace Licensing
     /// </summary>
     internal class LogoPanel : UserControl, IValueHolder
     {
-        private readonly s4dti.ThemeImage splashImage;
+        private readonly s4dti.IImagePaint splashImage;
         private IStyleInfo license;
         private IContainer components;
         private s3g.DoubleBufferedPanel transparentPanel1;

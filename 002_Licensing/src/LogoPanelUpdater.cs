@@ -2,7 +2,7 @@ namespace Licensing
 {
     using BRASATRA.Focus.Model;
     using BRASATRA.Focus.Persistence;
-    using S4.Utils.Core;
+    using global::Geometry;
 
 #pragma warning disable
 
@@ -21,8 +21,8 @@ namespace Licensing
         /// <param name="getSelectedSoundSource">The getSelectedSoundSource.</param>
         public LogoPanelUpdater(IValueHolder panelLogo, IPickable getSelectedSoundSource)
         {
-            Validation.ArgumentGuard.hmdn(panelLogo, "panelLogo");
-            Validation.ArgumentGuard.hmdn(getSelectedSoundSource, "getSelectedSoundSource");
+            Validation.ArgumentGuard.ThrowIfNullNamed(panelLogo, "panelLogo");
+            Validation.ArgumentGuard.ThrowIfNullNamed(getSelectedSoundSource, "getSelectedSoundSource");
             logoPanel = panelLogo;
             sourcePicker = getSelectedSoundSource;
         }

@@ -5,9 +5,10 @@ using System.Globalization;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Text;
-using s4co;
-using s4ge;
-using s4gi;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
+using FileDialogs;
 using Strings = BRASATRA.Focus.Strings;
 
 namespace Licensing
@@ -21,7 +22,7 @@ namespace Licensing
 
         private const string PhaseLine = "\"Phase\",0";
 
-        private static readonly s3.BandResolution Resolution = s3.BandResolutionService.GetDefault();
+        private static readonly s3.SampledScale Resolution = s3.LogScaleFactory.CreateDefault();
 
         private static readonly IEulerAngleConverter AngleConverter = new EulerAngleConverterFactory().Create(new Point3D(0, -1, 0), new Point3D(0, 0, 1));
 
@@ -67,7 +68,7 @@ namespace Licensing
         {
             // The master response is resampled to the shared resolution once, so that every source
             // response can be multiplied by it band for band.
-            s3.TransferFunction layout = document.soundGroupManager.MasterResponse.ToTransferFunction().Resample(Resolution);
+            s3.FrequencyResponse layout = document.soundGroupManager.MasterResponse.ToTransferFunction().Resample(Resolution);
             var entries = document.SoundSourceItems.SelectMany((item) => GetEntries(item, document, layout)).ToArray();
             var maxLevel = GetMaxLevel(entries);
             foreach (ExportEntry entry in entries)
@@ -80,7 +81,7 @@ namespace Licensing
         {
             // Max throws on an empty array; ExportSystem only gets here once at least one sound
             // source exists, though a box array with no angles adds no entries.
-            double maxLevel = entries.Max((entry) => ((s3.ILevelData)entry.Driver).GetMaximum());
+            double maxLevel = entries.Max((entry) => entry.Driver.MaxMagnitude());
             // A positive ceiling is kept as the reference, but a negative one is clamped to 0 so
             // that quiet systems are not raised up to 0 dB.
             if (maxLevel < 0)
@@ -96,7 +97,7 @@ namespace Licensing
             string position = $"\"Position\",{FormatPosition(entry.Position)}";
             string orientation = $"\"Ver/Hor/Rot\",{FormatOrientation(entry.Orientation)}";
             string speaker = $"\"Speaker\",\"{entry.Speaker}\"";
-            ((s3.ILevelData)entry.Driver).Evaluate(out _, out double[] levels, out _, out double latency);
+            entry.Driver.Get(out _, out double[] levels, out _, out double latency);
             // Levels are written relative to the loudest driver, so the loudest value is at most 0
             // dB and all others are negative.
             double[] relativeLevels = levels.Select((level) => level - maxLevel).ToArray();
@@ -118,12 +119,12 @@ namespace Licensing
 
         }
 
-        private static IEnumerable<ExportEntry> GetEntries(ISoundSourceItem item, IDocumentState document, s3.ITransferFunction layout)
+        private static IEnumerable<ExportEntry> GetEntries(ISoundSourceItem item, IDocumentState document, s3.FrequencyResponse layout)
         {
             // Each source response is resampled to the same resolution before it is multiplied by
             // the layout; otherwise the two would not line up.
-            s3.TransferFunction response = item.Session.Response.ToTransferFunction().Resample(Resolution);
-            ((s3.ITransferFunction)response).Multiply(layout);
+            s3.FrequencyResponse response = item.Session.Response.ToTransferFunction().Resample(Resolution);
+            response.Add(layout);
 
             // A box array gives one entry per element, labelled "Label #1", "Label #2" and so on,
             // each offset from the array end point by its element position.
@@ -268,7 +269,7 @@ namespace Licensing
         {
             private readonly string label;
 
-            private readonly s3.TransferFunction driver;
+            private readonly s3.FrequencyResponse driver;
 
             private readonly Point3D position;
 
@@ -278,7 +279,7 @@ namespace Licensing
 
             private readonly double delay;
 
-            public ExportEntry(string label, s3.TransferFunction driver, Point3D position, IOperation orientation, string speaker, double delay = 0)
+            public ExportEntry(string label, s3.FrequencyResponse driver, Point3D position, IOperation orientation, string speaker, double delay = 0)
             {
                 this.label = label;
                 this.driver = driver;
@@ -290,7 +291,7 @@ namespace Licensing
 
             public string Label => label;
 
-            public s3.TransferFunction Driver => driver;
+            public s3.FrequencyResponse Driver => driver;
 
             public Point3D Position => position;
 

@@ -5,14 +5,13 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Text;
 using eaba;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 using Persistence2;
 using s3;
-using s4gi;
-using s4ob;
-using s4sin;
+using FileDialogs;
+using S4.Core.Data.Objects;
+using ProcessorArrays;
 using s4sogll;
 using BRASATRA.Plugin.Persistence;
 
@@ -56,7 +55,7 @@ namespace Licensing
             ProjectRoot root = SystemItem.SystemData.lwyp;
             // The first box type is the default, so the box type list must not be empty or this
             // index throws.
-            boxTypeKey = ((ItemList<ArrayTypeDefinition>)root.yvoi)[0].ukwq;
+            boxTypeKey = ((ListBase<ArrayTypeDefinition>)root.yvoi)[0].ukwq;
             // Fixes inputConfigKey and sizes filterDefKeys for the default box before anything is
             // compiled.
             ValidateKeys();
@@ -146,11 +145,11 @@ namespace Licensing
             base.OnProjectChanged(null, Option.ajjg, BRASATRA.Focus.Model.ProjectChangedStage.Drag);
         }
 
-        public override void ReadState(PropertyStore store, string prefix)
+        public override void ReadState(Persistence2.IValueStore store, string prefix)
         {
             base.ReadState(store, prefix);
 
-            string defaultBoxType = ((ItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi)[0].ukwq;
+            string defaultBoxType = ((ListBase<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi)[0].ukwq;
             boxTypeKey = store.svwy(string.Format("{0}.BoxTypeKey", prefix), defaultBoxType);
             inputConfigKey = store.svwy(string.Format("{0}.InputConfigKey", prefix), "");
             // Reads only as many keys as Tags holds now. ValidateKeys below pads with "" or trims
@@ -169,7 +168,7 @@ namespace Licensing
             pluginData.LoadPersistentData(store, prefix, Label);
         }
 
-        public override void WriteState(PropertyStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
 
@@ -223,7 +222,7 @@ namespace Licensing
             copy.Tags = this.filterDefKeys;
 
             //clipboard for pasting
-            PropertyBag clipboard = new PropertyBag();
+            PropertyStore clipboard = new PropertyStore();
             // Round-trips the tlwb state through a property bag under prefix "C" to carry it into
             // the copy.
             tlwb(clipboard, "C");
@@ -252,7 +251,7 @@ namespace Licensing
             this.Tags = original.Tags;
 
             //clipboard for copying filter defs
-            PropertyBag clipboard = new PropertyBag();
+            PropertyStore clipboard = new PropertyStore();
             original.tlwb(clipboard, "C");
             LoadFrom(clipboard, "C");
 
@@ -284,7 +283,7 @@ namespace Licensing
                     bht.otcl[i][1],
                     bht.otcl[i][2]
                 ));
-                bht.otcl[i] = new ItemLayer("", tmp.sdyf, tmp.sdyg, tmp.sdyh);
+                bht.otcl[i] = new ItemLayer("", tmp.X, tmp.Y, tmp.Z);
             }
 
             Matrix rotMat = new Matrix();
@@ -436,7 +435,7 @@ namespace Licensing
                 network,
                 patn,
                 engine.yvth,
-                Optional<EmptyList>.ccel(),
+                Optional<EmptyList>.None(),
                 patm.Minimum,
                 Label,
                 new NullSpectrumAdjuster(this.source),
@@ -521,16 +520,16 @@ namespace Licensing
         {
             ArrayTypeDefinition box = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey);
             bool keyFound = false;
-            for (int i = 0; i < ((ItemList<NodeConnection>)box.jkcr).oemd; i++)
+            for (int i = 0; i < ((ListBase<NodeConnection>)box.jkcr).Count; i++)
             {
-                if (inputConfigKey == ((ItemList<NodeConnection>)box.jkcr)[i].ukwq)
+                if (inputConfigKey == ((ListBase<NodeConnection>)box.jkcr)[i].ukwq)
                 {
                     keyFound = true;
                 }
             }
             if (!keyFound)
             {
-                inputConfigKey = (((ItemList<NodeConnection>)box.jkcr).oemd == 0 ? "" : ((ItemList<NodeConnection>)box.jkcr)[0].ukwq);
+                inputConfigKey = (((ListBase<NodeConnection>)box.jkcr).Count == 0 ? "" : ((ListBase<NodeConnection>)box.jkcr)[0].ukwq);
             }
             NodeConnection BiF = ((ReadOnlyItemList<NodeConnection>)box.jkcr).nsfm(inputConfigKey);
             int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
@@ -583,7 +582,7 @@ namespace Licensing
             copy.ssvq.vrsg.ucwm(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
 
             //store noinput numfilters
-            int noinputNumFilters = ((ItemList<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).oemd;
+            int noinputNumFilters = ((ListBase<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).Count;
             // Registers the box type with the size of its SourceItem list.
             copy.ssvq.nwhl.yhcg[0].okhe(boxTypeKey, noinputNumFilters);
 
@@ -600,9 +599,9 @@ namespace Licensing
                     int fdIndex = -1;
                     // fdIndex stays -1 when no item matches fdid, and a later duplicate overrides
                     // an earlier one.
-                    for (int j = 0; j < ((ItemList<SourceItem>)box.jkcr).oemd; j++)
+                    for (int j = 0; j < ((ListBase<SourceItem>)box.jkcr).Count; j++)
                     {
-                        if (((ItemList<SourceItem>)box.jkcr)[j].ukwq == fdid) fdIndex = j;
+                        if (((ListBase<SourceItem>)box.jkcr)[j].ukwq == fdid) fdIndex = j;
                     }
                     // Every def id of filter i receives the same key, filterDefKeys[i].
                     copy.ssvq.nwhl.yhcg[0].okhe(fdIndex, filterDefKeys[i]);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {
@@ -28,7 +28,7 @@ namespace Licensing
 
         public LruCache(IBlockStore innerCache)
         {
-            Validation.ArgumentGuard.NotNull(innerCache, "innerCache");
+            Validation.ArgumentGuard.ThrowIfNullNamed(innerCache, "innerCache");
 
             this.innerCache = innerCache;
         }

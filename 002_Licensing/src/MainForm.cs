@@ -65,7 +65,7 @@ namespace Licensing
         private SoundScene _scene;
         private bool _topViewActive;
         private bool _resetLayoutRequested;
-        private Persistence2.ActionDispatcher _dispatcher;
+        private Persistence2.UndoHistory _dispatcher;
         private IWindowOwner _windowOwner;
         private s4sy.ILocalServer _localServer;
         private List<ToolStripMenuItem> _layoutMenuItems;
@@ -225,7 +225,7 @@ namespace Licensing
             _weighting = AppSettings.MappingSettingsWeighting;
             NoiseSpectrum.DefaultBroadbandLevel = AppSettings.DefaultNoiseLevelBroadband;
             NoiseSpectrum.DefaultLevel = AppSettings.DefaultNoiseLevel;
-            Persistence2.UnitConversion.MetricUnits = AppSettings.MetricUnits;
+            Persistence2.Units.MetricUnits = AppSettings.MetricUnits;
 
             // Static hooks: the scene calls back into this form for level and frequency
             // calculations. That uses the current bandwidth, weighting and frequency fields, so
@@ -261,7 +261,7 @@ namespace Licensing
             _scene.Changed += OnSceneChanged;
             _scene.SoundSourcesManager.LimitReached += OnSoundSourceLimitReached;
             _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)AppSettings.CalculationInputSignalType;
-            _scene.CalculationAccuracy = (s3.BandResolutionService.BandResolutionKind)AppSettings.CalculationAccuracy;
+            _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)AppSettings.CalculationAccuracy;
 
             // The dispatcher must exist before the mapping toolbar and the tool windows, which
             // both take it. Its IsBusy stays true until OnFormShown.
@@ -801,7 +801,7 @@ namespace Licensing
             startIndex = 0;
             endIndex = _scene.ContextB.Count - 1;
 
-            int bandsPerOctave = ((s3.BandResolutionConverter)_scene.ContextB).BandsPerOctave;
+            int bandsPerOctave = ((s3.OctaveScale)_scene.ContextB).BandsPerOctave;
             int halfWidth = 0;
 
             // The band range is centred on the mapping frequency and clamped to the available
@@ -838,7 +838,7 @@ namespace Licensing
 
             if (_scene.SelectedSoundSource.Equals(sender))
             {
-                s4gwe.UiDispatcher.Invoke(UpdateInputVoltageLabel);
+                s4gwe.UiDispatcher.RunOnUi(UpdateInputVoltageLabel);
             }
         }
 
@@ -943,13 +943,13 @@ namespace Licensing
         /// <summary>
         /// Gets the SPL for the given band resolution, with the given weighting and visibility considerations.
         /// </summary>
-        private double[] GetBandLevels(Sample sample, s3.BandResolutionService.BandResolutionKind kind)
+        private double[] GetBandLevels(Sample sample, s3.LogScaleFactory.LogResolution kind)
         {
-            s3.BandResolution target = s3.BandResolutionService.GetResolution(kind);
+            s3.SampledScale target = s3.LogScaleFactory.Create(kind);
             double[] frequencies = target.GetCenterFrequencies();
-            int targetBands = ((s3.BandResolutionConverter)target).BandsPerOctave;
+            int targetBands = ((s3.OctaveScale)target).BandsPerOctave;
 
-            int sourceBands = ((s3.BandResolutionConverter)_scene.ContextB).BandsPerOctave;
+            int sourceBands = ((s3.OctaveScale)_scene.ContextB).BandsPerOctave;
 
             double[] result = new double[frequencies.Length];
             double[] levels = sample.Coefficients;
@@ -997,23 +997,23 @@ namespace Licensing
         /// </summary>
         private void GetFrequencyRange(out double lower, out double upper)
         {
-            s3.FrequencyRangeSet ranges = new s3.FrequencyRangeSet();
+            s3.IntervalSet ranges = new s3.IntervalSet();
             foreach (ISoundSourceItem source in _scene.SoundSources)
             {
                 eaba.SpeakerModel speaker = source.Snapshot() as eaba.SpeakerModel;
-                if (speaker != null) ranges.Add(speaker.GetFrequencyRange());
+                if (speaker != null) ranges.AddInterval(speaker.GetFrequencyRange());
             }
 
-            if (ranges.Ranges.Count > 0)
+            if (ranges.Intervals.Count > 0)
             {
                 // Seeds for the min/max scan: 40000 as the starting lower bound and 0 as the
                 // starting upper bound.
                 lower = 40000.0;
                 upper = 0.0;
-                foreach (s3.FrequencyRange range in ranges.Ranges)
+                foreach (s3.Interval range in ranges.Intervals)
                 {
-                    lower = Math.Min(lower, range.Lower);
-                    upper = Math.Max(upper, range.Upper);
+                    lower = Math.Min(lower, range.Start);
+                    upper = Math.Max(upper, range.End);
                 }
                 lower = Math.Min(lower, upper);
             }
@@ -1696,7 +1696,7 @@ namespace Licensing
         {
             // IsBusy starts true, which presumably shows the waiting cursor while startup is in
             // progress. OnFormShown clears it.
-            _dispatcher = new Persistence2.ActionDispatcher()
+            _dispatcher = new Persistence2.UndoHistory()
             {
                 IsBusy = true,
                 SnapshotProvider = _scene.CreateProjectSnapshot,
@@ -1757,7 +1757,7 @@ namespace Licensing
                 string header = reader.ReadString();
                 reader.Close();
                 stream.Close();
-                Persistence2.PropertyBag bag = new Persistence2.PropertyBag();
+                Persistence2.PropertyStore bag = new Persistence2.PropertyStore();
                 bag.Deserialize(header);
 
                 string version = bag.GetValue("TELVETIXFocusProjectVersion", "0.0");
@@ -1782,7 +1782,7 @@ namespace Licensing
                     stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                     reader = new BinaryReader(stream);
                     reader.ReadString();
-                    bag = Persistence2.PropertyBag.ReadFrom(reader);
+                    bag = Persistence2.PropertyStore.ReadFrom(reader);
                     reader.Close();
                     stream.Close();
                 }
@@ -1811,7 +1811,7 @@ namespace Licensing
                     CloseSplashScreen();
 
                     string caption = "Open Project: Sound Sources Lack Additional Data";
-                    string names = Validation.TextJoiner.Join<string>(bag.Diagnostics.MissingComponents.Take(6).Select(c => c.Name ?? ""), null);
+                    string names = Validation.JoinExtensions.JoinLines<string>(bag.Diagnostics.MissingComponents.Take(6).Select(c => c.Name ?? ""), null);
                     int count = bag.Diagnostics.MissingComponents.Count();
                     // At most six component names are listed. When there are more, an ellipsis and
                     // the overall count are appended, so 10 missing components show 6 names plus
@@ -2066,7 +2066,7 @@ namespace Licensing
         {
             _projectProperties.RefreshAllFields();
 
-            Persistence2.PropertyBag bag = new Persistence2.PropertyBag();
+            Persistence2.PropertyStore bag = new Persistence2.PropertyStore();
             bag.SetValue("TELVETIXFocusVersion", ProductTitleLong);
             // The version written here must remain in the list accepted by LoadProject, or saved
             // projects could not be reopened.
@@ -2077,7 +2077,7 @@ namespace Licensing
 
             _scene.Save(bag, "Project");
 
-            bag.Save(fileName, Persistence2.PropertyBag.SaveFormat.Binary, true);
+            bag.Save(fileName, Persistence2.PropertyStore.SaveFormat.Binary, true);
             _scene.FilePath = fileName;
             // Taking a snapshot after saving marks the saved state as unmodified, so the title
             // drops its asterisk.
@@ -2294,7 +2294,7 @@ namespace Licensing
             {
                 case "MetricUnits":
                     {
-                        Persistence2.UnitConversion.MetricUnits = AppSettings.MetricUnits;
+                        Persistence2.Units.MetricUnits = AppSettings.MetricUnits;
                         break;
                     }
                 case "MappingSettingsResolution":
@@ -2327,7 +2327,7 @@ namespace Licensing
                     }
                 case "CalculationAccuracy":
                     {
-                        _scene.CalculationAccuracy = (s3.BandResolutionService.BandResolutionKind)AppSettings.CalculationAccuracy;
+                        _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)AppSettings.CalculationAccuracy;
                         _topView.ResetMapping();
                         break;
                     }
@@ -3066,15 +3066,15 @@ namespace Licensing
                 string fileName = saveDialog.FileName;
                 // PDF is the default for any extension that is not recognised.
                 s4rep.ReportFormatInfo reportFormat = new s4rep.ReportFormatInfo(s4rep.ReportFormat.Pdf);
-                if (s3.PathHelper.GetExtension(fileName, true).ToLowerInvariant() == ".rtf")
+                if (System.IO.Path.GetExtension(fileName).ToLowerInvariant() == ".rtf")
                 {
                     reportFormat = new s4rep.ReportFormatInfo(s4rep.ReportFormat.Rtf);
                 }
-                if (s3.PathHelper.GetExtension(fileName, true).ToLowerInvariant() == ".html")
+                if (System.IO.Path.GetExtension(fileName).ToLowerInvariant() == ".html")
                 {
                     reportFormat = new s4rep.ReportFormatInfo(s4rep.ReportFormat.Html);
                 }
-                if (s3.PathHelper.GetExtension(fileName, true).ToLowerInvariant() == ".docx")
+                if (System.IO.Path.GetExtension(fileName).ToLowerInvariant() == ".docx")
                 {
                     reportFormat = new s4rep.ReportFormatInfo(s4rep.ReportFormat.Docx);
                 }
@@ -3131,7 +3131,7 @@ namespace Licensing
 
         private void OnMoveOriginClicked(object sender, EventArgs e)
         {
-            ShowCoordinateReadout(Persistence2.UnitConverter.OriginX, Persistence2.UnitConverter.OriginY);
+            ShowCoordinateReadout(Persistence2.OffsetTracker.OriginX, Persistence2.OffsetTracker.OriginY);
         }
 
         private void OnShowPropertiesClicked(object sender, EventArgs e)

@@ -1,4 +1,4 @@
-using s4si;
+using Signals;
 using System;
 using System.Collections.Generic;
 using System.IO.MemoryMappedFiles;
@@ -27,8 +27,8 @@ namespace Licensing
 
         public MappedResult(SpectrumResult inputResult, MemoryMappedFile file, long offset)
         {
-            Validation.ArgumentGuard.NotNull(inputResult, "inputResult");
-            Validation.ArgumentGuard.NotNull(file, "file");
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputResult, "inputResult");
+            Validation.ArgumentGuard.ThrowIfNullNamed(file, "file");
 
             // The layout assumes one frequency set for every transfer function, so a mixed set is
             // rejected before anything is written.
@@ -164,7 +164,7 @@ namespace Licensing
                 var j = i * filterFrequencyCount;
                 for (var k = 0; k < filterFrequencyCount; k++)
                 {
-                    spectrum[k] = new RealValue(values[j + k]);
+                    spectrum[k] = new GainValue(values[j + k]);
                 }
                 spectra.Add(spectrum);
             }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Paths;
-using s4ob;
+using Geometry;
+using S4.Core.Data.Objects;
 using BRASATRA.ObjectModel.Interfaces;
 
 namespace Licensing

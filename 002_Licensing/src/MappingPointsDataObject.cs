@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Paths;
+using Geometry;
 using BRASATRA.ObjectModel.Interfaces;
 using s4fgi;
-using s4ob;
+using S4.Core.Data.Objects;
 
 namespace Licensing
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using s4ob;
+using S4.Core.Data.Objects;
 using BRASATRA.ObjectModel.Interfaces;
 
 namespace Licensing

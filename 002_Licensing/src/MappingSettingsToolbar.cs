@@ -9,8 +9,8 @@ using s3;
 using s3g;
 using BRASATRA.Focus;
 using BRASATRA.Focus.GUI.WinForms;
-using s4gi;
-using s4gwe;
+using FileDialogs;
+using S4.GUI.WinForms.ExtendedControls;
 
 namespace Licensing
 {
@@ -21,7 +21,7 @@ namespace Licensing
   /// </summary>
   internal class MappingSettingsToolbar : UserControl, IBatchSink
   {
-    private readonly ActionDispatcher actionDispatcher;
+    private readonly UndoHistory actionDispatcher;
     private static Bitmap checkedBackground;
     private readonly List<ToolStripMenuItem> areaGroupMenuItems;
     private readonly CheckBox relativeCheckBox;
@@ -32,7 +32,7 @@ namespace Licensing
     private bool updating;
     private List<IShapeModel> knownAreas;
     private List<ISoundSourceItem> knownSources;
-    private Bound frequencyResolution;
+    private SampledScale frequencyResolution;
     private List<GuidGroup> soundSourceGroups;
     private List<ToolStripMenuItem> sourceMenuItems;
     private List<ToolStripMenuItem> zoneMenuItems;
@@ -78,7 +78,7 @@ namespace Licensing
     /// in the strip directly in front of the range combo. The combo stays disabled until the box is
     /// checked.
     /// </summary>
-    public MappingSettingsToolbar(ActionDispatcher dispatcher)
+    public MappingSettingsToolbar(UndoHistory dispatcher)
     {
       emptyAreas = new IShapeModel[0];
       actionDispatcher = dispatcher;
@@ -208,19 +208,19 @@ namespace Licensing
     {
       get
       {
-        var frequencyItem = (AngleData) toolStripComboBoxFrequency.SelectedItem;
+        var frequencyItem = (LabeledValue) toolStripComboBoxFrequency.SelectedItem;
         return frequencyItem.Value;
       }
       // Selects the band nearest to the value, so a value not in the list still picks an item.
       set
       {
         updating = true;
-        var array = new AngleData[toolStripComboBoxFrequency.Items.Count];
+        var array = new LabeledValue[toolStripComboBoxFrequency.Items.Count];
         for (var i = 0; i < toolStripComboBoxFrequency.Items.Count; i++) {
-          array[i] = toolStripComboBoxFrequency.Items[i] as AngleData;
+          array[i] = toolStripComboBoxFrequency.Items[i] as LabeledValue;
         }
 
-        toolStripComboBoxFrequency.SelectedIndex = AngleData.FindClosestIndex(value, array);
+        toolStripComboBoxFrequency.SelectedIndex = LabeledValue.FindClosestIndex(value, array);
         updating = false;
       }
     }
@@ -279,7 +279,7 @@ namespace Licensing
       }
     }
 
-    public Bound FrequencyResolution
+    public SampledScale FrequencyResolution
     {
       get => frequencyResolution;
       set
@@ -685,7 +685,7 @@ namespace Licensing
         for (var i = (num2 - 1) / 2; i < frequencyResolution.BandCount; i += num2)
         {
           toolStripComboBoxFrequency.Items.Insert(0,
-            new AngleData(((AxisLabeler) frequencyResolution).GetBand(i), ((AxisLabeler) frequencyResolution).GetBand(i, true)));
+            new LabeledValue(((AxisLabeler) frequencyResolution).GetBand(i), ((AxisLabeler) frequencyResolution).GetBand(i, true)));
         }
 
         // A previous frequency above zero is restored as the nearest band. Otherwise the selection
@@ -1432,7 +1432,7 @@ namespace Licensing
 
     public void SelectFrequencyLabel(string label)
     {
-      SelectComboItem<AngleData, string>(label, toolStripComboBoxFrequency, item => item.Text);
+      SelectComboItem<LabeledValue, string>(label, toolStripComboBoxFrequency, item => item.Text);
     }
 
     public void SelectBandwidth(ScaleMode bandwidth)

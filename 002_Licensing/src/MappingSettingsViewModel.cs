@@ -3,7 +3,7 @@ namespace Licensing
     using System;
     using System.ComponentModel.Composition;
     using System.ComponentModel;
-    using EventRunner;
+    using S4.Core;
 
     /// <summary>
     /// View model for the coverage mapping options. Each property setter writes through to

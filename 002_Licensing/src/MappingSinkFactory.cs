@@ -1,4 +1,4 @@
-using s4ob;
+using S4.Core.Data.Objects;
 
 namespace Licensing
 {

@@ -84,7 +84,7 @@ namespace Licensing
 		{
 			// A new LineShape and a new path list are built on every change instead of changing
 			// the old one. dnpv then reports the change.
-			line = new LineShape(new System.Collections.Generic.List<global::s4co.Point2D>
+			line = new LineShape(new System.Collections.Generic.List<global::S4.Core.Point2D>
 			{
 				GetStart(),
 				GetEnd()
@@ -98,25 +98,25 @@ namespace Licensing
 		/// Counting starts at 0. The matrix element has span 1. The first element is at (0, -index) or (index, 0)
 		/// </summary>
 		/// <returns>The position</returns>
-		private global::s4co.Point2D GetStart()
+		private global::S4.Core.Point2D GetStart()
 		{
 			// A horizontal line starts at the left edge (x = -0.5) on its row. A vertical line
 			// starts at the top edge (y = 0.5) in its column. For row 2 and column 3, this gives
 			// (-0.5,-2) to (3,-2), or (3,0.5) to (3,-2).
 			if (direction == ArrowDirection.Horizontal)
 			{
-				return new global::s4co.Point2D(-0.5, -row);
+				return new global::S4.Core.Point2D(-0.5, -row);
 			}
-			return new global::s4co.Point2D(column, 0.5);
+			return new global::S4.Core.Point2D(column, 0.5);
 		}
 
 		/// <summary>
 		/// Prepare the internal end point for this line shape (the cell itself)
 		/// </summary>
 		/// <returns>The position</returns>
-		private global::s4co.Point2D GetEnd()
+		private global::S4.Core.Point2D GetEnd()
 		{
-			return new global::s4co.Point2D(column, -row);
+			return new global::S4.Core.Point2D(column, -row);
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace Licensing
 		public MatrixEditGrid(global::s4dti.ThemeManager theme)
 		{
 			leyz = Alignment2.Top;
-			gridColor = theme.qtax("MatrixEdit_Grid");
+			gridColor = theme.GetColor("MatrixEdit_Grid");
 			rowLines = new System.Collections.Generic.List<MatrixEditArrow>();
 			columnLines = new System.Collections.Generic.List<MatrixEditArrow>();
 			children = new System.Collections.Generic.HashSet<IChartElement>();

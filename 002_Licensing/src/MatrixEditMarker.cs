@@ -35,17 +35,17 @@ namespace Licensing
 			layerIndex = layer;
 			row = channelindex;
 			column = soundsourceindex;
-			System.Collections.Generic.List<global::s4co.Point2D> list = new();
+			System.Collections.Generic.List<global::S4.Core.Point2D> list = new();
 			for (int num = 0; num < SegmentCount; num++)
 			{
 				// This steps through 30 points at 12 degrees each. Sin gives x and Cos gives y, so
 				// the outline starts at the top and goes clockwise.
 				double num2 = (double)num * 360.0 / 30.0 * (Math.PI / 180.0);
-				list.Add(new global::s4co.Point2D(0.2 * Math.Sin(num2), 0.2 * Math.Cos(num2)));
+				list.Add(new global::S4.Core.Point2D(0.2 * Math.Sin(num2), 0.2 * Math.Cos(num2)));
 			}
 			shapes = new System.Collections.Generic.List<IAreaShape>
 			{
-				new ArcShape(colortheme, new global::s4ge.PathGeometry(list))
+				new ArcShape(colortheme, new global::Geometry.PathGeometry(list))
 			};
 			UpdatePosition();
 		}
@@ -77,9 +77,9 @@ namespace Licensing
 			base.leyx.wnhp.ljxh = GetPosition();
 		}
 
-		private global::s4co.Point2D GetPosition()
+		private global::S4.Core.Point2D GetPosition()
 		{
-			return new global::s4co.Point2D(column, -row);
+			return new global::S4.Core.Point2D(column, -row);
 		}
 	}
 }

@@ -41,39 +41,39 @@ namespace Licensing
 		/// <param name="theme">The theme</param>
 		public MatrixEditShadow(HighlightState model, global::s4dti.ThemeManager theme)
 		{
-			lightColor = theme.qtax("MatrixEdit_ShadowLight");
-			darkColor = theme.qtax("MatrixEdit_ShadowDark");
+			lightColor = theme.GetColor("MatrixEdit_ShadowLight");
+			darkColor = theme.GetColor("MatrixEdit_ShadowDark");
 			leyz = Alignment2.Top;
 			state = model;
 			shapes = new System.Collections.Generic.List<epgw>
 			{
-				CreateShape(new global::s4co.Point2D[4]
+				CreateShape(new global::S4.Core.Point2D[4]
 				{
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl()
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero()
 				}),
-				CreateShape(new global::s4co.Point2D[4]
+				CreateShape(new global::S4.Core.Point2D[4]
 				{
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl()
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero()
 				}),
-				CreateShape(new global::s4co.Point2D[4]
+				CreateShape(new global::S4.Core.Point2D[4]
 				{
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl()
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero()
 				}),
-				CreateShape(new global::s4co.Point2D[4]
+				CreateShape(new global::S4.Core.Point2D[4]
 				{
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl(),
-					global::s4co.Point2D.qlvl()
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero(),
+					global::S4.Core.Point2D.Zero()
 				})
 			};
 			// The list is first filled with four placeholder shapes so the Update methods can
@@ -118,21 +118,21 @@ namespace Licensing
 		/// <summary>
 		/// Rows grow downward, so a row index becomes a negative y. Columns map directly to x.
 		/// </summary>
-		private global::s4co.Point2D CornerPoint => new(state.Column, -state.wkjq);
+		private global::S4.Core.Point2D CornerPoint => new(state.Column, -state.wkjq);
 
 		/// <summary>
 		/// -0.5 is half a cell left of column 0, which is the left edge of the grid.
 		/// </summary>
-		private global::s4co.Point2D RowStart => new(-0.5, -state.wkjq);
+		private global::S4.Core.Point2D RowStart => new(-0.5, -state.wkjq);
 
 		/// <summary>
 		/// 0.5 is half a cell above row 0, which is the top edge of the grid.
 		/// </summary>
-		private global::s4co.Point2D ColumnStart => new(state.Column, 0.5);
+		private global::S4.Core.Point2D ColumnStart => new(state.Column, 0.5);
 
-		private static global::s4co.Point2D HorizontalOffset => new(0.15, 0.0);
+		private static global::S4.Core.Point2D HorizontalOffset => new(0.15, 0.0);
 
-		private static global::s4co.Point2D VerticalOffset => new(0.0, 0.15);
+		private static global::S4.Core.Point2D VerticalOffset => new(0.0, 0.15);
 
 		/// <summary>
 		/// Updates the end shadow (at the right side of the grid)
@@ -142,7 +142,7 @@ namespace Licensing
 			// The end shadow runs from the corner cell up to the top edge and widens to the right
 			// by ShadowWidth. For a corner column of 3 and a row of 2, it spans (3,-2) to (3,0.5),
 			// and its far edge spans (3.15,-2.15) to (3.15,0.5).
-			shapes[0] = CreateShape(new global::s4co.Point2D[4]
+			shapes[0] = CreateShape(new global::S4.Core.Point2D[4]
 			{
 				CornerPoint,
 				CornerPoint + HorizontalOffset - VerticalOffset,
@@ -158,7 +158,7 @@ namespace Licensing
 		{
 			// This mirrors the end shadow on the left of the same column edge, so both sides of
 			// the last column carry a shadow strip.
-			shapes[1] = CreateShape(new global::s4co.Point2D[4]
+			shapes[1] = CreateShape(new global::S4.Core.Point2D[4]
 			{
 				CornerPoint,
 				CornerPoint - HorizontalOffset + VerticalOffset,
@@ -174,7 +174,7 @@ namespace Licensing
 		{
 			// The top shadow runs along the last row from the corner back to the left edge at x =
 			// -0.5, and is offset upward by ShadowWidth.
-			shapes[2] = CreateShape(new global::s4co.Point2D[4]
+			shapes[2] = CreateShape(new global::S4.Core.Point2D[4]
 			{
 				CornerPoint,
 				CornerPoint - HorizontalOffset + VerticalOffset,
@@ -189,7 +189,7 @@ namespace Licensing
 		private void UpdateBottomShadow()
 		{
 			// This mirrors the top shadow below the last row, so the offset points downward.
-			shapes[3] = CreateShape(new global::s4co.Point2D[4]
+			shapes[3] = CreateShape(new global::S4.Core.Point2D[4]
 			{
 				CornerPoint,
 				CornerPoint + HorizontalOffset - VerticalOffset,
@@ -218,9 +218,9 @@ namespace Licensing
 		/// </summary>
 		/// <param name="points">The points of the shape</param>
 		/// <returns>The shape</returns>
-		private mdbw CreateShape(params global::s4co.Point2D[] points)
+		private mdbw CreateShape(params global::S4.Core.Point2D[] points)
 		{
-			global::s4ge.PathGeometry path = new(points);
+			global::Geometry.PathGeometry path = new(points);
 			// The brush order gives one dark, two light and one dark, matching the four corner
 			// points passed to PathGeometry. Reordering the points changes which edge is dark.
 			System.Collections.Generic.List<ColorBrush> theme = new(4) { darkColor, lightColor, lightColor, darkColor };

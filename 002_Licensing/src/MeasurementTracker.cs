@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {

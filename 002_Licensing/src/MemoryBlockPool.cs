@@ -17,8 +17,8 @@ namespace Licensing
 
         public MemoryBlockPool(long blockCount, long blockSize, IBlockFactory resultFactory, IMappedFileSource memoryMappedFileProvider)
         {
-            Validation.ArgumentGuard.NotNull(resultFactory, "resultFactory");
-            Validation.ArgumentGuard.NotNull(memoryMappedFileProvider, "memoryMappedFileProvider");
+            Validation.ArgumentGuard.ThrowIfNullNamed(resultFactory, "resultFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(memoryMappedFileProvider, "memoryMappedFileProvider");
 
             this.resultFactory = resultFactory;
             file = memoryMappedFileProvider.CreateMappedFile(blockCount * blockSize);

@@ -1,4 +1,4 @@
-using EventRunner;
+using S4.Core;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,8 +26,8 @@ namespace Licensing
 
         public MemoryMappedCache(IBlockPoolProvider fileSystemPersistenceWrapperFactory, IMetricSet calculationCachingConfiguration)
         {
-            Validation.ArgumentGuard.NotNull(fileSystemPersistenceWrapperFactory, "fileSystemPersistenceWrapperFactory");
-            Validation.ArgumentGuard.NotNull(calculationCachingConfiguration, "calculationCachingConfiguration");
+            Validation.ArgumentGuard.ThrowIfNullNamed(fileSystemPersistenceWrapperFactory, "fileSystemPersistenceWrapperFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(calculationCachingConfiguration, "calculationCachingConfiguration");
 
             configuration = calculationCachingConfiguration;
             pool = fileSystemPersistenceWrapperFactory.CreatePool();

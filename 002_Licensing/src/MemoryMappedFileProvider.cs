@@ -22,7 +22,7 @@ namespace Licensing
 
         public MemoryMappedFileProvider(INamedMetric tempFolderInformation)
         {
-            Validation.ArgumentGuard.NotNull(tempFolderInformation, "tempFolderInformation");
+            Validation.ArgumentGuard.ThrowIfNullNamed(tempFolderInformation, "tempFolderInformation");
 
             this.tempFolderInformation = tempFolderInformation;
             MappedFiles = new List<MemoryMappedFile>();

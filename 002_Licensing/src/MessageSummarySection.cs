@@ -20,8 +20,8 @@ namespace Licensing
 
         public MessageSummarySection(IDisposableSource messagesProvider, s4rep.ReportSectionFactory elementFactory)
         {
-            Validation.ArgumentGuard.IsNotNull(messagesProvider, "messagesProvider");
-            Validation.ArgumentGuard.IsNotNull(elementFactory, "elementFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(messagesProvider, "messagesProvider");
+            Validation.ArgumentGuard.ThrowIfNullNamed(elementFactory, "elementFactory");
 
             this.elementFactory = elementFactory;
             this.messagesProvider = messagesProvider;

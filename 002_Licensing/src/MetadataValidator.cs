@@ -54,7 +54,7 @@ namespace Licensing
             {
                 // Problems while reading the schema itself are ignored here; Compile on the next
                 // step still throws for a schema that cannot be built.
-                schemas.Add(XmlSchema.Read(reader, s4ut.DelegateHelper.Ignore<object, ValidationEventArgs>));
+                schemas.Add(XmlSchema.Read(reader, s4ut.Discard.IgnoreTwo<object, ValidationEventArgs>));
             }
             schemas.Compile();
             // The handler turns every validation event, warnings included, into an exception, so

@@ -6,10 +6,10 @@ namespace Licensing
     /// </summary>
     internal static class ModeConverter
     {
-        private static readonly Validation.BiMap<s4fgi.ViewMode, Anchor> modes;
+        private static readonly Validation.BiDictionary<s4fgi.ViewMode, Anchor> modes;
         static ModeConverter()
         {
-            var map = new Validation.BiMap<s4fgi.ViewMode, Anchor>();
+            var map = new Validation.BiDictionary<s4fgi.ViewMode, Anchor>();
             map.Add(s4fgi.ViewMode.Start, 
                     Anchor.Start);
             map.Add(s4fgi.ViewMode.Middle, 
@@ -21,12 +21,12 @@ namespace Licensing
 
         public static Anchor ToCoordinateMode(s4fgi.ViewMode mode)
         {
-            return modes.Lookup(mode);
+            return modes.GetValue(mode);
         }
 
         public static s4fgi.ViewMode ToViewMode(Anchor anchor)
         {
-            return modes.Lookup(anchor);
+            return modes.GetKey(anchor);
         }
     }    
 }

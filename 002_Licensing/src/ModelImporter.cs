@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using BRASATRA.Focus;
 using eaba;
 using s3;
-using s4gi;
+using FileDialogs;
 
 namespace Licensing
 {

@@ -69,10 +69,10 @@ namespace Licensing
 			Paths.AnchorFrame z = editableSection.Bounds;
 			// Each edge moves toward the anchor by dividing its distance. Example: with the anchor
 			// at 10 and the edge at 0, the new edge is 10 - 10 / 1.19, about 1.59.
-			var minX 	= point.bkwy 			-(point.bkwy			-z.xcsc.bkwy)	/zoomStep;
-			var minY 	= point.bkwz 			-(point.bkwz			-z.xcsc.bkwz)	/zoomStep;
-			var maxX 	= point.bkwy 			+(z.xcsd.bkwy		-point.bkwy)		/zoomStep;
-			var maxY 	= point.bkwz 			+(z.xcsd.bkwz		-point.bkwz)		/zoomStep;
+			var minX 	= point.X 			-(point.X			-z.xcsc.X)	/zoomStep;
+			var minY 	= point.Y 			-(point.Y			-z.xcsc.Y)	/zoomStep;
+			var maxX 	= point.X 			+(z.xcsd.X		-point.X)		/zoomStep;
+			var maxY 	= point.Y 			+(z.xcsd.Y		-point.Y)		/zoomStep;
 			Apply (minX, minY, maxX, maxY);
 		}
 
@@ -82,10 +82,10 @@ namespace Licensing
 			Paths.AnchorFrame z 	= editableSection.Bounds;
 			// Multiplying the distances widens the view about the anchor. If it becomes wider than
 			// the maximum, Apply resets to the full view.
-			var minX 	= point.bkwy 			-(point.bkwy			-z.xcsc.bkwy)	*zoomStep;
-			var minY 	= point.bkwz 			-(point.bkwz			-z.xcsc.bkwz)	*zoomStep;
-			var maxX 	= point.bkwy 			+(z.xcsd.bkwy		-point.bkwy)		*zoomStep;
-			var maxY 	= point.bkwz 			+(z.xcsd.bkwz		-point.bkwz)		*zoomStep;
+			var minX 	= point.X 			-(point.X			-z.xcsc.X)	*zoomStep;
+			var minY 	= point.Y 			-(point.Y			-z.xcsc.Y)	*zoomStep;
+			var maxX 	= point.X 			+(z.xcsd.X		-point.X)		*zoomStep;
+			var maxY 	= point.Y 			+(z.xcsd.Y		-point.Y)		*zoomStep;
 			Apply (minX, minY, maxX, maxY);
 		}
 
@@ -104,10 +104,10 @@ namespace Licensing
 
 			// The whole view moves by the opposite of the offset, so the content follows the
 			// pointer.
-			var z 		= dragStart.xcsc.bkwy 		-offset.bkwy;
-			var w 		= dragStart.xcsc.bkwz 		-offset.bkwz;
-			var v 		= dragStart.xcsd.bkwy 		-offset.bkwy;
-			var maxY 	= dragStart.xcsd.bkwz		-offset.bkwz;
+			var z 		= dragStart.xcsc.X 		-offset.X;
+			var w 		= dragStart.xcsc.Y 		-offset.Y;
+			var v 		= dragStart.xcsd.X 		-offset.X;
+			var maxY 	= dragStart.xcsd.Y		-offset.Y;
 			Apply (z, w, v, maxY);
 		}
 
@@ -126,15 +126,15 @@ namespace Licensing
 		private static double Diagonal(Paths.AnchorFrame area)
 		{
 			//Classic pythagoras
-			var width 	= area.xcsd.bkwy 		-area.xcsc.bkwy;
-			var height 	= area.xcsd.bkwz			-area.xcsc.bkwz;
+			var width 	= area.xcsd.X 		-area.xcsc.X;
+			var height 	= area.xcsd.Y			-area.xcsc.Y;
 			return Math.Sqrt(width * width + height * height);
 		}
 
 		private EventRunner.Point2D Center()
 		{
 			Paths.AnchorFrame zone 	= editableSection.Bounds;
-			return new EventRunner.Point2D(0.5 * (zone.xcsc.bkwy +zone.xcsd.bkwy), 0.5 * (zone.xcsc.bkwz +zone.xcsd.bkwz));
+			return new EventRunner.Point2D(0.5 * (zone.xcsc.X +zone.xcsd.X), 0.5 * (zone.xcsc.Y +zone.xcsd.Y));
 		}
 
 		private void Apply(double x0, double y0, double x1, double y1)
@@ -155,14 +155,14 @@ namespace Licensing
 		{
 			//	Clamp x
 			Paths.AnchorFrame z = editableSection.Bounds;
-			if(point.bkwy < z.xcsc.bkwy)
-				point = point.qlvl(z.xcsc.bkwy);
-			if(point.bkwy > z.xcsd.bkwy)
-				point = point.qlvl(z.xcsd.bkwy);
-			if(point.bkwz < z.xcsc.bkwz)
-				point = point.qlvm(z.xcsc.bkwz);
-			if(point.bkwz > z.xcsd.bkwz)
-				point = point.qlvm(z.xcsd.bkwz);
+			if(point.X < z.xcsc.X)
+				point = point.WithX(z.xcsc.X);
+			if(point.X > z.xcsd.X)
+				point = point.WithX(z.xcsd.X);
+			if(point.Y < z.xcsc.Y)
+				point = point.WithY(z.xcsc.Y);
+			if(point.Y > z.xcsd.Y)
+				point = point.WithY(z.xcsd.Y);
 			return point;
 		}
 
@@ -181,13 +181,13 @@ namespace Licensing
 		private void ResetToMaximum()
 		{
 			Paths.AnchorFrame maxZone 	= maximumSection.FittedBounds;
-			editableSection.SetBounds(maxZone.xcsc.bkwy, 	maxZone.xcsc.bkwz, maxZone.xcsd.bkwy, 	maxZone.xcsd.bkwz);
+			editableSection.SetBounds(maxZone.xcsc.X, 	maxZone.xcsc.Y, maxZone.xcsd.X, 	maxZone.xcsd.Y);
 			atMaximum 				= true;
 		}
 
 		private bool IsWiderThanMaximum(double x0, double x1)
 		{
-			return (x1-x0)	> (maximumSection.FittedBounds.xcsd.bkwy	-maximumSection.FittedBounds.xcsc.bkwy);
+			return (x1-x0)	> (maximumSection.FittedBounds.xcsd.X	-maximumSection.FittedBounds.xcsc.X);
 		}
 
 		/// <summary>
@@ -198,23 +198,23 @@ namespace Licensing
 		{
 			//	Keep crop area fully inside max-area.
 			Paths.AnchorFrame maxZone = maximumSection.FittedBounds;
-			var m_b = y1 	-maxZone.xcsd.bkwz;
+			var m_b = y1 	-maxZone.xcsd.Y;
 			if(m_b 		> 0) {
 				y0 = y0-m_b;
 				y1 = y1-m_b;
 			}
-			var m_d = maxZone.xcsc.bkwz 	-y0;
+			var m_d = maxZone.xcsc.Y 	-y0;
 			if(m_d > 0) {
 				y0 = y0+m_d;
 				y1 = y1+m_d;
 			}
-			var m_f = maxZone.xcsc.bkwy 	-x0;
+			var m_f = maxZone.xcsc.X 	-x0;
 			if(m_f 		> 0) {
 				x0 = x0+m_f;
 				x1 = x1+m_f;
 			}
 
-			var m_h = x1 	-maxZone.xcsd.bkwy;
+			var m_h = x1 	-maxZone.xcsd.X;
 			if(m_h	> 0) {
 				x0 = x0-m_h;
 				x1 = x1-m_h;

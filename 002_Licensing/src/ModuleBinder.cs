@@ -21,12 +21,12 @@ namespace Licensing
             // Both dependencies are checked for null so that a missing export fails at
             // construction.
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     registration,
                     "registration"
                 );
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     factory,
                     "factory"
                 );

@@ -18,7 +18,7 @@ namespace Licensing
         )
         {
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     values,
                     "values"
                 );

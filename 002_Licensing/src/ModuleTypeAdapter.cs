@@ -18,7 +18,7 @@ namespace Licensing
     [ImportingConstructor]
     public ModuleTypeAdapter(IOutputChannelsProvider factory)
     {
-      Validation.ArgumentGuard.NotNull(factory, "factory");
+      Validation.ArgumentGuard.ThrowIfNullNamed(factory, "factory");
       this.factory = factory;
     }
 

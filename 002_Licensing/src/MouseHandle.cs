@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using EventRunner;
+using S4.Core;
 using s4dr;
 using s4dti;
 using s4dtd;
 using s4dtg;
-using Paths;
+using Geometry;
 using System.ComponentModel.Composition;
 
 namespace Licensing
@@ -26,8 +26,8 @@ namespace Licensing
         {
             // Only lineArea and hoveredElement are checked; themeManager is used right away
             // without a check.
-            Validation.ArgumentGuard.NotNull(lineArea);
-            Validation.ArgumentGuard.NotNull(hoveredElement);
+            Validation.ArgumentGuard.ThrowIfNull(lineArea);
+            Validation.ArgumentGuard.ThrowIfNull(hoveredElement);
 
             m_themeManager = themeManager;
             // A color theme change only rebuilds the shape; hover state does not change it.
@@ -130,8 +130,8 @@ namespace Licensing
 
         private readonly List<s4dtg.Arrow> m_areas = new List<s4dtg.Arrow>();
         private bool m_hoveredElement_Visible = false;
-        private s4dti.ColorBrush m_highlightingColor;
-        private s4dti.ColorBrush m_outlineHighlightingColor;
+        private s4dti.IPaint m_highlightingColor;
+        private s4dti.IPaint m_outlineHighlightingColor;
         private s4dr.ColorVariant m_colorVariant;
     }
 }

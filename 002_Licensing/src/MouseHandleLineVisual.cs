@@ -13,7 +13,7 @@ namespace Licensing
 	/// </summary>
 	class MouseHandleLineVisual : s4dtd.VisualBase, IBackground
 	{
-		private s4dti.ColorBrush lineColor;
+		private s4dti.IPaint lineColor;
 		private readonly int layer;
 		private readonly IFrameSource pointOfInterest;
 		private readonly IPositionable plane;
@@ -47,8 +47,8 @@ namespace Licensing
 			this.plane.Moved += this.UpdateLine;
 			this.draggedObject.ValueChanged += this.OnDraggedObjectChanged;
 			this.target.womv += this.UpdateLine;
-			this.theme.muwf += this.OnThemeChanged;
-			this.theme.muwg += this.OnThemeColorsChanged;
+			this.theme.ThemeChanged += this.OnThemeChanged;
+			this.theme.ThemeIdsChanged += this.OnThemeColorsChanged;
 			// Visibility is set before the line so that UpdateLine sees the current state.
 			this.UpdateVisibility();
 			this.UpdateLine();
@@ -74,8 +74,8 @@ namespace Licensing
 			this.target.womv -= this.UpdateLine;
 			this.draggedObject.ValueChanged -= this.OnDraggedObjectChanged;
 			this.barriers.SegmentsChanged -= this.UpdateLine;
-			this.theme.muwf -= this.OnThemeChanged;
-			this.theme.muwg -= this.OnThemeColorsChanged;
+			this.theme.ThemeChanged -= this.OnThemeChanged;
+			this.theme.ThemeIdsChanged -= this.OnThemeColorsChanged;
 		}
 
 		/// <summary>
@@ -90,7 +90,7 @@ namespace Licensing
 		private void UpdateLine()
 		{
 			// The color for the light lines.
-			this.lineColor = this.theme.qtax("SideView_MouseHandleLine_Color");
+			this.lineColor = this.theme.GetColor("SideView_MouseHandleLine_Color");
 			// Clears the lines before the visibility check, so a hidden point leaves no stale
 			// line.
 			this.lines.Clear();
@@ -100,12 +100,12 @@ namespace Licensing
 			// The point of interest.
 			var pointOfInterest = this.plane.Location.ebvz( this.pointOfInterest.Body.ymyp(this.pointOfInterest.Origin));
 			// The view indicate a viewpoint.
-			var p1 = this.plane.Location.ebvz(this.pointOfInterest.Body.ymyp(EventRunner.Point3D.wijd()));
+			var p1 = this.plane.Location.ebvz(this.pointOfInterest.Body.ymyp(EventRunner.Point3D.Zero()));
 			// The direction is the projected extent relative to the projected body origin, not to
 			// the point of interest.
 			var direction = this.plane.Location.ebvz(this.pointOfInterest.Body.ymyp(this.pointOfInterest.Extent)) - p1;
 			// normalize it.
-			direction = direction.qlvl();
+			direction = direction.Normalized();
 			// Extending the indcator to the end of the plane.
 			var p2 = pointOfInterest + direction * 200d;
 			// mouse coordinates
@@ -115,8 +115,8 @@ namespace Licensing
 			var s = new Paths.Interval(pointOfInterest, p2);
 			s = PointSnapExtensions.ClampToSegments(this.barriers, s);
 			IList<EventRunner.Point2D> points = new List<EventRunner.Point2D>();
-			points.Add(this.target.xdwp(s.uldv));
-			points.Add(this.target.xdwp(s.uldw));
+			points.Add(this.target.xdwp(s.Start));
+			points.Add(this.target.xdwp(s.End));
 			// Handle state is updated before the width is chosen, since the width depends on it.
 			UpdateHandleState();
 			// A dragged object gets a line two pixels wide; otherwise it is one pixel.

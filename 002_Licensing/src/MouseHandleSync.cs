@@ -1,4 +1,4 @@
-using EventRunner;
+using S4.Core;
 using BRASATRA.SoundSources.DllInterfaceTypes;
 using System;
 using System.Collections.Generic;

@@ -42,30 +42,30 @@ namespace Licensing
 
         private void OnFormLoad(object sender, System.EventArgs e)
 		{
-			labelUnitX.Text = Units2.UnitConverter.UnitSymbol;
-			labelUnitY.Text = Units2.UnitConverter.UnitSymbol;
+			labelUnitX.Text = Units2.Units.UnitSymbol;
+			labelUnitY.Text = Units2.Units.UnitSymbol;
 			// Stored coordinates are converted to user coordinates, then to display units;
 			// OnApplyClicked reverses both steps.
-			DisplayValues(Persistence2.UnitConverter.ToUserX(originX), Persistence2.UnitConverter.ToUserY(originY));
+			DisplayValues(Persistence2.OffsetTracker.ToUserX(originX), Persistence2.OffsetTracker.ToUserY(originY));
 		}
 
 		public void DisplayValues(double x, double y)
 		{
-			textBoxX.Text = Units2.UnitConverter.ToDisplay(x).ToString("0.00");
-			textBoxY.Text = Units2.UnitConverter.ToDisplay(y).ToString("0.00");
+			textBoxX.Text = Units2.Units.ToDisplay(x).ToString("0.00");
+			textBoxY.Text = Units2.Units.ToDisplay(y).ToString("0.00");
 		}
 
 		public void OnApplyClicked(object sender, System.EventArgs e)
 		{
 			// Unparsable text falls back to the current origin, leaving that axis unchanged.
-			var d = Persistence2.NumberParser.ParseOrDefault(textBoxX.Text, Units2.UnitConverter.ToDisplay(Persistence2.UnitConverter.ToUserX(originX)));
-			var e2 = Persistence2.NumberParser.ParseOrDefault(
-				textBoxY.Text, Units2.UnitConverter.ToDisplay(Persistence2.UnitConverter.ToUserY(originY)));
-			originX = Persistence2.UnitConverter.FromUserX(
-				Units2.UnitConverter.ToInternal(d));
-			originY = Persistence2.UnitConverter.FromUserY(
-				Units2.UnitConverter.ToInternal(e2));
-			Persistence2.UnitConverter.MoveOrigin(originX, originY);
+			var d = Persistence2.Helpers.ParseOrDefault(textBoxX.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserX(originX)));
+			var e2 = Persistence2.Helpers.ParseOrDefault(
+				textBoxY.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserY(originY)));
+			originX = Persistence2.OffsetTracker.FromUserX(
+				Units2.Units.ToInternal(d));
+			originY = Persistence2.OffsetTracker.FromUserY(
+				Units2.Units.ToInternal(e2));
+			Persistence2.OffsetTracker.MoveOrigin(originX, originY);
 			// OriginChanged is invoked without a null check, so it needs a subscriber.
 			MainForm.OriginChanged.Invoke();
 			Close();
@@ -77,13 +77,13 @@ namespace Licensing
         /// </summary>
         private void OnTextBoxXLeave(object sender, System.EventArgs e)
 		{
-			var d = Persistence2.NumberParser.ParseOrDefault(textBoxX.Text, Units2.UnitConverter.ToDisplay(Persistence2.UnitConverter.ToUserX(originX)));
+			var d = Persistence2.Helpers.ParseOrDefault(textBoxX.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserX(originX)));
             textBoxX.Text = d.ToString("0.00");
 		}
 
 		private void OnTextBoxYLeave(object sender, System.EventArgs e)
 		{
-			var d = Persistence2.NumberParser.ParseOrDefault(textBoxY.Text, Units2.UnitConverter.ToDisplay(Persistence2.UnitConverter.ToUserY(originY)));
+			var d = Persistence2.Helpers.ParseOrDefault(textBoxY.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserY(originY)));
 			textBoxY.Text = d.ToString("0.00");
 		}
 

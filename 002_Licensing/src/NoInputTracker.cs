@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using BRASATRA.Focus;
-using s4sin;
+using ProcessorArrays;
 using s4sogll;
 
 namespace Licensing {

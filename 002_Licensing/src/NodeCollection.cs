@@ -1,5 +1,6 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using s4soas;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,7 +89,7 @@ namespace Licensing
 			get
 			{
 				// Position is computed anew on each read from the panel's current Left and Right.
-				Point3D cursorXEquivalent = panel.Left.wijd(panel.Right);
+				Point3D cursorXEquivalent = panel.Left.Cross(panel.Right);
 				return GeometryHelper2.phyq(Timeline, cursorXEquivalent);
 			}
 		}

@@ -49,7 +49,7 @@ namespace Licensing
             RebuildMembers();
             _zone.Geometry.vkfp += OnGeometryChanged;
             var cursor = new Paths.DataCursor(new EventRunner.Point3D(0, 1, 0), 0);
-            _bounds = new Paths.Bounds(cursor, EventRunner.Point3D.wijd(), new EventRunner.Point3D(1, 0, 0));
+            _bounds = new Paths.Bounds(cursor, EventRunner.Point3D.Zero(), new EventRunner.Point3D(1, 0, 0));
             // The transform is computed once here because flag events only update it on later
             // changes.
             UpdateTransform();
@@ -128,7 +128,7 @@ namespace Licensing
         public double ComputeWeight(IEditableItem item, double x, double y)
         {
             var local = _body.ymyp(new EventRunner.Point3D(x, y, 0));
-            return _viewModels[item as AudienceZoneViewModel].urxe(local.sdyf, local.sdyg, false);
+            return _viewModels[item as AudienceZoneViewModel].urxe(local.X, local.Y, false);
         }
 
         #endregion

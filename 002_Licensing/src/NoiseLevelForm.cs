@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using DevAge.ComponentModel.Converter;
-    using s4gi;
+    using FileDialogs;
     using System;
     using System.ComponentModel;
     using System.Drawing;

@@ -14,7 +14,7 @@ namespace Licensing
     /// </summary>
     class NoiseSpectrum : Persistence2.IPersistable
     {
-		readonly s3.BandResolution m_Context;
+		readonly s3.SampledScale m_Context;
 		int m_CachedFrom;
 		int m_CachedTo;
 		double m_CachedTotal;
@@ -29,7 +29,7 @@ namespace Licensing
             s_DefaultFile = "";
         }
 	
-        public NoiseSpectrum(s3.BandResolution context)
+        public NoiseSpectrum(s3.SampledScale context)
         {
             // From and To at -1 and a total of NaN mean that nothing is cached yet.
             m_CachedFrom = m_CachedTo = -1;
@@ -83,7 +83,7 @@ namespace Licensing
 		/// <summary>
 		/// Gets the noise context
 		/// </summary>
-		public s3.BandResolution MeasurementContext { get { return m_Context; } }
+		public s3.SampledScale MeasurementContext { get { return m_Context; } }
 
         List<double> Values
         {
@@ -173,7 +173,7 @@ namespace Licensing
             int first = m_Context.GetBandIndex(100d);
             for (int last = m_Context.GetBandIndex(10000d), band = first; band <= last; band++)
             {
-                text += string.Format("{0}Hz\tNoise = {1:F2}" + Environment.NewLine, ((s3.BandResolutionConverter)m_Context).GetBandLabel(band, false),
+                text += string.Format("{0}Hz\tNoise = {1:F2}" + Environment.NewLine, ((s3.OctaveScale)m_Context).FormatFrequency(band, false),
                     this.Values[band]);
             }
             StreamWriter writer = new StreamWriter(path);
@@ -209,7 +209,7 @@ namespace Licensing
                 }
                 // The band label must match exactly what ExportToFile writes, so files only load
                 // into the same band resolution.
-                if (line.Substring(0, position).Trim() != string.Format("{0}", ((s3.BandResolutionConverter)m_Context).GetBandLabel(band, false)))
+                if (line.Substring(0, position).Trim() != string.Format("{0}", ((s3.OctaveScale)m_Context).FormatFrequency(band, false)))
                 {
                     throw new ErrorCodeException(lineIndex + 1);
                 }
@@ -218,7 +218,7 @@ namespace Licensing
                 {
                     throw new SlotException(lineIndex + 1);
                 }
-                imported.Values[band] = Persistence2.PropertyBag.ParseDouble(line.Substring(position + 1).Trim());
+                imported.Values[band] = Persistence2.PropertyStore.ParseDouble(line.Substring(position + 1).Trim());
             }
             // Everything up to 100 takes the values at 100
             for (int i = 0; i < first; i++)
@@ -239,7 +239,7 @@ namespace Licensing
         /// </summary>
         /// <param name="reader">XML Stream to read the noise from.</param>
         /// <param name="prefix">Prefix of all properties related to the noise</param>
-        public void LoadFrom(Persistence2.PropertyStore reader, string prefix)
+        public void Load(Persistence2.IValueStore reader, string prefix)
         {
             // Only values present in the store replace bands; missing keys keep their current
             // level.
@@ -254,7 +254,7 @@ namespace Licensing
         /// </summary>
         /// <param name="writer">XML Stream to write the noise to.</param>
         /// <param name="prefix">The prefix of all properties</param>
-        public void SaveTo(Persistence2.PropertyStore writer, string prefix)
+        public void Save(Persistence2.IValueStore writer, string prefix)
         {
             writer.WriteValue(prefix + ".Bandwidth", (int)this.LevelType);
             for (int band = 0; band < this.Values.Count; band++)
@@ -324,10 +324,10 @@ namespace Licensing
             switch (this.LevelType)
             {
             case Level.PerBand:
-                return ((s3.BandResolutionConverter)m_Context).GetBandLabel(index, true);
+                return ((s3.OctaveScale)m_Context).FormatFrequency(index, true);
             case Level.PerOctave:
                 // The middle band of each group of three labels the octave.
-                return ((s3.BandResolutionConverter)m_Context).GetBandLabel(index * 3 + 1, true);
+                return ((s3.OctaveScale)m_Context).FormatFrequency(index * 3 + 1, true);
             default:
                 return BRASATRA.Focus.Strings.NoiseLevelBroadband;
             }
@@ -365,11 +365,11 @@ namespace Licensing
                 return;
             try
             {
-                Persistence2.PropertyBag bag = new Persistence2.PropertyBag();
+                Persistence2.PropertyStore bag = new Persistence2.PropertyStore();
                 // A missing or unreadable default file is ignored and leaves the broadband default
                 // in place.
                 bag.LoadFile(path);
-                LoadFrom(bag, "NL");
+                Load(bag, "NL");
             }
             catch
             {

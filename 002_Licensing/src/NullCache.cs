@@ -1,4 +1,4 @@
-using EventRunner;
+using S4.Core;
 using System.ComponentModel.Composition;
 
 namespace Licensing

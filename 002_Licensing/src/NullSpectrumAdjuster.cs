@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using s4ob;
-using s4si;
+using S4.Core.Data.Objects;
+using Signals;
 using s4sogll;
 
 namespace Licensing

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 using Persistence2;
 using BRASATRA.Focus;
 using BRASATRA.Focus.Model;
@@ -54,7 +53,7 @@ namespace Licensing {
 
     private readonly ObjectId store = new ObjectId();
 
-    public NumberedPoint(PropertyStore properties, string prefix) {
+    public NumberedPoint(Persistence2.IValueStore properties, string prefix) {
       angularOffset = new Angle2();
       angle = new Angle2();
       // State is read before the handles exist, so nothing here may touch Anchor or endpoint.
@@ -293,7 +292,7 @@ namespace Licensing {
       }
     }
 
-    public override void ReadState(PropertyStore properties, string prefix) {
+    public override void ReadState(Persistence2.IValueStore properties, string prefix) {
       base.ReadState(properties, prefix);
       // Missing keys fall back to number 1, the origin, and angle 0.
       number  = properties.Read(prefix + ".Number", 1);
@@ -304,7 +303,7 @@ namespace Licensing {
       KeepFree      = properties.Read(prefix + ".KeepFree", false);
     }
 
-    public override void WriteState(PropertyStore properties, string prefix) {
+    public override void WriteState(Persistence2.IValueStore properties, string prefix) {
       base.WriteState(properties, prefix);
       properties.Write(prefix + ".Number", number);
       properties.Write(prefix + ".PositionX", OriginX);

@@ -44,23 +44,23 @@ namespace Licensing
             IConfigLoader loudspeakerInputConfigurationsFactory, IHandleFactory inputConfigurationsEditorControllerFactory,
             IPayloadFactory messagesControllerFactory, IHandleFactoryF loudspeakerMessagesFactory,
             IBuilderF lineArrayMessagesFactory, IFlowFactory iirOptimizationPreconditionStateFactory,
-            IFinisherFactory iirOptimizationStartupControllerFactory, Units2.ElementHost secondaryPropertiesFactory)
+            IFinisherFactory iirOptimizationStartupControllerFactory, Units2.IWorker secondaryPropertiesFactory)
         {
-            Validation.ArgumentGuard.NotNull(project, "project");
-            Validation.ArgumentGuard.NotNull(highlightedObject, "highlightedObject");
-            Validation.ArgumentGuard.NotNull(highlightedCoverageArea, "highlightedCoverageArea");
-            Validation.ArgumentGuard.NotNull(coverageAreaSettings, "coverageAreaSettings");
-            Validation.ArgumentGuard.NotNull(showCopySetupDialog, "showCopySetupDialog");
-            Validation.ArgumentGuard.NotNull(optimizationControllerFactory, nameof(optimizationControllerFactory));
-            Validation.ArgumentGuard.NotNull(autoSplayViewFactory, nameof(autoSplayViewFactory));
-            Validation.ArgumentGuard.NotNull(gainDelayPolarityEditorViewFactory, nameof(gainDelayPolarityEditorViewFactory));
-            Validation.ArgumentGuard.NotNull(loudspeakerInputConfigurationsFactory, nameof(loudspeakerInputConfigurationsFactory));
-            Validation.ArgumentGuard.NotNull(inputConfigurationsEditorControllerFactory, nameof(inputConfigurationsEditorControllerFactory));
-            Validation.ArgumentGuard.NotNull(messagesControllerFactory, nameof(messagesControllerFactory));
-            Validation.ArgumentGuard.NotNull(loudspeakerMessagesFactory, nameof(loudspeakerMessagesFactory));
-            Validation.ArgumentGuard.NotNull(lineArrayMessagesFactory, nameof(lineArrayMessagesFactory));
-            Validation.ArgumentGuard.NotNull(iirOptimizationPreconditionStateFactory, nameof(iirOptimizationPreconditionStateFactory));
-            Validation.ArgumentGuard.NotNull(iirOptimizationStartupControllerFactory, nameof(iirOptimizationStartupControllerFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(project, "project");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlightedObject, "highlightedObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlightedCoverageArea, "highlightedCoverageArea");
+            Validation.ArgumentGuard.ThrowIfNullNamed(coverageAreaSettings, "coverageAreaSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(showCopySetupDialog, "showCopySetupDialog");
+            Validation.ArgumentGuard.ThrowIfNullNamed(optimizationControllerFactory, nameof(optimizationControllerFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(autoSplayViewFactory, nameof(autoSplayViewFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(gainDelayPolarityEditorViewFactory, nameof(gainDelayPolarityEditorViewFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(loudspeakerInputConfigurationsFactory, nameof(loudspeakerInputConfigurationsFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigurationsEditorControllerFactory, nameof(inputConfigurationsEditorControllerFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(messagesControllerFactory, nameof(messagesControllerFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(loudspeakerMessagesFactory, nameof(loudspeakerMessagesFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(lineArrayMessagesFactory, nameof(lineArrayMessagesFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(iirOptimizationPreconditionStateFactory, nameof(iirOptimizationPreconditionStateFactory));
+            Validation.ArgumentGuard.ThrowIfNullNamed(iirOptimizationStartupControllerFactory, nameof(iirOptimizationStartupControllerFactory));
 
             this.project = project;
             this.targetLayerList = targetLayerList;

@@ -4,7 +4,7 @@ namespace Licensing
 {
 	using System;
 
-	using EventRunner;
+	using S4.Core;
 
 	/// <summary>
 	/// A panel time estimate indicators.

@@ -20,14 +20,14 @@ namespace Licensing
 		/// </summary>
 		static OptimizerPresenter ()
 		{
-			Validation.BiMap<SoundSourceNetwork.FilterMode, grcv> map = new Validation.BiMap<SoundSourceNetwork.FilterMode, grcv> ();
+			Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> map = new Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> ();
 			map.Add (SoundSourceNetwork.FilterMode.Bypass, grcv.reep);
 			map.Add (SoundSourceNetwork.FilterMode.Inactive, grcv.repi);
 			map.Add (SoundSourceNetwork.FilterMode.ActiveFilterSet, grcv.repk);
 			modeMap = map;
 		}
 
-		private static readonly Validation.BiMap<SoundSourceNetwork.FilterMode, grcv> modeMap;
+		private static readonly Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> modeMap;
 
 		/// <summary>
 		/// Builds the view through the factory; the other constructor wraps an export optimizer in
@@ -222,7 +222,7 @@ namespace Licensing
 				return;
 			}
 
-			view.SelectionMode = modeMap.ibcw (project.Mode);
+			view.SelectionMode = modeMap.GetValue (project.Mode);
 		}
 
 		/// <summary>
@@ -282,7 +282,7 @@ namespace Licensing
 		/// it again.
 		/// </summary>
 		private void OnSelectionModeChanged (grcv selectionMode) {
-			SoundSourceNetwork.FilterMode mode = modeMap.ibcw (selectionMode);
+			SoundSourceNetwork.FilterMode mode = modeMap.GetKey (selectionMode);
 			if (project.Mode == mode) {
 				return;
 			}

@@ -5,11 +5,8 @@ using S4.Core;
 using S4.Core.Data;
 using BRASATRA.Focus.Model;
 using BRASATRA.ObjectModel.Interfaces;
-using s4co = S4.Core;
-using s4ob = S4.Core.Data.Objects;
 using s4si = S4.Signal;
 using s4siso = S4.SignalNetwork.Objects.Interfaces;
-using s4lo = S4.Core.Persistence.Objects.Interfaces;
 using BRASATRA.Focus.Model.Optimizer;
 using BRASATRA.Focus.Gui.WinForms;
 using S4.Drawing.TwoD;
@@ -20,10 +17,10 @@ using BRASATRA.Focus.Gui.Interfaces;
 using BRASATRA.Focus.Gui.WinForms.DataPreview;
 using S4.Drawing.PropertiesViewControl;
 using S4.Drawing.Interfaces;
-using S4.SignalProc;
+using Signals;
 using S4.Drawing.TwoD.GenericGui.GenericControls;
 using S4.Signal;
-using S4.Utils.CollectionUtils;
+using Geometry;
 using System.Numerics;
 
 namespace Licensing

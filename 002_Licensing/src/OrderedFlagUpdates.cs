@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using MongoDB.Driver.Linq;
-    using Validation;
+    using global::Geometry;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace Licensing
 		/// come first, followed by the others once their dependencies have already been added.
 		/// </summary>
 		public OrderedFlagUpdates(IEnumerable<IAttributeSource> input){
-			ArgumentGuard.hmdn(input, "input");
+			ArgumentGuard.ThrowIfNullNamed(input, "input");
 			IAttributeSource[] array=input.ToArray<IAttributeSource>();
 			bool isEmpty=!array.Any<IAttributeSource>();
 			if(!isEmpty){

@@ -28,22 +28,22 @@ namespace Licensing
 			IStateHolder selectedObjectType,
 			IStatusReader sideViewSettings)
 		{
-			Validation.ArgumentGuard.hmdn((object)themeManager, "themeManager");
-			Validation.ArgumentGuard.hmdn((object)layerInfo, "layerInfo");
-			Validation.ArgumentGuard.hmdn((object)selectedObjectType, "selectedObjectType");
-			Validation.ArgumentGuard.hmdn((object)sideViewSettings, "sideViewSettings");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)themeManager, "themeManager");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)layerInfo, "layerInfo");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)selectedObjectType, "selectedObjectType");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)sideViewSettings, "sideViewSettings");
 			this.themeManager = themeManager;
 			// Both theme events recolour the marker. Rebuild ignores repeats that leave the colour
 			// unchanged.
-			this.themeManager.muwf += this.OnThemeChanged;
-			this.themeManager.muwg += this.OnThemeChanged;
+			this.themeManager.ThemeChanged += this.OnThemeChanged;
+			this.themeManager.ThemeIdsChanged += this.OnThemeChanged;
 			this.selectedObjectType = selectedObjectType;
 			this.selectedObjectType.StateChanged += this.UpdateVisibility;
 			this.sideViewSettings = sideViewSettings;
 			this.sideViewSettings.OriginIndicatorChanged += this.UpdateVisibility;
 
 			this.originVisual = new OriginAxesVisual(
-				this.themeManager.qtax("Origin_Color"),
+				this.themeManager.GetColor("Origin_Color"),
 				layerInfo.Dimension5000,
 				"D",
 				"Z");
@@ -55,8 +55,8 @@ namespace Licensing
 
 		public override ICollection<s4dtg.IChartElement> Visuals => this.visuals;
 
-		private void OnThemeChanged() => this.originVisual.Rebuild( this.themeManager.qtax("Origin_Color"));
-		private void OnThemeChanged(List<long> _) => this.originVisual.Rebuild( this.themeManager.qtax("Origin_Color"));
+		private void OnThemeChanged() => this.originVisual.Rebuild( this.themeManager.GetColor("Origin_Color"));
+		private void OnThemeChanged(List<long> _) => this.originVisual.Rebuild( this.themeManager.GetColor("Origin_Color"));
 
 		private void UpdateVisibility()
 		{

@@ -18,12 +18,12 @@ namespace Licensing
 		private readonly int layerIndex;
 		private readonly string horizontalLabel;
 		private readonly string verticalLabel;
-		private s4dti.ColorBrush axisColor;
+		private s4dti.IPaint axisColor;
 		private readonly List<s4dtg.IDrawable> axes = new List<s4dtg.IDrawable>();
 		private readonly List<s4dtg.Arrow> arrowShapes = new List<s4dtg.Arrow>();
 		private readonly List<s4dtg.ILabel> labels = new List<s4dtg.ILabel>();
 		internal OriginAxesVisual(
-			s4dti.ColorBrush color,
+			s4dti.IPaint color,
 			int layer,
 			string horizontalDirection,
 			string verticalDirection)
@@ -83,7 +83,7 @@ namespace Licensing
 		internal void Hide()
 			=> this.leyu = false;
 
-		internal void Rebuild( s4dti.ColorBrush color)
+		internal void Rebuild( s4dti.IPaint color)
 		{
 			// Skips the rebuild when the colour is unchanged, since theme events may fire
 			// repeatedly.

@@ -15,7 +15,7 @@ namespace Licensing
 
     public OutputFilterAccess(ISoundSourceItem soundSource)
     {
-      Validation.ArgumentGuard.NotNull(soundSource, "soundSource");
+      Validation.ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
       this.soundSource = soundSource;
     }
 

@@ -18,11 +18,11 @@ namespace Licensing
 		private int step;
 		public PageItemNavigator(global::s4synui.ufsp itemsOnCurrentPage, global::s4synui.ufsl currentPage, global::s4synui.ufso itemSelector, global::s4synui.ufsu queryPageOfItem, global::s4syui.ekap scrollItemSelectionControl)
 		{
-			global::Validation.ArgumentGuard.hmdn(itemsOnCurrentPage, "itemsOnCurrentPage");
-			global::Validation.ArgumentGuard.hmdn(currentPage, "currentPage");
-			global::Validation.ArgumentGuard.hmdn(itemSelector, "itemSelector");
-			global::Validation.ArgumentGuard.hmdn(queryPageOfItem, "queryPageOfItem");
-			global::Validation.ArgumentGuard.hmdn(scrollItemSelectionControl, "scrollItemSelectionControl");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, "itemsOnCurrentPage");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(currentPage, "currentPage");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(itemSelector, "itemSelector");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(queryPageOfItem, "queryPageOfItem");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(scrollItemSelectionControl, "scrollItemSelectionControl");
 			this.itemsOnCurrentPage = itemsOnCurrentPage;
 			this.currentPage = currentPage;
 			this.itemSelector = itemSelector;

@@ -7,7 +7,7 @@ namespace Licensing {
         /// <summary>
         /// A key that is absent adds a warning and leaves the value unchanged; it does not throw.
         /// </summary>
-        internal void LoadPersistentData( PropertyStore store, string prefix, string source ) {
+        internal void LoadPersistentData( Persistence2.IValueStore store, string prefix, string source ) {
             foreach ( var kvp in this ) {
                 string key = prefix + "." + "PluginPersistentData." + kvp.Key;
                 if ( !store.svwz( key ) ) {

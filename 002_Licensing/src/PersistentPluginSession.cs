@@ -77,7 +77,7 @@ namespace Licensing
         }
 
         public override void ReadState(
-            Persistence2.PropertyStore store,
+            Persistence2.IValueStore store,
             string prefix
         )
         {
@@ -96,7 +96,7 @@ namespace Licensing
         }
 
         public override void WriteState(
-            Persistence2.PropertyStore store,
+            Persistence2.IValueStore store,
             string prefix
         )
         {

@@ -14,7 +14,7 @@ namespace Licensing
         /// <inheritdoc />
         public PinpointSelection(IEditableSoundSource soundSource)
         {
-            s4ut.ArgumentGuard.NotNull(soundSource, "soundSource");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
             this.soundSource = soundSource;
             selectedPinpoints = CreatePinpoints();
             this.soundSource.Changed3 += OnSoundSourceChanged;

@@ -226,7 +226,7 @@ namespace Licensing
         /// </summary>
         /// <param name="store">Store to copy values from.</param>
         /// <param name="prefix">Prefix to be used for the keys in the store.</param>
-        public void Load(Base.PropertyStore store, string prefix)
+        public void Load(Base.IValueStore store, string prefix)
         {
             // A store without the count key leaves the current planes untouched, so loading an
             // older or partial store does not wipe the collection.
@@ -250,7 +250,7 @@ namespace Licensing
         /// </summary>
         /// <param name="store">Store to save to.</param>
         /// <param name="prefix">Prefix to be used for the keys in the store.</param>
-        public void Save(Base.PropertyStore store, string prefix)
+        public void Save(Base.IValueStore store, string prefix)
         {
             // Unlike receivers, every plane is saved, in its current list order.
             store.WriteInt(prefix + ".Count", planes.Count);

@@ -1,4 +1,4 @@
-using Paths;
+using Geometry;
 
 namespace Licensing
 {

@@ -39,7 +39,7 @@ namespace Licensing
 				new s4dtd.ActionButton("LMB Drag", s4dtd.ActionKind.LeftDrag)
 			}, profileHolder)
 		{
-			Validation.ArgumentGuard.NotNull(selectionHolder);
+			Validation.ArgumentGuard.ThrowIfNull(selectionHolder);
 			this.item = item;
 			this.hoverHolder = hoverHolder;
 			this.overlay = overlay;
@@ -303,7 +303,7 @@ namespace Licensing
 				new s4dtd.ActionButton("LMB Drag", s4dtd.ActionKind.LeftDrag)
 			}, profileHolder)
 		{
-			Validation.ArgumentGuard.NotNull(selectionHolder);
+			Validation.ArgumentGuard.ThrowIfNull(selectionHolder);
 			this.item = item;
 			this.hoverHolder = hoverHolder;
 			this.overlay = overlay;

@@ -84,7 +84,7 @@ namespace Licensing
                        ))
                 {
                     hashAlgorithm.ComputeHash(memoryStream);
-                    string name = new Validation.wvqa().giwp(
+                    string name = new Validation.Base32Codec().Decode(
                         hashAlgorithm.Hash
                     ) + ".dll";
                     return Path.Combine(

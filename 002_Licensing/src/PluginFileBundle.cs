@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using Validation;
+    using global::Geometry;
 
     /// <summary>
     /// Immutable holder for a plugin file's raw bytes, its file name and its content hash. None of
@@ -13,9 +13,9 @@ namespace Licensing
         private string hash;
 
         public PluginFileBundle(byte[] systemBytes, string fileName, string hash){
-            ArgumentGuard.hmdn(systemBytes, "genSystemBytes");
-            ArgumentGuard.hmdn(fileName, "filename");
-            ArgumentGuard.hmdn(hash, "hash");
+            ArgumentGuard.ThrowIfNullNamed(systemBytes, "genSystemBytes");
+            ArgumentGuard.ThrowIfNullNamed(fileName, "filename");
+            ArgumentGuard.ThrowIfNullNamed(hash, "hash");
             this.SystemBytes=systemBytes;
             this.FileName=fileName;
             this.Hash=hash;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using BRASATRA.Plugin.Notifications;
-using Validation;
+using Geometry;
 using Severity = BRASATRA.Focus.DerivedModel.Severity;
 
 namespace Licensing
@@ -70,7 +70,7 @@ namespace Licensing
     /// </summary>
     internal static class SeverityMapper
     {
-        private static readonly BiMap<Severity, BRASATRA.Plugin.Notifications.Severity> Conversions;
+        private static readonly BiDictionary<Severity, BRASATRA.Plugin.Notifications.Severity> Conversions;
 
         /// <summary>
         /// Each severity must appear exactly once on each side, because the conversion has to work
@@ -78,7 +78,7 @@ namespace Licensing
         /// </summary>
         static SeverityMapper()
         {
-            BiMap<Severity, BRASATRA.Plugin.Notifications.Severity> enum2Enum = new BiMap<Severity, BRASATRA.Plugin.Notifications.Severity>();
+            BiDictionary<Severity, BRASATRA.Plugin.Notifications.Severity> enum2Enum = new BiDictionary<Severity, BRASATRA.Plugin.Notifications.Severity>();
             enum2Enum.Add(Severity.Info, BRASATRA.Plugin.Notifications.Severity.Info);
             enum2Enum.Add(Severity.Warning, BRASATRA.Plugin.Notifications.Severity.Warning);
             enum2Enum.Add(Severity.Error, BRASATRA.Plugin.Notifications.Severity.Error);
@@ -89,7 +89,7 @@ namespace Licensing
 
         public static BRASATRA.Plugin.Notifications.Severity ToPluginSeverity(Severity severity)
         {
-            // Lookup uses the BiMap indexer and its behaviour for a value that was never added.
+            // Lookup uses the BiDictionary indexer and its behaviour for a value that was never added.
             return Conversions[severity];
         }
 

@@ -2,7 +2,7 @@ namespace Licensing
 {
     using BRASATRA.Focus.Sync;
     using s4fs;
-    using Validation;
+    using global::Geometry;
     using System;
     using System.ComponentModel.Composition;
     using System.Linq;
@@ -13,7 +13,7 @@ namespace Licensing
         private readonly IRecordStream pluginReader;
 
         public PluginMetadataProvider(IRecordStream pluginReader){
-            ArgumentGuard.hmdn(pluginReader, "pluginInfoFactory");
+            ArgumentGuard.ThrowIfNullNamed(pluginReader, "pluginInfoFactory");
             this.pluginReader=pluginReader;
         }
 

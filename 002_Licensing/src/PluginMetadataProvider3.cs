@@ -3,7 +3,7 @@ namespace Licensing
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
-    using s4ut;
+    using global::Geometry;
     using BRASATRA.Focus.Sync;
     using s4syui;
     using s4sy;
@@ -19,7 +19,7 @@ namespace Licensing
         /// </summary>
         public IEnumerable<IPluginMetadata> GetPluginMetadata(IQueryResult item)
         {
-            ArgumentGuard.NotNull(item);
+            ArgumentGuard.ThrowIfNull(item);
 
             if (!HasPluginMetadata(item))
             {

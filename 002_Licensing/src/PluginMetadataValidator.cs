@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using BRASATRA.Focus.Sync;
-    using Validation;
+    using global::Geometry;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Composition;
@@ -14,7 +14,7 @@ namespace Licensing
         private readonly IAudienceMap pluginModules;
 
         public PluginMetadataValidator(IAudienceMap pluginModules){
-            ArgumentGuard.hmdn(pluginModules, "pluginModules");
+            ArgumentGuard.ThrowIfNullNamed(pluginModules, "pluginModules");
             this.pluginModules=pluginModules;
         }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -18,8 +18,8 @@ namespace Licensing
             {
                 Point2D point = path[ i ];
 
-                yield return new PointF( Convert.ToSingle( point.bkwy ), // X
-                                         Convert.ToSingle( point.bkwz ) ); // Y
+                yield return new PointF( Convert.ToSingle( point.X ), // X
+                                         Convert.ToSingle( point.Y ) ); // Y
             }
         }
     }

@@ -1,5 +1,5 @@
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {

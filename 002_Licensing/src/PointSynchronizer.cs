@@ -20,9 +20,9 @@ namespace Licensing
 			IPositionable projection,
 			Paths.LayoutEngine target)
 		{
-			Validation.ArgumentGuard.hmdn((object)source, nameof(source));
-			Validation.ArgumentGuard.hmdn((object)projection, nameof(projection));
-			Validation.ArgumentGuard.hmdn((object)target, nameof(target));
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)source, nameof(source));
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)projection, nameof(projection));
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)target, nameof(target));
 			this.source = source;
 			this.target = target;
 			this.projection = projection;
@@ -40,7 +40,7 @@ namespace Licensing
 
 		public void SyncTarget()
 		{
-			EventRunner.Point3D point = this.source.ymyp(EventRunner.Point3D.wijd());
+			EventRunner.Point3D point = this.source.ymyp(EventRunner.Point3D.Zero());
 			EventRunner.Point2D screenPoint = this.projection.Location.ebvz(point);
 			this.target.wnhp.ljxh = screenPoint;
 		}

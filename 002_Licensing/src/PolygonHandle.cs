@@ -22,16 +22,16 @@ namespace Licensing
 
         private double centerY;
 
-        private Units2.GainItem[] items;
+        private Units2.LabeledValue[] items;
 
         #endregion
 
         public PolygonHandle(ShapeBase level, bool showControlCross)
-            : this(0, 0, new Units2.GainItem[0], level, showControlCross)
+            : this(0, 0, new Units2.LabeledValue[0], level, showControlCross)
         {
         }
 
-        public PolygonHandle(double cx, double cy, Units2.GainItem[] sortings, ShapeBase level, bool showControlCross)
+        public PolygonHandle(double cx, double cy, Units2.LabeledValue[] sortings, ShapeBase level, bool showControlCross)
             : base(level, showControlCross)
         {
             // Lower bound starts at the smallest double, so nothing is clamped until a value is
@@ -45,7 +45,7 @@ namespace Licensing
             this.State = RunState.Paused;
         }
 
-        public Units2.GainItem[] Items
+        public Units2.LabeledValue[] Items
         {
             get
             {

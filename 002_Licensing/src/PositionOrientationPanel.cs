@@ -60,7 +60,7 @@ namespace Licensing
             _textBoxAngleHorizontal.ValueEntered += OnAngleHorizontalEntered;
             // Static events; unhooked in Dispose so these static publishers do not keep a disposed
             // panel alive.
-            UnitConversion.UnitsChanged += OnUnitsChanged;
+            Units.UnitsChanged += OnUnitsChanged;
             UnitConverter.OriginChanged += OnOriginChanged;
         }
 
@@ -99,9 +99,9 @@ namespace Licensing
 
         private void UpdateUnitLabels()
         {
-            _labelPositionX.Text = string.Format(Strings.LabelPosX, UnitConversion.UnitName);
-            _labelPositionY.Text = string.Format(Strings.LabelPosY, UnitConversion.UnitName);
-            _labelPositionZ.Text = string.Format(Strings.LabelPosZ, UnitConversion.UnitName);
+            _labelPositionX.Text = string.Format(Strings.LabelPosX, Units.UnitName);
+            _labelPositionY.Text = string.Format(Strings.LabelPosY, Units.UnitName);
+            _labelPositionZ.Text = string.Format(Strings.LabelPosZ, Units.UnitName);
         }
 
         private void Subscribe() { _soundSource.Changed3 += OnSoundSourceChanged; }
@@ -128,9 +128,9 @@ namespace Licensing
 
             // X and Y go through the origin conversion and then the display unit; Z uses only the
             // unit conversion, so origin changes never alter the height shown.
-            _textBoxPositionX.Value = UnitConversion.ToDisplay(UnitConverter.ToUserX(_soundSource.End.X));
-            _textBoxPositionY.Value = UnitConversion.ToDisplay(UnitConverter.ToUserY(_soundSource.End.Y));
-            _textBoxPositionZ.Value = UnitConversion.ToDisplay(_soundSource.End.Z);
+            _textBoxPositionX.Value = Units.ToDisplay(UnitConverter.ToUserX(_soundSource.End.X));
+            _textBoxPositionY.Value = Units.ToDisplay(UnitConverter.ToUserY(_soundSource.End.Y));
+            _textBoxPositionZ.Value = Units.ToDisplay(_soundSource.End.Z);
         }
 
         private void OnSoundSourceChanged(object sender, ProjectChangeNotice notice)
@@ -176,21 +176,21 @@ namespace Licensing
         private void OnPositionXEntered(object sender, EventArgs e)
         {
             // Reverses the display path: display unit to internal, then user origin to model X.
-            _soundSource.End.X = UnitConverter.FromUserX(UnitConversion.FromDisplay(_textBoxPositionX.Value));
+            _soundSource.End.X = UnitConverter.FromUserX(Units.FromDisplay(_textBoxPositionX.Value));
 
             _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionYEntered(object sender, EventArgs e)
         {
-            _soundSource.End.Y = UnitConverter.FromUserY(UnitConversion.FromDisplay(_textBoxPositionY.Value));
+            _soundSource.End.Y = UnitConverter.FromUserY(Units.FromDisplay(_textBoxPositionY.Value));
 
             _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionZEntered(object sender, EventArgs e)
         {
-            _soundSource.End.Z = UnitConversion.FromDisplay(_textBoxPositionZ.Value);
+            _soundSource.End.Z = Units.FromDisplay(_textBoxPositionZ.Value);
 
             _soundSource.OnProjectChanged(this, Option.Height, ProjectChangedStage.FromGUI);
             // The entered height becomes the default for later sound sources.
@@ -281,7 +281,7 @@ namespace Licensing
 
         protected override void Dispose(bool disposing)
         {
-            UnitConversion.UnitsChanged -= OnUnitsChanged;
+            Units.UnitsChanged -= OnUnitsChanged;
             UnitConverter.OriginChanged -= OnOriginChanged;
 
             if (disposing && (components != null))

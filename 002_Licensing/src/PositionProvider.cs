@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 
 namespace Licensing;
 

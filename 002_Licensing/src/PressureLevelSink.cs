@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using s4ob;
-using s4si;
-using s4sin;
+using S4.Core.Data.Objects;
+using Signals;
+using ProcessorArrays;
 
 namespace Licensing
 {
@@ -12,11 +12,11 @@ namespace Licensing
     /// </summary>
     private readonly int inputUpdateThreshold = 10;
 
-    private readonly PowerGainStage gainStage;
+    private readonly ChangeableGain gainStage;
     private readonly ISoundSourceSettings sourceSettings;
     private readonly SinkDataObject sink;
 
-    public PressureLevelSink(PowerGainStage target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<IComponent> dependencies)
+    public PressureLevelSink(ChangeableGain target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<IComponent> dependencies)
                                                                               : base(projectSignalsCombineResult)
     {
       gainStage = target;
@@ -59,7 +59,7 @@ namespace Licensing
         }
         else
         {
-          gainStage.EquediffusiveLevel = new RealValue(1d) * eqSignal;
+          gainStage.EquediffusiveLevel = new GainValue(1d) * eqSignal;
           sink.InvokeDataChanged();
         }
       }

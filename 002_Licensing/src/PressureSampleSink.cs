@@ -63,7 +63,7 @@ namespace Licensing
             {
                 magnitudes[i] = filtered.get_gwuj(i).ngeg;
             }
-            s3.BandResolution resolution = BandSpacing.ToBandSpec(filtered.gwuj as s4si.tfib);
+            s3.SampledScale resolution = BandSpacing.ToBandSpec(filtered.gwuj as s4si.tfib);
             s3.uumu transform = new s3.uumu(resolution);
             transform.eqik(resolution, magnitudes);
             return transform.geyy();

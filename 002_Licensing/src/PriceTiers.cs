@@ -10,13 +10,13 @@ namespace Licensing
 		/// <summary>
 		/// Relative humidity presets in percent; each label formats the same number as its value.
 		/// </summary>
-		public static Units2.GainItem[] GetSizePresets()
+		public static Units2.LabeledValue[] GetSizePresets()
 		{
-			return new List<Units2.GainItem>
+			return new List<Units2.LabeledValue>
 			{
-				new Units2.GainItem(40.0, string.Format(Strings.HumidityLow, 40.0)),
-				new Units2.GainItem(60.0, string.Format(Strings.HumidityStandard, 60.0)),
-				new Units2.GainItem(80.0, string.Format(Strings.HumidityHigh, 80.0))
+				new Units2.LabeledValue(40.0, string.Format(Strings.HumidityLow, 40.0)),
+				new Units2.LabeledValue(60.0, string.Format(Strings.HumidityStandard, 60.0)),
+				new Units2.LabeledValue(80.0, string.Format(Strings.HumidityHigh, 80.0))
 			}.ToArray();
 		}
 
@@ -24,13 +24,13 @@ namespace Licensing
 		/// Preset values are in pascals while the labels show hectopascals, so 98000.0 Pa is shown
 		/// as 980 hPa; keep each pair in step.
 		/// </summary>
-		public static Units2.GainItem[] GetPricePresets()
+		public static Units2.LabeledValue[] GetPricePresets()
 		{
-			return new List<Units2.GainItem>
+			return new List<Units2.LabeledValue>
 			{
-				new Units2.GainItem(98000.0, string.Format(Strings.PressuresLow, 980.0)),
-				new Units2.GainItem(101000.0, string.Format(Strings.PressuresStandard, 1010.0)),
-				new Units2.GainItem(104000.0, string.Format(Strings.PressuresHigh, 1040.0))
+				new Units2.LabeledValue(98000.0, string.Format(Strings.PressuresLow, 980.0)),
+				new Units2.LabeledValue(101000.0, string.Format(Strings.PressuresStandard, 1010.0)),
+				new Units2.LabeledValue(104000.0, string.Format(Strings.PressuresHigh, 1040.0))
 			}.ToArray();
 		}
 	}

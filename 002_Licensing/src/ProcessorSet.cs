@@ -2,7 +2,7 @@ namespace Licensing
 {
     using BRASATRA.Sync;
 
-    using S4.Utils;
+    using global::Geometry;
 
     /// <summary>
     /// A wrapper around a collection of filter models.
@@ -10,7 +10,7 @@ namespace Licensing
     /// <typeparam name="TFilterModel">
     /// The type of the wrapped filter.
     /// </typeparam>
-    public class ProcessorSet<TFilterModel> : IItemHolder<TFilterModel>, IIndexer where TFilterModel : class, s4sin.IDataObjectSource
+    public class ProcessorSet<TFilterModel> : IItemHolder<TFilterModel>, IIndexer where TFilterModel : class, s4sin.IChangeNotifier
     {
         /// <summary>
         /// Used by Seek to fill the collection when it has to grow.
@@ -20,7 +20,7 @@ namespace Licensing
         /// <summary>
         /// A collection of filter models.
         /// </summary>
-        private s4sin.DataObjectCollection<TFilterModel> items;
+        private s4sin.IProcessorList<TFilterModel> items;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ProcessorSet{TFilterModel}"/> class.
@@ -32,20 +32,20 @@ namespace Licensing
         /// A factory that returns an instance of the wrapped filter with default
         /// settings when called.
         /// </param>
-        public ProcessorSet(s4sin.IArrayFactory arrayFactory, IItemFactory2<TFilterModel> defaultProcessorFactory)
+        public ProcessorSet(s4sin.IProcessorProvider arrayFactory, IItemFactory2<TFilterModel> defaultProcessorFactory)
         {
-            Validation.ArgumentGuard.NotNull(arrayFactory, "arrayFactory");
-            Validation.ArgumentGuard.NotNull(defaultProcessorFactory, "defaultProcessorFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(arrayFactory, "arrayFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(defaultProcessorFactory, "defaultProcessorFactory");
             this.defaultProcessorFactory = defaultProcessorFactory;
             // The collection starts empty and only gets items through Seek or through the Items
             // setter.
-            Items = arrayFactory.Create<TFilterModel>();
+            Items = arrayFactory.GetProcessorList<TFilterModel>();
         }
 
         #region Implementation of IIndexer
 
         /// <inheritdoc />
-        public s4sin.IDataObjectSource Current => Items;
+        public s4sin.IChangeNotifier Current => Items;
 
         #endregion
 
@@ -56,14 +56,14 @@ namespace Licensing
             // current size, this loop does nothing.
             for (var i = Items.Count; i < count; i++)
             {
-                Items.Add(defaultProcessorFactory.CreateItem());
+                Items.AddProcessor(defaultProcessorFactory.CreateItem());
             }
 
             // Shrinks from the end, so the items that remain keep their indices. After both steps
             // Items.Count equals count for any count of zero or more.
             if (count < Items.Count)
             {
-                Items.RemoveLast(Items.Count - count);
+                Items.RemoveProcessorAt(Items.Count - count);
             }
         }
 
@@ -73,7 +73,7 @@ namespace Licensing
         /// <remarks>
         /// The value should never be <see langword="null" />.
         /// </remarks>
-        public s4sin.DataObjectCollection<TFilterModel> Items
+        public s4sin.IProcessorList<TFilterModel> Items
         {
             // The setter swaps the whole collection without copying. Current returns the same
             // object, so a reader sees a replacement through Current.

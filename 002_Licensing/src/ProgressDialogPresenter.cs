@@ -9,8 +9,8 @@ namespace Licensing
 		private readonly global::Licensing.IEventPair<int> progress;
 		public ProgressDialogPresenter(global::s4fgi.grcm progressDialog, global::Licensing.IEventPair<int> progress)
 		{
-			global::Validation.ArgumentGuard.hmdn(progressDialog, "progressDialog");
-			global::Validation.ArgumentGuard.hmdn(progress, "progress");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progressDialog, "progressDialog");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progress, "progress");
 			this.progress = progress;
 			this.progressDialog = progressDialog;
 			// The total is copied again in ShowProgress, because the model's total may change

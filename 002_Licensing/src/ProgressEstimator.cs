@@ -13,10 +13,10 @@ namespace Licensing
 
 		public ProgressEstimator(IMeterSource progressSource, s4fgi.grck progressView, s4fgi.GuiFramework guiFramework, ITimestamped clock)
 		{
-			Validation.ArgumentGuard.hmdn(progressSource, "progress");
-			Validation.ArgumentGuard.hmdn(progressView, "view");
-			Validation.ArgumentGuard.hmdn(guiFramework, "guiFramework");
-			Validation.ArgumentGuard.hmdn(clock, "time");
+			Validation.ArgumentGuard.ThrowIfNullNamed(progressSource, "progress");
+			Validation.ArgumentGuard.ThrowIfNullNamed(progressView, "view");
+			Validation.ArgumentGuard.ThrowIfNullNamed(guiFramework, "guiFramework");
+			Validation.ArgumentGuard.ThrowIfNullNamed(clock, "time");
 			progress = progressSource;
 			view = progressView;
 			time = clock;

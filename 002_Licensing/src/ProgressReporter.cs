@@ -30,7 +30,7 @@ namespace Licensing
 				this.completedCount = value;
 				// Raised on every assignment, even when the value is unchanged, and on the
 				// setter's thread.
-				global::EventRunner.EventRaiser.Raise<int>(this.ProgressChanged, this.completedCount);
+				global::S4.Core.EventRaiser.Raise<int>(this.ProgressChanged, this.completedCount);
 			}
 		}
 	}

@@ -2,7 +2,7 @@ namespace Licensing
 {
     using BRASATRA.Focus.GUI.WinForms;
     using BRASATRA.Focus.Model;
-    using S4.Geometry;
+    using global::Geometry;
     using BRASATRA.Sync;
     using System.ComponentModel.Composition;
 
@@ -12,12 +12,12 @@ namespace Licensing
     internal class ProjectChangeHandler : IStateApplier
     {
         private readonly IDocumentState documentState;
-        private readonly Persistence2.ProjectServices projectServices;
+        private readonly Persistence2.IWorker projectServices;
 
-        public ProjectChangeHandler(IDocumentState state, Persistence2.ProjectServices services)
+        public ProjectChangeHandler(IDocumentState state, Persistence2.IWorker services)
         {
-            Validation.ArgumentGuard.hmdn(state);
-            Validation.ArgumentGuard.hmdn(services);
+            Validation.ArgumentGuard.ThrowIfNull(state);
+            Validation.ArgumentGuard.ThrowIfNull(services);
 
             documentState = state;
             projectServices = services;

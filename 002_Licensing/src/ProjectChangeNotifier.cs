@@ -7,9 +7,9 @@ namespace Licensing
     [Export]
     internal class ProjectChangeNotifier : IValueBinder
     {
-        private readonly ProjectServices projectServices;
+        private readonly IWorker projectServices;
 
-        public ProjectChangeNotifier(ProjectServices projectServices)
+        public ProjectChangeNotifier(IWorker projectServices)
         {
             this.projectServices = projectServices;
         }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -19,8 +19,8 @@ namespace Licensing
             this.project = project;
             // The fields are assigned before the guard runs, but null arguments still throw before
             // the object can be used.
-            ArgumentGuard.hmdn(operation, "operation");
-            ArgumentGuard.hmdn(project, "project");
+            ArgumentGuard.ThrowIfNullNamed(operation, "operation");
+            ArgumentGuard.ThrowIfNullNamed(project, "project");
         }
 
         public void BindValue(ISoundSourceItem source, ISoundSourceItem target, object value)

@@ -21,11 +21,11 @@ namespace Licensing
         private readonly ChartRangeManager quads;
         private readonly IValueLink lines;
         private readonly IChannelSource viewport;
-        private readonly s4dti.ThemeColor topviewQuadColorOutline;
-        private readonly s4dti.ThemeColor topviewQuadColorOutlineMap;
+        private readonly s4dti.IPaint topviewQuadColorOutline;
+        private readonly s4dti.IPaint topviewQuadColorOutlineMap;
 
         public ProjectImageRenderer(ProjectModel pproject, ImageSource punit, ChartRangeManager pquads, IValueLink plines, IChannelSource pviewport,
-            s4dti.ThemeColor topviewQuadColorOutline, s4dti.ThemeColor topviewQuadColorOutlineMap)
+            s4dti.IPaint topviewQuadColorOutline, s4dti.IPaint topviewQuadColorOutlineMap)
         {
             project = pproject;
             unit = punit;

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 namespace Licensing
 {
 	/// <summary>

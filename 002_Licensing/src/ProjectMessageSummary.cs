@@ -14,10 +14,10 @@ namespace Licensing
 		private readonly global::Licensing.IDisposableSource projectMessages;
 		public ProjectMessageSummary(global::s4fgi.gren viewFactory, global::Licensing.IBuilderD projectMessagesFactory, global::Licensing.ICompletableFactory projectMessagesControllerFactory, global::Licensing.IDocumentState project)
 		{
-			global::Validation.ArgumentGuard.hmdn(viewFactory, "viewFactory");
-			global::Validation.ArgumentGuard.hmdn(projectMessagesFactory, "projectMessagesFactory");
-			global::Validation.ArgumentGuard.hmdn(projectMessagesControllerFactory, "projectMessagesControllerFactory");
-			global::Validation.ArgumentGuard.hmdn(project, "project");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(projectMessagesFactory, "projectMessagesFactory");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(projectMessagesControllerFactory, "projectMessagesControllerFactory");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(project, "project");
 			this.view = viewFactory.vyon();
 			this.projectMessagesControllerFactory = projectMessagesControllerFactory;
 			this.project = project;

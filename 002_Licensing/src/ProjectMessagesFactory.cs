@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -10,7 +10,7 @@ namespace Licensing
 
         public ProjectMessagesFactory(IDocumentState project)
         {
-            ArgumentGuard.NotNull(project, nameof(project));
+            ArgumentGuard.ThrowIfNullNamed(project, nameof(project));
 
             _project = project;
         }

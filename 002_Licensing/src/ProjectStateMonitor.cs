@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -46,9 +46,9 @@ namespace Licensing
         /// <param name="viewPort">The view port state.</param>
         public ProjectStateMonitor(ISettingsSource settingsSource, IDocumentState documentState, IViewPort viewPort)
         {
-            ArgumentGuard.hmdn(settingsSource);
-            ArgumentGuard.hmdn(documentState);
-            ArgumentGuard.hmdn(viewPort);
+            ArgumentGuard.ThrowIfNull(settingsSource);
+            ArgumentGuard.ThrowIfNull(documentState);
+            ArgumentGuard.ThrowIfNull(viewPort);
 
             this.settingsSource = settingsSource;
             this.documentState = documentState;

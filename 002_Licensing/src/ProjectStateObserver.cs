@@ -1,6 +1,6 @@
 using s3;
 using s4fgi;
-using s4ob;
+using S4.Core.Data.Objects;
 using BRASATRA.ObjectModel.Interfaces;
 using System;
 
@@ -49,7 +49,7 @@ namespace Licensing
     /// <value>
     /// The origin.
     /// </value>
-    public Interval Data
+    public AirMedium Data
     {
       get
       {
@@ -100,7 +100,7 @@ namespace Licensing
     /// Gets the origin of the project as <see cref="Interval"/>.
     /// </summary>
     /// <returns></returns>
-    private Interval GetOrigin()
+    private AirMedium GetOrigin()
     {
       return this.project.OriginContext;
     }

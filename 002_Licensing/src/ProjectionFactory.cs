@@ -1,5 +1,6 @@
-using Paths;
-using EventRunner;
+using Geometry;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
 
 namespace Licensing
 {

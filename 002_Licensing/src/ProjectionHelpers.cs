@@ -15,7 +15,7 @@ namespace Licensing
 				.Concat (GetReceiverPoints (receivers))
 				.Concat (GetSegmentPoints (segments))
 				.Select (point => frame.ebvz (point))
-				.Select (projected => projected.bkwy)
+				.Select (projected => projected.X)
 				.Concat (Enumerable.Repeat (0.0, 1));
 		}
 
@@ -23,7 +23,7 @@ namespace Licensing
 		{
 			return receivers.Items
 				.Select (receiver => receiver.Body)
-				.Select (body => body.ymyp(EventRunner.Point3D.wijd()));
+				.Select (body => body.ymyp(EventRunner.Point3D.Zero()));
 		}
 
 		private static IEnumerable<EventRunner.Point3D> GetZoneIntersections(Paths.Bounds frame, IObservableSeries<IGroupNode2> zones)
@@ -53,8 +53,8 @@ namespace Licensing
 		private static IEnumerable<EventRunner.Point3D> GetSegmentPoints(IObservableSeries<IPresetSource> segments)
 		{
 			return segments.Items.SelectMany (segment => new List<EventRunner.Point3D> {
-				new EventRunner.Point3D (segment.Primary.bkwy, 	segment.Primary.bkwz, 		0),
-				new EventRunner.Point3D (segment.Secondary.bkwy, 	segment.Secondary.bkwz,	0)
+				new EventRunner.Point3D (segment.Primary.X, 	segment.Primary.Y, 		0),
+				new EventRunner.Point3D (segment.Secondary.X, 	segment.Secondary.Y,	0)
 			});
 		}
 
@@ -62,7 +62,7 @@ namespace Licensing
 		{
 			return sources.Items
 				.Select (source => source.Layout)
-				.Select (layout => layout.ymyp(EventRunner.Point3D.wijd()));
+				.Select (layout => layout.ymyp(EventRunner.Point3D.Zero()));
 		}
 	}
 }

@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Paths;
-using EventRunner;
-using s4ob;
+using Geometry;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using S4.Core.Data.Objects;
 using BRASATRA.ObjectModel.Interfaces;
 
 namespace Licensing

@@ -1,6 +1,6 @@
 using System;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -11,9 +11,9 @@ namespace Licensing
 	{
 		public ProjectionPlane2(IPanelModel panel)
 		{
-			DataCursor cursor = new DataCursor(Point3D.Origin(), panel.Left, panel.Right);
+			DataCursor cursor = new DataCursor(Point3D.Zero(), panel.Left, panel.Right);
 			// Location is built once here; later panel changes do not reach it.
-			this.location = new Bounds(cursor, Point3D.Origin(), new Point3D(panel.Left), new Point3D(panel.Right));
+			this.location = new Bounds(cursor, Point3D.Zero(), new Point3D(panel.Left), new Point3D(panel.Right));
 		}
 
 		public Bounds Location

@@ -4,8 +4,7 @@ namespace Licensing
 	using System.ComponentModel.Composition;
 	using s4dr;
 	using s4dti;
-	using s4ge;
-	using s4ut;
+	using global::Geometry;
 
 
 	[Export]

@@ -1,5 +1,5 @@
 using System;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -19,9 +19,9 @@ namespace Licensing
 		// Constructor
 		public ProjectionSwitcher(IValueHolder3 valueHolder, IPartResolver partResolver, IPartScope scope)
 		{
-			ArgumentGuard.hmdn (valueHolder);
-			ArgumentGuard.hmdn (partResolver);
-			ArgumentGuard.hmdn (scope);
+			ArgumentGuard.ThrowIfNull (valueHolder);
+			ArgumentGuard.ThrowIfNull (partResolver);
+			ArgumentGuard.ThrowIfNull (scope);
 			selection = valueHolder;
 			target = scope;
 			resolver = partResolver;

@@ -1,5 +1,5 @@
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace Licensing {
         private readonly HashSet<IQueryFactory2> factories = new HashSet<IQueryFactory2>();
 
         public PropertiesControllerComposite(IEnableable projectInfo) {
-            ArgumentGuard.NotNull(projectInfo,"projectInfo");
+            ArgumentGuard.ThrowIfNullNamed(projectInfo,"projectInfo");
             this.projectInfo = projectInfo;
         }
 

@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using BRASATRA.Focus.Model;
-    using S4.Geometry;
+    using global::Geometry;
     using System.Collections.Generic;
     using System.Linq;
     using System;
@@ -57,15 +57,15 @@ namespace Licensing
             // point can land in different triangles per zone; the z of 0.0 is dropped again right
             // after.
             var array = (from zone in groups.Items
-                         let locationInAudienceZoneCoordinatesXyz = zone.Body.ymyo(new EventRunner.Point3D(point.bkwy, point.bkwz, 0.0))
-                         let locationInAudienceZoneCoordinatesXY = new EventRunner.Point2D(locationInAudienceZoneCoordinatesXyz.sdyf, locationInAudienceZoneCoordinatesXyz.sdyg)
+                         let locationInAudienceZoneCoordinatesXyz = zone.Body.ymyo(new EventRunner.Point3D(point.X, point.Y, 0.0))
+                         let locationInAudienceZoneCoordinatesXY = new EventRunner.Point2D(locationInAudienceZoneCoordinatesXyz.X, locationInAudienceZoneCoordinatesXyz.Y)
                          from area in zone.Members
                          from triangle in area.Children
                          let triangle2D = new Paths.fwon(new[]
                          {
-                             new EventRunner.Point2D(triangle.get_uoos(0).sdyf, triangle.get_uoos(0).sdyg),
-                             new EventRunner.Point2D(triangle.get_uoos(1).sdyf, triangle.get_uoos(1).sdyg),
-                             new EventRunner.Point2D(triangle.get_uoos(2).sdyf, triangle.get_uoos(2).sdyg)
+                             new EventRunner.Point2D(triangle.get_uoos(0).X, triangle.get_uoos(0).Y),
+                             new EventRunner.Point2D(triangle.get_uoos(1).X, triangle.get_uoos(1).Y),
+                             new EventRunner.Point2D(triangle.get_uoos(2).X, triangle.get_uoos(2).Y)
                          })
 
                          // Filter non-intersecting objects.
@@ -140,10 +140,10 @@ namespace Licensing
                 // The vertical segment runs only from z -999 to 999, so any hit is limited to that
                 // range. The returned z (sdyh) is the plane height under the point.
                 var ray = new Paths.Body(
-                    new EventRunner.Point3D(point.bkwy, point.bkwz, -999d),
-                    new EventRunner.Point3D(point.bkwy, point.bkwz, 999d));
+                    new EventRunner.Point3D(point.X, point.Y, -999d),
+                    new EventRunner.Point3D(point.X, point.Y, 999d));
                 var intersection = default(Paths.fwqu);
-                return Paths.fwqv.vank(ray, plane, out intersection).sdyh;
+                return Paths.fwqv.vank(ray, plane, out intersection).Z;
             }
         }
 

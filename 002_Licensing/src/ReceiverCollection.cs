@@ -221,7 +221,7 @@ namespace Licensing
 		/// </summary>
 		/// <param name="store">Store to copy values from.</param>
 		/// <param name="prefix">Prefix to be used for the keys in the store.</param>
-		public void Load(Base.PropertyStore store, string prefix)
+		public void Load(Base.IValueStore store, string prefix)
 		{
 			if (!store.ContainsKey($"{prefix}.{FreeReceiversCountKey}"))
 				return;
@@ -245,7 +245,7 @@ namespace Licensing
 		/// </summary>
 		/// <param name="store">Store to save to.</param>
 		/// <param name="prefix">Prefix to be used for the keys in the store.</param>
-		public void Save(Base.PropertyStore store, string prefix)
+		public void Save(Base.IValueStore store, string prefix)
 		{
 			// Only receivers whose Slide is null are written, so the saved count and the indices
 			// 0..n-1 cover just those receivers and stay contiguous. Receivers with a Slide set

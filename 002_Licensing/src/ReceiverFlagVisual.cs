@@ -34,7 +34,7 @@ namespace Licensing
             var inner = new ReceiverMarkers(receiver, receiverTransform, implSettings, layerInfo);
             this.children.Add(inner);
 
-            var outline = new s4dtd.LineShape(ReceiverShapes.OutlinePoints(), implSettings.qtax("Receiver_FlagOutlineColor"),
+            var outline = new s4dtd.LineShape(ReceiverShapes.OutlinePoints(), implSettings.GetColor("Receiver_FlagOutlineColor"),
                 OutlineWidth);
 
             this.outlines.Add(outline);

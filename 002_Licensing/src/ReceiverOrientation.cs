@@ -1,8 +1,8 @@
 using BRASATRA.Focus.GUI.Interfaces;
 using BRASATRA.Focus.Product.Interfaces;
-using S4.Geometry;
-using S4.Geometry.Core;
+using Geometry;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using BRASATRA.SoundSources.Interfaces;
 namespace Licensing
 {

@@ -63,13 +63,13 @@ namespace Licensing
             // presenter gets whatever instance the locator returns.
             view = (OverlayView)ServiceLocator.etfk().lywu(typeof(OverlayView));
 
-            view.uqkj = ThemeManager.CurrentTheme.qtax("Receiver_FlagOutlineColor");
-            view.uqkk = ThemeManager.CurrentTheme.qtax("Receiver_CrossColor");
-            view.uqkl = ThemeManager.CurrentTheme.qtax("Receiver_CircleColor");
-            view.uqkm = ThemeManager.CurrentTheme.qtax("Receiver_NumberColor");
+            view.uqkj = ThemeManager.CurrentTheme.GetColor("Receiver_FlagOutlineColor");
+            view.uqkk = ThemeManager.CurrentTheme.GetColor("Receiver_CrossColor");
+            view.uqkl = ThemeManager.CurrentTheme.GetColor("Receiver_CircleColor");
+            view.uqkm = ThemeManager.CurrentTheme.GetColor("Receiver_NumberColor");
 
-            view.uqkn = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
-            view.uqko = ThemeManager.CurrentTheme.qtax("Charts_BackroundColor");
+            view.uqkn = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            view.uqko = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
 
             // Overlay starts enabled only when the scene has sound sources and receivers; a null
             // source list counts as none.

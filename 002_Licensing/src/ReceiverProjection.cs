@@ -101,7 +101,7 @@ namespace Licensing
 		{
 			// Starts from a single point, assumed to be the origin, and each rxuw call then grows
 			// the area to include the point it is given.
-			var area = new Paths.ViewBounds (Enumerable.Repeat (EventRunner.Point2D.qlvl(), 1));
+			var area = new Paths.ViewBounds (Enumerable.Repeat (EventRunner.Point2D.Zero(), 1));
 
 			//	Artificial - patch mediabox in.
 			area.rxuw (new EventRunner.Point2D (0, maxHeight.Factor));
@@ -112,7 +112,7 @@ namespace Licensing
 			area.rxuw (new EventRunner.Point2D (values.Min(), 0));
 
 			//if zone is small (less than 1 meter across) set the zone size to 1 meter.
-			if ((area.xcsc - area.xcsd).bkxa < 1) {
+			if ((area.xcsc - area.xcsd).Length < 1) {
                 area.rxuw(new EventRunner.Point2D(1,1));
                 area.rxuw(new EventRunner.Point2D(0, 0));
             }

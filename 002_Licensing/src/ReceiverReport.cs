@@ -63,8 +63,8 @@ namespace Licensing
             {
                 // Values use two decimals and the display length unit, e.g. "1.50 m" if the unit
                 // is metres. The Z column is built from the receiver Number.
-                var row = new List<string>() { string.Format(Strings.ExportReceiverX, rec.Number), Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ConvertX(rec.OriginX)).ToString("0.00") + " " + Persistence2.UnitConversion.LengthUnit, Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ConvertY(rec.OriginY)).ToString("0.00") + " " + Persistence2.UnitConversion.LengthUnit,
-                    Persistence2.UnitConversion.ToDisplayLength(rec.Number).ToString("0.00") + " " + Persistence2.UnitConversion.LengthUnit};
+                var row = new List<string>() { string.Format(Strings.ExportReceiverX, rec.Number), Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertX(rec.OriginX)).ToString("0.00") + " " + Persistence2.Units.LengthUnit, Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertY(rec.OriginY)).ToString("0.00") + " " + Persistence2.Units.LengthUnit,
+                    Persistence2.Units.ToDisplayLength(rec.Number).ToString("0.00") + " " + Persistence2.Units.LengthUnit};
                 cellsContent.Add(row);
             }
 

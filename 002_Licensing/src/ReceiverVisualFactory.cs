@@ -27,11 +27,11 @@ namespace Licensing
         /// </exception>
         public ReceiverVisualFactory(IValueHolder3 flaggingDatabase, IValueHolder3 groupInfo, IPositionable projectionPlane, s4dti.ThemeManager settings, IIntMap layerInfo)
         {
-            Validation.ArgumentGuard.hmdn(flaggingDatabase);
-            Validation.ArgumentGuard.hmdn(groupInfo);
-            Validation.ArgumentGuard.hmdn(projectionPlane);
-            Validation.ArgumentGuard.hmdn(settings);
-            Validation.ArgumentGuard.hmdn(layerInfo);
+            Validation.ArgumentGuard.ThrowIfNull(flaggingDatabase);
+            Validation.ArgumentGuard.ThrowIfNull(groupInfo);
+            Validation.ArgumentGuard.ThrowIfNull(projectionPlane);
+            Validation.ArgumentGuard.ThrowIfNull(settings);
+            Validation.ArgumentGuard.ThrowIfNull(layerInfo);
 
             this.flaggingDatabase = flaggingDatabase;
             this.groupInfo = groupInfo;

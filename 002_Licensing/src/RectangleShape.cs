@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 using Persistence2;
 using BRASATRA.Focus.Model;
 
@@ -504,7 +503,7 @@ namespace Licensing
             return "Rectangle";
         }
 
-        public override void WriteState(PropertyStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
             store.SetValue(prefix + ".Width", RectWidth);
@@ -655,7 +654,7 @@ namespace Licensing
             Scale = 100d;
         }
 
-        protected override void ReadProfile(PropertyStore store, string prefix)
+        protected override void ReadProfile(Persistence2.IValueStore store, string prefix)
         {
             // The current values are the fallbacks, so a missing key leaves the size unchanged.
             // Width passes through its setter and is held to at least 2.

@@ -55,7 +55,7 @@ namespace Licensing
 
         public ReportCell(int rowIndex, int cellIndex, ReportGrid table)
         {
-            Validation.ArgumentGuard.IsNotNull(table, "table");
+            Validation.ArgumentGuard.ThrowIfNullNamed(table, "table");
             this.cellIndex = cellIndex;
             this.rowIndex = rowIndex;
             this.table = table;

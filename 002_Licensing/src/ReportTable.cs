@@ -19,8 +19,8 @@ namespace Licensing
 
         public ReportTable(int rows, int columns, s4rep.ReportSectionFactory tableFactory, ICellFactory cellBuilderFactory)
         {
-            Validation.ArgumentGuard.IsNotNull(tableFactory, "tableFactory");
-            Validation.ArgumentGuard.IsNotNull(cellBuilderFactory, "cellBuilderFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(tableFactory, "tableFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(cellBuilderFactory, "cellBuilderFactory");
             this.cellBuilderFactory = cellBuilderFactory;
             table = tableFactory.CreateTable(rows, columns);
             // The cells are bound to the grid, so rows and columns must match the grid's size.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4si;
-using Validation;
+using Signals;
+using Geometry;
 
 namespace Licensing
 {
@@ -15,9 +15,9 @@ namespace Licensing
 
         public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, FilterSetTemplate targetFrequencies)
         {
-            ArgumentGuard.hmdn(inputFilters, nameof(inputFilters));
-            ArgumentGuard.hmdn(transferFunctionResampler, nameof(transferFunctionResampler));
-            ArgumentGuard.hmdn(targetFrequencies, nameof(targetFrequencies));
+            ArgumentGuard.ThrowIfNullNamed(inputFilters, nameof(inputFilters));
+            ArgumentGuard.ThrowIfNullNamed(transferFunctionResampler, nameof(transferFunctionResampler));
+            ArgumentGuard.ThrowIfNullNamed(targetFrequencies, nameof(targetFrequencies));
 
             this.transferFunctionResampler = transferFunctionResampler;
 

@@ -6,12 +6,8 @@ using BRASATRA.Focus.Model.Optimizer;
 using BRASATRA.ObjectModel.Interfaces;
 using System.Collections.Generic;
 using System.Numerics;
-
-using s4co = S4.Core;
 using s4si = S4.Signal;
 using s4siso = S4.SignalNetwork.Objects.Interfaces;
-using s4ob = S4.Core.Data.Objects;
-using s4lo = S4.Core.Persistence.Objects.Interfaces;
 
 namespace Licensing
 {

@@ -19,41 +19,41 @@ namespace Licensing
             Alternate = 2
         }
 
-        private static readonly s4dti.ThemeColor ForegroundColor;
-        private static readonly s4dti.ThemeColor PinpointOutlineColor;
-        private static readonly s4dti.ThemeColor PinpointBackgroundColor;
-        private static readonly s4dti.ThemeColor SoundSourceOutlineColor;
-        private static readonly s4dti.ThemeColor SoundSourceBackgroundColor;
-        private static readonly s4dti.ThemeColor HeightLimitOutlineColor;
-        private static readonly s4dti.ThemeColor HeightLimitSatisfiedColor;
-        private static readonly s4dti.ThemeColor HeightLimitViolatedColor;
-        private static readonly s4dti.ThemeColor MouseHandleLineColor;
-        private static readonly s4dti.ThemeColor SelectedBackgroundColor;
-        private static readonly s4dti.ThemeColor SelectedOutlineColor;
-        private static readonly s4dti.ThemeColor PrimaryPinpointOutlineColor;
-        private static readonly s4dti.ThemeColor PrimaryPinpointBackgroundColor;
-        private static readonly s4dti.ThemeColor SecondaryPinpointOutlineColor;
-        private static readonly s4dti.ThemeColor SecondaryPinpointBackgroundColor;
-        private static readonly s4dti.ThemeColor AngleColor;
+        private static readonly s4dti.IPaint ForegroundColor;
+        private static readonly s4dti.IPaint PinpointOutlineColor;
+        private static readonly s4dti.IPaint PinpointBackgroundColor;
+        private static readonly s4dti.IPaint SoundSourceOutlineColor;
+        private static readonly s4dti.IPaint SoundSourceBackgroundColor;
+        private static readonly s4dti.IPaint HeightLimitOutlineColor;
+        private static readonly s4dti.IPaint HeightLimitSatisfiedColor;
+        private static readonly s4dti.IPaint HeightLimitViolatedColor;
+        private static readonly s4dti.IPaint MouseHandleLineColor;
+        private static readonly s4dti.IPaint SelectedBackgroundColor;
+        private static readonly s4dti.IPaint SelectedOutlineColor;
+        private static readonly s4dti.IPaint PrimaryPinpointOutlineColor;
+        private static readonly s4dti.IPaint PrimaryPinpointBackgroundColor;
+        private static readonly s4dti.IPaint SecondaryPinpointOutlineColor;
+        private static readonly s4dti.IPaint SecondaryPinpointBackgroundColor;
+        private static readonly s4dti.IPaint AngleColor;
 
         static RiggingOverlayRenderer()
         {
-            ForegroundColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
-            PinpointOutlineColor = ThemeManager.CurrentTheme.qtax("ColorPinpointOutline");
-            PinpointBackgroundColor = ThemeManager.CurrentTheme.qtax("ColorPinpointBackground");
-            SoundSourceOutlineColor = ThemeManager.CurrentTheme.qtax("Rigging_SoundSource_OutlineColor");
-            SoundSourceBackgroundColor = ThemeManager.CurrentTheme.qtax("Rigging_SoundSource_BackgroundColor");
-            HeightLimitOutlineColor = ThemeManager.CurrentTheme.qtax("HeightLimitOutline");
-            HeightLimitSatisfiedColor = ThemeManager.CurrentTheme.qtax("HeightLimitSatisfied");
-            HeightLimitViolatedColor = ThemeManager.CurrentTheme.qtax("HeightLimitViolated");
-            MouseHandleLineColor = ThemeManager.CurrentTheme.qtax("SideView_MouseHandleLine_Color");
-            SelectedBackgroundColor = ThemeManager.CurrentTheme.qtax("Rigging_SoundSource_BackgroundColor");
-            SelectedOutlineColor = ThemeManager.CurrentTheme.qtax("Rigging_SoundSource_OutlineColor");
-            PrimaryPinpointOutlineColor = ThemeManager.CurrentTheme.qtax("ColorPinpointOutlinePrimary");
-            PrimaryPinpointBackgroundColor = ThemeManager.CurrentTheme.qtax("ColorPinpointBackgroundPrimary");
-            SecondaryPinpointOutlineColor = ThemeManager.CurrentTheme.qtax("ColorPinpointOutlineSecondary");
-            SecondaryPinpointBackgroundColor = ThemeManager.CurrentTheme.qtax("ColorPinpointBackgroundSecondary");
-            AngleColor = ThemeManager.CurrentTheme.qtax("Rigging_AngleColor");
+            ForegroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            PinpointOutlineColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointOutline");
+            PinpointBackgroundColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointBackground");
+            SoundSourceOutlineColor = ThemeManager.CurrentTheme.GetColor("Rigging_SoundSource_OutlineColor");
+            SoundSourceBackgroundColor = ThemeManager.CurrentTheme.GetColor("Rigging_SoundSource_BackgroundColor");
+            HeightLimitOutlineColor = ThemeManager.CurrentTheme.GetColor("HeightLimitOutline");
+            HeightLimitSatisfiedColor = ThemeManager.CurrentTheme.GetColor("HeightLimitSatisfied");
+            HeightLimitViolatedColor = ThemeManager.CurrentTheme.GetColor("HeightLimitViolated");
+            MouseHandleLineColor = ThemeManager.CurrentTheme.GetColor("SideView_MouseHandleLine_Color");
+            SelectedBackgroundColor = ThemeManager.CurrentTheme.GetColor("Rigging_SoundSource_BackgroundColor");
+            SelectedOutlineColor = ThemeManager.CurrentTheme.GetColor("Rigging_SoundSource_OutlineColor");
+            PrimaryPinpointOutlineColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointOutlinePrimary");
+            PrimaryPinpointBackgroundColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointBackgroundPrimary");
+            SecondaryPinpointOutlineColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointOutlineSecondary");
+            SecondaryPinpointBackgroundColor = ThemeManager.CurrentTheme.GetColor("ColorPinpointBackgroundSecondary");
+            AngleColor = ThemeManager.CurrentTheme.GetColor("Rigging_AngleColor");
         }
 
         public static void DrawPinpoint(ISoundSourceItem source, Graphics graphics, OverlayOptions options)
@@ -626,7 +626,7 @@ namespace Licensing
             graphics.DrawLine(pen, topPoint, new PointF(bounds.Left - 20f * scale, topPoint.Y));
             graphics.DrawLine(pen, bottomPoint, new PointF(bounds.Left - 20f * scale, bottomPoint.Y));
 
-            string text = string.Format("{0:F2} {1}", Units2.UnitConverter.myjh(bounds.Width), Units2.UnitConverter.nofi);
+            string text = string.Format("{0:F2} {1}", Units2.Units.myjh(bounds.Width), Units2.Units.nofi);
 
             SizeF widthLabelSize = (SizeF)S3.GUI.Static.geck(text, ApplicationInfo.nrkr().mfwh);
 
@@ -650,7 +650,7 @@ namespace Licensing
             graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrp);
             graphics.EndContainer(widthContainer);
 
-            text = string.Format("{0:F2} {1}", Units2.UnitConverter.myjh(bounds.Height), Units2.UnitConverter.nofi);
+            text = string.Format("{0:F2} {1}", Units2.Units.myjh(bounds.Height), Units2.Units.nofi);
 
             GraphicsContainer heightContainer = graphics.BeginContainer();
 
@@ -671,7 +671,7 @@ namespace Licensing
 
             if (source.IsLooping)
             {
-                text = string.Format("{0:F2} {1} {2}", Units2.UnitConverter.myji(source.Pitch), Units2.UnitConverter.nofi, BRASATRA.Focus.Strings.TextAboveGroundLowerCase);
+                text = string.Format("{0:F2} {1} {2}", Units2.Units.myji(source.Pitch), Units2.Units.nofi, BRASATRA.Focus.Strings.TextAboveGroundLowerCase);
                 GraphicsContainer groundContainer = graphics.BeginContainer();
 
                 // VisibleClipBounds.Y is the ground edge of the visible area, so the
@@ -685,7 +685,7 @@ namespace Licensing
 
                 graphics.EndContainer(groundContainer);
 
-                text = string.Format("{0}: {1:F2} {2}", BRASATRA.Focus.Strings.TextWeight, Units2.UnitConverter.myjg(source.Duration), Units2.UnitConverter.nofk);
+                text = string.Format("{0}: {1:F2} {2}", BRASATRA.Focus.Strings.TextWeight, Units2.Units.myjg(source.Duration), Units2.Units.nofk);
 
                 GraphicsContainer weightContainer = graphics.BeginContainer();
 

@@ -51,7 +51,7 @@ namespace Licensing {
         private s4fgi.AutoSplayViewFactory _autoSplayViewFactory;
 
         /// <summary>The undo/redo handler</summary>
-        private Persistence2.ProjectServices _undoRedoHandler;
+        private Persistence2.IWorker _undoRedoHandler;
         #endregion
 
         #region Construction
@@ -73,7 +73,7 @@ namespace Licensing {
 
             _boxesTypeStackPanel.SizeChanged += _onBoxesTypeStackPanelOnSizeChanged;
             // Static and global events keep this panel reachable until Dispose unsubscribes them.
-            Persistence2.UnitConversion.DisplayedUnitChanged += _onDisplayedUnitSystemChanged;
+            Persistence2.Units.DisplayedUnitChanged += _onDisplayedUnitSystemChanged;
             MainForm.Settings2.PropertyChanged += _onOptionsGroupCabinetGainsChanged;
             StaticState.ActiveDocument = this;
         }
@@ -107,16 +107,16 @@ namespace Licensing {
         /// <param name="autoSplayViewFactory">Needed to open splay calculation dialog.</param>
         /// <param name="undoRedoHandler">For opening undoable dialogs</param>
         [Obsolete("Will be refactored to MVC pattern. This will probably move to the controller ctor.")]
-		public void Initialize(IDocumentState p_project, IValueHolder3 highlightedElement, IValueHolder3 highlightedCoverageArea, IObservableSeries<IPanelModel> soundSources, IObservableSeries<IVoiceHandle> coverageAreas, IToggleSource coverageAreaSettings, Action showDialogCopySetupToAnotherInstance, s4fgi.AutoSplayViewFactory autoSplayViewFactory, Persistence2.ProjectServices undoRedoHandler) {
-            Validation.ArgumentGuard.AssertNotNull(p_project, "project");
-            Validation.ArgumentGuard.AssertNotNull(highlightedElement, "highlightedElement");
-            Validation.ArgumentGuard.AssertNotNull(highlightedCoverageArea, "highlightedCoverageArea");
-            Validation.ArgumentGuard.AssertNotNull(soundSources, "soundSources");
-            Validation.ArgumentGuard.AssertNotNull(coverageAreas, "coverageAreas");
-            Validation.ArgumentGuard.AssertNotNull(coverageAreaSettings, "coverageAreaSettings");
-            Validation.ArgumentGuard.AssertNotNull(showDialogCopySetupToAnotherInstance, "showDialogCopySetupToAnotherInstance");
-            Validation.ArgumentGuard.AssertNotNull(autoSplayViewFactory, "autoSplayViewFactory");
-            Validation.ArgumentGuard.AssertNotNull(undoRedoHandler, "undoRedoHandler");
+		public void Initialize(IDocumentState p_project, IValueHolder3 highlightedElement, IValueHolder3 highlightedCoverageArea, IObservableSeries<IPanelModel> soundSources, IObservableSeries<IVoiceHandle> coverageAreas, IToggleSource coverageAreaSettings, Action showDialogCopySetupToAnotherInstance, s4fgi.AutoSplayViewFactory autoSplayViewFactory, Persistence2.IWorker undoRedoHandler) {
+            Validation.ArgumentGuard.ThrowIfNullNamed(p_project, "project");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlightedElement, "highlightedElement");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlightedCoverageArea, "highlightedCoverageArea");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSources, "soundSources");
+            Validation.ArgumentGuard.ThrowIfNullNamed(coverageAreas, "coverageAreas");
+            Validation.ArgumentGuard.ThrowIfNullNamed(coverageAreaSettings, "coverageAreaSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(showDialogCopySetupToAnotherInstance, "showDialogCopySetupToAnotherInstance");
+            Validation.ArgumentGuard.ThrowIfNullNamed(autoSplayViewFactory, "autoSplayViewFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(undoRedoHandler, "undoRedoHandler");
             this._project = p_project;
             this._highlightingCab = highlightedElement;
             this._highlightingHighlightedCoverageArea = highlightedCoverageArea;
@@ -165,7 +165,7 @@ namespace Licensing {
         public void SetBoxAngle(int boxNumber, string angle) {
             _validateBoxNumber(boxNumber);
             ComboBox combobox = ((BoxAngleEditor) _boxControlList[_mapCabNoToIndex(boxNumber)].BoxAngleView).AnglesBox;
-            var splayAngles = combobox.Items.Cast<Persistence2.AngleData>().Select(item => item.Label);
+            var splayAngles = combobox.Items.Cast<Persistence2.LabeledValue>().Select(item => item.Label);
             // Matches the exact label text. The exception below lists every label the combo box
             // offers, joined with " | ".
             int angleIndex = splayAngles.ToList().IndexOf(angle);
@@ -325,7 +325,7 @@ namespace Licensing {
         }
 
         private double _getSizeForPlatform() {
-            return Persistence2.UnitConversion.ConvertWeight(_displayLdspkrSetup.Track.Weight);
+            return Persistence2.Units.ConvertWeight(_displayLdspkrSetup.Track.Weight);
         }
 
         private bool _isWeightNewDifferent(double weightVal) {
@@ -546,7 +546,7 @@ namespace Licensing {
             _weightTextBox.Tag = weight;
             // Two decimals followed by the unit, so a weight of 123.456 is shown as "123.46" plus
             // the current weight unit.
-            _weightTextBox.Text = string.Format("{0:F2} {1}", weight, Persistence2.UnitConversion.WeightUnit);
+            _weightTextBox.Text = string.Format("{0:F2} {1}", weight, Persistence2.Units.WeightUnit);
         }
 
         /// <summary> Handles the Click event of the _buttonAutoSplay control.</summary>
@@ -738,7 +738,7 @@ namespace Licensing {
         protected override void Dispose(bool disposing) {
             // The static events are removed whether or not disposing is true, since they would
             // otherwise keep the panel alive.
-            Persistence2.UnitConversion.DisplayedUnitChanged -= _onDisplayedUnitSystemChanged;
+            Persistence2.Units.DisplayedUnitChanged -= _onDisplayedUnitSystemChanged;
             MainForm.Settings2.PropertyChanged -= _onOptionsGroupCabinetGainsChanged;
             if (disposing && (components != null)) {
                 components.Dispose();

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Persistence2;
-using EventRunner;
+using S4.Core;
 using Geometry;
 using BRASATRA.Focus.Model;
-using Paths;
 
 namespace Licensing
 {
@@ -679,18 +678,18 @@ namespace Licensing
 			}
 		}
 
-        public override void WriteState(PropertyStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
 		{
 			base.WriteState(store, prefix);
 			// Only the side flag is written here; every other value comes from the base state.
-			PropertyBagWriter.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
+			SettingsExtensions.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
 		}
 
-	    protected override void ReadProfile(PropertyStore store, string prefix)
+	    protected override void ReadProfile(Persistence2.IValueStore store, string prefix)
 		{
 			// The flag is read first so the base reads run with the right corner mapping; a
 			// missing entry falls back to the current value.
-			RightAngleLeft = PropertyBagWriter.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
+			RightAngleLeft = SettingsExtensions.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
 			base.ReadProfile( store, prefix );
 		}
 

@@ -1,4 +1,4 @@
-using s4gi;
+using FileDialogs;
 using s4sogll;
 
 namespace Licensing {

@@ -1,8 +1,8 @@
 using System;
-using s4co;
+using S4.Core;
 using s4dtd;
 using s4dtg;
-using s4ge;
+using Geometry;
 
 namespace Licensing
 {
@@ -196,7 +196,7 @@ namespace Licensing
 		{
 			// The second point is offset a tiny amount along the same coordinate, so the segment
 			// never starts with zero length.
-			handleGroup = segmentFactory.CreateSegment(site, site.qlvl(site.bkwy + 0.0001), tiltedPlane);
+			handleGroup = segmentFactory.CreateSegment(site, site.WithX(site.X + 0.0001), tiltedPlane);
 		}
 
 		/// <summary>
@@ -256,7 +256,7 @@ namespace Licensing
 		{
 			// Moving to the same or larger coordinate than the press point keeps the free end on
 			// EndPoint; moving the other way switches it to StartPoint.
-			bool flag = site.bkwy >= previousSite.bkwy;
+			bool flag = site.X >= previousSite.X;
 			if (flag != alongX)
 			{
 				// On a switch the fixed end is re-seeded 2 units from the press point, keeping the

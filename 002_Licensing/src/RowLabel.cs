@@ -15,12 +15,12 @@ namespace Licensing
 
 		public RowLabel(string label, int column, global::s4dti.ThemeManager theme)
 		{
-			ColorBrush fontTheme = theme.qtax("MatrixEdit_Label");
+			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
 			leyz = Alignment2.Top;
 			leyx.wnhp.ocyl = 1.5707963267948966;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
-				new TextLabel(label, new global::s4co.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.LeftBottom, true, Justification.Left, false, false, 0)
+				new TextLabel(label, new global::S4.Core.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.LeftBottom, true, Justification.Left, false, false, 0)
 			};
 		}
 

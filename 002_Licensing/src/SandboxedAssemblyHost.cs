@@ -13,7 +13,7 @@ namespace Licensing
   using System.Reflection;
 
   using PluginProxies;
-  using Validation;
+  using global::Geometry;
   using System.Security;
   using System.Linq;
   using System.Security.Permissions;

@@ -5,7 +5,7 @@ namespace Licensing
     using System.Windows.Forms;
     using s3g;
     using BRASATRA.Focus;
-    using s4gi;
+    using FileDialogs;
 
     /// <summary>
     /// Asks for a window layout name and, when editing an existing layout, confirms before

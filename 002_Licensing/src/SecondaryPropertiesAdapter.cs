@@ -7,9 +7,9 @@ namespace Licensing
 
         public SecondaryPropertiesAdapter(BRASATRA.Plugin.SecondaryProperties.ISecondaryPropertiesController controller, object pluginId, ISecondaryPropertiesHandler adapterFactory)
         {
-            s4ut.ArgumentGuard.NotNull(controller, "plugin");
-            s4ut.ArgumentGuard.NotNull(pluginId, "pluginId");
-            s4ut.ArgumentGuard.NotNull(adapterFactory, "adapterFactory");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(controller, "plugin");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(pluginId, "pluginId");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(adapterFactory, "adapterFactory");
             this.pluginId = pluginId;
             // The adapter is built once here and the same instance is returned for every matching
             // query.

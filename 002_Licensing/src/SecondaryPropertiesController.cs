@@ -1,5 +1,5 @@
 using GuiInterfaces;
-using Validation;
+using Geometry;
 using BRASATRA.Focus;
 
 namespace Licensing {
@@ -14,10 +14,10 @@ namespace Licensing {
         private readonly FilterHost host;
 
         public SecondaryPropertiesController(IValueHolder3 selection, GuiFactory guiFactory, INullViewFactory nullViewFactory, IQueryWriter selector) {
-            ArgumentGuard.NotNull(selection,"singleSelection");
-            ArgumentGuard.NotNull(guiFactory,"guiFactory");
-            ArgumentGuard.NotNull(nullViewFactory,"nullSecondaryPropertiesViewFactory");
-            ArgumentGuard.NotNull(selector,"secondaryPropertiesControllerSelector");
+            ArgumentGuard.ThrowIfNullNamed(selection,"singleSelection");
+            ArgumentGuard.ThrowIfNullNamed(guiFactory,"guiFactory");
+            ArgumentGuard.ThrowIfNullNamed(nullViewFactory,"nullSecondaryPropertiesViewFactory");
+            ArgumentGuard.ThrowIfNullNamed(selector,"secondaryPropertiesControllerSelector");
             this.selector = selector;
             this.nullViewFactory = nullViewFactory;
             this.selection = selection;

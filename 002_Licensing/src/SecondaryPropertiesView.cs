@@ -12,8 +12,8 @@ namespace Licensing
             this.controller = controller;
             // The field is assigned before the null check, and the guard reports the parameter
             // under the name "plugin".
-            s4ut.ArgumentGuard.NotNull(controller, "plugin");
-            s4ut.ArgumentGuard.NotNull(guiFramework, "guiFramework");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(controller, "plugin");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(guiFramework, "guiFramework");
             // Windows Forms wins when the controller supports both frameworks; WPF is used only
             // when the Windows flag is absent.
             if (controller.SupportedFrameworks.HasFlag(UiFramework.Windows))

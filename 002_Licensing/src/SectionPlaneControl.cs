@@ -38,8 +38,8 @@ namespace Licensing
 
             RefreshValues();
 
-            Persistence2.UnitConversion.UnitsChanged += OnUnitsChanged;
-            Persistence2.UnitConverter.FormatChanged += OnFormatChanged;
+            Persistence2.Units.UnitsChanged += OnUnitsChanged;
+            Persistence2.OffsetTracker.FormatChanged += OnFormatChanged;
             this.project.OwnerChanged += OnOwnerChanged;
         }
 
@@ -58,17 +58,17 @@ namespace Licensing
 
             textBoxLabel.Text = sectionPlane.Label;
 
-            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.UnitConversion.ToDisplayUnit(Persistence2.UnitConverter.ToX(sectionPlane.Direction)));
-            labelLeftX.Text = string.Format(BRASATRA.Focus.Strings.LabelX, Persistence2.UnitConversion.UnitSymbol);
+            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToX(sectionPlane.Direction)));
+            labelLeftX.Text = string.Format(BRASATRA.Focus.Strings.LabelX, Persistence2.Units.UnitSymbol);
             
-            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.UnitConversion.ToDisplayUnit(Persistence2.UnitConverter.ToY(sectionPlane.Center)));
-            labelLeftY.Text = string.Format(BRASATRA.Focus.Strings.LabelY, Persistence2.UnitConversion.UnitSymbol);
+            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToY(sectionPlane.Center)));
+            labelLeftY.Text = string.Format(BRASATRA.Focus.Strings.LabelY, Persistence2.Units.UnitSymbol);
             
-            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.UnitConversion.ToDisplayUnit(Persistence2.UnitConverter.ToX(sectionPlane.End)));
-            textBoxRightY.Text = string.Format("{0:F2}", Persistence2.UnitConversion.ToDisplayUnit(Persistence2.UnitConverter.ToY(sectionPlane.EndY)));
+            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToX(sectionPlane.End)));
+            textBoxRightY.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToY(sectionPlane.EndY)));
             
-            textBoxLength.Text = string.Format("{0:F2}", Persistence2.UnitConversion.ToDisplayUnit(sectionPlane.Length));
-            labelLength.Text = string.Format(BRASATRA.Focus.Strings.LabelLength, Persistence2.UnitConversion.UnitSymbol);
+            textBoxLength.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(sectionPlane.Length));
+            labelLength.Text = string.Format(BRASATRA.Focus.Strings.LabelLength, Persistence2.Units.UnitSymbol);
             
             textBoxAngle.Text = string.Format("{0:F2}", sectionPlane.Direction.Degrees);
         }
@@ -136,23 +136,23 @@ namespace Licensing
             }
             else if (txt.Equals(textBoxLeftX))
             {
-                sectionPlane.Direction = Persistence2.UnitConverter.FromX(Persistence2.UnitConversion.FromDisplayUnit(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.Direction)));
+                sectionPlane.Direction = Persistence2.OffsetTracker.FromX(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction)));
             }
             else if (txt.Equals(textBoxLeftY))
             {
-                sectionPlane.Center = Persistence2.UnitConverter.FromY(Persistence2.UnitConversion.FromDisplayUnit(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.Center)));
+                sectionPlane.Center = Persistence2.OffsetTracker.FromY(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Center)));
             }
             else if (txt.Equals(textBoxRightX))
             {
-                sectionPlane.End = Persistence2.UnitConverter.FromX(Persistence2.UnitConversion.FromDisplayUnit(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.End)));
+                sectionPlane.End = Persistence2.OffsetTracker.FromX(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.End)));
             }
             else if (txt.Equals(textBoxRightY))
             {
-                sectionPlane.EndY = Persistence2.UnitConverter.FromY(Persistence2.UnitConversion.FromDisplayUnit(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.EndY)));
+                sectionPlane.EndY = Persistence2.OffsetTracker.FromY(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.EndY)));
             }
             else if (txt.Equals(textBoxLength))
             {
-                sectionPlane.Length = Persistence2.UnitConversion.FromDisplayUnit(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.Length));
+                sectionPlane.Length = Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Length));
             }
             else if (txt.Equals(textBoxAngle))
             {
@@ -161,7 +161,7 @@ namespace Licensing
                 double midX = sectionPlane.MidX;
                 double midY = sectionPlane.MidY;
 
-                sectionPlane.Direction = new Geometry.Angle2(Persistence2.NumberParser.Parse(txt.Text, sectionPlane.Direction.Degrees));
+                sectionPlane.Direction = new Geometry.Angle2(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction.Degrees));
 
                 sectionPlane.MidX = midX;
                 sectionPlane.MidY = midY;
@@ -250,8 +250,8 @@ namespace Licensing
         {
             // The static events hold a reference to this control until removed, so they are
             // removed whatever the value of disposing.
-            Persistence2.UnitConversion.UnitsChanged -= OnUnitsChanged;
-            Persistence2.UnitConverter.FormatChanged -= OnFormatChanged;
+            Persistence2.Units.UnitsChanged -= OnUnitsChanged;
+            Persistence2.OffsetTracker.FormatChanged -= OnFormatChanged;
             project.OwnerChanged -= OnOwnerChanged;
 
             if (disposing && (components != null))

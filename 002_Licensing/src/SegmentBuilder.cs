@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using BRASATRA.Focus.Model;
-    using S4.Geometry;
+    using global::Geometry;
     using System.Linq;
 
 #pragma warning disable
@@ -30,7 +30,7 @@ namespace Licensing
             // The default name is numbered from hofs + 1, so the name follows hofs. The x values
             // come from bkwy and the y values from bkwz of both points.
             var viewModel = new AudienceZoneViewModel(
-                zone.Geometry.lemv(zone, string.Format(BRASATRA.Focus.Strings.DefaultNameAudienceAreaX, zone.Geometry.hofs + 1), start.bkwy, end.bkwy, start.bkwz, end.bkwz, Anchor.Start, false),
+                zone.Geometry.lemv(zone, string.Format(BRASATRA.Focus.Strings.DefaultNameAudienceAreaX, zone.Geometry.hofs + 1), start.X, end.X, start.Y, end.Y, Anchor.Start, false),
                 zone);
 
             return viewModel;

@@ -5,12 +5,12 @@ namespace Licensing
     using Castle.Core.Internal;
     using BRASATRA.Focus;
     using BRASATRA.Focus.GUI.Interfaces;
-    using s4co;
+    using S4.Core;
     using s4fgi;
     using s4gco;
     using s4syno;
     using s4sy;
-    using s4ut;
+    using global::Geometry;
     using s4synui;
 
     /// <summary>
@@ -46,19 +46,19 @@ namespace Licensing
         /// </summary>
         public SelectSystemDefinitionController(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
         {
-            ArgumentGuard.NotNull(queryModelFactory, nameof(queryModelFactory));
-            ArgumentGuard.NotNull(viewFactory, nameof(viewFactory));
-            ArgumentGuard.NotNull(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
-            ArgumentGuard.NotNull(modalHostControllerFactory, nameof(modalHostControllerFactory));
-            ArgumentGuard.NotNull(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
-            ArgumentGuard.NotNull(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
-            ArgumentGuard.NotNull(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
-            ArgumentGuard.NotNull(flagFilterViewFactory, nameof(flagFilterViewFactory));
-            ArgumentGuard.NotNull(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
-            ArgumentGuard.NotNull(standardQueryObjectFactory, nameof(standardQueryObjectFactory));
-            ArgumentGuard.NotNull(createSoundSourceItemSelection, nameof(createSoundSourceItemSelection));
-            ArgumentGuard.NotNull(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
-            ArgumentGuard.NotNull(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
+            ArgumentGuard.ThrowIfNullNamed(queryModelFactory, nameof(queryModelFactory));
+            ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
+            ArgumentGuard.ThrowIfNullNamed(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
+            ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, nameof(modalHostControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(searchTermBoxControllerFactory, nameof(searchTermBoxControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(itemSearchPrefilterViewControllerFactory, nameof(itemSearchPrefilterViewControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(queryResultsControllerFactory, nameof(queryResultsControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(flagFilterViewFactory, nameof(flagFilterViewFactory));
+            ArgumentGuard.ThrowIfNullNamed(flagFilterControllerFactory, nameof(flagFilterControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(standardQueryObjectFactory, nameof(standardQueryObjectFactory));
+            ArgumentGuard.ThrowIfNullNamed(createSoundSourceItemSelection, nameof(createSoundSourceItemSelection));
+            ArgumentGuard.ThrowIfNullNamed(scrollItemSelectionControllerFactory, nameof(scrollItemSelectionControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(queryPageOfItemFactory, nameof(queryPageOfItemFactory));
 
             this.createSoundSourceItemSelection = createSoundSourceItemSelection;
             this.queryPageOfItemFactory = queryPageOfItemFactory;

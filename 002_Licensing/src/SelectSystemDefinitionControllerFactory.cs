@@ -5,7 +5,7 @@ namespace Licensing
 	using s4gco;
 	using s4syno;
 	using s4sy;
-	using s4ut;
+	using global::Geometry;
 	using s4synui;
 
 	/// <summary>

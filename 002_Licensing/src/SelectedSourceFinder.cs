@@ -14,8 +14,8 @@ namespace Licensing
             IValueHolder3 selectedObject,
             IObservableSeries<IPanelModel> soundSourceCollection)
         {
-            Validation.ArgumentGuard.hmdn(selectedObject, "selectedObject");
-            Validation.ArgumentGuard.hmdn(soundSourceCollection, "soundSourceCollection");
+            Validation.ArgumentGuard.ThrowIfNullNamed(selectedObject, "selectedObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSourceCollection, "soundSourceCollection");
             this._selectedObject = selectedObject;
             this._soundSourceCollection = soundSourceCollection;
         }

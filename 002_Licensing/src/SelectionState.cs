@@ -11,8 +11,8 @@ namespace Licensing
 
         public SelectionState(IValueHolder3 selected, IValueHolder3 highlighted)
         {
-            Validation.ArgumentGuard.NotNull(selected, "selectedObject");
-            Validation.ArgumentGuard.NotNull(highlighted, "highlightedObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(selected, "selectedObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(highlighted, "highlightedObject");
 
             Minimum = selected;
             Maximum = highlighted;

@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System.Collections.Generic;
     using s4fgi;
-    using Validation;
+    using global::Geometry;
 
     internal partial class SelectionSyncController : IObjectSource
     {
@@ -22,9 +22,9 @@ namespace Licensing
             ViewFactory viewFactory,
             IBinderFactory labelService)
         {
-            ArgumentGuard.hmdn(lockableSelection, nameof(lockableSelection));
-            ArgumentGuard.hmdn(viewFactory, nameof(viewFactory));
-            ArgumentGuard.hmdn(labelService, nameof(labelService));
+            ArgumentGuard.ThrowIfNullNamed(lockableSelection, nameof(lockableSelection));
+            ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
+            ArgumentGuard.ThrowIfNullNamed(labelService, nameof(labelService));
             this.lockableSelection = lockableSelection;
             this.selectionView = viewFactory.cfbi();
             this.labelService = labelService;

@@ -14,9 +14,9 @@ namespace Licensing
 
 		public SelectionVisualFactory(global::s4dti.ThemeManager theme, IRangeProvider selectionFactory, IIntRange layers)
 		{
-			s4ut.ArgumentGuard.hmdn(theme, nameof(theme));
-			s4ut.ArgumentGuard.hmdn(selectionFactory, nameof(selectionFactory));
-			s4ut.ArgumentGuard.hmdn(layers, nameof(layers));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(selectionFactory, nameof(selectionFactory));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(layers, nameof(layers));
 			this.theme = theme;
 			selection = selectionFactory;
 			layerIndices = layers;

@@ -4,12 +4,12 @@ namespace Licensing
 {
     internal class SeriesPenFactory
     {
-        private static readonly s4dti.ThemeColor[] receiverColors;
+        private static readonly s4dti.IPaint[] receiverColors;
 
         static SeriesPenFactory()
         {
             // Nine theme colours, Receiver_BackgroundColor_1 to Receiver_BackgroundColor_9.
-            receiverColors = new s4dti.ThemeColor[9];
+            receiverColors = new s4dti.IPaint[9];
             for (int i = 0; i < 9; i++)
                 receiverColors[i] = ThemeManager.CurrentTheme.GetColor("Receiver_BackgroundColor_" + (i + 1).ToString("D"));
         }

@@ -22,15 +22,15 @@ namespace Licensing
 		private global::s4synui.ufss pagination;
 		public ServerFilterState(global::s4sy.ILocalServer localServer, global::s4synui.ufsn selection, global::s4synui.ufsm flagFilter, global::s4synui.ufst manufacturerFilter, global::s4synui.ufsk searchTermBoxFilter, global::s4synui.ufss pagination, global::s4synui.ufsq localServerState, global::s4synui.ufsp itemsOnCurrentPage, global::System.IDisposable manageServerStateAndFilterAndPaginationChanges)
 		{
-			global::Validation.ArgumentGuard.hmdn(localServer, "localServer");
-			global::Validation.ArgumentGuard.hmdn(selection, "selection");
-			global::Validation.ArgumentGuard.hmdn(flagFilter, "flagFilter");
-			global::Validation.ArgumentGuard.hmdn(manufacturerFilter, "manufacturerFilter");
-			global::Validation.ArgumentGuard.hmdn(searchTermBoxFilter, "searchTermBoxFilter");
-			global::Validation.ArgumentGuard.hmdn(pagination, "pagination");
-			global::Validation.ArgumentGuard.hmdn(localServerState, "localServerState");
-			global::Validation.ArgumentGuard.hmdn(itemsOnCurrentPage, "itemsOnCurrentPage");
-			global::Validation.ArgumentGuard.hmdn(manageServerStateAndFilterAndPaginationChanges, "manageServerStateAndFilterAndPaginationChanges");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(selection, "selection");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(flagFilter, "flagFilter");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(manufacturerFilter, "manufacturerFilter");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(searchTermBoxFilter, "searchTermBoxFilter");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(pagination, "pagination");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(localServerState, "localServerState");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, "itemsOnCurrentPage");
+			global::Geometry.ArgumentGuard.ThrowIfNullNamed(manageServerStateAndFilterAndPaginationChanges, "manageServerStateAndFilterAndPaginationChanges");
 			// Every part is required; the guards above reject null before any field is set.
 			this.LocalServer = localServer;
 			this.Selection = selection;

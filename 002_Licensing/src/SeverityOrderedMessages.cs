@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -16,7 +16,7 @@ namespace Licensing
 
         public SeverityOrderedMessages(IDisposableSource unorderedMessages)
         {
-            ArgumentGuard.NotNull(unorderedMessages, nameof(unorderedMessages));
+            ArgumentGuard.ThrowIfNullNamed(unorderedMessages, nameof(unorderedMessages));
 
             _unorderedMessages = unorderedMessages;
             _unorderedMessages.Changed += _unorderedMessages_Changed;

@@ -1,9 +1,7 @@
 using BRASATRA.Focus.Model;
-using S4.Geometry;
+using Geometry;
 using System;
 using System.Collections.Generic;
-
-using s4co = S4.Core;
 using s4siso = S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
@@ -83,8 +81,8 @@ namespace Licensing
          var inner = new s4co.Point2D(shape.uxmh, shape.uxmi);
          var outer = new s4co.Point2D(shape.uxmj, shape.uxmk);
 
-         double innerRadius = Math.Sqrt((inner.bkwy - center.bkwy) * (inner.bkwy - center.bkwy) + (inner.bkwz - center.bkwz) * (inner.bkwz - center.bkwz));
-         double outerRadius = Math.Sqrt((outer.bkwy - center.bkwy) * (outer.bkwy - center.bkwy) + (outer.bkwz - center.bkwz) * (outer.bkwz - center.bkwz));
+         double innerRadius = Math.Sqrt((inner.X - center.X) * (inner.X - center.X) + (inner.Y - center.Y) * (inner.Y - center.Y));
+         double outerRadius = Math.Sqrt((outer.X - center.X) * (outer.X - center.X) + (outer.Y - center.Y) * (outer.Y - center.Y));
 
          // A zero sector likewise gives no triangles.
          int angleCount = (int)Math.Ceiling(sector / angleStep);

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 using Persistence2;
 
 namespace Licensing {
@@ -151,11 +150,11 @@ namespace Licensing {
            return System.Windows.Forms.Cursors.SizeAll;
        }
 
-       public virtual void ReadState(PropertyStore source, string prefix) {
+       public virtual void ReadState(Persistence2.IValueStore source, string prefix) {
            Identifier = new System.Guid(source.ReadBytes(prefix + ".Guid", System.Guid.Empty.ToByteArray()));
        }
 
-       public virtual void WriteState(PropertyStore target, string prefix) {
+       public virtual void WriteState(Persistence2.IValueStore target, string prefix) {
            target.WriteBytes(prefix + ".Guid", Identifier.ToByteArray());
        }
 
@@ -684,22 +683,22 @@ namespace Licensing {
           return isActive == other.isActive && Math.Abs(upperLimit - other.upperLimit) < double.Epsilon && Math.Abs(lowerLimit - other.lowerLimit) < double.Epsilon && lowerLimitEnabled == other.lowerLimitEnabled && upperLimitEnabled == other.upperLimitEnabled;
        }
 
-       public void ReadState(PropertyStore source, string prefix) {
+       public void ReadState(Persistence2.IValueStore source, string prefix) {
           // The current value is passed in with each key, so values already in the object stand
           // when a key is absent.
-          upperLimit = PropertyBagWriter.Exchange(source, prefix, "UpperLimit", upperLimit);
-          lowerLimit = PropertyBagWriter.Exchange(source, prefix, "LowerLimit", lowerLimit);
-          upperLimitEnabled = PropertyBagWriter.Exchange(source, prefix, "UpperLimitEnabled", upperLimitEnabled);
-          lowerLimitEnabled = PropertyBagWriter.Exchange(source, prefix, "LowerLimitEnabled", lowerLimitEnabled);
-          isActive = PropertyBagWriter.Exchange(source, prefix, "IsActive", isActive);
+          upperLimit = SettingsExtensions.Exchange(source, prefix, "UpperLimit", upperLimit);
+          lowerLimit = SettingsExtensions.Exchange(source, prefix, "LowerLimit", lowerLimit);
+          upperLimitEnabled = SettingsExtensions.Exchange(source, prefix, "UpperLimitEnabled", upperLimitEnabled);
+          lowerLimitEnabled = SettingsExtensions.Exchange(source, prefix, "LowerLimitEnabled", lowerLimitEnabled);
+          isActive = SettingsExtensions.Exchange(source, prefix, "IsActive", isActive);
        }
 
-       public void WriteState(PropertyStore target, string prefix) {
-          PropertyBagWriter.Exchange(target, prefix, "UpperLimit", upperLimit);
-          PropertyBagWriter.Exchange(target, prefix, "LowerLimit", lowerLimit);
-          PropertyBagWriter.Exchange(target, prefix, "UpperLimitEnabled", upperLimitEnabled);
-          PropertyBagWriter.Exchange(target, prefix, "LowerLimitEnabled", lowerLimitEnabled);
-          PropertyBagWriter.Exchange(target, prefix, "IsActive", isActive);
+       public void WriteState(Persistence2.IValueStore target, string prefix) {
+          SettingsExtensions.Exchange(target, prefix, "UpperLimit", upperLimit);
+          SettingsExtensions.Exchange(target, prefix, "LowerLimit", lowerLimit);
+          SettingsExtensions.Exchange(target, prefix, "UpperLimitEnabled", upperLimitEnabled);
+          SettingsExtensions.Exchange(target, prefix, "LowerLimitEnabled", lowerLimitEnabled);
+          SettingsExtensions.Exchange(target, prefix, "IsActive", isActive);
        }
 
        /// <summary>

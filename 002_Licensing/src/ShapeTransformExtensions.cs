@@ -1,4 +1,4 @@
-using s4ge;
+using Geometry;
 
 namespace Licensing
 {

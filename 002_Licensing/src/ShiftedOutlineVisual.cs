@@ -28,14 +28,14 @@ namespace Licensing
             settings = implSettings;
             layer = layerVisuBaseItemId;
 
-            settings.muwf += OnThemeChanged;
-            settings.muwg += OnThemeItemsChanged;
+            settings.ThemeChanged += OnThemeChanged;
+            settings.ThemeIdsChanged += OnThemeItemsChanged;
 
             source.Body.jtlu.qfkx += OnFirstTransformChanged;
             source.Body.jtlt.qfkx += OnSecondTransformChanged;
             source.StateChanged += OnStateChanged;
             lastScale = projection.Location.ltty;
-            lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
+            lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
             projection.Moved += OnProjectionMoved;
             UpdateOutlineColor();
             UpdatePosition();
@@ -58,7 +58,7 @@ namespace Licensing
 
         private readonly s4dti.ThemeManager settings;
 
-        private s4dti.ColorBrush outlineColor;
+        private s4dti.IPaint outlineColor;
 
         private EventRunner.Point3D lastScale;
 
@@ -79,13 +79,13 @@ namespace Licensing
             projection.Moved -= OnProjectionMoved;
 
             projection.Dispose();
-            settings.muwf -= OnThemeChanged;
-            settings.muwg -= OnThemeItemsChanged;
+            settings.ThemeChanged -= OnThemeChanged;
+            settings.ThemeIdsChanged -= OnThemeItemsChanged;
         }
 
         private void UpdateOutlineColor()
         {
-            outlineColor = settings.qtax("SideView_SoundSource_OutlineColor_Shifted");
+            outlineColor = settings.GetColor("SideView_SoundSource_OutlineColor_Shifted");
         }
 
         private void OnThemeChanged()
@@ -126,11 +126,11 @@ namespace Licensing
 
         private void OnProjectionMoved()
         {
-            var yf = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
-            if ((lastScale - projection.Location.ltty).sdyj > 0.0001 || (lastDirection - yf).sdyj > 0.0001)
+            var yf = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
+            if ((lastScale - projection.Location.ltty).Length > 0.0001 || (lastDirection - yf).Length > 0.0001)
             {
                 lastScale = projection.Location.ltty;
-                lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.qlvl());
+                lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
                 RebuildOutlines();
             }
             UpdatePosition();
@@ -138,7 +138,7 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var toWorld = projection.Location.ebvz(source.Body.ymyp(EventRunner.Point3D.wijd()));
+            var toWorld = projection.Location.ebvz(source.Body.ymyp(EventRunner.Point3D.Zero()));
             leyx.wnhp.ljxh = toWorld;
         }
 

@@ -24,7 +24,7 @@ namespace Licensing
 
         public IEnumerable<IBackground> wuon(IFrameSource flagging, int layerPosition, int layerVisuBaseItemId)
         {
-            var outputVisu = this.projectionFactory.CreateProjection(this.projectionPlane, this.perspective, EventRunner.Point3D.wijd());
+            var outputVisu = this.projectionFactory.CreateProjection(this.projectionPlane, this.perspective, EventRunner.Point3D.Zero());
 
             var coreOutputVisu = new ShiftedOutlineVisual(flagging, outputVisu, this.settings, layerPosition);
 

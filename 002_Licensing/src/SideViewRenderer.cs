@@ -1,4 +1,4 @@
-using S4.Utils;
+using Geometry;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -124,7 +124,7 @@ namespace Licensing
                         // Unlike the layer bitmaps, one pixel per scale unit: width 10 plus
                         // padding 2 at scale 0.5 gives round(12 / 0.5) = 24 pixels.
                         var imgBitmap = new Bitmap((int)Math.Round((bounds.Width + padding) / scale), (int)Math.Round((bounds.Height+padding) / scale), PixelFormat.Format24bppRgb);
-                        var bitmapImage = new Persistence2.BitmapCanvas(imgBitmap);
+                        var bitmapImage = new Persistence2.FastBitmap(imgBitmap);
                         bitmapImage.LockBits(System.Drawing.Imaging.ImageLockMode.WriteOnly);
                         // Clear the bitmap
                         bitmapImage.DrawDot(imgBitmap.Width / 2, imgBitmap.Height / 2, imgBitmap.Width + imgBitmap.Height, 0xffffff);
@@ -173,7 +173,7 @@ namespace Licensing
             
         }
 
-        private void DrawPoint(Sample sample, RectangleF bounds, double scale, int layerCount, Persistence2.BitmapCanvas image, Bitmap bitmap)
+        private void DrawPoint(Sample sample, RectangleF bounds, double scale, int layerCount, Persistence2.FastBitmap image, Bitmap bitmap)
         {
             var p = projection.Location.Project(new EventRunner.Point3D(sample.Position.X, sample.Position.Y, sample.Position.Z));
 

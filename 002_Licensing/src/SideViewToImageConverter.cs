@@ -1,6 +1,6 @@
 using System.Drawing;
 using s4fgwi;
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -19,11 +19,11 @@ namespace Licensing
             IBitmapSource previewSource,
             IDisplayMetrics displayMetrics)
         {
-            ArgumentGuard.NotNull(imageTinter);
-            ArgumentGuard.NotNull(imageCompositor);
-            ArgumentGuard.NotNull(previewFlag);
-            ArgumentGuard.NotNull(previewSource);
-            ArgumentGuard.NotNull(displayMetrics);
+            ArgumentGuard.ThrowIfNull(imageTinter);
+            ArgumentGuard.ThrowIfNull(imageCompositor);
+            ArgumentGuard.ThrowIfNull(previewFlag);
+            ArgumentGuard.ThrowIfNull(previewSource);
+            ArgumentGuard.ThrowIfNull(displayMetrics);
 
             this.imageTinter = imageTinter;
             this.imageCompositor = imageCompositor;

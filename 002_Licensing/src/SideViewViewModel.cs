@@ -3,7 +3,7 @@ namespace Licensing
     using System;
     using System.ComponentModel.Composition;
     using System.ComponentModel;
-    using EventRunner;
+    using S4.Core;
 
     /// <summary>
     /// Exposes the side view display options. Most of them are read live from the settings, and

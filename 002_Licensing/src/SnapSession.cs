@@ -1,6 +1,6 @@
-using EventRunner;
+using S4.Core;
 using s4dtd;
-using Paths;
+using Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;

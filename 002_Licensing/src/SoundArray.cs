@@ -48,12 +48,12 @@ namespace Licensing {
 
         public SoundArray(IMetrics calcSettings, s4sin.ISoundSourceSettings soundSourceInput, s4sin.ISoundSourceSettings referenceInput, GlobalNetwork globalNetwork, IValueHolder3 boxHighlighting, IDocumentStore documentStore, IProjectSettings applicationCustomization)
         {
-            Validation.ArgumentGuard.NotNull(calcSettings, "calcSettings");
-            Validation.ArgumentGuard.NotNull(soundSourceInput, "soundSourceInput");
-            Validation.ArgumentGuard.NotNull(referenceInput, "referenceInput");
-            Validation.ArgumentGuard.NotNull(globalNetwork, "globalNetwork");
-            Validation.ArgumentGuard.NotNull(boxHighlighting, "boxHighlighting");
-            Validation.ArgumentGuard.NotNull(applicationCustomization, "applicationCustomization");
+            Validation.ArgumentGuard.ThrowIfNullNamed(calcSettings, "calcSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSourceInput, "soundSourceInput");
+            Validation.ArgumentGuard.ThrowIfNullNamed(referenceInput, "referenceInput");
+            Validation.ArgumentGuard.ThrowIfNullNamed(globalNetwork, "globalNetwork");
+            Validation.ArgumentGuard.ThrowIfNullNamed(boxHighlighting, "boxHighlighting");
+            Validation.ArgumentGuard.ThrowIfNullNamed(applicationCustomization, "applicationCustomization");
 
             this.boxHighlighting = boxHighlighting;
             this.globalNetwork = globalNetwork;
@@ -207,7 +207,7 @@ namespace Licensing {
             pressure = newPressure;
             foreach (var adapter in soundSources.OfType<ExternalSourceAdapter>())
             {
-                adapter.SetAirProperties(newTemperature, newHumidity, newPressure, Interval.Convert((temperature)));
+                adapter.SetAirProperties(newTemperature, newHumidity, newPressure, AirMedium.ComputeSoundSpeed((temperature)));
             }
         }
 
@@ -246,7 +246,7 @@ namespace Licensing {
             documentStore.Reset();
         }
 
-        public ISoundSourceItem FindItem(Persistence2.PropertyStore store, IMediaInfo media, string prefix, IMetrics metrics, out bool success){
+        public ISoundSourceItem FindItem(Persistence2.IValueStore store, IMediaInfo media, string prefix, IMetrics metrics, out bool success){
             ISoundSourceItem item;
             // Source type 4 goes through TryCreateSource without box highlighting; every other
             // type, including a missing entry read as 0, goes through TryCreateSoundSource.
@@ -280,7 +280,7 @@ namespace Licensing {
             return soundSourceCreator.TryCreateSource(media, metrics, soundSourceInput, referenceInput, globalNetwork, out success);
         }
 
-        public void Load(Persistence2.PropertyStore store, string prefix)
+        public void Load(Persistence2.IValueStore store, string prefix)
         {
             // Everything currently placed is removed and every adapter is disposed before reading,
             // so loading replaces the list rather than merging into it.
@@ -427,7 +427,7 @@ namespace Licensing {
             item.Dispose();
         }
 
-        public void Save(Persistence2.PropertyStore store, string prefix)
+        public void Save(Persistence2.IValueStore store, string prefix)
         {
             // The count written here is the number of placed systems; each system's state goes
             // under "SoundSource[i]" and its definition file is stored once per distinct checksum
@@ -629,7 +629,7 @@ namespace Licensing {
 
         #region private methods
 
-        private bool LoadSoundSource(Persistence2.PropertyStore store, string prefix, string databaseId, int index)
+        private bool LoadSoundSource(Persistence2.IValueStore store, string prefix, string databaseId, int index)
         {
             var media = documentStore.ListDocuments(databaseId);
             var result = false;
@@ -664,7 +664,7 @@ namespace Licensing {
             return soundSources != null && soundSources.Count != 0 ? soundSources.FirstOrDefault(item => item.Label == label) : null;
         }
 
-        private string GetDatabaseIdFromEnclosure(Persistence2.PropertyStore store, string prefix, int index)
+        private string GetDatabaseIdFromEnclosure(Persistence2.IValueStore store, string prefix, int index)
         {
             var text = string.Format("{0}.SoundSource[{1}]", prefix, index);
             var text2 = string.Format("{0}.SystemDefinitionInfoMD5", text);
@@ -682,7 +682,7 @@ namespace Licensing {
             return record.DatabaseId;
         }
 
-        private static int? FindEnclosureIndex(Persistence2.PropertyStore store, string checksum)
+        private static int? FindEnclosureIndex(Persistence2.IValueStore store, string checksum)
         {
             var count = store.Read("Enclosures.SystemDefinitionCount", 0);
             for(var i = 0; i < count; i ++)
@@ -745,7 +745,7 @@ namespace Licensing {
 
         internal bool TryAddSource(ISoundSourceItem item, int index)
         {
-            return InsertItem(item, index, Validation.DelegateHelper.DoNothing);
+            return InsertItem(item, index, Validation.Discard.Ignore);
         }
         
         private bool TryAddArray(BoxArrayModel array, IProjectSession session, int index)
@@ -824,7 +824,7 @@ namespace Licensing {
             if(item is ExternalSourceAdapter)
             {
                 var adapter = item as ExternalSourceAdapter;
-                var interval = s3.Interval.Convert(temperature);
+                var interval = s3.AirMedium.ComputeSoundSpeed(temperature);
                 adapter.SetAirProperties(temperature, humidity, pressure, interval);
             }
         }

@@ -73,20 +73,20 @@ namespace Licensing
 
         public SoundMapCoordinator(ILookupService surfaceFactory, IObservableSeries<IGroupNode2> audienceZones, IJobQueue mappingLevelsWorker, IController mappingBitmapsWorker, IViewPort colorSpectrumHelper, IMeasurementSource mappingResolutionSettings, IModelFactory mappingPointsFactory, IEventBinder agentFactory, IItemGroupProvider levelSpectraDataObjectFactory, IWorkerFactory directSoundCalculationChainFactory, IValidity simulationSettingsDataObject, IGainController aggregatedProgress, ISettingsSource mappingSettings, ISolverFactory directSoundCalculatorFactory)
         {
-            Validation.ArgumentGuard.hmdn(surfaceFactory, "surfaceFactory");
-            Validation.ArgumentGuard.hmdn(audienceZones, "audienceZones");
-            Validation.ArgumentGuard.hmdn(mappingLevelsWorker, "mappingLevelsWorker");
-            Validation.ArgumentGuard.hmdn(mappingBitmapsWorker, "mappingBitmapsWorker");
-            Validation.ArgumentGuard.hmdn(colorSpectrumHelper, "colorSpectrumHelper");
-            Validation.ArgumentGuard.hmdn(mappingResolutionSettings, "mappingResolutionSettings");
-            Validation.ArgumentGuard.hmdn(mappingPointsFactory, "mappingPointsFactory");
-            Validation.ArgumentGuard.hmdn(agentFactory, "agentFactory");
-            Validation.ArgumentGuard.hmdn(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-            Validation.ArgumentGuard.hmdn(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-            Validation.ArgumentGuard.hmdn(simulationSettingsDataObject, "simulationSettingsDataObject");
-            Validation.ArgumentGuard.hmdn(aggregatedProgress, "aggregatedProgress");
-            Validation.ArgumentGuard.hmdn(mappingSettings, "mappingSettings");
-            Validation.ArgumentGuard.hmdn(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(surfaceFactory, "surfaceFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(audienceZones, "audienceZones");
+            Validation.ArgumentGuard.ThrowIfNullNamed(mappingLevelsWorker, "mappingLevelsWorker");
+            Validation.ArgumentGuard.ThrowIfNullNamed(mappingBitmapsWorker, "mappingBitmapsWorker");
+            Validation.ArgumentGuard.ThrowIfNullNamed(colorSpectrumHelper, "colorSpectrumHelper");
+            Validation.ArgumentGuard.ThrowIfNullNamed(mappingResolutionSettings, "mappingResolutionSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(mappingPointsFactory, "mappingPointsFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(agentFactory, "agentFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(simulationSettingsDataObject, "simulationSettingsDataObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(aggregatedProgress, "aggregatedProgress");
+            Validation.ArgumentGuard.ThrowIfNullNamed(mappingSettings, "mappingSettings");
+            Validation.ArgumentGuard.ThrowIfNullNamed(directSoundCalculatorFactory, "directSoundCalculatorFactory");
             lookupService = surfaceFactory;
             zones = audienceZones;
             levelsWorker = mappingLevelsWorker;

@@ -11,7 +11,7 @@ namespace Licensing
     {
         private const double Tolerance = 1E-05;
 
-        private readonly s3.BandResolution bandResolution;
+        private readonly s3.SampledScale bandResolution;
 
         private readonly GlobalNetwork network;
 
@@ -29,7 +29,7 @@ namespace Licensing
 
         private readonly s4gi.DialogService dialogService;
 
-        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.BandResolution bandResolution, string configName, IPipeline pipeline, s4gi.FileDialogFactory fileDialogFactory, s4gi.DialogService dialogService)
+        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.SampledScale bandResolution, string configName, IPipeline pipeline, s4gi.FileDialogFactory fileDialogFactory, s4gi.DialogService dialogService)
         {
             this.dialogService = dialogService;
             this.fileDialogFactory = fileDialogFactory;
@@ -119,12 +119,12 @@ namespace Licensing
         /// A spectrum whose magnitudes all equal the first one within 1e-5 and whose wrapped phases
         /// are all 0 becomes a single level; any other becomes a full curve.
         /// </summary>
-        private static s3.uulx ToFilterData(s4si.ComplexSpectrum spectrum)
+        private static s3.MixerChannel ToFilterData(s4si.ComplexSpectrum spectrum)
         {
-            s3.uulx filter = new s3.uulx();
+            s3.MixerChannel filter = new s3.MixerChannel();
             int count = spectrum.mtsz.Count;
             s4si.tfig spectrumData = (s4si.tfig)spectrum;
-            filter.sljc = false;
+            filter.IsEnabled = false;
             double[] magnitudes = new double[count];
             double[] phases = new double[count];
             bool isFlat = true;
@@ -139,14 +139,14 @@ namespace Licensing
             }
             if (isFlat)
             {
-                filter.sljc = new s4si.DecibelLevel(spectrumData.get_phlc(0).ctsn).vrgd;
+                filter.Gain = new s4si.DecibelLevel(spectrumData.get_phlc(0).ctsn).vrgd;
             }
             else
             {
-                s3.BandResolution resolution = s3.BandResolutionService.jnxg(0);
-                s3.uumg filterCurve = new s3.uumg();
-                filterCurve.hcxx.kmfk(resolution, magnitudes, phases, 0.0);
-                filter.sljc.efet(filterCurve);
+                s3.SampledScale resolution = s3.LogScaleFactory.Create(0);
+                s3.ResponseGenerator filterCurve = new s3.ResponseGenerator();
+                filterCurve.Curve.AssignCartesian(resolution, magnitudes, phases, 0.0);
+                filter.Filters.Add(filterCurve);
             }
             return filter;
         }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using s3;
-using s4co;
-using s4si;
-using s4sin;
+using S4.Core;
+using Signals;
+using ProcessorArrays;
 
 namespace Licensing
 {
@@ -27,7 +27,7 @@ namespace Licensing
       FilterSetTemplate systemDefinitionFrequencyScale,
       IList<ComplexSpectrum> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
-      Interval environmentOrigin,
+      AirMedium environmentOrigin,
       FilterSetTemplate acousticSourceCalculationFrequencyScale)
     {
       var internalResult = CalculateDriverSpectra(acousticSource, mappingPoints, systemDefinitionFrequencyScale, environmentOrigin);
@@ -109,7 +109,7 @@ namespace Licensing
       return time_delay;
     }
 
-    private static List<GeometryBatch> CalculateDriverSpectra(ISourceGroup acousticSource, IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, Interval environmentOrigin)
+    private static List<GeometryBatch> CalculateDriverSpectra(ISourceGroup acousticSource, IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
       List<GeometryBatch> angularLevelSpectra = new List<GeometryBatch>();
       foreach (var drivers in acousticSource.Sources)
@@ -121,7 +121,7 @@ namespace Licensing
       return angularLevelSpectra;
     }
 
-    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, FilterSetTemplate systemDefinitionFrequencyScale, Interval environmentOrigin)
+    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, FilterSetTemplate systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
       Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
       GeometryBatch spec = new GeometryBatch(new List<ChannelInfo>(), new List<double>(), isAngularSpectrum: true);

@@ -4,15 +4,15 @@ using System.Drawing;
 using System.Linq;
 using TELVETIX.SB.Base;
 using eaba;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using Persistence2;
 using BRASATRA.Focus.Model;
 using s3;
 using s4lo;
-using s4ob;
-using s4si;
-using s4sin;
+using S4.Core.Data.Objects;
+using Signals;
+using ProcessorArrays;
 
 namespace Licensing
 {
@@ -198,7 +198,7 @@ namespace Licensing
 			}
 		}
 
-		public BandResolutionService.BandResolutionKind Resolution
+		public LogScaleFactory.LogResolution Resolution
 		{
 			private get
 			{
@@ -221,19 +221,19 @@ namespace Licensing
 			}
 		}
 
-		private PropertyBag DefaultSettings
+		private PropertyStore DefaultSettings
 		{
 			get
 			{
 				if (defaultSettings == null)
 				{
-					defaultSettings = new PropertyBag();
+					defaultSettings = new PropertyStore();
 				}
 				return defaultSettings;
 			}
 		}
 
-		private BandResolutionService.BandResolutionKind ReferenceResolution
+		private LogScaleFactory.LogResolution ReferenceResolution
 		{
 			get
 			{
@@ -509,7 +509,7 @@ namespace Licensing
 			}
 		}
 
-		public Interval OriginContext
+		public AirMedium OriginContext
 		{
 			get
 			{
@@ -517,7 +517,7 @@ namespace Licensing
 				{
 					return originContext;
 				}
-				originContext = new Interval(new StandardAtmosphere(), ContextA)
+				originContext = new AirMedium(new AtmosphereState(), ContextA)
 				{
 					Temperature = Temperature,
 					Pressure = Pressure,
@@ -539,25 +539,25 @@ namespace Licensing
 			}
 		}
 
-		public Bound ContextA
+		public SampledScale ContextA
 		{
 			get
 			{
 				if (contextA == null)
 				{
-					contextA = BandResolutionService.Create(Resolution);
+					contextA = LogScaleFactory.Create(Resolution);
 				}
 				return contextA;
 			}
 		}
 
-		public Bound ContextB
+		public SampledScale ContextB
 		{
 			get
 			{
 				if (contextB == null)
 				{
-					contextB = BandResolutionService.Create(ReferenceResolution);
+					contextB = LogScaleFactory.Create(ReferenceResolution);
 				}
 				return contextB;
 			}
@@ -704,30 +704,30 @@ namespace Licensing
 			return Math.Max(Math.Max(value, value2), value3);
 		}
 
-		public void Load(PropertyStore store, string key)
+		public void Load(Persistence2.IValueStore store, string key)
 		{
 			LoadSettings(store, key);
 			ApplyGroupGainSetting();
 		}
 
-		protected virtual void LoadSettings(PropertyStore store, string key)
+		protected virtual void LoadSettings(Persistence2.IValueStore store, string key)
 		{
 			// Selection is cleared first so no handler stays attached to an item that the load is
 			// about to replace.
 			SetSelected(this, null);
-			this.temperature = PropertyBagWriter.Read(store, key, "Temperature", this.Temperature);
-			this.humidity = PropertyBagWriter.Read(store, key, "Humidity", this.Humidity);
-			this.pressure = PropertyBagWriter.Read(store, key, "Pressure", this.Pressure);
-			this.author = PropertyBagWriter.Read(store, key, "Author", this.Author);
-			this.company = PropertyBagWriter.Read(store, key, "Company", this.Company);
-			this.title = PropertyBagWriter.Read(store, key, "Title", this.Title);
-			this.notes = PropertyBagWriter.Read(store, key, "Notes", this.Notes);
-			UnitConverter.SetOrigin(PropertyBagWriter.Read(store, key, "Origin.X", 0.0), PropertyBagWriter.Read(store, key, "Origin.Y", 0.0));
-			this.earHeightSitting = PropertyBagWriter.Read(store, key, "EarHeightSitting", this.earHeightSitting);
-			this.earHeightStanding = PropertyBagWriter.Read(store, key, "EarHeightStanding", this.earHeightStanding);
-			this.earHeightCustom = PropertyBagWriter.Read(store, key, "EarHeightCustom", this.earHeightCustom);
-			this.NoiseLevelModel.LoadFrom(store, string.Format("{0}.{1}", key, "NoiseLevel"));
-			this.LayoutBitmap.LoadFrom(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
+			this.temperature = SettingsExtensions.Read(store, key, "Temperature", this.Temperature);
+			this.humidity = SettingsExtensions.Read(store, key, "Humidity", this.Humidity);
+			this.pressure = SettingsExtensions.Read(store, key, "Pressure", this.Pressure);
+			this.author = SettingsExtensions.Read(store, key, "Author", this.Author);
+			this.company = SettingsExtensions.Read(store, key, "Company", this.Company);
+			this.title = SettingsExtensions.Read(store, key, "Title", this.Title);
+			this.notes = SettingsExtensions.Read(store, key, "Notes", this.Notes);
+			UnitConverter.SetOrigin(SettingsExtensions.Read(store, key, "Origin.X", 0.0), SettingsExtensions.Read(store, key, "Origin.Y", 0.0));
+			this.earHeightSitting = SettingsExtensions.Read(store, key, "EarHeightSitting", this.earHeightSitting);
+			this.earHeightStanding = SettingsExtensions.Read(store, key, "EarHeightStanding", this.earHeightStanding);
+			this.earHeightCustom = SettingsExtensions.Read(store, key, "EarHeightCustom", this.earHeightCustom);
+			this.NoiseLevelModel.Load(store, string.Format("{0}.{1}", key, "NoiseLevel"));
+			this.LayoutBitmap.Load(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
 			IDataKey dataKey = new IDataKey(key);
 			// If the stored network cannot be read, the filter is taken from the separately saved
 			// GlobalFilter entry and applied to the network already in place; Save writes both
@@ -738,7 +738,7 @@ namespace Licensing
 			}
 			catch (Exception)
 			{
-				FilterSpec filter = SoundSourceBase.ParseFilter(PropertyBagWriter.Read(store, key, "SoundSourcesManager.GlobalFilter", ""));
+				FilterSpec filter = SoundSourceBase.ParseFilter(SettingsExtensions.Read(store, key, "SoundSourcesManager.GlobalFilter", ""));
 				this.soundGroupManager.Network.SetFilter(filter);
 			}
 			// The old binding is detached before a new one is built for the loaded network, so two
@@ -761,13 +761,13 @@ namespace Licensing
 			// A count of -1 means no mapping entry was saved; audienceAreas then keeps its
 			// previous list. Guids that no longer match an area are skipped, so the list can end
 			// up shorter than the count.
-			int num = PropertyBagWriter.Read(store, key, "MappingAudienceAreas.Count", -1);
+			int num = SettingsExtensions.Read(store, key, "MappingAudienceAreas.Count", -1);
 			if (num >= 0)
 			{
 				this.audienceAreas = new List<IShapeModel>();
 				for (int i = 0; i < num; i++)
 				{
-					Guid guid = new Guid(PropertyBagWriter.Read(store, key, "MappingAudienceAreas[" + i.ToString() + "].Guid", ""));
+					Guid guid = new Guid(SettingsExtensions.Read(store, key, "MappingAudienceAreas[" + i.ToString() + "].Guid", ""));
 					IShapeModel shape = this.AudienceZoneManager.FindAreaById(guid);
 					if (shape != null)
 					{
@@ -798,7 +798,7 @@ namespace Licensing
 			}
 			// Unlike the areas, a missing sound source mapping sets soundSources to null, which
 			// HasSoundSources and Save treat as "no mapping".
-			int num3 = PropertyBagWriter.Read(store, key, "MappingSoundsources.Count", -1);
+			int num3 = SettingsExtensions.Read(store, key, "MappingSoundsources.Count", -1);
 			if (num3 < 0)
 			{
 				this.soundSources = null;
@@ -808,7 +808,7 @@ namespace Licensing
 				this.soundSources = new List<ISoundSourceItem>();
 				for (int k = 0; k < num3; k++)
 				{
-					Guid guid2 = new Guid(PropertyBagWriter.Read(store, key, "MappingSoundsources[" + k.ToString() + "].Guid", ""));
+					Guid guid2 = new Guid(SettingsExtensions.Read(store, key, "MappingSoundsources[" + k.ToString() + "].Guid", ""));
 					ISoundSourceItem item = this.SoundSourcesManager.FindItem(guid2);
 					if (item != null)
 					{
@@ -851,22 +851,22 @@ namespace Licensing
 			}
 		}
 
-		public void Save(PropertyStore store, string key)
+		public void Save(Persistence2.IValueStore store, string key)
 		{
-			PropertyBagWriter.Write(store, key, "Temperature", this.Temperature);
-			PropertyBagWriter.Write(store, key, "Pressure", this.Pressure);
-			PropertyBagWriter.Write(store, key, "Humidity", this.Humidity);
-			PropertyBagWriter.Write(store, key, "Author", this.Author);
-			PropertyBagWriter.Write(store, key, "Company", this.Company);
-			PropertyBagWriter.Write(store, key, "Notes", this.Notes);
-			PropertyBagWriter.Write(store, key, "Title", this.Title);
-			PropertyBagWriter.Write(store, key, "Origin.X", UnitConverter.OriginX);
-			PropertyBagWriter.Write(store, key, "Origin.Y", UnitConverter.OriginY);
-			PropertyBagWriter.Write(store, key, "EarHeightSitting", this.EarHeightSitting);
-			PropertyBagWriter.Write(store, key, "EarHeightStanding", this.EarHeightStanding);
-			PropertyBagWriter.Write(store, key, "EarHeightCustom", this.EarHeightCustom);
-			this.NoiseLevelModel.SaveTo(store, string.Format("{0}.{1}", key, "NoiseLevel"));
-			this.LayoutBitmap.SaveTo(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
+			SettingsExtensions.Write(store, key, "Temperature", this.Temperature);
+			SettingsExtensions.Write(store, key, "Pressure", this.Pressure);
+			SettingsExtensions.Write(store, key, "Humidity", this.Humidity);
+			SettingsExtensions.Write(store, key, "Author", this.Author);
+			SettingsExtensions.Write(store, key, "Company", this.Company);
+			SettingsExtensions.Write(store, key, "Notes", this.Notes);
+			SettingsExtensions.Write(store, key, "Title", this.Title);
+			SettingsExtensions.Write(store, key, "Origin.X", UnitConverter.OriginX);
+			SettingsExtensions.Write(store, key, "Origin.Y", UnitConverter.OriginY);
+			SettingsExtensions.Write(store, key, "EarHeightSitting", this.EarHeightSitting);
+			SettingsExtensions.Write(store, key, "EarHeightStanding", this.EarHeightStanding);
+			SettingsExtensions.Write(store, key, "EarHeightCustom", this.EarHeightCustom);
+			this.NoiseLevelModel.Save(store, string.Format("{0}.{1}", key, "NoiseLevel"));
+			this.LayoutBitmap.Save(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
 			IDataKey dataKey = new IDataKey(key);
 			ModelStore.Save((IDataNotifier)this.soundGroupManager, store.Bundle, dataKey + GlobalKey, store.Writer);
 			this.audienceZoneManager.Save(store, string.Format("{0}.{1}", key, "AudienceZoneManager"));
@@ -875,21 +875,21 @@ namespace Licensing
 			this.receiverManager.Save(store, string.Format("{0}.{1}", key, "ReceiverManager"));
 			if (this.SoundSources != null)
 			{
-				PropertyBagWriter.Write(store, key, "MappingSoundsources.Count", this.SoundSources.Count);
+				SettingsExtensions.Write(store, key, "MappingSoundsources.Count", this.SoundSources.Count);
 				for (int i = 0; i < this.SoundSources.Count; i++)
 				{
-					PropertyBagWriter.Write(store, key, "MappingSoundsources[" + i.ToString() + "].Guid", this.SoundSources[i].Identifier.ToString());
+					SettingsExtensions.Write(store, key, "MappingSoundsources[" + i.ToString() + "].Guid", this.SoundSources[i].Identifier.ToString());
 				}
 			}
 			if (this.AudienceAreas != null)
 			{
-				PropertyBagWriter.Write(store, key, "MappingAudienceAreas.Count", this.AudienceAreas.Count);
+				SettingsExtensions.Write(store, key, "MappingAudienceAreas.Count", this.AudienceAreas.Count);
 				for (int j = 0; j < this.AudienceAreas.Count; j++)
 				{
-					PropertyBagWriter.Write(store, key, "MappingAudienceAreas[" + j.ToString() + "].Guid", this.AudienceAreas[j].Identifier.ToString());
+					SettingsExtensions.Write(store, key, "MappingAudienceAreas[" + j.ToString() + "].Guid", this.AudienceAreas[j].Identifier.ToString());
 				}
 			}
-			PropertyBagWriter.Write(store, key, "SoundSourcesManager.GlobalFilter", SoundSourceBase.FormatFilter(this.soundGroupManager.Network.GetFilter()));
+			SettingsExtensions.Write(store, key, "SoundSourcesManager.GlobalFilter", SoundSourceBase.FormatFilter(this.soundGroupManager.Network.GetFilter()));
 		}
 
 		/// <summary>
@@ -1046,7 +1046,7 @@ namespace Licensing
 
 		public void LoadProject(CompressedBytes data)
 		{
-			PropertyBag bag = new PropertyBag();
+			PropertyStore bag = new PropertyStore();
 			bag.Decompress(data);
 			this.Load(bag, "Project");
 			this.RaiseProperty(new ProjectChangedEventArgs2(Access.All));
@@ -1309,7 +1309,7 @@ namespace Licensing
 		/// </summary>
 		public CompressedBytes CreateProjectSnapshot()
 		{
-			PropertyBag bag = new PropertyBag();
+			PropertyStore bag = new PropertyStore();
 			this.Save(bag, "Project");
 			return bag.Compress(true);
 		}
@@ -1550,15 +1550,15 @@ namespace Licensing
 
 		private string title;
 
-		private PropertyBag defaultSettings;
+		private PropertyStore defaultSettings;
 
 		private CompressedBytes savedSnapshot;
 
-		private Interval originContext;
+		private AirMedium originContext;
 
-		private Bound contextA;
+		private SampledScale contextA;
 
-		private Bound contextB;
+		private SampledScale contextB;
 
 		private SpectrumContext renderContext;
 
@@ -1584,9 +1584,9 @@ namespace Licensing
 
 		private IGeometryHolder geometryHolder;
 
-		private BandResolutionService.BandResolutionKind resolution = BandResolutionService.BandResolutionKind.ThirdOctave;
+		private LogScaleFactory.LogResolution resolution = LogScaleFactory.LogResolution.Metric;
 
-		private readonly BandResolutionService.BandResolutionKind referenceResolution = BandResolutionService.BandResolutionKind.ThirdOctave;
+		private readonly LogScaleFactory.LogResolution referenceResolution = LogScaleFactory.LogResolution.Metric;
 
 		private IList<ISoundSourceItem> soundSources = new List<ISoundSourceItem>();
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Validation;
+using Geometry;
 
 namespace Licensing {
     /// <summary>
@@ -17,15 +17,15 @@ namespace Licensing {
         private readonly IMessageSink2 snapper;
 
         public SoundSourceDrag( IPanelModel soundSource, EventRunner.Point2D realWorldOffsetFromCursorPosition, Func<Keys> getModifierKeys, CompositeConstraint snapObjects, IObservableSeries<IPanelModel> soundSourcesCollection, IMessageRouter soundSourceTransformationsFactory ) {
-            ArgumentGuard.hmdn( soundSource, "soundSource" );
-            ArgumentGuard.hmdn( getModifierKeys, "getModifierKeys" );
-            ArgumentGuard.hmdn( snapObjects, "snapObjects" );
-            ArgumentGuard.hmdn( soundSourcesCollection, "soundSourcesCollection" );
+            ArgumentGuard.ThrowIfNullNamed( soundSource, "soundSource" );
+            ArgumentGuard.ThrowIfNullNamed( getModifierKeys, "getModifierKeys" );
+            ArgumentGuard.ThrowIfNullNamed( snapObjects, "snapObjects" );
+            ArgumentGuard.ThrowIfNullNamed( soundSourcesCollection, "soundSourcesCollection" );
             this.soundSource = soundSource;
             // Stored as the source position minus the pointer offset, so later moves keep the grab
             // point under the pointer.
-            double x = this.soundSource.Layout.jtlt.wqcj - realWorldOffsetFromCursorPosition.bkwy;
-            double y = this.soundSource.Layout.jtlt.wqck - realWorldOffsetFromCursorPosition.bkwz;
+            double x = this.soundSource.Layout.jtlt.wqcj - realWorldOffsetFromCursorPosition.X;
+            double y = this.soundSource.Layout.jtlt.wqck - realWorldOffsetFromCursorPosition.Y;
             this.cursorOffset = new EventRunner.Point2D( x, y );
             this.getModifierKeys = getModifierKeys;
             this.startPosition = this.soundSource.Layout.jtlt.wqcm;

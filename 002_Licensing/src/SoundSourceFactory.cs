@@ -13,7 +13,7 @@ namespace Licensing
             return new AreaComparer(zone, name, x, y, width, depth, anchor, flag);
         }
 
-        public IShapeModel hfsv(PropertyStore store, string key, AudienceZone zone)
+        public IShapeModel hfsv(Persistence2.IValueStore store, string key, AudienceZone zone)
         {
             return new AreaComparer(store, key, zone);
         }

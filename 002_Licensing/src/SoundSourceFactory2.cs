@@ -1,8 +1,8 @@
 using System.ComponentModel.Composition;
 using eaba;
 using s4fgi;
-using s4gi;
-using s4sin;
+using FileDialogs;
+using ProcessorArrays;
 using s4sisigui;
 using s4sogll;
 

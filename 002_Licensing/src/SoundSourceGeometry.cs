@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using BRASATRA.ObjectModel.Interfaces;
 using s4fgi;
-using s4ob;
+using S4.Core.Data.Objects;
 
 namespace Licensing
 {
@@ -52,19 +53,19 @@ namespace Licensing
         {
             this.EnsureUpToDate();
             ConnectorSource projection = this.GetProjection();
-            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.ymyo(new Point3D(point.bkwy, point.bkwz, 0.0))));
+            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.ymyo(new Point3D(point.X, point.Y, 0.0))));
             // Heights are read from the zone and area, so they are worked out on the GUI thread.
             List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
             List<PlacementResult> list = new List<PlacementResult>();
             for (int i = 0; i < projectedPoints.Count; i++)
             {
                 double distance = 0.0;
-                Point2D locationOnPlane = new Point2D(projectedPoints[i].sdyf, projectedPoints[i].sdyg);
+                Point2D locationOnPlane = new Point2D(projectedPoints[i].X, projectedPoints[i].Y);
                 // Points inside any triangle keep distance 0. Only points outside all triangles
                 // are measured against the edges.
                 if (!Enumerable.Any<fwon>(this.triangles, triangle => fwrb.shwg(triangle, locationOnPlane)))
                 {
-                    distance = Enumerable.Min<Interval>(this.edges, edge => edge.ugdc(locationOnPlane));
+                    distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
                 list.Add(new PlacementResult(projection.ymyp(projectedPoints[i].wijf(heights[i])), distance));
             }
@@ -124,9 +125,9 @@ namespace Licensing
             // coordinates.
             this.triangles = Enumerable.ToList<fwon>(Enumerable.Select<CurveSegment, fwon>(curves, curve => new fwon(new Point2D[]
             {
-                new Point2D(curve.uoos[0].sdyf, curve.uoos[0].sdyg),
-                new Point2D(curve.uoos[1].sdyf, curve.uoos[1].sdyg),
-                new Point2D(curve.uoos[2].sdyf, curve.uoos[2].sdyg)
+                new Point2D(curve.uoos[0].X, curve.uoos[0].Y),
+                new Point2D(curve.uoos[1].X, curve.uoos[1].Y),
+                new Point2D(curve.uoos[2].X, curve.uoos[2].Y)
             })));
             this.edges.Clear();
             // Every triangle adds its three closed edges: 0-1, 1-2 and 2-0.
@@ -137,7 +138,7 @@ namespace Licensing
                     this.edges.Add(new Interval(triangle[i], triangle[(i + 1) % 3]));
                 }
             }
-            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.ymyp(vertex)), vertex => new Point2D(vertex.sdyf, vertex.sdyg)));
+            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.ymyp(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
             this.isUpToDate = true;
         }
         private List<double> ComputeHeights(List<Point3D> projectedPoints)
@@ -148,7 +149,7 @@ namespace Licensing
             {
                 return Enumerable.ToList<double>(Enumerable.Repeat<double>(0.0, projectedPoints.Count));
             }
-            return Enumerable.ToList<double>(Enumerable.Select<Point3D, double>(projectedPoints, point => this.zone.ComputeWeight(this.area, point.sdyf, point.sdyg) + this.area.Length));
+            return Enumerable.ToList<double>(Enumerable.Select<Point3D, double>(projectedPoints, point => this.zone.ComputeWeight(this.area, point.X, point.Y) + this.area.Length));
         }
         private ConnectorSource GetProjection()
         {

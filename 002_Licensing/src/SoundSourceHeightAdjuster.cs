@@ -1,4 +1,4 @@
-using Validation;
+using Geometry;
 
 namespace Licensing {
     /// <summary>
@@ -10,8 +10,8 @@ namespace Licensing {
         private readonly IDisplayInfoFactory displayInfoFactory;
 
         public SoundSourceHeightAdjuster( IPanelModel soundSource, IDisplayInfoFactory soundSourceBoundingBoxFactory ) {
-            ArgumentGuard.hmdn( soundSource, "soundSource" );
-            ArgumentGuard.hmdn( soundSourceBoundingBoxFactory, "soundSourceBoundingBoxFactory" );
+            ArgumentGuard.ThrowIfNullNamed( soundSource, "soundSource" );
+            ArgumentGuard.ThrowIfNullNamed( soundSourceBoundingBoxFactory, "soundSourceBoundingBoxFactory" );
             this.soundSource = soundSource;
             this.displayInfoFactory = soundSourceBoundingBoxFactory;
         }

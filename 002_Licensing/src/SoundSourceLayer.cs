@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using s4dtd;
-using s4ge;
+using Geometry;
 
 namespace Licensing
 {

@@ -93,10 +93,10 @@ namespace Licensing
         /// <param name="project">Project causing the panel to be shown.</param>
         public SoundSourceLoudspeakerEditor(IDocumentState project, s4fgi.GainDelayPolarityEditorViewFactory gainDelayPolarityEditorViewFactory, IConfigLoader loudspeakerInputConfigurationsFactory, IHandleFactory inputConfigurationsEditorControllerFactory)
         {
-            Validation.ArgumentGuard.NotNull(project, "project");
-            Validation.ArgumentGuard.NotNull(gainDelayPolarityEditorViewFactory, "gainDelayPolarityEditorViewFactory");
-            Validation.ArgumentGuard.NotNull(loudspeakerInputConfigurationsFactory, "loudspeakerInputConfigurationsFactory");
-            Validation.ArgumentGuard.NotNull(inputConfigurationsEditorControllerFactory, "inputConfigurationsEditorControllerFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(project, "project");
+            Validation.ArgumentGuard.ThrowIfNullNamed(gainDelayPolarityEditorViewFactory, "gainDelayPolarityEditorViewFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(loudspeakerInputConfigurationsFactory, "loudspeakerInputConfigurationsFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigurationsEditorControllerFactory, "inputConfigurationsEditorControllerFactory");
 
             _project = project;
             _gainDelayPolarityEditorViewFactory = gainDelayPolarityEditorViewFactory;
@@ -111,8 +111,8 @@ namespace Licensing
 
             // These are static events, so they keep this control reachable until Dispose removes
             // the handlers.
-            Units2.UnitConverter.UnitChanged += UnitStringChanged;
-            Persistence2.UnitConverter.AngularUnitChanged += HandleAngularUnitChanged;
+            Units2.Units.UnitChanged += UnitStringChanged;
+            Persistence2.OffsetTracker.AngularUnitChanged += HandleAngularUnitChanged;
             ThemeManager.ProjectEvents.LoudspeakersSelectedChanged += loudspeakersSelectedChanged;
 
             _project.OwnerChanged += SelectionChanged;
@@ -346,20 +346,20 @@ namespace Licensing
 				// This is the inverse of the chain in FillTextBoxes: display units to meters, then
 				// display axis to model axis. Both chains must stay mirror images or a committed
 				// value drifts from what was shown.
-				_loudspeaker.End.X = Persistence2.UnitConverter.FromDisplayX(Units2.UnitConverter.ToMeters(Persistence2.NumberParser.Parse(textBoxPositionX.Text, _loudspeaker.End.X)));
+				_loudspeaker.End.X = Persistence2.OffsetTracker.FromDisplayX(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionX.Text, _loudspeaker.End.X)));
                 _loudspeaker.OnProjectChanged(this, Option.SoundSourcePositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionY.Equals(sender))
 			{
-				_loudspeaker.End.Y = Persistence2.UnitConverter.FromDisplayY(Units2.UnitConverter.ToMeters(Persistence2.NumberParser.Parse(textBoxPositionY.Text, _loudspeaker.End.Y)));
+				_loudspeaker.End.Y = Persistence2.OffsetTracker.FromDisplayY(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionY.Text, _loudspeaker.End.Y)));
                 _loudspeaker.OnProjectChanged(this, Option.SoundSourcePositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionZ.Equals(sender))
 			{
                 // Height has no display-axis transform, only the unit conversion.
-                _loudspeaker.End.Z = Units2.UnitConverter.ToMeters(Persistence2.NumberParser.Parse(textBoxPositionZ.Text, _loudspeaker.End.Z));
+                _loudspeaker.End.Z = Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionZ.Text, _loudspeaker.End.Z));
                 _loudspeaker.OnProjectChanged(this, Option.SoundSourceHeightChanged, ProjectChangedStage.FromGUI);
 
                 // The last height entered becomes the stored default height setting.
@@ -371,13 +371,13 @@ namespace Licensing
 			if (textBoxAngleHorizontal.Equals(sender))
 			{
 				// Angles are written as parsed, with no unit conversion.
-				_loudspeaker.Start.Horizontal.Value = Persistence2.NumberParser.Parse(textBoxAngleHorizontal.Text, _loudspeaker.Start.Horizontal.Value);
+				_loudspeaker.Start.Horizontal.Value = Persistence2.Helpers.Parse(textBoxAngleHorizontal.Text, _loudspeaker.Start.Horizontal.Value);
                 _loudspeaker.OnProjectChanged(this, Option.RotationChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxAngleVertical.Equals(sender))
 			{
-				double angleDegrees = Persistence2.NumberParser.Parse(textBoxAngleVertical.Text, _loudspeaker.Start.Vertical.Value);
+				double angleDegrees = Persistence2.Helpers.Parse(textBoxAngleVertical.Text, _loudspeaker.Start.Vertical.Value);
 				// Tilt is limited to ±90; for example 120 is stored as 90 and -135 as -90.
 				angleDegrees = Clamp(angleDegrees, -90, 90);
 
@@ -406,7 +406,7 @@ namespace Licensing
             }
             else
             {
-                _loudspeaker.Start.Rotation.Value = Persistence2.NumberParser.Parse(textBoxAngleRot.Text, _loudspeaker.Start.Rotation.Value);
+                _loudspeaker.Start.Rotation.Value = Persistence2.Helpers.Parse(textBoxAngleRot.Text, _loudspeaker.Start.Rotation.Value);
             }
 
             _loudspeaker.OnProjectChanged(this, Option.TiltChanged, ProjectChangedStage.FromGUI);
@@ -540,12 +540,12 @@ namespace Licensing
             textBoxAngleVertical.Text = string.Format("{0:F2}", _loudspeaker.Start.Vertical.Value);
             textBoxAngleRot.Text = string.Format("{0:F2}", _loudspeaker.Start.Rotation.Value);
 
-			textBoxPositionX.Text = string.Format("{0:F2}", Units2.UnitConverter.FromMeters(Persistence2.UnitConverter.ToDisplayX(_loudspeaker.End.X)));
-			textBoxPositionY.Text = string.Format("{0:F2}", Units2.UnitConverter.FromMeters(Persistence2.UnitConverter.ToDisplayY(_loudspeaker.End.Y)));
-			textBoxPositionZ.Text = string.Format("{0:F2}", Units2.UnitConverter.FromMeters(_loudspeaker.End.Z));
-			labelPositionX.Text = string.Format(BRASATRA.Focus.Strings.LabelPosX, Units2.UnitConverter.UnitString);
-			labelPositionY.Text = string.Format(BRASATRA.Focus.Strings.LabelPosY, Units2.UnitConverter.UnitString);
-			labelPositionZ.Text = string.Format(BRASATRA.Focus.Strings.LabelPosZ, Units2.UnitConverter.UnitString);
+			textBoxPositionX.Text = string.Format("{0:F2}", Units2.Units.FromMeters(Persistence2.OffsetTracker.ToDisplayX(_loudspeaker.End.X)));
+			textBoxPositionY.Text = string.Format("{0:F2}", Units2.Units.FromMeters(Persistence2.OffsetTracker.ToDisplayY(_loudspeaker.End.Y)));
+			textBoxPositionZ.Text = string.Format("{0:F2}", Units2.Units.FromMeters(_loudspeaker.End.Z));
+			labelPositionX.Text = string.Format(BRASATRA.Focus.Strings.LabelPosX, Units2.Units.UnitString);
+			labelPositionY.Text = string.Format(BRASATRA.Focus.Strings.LabelPosY, Units2.Units.UnitString);
+			labelPositionZ.Text = string.Format(BRASATRA.Focus.Strings.LabelPosZ, Units2.Units.UnitString);
 
             textBoxSourceLabel.Text = _loudspeaker.Label;
             // A non-null Tag lets the next Leave on the label box commit it.
@@ -640,8 +640,8 @@ namespace Licensing
         {
             // Handlers are removed regardless of disposing, because the static events would
             // otherwise keep this control alive.
-            Units2.UnitConverter.UnitChanged -= UnitStringChanged;
-            Persistence2.UnitConverter.AngularUnitChanged -= HandleAngularUnitChanged;
+            Units2.Units.UnitChanged -= UnitStringChanged;
+            Persistence2.OffsetTracker.AngularUnitChanged -= HandleAngularUnitChanged;
             ThemeManager.ProjectEvents.LoudspeakersSelectedChanged -= loudspeakersSelectedChanged;
 
             _project.OwnerChanged -= SelectionChanged;

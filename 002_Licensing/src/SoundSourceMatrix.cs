@@ -6,7 +6,7 @@ namespace Licensing
     /// <summary>
     /// A simple implementation of a sound source input matrix.
     /// </summary>
-    internal class SoundSourceMatrix : s4sin.IDataObjectSource, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IGridMover
+    internal class SoundSourceMatrix : s4sin.IChangeNotifier, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IGridMover
     {
         /// <summary>
         /// The number of inputs in this matrix.
@@ -15,7 +15,7 @@ namespace Licensing
         {
             // The input count is the length of xdvz. Reads take the lock so they never see a
             // half-resized matrix.
-            get { lock (syncRoot) return matrix.xdvz.Count; }
+            get { lock (syncRoot) return matrix.InputPorts.Count; }
             set
             {
                 // Zero or negative counts are rejected before the lock is taken, so the matrix is
@@ -25,10 +25,10 @@ namespace Licensing
                 lock (syncRoot)
                 {
                     // Don't allow to make more input channels than there are sound sources. Tricky to reference in the other direction.
-                    var newCount = Math.Min(value, matrix.xdwa.Count);
+                    var newCount = Math.Min(value, matrix.OutputPorts.Count);
                     // A request that clamps to the current count changes nothing and raises no
                     // event.
-                    if (newCount != matrix.xdvz.Count)
+                    if (newCount != matrix.InputPorts.Count)
                     {
                         matrix.hmvw(newCount);
                         livevalschanged = true;
@@ -48,17 +48,17 @@ namespace Licensing
         /// </summary>
         public int OutputCount
         {
-            get { lock (syncRoot) return matrix.xdwa.Count; }
+            get { lock (syncRoot) return matrix.OutputPorts.Count; }
             set
             {
                 ChangeFlags changes = ChangeFlags.None;
                 lock (syncRoot)
                 {
-                    if (matrix.xdwa.Count != value)
+                    if (matrix.OutputPorts.Count != value)
                     {
                         // When inputs and sources are equal, both grow or shrink together so that
                         // every source stays assigned.
-                        if (matrix.xdvz.Count == matrix.xdwa.Count)
+                        if (matrix.InputPorts.Count == matrix.OutputPorts.Count)
                         {
                             var n = value; // Make sure all sources are assigned.
                             matrix.hmvw(n, n);
@@ -70,8 +70,8 @@ namespace Licensing
                             var newInputCnt = value;
                             // The input count is capped at the new source count. Example: 5 inputs
                             // with 3 sources gives 3 inputs.
-                            var newOuputCount = Math.Min(newInputCnt, matrix.xdvz.Count);
-                            if (newOuputCount != matrix.xdvz.Count)
+                            var newOuputCount = Math.Min(newInputCnt, matrix.InputPorts.Count);
+                            if (newOuputCount != matrix.InputPorts.Count)
                             {
                                 matrix.hmvw(newOuputCount, newInputCnt);
                                 changes |= ChangeFlags.RowCount | ChangeFlags.ColumnCount;
@@ -126,7 +126,7 @@ namespace Licensing
         const string TypeName = "S4.Focus.Model.SoundSourceInputMatrix";
         const string RoutingMatrixXmlNodeName = "Matrix";
 
-        s4sin.ConnectionMatrix matrix;
+        s4sin.MatrixMxNProcessor matrix;
 
         readonly object syncRoot = new object();
 
@@ -148,7 +148,7 @@ namespace Licensing
 
         public SoundSourceMatrix(int inputCnt, int outputCount)
         {
-            matrix = new s4sin.ConnectionMatrix(inputCnt, outputCount);
+            matrix = new s4sin.MatrixMxNProcessor(inputCnt, outputCount);
             DistributeInputs();
         }
 
@@ -237,11 +237,11 @@ namespace Licensing
             {
                 // Rows are counted from xdvz and columns from xdwa. Both are read under the same
                 // lock, so the sizes match the entries.
-                var outputCnt = matrix.xdvz.Count;
+                var outputCnt = matrix.InputPorts.Count;
                 var result = new List<ConnectionSnapshot.ConnectionEntry>();
                 for (int i = 0; i < outputCnt; ++i)
                     foreach (var j in matrix.hmvv(i)) result.Add(new ConnectionSnapshot.ConnectionEntry(i, j));
-                return new ConnectionSnapshot(outputCnt, matrix.xdwa.Count, result);
+                return new ConnectionSnapshot(outputCnt, matrix.OutputPorts.Count, result);
             }
         }
 
@@ -254,7 +254,7 @@ namespace Licensing
             bool matrixchanged = false;
             // A different row count counts as a change without comparing cells. The comparison
             // that follows runs without taking the lock.
-            if (pairs.ubde != matrix.xdvz.Count) matrixchanged = true;
+            if (pairs.ubde != matrix.InputPorts.Count) matrixchanged = true;
             else
             {
                 Dictionary<int, int> outputs = new Dictionary<int, int>();
@@ -263,7 +263,7 @@ namespace Licensing
                     // Each key keeps only the last row seen for it, so a key listed twice compares
                     // only its final row.
                     outputs[i.xfkm] = i.xfkl;
-                    if (i.xfkm < matrix.xdwa.Count)
+                    if (i.xfkm < matrix.OutputPorts.Count)
                     {
                         if (!matrix.hmvv(i.xfkl).Contains(i.xfkm))
                         {
@@ -275,7 +275,7 @@ namespace Licensing
                 }
                 // Any assigned cell whose key is missing from the snapshot, or maps to a different
                 // row, marks the matrix as changed.
-                for (int outputIndex = 0; outputIndex < matrix.xdvz.Count; ++outputIndex)
+                for (int outputIndex = 0; outputIndex < matrix.InputPorts.Count; ++outputIndex)
                 {
                     foreach (int assignedInputIndex in matrix.hmvv(outputIndex))
                     {
@@ -302,17 +302,17 @@ namespace Licensing
             var changed = ChangeFlags.CellCount;
             lock (syncRoot)
             {
-                for (int i = 0; i < matrix.xdwa.Count; ++i)
+                for (int i = 0; i < matrix.OutputPorts.Count; ++i)
                     matrix.hmvv(i);
                 // Rows are resized only after clearing and before the pairs are re-added, so that
                 // indexes beyond the old size are valid.
-                if (pairs.ubde != matrix.xdvz.Count)
+                if (pairs.ubde != matrix.InputPorts.Count)
                 {
                     matrix.hmvw(pairs.ubde);
                     changed |= ChangeFlags.RowCount;
                 }
                 foreach (var i in pairs.ogoo())
-                    if (i.xfkm < matrix.xdwa.Count)
+                    if (i.xfkm < matrix.OutputPorts.Count)
                         matrix.hmvv(i.xfkl, i.xfkm);
             }
             NotifyChangeEvents(changed); // sent only once.
@@ -322,7 +322,7 @@ namespace Licensing
         public void LoadFrom(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
         {
             // This replaces the matrix outright, without the lock and without raising a notice.
-            matrix = (s4sin.ConnectionMatrix)s4lo.ModelStore.ymli(reader, key + RoutingMatrixXmlNodeName, context);
+            matrix = (s4sin.MatrixMxNProcessor)s4lo.ModelStore.ymli(reader, key + RoutingMatrixXmlNodeName, context);
         }
 
         public void Save(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataWriter writer)
@@ -333,8 +333,8 @@ namespace Licensing
         private void DistributeInputs()
         {
             // Distribute remaining inputs across outputs.
-            var inputCount = matrix.xdvz.Count;
-            var outputCount = matrix.xdwa.Count;
+            var inputCount = matrix.InputPorts.Count;
+            var outputCount = matrix.OutputPorts.Count;
             if (inputCount == 0 || outputCount == 0) return;
             // Inputs are spread over outputs in near-equal blocks. Example: 7 outputs and 3 inputs
             // give devider 2 and cnt 1. Input 0 gets outputs 0 to 2, input 1 gets outputs 3 and 4,

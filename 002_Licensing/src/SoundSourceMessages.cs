@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner;
-using Validation;
+using S4.Core;
+using Geometry;
 
 namespace Licensing
 {
@@ -29,12 +29,12 @@ namespace Licensing
             IBuilderB externalSoundSourceMessagesFactory,
             IBuilderC projectAudienceZoneMessagesFactory)
         {
-            ArgumentGuard.NotNull(projectSoundSources, nameof(projectSoundSources));
-            ArgumentGuard.NotNull(loudspeakerMessagesFactory, nameof(loudspeakerMessagesFactory));
-            ArgumentGuard.NotNull(lineArrayMessagesFactory, nameof(lineArrayMessagesFactory));
-            ArgumentGuard.NotNull(subArrayMessagesFactory, nameof(subArrayMessagesFactory));
-            ArgumentGuard.NotNull(externalSoundSourceMessagesFactory, nameof(externalSoundSourceMessagesFactory));
-            ArgumentGuard.NotNull(projectAudienceZoneMessagesFactory, nameof(projectAudienceZoneMessagesFactory));
+            ArgumentGuard.ThrowIfNullNamed(projectSoundSources, nameof(projectSoundSources));
+            ArgumentGuard.ThrowIfNullNamed(loudspeakerMessagesFactory, nameof(loudspeakerMessagesFactory));
+            ArgumentGuard.ThrowIfNullNamed(lineArrayMessagesFactory, nameof(lineArrayMessagesFactory));
+            ArgumentGuard.ThrowIfNullNamed(subArrayMessagesFactory, nameof(subArrayMessagesFactory));
+            ArgumentGuard.ThrowIfNullNamed(externalSoundSourceMessagesFactory, nameof(externalSoundSourceMessagesFactory));
+            ArgumentGuard.ThrowIfNullNamed(projectAudienceZoneMessagesFactory, nameof(projectAudienceZoneMessagesFactory));
 
             _projectSoundSources = projectSoundSources;
             _loudspeakerMessagesFactory = loudspeakerMessagesFactory;

@@ -1,7 +1,6 @@
 using Matrices = S4.Geometry.Vectors.Matrices;
-using SignalNetwork = S4.SignalNetwork;
-using SignalProc = S4.SignalProc;
-using EventRunner = S4.Core;
+using SignalNetwork = ProcessorArrays;
+using SignalProc = Signals;
 using LoadSave = S4.LoadSave;
 using LocationICs = BRASATRA.Sync.NoSql.LineDim.LocationICs;
 using System;
@@ -41,13 +40,13 @@ namespace Licensing
         }
 
         private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
-        private SignalNetwork.PowerGainStage maxPowerGain;
+        private SignalNetwork.ChangeableGain maxPowerGain;
         private Matrices.IPathSource veq;
-        private SignalNetwork.InputMatrixNode inputMatrix;
+        private SignalNetwork.ChangeableMatrix1xN inputMatrix;
         private readonly object syncRoot = new object();
         private List<IIndexer> indexers;
         private SoundSourceMatrix matrix;
-        private SignalNetwork.FilterList<SignalNetwork.FilterNode> filters;
+        private SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter> filters;
         private IAudioProject project;
         private SignalProc.FilterSetTemplate filterTemplate;
         private ChangeKind changes;
@@ -77,12 +76,12 @@ namespace Licensing
             matrix = new SoundSourceMatrix(0, 0);
             matrix.Changed += OnMatrixChanged;
             veq = new Matrices.IPathSource(new SignalProc.tfmd());
-            inputMatrix = new SignalNetwork.InputMatrixNode(0);
-            filters = new SignalNetwork.FilterList<SignalNetwork.FilterNode>();
+            inputMatrix = new SignalNetwork.ChangeableMatrix1xN(0);
+            filters = new SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter>();
             filterTemplate = template;
-            maxPowerGain = new SignalNetwork.PowerGainStage();
-            SignalNetwork.NodeConnector.blug(veq.yokf, veq.yokf.xdwa[0], maxPowerGain.yokf, maxPowerGain.yokf.xdvz[0]);
-            SignalNetwork.NodeConnector.blug(maxPowerGain.yokf, maxPowerGain.yokf.xdwa[0], inputMatrix.yokf, inputMatrix.yokf.xdvz[0]);
+            maxPowerGain = new SignalNetwork.ChangeableGain();
+            SignalNetwork.ConnectionFactory.Create(veq.UnderlyingProcessor, veq.UnderlyingProcessor.OutputPorts[0], maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.InputPorts[0]);
+            SignalNetwork.ConnectionFactory.Create(maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.OutputPorts[0], inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.InputPorts[0]);
             CreateBypassResponse(filterTemplate);
             filterSets = new List<FilterSet>();
             mode = FilterMode.Bypass;
@@ -121,11 +120,11 @@ namespace Licensing
         public void Load(LoadSave.IDataReader reader, LoadSave.IDataKey key, LoadSave.IDataReadContext context)
         {
             optSettings = (OptimizerSettings)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
-            maxPowerGain = (SignalNetwork.PowerGainStage)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
-            inputMatrix = (SignalNetwork.InputMatrixNode)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
+            maxPowerGain = (SignalNetwork.ChangeableGain)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
+            inputMatrix = (SignalNetwork.ChangeableMatrix1xN)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
             veq = (Matrices.IPathSource)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
             matrix = (SoundSourceMatrix)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
-            filters = (SignalNetwork.FilterList<SignalNetwork.FilterNode>)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
+            filters = (SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter>)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
             project = (SoundSourceProcessor)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
             filterTemplate = (SignalProc.FilterSetTemplate)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
@@ -176,20 +175,20 @@ namespace Licensing
         /// </summary>
         private void ConvertFilterParameters()
         {
-            if (filters.reoo == 0 || filters[0].yokf is SignalNetwork.ParameterHolder)
+            if (filters.Count == 0 || filters[0].Filter is SignalNetwork.ResamplingFilterProcessor)
             {
                 return;
             }
 
-            for (int i = 0; i < filters.reoo; i++)
+            for (int i = 0; i < filters.Count; i++)
             {
-                filters[i].yokf = ToParameterHolder(filters[i].yokf);
+                filters[i].Filter = ToParameterHolder(filters[i].Filter);
             }
         }
 
-        private static SignalNetwork.ParameterHolder ToParameterHolder(SignalNetwork.NodeParameter parameter)
+        private static SignalNetwork.ResamplingFilterProcessor ToParameterHolder(SignalNetwork.FilterProcessor parameter)
         {
-            return new SignalNetwork.ParameterHolder(parameter.tybr, SignalProc.ComplexFactory.leir());
+            return new SignalNetwork.ResamplingFilterProcessor(parameter.TransferFunction, new SignalProc.kflk());
         }
 
         /// <summary>
@@ -203,17 +202,17 @@ namespace Licensing
                 {
                     List<SignalProc.BeamData> responses = new List<SignalProc.BeamData>();
 
-                    for (int i = 0; i < filters.reoo; i++)
+                    for (int i = 0; i < filters.Count; i++)
                     {
-                        SignalNetwork.NodeParameter parameter = filters[i].yokf;
-                        responses.Add(parameter.tybr);
+                        SignalNetwork.FilterProcessor parameter = filters[i].Filter;
+                        responses.Add(parameter.TransferFunction);
                     }
                     return responses;
                 }
             }
         }
 
-        public SignalNetwork.FilterList<SignalNetwork.FilterNode> Filters
+        public SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter> Filters
         {
             get
             {
@@ -244,11 +243,11 @@ namespace Licensing
             }
         }
 
-        public IList<SignalNetwork.IDataObjectSource> VeqNodes
+        public IList<SignalNetwork.IChangeNotifier> VeqNodes
         {
             get
             {
-                return new List<SignalNetwork.IDataObjectSource> { veq };
+                return new List<SignalNetwork.IChangeNotifier> { veq };
             }
         }
 
@@ -256,21 +255,21 @@ namespace Licensing
         /// A new list is built on each call. It holds the input matrix, the filters, the matrix and
         /// each indexer's current node.
         /// </summary>
-        public IList<SignalNetwork.IDataObjectSource> AllNodes
+        public IList<SignalNetwork.IChangeNotifier> AllNodes
         {
             get
             {
-                var nodes = new List<SignalNetwork.IDataObjectSource> { inputMatrix, filters, matrix };
+                var nodes = new List<SignalNetwork.IChangeNotifier> { inputMatrix, filters, matrix };
                 nodes.AddRange(indexers.Select(indexer => indexer.Current));
                 return nodes;
             }
         }
 
-        public IList<SignalNetwork.IDataObjectSource> MatrixAndSourceNodes
+        public IList<SignalNetwork.IChangeNotifier> MatrixAndSourceNodes
         {
             get
             {
-                var nodes = new List<SignalNetwork.IDataObjectSource> { matrix };
+                var nodes = new List<SignalNetwork.IChangeNotifier> { matrix };
                 nodes.AddRange(indexers.Select(indexer => indexer.Current));
                 return nodes;
             }
@@ -281,15 +280,15 @@ namespace Licensing
             get
             {
                 var ids = new List<EventRunner.ObjectId>();
-                for (int i = 0; i < filters.reoo; i++)
+                for (int i = 0; i < filters.Count; i++)
                 {
-                    ids.Add(filters[i].yokf.Id);
+                    ids.Add(filters[i].Filter.Id);
                 }
                 return ids;
             }
         }
 
-        public SignalNetwork.PowerGainStage MaxPowerGain
+        public SignalNetwork.ChangeableGain MaxPowerGain
         {
             get
             {
@@ -385,7 +384,7 @@ namespace Licensing
 
         public SignalNetwork.IConnectionView GetInputMatrixNode()
         {
-            return inputMatrix.yokf;
+            return inputMatrix.UnderlyingProcessor;
         }
 
         public OptimizerSettings GetOptSettings()
@@ -413,9 +412,9 @@ namespace Licensing
             RunChange(() =>
             {
                 List<SignalProc.BeamData> responses = new List<SignalProc.BeamData>();
-                for (int i = 0; i < filters.reoo; i++)
+                for (int i = 0; i < filters.Count; i++)
                 {
-                    responses.Add(filterMap[filters[i].yokf.Id]);
+                    responses.Add(filterMap[filters[i].Filter.Id]);
                 }
                 FilterSet filterSet = new FilterSet(name, responses, matrix.Snapshot(), settings);
                 filterSets.Add(filterSet);
@@ -528,9 +527,9 @@ namespace Licensing
             {
                 case FilterMode.Bypass:
                     matrix.InputCount = matrix.OutputCount;
-                    for (int i = 0; i < filters.reoo; i++)
+                    for (int i = 0; i < filters.Count; i++)
                     {
-                        filters[i].yokf.tybr = bypassResponse;
+                        filters[i].Filter.TransferFunction = bypassResponse;
                     }
                     matrix.Redistribute();
                     UpdateFilters();
@@ -558,7 +557,7 @@ namespace Licensing
         {
             if (change.HasFlag(SoundSourceMatrix.ChangeFlags.ColumnCount))
             {
-                if (matrix.OutputCount != ((SignalNetwork.IConnectionView)project).xdvz.Count)
+                if (matrix.OutputCount != ((SignalNetwork.IConnectionView)project).InputPorts.Count)
                 {
                     throw new InvalidOperationException("It is not allowed to change the output count of a SoundSourceMatrix");
                 }
@@ -600,7 +599,7 @@ namespace Licensing
                     {
                         if (mode == FilterMode.Bypass)
                         {
-                            if (matrix.InputCount != ((SignalNetwork.IConnectionView)project).xdvz.Count)
+                            if (matrix.InputCount != ((SignalNetwork.IConnectionView)project).InputPorts.Count)
                             {
                                 throw new InvalidOperationException("It is not allowed to change the input count when in bypass mode.");
                             }
@@ -736,7 +735,7 @@ namespace Licensing
         /// </summary>
         private void ConnectSources()
         {
-            int count = ((SignalNetwork.IConnectionView)project).xdvz.Count;
+            int count = ((SignalNetwork.IConnectionView)project).InputPorts.Count;
 
             foreach (var indexer in indexers)
             {
@@ -753,13 +752,13 @@ namespace Licensing
             {
                 for (int channel = 0; channel < count; channel++)
                 {
-                    SignalNetwork.NodeConnector.blug(chain[node], chain[node].xdwa[channel], chain[node + 1], chain[node + 1].xdvz[channel]);
+                    SignalNetwork.ConnectionFactory.Create(chain[node], chain[node].OutputPorts[channel], chain[node + 1], chain[node + 1].InputPorts[channel]);
                 }
             }
 
             for (int output = 0; output < matrix.OutputCount; output++)
             {
-                matrix.Matrix.xdwa[output].vgkm = ((SignalNetwork.IConnectionView)project).xdvz[output].tnnh;
+                matrix.Matrix.OutputPorts[output].vgkm = ((SignalNetwork.IConnectionView)project).InputPorts[output].tnnh;
             }
         }
 
@@ -773,17 +772,17 @@ namespace Licensing
         {
             int inputCount = matrix.InputCount;
 
-            if (filters.reoo > inputCount)
+            if (filters.Count > inputCount)
             {
-                var surplus = filters.reoo - inputCount;
+                var surplus = filters.Count - inputCount;
                 filters.ktjf(surplus);
             }
 
-            while (filters.reoo < inputCount)
+            while (filters.Count < inputCount)
             {
-                int index = filters.reoo;
-                filters.ktje(new SignalNetwork.FilterNode(new SignalNetwork.ParameterHolder(bypassResponse, SignalProc.ComplexFactory.leir())));
-                SignalNetwork.NodeConnector.blug(filters, filters.xdwa[index], matrix.Matrix, matrix.Matrix.xdvz[index]);
+                int index = filters.Count;
+                filters.AddProcessor(new SignalNetwork.ChangeableFilter(new SignalNetwork.ResamplingFilterProcessor(bypassResponse, new SignalProc.kflk())));
+                SignalNetwork.ConnectionFactory.Create(filters, filters.OutputPorts[index], matrix.Matrix, matrix.Matrix.InputPorts[index]);
             }
 
             if (inputMatrix.xytl != inputCount)
@@ -795,7 +794,7 @@ namespace Licensing
 
                 for (channel = previousCount; channel < inputCount; channel++)
                 {
-                    SignalNetwork.NodeConnector.blug(inputMatrix.yokf, inputMatrix.yokf.xdwa[channel], filters, filters.xdvz[channel]);
+                    SignalNetwork.ConnectionFactory.Create(inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.OutputPorts[channel], filters, filters.InputPorts[channel]);
                 }
             }
         }
@@ -817,9 +816,9 @@ namespace Licensing
         {
             matrix.Apply(filterSet.Routing);
             UpdateFilters();
-            for (int i = 0; i < filters.reoo && i < filterSet.Filters.Count; i++)
+            for (int i = 0; i < filters.Count && i < filterSet.Filters.Count; i++)
             {
-                filters[i].yokf.tybr = filterSet.Filters[i];
+                filters[i].Filter.TransferFunction = filterSet.Filters[i];
             }
         }
 

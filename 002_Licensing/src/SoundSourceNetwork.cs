@@ -9,7 +9,7 @@ namespace Licensing
     using S4.Core;
     using BRASATRA.Focus.Model;
     using BRASATRA.Sync;
-    using S4.Utils;
+    using global::Geometry;
 
     /// <summary>
     /// Represents a network of sound sources.
@@ -24,17 +24,17 @@ namespace Licensing
         /// <summary>
         /// The delays.
         /// </summary>
-        private ProcessorSet<s4sin.LevelDataObject> delays;
+        private ProcessorSet<s4sin.ChangeableDelay> delays;
 
         /// <summary>
         /// The gains.
         /// </summary>
-        private ProcessorSet<s4sin.PowerGainStage> gains;
+        private ProcessorSet<s4sin.ChangeableGain> gains;
 
         /// <summary>
         /// The output filters.
         /// </summary>
-        private ProcessorSet<s4sin.FilterNode> outputFilters;
+        private ProcessorSet<s4sin.ChangeableFilter> outputFilters;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SoundSourceNetworkModel"/> class.
@@ -65,12 +65,12 @@ namespace Licensing
         /// <summary>
         /// Gets the output filters.
         /// </summary>
-        public s4sin.DataObjectCollection<s4sin.FilterNode> OutputFilterProcessors => outputFilters.Items;
+        public s4sin.IProcessorList<s4sin.ChangeableFilter> OutputFilterProcessors => outputFilters.Items;
 
         #region Identification
 
         /// <inheritdoc />
-        s4sin.FilterList<s4sin.FilterNode> s4lo.IFilterProvider<s4sin.FilterNode>.OutputFilterProcessors => network.OutputFilters;
+        s4sin.ProcessorArray<s4sin.ChangeableFilter> s4lo.IFilterProvider<s4sin.ChangeableFilter>.OutputFilterProcessors => network.OutputFilters;
 
         /// <inheritdoc />
         public EventRunner.ObjectId Id => network.Id;
@@ -102,14 +102,14 @@ namespace Licensing
         {
             // The loaded object is cast to FilterList, so the stored collection must be of that
             // concrete type or the cast throws.
-            delays.Items = (s4sin.FilterList<s4sin.LevelDataObject>)s4lo.ModelStore.Load(data, $"{key}Delays", context);
-            gains.Items = (s4sin.FilterList<s4sin.PowerGainStage>)s4lo.ModelStore.Load(data, $"{key}Gains", context);
+            delays.Items = (s4sin.ProcessorArray<s4sin.ChangeableDelay>)s4lo.ModelStore.Load(data, $"{key}Delays", context);
+            gains.Items = (s4sin.ProcessorArray<s4sin.ChangeableGain>)s4lo.ModelStore.Load(data, $"{key}Gains", context);
 
             // Output filters are loaded only when they are present in the stored data. If they are
             // missing, the set keeps its current collection.
             if (s4lo.ModelStore.Contains(data, $"{key}OutputFilter"))
             {
-                outputFilters.Items = (s4sin.FilterList<s4sin.FilterNode>)s4lo.ModelStore.Load(data, $"{key}OutputFilter", context);
+                outputFilters.Items = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)s4lo.ModelStore.Load(data, $"{key}OutputFilter", context);
             }
 
             // The network loads last, so the processor collections have already been replaced when
@@ -135,24 +135,24 @@ namespace Licensing
         /// <summary>
         /// Gets the delays.
         /// </summary>
-        public s4sin.DataObjectCollection<s4sin.LevelDataObject> Layers => delays.Items;
+        public s4sin.IProcessorList<s4sin.ChangeableDelay> Layers => delays.Items;
 
         s4gvm.IPathSource ISoundProject.Timeline => network.Timeline;
 
         SoundSourceNetwork.FilterMode ISoundProject.Mode { get => network.Mode; set => network.Mode = value; }
 
-        IList<s4sin.IDataObjectSource> ISoundProject.Sources => network.Sources;
+        IList<s4sin.IChangeNotifier> ISoundProject.Sources => network.Sources;
 
-        IList<s4sin.IDataObjectSource> ISoundProject.Selected => network.AllNodes;
+        IList<s4sin.IChangeNotifier> ISoundProject.Selected => network.AllNodes;
 
-        IList<s4sin.IDataObjectSource> ISoundProject.Groups => network.MatrixAndSourceNodes;
+        IList<s4sin.IChangeNotifier> ISoundProject.Groups => network.MatrixAndSourceNodes;
 
         IList<EventRunner.ObjectId> ISoundProject.Keys => network.Keys;
 
         /// <summary>
         /// Gets the gains.
         /// </summary>
-        s4sin.PowerGainStage ISoundProject.Metadata => network.Metadata;
+        s4sin.ChangeableGain ISoundProject.Metadata => network.Metadata;
 
         SoundSourceMatrix ISoundProject.Settings => network.Settings;
 
@@ -191,7 +191,7 @@ namespace Licensing
             // remaining delays unchanged.
             for (var i = 0; i < values.Count; i++)
             {
-                delays.Items[i].Delay = values[i];
+                delays.Items[i].DelayTime = values[i];
             }
         }
 
@@ -207,7 +207,7 @@ namespace Licensing
             var values = new List<double>();
             for (var i = 0; i < delays.Items.Count; i++)
             {
-                values.Add(delays.Items[i].Delay);
+                values.Add(delays.Items[i].DelayTime);
             }
 
             return values;
@@ -297,7 +297,7 @@ namespace Licensing
         public double GetValue(int loudspeakerIndex)
         {
             // Gains are stored as linear amplitude and shown in dB.
-            return DecibelConverter.AmplitudeToDb(gains.Items[loudspeakerIndex].Gain.Value);
+            return DecibelConverter.AmplitudeToDb(gains.Items[loudspeakerIndex].GainValue.Value);
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace Licensing
         {
             // Converts dB to linear amplitude: 10^(dB/20). For example, 0 dB gives 1.0, 6 dB gives
             // about 1.995, and -20 dB gives 0.1.
-            gains.Items[loudspeakerIndex].Gain = new s4si.RealValue(Math.Pow(10, gainDb / 20));
+            gains.Items[loudspeakerIndex].GainValue = new s4si.GainValue(Math.Pow(10, gainDb / 20));
         }
 
         /// <summary>
@@ -321,9 +321,9 @@ namespace Licensing
         /// </summary>
         private void InitializeProcessors()
         {
-            delays = new ProcessorSet<s4sin.LevelDataObject>(new s4sin.ArrayFactory(), new DelayProcessorFactory());
-            gains = new ProcessorSet<s4sin.PowerGainStage>(new s4sin.ArrayFactory(), new GainProcessorFactory());
-            outputFilters = new ProcessorSet<s4sin.FilterNode>(new s4sin.ArrayFactory(), new OutputFilterFactory());
+            delays = new ProcessorSet<s4sin.ChangeableDelay>(new s4sin.ProcessorArrayFactory(), new DelayProcessorFactory());
+            gains = new ProcessorSet<s4sin.ChangeableGain>(new s4sin.ProcessorArrayFactory(), new GainProcessorFactory());
+            outputFilters = new ProcessorSet<s4sin.ChangeableFilter>(new s4sin.ProcessorArrayFactory(), new OutputFilterFactory());
         }
 
         /// <summary>
@@ -344,10 +344,10 @@ namespace Licensing
             s4lo.ModelStore.Register("S4.Focus.Model.SoundSourceNetwork", SoundSourceNetwork.SoundSourceNetworkKeys.Version, CreateInstance);
             // Each FilterList element type is registered under the DisplayName of a temporary
             // instance.
-            s4sin.FilterList<s4sin.LevelDataObject>.Register(new s4sin.LevelDataObject().DisplayName);
-            s4sin.FilterList<s4sin.PowerGainStage>.Register(new s4sin.PowerGainStage().DisplayName);
+            s4sin.ProcessorArray<s4sin.ChangeableDelay>.RegisterType(new s4sin.ChangeableDelay().SerializationName);
+            s4sin.ProcessorArray<s4sin.ChangeableGain>.RegisterType(new s4sin.ChangeableGain().SerializationName);
             // The filter node built here is used only to read its DisplayName.
-            s4sin.FilterList<s4sin.FilterNode>.Register(new s4sin.FilterNode(new s4sin.NodeParameter(new s4si.BeamData(new s4si.RangeTemplate(1, 1, 2)))).DisplayName);
+            s4sin.ProcessorArray<s4sin.ChangeableFilter>.RegisterType(new s4sin.ChangeableFilter(new s4sin.FilterProcessor(new s4si.BeamData(new s4si.RangeTemplate(1, 1, 2)))).SerializationName);
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using Persistence2;
-using Validation;
 
 namespace Licensing
 {
@@ -17,7 +17,7 @@ namespace Licensing
         private readonly DirectionConstraint direction;
         public SoundSourcePositioner(IPanelModel soundSource, CompositeConstraint constraint)
         {
-            ArgumentGuard.hmdn(soundSource, "soundSource");
+            ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
             this.soundSource = soundSource;
             // The direction is captured at construction, so every later move restores the
             // orientation the source had then.
@@ -28,12 +28,12 @@ namespace Licensing
         public void Post(Point3D position)
         {
             // Snapping works in single precision on x/y. Z passes through as it is.
-            PointF worldPoint = new PointF(Convert.ToSingle(position.sdyf), Convert.ToSingle(position.sdyg));
+            PointF worldPoint = new PointF(Convert.ToSingle(position.X), Convert.ToSingle(position.Y));
             PointF pointF = PointConstraint.ApplySnap(worldPoint, this.constraint, new[]
                                                                  {
                                                                      worldPoint
                                                                  }, new Segment[0], Alignment2.Right);
-            position = new Point3D(pointF.X, pointF.Y, position.sdyh);
+            position = new Point3D(pointF.X, pointF.Y, position.Z);
             // The stored value is an offset relative to wqcm, not the absolute point.
             Point3D value = position - this.soundSource.Layout.jtlt.wqcm;
             this.ApplyPosition(value);

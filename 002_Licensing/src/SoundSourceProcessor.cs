@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using eaba;
-using EventRunner;
+using S4.Core;
 using s3;
 using s4lo;
-using s4sin;
-using s4si;
+using ProcessorArrays;
+using Signals;
 using s4sogll;
 
 namespace Licensing
@@ -108,7 +108,7 @@ namespace Licensing
         /// </summary>
         public event System.Action ProjectChanged;
 
-        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, ComplexSpectrum spectrum, Interval interval, bool passive, ComplexSpectrum[] measuredsignals, double[] losses)
+        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, ComplexSpectrum spectrum, AirMedium interval, bool passive, ComplexSpectrum[] measuredsignals, double[] losses)
         {
             lock (tracker.Tag)
             {
@@ -116,7 +116,7 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == input);
                 int row = forrow.Index;
                 int column = forrow.Channel;
-                Bound dimension = BandSpacing.ToBandSpec(spectrum.mtsz as SpectrumFormat);
+                SampledScale dimension = BandSpacing.ToBandSpec(spectrum.mtsz as SpectrumFormat);
                 // Work arrays are sized to the band count once and reused for every point.
                 double[] atten = new double[spectrum.mtsz.Count];
                 double[] phaser = new double[spectrum.mtsz.Count];
@@ -124,14 +124,14 @@ namespace Licensing
                 double[] yArg = new double[spectrum.mtsz.Count];
                 double[] temp0 = new double[spectrum.mtsz.Count];
                 double[] temp1 = new double[spectrum.mtsz.Count];
-                Bound origin = new Bound(0, 0, 0);
+                SampledScale origin = new SampledScale(0, 0, 0);
                 double curSPL = 0.0;
 
                 // measuredsignals and losses must hold at least points.Length entries.
                 for (int i = 0; i < points.Length; ++i)
                 {
                     // Listener points use the same (y, -x, z) mapping as the loudspeaker position.
-                    s3.Point3D position = new s3.Point3D(points[i].sdyg, -points[i].sdyf, points[i].sdyh);
+                    s3.Point3D position = new s3.Point3D(points[i].Y, -points[i].X, points[i].Z);
                     SoundField incEvalVec;
                     double incEvalDelayS;
                     channel.ooys(row, column, position, interval, passive, dimension, out incEvalVec, out incEvalDelayS);
@@ -176,7 +176,7 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == request);
                 int row = forrow.Index;
                 int[] column = new int[] { forrow.Channel };
-                Bound dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
+                SampledScale dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
                 s3.Vector rez = new s3.Vector(dimension);
                 FilteredSpectrum inputif = ((FilteredSpectrum)input);
                 double[] inputfreqs = new double[inputif.gwuj];
@@ -189,7 +189,7 @@ namespace Licensing
                 channel.ooyu(row, column, false, dimension, lnrt, out H, out xfer, out delayS, out apex);
                 // Always reports true.
                 foundsomething = true;
-                Bound slot;
+                SampledScale slot;
                 double[] value;
                 double[] frequenciesZ;
                 xfer.eqij(out slot, out value);

@@ -1,5 +1,5 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ namespace Licensing
 {
 	using s4dr;
 	using s4dti;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
 	/// 	Factory for <see cref="SoundSourceSelectionVisu"/>
@@ -21,9 +21,9 @@ namespace Licensing
 
 		public SoundSourceSelectionFactory(ThemeManager theme, IRangeProvider selectionFactory, IIntRange layers)
 		{
-			ArgumentGuard.NotNull(theme, nameof(theme));
-			ArgumentGuard.NotNull(selectionFactory, nameof(selectionFactory));
-			ArgumentGuard.NotNull(layers, nameof(layers));
+			ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
+			ArgumentGuard.ThrowIfNullNamed(selectionFactory, nameof(selectionFactory));
+			ArgumentGuard.ThrowIfNullNamed(layers, nameof(layers));
 
 			this.theme = theme;
 			this.selectionFactory = selectionFactory;

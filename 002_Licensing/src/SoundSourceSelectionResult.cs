@@ -1,7 +1,7 @@
 namespace Licensing
 {
 	using s4syui;
-	using s4ut;
+	using global::Geometry;
 	using s4sy;
 
 	/// <summary>
@@ -24,7 +24,7 @@ namespace Licensing
 		/// </summary>
 		public SoundSourceSelectionResult(IQueryResult item, bool isLinearSubArray)
 		{
-			ArgumentGuard.NotNull(item, nameof(item));
+			ArgumentGuard.ThrowIfNullNamed(item, nameof(item));
 
 			this.item = item;
 			this.isLinearSubArray = isLinearSubArray;

@@ -3,13 +3,12 @@ namespace Licensing
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using s4co;
+	using S4.Core;
 	using s4dr;
 	using s4dti;
 	using s4dtg;
 	using s4dtd;
-	using s4ge;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
 	/// 	Represents the transparent polygon
@@ -57,10 +56,10 @@ namespace Licensing
 		#region Ctor(s) & Dtor
 		public SoundSourceSelectionVisu(IPanelModel soundSource, ThemeManager theme, IValueHolder3 selection, IValueHolder3 highlighting, int layer)
 		{
-			ArgumentGuard.NotNull(soundSource, nameof(soundSource));
-			ArgumentGuard.NotNull(theme, nameof(theme));
-			ArgumentGuard.NotNull(selection, nameof(selection));
-			ArgumentGuard.NotNull(highlighting, nameof(highlighting));
+			ArgumentGuard.ThrowIfNullNamed(soundSource, nameof(soundSource));
+			ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
+			ArgumentGuard.ThrowIfNullNamed(selection, nameof(selection));
+			ArgumentGuard.ThrowIfNullNamed(highlighting, nameof(highlighting));
 
 			this.SoundSource = soundSource;
 			this.theme = theme;

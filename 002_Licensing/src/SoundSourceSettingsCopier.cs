@@ -1,4 +1,4 @@
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -88,10 +88,10 @@ namespace Licensing
 
         private static void ValidateArguments(IDocumentModel source, IDocumentModel target, CopySettingsSelection settings, IShutdownFactory copySoundSourceSettingsCommandFactory)
         {
-            ArgumentGuard.hmdn(source, "source");
-            ArgumentGuard.hmdn(target, "target");
-            ArgumentGuard.hmdn(settings, "settings");
-            ArgumentGuard.hmdn(copySoundSourceSettingsCommandFactory, "copySoundSourceSettingsCommandFactory");
+            ArgumentGuard.ThrowIfNullNamed(source, "source");
+            ArgumentGuard.ThrowIfNullNamed(target, "target");
+            ArgumentGuard.ThrowIfNullNamed(settings, "settings");
+            ArgumentGuard.ThrowIfNullNamed(copySoundSourceSettingsCommandFactory, "copySoundSourceSettingsCommandFactory");
         }
     }
 }

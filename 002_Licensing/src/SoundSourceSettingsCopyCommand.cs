@@ -1,5 +1,4 @@
-using Paths;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -93,9 +92,9 @@ namespace Licensing
 
         private static void ValidateArguments(IPanelModel source, IPanelModel target, IFlagSet settings)
         {
-            ArgumentGuard.hmdn(source, "source");
-            ArgumentGuard.hmdn(target, "target");
-            ArgumentGuard.hmdn(settings, "settings");
+            ArgumentGuard.ThrowIfNullNamed(source, "source");
+            ArgumentGuard.ThrowIfNullNamed(target, "target");
+            ArgumentGuard.ThrowIfNullNamed(settings, "settings");
         }
     }
 }

@@ -49,10 +49,10 @@ namespace Licensing {
         /// edges count as overlapping.
         /// </summary>
         private static bool Overlaps( EventRunner.Point2D offset, Paths.fwoq candidateBox, Paths.fwoq ownBox ) {
-            if ( candidateBox.hbem > ownBox.hben + offset.bkwy || candidateBox.hben < ownBox.hbem + offset.bkwy ) {
+            if ( candidateBox.hbem > ownBox.hben + offset.X || candidateBox.hben < ownBox.hbem + offset.X ) {
                 return false;
             }
-            if ( candidateBox.hbeo > ownBox.hbep + offset.bkwz || candidateBox.hbep < ownBox.hbeo + offset.bkwz ) {
+            if ( candidateBox.hbeo > ownBox.hbep + offset.Y || candidateBox.hbep < ownBox.hbeo + offset.Y ) {
                 return false;
             }
             return true;
@@ -86,7 +86,7 @@ namespace Licensing {
         private SnapCandidate FindSnapCandidate( EventRunner.Point3D target ) {
             // The target is made relative to the connector position before the shifted own box is
             // compared with each candidate.
-            IEnumerable<SnapCandidate> overlapping = this.FindOverlapping( new EventRunner.Point2D( target.sdyf, target.sdyg ) - new EventRunner.Point2D( this.connector.jtlt.wqcj, this.connector.jtlt.wqck ) ).ToArray();
+            IEnumerable<SnapCandidate> overlapping = this.FindOverlapping( new EventRunner.Point2D( target.X, target.Y ) - new EventRunner.Point2D( this.connector.jtlt.wqcj, this.connector.jtlt.wqck ) ).ToArray();
             if ( !overlapping.Any() ) {
                 return null;
             }
@@ -96,11 +96,11 @@ namespace Licensing {
             if ( topmost.Count <= 1 ) {
                 return highest;
             }
-            return SelectNearest( topmost, new EventRunner.Point2D( target.sdyf, target.sdyg ) );
+            return SelectNearest( topmost, new EventRunner.Point2D( target.X, target.Y ) );
         }
 
         private static SnapCandidate SelectNearest( List<SnapCandidate> candidates, EventRunner.Point2D origin ) {
-            return Validation.wvpl.qioq<SnapCandidate, double>( candidates, candidate => (GetPosition( candidate.Source ) - origin).bkxa );
+            return Validation.EnumerableExtensions.MinBy<SnapCandidate, double>( candidates, candidate => (GetPosition( candidate.Source ) - origin).Length );
         }
 
         private static List<SnapCandidate> FilterByHeight( IEnumerable<SnapCandidate> candidates, double height ) {
@@ -110,7 +110,7 @@ namespace Licensing {
         }
 
         private static SnapCandidate SelectHighest( IEnumerable<SnapCandidate> candidates ) {
-            return Validation.wvpl.qior<SnapCandidate, double>( candidates, candidate => candidate.Box.hber );
+            return Validation.EnumerableExtensions.MaxBy<SnapCandidate, double>( candidates, candidate => candidate.Box.hber );
         }
 
         private void SetPosition( EventRunner.Point3D position ) {

@@ -1,6 +1,6 @@
 using s4fs;
 using s4fsg;
-using Validation;
+using Geometry;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
@@ -13,7 +13,7 @@ namespace Licensing
 
         public SoundSourceTypeListProvider(tmkj soundSourceTypeMapper){
             this.soundSourceTypeMapper=soundSourceTypeMapper;
-            ArgumentGuard.hmdn(soundSourceTypeMapper, "soundSourceTypeMapper");
+            ArgumentGuard.ThrowIfNullNamed(soundSourceTypeMapper, "soundSourceTypeMapper");
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using s4fs;
 using s4fsg;
-using Validation;
+using Geometry;
 using System.ComponentModel.Composition;
 
 namespace Licensing
@@ -11,7 +11,7 @@ namespace Licensing
         private readonly tmkj soundSourceTypeMapper;
 
         public SoundSourceTypeProvider(tmkj soundSourceTypeMapper){
-            ArgumentGuard.hmdn(soundSourceTypeMapper, "soundSourceTypeMapper");
+            ArgumentGuard.ThrowIfNullNamed(soundSourceTypeMapper, "soundSourceTypeMapper");
             this.soundSourceTypeMapper=soundSourceTypeMapper;
         }
 

@@ -4,7 +4,7 @@ namespace Licensing
 	using System.ComponentModel.Composition;
 	using s4dr;
 	using s4dtg;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
     /// 	Factory for <see cref="VisuCollection{T}"/>
@@ -23,7 +23,7 @@ namespace Licensing
 
         public SoundSourceVisuProvider(IEnumerable<ISharedScopeFactory> subVisuFactories)
 		{
-			ArgumentGuard.NotNull(subVisuFactories, nameof(subVisuFactories));
+			ArgumentGuard.ThrowIfNullNamed(subVisuFactories, nameof(subVisuFactories));
 
 			this.subVisuFactories = subVisuFactories;
 		}

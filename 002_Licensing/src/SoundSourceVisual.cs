@@ -4,7 +4,7 @@ using s4dr;
 using s4dtd;
 using s4dtg;
 using s4dti;
-using s4ge;
+using Geometry;
 
 namespace Licensing
 {
@@ -24,10 +24,10 @@ namespace Licensing
 
 		public SoundSourceVisual(IPanelModel soundSource, global::s4dti.ThemeManager theme, IValueHolder3 selection, IValueHolder3 highlighting, int layer)
 		{
-			s4ut.ArgumentGuard.hmdn(soundSource, nameof(soundSource));
-			s4ut.ArgumentGuard.hmdn(theme, nameof(theme));
-			s4ut.ArgumentGuard.hmdn(selection, nameof(selection));
-			s4ut.ArgumentGuard.hmdn(highlighting, nameof(highlighting));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(soundSource, nameof(soundSource));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(theme, nameof(theme));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(selection, nameof(selection));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(highlighting, nameof(highlighting));
 			SoundSource = soundSource;
 			themeManager = theme;
 			selectionHolder = selection;
@@ -42,8 +42,8 @@ namespace Licensing
 			selectionHolder.ValueChanged += OnSelectionChanged;
 			// Selection and highlight share one handler, since both feed GetVisualState.
 			highlightHolder.ValueChanged += OnSelectionChanged;
-			themeManager.muwf += Redraw;
-			themeManager.muwg += OnThemeColorsChanged;
+			themeManager.ThemeChanged += Redraw;
+			themeManager.ThemeIdsChanged += OnThemeColorsChanged;
 		}
 
 		/// <summary>
@@ -66,8 +66,8 @@ namespace Licensing
 			((ITransformer)SoundSource.Layout.jtlu).qfkx -= UpdateOrientation;
 			selectionHolder.ValueChanged -= OnSelectionChanged;
 			highlightHolder.ValueChanged -= OnSelectionChanged;
-			themeManager.muwf -= Redraw;
-			themeManager.muwg -= OnThemeColorsChanged;
+			themeManager.ThemeChanged -= Redraw;
+			themeManager.ThemeIdsChanged -= OnThemeColorsChanged;
 		}
 		#endregion
 
@@ -84,14 +84,14 @@ namespace Licensing
 			System.Collections.Generic.List<IDrawable> shapes = new System.Collections.Generic.List<IDrawable>();
 			// The line runs from the local origin to the source's position. The orientation is
 			// then set as a rotation in the transform by UpdateOrientation.
-			global::s4co.Point2D position = new global::s4co.Point2D(SoundSource.Left.sdyf, SoundSource.Left.sdyg).qlvl();
+			global::S4.Core.Point2D position = new global::S4.Core.Point2D(SoundSource.Left.X, SoundSource.Left.Y).Normalized();
 			double lineWidth = VisualState == ColorVariant.Highlighted || VisualState == ColorVariant.SelectionAndHighlight ? HighlightedLineWidth : DefaultLineWidth;
 
-			ColorBrush outlineColor = themeManager.qtax("TopView_SoundSource_OutlineColor");
+			ColorBrush outlineColor = themeManager.GetColor("TopView_SoundSource_OutlineColor");
 
-			shapes.Add(new LineShape(new System.Collections.Generic.List<global::s4co.Point2D>
+			shapes.Add(new LineShape(new System.Collections.Generic.List<global::S4.Core.Point2D>
 			{
-				global::s4co.Point2D.qlvl(),
+				global::S4.Core.Point2D.Zero(),
 				position
 			}, outlineColor, lineWidth, FillMode.Solid, LineEnd.Flat));
 

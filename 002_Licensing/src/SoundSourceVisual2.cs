@@ -29,8 +29,8 @@ namespace Licensing
             this.database.ValueChanged += OnSelectionChanged;
 
             this.settings = impl_settings;
-            this.settings.muwf += this.OnThemeChanged;
-            this.settings.muwg += OnThemeItemsChanged;
+            this.settings.ThemeChanged += this.OnThemeChanged;
+            this.settings.ThemeIdsChanged += OnThemeItemsChanged;
 
             this.flagging = flagging;
             this.flagging.Body.yhww += OnBodyChanged;
@@ -60,7 +60,7 @@ namespace Licensing
 
         private readonly IValueHolder3 database;
 
-        private s4dti.ColorBrush outlineColor;
+        private s4dti.IPaint outlineColor;
 
         private readonly s4dti.ThemeManager settings;
 
@@ -80,8 +80,8 @@ namespace Licensing
             this.flagging.StateChanged -= OnStateChanged;
             this.projectionPlane.Moved -= this.OnProjectionMoved;
             this.database.ValueChanged -= OnSelectionChanged;
-            this.settings.muwf -= this.OnThemeChanged;
-            this.settings.muwg -= OnThemeItemsChanged;
+            this.settings.ThemeChanged -= this.OnThemeChanged;
+            this.settings.ThemeIdsChanged -= OnThemeItemsChanged;
         }
 
         private void OnStateChanged(Severity2 state)
@@ -141,7 +141,7 @@ namespace Licensing
 
         private void OnProjectionMoved()
         {
-            if ((this.projectionPlane.Location.ltty - this.lastScale).sdyj > 0.0001)
+            if ((this.projectionPlane.Location.ltty - this.lastScale).Length > 0.0001)
             {
                 this.RebuildOutlines();
                 this.dnpv();
@@ -151,12 +151,12 @@ namespace Licensing
 
         private static EventRunner.Point3D GetAxis(Paths.Bounds bounds)
         {
-            return bounds.ebvz(new EventRunner.Point2D(1.0, 0.0)) - bounds.ebvz(EventRunner.Point2D.qlvl());
+            return bounds.ebvz(new EventRunner.Point2D(1.0, 0.0)) - bounds.ebvz(EventRunner.Point2D.Zero());
         }
 
         private void UpdateOutlineColor()
         {
-            this.outlineColor = this.settings.qtax("SideView_SoundSource_OutlineColor");
+            this.outlineColor = this.settings.GetColor("SideView_SoundSource_OutlineColor");
         }
 
         private void RebuildOutlines()
@@ -171,7 +171,7 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var toWorld = this.projectionPlane.Location.ebvz(this.flagging.Body.ymyp(EventRunner.Point3D.wijd()));
+            var toWorld = this.projectionPlane.Location.ebvz(this.flagging.Body.ymyp(EventRunner.Point3D.Zero()));
             this.leyx.wnhp.ljxh = toWorld;
 
             var lhs = GetAxis(projectionPlane.Location);
@@ -195,7 +195,7 @@ namespace Licensing
 
         private s4dtd.LineShape CreateLine(Paths.Interval interval)
         {
-            return new s4dtd.LineShape(new[] { interval.uldv, interval.uldw }, this.outlineColor, 1.8 * DisplayUnits.PixelSizeMeters);
+            return new s4dtd.LineShape(new[] { interval.Start, interval.End }, this.outlineColor, 1.8 * DisplayUnits.PixelSizeMeters);
         }
     }
 }

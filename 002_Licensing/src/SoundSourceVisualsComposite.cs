@@ -27,13 +27,13 @@ namespace Licensing
         /// <param name="soundSource2DVisuFactory">The sound source 2D visu factory.</param>
         public SoundSourceVisualsComposite(IPanelModel soundSource, IValueHolder3 selectedItem, IPositionable projectionPlane, IIntMap layerInfo, ISessionFactory2 possibleAnglesVisuFactory, IBuilderI soundSource3DVisuFactory, IBuilderH soundSource2DVisuFactory)
         {
-            Validation.ArgumentGuard.hmdn(soundSource, "soundSource");
-            Validation.ArgumentGuard.hmdn(selectedItem, "selectedItem");
-            Validation.ArgumentGuard.hmdn(projectionPlane, "projectionPlane");
-            Validation.ArgumentGuard.hmdn(layerInfo, "layerInfo");
-            Validation.ArgumentGuard.hmdn(possibleAnglesVisuFactory, "possibleAnglesVisuFactory");
-            Validation.ArgumentGuard.hmdn(soundSource2DVisuFactory, "soundSource2DVisuFactory");
-            Validation.ArgumentGuard.hmdn(soundSource3DVisuFactory, "soundSource3DVisuFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
+            Validation.ArgumentGuard.ThrowIfNullNamed(selectedItem, "selectedItem");
+            Validation.ArgumentGuard.ThrowIfNullNamed(projectionPlane, "projectionPlane");
+            Validation.ArgumentGuard.ThrowIfNullNamed(layerInfo, "layerInfo");
+            Validation.ArgumentGuard.ThrowIfNullNamed(possibleAnglesVisuFactory, "possibleAnglesVisuFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSource2DVisuFactory, "soundSource2DVisuFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSource3DVisuFactory, "soundSource3DVisuFactory");
 
             this.leyz = s4dtg.Alignment2.atcp;
 

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using EventRunner;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using Persistence2;
 
@@ -86,10 +87,10 @@ internal class SourceArray
     {
         set
         {
-            // The position is only written while sdyj is below 1e10; Changed is raised either way.
-            if (value.sdyj < 1e10)
+            // The position is only written while its Length is below 1e10; Changed is raised either way.
+            if (value.Length < 1e10)
             {
-                soundSource.Position = new Vector32(value.sdyf, value.sdyg, value.sdyh);
+                soundSource.Position = new Vector32(value.X, value.Y, value.Z);
             }
             EventRaiser.Raise(Changed, nameof(Position));
         }
@@ -362,15 +363,15 @@ internal class SourceArray
         return 2 * Math.Asin(Math.Min(SpeedOfSound / FrequencyLimit * (boxCount - 1) / (len * (2 * boxCount + 1)), 1.0));
     }
 
-    public void LoadSettings(PropertyStore converter, string settings)
+    public void LoadSettings(Persistence2.IValueStore converter, string settings)
     {
         // BoxCount is loaded before Spacing and OpeningAngle because both clamps depend on it.
-        BoxCount = PropertyBagWriter.tcgn(converter, settings, nameof(BoxCount), boxCount);
-        Stack = PropertyBagWriter.tcgn(converter, settings, nameof(Stack), 1);
+        BoxCount = SettingsExtensions.tcgn(converter, settings, nameof(BoxCount), boxCount);
+        Stack = SettingsExtensions.tcgn(converter, settings, nameof(Stack), 1);
 
-        Spacing = PropertyBagWriter.tcgn(converter, settings, nameof(Spacing), spacing);
+        Spacing = SettingsExtensions.tcgn(converter, settings, nameof(Spacing), spacing);
 
-        bool loadedCentered = PropertyBagWriter.tcgn(converter, settings, nameof(Centered), centered);
+        bool loadedCentered = SettingsExtensions.tcgn(converter, settings, nameof(Centered), centered);
         // Centered is restored directly, without the anchor shift that the property setter
         // applies.
         if (centered != loadedCentered)
@@ -379,7 +380,7 @@ internal class SourceArray
             EventRaiser.Raise(Changed, nameof(Centered));
         }
 
-        OpeningAngle = PropertyBagWriter.tcgn(converter, settings, nameof(OpeningAngle), 2d);
+        OpeningAngle = SettingsExtensions.tcgn(converter, settings, nameof(OpeningAngle), 2d);
 
         LoadInputConfiguration(converter, settings);
         LoadFilters(converter, settings);
@@ -388,19 +389,19 @@ internal class SourceArray
         ApplyFilters();
     }
 
-    private void LoadInputConfiguration(PropertyStore converter, string settings)
+    private void LoadInputConfiguration(Persistence2.IValueStore converter, string settings)
     {
         // When the settings have no saved configuration, the value is taken from the store
         // instead.
         if (converter.svwz($"{settings}.IConf"))
         {
-            inputConfiguration = PropertyBagWriter.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
+            inputConfiguration = SettingsExtensions.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
             return;
         }
         ReadInputConfiguration();
     }
 
-    private void LoadFilters(PropertyStore converter, string settings)
+    private void LoadFilters(Persistence2.IValueStore converter, string settings)
     {
         filters.Clear();
 
@@ -408,12 +409,12 @@ internal class SourceArray
         {
             // Filters are saved as numbered index/name pairs, with ICount giving how many pairs
             // there are.
-            int count = PropertyBagWriter.tcgn(converter, settings, FilterCountKey, filters.Count);
+            int count = SettingsExtensions.tcgn(converter, settings, FilterCountKey, filters.Count);
 
             for (int i = 0; i < count; i++)
             {
-                int constraintIdx = PropertyBagWriter.tcgn(converter, settings, FilterIndexKey + i, 0);
-                string constraint = PropertyBagWriter.tcgn(converter, settings, FilterKey + i, "");
+                int constraintIdx = SettingsExtensions.tcgn(converter, settings, FilterIndexKey + i, 0);
+                string constraint = SettingsExtensions.tcgn(converter, settings, FilterKey + i, "");
                 filters[constraintIdx] = constraint;
             }
             return;
@@ -421,29 +422,29 @@ internal class SourceArray
         ReadFilters();
     }
 
-    public void WriteSettings(PropertyStore converter, string settings)
+    public void WriteSettings(Persistence2.IValueStore converter, string settings)
     {
-        PropertyBagWriter.tcgn(converter, settings, nameof(BoxCount), boxCount);
-        PropertyBagWriter.tcgn(converter, settings, nameof(Stack), stack);
-        PropertyBagWriter.tcgn(converter, settings, nameof(Spacing), spacing);
-        PropertyBagWriter.tcgn(converter, settings, nameof(Centered), centered);
-        PropertyBagWriter.tcgn(converter, settings, nameof(OpeningAngle), openingAngle);
+        SettingsExtensions.tcgn(converter, settings, nameof(BoxCount), boxCount);
+        SettingsExtensions.tcgn(converter, settings, nameof(Stack), stack);
+        SettingsExtensions.tcgn(converter, settings, nameof(Spacing), spacing);
+        SettingsExtensions.tcgn(converter, settings, nameof(Centered), centered);
+        SettingsExtensions.tcgn(converter, settings, nameof(OpeningAngle), openingAngle);
 
-        PropertyBagWriter.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
+        SettingsExtensions.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
 
         WriteFilters(converter, settings);
     }
 
-    private void WriteFilters(PropertyStore converter, string settings)
+    private void WriteFilters(Persistence2.IValueStore converter, string settings)
     {
-        PropertyBagWriter.tcgn(converter, settings, FilterCountKey, filters.Count);
+        SettingsExtensions.tcgn(converter, settings, FilterCountKey, filters.Count);
         int count = 0;
         // The pair number is the enumeration position, not the constraint index; the index is
         // stored alongside it.
         foreach (var kvp in filters)
         {
-            PropertyBagWriter.tcgn(converter, settings, FilterIndexKey + count, kvp.Key);
-            PropertyBagWriter.tcgn(converter, settings, FilterKey + count, kvp.Value);
+            SettingsExtensions.tcgn(converter, settings, FilterIndexKey + count, kvp.Key);
+            SettingsExtensions.tcgn(converter, settings, FilterKey + count, kvp.Value);
             count++;
         }
     }

@@ -12,8 +12,8 @@ namespace Licensing
             IObservableSeries<IPanelModel> sourceCollection,
             IDisplayInfoFactory boxFactory)
         {
-            Validation.ArgumentGuard.hmdn(sourceCollection, "sourceCollection");
-            Validation.ArgumentGuard.hmdn(boxFactory, "boxFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(sourceCollection, "sourceCollection");
+            Validation.ArgumentGuard.ThrowIfNullNamed(boxFactory, "boxFactory");
             this._sourceCollection = sourceCollection;
             this._boxFactory = boxFactory;
         }

@@ -5,8 +5,8 @@ namespace Licensing
     using System.IO;
     using System.IO.Abstractions;
     using System.Linq;
-    using EventRunner;
-    using Validation;
+    using S4.Core;
+    using global::Geometry;
 
     /// <summary>
     /// Imports the GLL files found in a set of input directories
@@ -16,10 +16,10 @@ namespace Licensing
     {
         public SourceFileImporter(IFileSystem fileSystem, IEnumerable<string> inputDirectories, IKeyLookup fileItemImporterFactory, s4sy.IStandardQueryFactory queryObjectFactory)
         {
-            ArgumentGuard.hmdn(fileSystem, "fileSystem");
-            ArgumentGuard.hmdn(inputDirectories, "inputDirectories");
-            ArgumentGuard.hmdn(fileItemImporterFactory, "fileItemImporterFactory");
-            ArgumentGuard.hmdn(queryObjectFactory, "queryObjectFactory");
+            ArgumentGuard.ThrowIfNullNamed(fileSystem, "fileSystem");
+            ArgumentGuard.ThrowIfNullNamed(inputDirectories, "inputDirectories");
+            ArgumentGuard.ThrowIfNullNamed(fileItemImporterFactory, "fileItemImporterFactory");
+            ArgumentGuard.ThrowIfNullNamed(queryObjectFactory, "queryObjectFactory");
 
             importerFactory = fileItemImporterFactory;
             queryFactory = queryObjectFactory;

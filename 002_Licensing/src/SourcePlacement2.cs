@@ -1,5 +1,5 @@
 using System;
-using Paths;
+using Geometry;
 
 
 namespace Licensing

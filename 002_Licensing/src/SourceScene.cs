@@ -1,5 +1,6 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -39,7 +40,7 @@ namespace Licensing
 
             // Starts empty and is never refilled in this class.
             Cells = new List<Body>();
-            Origin = Point3D.wijd();
+            Origin = Point3D.Zero();
             // Fixed box of extent 1 along the first axis.
             Extent = new Point3D(1.0, 0.0, 0.0);
 
@@ -57,7 +58,7 @@ namespace Licensing
             // y) becomes (x, 0, y).
             scene.jtlt.vxqh(
                 new PositionConstraint(
-                    new Point3D(point.Unit.bkwy, 0d, point.Unit.bkwz)));
+                    new Point3D(point.Unit.X, 0d, point.Unit.Y)));
         }
         private void UpdateDirectionConstraint()
         {

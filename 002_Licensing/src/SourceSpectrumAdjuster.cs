@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Numerics;
-using s4ob;
-using s4si;
+using S4.Core.Data.Objects;
+using Signals;
 using s4sogll;
 
 namespace Licensing

@@ -6,7 +6,7 @@ namespace Licensing
 
     using BRASATRA.Sync.NoSql;
 
-    using S4.Utils;
+    using global::Geometry;
 
     internal class InputSelector : ISelectionTracker
     {
@@ -16,8 +16,8 @@ namespace Licensing
 
         public InputSelector(s4sogll.TimedSample box, IStringStore speaker)
         {
-            Validation.ArgumentGuard.NotNull(box, "box");
-            Validation.ArgumentGuard.NotNull(speaker, "speaker");
+            Validation.ArgumentGuard.ThrowIfNullNamed(box, "box");
+            Validation.ArgumentGuard.ThrowIfNullNamed(speaker, "speaker");
 
             this.speaker = speaker;
 
@@ -128,8 +128,8 @@ namespace Licensing
 
         public InputChannel2(s4sogll.InputDefinition inputDefinition, IStringStore speaker, int signalIndex, bool isSelected)
         {
-            Validation.ArgumentGuard.NotNull(inputDefinition, "inputDefinition");
-            Validation.ArgumentGuard.NotNull(speaker, "speaker");
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputDefinition, "inputDefinition");
+            Validation.ArgumentGuard.ThrowIfNullNamed(speaker, "speaker");
 
             this.inputDefinition = inputDefinition;
             this.speaker = speaker;

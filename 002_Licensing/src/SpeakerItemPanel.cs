@@ -1,8 +1,8 @@
 using TELVETIX.SB.Base.GUI.Core;
 using BRASATRA.Focus.GUI.Interfaces;
-using s4co;
+using S4.Core;
 using s4sy;
-using s4ut;
+using Geometry;
 using System;
 using System.Linq;
 

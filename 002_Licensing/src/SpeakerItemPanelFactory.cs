@@ -2,7 +2,7 @@ using TELVETIX.SB.Base.GUI.Core;
 using BRASATRA.Plugin.Interfaces.WindowManagement;
 using s4sy;
 using s4syui;
-using s4ut;
+using Geometry;
 using System.ComponentModel.Composition;
 
 namespace Licensing

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
+using S4.Core;
 
 namespace Licensing
 {
@@ -122,13 +122,13 @@ namespace Licensing
         /// Converts a power level in dB to a linear ratio after flooring it at minimum; for
         /// example, -10 dB gives 0.1.
         /// </summary>
-        public static double DbToLinear(this s4si.RealValue value, s4si.RealValue reference, int minimum)
+        public static double DbToLinear(this s4si.GainValue value, s4si.GainValue reference, int minimum)
         {
             var attenuation = value.GetMaxAttenuation(reference, minimum);
             return System.Math.Pow(10, 0.1 * attenuation);
         }
 
-        public static double GetMaxAttenuation(this s4si.RealValue value, s4si.RealValue reference, int minimum)
+        public static double GetMaxAttenuation(this s4si.GainValue value, s4si.GainValue reference, int minimum)
         {
             var level = new s4si.DecibelLevel(value, reference);
             // Levels below minimum are raised to minimum, so very quiet or zero values do not

@@ -1,4 +1,4 @@
-using s4si;
+using Signals;
 using System.Collections.Generic;
 
 namespace Licensing

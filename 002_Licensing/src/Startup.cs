@@ -1,5 +1,5 @@
 using BRASATRA.Focus.GUI.WinForms.Properties;
-using s4gwe;
+using S4.GUI.WinForms.ExtendedControls;
 using s4syno;
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -19,7 +19,7 @@ namespace Licensing
 			string[] commandLineArgs = Environment.GetCommandLineArgs();
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			RunApplication(commandLineArgs, new DatabaseServiceHost(new bbbl(), new wvpo(), new bbbj()));
+			RunApplication(commandLineArgs, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj()));
 		}
 
 		internal static void RunApplication(IEnumerable<string> args, ISimulationJob job)
@@ -42,7 +42,7 @@ namespace Licensing
 			{
 				MainForm.daxe.Show();
 			}
-			UiDispatcher.fwno();
+			UiDispatcher.CaptureUiContext();
 			Application.DoEvents();
 			if (MainForm.daxe != null)
 			{

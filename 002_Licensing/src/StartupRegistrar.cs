@@ -9,8 +9,8 @@ namespace Licensing
         /// </summary>
         internal static void InitializeServices()
         {
-            s4sin.NetworkRegistry.Register();
-            s4si.SignalRegistry.Register();
+            s4sin.NetworkInitializer.Register();
+            s4si.SignalTypes.Register();
             s4siso.SoundSourceRegistry.Register();
             s4gvm.VirtualEqRegistry.Register();
             SoundSourceProcessor.RegisterProcessor();

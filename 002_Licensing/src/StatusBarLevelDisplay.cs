@@ -15,8 +15,8 @@ namespace Licensing
 		public StatusBarLevelDisplay(System.Windows.Forms.ToolStripStatusLabel statusLabel, Licensing.ILabelFormatter formatter)
 		{
 			// Both dependencies are required because every display call uses them.
-			Validation.ArgumentGuard.NotNull(statusLabel);
-			Validation.ArgumentGuard.NotNull(formatter);
+			Validation.ArgumentGuard.ThrowIfNull(statusLabel);
+			Validation.ArgumentGuard.ThrowIfNull(formatter);
 			this.statusLabel = statusLabel;
 			this.formatter = formatter;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using s4sogll;
-using Validation;
+using Geometry;
 
 namespace Licensing;
 
@@ -16,7 +16,7 @@ internal class SubArrayAdapter : IIndexedStore
     public SubArrayAdapter(BoxArrayModel subArray)
     {
         model = subArray;
-        ArgumentGuard.hmdn(subArray, nameof(subArray));
+        ArgumentGuard.ThrowIfNullNamed(subArray, nameof(subArray));
     }
 
     public void SetLabel(int index, int bx, string selectedType)

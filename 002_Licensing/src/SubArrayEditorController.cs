@@ -13,7 +13,7 @@ namespace Licensing
 	{
 		private readonly IDocumentModel subArray;
 		
-		private readonly Persistence2.ProjectServices undoRedoHandler;
+		private readonly Persistence2.IWorker undoRedoHandler;
 		
 		private readonly IValueCalculator spacingCalculator;
 
@@ -21,15 +21,15 @@ namespace Licensing
 
 		private readonly IHandleScope inputConfigurationsEditor;
 		
-		public SubArrayEditorController(s4fgi.grev guiFactory, IDocumentModel subArray, IHandleFactory controllerFactory, IConfigProvider configProvider, Persistence2.ProjectServices undoRedoHandler, IValueCalculator spacingCalculator, IVisibilityToggle choiceChecker)
+		public SubArrayEditorController(s4fgi.grev guiFactory, IDocumentModel subArray, IHandleFactory controllerFactory, IConfigProvider configProvider, Persistence2.IWorker undoRedoHandler, IValueCalculator spacingCalculator, IVisibilityToggle choiceChecker)
 		{
-			Validation.ArgumentGuard.hmdn(guiFactory, "guiFactory");
-			Validation.ArgumentGuard.hmdn(subArray, "subArray");
-			Validation.ArgumentGuard.hmdn(controllerFactory, "inputConfigurationsEditorControllerFactory");
-			Validation.ArgumentGuard.hmdn(configProvider, "inputConfigurationsFactory");
-			Validation.ArgumentGuard.hmdn(undoRedoHandler, "undoRedoHandler");
-			Validation.ArgumentGuard.hmdn(spacingCalculator, "approxFrequencyLimitOfLinearSubArray");
-			Validation.ArgumentGuard.hmdn(choiceChecker, "inputConfigurationHasAnyChoices");
+			Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(subArray, "subArray");
+			Validation.ArgumentGuard.ThrowIfNullNamed(controllerFactory, "inputConfigurationsEditorControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(configProvider, "inputConfigurationsFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(undoRedoHandler, "undoRedoHandler");
+			Validation.ArgumentGuard.ThrowIfNullNamed(spacingCalculator, "approxFrequencyLimitOfLinearSubArray");
+			Validation.ArgumentGuard.ThrowIfNullNamed(choiceChecker, "inputConfigurationHasAnyChoices");
 
 			this.subArray = subArray;
 			this.undoRedoHandler = undoRedoHandler;
@@ -51,8 +51,8 @@ namespace Licensing
 			this.subArray.StatusChanged += OnModelPropertyChanged;
 
 			// Static events: without Dispose the controller stays reachable from these globals.
-			Persistence2.UnitConversion.ptap += OnUnitsChanged;
-			Persistence2.UnitConverter.mtqm += RefreshPosition;
+			Persistence2.Units.ptap += OnUnitsChanged;
+			Persistence2.OffsetTracker.mtqm += RefreshPosition;
 
 			MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
 		}
@@ -62,8 +62,8 @@ namespace Licensing
 			view.abqt -= OnViewPropertyChanged;
 			subArray.StatusChanged -= OnModelPropertyChanged;
 
-			Persistence2.UnitConversion.ptap -= OnUnitsChanged;
-			Persistence2.UnitConverter.mtqm -= RefreshPosition;
+			Persistence2.Units.ptap -= OnUnitsChanged;
+			Persistence2.OffsetTracker.mtqm -= RefreshPosition;
 
 			MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
 
@@ -102,18 +102,18 @@ namespace Licensing
 		/// </summary>
 		private static EventRunner.Point3D ToDisplayUnits(EventRunner.Point3D position)
 		{
-			double x = Persistence2.UnitConverter.likw(position.sdyf);
-			double y = Persistence2.UnitConverter.likx(position.sdyg);
+			double x = Persistence2.OffsetTracker.likw(position.X);
+			double y = Persistence2.OffsetTracker.likx(position.Y);
 
-			return new EventRunner.Point3D(x, y, position.sdyh);
+			return new EventRunner.Point3D(x, y, position.Z);
 		}
 
 		private static EventRunner.Point3D FromDisplayUnits(EventRunner.Point3D position)
 		{
-			double x = Persistence2.UnitConverter.liky(position.sdyf);
-			double y = Persistence2.UnitConverter.likz(position.sdyg);
+			double x = Persistence2.OffsetTracker.liky(position.X);
+			double y = Persistence2.OffsetTracker.likz(position.Y);
 
-			return new EventRunner.Point3D(x, y, position.sdyh);
+			return new EventRunner.Point3D(x, y, position.Z);
 		}
 
 		private void LoadAll()

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventRunner = S4.Core;
-using Validation = S4.Utils;
 
 namespace Licensing   {
 
@@ -16,8 +14,8 @@ private readonly ISelectionTracker configuration;  //the interpretation of the s
 /// sub-array and kept for the lifetime of the view.
 /// </summary>
 public SubArrayView(IDocumentModel linearSubArray, IConfigProvider configurationsFactory)   {
-Validation.ArgumentGuard.NotNull(configurationsFactory, "subArrayInputConfigurationsFactory") ;
-Validation.ArgumentGuard.NotNull(linearSubArray, "linearSubArray") ;
+Validation.ArgumentGuard.ThrowIfNullNamed(configurationsFactory, "subArrayInputConfigurationsFactory") ;
+Validation.ArgumentGuard.ThrowIfNullNamed(linearSubArray, "linearSubArray") ;
 subArray = linearSubArray ;
 configuration = configurationsFactory.GetConfig(subArray) ;  } //Sub New
 

@@ -3,7 +3,7 @@ namespace Licensing
 	using System.Collections.Generic;
 	using s4dr;
 	using s4dti;
-	using s4ut;
+	using global::Geometry;
 	/// <summary>
 	/// 	Factory for <see cref="CompositeItemCollection"/>
 	/// </summary>
@@ -21,8 +21,8 @@ namespace Licensing
 
 		public SubVisuCompositeFactory(IPositionable topViewProjectionPlane, IEnumerable<ISharedScopeFactory> soundSourceVisuFactories)
 		{
-			ArgumentGuard.NotNull(topViewProjectionPlane, nameof(topViewProjectionPlane));
-			ArgumentGuard.NotNull(soundSourceVisuFactories, nameof(soundSourceVisuFactories));
+			ArgumentGuard.ThrowIfNullNamed(topViewProjectionPlane, nameof(topViewProjectionPlane));
+			ArgumentGuard.ThrowIfNullNamed(soundSourceVisuFactories, nameof(soundSourceVisuFactories));
 
 			this.topViewProjectionPlane = topViewProjectionPlane;
 			this.soundSourceVisuFactories = soundSourceVisuFactories;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using s4gvm;
-using s4ob;
-using s4sin;
+using S4.Core.Data.Objects;
+using ProcessorArrays;
 using BRASATRA.ObjectModel.Interfaces;
 
 namespace Licensing
@@ -9,10 +9,10 @@ namespace Licensing
   class SummedLevelSink : DataSinkBase
   {
     private readonly List<IPathSource> pathSources;
-    private readonly DataObjectCollection<LevelDataObject> levels;
+    private readonly IProcessorList<ChangeableDelay> levels;
     private readonly ThreadSafeDoubleList summedLevels;
 
-    public SummedLevelSink(DataObjectCollection<LevelDataObject> levels, IEnumerable<IPathSource> pathSources, ThreadSafeDoubleList summedLevels)
+    public SummedLevelSink(IProcessorList<ChangeableDelay> levels, IEnumerable<IPathSource> pathSources, ThreadSafeDoubleList summedLevels)
       : base(summedLevels)
     {
       this.pathSources = new List<IPathSource>(pathSources);

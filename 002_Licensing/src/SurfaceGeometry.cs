@@ -23,7 +23,7 @@ namespace Licensing
         /// Width and depth are differences, so a far corner left of or below the origin gives
         /// negative extents, and then Left exceeds Right or Bottom exceeds Top.
         /// </summary>
-        public SurfaceGeometry(EventRunner.Point2D origin, EventRunner.Point2D farCorner) : this(origin, farCorner.bkwy - origin.bkwy, farCorner.bkwz - origin.bkwz)
+        public SurfaceGeometry(EventRunner.Point2D origin, EventRunner.Point2D farCorner) : this(origin, farCorner.X - origin.X, farCorner.Y - origin.Y)
         {
         }
 
@@ -38,11 +38,11 @@ namespace Licensing
             Depth = depth;
 
             // Top and Bottom use the second coordinate, Left and Right the first.
-            Top = TopCorner.bkwz;
-            Bottom = Origin.bkwz;
+            Top = TopCorner.Y;
+            Bottom = Origin.Y;
 
-            Left = TopCorner.bkwy;
-            Right = FarCorner.bkwy;
+            Left = TopCorner.X;
+            Right = FarCorner.X;
         }
 
         public EventRunner.Point2D TopCorner

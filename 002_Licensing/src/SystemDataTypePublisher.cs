@@ -3,7 +3,7 @@ namespace Licensing
     using BRASATRA.Focus.Sync;
     using s4fs;
     using s4sy;
-    using Validation;
+    using global::Geometry;
     using System;
     using System.Collections.Generic;
     using System.Drawing;
@@ -29,13 +29,13 @@ namespace Licensing
         private readonly ICommandObjectFactory commandFactory;
 
         public SystemDataTypePublisher(ILocalServer localServer, IStandardQueryFactory queryFactory, ICommandObjectFactory commandFactory, ItemFactory itemFactory, ImageFactory imageFactory, BundleHashFactory hashFactory, DataTypeDescriptor dataType){
-            ArgumentGuard.hmdn(localServer, "localServer");
-            ArgumentGuard.hmdn(queryFactory, "queryObjectFactory");
-            ArgumentGuard.hmdn(commandFactory, "commandObjectFactory");
-            ArgumentGuard.hmdn(itemFactory, "itemFactory");
-            ArgumentGuard.hmdn(imageFactory, "imageFactory");
-            ArgumentGuard.hmdn(hashFactory, "hashFromFileBundle");
-            ArgumentGuard.hmdn(dataType, "dataType");
+            ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
+            ArgumentGuard.ThrowIfNullNamed(queryFactory, "queryObjectFactory");
+            ArgumentGuard.ThrowIfNullNamed(commandFactory, "commandObjectFactory");
+            ArgumentGuard.ThrowIfNullNamed(itemFactory, "itemFactory");
+            ArgumentGuard.ThrowIfNullNamed(imageFactory, "imageFactory");
+            ArgumentGuard.ThrowIfNullNamed(hashFactory, "hashFromFileBundle");
+            ArgumentGuard.ThrowIfNullNamed(dataType, "dataType");
             this.localServer=localServer;
             this.queryFactory=queryFactory;
             this.commandFactory=commandFactory;

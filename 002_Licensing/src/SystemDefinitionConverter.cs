@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Globalization;
-using EventRunner;
+using S4.Core;
 using BRASATRA.Focus.Model;
 using s4fs;
-using s4ob;
+using S4.Core.Data.Objects;
 using s4sy;
 
 namespace Licensing
@@ -34,9 +34,9 @@ namespace Licensing
             // A repeated id returns the cached instance, so the same object is shared between
             // callers.
             Optional<IMediaInfo> result = this.cache.khsl(item.ebmh);
-            if (result.yrnh)
+            if (result.HasValue)
             {
-                return result.yrng;
+                return result.Value;
             }
             return this.CreateMediaInfo(item);
         }

@@ -23,17 +23,17 @@ namespace Licensing
         )
         {
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     genSystem,
                     "genSystem"
                 );
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     extractTransferFunctionFromGenericFilterBank,
                     "extractTransferFunctionFromGenericFilterBank"
                 );
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     signalProcS3ToS4Converter,
                     "signalProcS3ToS4Converter"
                 );
@@ -53,9 +53,9 @@ namespace Licensing
             // Type ids referenced from any array-type connection slot are gathered first. Entries
             // with those ids are left out of the result.
             List<string> referencedTypeIds = CollectReferencedTypeIds();
-            for (int i = 0; i < ((s3.ItemList<eaba.LibraryEntry>)genSystem.lwyp.yvoi).oemd; i++)
+            for (int i = 0; i < ((s3.ListBase<eaba.LibraryEntry>)genSystem.lwyp.yvoi).Count; i++)
             {
-                eaba.LibraryEntry entry = ((s3.ItemList<eaba.LibraryEntry>)genSystem.lwyp.yvoi)[i];
+                eaba.LibraryEntry entry = ((s3.ListBase<eaba.LibraryEntry>)genSystem.lwyp.yvoi)[i];
                 // The exclusion uses a linear list search, and duplicates in the list do no harm.
                 // For example, five ids referenced twice give a ten-item list with the same
                 // effect.
@@ -68,9 +68,9 @@ namespace Licensing
                     );
                     // Each part of an entry becomes one filter, with its own transfer function
                     // computed eagerly.
-                    for (int j = 0; j < ((s3.ItemList<eaba.LibraryPart>)entry.laki).oemd; j++)
+                    for (int j = 0; j < ((s3.ListBase<eaba.LibraryPart>)entry.laki).Count; j++)
                     {
-                        eaba.LibraryPart part = ((s3.ItemList<eaba.LibraryPart>)entry.laki)[j];
+                        eaba.LibraryPart part = ((s3.ListBase<eaba.LibraryPart>)entry.laki)[j];
                         filterSet.AddFilter(
                             new Filter(
                                 part.mded,
@@ -92,10 +92,10 @@ namespace Licensing
         private List<string> CollectReferencedTypeIds()
         {
             List<string> typeIds = new List<string>();
-            for (int i = 0; i < ((s3.ItemList<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi).oemd; i++)
+            for (int i = 0; i < ((s3.ListBase<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi).Count; i++)
             {
                 typeIds.AddRange(
-                    CollectReferencedTypeIds(((s3.ItemList<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi)[i])
+                    CollectReferencedTypeIds(((s3.ListBase<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi)[i])
                 );
             }
 
@@ -105,12 +105,12 @@ namespace Licensing
         private static List<string> CollectReferencedTypeIds(eaba.ArrayTypeDefinition arrayType)
         {
             List<string> typeIds = new List<string>();
-            for (int i = 0; i < ((s3.ItemList<eaba.NodeConnection>)arrayType.jkcr).oemd; i++)
+            for (int i = 0; i < ((s3.ListBase<eaba.NodeConnection>)arrayType.jkcr).Count; i++)
             {
-                eaba.NodeConnection connection = ((s3.ItemList<eaba.NodeConnection>)arrayType.jkcr)[i];
-                for (int j = 0; j < ((s3.ItemList<eaba.ConnectionSlot>)connection.ocfy).oemd; j++)
+                eaba.NodeConnection connection = ((s3.ListBase<eaba.NodeConnection>)arrayType.jkcr)[i];
+                for (int j = 0; j < ((s3.ListBase<eaba.ConnectionSlot>)connection.ocfy).Count; j++)
                 {
-                    eaba.ConnectionSlot slot = ((s3.ItemList<eaba.ConnectionSlot>)connection.ocfy)[j];
+                    eaba.ConnectionSlot slot = ((s3.ListBase<eaba.ConnectionSlot>)connection.ocfy)[j];
                     // Each slot key is resolved to the type id it refers to, and every resolved id
                     // is added.
                     foreach (string key in slot.tlaj())
@@ -129,7 +129,7 @@ namespace Licensing
         /// Converts a filter bank into matching frequency and complex value lists, one value for
         /// each frequency index.
         /// </summary>
-        private ITransferFunction GetTransferFunction(s3.uulx filterBank)
+        private ITransferFunction GetTransferFunction(s3.MixerChannel filterBank)
         {
             s4si.ChannelInfo channelInfo = signalConverter.qrxe(transferFunctionExtractor.xtsr(filterBank));
             List<double> frequencies = new List<double>();

@@ -9,7 +9,7 @@ namespace Licensing
 
   using System.ComponentModel.Composition;
 
-  using Validation;
+  using global::Geometry;
 
   [Export]
   internal class SystemDefinitionFilterDataFactory : ISystemFilterProvider
@@ -21,8 +21,8 @@ namespace Licensing
     public SystemDefinitionFilterDataFactory(ExtractTransferFunctionFromGenericFilterBank transferFunctionExtractor, SignalProcS3ToS4Converter signalProcConverter)
     {
       // The names reported on failure are not the parameter names.
-      ArgumentGuard.NotNull(transferFunctionExtractor, "extractTransferFunctionFromGenericFilterBank");
-      ArgumentGuard.NotNull(signalProcConverter, "signalProcS3ToS4Converter");
+      ArgumentGuard.ThrowIfNullNamed(transferFunctionExtractor, "extractTransferFunctionFromGenericFilterBank");
+      ArgumentGuard.ThrowIfNullNamed(signalProcConverter, "signalProcS3ToS4Converter");
       this.transferFunctionExtractor = transferFunctionExtractor;
       this.signalProcConverter = signalProcConverter;
     }

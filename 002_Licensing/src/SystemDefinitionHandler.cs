@@ -5,7 +5,7 @@ namespace Licensing
     using s4syno;
     using s4sy;
     using s4gco;
-    using s4ut;
+    using global::Geometry;
 
     [Export]
     internal class SystemDefinitionHandler : IRouteBuilder
@@ -20,8 +20,8 @@ namespace Licensing
         #region Ctor(s) & Dtor
         public SystemDefinitionHandler(IScopeHandle systemDefinitionInfoFactory, IResettable databaseErrorMessageBoxController)
         {
-            ArgumentGuard.NotNull(systemDefinitionInfoFactory, nameof(systemDefinitionInfoFactory));
-            ArgumentGuard.NotNull(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
+            ArgumentGuard.ThrowIfNullNamed(systemDefinitionInfoFactory, nameof(systemDefinitionInfoFactory));
+            ArgumentGuard.ThrowIfNullNamed(databaseErrorMessageBoxController, nameof(databaseErrorMessageBoxController));
 
             this.systemDefinitionInfoFactory = systemDefinitionInfoFactory;
             this.databaseErrorMessageBoxController = databaseErrorMessageBoxController;

@@ -1,5 +1,5 @@
 using Persistence2;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -9,14 +9,14 @@ namespace Licensing
     /// </summary>
     public class SystemDefinitionIdReplacer : IRefreshable3
     {
-        private readonly PropertyStore projectSettings;
+        private readonly Persistence2.IValueStore projectSettings;
         private readonly string idToBeReplaced;
         private readonly string replacementId;
-        public SystemDefinitionIdReplacer(PropertyStore projectSettings, string idToBeReplaced, string replacementId)
+        public SystemDefinitionIdReplacer(Persistence2.IValueStore projectSettings, string idToBeReplaced, string replacementId)
         {
-            ArgumentGuard.hmdn(projectSettings, "projectSettings");
-            ArgumentGuard.hmdn(idToBeReplaced, "idToBeReplaced");
-            ArgumentGuard.hmdn(replacementId, "replacementId");
+            ArgumentGuard.ThrowIfNullNamed(projectSettings, "projectSettings");
+            ArgumentGuard.ThrowIfNullNamed(idToBeReplaced, "idToBeReplaced");
+            ArgumentGuard.ThrowIfNullNamed(replacementId, "replacementId");
             this.projectSettings = projectSettings;
             this.idToBeReplaced = idToBeReplaced;
             this.replacementId = replacementId;

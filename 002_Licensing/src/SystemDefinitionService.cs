@@ -4,12 +4,12 @@ namespace Licensing
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using EventRunner;
+    using S4.Core;
     using Persistence2;
-    using s4ob;
+    using S4.Core.Data.Objects;
     using s4sy;
     using BRASATRA.Focus.Model;
-    using Validation;
+    using global::Geometry;
 
     /// <summary>
     /// Wraps functionality of the S4 Business Logic Layer that is objected to
@@ -19,9 +19,9 @@ namespace Licensing
     {
         internal SystemDefinitionService(IStandardQueryFactory queryObjectFactory, ILocalServer localServer, IScopeHandle sdiFactory)
         {
-            ArgumentGuard.hmdn(queryObjectFactory, nameof(queryObjectFactory));
-            ArgumentGuard.hmdn(localServer, nameof(localServer));
-            ArgumentGuard.hmdn(sdiFactory, nameof(sdiFactory));
+            ArgumentGuard.ThrowIfNullNamed(queryObjectFactory, nameof(queryObjectFactory));
+            ArgumentGuard.ThrowIfNullNamed(localServer, nameof(localServer));
+            ArgumentGuard.ThrowIfNullNamed(sdiFactory, nameof(sdiFactory));
 
             sharedQueryFactory = queryObjectFactory;
             sharedLocalServer = localServer;
@@ -148,7 +148,7 @@ namespace Licensing
         public SystemItemBase CreateModelFromName(string sdId)
         {
             // The create flag is not read by FindDocument.
-            return FindDocument(ListDocuments(sdId).yrng, true);
+            return FindDocument(ListDocuments(sdId).Value, true);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Licensing
         /// <param name="store">The property store to read from.</param>
         /// <param name="index">The index of the SystemDefinition.</param>
         /// <returns>The SystemDefinition entity.</returns>
-        public IMediaInfo ReadSystemDefinition(PropertyStore store, int index)
+        public IMediaInfo ReadSystemDefinition(Persistence2.IValueStore store, int index)
         {
             // Keys are indexed per definition, e.g. index 2 gives
             // "Enclosures.SystemDefinition[2].Data".
@@ -272,8 +272,8 @@ namespace Licensing
             ulong key = Crc64Extensions.ComputeCrc64(data);
             Optional<eaba.License> value = licenseCache.khsl(key);
 
-            // yrni is true when the cache has no entry; only then is the data validated.
-            if (value.yrni)
+            // IsEmpty is true when the cache has no entry; only then is the data validated.
+            if (value.IsEmpty)
             {
                 try
                 {
@@ -287,7 +287,7 @@ namespace Licensing
             }
             else
             {
-                license = value.yrng;
+                license = value.Value;
             }
 
             return license;
@@ -298,7 +298,7 @@ namespace Licensing
             LibrarySystemItem soundSource = null;
             Optional<LibrarySystemItem> cachedSoundSource = libraryItems.khsl(systemDefinition.Checksum);
 
-            if (cachedSoundSource.yrni)
+            if (cachedSoundSource.IsEmpty)
             {
                 // Each newly loaded library gets its own plugin scope, kept so CreateState can
                 // return it and Reset can dispose it.
@@ -308,7 +308,7 @@ namespace Licensing
             }
             else
             {
-                soundSource = cachedSoundSource.yrng;
+                soundSource = cachedSoundSource.Value;
             }
 
             return soundSource;

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using eaba;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using s4sogll;
 
 namespace Licensing
@@ -21,10 +22,10 @@ namespace Licensing
             // makes Min throw InvalidOperationException.
             Point3D[] points   = source.GetKeys().ToArray();
 
-            double bottomLeftX = points.Min( point => point.sdyf ) - marginX;
-            double topRightX   = points.Max( point => point.sdyf ) + marginX;
-            double topRightY   = points.Max( point => point.sdyh ) + marginY;
-            double bottomLeftY = points.Min( point => point.sdyh ) - marginY;
+            double bottomLeftX = points.Min( point => point.X ) - marginX;
+            double topRightX   = points.Max( point => point.X ) + marginX;
+            double topRightY   = points.Max( point => point.Z ) + marginY;
+            double bottomLeftY = points.Min( point => point.Z ) - marginY;
 
             return new SurfaceGeometry( new Point2D( bottomLeftX, bottomLeftY )
                                       , new Point2D( topRightX, topRightY ) );

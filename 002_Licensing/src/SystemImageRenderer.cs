@@ -2,7 +2,7 @@ using S4.Core;
 using s4dtg;
 using s4dtgg;
 using s4dtw;
-using Paths;
+using Geometry;
 using S4.Drawing.TwoD;
 using System;
 using System.Collections.Generic;
@@ -47,8 +47,8 @@ namespace Licensing
         {
             // Extent in meters divided by the pixel size gives pixels; for example 1 m at 0.001 m
             // per pixel gives 1000.
-            double width = (visualizerFactory.mydb.xcsd.bkwy - visualizerFactory.mydb.xcsc.bkwy) / DisplayUnits.PixelSizeMeters;
-            double height = (visualizerFactory.mydb.xcsd.bkwz - visualizerFactory.mydb.xcsc.bkwz) / DisplayUnits.PixelSizeMeters;
+            double width = (visualizerFactory.mydb.xcsd.X - visualizerFactory.mydb.xcsc.X) / DisplayUnits.PixelSizeMeters;
+            double height = (visualizerFactory.mydb.xcsd.Y - visualizerFactory.mydb.xcsc.Y) / DisplayUnits.PixelSizeMeters;
             // Scaled separately per axis, so the result need not keep the bounds' aspect.
             width *= visualizerFactory.mycz;
             height *= visualizerFactory.myda;

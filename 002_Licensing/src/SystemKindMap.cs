@@ -1,6 +1,6 @@
 using s4fgi;
 using s4soas;
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -10,21 +10,21 @@ namespace Licensing
     /// </summary>
     public static class SystemKindMap
     {
-        private static readonly BiMap<FirKind, SystemKind> map;
+        private static readonly BiDictionary<FirKind, SystemKind> map;
 
         public static SystemKind ToSystemKind(this FirKind kind)
         {
-            return map.Map(kind);
+            return map.GetValue(kind);
         }
 
         public static FirKind ToFirKind(this SystemKind kind)
         {
-            return map.Map(kind);
+            return map.GetKey(kind);
         }
 
         static SystemKindMap()
         {
-            BiMap<FirKind, SystemKind> kindMap = new BiMap<FirKind, SystemKind>();
+            BiDictionary<FirKind, SystemKind> kindMap = new BiDictionary<FirKind, SystemKind>();
             kindMap.Add(FirKind.LinearPhase, SystemKind.LinearPhase);
             kindMap.Add(FirKind.None, SystemKind.None);
             kindMap.Add(FirKind.MinimumPhase, SystemKind.MinimumPhase);

@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using eaba;
 using s4sy;
-using Validation;
+using Geometry;
 
 namespace Licensing
 {
@@ -66,9 +66,9 @@ namespace Licensing
         {
             // The names passed here are the field names, not the parameter names, so a guard
             // failure reports the field.
-            ArgumentGuard.hmdn( definitionInfoFactory, "systemDefinitionInfoFactory" );
-            ArgumentGuard.hmdn( licenseValidator,      "gllLicenseValidator"      );
-            ArgumentGuard.hmdn( systemFactory,         "genSystemFromSystemDefinitionInfoFactory"  );
+            ArgumentGuard.ThrowIfNullNamed( definitionInfoFactory, "systemDefinitionInfoFactory" );
+            ArgumentGuard.ThrowIfNullNamed( licenseValidator,      "gllLicenseValidator"      );
+            ArgumentGuard.ThrowIfNullNamed( systemFactory,         "genSystemFromSystemDefinitionInfoFactory"  );
         }
 
         #endregion

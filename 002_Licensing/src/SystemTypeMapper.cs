@@ -1,9 +1,8 @@
 using BRASATRA.Focus.Model;
 using TELVETIX.SB.Base;
 using BRASATRA.SoundSources.AutoSplay;
-using S4.Utils;
+using Geometry;
 using eaba;
-using Validation;
 
 namespace Licensing
 {
@@ -12,25 +11,25 @@ namespace Licensing
     /// </summary>
     public static class SystemTypeMapper
     {
-        private static readonly BiMap<string, SystemDefinitionType> namesByType;
-        private static readonly BiMap<License.SourceTypeKind, SystemDefinitionType> typesByKind;
+        private static readonly BiDictionary<string, SystemDefinitionType> namesByType;
+        private static readonly BiDictionary<License.SourceTypeKind, SystemDefinitionType> typesByKind;
         static SystemTypeMapper()
         {
             // "Unknown" is mapped explicitly so GetTypeName and ParseSystemType agree on the
             // fallback value.
-            namesByType = new BiMap<string, SystemDefinitionType>() { { "Cluster", SystemDefinitionType.Cluster }, { "Line array", SystemDefinitionType.Linearray }, { "Loudspeaker", SystemDefinitionType.Loudspeaker }, { "Unknown", SystemDefinitionType.Unknown } };
+            namesByType = new BiDictionary<string, SystemDefinitionType>() { { "Cluster", SystemDefinitionType.Cluster }, { "Line array", SystemDefinitionType.Linearray }, { "Loudspeaker", SystemDefinitionType.Loudspeaker }, { "Unknown", SystemDefinitionType.Unknown } };
 
             // Only three kinds are mapped; any other kind falls to Unknown in ToSystemType.
-            typesByKind = new BiMap<License.SourceTypeKind, SystemDefinitionType>() { { License.SourceTypeKind.Cluster, SystemDefinitionType.Cluster }, { License.SourceTypeKind.LineArray, SystemDefinitionType.Linearray }, { License.SourceTypeKind.Loudspeaker, SystemDefinitionType.Loudspeaker } };
+            typesByKind = new BiDictionary<License.SourceTypeKind, SystemDefinitionType>() { { License.SourceTypeKind.Cluster, SystemDefinitionType.Cluster }, { License.SourceTypeKind.LineArray, SystemDefinitionType.Linearray }, { License.SourceTypeKind.Loudspeaker, SystemDefinitionType.Loudspeaker } };
         }
 
         public static string GetTypeName(this SystemDefinitionType type)
         {
-            if (!namesByType.ibcw(type))
+            if (!namesByType.ContainsValue(type))
             {
                 return "Unknown";
             }
-            return namesByType.ibcw(type);
+            return namesByType.GetKey(type);
         }
 
         /// <summary>
@@ -42,7 +41,7 @@ namespace Licensing
             {
                 return SystemDefinitionType.Unknown;
             }
-            return namesByType.ibcw(name);
+            return namesByType.GetValue(name);
         }
 
         public static SystemDefinitionType ToSystemType(License.SourceTypeKind kind)

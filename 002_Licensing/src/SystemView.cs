@@ -103,11 +103,11 @@ namespace Licensing
             {
                 SystemItemEntry entry = SystemData.Content.SystemItems[i];
 
-                Persistence2.AngleData[] array = new Persistence2.AngleData[entry.Parameters.Count];
+                Persistence2.LabeledValue[] array = new Persistence2.LabeledValue[entry.Parameters.Count];
 
                 for (int j = 0; j < array.Length; j++)
                 {
-                    array[j] = new Persistence2.AngleData(entry.Parameters[j].Angle, entry.Parameters[j].Value);
+                    array[j] = new Persistence2.LabeledValue(entry.Parameters[j].Angle, entry.Parameters[j].Value);
                 }
 
                 CurveTable table = new CurveTable(entry.Source, entry.Target, array, entry.Name);

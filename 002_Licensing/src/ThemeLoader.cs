@@ -20,12 +20,12 @@ namespace Licensing
         /// <returns>
         /// The theme data containing the default theme.
         /// </returns>
-        public s4dth.ThemeData LoadTheme(string themeName)
+        public s4dti.ThemeLoader LoadTheme(string themeName)
         {
             var directory = GetThemeDirectory();
             // Path is themes\<name>\Theme.dat beside the executing assembly. The name is not
             // validated.
-            return s4dth.ThemeData.tbeb(
+            return s4dti.ThemeLoader.Open(
                 string.Format("{0}{1}\\Theme.dat", directory, themeName), null);
         }
 

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 using s4fgi;
 using s4soas;
-using Validation;
 
 namespace Licensing
 {
@@ -30,10 +28,10 @@ namespace Licensing
         /// <param name="viewFactory">The factory of the view.</param>
         internal TiltLineBuilder(IDocumentState project, ISystemSource lineArray, ArrayLayoutState settings, AutoSplayViewFactory viewFactory)
         {
-            ArgumentGuard.hmdn(project, "project");
-            ArgumentGuard.hmdn(lineArray, "lineArray");
-            ArgumentGuard.hmdn(settings, "settings");
-            ArgumentGuard.hmdn(viewFactory, "viewFactory");
+            ArgumentGuard.ThrowIfNullNamed(project, "project");
+            ArgumentGuard.ThrowIfNullNamed(lineArray, "lineArray");
+            ArgumentGuard.ThrowIfNullNamed(settings, "settings");
+            ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
 
             this.project = project;
             this.lineArray = lineArray;

@@ -22,18 +22,18 @@ namespace Licensing
 
 		private readonly IChangeNotifier changeNotifier;
 
-		private readonly ColorBrush foregroundColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
-		private readonly ColorBrush peakColor = ThemeManager.CurrentTheme.qtax("Charts_TimeOfArrivalPeakColor");
-		private readonly ColorBrush referencePeakColor = ThemeManager.CurrentTheme.qtax("Charts_TimeOfArrivalPeakColorReferenceSoundSource");
+		private readonly ColorBrush foregroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly ColorBrush peakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColor");
+		private readonly ColorBrush referencePeakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColorReferenceSoundSource");
 
-		private readonly ColorBrush backgroundColor = ThemeManager.CurrentTheme.qtax("Charts_BackroundColor");
-		private readonly ColorBrush outerBackgroundColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
-		private readonly ColorBrush topAxisColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+		private readonly ColorBrush backgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
+		private readonly ColorBrush outerBackgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly ColorBrush topAxisColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
 
-		private readonly ColorBrush lineColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
+		private readonly ColorBrush lineColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
 
-		private readonly ColorBrush numberColor = ThemeManager.CurrentTheme.qtax("Charts_ForegroundColor");
-		private readonly ColorBrush gridColor = ThemeManager.CurrentTheme.qtax("Grid_Color");
+		private readonly ColorBrush numberColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly ColorBrush gridColor = ThemeManager.CurrentTheme.GetColor("Grid_Color");
 		private List<Sample> samples;
 
 		private Dictionary<ISoundSourceItem, double> peakValues;
@@ -75,7 +75,7 @@ namespace Licensing
 
 			qwpd();
 
-			ThemeManager.CurrentTheme.muwf += ResetStyle;
+			ThemeManager.CurrentTheme.ThemeChanged += ResetStyle;
 			ResetStyle();
 
 			Load += ResetStyle;
@@ -484,7 +484,7 @@ namespace Licensing
 
 			if (record == null)
 			{
-				string names = Validation.wvqc.rckq<string>(arrivalTimes.Keys.Select(
+				string names = Validation.JoinExtensions.JoinLines<string>(arrivalTimes.Keys.Select(
 					source =>
 						source.Label), null);
 
@@ -510,7 +510,7 @@ namespace Licensing
 
 			if (record == null)
 			{
-				string names = Validation.wvqc.rckq<string>(arrivalTimes.Keys.Select(
+				string names = Validation.JoinExtensions.JoinLines<string>(arrivalTimes.Keys.Select(
 					source =>
 						source.Label), null);
 
@@ -632,7 +632,7 @@ namespace Licensing
 			// Both handlers are taken off the long-lived settings and theme objects; otherwise
 			// those objects would keep this chart alive after it is disposed.
 			MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
-			ThemeManager.CurrentTheme.muwf -= ResetStyle;
+			ThemeManager.CurrentTheme.ThemeChanged -= ResetStyle;
 
 			if (disposing && components != null)
 				components.Dispose();

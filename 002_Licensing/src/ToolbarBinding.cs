@@ -12,9 +12,9 @@ namespace Licensing
 		/// </summary>
 		public ToolbarBinding(s4fgi.grdl toolbarView, IResolver toolbarItemsController, IPauseable lockableSelection)
 		{
-			Validation.ArgumentGuard.hmdn(toolbarView, "toolbar");
-			Validation.ArgumentGuard.hmdn(toolbarItemsController, "toolbarItemsController");
-			Validation.ArgumentGuard.hmdn(lockableSelection, "lockableSelection");
+			Validation.ArgumentGuard.ThrowIfNullNamed(toolbarView, "toolbar");
+			Validation.ArgumentGuard.ThrowIfNullNamed(toolbarItemsController, "toolbarItemsController");
+			Validation.ArgumentGuard.ThrowIfNullNamed(lockableSelection, "lockableSelection");
 			toolbar = toolbarView;
 			// The items are read at construction, so later changes to the controller are not seen.
 			toolbar.kchv(toolbarItemsController.CreateProfileView(lockableSelection).GetItems());

@@ -35,11 +35,11 @@ namespace Licensing
 		{
 			// The top view uses Bounds, so all its dependencies are checked here before anything
 			// is subscribed.
-			s4ut.ArgumentGuard.hmdn(topViewController, nameof(topViewController));
-			s4ut.ArgumentGuard.hmdn(soundSources, nameof(soundSources));
-			s4ut.ArgumentGuard.hmdn(allSoundSourcesVisuFactory, nameof(allSoundSourcesVisuFactory));
-			s4ut.ArgumentGuard.hmdn(topViewVisualizer, nameof(topViewVisualizer));
-			s4ut.ArgumentGuard.hmdn(projectionPlaneFactory, nameof(projectionPlaneFactory));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(topViewController, nameof(topViewController));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(soundSources, nameof(soundSources));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(allSoundSourcesVisuFactory, nameof(allSoundSourcesVisuFactory));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(topViewVisualizer, nameof(topViewVisualizer));
+			s4ut.ArgumentGuard.ThrowIfNullNamed(projectionPlaneFactory, nameof(projectionPlaneFactory));
 
 			boundsProvider = topViewController.Channel;
 			// The view follows the bounds provider on every change to the visible area. The

@@ -1,7 +1,7 @@
 namespace Licensing
 {
 	using s4dr;
-	using s4ut;
+	using global::Geometry;
 
 	/// <summary>
 	/// 	Factory for <see cref="IBuilderI"/>
@@ -19,9 +19,9 @@ namespace Licensing
         #region Ctor(s) & Dtor
 		public TopViewWireFrameFactory(IBuilderI topviewWireFrameFactory, IKeyProvider projectionPlaneFactory, IIntRange layers)
 		{
-			ArgumentGuard.NotNull(topviewWireFrameFactory, nameof(topviewWireFrameFactory));
-			ArgumentGuard.NotNull(projectionPlaneFactory, nameof(projectionPlaneFactory));
-			ArgumentGuard.NotNull(layers, nameof(layers));
+			ArgumentGuard.ThrowIfNullNamed(topviewWireFrameFactory, nameof(topviewWireFrameFactory));
+			ArgumentGuard.ThrowIfNullNamed(projectionPlaneFactory, nameof(projectionPlaneFactory));
+			ArgumentGuard.ThrowIfNullNamed(layers, nameof(layers));
 
 			this.topviewWireFrameFactory = topviewWireFrameFactory;
 			this.layers = layers;

@@ -1,4 +1,4 @@
-using s4sin;
+using ProcessorArrays;
 using s4sogll;
 
 namespace Licensing {

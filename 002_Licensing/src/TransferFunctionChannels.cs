@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using s4si;
-using Validation;
+using Signals;
+using Geometry;
 
 namespace Licensing
 {
@@ -13,7 +13,7 @@ namespace Licensing
 
         public TransferFunctionChannels(IBlockList channels)
         {
-            ArgumentGuard.hmdn(channels, nameof(channels));
+            ArgumentGuard.ThrowIfNullNamed(channels, nameof(channels));
 
             // Every option of every channel must hold exactly one response, so the selected
             // option's single value can be taken below without further checks.

@@ -36,7 +36,7 @@ namespace Licensing
             // Relies on the resampled array being at least as long as the template's value count.
             for (int i = 0; i < result.Values.Count; i++)
             {
-                result.Values[i] = new s4si.RealValue(resultValues[i]);
+                result.Values[i] = new s4si.GainValue(resultValues[i]);
             }
 
             return result;

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using s4si;
+using Signals;
 
 namespace Licensing
 {

@@ -12,7 +12,7 @@ namespace Licensing
         {
             // The unit points in the 2D frame: a at the origin, b one step along the second axis,
             // c one step along the first.
-            EventRunner.Point2D a = EventRunner.Point2D.qlvl(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
+            EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
             // Maps the frame origin into 3D through the source, and the axes as differences from
             // it. With origin (1,2,0) and mapped b at (1,3,0), axisB is (0,1,0).
             EventRunner.Point3D origin = ((Paths.IDataSourceEvents)source).ymyo(frame.ebvz(a));
@@ -27,7 +27,7 @@ namespace Licensing
         /// </summary>
         public static Paths.Bounds TranslateFrame(this Paths.Bounds frame, EventRunner.Point3D origin)
         {
-            EventRunner.Point2D a = EventRunner.Point2D.qlvl(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
+            EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
             EventRunner.Point3D start = frame.ebvz(a);
             EventRunner.Point3D axisB = frame.ebvz(b) - start;
             EventRunner.Point3D axisC = frame.ebvz(c) - start;
@@ -47,7 +47,7 @@ namespace Licensing
     internal class GainSelector : IDisposable
     {
         // List of available options.
-        private static readonly Units2.GainItem[] Options = GainTable.GainValues.Select(gain => new Units2.GainItem(gain, string.Format("{0:+0;-0;0}", gain))).ToArray();
+        private static readonly Units2.LabeledValue[] Options = GainTable.GainValues.Select(gain => new Units2.LabeledValue(gain, string.Format("{0:+0;-0;0}", gain))).ToArray();
         // Represents the GUI observed for property changed.
         private readonly ComboBox _comboBox;
         // Represents the ElementProperty observed for property changed.
@@ -91,7 +91,7 @@ namespace Licensing
         // Updates the selected index based on the current ElementProperty values.
         private void Refresh()
         {
-            _comboBox.SelectedIndex = Units2.GainItem.wbgw(_state.Position, Options);
+            _comboBox.SelectedIndex = Units2.LabeledValue.wbgw(_state.Position, Options);
             this.UpdateEnabled();
             this.RefreshAllProperties();
         }
@@ -117,7 +117,7 @@ namespace Licensing
                         // Recorded before setting the index, so the selection event that follows
                         // sees an equal value and does not write back.
                         this._lastValue = _state.Position;
-                        _comboBox.SelectedIndex = Units2.GainItem.wbgw(_state.Position, Options);
+                        _comboBox.SelectedIndex = Units2.LabeledValue.wbgw(_state.Position, Options);
                         return;
                     }
                 case ElementProperty.HasGain:
@@ -145,7 +145,7 @@ namespace Licensing
         // Forwards the selected index back to the ElementProperty value.
         private void OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            double value = ((Units2.GainItem)_comboBox.SelectedItem).ltpp;
+            double value = ((Units2.LabeledValue)_comboBox.SelectedItem).ltpp;
             // Skips the write when the chosen gain equals the value last synced from or to the
             // state, so updates cannot loop.
             if (Math.Abs(value - this._lastValue) < double.Epsilon)

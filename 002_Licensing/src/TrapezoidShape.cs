@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using S4.Utils;
+using Geometry;
 using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Drawing;
 using BRASATRA.Focus.Model;
-using S4.Geometry;
 using S4.Drawing.TwoD.GuiInterfaces;
 using S4.Drawing.TwoD;
 using TELVETIX.SB.Base;
@@ -689,35 +688,35 @@ namespace Licensing
         /// Each property is written three times under the same key: its value, its display label
         /// and its unit. Depth is written from Scale.
         /// </summary>
-        public Persistence2.PropertyBag GetProperties()
+        public Persistence2.PropertyStore GetProperties()
         {
-            Persistence2.PropertyBag Output = new Persistence2.PropertyBag();
+            Persistence2.PropertyStore Output = new Persistence2.PropertyStore();
             string sLevel1 = "Properties";
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Depth", Scale);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "FrontEdge", FrontEdge);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "BackEdge", BackEdge);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Orientation", Geometry.Degrees);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "X", Geometry);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Y", Anchor2);
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Label", Label);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Depth", Scale);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "FrontEdge", FrontEdge);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "BackEdge", BackEdge);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Orientation", Geometry.Degrees);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "X", Geometry);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Y", Anchor2);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Label", Label);
 
             sLevel1 = "Labels";
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Depth", "Depth");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "FrontEdge", "FrontEdge");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "BackEdge", "BackEdge");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Orientation", "Orientation");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "X", "X");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Y", "Y");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Label", "Label");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Depth", "Depth");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "FrontEdge", "FrontEdge");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "BackEdge", "BackEdge");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Orientation", "Orientation");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "X", "X");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Y", "Y");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Label", "Label");
 
             sLevel1 = "Units";
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Depth", "m");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "FrontEdge", "m");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "BackEdge", "m");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Orientation", "degree");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "X", "m");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Y", "m");
-            Persistence2.PropertyBagWriter.Write(Output, sLevel1, "Label", "");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Depth", "m");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "FrontEdge", "m");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "BackEdge", "m");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Orientation", "degree");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "X", "m");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Y", "m");
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Label", "");
             return Output;
         }
 
@@ -817,15 +816,15 @@ namespace Licensing
             }
         }
 
-        public override void WriteState(Persistence2.PropertyStore Output, string sSection)
+        public override void WriteState(Persistence2.IValueStore Output, string sSection)
         {
             base.WriteState(Output, sSection);
-            Persistence2.PropertyBagWriter.Write(Output, sSection, "Depth", Scale);
-            Persistence2.PropertyBagWriter.Write(Output, sSection, "FrontEdge", FrontEdge);
-            Persistence2.PropertyBagWriter.Write(Output, sSection, "BackEdge", BackEdge);
+            Persistence2.SettingsExtensions.Write(Output, sSection, "Depth", Scale);
+            Persistence2.SettingsExtensions.Write(Output, sSection, "FrontEdge", FrontEdge);
+            Persistence2.SettingsExtensions.Write(Output, sSection, "BackEdge", BackEdge);
         }
 
-        protected override void ReadProfile(Persistence2.PropertyStore Input, string sSection)
+        protected override void ReadProfile(Persistence2.IValueStore Input, string sSection)
         {
             // Missing keys keep the current values, and every value read still passes through the
             // clamping setters.

@@ -7,10 +7,10 @@ namespace Licensing
     [System.ComponentModel.Composition.Export]
     internal class UndoHistory2 : BRASATRA.Plugin.UndoHistory.IUndoHistory
     {
-        private readonly Persistence2.ProjectServices projectServices;
+        private readonly Persistence2.IWorker projectServices;
 
         public UndoHistory2(
-            Persistence2.ProjectServices systemRestorePointManager
+            Persistence2.IWorker systemRestorePointManager
         )
         {
             projectServices = systemRestorePointManager;

@@ -19,7 +19,7 @@ namespace Licensing
             // A null undo history fails here, at composition time, instead of when a plugin is
             // configured.
             Validation.ArgumentGuard.
-                hmdn(
+                ThrowIfNullNamed(
                     undoHistory,
                     "undoHistory"
                 );

@@ -1,6 +1,6 @@
 using System;
 using BRASATRA.Plugin.Units;
-using s4ut;
+using Geometry;
 
 namespace Licensing
 {
@@ -21,7 +21,7 @@ namespace Licensing
         public UnitSystemAdapter(s4un.IUnitSink unitSink)
         {
             // The guard reports the parameter as "unitSystemManager", not "unitSink".
-            s4ut.ArgumentGuard.NotNull(unitSink, "unitSystemManager");
+            s4ut.ArgumentGuard.ThrowIfNullNamed(unitSink, "unitSystemManager");
             this.unitSink = unitSink;
             this.unitSink.UnitSystemChanged += OnUnitSystemChanged;
             // Each unit keeps only its quantity name and asks the sink on every call, so these

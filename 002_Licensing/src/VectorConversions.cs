@@ -1,6 +1,9 @@
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 using BRASATRA.SoundSources.DllInterfaceTypes;
+using Vector3 = BRASATRA.SoundSources.DllInterfaceTypes.Vector3;
+using Orientation = BRASATRA.SoundSources.DllInterfaceTypes.Orientation;
 
 namespace Licensing;
 
@@ -15,7 +18,7 @@ internal static class VectorConversions
 
     public static Vector3 ToVector3(this Point3D vector)
     {
-        return new Vector3(vector.sdyf, vector.sdyg, vector.sdyh);
+        return new Vector3(vector.X, vector.Y, vector.Z);
     }
 
     #endregion

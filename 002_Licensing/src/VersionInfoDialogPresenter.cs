@@ -1,8 +1,8 @@
 namespace Licensing
 {
-    using s4gi;
+    using FileDialogs;
     using BRASATRA.Focus;
-    using Validation;
+    using global::Geometry;
 
     [System.ComponentModel.Composition.Export]
     internal class VersionInfoDialogPresenter : IResettable

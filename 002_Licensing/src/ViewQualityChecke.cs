@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
-using EventRunner;
+using S4.Core;
 using BRASATRA.Focus.DerivedModel;
 using FocusStrings = BRASATRA.Focus.Strings;
 
@@ -20,11 +20,11 @@ namespace Licensing
 
 		public SoundSourceDiagnostics(IProvider soundSource, IReadyState expertModeSettings, IHandleFactoryD filterActiveFactory, IEvaluator heightLimitFactory, IDeviceSource unitSystem)
 		{
-			Validation.ArgumentGuard.NotNull((object)soundSource, "soundSource");
-			Validation.ArgumentGuard.NotNull((object)expertModeSettings, "expertModeSettings");
-			Validation.ArgumentGuard.NotNull((object)filterActiveFactory, "filterActiveFactory");
-			Validation.ArgumentGuard.NotNull((object)heightLimitFactory, "heightLimitFactory");
-			Validation.ArgumentGuard.NotNull((object)unitSystem, "unitSystem");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)soundSource, "soundSource");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)expertModeSettings, "expertModeSettings");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)filterActiveFactory, "filterActiveFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)heightLimitFactory, "heightLimitFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed((object)unitSystem, "unitSystem");
 
 			filterMonitor = filterActiveFactory.CreateForSource(soundSource);
 			expertMode = expertModeSettings;

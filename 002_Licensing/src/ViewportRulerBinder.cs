@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
-using Paths;
+using Geometry;
 using s4fgi;
 
 namespace Licensing
@@ -80,7 +80,7 @@ namespace Licensing
         private void UpdateBounds()
         {
             ViewBounds bounds = this.boundsProvider.Bounds;
-            this.rendererView.spwp(bounds.xcsc.bkwy, bounds.xcsc.bkwz, bounds.xcsd.bkwy, bounds.xcsd.bkwz);
+            this.rendererView.spwp(bounds.xcsc.X, bounds.xcsc.Y, bounds.xcsd.X, bounds.xcsd.Y);
         }
 
         private void UpdateLength()

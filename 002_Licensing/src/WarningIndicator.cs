@@ -114,7 +114,7 @@ namespace Licensing
 
         private readonly s4dti.ThemeManager m_themeManager;
         private s4dtd.ImageShape m_symbolQuotientForTheme;
-        private s4dti.ThemeImage m_themeQuotient;
+        private s4dti.IImagePaint m_themeQuotient;
 
         private readonly IIntMap m_layerInfo;
         private readonly EventRunner.Point2D m_position;

@@ -125,11 +125,11 @@ namespace Licensing
 			s4fs.BundleHashFactory hashFromFileBundle,
 			s4sy.DataTypeDescriptor dataType)
 		{
-			s4ut.ArgumentGuard.hmdn(itemFactory, "itemFactory");
-			s4ut.ArgumentGuard.hmdn(imageFactory, "imageFactory");
-			s4ut.ArgumentGuard.hmdn(updateFlagOperations, "updateFlagOperations");
-			s4ut.ArgumentGuard.hmdn(hashFromFileBundle, "hashFromFileBundle");
-			s4ut.ArgumentGuard.hmdn(dataType, "dataType");
+			s4ut.ArgumentGuard.ThrowIfNullNamed(itemFactory, "itemFactory");
+			s4ut.ArgumentGuard.ThrowIfNullNamed(imageFactory, "imageFactory");
+			s4ut.ArgumentGuard.ThrowIfNullNamed(updateFlagOperations, "updateFlagOperations");
+			s4ut.ArgumentGuard.ThrowIfNullNamed(hashFromFileBundle, "hashFromFileBundle");
+			s4ut.ArgumentGuard.ThrowIfNullNamed(dataType, "dataType");
 
 			this.itemFactory = itemFactory;
 			this.imageFactory = imageFactory;

@@ -3,8 +3,6 @@ System.Collections.Generic;
 
 
 using S4.Signal;
-
-using s4co = S4.Core;
 using s4siso = S4.SignalNetwork.Objects.Interfaces;
 using s4si = S4.Signal;
 

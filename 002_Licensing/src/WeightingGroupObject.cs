@@ -1,8 +1,5 @@
 using BRASATRA.Focus.Model.Optimizer;
 using BRASATRA.ObjectModel.Interfaces;
-
-using s4co = S4.Core;
-using s4ob = S4.Core.Data.Objects;
 using s4siso = S4.SignalNetwork.Objects.Interfaces;
 using System.Collections.Generic;
 using System.Linq;

@@ -30,8 +30,8 @@ namespace Licensing {
             // Each axis snaps on its own, with that axis's spline scale, so a point can snap on X
             // and stay free on Y.
             return new EventRunner.Point2D(
-                this.WrapCoordinate(position.bkwy, this.needlesElevationSplineElement.ScaleX),
-                this.WrapCoordinate(position.bkwz, this.needlesElevationSplineElement.ScaleY));
+                this.WrapCoordinate(position.X, this.needlesElevationSplineElement.ScaleX),
+                this.WrapCoordinate(position.Y, this.needlesElevationSplineElement.ScaleY));
         }
 
         /// <summary>Snaps a coordinate to the nearest grid line when it is close enough.</summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using EventRunner;
+using S4.Core;
 
 namespace Licensing
 {

@@ -396,7 +396,7 @@ namespace Licensing
         /// </summary>
         /// <param name="propertyList">The property list.</param>
         /// <param name="baseName">Name of the base.</param>
-        public void Load(Persistence2.PropertyStore propertyList, string baseName)
+        public void Load(Persistence2.IValueStore propertyList, string baseName)
         {
             // Without a Count key the layout is left unchanged, including the current zones and
             // groups.
@@ -443,7 +443,7 @@ namespace Licensing
         /// </summary>
         /// <param name="propertyList">The property list.</param>
         /// <param name="baseName">Name of the base.</param>
-        public void Save(Persistence2.PropertyStore propertyList, string baseName)
+        public void Save(Persistence2.IValueStore propertyList, string baseName)
         {
             // Keys follow the same pattern that Load reads: the base name with .Count, .Zone[i]
             // and .AudienceAreaGroups[j].

@@ -12,20 +12,20 @@ namespace Licensing
         private readonly ISelectionTracker inputConfigurations;
         private readonly IStringHandleFactory inputFilterSettingsControllerFactory;
         private readonly s4fgi.IInputView view;
-        private readonly Units2.ElementHost undoRedoHandler;
+        private readonly Units2.IWorker undoRedoHandler;
         private readonly IVisibilityToggle inputConfigurationsHasAnyChoices;
         private readonly IList<IStringHandle> filterControllers = new List<IStringHandle>();        
-        public InputConfigurationController(ISelectionTracker inputConfigurations, s4fgi.InputViewFactory viewFactory, IStringHandleFactory inputFilterSettingsControllerFactory, Units2.ElementHost undoRedoHandler, IVisibilityToggle inputConfigurationsHasAnyChoices)
+        public InputConfigurationController(ISelectionTracker inputConfigurations, s4fgi.InputViewFactory viewFactory, IStringHandleFactory inputFilterSettingsControllerFactory, Units2.IWorker undoRedoHandler, IVisibilityToggle inputConfigurationsHasAnyChoices)
         {
-            Validation.ArgumentGuard.NotNull(inputConfigurations, 
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigurations, 
                                  "inputConfigurations");
-            Validation.ArgumentGuard.NotNull(viewFactory, 
+            Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, 
                                  "viewFactory");
-            Validation.ArgumentGuard.NotNull(inputFilterSettingsControllerFactory, 
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputFilterSettingsControllerFactory, 
                                  "inputFilterSettingsControllerFactory");
-            Validation.ArgumentGuard.NotNull(undoRedoHandler, 
+            Validation.ArgumentGuard.ThrowIfNullNamed(undoRedoHandler, 
                                  "undoRedoHandler");
-            Validation.ArgumentGuard.NotNull(inputConfigurationsHasAnyChoices, 
+            Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigurationsHasAnyChoices, 
                                  "inputConfigurationsHasAnyChoices");
             this.inputConfigurations = inputConfigurations;
             view = viewFactory.CreateView();
@@ -143,9 +143,9 @@ namespace Licensing
     {
         private readonly s4fgi.InputViewFactory viewFactory;
         private readonly IStringHandleFactory inputFilterSettingsControllerFactory;
-        private readonly Units2.ElementHost undoRedoHandler;
+        private readonly Units2.IWorker undoRedoHandler;
         private readonly IVisibilityToggle inputConfigurationsHasAnyChoices;
-        public InputControllerFactory(s4fgi.InputViewFactory viewFactory, IStringHandleFactory inputFilterSettingsControllerFactory, Units2.ElementHost undoRedoHandler, IVisibilityToggle inputConfigurationsHasAnyChoices)
+        public InputControllerFactory(s4fgi.InputViewFactory viewFactory, IStringHandleFactory inputFilterSettingsControllerFactory, Units2.IWorker undoRedoHandler, IVisibilityToggle inputConfigurationsHasAnyChoices)
         {
             this.viewFactory = viewFactory;
             this.inputFilterSettingsControllerFactory = inputFilterSettingsControllerFactory;

@@ -74,7 +74,7 @@ namespace Licensing {
             EventRunner.Point2D cx = this.projection.Location.ebvz(((Paths.IDataSourceEvents)this.subject.Body).ymyp(this.subject.Origin));
             // Direction from the region extent. The segment runs along it from 0.1 to 1000 times
             // this vector.
-            EventRunner.Point2D radius = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IDataSourceEvents)this.subject.Body, this.subject.Extent)).qlvl();
+            EventRunner.Point2D radius = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IDataSourceEvents)this.subject.Body, this.subject.Extent)).Normalized();
             // With cx (0,0) and radius (2,0), the segment runs from (0.2,0) to (2000,0). The near
             // end stays just off the origin.
             this.dragCircle = new Paths.Interval(
@@ -131,22 +131,22 @@ namespace Licensing {
         /// <returns>The converted translation.</returns>
         public EventRunner.Point2D ProjectPoint(EventRunner.Point2D position) {
             // Distance of the position along the segment.
-            double length = this.dragCircle.ugdd(position);
+            double length = this.dragCircle.ParameterOf(position);
 
             // Limit the length along the segment.
             length = System.Math.Max(0, length);
-            length = System.Math.Min(this.dragCircle.uldv, length);
+            length = System.Math.Min(this.dragCircle.Length, length);
 
             // Direction of the segment, from its start to its end.
-            EventRunner.Point2D direction = (this.dragCircle.uldw - this.dragCircle.uldv).qlvl();
-            EventRunner.Point2D planar = this.dragCircle.uldv + (direction * length);
+            EventRunner.Point2D direction = (this.dragCircle.End - this.dragCircle.Start).Normalized();
+            EventRunner.Point2D planar = this.dragCircle.Start + (direction * length);
 
             // Return zero translation in case it is too small.
             EventRunner.Point2D result = position - planar;
             // Below 0.01 in this component, a zero translation is returned so small jitter does
             // not move anything.
-            if (result.bkxa < 0.01) {
-                return EventRunner.Point2D.qlvl();
+            if (result.Length < 0.01) {
+                return EventRunner.Point2D.Zero();
             }
 
             return result;
@@ -413,7 +413,7 @@ namespace Licensing {
             EventRunner.Point2D unitVector = this.parentPosition.xdwq(this.pivot);
             EventRunner.Point2D direction = this.parentPosition.xdwq(position) - unitVector;
             // Angle of the drag direction. GetCursor turns it into a cursor.
-            double angle = Geometry.Angle2.amwk(direction.bkwy, direction.bkwz);
+            double angle = Geometry.Angle2.amwk(direction.X, direction.Y);
             base.Presenter.ViewMode = ConnectorDragBehavior.GetCursor(angle);
         }
 
@@ -498,7 +498,7 @@ namespace Licensing {
         private readonly IValueHolder3 selection;
         private readonly IEventSource barriers;
         private readonly IProfileHolder mandatoryService;
-        private Units2.ElementHost acousticModeMementoManager;
+        private Units2.IWorker acousticModeMementoManager;
 
         /// <summary>Initializes a new instance of the <see cref="DragBehaviorFactory"/> class.</summary>
         /// <param name="suspender">The suspender.</param>
@@ -508,7 +508,7 @@ namespace Licensing {
         /// <param name="mandatoryService">The affinity service.</param>
         /// <param name="mementoManager">The undo service.</param>
         public DragBehaviorFactory(IRefreshable2 suspender, IValueHolder3 suspenderItem, IValueHolder3 selection, IEventSource barriers, IProfileHolder mandatoryService,
-                    Units2.ElementHost mementoManager) {
+                    Units2.IWorker mementoManager) {
             // Only passed on to DragEditMode. The factory itself does not use it.
             this.acousticModeMementoManager = mementoManager;
             this.suspender = suspender;

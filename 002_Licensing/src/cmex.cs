@@ -1059,7 +1059,7 @@ namespace Licensing
         /// ReadState and WriteState use the same key to store and restore the item in a property
         /// store.
         /// </summary>
-        void ReadState(Persistence2.PropertyStore store, string key);
+        void ReadState(Persistence2.IValueStore store, string key);
 
         /// <summary>
         /// The constraint limits how the drag moves the item, and snap turns snapping on or off.
@@ -1072,7 +1072,7 @@ namespace Licensing
         void RaiseChanged(object sender, int changeType, BRASATRA.Focus.Model.ProjectChangedStage stage);
         void RotateForward();
         void RotateBack();
-        void WriteState(Persistence2.PropertyStore store, string key);
+        void WriteState(Persistence2.IValueStore store, string key);
     }
 
     interface IGraphicItem : IStyleInfo
@@ -1338,7 +1338,7 @@ namespace Licensing
         /// Two overloads: one builds a new area from explicit geometry, the other restores an area
         /// from a property store under a key.
         /// </summary>
-        IShapeModel Create(AudienceZone zone, string label, double x, double y, double width, double height, Anchor anchor, bool enabled); IShapeModel Create(Persistence2.PropertyStore store, string key, AudienceZone zone);
+        IShapeModel Create(AudienceZone zone, string label, double x, double y, double width, double height, Anchor anchor, bool enabled); IShapeModel Create(Persistence2.IValueStore store, string key, AudienceZone zone);
     }
 
     /// <summary>
@@ -1462,10 +1462,10 @@ namespace Licensing
         double Pressure { get; }
         double Temperature { get; }
         string Title { get; }
-        s3.Interval OriginContext { get; }
+        s3.AirMedium OriginContext { get; }
         eaba.SpectrumContext RenderContext { get; }
-        s3.BandResolution ContextA { get; }
-        s3.BandResolution ContextB { get; }
+        s3.SampledScale ContextA { get; }
+        s3.SampledScale ContextB { get; }
         /// <summary>
         /// Three ear heights kept side by side, one per listening position.
         /// </summary>
@@ -1638,7 +1638,7 @@ namespace Licensing
         /// <summary>
         /// The version selects which stored layout to read.
         /// </summary>
-        IMediaInfo ReadSystemDefinition(Persistence2.PropertyStore store, int version);
+        IMediaInfo ReadSystemDefinition(Persistence2.IValueStore store, int version);
 
         void Reset();
 

@@ -98,27 +98,27 @@ namespace Licensing
 			s4sy.ILocalServer localServer,
 			IProjectSettings applicationCustomization)
 		{
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				genSystemBundle,
 				"genSystemBundle"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				itemFromGenSystemBundleFactory,
 				"itemFromGenSystemBundleFactory"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				commandObjectFactory,
 				"commandObjectFactory"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				localServer,
 				"localServer"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				applicationCustomization,
 				"applicationCustomization"
@@ -245,9 +245,9 @@ namespace Licensing
 			    s4fgi.grbu viewFactory,
 			    IEnumerable<IImageInfo> importer)
 		{
-			Validation.ArgumentGuard.hmdn(modalHostControllerFactory, "modalHostControllerFactory");
-			Validation.ArgumentGuard.hmdn(viewFactory, "viewFactory");
-			Validation.ArgumentGuard.hmdn(importer, "importer");
+			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(importer, "importer");
 
 			cjqu = modalHostControllerFactory;
 			this.viewFactory = viewFactory;
@@ -366,8 +366,8 @@ namespace Licensing
 
 		public ImportControllerFactory(s4gco.__n42dc869db5c3559c5d8cc69d modalHostControllerFactory, s4fgi.grbu viewFactory)
 		{
-			Validation.ArgumentGuard.hmdn(modalHostControllerFactory, "modalHostControllerFactory");
-			Validation.ArgumentGuard.hmdn(viewFactory, "viewFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
 
 			lxpg = modalHostControllerFactory;
 			this.viewFactory = viewFactory;
@@ -477,18 +477,18 @@ namespace Licensing
 			    IBuilderG scrollItemSelectionControllerFactory,
 			    s4synui.ufsv queryPageOfItemFactory)
 		{
-			Validation.ArgumentGuard.hmdn(queryModelFactory, "queryModelFactory");
-			Validation.ArgumentGuard.hmdn(systemDefinitionExport, "systemDefinitionExport");
-			Validation.ArgumentGuard.hmdn(removeFromLocalDatabase, "removeFromLocalDatabase");
-			Validation.ArgumentGuard.hmdn(modalHostControllerFactory, "modalHostControllerFactory");
-			Validation.ArgumentGuard.hmdn(queryResultControllerFactory, "queryResultControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(queryModelFactory, "queryModelFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(systemDefinitionExport, "systemDefinitionExport");
+			Validation.ArgumentGuard.ThrowIfNullNamed(removeFromLocalDatabase, "removeFromLocalDatabase");
+			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(queryResultControllerFactory, "queryResultControllerFactory");
 
-			Validation.ArgumentGuard.hmdn(searchTermBoxControllerFactory, "searchTermBoxControllerFactory");
-			Validation.ArgumentGuard.hmdn(manufacturerFilterControllerFactory, "manufacturerFilterControllerFactory");
-			Validation.ArgumentGuard.hmdn(viewFactory, "viewFactory");
-			Validation.ArgumentGuard.hmdn(databaseErrorMessageBoxController, "databaseErrorMessageBoxController");
-			Validation.ArgumentGuard.hmdn(scrollItemSelectionControllerFactory, "scrollItemSelectionControllerFactory");
-			Validation.ArgumentGuard.hmdn(queryPageOfItemFactory, "queryPageOfItemFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(searchTermBoxControllerFactory, "searchTermBoxControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(manufacturerFilterControllerFactory, "manufacturerFilterControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(databaseErrorMessageBoxController, "databaseErrorMessageBoxController");
+			Validation.ArgumentGuard.ThrowIfNullNamed(scrollItemSelectionControllerFactory, "scrollItemSelectionControllerFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(queryPageOfItemFactory, "queryPageOfItemFactory");
 
 			this.systemDefinitionExport = systemDefinitionExport;
 			this.removeFromLocalDatabase = removeFromLocalDatabase;
@@ -677,9 +677,9 @@ namespace Licensing
 
 		public SoundSourcesChangeWatcher(IBatchSink view, IObservableSeries<IPanelModel> projectSoundSources, IDocumentState project)
 		{
-			Validation.ArgumentGuard.hmdn(view, "view");
-			Validation.ArgumentGuard.hmdn(projectSoundSources, "projectSoundSources");
-			Validation.ArgumentGuard.hmdn(project, "project");
+			Validation.ArgumentGuard.ThrowIfNullNamed(view, "view");
+			Validation.ArgumentGuard.ThrowIfNullNamed(projectSoundSources, "projectSoundSources");
+			Validation.ArgumentGuard.ThrowIfNullNamed(project, "project");
 			this.view = view;
 			this.projectSoundSources = projectSoundSources;
 			this.project = project;
@@ -727,8 +727,8 @@ namespace Licensing
 		, s4fgi.grem
 				guiFactory)
 		{
-			Validation.ArgumentGuard.hmdn(messagesProvider, "messagesProvider");
-			Validation.ArgumentGuard.hmdn(guiFactory, "guiFactory");
+			Validation.ArgumentGuard.ThrowIfNullNamed(messagesProvider, "messagesProvider");
+			Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");
 
 			view = guiFactory.ankt();
 
@@ -908,14 +908,14 @@ namespace Licensing
 		private readonly s4fgi.grev viewFactory;
 		private readonly IHandleFactory handleFactory;
 		private readonly IConfigProvider configProvider;
-		private readonly Persistence2.ProjectServices projectServices;
+		private readonly Persistence2.IWorker projectServices;
 		private readonly IValueCalculator valueCalculator;
 		private readonly IVisibilityToggle visibilityToggle;
 
 		public SoundSourceViewModelFactory(s4fgi.grev viewFactory,
 				IHandleFactory handleFactory,
 				IConfigProvider configProvider,
-				Persistence2.ProjectServices projectServices,
+				Persistence2.IWorker projectServices,
 				IValueCalculator valueCalculator,
 				IVisibilityToggle visibilityToggle)
 		{
@@ -948,17 +948,17 @@ namespace Licensing
 				s4fgi.gres moveActiveSourcesViewFactory,
 				ISizeNotifier moveDeltas)
 		{
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				activeSoundSources,
 				"activeSoundSources"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				moveActiveSourcesViewFactory,
 				"moveActiveSourcesViewFactory"
 			);
-			Validation.ArgumentGuard.hmdn
+			Validation.ArgumentGuard.ThrowIfNullNamed
 			(
 				moveDeltas,
 				"moveDeltas"

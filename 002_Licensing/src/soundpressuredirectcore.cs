@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
-using s4si;
-using s4ob;
-using Validation;
+using Signals;
+using S4.Core.Data.Objects;
 using s4fgi;
 using BRASATRA.Focus.Model;
 using BRASATRA.ObjectModel.Interfaces;
@@ -326,8 +324,8 @@ namespace Licensing
             List<Sample> points = new List<Sample>();
             foreach (IExecutableNode receiver in receivers.Items)
             {
-                Point3D position = receiver.Body.ymyp(Point3D.wijd());
-                Sample sample = new Sample(new Vector32(position.sdyf, position.sdyg, position.sdyh), ViewFlags2.OptionE, receiver);
+                Point3D position = receiver.Body.ymyp(Point3D.Zero());
+                Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), ViewFlags2.OptionE, receiver);
                 // Each point starts with an empty ValueStore.
                 sample.Coefficients = new ValueStore();
                 points.Add(sample);
@@ -343,8 +341,8 @@ namespace Licensing
 
         public SpectraAvailabilityMonitor(IEditableItem areaItem, IItemGroup levelSpectraDataObject)
         {
-            Validation.ArgumentGuard.hmdn(areaItem, "area");
-            Validation.ArgumentGuard.hmdn(levelSpectraDataObject, "levelSpectraDataObject");
+            Validation.ArgumentGuard.ThrowIfNullNamed(areaItem, "area");
+            Validation.ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObject, "levelSpectraDataObject");
             area = areaItem;
             levelSpectra = levelSpectraDataObject;
             levelSpectra.Changed += OnLevelSpectraChanged;
@@ -413,17 +411,17 @@ namespace Licensing
 
         public SideviewMappingSession(IInputSource createSideviewMappingBitmapsWorker, IJobQueue computeMappingLevelsWorkerQueue, IViewPort colorSpectrumView, IMeasurementSource mappingResolutionSettings, ISettingsSource mappingSettingsSource, IDataModel mappingPointsDataObject, IItemGroupProvider levelSpectraDataObjectFactory, IValidity simulationSettingsDataObject, IWorkerFactory directSoundCalculationChainFactory, IGainHandle calculationProgress, ISolver directSoundCalculator)
         {
-            ArgumentGuard.hmdn(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
-            ArgumentGuard.hmdn(computeMappingLevelsWorkerQueue, "computeMappingLevelsWorker");
-            ArgumentGuard.hmdn(colorSpectrumView, "colorSpectrum");
-            ArgumentGuard.hmdn(mappingResolutionSettings, "mappingResolutionSettings");
-            ArgumentGuard.hmdn(mappingSettingsSource, "mappingSettings");
-            ArgumentGuard.hmdn(mappingPointsDataObject, "mappingPointsDataObject");
-            ArgumentGuard.hmdn(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-            ArgumentGuard.hmdn(simulationSettingsDataObject, "simulationSettingsDataObject");
-            ArgumentGuard.hmdn(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-            ArgumentGuard.hmdn(calculationProgress, "calculationProgress");
-            ArgumentGuard.hmdn(directSoundCalculator, "directSoundCalculator");
+            ArgumentGuard.ThrowIfNullNamed(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
+            ArgumentGuard.ThrowIfNullNamed(computeMappingLevelsWorkerQueue, "computeMappingLevelsWorker");
+            ArgumentGuard.ThrowIfNullNamed(colorSpectrumView, "colorSpectrum");
+            ArgumentGuard.ThrowIfNullNamed(mappingResolutionSettings, "mappingResolutionSettings");
+            ArgumentGuard.ThrowIfNullNamed(mappingSettingsSource, "mappingSettings");
+            ArgumentGuard.ThrowIfNullNamed(mappingPointsDataObject, "mappingPointsDataObject");
+            ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+            ArgumentGuard.ThrowIfNullNamed(simulationSettingsDataObject, "simulationSettingsDataObject");
+            ArgumentGuard.ThrowIfNullNamed(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+            ArgumentGuard.ThrowIfNullNamed(calculationProgress, "calculationProgress");
+            ArgumentGuard.ThrowIfNullNamed(directSoundCalculator, "directSoundCalculator");
             createBitmapsWorker = createSideviewMappingBitmapsWorker;
             computeMappingLevelsWorker = computeMappingLevelsWorkerQueue;
             colorSpectrum = colorSpectrumView;
@@ -540,7 +538,7 @@ namespace Licensing
         {
             lock (syncRoot)
             {
-                createBitmapsWorker.Start(new ViewportSettings(currentLevels, resolutionSettings.HighestLevelInterval, currentMode, mappingPoints.GridSize.xcsc.bkwy, mappingPoints.GridSize.xcsd.bkwy, mappingPoints.GridSize.xcsc.bkwz, mappingPoints.GridSize.xcsd.bkwz));
+                createBitmapsWorker.Start(new ViewportSettings(currentLevels, resolutionSettings.HighestLevelInterval, currentMode, mappingPoints.GridSize.xcsc.X, mappingPoints.GridSize.xcsd.X, mappingPoints.GridSize.xcsc.Y, mappingPoints.GridSize.xcsd.Y));
                 bitmapsRunning = true;
             }
         }
@@ -580,16 +578,16 @@ namespace Licensing
 
         public SideviewMappingSessionFactory(IInputSource createSideviewMappingBitmapsWorker, IJobQueue computeMappingLevelsWorkerQueue, IViewPort colorSpectrumView, IMeasurementSource mappingResolutionSettings, ISettingsSource mappingSettingsSource, IDataModel mappingPointsDataObject, IItemGroupProvider levelSpectraDataObjectFactory, IValidity simulationSettingsDataObject, IWorkerFactory directSoundCalculationChainFactory, ISolverFactory directSoundCalculatorFactory)
         {
-            ArgumentGuard.hmdn(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
-            ArgumentGuard.hmdn(computeMappingLevelsWorkerQueue, "computeMappingLevelsWorker");
-            ArgumentGuard.hmdn(colorSpectrumView, "colorSpectrum");
-            ArgumentGuard.hmdn(mappingResolutionSettings, "mappingResolutionSettings");
-            ArgumentGuard.hmdn(mappingSettingsSource, "mappingSettings");
-            ArgumentGuard.hmdn(mappingPointsDataObject, "mappingPointsDataObject");
-            ArgumentGuard.hmdn(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
-            ArgumentGuard.hmdn(simulationSettingsDataObject, "simulationSettingsDataObject");
-            ArgumentGuard.hmdn(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
-            ArgumentGuard.hmdn(directSoundCalculatorFactory, "directSoundCalculatorFactory");
+            ArgumentGuard.ThrowIfNullNamed(createSideviewMappingBitmapsWorker, "createSideviewMappingBitmapsWorker");
+            ArgumentGuard.ThrowIfNullNamed(computeMappingLevelsWorkerQueue, "computeMappingLevelsWorker");
+            ArgumentGuard.ThrowIfNullNamed(colorSpectrumView, "colorSpectrum");
+            ArgumentGuard.ThrowIfNullNamed(mappingResolutionSettings, "mappingResolutionSettings");
+            ArgumentGuard.ThrowIfNullNamed(mappingSettingsSource, "mappingSettings");
+            ArgumentGuard.ThrowIfNullNamed(mappingPointsDataObject, "mappingPointsDataObject");
+            ArgumentGuard.ThrowIfNullNamed(levelSpectraDataObjectFactory, "levelSpectraDataObjectFactory");
+            ArgumentGuard.ThrowIfNullNamed(simulationSettingsDataObject, "simulationSettingsDataObject");
+            ArgumentGuard.ThrowIfNullNamed(directSoundCalculationChainFactory, "directSoundCalculationChainFactory");
+            ArgumentGuard.ThrowIfNullNamed(directSoundCalculatorFactory, "directSoundCalculatorFactory");
             createBitmapsWorker = createSideviewMappingBitmapsWorker;
             computeMappingLevelsWorker = computeMappingLevelsWorkerQueue;
             colorSpectrum = colorSpectrumView;

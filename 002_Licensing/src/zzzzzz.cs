@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using EventRunner;
-using Paths;
+using S4.Core;
+using Point3D = S4.Core.Point3D;
+using Geometry;
 
 namespace Licensing
 {
@@ -286,10 +287,10 @@ namespace Licensing
 
     internal interface IMetrics
     {
-        global::s3.Interval Baseline { get; }
-        global::s3.Bound Minimum { get; }
+        global::s3.AirMedium Baseline { get; }
+        global::s3.SampledScale Minimum { get; }
         s4si.FilterSetTemplate MinimumPoint { get; }
-        global::s3.Bound Maximum { get; }
+        global::s3.SampledScale Maximum { get; }
         s4si.FilterSetTemplate MaximumPoint { get; }
         s4si.ComplexSpectrum Step { get; }
     }
@@ -355,7 +356,7 @@ namespace Licensing
 
     internal delegate double PairFunc(Sample sample, ISoundSourceItem item);
 
-    internal delegate double[] ArrayFunc(Sample sample, s3.BandResolutionService.BandResolutionKind kind);
+    internal delegate double[] ArrayFunc(Sample sample, s3.LogScaleFactory.LogResolution kind);
 
     /// <summary>
     /// Both results come back through out parameters rather than a tuple, so the callee must assign
@@ -375,7 +376,7 @@ namespace Licensing
 
     internal interface IRenderableSource : s4ob.IComponent
     {
-        global::s3.Interval Data { get; }
+        global::s3.AirMedium Data { get; }
     }
 
     internal interface IThreadWorker : System.IDisposable
@@ -402,7 +403,7 @@ namespace Licensing
 
     internal interface ISolver
     {
-        SpectrumResult Solve(ISourceGroup group, System.Collections.Generic.IList<Sample> samples, s4si.FilterSetTemplate template, System.Collections.Generic.IList<s4si.ComplexSpectrum> spectra, System.Collections.Generic.IList<double> values, global::s3.Interval interval, s4si.FilterSetTemplate reference);
+        SpectrumResult Solve(ISourceGroup group, System.Collections.Generic.IList<Sample> samples, s4si.FilterSetTemplate template, System.Collections.Generic.IList<s4si.ComplexSpectrum> spectra, System.Collections.Generic.IList<double> values, global::s3.AirMedium interval, s4si.FilterSetTemplate reference);
     }
 
     internal interface ISolverFactory

@@ -1,4 +1,4 @@
-namespace AppCore
+namespace Persistence2
 {
 	/// <summary>
 	/// Pairs an arbitrary value with the text shown for it, for example in a list control.

@@ -1,4 +1,4 @@
-namespace AppCore
+namespace Persistence2
 {
     /// <summary>
     /// Build version details kept as string constants, including the date parts.

@@ -3,7 +3,7 @@ using static System.Math;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace AppCore
+namespace Persistence2
 {
     /// <summary>
     /// Wraps a bitmap for direct pixel access through a raw pointer. Lock must be called before any

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 
-namespace AppCore
+namespace Persistence2
 {
     public class Helpers
     {

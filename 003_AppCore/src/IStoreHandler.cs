@@ -1,12 +1,12 @@
 using TELVETIX.SB.Base;
-namespace AppCore
+namespace Persistence2
 {
     /// <summary>
-    /// Attaches a handler to a named entry in a store and detaches it again.
+    /// An object that loads its values from a store under a name and saves them there again.
     /// </summary>
-    public interface IStoreHandler
+    public interface IPersistable
     {
-        void Bind(IValueStore store, string name);
-        void Unbind(IValueStore store, string name);
+        void Load(IValueStore store, string name);
+        void Save(IValueStore store, string name);
     }
 }

@@ -1,8 +1,8 @@
 using s4lo;
-using s4ob;
+using S4.Core.Data.Objects;
 using TELVETIX.SB.Base;
 using System.Drawing;
-namespace AppCore
+namespace Persistence2
 {
     /// <summary>
     /// Typed settings store; each getter returns its default when the name is absent.
@@ -24,17 +24,17 @@ namespace AppCore
         Bitmap GetValue(string name, Bitmap defaultValue);
         bool Exists(string name);
         /// <summary>
-        /// Import and Export exchange the store contents as CompressedBytes.
+        /// Decompress and Compress exchange the store contents as CompressedBytes.
         /// </summary>
-        void Import(CompressedBytes data);
-        void Remove(string name);
+        void Decompress(CompressedBytes data);
+        void Deserialize(string name);
         void Purge(string name);
-        CompressedBytes Export(bool flag);
-        void Open(string path);
+        CompressedBytes Compress(bool flag);
+        void Save(string path);
         /// <summary>
         /// The flag's meaning depends on the implementation.
         /// </summary>
-        void Open(string path, PropertyStore.StorageFormat format, bool flag);
+        void Save(string path, PropertyStore.SaveFormat format, bool flag);
         string Serialize(bool flag = false);
 
         void SetValue(string name, double value);

@@ -1,4 +1,4 @@
-namespace AppCore
+namespace Persistence2
 {
     /// <summary>
     /// Contract for a background worker with start, stop and queued actions.

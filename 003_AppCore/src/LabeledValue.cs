@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace AppCore
+namespace Persistence2
 {
 	public class LabeledValue : IComparable
 	{

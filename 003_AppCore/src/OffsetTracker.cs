@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace AppCore
+namespace Persistence2
 {
 	/// <summary>
 	/// Shared global state: every caller reads and writes the same offset.

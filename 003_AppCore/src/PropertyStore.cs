@@ -14,9 +14,9 @@ using TELVETIX.SB.Base;
 
 using s4lo;
 
-using s4ob;
+using S4.Core.Data.Objects;
 
-namespace AppCore
+namespace Persistence2
 {
 	/// <summary>
 	/// PropertyStore implements a class for saving a hashtable which contains strings and bytes as objects.
@@ -37,10 +37,10 @@ namespace AppCore
 
 		#endregion Constructors & members
 
-		public enum StorageFormat
+		public enum SaveFormat
 		{
-			TextFormat = 1,
-			BinaryFormat = 2
+			Text = 1,
+			Binary = 2
 		}
 
 		#region Properties
@@ -239,7 +239,7 @@ namespace AppCore
 		#endregion Get
 
 		#region SetAndSerializeS4
-		public void Import(CompressedBytes srlzInfo)
+		public void Decompress(CompressedBytes srlzInfo)
 		{
 			var cmsPress = new MemoryStream(srlzInfo.Compressed.ToArray());
 			var zLibIn = new GZipStream(cmsPress, CompressionMode.Decompress);
@@ -261,7 +261,7 @@ namespace AppCore
 
 
 
-		public void Remove(string srlz)
+		public void Deserialize(string srlz)
 		{
 			var cmsPress = new MemoryStream(Convert.FromBase64String(srlz));
 			m_hashTable.Clear();
@@ -279,7 +279,7 @@ namespace AppCore
 			m_hashTable.Remove(key);
 		}
 
-		public CompressedBytes Export(bool Reolve_EMD5)
+		public CompressedBytes Compress(bool Reolve_EMD5)
 		{
 			var byteData = PrepareSoapSerialize(Reolve_EMD5);
 
@@ -291,7 +291,7 @@ namespace AppCore
 			return new CompressedBytes(byteData.Length, zStream.ToArray());
 		}
 
-		public void Open(string fullFileName)
+		public void Save(string fullFileName)
 		{
 			var lpszSerialized = Serialize(false);
 
@@ -300,17 +300,17 @@ namespace AppCore
 			binaryWriter.Close();
 		}
 
-		public void Open(string fullFileName, StorageFormat format, bool append)
+		public void Save(string fullFileName, SaveFormat format, bool append)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(fullFileName));
 			FileMode fileMode = append ? FileMode.Append : FileMode.Create;
 
 			BinaryWriter binaryWriter = new BinaryWriter(new FileStream(fullFileName, fileMode, FileAccess.Write));
-			if (format == StorageFormat.TextFormat)
+			if (format == SaveFormat.Text)
 			{
 				WriteText(binaryWriter);
 			}
-			else if (format == StorageFormat.BinaryFormat)
+			else if (format == SaveFormat.Binary)
 			{
 				WriteBinary(binaryWriter);
 			}
@@ -346,7 +346,7 @@ namespace AppCore
 
 			SetValue(EnclosureCountKey, enclosures.Count);
 
-			CompressedBytes data = Export(true);
+			CompressedBytes data = Compress(true);
 			writer.Write((byte)2);
 			writer.Write(data.Compressed.Count());
 			writer.Write(data.OrgBytes);
@@ -360,7 +360,7 @@ namespace AppCore
 
 		private void WriteText(BinaryWriter writer)
 		{
-			StorageFormat format = StorageFormat.TextFormat;
+			SaveFormat format = SaveFormat.Text;
 			string serialized = Serialize(false);
 
 			writer.Write((byte)format);
@@ -605,7 +605,7 @@ namespace AppCore
 		#region Static methods
 
 		#region Serialize
-		public static string BitmapToBase64(Bitmap bitmap)
+		public static string ImageToString(Bitmap bitmap)
 		{
 			string strBitmap = "";
 			if (bitmap == null)
@@ -637,14 +637,14 @@ namespace AppCore
 				case 0x01:
 				{
 					var b64String = reader.ReadString();
-					settings.Remove(b64String);
+					settings.Deserialize(b64String);
 				} break;
 				case 0x02:
 				{
 					var SerializedBytesSize = reader.ReadInt32();
 					var SerializedBytesOrgSize = reader.ReadInt32();
 					var SerializedBytes = reader.ReadBytes(SerializedBytesSize);
-					settings.Import(new CompressedBytes(SerializedBytesOrgSize, SerializedBytes));
+					settings.Decompress(new CompressedBytes(SerializedBytesOrgSize, SerializedBytes));
 
 					var enclosuresCount = settings.GetValue(EnclosureCountKey, 0);
 					settings.Purge(EnclosureCountKey);
@@ -682,7 +682,7 @@ namespace AppCore
 			return settings;
 		}
 
-		public static double ParseCommaDouble(string value)
+		public static double ParseDouble(string value)
 		{
 			value = value.Replace(",", ".");
 
@@ -693,7 +693,7 @@ namespace AppCore
 			});
 		}
 
-		public static Bitmap Base64ToBitmap(string strBitmap)
+		public static Bitmap StringToImage(string strBitmap)
 		{
 			if (strBitmap == "")
 			{

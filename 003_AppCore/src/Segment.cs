@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace AppCore
+namespace Persistence2
 {
 	/// <summary>
 	/// Holds a start point and an end point.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace AppCore
+namespace Persistence2
 {
 	/// <summary>
 	/// Extension methods for reading and writing settings grouped by section.
@@ -11,7 +11,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a string value stored under the given section and key.
 		/// </summary>
-		public static string GetSetting(this IValueStore store, string section, string key, string defaultValue)
+		public static string Read(this IValueStore store, string section, string key, string defaultValue)
 		{
 			// The stored key is the section and key joined by a dot, so section "View" and key
 			// "Zoom" give "View.Zoom"; a dot inside either part can make two different pairs share
@@ -22,7 +22,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets an int value stored under the given section and key.
 		/// </summary>
-		public static int GetSetting(this IValueStore store, string section, string key, int defaultValue)
+		public static int Read(this IValueStore store, string section, string key, int defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -30,7 +30,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a double value stored under the given section and key.
 		/// </summary>
-		public static double GetSetting(this IValueStore store, string section, string key, double defaultValue)
+		public static double Read(this IValueStore store, string section, string key, double defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -38,7 +38,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a float value stored under the given section and key.
 		/// </summary>
-		public static float GetSetting(this IValueStore store, string section, string key, float defaultValue)
+		public static float Read(this IValueStore store, string section, string key, float defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -46,7 +46,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a long value stored under the given section and key.
 		/// </summary>
-		public static long GetSetting(this IValueStore store, string section, string key, long defaultValue)
+		public static long Read(this IValueStore store, string section, string key, long defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -54,7 +54,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a bool value stored under the given section and key.
 		/// </summary>
-		public static bool GetSetting(this IValueStore store, string section, string key, bool defaultValue)
+		public static bool Read(this IValueStore store, string section, string key, bool defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -62,7 +62,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a Bitmap value stored under the given section and key.
 		/// </summary>
-		public static Bitmap GetSetting(this IValueStore store, string section, string key, Bitmap defaultValue)
+		public static Bitmap Read(this IValueStore store, string section, string key, Bitmap defaultValue)
 		{
 			// Bitmap has a getter here but no matching setter overload in this class.
 			return store.GetValue(section + "." + key, defaultValue);
@@ -71,7 +71,7 @@ namespace AppCore
 		/// <summary>
 		/// Gets a byte array stored under the given section and key.
 		/// </summary>
-		public static byte[] GetSetting(this IValueStore store, string section, string key, byte[] defaultValue)
+		public static byte[] Read(this IValueStore store, string section, string key, byte[] defaultValue)
 		{
 			return store.GetValue(section + "." + key, defaultValue);
 		}
@@ -79,7 +79,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a string value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, string value)
+		public static void Write(this IValueStore store, string section, string key, string value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -87,7 +87,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets an int value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, int value)
+		public static void Write(this IValueStore store, string section, string key, int value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -95,7 +95,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a double value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, double value)
+		public static void Write(this IValueStore store, string section, string key, double value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -103,7 +103,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a float value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, float value)
+		public static void Write(this IValueStore store, string section, string key, float value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -111,7 +111,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a long value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, long value)
+		public static void Write(this IValueStore store, string section, string key, long value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -119,7 +119,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a bool value under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, bool value)
+		public static void Write(this IValueStore store, string section, string key, bool value)
 		{
 			store.SetValue(section + "." + key, value);
 		}
@@ -127,7 +127,7 @@ namespace AppCore
 		/// <summary>
 		/// Sets a byte array under the given section and key.
 		/// </summary>
-		public static void SetSetting(this IValueStore store, string section, string key, byte[] value)
+		public static void Write(this IValueStore store, string section, string key, byte[] value)
 		{
 			store.SetValue(section + "." + key, value);
 		}

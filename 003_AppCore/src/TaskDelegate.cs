@@ -1,4 +1,4 @@
-namespace AppCore
+namespace Persistence2
 {
     using TELVETIX.SB.Base;
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using TELVETIX.SB.Base;
 
-namespace AppCore
+namespace Persistence2
 {
 	public class UndoHistory : IWorker
 	{
@@ -26,9 +26,9 @@ namespace AppCore
 
 		public BytesHandler SetState { get; set; }
 
-		public bool CanUndo => m_pending.Count > 0 && !m_suspended;
+		public bool CanRedo => m_pending.Count > 0 && !m_suspended;
 
-		public bool CanRedo => m_history.Count > 1 && !m_suspended;
+		public bool CanUndo => m_history.Count > 1 && !m_suspended;
 
 		public CompressedBytes Current => m_history[m_history.Count - 1];
 
@@ -138,14 +138,14 @@ namespace AppCore
 			m_pending.Clear();
 		}
 
-		public void Undo()
+		public void Redo()
 		{
 			if (m_suspended)
 			{
 				return;
 			}
 
-			if (CanUndo && GetState != null && SetState != null)
+			if (CanRedo && GetState != null && SetState != null)
 			{
 				CompressedBytes state = m_pending[m_pending.Count - 1];
 				m_pending.RemoveAt(m_pending.Count - 1);
@@ -155,14 +155,14 @@ namespace AppCore
 			}
 		}
 
-		public void Redo()
+		public void Undo()
 		{
 			if (m_suspended)
 			{
 				return;
 			}
 
-			if (CanRedo && GetState != null && SetState != null)
+			if (CanUndo && GetState != null && SetState != null)
 			{
 				CompressedBytes previous = m_history[m_history.Count - 2];
 				CompressedBytes last = m_history[m_history.Count - 1];

@@ -1,6 +1,6 @@
 using System;
 
-namespace AppCore
+namespace Persistence2
 {
 	public class Units
 	{

@@ -11,12 +11,12 @@ namespace Geometry {
 	class ArchiveFile {
 
 		/// <summary>
-		/// Any mode other than Read creates or truncates the file, so opening an existing archive
+		/// Any mode other than Load creates or truncates the file, so opening an existing archive
 		/// for writing discards its content.
 		/// </summary>
-		internal ArchiveFile (string path, HybridStore.AccessMode mode, bool compressed) {
+		internal ArchiveFile (string path, HybridStore.OpenMode mode, bool compressed) {
 			this.compressed = compressed;
-			if (mode != HybridStore.AccessMode.Read) {
+			if (mode != HybridStore.OpenMode.Load) {
 				this.stream = new FileStream(path, FileMode.Create, FileAccess.Write);
 				InitializeFile();
 			} else {

@@ -112,6 +112,10 @@ namespace Geometry {
 			Add(item.Key, item.Value);
 		}
 
+		public bool Contains(KeyValuePair<TKey, TValue> item) {
+			return this.forward.Contains(item);
+		}
+
 		public void Clear() {
 			this.forward.Clear();
 			this.reverse.Clear();

@@ -1117,9 +1117,9 @@ namespace Geometry
 
                 Array.Copy(data, i, itemBytes, 0, size);
 
-                // FromBytes is called on a default instance and its result is cast back through
-                // object. This works only if FromBytes returns a boxed T.
-                result.Add((T)(object)default(T).FromBytes(itemBytes));
+                // InitFromDataBytes is called on a default instance and its result is cast back through
+                // object. This works only if InitFromDataBytes returns a boxed T.
+                result.Add((T)(object)default(T).InitFromDataBytes(itemBytes));
             }
 
             return result.ToArray();
@@ -1138,7 +1138,7 @@ namespace Geometry
 
                 Array.Copy(data, i, itemBytes, 0, size);
 
-                collection.Add((T)(object)default(T).FromBytes(itemBytes));
+                collection.Add((T)(object)default(T).InitFromDataBytes(itemBytes));
             }
         }
 

@@ -169,7 +169,7 @@ namespace Geometry
 			else { constructor = registeredTypes[className].First().Item2; }
 
 			CacheItem ret = constructor();
-			// The instance goes into the cache before LoadSelf. If the object graph leads back to
+			// The instance goes into the cache before Load. If the object graph leads back to
 			// this key, the lookup finds the partly loaded instance instead of recursing without
 			// end.
 			ReferenceObjects.Entries.Add(key, ret); //The model object is added and its fetched storage data passed on.
@@ -203,7 +203,7 @@ namespace Geometry
 			{
 				throw new Exception("Another object has already been saved under the key \"" + key.GetText() + "\".");
 			}
-			// The mapping is added before SaveSelf, so a cycle back to this instance is written as
+			// The mapping is added before Save, so a cycle back to this instance is written as
 			// a reference and does not recurse.
 			ObjectSaveLoadContext.AddKeyMapping(new KeyValuePair<UniqueId, CacheKey>(instance.Metadata, key));
 			data.WriteRuntimeType(key, ((SerializableBase)instance).TypeName);

@@ -313,7 +313,7 @@ namespace Geometry {
 			structValues.Add( key, data );
 			// The type name is stored under the key plus a suffix, so ReadStruct can compare it
 			// with the requested T before decoding.
-			structTypes.Add( key + StructTypeSuffix, value.f() );
+			structTypes.Add( key + StructTypeSuffix, value.GetDataTypeIndicator() );
 		}
 
 		/// <summary>
@@ -330,8 +330,8 @@ namespace Geometry {
 
 				// The stored type name must equal the name that default(T) reports. Otherwise the
 				// bytes are not decoded and an exception is thrown.
-				if (typeName == default( T ).f()) {
-					value = (T)default( T ).e( data );
+				if (typeName == default( T ).GetDataTypeIndicator()) {
+					value = (T)default( T ).InitFromDataBytes( data );
 				} else {
 					throw new Exception( "Requested type does not match with type stored in dictionary." );
 				}

@@ -4,9 +4,9 @@ namespace Geometry
 {
     internal interface IAsyncLoader<TResult>
     {
-        Task<TResult> Result { get; }
+        Task<TResult> ResultTask { get; }
         /// <summary>
-        /// Asks the loader to cancel; a Result task that has not finished may then end up
+        /// Asks the loader to cancel; a ResultTask that has not finished may then end up
         /// cancelled.
         /// </summary>
         void Cancel();

@@ -601,7 +601,7 @@ namespace Geometry
                 a = directionA;
                 b = directionB;
 
-                angle = AngleExtensions.GetAngle(a, b).Radians;
+                angle = AngleExtensions.GetAngle(a, b).Angle;
 
                 if (angle < 0)
                 {

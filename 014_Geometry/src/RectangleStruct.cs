@@ -82,7 +82,7 @@ namespace Geometry
 		/// Expects at least 32 bytes in the order lower X, lower Y, upper X, upper Y. Ignores the
 		/// receiver and returns a new boxed value.
 		/// </summary>
-		public IBinarySource Deserialize(byte[] data)
+		public IBinarySource InitFromDataBytes(byte[] data)
 		{
 			double x = System.BitConverter.ToDouble(data, 0);
 			double y = System.BitConverter.ToDouble(data, 8);
@@ -90,13 +90,13 @@ namespace Geometry
 			return new RectangleStruct(new Vector2(x, y), upper);
 		}
 
-		public string GetTypeName()
+		public string GetDataTypeIndicator()
 		{
 			return "S4.Geometry._2D.RectangleStruct";
 		}
 
 		/// <summary>
-		/// Uses machine byte order, so Deserialize must run on a machine with the same endianness.
+		/// Uses machine byte order, so InitFromDataBytes must run on a machine with the same endianness.
 		/// </summary>
 		public byte[] ToBytes()
 		{

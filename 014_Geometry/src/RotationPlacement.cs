@@ -30,17 +30,17 @@ namespace Geometry
         public void ApplyTo(PositionOrientation2 target)
         {
             // Back translate so (0, 0, 0) falls on the rotation position
-            var rotationOriginTranslation = this.rotationPosition.Position.Value;
+            var rotationOriginTranslation = this.rotationPosition.Position.Origin;
             // Moves the target into coordinates whose origin is the pivot. For example, pivot
             // (1,0,0) and target (2,0,0) give (1,0,0), which a 90 degree turn about Z maps to
             // (0,1,0) and then (1,1,0).
-            var point = target.Position.Value - rotationOriginTranslation;
+            var point = target.Position.Origin - rotationOriginTranslation;
             
             // Rotate using the calculated rotation
             var rotatedPoint = this.rotation.Offset(point);
             
             // Translate back out so the rotation conforms to the point
-            target.Position.Value = rotatedPoint + rotationOriginTranslation;
+            target.Position.Origin = rotatedPoint + rotationOriginTranslation;
             // The orientation is composed after the position is moved, so the target both orbits
             // the pivot and turns by the same rotation.
             target.Orientation.Compose(this.rotation);

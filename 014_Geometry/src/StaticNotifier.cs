@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using IXVALIN.Statics;
+using PluginAdapter = IXVALIN.Statics.PluginAdapter;
 using IXVALIN.Statics.Properties;
 using BRASATRA.Plugin.LineArrayMechanics;
 using BRASATRA.Plugin.Notifications;
@@ -162,7 +163,7 @@ namespace Geometry
 
         private void AddInformationItem(string message)
         {
-            AddItem(Severity.Information, message);
+            AddItem(Severity.Info, message);
         }
 
         private void AddWarningItem(string message)
@@ -177,12 +178,12 @@ namespace Geometry
 
         private void AddInProgress(string message)
         {
-            AddItem(Severity.Pending, message);
+            AddItem(Severity.InProgress, message);
         }
 
         private void AddFulfilled(string message)
         {
-            AddItem(Severity.Fulfilled, message);
+            AddItem(Severity.Success, message);
         }
 
         private void AddItem(Severity severity, string message)

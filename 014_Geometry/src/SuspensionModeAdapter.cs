@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using IXVALIN.Statics;
+using PluginAdapter = IXVALIN.Statics.PluginAdapter;
 using BRASATRA.Plugin.LineArraySuspension;
 
 namespace Geometry

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Contains functions for reading from and writing 
@@ -266,7 +266,7 @@ namespace Dsp
                         for (int index = 0; index < real.Length; index++)
                         {
                             Complex temp = new Complex(real[index], imag[index]);
-                            real[index] = temp.MagnitudeDb;
+                            real[index] = temp.Decibels;
                             imag[index] = temp.Phase;
                         }
                     }

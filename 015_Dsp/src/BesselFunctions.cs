@@ -1,7 +1,7 @@
 using System;
 
 
-namespace Dsp
+namespace s3
 {
 	public class BesselFunctions
 	{

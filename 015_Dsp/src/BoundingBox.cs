@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// An axis-aligned box stored as min and max corners. A new box starts at the origin, so
@@ -19,8 +19,8 @@ namespace Dsp
 
 		public BoundingBox(Point3D point)
 		{
-			max=point.dtko();
-			min=point.dtko();
+			max=point.Clone();
+			min=point.Clone();
 		}
 
 		/// <summary>
@@ -29,8 +29,8 @@ namespace Dsp
 		/// </summary>
 		public void Expand(Point3D point)
 		{
-			max=point.dtko();
-			min=point.dtko();
+			max=point.Clone();
+			min=point.Clone();
 		}
 
 		public Point3D Max => max;

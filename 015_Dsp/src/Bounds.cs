@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Rectangle given by its left, top, width and height; Right and Bottom are derived, so setting

@@ -1,13 +1,13 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
 
 	/// <summary>
 	/// Reads and writes little or big endian according to BitConverter on this machine. Strings
 	/// default to ASCII.
 	/// </summary>
-	public class BufferWriter : IBinaryWriter, Dsp.IBinaryReader
+	public class BufferWriter : IBinaryWriter, s3.IBinaryReader
 	{
 		private System.Text.Encoding encoding=new System.Text.ASCIIEncoding();
 

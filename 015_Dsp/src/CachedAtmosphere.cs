@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Computes per-band absorption lazily and recomputes only after a property setter marks the
@@ -29,8 +29,8 @@ namespace Dsp
             for (int band = 0; band < absorption.Length; band++)
             {
                 // Each band's absorption comes from the atmosphere at the frequency returned by
-                // scale.djyu(band).
-                absorption[band] = atmosphere.ComputeAbsorption(scale.djyu(band));
+                // scale.FrequencyOfBand(band).
+                absorption[band] = atmosphere.ComputeAbsorption(scale.FrequencyOfBand(band));
             }
             dirty = false;
         }

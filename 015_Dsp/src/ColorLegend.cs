@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Paints a vertical colour bar with min and max labels and nine evenly spaced value ticks.

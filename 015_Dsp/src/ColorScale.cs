@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Maps a level within Min..Max to a blue-green-red-white colour; Start and End are read only by

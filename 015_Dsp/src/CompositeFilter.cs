@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Dsp;
+using s3;
 
-namespace Dsp
+namespace s3
 {
 	//################################################################
 	//################################################################

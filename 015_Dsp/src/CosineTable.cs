@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Cosine lookup built and indexed the same way as the sine table.

@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Box centred on the origin whose eight corners are moved by Receive and shifted by Visit.

@@ -1,7 +1,7 @@
-using Dsp;
+using s3;
 using System;
 
-namespace Dsp
+namespace s3
 {
 	//########################################
 	//########################################

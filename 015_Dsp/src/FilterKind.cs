@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Labels are display text, so renaming a member does not change what the user sees.

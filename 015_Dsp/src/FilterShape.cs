@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Filter design families shown by label.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     using System;
     using System.Collections.Generic;
@@ -58,8 +58,8 @@ namespace Dsp
         public void CopyTo(FilterSpec target)
         {
             target.Mode = this.mode;
-            target.Magnitude = this.magnitude.Clone();
-            target.Phase = this.phase.Clone();
+            target.First = this.magnitude.Clone();
+            target.Second = this.phase.Clone();
         }
 
         public FilterSpec Clone()
@@ -81,7 +81,7 @@ namespace Dsp
             }
         }
 
-        public Waveform Magnitude
+        public Waveform First
         {
             get
             {
@@ -93,7 +93,7 @@ namespace Dsp
             }
         }
 
-        public Waveform Phase
+        public Waveform Second
         {
             get
             {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Filter response types; member order sets the stored integer values.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp {
+namespace s3 {
 	/// <summary>
 	/// Magnitude is stored as an unscaled float over the full float range. Phase is an Int32 with a
 	/// step of 0.001, clamped to the int range in raw units, so the real phase span is about ±2.1
@@ -133,7 +133,7 @@ namespace Dsp {
 			data.ToPolar(out array, out array2);
 			
 			int num2 = array.Length;
-			double num3 = data.Domain / 2.0 / (num2 - 1);
+			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
 			
 			VectorMath.ScaleVector(array, num);
 			

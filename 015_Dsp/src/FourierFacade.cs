@@ -1,7 +1,7 @@
-using Dsp;
+using s3;
 using System;
 
-namespace Dsp
+namespace s3
 {
 	//########################################
 	//########################################
@@ -10,9 +10,26 @@ namespace Dsp
 	{
 		/// <summary>
 		/// All instances and the static helpers share a single processor, so every call goes
-		/// through it.
+		/// through it: the native one where its library loads, else the managed one.
 		/// </summary>
-		static readonly ISpectrumProcessor processor = new NativeTransform();
+		static readonly ISpectrumProcessor processor = CreateProcessor();
+
+		static ISpectrumProcessor CreateProcessor()
+		{
+			try
+			{
+				new NativeTransform().Scale(1, new double[1]);
+				return new NativeTransform();
+			}
+			catch (DllNotFoundException)
+			{
+				return new ManagedTransform();
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return new ManagedTransform();
+			}
+		}
 
 
 

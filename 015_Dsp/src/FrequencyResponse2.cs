@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// An object representing a complex spectrum on a frequency scale.

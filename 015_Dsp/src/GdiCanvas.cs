@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Draws onto a GDI+ Graphics object, passing plot coordinates through separate x and y linear

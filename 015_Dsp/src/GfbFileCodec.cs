@@ -4,7 +4,7 @@ using System.Text;
 using System.Globalization;
 using System.IO;
 
-namespace Dsp
+namespace s3
 {
 	public class GfbFileCodec
 	{
@@ -119,7 +119,7 @@ namespace Dsp
 			// time samples when centered and 9 when not. ReadSignal takes evenness from this
 			// count, so it must stay consistent with IsCentered.
 			int symLen = signal.IsCentered ? (samples - 1) * 2 : samples * 2 - 1;
-			double sr = signal.Domain;
+			double sr = signal.SampleRateHz;
 			str = KeyText(FieldLabel.FrequencySamplesKey) + ", " + Format(samples); //We need to print it with Format (not FormatPrecise), so that it can be read back
 			writer.WriteLine(Indent(indent) + str);
 			str = KeyText(FieldLabel.TimeSamplesKey) + ", " + Format(symLen);
@@ -304,7 +304,7 @@ namespace Dsp
 			// read.
 			str = KeyText(FieldLabel.DelayKey) + ", " + FormatPrecise(channel.Balance * 1000);
 			writer.WriteLine(Indent(indent) + str);
-			str = KeyText(FieldLabel.InvertPolarityKey) + ", " + TextHelper.Quote(channel.IsPolarityInverted ? "Yes" : "No");
+			str = KeyText(FieldLabel.InvertPolarityKey) + ", " + TextHelper.Quote(channel.UseFinish ? "Yes" : "No");
 
 			writer.WriteLine(Indent(indent) + str);
 			writer.WriteLine();
@@ -399,20 +399,20 @@ namespace Dsp
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			if (reader.LineNumber.GetString(2) != "Log")
+			if (reader.Tokens.GetText(2) != "Log")
 			{
 
 				message = str + " - resolution must be <Log>";
 				return ParseMode.Lenient;
 			}
-			if (reader.LineNumber.GetString(3) != "FR")
+			if (reader.Tokens.GetText(3) != "FR")
 			{
 
 				message = str + " - resolution must be <FR>";
 				return ParseMode.Lenient;
 			}
 			int samples = 0;
-			bool retval = reader.LineNumber.TryGetInt(4, out samples);
+			bool retval = reader.Tokens.TryGetInt(4, out samples);
 			// Accepts 0 to 32676 rows, but the scale checks below then allow only the metric band
 			// count, or the extended one as well for Log Spectrum.
 			if (samples < 0 || samples > 32676 || !retval)
@@ -454,8 +454,8 @@ namespace Dsp
 				}
 				// Column 2 (frequency) is not read; values are placed on the chosen scale's
 				// nominal bands in order.
-				fg[i] = reader.LineNumber.GetDouble(3);
-				fptz[i] = reader.LineNumber.GetDouble(4) * (Math.PI / 180);
+				fg[i] = reader.Tokens.GetDouble(3);
+				fptz[i] = reader.Tokens.GetDouble(4) * (Math.PI / 180);
 			}
 			generator = new ResponseGenerator(); generator.Curve.AssignCartesian(freqs, fg, fptz, 0);
 			return ParseMode.Strict;
@@ -469,7 +469,7 @@ namespace Dsp
 			{
 				return ParseMode.Lenient;
 			}
-			str = reader.LineNumber.GetString(2);
+			str = reader.Tokens.GetText(2);
 			foundItem = false;
 			{
 				var approximations = design.GetApproximations();
@@ -492,7 +492,7 @@ namespace Dsp
 			{
 				return ParseMode.Lenient;
 			}
-			str = reader.LineNumber.GetString(2);
+			str = reader.Tokens.GetText(2);
 			foundItem = false;
 			{
 				var responses = design.GetResponses();
@@ -516,7 +516,7 @@ namespace Dsp
 				return ParseMode.Lenient;
 			}
 			int order = 0;
-			bool retval = reader.LineNumber.TryGetInt(2, out order);
+			bool retval = reader.Tokens.TryGetInt(2, out order);
 			foundItem = false;
 			{
 				var orders = design.GetOrders();
@@ -543,12 +543,12 @@ namespace Dsp
 			}
 			// Frequency and Q are clamped to 1e-6 to 1e6, and gain to -200 to 200, instead of
 			// being rejected.
-			design.Frequency = MathUtil.ClampDouble(reader.LineNumber.GetDouble(2), 0.000001, 1000000);
+			design.Frequency = MathUtil.ClampDouble(reader.Tokens.GetDouble(2), 0.000001, 1000000);
 			if (!reader.ExpectKey(KeyText(FieldLabel.AlignmentKey, false), 2, out message))
 			{
 				return ParseMode.Lenient;
 			}
-			str = reader.LineNumber.GetString(2);
+			str = reader.Tokens.GetText(2);
 			foundItem = false;
 			{
 				var shapes = design.GetShapes();
@@ -571,12 +571,12 @@ namespace Dsp
 			{
 				return ParseMode.Lenient;
 			}
-			design.Q = MathUtil.ClampDouble(reader.LineNumber.GetDouble(2), 0.000001, 1000000);
+			design.Q = MathUtil.ClampDouble(reader.Tokens.GetDouble(2), 0.000001, 1000000);
 			if (!reader.ExpectKey(KeyText(FieldLabel.ParametricGainKey, false), 2, out message))
 			{
 				return ParseMode.Lenient;
 			}
-			design.Gain = MathUtil.ClampDouble(reader.LineNumber.GetDouble(2), -200, 200);
+			design.Gain = MathUtil.ClampDouble(reader.Tokens.GetDouble(2), -200, 200);
 			return ParseMode.Strict;
 		}
 		private static ParseMode ReadSpectrumFilter(KeyReader reader, out string message, ref string log, out SpectrumFilter filter)
@@ -606,7 +606,7 @@ namespace Dsp
 				message = " - " + message;
 				return ParseMode.Lenient;
 			}
-			bool retval = reader.LineNumber.TryGetInt(2, out samples);
+			bool retval = reader.Tokens.TryGetInt(2, out samples);
 			if (samples < 1 || !retval)
 			{
 
@@ -625,7 +625,7 @@ namespace Dsp
 				message = " - " + message;
 				return ParseMode.Lenient;
 			}
-			retval = reader.LineNumber.TryGetInt(2, out timeSamples);
+			retval = reader.Tokens.TryGetInt(2, out timeSamples);
 			if (timeSamples < 1 || !retval)
 			{
 
@@ -647,7 +647,7 @@ namespace Dsp
 				message = " - " + message;
 				return ParseMode.Lenient;
 			}
-			double sr = reader.LineNumber.GetDouble(2);
+			double sr = reader.Tokens.GetDouble(2);
 			double[] valL = new double[samples]; double[] phsL = new double[samples];
 			for (i = 0; i < samples; i++)
 			{
@@ -659,8 +659,8 @@ namespace Dsp
 				}
 				// Column 2 (time) is ignored; only magnitude and phase are kept, with phase
 				// unscaled, unlike spectrum curves.
-				valL[i] = reader.LineNumber.GetDouble(3);
-				phsL[i] = reader.LineNumber.GetDouble(4);
+				valL[i] = reader.Tokens.GetDouble(3);
+				phsL[i] = reader.Tokens.GetDouble(4);
 			}
 			signal = new SignalData(SignalData.SignalDomain.Time, true, valL, phsL, evenS, sr);
 			return ParseMode.Strict;
@@ -690,8 +690,8 @@ namespace Dsp
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			string hz = reader.LineNumber.GetString(2);
-			string type = reader.LineNumber.GetString(3);
+			string hz = reader.Tokens.GetText(2);
+			string type = reader.Tokens.GetText(3);
 			FilterKind filterType;
 			bool interpolate = false;
 			if (!reader.ExpectKey(KeyText(FieldLabel.FilterKindKey, false), 2, out message))
@@ -700,7 +700,7 @@ namespace Dsp
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			string str2 = reader.LineNumber.GetString(2);
+			string str2 = reader.Tokens.GetText(2);
 			if (str2 == KeyText(FieldLabel.IirFilterLabel, false))
 			{
 
@@ -734,21 +734,21 @@ namespace Dsp
 				return ParseMode.Lenient;
 			}
 			// Yes/no values are case-insensitive; anything other than "yes" reads as false.
-			bool bypass = reader.LineNumber.GetString(2).ToLower() == "yes";
+			bool bypass = reader.Tokens.GetText(2).ToLower() == "yes";
 			if (!reader.ExpectKey(KeyText(FieldLabel.GainKey, false), 2, out message))
 			{
 
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			double gn = reader.LineNumber.GetDouble(2);
+			double gn = reader.Tokens.GetDouble(2);
 			if (!reader.ExpectKey(KeyText(FieldLabel.DelayKey, false), 2, out message))
 			{
 
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			double td = reader.LineNumber.GetDouble(2) / 1000;
+			double td = reader.Tokens.GetDouble(2) / 1000;
 			switch (filterType)
 			{
 			case FilterKind.IirFilter:
@@ -808,7 +808,7 @@ namespace Dsp
 				return ParseMode.Lenient;
 			}
 			int numFilters = 0;
-			bool retval = reader.LineNumber.TryGetInt(2, out numFilters);
+			bool retval = reader.Tokens.TryGetInt(2, out numFilters);
 			// Files are limited to 40 filters.
 			if (numFilters < 0 || numFilters > 40 || !retval)
 			{
@@ -865,7 +865,7 @@ namespace Dsp
 				{
 					break;
 				}
-				if (reader.LineNumber.GetString(2) != "General Lspk")
+				if (reader.Tokens.GetText(2) != "General Lspk")
 				{
 					str2 = "The file uses an unknown format. The format key expected is General Lspk.";
 					break;
@@ -874,7 +874,7 @@ namespace Dsp
 				{
 					break;
 				}
-				string formatVersion = reader.LineNumber.GetString(2);
+				string formatVersion = reader.Tokens.GetText(2);
 				if (formatVersion != "1.0" && formatVersion != "1.01" && formatVersion != "1.02")
 				{
 					str2 = "The file uses an unknown format version. Please make sure that the file is compatible and that the latest software version is installed.";
@@ -888,7 +888,7 @@ namespace Dsp
 					str2 = str5 + " - " + str2;
 					break;
 				}
-				channel.IsEnabled = reader.LineNumber.GetString(2).ToLower() == "yes";
+				channel.IsEnabled = reader.Tokens.GetText(2).ToLower() == "yes";
 				string[] array = new string[]
 				{
 					KeyText(FieldLabel.MuteInputKey, false),
@@ -909,26 +909,26 @@ namespace Dsp
 				}
 				if (num == 0)
 				{
-					channel.IsLooping = (reader.LineNumber.GetString(2).ToLower() == "yes");
+					channel.IsLooping = (reader.Tokens.GetText(2).ToLower() == "yes");
 					if (!reader.ExpectKey(KeyText(FieldLabel.GainKey, false), 2, out str2))
 					{
 						str2 = str5 + " - " + str2;
 						break;
 					}
 				}
-				channel.Gain = reader.LineNumber.GetDouble(2);
+				channel.Gain = reader.Tokens.GetDouble(2);
 				if (!reader.ExpectKey(KeyText(FieldLabel.DelayKey, false), 2, out str2))
 				{
 					str2 = str5 + " - " + str2;
 					break;
 				}
-				channel.Balance = reader.LineNumber.GetDouble(2) / 1000;
+				channel.Balance = reader.Tokens.GetDouble(2) / 1000;
 				if (!reader.ExpectKey(KeyText(FieldLabel.InvertPolarityKey, false), 2, out str2))
 				{
 					str2 = str5 + " - " + str2;
 					break;
 				}
-				channel.IsPolarityInverted = (reader.LineNumber.GetString(2).ToLower() == "yes");
+				channel.UseFinish = (reader.Tokens.GetText(2).ToLower() == "yes");
 				str3 += "Reading Filter Set" + '\r';
 
 				ItemCollection tmp = null;

@@ -1,6 +1,6 @@
-using Dsp;
+using s3;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Adds sound speed derived from temperature.

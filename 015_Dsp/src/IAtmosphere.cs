@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Atmospheric state that computes absorption for a single frequency in Hz.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Sequential binary reads with a seekable position.

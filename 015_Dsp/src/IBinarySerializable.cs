@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// An item that reads and writes itself in binary and hands out a copy of itself.

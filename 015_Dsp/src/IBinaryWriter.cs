@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Binary writer mirroring IBinaryReader; reads must follow the write order.

@@ -1,6 +1,6 @@
-using Dsp;
+using s3;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Drawing surface with double coordinates; overloads take either an RgbColor or a

@@ -1,6 +1,6 @@
-using Dsp;
+using s3;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Accepts vectors pushed to it.

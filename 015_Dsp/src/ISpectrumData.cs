@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Parallel frequency and amplitude arrays, with Count entries each.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Maps an array to an array.

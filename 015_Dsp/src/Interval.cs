@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Closed range; nothing enforces start &lt;= end.

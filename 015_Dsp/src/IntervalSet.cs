@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Sorted list of closed ranges; AddRange merges overlapping input into existing ranges.

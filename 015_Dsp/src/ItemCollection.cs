@@ -1,7 +1,7 @@
-using Dsp;
+using s3;
 using System.Collections.Generic;
 
-namespace Dsp {
+namespace s3 {
 public class ItemCollection : ListBase<FilterBase>, IBinarySerializable, IReadable, IWritable, IObjectProvider {
 	/// <summary>
 	/// Each filter kind is stored as this index; the two tables must stay exact inverses or a saved

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Text that an enum member stands for in files, such as the keys of a .gfb filter bank.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Two-point segment that is rotated and translated the same way as Cube.

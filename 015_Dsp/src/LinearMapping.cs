@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Maps x to y along a line through (xStart, yStart) with slope yRange/xRange, e.g. x 0..10 onto y

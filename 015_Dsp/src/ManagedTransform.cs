@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Managed implementation with the same contract as NativeTransform, including its names, which do

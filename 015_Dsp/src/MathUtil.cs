@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
 	public class MathUtil
 	{

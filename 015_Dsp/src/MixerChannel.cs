@@ -1,6 +1,6 @@
-using Dsp;
+using s3;
 
-namespace Dsp {
+namespace s3 {
 public class MixerChannel : IBinarySerializable, IReadable, IWritable, IObjectProvider {
 	private const double SilenceLevel = -200;
 	private double gain, balance;

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-namespace Dsp
+namespace s3
 {
 public class NativeGdi
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// ISpectrumProcessor backed by the native nsp.dll. Array arguments are passed as ref to element 0,

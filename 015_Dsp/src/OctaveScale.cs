@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 public class OctaveScale : IReadable, IWritable
 {

@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Turns one radius per step into a closed curve in the XZ plane; points are rebuilt only after a

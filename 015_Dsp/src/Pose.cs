@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Position plus Euler angles; Read and Write keep the order position then rotation, which a stored
@@ -17,7 +17,7 @@ public Pose() {} // konstr
 public Pose Duplicate() // copy konstr
 {
 	var poseCopy=new Pose();
-	poseCopy.Position=position.dtko();
+	poseCopy.Position=position.Clone();
 	poseCopy.Rotation=rotation.Clone();
 	return poseCopy;
 }
@@ -70,7 +70,7 @@ public void RelativeTo(Pose reference)
 	{
 		position[i]=position[i]-reference.Position[i];
 	}
-	rotator.Rotate(position.dtkp(),true);
+	rotator.Rotate(position.GetComponents(),true);
 	rotator.RotateInverse(rotation.Elements(),true);
 }
 
@@ -82,7 +82,7 @@ public void ComposeWith(Pose reference)
 	int i;
 	EulerRotation rotator=new EulerRotation();
 	rotator.SetAngles(reference.Rotation[0],reference.Rotation[1],reference.Rotation[2]);
-	rotator.Rotate(position.dtkp(),false);
+	rotator.Rotate(position.GetComponents(),false);
 	for(i=0; i<=2; i++)
 	{
 		position[i]=position[i]+reference.Position[i];

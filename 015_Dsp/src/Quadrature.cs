@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Integrates one function with a caller-supplied rule whose nodes lie in [0,1] and whose

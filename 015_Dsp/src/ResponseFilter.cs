@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Filter defined by a stored response curve, resampled onto the requested scale.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Response-curve filter like ResponseFilter, but it can be built on any scale and writes score 1.

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Colour wrapper that takes and returns channels as fractions from 0 to 1.

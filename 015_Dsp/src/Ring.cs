@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Circle or arc in the XZ plane with optional evenly spaced marker points and a centre, all

@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Octave scale with a fixed number of bands, band 0 at the base frequency.

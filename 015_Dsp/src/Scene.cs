@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Holds painter layers and the source and target bounds used to set up a context's mappings.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp {
+namespace s3 {
 	/// <summary>
 	/// Magnitude is stored as Int16 with a step of 0.01, clamped to ±200, so the resolution is 0.01
 	/// units. Phase is Int16 with a step of 0.001, wrapped to ±π, which fits because π/0.001 ≈ 3142
@@ -191,9 +191,9 @@ namespace Dsp {
 			data.ToPolar(out array, out array2);
 			
 			int num2 = array.Length;
-			// Bin spacing is half the Domain spread over the n−1 gaps; for example a Domain of
+			// Bin spacing is half the sample rate spread over the n−1 gaps; for example a rate of
 			// 48000 with 1025 bins gives 24000/1024 = 23.4375.
-			double num3 = data.Domain / 2.0 / (num2 - 1);
+			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
 			
 			VectorMath.ScaleVector(array, num);
 			
@@ -236,7 +236,7 @@ namespace Dsp {
 			data.ToPolar(out array, out array2);
 			
 			int num2 = array.Length;
-			double num3 = data.Domain / 2.0 / (num2 - 1);
+			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
 			
 			VectorMath.ScaleVector(array, num);
 			

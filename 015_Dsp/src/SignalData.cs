@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
     #region class: SignalData
     /// <summary>
@@ -242,9 +242,9 @@ namespace Dsp
             Phase = new double[N];
             for (int iBin = 0; iBin < N; iBin++)
             {
-                aComplex.SetPolarRt(Re[iBin],Im[iBin]);
-                Magn[iBin] = aComplex.R;
-                Phase[iBin] = aComplex.Theta;
+                aComplex.Set(Re[iBin],Im[iBin]);
+                Magn[iBin] = aComplex.Magnitude;
+                Phase[iBin] = aComplex.Phase;
             }
         }
 

@@ -1,4 +1,4 @@
-namespace Dsp {
+namespace s3 {
 	/// <summary>
 	/// Adds the Add, Subtract, Multiply and resample-and-plot operations on top of
 	/// FrequencyResponse2.
@@ -21,7 +21,7 @@ namespace Dsp {
 		}
 		
 		public void Finish() {
-			Frequencies.ApplyPhaseMode();
+			Format.ApplyPhaseMode();
 		}
 		
 		/// <summary>
@@ -34,16 +34,16 @@ namespace Dsp {
 		}
 		
 		public void Add (SignalTransform other) {
-			CombineWith(other, CombineOperation.Add);
+			CombineWith(other, CombineOperation.Sum);
 		}
 		
 		public void AddAll (SignalTransform[] others) {
 			FrequencyResponse2[] responses = others;
-			CombineWithSelf(responses, CombineOperation.Add);
+			CombineWithSelf(responses, CombineOperation.Sum);
 		}
 		
 		public void Subtract (SignalTransform other) {
-			CombineWith(other, CombineOperation.Subtract);
+			CombineWith(other, CombineOperation.Divide);
 		}
 		
 		public void Multiply (SignalTransform other) {

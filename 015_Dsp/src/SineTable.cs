@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Sine lookup over [-PI, PI] with about step spacing, indexed from the middle.

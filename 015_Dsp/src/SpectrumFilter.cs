@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Filter whose response comes from a FilterDesign evaluated at each band centre of the requested
@@ -50,7 +50,7 @@ public class SpectrumFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         double[] phases = new double[frequencies.Length];
         for (int i = 0; i < frequencies.Length; i++)
         {
-            magnitudes[i] = response[i].MagnitudeDb;
+            magnitudes[i] = response[i].Decibels;
             phases[i] = response[i].Phase;
         }
         ShortSignal filterResponse = new ShortSignal(scale.Clone2());

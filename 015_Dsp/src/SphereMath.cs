@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Security.Policy;
 
-namespace Dsp
+namespace s3
 {
 	public class SphereMath
 	{

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
     internal sealed class StringHasher
     {

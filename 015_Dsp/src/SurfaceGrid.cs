@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Holds a rows-by-columns grid of radii and turns it into points on a sphere; vertices are rebuilt

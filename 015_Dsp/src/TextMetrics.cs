@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 /// <summary>
 /// Measures text and builds paths and string formats, all cached lazily in static fields with no

@@ -1,4 +1,4 @@
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// A fixed-length triple of doubles. Every constructor copies values into the object's own

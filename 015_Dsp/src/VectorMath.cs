@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
 	/// <summary>
 	/// Static helpers that work in place on the array passed in, unless a method returns a new one.

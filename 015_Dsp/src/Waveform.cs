@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp {
+namespace s3 {
 	/// <summary>
 	/// Holds one sample array chosen by the format's type; only the array matching
 	/// SampleFormat.Type is allocated and used. Values are stored divided by Scale and multiplied
@@ -460,7 +460,7 @@ namespace Dsp {
 					writer.WriteInt32(num);
 					writer.WriteInt32(int16Samples.Length);
 					short[] array;
-					ByteCodec.Encode(int16Samples, true, 8, out array);
+					ByteCodec.Compress(int16Samples, true, 8, out array);
 					writer.WriteInt32(array.Length);
 					for (int i = 0; i < array.Length; i++) {
 						writer.WriteInt16(array[i]);
@@ -538,7 +538,7 @@ namespace Dsp {
 									// The packed word count is read as bytes, two per word, and
 									// decoded to exactly num6 samples.
 									byte[] packed = reader.ReadBytes(2 * num7);
-									ByteCodec.Decode(packed, num6, true, 8, out int16Samples);
+									ByteCodec.Decompress(packed, num6, true, 8, out int16Samples);
 									break;
 								}
 						}

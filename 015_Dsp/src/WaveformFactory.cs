@@ -1,5 +1,5 @@
 using System;
-namespace Dsp
+namespace s3
 {
 public class WaveformFactory
 {
@@ -105,9 +105,9 @@ public class WaveformFactory
         for (int j = 0; j < binCount; j++)
         {
             double frequency = j * sampleRate / sampleCount;
-            // A linear-phase term, the response's Frequencies value times 2πf, is removed before
+            // A linear-phase term, the response's delay times 2πf, is removed before
             // wrapping to ±π.
-            double phase = MathUtil.Wrap(binPhases[j] - (((FrequencyResponse2)response).Frequencies * frequency * 2 * Math.PI), Math.PI);
+            double phase = MathUtil.Wrap(binPhases[j] - (((FrequencyResponse2)response).Delay * frequency * 2 * Math.PI), Math.PI);
 
             value.SetPolar(binMagnitudes[j], MathUtil.Wrap(phase, Math.PI));
             real[j] = value.Real;
@@ -137,7 +137,7 @@ public class WaveformFactory
         int count = magnitudes.Length;
         // Bins are taken to span 0 to Nyquist: 1025 bins at 48000 Hz give a step of 24000/1024 ≈
         // 23.44 Hz.
-        double frequencyStep = signal.SampleRate / 2.0 / (count - 1);
+        double frequencyStep = signal.SampleRateHz / 2.0 / (count - 1);
         VectorMath.ScaleVector(magnitudes, gain);
 
         for (int i = 0; i < phases.Length; i++)
@@ -160,7 +160,7 @@ public class WaveformFactory
         double[] magnitudes, phases;
         signal.ToPolar(out magnitudes, out phases);
         int count = magnitudes.Length;
-        double frequencyStep = signal.SampleRate / 2.0 / (count - 1);
+        double frequencyStep = signal.SampleRateHz / 2.0 / (count - 1);
 
         // Same resampling as ComputeResponse, but with no gain or delay applied.
         spectrum.Reconstruct(magnitudes, phases, frequencyStep, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));

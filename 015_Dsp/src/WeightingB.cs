@@ -1,6 +1,6 @@
 using System;
 
-namespace Dsp
+namespace s3
 {
     /// <summary>
     /// Converts octave band levels into factors from an absolute threshold and stepped masking by the next lower band.

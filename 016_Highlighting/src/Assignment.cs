@@ -1,7 +1,7 @@
 namespace Highlighting
 {
     using s4dgi;
-    using s4ge;
+    using global::Geometry;
 
     /// <summary>
     /// Class assigning a value source to a target.

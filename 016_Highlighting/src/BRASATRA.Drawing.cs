@@ -28,7 +28,7 @@ namespace Highlighting
       Raised,
       Sunken,
       Inset,
-      Etched
+      Outset
    }
 
    internal static class BuildInfo
@@ -44,11 +44,11 @@ namespace Highlighting
 
    public interface IColorSpaceConverter
    {
-      s4co.ColorVector ToVector(ProjectedPoint _value, s4co.ColorVector _from,
+      s4co.Point3D ToVector(ProjectedPoint _value, s4co.Point3D _from,
          double _largeValue, double _mediumValue, double _smallValue);
 
       ProjectedPoint ToColorSpace(
-         s4co.ColorVector _value, s4co.ColorVector _from, double _largeValue,
+         s4co.Point3D _value, s4co.Point3D _from, double _largeValue,
          double _mediumValue, double _smallValue);
    }
 
@@ -59,12 +59,12 @@ namespace Highlighting
 
    public enum HighlightState
    {
-      Normal,
-      Hover,
-      Pressed,
+      None,
+      Highlighted,
       Selected,
-      Disabled,
-      Focused
+      HighlightSelected,
+      Locked,
+      Hidden
    }
 
 
@@ -113,7 +113,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity => identity;
+      public s4co.ObjectId Id => identity;
 
 
       /// <summary>
@@ -121,7 +121,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
       }
 
@@ -130,21 +130,21 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
       }
 
       /// <summary>
       ///    Typename for serialization support.
       /// </summary>
-      public string TypeName => StrategyTypeName;
+      public string SerializationName => StrategyTypeName;
 
       /// <summary>
       ///    Version number for serialization support.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion => DefaultVersion;
+      public s4lo.FormatVersion Descriptor => DefaultVersion;
 
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
 
       public static readonly s4lo.FormatVersion DefaultVersion = new s4lo.FormatVersion(1, 0);
    }
@@ -170,7 +170,7 @@ namespace Highlighting
 
       private ColorStop[] colorTable;
 
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
 
       /// <summary>
       ///    Construct and initialize instance.
@@ -217,7 +217,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity
+      public s4co.ObjectId Id
       {
          get
          {
@@ -228,7 +228,7 @@ namespace Highlighting
       /// <summary>
       ///    Typename for serialization support.
       /// </summary>
-      public string TypeName
+      public string SerializationName
       {
          get
          {
@@ -239,7 +239,7 @@ namespace Highlighting
       /// <summary>
       ///    Version number for serialization support.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion
+      public s4lo.FormatVersion Descriptor
       {
          get
          {
@@ -338,7 +338,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
          // The stored length defaults to 0. That gives an empty table, and ColorAt would then
          // index an empty array.
@@ -381,7 +381,7 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
          // Layout must match Load exactly: the length, then per item the position and ARGB
          // channels under "Item" + i keys.
@@ -470,7 +470,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity
+      public s4co.ObjectId Id
       {
          get
          {
@@ -481,12 +481,12 @@ namespace Highlighting
       /// <summary>
       ///    Typename for serialization support.
       /// </summary>
-      public string TypeName => GradientTypeName;
+      public string SerializationName => GradientTypeName;
 
       /// <summary>
       ///    Version number for serialization support.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion => DefaultVersion;
+      public s4lo.FormatVersion Descriptor => DefaultVersion;
 
       /// <summary>
       ///    Return the color of a given highlight state and index.
@@ -509,7 +509,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
          var gradients = s4lo.ColorServices.ymli<IGradient>(
             store, path + MapKey, context);
@@ -529,7 +529,7 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
          var gradients = new Dictionary<string, IGradient>();
          // Stores each state as its integer value, so renumbering HighlightState members changes
@@ -543,7 +543,7 @@ namespace Highlighting
             gradients, store, path + MapKey, context);
       }
 
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
 
       private Dictionary<HighlightState, IGradient> map =
          new Dictionary<HighlightState, IGradient>();
@@ -570,7 +570,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
 
       /// <summary>
       ///    Construct and initialize instance.
@@ -584,7 +584,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity
+      public s4co.ObjectId Id
       {
          get
          {
@@ -595,12 +595,12 @@ namespace Highlighting
       /// <summary>
       ///    Typename for serialization support.
       /// </summary>
-      public string TypeName => DecoratorTypeName;
+      public string SerializationName => DecoratorTypeName;
 
       /// <summary>
       ///    Version number for serialization support.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion => DefaultVersion;
+      public s4lo.FormatVersion Descriptor => DefaultVersion;
 
       /// <summary>
       ///    Return the color of a given highlight state.
@@ -619,7 +619,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
          // Order and keys must match Save. Both members are read back through the color services
          // under fixed sub-keys.
@@ -634,7 +634,7 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
          s4lo.ColorServices.ymli(strategy, store, path + StrategyKey, context);
          s4lo.ColorServices.ymli(gradient, store, path + GradientKey, context);
@@ -658,7 +658,7 @@ namespace Highlighting
       /// </summary>
       public const string ImageTypeName = "BRASATRA.Drawing.HighlightImage";
 
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
 
       private Dictionary<HighlightState, Image> images =
          new Dictionary<HighlightState, Image>();
@@ -690,7 +690,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity
+      public s4co.ObjectId Id
       {
          get
          {
@@ -703,7 +703,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
          images = new Dictionary<HighlightState, Image>();
          // Keeps each MemoryStream, because an Image created by Image.FromStream needs its stream
@@ -736,7 +736,7 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
          var keys = new List<int>();
          foreach (var state in images.Keys)
@@ -763,7 +763,7 @@ namespace Highlighting
       /// <summary>
       ///    Typename for serialization support.
       /// </summary>
-      public string TypeName
+      public string SerializationName
       {
          get
          {
@@ -774,7 +774,7 @@ namespace Highlighting
       /// <summary>
       ///    Version number for serialization support.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion
+      public s4lo.FormatVersion Descriptor
       {
          get
          {
@@ -815,7 +815,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      public s4co.Identifier Identity
+      public s4co.ObjectId Id
       {
          get
          {
@@ -827,12 +827,12 @@ namespace Highlighting
       /// <summary>
       ///    Needed for interface.
       /// </summary>
-      public string TypeName => DecoratorTypeName;
+      public string SerializationName => DecoratorTypeName;
 
       /// <summary>
       /// Needed for interface.
       /// </summary>
-      public s4lo.FormatVersion SerialVersion => DefaultVersion;
+      public s4lo.FormatVersion Descriptor => DefaultVersion;
       public static readonly s4lo.FormatVersion DefaultVersion = new s4lo.FormatVersion(1, 0);
 
       /// <summary>
@@ -840,7 +840,7 @@ namespace Highlighting
       /// </summary>
       public void Load(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IReadContext context)
+         s4lo.LoadState context)
       {
          strategy = (IHighlightStrategy)s4lo.ColorServices.ymli(
             store, path + StrategyKey, context);
@@ -858,7 +858,7 @@ namespace Highlighting
       /// </summary>
       public void Save(
          s4lo.IDataStore store, s4lo.KeyPath path,
-         s4lo.IWriteContext context)
+         s4lo.SaveState context)
       {
          s4lo.ColorServices.ymli(strategy, store, path + StrategyKey, context);
          var imageStream = new MemoryStream();
@@ -884,7 +884,7 @@ namespace Highlighting
       /// <summary>
       ///    Id for fast determination of instances for persistency.
       /// </summary>
-      private readonly s4co.Identifier identity = new s4co.Identifier();
+      private readonly s4co.ObjectId identity = new s4co.ObjectId();
    }
 
    /// <summary>

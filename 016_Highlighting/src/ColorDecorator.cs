@@ -1,6 +1,6 @@
 namespace Highlighting
 {
-    using s4co;
+    using S4.Core;
     using s4lo;
     using System.Drawing;
 
@@ -31,7 +31,7 @@ namespace Highlighting
             }
         }
 
-        public Identifier Id => id;
+        public ObjectId Id => id;
 
         public string SerializationName => TypeName;
 
@@ -40,7 +40,7 @@ namespace Highlighting
         public void Load(
             IDataStore store,
             KeyPath path,
-            IReadContext context)
+            LoadState context)
         {
             // The strategy is rebuilt from its own stored entry before the base color is read.
             this.strategy = (IHighlightStrategy)ColorServices.ymli(
@@ -79,7 +79,7 @@ namespace Highlighting
         public void Save(
             IDataStore store,
             KeyPath path,
-            IWriteContext context)
+            SaveState context)
         {
             // The strategy must also be an IColorWriter, or the cast throws.
             ColorServices.ymli(
@@ -107,7 +107,7 @@ namespace Highlighting
 
         private Color color;
         private IHighlightStrategy strategy;
-        readonly Identifier id = new Identifier();
+        readonly ObjectId id = new ObjectId();
         public static readonly FormatVersion CurrentVersion = new FormatVersion(1, 0);
     }
 }

@@ -1,7 +1,8 @@
 namespace Highlighting
 {
     using System.Drawing;
-    using s4co;
+    using S4.Core;
+    using ColorVector = S4.Core.Point3D;
     using s4dgi;
 
     /// <summary>

@@ -1,6 +1,7 @@
 namespace Highlighting
 {
-    using s4co;
+    using S4.Core;
+    using ColorVector = S4.Core.Point3D;
     using s4dgi;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Highlighting
 {
-    using s4co;
+    using S4.Core;
     using s4lo;
     using System.Drawing;
 
@@ -29,7 +29,7 @@ namespace Highlighting
             }
         }
 
-        public Identifier Id => id;
+        public ObjectId Id => id;
 
         public string SerializationName => TypeName;
 
@@ -39,7 +39,7 @@ namespace Highlighting
         public void Load(
             IDataStore store,
             KeyPath path,
-            IReadContext context)
+            LoadState context)
         {
             // A missing position loads as zero.
             store.xtqq(
@@ -56,7 +56,7 @@ namespace Highlighting
         public void Save(
             IDataStore store,
             KeyPath path,
-            IWriteContext context)
+            SaveState context)
         {
             store.xtou(
                 path + PositionKey,
@@ -72,7 +72,7 @@ namespace Highlighting
 
         private IHighlightColorSource gradient;
         private double gradientPos;
-        readonly Identifier id = new Identifier();
+        readonly ObjectId id = new ObjectId();
         private static readonly FormatVersion CurrentVersion = new FormatVersion(1, 0);
     }
 }

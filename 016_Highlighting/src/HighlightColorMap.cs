@@ -3,7 +3,7 @@ namespace Highlighting
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using s4co;
+    using S4.Core;
     using s4lo;
 
     // a highlight color that can be dependant on the highlighting mode.
@@ -41,7 +41,7 @@ namespace Highlighting
             }
         }
 
-        public Identifier Id => id;
+        public ObjectId Id => id;
 
         public string SerializationName => TypeName;
 
@@ -50,7 +50,7 @@ namespace Highlighting
         public void Load(
             IDataStore store,
             KeyPath path,
-            IReadContext context)
+            LoadState context)
         {
             // Loading always replaces the whole map; states missing from the store are dropped.
             this.map = new Dictionary<HighlightState, Color>();
@@ -90,7 +90,7 @@ namespace Highlighting
         public void Save(
             IDataStore store,
             KeyPath path,
-            IWriteContext context)
+            SaveState context)
         {
             List<int> keys = new List<int>();
 
@@ -138,7 +138,7 @@ namespace Highlighting
             return new HighlightColorMap();
         }
 
-        readonly Identifier id = new Identifier();
+        readonly ObjectId id = new ObjectId();
 
         Dictionary<HighlightState, Color> map = new Dictionary<HighlightState, Color>();
 

@@ -2,7 +2,8 @@ namespace Highlighting
 {
     using System;
     using System.Collections.Generic;
-    using s4co;
+    using S4.Core;
+    using ColorVector = S4.Core.Point3D;
     using s4dgi;
 
     /// <summary>

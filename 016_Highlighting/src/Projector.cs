@@ -1,7 +1,8 @@
 namespace Highlighting
 {
     using System;
-    using s4co;
+    using S4.Core;
+    using ColorVector = S4.Core.Point3D;
 
     /// <summary>
     /// Class converting between viewing directions and screen points of a camera.
@@ -22,7 +23,7 @@ namespace Highlighting
             // The focal length follows the vertical field of view, so pixels are square and width
             // does not change the scale.
             double focalLength = FocalLength(height, fieldOfView);
-            ColorVector forward = direction.wijd();
+            ColorVector forward = direction.Normalize();
             ColorVector right = Horizontal(forward);
             ColorVector up = CrossNormalized(right, forward);
             ColorVector result = forward * focalLength;
@@ -30,7 +31,7 @@ namespace Highlighting
             result += right * (point.X + 0.5 - width / 2d);
             // Screen y grows downwards, so it is negated to move along up.
             result += up * (-point.Y - 0.5 + height / 2d);
-            return result.wijd();
+            return result.Normalize();
         }
 
         /// <summary>
@@ -46,26 +47,26 @@ namespace Highlighting
         {
             // Divides by the cosine between the vector and the view direction; a vector at right
             // angles to it divides by zero.
-            double scale = FocalLength(height, fieldOfView) / (vector.wijd() * direction.wijd());
+            double scale = FocalLength(height, fieldOfView) / (vector.Normalize() * direction.Normalize());
             ColorVector right = Horizontal(direction);
             ColorVector up = CrossNormalized(right, direction);
             // Subtracts 0.5 to undo the pixel centre offset applied in ToVector, so both
             // conversions agree.
-            double x = width * 0.5 + scale * vector.wijd() * right - 0.5;
-            double y = height * 0.5 - scale * vector.wijd() * up - 0.5;
+            double x = width * 0.5 + scale * vector.Normalize() * right - 0.5;
+            double y = height * 0.5 - scale * vector.Normalize() * up - 0.5;
             return new ProjectedPoint(x, y);
         }
 
         private static ColorVector CrossNormalized(ColorVector first, ColorVector second)
         {
-            return first.wijd(second).wijd();
+            return first.Cross(second).Normalize();
         }
 
         private static ColorVector Horizontal(ColorVector direction)
         {
             // The right vector is built against the z axis; a view direction parallel to z has no
             // defined right vector.
-            return direction.wijd(new ColorVector(0d, 0d, 1d)).wijd();
+            return direction.Cross(new ColorVector(0d, 0d, 1d)).Normalize();
         }
 
         private static double FocalLength(double size, double fieldOfView)

@@ -3,7 +3,7 @@ namespace Highlighting
     using System.Collections.Generic;
     using System.Linq;
     using s4dgi;
-    using s4ut;
+    using global::Geometry;
 
     /// <summary>
     /// Class implementing a triangle for drawing purposes.
@@ -20,7 +20,7 @@ namespace Highlighting
         {
             // The sequence is enumerated twice here and once more for the copy, so it must be
             // re-enumerable.
-            ArgumentValidator.hmdn(vertices, nameof(vertices));
+            ArgumentGuard.ThrowIfNullNamed(vertices, nameof(vertices));
             if (vertices.Count() != 3)
             {
                 throw new System.ArgumentException("The triangle needs three points");

@@ -1,5 +1,5 @@
 using System;
-using s4co;
+using S4.Core;
 
 namespace Canvas
 {

@@ -1,4 +1,5 @@
-using s4co;
+using S4.Core;
+using Vector = S4.Core.Point3D;
 
 namespace Canvas
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using s4co;
+using S4.Core;
 
 namespace Canvas
 {

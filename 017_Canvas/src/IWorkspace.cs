@@ -1,4 +1,4 @@
-using s4co;
+using S4.Core;
 
 namespace Canvas
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using s4co;
+using S4.Core;
+using Vector = S4.Core.Point3D;
 
 namespace Canvas
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using s4co;
+using S4.Core;
+using Vector = S4.Core.Point3D;
 
 namespace Canvas
 {

@@ -1,4 +1,4 @@
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Fixed build stamp; Suffix is empty when no suffix applies.

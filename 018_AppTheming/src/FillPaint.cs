@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System.Drawing;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Paint over any per-state fill. Color is the fill's value for HighlightState.None, and it
@@ -10,8 +9,8 @@ namespace App.Theming
 	internal class FillPaint : IPaint
 	{
 		private readonly UniqueId id;
-		private ColorData fill;
-		internal FillPaint(ColorData fill)
+		private IStateColors fill;
+		internal FillPaint(IStateColors fill)
 		{
 			this.fill = fill;
 			this.id = new UniqueId();
@@ -23,7 +22,7 @@ namespace App.Theming
 				return (long)this.id;
 			}
 		}
-		public void SetFill(ColorData fill)
+		public void SetFill(IStateColors fill)
 		{
 			this.fill = fill;
 		}
@@ -34,7 +33,7 @@ namespace App.Theming
 				return this.fill[HighlightState.None];
 			}
 		}
-		public ColorData Fill
+		public IStateColors Fill
 		{
 			get
 			{

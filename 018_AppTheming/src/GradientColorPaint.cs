@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System.Drawing;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Paint taken from one position on a gradient. Color samples the plain gradient on every read,
@@ -12,12 +11,12 @@ namespace App.Theming
 	{
 		private readonly double position;
 		private readonly IGradientPaint gradientPaint;
-		private readonly ColorData fill;
+		private readonly IStateColors fill;
 		public GradientColorPaint(IGradientPaint gradientPaint, double position)
 		{
 			this.gradientPaint = gradientPaint;
 			this.position = position;
-			this.fill = new GradientFill(this.gradientPaint.HiGradient, position);
+			this.fill = new GradientHighlight(this.gradientPaint.HiGradient, position);
 		}
 		public Color Color
 		{
@@ -33,7 +32,7 @@ namespace App.Theming
 				return this.gradientPaint.Magnitude;
 			}
 		}
-		public ColorData Fill
+		public IStateColors Fill
 		{
 			get
 			{

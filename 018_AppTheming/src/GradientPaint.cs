@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using s4lo;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Gradient paint with no per-state variation. HiGradient wraps the gradient with a no-op
@@ -12,8 +11,8 @@ namespace App.Theming
 	{
 		private readonly UniqueId id;
 		private HighlightGradientDecorator hiGradient;
-		private GradientData gradient;
-		internal GradientPaint(GradientData gradient)
+		private IGradient gradient;
+		internal GradientPaint(IGradient gradient)
 		{
 			this.gradient = gradient;
 			this.id = new UniqueId();
@@ -25,21 +24,21 @@ namespace App.Theming
 				return (long)this.id;
 			}
 		}
-		public GradientData Gradient
+		public IGradient Gradient
 		{
 			get
 			{
 				return this.gradient;
 			}
 		}
-		public GradientStopData HiGradient
+		public IHighlightColorSource HiGradient
 		{
 			get
 			{
 				return this.hiGradient ?? (this.hiGradient = new HighlightGradientDecorator(this.gradient, new NopHighlightStrategy()));
 			}
 		}
-		internal void SetGradient(GradientData gradient)
+		internal void SetGradient(IGradient gradient)
 		{
 			this.gradient = gradient;
 			this.hiGradient = null;

@@ -1,10 +1,9 @@
-using s4co;
-using s4dr;
-using s4dti;
+using S4.Core;
+using Highlighting;
 using s4lo;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Gradient paint backed by a per-state gradient. Gradient exposes only the None state, through
@@ -14,52 +13,52 @@ namespace App.Theming
 	{
 		/// <summary>
 		/// Read-only adapter: ColorAt always samples HighlightState.None. Load and Save do nothing,
-		/// and Identifier, Label and Kind return null or default values, so this view holds nothing
+		/// and Id, SerializationName and Descriptor return null or default values, so this view holds nothing
 		/// of its own to store.
 		/// </summary>
-		private class GradientColorView : GradientData, IStyleItem, IValueHolder, IReadable, IWritable
+		private class GradientColorView : IGradient, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
 		{
-			private readonly GradientStopData hiGradient;
-			public GradientColorView(GradientStopData hiGradient)
+			private readonly IHighlightColorSource hiGradient;
+			public GradientColorView(IHighlightColorSource hiGradient)
 			{
 				this.hiGradient = hiGradient;
 			}
 			public Color ColorAt(double position)
 			{
-				return this.hiGradient.yfjw(HighlightState.None, position);
+				return this.hiGradient.GetColor(HighlightState.None, position);
 			}
-			public Token Identifier
+			public ObjectId Id
 			{
 				get
 				{
 					return null;
 				}
 			}
-			public void Load(IStorage storage, StorageKey key, LoadState state)
+			public void Load(IDataStore storage, KeyPath key, LoadState state)
 			{
 			}
-			public void Save(IStorage storage, StorageKey key, SaveState state)
+			public void Save(IDataStore storage, KeyPath key, SaveState state)
 			{
 			}
-			public string Label
+			public string SerializationName
 			{
 				get
 				{
 					return null;
 				}
 			}
-			public StyleKind Kind
+			public FormatVersion Descriptor
 			{
 				get
 				{
-					return default(StyleKind);
+					return default(FormatVersion);
 				}
 			}
 		}
 		private readonly UniqueId id;
-		private GradientStopData hiGradient;
+		private IHighlightColorSource hiGradient;
 		private HiGradientPaint.GradientColorView gradient;
-		internal HiGradientPaint(GradientStopData hiGradient)
+		internal HiGradientPaint(IHighlightColorSource hiGradient)
 		{
 			this.hiGradient = hiGradient;
 			this.id = new UniqueId();
@@ -71,19 +70,19 @@ namespace App.Theming
 				return (long)this.id;
 			}
 		}
-		public void SetHiGradient(GradientStopData hiGradient)
+		public void SetHiGradient(IHighlightColorSource hiGradient)
 		{
 			this.hiGradient = hiGradient;
 			this.gradient = null;
 		}
-		public GradientData Gradient
+		public IGradient Gradient
 		{
 			get
 			{
 				return this.gradient ?? (this.gradient = new HiGradientPaint.GradientColorView(this.hiGradient));
 			}
 		}
-		public GradientStopData HiGradient
+		public IHighlightColorSource HiGradient
 		{
 			get
 			{

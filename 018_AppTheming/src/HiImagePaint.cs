@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System.Drawing;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Image paint over a per-state image. Image is the image for the None state. Nothing is
@@ -10,8 +9,8 @@ namespace App.Theming
 	internal class HiImagePaint : IImagePaint
 	{
 		private readonly UniqueId id;
-		private IHighlightImage hiImage;
-		internal HiImagePaint(IHighlightImage hiImage)
+		private IStateImages hiImage;
+		internal HiImagePaint(IStateImages hiImage)
 		{
 			this.hiImage = hiImage;
 			this.id = new UniqueId();
@@ -23,7 +22,7 @@ namespace App.Theming
 				return (long)this.id;
 			}
 		}
-		public void SetHiImage(IHighlightImage hiImage)
+		public void SetHiImage(IStateImages hiImage)
 		{
 			this.hiImage = hiImage;
 		}
@@ -34,7 +33,7 @@ namespace App.Theming
 				return this.hiImage[HighlightState.None];
 			}
 		}
-		public IHighlightImage Decorator
+		public IStateImages Decorator
 		{
 			get
 			{

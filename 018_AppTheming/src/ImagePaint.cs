@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System.Drawing;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Paint with a single image. Decorator wraps the image with a no-op highlight strategy. It is
@@ -11,7 +10,7 @@ namespace App.Theming
 	{
 		private readonly UniqueId id;
 		private Image image;
-		private ImageDecorator decorator;
+		private HighlightImageDecorator decorator;
 		internal ImagePaint(Image image)
 		{
 			this.image = image;
@@ -31,13 +30,13 @@ namespace App.Theming
 				return this.image;
 			}
 		}
-		public IHighlightImage Decorator
+		public IStateImages Decorator
 		{
 			get
 			{
 				if (this.decorator == null)
 				{
-					this.decorator = new ImageDecorator(this.image, new NopHighlightStrategy());
+					this.decorator = new HighlightImageDecorator(this.image, new NopHighlightStrategy());
 				}
 				return this.decorator;
 			}

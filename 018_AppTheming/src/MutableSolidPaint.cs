@@ -1,7 +1,6 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System.Drawing;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Solid paint whose colour can change. The fill is built on first read and cleared by
@@ -11,7 +10,7 @@ namespace App.Theming
 	{
 		private readonly UniqueId id;
 		private Color color;
-		private HighlightColorDecorator fill;
+		private ColorDecorator fill;
 		internal MutableSolidPaint(Color color)
 		{
 			this.color = color;
@@ -31,13 +30,13 @@ namespace App.Theming
 				return this.color;
 			}
 		}
-		public ColorData Fill
+		public IStateColors Fill
 		{
 			get
 			{
 				if (this.fill == null)
 				{
-					this.fill = new HighlightColorDecorator(this.color, new NopHighlightStrategy());
+					this.fill = new ColorDecorator(this.color, new NopHighlightStrategy());
 				}
 				return this.fill;
 			}

@@ -1,10 +1,9 @@
-using s4dr;
-using s4dti;
+using Highlighting;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Every method ignores the requested name and returns a pink placeholder, so missing paints
@@ -12,13 +11,13 @@ namespace App.Theming
 	/// </summary>
 	public class PaintFactory : IPaintFactory
 	{
-		public event Action Changed;
-		public event Action<List<long>> DataChanged;
-		public IPaint CreateSolidPaint(string name)
+		public event Action ThemeChanged;
+		public event Action<List<long>> ThemeIdsChanged;
+		public IPaint GetColor(string name)
 		{
 			return new SolidColorPaint(Color.Pink);
 		}
-		public IGradientPaint CreateGradientPaint(string name)
+		public IGradientPaint GetGradient(string name)
 		{
 			return new GradientPaint(new LinearGradient(new List<Tuple<double, Color>>
 			{
@@ -26,7 +25,7 @@ namespace App.Theming
 				new Tuple<double, Color>(1.0, Color.Pink)
 			}));
 		}
-		public IImagePaint CreateImagePaint(string name)
+		public IImagePaint GetImage(string name)
 		{
 			// 40x20 pink bitmap with "Null" written in blue. The brush and graphics are disposed
 			// here; the returned paint holds the bitmap.

@@ -1,10 +1,9 @@
-using s4co;
-using s4dr;
-using s4dti;
+using S4.Core;
+using Highlighting;
 using s4lo;
 using System.Drawing;
 using System.Runtime.CompilerServices;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Paint with one colour. Its fill returns that colour for every highlight state.
@@ -13,7 +12,7 @@ namespace App.Theming
 	{
 		private readonly SolidFill fill;
 		private Color color;
-		private readonly Token token = new Token();
+		private readonly ObjectId token = new ObjectId();
 		public SolidColorPaint(Color color)
 		{
 			this.Color = color;
@@ -38,7 +37,7 @@ namespace App.Theming
 				return (long)this.token.mnhe;
 			}
 		}
-		public ColorData Fill
+		public IStateColors Fill
 		{
 			get
 			{
@@ -47,10 +46,10 @@ namespace App.Theming
 		}
 	}
 	/// <summary>
-	/// Fill that ignores the highlight state. Load and Save do nothing, and Identifier, Label and
-	/// Kind return null or default values.
+	/// Fill that ignores the highlight state. Load and Save do nothing, and Id, SerializationName and
+	/// Descriptor return null or default values.
 	/// </summary>
-	internal class SolidFill : ColorData, IStyleItem, IValueHolder, IReadable, IWritable
+	internal class SolidFill : IStateColors, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
 	{
 		private readonly Color color;
 		internal SolidFill(Color color)
@@ -65,31 +64,31 @@ namespace App.Theming
 				return this.color;
 			}
 		}
-		public void Load(IStorage storage, StorageKey key, LoadState state)
+		public void Load(IDataStore storage, KeyPath key, LoadState state)
 		{
 		}
-		public Token Identifier
-		{
-			get
-			{
-				return null;
-			}
-		}
-		public string Label
+		public ObjectId Id
 		{
 			get
 			{
 				return null;
 			}
 		}
-		public StyleKind Kind
+		public string SerializationName
 		{
 			get
 			{
-				return default(StyleKind);
+				return null;
 			}
 		}
-		public void Save(IStorage storage, StorageKey key, SaveState state)
+		public FormatVersion Descriptor
+		{
+			get
+			{
+				return default(FormatVersion);
+			}
+		}
+		public void Save(IDataStore storage, KeyPath key, SaveState state)
 		{
 		}
 	}

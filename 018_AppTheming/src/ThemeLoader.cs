@@ -1,6 +1,5 @@
-using s4co;
-using s4dr;
-using s4dti;
+using S4.Core;
+using Highlighting;
 using s4lo;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Holds one theme: name, plain colours, per-state colours, gradients, per-state gradients,
@@ -67,28 +66,28 @@ namespace App.Theming
 		private static readonly Dictionary<string, HighlightState> StateNames;
 		private readonly string name;
 		private readonly Dictionary<string, ThemeLoader.StoredImage> storedImages = new Dictionary<string, ThemeLoader.StoredImage>();
-		private readonly StorageKey nameKey = new StorageKey("_name");
-		private readonly StorageKey imagesKey = new StorageKey("_images");
-		private readonly StorageKey hiImagesKey = new StorageKey("_hiImages");
-		private readonly StorageKey hiColorsKey = new StorageKey("_hiColors");
-		private readonly StorageKey colorsKey = new StorageKey("_colors");
-		private readonly StorageKey hiGradientsKey = new StorageKey("_hiGradients");
-		private readonly StorageKey gradientsKey = new StorageKey("_gradients");
-		private readonly Dictionary<string, ColorData> hiColors = new Dictionary<string, ColorData>();
-		private readonly Dictionary<string, GradientData> gradients = new Dictionary<string, GradientData>();
-		private readonly Dictionary<string, GradientStopData> hiGradients = new Dictionary<string, GradientStopData>();
+		private readonly KeyPath nameKey = new KeyPath("_name");
+		private readonly KeyPath imagesKey = new KeyPath("_images");
+		private readonly KeyPath hiImagesKey = new KeyPath("_hiImages");
+		private readonly KeyPath hiColorsKey = new KeyPath("_hiColors");
+		private readonly KeyPath colorsKey = new KeyPath("_colors");
+		private readonly KeyPath hiGradientsKey = new KeyPath("_hiGradients");
+		private readonly KeyPath gradientsKey = new KeyPath("_gradients");
+		private readonly Dictionary<string, IStateColors> hiColors = new Dictionary<string, IStateColors>();
+		private readonly Dictionary<string, IGradient> gradients = new Dictionary<string, IGradient>();
+		private readonly Dictionary<string, IHighlightColorSource> hiGradients = new Dictionary<string, IHighlightColorSource>();
 		private readonly Dictionary<string, Image> images = new Dictionary<string, Image>();
-		private readonly Dictionary<string, IHighlightImage> hiImages = new Dictionary<string, IHighlightImage>();
+		private readonly Dictionary<string, IStateImages> hiImages = new Dictionary<string, IStateImages>();
 		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		static ThemeLoader()
 		{
-			StyleRegistry.ymli("BRASATRA.Drawing.LinearGradient", LinearGradient.udfu, new StyleFactory(ThemeLoader.CreateLinearGradient));
-			HighlightColors.uive();
-			StyleRegistry.ymli("BRASATRA.Drawing.HighlightColorDecorator", HighlightColorDecorator.atii, new StyleFactory(ThemeLoader.CreateHighlightColorDecorator));
-			StyleRegistry.ymli("BRASATRA.Drawing.HighlightGradientDecorator", HighlightGradientDecorator.rrqg, new StyleFactory(ThemeLoader.CreateHighlightGradientDecorator));
-			StyleRegistry.ymli("BRASATRA.Drawing.HighlightImage", HighlightImage.ccqt, new StyleFactory(ThemeLoader.CreateHighlightImage));
-			StyleRegistry.ymli("BRASATRA.Drawing.NopHighlightStrategy", NopHighlightStrategy.owws, new StyleFactory(ThemeLoader.CreateNopHighlightStrategy));
-			StyleRegistry.ymli("BRASATRA.Drawing.HighlightGradient", HighlightGradient.fcdu, new StyleFactory(ThemeLoader.CreateHighlightGradient));
+			ColorServices.ymli("BRASATRA.Drawing.LinearGradient", LinearGradient.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateLinearGradient));
+			HighlightColorMap.Register();
+			ColorServices.ymli("BRASATRA.Drawing.HighlightColorDecorator", ColorDecorator.CurrentVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightColorDecorator));
+			ColorServices.ymli("BRASATRA.Drawing.HighlightGradientDecorator", HighlightGradientDecorator.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradientDecorator));
+			ColorServices.ymli("BRASATRA.Drawing.HighlightImage", HighlightImageSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightImage));
+			ColorServices.ymli("BRASATRA.Drawing.NopHighlightStrategy", NopHighlightStrategy.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateNopHighlightStrategy));
+			ColorServices.ymli("BRASATRA.Drawing.HighlightGradient", HighlightGradientSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradient));
 			// Extensions whose file bytes are kept as they are. They are matched
 			// case-insensitively against the end of the file name.
 			ThemeLoader.RawImageFormats = new Dictionary<string, ImageFormat>
@@ -134,7 +133,7 @@ namespace App.Theming
 		}
 		private ThemeLoader(string path, byte[] key)
 		{
-			StorageArchive archive = new StorageArchive();
+			BinaryStore archive = new BinaryStore();
 			LoadState loadState = new LoadState();
 			FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
 			BinaryReader binaryReader = new BinaryReader(fileStream);
@@ -142,7 +141,7 @@ namespace App.Theming
 			byte[] fileData = binaryReader.ReadBytes((int)fileStream.Length);
 			binaryReader.Close();
 			fileStream.Close();
-			archive.xtmk(fileData, true);
+			archive.S4FileLoadFromByteArray(fileData, true);
 			archive.xtqq(this.nameKey, out this.name, "");
 			// These streams are never closed, because GDI+ needs the source stream of
 			// Image.FromStream to stay open for as long as the image is used.
@@ -166,8 +165,8 @@ namespace App.Theming
 					this.storedImages[imageName] = new ThemeLoader.StoredImage(this.images[imageName].RawFormat, imageData);
 				}
 			}
-			this.hiImages = StyleRegistry.ymli<IHighlightImage>(archive, this.hiImagesKey, loadState);
-			this.hiColors = StyleRegistry.ymli<ColorData>(archive, this.hiColorsKey, loadState);
+			this.hiImages = ColorServices.ymli<IStateImages>(archive, this.hiImagesKey, loadState);
+			this.hiColors = ColorServices.ymli<IStateColors>(archive, this.hiColorsKey, loadState);
 			this.colors = new Dictionary<string, Color>();
 			string[] colorNames;
 			archive.xtqq(this.colorsKey + "Keys", out colorNames, new string[0]);
@@ -186,15 +185,15 @@ namespace App.Theming
 				archive.xtqq(this.colorsKey + colorName + "B", out blue, 0);
 				this.colors.Add(colorName, Color.FromArgb(alpha, red, green, blue));
 			}
-			this.hiGradients = StyleRegistry.ymli<GradientStopData>(archive, this.hiGradientsKey, loadState);
-			this.gradients = StyleRegistry.ymli<GradientData>(archive, this.gradientsKey, loadState);
+			this.hiGradients = ColorServices.ymli<IHighlightColorSource>(archive, this.hiGradientsKey, loadState);
+			this.gradients = ColorServices.ymli<IGradient>(archive, this.gradientsKey, loadState);
 		}
 		/// <summary>
 		/// Writes the same key layout that the archive constructor reads.
 		/// </summary>
 		public void Save2(string path, byte[] key)
 		{
-			StorageArchive archive = new StorageArchive();
+			BinaryStore archive = new BinaryStore();
 			SaveState saveState = new SaveState();
 			archive.xtou(this.nameKey, this.name);
 			archive.xtou(this.imagesKey + "Keys", this.images.Keys.ToArray<string>());
@@ -215,8 +214,8 @@ namespace App.Theming
 				}
 				archive.xtou(this.imagesKey + imageName, imageData);
 			}
-			StyleRegistry.ymli<IHighlightImage>(this.hiImages, archive, this.hiImagesKey, saveState);
-			StyleRegistry.ymli<ColorData>(this.hiColors, archive, this.hiColorsKey, saveState);
+			ColorServices.ymli<IStateImages>(this.hiImages, archive, this.hiImagesKey, saveState);
+			ColorServices.ymli<IStateColors>(this.hiColors, archive, this.hiColorsKey, saveState);
 			archive.xtou(this.colorsKey + "Keys", this.colors.Keys.ToArray<string>());
 			foreach (string colorName in this.colors.Keys)
 			{
@@ -225,12 +224,12 @@ namespace App.Theming
 				archive.xtou(this.colorsKey + colorName + "G", (int)this.colors[colorName].G);
 				archive.xtou(this.colorsKey + colorName + "B", (int)this.colors[colorName].B);
 			}
-			StyleRegistry.ymli<GradientStopData>(this.hiGradients, archive, this.hiGradientsKey, saveState);
-			StyleRegistry.ymli<GradientData>(this.gradients, archive, this.gradientsKey, saveState);
+			ColorServices.ymli<IHighlightColorSource>(this.hiGradients, archive, this.hiGradientsKey, saveState);
+			ColorServices.ymli<IGradient>(this.gradients, archive, this.gradientsKey, saveState);
 			// FileMode.Create truncates an existing file.
 			FileStream fileStream = new FileStream(path, FileMode.Create);
 			BinaryWriter binaryWriter = new BinaryWriter(fileStream);
-			binaryWriter.Write(archive.xtmj(true));
+			binaryWriter.Write(archive.S4FileSaveToByteArray(true));
 			binaryWriter.Close();
 			fileStream.Close();
 		}
@@ -279,21 +278,21 @@ namespace App.Theming
 				return this.name;
 			}
 		}
-		internal Dictionary<string, ColorData> HiColors
+		internal Dictionary<string, IStateColors> HiColors
 		{
 			get
 			{
 				return this.hiColors;
 			}
 		}
-		internal Dictionary<string, GradientData> Gradients
+		internal Dictionary<string, IGradient> Gradients
 		{
 			get
 			{
 				return this.gradients;
 			}
 		}
-		internal Dictionary<string, GradientStopData> HiGradients
+		internal Dictionary<string, IHighlightColorSource> HiGradients
 		{
 			get
 			{
@@ -307,7 +306,7 @@ namespace App.Theming
 				return this.images;
 			}
 		}
-		internal Dictionary<string, IHighlightImage> HiImages
+		internal Dictionary<string, IStateImages> HiImages
 		{
 			get
 			{
@@ -325,29 +324,29 @@ namespace App.Theming
 		/// Factories registered in the static constructor. Each creates an empty instance for
 		/// loading to fill in.
 		/// </summary>
-		private static IStyleItem CreateLinearGradient()
+		private static IPersistable CreateLinearGradient()
 		{
 			return new LinearGradient(new List<Tuple<double, Color>>());
 		}
-		private static IStyleItem CreateHighlightColorDecorator()
+		private static IPersistable CreateHighlightColorDecorator()
 		{
-			return new HighlightColorDecorator(Color.Black, null);
+			return new ColorDecorator(Color.Black, null);
 		}
-		private static IStyleItem CreateHighlightGradientDecorator()
+		private static IPersistable CreateHighlightGradientDecorator()
 		{
 			return new HighlightGradientDecorator(null, null);
 		}
-		private static IStyleItem CreateHighlightImage()
+		private static IPersistable CreateHighlightImage()
 		{
-			return new HighlightImage();
+			return new HighlightImageSet();
 		}
-		private static IStyleItem CreateNopHighlightStrategy()
+		private static IPersistable CreateNopHighlightStrategy()
 		{
 			return new NopHighlightStrategy();
 		}
-		private static IStyleItem CreateHighlightGradient()
+		private static IPersistable CreateHighlightGradient()
 		{
-			return new HighlightGradient();
+			return new HighlightGradientSet();
 		}
 		/// <summary>
 		/// Loads a YAML description. Only "name" is required and every section is optional. Image
@@ -459,7 +458,7 @@ namespace App.Theming
 			foreach (string imageName in section.GetKeys())
 			{
 				YamlSettingsFile stateSection = section.GetSection(imageName);
-				HighlightImage highlightImage = new HighlightImage();
+				HighlightImageSet highlightImage = new HighlightImageSet();
 				foreach (string stateName in stateSection.GetKeys())
 				{
 					string fileName = null;
@@ -508,7 +507,7 @@ namespace App.Theming
 			foreach (string colorName in section.GetKeys())
 			{
 				YamlSettingsFile stateSection = section.GetSection(colorName);
-				HighlightColors highlightColors = new HighlightColors();
+				HighlightColorMap highlightColors = new HighlightColorMap();
 				foreach (string stateName in stateSection.GetKeys())
 				{
 					string value = null;
@@ -564,7 +563,7 @@ namespace App.Theming
 		{
 			foreach (string gradientName in section.GetKeys())
 			{
-				HighlightGradient highlightGradient = new HighlightGradient();
+				HighlightGradientSet highlightGradient = new HighlightGradientSet();
 				YamlSettingsFile stateSection = section.GetSection(gradientName);
 				foreach (string stateName in stateSection.GetKeys())
 				{

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using s4co;
-using s4dr;
-using s4dti;
+using S4.Core;
+using Highlighting;
 
-namespace App.Theming
+namespace s4dti
 {
 	/// <summary>
 	/// Hands out one cached paint per name, so callers share the object and see it change when
@@ -23,6 +22,41 @@ namespace App.Theming
 		private readonly Dictionary<string, HiGradientPaint> hiGradientPaints = new Dictionary<string, HiGradientPaint>();
 		private readonly object syncRoot = new object();
 		private ThemeLoader activeTheme;
+
+		/// <summary>
+		/// The themes shipped beside the program (themes\&lt;name&gt;\Theme.dat), in the order that the
+		/// theme menu indexes them: the default theme first, the dark theme second.
+		/// </summary>
+		private static readonly string[] ShippedThemes = { "Default", "Dark" };
+		private static Licensing.ISymbolResolver themeLoader;
+		private static ThemeManager currentTheme;
+
+		/// <summary>
+		/// The program's theme manager: on first use it loads the shipped themes through the loader
+		/// given to SetThemeLoader and activates the first.
+		/// </summary>
+		public static ThemeManager CurrentTheme
+		{
+			get
+			{
+				if (currentTheme == null)
+				{
+					ThemeManager manager = new ThemeManager();
+					foreach (string name in ShippedThemes)
+					{
+						manager.AddTheme(themeLoader.LoadTheme(name));
+					}
+					manager.ActivateTheme(manager.GetThemeNames().First());
+					currentTheme = manager;
+				}
+				return currentTheme;
+			}
+		}
+
+		public static void SetThemeLoader(Licensing.ISymbolResolver loader)
+		{
+			themeLoader = loader;
+		}
 
 		public event Action ThemeChanged;
 
@@ -52,7 +86,7 @@ namespace App.Theming
 					// Dictionary order decides which theme becomes active here.
 					activeTheme = themes.Values.First((ThemeLoader theme) => theme.Name != name);
 				}
-				keir.ajqd(ThemeChanged);
+				EventRaiser.Raise(ThemeChanged);
 			}
 			themes.Remove(name);
 			return true;
@@ -73,7 +107,7 @@ namespace App.Theming
 			}
 			if (result)
 			{
-				keir.ajqd(ThemeChanged);
+				EventRaiser.Raise(ThemeChanged);
 			}
 			return result;
 		}
@@ -101,7 +135,7 @@ namespace App.Theming
 				{
 					return val;
 				}
-				FillPaint val2 = GetOrCreate(name, activeTheme.Fills, fillPaints, (ColorData fill) => new FillPaint(fill));
+				FillPaint val2 = GetOrCreate(name, activeTheme.HiColors, fillPaints, (IStateColors fill) => new FillPaint(fill));
 				if (val2 != null)
 				{
 					return val2;
@@ -114,12 +148,12 @@ namespace App.Theming
 		{
 			lock (syncRoot)
 			{
-				GradientPaint val = GetOrCreate(name, activeTheme.Gradients, gradientPaints, (GradientData gradient) => new GradientPaint(gradient));
+				GradientPaint val = GetOrCreate(name, activeTheme.Gradients, gradientPaints, (IGradient gradient) => new GradientPaint(gradient));
 				if (val != null)
 				{
 					return val;
 				}
-				HiGradientPaint val2 = GetOrCreate(name, activeTheme.GradientStops, hiGradientPaints, (GradientStopData gradientStop) => new HiGradientPaint(gradientStop));
+				HiGradientPaint val2 = GetOrCreate(name, activeTheme.HiGradients, hiGradientPaints, (IHighlightColorSource gradientStop) => new HiGradientPaint(gradientStop));
 				if (val2 != null)
 				{
 					return val2;
@@ -137,7 +171,7 @@ namespace App.Theming
 				{
 					return val;
 				}
-				HiImagePaint val2 = GetOrCreate(name, activeTheme.HighlightImages, hiImagePaints, (IHighlightImage highlightImage) => new HiImagePaint(highlightImage));
+				HiImagePaint val2 = GetOrCreate(name, activeTheme.HiImages, hiImagePaints, (IStateImages highlightImage) => new HiImagePaint(highlightImage));
 				if (val2 != null)
 				{
 					return val2;
@@ -157,7 +191,7 @@ namespace App.Theming
 			}
 			foreach (KeyValuePair<string, FillPaint> item2 in fillPaints)
 			{
-				item2.Value.SetFill(theme.Fills[item2.Key]);
+				item2.Value.SetFill(theme.HiColors[item2.Key]);
 			}
 		}
 

@@ -1,4 +1,4 @@
-namespace App.Theming
+namespace s4dti
 {
 	internal class UniqueId
 	{

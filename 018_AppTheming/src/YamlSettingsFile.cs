@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using YamlDotNet.RepresentationModel;
 
-namespace App.Theming
+namespace s4dti
 {
 	internal class YamlSettingsFile
 	{

@@ -4,7 +4,7 @@ namespace App.Rendering
 
     using Math2;
     using Model;
-    using s4ut;
+    using global::Geometry;
     using System;
     using System.Collections.Generic;
     using System.Linq;

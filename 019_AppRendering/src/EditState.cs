@@ -4,8 +4,8 @@ namespace App.Rendering
 
     using Math2;
     using Model;
-    using s4ob;
-    using s4ut;
+    using S4.Core.Data.Objects;
+    using global::Geometry;
     using System;
 
     #endregion

@@ -3,7 +3,7 @@ namespace App.Rendering
     #region Using Directives
 
     using Math2;
-    using s4ob;
+    using S4.Core.Data.Objects;
     using Model;
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,7 @@ namespace App.Rendering
 {
     #region Using Directives
 
-    using s4ut;
+    using global::Geometry;
 
     #endregion
 

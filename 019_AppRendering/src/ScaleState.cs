@@ -5,7 +5,7 @@ namespace App.Rendering
     using Math2;
     using Shapes;
     using Model;
-    using s4ob;
+    using S4.Core.Data.Objects;
     using System;
 
     #endregion

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using s4co;
+using S4.Core;
 using s4dr;
 using s4dtg;
 using s4dth;
 using s4dti;
-using s4ge;
+using Geometry;
 
 namespace ChartEditor
 {

@@ -1,10 +1,10 @@
 using System;
 
-using s4ge;
+using Geometry;
 
 using s4dtg;
 
-using s4co;
+using S4.Core;
 
 namespace ChartEditor
 {

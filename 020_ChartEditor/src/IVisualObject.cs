@@ -1,11 +1,11 @@
 using System;
 using System.Drawing;
 
-using s4ge;
+using Geometry;
 
 using s4dtg;
 
-using s4co;
+using S4.Core;
 
 namespace ChartEditor
 {

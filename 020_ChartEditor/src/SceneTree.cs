@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
+using S4.Core;
 using s4dtg;
-using s4ge;
+using Geometry;
 
 namespace ChartEditor
 {
@@ -499,10 +499,10 @@ namespace ChartEditor
         /// </summary>
         private static bool IsClear(BoundingBox first, BoundingBox second)
         {
-            var rightOf = second.nwfn.bkwy >= first.nwfo.bkwy;
-            var leftOf = second.nwfo.bkwy <= first.nwfn.bkwy;
-            var above = second.nwfn.bkwz >= first.nwfo.bkwz;
-            var below = second.nwfo.bkwz <= first.nwfn.bkwz;
+            var rightOf = second.nwfn.X >= first.nwfo.X;
+            var leftOf = second.nwfo.X <= first.nwfn.X;
+            var above = second.nwfn.Y >= first.nwfo.Y;
+            var below = second.nwfo.Y <= first.nwfn.Y;
 
             var apartX = rightOf || leftOf;
             var apartY = above || below;

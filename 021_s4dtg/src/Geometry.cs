@@ -1,4 +1,4 @@
-using s4co;
+using S4.Core;
 using System.Collections.Generic;
 
 namespace s4dtg
@@ -12,7 +12,7 @@ namespace s4dtg
         bool IsVisible { get; }
         string Name { get; }
         string Label { get; }
-        kejb Origin { get; }
+        ObjectId Origin { get; }
 
         ICollection<INode> Children { get; }
 

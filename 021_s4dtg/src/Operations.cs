@@ -1,6 +1,6 @@
-using s4co;
+using S4.Core;
 using s4dti;
-using s4ge;
+using Geometry;
 using System.Collections.Generic;
 
 namespace s4dtg

@@ -1,8 +1,9 @@
 using System;
-using s4co;
+using S4.Core;
+using Vector = S4.Core.Point2D;
 using s4dtg;
 using s4dtgg;
-using s4ge;
+using Geometry;
 using System.Collections.Generic;
 using System.Drawing;
 using s4dr;
@@ -29,9 +30,9 @@ namespace App.Printing
             var corner1 = scaled.nwfn;
             // The two mixed corners complete the rectangle; projection may rotate or skew it, so
             // all four are needed, not just min and max.
-            var corner2 = new Vector(scaled.nwfo.bkwy, scaled.nwfn.bkwz);
+            var corner2 = new Vector(scaled.nwfo.X, scaled.nwfn.Y);
             var corner3 = scaled.nwfo;
-            var corner4 = new Vector(scaled.nwfn.bkwy, scaled.nwfo.bkwz);
+            var corner4 = new Vector(scaled.nwfn.X, scaled.nwfo.Y);
             // The element origin is projected separately and added to each projected corner
             // offset.
             var origin = layoutContext.sjyq(element.rpcq, view, default(ephj));
@@ -48,10 +49,10 @@ namespace App.Printing
         /// </summary>
         private static BoundingBox EnclosingBox(Vector p1, Vector p2, Vector p3, Vector p4)
         {
-            var minX = Math.Min(Math.Min(p1.bkwy, p2.bkwy), Math.Min(p3.bkwy, p4.bkwy));
-            var maxX = Math.Max(Math.Max(p1.bkwy, p2.bkwy), Math.Max(p3.bkwy, p4.bkwy));
-            var minY = Math.Min(Math.Min(p1.bkwz, p2.bkwz), Math.Min(p3.bkwz, p4.bkwz));
-            var maxY = Math.Max(Math.Max(p1.bkwz, p2.bkwz), Math.Max(p3.bkwz, p4.bkwz));
+            var minX = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
+            var maxX = Math.Max(Math.Max(p1.X, p2.X), Math.Max(p3.X, p4.X));
+            var minY = Math.Min(Math.Min(p1.Y, p2.Y), Math.Min(p3.Y, p4.Y));
+            var maxY = Math.Max(Math.Max(p1.Y, p2.Y), Math.Max(p3.Y, p4.Y));
             var min = new Vector(minX, minY);
             var max = new Vector(maxX, maxY);
             return new BoundingBox(min, max);

@@ -1,5 +1,5 @@
 using System;
-using s4ut;
+using Geometry;
 using s4dtg;
 using Int = System.Int32;
 using s4dr;

@@ -4,13 +4,15 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Linq;
-using s4co;
+using S4.Core;
+using Vector = S4.Core.Point2D;
 using s4dr;
 using s4dti;
 using s4dtg;
 using s4dtgg;
-using s4ge;
-using s4ut;
+using Geometry;
+using SmoothingMode = System.Drawing.Drawing2D.SmoothingMode;
+using InterpolationMode = System.Drawing.Drawing2D.InterpolationMode;
 
 namespace App.Printing
 {
@@ -28,8 +30,8 @@ namespace App.Printing
 
         public ObjectRenderer(ILayoutContext layoutContext, IEnumerable<onkb> visualObjects)
         {
-            wvpy.hmdn(layoutContext, "modelScreenTransformation");
-            wvpy.hmdn(visualObjects, "visuObjContainer");
+            ArgumentGuard.ThrowIfNullNamed(layoutContext, "modelScreenTransformation");
+            ArgumentGuard.ThrowIfNullNamed(visualObjects, "visuObjContainer");
             this.layoutContext = layoutContext;
             this.visualObjects = visualObjects;
         }
@@ -102,7 +104,7 @@ namespace App.Printing
                 // the images after it in the same object are not drawn.
                 try
                 {
-                    rect = new Rectangle(Convert.ToInt32(Math.Round(position.bkwy)), Convert.ToInt32(Math.Round(position.bkwz)), Convert.ToInt32(width), Convert.ToInt32(height));
+                    rect = new Rectangle(Convert.ToInt32(Math.Round(position.X)), Convert.ToInt32(Math.Round(position.Y)), Convert.ToInt32(width), Convert.ToInt32(height));
                 }
                 catch (OverflowException)
                 {
@@ -154,7 +156,7 @@ namespace App.Printing
                 for (int i = 0; i < points.Count; i++)
                 {
                     Vector screenPoint = ObjectRenderer.TransformPoint(visualObject, this.layoutContext, points[i]);
-                    screenPoints[i] = new PointF((float)screenPoint.bkwy, (float)screenPoint.bkwz);
+                    screenPoints[i] = new PointF((float)screenPoint.X, (float)screenPoint.Y);
                 }
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
@@ -188,7 +190,7 @@ namespace App.Printing
                 {
                     Vector corner = corners[i];
                     Vector screenPoint = ObjectRenderer.TransformPoint(visualObject, this.layoutContext, corner);
-                    screenPoints[i] = new PointF((float)screenPoint.bkwy, (float)screenPoint.bkwz);
+                    screenPoints[i] = new PointF((float)screenPoint.X, (float)screenPoint.Y);
                     pointTypes[i] = 1;
                 }
                 // This reads screenPoints[0], so a polygon with zero corners throws
@@ -261,7 +263,7 @@ namespace App.Printing
                 if (text.rpct && Math.Abs(visualObject.ewod.leyx.wnhp.ocyl) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
-                    rotation.RotateAt((float)((0.0 - visualObject.ewod.leyx.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.bkwy, (float)position.bkwz));
+                    rotation.RotateAt((float)((0.0 - visualObject.ewod.leyx.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
                     // The rotation matrix replaces the existing transform entirely rather than
                     // being composed with it.
                     graphics.Transform = rotation;
@@ -279,7 +281,7 @@ namespace App.Printing
                 Font font = ObjectRenderer.fontFactory.CreateFont(text.rpco, text.rpcp, fontSize, text.rpcn);
                 // The left edge and the top edge of the scaled box offset the anchor, so the text
                 // sits according to its alignment.
-                graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.bkwy + (float)bounds.nwfn.bkwy, (float)position.bkwz - (float)bounds.nwfo.bkwz));
+                graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.X + (float)bounds.nwfn.X, (float)position.Y - (float)bounds.nwfo.Y));
             }
             // The original transform is restored so that later drawing is not rotated.
             graphics.Transform = originalTransform;
@@ -287,7 +289,7 @@ namespace App.Printing
 
         private static BoundingBox ScaleBounds(BoundingBox bounds, double factor)
         {
-            return new BoundingBox(new Vector(bounds.nwfn.bkwy, bounds.nwfn.bkwz) * factor, new Vector(bounds.nwfo.bkwy, bounds.nwfo.bkwz) * factor);
+            return new BoundingBox(new Vector(bounds.nwfn.X, bounds.nwfn.Y) * factor, new Vector(bounds.nwfo.X, bounds.nwfo.Y) * factor);
         }
 
         private static Vector TransformPoint(onkb visualObject, ILayoutContext layoutContext, Vector point)
@@ -346,7 +348,7 @@ namespace App.Printing
             {
                 Vector corner = corners[i];
                 Vector screenPoint = layoutContext.sjyq(corner, container, coordinateSystem);
-                array[i] = new PointF((float)screenPoint.bkwy, (float)screenPoint.bkwz);
+                array[i] = new PointF((float)screenPoint.X, (float)screenPoint.Y);
             }
             return array;
         }

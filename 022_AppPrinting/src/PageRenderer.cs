@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using s4dtg;
 using s4dtgg;
-using s4ut;
+using Geometry;
 
 namespace App.Printing
 {

@@ -1,7 +1,8 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using s4co;
-using s4ge;
+using S4.Core;
+using Vector = S4.Core.Point2D;
+using Geometry;
 
 namespace App.Printing
 {

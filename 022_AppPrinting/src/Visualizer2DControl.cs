@@ -5,10 +5,11 @@ namespace App.Printing
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using s4co;
+    using S4.Core;
+    using Vector = S4.Core.Point2D;
     using s4dtg;
     using s4dtgg;
-    using s4ut;
+    using global::Geometry;
     using BRASATRA.Drawing.TwoD.WinFormsGui;
 
     /// <summary>
@@ -434,18 +435,18 @@ namespace App.Printing
         {
             // Keys that KeyCodeMap cannot map are dropped without notice. The same applies on key
             // release.
-            Maybe<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
-            if (key.HasResult)
+            Optional<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
+            if (key.HasValue)
             {
-                Helper.VoidInvoke(KeyPressed, key.Result);
+                Helper.VoidInvoke(KeyPressed, key.Value);
             }
         }
         private void SendKeyUpEvent(object sender, KeyEventArgs e)
         {
-            Maybe<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
-            if (key.HasResult)
+            Optional<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
+            if (key.HasValue)
             {
-                Helper.VoidInvoke(KeyReleased, key.Result);
+                Helper.VoidInvoke(KeyReleased, key.Value);
             }
         }
         private void SendMouseLeaveEvent(object sender, EventArgs e)

@@ -1,4 +1,4 @@
-using s4ut;
+using Geometry;
 
 namespace FileBundles
 {
@@ -16,8 +16,8 @@ namespace FileBundles
 
         public BundleFile(string fileName, byte[] data)
         {
-            ujir.vfgb(fileName, nameof(fileName));
-            ujir.vfgb(data, nameof(data));
+            ArgumentGuard.ThrowIfNullNamed(fileName, nameof(fileName));
+            ArgumentGuard.ThrowIfNullNamed(data, nameof(data));
 
             pFilename = fileName;
             pRelevantData = data;

@@ -5,7 +5,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using BRASATRA.ObjectModel.Interfaces;
 using BRASATRA.ObjectModel.Logging;
-using s4co;
+using S4.Core;
 
 namespace FileBundles
 {

@@ -1,4 +1,4 @@
-using s4ut;
+using Geometry;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

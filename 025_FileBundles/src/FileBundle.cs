@@ -1,4 +1,4 @@
-using s4ut;
+using Geometry;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -20,8 +20,8 @@ namespace FileBundles
         /// </summary>
         public FileBundle(BundleType bundleType, IBundleFile primaryFile, params IBundleFile[] additionalFiles)
         {
-            ujir.vfgb(primaryFile, "primaryFile");
-            ujir.vfgb(additionalFiles, "additionalFiles");
+            ArgumentGuard.ThrowIfNullNamed(primaryFile, "primaryFile");
+            ArgumentGuard.ThrowIfNullNamed(additionalFiles, "additionalFiles");
 
             // Rejects null entries up front and reports the first null's index, so later consumers
             // such as the hasher can read Data without null checks.

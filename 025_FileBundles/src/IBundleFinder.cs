@@ -1,5 +1,5 @@
 using BRASATRA.ObjectModel.Interfaces;
-using s4co;
+using S4.Core;
 
 namespace FileBundles
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
+using S4.Core;
 using s4lo;
 
 namespace FileBundles

@@ -1,5 +1,5 @@
 using S4.FormatSpecs;
-using S4.Utils;
+using Geometry;
 
 using System.Collections.Generic;
 

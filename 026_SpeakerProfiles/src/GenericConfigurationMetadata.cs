@@ -11,7 +11,7 @@ namespace SpeakerProfiles
         /// <summary>
         /// The resulting translation of the GenericDecoder object.
         /// </summary>
-        IMaybe<GeneralSystem> Model { get; }
+        Optional<GeneralSystem> Model { get; }
 
         /// <summary>
         /// GenericDecoder Instantation state.

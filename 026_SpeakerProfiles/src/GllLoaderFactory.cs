@@ -4,7 +4,7 @@ using System.ComponentModel.Composition;
 using TELVETIX.Base;
 using S4.Core;
 using S4.FormatSpecs;
-using S4.Utils;
+using Geometry;
 
 namespace SpeakerProfiles
 {
@@ -15,7 +15,7 @@ namespace SpeakerProfiles
 
         public GllLoaderFactory(IModelLoader fileGllAdapter)
         {
-            Guard.NotNull(fileGllAdapter, nameof(fileGllAdapter));
+            ArgumentGuard.ThrowIfNullNamed(fileGllAdapter, nameof(fileGllAdapter));
             loader = fileGllAdapter;
         }
 
@@ -26,7 +26,7 @@ namespace SpeakerProfiles
             if (file.FileType != TransferFileType.Gll)
                 throw new ArgumentException(string.Format("File type should be {0} (but was {1}).", TransferFileType.Gll, file.FileType));
 
-            IMaybe<GeneralSystem> model;
+            Optional<GeneralSystem> model;
             try
             {
                 // Load errors become status values rather than exceptions. The specific

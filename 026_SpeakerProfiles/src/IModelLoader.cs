@@ -14,6 +14,6 @@ namespace SpeakerProfiles
         /// </summary>
         /// <param name="content">The file content which should contain a System.</param>
         /// <returns>A valid <see cref="GeneralSystem">GenericDecoder</see> class.</returns>
-        IMaybe<GeneralSystem> LoadModel(byte[] content);
+        Optional<GeneralSystem> LoadModel(byte[] content);
     }
 }

@@ -8,7 +8,7 @@ namespace SpeakerProfiles
     /// </summary>
     public class LoadResult : ILoadResult
     {
-        private readonly IMaybe<GeneralSystem> model;
+        private readonly Optional<GeneralSystem> model;
         private readonly LoadStatus status;
         private readonly string message;
 
@@ -19,12 +19,12 @@ namespace SpeakerProfiles
         {
             // The model is wrapped even when system is null, which every failure path in the
             // loader passes; callers should check Status before using Model.
-            model = new Maybe<GeneralSystem>(system);
+            model = new Optional<GeneralSystem>(system);
             this.status = status;
             this.message = message;
         }
 
-        public IMaybe<GeneralSystem> Model => model;
+        public Optional<GeneralSystem> Model => model;
 
         public LoadStatus Status => status;
 

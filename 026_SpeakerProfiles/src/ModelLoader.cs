@@ -8,7 +8,7 @@ namespace SpeakerProfiles
     [Export]
     public class ModelLoader : IModelLoader
     {
-        public IMaybe<GeneralSystem> LoadModel(byte[] content)
+        public Optional<GeneralSystem> LoadModel(byte[] content)
         {
             S3.SystemDocument document = new S3.SystemDocument(true);
             document.Load(content);
@@ -16,8 +16,8 @@ namespace SpeakerProfiles
             GeneralSystem system = null;
             // TryRead fills system through ref; a false return means nothing usable was read.
             if (!GeneralSystemReader.TryRead(document, ref system))
-                return default(Maybe<GeneralSystem>);
-            return new Maybe<GeneralSystem>(system);
+                return default(Optional<GeneralSystem>);
+            return new Optional<GeneralSystem>(system);
         }
     }
 }

@@ -3,18 +3,18 @@ using System;
 namespace FileDialogs
 {
     /// <summary>
-    /// Horizontal placement of an element, from the leading edge to a full stretch.
+    /// The buttons a message box offers.
     /// </summary>
-    public enum Alignment
+    public enum MessageButtonsKind
     {
-        Leading, Center, Trailing, Stretch
+        Ok, OkCancel, YesNo, YesNoCancel
     }
-    public enum ActionResult
+    public enum MessageResult
     {
-        Success, Failure, Pending, Cancelled
+        Ok, Yes, No, Cancel
     }
-    public enum DisplayMode
+    public enum MessageIconKind
     {
-        Single, Multiple, Folder, Custom
+        None, Info, Critical, Warning
     }
 }

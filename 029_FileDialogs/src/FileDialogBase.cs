@@ -7,7 +7,7 @@ namespace FileDialogs
     /// <summary>
     /// Holds the common settings of a file dialog.
     /// </summary>
-    public abstract class FileDialogBase : IFileDialogOptions
+    public abstract class FileDialogBase : IOpenFileDialog
     {
         /// <summary>
         /// The title of the dialog.
@@ -44,7 +44,7 @@ namespace FileDialogs
         protected bool MultiSelect { get; private set; }
 
         /// <summary>
-        /// Checks the dialog settings.
+        /// Shows the dialog; true when the user confirmed.
         /// </summary>
         public abstract bool Validate();
 

@@ -8,15 +8,14 @@ namespace FileDialogs
     /// Keeps the known file types and the one-based selected filter index in step with
     /// DefaultExtension.
     /// </summary>
-    public abstract class FileTypeSelector : ISelectorState
+    public abstract class FileTypeSelector : ISaveFileDialog
     {
         private List<FileType> m_FileTypes;
 
         /// <summary>
-        /// Checks the dialog settings.
+        /// Shows the dialog.
         /// </summary>
-        /// <returns>True if the settings were approved successfully, and false
-        /// otherwise.</returns>
+        /// <returns>True if the user confirmed, and false otherwise.</returns>
         public abstract bool Validate();
 
         /// <summary>

@@ -3,9 +3,10 @@ using System.Drawing;
 namespace FileDialogs
 {
     /// <summary>
-    /// A positioned, sizable area whose text, data source and enabled state can be set.
+    /// A modal window that hosts a child control: positioned, sized, titled, shown and closed on
+    /// request.
     /// </summary>
-    public interface IControlSurface
+    public interface IModalHostView
     {
         /// <summary>
         /// Returns the location.
@@ -17,52 +18,52 @@ namespace FileDialogs
         /// </summary>
         Size GetSize();
         /// <summary>
-        /// The event raised when the surface is refreshed.
+        /// The event raised when the user presses Escape or tries to close the window.
         /// </summary>
-        event Action Refreshed;
+        event Action EscapePressed;
 
         /// <summary>
-        /// Moves the surface to the given position.
+        /// Sets where the window opens.
         /// </summary>
         /// <param name="X">The left</param>
         /// <param name="Y"></param>
-        void MoveTo(int X, int Y);
+        void SetStartLocation(int X, int Y);
         /// <summary>
-        /// Reports the enabled state that SetEnabled changes.
+        /// Reports the enabled state that SetNotSupportedFlag changes.
         /// </summary>
         bool IsEnabled { get; } 
         
 
         /// <summary>
-        /// Sets the text to the specified string (e.g: filename)
+        /// Sets the window title.
         /// </summary>
         /// <param name="value">The new text.</param>
-        void SetText(string value);
+        void SetTitle(string value);
 
 
         /// <summary>
-        /// Sets the data source.
+        /// Adds the hosted child.
         /// </summary>
         /// <param name="item"></param>
-        void SetDataSource(object item);
+        void AddChild(object item);
         /// <summary>
         /// Sets the size to the given width and
         /// height values.
         /// </summary>
         /// <param name="width">The  width.</param>
         /// <param name="height">The height.</param>
-        void Resize(int width, int height);
+        void SetContentSize(int width, int height);
 
         /// <summary>
-        /// Redraws the surface, after which the Refreshed event is expected to be raised.
+        /// Shows the window modally.
         /// </summary>
-        void Refresh();
+        void ShowModal();
 
-        void SetEnabled(bool value);
+        void SetNotSupportedFlag(bool value);
 
         /// <summary>
-        /// Removes the current content of the surface.
+        /// Closes the window.
         /// </summary>
-        void Clear();
+        void RequestClose();
     }
 }

@@ -1,18 +1,18 @@
 namespace FileDialogs
 {
     /// <summary>
-    /// Display settings of a dialog, along with its current status.
+    /// A message box: its buttons, icon, caption and text, and Show, which returns the answer.
     /// </summary>
-    public interface IDialogLayout
+    public interface MessageBoxDialogBase
     {
-        Alignment Anchor { get; set; }
+        MessageButtonsKind Buttons { get; set; }
 
-        DisplayMode DisplayMode { get; set; }
+        MessageIconKind Icon { get; set; }
 
         string Caption { get; set; }
 
-        string ToolTip { get; set; }
+        string Text { get; set; }
 
-        ActionResult GetStatus();
+        MessageResult Show();
     }
 }

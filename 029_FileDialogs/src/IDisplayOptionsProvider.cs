@@ -1,10 +1,10 @@
 namespace FileDialogs
 {
-    public interface IDisplayOptionsProvider
+    public interface MessageBoxFactoryBase
     {
         /// <summary>
-        /// Returns the layout and display settings of a dialog.
+        /// Returns a new message box.
         /// </summary>
-        IDialogLayout GetDisplayOptions();
+        MessageBoxDialogBase CreateMessageBox();
     }
 }

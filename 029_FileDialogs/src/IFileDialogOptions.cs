@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace FileDialogs
 {
     /// <summary>
-    /// The root dialog interface.
+    /// The open-file dialog.
     /// </summary>
-    public interface IFileDialogOptions
+    public interface IOpenFileDialog
     {
         /// <summary>
         /// Implementations may build the dialog filter from these types.
@@ -21,7 +21,7 @@ namespace FileDialogs
         void SetMultiSelect(bool value);
 
         /// <summary>
-        /// Returns whether the current settings are acceptable.
+        /// Shows the dialog; true when the user confirmed.
         /// </summary>
         bool Validate();
     }

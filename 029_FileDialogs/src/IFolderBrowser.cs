@@ -5,7 +5,7 @@ namespace FileDialogs
     /// <summary>
     /// A folder picker that starts at a special folder and reports the chosen path.
     /// </summary>
-    public interface IFolderBrowser
+    public interface FolderDialogBase
     {
         /// <summary>
         /// Sets the description of the dialog.
@@ -26,6 +26,6 @@ namespace FileDialogs
         /// <summary>
         /// Returns whether the user confirmed a folder.
         /// </summary>
-        bool ShowDialog();
+        bool ShowFolderDialog();
     }
 }

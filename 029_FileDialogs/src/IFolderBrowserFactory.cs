@@ -3,8 +3,8 @@ namespace FileDialogs
     /// <summary>
     /// Creates a new folder browser for each call.
     /// </summary>
-    public interface IFolderBrowserFactory
+    public interface SettingsFactoryBase
     {
-        IFolderBrowser Create();
+        FolderDialogBase CreateSettings();
     }
 }

@@ -1,10 +1,10 @@
 namespace FileDialogs
 {
-    public interface IOptionsProvider
+    public interface OpenFileFactoryBase
     {
         /// <summary>
-        /// Returns the common file dialog settings.
+        /// Returns a new open-file dialog.
         /// </summary>
-        IFileDialogOptions GetOptions();
+        IOpenFileDialog CreateOpenFileDialog();
     }
 }

@@ -1,12 +1,12 @@
 namespace FileDialogs
 {
     /// <summary>
-    /// Gives access to the three panels of the editor layout.
+    /// Creates the three kinds of modal host window.
     /// </summary>
-    public interface IPanelProvider
+    public interface ModalHostFactoryBase
     {
-        IControlSurface GetLeftPanel();
-        IControlSurface GetCenterPanel();
-        IControlSurface GetRightPanel();
+        IModalHostView CreateModalHost();
+        IModalHostView CreateVerticallyResizableHost();
+        IModalHostView CreateResizableHost();
     }
 }

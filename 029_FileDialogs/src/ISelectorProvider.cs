@@ -1,13 +1,13 @@
 namespace FileDialogs
 {
     /// <summary>
-    /// Provides the file type selector.
+    /// Provides the save-file dialog.
     /// </summary>
-    public interface ISelectorProvider
+    public interface SaveFileFactoryBase
     {
         /// <summary>
-        /// Returns the selector state used for choosing a file type.
+        /// Returns a new save-file dialog.
         /// </summary>
-        ISelectorState GetSelector();
+        ISaveFileDialog CreateSaveFileDialog();
     }
 }

@@ -5,7 +5,7 @@ namespace FileDialogs
     /// <summary>
     /// The state of a selector, including the type and file name chosen by the user.
     /// </summary>
-    public interface ISelectorState
+    public interface ISaveFileDialog
     {
         FileType SelectedFileType { get; }
 

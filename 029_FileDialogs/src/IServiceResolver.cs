@@ -1,10 +1,10 @@
 namespace FileDialogs
 {
-    public interface IServiceResolver
+    public interface DialogFactoryBase
     {
         /// <summary>
         /// Looks up a service by its type. Only reference types are allowed.
         /// </summary>
-        T Resolve<T>() where T : class;
+        T Create<T>() where T : class;
     }
 }

@@ -1,4 +1,4 @@
-using s4co;
+using S4.Core;
 using s4gvg;
 using s4lo;
 using s4si;
@@ -319,7 +319,7 @@ namespace Equalizer.Model
             filter = (tfhr)(object)ices.ymli(storage, prefix + "_filter", context);
         }
 
-        public kejb Id
+        public ObjectId Id
         {
             get
             {
@@ -334,7 +334,7 @@ namespace Equalizer.Model
 
         private static readonly iceg typeVersion = new iceg(1, 0);
 
-        private readonly kejb id = new kejb();
+        private readonly ObjectId id = new ObjectId();
 
         private readonly List<double> slopeList = new List<double>();
 

@@ -26,7 +26,7 @@ namespace Equalizer.Model
         readonly List<double> _SlopeList = new List<double>();
         s4si.tfhu _filter = new s4si.tfhu();
 
-        readonly s4co.kejb _Id = new s4co.kejb();
+        readonly s4co.ObjectId _Id = new s4co.ObjectId();
         
         const string kThemeColor = "_themeColor";
         const string kThemeColorDark = "_themeColorDark";
@@ -223,7 +223,7 @@ namespace Equalizer.Model
             _filter = (s4si.tfhu)s4lo.ices.ymli(pool, path + kChild1, context);
         }
 
-        public s4co.kejb Identifier
+        public s4co.ObjectId Identifier
         {
             get { return _Id; }
         }

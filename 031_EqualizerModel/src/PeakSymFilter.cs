@@ -18,7 +18,7 @@ namespace Equalizer.Model
         static readonly string MempoolClassId = "BRASATRA.GUI.VirtualEQ.Model.PeakSymFilter";
         static readonly s4lo.iceg MempoolClassVersion = new s4lo.iceg(1, 0);
 
-        readonly s4co.kejb _Id = new s4co.kejb();
+        readonly s4co.ObjectId _Id = new s4co.ObjectId();
         readonly List<double> _SlopeList = new List<double>();
         s4si.tfhv _filter = new s4si.tfhv();
         bool _Active = default(bool);
@@ -225,7 +225,7 @@ namespace Equalizer.Model
             _filter = (s4si.tfhv)s4lo.ices.ymli(pool, path + "_filter", context);
         }
 
-        public s4co.kejb Identifier
+        public s4co.ObjectId Identifier
         {
             get { return _Id; }
         }

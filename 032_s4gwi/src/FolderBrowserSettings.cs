@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {

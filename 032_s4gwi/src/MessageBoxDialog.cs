@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {
@@ -91,7 +91,7 @@ namespace s4gwi
             return Size;
         }
 
-        public void SetSize(int width, int height)
+        public void SetContentSize(int width, int height)
         {
             Size = new Size(width, height);
         }
@@ -117,7 +117,7 @@ namespace s4gwi
         {
             if (keyData == Keys.Escape)
             {
-                s4co.ubeh.xiph(EscapePressed);
+                s4co.EventRaiser.Raise(EscapePressed);
                 return true;
             }
 
@@ -165,7 +165,7 @@ namespace s4gwi
         private void HandleFormClosing(object sender, FormClosingEventArgs e)
         {
             isClosing = true;
-            s4co.ubeh.xiph(EscapePressed);
+            s4co.EventRaiser.Raise(EscapePressed);
             isClosing = false;
             e.Cancel = !closeRequested;
         }

@@ -1,21 +1,21 @@
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {
-    public class OpenFileDialogAdapter : OpenFileDialogBase
+    public class OpenFileDialogAdapter : FileDialogBase
     {
-        public override bool ShowOpenDialog()
+        public override bool Validate()
         {
             var dialog = new OpenFileDialog
                          {
-                             Title = gluf,
-                             Multiselect = gluf,
-                             DefaultExt = gluj,
-                             Filter = glui,
-                             FileName = gluh,
-                             InitialDirectory = glug
+                             Title = m_DialogTitle,
+                             Multiselect = MultiSelect,
+                             DefaultExt = DefaultExtension,
+                             Filter = Filter,
+                             FileName = FileName,
+                             InitialDirectory = InitialDirectory
                          };
 
             // Any result other than OK, such as Cancel or closing the window, returns false and
@@ -26,7 +26,7 @@ namespace s4gwi
             }
 
             // FileNames is used even for a single pick, so callers always get an array.
-            nfuj = dialog.FileNames;
+            m_FileTypes = dialog.FileNames;
             return true;
         }
     }

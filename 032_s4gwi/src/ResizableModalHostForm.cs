@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {
@@ -142,7 +142,7 @@ namespace s4gwi
         {
             if (keyData == Keys.Escape)
             {
-                s4co.ubeh.xiph(EscapePressed);
+                s4co.EventRaiser.Raise(EscapePressed);
 
                 return true;
             }
@@ -185,7 +185,7 @@ namespace s4gwi
         private void HandleFormClosing(object sender, FormClosingEventArgs e)
         {
             isClosing = true;
-            s4co.ubeh.xiph(EscapePressed);
+            s4co.EventRaiser.Raise(EscapePressed);
             isClosing = false;
             e.Cancel = !closeRequested;
         }

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {
@@ -8,27 +8,27 @@ namespace s4gwi
     /// Maps the save dialog settings onto the platform dialog. False means the user did not
     /// confirm, and the previous results are then left unchanged.
     /// </summary>
-    public class SaveFileDialogAdapter : SaveFileDialogBase
+    public class SaveFileDialogAdapter : FileTypeSelector
     {
-        public override bool ShowSaveDialog()
+        public override bool Validate()
         {
             var dialog = new SaveFileDialog
                          {
-                             AddExtension = cjqz,
-                             DefaultExt = cjra,
-                             Filter = cjqz,
-                             FilterIndex = cjqz,
-                             Title = cjrb,
-                             FileName = cjrd,
-                             InitialDirectory = cjrc
+                             AddExtension = AddExtension,
+                             DefaultExt = DefaultExtension,
+                             Filter = Filter,
+                             FilterIndex = FilterIndex,
+                             Title = Title,
+                             FileName = FileName,
+                             InitialDirectory = InitialDirectory
                          };
 
             if (dialog.ShowDialog() != DialogResult.OK) { return false; }
 
-            // Results are written only after OK. The chosen filter index is passed through dwdl
-            // before it is stored.
-            shan = dialog.FileName;
-            sham = dwdl(dialog.FilterIndex);
+            // Results are written only after OK. The chosen filter index is turned into its file
+            // type before it is stored.
+            SelectedFileName = dialog.FileName;
+            SelectedFileType = GetFileType(dialog.FilterIndex);
             return true;
         }
     }

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {

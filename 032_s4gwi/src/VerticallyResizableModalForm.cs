@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using s4gi;
+using FileDialogs;
 
 namespace s4gwi
 {
@@ -155,7 +155,7 @@ namespace s4gwi
         {
             if (keyData == Keys.Escape)
             {
-                s4co.ubeh.xiph(EscapePressed);
+                s4co.EventRaiser.Raise(EscapePressed);
 
                 return true;
             }
@@ -203,7 +203,7 @@ namespace s4gwi
         private void HandleFormClosing(object sender, FormClosingEventArgs e)
         {
             isClosing = true;
-            s4co.ubeh.xiph(EscapePressed);
+            s4co.EventRaiser.Raise(EscapePressed);
             isClosing = false;
             e.Cancel = !closeRequested;
         }

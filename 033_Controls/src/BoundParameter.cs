@@ -1,14 +1,14 @@
 using System;
 
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
 	/// <summary>
 	/// Interface to display and edit a double value
 	/// </summary>
 	public class BoundParameter : IDisposable
 	{
-		private readonly s4un.IDataSource m_units;
+		private readonly Measurement.IUnitManager m_units;
 		private string m_editUnit;
 		private string m_displayUnit = string.Empty;
 		private double m_editValue;
@@ -27,7 +27,7 @@ namespace Controls
 		/// <param name="units"></param>
 		/// <param name="editUnit"></param>
 		/// <param name="defaultValue"></param>
-		internal BoundParameter(s4un.IDataSource units, string editUnit, double defaultValue = 0.0)
+		internal BoundParameter(Measurement.IUnitManager units, string editUnit, double defaultValue = 0.0)
 		{
 			m_units = units;
 			m_editUnit = editUnit;
@@ -36,13 +36,13 @@ namespace Controls
 			// Computes the display value and unit text before subscribing, so the object is
 			// complete when the first update arrives.
 			Update();
-			m_units.vlli += Update;
+			m_units.Changed += Update;
 		}
 
 		/// <summary>
 		/// Value in the edit unit
 		/// </summary>
-		public double OrigValue
+		public double Value
 		{
 			get
 			{
@@ -82,14 +82,14 @@ namespace Controls
 				SetEditValue(m_displayValue);
 				// Raised only after the edit value was updated, so handlers see both values
 				// consistent.
-				s4co.EventHelper.mugm<double>(OutputChanged, m_displayValue);//Display unit value changed
+				s4co.EventRaiser.Raise<double>(OutputChanged, m_displayValue);//Display unit value changed
 			}
 		}
 
 		/// <summary>
 		/// Text of the display unit.
 		/// </summary>
-		public string DisplayText
+		public string Symbol
 		{
 			get
 			{
@@ -100,7 +100,7 @@ namespace Controls
 		/// <summary>
 		/// Unit in which the value is edited.
 		/// </summary>
-		public string OrigText
+		public string UnitName
 		{
 			get
 			{
@@ -109,7 +109,7 @@ namespace Controls
 			set
 			{
 				// Changing the edit unit converts the stored edit value again but does not refresh
-				// DisplayText.
+				// Symbol.
 				m_editUnit = value;
 				SetDisplayValue(m_editValue);
 			}
@@ -119,7 +119,7 @@ namespace Controls
 		{
 			// Unsubscribes so the data source stops holding this object and calling Update after
 			// disposal.
-			m_units.vlli -= Update;
+			m_units.Changed -= Update;
 		}
 
 		#region INPUT VALIDATION
@@ -161,7 +161,7 @@ namespace Controls
 		{
 			try
 			{
-				m_displayUnit = m_units.osgq(m_editUnit);
+				m_displayUnit = m_units.GetSymbol(m_editUnit);
 			}
 			catch (Exception)
 			{
@@ -169,7 +169,7 @@ namespace Controls
 				m_displayUnit = string.Empty;
 			}
 
-			s4co.EventHelper.mugm<string>(LabelChanged, m_displayUnit);
+			s4co.EventRaiser.Raise<string>(LabelChanged, m_displayUnit);
 		}
 
 		private void SetDisplayValue(double value)
@@ -178,7 +178,7 @@ namespace Controls
 			try
 			{
 				//From editing unit to display system update display unit
-				val = m_units.osgu(m_editUnit, value);
+				val = m_units.FromSi(m_editUnit, value);
 			}
 			catch (Exception)
 			{
@@ -196,14 +196,14 @@ namespace Controls
 			try
 			{
 				//From display system back to editing unit
-				val = m_units.osgv(m_editUnit, value);
+				val = m_units.ToSiPrefixed(m_editUnit, value);
 			}
 			catch (Exception)
 			{
 				val = double.NaN;
 			}
 
-			OrigValue = val;
+			Value = val;
 		}
 	}
 }

@@ -1,4 +1,4 @@
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     /// <summary>
     /// Versions of the library, just to identify the Application

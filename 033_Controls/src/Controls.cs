@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Threading;
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     /// <summary>
     /// Marshals work onto the UI thread through a TaskScheduler that is captured once and shared by
@@ -107,7 +107,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -122,8 +122,8 @@ namespace Controls
     public class ImageButton : Button
     {
         #region Declarations
-        private ImageLibrary m_himageManager;
-        private ImageEntry m_toggleManager;
+        private ThemeManager m_himageManager;
+        private IImagePaint m_toggleManager;
         #endregion
 
         #region Properties
@@ -149,19 +149,19 @@ namespace Controls
         /// <summary>
         /// A reference to the ImageResourceManager instance.
         /// </summary>
-        public ImageLibrary ImageManager
+        public ThemeManager ImageManager
         {
             set
             {
                 // Detach from the old library before replacing it; otherwise the button would keep
                 // reacting to the old library's Changed events and stay reachable from it.
                 if (m_himageManager != null)
-                    m_himageManager.Changed -= OnImageManagerChanged;
+                    m_himageManager.ThemeChanged -= OnImageManagerChanged;
 
                 m_himageManager = value;
                 // The new value is not checked for null. Assigning null stores it and then throws
                 // NullReferenceException on this line.
-                m_himageManager.Changed += OnImageManagerChanged;
+                m_himageManager.ThemeChanged += OnImageManagerChanged;
 
                 UpdateButtonImage();
             }
@@ -178,7 +178,7 @@ namespace Controls
             // lets ImageKey and ImageManager be set in either order.
             if (m_himageManager != null && m_Identifier != "")
             {
-                m_toggleManager = m_himageManager.Acquire(m_Identifier);
+                m_toggleManager = m_himageManager.GetImage(m_Identifier);
                 Image = m_toggleManager.Image;
             }
         }
@@ -220,7 +220,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -243,7 +243,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -460,7 +460,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Drawing;
@@ -881,7 +881,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Linq;
@@ -892,13 +892,12 @@ namespace Controls
     using System.Drawing;
 
     /// <summary>
-    /// Represents a embedded webkit browser.
+    /// Represents an embedded web browser.
     /// </summary>
     public class HtmlPanel : UserControl
     {
         #region Declarations
-        private readonly WebKit.Interop.IWebView mWebView;
-        private WebKit.WebKitBrowser mWebKitBrowser;
+        private WebBrowser mWebKitBrowser;
         #endregion
 
         #region Construction and Destruction
@@ -908,9 +907,6 @@ namespace Controls
         public HtmlPanel()
         {
             InitializeComponent();
-            // The IWebView comes from the browser created in InitializeComponent, so the order of
-            // these two lines must stay as it is.
-            mWebView = (this.mWebKitBrowser.GetWebView() as WebKit.Interop.IWebView);
         }
         #endregion
 
@@ -920,10 +916,7 @@ namespace Controls
         /// </summary>
         public void LoadHtml(string html)
         {
-            var frame = mWebView.mainFrame();
-            // The localhost base URL is what relative links and resources inside the loaded HTML
-            // resolve against.
-            frame.loadHTMLString(html, "http://localhost:80");
+            mWebKitBrowser.DocumentText = html;
         }
         #endregion
 
@@ -931,12 +924,11 @@ namespace Controls
 
         private void InitializeComponent()
         {
-            this.mWebKitBrowser = new WebKit.WebKitBrowser();
+            this.mWebKitBrowser = new WebBrowser();
             this.SuspendLayout();
             // 
             // _webKitBrowser
             // 
-            this.mWebKitBrowser.BackColor = System.Drawing.Color.White;
             this.mWebKitBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
             this.mWebKitBrowser.IsWebBrowserContextMenuEnabled = false;
             this.mWebKitBrowser.Location = new System.Drawing.Point(0, 0);
@@ -956,7 +948,7 @@ namespace Controls
 
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -1072,7 +1064,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -1086,8 +1078,8 @@ namespace Controls
     public class ImageToolButton : ToolStripButton
     {
         #region Declarations
-        private ImageLibrary mImageManager;
-        private ImageEntry mToggleManager;
+        private ThemeManager mImageManager;
+        private IImagePaint mToggleManager;
         /// <summary>
         /// Only in two-state mode does a change of Checked swap the image. The handler is
         /// subscribed and unsubscribed as the mode toggles, and the early return prevents
@@ -1149,17 +1141,17 @@ namespace Controls
         /// <summary>
         /// A reference to the ImageResourceManager instance.
         /// </summary>
-        public ImageLibrary ImageManager
+        public ThemeManager ImageManager
         {
             set
             {
                 if (mImageManager != null)
-                    mImageManager.Changed -= OnImageManagerChanged;
+                    mImageManager.ThemeChanged -= OnImageManagerChanged;
 
                 mImageManager = value;
                 // A null library throws NullReferenceException here, after the old subscription
                 // has already been removed.
-                mImageManager.Changed += OnImageManagerChanged;
+                mImageManager.ThemeChanged += OnImageManagerChanged;
 
                 UpdateToggleManager();
             }
@@ -1211,7 +1203,7 @@ namespace Controls
             if (mImageManager == null || mIdentifier == "")
                 return;
 
-            mToggleManager = mImageManager.Acquire(mIdentifier);
+            mToggleManager = mImageManager.GetImage(mIdentifier);
             UpdateButtonImage();
             Invalidate();
         }
@@ -1221,10 +1213,10 @@ namespace Controls
             if(mToggleManager == null)
                 return;
 
-            // Two-state mode picks the On or Off image from Checked. Otherwise the entry's current
-            // image is used unchanged.
+            // Two-state mode picks the Selected image when Checked and the plain (None) one
+            // otherwise. Otherwise the entry's current image is used unchanged.
             if (mIsTwoStateMode)
-                Image = mToggleManager.Structure.GetImage(Checked ? ImageState.On : ImageState.Off);
+                Image = mToggleManager.Decorator[Checked ? HighlightState.Selected : HighlightState.None];
             else
                 Image = mToggleManager.Image;
         }
@@ -1232,13 +1224,13 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
     using System.Drawing;
     using System.ComponentModel;
-    using s4un;
+    using Measurement;
     /// <summary>
     /// Label showing a value together with its unit.
     /// </summary>
@@ -1247,7 +1239,7 @@ namespace Controls
     {
         #region Declarations
 
-        private IDataSource mUnitSystem;
+        private IUnitManager mUnitSystem;
         private BoundParameter mUnit;
 
         #endregion
@@ -1259,7 +1251,7 @@ namespace Controls
         /// </summary>
         public UnitLabel()
         {
-            mUnitSystem = new DefaultUnitSystem();
+            mUnitSystem = new NullUnitManager();
             // The label starts with the "Length" unit and value 0. The text is only set when the
             // unit raises OutputChanged or when DecimalPlaces or FormatString change.
             SetUnit("Length", 0);
@@ -1273,7 +1265,7 @@ namespace Controls
         /// </summary>
         /// <value>The unit system.</value>
         [Browsable (false)]
-        public IDataSource UnitSystem
+        public IUnitManager UnitSystem
         {
             get { return mUnitSystem; }
             set 
@@ -1440,15 +1432,15 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
     using System.Drawing;
     using System.ComponentModel;
     using s4dti;
-    using s4un;
-    using s4co;
+    using Measurement;
+    using S4.Core;
 
     /// <summary>
     /// unit type text box with configurable unit system.
@@ -1458,7 +1450,7 @@ namespace Controls
     {
         #region Declarations
         private string mLastText;
-        private IDataSource mUnitSystem;
+        private IUnitManager mUnitSystem;
         private BoundParameter mUnit;
         private Action mValueEditChanged;
         #endregion
@@ -1466,7 +1458,7 @@ namespace Controls
         #region Construction and Destruction
         public UnitTextBox()
         {
-            mUnitSystem = new DefaultUnitSystem();
+            mUnitSystem = new NullUnitManager();
             // Unlike UnitUpDown, the constructor does not call UpdateText. The box starts empty
             // until the value or the unit system changes, or until a commit.
             SetUnit("Length");
@@ -1515,7 +1507,7 @@ namespace Controls
         /// </summary>
         /// <value>The unit system.</value>
         [Browsable (false)]
-        public IDataSource UnitSystem
+        public IUnitManager UnitSystem
         {
             get { return mUnitSystem; }
             set
@@ -1607,13 +1599,14 @@ namespace Controls
             try
             {
 
-                // The typed text is parsed using the current value as context. On any exception
-                // the text reverts to the formatted current value, and UserChanged is not raised.
-                mUnit.Value = mUnitSystem.GetValueWithKeyboard(Text,Value);
+                // The typed text is parsed in the display unit of the box's measure. On any
+                // exception the text reverts to the formatted current value, and UserChanged is not
+                // raised.
+                mUnit.Value = mUnitSystem.ParseValue(Text, UnitSymbol);
                 UpdateText();
                 // UserChanged is raised on every commit, even when the parsed value equals the
                 // previous one. Enter followed by leaving the box therefore raises it twice.
-                EventHelper.Raise(mValueEditChanged);
+                EventRaiser.Raise(mValueEditChanged);
             }
             catch (Exception)
             {
@@ -1646,7 +1639,7 @@ namespace Controls
         /// </summary>
         private void UpdateText()
         {
-            Text = mUnitSystem.GetUnitText(mUnit.UnitName, mUnit.Value);
+            Text = mUnitSystem.FormatWithSymbol(mUnit.UnitName, mUnit.Value);
             // mLastText is recorded here but never read in the shown code.
             mLastText = Text;
         } //* setText
@@ -1663,7 +1656,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Windows.Forms;
@@ -1671,8 +1664,8 @@ namespace Controls
     using System.ComponentModel;
 
     using s4dti;
-    using s4un;
-    using s4co;
+    using Measurement;
+    using S4.Core;
 
     /// <summary>
     /// unit type up-down control with configurable unit system.
@@ -1681,7 +1674,7 @@ namespace Controls
     public class UnitUpDown : DomainUpDown
     {
         #region Declarations
-        private IDataSource mUnitSystem;
+        private IUnitManager mUnitSystem;
         private BoundParameter mUnit;
         bool mIsDisposed;
         private Action mValueEditChanged;
@@ -1735,7 +1728,7 @@ namespace Controls
         /// </summary>
         /// <value>The unit system.</value>
         [Browsable (false)]
-        public IDataSource UnitSystem
+        public IUnitManager UnitSystem
         {
             get { return mUnitSystem; }
             set
@@ -1755,7 +1748,7 @@ namespace Controls
         /// </summary>
         public UnitUpDown()
         {
-            mUnitSystem = new DefaultUnitSystem();
+            mUnitSystem = new NullUnitManager();
             SetUnit("Length");
             // The text is formatted immediately, so the box shows "0" in the default unit right
             // from construction.
@@ -1814,7 +1807,7 @@ namespace Controls
 
         void UpdateText()
         {
-            Text = mUnitSystem.GetUnitText(mUnit.UnitName,mUnit.Value);
+            Text = mUnitSystem.FormatWithSymbol(mUnit.UnitName,mUnit.Value);
         }
         #endregion
 
@@ -1868,8 +1861,8 @@ namespace Controls
             // The step size comes from the unit system and depends on the unit and the current
             // value. Setting the value triggers OutputChanged, which refreshes the text before
             // UserChanged is raised.
-            mUnit.Value += mUnitSystem.GetIncrement(this.UnitSymbol, mUnit.Value);
-            EventHelper.Raise(mValueEditChanged);
+            mUnit.Value += mUnitSystem.ToSi(this.UnitSymbol, mUnit.Value);
+            EventRaiser.Raise(mValueEditChanged);
         }
 
         /// <summary>
@@ -1879,8 +1872,8 @@ namespace Controls
         {
             // The decrement is subtracted, so GetDecrement is expected to return a positive step
             // size.
-            mUnit.Value -= mUnitSystem.GetDecrement(this.UnitSymbol, mUnit.Value);
-            EventHelper.Raise(mValueEditChanged);
+            mUnit.Value -= mUnitSystem.ToSiPrefixedAlt(this.UnitSymbol, mUnit.Value);
+            EventRaiser.Raise(mValueEditChanged);
         } //* DomainDown_DownButton        
 
 
@@ -1918,9 +1911,9 @@ namespace Controls
 
                 // The same parse-or-revert rule as UnitTextBox applies. An invalid entry restores
                 // the formatted value and raises nothing.
-                mUnit.Value = mUnitSystem.GetValueWithKeyboard(Text,Value);
+                mUnit.Value = mUnitSystem.ParseValue(Text, UnitSymbol);
                 UpdateText();
-                EventHelper.Raise(mValueEditChanged);
+                EventRaiser.Raise(mValueEditChanged);
             }
             catch (Exception)
             {
@@ -1931,7 +1924,7 @@ namespace Controls
     }
 }
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
     using System;
     using System.Collections.Generic;

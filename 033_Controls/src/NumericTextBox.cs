@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
 	/// <summary>
 	/// Textbox that displays a double

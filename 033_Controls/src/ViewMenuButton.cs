@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 
-namespace Controls
+namespace S4.GUI.WinForms.ExtendedControls
 {
 
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using s4li;
-using s4ut;
+using LinearAlgebra;
+using Geometry;
 
 namespace Statistics.Toolkit
 {
@@ -20,8 +20,8 @@ namespace Statistics.Toolkit
 
         public CubicSplineInterpolator(IEnumerable<double> xValues, IEnumerable<double> yValues)
         {
-            Guard.mvfd(xValues, nameof(xValues));
-            Guard.mvfd(yValues, nameof(yValues));
+            ArgumentGuard.ThrowIfNullNamed(xValues, nameof(xValues));
+            ArgumentGuard.ThrowIfNullNamed(yValues, nameof(yValues));
             // Copied into a List so that BinarySearch can locate the interval.
             xPoints = new List<double>(xValues);
             yPoints = yValues.ToArray();
@@ -86,8 +86,8 @@ namespace Statistics.Toolkit
             }
 
             // Tridiagonal system for the interior quadratic coefficients c1 to c(n-2).
-            var matrix = new SparseMatrix(xPoints.Count - 2, xPoints.Count - 2);
-            var rightHandSide = new DenseVector(xPoints.Count - 2);
+            var matrix = new RealMatrix(xPoints.Count - 2, xPoints.Count - 2);
+            var rightHandSide = new RealVector(xPoints.Count - 2);
 
             for (int i = 1; i < xPoints.Count - 1; i++)
             {
@@ -106,8 +106,8 @@ namespace Statistics.Toolkit
                 rightHandSide[i - 1] = 3 * ((yPoints[i + 1] - yPoints[i]) / intervals[i] - (yPoints[i] - yPoints[i - 1]) / intervals[i - 1]);
             }
 
-            var solver = new LinearSolver(matrix);
-            var solution = solver.cstd(rightHandSide);
+            var solver = new LuDecomposition(matrix);
+            var solution = solver.Solve(rightHandSide);
             // The end entries stay 0, which enforces the natural boundary condition.
             quadraticCoefficients = new double[xPoints.Count];
 

@@ -1,4 +1,5 @@
-using s4co;
+using S4.Core;
+using Vector3 = Geometry.Vector3;
 using BRASATRA.Geometry;
 using BRASATRA.Geometry.Extensions;
 
@@ -46,7 +47,7 @@ namespace Statistics.Toolkit
 
             var direction = directionSampler.SampleDirection();
             var normal = direction.CreateOrthogonalNormal();
-            var binormal = direction.jfvo(normal);
+            var binormal = direction.Cross(normal);
 
             // The origin is moved 2.1 radii against the direction, so it starts outside a sphere
             // of that radius around the centre.

@@ -1,4 +1,5 @@
-using s4co;
+using S4.Core;
+using Vector3 = Geometry.Vector3;
 
 namespace Statistics.Toolkit
 {

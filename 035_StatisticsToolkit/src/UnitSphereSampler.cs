@@ -1,5 +1,6 @@
 using System;
-using s4co;
+using S4.Core;
+using Vector3 = Geometry.Vector3;
 
 namespace Statistics.Toolkit
 {

@@ -4,10 +4,10 @@ namespace ProcessorArrays
     using System.Collections.Generic;
     using System.Linq;
     using Signals;
-    using OM = Serialization;
-    using TP = Identity;
+    using OM = s4lo;
+    using TP = S4.Core;
 
-    public class Connection : OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class Connection : OM.IColorWriter
     {
         string label;
 
@@ -16,7 +16,7 @@ namespace ProcessorArrays
         public Output Output { get; private set; }
         public Input Input { get; private set; }
 
-        readonly TP.Identifier id = new TP.Identifier();
+        readonly TP.ObjectId id = new TP.ObjectId();
         private Connection() { }
         /// <summary>
         /// Registers itself on both ports; ConnectionFactory.Create clears old links first so a
@@ -24,7 +24,7 @@ namespace ProcessorArrays
         /// </summary>
         internal Connection(IProcessor sourceBlock, Output output, IProcessor targetBlock, Input input)
         {
-            id = new TP.Identifier();
+            id = new TP.ObjectId();
 
             this.SourceBlock = sourceBlock;
             this.Output = output;
@@ -55,58 +55,58 @@ namespace ProcessorArrays
         /// Reads the fields in the same order and under the same keys that SaveConnection writes
         /// them, so the keys must not change.
         /// </summary>
-        public void LoadConnection(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            reader.GetString(path + XL, ref label, "");
-            this.Output = (Output)OM.SerializerHelper.Create(reader, path + XO, rm);
-            this.Input = (Input)OM.SerializerHelper.Create(reader, path + XI, rm);
-            this.TargetBlock = (IProcessor)OM.SerializerHelper.Create(reader, path + XSi, rm);
-            this.SourceBlock = (IProcessor)OM.SerializerHelper.Create(reader, path + XSo, rm);
+            reader.xtqq(path + XL, out label, "");
+            this.Output = (Output)OM.ColorServices.ymli(reader, path + XO, rm);
+            this.Input = (Input)OM.ColorServices.ymli(reader, path + XI, rm);
+            this.TargetBlock = (IProcessor)OM.ColorServices.ymli(reader, path + XSi, rm);
+            this.SourceBlock = (IProcessor)OM.ColorServices.ymli(reader, path + XSo, rm);
         }
 
         #endregion
 
-        public TP.Identifier Id
+        public TP.ObjectId Id
         {
             get { return id; }
         }
 
-        public string TypeName
+        public string SerializationName
         {
             get { return XCONN; }
         }
 
-        public OM.SemanticVersion Version
+        public OM.FormatVersion Descriptor
         {
             get { return VERSION; }
         }
 
 
         /// <summary>
-        /// Both blocks are cast to IChildSerializable, so every block used in a connection has to
+        /// Both blocks are cast to IColorWriter, so every block used in a connection has to
         /// implement it or saving throws InvalidCastException.
         /// </summary>
-        public void SaveConnection(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.PutString(path + XL, this.label);
-            OM.SerializerHelper.Store(this.Output, writer, path + XO, rm);
-            OM.SerializerHelper.Store(this.Input, writer, path + XI, rm);
-            OM.SerializerHelper.Store((OM.IChildSerializable)this.TargetBlock, writer, path + XSi, rm);
-            OM.SerializerHelper.Store((OM.IChildSerializable)this.SourceBlock, writer, path + XSo, rm);
+            writer.xtou(path + XL, this.label);
+            OM.ColorServices.ymli(this.Output, writer, path + XO, rm);
+            OM.ColorServices.ymli(this.Input, writer, path + XI, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)this.TargetBlock, writer, path + XSi, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)this.SourceBlock, writer, path + XSo, rm);
         }
         const string XCONN = "BRASATRA.SignalNetwork.Connection";
 
         internal static void RegisterConnectionType()
         {
-            OM.SerializerHelper.Register(XCONN, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XCONN, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new Connection();
         }
 
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
 
         #endregion
 
@@ -117,7 +117,7 @@ namespace ProcessorArrays
         const string XSi = "Si";
         const string XSo = "So";
     }
-    public class Input : OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class Input : OM.IColorWriter
     {
         string label;
         Connection connection;
@@ -126,11 +126,11 @@ namespace ProcessorArrays
         public string Label { get { return label; } set { label = value; } }
         public Connection ConnectedOutput { get { return connection; } set { connection = value; } }
 
-        readonly TP.Identifier id = new TP.Identifier();
+        readonly TP.ObjectId id = new TP.ObjectId();
         private Input() { }
         public Input(string label)
         {
-            id = new TP.Identifier();
+            id = new TP.ObjectId();
 
             this.Label = label;
 
@@ -141,55 +141,55 @@ namespace ProcessorArrays
 
         #region for serialization only
 
-        public void LoadInput(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            reader.GetString(path + XL, ref label, "In");
+            reader.xtqq(path + XL, out label, "In");
             // A missing or unreadable connection entry leaves the input unconnected and does not
             // fail the load.
             try
             {
-                this.ConnectedOutput = (Connection)OM.SerializerHelper.Create(reader, path + XC, rm);
+                this.ConnectedOutput = (Connection)OM.ColorServices.ymli(reader, path + XC, rm);
             }
             catch { }
         }
 
         #endregion
 
-        public TP.Identifier Id
+        public TP.ObjectId Id
         {
             get { return id; }
         }
 
-        public string TypeName
+        public string SerializationName
         {
             get { return XINP; }
         }
 
-        public OM.SemanticVersion Version
+        public OM.FormatVersion Descriptor
         {
             get { return VERSION; }
         }
 
-        public void SaveInput(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.PutString(path + XL, this.label);
+            writer.xtou(path + XL, this.label);
             // An unconnected input writes no C key, so the load finds nothing there and leaves it
             // null.
             if (this.ConnectedOutput != null)
-                OM.SerializerHelper.Store(this.ConnectedOutput, writer, path + XC, rm);
+                OM.ColorServices.ymli(this.ConnectedOutput, writer, path + XC, rm);
         }
 
         internal static void RegisterInputType()
         {
-            OM.SerializerHelper.Register(XINP, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XINP, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new Input();
         }
 
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
 
         #endregion
 
@@ -231,7 +231,7 @@ namespace ProcessorArrays
         private static bool done;
 
     }
-    public class Output : OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class Output : OM.IColorWriter
     {
         string label;
         Connection connection;
@@ -240,13 +240,13 @@ namespace ProcessorArrays
         public string Label { get { return label; } set { label = value; } }
         public Connection ConnectedConnection { get { return connection; } set { connection = value; } }
 
-        readonly TP.Identifier id = new TP.Identifier();
+        readonly TP.ObjectId id = new TP.ObjectId();
 
         private Output() { }
 
         public Output(string label)
         {
-            id = new TP.Identifier();
+            id = new TP.ObjectId();
             this.Label = label;
         }
 
@@ -254,53 +254,53 @@ namespace ProcessorArrays
 
         #region for serialization only
 
-        public void LoadOutput(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
             // When no label is stored, an output also gets the default label "In".
-            reader.GetString(path + XL, ref label, "In");
+            reader.xtqq(path + XL, out label, "In");
             try
             {
-                this.connection = (Connection)OM.SerializerHelper.Create(reader, path + XC, rm);
+                this.connection = (Connection)OM.ColorServices.ymli(reader, path + XC, rm);
             }
             catch { }
         }
 
         #endregion
 
-        public TP.Identifier Id
+        public TP.ObjectId Id
         {
             get { return id; }
         }
 
-        public string TypeName
+        public string SerializationName
         {
             get { return XOUT; }
         }
 
-        public OM.SemanticVersion Version
+        public OM.FormatVersion Descriptor
         {
             get { return VERSION; }
         }
 
 
-        public void SaveOutput(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.PutString(path + XL, this.label);
+            writer.xtou(path + XL, this.label);
             if (this.connection != null)
-                OM.SerializerHelper.Store(this.connection, writer, path + XC, rm);
+                OM.ColorServices.ymli(this.connection, writer, path + XC, rm);
         }
 
         internal static void RegisterOutputType()
         {
-            OM.SerializerHelper.Register(XOUT, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XOUT, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new Output();
         }
 
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
 
         #endregion
         const string XL = "L";
@@ -557,7 +557,7 @@ namespace ProcessorArrays
 
         }
     }
-    public class ChangeableDelay : IChangeNotifier, OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class ChangeableDelay : IChangeNotifier, OM.IColorWriter
     {
         private DelayProcessor delayF;
         const string XNAME = "BRASATRA.SignalNetwork.Simulation.DataFlow.ChangeableDelay";
@@ -572,7 +572,7 @@ namespace ProcessorArrays
         /// before then.
         /// </summary>
         private ChangeableDelay(bool releaseDesignerSafeConstructor) { }
-        public IProcessor Block { get { return delayF; } }
+        public IProcessor UnderlyingProcessor { get { return delayF; } }
 
         public double DelayTime { get { return delayF.DelayTime; } set { delayF.DelayTime = value; OnChanged(); } }
 
@@ -583,33 +583,33 @@ namespace ProcessorArrays
 
 
         #region serialization
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
-        public void LoadDelay(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            delayF = (DelayProcessor)OM.SerializerHelper.Create(reader, path + XD, rm);
+            delayF = (DelayProcessor)OM.ColorServices.ymli(reader, path + XD, rm);
         }
-        public void SaveDelay(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.SerializerHelper.Store((OM.IChildSerializable)delayF, writer, path + XD, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)delayF, writer, path + XD, rm);
         }
         const string XD = "D";
 
-        private readonly TP.Identifier id = new TP.Identifier();
-        public TP.Identifier Id { get { return id; } }
-        public string TypeName { get { return XNAME; } }
-        public OM.SemanticVersion Version { get { return VERSION; } }
+        private readonly TP.ObjectId id = new TP.ObjectId();
+        public TP.ObjectId Id { get { return id; } }
+        public string SerializationName { get { return XNAME; } }
+        public OM.FormatVersion Descriptor { get { return VERSION; } }
         #endregion
         internal static void RegisterDelayType()
         {
-            OM.SerializerHelper.Register(XNAME, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new ChangeableDelay(true);
         }
     }
 
-    public class ChangeableFilter : IChangeNotifier, OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class ChangeableFilter : IChangeNotifier, OM.IColorWriter
     {
         private FilterProcessor filter;
         const string XNAME = "BRASATRA.SignalNetwork.Simulation.DataFlow.ChangeableFilter";
@@ -627,7 +627,7 @@ namespace ProcessorArrays
         {
             OnChanged();
         }
-        public IProcessor Block { get { return filter; } }
+        public IProcessor UnderlyingProcessor { get { return filter; } }
 
         /// <summary>
         /// Moves the handler from the old filter to the new one so only the current filter raises
@@ -643,34 +643,34 @@ namespace ProcessorArrays
 
 
         #region serialization
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
-        public void LoadFilter(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
             // Subscribes again because the factory-built instance had no filter to listen to.
-            filter = (FilterProcessor)OM.SerializerHelper.Create(reader, path + XF, rm);
+            filter = (FilterProcessor)OM.ColorServices.ymli(reader, path + XF, rm);
             filter.Changed += OnFilterChanged;
         }
-        public void SaveFilter(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.SerializerHelper.Store((OM.IChildSerializable)filter, writer, path + XF, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)filter, writer, path + XF, rm);
         }
         const string XF = "F";
-        private readonly TP.Identifier id = new TP.Identifier();
-        public TP.Identifier Id { get { return id; } }
-        public string TypeName { get { return XNAME; } }
-        public OM.SemanticVersion Version { get { return VERSION; } }
+        private readonly TP.ObjectId id = new TP.ObjectId();
+        public TP.ObjectId Id { get { return id; } }
+        public string SerializationName { get { return XNAME; } }
+        public OM.FormatVersion Descriptor { get { return VERSION; } }
         #endregion
         internal static void RegisterFilterType()
         {
-            OM.SerializerHelper.Register(XNAME, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new ChangeableFilter();
         }
     }
 
-    public class ChangeableGain : IChangeNotifier, OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class ChangeableGain : IChangeNotifier, OM.IColorWriter
     {
         private GainProcessor gain;
         const string XNAME = "BRASATRA.SignalNetwork.Simulation.DataFlow.ChangeableGain";
@@ -681,7 +681,7 @@ namespace ProcessorArrays
             gain = new GainProcessor(new Signals.GainValue(1.0));
         }
         private ChangeableGain(bool releaseDesignerSafeConstructor) { }
-        public IProcessor Block { get { return gain; } }
+        public IProcessor UnderlyingProcessor { get { return gain; } }
 
         public Signals.GainValue GainValue { get { return gain.Gain; } set { gain.Gain = value; OnChanged(); } }
 
@@ -692,32 +692,32 @@ namespace ProcessorArrays
 
 
         #region serialization
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
-        public void LoadGain(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            gain = (GainProcessor)OM.SerializerHelper.Create(reader, path + XG, rm);
+            gain = (GainProcessor)OM.ColorServices.ymli(reader, path + XG, rm);
         }
-        public void SaveGain(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.SerializerHelper.Store((OM.IChildSerializable)gain, writer, path + XG, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)gain, writer, path + XG, rm);
         }
         const string XG = "G";
-        private readonly TP.Identifier id = new TP.Identifier();
-        public TP.Identifier Id { get { return id; } }
-        public string TypeName { get { return XNAME; } }
-        public OM.SemanticVersion Version { get { return VERSION; } }
+        private readonly TP.ObjectId id = new TP.ObjectId();
+        public TP.ObjectId Id { get { return id; } }
+        public string SerializationName { get { return XNAME; } }
+        public OM.FormatVersion Descriptor { get { return VERSION; } }
         #endregion
         internal static void RegisterGainType()
         {
-            OM.SerializerHelper.Register(XNAME, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new ChangeableGain(true);
         }
     }
 
-    public class ChangeableMatrix1xN : IChangeNotifier, OM.ISerializable, OM.IInputsSerializable, OM.IOutputsSerializable, OM.IChildSerializable
+    public class ChangeableMatrix1xN : IChangeNotifier, OM.IColorWriter
     {
         private Matrix1xNProcessor matrix;
         const string XNAME = "BRASATRA.SignalNetwork.Simulation.DataFlow.ChangeableMatrix1xN";
@@ -750,29 +750,29 @@ namespace ProcessorArrays
         }
         public event Action Changed;
 
-        public IProcessor Block { get { return matrix; } }
+        public IProcessor UnderlyingProcessor { get { return matrix; } }
 
         #region serialization
-        static readonly OM.SemanticVersion VERSION = new OM.SemanticVersion(1, 0);
-        public void LoadMatrix(OM.IStateReader reader, OM.PrefixPath path, OM.ReadContext rm)
+        static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
+        public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            matrix = (Matrix1xNProcessor)OM.SerializerHelper.Create(reader, path + XM, rm);
+            matrix = (Matrix1xNProcessor)OM.ColorServices.ymli(reader, path + XM, rm);
         }
-        public void SaveMatrix(OM.IStateReader writer, OM.PrefixPath path, OM.IStateWriter rm)
+        public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.SerializerHelper.Store((OM.IChildSerializable)matrix, writer, path + XM, rm);
+            OM.ColorServices.ymli((OM.IColorWriter)matrix, writer, path + XM, rm);
         }
         const string XM = "M";
-        private readonly TP.Identifier id = new TP.Identifier();
-        public TP.Identifier Id { get { return id; } }
-        public string TypeName { get { return XNAME; } }
-        public OM.SemanticVersion Version { get { return VERSION; } }
+        private readonly TP.ObjectId id = new TP.ObjectId();
+        public TP.ObjectId Id { get { return id; } }
+        public string SerializationName { get { return XNAME; } }
+        public OM.FormatVersion Descriptor { get { return VERSION; } }
         #endregion
         internal static void RegisterMatrixType()
         {
-            OM.SerializerHelper.Register(XNAME, VERSION, new OM.FactoryDelegate(Factory));
+            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
-        private static OM.ISerializable Factory()
+        private static OM.IPersistable Factory()
         {
             return new ChangeableMatrix1xN();
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Identity;
-using Serialization;
+using Identifier = S4.Core.ObjectId;
+using s4lo;
 using Signals;
 
 
@@ -11,7 +11,7 @@ namespace ProcessorArrays
     /// Gain stage with one input and one output port. The output is the input signal combined with
     /// the gain value.
     /// </summary>
-    internal class GainProcessor :  IProcessor,  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    internal class GainProcessor :  IProcessor,  IColorWriter
     {
         private GainValue gain;
         private List<Output> outputs;
@@ -69,8 +69,8 @@ namespace ProcessorArrays
         {
             // The input is applied first and the gain second, so both steps write into the same
             // output signal.
-            outputSignals[0].uuxu(inputSignals[0]);
-            outputSignals[0].uuxu(gain.cngm);
+            outputSignals[0].CopyFrom(inputSignals[0]);
+            outputSignals[0].Multiply(gain.Value);
 
             return true;
         }
@@ -88,46 +88,46 @@ namespace ProcessorArrays
             return new(double.PositiveInfinity);
         }
 
-        public void LoadState(IStateReader state, PrefixPath prefix, ReadContext context)
+        public void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
             // The port lists are rebuilt from the state and not reused, so ports made by a
             // constructor are replaced.
             outputs = new List<Output>();
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, context);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, context);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
 
             // A gain of 1.0 is the fallback when the state holds no gain entry.
-            state.xyah(prefix + GainKey, ref gain, new GainValue(1.0));
+            gain = (GainValue)ColorServices.ymli(state, prefix + GainKey, context) ?? new GainValue(1.0);
         }
 
-        public Identifier Identifier => identifier;
+        public Identifier Id => identifier;
 
-        public string TypeName => ProcessorTypeName;
+        public string SerializationName => ProcessorTypeName;
 
-        public SemanticVersion ProcessorVersion => CurrentVersion;
+        public FormatVersion Descriptor => CurrentVersion;
 
-        private static readonly SemanticVersion CurrentVersion = new(1, 0);
+        private static readonly FormatVersion CurrentVersion = new(1, 0);
 
         /// <summary>
         /// Keys must match those in LoadState: outputs "O", inputs "I", gain "G".
         /// </summary>
-        public void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer)
+        public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
 
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, writer);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
             
-            state.xxyl(prefix + GainKey, gain);
+            ColorServices.ymli(gain, state, prefix + GainKey, writer);
         }
 
         internal static void RegisterType()
         {
-            SerializerHelper.nuxj(ProcessorTypeName, CurrentVersion, new FactoryDelegate(Create));
+            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
-        private static ISerializable Create()
+        private static IPersistable Create()
         {
             return new GainProcessor();
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Identity;
-using Serialization;
+using Identifier = S4.Core.ObjectId;
+using s4lo;
 using Signals;
 
 
@@ -11,7 +11,7 @@ namespace ProcessorArrays
     /// <summary>
     /// Splitter that copies its single input to every output port.
     /// </summary>
-    public class Matrix1xNProcessor :  IProcessor,  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    public class Matrix1xNProcessor :  IProcessor,  IColorWriter
     {
         private List<Output> outputs;
         private List<Input> inputs;
@@ -82,7 +82,7 @@ namespace ProcessorArrays
                 // factory before the list is swapped.
                 while (enumerator.MoveNext())
                 {
-                    ConnectionFactory.ekee(enumerator.Current.ConnectedConnection);
+                    ConnectionFactory.Destroy(enumerator.Current.ConnectedConnection);
                 }
 
                 outputs = newOutputs;
@@ -130,7 +130,7 @@ namespace ProcessorArrays
 
                 foreach (var outputSignal in outputSignals)
                 {
-                    outputSignal.byyu(inputSignals[0]);
+                    outputSignal.CopyFrom(inputSignals[0]);
                 }
 
                 return true;
@@ -150,7 +150,7 @@ namespace ProcessorArrays
                 // signals on the input's context.
                 while (outputSignals.Count < outputs.Count)
                 {
-                    outputSignals.Add(new(inputSignals[0].nwqv));
+                    outputSignals.Add(new(inputSignals[0].Context));
                 }
 
                 while (outputSignals.Count > outputs.Count)
@@ -160,7 +160,7 @@ namespace ProcessorArrays
 
                 foreach (var outputSignal in outputSignals)
                 {
-                    outputSignal.uuxu(inputSignals[0]);
+                    outputSignal.CopyFrom(inputSignals[0]);
                 }
 
                 return true;
@@ -174,36 +174,36 @@ namespace ProcessorArrays
             return new(double.MaxValue);
         }
 
-        public void LoadState(IStateReader state, PrefixPath prefix, ReadContext context)
+        public void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
             outputs = new List<Output>();
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, context);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, context);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
         }
 
-        public Identifier Identifier => identifier;
+        public Identifier Id => identifier;
 
-        public string TypeName => ProcessorTypeName;
+        public string SerializationName => ProcessorTypeName;
 
-        public SemanticVersion ProcessorVersion => CurrentVersion;
+        public FormatVersion Descriptor => CurrentVersion;
 
-        private static readonly SemanticVersion CurrentVersion = new(1, 0);
+        private static readonly FormatVersion CurrentVersion = new(1, 0);
 
-        public void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer)
+        public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
 
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, writer);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
         }
 
         internal static void RegisterType()
         {
-            SerializerHelper.nuxj(ProcessorTypeName, CurrentVersion, new FactoryDelegate(Create));
+            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
-        private static ISerializable Create()
+        private static IPersistable Create()
         {
             return new Matrix1xNProcessor();
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Identity;
-using Serialization;
+using Identifier = S4.Core.ObjectId;
+using s4lo;
 using Signals;
 
 
@@ -11,7 +11,7 @@ namespace ProcessorArrays
     /// Routing matrix in which each output is fed by at most one input, while one input may feed
     /// many outputs.
     /// </summary>
-    public class MatrixMxNProcessor :  IProcessor,  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    public class MatrixMxNProcessor :  IProcessor,  IColorWriter
     {
         private List<Output> outputs;
         private List<Input> inputs;
@@ -84,7 +84,7 @@ namespace ProcessorArrays
                 }
 
                 // A copy is returned, so callers cannot change the internal map.
-                return inputToOutputs.TryGetValue(inputs[inputIndex], out List<int> outputIndices) ? new(outputIndices) : new();
+                return inputToOutputs.TryGetValue(inputs[inputIndex], out List<int> outputIndices) ? new List<int>(outputIndices) : new List<int>();
             }
         }
 
@@ -246,7 +246,7 @@ namespace ProcessorArrays
                     // The matrix link is removed while the port is still in outputs, because
                     // RemoveConnection looks up its index there.
                     RemoveConnection(outputs[i]);
-                    ConnectionFactory.ekee(outputs[i].ConnectedConnection);
+                    ConnectionFactory.Destroy(outputs[i].ConnectedConnection);
                 }
             }
 
@@ -272,7 +272,7 @@ namespace ProcessorArrays
                     // Dropping an input clears every matrix link from it before its external
                     // connection goes to the factory.
                     RemoveConnections(inputs[i]);
-                    ConnectionFactory.ekee(inputs[i].ConnectedOutput);
+                    ConnectionFactory.Destroy(inputs[i].ConnectedOutput);
                 }
             }
 
@@ -326,15 +326,15 @@ namespace ProcessorArrays
                 {
                     if (outputToInput.TryGetValue(outputs[i], out int inputIndex))
                     {
-                        outputSignals[i].byyu(inputSignals[inputIndex]);
+                        outputSignals[i].CopyFrom(inputSignals[inputIndex]);
                     }
                     else
                     {
                         // An output with no source is filled with complex zeros over its full
                         // length.
-                        for (var j = 0; j < outputSignals[i].maky; ++j)
+                        for (var j = 0; j < outputSignals[i].Length; ++j)
                         {
-                            outputSignals[i].set_maky(j, new(new(0.0), new(0.0)));
+                            outputSignals[i][j] = new(new(0.0), new(0.0));
                         }
                     }
                 }
@@ -356,7 +356,7 @@ namespace ProcessorArrays
                 {
                     // New output signals take the context of the first input, so an empty input
                     // list with fewer signals than ports would fail here.
-                    outputSignals.Add(new(inputSignals[0].nwqv));
+                    outputSignals.Add(new(inputSignals[0].Context));
                 }
 
                 while (outputSignals.Count > outputs.Count)
@@ -368,14 +368,14 @@ namespace ProcessorArrays
                 {
                     if (outputToInput.TryGetValue(outputs[i], out int inputIndex))
                     {
-                        outputSignals[i].uuxu(inputSignals[inputIndex]);
+                        outputSignals[i].CopyFrom(inputSignals[inputIndex]);
                     }
                     else
                     {
                         // An output with no source is set to zero on every sample.
-                        for (var j = 0; j < outputSignals[i].nwqv; ++j)
+                        for (var j = 0; j < outputSignals[i].Length; ++j)
                         {
-                            outputSignals[i].set_nwqv(j, 0.0);
+                            outputSignals[i][j] = 0.0;
                         }
                     }
                 }
@@ -390,79 +390,79 @@ namespace ProcessorArrays
             return new(double.MaxValue);
         }
 
-        public void LoadState(IStateReader state, PrefixPath prefix, ReadContext context)
+        public void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
             outputs = new List<Output>();
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, context);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, context);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
 
             // Each map is stored as a count plus numbered K/V entries. The map is cleared before
             // reading, so links are not merged with earlier ones.
-            state.xyca(prefix + InputToOutputsKey, out int count, 0);
+            state.xtqq(prefix + InputToOutputsKey, out int count, 0);
             inputToOutputs.Clear();
             for (var i = 0; i < count; ++i)
             {
                 var outputIndices = new List<int>();
-                state.xyca(prefix + InputToOutputsKey + ValueSuffix + i.ToString(), outputIndices, null);
+                state.xtqq(prefix + InputToOutputsKey + ValueSuffix + i.ToString(), outputIndices, null);
                 // The port is read back through the serializer, so it must resolve to an instance
                 // in the port lists just loaded. Otherwise the routing lookups do not match.
-                inputToOutputs.Add((Input)SerializerHelper.nuxj(state, prefix + InputToOutputsKey + KeySuffix + i.ToString(), context), outputIndices);
+                inputToOutputs.Add((Input)ColorServices.ymli(state, prefix + InputToOutputsKey + KeySuffix + i.ToString(), context), outputIndices);
             }
 
-            state.xyca(prefix + OutputToInputKey, out count, 0);
+            state.xtqq(prefix + OutputToInputKey, out count, 0);
             outputToInput.Clear();
             for (var i = 0; i < count; ++i)
             {
-                state.xyca(prefix + OutputToInputKey + ValueSuffix + i.ToString(), out int inputIndex, 0);
-                outputToInput.Add((Output)SerializerHelper.nuxj(state, prefix + OutputToInputKey + KeySuffix + i.ToString(), context), inputIndex);
+                state.xtqq(prefix + OutputToInputKey + ValueSuffix + i.ToString(), out int inputIndex, 0);
+                outputToInput.Add((Output)ColorServices.ymli(state, prefix + OutputToInputKey + KeySuffix + i.ToString(), context), inputIndex);
             }
         }
 
-        public Identifier Identifier => identifier;
+        public Identifier Id => identifier;
 
-        public string TypeName => ProcessorTypeName;
+        public string SerializationName => ProcessorTypeName;
 
-        public SemanticVersion ProcessorVersion => CurrentVersion;
+        public FormatVersion Descriptor => CurrentVersion;
 
-        private static readonly SemanticVersion CurrentVersion = new(1, 0);
+        private static readonly FormatVersion CurrentVersion = new(1, 0);
 
-        public void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer)
+        public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            SerializerHelper.nuxj(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
 
-            SerializerHelper.nuxj(inputs, state, prefix + InputsKey, writer);
+            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
 
             // The write order and key scheme must mirror LoadState, for example "ITO" with "ITOK0"
             // and "ITOV0" for the first entry.
             int count = inputToOutputs.Count;
-            state.xyae(prefix + InputToOutputsKey, count);
+            state.xtou(prefix + InputToOutputsKey, count);
             var index = 0;
             foreach (KeyValuePair<Input, List<int>> entry in inputToOutputs)
             {
-                state.xyae(prefix + InputToOutputsKey + ValueSuffix + index.ToString(), entry.Value);
-                SerializerHelper.nuxj(entry.Key, state, prefix + InputToOutputsKey + KeySuffix + index.ToString(), writer);
+                state.xtou(prefix + InputToOutputsKey + ValueSuffix + index.ToString(), entry.Value);
+                ColorServices.ymli(entry.Key, state, prefix + InputToOutputsKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }
 
             count = outputToInput.Count;
-            state.xyae(prefix + OutputToInputKey, count);
+            state.xtou(prefix + OutputToInputKey, count);
             index = 0;
             foreach (KeyValuePair<Output, int> entry in outputToInput)
             {
-                state.xyae(prefix + OutputToInputKey + ValueSuffix + index.ToString(), entry.Value);
-                SerializerHelper.nuxj(entry.Key, state, prefix + OutputToInputKey + KeySuffix + index.ToString(), writer);
+                state.xtou(prefix + OutputToInputKey + ValueSuffix + index.ToString(), entry.Value);
+                ColorServices.ymli(entry.Key, state, prefix + OutputToInputKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }
         }
 
         internal static void RegisterType()
         {
-            SerializerHelper.nuxj(ProcessorTypeName, CurrentVersion, new FactoryDelegate(Create));
+            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
-        private static ISerializable Create()
+        private static IPersistable Create()
         {
             return new MatrixMxNProcessor();
         }

@@ -10,18 +10,18 @@ namespace ProcessorArrays {
     /// Element i always pairs with inputs[i] and outputs[i], so the three lists must keep the same
     /// length and order.
     /// </summary>
-    public class ProcessorArray<T> : IProcessorList<T>, IChangeNotifier, Serialization.ISerializable, Serialization.IInputsSerializable, Serialization.IOutputsSerializable, Serialization.IChildSerializable, IProcessor where T : class, IChangeNotifier {
+    public class ProcessorArray<T> : IProcessorList<T>, IChangeNotifier, s4lo.IColorWriter, IProcessor where T : class, IChangeNotifier {
         private List<T> processors = new List<T>();
         private readonly object syncRoot = new object();
         private List<Output> outputs = new List<Output>();
         private List<Input> inputs = new List<Input>();
         private static string typeName;
         private static readonly string BaseTypeName = "BRASATRA.SignalNetwork.Simulation.DataFlow.ProcessorArray";
-        private static readonly Serialization.SemanticVersion processorVersion = new Serialization.SemanticVersion(1, 0);
+        private static readonly s4lo.FormatVersion processorVersion = new s4lo.FormatVersion(1, 0);
         private const string OutputsKey = "O";
         private const string InputsKey = "I";
         private const string ProcessorsKey = "P";
-        readonly Identity.Identifier id = new Identity.Identifier();
+        readonly S4.Core.ObjectId id = new S4.Core.ObjectId();
 
         public int Count {
             get {
@@ -89,8 +89,8 @@ namespace ProcessorArrays {
                     // The last port index is used for all three lists, which relies on them having
                     // equal length.
                     var num = this.inputs.Count - 1;
-                    ConnectionFactory.ekee(this.inputs[num].ConnectedOutput);
-                    ConnectionFactory.ekee(this.outputs[num].ConnectedConnection);
+                    ConnectionFactory.Destroy(this.inputs[num].ConnectedOutput);
+                    ConnectionFactory.Destroy(this.outputs[num].ConnectedConnection);
                     this.inputs.RemoveAt(num);
                     this.outputs.RemoveAt(num);
                     this.processors[num].Changed -= this.OnProcessorChanged;
@@ -135,7 +135,7 @@ namespace ProcessorArrays {
                 if (inputSignals.Count != this.processors.Count)
                     return false;
                 while (outputSignals.Count < this.processors.Count)
-                    outputSignals.Add(new Signals.ComplexSignal(inputSignals[outputSignals.Count].nwqv));
+                    outputSignals.Add(new Signals.ComplexSignal(inputSignals[outputSignals.Count].Context));
                 while (outputSignals.Count > this.processors.Count)
                     outputSignals.RemoveAt(outputSignals.Count - 1);
                 // One-element lists are reused for every call instead of being allocated per
@@ -143,6 +143,25 @@ namespace ProcessorArrays {
                 // on the next iteration.
                 List<Signals.ComplexSignal> singleInput = new List<Signals.ComplexSignal> { null };
                 List<Signals.ComplexSignal> singleOutput = new List<Signals.ComplexSignal> { null };
+                for (var i = 0; i < this.processors.Count; i++) {
+                    singleInput[0] = inputSignals[i];
+                    singleOutput[0] = outputSignals[i];
+                    this.processors[i].UnderlyingProcessor.ProcessComplex(singleInput, singleOutput);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The vector form of the above; like the other vector forms it does not resize the output
+        /// list, so the caller passes one signal per element.
+        /// </summary>
+        public bool ProcessComplex(IList<Signals.SignalVector> inputSignals, IList<Signals.SignalVector> outputSignals) {
+            lock (this.syncRoot) {
+                if (inputSignals.Count != this.processors.Count || outputSignals.Count != this.processors.Count)
+                    return false;
+                List<Signals.SignalVector> singleInput = new List<Signals.SignalVector> { null };
+                List<Signals.SignalVector> singleOutput = new List<Signals.SignalVector> { null };
                 for (var i = 0; i < this.processors.Count; i++) {
                     singleInput[0] = inputSignals[i];
                     singleOutput[0] = outputSignals[i];
@@ -184,31 +203,31 @@ namespace ProcessorArrays {
         /// Replaces all three lists with freshly loaded ones. Only the loaded elements are
         /// subscribed, and handlers on the elements held before loading are not removed.
         /// </summary>
-        public void LoadState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.ReadContext context) {
+        public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", context);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
             this.processors = new List<T>();
-            Serialization.SerializerHelper.nuxj(this.processors, state, prefix + "P", context);
+            s4lo.ColorServices.ymli(this.processors, state, prefix + "P", context);
             foreach (var processor in this.processors) {
                 processor.Changed += this.OnProcessorChanged;
             }
         }
 
-        public Identity.Identifier Id {
+        public S4.Core.ObjectId Id {
             get {
                 return this.id;
             }
         }
 
-        public string TypeName {
+        public string SerializationName {
             get {
                 return typeName;
             }
         }
 
-        public Serialization.SemanticVersion ProcessorVersion {
+        public s4lo.FormatVersion Descriptor {
             get {
                 return processorVersion;
             }
@@ -218,10 +237,10 @@ namespace ProcessorArrays {
         /// Writes under the same "O", "I" and "P" prefixes that LoadState reads, so the keys must
         /// stay in step.
         /// </summary>
-        public void SaveState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.IStateWriter writer) {
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", writer);
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", writer);
-            Serialization.SerializerHelper.nuxj(this.processors, state, prefix + "P", writer);
+        public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.ymli(this.processors, state, prefix + "P", writer);
         }
 
         /// <summary>
@@ -240,12 +259,12 @@ namespace ProcessorArrays {
                 }
             }
 
-            Serialization.SerializerHelper.nuxj(
+            s4lo.ColorServices.ymli(
                 typeName,
                 processorVersion,
                 Create);
         }
 
-        private static Serialization.ISerializable Create() => new ProcessorArray<T>();
+        private static s4lo.IPersistable Create() => new ProcessorArray<T>();
     }
 }

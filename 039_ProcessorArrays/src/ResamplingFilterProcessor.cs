@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Serialization;
+using s4lo;
 using Signals;
 
 
@@ -37,25 +37,25 @@ namespace ProcessorArrays
 
         #endregion
 
-        public override string TypeName => ProcessorTypeName;
+        public override string SerializationName => ProcessorTypeName;
 
-        public override TransferFunction Spectrum
+        public override TransferFunction TransferFunction
         {
             set
             {
                 // The cache is cleared so that the next processing call resamples the new
                 // spectrum.
                 resampledSpectrum = null;
-                base.Spectrum = value;
+                base.TransferFunction = value;
             }
-            get => base.Spectrum;
+            get => base.TransferFunction;
         }
 
         public override bool ProcessComplex(IList<ComplexSignal> inputSignals, IList<ComplexSignal> outputSignals)
         {
-            // Locks on the current spectrum object, so a call made after a Spectrum change locks a
-            // different object.
-            lock (Spectrum)
+            // The TransferFunction getter hands out a new copy on every call, so the lock is the
+            // filter's own.
+            lock (SyncRoot)
             {
                 if (inputSignals.Count != 1)
                 {
@@ -67,10 +67,10 @@ namespace ProcessorArrays
                     return false;
                 }
 
-                outputSignals[0].uuxu(inputSignals[0]);
+                outputSignals[0].CopyFrom(inputSignals[0]);
                 // The spectrum is resampled only when the input grid differs from the cached one.
-                UpdateResampledSpectrum(inputSignals[0].nwqv);
-                outputSignals[0].uuxu(resampledSpectrum);
+                UpdateResampledSpectrum(inputSignals[0].Context);
+                outputSignals[0].Multiply(resampledSpectrum);
 
                 return true;
             }
@@ -78,7 +78,7 @@ namespace ProcessorArrays
 
         private void UpdateResampledSpectrum(SignalContext context)
         {
-            if (resampledSpectrum != null && resampledSpectrum.wvvy.tmyg(context))
+            if (resampledSpectrum != null && resampledSpectrum.Context.Matches(context))
             {
                 return;
             }
@@ -89,15 +89,13 @@ namespace ProcessorArrays
         private void Resample(SignalContext context)
         {
             // When the grids already match, the spectrum is used as is and not copied.
-            if (Spectrum.wvvy.tmyg(context))
+            if (TransferFunction.Context.Matches(context))
             {
-                resampledSpectrum = Spectrum;
+                resampledSpectrum = TransferFunction;
             }
             else
             {
-                // The cast assumes the spectrum is of type kfke and throws for other spectrum
-                // types.
-                var sourceSpectrum = ((kfke)Spectrum).xtpt(out var _);
+                var sourceSpectrum = TransferFunction.Unwrap(out var _);
                 var interpolator = new kfny(extrapolator.ypvv(sourceSpectrum, context));
 
                 resampledSpectrum = new(context);
@@ -105,37 +103,37 @@ namespace ProcessorArrays
                 {
                     // Each point on the target grid is read from the interpolator, so the result
                     // has exactly context.Count values.
-                    resampledSpectrum.set_wvwa(i, interpolator.kyew(context.ukvy(i)));
+                    resampledSpectrum[i] = interpolator.kyew(context[i]);
                 }
             }
         }
 
-        public override void LoadState(IStateReader state, PrefixPath prefix, ReadContext context)
+        public override void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
-            base.LoadState(state, prefix, context);
+            base.Load(state, prefix, context);
             
             // The extrapolator is read after the base state and under its own "EXTRAP" key, the
             // same order as SaveState.
-            extrapolator = (kflk)SerializerHelper.nuxj(state, prefix + ExtrapolatorKey, context);
+            extrapolator = (kflk)ColorServices.ymli(state, prefix + ExtrapolatorKey, context);
         }
 
-        public override void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer)
+        public override void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            base.SaveState(state, prefix, writer);
+            base.Save(state, prefix, writer);
 
-            SerializerHelper.nuxj((IChildSerializable)extrapolator, state, prefix + ExtrapolatorKey, writer);
+            ColorServices.ymli((IColorWriter)extrapolator, state, prefix + ExtrapolatorKey, writer);
         }
 
-        public override SemanticVersion ProcessorVersion => CurrentVersion;
+        public override FormatVersion Descriptor => CurrentVersion;
 
-        private static readonly SemanticVersion CurrentVersion = new(1, 0);
+        private static readonly FormatVersion CurrentVersion = new(1, 0);
 
         internal static void RegisterType2()
         {
-            SerializerHelper.nuxj(ProcessorTypeName, CurrentVersion, new FactoryDelegate(Create));
+            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
-        private static ISerializable Create()
+        private static IPersistable Create()
         {
             return new ResamplingFilterProcessor();
         }

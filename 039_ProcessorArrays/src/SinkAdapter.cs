@@ -20,7 +20,7 @@ namespace ProcessorArrays {
     /// constructor chosen fixes how inputs are gathered: one buffer, all signals of several buffers
     /// in order, or chosen (buffer, index) pairs.
     /// </summary>
-    public class ProcessorSink : DataFlow.SinkBase {
+    public class ProcessorSink : Agents.Agent {
         private enum InputMode {
             Single = 0,
             Multiple,
@@ -40,9 +40,9 @@ namespace ProcessorArrays {
             this.inputBuffers.Add(input);
             this.connector = connector;
             this.outputBuffer = output;
-            base.vxae(input);
-            base.vxae(connector);
-            base.vxae();
+            base.AddSource(input);
+            base.AddSource(connector);
+            base.InitializeScheduler();
         }
 
         /// <summary>
@@ -56,17 +56,17 @@ namespace ProcessorArrays {
             this.inputSignals = new List<Signals.ComplexSignal>();
             this.outputBuffer = output;
             this.connector = connector;
-            base.vxae(connector);
+            base.AddSource(connector);
             foreach (var buffer in this.inputBuffers) {
-                base.vxae(buffer);
+                base.AddSource(buffer);
                 this.inputSignals.AddRange(buffer.Values);
             }
-            base.vxae();
+            base.InitializeScheduler();
         }
 
         /// <summary>
         /// Each pair is copied so later changes to the caller's list do not affect this sink. A
-        /// buffer named in several pairs is passed to vxae only once, through the set.
+        /// buffer named in several pairs is passed to AddSource only once, through the set.
         /// </summary>
         public ProcessorSink(ProcessorConnector connector, IList<Tuple<SignalBuffer, int>> inputs, SignalBuffer output) : base(output) {
             this.mode = InputMode.Selected;
@@ -74,7 +74,7 @@ namespace ProcessorArrays {
             this.connector = connector;
             this.selectedInputs = new List<Tuple<SignalBuffer, int>>();
             this.inputSignals = new List<Signals.ComplexSignal>();
-            base.vxae(connector);
+            base.AddSource(connector);
             var distinctBuffers = new HashSet<SignalBuffer>();
             foreach (var selection in inputs) {
                 this.selectedInputs.Add(new Tuple<SignalBuffer, int>(selection.Item1, selection.Item2));
@@ -84,13 +84,13 @@ namespace ProcessorArrays {
                 distinctBuffers.Add(selection.Item1);
             }
             foreach (var buffer in distinctBuffers) {
-                base.vxae(buffer);
+                base.AddSource(buffer);
             }
-            base.vxae();
+            base.InitializeScheduler();
         }
 
         public void Advance(int steps) {
-            base.vxad(steps);
+            base.SetPollInterval(steps);
         }
 
         protected override void Terminate() {
@@ -133,13 +133,13 @@ namespace ProcessorArrays {
         /// <summary>
         /// After Terminate, updates do nothing. The output buffer is resized to the processor's
         /// output port count before processing. An exception from processing is caught and goes to
-        /// xucy instead of xucz, so callers never see it. An unknown mode still reaches xucz first
+        /// Reset instead of Pause, so callers never see it. An unknown mode still reaches Pause first
         /// and only then throws.
         /// </summary>
-        protected override void UpdateSink(IList<DataFlow.IDataSource> sources) {
+        protected override void UpdateSink(IList<Agents.IWorkItem> sources) {
             var flag = this.terminated;
             if (!flag) {
-                this.outputBuffer.xucw();
+                this.outputBuffer.CanStart();
                 this.outputBuffer.Resize(this.connector.Ports.OutputPorts.Count);
                 bool flag2 = false;
                 try {
@@ -157,9 +157,9 @@ namespace ProcessorArrays {
                         flag2 = true;
                         break;
                     }
-                    this.outputBuffer.xucz();
+                    this.outputBuffer.Pause();
                 } catch {
-                    this.outputBuffer.xucy();
+                    this.outputBuffer.Reset();
                 }
 
                 if (flag2) {
@@ -170,16 +170,16 @@ namespace ProcessorArrays {
     }
 
     /// <summary>
-    /// Data object wrapping a change notifier. Any Changed from the source calls xucz, and so does
+    /// Data object wrapping a change notifier. Any Changed from the source calls Pause, and so does
     /// construction. The handler stays attached to the source for the connector's lifetime.
     /// </summary>
-    public class ProcessorConnector : DataFlow.DataObject {
+    public class ProcessorConnector : Agents.DataObject {
         private readonly IChangeNotifier source;
 
         public ProcessorConnector(IChangeNotifier source, DataObjectType type) : base(type) {
             this.source = source;
             this.source.Changed += this.OnSourceChanged;
-            base.xucz();
+            base.Pause();
         }
 
         internal IProcessor Ports {
@@ -189,13 +189,13 @@ namespace ProcessorArrays {
         }
 
         private void OnSourceChanged() {
-            base.xucz();
+            base.Pause();
         }
 
         public override string ToString() => base.ToString() + this.source;
     }
 
-    public class SignalBuffer : DataFlow.DataObject {
+    public class SignalBuffer : Agents.DataObject {
         private List<Signals.ComplexSignal> values;
         private readonly Signals.SignalContext context;
         private readonly object syncRoot = new object();
@@ -239,17 +239,17 @@ namespace ProcessorArrays {
     /// One-in, one-out block that applies a fixed transfer function to a complex signal. It raises
     /// no change notices.
     /// </summary>
-    public class ContinuousFilterProcessor : IProcessor, Serialization.ISerializable, Serialization.IInputsSerializable, Serialization.IOutputsSerializable, Serialization.IChildSerializable {
+    public class ContinuousFilterProcessor : IProcessor, s4lo.IColorWriter {
         private Signals.FilterTransferFunction transferFunction;
         private List<Output> outputs;
         private List<Input> inputs;
-        private static readonly Serialization.SemanticVersion processorVersion = new Serialization.SemanticVersion(1, 0);
+        private static readonly s4lo.FormatVersion processorVersion = new s4lo.FormatVersion(1, 0);
         private const string TypeNameKey = "BRASATRA.SignalNetwork.SignalProcessors.ContinuousFilter";
         private const string OutputsKey = "O";
         private const string InputsKey = "I";
         private const string TransferFunctionKey = "TF";
         private readonly object syncRoot = new object();
-        readonly Identity.Identifier id = new Identity.Identifier();
+        readonly S4.Core.ObjectId id = new S4.Core.ObjectId();
 
         private ContinuousFilterProcessor() {
         }
@@ -285,8 +285,20 @@ namespace ProcessorArrays {
                     return false;
                 }
 
-                outputSignals[0].uuxu(inputSignals[0]);
-                outputSignals[0].uuxu(this.transferFunction);
+                outputSignals[0].CopyFrom(inputSignals[0]);
+                outputSignals[0].Multiply(this.transferFunction);
+                return true;
+            }
+        }
+
+        public bool ProcessComplex(IList<Signals.SignalVector> inputSignals, IList<Signals.SignalVector> outputSignals) {
+            lock (this.syncRoot) {
+                if (inputSignals.Count != 1 || outputSignals.Count != 1) {
+                    return false;
+                }
+
+                outputSignals[0].CopyFrom(inputSignals[0]);
+                outputSignals[0].Multiply(this.transferFunction);
                 return true;
             }
         }
@@ -305,42 +317,42 @@ namespace ProcessorArrays {
         /// The transfer function comes from "TF" and must be a FilterTransferFunction; any other
         /// stored type makes the cast throw.
         /// </summary>
-        public void LoadState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.ReadContext context) {
+        public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", context);
-            this.transferFunction = (Signals.FilterTransferFunction)Serialization.SerializerHelper.nuxj(state, prefix + TransferFunctionKey, context);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
+            this.transferFunction = (Signals.FilterTransferFunction)s4lo.ColorServices.ymli(state, prefix + TransferFunctionKey, context);
         }
 
-        public Identity.Identifier Id {
+        public S4.Core.ObjectId Id {
             get {
                 return this.id;
             }
         }
 
-        public string TypeName {
+        public string SerializationName {
             get {
                 return TypeNameKey;
             }
         }
 
-        public Serialization.SemanticVersion ProcessorVersion {
+        public s4lo.FormatVersion Descriptor {
             get {
                 return processorVersion;
             }
         }
 
-        public void SaveState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.IStateWriter writer) {
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", writer);
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", writer);
-            Serialization.SerializerHelper.nuxj(this.transferFunction, state, prefix + TransferFunctionKey, writer);
+        public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.ymli(this.transferFunction, state, prefix + TransferFunctionKey, writer);
         }
 
-        private static Serialization.ISerializable Create() => new ContinuousFilterProcessor();
+        private static s4lo.IPersistable Create() => new ContinuousFilterProcessor();
 
         internal static void RegisterType() {
-            Serialization.SerializerHelper.nuxj(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
         }
     }
 
@@ -348,17 +360,17 @@ namespace ProcessorArrays {
     /// One-in, one-out block that shifts phase by a stored delay time. Changed is declared but
     /// never raised here, so setting DelayTime notifies no one.
     /// </summary>
-    public class DelayProcessor : IProcessor, Serialization.ISerializable, Serialization.IInputsSerializable, Serialization.IOutputsSerializable, Serialization.IChildSerializable {
+    public class DelayProcessor : IProcessor, s4lo.IColorWriter {
         private double delayTime;
         private List<Output> outputs;
         private List<Input> inputs;
-        private static readonly Serialization.SemanticVersion processorVersion = new Serialization.SemanticVersion(1, 0);
+        private static readonly s4lo.FormatVersion processorVersion = new s4lo.FormatVersion(1, 0);
         private const string TypeNameKey = "BRASATRA.SignalNetwork.SignalProcessors.Delay";
         private const string OutputsKey = "O";
         private const string InputsKey = "I";
         private const string DelayKey = "D";
         public event Action Changed;
-        readonly Identity.Identifier id = new Identity.Identifier();
+        readonly S4.Core.ObjectId id = new S4.Core.ObjectId();
 
         private DelayProcessor() {
         }
@@ -396,9 +408,9 @@ namespace ProcessorArrays {
         /// with delay 0.00025 turns by -π/2.
         /// </summary>
         public bool ProcessComplex(IList<Signals.ComplexSignal> inputSignals, IList<Signals.ComplexSignal> outputSignals) {
-            outputSignals[0].uuxu(inputSignals[0]);
-            for (int i = 0; i < outputSignals[0].nwqv; i++) {
-                var frequency = outputSignals[0].nwqv[i];
+            outputSignals[0].CopyFrom(inputSignals[0]);
+            for (int i = 0; i < outputSignals[0].Length; i++) {
+                var frequency = outputSignals[0].Context[i];
                 var signal = outputSignals[0];
                 signal[i] = signal[i] * System.Numerics.Complex.Exp(new System.Numerics.Complex(0.0, -6.2831853071795862 * frequency * this.delayTime));
             }
@@ -406,13 +418,12 @@ namespace ProcessorArrays {
         }
 
         /// <summary>
-        /// Keeps each bin's rqjp and sets the phase to rqjp.bwwe minus π·f·delay, using π here
-        /// instead of the 2π used by the complex overload.
+        /// Keeps each bin's magnitude and turns its phase by -2π·f·delay, as the complex overload does.
         /// </summary>
         public bool ProcessComplex(IList<Signals.SignalVector> inputSignals, IList<Signals.SignalVector> outputSignals) {
-            for (int i = 0; i < inputSignals[0].maky; i++) {
-                var frequency = inputSignals[0].maky[i];
-                var phasor = new Signals.Phasor(inputSignals[0][i].rqjp, new Signals.Phase(inputSignals[0][i].rqjp.bwwe - 3.1415926535897931 * frequency * this.delayTime));
+            for (int i = 0; i < inputSignals[0].Length; i++) {
+                var frequency = inputSignals[0].Context[i];
+                var phasor = new Signals.Phasor(inputSignals[0][i].Magnitude, new Signals.Phase(inputSignals[0][i].Phase.Radians - 6.2831853071795862 * frequency * this.delayTime));
                 outputSignals[0][i] = phasor;
             }
             return true;
@@ -426,42 +437,42 @@ namespace ProcessorArrays {
         /// <summary>
         /// A missing "D" value loads as a delay of 0.0.
         /// </summary>
-        public void LoadState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.ReadContext context) {
+        public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", context);
-            state.xyca(prefix + "D", ref this.delayTime, 0.0);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
+            state.xtqq(prefix + "D", out this.delayTime, 0.0);
         }
 
-        public Identity.Identifier Id {
+        public S4.Core.ObjectId Id {
             get {
                 return this.id;
             }
         }
 
-        public string TypeName {
+        public string SerializationName {
             get {
                 return TypeNameKey;
             }
         }
 
-        public Serialization.SemanticVersion ProcessorVersion {
+        public s4lo.FormatVersion Descriptor {
             get {
                 return processorVersion;
             }
         }
 
-        public void SaveState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.IStateWriter writer) {
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", writer);
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", writer);
-            state.xyae(prefix + "D", this.delayTime);
+        public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
+            state.xtou(prefix + "D", this.delayTime);
         }
 
-        private static Serialization.ISerializable Create() => new DelayProcessor();
+        private static s4lo.IPersistable Create() => new DelayProcessor();
 
         internal static void RegisterType() {
-            Serialization.SerializerHelper.nuxj(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
         }
     }
 
@@ -469,12 +480,12 @@ namespace ProcessorArrays {
     /// Holds either a transfer function or a spectrum. The setters clear the other one, and the
     /// missing form is derived on demand by converting the one present.
     /// </summary>
-    public class FilterProcessor : ProcessorBase, IProcessor, Serialization.ISerializable, Serialization.IInputsSerializable, Serialization.IOutputsSerializable, Serialization.IChildSerializable {
+    public class FilterProcessor : ProcessorBase, IProcessor, s4lo.IColorWriter {
         Signals.TransferFunction transferFunction;
         Signals.Spectrum spectrum;
         List<Output> outputs;
         List<Input> inputs;
-        private static readonly Serialization.SemanticVersion processorVersion = new Serialization.SemanticVersion(1, 0);
+        private static readonly s4lo.FormatVersion processorVersion = new s4lo.FormatVersion(1, 0);
         private const string TypeNameKey = "BRASATRA.SignalNetwork.SignalProcessors.Filter";
         private const string OutputsKey = "O";
         private const string InputsKey = "I";
@@ -482,7 +493,7 @@ namespace ProcessorArrays {
         private const string SpectrumKey = "TFU";
         public event Action Changed;
         readonly object syncRoot = new object();
-        readonly Identity.Identifier id = new Identity.Identifier();
+        readonly S4.Core.ObjectId id = new S4.Core.ObjectId();
 
         protected FilterProcessor() {
         }
@@ -540,7 +551,7 @@ namespace ProcessorArrays {
         /// spectrum was set, this passes null.
         /// </summary>
         public void CopyTransferFunctionTo(Signals.TransferFunction target) {
-            target.ircn(this.transferFunction);
+            target.CopyFrom(this.transferFunction);
         }
 
         private void OnChanged() {
@@ -573,8 +584,8 @@ namespace ProcessorArrays {
                 if (this.transferFunction == null) {
                     this.transferFunction = (Signals.TransferFunction)this.spectrum;
                 }
-                outputSignals[0].uuxu(inputSignals[0]);
-                outputSignals[0].uuxu(this.transferFunction);
+                outputSignals[0].CopyFrom(inputSignals[0]);
+                outputSignals[0].Multiply(this.transferFunction);
                 return true;
             }
         }
@@ -593,13 +604,13 @@ namespace ProcessorArrays {
                     return false;
                 }
                 if (this.spectrum == null) {
-                    this.spectrum = this.transferFunction.ircn(out var unwrapError);
+                    this.spectrum = this.transferFunction.Unwrap(out var unwrapError);
                     if (unwrapError > 0.0) {
                         throw new Exception("Filter was initialized with wrapped spectrum. Unwraping not possible due to low resolution. If you still want to use the filter with unwrapped signals either increase resolution of the TF or initialize the filter with an unwrapped tf! (Then you can control the unwrapping error yourself. This class defaults to zero error tolerance!)");
                     }
                 }
-                outputSignals[0].byyu(inputSignals[0]);
-                outputSignals[0].byyu(this.spectrum);
+                outputSignals[0].CopyFrom(inputSignals[0]);
+                outputSignals[0].Multiply(this.spectrum);
                 return true;
             }
         }
@@ -615,36 +626,36 @@ namespace ProcessorArrays {
         /// Each form is read independently and read errors are swallowed, because either one may be
         /// absent. Only when both are missing does loading throw.
         /// </summary>
-        public virtual void LoadState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.ReadContext context) {
+        public virtual void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", context);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
             this.transferFunction = null;
             this.spectrum = null;
             try {
-                this.transferFunction = (Signals.TransferFunction)Serialization.SerializerHelper.nuxj(state, prefix + TransferFunctionKey, context);
+                this.transferFunction = (Signals.TransferFunction)s4lo.ColorServices.ymli(state, prefix + TransferFunctionKey, context);
             } catch { }
             try {
-                this.spectrum = (Signals.Spectrum)Serialization.SerializerHelper.nuxj(state, prefix + SpectrumKey, context);
+                this.spectrum = (Signals.Spectrum)s4lo.ColorServices.ymli(state, prefix + SpectrumKey, context);
             } catch { }
             if (this.transferFunction == null && this.spectrum == null) {
                 throw new Exception("failed to load filter!");
             }
         }
-        public Identity.Identifier Id {
+        public S4.Core.ObjectId Id {
             get {
                 return this.id;
             }
         }
 
-        public virtual string TypeName {
+        public virtual string SerializationName {
             get {
                 return TypeNameKey;
             }
         }
 
-        public virtual Serialization.SemanticVersion ProcessorVersion {
+        public virtual s4lo.FormatVersion Descriptor {
             get {
                 return processorVersion;
             }
@@ -654,19 +665,19 @@ namespace ProcessorArrays {
         /// Writes only the forms that are present, so a filter whose missing form was derived on
         /// demand saves both.
         /// </summary>
-        public virtual void SaveState(Serialization.IStateReader state, Serialization.PrefixPath prefix, Serialization.IStateWriter writer) {
-            Serialization.SerializerHelper.nuxj(this.outputs, state, prefix + "O", writer);
-            Serialization.SerializerHelper.nuxj(this.inputs, state, prefix + "I", writer);
+        public virtual void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
+            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
             if (this.transferFunction != null)
-                Serialization.SerializerHelper.nuxj(this.transferFunction, state, prefix + TransferFunctionKey, writer);
+                s4lo.ColorServices.ymli(this.transferFunction, state, prefix + TransferFunctionKey, writer);
             if (this.spectrum != null)
-                Serialization.SerializerHelper.nuxj(this.spectrum, state, prefix + SpectrumKey, writer);
+                s4lo.ColorServices.ymli(this.spectrum, state, prefix + SpectrumKey, writer);
         }
 
-        private static Serialization.ISerializable Create() => new FilterProcessor();
+        private static s4lo.IPersistable Create() => new FilterProcessor();
 
         internal static void RegisterType() {
-            Serialization.SerializerHelper.nuxj(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
         }
     }
 }

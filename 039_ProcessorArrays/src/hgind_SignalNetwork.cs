@@ -1,5 +1,5 @@
-using Identity;
-using Serialization;
+using Identifier = S4.Core.ObjectId;
+using s4lo;
 using Signals;
 using System;
 using System.Collections.Generic;
@@ -21,18 +21,20 @@ namespace ProcessorArrays
     /// <summary>
     /// A serialisable component that reports changes.
     /// </summary>
-    public interface IChangeNotifier :  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    public interface IChangeNotifier :  IColorWriter
     {
         /// <summary>
         /// This event will be fired if this component changes.
         /// </summary>
         event Action Changed;
+
+        IProcessor UnderlyingProcessor { get; }
     }
 
     /// <summary>
     /// A signal processor with input and output ports.
     /// </summary>
-    public interface IProcessor :  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable
+    public interface IProcessor :  IColorWriter
     {
         IList<Output> OutputPorts { get; }
 
@@ -48,7 +50,7 @@ namespace ProcessorArrays
     /// <summary>
     /// Represents a list of signal processors.
     /// </summary>
-    public interface IProcessorList<T> :  IChangeNotifier,  ISerializable,  IInputsSerializable, IOutputsSerializable, IChildSerializable, IProcessor where T : class,  IChangeNotifier
+    public interface IProcessorList<T> :  IChangeNotifier,  IColorWriter, IProcessor where T : class,  IChangeNotifier
     {
         [System.Runtime.CompilerServices.IndexerName("Processor")]
         T this[int index] { get; set; }
@@ -67,9 +69,9 @@ namespace ProcessorArrays
 
         IProcessor UnderlyingProcessor { get; }
 
-        new string TypeName { get; }
+        new string SerializationName { get; }
 
-        new SemanticVersion ProcessorVersion { get; }
+        new FormatVersion Descriptor { get; }
 
         new event Action Changed;
 
@@ -77,7 +79,7 @@ namespace ProcessorArrays
 
         new ResponseQuery QueryResponse(Input input, ComplexSignal signal, out bool handled);
 
-        new void LoadState(IStateReader state, PrefixPath prefix, ReadContext context);
+        new void Load(IDataStore state, KeyPath prefix, LoadState context);
 
         new bool ProcessComplex(IList<SignalVector> inputSignals, IList<SignalVector> outputSignals);
 
@@ -85,6 +87,6 @@ namespace ProcessorArrays
 
         void RemoveProcessorAt(int index);
 
-        new void SaveState(IStateReader state, PrefixPath prefix, IStateWriter writer);
+        new void Save(IDataStore state, KeyPath prefix, SaveState writer);
     }
 }

@@ -42,7 +42,7 @@ namespace AreaSettingsUi
                     _optimizationAccuracy = value;
                     // The display update is routed through the UI dispatcher because the setter
                     // may run off the UI thread.
-                    s4gwe.UiDispatcher.skxc(ShowOptimizationAccuracy);
+                    s4gwe.UiDispatcher.RunOnUi(ShowOptimizationAccuracy);
                     RaiseSettingChanged("OptimizationAccuracy");
                 }
             }

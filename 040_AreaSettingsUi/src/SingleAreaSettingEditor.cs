@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using s4co;
-using s4gwe;
+using S4.Core;
+using S4.GUI.WinForms.ExtendedControls;
 using s4si;
 using s4siso;
 
@@ -53,7 +53,7 @@ namespace AreaSettingsUi
                 // events.
                 if (_areaType != value) {
                     _areaType = value;
-                    UiDispatcher.skxc(ShowAreaType);
+                    UiDispatcher.RunOnUi(ShowAreaType);
                     RaiseSettingChanged("AreaType");
                 }
             }
@@ -67,7 +67,7 @@ namespace AreaSettingsUi
                 // unchanged.
                 if (_relativeLevel.dxpo != value.dxpo) {
                     _relativeLevel = value;
-                    UiDispatcher.skxc(ShowRelativeLevel);
+                    UiDispatcher.RunOnUi(ShowRelativeLevel);
                     RaiseSettingChanged("RelativeLevel");
                 }
             }
@@ -79,7 +79,7 @@ namespace AreaSettingsUi
             set {
                 if (_splDecay.dxpo != value.dxpo) {
                     _splDecay = value;
-                    UiDispatcher.skxc(ShowSplDecay);
+                    UiDispatcher.RunOnUi(ShowSplDecay);
                     RaiseSettingChanged("SplDecay");
                 }
             }
@@ -93,7 +93,7 @@ namespace AreaSettingsUi
         public void SetAreaName(string areaName)
         {
             _areaName = areaName;
-            UiDispatcher.skxc(ShowAreaName);
+            UiDispatcher.RunOnUi(ShowAreaName);
         }
 
         private void RaiseSettingChanged(string propertyName)

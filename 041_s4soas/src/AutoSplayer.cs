@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 
 namespace s4soas
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 
 namespace s4soas
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4co;
-using s4ge;
+using S4.Core;
+using Geometry;
 
 namespace s4soas
 {

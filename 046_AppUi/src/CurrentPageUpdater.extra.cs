@@ -1,3 +1,4 @@
+using ArgumentGuard = Geometry.ArgumentGuard;
 namespace App.Ui
 {
     /// <summary>
@@ -12,9 +13,9 @@ namespace App.Ui
 
         public CurrentPageUpdater(IPagination pagination, IPageItems itemsOnCurrentPage, IQueryForFilteredItems queryForFilteredItems)
         {
-            ArgumentGuard.mvfd(pagination, nameof(pagination));
-            ArgumentGuard.mvfd(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
-            ArgumentGuard.mvfd(queryForFilteredItems, nameof(queryForFilteredItems));
+            ArgumentGuard.ThrowIfNullNamed(pagination, nameof(pagination));
+            ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
+            ArgumentGuard.ThrowIfNullNamed(queryForFilteredItems, nameof(queryForFilteredItems));
 
             this.pagination = pagination;
             this.itemsOnCurrentPage = itemsOnCurrentPage;

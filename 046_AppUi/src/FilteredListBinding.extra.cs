@@ -1,4 +1,5 @@
 using System;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -24,18 +25,18 @@ namespace App.Ui
                     ILocalServerState localServerState,
                     IFilteredCount numberOfFilteredItems)
         {
-            ArgumentGuard.mvfd(managePaginationChangesFactory, nameof(managePaginationChangesFactory));
-            ArgumentGuard.mvfd(manageServerStateAndFilterChangesFactory, nameof(manageServerStateAndFilterChangesFactory));
-            ArgumentGuard.mvfd(flagsMatchSpecificValuesFilter, nameof(flagsMatchSpecificValuesFilter));
-            ArgumentGuard.mvfd(propertyMatchesAnySearchTermFilter, nameof(propertyMatchesAnySearchTermFilter));
-            ArgumentGuard.mvfd(anyPropertyMatchesSearchTermFilter, nameof(anyPropertyMatchesSearchTermFilter));
-            ArgumentGuard.mvfd(pagination, nameof(pagination));
-            ArgumentGuard.mvfd(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
-            ArgumentGuard.mvfd(queryForFilteredItems, nameof(queryForFilteredItems));
-            ArgumentGuard.mvfd(itemSelection, nameof(itemSelection));
-            ArgumentGuard.mvfd(localServerState, nameof(localServerState));
-            ArgumentGuard.mvfd(numberOfFilteredItems, nameof(numberOfFilteredItems));
-            ArgumentGuard.mvfd(queryPageOfItem, nameof(queryPageOfItem));
+            ArgumentGuard.ThrowIfNullNamed(managePaginationChangesFactory, nameof(managePaginationChangesFactory));
+            ArgumentGuard.ThrowIfNullNamed(manageServerStateAndFilterChangesFactory, nameof(manageServerStateAndFilterChangesFactory));
+            ArgumentGuard.ThrowIfNullNamed(flagsMatchSpecificValuesFilter, nameof(flagsMatchSpecificValuesFilter));
+            ArgumentGuard.ThrowIfNullNamed(propertyMatchesAnySearchTermFilter, nameof(propertyMatchesAnySearchTermFilter));
+            ArgumentGuard.ThrowIfNullNamed(anyPropertyMatchesSearchTermFilter, nameof(anyPropertyMatchesSearchTermFilter));
+            ArgumentGuard.ThrowIfNullNamed(pagination, nameof(pagination));
+            ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
+            ArgumentGuard.ThrowIfNullNamed(queryForFilteredItems, nameof(queryForFilteredItems));
+            ArgumentGuard.ThrowIfNullNamed(itemSelection, nameof(itemSelection));
+            ArgumentGuard.ThrowIfNullNamed(localServerState, nameof(localServerState));
+            ArgumentGuard.ThrowIfNullNamed(numberOfFilteredItems, nameof(numberOfFilteredItems));
+            ArgumentGuard.ThrowIfNullNamed(queryPageOfItem, nameof(queryPageOfItem));
 
             // The page updater is created first; both subscriptions share the same pagination,
             // page items and query, so each refresh writes into the same objects.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -19,7 +20,7 @@ namespace App.Ui
     /// </summary>
     public FlagFilter(IEnumerable<Flag> flags)
     {
-      ArgumentGuard.mvfd(flags, "flags");
+      ArgumentGuard.ThrowIfNullNamed(flags, "flags");
       this.flags = flags.ToList();
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -24,12 +25,12 @@ namespace App.Ui
                     ILocalServerState localServerState,
                     IItemPropertySearch itemPropertyAnySearchFilter)
         {
-            ArgumentGuard.mvfd(view, nameof(view));
-            ArgumentGuard.mvfd(queryObjectFactory, nameof(queryObjectFactory));
-            ArgumentGuard.mvfd(localServer, nameof(localServer));
-            ArgumentGuard.mvfd(flagFilter, nameof(flagFilter));
-            ArgumentGuard.mvfd(localServerState, nameof(localServerState));
-            ArgumentGuard.mvfd(itemPropertyAnySearchFilter, nameof(itemPropertyAnySearchFilter));
+            ArgumentGuard.ThrowIfNullNamed(view, nameof(view));
+            ArgumentGuard.ThrowIfNullNamed(queryObjectFactory, nameof(queryObjectFactory));
+            ArgumentGuard.ThrowIfNullNamed(localServer, nameof(localServer));
+            ArgumentGuard.ThrowIfNullNamed(flagFilter, nameof(flagFilter));
+            ArgumentGuard.ThrowIfNullNamed(localServerState, nameof(localServerState));
+            ArgumentGuard.ThrowIfNullNamed(itemPropertyAnySearchFilter, nameof(itemPropertyAnySearchFilter));
 
             this.queryObjectFactory = queryObjectFactory;
             this.localServer = localServer;

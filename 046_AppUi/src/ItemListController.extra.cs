@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 using static System.String;
 
@@ -31,15 +32,15 @@ namespace App.Ui
                     IPagination pagination,
                     IItemPageLocator queryPageOfItem)
         {
-            ArgumentGuard.mvfd(selection, nameof(selection));
-            ArgumentGuard.mvfd(paginationController, nameof(paginationController));
-            ArgumentGuard.mvfd(viewFactory, nameof(viewFactory));
-            ArgumentGuard.mvfd(itemPanelControllerFactory, nameof(itemPanelControllerFactory));
-            ArgumentGuard.mvfd(localServerState, nameof(localServerState));
-            ArgumentGuard.mvfd(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
-            ArgumentGuard.mvfd(itemPanelPropertyProvider, nameof(itemPanelPropertyProvider));
-            ArgumentGuard.mvfd(pagination, nameof(pagination));
-            ArgumentGuard.mvfd(queryPageOfItem, nameof(queryPageOfItem));
+            ArgumentGuard.ThrowIfNullNamed(selection, nameof(selection));
+            ArgumentGuard.ThrowIfNullNamed(paginationController, nameof(paginationController));
+            ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
+            ArgumentGuard.ThrowIfNullNamed(itemPanelControllerFactory, nameof(itemPanelControllerFactory));
+            ArgumentGuard.ThrowIfNullNamed(localServerState, nameof(localServerState));
+            ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
+            ArgumentGuard.ThrowIfNullNamed(itemPanelPropertyProvider, nameof(itemPanelPropertyProvider));
+            ArgumentGuard.ThrowIfNullNamed(pagination, nameof(pagination));
+            ArgumentGuard.ThrowIfNullNamed(queryPageOfItem, nameof(queryPageOfItem));
 
             this.selection = selection;
             this.localServerState = localServerState;

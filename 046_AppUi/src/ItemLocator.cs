@@ -1,4 +1,5 @@
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -23,12 +24,12 @@ namespace App.Ui
     public ItemLocator(ILocalServer localServer, IFlagFilter flagFilter, IItemPropertySearch propertySearch,
       ISearchSettings searchSettings, IPagination pagination, IQueryObjectFactory queryFactory)
     {
-      ArgumentGuard.mvfd(localServer, "localServer");
-      ArgumentGuard.mvfd(flagFilter, "flagsMatchSpecificValuesFilter");
-      ArgumentGuard.mvfd(propertySearch, "propertyMatchesAnySearchTermFilter");
-      ArgumentGuard.mvfd(searchSettings, "anyPropertyMatchesSearchTermFilter");
-      ArgumentGuard.mvfd(pagination, "pagination");
-      ArgumentGuard.mvfd(queryFactory, "standardQueryObjectFactory");
+      ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
+      ArgumentGuard.ThrowIfNullNamed(flagFilter, "flagsMatchSpecificValuesFilter");
+      ArgumentGuard.ThrowIfNullNamed(propertySearch, "propertyMatchesAnySearchTermFilter");
+      ArgumentGuard.ThrowIfNullNamed(searchSettings, "anyPropertyMatchesSearchTermFilter");
+      ArgumentGuard.ThrowIfNullNamed(pagination, "pagination");
+      ArgumentGuard.ThrowIfNullNamed(queryFactory, "standardQueryObjectFactory");
       this.localServer = localServer;
       this.flagFilter = flagFilter;
       this.propertySearch = propertySearch;

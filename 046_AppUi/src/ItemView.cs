@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -27,13 +28,13 @@ namespace App.Ui
     public ItemView(IFlagFilter flagFilter, IItemPropertySearch propertySearch, ISearchSettings searchSettings,
       IQueryObjectFactory queryFactory, IPagination pagination, ILocalServer localServer, ILocalServerState localServerState)
     {
-      ArgumentGuard.mvfd(flagFilter, "flagsMatchSpecificValuesFilter");
-      ArgumentGuard.mvfd(propertySearch, "propertyMatchesAnySearchTermFilter");
-      ArgumentGuard.mvfd(searchSettings, "anyPropertyMatchesSearchTermFilter");
-      ArgumentGuard.mvfd(queryFactory, "standardQueryObjectFactory");
-      ArgumentGuard.mvfd(pagination, "pagination");
-      ArgumentGuard.mvfd(localServerState, "localServerState");
-      ArgumentGuard.mvfd(localServer, "localServer");
+      ArgumentGuard.ThrowIfNullNamed(flagFilter, "flagsMatchSpecificValuesFilter");
+      ArgumentGuard.ThrowIfNullNamed(propertySearch, "propertyMatchesAnySearchTermFilter");
+      ArgumentGuard.ThrowIfNullNamed(searchSettings, "anyPropertyMatchesSearchTermFilter");
+      ArgumentGuard.ThrowIfNullNamed(queryFactory, "standardQueryObjectFactory");
+      ArgumentGuard.ThrowIfNullNamed(pagination, "pagination");
+      ArgumentGuard.ThrowIfNullNamed(localServerState, "localServerState");
+      ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
       this.flagFilter = flagFilter;
       this.propertySearch = propertySearch;
       this.searchSettings = searchSettings;

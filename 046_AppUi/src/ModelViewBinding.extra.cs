@@ -1,3 +1,4 @@
+using ArgumentGuard = Geometry.ArgumentGuard;
 namespace App.Ui
 {
     /// <summary>
@@ -10,8 +11,8 @@ namespace App.Ui
 
         public ModelViewBinding(ISearchSettings model, ITextView view)
         {
-            ArgumentGuard.mvfd(model, nameof(model));
-            ArgumentGuard.mvfd(view, nameof(view));
+            ArgumentGuard.ThrowIfNullNamed(model, nameof(model));
+            ArgumentGuard.ThrowIfNullNamed(view, nameof(view));
 
             this.model = model;
             this.view = view;

@@ -1,3 +1,4 @@
+using ArgumentGuard = Geometry.ArgumentGuard;
 namespace App.Ui
 {
     /// <summary>
@@ -10,8 +11,8 @@ namespace App.Ui
 
         public PaginationViewBinder(IPagination model, IPaginationViewFactory viewFactory)
         {
-            ArgumentGuard.mvfd(model, nameof(model));
-            ArgumentGuard.mvfd(viewFactory, nameof(viewFactory));
+            ArgumentGuard.ThrowIfNullNamed(model, nameof(model));
+            ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
 
             this.model = model;
             paginateView = viewFactory.pjnr();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -14,7 +15,7 @@ namespace App.Ui
 
     public PropertySearchFilter(string propertyName)
     {
-      ArgumentGuard.mvfd(propertyName, "propertyName");
+      ArgumentGuard.ThrowIfNullNamed(propertyName, "propertyName");
       // Null is rejected by the guard and empty by this check, so a filter always names a
       // property.
       if (string.Empty == propertyName) throw new ArgumentException("Invalid property.");

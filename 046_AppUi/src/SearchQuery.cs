@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -15,7 +16,7 @@ namespace App.Ui
     public SearchQuery(IEnumerable<string> properties)
     {
       // The property list is required, but its contents are not checked and may be empty.
-      ArgumentGuard.mvfd(properties, "properties");
+      ArgumentGuard.ThrowIfNullNamed(properties, "properties");
       AvailableTerms = properties;
       // Starts as an empty string rather than null, so query building always gets a string.
       searchText = string.Empty;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -19,7 +20,7 @@ namespace App.Ui
       set
       {
         // Null is rejected; an empty sequence is the way to show no items.
-        ArgumentGuard.mvfd(value);
+        ArgumentGuard.ThrowIfNull(value);
         items = value;
         EventInvoker.ptqb(ItemsChanged);
       }

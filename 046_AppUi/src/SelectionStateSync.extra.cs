@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -31,16 +32,16 @@ namespace App.Ui
                     IQueryForFilteredItems queryForFilteredItems,
                     IItemPageLocator queryPageOfItem)
         {
-            ArgumentGuard.mvfd(selection, nameof(selection));
-            ArgumentGuard.mvfd(flagsMatchSpecificValuesFilter, nameof(flagsMatchSpecificValuesFilter));
-            ArgumentGuard.mvfd(propertyMatchesAnySearchTermFilter, nameof(propertyMatchesAnySearchTermFilter));
-            ArgumentGuard.mvfd(anyPropertyMatchesSearchTermFilter, nameof(anyPropertyMatchesSearchTermFilter));
-            ArgumentGuard.mvfd(pagination, nameof(pagination));
-            ArgumentGuard.mvfd(localServerState, nameof(localServerState));
-            ArgumentGuard.mvfd(numberOfFilteredItems, nameof(numberOfFilteredItems));
-            ArgumentGuard.mvfd(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
-            ArgumentGuard.mvfd(queryForFilteredItems, nameof(queryForFilteredItems));
-            ArgumentGuard.mvfd(queryPageOfItem, nameof(queryPageOfItem));
+            ArgumentGuard.ThrowIfNullNamed(selection, nameof(selection));
+            ArgumentGuard.ThrowIfNullNamed(flagsMatchSpecificValuesFilter, nameof(flagsMatchSpecificValuesFilter));
+            ArgumentGuard.ThrowIfNullNamed(propertyMatchesAnySearchTermFilter, nameof(propertyMatchesAnySearchTermFilter));
+            ArgumentGuard.ThrowIfNullNamed(anyPropertyMatchesSearchTermFilter, nameof(anyPropertyMatchesSearchTermFilter));
+            ArgumentGuard.ThrowIfNullNamed(pagination, nameof(pagination));
+            ArgumentGuard.ThrowIfNullNamed(localServerState, nameof(localServerState));
+            ArgumentGuard.ThrowIfNullNamed(numberOfFilteredItems, nameof(numberOfFilteredItems));
+            ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, nameof(itemsOnCurrentPage));
+            ArgumentGuard.ThrowIfNullNamed(queryForFilteredItems, nameof(queryForFilteredItems));
+            ArgumentGuard.ThrowIfNullNamed(queryPageOfItem, nameof(queryPageOfItem));
 
             this.selection = selection;
             this.flagsMatchSpecificValuesFilter = flagsMatchSpecificValuesFilter;

@@ -1,4 +1,5 @@
 using System;
+using ArgumentGuard = Geometry.ArgumentGuard;
 
 namespace App.Ui
 {
@@ -14,7 +15,7 @@ namespace App.Ui
 
     public ServerState(ILocalServer server)
     {
-      ArgumentGuard.mvfd(server, "server");
+      ArgumentGuard.ThrowIfNullNamed(server, "server");
       this.server = server;
       // The handler keeps this object reachable from the server, so Dispose must be called to
       // unsubscribe.

@@ -40,11 +40,9 @@ namespace Win32Mapi
 
         public bool Send(string sub, string txt, int errorCode)
         {
+            // Without a logon there is no outbox; Error() keeps what the logon said.
             if (outbox == null)
-            {
-                lastError = "MAPI send failed: not logged on";
                 return false;
-            }
             try
             {
                 message.From = new MailAddress(Environment.UserName + "@" + Environment.MachineName);

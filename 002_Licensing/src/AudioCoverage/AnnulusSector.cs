@@ -433,7 +433,7 @@ internal sealed class AnnulusSector : ArcZone
 		}
 	}
 
-	protected override void ReadProfile(Persistence2.PropertyStore store, string prefix)
+	protected override void ReadProfile(Persistence2.IValueStore store, string prefix)
 	{
 		// Writes the field directly, so neither the clamp nor the layout flag applies. If the key
 		// is absent, the current value is kept. This runs before the base read.
@@ -441,7 +441,7 @@ internal sealed class AnnulusSector : ArcZone
 		base.ReadProfile(store, prefix);
 	}
 
-	public override void WriteState(Persistence2.PropertyStore store, string prefix)
+	public override void WriteState(Persistence2.IValueStore store, string prefix)
 	{
 		base.WriteState(store, prefix);
 		store.WriteDouble(prefix + ".InnerRadius", DepthOffset);

@@ -146,17 +146,17 @@ namespace AudioCoverage
          xRow[0] = $"{Strings.ExportPosition}:";
          // X and Y go through ToUserX and ToUserY before display conversion, while Z only gets
          // display conversion. Position comes from End and orientation from Start.
-         xRow[1] = $"X={Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ToUserX(lineArray.End.X)).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}";
+         xRow[1] = $"X={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserX(lineArray.End.X)).ToString("0.00")} {Persistence2.Units.LengthUnit}";
          rows.Add(xRow);
 
          string[] yRow = new string[2];
          yRow[0] = "";
-         yRow[1] = $"Y={Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ToUserY(lineArray.End.Y)).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}";
+         yRow[1] = $"Y={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserY(lineArray.End.Y)).ToString("0.00")} {Persistence2.Units.LengthUnit}";
          rows.Add(yRow);
 
          string[] zRow = new string[2];
          zRow[0] = "";
-         zRow[1] = $"Z={Persistence2.UnitConversion.ToDisplayLength(lineArray.End.Z).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}";
+         zRow[1] = $"Z={Persistence2.Units.ToDisplayLength(lineArray.End.Z).ToString("0.00")} {Persistence2.Units.LengthUnit}";
          rows.Add(zRow);
 
          string[] horizontalRow = new string[2];
@@ -202,7 +202,7 @@ namespace AudioCoverage
 
          string[] weightRow = new string[2];
          weightRow[0] = $"{Strings.ExportWeight}:";
-         weightRow[1] = $"{Persistence2.UnitConversion.ToDisplayWeight(lineArray.Track.Weight).ToString("0.00")} {Persistence2.UnitConversion.WeightUnit}";
+         weightRow[1] = $"{Persistence2.Units.ToDisplayWeight(lineArray.Track.Weight).ToString("0.00")} {Persistence2.Units.WeightUnit}";
          rows.Add(weightRow);
 
          string[] setupRow = new string[2];
@@ -260,7 +260,7 @@ namespace AudioCoverage
             string[] aboveGroundRow = new string[2];
             aboveGroundRow[0] = $"{Strings.TextAboveGround}:";
             // The above-ground value is taken from Pitch and converted as a length.
-            aboveGroundRow[1] = $"{Persistence2.UnitConversion.ToDisplayLength(lineArray.Pitch).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}";
+            aboveGroundRow[1] = $"{Persistence2.Units.ToDisplayLength(lineArray.Pitch).ToString("0.00")} {Persistence2.Units.LengthUnit}";
             rows.Add(aboveGroundRow);
          }
 

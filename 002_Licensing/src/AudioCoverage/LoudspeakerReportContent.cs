@@ -37,9 +37,9 @@ namespace AudioCoverage
            this.provider = provider;
 
            // Only these three arguments are checked; the others are stored as given.
-           Validation.ArgumentGuard.NotNull(loudspeaker, "loudspeaker");
-           Validation.ArgumentGuard.NotNull(loudspeakerInputConfigurationsFactory, "loudspeakerInputConfigurationsFactory");
-           Validation.ArgumentGuard.NotNull(inputConfigurationsHasAnyChoices, "inputConfigurationsHasAnyChoices");
+           Validation.ArgumentGuard.ThrowIfNullNamed(loudspeaker, "loudspeaker");
+           Validation.ArgumentGuard.ThrowIfNullNamed(loudspeakerInputConfigurationsFactory, "loudspeakerInputConfigurationsFactory");
+           Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigurationsHasAnyChoices, "inputConfigurationsHasAnyChoices");
 
            this.loudspeaker = loudspeaker;
            inputConfigurationsFactory = loudspeakerInputConfigurationsFactory;
@@ -137,17 +137,17 @@ namespace AudioCoverage
             new List<string>
             {
                string.Format("{0}:", Strings.ExportPosition),
-                    $"X={Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ToUserX(loudspeaker.End.X)).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}"
+                    $"X={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserX(loudspeaker.End.X)).ToString("0.00")} {Persistence2.Units.LengthUnit}"
             },
             new List<string>
             {
                "",
-                    $"Y={Persistence2.UnitConversion.ToDisplayLength(Persistence2.UnitConverter.ToUserY(loudspeaker.End.Y)).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}"
+                    $"Y={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserY(loudspeaker.End.Y)).ToString("0.00")} {Persistence2.Units.LengthUnit}"
             },
             new List<string>
             {
                "",
-                    $"Z={Persistence2.UnitConversion.ToDisplayLength(loudspeaker.End.Z).ToString("0.00")} {Persistence2.UnitConversion.LengthUnit}"
+                    $"Z={Persistence2.Units.ToDisplayLength(loudspeaker.End.Z).ToString("0.00")} {Persistence2.Units.LengthUnit}"
             },
             new List<string>
             {

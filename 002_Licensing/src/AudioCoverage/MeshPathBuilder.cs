@@ -4,9 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using eaba;
-using EventRunner;
+using S4.Core;
 using Geometry;
-using Paths;
 
 namespace AudioCoverage
 {
@@ -315,8 +314,8 @@ namespace AudioCoverage
                 Point3D rotatedStart = ((ITransformer)rotation).utok (start);
                 Point3D rotatedEnd = ((ITransformer)rotation).utok (end);
 
-                PointF startPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedStart.sdyf, origin.qrpn + rotatedStart.sdyg, origin.qrpo + rotatedStart.sdyh, projectionRight, projectionLeft, projectionAngle);
-                PointF endPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedEnd.sdyf, origin.qrpn + rotatedEnd.sdyg, origin.qrpo + rotatedEnd.sdyh, projectionRight, projectionLeft, projectionAngle);
+                PointF startPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedStart.X, origin.qrpn + rotatedStart.Y, origin.qrpo + rotatedStart.Z, projectionRight, projectionLeft, projectionAngle);
+                PointF endPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedEnd.X, origin.qrpn + rotatedEnd.Y, origin.qrpo + rotatedEnd.Z, projectionRight, projectionLeft, projectionAngle);
 
                 GraphicsPath segment = new GraphicsPath ();
                 segment.AddLine (startPoint, endPoint);

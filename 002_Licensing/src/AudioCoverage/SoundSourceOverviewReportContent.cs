@@ -34,8 +34,8 @@ namespace AudioCoverage
                     source.Label,
                     GetTypeName(source),
                     source.Owner.SystemName,
-                    FormatLength(Persistence2.UnitConverter.ToUserX(source.End.X)),
-                    FormatLength(Persistence2.UnitConverter.ToUserY(source.End.Y)),
+                    FormatLength(Persistence2.OffsetTracker.ToUserX(source.End.X)),
+                    FormatLength(Persistence2.OffsetTracker.ToUserY(source.End.Y)),
                     FormatLength(source.End.Z),
                     FormatAngle(source.Start.Horizontal),
                     FormatAngle(source.Start.Vertical),
@@ -88,7 +88,7 @@ namespace AudioCoverage
         {
             // No unit on the value; the unit is shown once in the header, such as "X [m]" when the
             // unit is "m".
-            return string.Format("{0}", Persistence2.UnitConversion.ToDisplayLength(length).ToString("0.00"));
+            return string.Format("{0}", Persistence2.Units.ToDisplayLength(length).ToString("0.00"));
         }
 
         private static List<string> CreateHeader()
@@ -99,9 +99,9 @@ namespace AudioCoverage
                 Strings.ExportLabel,
                 Strings.ExportType,
                 Strings.ExportSystem,
-                FormatHeader("X", Persistence2.UnitConversion.LengthUnit),
-                FormatHeader("Y", Persistence2.UnitConversion.LengthUnit),
-                FormatHeader("Z", Persistence2.UnitConversion.LengthUnit),
+                FormatHeader("X", Persistence2.Units.LengthUnit),
+                FormatHeader("Y", Persistence2.Units.LengthUnit),
+                FormatHeader("Z", Persistence2.Units.LengthUnit),
                 FormatHeader(Strings.ExportHor, "°"),
                 FormatHeader(Strings.ExportVer, "°"),
                 FormatHeader(Strings.ExportRot, "°")

@@ -13,7 +13,7 @@ namespace AudioCoverage
 
         public SoundSourceSubscription(ISoundSourceItem soundSource)
         {
-            Validation.ArgumentGuard.NotNull(soundSource, nameof(soundSource));
+            Validation.ArgumentGuard.ThrowIfNullNamed(soundSource, nameof(soundSource));
             item = soundSource;
             project = item.Parent;
             Subscribe();

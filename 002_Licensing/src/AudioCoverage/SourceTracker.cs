@@ -1,4 +1,3 @@
-using s4ob = BRASATRA.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using s4sogll = S4.Sound.Gll;

@@ -25,7 +25,7 @@ namespace AudioCoverage
         private readonly WindsorContainer container;
         private readonly ChangeNotifyingFlag changeFlag;
         private readonly IDocumentState documentState;
-        private readonly Persistence2.ProjectServices projectServices;
+        private readonly Persistence2.IWorker projectServices;
         private readonly IValueHolder3 parentHolder;
         private readonly System.Action refreshAction;
         private readonly s4dti.ThemeManager themeManager;
@@ -45,7 +45,7 @@ namespace AudioCoverage
         /// </summary>
         private static System.Action<WindsorContainer> beforeRegister;
         private static System.Action<WindsorContainer> afterRegister;
-        public WindsorAppContainer(s4fgi.GuiFactory guiFactory, s4dti.ThemeManager themeManager, IDocumentState documentState, Persistence2.ProjectServices projectServices, ChangeNotifyingFlag changeFlag, IValueHolder3 parentHolder, IValueHolder3 secondaryHolder, IValueHolder3 loggerHolder, IViewPortOwner viewPort, IPageModel pageModel, ToolStripStatusLabel statusLabel, System.Action refreshAction, IController controller, IJobQueue jobQueue, IProjectSettings projectSettings, s4sy.ILocalServer localServer, IValueHolder valueHolder, s4sy.IStandardQueryFactory queryFactory, IScopeHandle scopeHandle, IDocumentStore documentStore, IChangeNotifier changeNotifier)
+        public WindsorAppContainer(s4fgi.GuiFactory guiFactory, s4dti.ThemeManager themeManager, IDocumentState documentState, Persistence2.IWorker projectServices, ChangeNotifyingFlag changeFlag, IValueHolder3 parentHolder, IValueHolder3 secondaryHolder, IValueHolder3 loggerHolder, IViewPortOwner viewPort, IPageModel pageModel, ToolStripStatusLabel statusLabel, System.Action refreshAction, IController controller, IJobQueue jobQueue, IProjectSettings projectSettings, s4sy.ILocalServer localServer, IValueHolder valueHolder, s4sy.IStandardQueryFactory queryFactory, IScopeHandle scopeHandle, IDocumentStore documentStore, IChangeNotifier changeNotifier)
         {
             this.guiFactory = guiFactory;
             this.themeManager = themeManager;
@@ -155,7 +155,7 @@ namespace AudioCoverage
             container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             // Unlike the neighbouring scans, this one omits IncludeNonPublicTypes, so only public
             // exported types of this assembly are registered.
-            container.Register(Classes.FromAssemblyContaining<s4gwi.StandardDialog>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
+            container.Register(Classes.FromAssemblyContaining<s4gwi.MessageBoxDialog>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             container.Register(Classes.FromAssemblyContaining<s4siso.SourceModel>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             container.Register(Classes.FromAssemblyContaining<s4sisiguwi.SourceEditorView>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             container.Register(Classes.FromAssemblyContaining<s4fs.FormatSpec>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
@@ -455,7 +455,7 @@ namespace AudioCoverage
         private void RegisterGuiFramework()
         {
             container.Register(Classes.FromAssemblyContaining<s4fgwi.WinFormsChartModule>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            ContainerExtensions.RegisterSingleton<s4gi.DialogFactory, s4gwi.DefaultDialogFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4gi.DialogFactoryBase, s4gwi.DialogFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.GuiFramework, s4fgwi.WinFormsGuiFramework>(container);
             // Transient GUI parts: each resolution creates a new object, so every host or chart
             // gets its own.
@@ -534,7 +534,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterInstance<s4fgi.GuiFactory>(container, guiFactory);
             ContainerExtensions.RegisterInstance<s4dti.ThemeManager>(container, themeManager);
             ContainerExtensions.RegisterInstance<IDocumentState>(container, documentState);
-            ContainerExtensions.RegisterInstance<Persistence2.ProjectServices>(container, projectServices);
+            ContainerExtensions.RegisterInstance<Persistence2.IWorker>(container, projectServices);
             ContainerExtensions.RegisterInstance<ChangeNotifyingFlag>(container, changeFlag);
             // The viewport owner is cast to IViewPort and registered as one component under both
             // interfaces; the cast throws an InvalidCastException if the object does not implement

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using esbb;
+using Persistence2;
 using s4fm;
-using s4ge;
+using Geometry;
 using BRASATRA.Focus.Model;
 
 namespace Diagrams
@@ -386,7 +386,7 @@ namespace Diagrams
             return withinRing & withinAngle;
         }
 
-        protected override void ReadProperties(PropertyNode stp, string id)
+        protected override void ReadProperties(PropertyStore stp, string id)
         {
             // Sets the field directly, skipping the clamp and change notice, because the outer
             // radius may not be read yet; the current value is the fallback.
@@ -394,7 +394,7 @@ namespace Diagrams
             base.ReadProperties(stp, id);
         }
 
-        public override void WriteProperties(PropertyNode stp, string id)
+        public override void WriteProperties(PropertyStore stp, string id)
         {
             base.WriteProperties(stp, id);
             stp.SetNativeParameter(id + ".InnerRadius", InnerRadius);

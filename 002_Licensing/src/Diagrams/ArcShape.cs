@@ -199,12 +199,12 @@ namespace Diagrams
         public override double BoundsY { get => Y + Radius * Orientation.Sin; protected set => Y += value - BoundsY; }
         #endregion
 
-        public virtual esbb.LineSegment StartLeader => new esbb.LineSegment(CenterPoint, StartPoint);
-        public virtual esbb.LineSegment EndLeader => new esbb.LineSegment(CenterPoint, EndPoint);
-        public virtual esbb.LineSegment RadiusLeader => new esbb.LineSegment(CenterPoint, RadiusPoint);
+        public virtual esbb.Segment StartLeader => new esbb.Segment(CenterPoint, StartPoint);
+        public virtual esbb.Segment EndLeader => new esbb.Segment(CenterPoint, EndPoint);
+        public virtual esbb.Segment RadiusLeader => new esbb.Segment(CenterPoint, RadiusPoint);
 
         public virtual PointF[] KeyPoints => new[] { CenterPoint, StartPoint, EndPoint };
-        protected override esbb.LineSegment[] LeaderSegments => new[] { StartLeader, EndLeader, RadiusLeader };
+        protected override esbb.Segment[] LeaderSegments => new[] { StartLeader, EndLeader, RadiusLeader };
 
         #endregion
 
@@ -229,16 +229,16 @@ namespace Diagrams
         /// bounds) around the sweep in steps of at most pi/200 radians; a 90 degree sweep gives 100
         /// segments.
         /// </summary>
-        public override ICollection<s4ge.OutlinePath> GetGeometrySegments(ShapeBounds bounds) {
+        public override ICollection<s4ge.CurveSegment> GetGeometrySegments(ShapeBounds bounds) {
 
-            var points = new List<s4co.PointD>();
+            var points = new List<s4co.Point2D>();
             double inner_radius = InnerRadius;
-            points.Add(new s4co.PointD(inner_radius + bounds.ydlp, bounds.ydlq));
-            points.Add(new s4co.PointD(inner_radius + bounds.ydlr, bounds.ydls));
+            points.Add(new s4co.Point2D(inner_radius + bounds.ydlp, bounds.ydlq));
+            points.Add(new s4co.Point2D(inner_radius + bounds.ydlr, bounds.ydls));
             var sweep = SweepAngle.Radians;
             var segments = (int)Math.Ceiling(sweep / (Math.PI / 200));
             var segment = sweep / segments;
-            var result = new List<s4ge.OutlinePath>(segments);
+            var result = new List<s4ge.CurveSegment>(segments);
 
             for (int i = 0; i < segments; i++) {
                 // Offsets are centred on zero, so the faces run from -sweep/2 to +sweep/2 in the
@@ -249,15 +249,15 @@ namespace Diagrams
                 var parametrization =
                     from p in points
                     from offset in clockwise_offsets
-                    let x = p.get_duwy(0) * Math.Cos(offset) - inner_radius
-                    let y = p.get_duwy(0) * Math.Sin(offset)
-                    select new s4co.OutlinePoint(x, y, p.get_duwy(1));
+                    let x = p[0] * Math.Cos(offset) - inner_radius
+                    let y = p[0] * Math.Sin(offset)
+                    select new s4co.Point3D(x, y, p[1]);
                 // Skipping the first point and taking three gives the outer-facing triangle; the
                 // second triangle is added only when the first profile point has a positive
                 // radius, since at zero it collapses to the centre.
-                result.Add(new s4ge.OutlinePath(parametrization.Skip(1).Take(3)));
-                if (points[0].get_duwy(0) > 0) {
-                    result.Add(new s4ge.OutlinePath(parametrization.Take(3)));
+                result.Add(new s4ge.CurveSegment(parametrization.Skip(1).Take(3)));
+                if (points[0][0] > 0) {
+                    result.Add(new s4ge.CurveSegment(parametrization.Take(3)));
                 }
             }
 
@@ -284,8 +284,8 @@ namespace Diagrams
         /// Property bag for display: each key appears under Properties, Labels and Units with the
         /// same suffix, so new entries must be added to all three groups.
         /// </summary>
-        public esbb.cwyn BuildPropertyBag() {
-            var result = new esbb.cwyn();
+        public esbb.PropertyStore BuildPropertyBag() {
+            var result = new esbb.PropertyStore();
 
             string qualifier;
             qualifier = "Properties";
@@ -373,7 +373,7 @@ namespace Diagrams
                 points.Add(points[points.Count - 1]);
             // Points are sorted along the cut before pairing so each consecutive pair spans one
             // inside interval.
-            points.Sort(s4ge.bfae.oqus);
+            points.Sort(s4ge.PointOrdering.Compare);
 
             var tail = new List<GraphicsPath>();
             for (int i = 0; i < points.Count; i += 2) {
@@ -389,7 +389,7 @@ namespace Diagrams
 
         #region Protected Methods
 
-        protected override void ReadProperties(esbb.PropertyNode node, string prefix) {
+        protected override void ReadProperties(esbb.PropertyStore node, string prefix) {
             // Base Radius is written directly here, so loaded values skip the 0.5 minimum;
             // SweepAngle still goes through its clamp.
             base.Radius = node.vqse(prefix + ".Radius", Radius);
@@ -397,7 +397,7 @@ namespace Diagrams
         }
         #endregion
 
-        public override void WriteProperties(esbb.PropertyNode node, string prefix)
+        public override void WriteProperties(esbb.PropertyStore node, string prefix)
         {
             base.WriteProperties(node, prefix);
             node.vqsm(prefix + ".Radius", Radius);

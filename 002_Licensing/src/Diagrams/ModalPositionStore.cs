@@ -6,7 +6,7 @@ using System.Text;
 using System.IO;
 using System.ComponentModel.Composition;
 using Castle.Core.Internal;
-using s4co;
+using S4.Core;
 using s4gco;
 
 namespace Diagrams
@@ -53,7 +53,7 @@ namespace Diagrams
         /// <summary>
         /// Returns the default Maybe when the id has no entry.
         /// </summary>
-        public Maybe<ControlInfo> GetEntry(string id)
+        public Optional<ControlInfo> GetEntry(string id)
         {
             Assert(id);
 
@@ -62,7 +62,7 @@ namespace Diagrams
                 return Dictionary[id];
             }
 
-            return default(Maybe<ControlInfo>);
+            return default(Optional<ControlInfo>);
         }
 
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using esbb;
-using s4co;
+using Persistence2;
+using S4.Core;
 using s4fm;
-using s4ge;
+using Geometry;
 
 namespace Diagrams
 {
@@ -441,7 +441,7 @@ namespace Diagrams
         {
             return "Rectangle";
         }
-        public override void WriteSettings(SettingsStore store, string prefix)
+        public override void WriteSettings(Persistence2.IValueStore store, string prefix)
         {
             base.WriteSettings(store, prefix);
             store.Write(prefix + ".Width", this.Width);
@@ -573,7 +573,7 @@ namespace Diagrams
         /// The current values act as defaults when a key is missing. Loading goes through the
         /// setters, so the minimum depth and width apply.
         /// </summary>
-        protected override void ReadSettings(SettingsStore store, string prefix)
+        protected override void ReadSettings(Persistence2.IValueStore store, string prefix)
         {
             Width = store.Read(prefix + ".Width", width);
             Depth = store.Read(prefix + ".Depth", base.Depth);

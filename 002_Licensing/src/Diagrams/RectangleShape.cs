@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using esbb;
+using Persistence2;
 using BRASATRA.Focus.Model;
-using s4co;
+using S4.Core;
 using s4fm;
-using s4ge;
+using Geometry;
 
 namespace Diagrams
 {
@@ -471,7 +471,7 @@ namespace Diagrams
             return "Rectangle";
         }
 
-        public override void SaveSettings(PropertyNode node, string prefix)
+        public override void SaveSettings(PropertyStore node, string prefix)
         {
             base.SaveSettings(node, prefix);
             node.SetValue(prefix + ".Width", Width);
@@ -628,7 +628,7 @@ namespace Diagrams
             Depth = 100;
         }
 
-        protected override void LoadSettings(PropertyNode node, string prefix)
+        protected override void LoadSettings(PropertyStore node, string prefix)
         {
             // The current values are the fallbacks, so a saved node that lacks these keys keeps
             // the defaults. Both values pass through their setters' minimums when loaded.

@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Linq;
 using s4fm = BRASATRA.Focus.Model;
-using s4ge = S4.Geometry;
-using esbb = TELVETIX.SB.Base;
-using s4co = S4.Core;
 
 namespace Diagrams
 {
@@ -526,11 +523,11 @@ namespace Diagrams
             var dblRAL = this.GetAnchorX(start, end);
             if (end.X > start.X)
             {
-                this.Depth += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { this.BackMidX }, SnapSettings.Default);
+                this.Depth += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { this.BackMidX }, SnapSettings.Default);
             }
             else
             {
-                this.Depth += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { this.CornerPoints }, SnapSettings.Default);
+                this.Depth += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { this.CornerPoints }, SnapSettings.Default);
             }
 
             this.SetAnchorX(start, end, dblRAL);
@@ -541,25 +538,25 @@ namespace Diagrams
             if (end.Y > start.Y && end.X > start.X)
             {
                 this.FrontEdge = this.BackEdge / 2;
-                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { new esbb.LineSegment(this.BackMidX, this.BackMidY) }, false, SnapSettings.Default);
+                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { new esbb.Segment(this.BackMidX, this.BackMidY) }, false, SnapSettings.Default);
                 this.FrontEdge = this.BackEdge / 2;
             }
             else if (end.Y > start.Y && end.X <= start.X)
             {
                 this.BackEdge = this.FrontEdge / 2;
-                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { new esbb.LineSegment(this.CornerPoints, this.BottomLeftHandle) }, false, SnapSettings.Default);
+                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { new esbb.Segment(this.CornerPoints, this.BottomLeftHandle) }, false, SnapSettings.Default);
                 this.BackEdge = this.FrontEdge / 2;
             }
             else if (end.X > start.X)
             {
                 this.FrontEdge = this.BackEdge / 2;
-                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { new esbb.LineSegment(this.BackMidY, this.BackMidX) }, false, SnapSettings.Default);
+                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { new esbb.Segment(this.BackMidY, this.BackMidX) }, false, SnapSettings.Default);
                 this.FrontEdge = this.BackEdge / 2;
             }
             else
             {
                 this.BackEdge = this.FrontEdge / 2;
-                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.LineSegment[] { new esbb.LineSegment(this.BottomLeftHandle, this.CornerPoints) }, false, SnapSettings.Default);
+                this.EdgeMidPoint += GeometryHelper.GetSnapOffset(helper, new esbb.Segment[] { new esbb.Segment(this.BottomLeftHandle, this.CornerPoints) }, false, SnapSettings.Default);
                 this.BackEdge = this.FrontEdge / 2;
             }
 
@@ -595,19 +592,19 @@ namespace Diagrams
             }
         }
 
-        public override void WriteProperties(esbb.PropertyNode node, string prefix)
+        public override void WriteProperties(esbb.PropertyStore node, string prefix)
         {
             base.WriteProperties(node, prefix);
 
-            esbb.PropertyHelper.WriteValue(node, prefix, "RightAngleLeft", this.RightAngleLeft);
+            esbb.SettingsExtensions.WriteValue(node, prefix, "RightAngleLeft", this.RightAngleLeft);
         }
 
-        protected override void ReadProperties(esbb.PropertyNode node, string prefix)
+        protected override void ReadProperties(esbb.PropertyStore node, string prefix)
         {
             // RightAngleLeft is read before the base properties. Its setter keeps the current
             // location, so the stored position read by the base afterwards is what finally
             // applies.
-            this.RightAngleLeft = esbb.PropertyHelper.ReadValue(node, prefix, "RightAngleLeft", this.RightAngleLeft);
+            this.RightAngleLeft = esbb.SettingsExtensions.ReadValue(node, prefix, "RightAngleLeft", this.RightAngleLeft);
 
             base.ReadProperties(node, prefix);
         }
@@ -695,21 +692,21 @@ namespace Diagrams
             return this.PositionY - this.Orientation.Sin * ((this.Depth / 2) - bounds.EndDepth);
         }
 
-        public override ICollection<s4ge.OutlinePath> BuildGroups(ShapeBounds bounds)
+        public override ICollection<s4ge.CurveSegment> BuildGroups(ShapeBounds bounds)
         {
-            var colPoints = new List<s4co.OutlinePoint>();
+            var colPoints = new List<s4co.Point3D>();
 
             // The offsets are negated so the lateral axis of the outline points runs opposite to
             // the offset sign used here.
-            colPoints.Add(new s4co.OutlinePoint(bounds.StartDepth, -GetUpperOffset(bounds.StartDepth), bounds.StartHeight));
-            colPoints.Add(new s4co.OutlinePoint(bounds.StartDepth, -GetLowerOffset(bounds.StartDepth), bounds.StartHeight));
-            colPoints.Add(new s4co.OutlinePoint(bounds.EndDepth, -GetUpperOffset(bounds.EndDepth), bounds.EndHeight));
-            colPoints.Add(new s4co.OutlinePoint(bounds.EndDepth, -GetLowerOffset(bounds.EndDepth), bounds.EndHeight));
+            colPoints.Add(new s4co.Point3D(bounds.StartDepth, -GetUpperOffset(bounds.StartDepth), bounds.StartHeight));
+            colPoints.Add(new s4co.Point3D(bounds.StartDepth, -GetLowerOffset(bounds.StartDepth), bounds.StartHeight));
+            colPoints.Add(new s4co.Point3D(bounds.EndDepth, -GetUpperOffset(bounds.EndDepth), bounds.EndHeight));
+            colPoints.Add(new s4co.Point3D(bounds.EndDepth, -GetLowerOffset(bounds.EndDepth), bounds.EndHeight));
 
             // The four points alternate upper and lower at the start and end depths. Points 1–3
             // and points 0–2 are two triangles that share the diagonal from point 1 to point 2,
             // and together they cover the quadrilateral.
-            return new List<s4ge.OutlinePath>() { new s4ge.OutlinePath(colPoints.Skip(1).Take(3)), new s4ge.OutlinePath(colPoints.Take(3)) };
+            return new List<s4ge.CurveSegment>() { new s4ge.CurveSegment(colPoints.Skip(1).Take(3)), new s4ge.CurveSegment(colPoints.Take(3)) };
         }
 
         protected override void UpdateHandles()
@@ -776,7 +773,7 @@ namespace Diagrams
                 var dblResize = dblLength * pglP2.Cos - this.FrontEdge;
                 this.FrontEdge += dblResize;
 
-                var gbxDirection = GeometryHelper.GetSnapDirection(helper, new esbb.LineSegment[] { new esbb.LineSegment(new PointF((float)HandleX, (float)HandleY), new PointF((float)ExtraX, (float)ExtraY)) }, SnapSettings.Default);
+                var gbxDirection = GeometryHelper.GetSnapDirection(helper, new esbb.Segment[] { new esbb.Segment(new PointF((float)HandleX, (float)HandleY), new PointF((float)ExtraX, (float)ExtraY)) }, SnapSettings.Default);
                 // The snapped direction is scaled by OrientationSign, so a flipped shape snaps to
                 // the mirrored angle.
                 gbxDirection.Scale(OrientationSign);
@@ -804,7 +801,7 @@ namespace Diagrams
                 var dblResize = dblLength * pglP2.Cos - this.BackEdge;
                 this.BackEdge += dblResize;
 
-                var gbxDirection = GeometryHelper.GetSnapDirection(helper, new esbb.LineSegment[] { new esbb.LineSegment(new PointF((float)HandleX, (float)HandleY), new PointF((float)ExtraX, (float)ExtraY)) }, SnapSettings.Default);
+                var gbxDirection = GeometryHelper.GetSnapDirection(helper, new esbb.Segment[] { new esbb.Segment(new PointF((float)HandleX, (float)HandleY), new PointF((float)ExtraX, (float)ExtraY)) }, SnapSettings.Default);
                 gbxDirection.Scale(OrientationSign);
                 this.SetBackAngle(this.CornerPoints.Radians + gbxDirection.Radians);
 

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
-using esbb;
-using s4co;
+using Persistence2;
+using S4.Core;
 using s4fm;
-using s4ge;
+using Geometry;
 using BRASATRA.Focus.Model;
 
 namespace Diagrams
@@ -758,7 +758,7 @@ namespace Diagrams
             {
                 intersections.Add(intersections[intersections.Count - 1]);
             }
-            intersections.Sort(s4ge.bfae.oqus);
+            intersections.Sort(s4ge.PointOrdering.Compare);
 
             for (int i = 0; i < intersections.Count; i += 2)
             {
@@ -779,37 +779,37 @@ namespace Diagrams
         /// Returns a property collection representing the properties of the Trapezoid
         /// AudienceZone
         /// </summary>
-        public cwyn ToPropertyBag()
+        public PropertyStore ToPropertyBag()
         {
-            cwyn bag = new cwyn();
+            PropertyStore bag = new PropertyStore();
 
             string section = "Properties";
-            PropertyHelper.mqdz(bag, section, "Depth", Depth);
-            PropertyHelper.mqdz(bag, section, "FrontEdge", FrontEdge);
-            PropertyHelper.mqdz(bag, section, "BackEdge", BackEdge);
-            PropertyHelper.mqdz(bag, section, "Orientation", yuwf.wdpe);
-            PropertyHelper.mqdz(bag, section, "X", yuwf);
-            PropertyHelper.mqdz(bag, section, "Y", yuwg);
-            PropertyHelper.mqdz(bag, section, "Label", this.yuwh);
+            SettingsExtensions.mqdz(bag, section, "Depth", Depth);
+            SettingsExtensions.mqdz(bag, section, "FrontEdge", FrontEdge);
+            SettingsExtensions.mqdz(bag, section, "BackEdge", BackEdge);
+            SettingsExtensions.mqdz(bag, section, "Orientation", yuwf.wdpe);
+            SettingsExtensions.mqdz(bag, section, "X", yuwf);
+            SettingsExtensions.mqdz(bag, section, "Y", yuwg);
+            SettingsExtensions.mqdz(bag, section, "Label", this.yuwh);
 
             section = "Labels";
-            PropertyHelper.mqdz(bag, section, "Depth", "Depth");
-            PropertyHelper.mqdz(bag, section, "FrontEdge", "FrontEdge");
-            PropertyHelper.mqdz(bag, section, "BackEdge", "BackEdge");
-            PropertyHelper.mqdz(bag, section, "Orientation", "Orientation");
-            PropertyHelper.mqdz(bag, section, "X", "X");
-            PropertyHelper.mqdz(bag, section, "Y", "Y");
-            PropertyHelper.mqdz(bag, section, "Label", "Label");
+            SettingsExtensions.mqdz(bag, section, "Depth", "Depth");
+            SettingsExtensions.mqdz(bag, section, "FrontEdge", "FrontEdge");
+            SettingsExtensions.mqdz(bag, section, "BackEdge", "BackEdge");
+            SettingsExtensions.mqdz(bag, section, "Orientation", "Orientation");
+            SettingsExtensions.mqdz(bag, section, "X", "X");
+            SettingsExtensions.mqdz(bag, section, "Y", "Y");
+            SettingsExtensions.mqdz(bag, section, "Label", "Label");
 
 
             section = "Units";
-            PropertyHelper.mqdz(bag, section, "Depth", "m");
-            PropertyHelper.mqdz(bag, section, "FrontEdge", "m");
-            PropertyHelper.mqdz(bag, section, "BackEdge", "m");
-            PropertyHelper.mqdz(bag, section, "Orientation", "degree");
-            PropertyHelper.mqdz(bag, section, "X", "m");
-            PropertyHelper.mqdz(bag, section, "Y", "m");
-            PropertyHelper.mqdz(bag, section, "Label", "");
+            SettingsExtensions.mqdz(bag, section, "Depth", "m");
+            SettingsExtensions.mqdz(bag, section, "FrontEdge", "m");
+            SettingsExtensions.mqdz(bag, section, "BackEdge", "m");
+            SettingsExtensions.mqdz(bag, section, "Orientation", "degree");
+            SettingsExtensions.mqdz(bag, section, "X", "m");
+            SettingsExtensions.mqdz(bag, section, "Y", "m");
+            SettingsExtensions.mqdz(bag, section, "Label", "");
 
             return bag;
         }
@@ -942,13 +942,13 @@ namespace Diagrams
         /// <param name="writer">Property writer (e.g. for writing to XML)</param>
         /// <param name="key">Key under which all parameters should be
         /// written</param>
-        public override void WriteProperties(PropertyNode writer, string key)
+        public override void WriteProperties(PropertyStore writer, string key)
         {
             base.WriteProperties(writer, key);
 
-            PropertyHelper.mqdz(writer, key, "Depth", Depth);
-            PropertyHelper.mqdz(writer, key, "FrontEdge", FrontEdge);
-            PropertyHelper.mqdz(writer, key, "BackEdge", BackEdge);
+            SettingsExtensions.mqdz(writer, key, "Depth", Depth);
+            SettingsExtensions.mqdz(writer, key, "FrontEdge", FrontEdge);
+            SettingsExtensions.mqdz(writer, key, "BackEdge", BackEdge);
         }
 
         /// <summary>
@@ -958,7 +958,7 @@ namespace Diagrams
         /// <param name="reader">a property collection which you want to
         /// value the AudienceZone from</param>
         /// <param name="key">Key under which the parameters are stored</param>
-        protected override void ReadProperties(PropertyNode reader, string key)
+        protected override void ReadProperties(PropertyStore reader, string key)
         {
             // Missing keys keep the current values. The setters still apply their minimums.
             Depth = reader.vqse(key + ".Depth", Depth);

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using BRASATRA.Focus.Model;
-using esbb;
-using s4co;
+using Persistence2;
+using S4.Core;
 using s4fm;
-using s4ge;
+using Geometry;
 
 namespace Shapes
 {
@@ -591,9 +591,9 @@ namespace Shapes
 			return clone;
 		}
 
-		public PropertyTable ExportProperties()
+		public PropertyStore ExportProperties()
 		{
-			PropertyTable table = new PropertyTable();
+			PropertyStore table = new PropertyStore();
 			string section = "Properties";
 			table.Set(section + ".Depth", this.Radius);
 			table.Set(section + ".SweepAngle", this.SweepAngle.Degrees);
@@ -676,7 +676,7 @@ namespace Shapes
 			return paths;
 		}
 
-		protected override void LoadProperties(PropertyBag data, string parameterRoot)
+		protected override void LoadProperties(PropertyStore data, string parameterRoot)
 		{
 			// Radius is written through base.Radius, skipping this class's 0.5 minimum for loaded
 			// values.
@@ -684,7 +684,7 @@ namespace Shapes
 			this.SweepAngle = new Angle(data.GetDouble(parameterRoot + ".SweepAngle", this.SweepAngle.Degrees));
 		}
 
-		public override void SaveProperties(PropertyBag data, string parameterRoot)
+		public override void SaveProperties(PropertyStore data, string parameterRoot)
 		{
 			base.SaveProperties(data, parameterRoot);
 			data.Set(parameterRoot + ".Radius", this.Radius);

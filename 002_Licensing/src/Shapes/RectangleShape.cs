@@ -468,7 +468,7 @@ namespace Shapes
 			return "Rectangle";
 		}
 
-		public override void SaveSettings(esbb.SettingsStore store, string key)
+		public override void SaveSettings(esbb.IValueStore store, string key)
 		{
 			base.SaveSettings(store, key);
 			store.SetValue(key + ".Width", Width);
@@ -592,21 +592,21 @@ namespace Shapes
 		/// The samples come out as (start, -W/2), (start, +W/2), (end, -W/2), (end, +W/2). Take(3)
 		/// and Skip(1).Take(3) split this quad into two triangles that share the diagonal.
 		/// </summary>
-		public override ICollection<s4ge.PointSequence> BuildSegments(ShapeProbe probe)
+		public override ICollection<s4ge.CurveSegment> BuildSegments(ShapeProbe probe)
 		{
-			var points = new List<s4co.PositionPoint>
+			var points = new List<s4co.Point2D>
 			{
-				new s4co.PositionPoint(probe.StartOffset, probe.StartHeight),
-				new s4co.PositionPoint(probe.EndOffset, probe.EndHeight)
+				new s4co.Point2D(probe.StartOffset, probe.StartHeight),
+				new s4co.Point2D(probe.EndOffset, probe.EndHeight)
 			};
 			var offsets = new List<double> { -Width / 2, Width / 2 };
-			IEnumerable<s4co.SpacedPoint> samples = points.SelectMany(
+			IEnumerable<s4co.Point3D> samples = points.SelectMany(
 				point => offsets,
-				(point, offset) => new s4co.SpacedPoint(point[0], offset, point[1]));
-			return new List<s4ge.PointSequence>
+				(point, offset) => new s4co.Point3D(point[0], offset, point[1]));
+			return new List<s4ge.CurveSegment>
 			{
-				new s4ge.PointSequence(samples.Skip(1).Take(3)),
-				new s4ge.PointSequence(samples.Take(3))
+				new s4ge.CurveSegment(samples.Skip(1).Take(3)),
+				new s4ge.CurveSegment(samples.Take(3))
 			};
 		}
 
@@ -618,7 +618,7 @@ namespace Shapes
 			Depth = 100;
 		}
 
-		protected override void LoadSettings(esbb.SettingsStore store, string key)
+		protected override void LoadSettings(esbb.IValueStore store, string key)
 		{
 			// Missing keys keep the current values. Loaded values still go through the Width and
 			// Depth limits.

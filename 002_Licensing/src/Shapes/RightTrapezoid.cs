@@ -703,7 +703,7 @@ partial class RightTrapezoid : TrapezoidZone
 			// 7.5.
 			FrontEdge = BackEdge / factorTimesTwo;
 			EdgeAverage += DragContext.SnapDistance(system,
-				new[] { new esbb.LineSegment(FarLeftPoint, FarRightPoint) }, false, SnapMode.Lines);
+				new[] { new esbb.Segment(FarLeftPoint, FarRightPoint) }, false, SnapMode.Lines);
 			FrontEdge = BackEdge / factorTimesTwo;
 		}
 		else if (rightControlPoint.Y > leftControlPoint.Y
@@ -711,21 +711,21 @@ partial class RightTrapezoid : TrapezoidZone
 		{
 			BackEdge = FrontEdge / factorTimesTwo;
 			EdgeAverage += DragContext.SnapDistance(system,
-				new[] { new esbb.LineSegment(NearLeftPoint, NearRightPoint) }, false, SnapMode.Lines);
+				new[] { new esbb.Segment(NearLeftPoint, NearRightPoint) }, false, SnapMode.Lines);
 			BackEdge = FrontEdge / factorTimesTwo;
 		}
 		else if (rightControlPoint.X > leftControlPoint.X)
 		{
 			FrontEdge = BackEdge / factorTimesTwo;
 			EdgeAverage += DragContext.SnapDistance(system,
-				new[] { new esbb.LineSegment(FarRightPoint, FarLeftPoint) }, false, SnapMode.Lines);
+				new[] { new esbb.Segment(FarRightPoint, FarLeftPoint) }, false, SnapMode.Lines);
 			FrontEdge = BackEdge / factorTimesTwo;
 		}
 		else
 		{
 			BackEdge = FrontEdge / factorTimesTwo;
 			EdgeAverage += DragContext.SnapDistance(system,
-				new[] { new esbb.LineSegment(NearRightPoint, NearLeftPoint) }, false, SnapMode.Lines);
+				new[] { new esbb.Segment(NearRightPoint, NearLeftPoint) }, false, SnapMode.Lines);
 			BackEdge = FrontEdge / factorTimesTwo;
 		}
 		// The corner chosen by the drag quadrant is restored after the edge snap, so that corner
@@ -768,10 +768,10 @@ partial class RightTrapezoid : TrapezoidZone
 	/// </summary>
 	/// <param name="format">The format.</param>
 	/// <param name="path">The path.</param>
-	public override void WriteProperties(esbb.PropertyBag format, string path)
+	public override void WriteProperties(esbb.PropertyStore format, string path)
 	{
 		base.WriteProperties(format, path);
-		esbb.PropertyIO.Write(format, path, "RightAngleLeft", RightAngleLeft);
+		esbb.SettingsExtensions.Write(format, path, "RightAngleLeft", RightAngleLeft);
 	}
 
 	/// <summary>
@@ -779,12 +779,12 @@ partial class RightTrapezoid : TrapezoidZone
 	/// </summary>
 	/// <param name="format">The format.</param>
 	/// <param name="path">The path.</param>
-	protected override void ReadProperties(esbb.PropertyBag format, string path)
+	protected override void ReadProperties(esbb.PropertyStore format, string path)
 	{
 		// The side is read before the base properties, so the positions loaded by the base are
 		// applied with the loaded side already in effect. The current value is the fallback when
 		// the key is absent.
-		RightAngleLeft = esbb.PropertyIO.Read(format, path, "RightAngleLeft", RightAngleLeft);
+		RightAngleLeft = esbb.SettingsExtensions.Read(format, path, "RightAngleLeft", RightAngleLeft);
 		base.ReadProperties(format, path);
 	}
 	#endregion
@@ -947,7 +947,7 @@ partial class RightTrapezoid : TrapezoidZone
 	/// <returns>
 	/// The outlines as list of paths.
 	/// </returns>
-	public override ICollection<s4ge.Path> BuildSegments(AnchorPoint referenceZone)
+	public override ICollection<s4ge.CurveSegment> BuildSegments(AnchorPoint referenceZone)
 	{
 		// Each point is (offset along depth, negated side offset, height): first the two near
 		// points, then the two far points.
@@ -967,10 +967,10 @@ partial class RightTrapezoid : TrapezoidZone
 			referenceZone.FarHeight));
 		// Both paths have three points and share the middle two: the first uses points 1 to 3, the
 		// second uses points 0 to 2.
-		return new List<s4ge.Path>
+		return new List<s4ge.CurveSegment>
 		{
-			new s4ge.Path(result.Skip(1).Take(3)),
-			new s4ge.Path(result.Take(3))
+			new s4ge.CurveSegment(result.Skip(1).Take(3)),
+			new s4ge.CurveSegment(result.Take(3))
 		};
 	}
 	#endregion
@@ -1068,7 +1068,7 @@ partial class RightTrapezoid : TrapezoidZone
 			s4fm.Angle height = DragContext.SnapAngle(
 				system,
 				new[]
-						{ new esbb.LineSegment(
+						{ new esbb.Segment(
 						new PointF((float)SideEndX,
 						(float)SideEndY),
 						new PointF((float)OppositeEndX,
@@ -1105,7 +1105,7 @@ partial class RightTrapezoid : TrapezoidZone
 			s4fm.Angle heights
 				= DragContext.SnapAngle(system,
 				new[]
-						{ new esbb.LineSegment(
+						{ new esbb.Segment(
 						new PointF((float)SideEndX,
 						(float)SideEndY),
 						new PointF((float)OppositeEndX,

@@ -478,35 +478,35 @@ namespace Shapes
             }
         }
 
-        public virtual esbb.LineSegment NearSide
+        public virtual esbb.Segment NearSide
         {
             get
             {
-                return new esbb.LineSegment(NearLeftPoint, NearRightPoint);
+                return new esbb.Segment(NearLeftPoint, NearRightPoint);
             }
         }
 
-        public virtual esbb.LineSegment RightSide
+        public virtual esbb.Segment RightSide
         {
             get
             {
-                return new esbb.LineSegment(NearRightPoint, FarRightPoint);
+                return new esbb.Segment(NearRightPoint, FarRightPoint);
             }
         }
 
-        public virtual esbb.LineSegment FarSide
+        public virtual esbb.Segment FarSide
         {
             get
             {
-                return new esbb.LineSegment(FarRightPoint, FarLeftPoint);
+                return new esbb.Segment(FarRightPoint, FarLeftPoint);
             }
         }
 
-        public virtual esbb.LineSegment LeftSide
+        public virtual esbb.Segment LeftSide
         {
             get
             {
-                return new esbb.LineSegment(FarLeftPoint, NearLeftPoint);
+                return new esbb.Segment(FarLeftPoint, NearLeftPoint);
             }
         }
 
@@ -528,11 +528,11 @@ namespace Shapes
         /// <summary>
         /// These sides share end points in the same cyclic order as Corners.
         /// </summary>
-        protected override esbb.LineSegment[] Sides
+        protected override esbb.Segment[] Sides
         {
             get
             {
-                return new esbb.LineSegment[]
+                return new esbb.Segment[]
                     {
                         NearSide, RightSide, FarSide, LeftSide
                     };
@@ -768,36 +768,36 @@ namespace Shapes
         /// Builds three parallel sections keyed by the same names: values, display labels and
         /// units. A key added to one section needs matching entries in the other two.
         /// </summary>
-        public esbb.PropertyTable ToPropertyBag()
+        public esbb.PropertyStore ToPropertyBag()
         {
-            esbb.PropertyTable bag = new esbb.PropertyTable();
+            esbb.PropertyStore bag = new esbb.PropertyStore();
 
             string section = "Properties";
-            esbb.PropertyIO.Write(bag, section, "Depth", Depth);
-            esbb.PropertyIO.Write(bag, section, "FrontEdge", FrontEdge);
-            esbb.PropertyIO.Write(bag, section, "BackEdge", BackEdge);
-            esbb.PropertyIO.Write(bag, section, "Orientation", Orientation.Degrees);
-            esbb.PropertyIO.Write(bag, section, "X", X);
-            esbb.PropertyIO.Write(bag, section, "Y", Y);
-            esbb.PropertyIO.Write(bag, section, "Label", Label);
+            esbb.SettingsExtensions.Write(bag, section, "Depth", Depth);
+            esbb.SettingsExtensions.Write(bag, section, "FrontEdge", FrontEdge);
+            esbb.SettingsExtensions.Write(bag, section, "BackEdge", BackEdge);
+            esbb.SettingsExtensions.Write(bag, section, "Orientation", Orientation.Degrees);
+            esbb.SettingsExtensions.Write(bag, section, "X", X);
+            esbb.SettingsExtensions.Write(bag, section, "Y", Y);
+            esbb.SettingsExtensions.Write(bag, section, "Label", Label);
 
             section = "Labels";
-            esbb.PropertyIO.Write(bag, section, "Depth", "Depth");
-            esbb.PropertyIO.Write(bag, section, "FrontEdge", "FrontEdge");
-            esbb.PropertyIO.Write(bag, section, "BackEdge", "BackEdge");
-            esbb.PropertyIO.Write(bag, section, "Orientation", "Orientation");
-            esbb.PropertyIO.Write(bag, section, "X", "X");
-            esbb.PropertyIO.Write(bag, section, "Y", "Y");
-            esbb.PropertyIO.Write(bag, section, "Label", "Label");
+            esbb.SettingsExtensions.Write(bag, section, "Depth", "Depth");
+            esbb.SettingsExtensions.Write(bag, section, "FrontEdge", "FrontEdge");
+            esbb.SettingsExtensions.Write(bag, section, "BackEdge", "BackEdge");
+            esbb.SettingsExtensions.Write(bag, section, "Orientation", "Orientation");
+            esbb.SettingsExtensions.Write(bag, section, "X", "X");
+            esbb.SettingsExtensions.Write(bag, section, "Y", "Y");
+            esbb.SettingsExtensions.Write(bag, section, "Label", "Label");
 
             section = "Units";
-            esbb.PropertyIO.Write(bag, section, "Depth", "m");
-            esbb.PropertyIO.Write(bag, section, "FrontEdge", "m");
-            esbb.PropertyIO.Write(bag, section, "BackEdge", "m");
-            esbb.PropertyIO.Write(bag, section, "Orientation", "degree");
-            esbb.PropertyIO.Write(bag, section, "X", "m");
-            esbb.PropertyIO.Write(bag, section, "Y", "m");
-            esbb.PropertyIO.Write(bag, section, "Label", "");
+            esbb.SettingsExtensions.Write(bag, section, "Depth", "m");
+            esbb.SettingsExtensions.Write(bag, section, "FrontEdge", "m");
+            esbb.SettingsExtensions.Write(bag, section, "BackEdge", "m");
+            esbb.SettingsExtensions.Write(bag, section, "Orientation", "degree");
+            esbb.SettingsExtensions.Write(bag, section, "X", "m");
+            esbb.SettingsExtensions.Write(bag, section, "Y", "m");
+            esbb.SettingsExtensions.Write(bag, section, "Label", "");
 
             return bag;
         }
@@ -838,11 +838,11 @@ namespace Shapes
 
             if (end.X > start.X)
             {
-                Depth += DragContext.Snap(dragContext, new esbb.LineSegment[] { FarSide }, SnapMode.All);
+                Depth += DragContext.Snap(dragContext, new esbb.Segment[] { FarSide }, SnapMode.All);
             }
             else
             {
-                Depth += DragContext.Snap(dragContext, new esbb.LineSegment[] { NearSide }, SnapMode.All);
+                Depth += DragContext.Snap(dragContext, new esbb.Segment[] { NearSide }, SnapMode.All);
             }
 
             SetBaseAnchor(start, end, anchor);
@@ -855,25 +855,25 @@ namespace Shapes
             if (end.Y > start.Y && end.X > start.X)
             {
                 FrontEdge = BackEdge / ratio;
-                EdgeAverage += DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(FarLeftPoint, FarRightPoint) }, false, SnapMode.All);
+                EdgeAverage += DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(FarLeftPoint, FarRightPoint) }, false, SnapMode.All);
                 FrontEdge = BackEdge / ratio;
             }
             else if (end.Y > start.Y && end.X <= start.X)
             {
                 BackEdge = FrontEdge / ratio;
-                EdgeAverage += DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(NearLeftPoint, NearRightPoint) }, false, SnapMode.All);
+                EdgeAverage += DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(NearLeftPoint, NearRightPoint) }, false, SnapMode.All);
                 BackEdge = FrontEdge / ratio;
             }
             else if (end.X > start.X)
             {
                 FrontEdge = BackEdge / ratio;
-                EdgeAverage += DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(FarRightPoint, FarLeftPoint) }, false, SnapMode.All);
+                EdgeAverage += DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(FarRightPoint, FarLeftPoint) }, false, SnapMode.All);
                 FrontEdge = BackEdge / ratio;
             }
             else
             {
                 BackEdge = FrontEdge / ratio;
-                EdgeAverage += DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(NearRightPoint, NearLeftPoint) }, false, SnapMode.All);
+                EdgeAverage += DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(NearRightPoint, NearLeftPoint) }, false, SnapMode.All);
                 BackEdge = FrontEdge / ratio;
             }
 
@@ -919,16 +919,16 @@ namespace Shapes
         /// Writes only what this class adds on top of the base values. ReadProperties mirrors these
         /// keys.
         /// </summary>
-        public override void WriteProperties(esbb.PropertyBag bag, string prefix)
+        public override void WriteProperties(esbb.PropertyStore bag, string prefix)
         {
             base.WriteProperties(bag, prefix);
 
-            esbb.PropertyIO.Write(bag, prefix, "Depth", Depth);
-            esbb.PropertyIO.Write(bag, prefix, "FrontEdge", FrontEdge);
-            esbb.PropertyIO.Write(bag, prefix, "BackEdge", BackEdge);
+            esbb.SettingsExtensions.Write(bag, prefix, "Depth", Depth);
+            esbb.SettingsExtensions.Write(bag, prefix, "FrontEdge", FrontEdge);
+            esbb.SettingsExtensions.Write(bag, prefix, "BackEdge", BackEdge);
         }
 
-        protected override void ReadProperties(esbb.PropertyBag bag, string prefix)
+        protected override void ReadProperties(esbb.PropertyStore bag, string prefix)
         {
             // The current value is the default when a key is missing. Each value passes through
             // its clamping setter.
@@ -1010,7 +1010,7 @@ namespace Shapes
         /// (distance, lateral offset, height). The two triangles are points 1-3 and 0-2, which
         /// together cover the quad.
         /// </summary>
-        public override System.Collections.Generic.ICollection<s4ge.Path> BuildSegments(AnchorPoint anchor)
+        public override System.Collections.Generic.ICollection<s4ge.CurveSegment> BuildSegments(AnchorPoint anchor)
         {
             System.Collections.Generic.List<s4co.Point3D> points = new System.Collections.Generic.List<s4co.Point3D>();
             points.Add(new s4co.Point3D(anchor.NearDistance, WidthAt(anchor.NearDistance) / 2.0, anchor.NearHeight));
@@ -1018,11 +1018,11 @@ namespace Shapes
             points.Add(new s4co.Point3D(anchor.FarDistance, WidthAt(anchor.FarDistance) / 2.0, anchor.FarHeight));
             points.Add(new s4co.Point3D(anchor.FarDistance, -WidthAt(anchor.FarDistance) / 2.0, anchor.FarHeight));
 
-            return new System.Collections.Generic.List<s4ge.Path>()
+            return new System.Collections.Generic.List<s4ge.CurveSegment>()
                     {
-                        new s4ge.Path(points.Skip(1)
+                        new s4ge.CurveSegment(points.Skip(1)
                                                                      .Take(3)),
-                        new s4ge.Path(points.Take(3))
+                        new s4ge.CurveSegment(points.Take(3))
                     };
         }
 
@@ -1280,7 +1280,7 @@ namespace Shapes
             // is 1 and FrontEdge becomes 6. The moved corner then sits 5 from the fixed one.
             double growth = distance * direction.Cos - FrontEdge;
             FrontEdge += 2.0 * growth;
-            FrontEdge += 2.0 * DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(NearLeftPoint, NearRightPoint) }, false, SnapMode.All);
+            FrontEdge += 2.0 * DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(NearLeftPoint, NearRightPoint) }, false, SnapMode.All);
             if (constrain)
             {
                 // With constrain, the side slope is rounded to whole ten-degree steps. FrontEdge
@@ -1307,7 +1307,7 @@ namespace Shapes
             double distance = System.Math.Sqrt(dx * dx + dy * dy);
             double growth = distance * direction.Cos - FrontEdge;
             FrontEdge += 2.0 * growth;
-            FrontEdge += 2.0 * DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(NearRightPoint, NearLeftPoint) }, false, SnapMode.All);
+            FrontEdge += 2.0 * DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(NearRightPoint, NearLeftPoint) }, false, SnapMode.All);
             if (constrain)
             {
                 SetFrontAngle(TenDegreesInRadians * System.Math.Round(SlopeVector.Radians / TenDegreesInRadians));
@@ -1332,7 +1332,7 @@ namespace Shapes
             double distance = System.Math.Sqrt(dx * dx + dy * dy);
             double growth = distance * direction.Cos - BackEdge;
             BackEdge += 2.0 * growth;
-            BackEdge += 2.0 * DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(FarLeftPoint, FarRightPoint) }, false, SnapMode.All);
+            BackEdge += 2.0 * DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(FarLeftPoint, FarRightPoint) }, false, SnapMode.All);
             if (constrain)
             {
                 SetBackAngle(TenDegreesInRadians * System.Math.Round(SlopeVector.Radians / TenDegreesInRadians));
@@ -1357,7 +1357,7 @@ namespace Shapes
             double distance = System.Math.Sqrt(dx * dx + dy * dy);
             double growth = distance * direction.Cos - BackEdge;
             BackEdge += 2.0 * growth;
-            BackEdge += 2.0 * DragContext.Snap(dragContext, new esbb.LineSegment[] { new esbb.LineSegment(FarRightPoint, FarLeftPoint) }, false, SnapMode.All);
+            BackEdge += 2.0 * DragContext.Snap(dragContext, new esbb.Segment[] { new esbb.Segment(FarRightPoint, FarLeftPoint) }, false, SnapMode.All);
             if (constrain)
             {
                 SetBackAngle(TenDegreesInRadians * System.Math.Round(SlopeVector.Radians / TenDegreesInRadians));
@@ -1391,7 +1391,7 @@ namespace Shapes
                 TopMidPoint = anchor;
                 EdgeAverage += DragContext.Snap(
                     dragContext,
-                    new esbb.LineSegment[] { new esbb.LineSegment(NearLeftPoint, NearRightPoint), new esbb.LineSegment(FarLeftPoint, FarRightPoint) },
+                    new esbb.Segment[] { new esbb.Segment(NearLeftPoint, NearRightPoint), new esbb.Segment(FarLeftPoint, FarRightPoint) },
                     false,
                     SnapMode.All);
                 if (constrain)
@@ -1433,7 +1433,7 @@ namespace Shapes
                 BottomMidPoint = anchor;
                 EdgeAverage += DragContext.Snap(
                     dragContext,
-                    new esbb.LineSegment[] { new esbb.LineSegment(NearRightPoint, NearLeftPoint), new esbb.LineSegment(FarRightPoint, FarLeftPoint) },
+                    new esbb.Segment[] { new esbb.Segment(NearRightPoint, NearLeftPoint), new esbb.Segment(FarRightPoint, FarLeftPoint) },
                     false,
                     SnapMode.All);
                 if (constrain)
@@ -1469,7 +1469,7 @@ namespace Shapes
             double distance = System.Math.Sqrt(dx * dx + dy * dy);
             Depth = distance * direction.Cos;
             BaseLeftPoint = anchor;
-            Depth += DragContext.Snap(dragContext, new esbb.LineSegment[] { FarSide }, SnapMode.All);
+            Depth += DragContext.Snap(dragContext, new esbb.Segment[] { FarSide }, SnapMode.All);
             if (constrain)
             {
                 // With constrain, both edges scale with depth relative to the drag-start shape.
@@ -1506,7 +1506,7 @@ namespace Shapes
             double distance = System.Math.Sqrt(dx * dx + dy * dy);
             Depth = distance * direction.Cos;
             BaseRightPoint = anchor;
-            Depth += DragContext.Snap(dragContext, new esbb.LineSegment[] { NearSide }, SnapMode.All);
+            Depth += DragContext.Snap(dragContext, new esbb.Segment[] { NearSide }, SnapMode.All);
             if (constrain)
             {
                 BackEdge = InitialBackEdge * Width / InitialDepth;

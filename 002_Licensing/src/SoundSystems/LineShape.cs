@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 using s4fm;
-using esbb;
-using s4ge;
+using Persistence2;
+using Geometry;
 using BRASATRA.Focus;
 
 
@@ -39,7 +39,7 @@ namespace SoundSystems {
 			: this(Strings.vxuu) { }
 
 		//! constructor
-		public LineShape(PropertyBag bag, string prefix) {
+		public LineShape(PropertyStore bag, string prefix) {
 			hvqb = new Vector();
 			Layout = new ShapeLayout();
 			LoadFrom(bag, prefix);
@@ -348,7 +348,7 @@ namespace SoundSystems {
 		}
 
 		/// <inheritdoc/>
-		public override void LoadFrom(PropertyBag bag, string prefix) {
+		public override void LoadFrom(PropertyStore bag, string prefix) {
 			base.LoadFrom(bag, prefix);
 			Label = bag.ludq(prefix + ".Label", Strings.vxuu);
 			// When keys are missing, the defaults match the parameterless constructor: a line from
@@ -361,7 +361,7 @@ namespace SoundSystems {
 		}
 
 		/// <inheritdoc/>
-		public override void SaveTo(PropertyBag bag, string prefix) {
+		public override void SaveTo(PropertyStore bag, string prefix) {
 			base.SaveTo(bag, prefix);
 			bag.ludz(prefix + ".Label", Label);
 			bag.ludz(prefix + ".X1", hvqf);

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using s4fm;
-using s4ob;
+using S4.Core.Data.Objects;
 using s4sogll;
 
 namespace SourceViews
@@ -174,7 +174,7 @@ namespace SourceViews
       }
     }
 
-    public s3.Vector3Position PinPointPosition
+    public s3.Point3D PinPointPosition
     {
       get
       {
@@ -202,7 +202,7 @@ namespace SourceViews
       }
     }
 
-    public List<s3.Vector3Position> SegmentPositions
+    public List<s3.Point3D> SegmentPositions
     {
       get
       {
@@ -220,7 +220,7 @@ namespace SourceViews
 
           case BRASATRA.Focus.Model.SystemDefinitionType.Linearray:
             {
-              var result = new List<s3.Vector3Position>();
+              var result = new List<s3.Point3D>();
               var segments = linearray.Definition.Layout.Frame.Mechanics.Segments.ToArray();
               for (var i = 0; i < segments.Count(); i++)
               {
@@ -235,11 +235,11 @@ namespace SourceViews
       }
     }
 
-    public List<s3.Vector3Position> SpeakerPositions
+    public List<s3.Point3D> SpeakerPositions
     {
       get
       {
-        var result = new List<s3.Vector3Position>();
+        var result = new List<s3.Point3D>();
         switch (Model.SystemType)
         {
           case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
@@ -612,8 +612,8 @@ namespace SourceViews
       var properties = sourceProperties;
 
       // The Z origin is always zero. Only the project's plan origin is passed on.
-      double originX = esbb.ProjectOrigin.X;
-      double originY = esbb.ProjectOrigin.Y;
+      double originX = esbb.OffsetTracker.X;
+      double originY = esbb.OffsetTracker.Y;
       double originZ = 0;
 
       properties.SetOrigin(originX, originY, originZ);
@@ -631,11 +631,11 @@ namespace SourceViews
       {
         // Plugins get only a two-way choice. Any symbol other than "m" selects feet. Legacy DLLs
         // instead get the factor for 1 m in the current unit, together with its symbol.
-        unitConfiguration.ActiveUnitSystem = esbb.LengthUnits.Symbol == "m" ? BRASATRA.SoundSources.UnitSystem.Metric : BRASATRA.SoundSources.UnitSystem.Feet;
+        unitConfiguration.ActiveUnitSystem = esbb.Units.Symbol == "m" ? BRASATRA.SoundSources.UnitSystem.Metric : BRASATRA.SoundSources.UnitSystem.Feet;
       }
       else
       {
-        configuration.SetUnitOfLength(esbb.LengthUnits.FromMeters(1f), esbb.LengthUnits.Symbol);
+        configuration.SetUnitOfLength(esbb.Units.FromMeters(1f), esbb.Units.Symbol);
       }
     }
 
@@ -689,9 +689,9 @@ namespace SourceViews
         linearrayPinPoints.PinPointsChanged -= OnPinPointsChanged;
       }
 
-      esbb.LengthUnits.Changed -= OnUnitsChanged;
+      esbb.Units.Changed -= OnUnitsChanged;
 
-      esbb.ProjectOrigin.Changed -= OnOriginChanged;
+      esbb.OffsetTracker.Changed -= OnOriginChanged;
 
       Optimizer.Changed -= OnOptimizerChanged;
 
@@ -1290,7 +1290,7 @@ namespace SourceViews
       return ine != UpdateFlags.HorizontalAngle;
     }
 
-    public override void SaveState(esbb.StateStore ngx, string ngy)
+    public override void SaveState(esbb.IValueStore ngx, string ngy)
     {
       base.SaveState(ngx, ngy);
       // A missing DLL entry loads as an empty byte array, see LoadState, so DLL or plugin state
@@ -1316,7 +1316,7 @@ namespace SourceViews
       }
     }
 
-    public override void LoadState(esbb.StateStore nfl, string nfm)
+    public override void LoadState(esbb.IValueStore nfl, string nfm)
     {
       base.LoadState(nfl, nfm);
 
@@ -1387,7 +1387,7 @@ namespace SourceViews
 
       base.CopyFrom(mkl);
 
-      var store = new esbb.MemoryStateStore();
+      var store = new esbb.PropertyStore();
 
       // The DLL state is copied by saving the other view into a temporary store under the key
       // prefix "C" and reading back only the DLL and common parts.
@@ -1433,7 +1433,7 @@ namespace SourceViews
 
       clone.Label = Label;
 
-      var store = new esbb.MemoryStateStore();
+      var store = new esbb.PropertyStore();
       SaveState(store, "C");
       clone.SetDllData(store.ReadBytes("C.DLLData", new byte[0]));
       clone.LoadCommonState(store, "C");
@@ -1517,7 +1517,7 @@ namespace SourceViews
       // a delta, measured on the segment from the source to the updated handle.
       Orientation.Horizontal.Radians = Angle.FromDelta(mvd - Position.X, mve - Position.Y);
       UpdateAimHandle();
-      Orientation.Horizontal.Degrees += DragSnapping.Snap(mvg, new[]{new esbb.LineSegment(
+      Orientation.Horizontal.Degrees += DragSnapping.Snap(mvg, new[]{new esbb.Segment(
                             new PointF((float)Position.X, (float)Position.Y),
                             new PointF((float)((PointHandle)AimHandle).X, (float)((PointHandle)AimHandle).Y))}, SnapMode.Angle).Degrees;
 
@@ -1641,19 +1641,19 @@ namespace SourceViews
       {
         case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
           {
-            var position = loudspeaker.Definition.SetPosition(VectorConversion.ToGll(new s3.Vector3Position(Position.X, Position.Y, Position.Z)));
+            var position = loudspeaker.Definition.SetPosition(VectorConversion.ToGll(new s3.Point3D(Position.X, Position.Y, Position.Z)));
             loudspeaker.Positions.Add(position);
             break;
           }
         case BRASATRA.Focus.Model.SystemDefinitionType.Cluster:
           {
-            var position = cluster.Definition.SetPosition(VectorConversion.ToGll(new s3.Vector3Position(Position.X, Position.Y, Position.Z)));
+            var position = cluster.Definition.SetPosition(VectorConversion.ToGll(new s3.Point3D(Position.X, Position.Y, Position.Z)));
             cluster.Positions.Add(position);
             break;
           }
         case BRASATRA.Focus.Model.SystemDefinitionType.Linearray:
           {
-            var position = linearray.Definition.SetPosition(VectorConversion.ToGll(new s3.Vector3Position(Position.X, Position.Y, Position.Z)));
+            var position = linearray.Definition.SetPosition(VectorConversion.ToGll(new s3.Point3D(Position.X, Position.Y, Position.Z)));
             ApplyLinearrayPosition(position);
             break;
           }
@@ -1679,19 +1679,19 @@ namespace SourceViews
       {
         case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
           {
-            var position = loudspeaker.Definition.SetOrientation(new s3.Vector3Orientation(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
+            var position = loudspeaker.Definition.SetOrientation(new s3.Vector3(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
             loudspeaker.Positions.Add(position);
             break;
           }
         case BRASATRA.Focus.Model.SystemDefinitionType.Cluster:
           {
-            var position = cluster.Definition.SetOrientation(new s3.Vector3Orientation(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
+            var position = cluster.Definition.SetOrientation(new s3.Vector3(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
             cluster.Positions.Add(position);
             break;
           }
         case BRASATRA.Focus.Model.SystemDefinitionType.Linearray:
           {
-            var position = linearray.Definition.SetOrientation(new s3.Vector3Orientation(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
+            var position = linearray.Definition.SetOrientation(new s3.Vector3(Orientation.Horizontal.Radians, Orientation.Vertical.Radians, Orientation.Rotation.Radians));
             ApplyLinearrayPosition(position);
             break;
           }
@@ -1830,7 +1830,7 @@ namespace SourceViews
 
     private void OnOriginChanged()
     {
-      sourceProperties.SetOrigin(esbb.ProjectOrigin.X, esbb.ProjectOrigin.Y, 0);
+      sourceProperties.SetOrigin(esbb.OffsetTracker.X, esbb.OffsetTracker.Y, 0);
     }
 
     private static ReportMessageType ToReportMessageType(BRASATRA.SoundSources.DllInterfaceTypes.MessageType ioe)
@@ -1877,7 +1877,7 @@ namespace SourceViews
         {
           activeUnitSystem = value;
           // Raised on every assignment, even when the value is the same.
-          s4ut.EventHelper.Raise(ActiveUnitSystemChanged);
+          s4co.EventRaiser.Raise(ActiveUnitSystemChanged);
         }
       }
 

@@ -11,14 +11,14 @@ namespace WindowLayout {
         private double endY;
         private string label;
         private LayoutBitmapSide appearance;
-        private S4.Geometry.Angle direction;
-        private S4.Geometry.Angle lastRotationAngle;
+        private global::Geometry.Angle direction;
+        private global::Geometry.Angle lastRotationAngle;
         private DragHandle startHandle;
         private DragHandle endHandle;
         private RotationHandle rotationHandle;
 
         public DraggableLine(double x1, double y1, double x2, double y2, string text) {
-            lastRotationAngle = new S4.Geometry.Angle();
+            lastRotationAngle = new global::Geometry.Angle();
             startX = x1;
             endX = x2;
             startY = y1;
@@ -32,8 +32,8 @@ namespace WindowLayout {
         }
         public DraggableLine() : this(BRASATRA.Focus.Strings.omsh) {
         }
-        public DraggableLine(BRASATRA.ObjectModel.PropertyStore store, string prefix) {
-            lastRotationAngle = new S4.Geometry.Angle();
+        public DraggableLine(Persistence2.IValueStore store, string prefix) {
+            lastRotationAngle = new global::Geometry.Angle();
             Appearance = new LayoutBitmapSide();
             Load(store, prefix);
         }
@@ -176,14 +176,14 @@ namespace WindowLayout {
                 }
             }
         }
-        public S4.Geometry.Angle Direction {
+        public global::Geometry.Angle Direction {
             get {
                 // Before the first read there is no cached angle; it is built from the current
                 // deltas, with Y passed before X.
                 if (direction == null) {
-                    Direction = new S4.Geometry.Angle(DeltaY, DeltaX);
+                    Direction = new global::Geometry.Angle(DeltaY, DeltaX);
                 } else if (direction.IsDirty) {
-                    direction.Radians = S4.Utils.GeometryMath.Heading(DeltaX, DeltaY);
+                    direction.Radians = global::Geometry.GeometryMath.Heading(DeltaX, DeltaY);
                 }
                 return direction;
             }
@@ -195,7 +195,7 @@ namespace WindowLayout {
                 DeltaX = length * value.Cos;
                 DeltaY = length * value.Sin;
                 if (direction == null) {
-                    direction = new S4.Geometry.Angle(DeltaY, DeltaX);
+                    direction = new global::Geometry.Angle(DeltaY, DeltaX);
                 }
             }
         }
@@ -242,9 +242,9 @@ namespace WindowLayout {
                 MidY = value.Y;
             }
         }
-        public BRASATRA.ObjectModel.Segment Segment {
+        public Persistence2.Segment Segment {
             get {
-                return new BRASATRA.ObjectModel.Segment(StartPoint, EndPoint);
+                return new Persistence2.Segment(StartPoint, EndPoint);
             }
         }
         public override double BaseMidX {
@@ -279,7 +279,7 @@ namespace WindowLayout {
                 StartY = value;
             }
         }
-        public override S4.Geometry.Angle Orientation {
+        public override global::Geometry.Angle Orientation {
             get {
                 return Direction;
             }
@@ -325,7 +325,7 @@ namespace WindowLayout {
             }
             // The rotation handle sits opposite the line direction, so subtracting 180 degrees
             // points the arrow along the line.
-            return ArrowShapes.CreateArrow(new System.Drawing.PointF((float)MidX, (float)MidY), new S4.Geometry.Angle(rotationHandle.Angle.Degrees - 180d), size);
+            return ArrowShapes.CreateArrow(new System.Drawing.PointF((float)MidX, (float)MidY), new global::Geometry.Angle(rotationHandle.Angle.Degrees - 180d), size);
         }
         public override System.Collections.Generic.List<DragHandle> CreateHandles() {
             System.Collections.Generic.List<DragHandle> handles = new System.Collections.Generic.List<DragHandle>();
@@ -357,20 +357,20 @@ namespace WindowLayout {
             return handles;
         }
         public bool IsNear(System.Drawing.PointF point, double scale, double tolerance) {
-            return S4.Utils.GeometryMath.DistanceToSegment(point, StartPoint, EndPoint) / scale < tolerance;
+            return global::Geometry.GeometryMath.PointSegmentDistance(point, StartPoint, EndPoint) / scale < tolerance;
         }
         public override void UpdateFromDrag(System.Drawing.PointF start, System.Drawing.PointF end, SnapContext snap, bool isFirst) {
             StartX = (double)start.X;
             StartY = (double)start.Y;
             // Only the end is snapped. The start is taken as given.
-            System.Drawing.PointF snapped = SnapContext.Snap(end, snap, new System.Drawing.PointF[]{end}, new BRASATRA.ObjectModel.Segment[0], SnapMode.Default);
+            System.Drawing.PointF snapped = SnapContext.Snap(end, snap, new System.Drawing.PointF[]{end}, new Persistence2.Segment[0], SnapMode.Default);
             EndX = (double)snapped.X;
             EndY = snapped.Y;
             // The point snap did not move the end, so the direction is snapped instead, while the
             // length measured just before is kept.
             if (snapped == end) {
                 double length = Length;
-                Direction.Set(SnapContext.SnapDirection(snap, new BRASATRA.ObjectModel.Segment[]{new BRASATRA.ObjectModel.Segment(start, snapped)}, SnapMode.Default));
+                Direction.Set(SnapContext.SnapDirection(snap, new Persistence2.Segment[]{new Persistence2.Segment(start, snapped)}, SnapMode.Default));
                 // Written to the fields directly, which skips the coincidence guard. A positive
                 // length keeps the end away from the start.
                 endX = startX + length * Direction.Cos;
@@ -390,7 +390,7 @@ namespace WindowLayout {
             // fresh appearance.
             return new DraggableLine(startX, startY, endX, endY, Label);
         }
-        public override void Load(BRASATRA.ObjectModel.PropertyStore store, string prefix) {
+        public override void Load(Persistence2.IValueStore store, string prefix) {
             base.Load(store, prefix);
             // Missing keys fall back to the same defaults as the parameterless constructor: a line
             // from (-5,0) to (5,0).
@@ -404,7 +404,7 @@ namespace WindowLayout {
             // Appearance must already exist. Both constructors create it before Load runs.
             Appearance.Load(store, string.Concat(prefix, ".LayoutBitmapSide"));
         }
-        public override void Save(BRASATRA.ObjectModel.PropertyStore store, string prefix) {
+        public override void Save(Persistence2.IValueStore store, string prefix) {
             base.Save(store, prefix);
             Appearance.Save(store, string.Concat(prefix, ".LayoutBitmapSide"));
             store.Set(string.Concat(prefix, ".Label"), Label);
@@ -414,7 +414,7 @@ namespace WindowLayout {
             store.Set(string.Concat(prefix, ".X2"), endX);
             store.Set(string.Concat(prefix, ".Y2"), endY);
         }
-        public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> GetDimensionPaths(double scale, double offset, S4.Geometry.Angle angle) {
+        public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> GetDimensionPaths(double scale, double offset, global::Geometry.Angle angle) {
             return new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
         }
         public override void SnapToAxis() {
@@ -423,7 +423,7 @@ namespace WindowLayout {
             double length = Length;
             // Reflects the orientation about the 45-degree axis, a quarter turn minus the angle. A
             // line at 30 degrees ends up at 60 degrees.
-            double radians = S4.Geometry.Angle.QuarterTurn.Radians - Orientation.Radians;
+            double radians = global::Geometry.Angle.QuarterTurn.Radians - Orientation.Radians;
             endX = startX + length * System.Math.Cos(radians);
             endY = startY + length * System.Math.Sin(radians);
             // The endpoints were rebuilt from the start, so the saved midpoint is restored. This
@@ -451,7 +451,7 @@ namespace WindowLayout {
             double length = Length;
             // One rotation step counter-clockwise about the start, then shifted back so the
             // midpoint stays put.
-            double radians = Orientation.Radians + S4.Geometry.Angle.RotationStep.Radians;
+            double radians = Orientation.Radians + global::Geometry.Angle.RotationStep.Radians;
             endX = startX + length * System.Math.Cos(radians);
             endY = startY + length * System.Math.Sin(radians);
             BaseMidX = midX;
@@ -463,7 +463,7 @@ namespace WindowLayout {
             double midY = BaseMidY;
             double length = Length;
             // One rotation step clockwise, with the same midpoint restoration.
-            double radians = Orientation.Radians - S4.Geometry.Angle.RotationStep.Radians;
+            double radians = Orientation.Radians - global::Geometry.Angle.RotationStep.Radians;
             endX = startX + length * System.Math.Cos(radians);
             endY = startY + length * System.Math.Sin(radians);
             BaseMidX = midX;
@@ -513,14 +513,14 @@ namespace WindowLayout {
             double dx = x - MidX;
             double dy = y - MidY;
             // Pointer angle relative to the line's normal.
-            S4.Geometry.Angle pointer = new S4.Geometry.Angle(dy, dx);
+            global::Geometry.Angle pointer = new global::Geometry.Angle(dy, dx);
             pointer.Subtract(Direction);
-            pointer.Subtract(S4.Geometry.Angle.QuarterTurn);
+            pointer.Subtract(global::Geometry.Angle.QuarterTurn);
             // Rounds to a multiple of 180 degrees, so dragging can only flip the line end for end,
             // never turn it freely. A pointer 100 degrees off the normal rounds to 180.
-            S4.Geometry.Angle rounded = new S4.Geometry.Angle(System.Math.Round(pointer.Degrees / 180d) * 180d);
-            S4.Geometry.Angle previous = rotationHandle.Angle.Clone();
-            rotationHandle.Angle.Degrees = Direction.Degrees + S4.Geometry.Angle.QuarterTurn.Degrees + rounded.Degrees;
+            global::Geometry.Angle rounded = new global::Geometry.Angle(System.Math.Round(pointer.Degrees / 180d) * 180d);
+            global::Geometry.Angle previous = rotationHandle.Angle.Clone();
+            rotationHandle.Angle.Degrees = Direction.Degrees + global::Geometry.Angle.QuarterTurn.Degrees + rounded.Degrees;
             if (stage == BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging) {
                 double midX = MidX;
                 double midY = MidY;
@@ -547,13 +547,13 @@ namespace WindowLayout {
         }
         private void OnEndHandleDragged(object sender, double x, double y, SnapContext snap, BRASATRA.Focus.Model.ProjectChangedStage stage) {
             System.Drawing.PointF position = new System.Drawing.PointF((float)x, (float)y);
-            System.Drawing.PointF snapped = SnapContext.Snap(position, snap, new System.Drawing.PointF[]{position}, new BRASATRA.ObjectModel.Segment[0], SnapMode.Default);
+            System.Drawing.PointF snapped = SnapContext.Snap(position, snap, new System.Drawing.PointF[]{position}, new Persistence2.Segment[0], SnapMode.Default);
             EndPoint = snapped;
             // No point snap happened, so the direction is snapped instead, keeping the length from
             // just before.
             if (snapped == position) {
                 double length = Length;
-                Direction.Set(SnapContext.SnapDirection(snap, new BRASATRA.ObjectModel.Segment[]{Segment}, SnapMode.Default));
+                Direction.Set(SnapContext.SnapDirection(snap, new Persistence2.Segment[]{Segment}, SnapMode.Default));
                 endX = startX + length * Direction.Cos;
                 endY = startY + length * Direction.Sin;
             }
@@ -562,13 +562,13 @@ namespace WindowLayout {
         private void OnStartHandleDragged(object sender, double x, double y, SnapContext snap, BRASATRA.Focus.Model.ProjectChangedStage stage) {
             System.Drawing.PointF position = new System.Drawing.PointF((float)x, (float)y);
             System.Drawing.PointF oldEnd = EndPoint;
-            System.Drawing.PointF snapped = SnapContext.Snap(position, snap, new System.Drawing.PointF[]{position}, new BRASATRA.ObjectModel.Segment[0], SnapMode.Default);
+            System.Drawing.PointF snapped = SnapContext.Snap(position, snap, new System.Drawing.PointF[]{position}, new Persistence2.Segment[0], SnapMode.Default);
             StartPoint = snapped;
             // After the direction snap moves the end, the whole line is translated back so the end
             // returns to where it was before the drag. The net effect is that the start moves and
             // the end stays fixed.
             if (snapped == position) {
-                Direction.Set(SnapContext.SnapDirection(snap, new BRASATRA.ObjectModel.Segment[]{Segment}, SnapMode.Default));
+                Direction.Set(SnapContext.SnapDirection(snap, new Persistence2.Segment[]{Segment}, SnapMode.Default));
                 double shiftX = oldEnd.X - EndX;
                 double shiftY = oldEnd.Y - EndY;
                 StartX += shiftX;
@@ -583,7 +583,7 @@ namespace WindowLayout {
             MidY = y;
             // The snap targets are the line's own endpoints and segment. Moving the midpoint
             // translates both ends.
-            Midpoint = SnapContext.Snap(Midpoint, snap, new System.Drawing.PointF[]{StartPoint, EndPoint}, new BRASATRA.ObjectModel.Segment[]{Segment}, SnapMode.Default);
+            Midpoint = SnapContext.Snap(Midpoint, snap, new System.Drawing.PointF[]{StartPoint, EndPoint}, new Persistence2.Segment[]{Segment}, SnapMode.Default);
             OnChanged(sender, ChangeKind.Geometry, stage);
         }
     }

@@ -20,13 +20,13 @@ namespace WindowLayout {
             // Overwrites any earlier position for the same id.
             positions[id] = position;
         }
-        public S4.Core.Maybe<S4.GUI.Interfaces.ModalPosition> TryGetEntry(string id) {
+        public S4.Core.Optional<S4.GUI.Interfaces.ModalPosition> TryGetEntry(string id) {
             ValidateId(id);
             if (positions.ContainsKey(id)) {
-                return (S4.Core.Maybe<S4.GUI.Interfaces.ModalPosition>)positions[id];
+                return (S4.Core.Optional<S4.GUI.Interfaces.ModalPosition>)positions[id];
             }
             // The default value stands for "no entry".
-            return default(S4.Core.Maybe<S4.GUI.Interfaces.ModalPosition>);
+            return default(S4.Core.Optional<S4.GUI.Interfaces.ModalPosition>);
         }
         public void Flush() {
             SavePositions();

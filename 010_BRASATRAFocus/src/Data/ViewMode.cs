@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BRASATRA.Focus.GUI.Interfaces;
 using s3g;
-using s4co;
+using S4.Core;
 using s4dtg;
 using s4dti;
 using s4si;

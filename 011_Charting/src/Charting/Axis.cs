@@ -38,15 +38,15 @@ namespace Charting {
             this.Minimum = minimum;
             this.Maximum = maximum;
             this.caption = caption;
-            this.Unit = unit;
-            this.NumberFormat = numberFormat;
+            this.Suffix = unit;
+            this.Prefix = numberFormat;
             this.captionColor = captionColor;
             this.expansion = expansion;
-            this.ScaleText = scaleText;
+            this.MinLabelWidthText = scaleText;
             this.MajorTickLength = majorTickLength;
             this.MediumTickLength = mediumTickLength;
             this.MinorTickLength = minorTickLength;
-            this.ShowTicks = showTicks;
+            this.ShowGridLines = showTicks;
         }
 
         [NotifyParentProperty(true), Description("Smallest value of this axis"), DefaultValue(0F)]
@@ -94,7 +94,7 @@ namespace Charting {
             if (this.ticks != null) {
                 // Pushes the new layout minimum into the existing tick builder, so ticks follow
                 // without calling CreateRenderer again.
-                this.ticks.IsHorizontal = this.LayoutMinimum;
+                this.ticks.MinValue = this.LayoutMinimum;
             }
         }
 
@@ -203,7 +203,7 @@ namespace Charting {
         /// on by the update methods.
         /// </summary>
         public void CreateRenderer(bool isHorizontal, int size, System.Drawing.Font font) {
-            this.ticks = new AxisTicks(isHorizontal, size, this.LayoutMinimumValue, this.LayoutMaximumValue, font, base.MinorTickLength, base.MajorTickLength, base.MediumTickLength, this.tickLabels);
+            this.ticks = new AxisTicks(isHorizontal, size, this.LayoutMinimumValue, this.LayoutMaximumValue, font, base.Prefix, base.Suffix, base.MinLabelWidthText, this.tickLabels);
         }
 
         internal AxisTicks Ticks {
@@ -216,7 +216,7 @@ namespace Charting {
             // Each compared value must match a default: DefaultValue attributes, field
             // initialisers, or base tick lengths of 6, 4 and 2. ShowTicks and the tick labels are
             // not checked.
-            if (((((this.MinimumValue != 0F) || (this.MaximumValue != 10F)) || (this.caption != "")) || ((((base.Unit != "") || (base.NumberFormat != "")) || (this.captionColor != System.Drawing.Color.Black)) || (this.expansion != AxisKind.Primary))) || (((((base.MajorTickLength != 6) || (base.MediumTickLength != 4)) || (base.MinorTickLength != 2)) || (base.ScaleText != "")))) {
+            if (((((this.MinimumValue != 0F) || (this.MaximumValue != 10F)) || (this.caption != "")) || ((((base.Suffix != "") || (base.Prefix != "")) || (this.captionColor != System.Drawing.Color.Black)) || (this.expansion != AxisKind.Primary))) || (((((base.MajorTickLength != 6) || (base.MediumTickLength != 4)) || (base.MinorTickLength != 2)) || (base.MinLabelWidthText != "")))) {
                 return true;
             }
             return false;
@@ -227,10 +227,10 @@ namespace Charting {
             axis.caption = this.caption;
             axis.captionColor = this.captionColor;
             axis.expansion = this.expansion;
-            axis.NumberFormat = base.NumberFormat;
-            axis.Unit = base.Unit;
-            axis.ShowTicks = base.ShowTicks;
-            axis.ScaleText = base.ScaleText;
+            axis.Prefix = base.Prefix;
+            axis.Suffix = base.Suffix;
+            axis.ShowGridLines = base.ShowGridLines;
+            axis.MinLabelWidthText = base.MinLabelWidthText;
             axis.MinorTickLength = base.MinorTickLength;
             axis.MajorTickLength = base.MajorTickLength;
             axis.MediumTickLength = base.MediumTickLength;

@@ -95,7 +95,7 @@ namespace Charting
 				}
 				else
 				{
-					this.labelSize = Static.tjhf(this.prefix + this.minWidthText + this.suffix, this.font);
+					this.labelSize = Static.GetStringWidth(this.prefix + this.minWidthText + this.suffix, this.font);
 				}
 				// Custom ticks are tried priority by priority in enum order, and the first level
 				// whose labels don't overlap is used. If none fits, selectedPriority stays at
@@ -112,22 +112,22 @@ namespace Charting
 						list.Clear();
 						for (int j = 0; j < this.customTicks.Count; j++)
 						{
-							if ((this.customTicks[j].tbup & priority) == priority)
+							if ((this.customTicks[j].Priority & priority) == priority)
 							{
 								list.Add(this.customTicks[j]);
 							}
 						}
 						if (list.Count > 0)
 						{
-							Size firstSize = Static.wi(this.prefix + list[0].tbun + this.suffix, this.font);
+							Size firstSize = Static.GetStringSize(this.prefix + list[0].Label + this.suffix, this.font);
 							int previousExtent = this.isHorizontal ? firstSize.Width : firstSize.Height;
-							int previousPosition = this.ValueToPixel((double)list[0].tbum);
+							int previousPosition = this.ValueToPixel((double)list[0].Value);
 							bool fits = true;
 							for (int k = 1; k < list.Count; k++)
 							{
-								Size size = Static.wi(this.prefix + list[k].tbun + this.suffix, this.font);
+								Size size = Static.GetStringSize(this.prefix + list[k].Label + this.suffix, this.font);
 								int extent = this.isHorizontal ? size.Width : size.Height;
-								int position = this.ValueToPixel((double)list[k].tbum);
+								int position = this.ValueToPixel((double)list[k].Value);
 								// Two labels clash when their centres are closer than half their
 								// summed extents plus MinLabelGap. For example, widths 30 and 40
 								// with a gap of 8 need at least 43 pixels.
@@ -155,11 +155,11 @@ namespace Charting
 					for (int l = 0; l < this.customTicks.Count; l++)
 					{
 						AxisTickLabel item = this.customTicks[l];
-						if ((this.customTicks[l].tbup & selectedPriority) == selectedPriority)
+						if ((this.customTicks[l].Priority & selectedPriority) == selectedPriority)
 						{
 							item.Kind = SeriesMode.Extended;
 							list.Add(this.customTicks[l]);
-							this.labelSize = Math.Max(this.labelSize, Static.tjhf(this.prefix + this.customTicks[l].tbun + this.suffix, this.font));
+							this.labelSize = Math.Max(this.labelSize, Static.GetStringWidth(this.prefix + this.customTicks[l].Label + this.suffix, this.font));
 						}
 						else
 						{
@@ -169,7 +169,7 @@ namespace Charting
 								AxisTickLabel unlabeled = this.customTicks[l];
 								// This clears the text on the copy that goes into the major list;
 								// the minor list gets the tick with its text unchanged.
-								unlabeled.tbun = "";
+								unlabeled.Label = "";
 								list.Add(unlabeled);
 							}
 							else
@@ -234,14 +234,14 @@ namespace Charting
 						}
 						format = "{0:F" + decimals + "}";
 						string firstText = this.prefix + string.Format(format, first * interval + offset) + this.suffix;
-						Size firstSize = Static.wi(firstText, this.font);
+						Size firstSize = Static.GetStringSize(firstText, this.font);
 						int previousExtent = this.isHorizontal ? firstSize.Width : firstSize.Height;
 						int previousPosition = this.ValueToPixel(first * interval + offset);
 						fits = true;
 						for (int m = first + 1; m <= last; m++)
 						{
 							string text = this.prefix + string.Format(format, m * interval + offset) + this.suffix;
-							Size size = Static.wi(text, this.font);
+							Size size = Static.GetStringSize(text, this.font);
 							int extent = this.isHorizontal ? size.Width : size.Height;
 							int position = this.ValueToPixel(m * interval + offset);
 							if (Math.Abs(position - previousPosition) < (previousExtent + extent) / 2 + this.MinLabelGap)
@@ -264,7 +264,7 @@ namespace Charting
 					{
 						double value = n * interval + offset;
 						string label = string.Format(format, value);
-						this.labelSize = Math.Max(this.labelSize, Static.tjhf(this.prefix + label + this.suffix, this.font));
+						this.labelSize = Math.Max(this.labelSize, Static.GetStringWidth(this.prefix + label + this.suffix, this.font));
 						this.ticks[n - first] = new AxisTickLabel(value, label);
 						this.ticks[n - first].Kind = SeriesMode.Extended;
 					}
@@ -276,7 +276,7 @@ namespace Charting
 					};
 					// The major step is measured between the first and last tick, so there must be
 					// at least two ticks; a single tick divides by zero.
-					double majorStep = (this.ticks[this.ticks.Length - 1].tbum - this.ticks[0].tbum) / (this.ticks.Length - 1);
+					double majorStep = (this.ticks[this.ticks.Length - 1].Value - this.ticks[0].Value) / (this.ticks.Length - 1);
 					int majorPixels = (int)Math.Floor(majorStep * this.pixelLength / (double)(this.maxValue - this.minValue));
 					int subdivision = 0;
 					for (int s = 0; s < subdivisions.Length; s++)
@@ -293,7 +293,7 @@ namespace Charting
 					double minorStep = majorStep / subdivision;
 					// Minor ticks start one major step before the first major tick, so ticks that
 					// fall between minValue and the first label are still produced.
-					double start = this.ticks[0].tbum - majorStep;
+					double start = this.ticks[0].Value - majorStep;
 					double minorValue = start;
 					int minorIndex = 0;
 					this.minorTicks = new List<AxisTickLabel>();

@@ -59,7 +59,7 @@ namespace Charting
 			float value = (float)(distance / this.Radius * (this.radialAxis.OuterValue - this.radialAxis.CenterValue) + this.radialAxis.CenterValue);
 			// The angle comes back in screen degrees, not chart degrees. Map it through the
 			// AngularAxis before showing it to the user.
-			return new Charting.PolarPoint((float)(S3.GUI.Static.tjhf(dx, dy) * 180.0 / Math.PI), value);
+			return new Charting.PolarPoint((float)(S3.GUI.Static.ATan2(dx, dy) * 180.0 / Math.PI), value);
 		}
 
 		public System.Drawing.PointF PointAtValue(float angle, float value)
@@ -778,7 +778,7 @@ namespace Charting
 				// Height is being assigned below.
 				bool isUpdating = true;
 				label.updating = isUpdating;
-				System.Drawing.Size textSize = S3.GUI.Static.wi(this.Text, this.Font);
+				System.Drawing.Size textSize = S3.GUI.Static.GetStringSize(this.Text, this.Font);
 				// The text is drawn rotated by 90 or 270 degrees, so the measured text width
 				// becomes the needed control height.
 				if (this.Height != textSize.Width)
@@ -801,7 +801,7 @@ namespace Charting
 		{
 			using (System.Drawing.Brush brush = new System.Drawing.SolidBrush(this.ForeColor))
 			{
-				System.Drawing.Size textSize = S3.GUI.Static.wi(this.Text, this.Font);
+				System.Drawing.Size textSize = S3.GUI.Static.GetStringSize(this.Text, this.Font);
 				System.Drawing.StringFormat format;
 				System.Drawing.PointF origin;
 				// The format is chosen per direction, because rotating the text swaps which side
@@ -809,43 +809,43 @@ namespace Charting
 				switch (this.TextAlign)
 				{
 					case ContentAlignment.BottomCenter:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhl : S3.GUI.Static.grhj;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatLeftCenter : S3.GUI.Static.StringFormatRightCenter;
 						origin = new System.Drawing.PointF(this.Width / 2, this.Height);
 						break;
 					case ContentAlignment.BottomLeft:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhn : S3.GUI.Static.grhm;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatLeftTop : S3.GUI.Static.StringFormatRightBottom;
 						origin = new System.Drawing.PointF(0, this.Height);
 						break;
 					case ContentAlignment.BottomRight:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhk : S3.GUI.Static.grhi;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatLeftBottom : S3.GUI.Static.StringFormatRightTop;
 						origin = new System.Drawing.PointF(this.Width, this.Height);
 						break;
 					case ContentAlignment.MiddleCenter:
-						format = S3.GUI.Static.grhp;
+						format = S3.GUI.Static.StringFormatCenterCenter;
 						origin = new System.Drawing.PointF(this.Width / 2, this.Height / 2);
 						break;
 					case ContentAlignment.MiddleLeft:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhq : S3.GUI.Static.grho;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatCenterTop : S3.GUI.Static.StringFormatCenterBottom;
 						origin = new System.Drawing.PointF(0, this.Height / 2);
 						break;
 					case ContentAlignment.MiddleRight:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grho : S3.GUI.Static.grhq;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatCenterBottom : S3.GUI.Static.StringFormatCenterTop;
 						origin = new System.Drawing.PointF(this.Width, this.Height / 2);
 						break;
 					case ContentAlignment.TopCenter:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhj : S3.GUI.Static.grhl;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatRightCenter : S3.GUI.Static.StringFormatLeftCenter;
 						origin = new System.Drawing.PointF(this.Width / 2, 0);
 						break;
 					case ContentAlignment.TopLeft:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhi : S3.GUI.Static.grhk;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatRightTop : S3.GUI.Static.StringFormatLeftBottom;
 						origin = new System.Drawing.PointF(0, 0);
 						break;
 					case ContentAlignment.TopRight:
-						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.grhm : S3.GUI.Static.grhn;
+						format = this.TextDirection == Charting.Visibility.Hidden ? S3.GUI.Static.StringFormatRightBottom : S3.GUI.Static.StringFormatLeftTop;
 						origin = new System.Drawing.PointF(this.Width, 0);
 						break;
 					default:
-						format = S3.GUI.Static.grhp;
+						format = S3.GUI.Static.StringFormatCenterCenter;
 						origin = new System.Drawing.PointF();
 						break;
 				}

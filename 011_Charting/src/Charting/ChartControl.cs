@@ -120,7 +120,7 @@ namespace Charting
             this.InitializeComponent();
             // "Xg" has both an ascender and a descender, so the measured height fits any tick
             // label line. It has to be recomputed whenever the tick font changes.
-            this.tickLabelHeight = Static.GetTextHeight("Xg", this.TickLabelFont);
+            this.tickLabelHeight = Static.GetStringHeight("Xg", this.TickLabelFont);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Charting
                     // Comparing with the field means that assigning a font equal to the inherited
                     // Font still stores it explicitly. tickLabelHeight is recalculated here
                     // because layout reads the cached value.
-                    this.tickLabelHeight = Static.GetTextHeight("Xg", this.TickLabelFont);
+                    this.tickLabelHeight = Static.GetStringHeight("Xg", this.TickLabelFont);
                     base.Invalidate();
                 }
             }
@@ -710,8 +710,8 @@ namespace Charting
                     Pen gridPen = new Pen(this.gridColor);
                     try
                     {
-                        AxisTickLabel[] leftLabels = axisLeft.Renderer.GetLabels();
-                        AxisTickLabel[] leftTicks = axisLeft.Renderer.GetTickMarks();
+                        AxisTickLabel[] leftLabels = axisLeft.Ticks.GetTicks();
+                        AxisTickLabel[] leftTicks = axisLeft.Ticks.GetMinorTicks();
                         if (leftTicks != null && leftTicks.Length > 0)
                         {
                             // X is held at the X layout minimum so that the transformed point lies
@@ -737,22 +737,22 @@ namespace Charting
                             {
                                 value.Y = leftLabels[i].Value;
                                 Point point = transformLeft.TransformPoint(value);
-                                if ((leftLabels[i].Text != "") && (point.Y >= area.Y && point.Y <= area.Bottom))
+                                if ((leftLabels[i].Label != "") && (point.Y >= area.Y && point.Y <= area.Bottom))
                                 {
                                     // Right-middle alignment anchors each label's right end at the
                                     // outer end of the major tick, vertically centred on the tick.
-                                    graphics.DrawString(string.Concat(((AxisTickStyle) axisLeft).LabelPrefix, leftLabels[i].Text, ((AxisTickStyle) axisLeft).LabelSuffix),
+                                    graphics.DrawString(string.Concat(((AxisTickStyle) axisLeft).Prefix, leftLabels[i].Label, ((AxisTickStyle) axisLeft).Suffix),
                                                         this.TickLabelFont, this.axisTextBrush,
                                                         (float) (point.X - ((AxisTickStyle) axisLeft).MajorTickLength), (float) point.Y,
-                                                        Static.FormatRightMiddle);
+                                                        Static.StringFormatRightCenter);
                                 }
                             }
                         }
                         AxisTickLabel[] rightLabels = null;
                         if (this.ShowRightYAxis)
                         {
-                            rightLabels = axisRight.Renderer.GetLabels();
-                            AxisTickLabel[] rightTicks = axisRight.Renderer.GetTickMarks();
+                            rightLabels = axisRight.Ticks.GetTicks();
+                            AxisTickLabel[] rightTicks = axisRight.Ticks.GetMinorTicks();
                             if (rightTicks != null && rightTicks.Length > 0)
                             {
                                 // For the right axis, X is held at the X layout maximum so that
@@ -775,18 +775,18 @@ namespace Charting
                                 {
                                     value.Y = rightLabels[i].Value;
                                     Point point = transformRight.TransformPoint(value);
-                                    if ((rightLabels[i].Text != "") && (point.Y >= area.Y && point.Y <= area.Bottom))
+                                    if ((rightLabels[i].Label != "") && (point.Y >= area.Y && point.Y <= area.Bottom))
                                     {
-                                        graphics.DrawString(string.Concat(((AxisTickStyle) axisRight).LabelPrefix, rightLabels[i].Text, ((AxisTickStyle) axisRight).LabelSuffix),
+                                        graphics.DrawString(string.Concat(((AxisTickStyle) axisRight).Prefix, rightLabels[i].Label, ((AxisTickStyle) axisRight).Suffix),
                                                             this.TickLabelFont, this.axisTextBrush,
-                                                            (float) (point.X + ((AxisTickStyle) axisRight).MajorTickLength + axisRight.Renderer.GetMaxLabelWidth()),
-                                                            (float) point.Y, Static.FormatRightMiddle);
+                                                            (float) (point.X + ((AxisTickStyle) axisRight).MajorTickLength + axisRight.Ticks.GetLabelSize()),
+                                                            (float) point.Y, Static.StringFormatRightCenter);
                                     }
                                 }
                             }
                         }
-                        AxisTickLabel[] xLabels = axisX.Renderer.GetLabels();
-                        AxisTickLabel[] xTicks = axisX.Renderer.GetTickMarks();
+                        AxisTickLabel[] xLabels = axisX.Ticks.GetTicks();
+                        AxisTickLabel[] xTicks = axisX.Ticks.GetMinorTicks();
                         if (xTicks != null && xTicks.Length > 0)
                         {
                             // Y is held at the left-axis minimum so that X ticks sit on the bottom
@@ -809,11 +809,11 @@ namespace Charting
                             {
                                 value.X = xLabels[i].Value;
                                 Point point = transformLeft.TransformPoint(value);
-                                if (((point.X >= area.Left) && (point.X <= area.Right)) && (xLabels[i].Text != ""))
+                                if (((point.X >= area.Left) && (point.X <= area.Right)) && (xLabels[i].Label != ""))
                                 {
-                                    graphics.DrawString(string.Concat(((AxisTickStyle) axisX).LabelPrefix, xLabels[i].Text, ((AxisTickStyle) axisX).LabelSuffix),
+                                    graphics.DrawString(string.Concat(((AxisTickStyle) axisX).Prefix, xLabels[i].Label, ((AxisTickStyle) axisX).Suffix),
                                                         this.TickLabelFont, this.axisTextBrush, (float) point.X,
-                                                        (float) (point.Y + ((AxisTickStyle) axisX).MajorTickLength), Static.FormatCenterTop);
+                                                        (float) (point.Y + ((AxisTickStyle) axisX).MajorTickLength), Static.StringFormatCenterTop);
                                 }
                             }
                         }
@@ -824,7 +824,7 @@ namespace Charting
                             Font font = (Font) this.TitleFont.Clone();
                             if (this.autoShrinkTitleFont)
                             {
-                                int titleWidth = Static.GetTextWidth(this.title, this.TitleFont);
+                                int titleWidth = Static.GetStringWidth(this.title, this.TitleFont);
                                 if (titleWidth > area.Width)
                                 {
                                     float emSize = this.TitleFont.Size*area.Width/titleWidth;
@@ -834,16 +834,16 @@ namespace Charting
                             }
                             solidBrush.Color = this.TitleColor;
                             graphics.DrawString(this.Title, font, solidBrush, area.Left + 0.5f*area.Width,
-                                                (float) this.ChartMargin.Top, Static.FormatCenterTop);
+                                                (float) this.ChartMargin.Top, Static.StringFormatCenterTop);
                             font.Dispose();
                         }
                         if (axisX.Caption != "")
                         {
-                            solidBrush.Color = axisX.Color;
+                            solidBrush.Color = axisX.CaptionColor;
                             // The caption sits under the tick labels, offset by the major tick
                             // length plus the control's FontHeight.
                             graphics.DrawString(axisX.Caption, this.AxisCaptionFont, solidBrush, (float) ((area.Left + area.Right)/2),
-                                                (float) (area.Bottom + ((AxisTickStyle) axisX).MajorTickLength + this.FontHeight), Static.FormatCenterTop);
+                                                (float) (area.Bottom + ((AxisTickStyle) axisX).MajorTickLength + this.FontHeight), Static.StringFormatCenterTop);
                         }
                         if (axisLeft.Caption != "")
                         {
@@ -852,11 +852,11 @@ namespace Charting
                             // plot's vertical middle and rotated by -90 degrees. With
                             // bottom-centred alignment, the text reads upwards and stands clear of
                             // the labels.
-                            graphics.TranslateTransform((float) (area.Left - ((AxisTickStyle) axisLeft).MajorTickLength - axisLeft.Renderer.GetMaxLabelWidth()),
+                            graphics.TranslateTransform((float) (area.Left - ((AxisTickStyle) axisLeft).MajorTickLength - axisLeft.Ticks.GetLabelSize()),
                                                         (float) ((area.Top + area.Bottom)/2));
                             graphics.RotateTransform(-90f);
-                            solidBrush.Color = axisLeft.Color;
-                            graphics.DrawString(axisLeft.Caption, this.AxisCaptionFont, solidBrush, 0f, 0f, Static.FormatCenterBottom);
+                            solidBrush.Color = axisLeft.CaptionColor;
+                            graphics.DrawString(axisLeft.Caption, this.AxisCaptionFont, solidBrush, 0f, 0f, Static.StringFormatCenterBottom);
                             graphics.EndContainer(container);
                         }
                         if (this.ShowRightYAxis && axisRight.Caption != "")
@@ -865,10 +865,10 @@ namespace Charting
                             // The right caption is rotated the other way, by +90 degrees, and
                             // placed 2 px beyond the right label band.
                             graphics.TranslateTransform(
-                                (float) (area.Right + ((AxisTickStyle) axisRight).MajorTickLength + axisRight.Renderer.GetMaxLabelWidth() + 2), (float) ((area.Top + area.Bottom)/2));
+                                (float) (area.Right + ((AxisTickStyle) axisRight).MajorTickLength + axisRight.Ticks.GetLabelSize() + 2), (float) ((area.Top + area.Bottom)/2));
                             graphics.RotateTransform(90f);
-                            solidBrush.Color = axisRight.Color;
-                            graphics.DrawString(axisRight.Caption, this.AxisCaptionFont, solidBrush, 0f, 0f, Static.FormatCenterBottom);
+                            solidBrush.Color = axisRight.CaptionColor;
+                            graphics.DrawString(axisRight.Caption, this.AxisCaptionFont, solidBrush, 0f, 0f, Static.StringFormatCenterBottom);
                             graphics.EndContainer(container2);
                         }
                         // The sample curves appear only in the designer, so the axis colours and
@@ -877,10 +877,10 @@ namespace Charting
                         {
                             GraphicsContainer container3 = graphics.BeginContainer();
                             graphics.SmoothingMode = this.DefaultSmoothingMode;
-                            graphics.Transform = transformLeft.Matrix;
+                            graphics.Transform = transformLeft.Transform;
                             float previousX = float.NaN;
                             float previousY = float.NaN;
-                            Pen samplePen = new Pen(axisLeft.Color);
+                            Pen samplePen = new Pen(axisLeft.CaptionColor);
                             try
                             {
                                 // The graphics transform here scales data units to pixels, which
@@ -921,10 +921,10 @@ namespace Charting
                             {
                                 container3 = graphics.BeginContainer();
                                 graphics.SmoothingMode = this.DefaultSmoothingMode;
-                                graphics.Transform = transformRight.Matrix;
+                                graphics.Transform = transformRight.Transform;
                                 previousX = float.NaN;
                                 previousY = float.NaN;
-                                Pen samplePen2 = new Pen(axisRight.Color);
+                                Pen samplePen2 = new Pen(axisRight.CaptionColor);
                                 try
                                 {
                                     samplePen2.ScaleTransform(1f/graphics.Transform.Elements[0], 1f/graphics.Transform.Elements[3]);
@@ -968,7 +968,7 @@ namespace Charting
                                 // not in the list, no grid is drawn.
                                 if (layer.Equals(this.GridLayer))
                                 {
-                                    if (((AxisTickStyle) axisX).ShowGrid && (xLabels != null) && (xLabels.Length > 0))
+                                    if (((AxisTickStyle) axisX).ShowGridLines && (xLabels != null) && (xLabels.Length > 0))
                                     {
                                         p = new PointF(0f, axisLeft.LayoutMinimumValue);
                                         for (int i = 0; i < xLabels.Length; i++)
@@ -984,7 +984,7 @@ namespace Charting
                                             }
                                         }
                                     }
-                                    if (((AxisTickStyle) axisLeft).ShowGrid && (leftLabels != null) && (leftLabels.Length > 0))
+                                    if (((AxisTickStyle) axisLeft).ShowGridLines && (leftLabels != null) && (leftLabels.Length > 0))
                                     {
                                         p = new PointF(axisX.LayoutMinimumValue, 0f);
                                         for (int i = 0; i < leftLabels.Length; i++)
@@ -997,7 +997,7 @@ namespace Charting
                                             }
                                         }
                                     }
-                                    if ((this.ShowRightYAxis && ((AxisTickStyle) axisRight).ShowGrid) && ((rightLabels != null) && (rightLabels.Length > 0)))
+                                    if ((this.ShowRightYAxis && ((AxisTickStyle) axisRight).ShowGridLines) && ((rightLabels != null) && (rightLabels.Length > 0)))
                                     {
                                         p = new PointF(axisX.LayoutMaximumValue, 0f);
                                         for (int i = 0; i < rightLabels.Length; i++)
@@ -1024,11 +1024,11 @@ namespace Charting
                                 switch (layer.LayerType)
                                 {
                                     case LayerType.Plot1:
-                                        graphics.Transform = transformLeft.Matrix;
+                                        graphics.Transform = transformLeft.Transform;
                                         break;
 
                                     case LayerType.Plot2:
-                                        graphics.Transform = transformRight.Matrix;
+                                        graphics.Transform = transformRight.Transform;
                                         break;
 
                                     default:
@@ -1247,7 +1247,7 @@ namespace Charting
             // the control's Font.
             if ((this.tickLabelFont == null) || (this.axisCaptionFont == null) || (this.titleFont == null))
             {
-                this.tickLabelHeight = Static.GetTextHeight("Xg", this.TickLabelFont);
+                this.tickLabelHeight = Static.GetStringHeight("Xg", this.TickLabelFont);
                 base.Invalidate();
             }
         }
@@ -1287,8 +1287,8 @@ namespace Charting
             // transformRight keeps its default only when the right axis is hidden. The Plot2
             // layers and the right-axis drawing that would use it are skipped in that case.
             transformRight = new MatrixTransformer();
-            int xCaptionHeight = Static.GetTextHeight(axisX.Caption, this.AxisCaptionFont);
-            int titleHeight = Static.GetTextHeight(this.Title, this.TitleFont) + this.TitleGap;
+            int xCaptionHeight = Static.GetStringHeight(axisX.Caption, this.AxisCaptionFont);
+            int titleHeight = Static.GetStringHeight(this.Title, this.TitleFont) + this.TitleGap;
             // Height of the band below the plot: major tick, then one line of tick labels, then
             // the X caption. An empty caption still contributes whatever GetTextHeight returns for
             // an empty string.
@@ -1296,19 +1296,19 @@ namespace Charting
             // The Y renderer needs the vertical pixel length before the area exists. It is given
             // the same height formula the area uses, floored at the minimum chart height.
             axisLeft.CreateRenderer(false, Math.Max(this.minimumChartSize.Height, height - xAxisHeight - titleHeight - this.chartMargin.Top - this.chartMargin.Bottom), this.TickLabelFont);
-            int leftCaptionHeight = Static.GetTextHeight(axisLeft.Caption, this.AxisCaptionFont);
+            int leftCaptionHeight = Static.GetStringHeight(axisLeft.Caption, this.AxisCaptionFont);
             // The left band width is the widest label, the tick and the rotated caption. The
             // caption's text height becomes its width once it is turned by 90 degrees.
-            int leftAxisWidth = 1 + axisLeft.Renderer.GetMaxLabelWidth() + ((AxisTickStyle) axisLeft).MajorTickLength + leftCaptionHeight;
+            int leftAxisWidth = 1 + axisLeft.Ticks.GetLabelSize() + ((AxisTickStyle) axisLeft).MajorTickLength + leftCaptionHeight;
             int rightAxisWidth = 0;
             if (this.ShowRightYAxis)
             {
-                int rightCaptionHeight = Static.GetTextHeight(this.RightYAxis.Caption, this.AxisCaptionFont);
+                int rightCaptionHeight = Static.GetStringHeight(this.RightYAxis.Caption, this.AxisCaptionFont);
                 // The right axis uses the same vertical pixel length as the left one, so both
                 // renderers divide the same height.
                 axisRight.CreateRenderer(false, Math.Max(this.minimumChartSize.Height, height - xAxisHeight - titleHeight - this.chartMargin.Top - this.chartMargin.Bottom),
                                          this.TickLabelFont);
-                rightAxisWidth = axisRight.Renderer.GetMaxLabelWidth() + ((AxisTickStyle) axisRight).MajorTickLength + rightCaptionHeight;
+                rightAxisWidth = axisRight.Ticks.GetLabelSize() + ((AxisTickStyle) axisRight).MajorTickLength + rightCaptionHeight;
             }
             // The width and height are each reduced by 1 so that the frame drawn with
             // DrawRectangle, which extends one pixel past Width and Height, stays inside the given
@@ -1333,8 +1333,8 @@ namespace Charting
                     // it.
                     axisLeft.CreateRenderer(false, Math.Max(this.minimumChartSize.Height, height - xAxisHeight - titleHeight - this.chartMargin.Top - this.chartMargin.Bottom),
                                             this.TickLabelFont);
-                    leftCaptionHeight = Static.GetTextHeight(axisLeft.Caption, this.AxisCaptionFont);
-                    leftAxisWidth = 1 + axisLeft.Renderer.GetMaxLabelWidth() + ((AxisTickStyle) axisLeft).MajorTickLength + leftCaptionHeight;
+                    leftCaptionHeight = Static.GetStringHeight(axisLeft.Caption, this.AxisCaptionFont);
+                    leftAxisWidth = 1 + axisLeft.Ticks.GetLabelSize() + ((AxisTickStyle) axisLeft).MajorTickLength + leftCaptionHeight;
                     area = new Rectangle(this.chartMargin.Left + leftAxisWidth, this.chartMargin.Top + titleHeight,
                                          Math.Max(this.minimumChartSize.Width, width - this.chartMargin.Left - this.chartMargin.Right - leftAxisWidth - rightAxisWidth - 1),
                                          Math.Max(this.minimumChartSize.Height, height - this.chartMargin.Top - this.chartMargin.Bottom - xAxisHeight - titleHeight - 1));
@@ -1342,7 +1342,7 @@ namespace Charting
             }
             if (this.AutoShrinkTitleFont)
             {
-                Size titleSize = Static.MeasureText(this.title, this.TitleFont);
+                Size titleSize = Static.GetStringSize(this.title, this.TitleFont);
                 if (titleSize.Width > area.Width)
                 {
                     // The font is scaled linearly to the available width. Example: a 12 pt title
@@ -1350,7 +1350,7 @@ namespace Charting
                     float emSize = this.TitleFont.Size*area.Width/titleSize.Width;
                     Font font = new Font(this.TitleFont.FontFamily, emSize, this.TitleFont.Style, this.TitleFont.Unit,
                                          this.TitleFont.GdiCharSet, this.TitleFont.GdiVerticalFont);
-                    Size shrunkSize = Static.MeasureText(this.title, font);
+                    Size shrunkSize = Static.GetStringSize(this.title, font);
                     // The shrunken title is shorter in height, so the plot area moves up by the
                     // height saved and grows by the same amount. Its bottom edge stays where it
                     // was.

@@ -118,8 +118,8 @@ namespace Charting
             this.pickerOpen = true;
             Refresh();
             ColorPickerForm m = new ColorPickerForm();
-            m.OriginalColor = this.SelectedColor;
             m.CurrentColor = this.SelectedColor;
+            m.NewColor = this.SelectedColor;
             m.OwnerButton = this;
             // Left and Bottom are in parent coordinates, so the parent converts them to screen
             // coordinates, placing the picker just below the button.

@@ -89,6 +89,17 @@ namespace Charting
                 }
             }
 
+            // Start the dropdown UI on a value; the slider takes the alpha of a colour
+            public void Start(IWindowsFormsEditorService service, object value)
+            {
+                if (value is Color)
+                {
+                    this.alphaTrackBar.Value = ((Color)value).A;
+                }
+
+                this.startMethod.Invoke(this.colorUi, new object[] { service, value });
+            }
+
             // Stop the dropdown UI 
             public void End()
             {
@@ -152,8 +163,6 @@ namespace Charting
                         this.uiHost = new ColorUiHost(this);
                     }
 
-                    // Start is called here but no Start member is shown on ColorUiHost, only the
-                    // reflected MethodInfo.
                     this.uiHost.Start(edSvc, value);
                     // Does its own resizing 
                     edSvc.DropDownControl(this.uiHost.UiControl);

@@ -193,16 +193,16 @@ namespace Charting
         /// <param name="h">Höhe</param>
         public void DrawLegend(Graphics g, int w, int h)
         {
-            int fontheight_unit = Static.TextHeight(Unit, FontUnit);        
-            int fontheight_tick = Static.TextHeight("x", this.Font);                        
+            int fontheight_unit = Static.GetStringHeight(Unit, FontUnit);        
+            int fontheight_tick = Static.GetStringHeight("x", this.Font);                        
             // The bar height is what is left after the unit line, one tick-label height (half
             // above and half below the bar) and the vertical padding.
             int csl_height = h - fontheight_unit - fontheight_tick - this.Padding.Vertical;
             // Tick values are shifted by Offset, so the labels show MinValue-Offset to
             // MaxValue-Offset.
             AxisTicks mak = new AxisTicks(false, csl_height, ColorSpectrum.MinValue - ColorSpectrum.Offset, ColorSpectrum.MaxValue - ColorSpectrum.Offset, this.Font, "", "", "");
-            if (MinLabelGap > 0) { mak.MinGap = MinLabelGap; }
-            else if (this.ClientSize.Height < 200) { mak.MinGap = 2;}            
+            if (MinLabelGap > 0) { mak.MinLabelGap = MinLabelGap; }
+            else if (this.ClientSize.Height < 200) { mak.MinLabelGap = 2;}            
             // The space to the left of the bar holds the label width, 4 pixels of tick and the bar
             // width.
             int xoff = mak.GetLabelSize() + 4 + _MarginIncludingTicks;
@@ -230,7 +230,7 @@ namespace Charting
             brush2.InterpolationColors = ColorSpectrum.ColorBlend;
             g.FillRectangle(brush2, rect);
             g.DrawRectangle(pen, rect);
-            if (Unit != "") g.DrawString(Unit, FontUnit, brush, rect.Right + 1, h - this.Padding.Bottom, Static.sfc);
+            if (Unit != "") g.DrawString(Unit, FontUnit, brush, rect.Right + 1, h - this.Padding.Bottom, Static.StringFormatCenterCenter);
             var ticks = mak.GetTicks();
             //Calculate labels
             int x = rect.Left;
@@ -238,9 +238,9 @@ namespace Charting
             {
                 // Tick positions are converted back into the spectrum's own units by adding
                 // Offset.
-                int y = GetRelativeHeight(ticks[i].RelativeHeight, rect);
+                int y = GetRelativeHeight(ticks[i].Value, rect);
                 g.DrawLine(pen, x, y, x - 4, y);
-                g.DrawString(ticks[i].Text, this.Font, brush, x - 4, y, Static.sfc_middle_right);                
+                g.DrawString(ticks[i].Label, this.Font, brush, x - 4, y, Static.StringFormatRightCenter);                
             }
         }
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ALSAZO.GUI;
+using S3.GUI;
 
 namespace Charting
 {
@@ -1095,7 +1095,7 @@ namespace Charting
 		/// </summary>
 		private void OnMoveAnimationStep(object sender, AnimatorStepEventArgs e)
 		{
-			GestureSegment segment = (GestureSegment)e.rrim;
+			GestureSegment segment = (GestureSegment)e.UserData;
 			// A reversed segment is one started with keepViewportDrag, so the target rectangle
 			// stays drawn in the overview while the view moves.
 			if (segment.IsReversed)
@@ -1103,14 +1103,14 @@ namespace Charting
 				dragState = DragState.DragViewport;
 			}
 			overviewTargetCenter = segment.End;
-			center.X = segment.Start.X + (segment.End.X - segment.Start.X) * e.rrik / 100f;
-			center.Y = segment.Start.Y + (segment.End.Y - segment.Start.Y) * e.rrik / 100f;
+			center.X = segment.Start.X + (segment.End.X - segment.Start.X) * e.PercentDone / 100f;
+			center.Y = segment.Start.Y + (segment.End.Y - segment.Start.Y) * e.PercentDone / 100f;
 			// Zoom is interpolated from the segment's Length towards its Offset and clamped into
 			// the allowed range on every step, because the requested end zoom was never clamped.
-			zoom = Math.Min(maximumZoom, Math.Max(minimumZoom, segment.Length + (segment.Offset - segment.Length) * e.rrik / 100f));
+			zoom = Math.Min(maximumZoom, Math.Max(minimumZoom, segment.Length + (segment.Offset - segment.Length) * e.PercentDone / 100f));
 			// When the remaining step count reaches zero the animation is over and the drag state
 			// returns to Idle, which removes the target rectangle from the overview.
-			if (e.rril == 0)
+			if (e.StepsLeft == 0)
 			{
 				dragState = DragState.Idle;
 			}
@@ -1184,16 +1184,16 @@ namespace Charting
 		/// </summary>
 		private void OnUserControlAnimationStep(object sender, AnimatorStepEventArgs e)
 		{
-			bool open = (bool)e.rrim;
+			bool open = (bool)e.UserData;
 			if (open)
 			{
-				userControlSize = new Size((int)Math.Round(10f + (userControlFullSize.Width - 10) * e.rrik / 100f), (int)Math.Round(10f + (userControlFullSize.Height - 10) * e.rrik / 100f));
+				userControlSize = new Size((int)Math.Round(10f + (userControlFullSize.Width - 10) * e.PercentDone / 100f), (int)Math.Round(10f + (userControlFullSize.Height - 10) * e.PercentDone / 100f));
 			}
 			else
 			{
-				userControlSize = new Size((int)Math.Round(10f + (userControlFullSize.Width - 10) * (100f - e.rrik) / 100f), (int)Math.Round(10f + (userControlFullSize.Height - 10) * (100f - e.rrik) / 100f));
+				userControlSize = new Size((int)Math.Round(10f + (userControlFullSize.Width - 10) * (100f - e.PercentDone) / 100f), (int)Math.Round(10f + (userControlFullSize.Height - 10) * (100f - e.PercentDone) / 100f));
 			}
-			if (e.rril == 0)
+			if (e.StepsLeft == 0)
 			{
 				isUserControlOpen = open;
 			}
@@ -1206,16 +1206,16 @@ namespace Charting
 		/// </summary>
 		private void OnOverviewAnimationStep(object sender, AnimatorStepEventArgs e)
 		{
-			bool open = (bool)e.rrim;
+			bool open = (bool)e.UserData;
 			if (open)
 			{
-				overviewWidth = (int)Math.Round(10f + e.rrik * 0.9f);
+				overviewWidth = (int)Math.Round(10f + e.PercentDone * 0.9f);
 			}
 			else
 			{
-				overviewWidth = (int)Math.Round(100f - e.rrik * 0.9f);
+				overviewWidth = (int)Math.Round(100f - e.PercentDone * 0.9f);
 			}
-			if (e.rril == 0)
+			if (e.StepsLeft == 0)
 			{
 				isOverviewOpen = open;
 			}
@@ -1232,7 +1232,7 @@ namespace Charting
 		{
 			if (dragState != DragState.Idle)
 			{
-				this.Cursor = Static.grhj;
+				this.Cursor = Static.CursorHandClosed;
 				return;
 			}
 			if (GetButtonAt(e.X, e.Y) != ViewControlButton.None)
@@ -1249,7 +1249,7 @@ namespace Charting
 				}
 				if (IsInOverview(e.X, e.Y))
 				{
-					this.Cursor = Static.grhi;
+					this.Cursor = Static.CursorHand;
 					return;
 				}
 				if (IsOnOverviewContract(e.X, e.Y))
@@ -1284,7 +1284,7 @@ namespace Charting
 					CursorQuery(this, state);
 				}
 			}
-			this.Cursor = (state.edsg != null) ? state.edsg : ((AllowMoveOfMainView && (MoveUsingModifierKeys == Keys.None || MoveUsingModifierKeys == Control.ModifierKeys)) ? Static.grhi : Cursors.Default);
+			this.Cursor = (state.Cursor != null) ? state.Cursor : ((AllowMoveOfMainView && (MoveUsingModifierKeys == Keys.None || MoveUsingModifierKeys == Control.ModifierKeys)) ? Static.CursorHand : Cursors.Default);
 		}
 		private void PaintOverviewContract(PaintEventArgs e)
 		{
@@ -1563,7 +1563,7 @@ namespace Charting
 			e.Graphics.DrawRectangle(Pens.Black, this.DisplayRectangle.Left + 5 + offset, this.DisplayRectangle.Bottom - 11, length, 6);
 			e.Graphics.FillRectangle(Brushes.Black, this.DisplayRectangle.Left + 5 + offset, this.DisplayRectangle.Bottom - 11, 0.25f * length, 6f);
 			e.Graphics.FillRectangle(Brushes.Black, this.DisplayRectangle.Left + 5 + offset + 0.5f * length, this.DisplayRectangle.Bottom - 11, 0.25f * length, 6f);
-			e.Graphics.DrawString(scaleValue * ScaleFactor + " " + ScaleUnit, this.Font, Brushes.Black, this.DisplayRectangle.Left + 5 + offset + 0.5f * length, this.DisplayRectangle.Bottom - 10, Static.grho);
+			e.Graphics.DrawString(scaleValue * ScaleFactor + " " + ScaleUnit, this.Font, Brushes.Black, this.DisplayRectangle.Left + 5 + offset + 0.5f * length, this.DisplayRectangle.Bottom - 10, Static.StringFormatCenterBottom);
 			e.Graphics.ResetClip();
 		}
 		private void PaintControlButtons(PaintEventArgs e)
@@ -1644,8 +1644,8 @@ namespace Charting
 		}
 		private void PaintViewportRectangle(PaintEventArgs e, Point topLeft, Point bottomRight, bool fill)
 		{
-			Color lightColor = Static.tjhf(ColorOverviewViewportRect, 0.15);
-			Color darkColor = Static.tjhf(ColorOverviewViewportRect, -0.15);
+			Color lightColor = Static.GetBrighterColor(ColorOverviewViewportRect, 0.15);
+			Color darkColor = Static.GetBrighterColor(ColorOverviewViewportRect, -0.15);
 			using (Pen lightPen = new Pen(lightColor))
 			{
 				using (Pen pen = new Pen(ColorOverviewViewportRect))
@@ -1736,7 +1736,7 @@ namespace Charting
 								e.Graphics.TranslateTransform(-this.AutoScrollPosition.X, -this.AutoScrollPosition.Y);
 								e.Graphics.TranslateTransform(rulerWidth / 2, y);
 								e.Graphics.RotateTransform(-90f);
-								e.Graphics.DrawString(string.Format("{0:F" + decimals + "}", row * step * scaleFactor), font, Brushes.Black, 0f, 0f, Static.grhp);
+								e.Graphics.DrawString(string.Format("{0:F" + decimals + "}", row * step * scaleFactor), font, Brushes.Black, 0f, 0f, Static.StringFormatCenterCenter);
 								e.Graphics.EndContainer(container);
 							}
 							else if (row % 2 == 0)
@@ -1765,7 +1765,7 @@ namespace Charting
 								GraphicsContainer container = e.Graphics.BeginContainer();
 								e.Graphics.TranslateTransform(-this.AutoScrollPosition.X, -this.AutoScrollPosition.Y);
 								e.Graphics.TranslateTransform(x, rulerWidth / 2 - 1);
-								e.Graphics.DrawString(string.Format("{0:F" + decimals + "}", column * step * scaleFactor), font, Brushes.Black, 0f, 0f, Static.grhp);
+								e.Graphics.DrawString(string.Format("{0:F" + decimals + "}", column * step * scaleFactor), font, Brushes.Black, 0f, 0f, Static.StringFormatCenterCenter);
 								e.Graphics.EndContainer(container);
 							}
 							else if (column % 2 == 0)
@@ -1846,7 +1846,7 @@ namespace Charting
 			{
 				TransformedMouseState state = new TransformedMouseState(kind, e, GetMainTransform());
 				MainMouse(this, state);
-				return state.qoss;
+				return state.OperationChosen;
 			}
 			if (UserControlMouse != null && IsInUserControl(e.X, e.Y))
 			{

@@ -600,13 +600,13 @@ namespace Charting
             widthrowheader = -1;
             for (int i = 0; i < rows.Length; i++)
             {
-                widthrowheader = Math.Max(widthrowheader, ALSAZO.GUI.Static.GetStringWidthWithFont(rows[i].ToString(), this.Font));
+                widthrowheader = Math.Max(widthrowheader, ALSAZO.GUI.Static.GetStringWidth(rows[i].ToString(), this.Font));
             }
 
             heightcolumnheader = -1;
             for (int i = 0; i < columns.Length; i++)
             {
-                heightcolumnheader = Math.Max(heightcolumnheader, ALSAZO.GUI.Static.GetStringWidthWithFont(columns[i].ToString(), this.Font));
+                heightcolumnheader = Math.Max(heightcolumnheader, ALSAZO.GUI.Static.GetStringWidth(columns[i].ToString(), this.Font));
             }
             // The 5 pixels add a margin between the header text and the first checkbox. Column
             // headers are measured by string width because they are drawn rotated, so their width
@@ -616,12 +616,12 @@ namespace Charting
 
             // RowsCaption wird gedreht gezeichnet
             Size wField = (RowsCaption == "") ? Size.Empty :
-                ALSAZO.GUI.Static.GetStringRectWithFont(RowsCaption, CaptionFont);
+                ALSAZO.GUI.Static.GetStringSize(RowsCaption, CaptionFont);
             // The row caption is drawn rotated by 270 degrees, so its measured width and height
             // are swapped.
             rowsCaptionSize = new Size(wField.Height, wField.Width);
             columnsCaptionSize = (ColumnsCaption == "") ? Size.Empty :
-                ALSAZO.GUI.Static.GetStringRectWithFont(ColumnsCaption, CaptionFont);
+                ALSAZO.GUI.Static.GetStringSize(ColumnsCaption, CaptionFont);
 
             CheckBoxRectangles = new Rectangle[Rows.Length, Columns.Length];
 
@@ -1298,7 +1298,7 @@ namespace Charting
                     e.Graphics.TranslateTransform(widthrowheader + HeaderWidth + xoffset(),
                         (int)System.Math.Round(heightcolumnheader + HeaderHeight + yoffset() + ((double)i + 0.5) * this.EndToEnd));
                     e.Graphics.DrawString(rows[i].ToString(), this.Font, forebrush, 0, 0,
-                        ALSAZO.GUI.Static.sfCenterCenter);
+                        ALSAZO.GUI.Static.StringFormatCenterCenter);
                 }
                 for (int i = 0; i < columns.Length; i++)
                 {
@@ -1308,7 +1308,7 @@ namespace Charting
                         heightcolumnheader + HeaderHeight + yoffset());
                     e.Graphics.RotateTransform(270);
                     e.Graphics.DrawString(columns[i].ToString(), this.Font, forebrush, 0, 0,
-                        ALSAZO.GUI.Static.sfLeftCenter);
+                        ALSAZO.GUI.Static.StringFormatLeftCenter);
                 }
                 e.Graphics.ResetTransform();
                 e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -1317,7 +1317,7 @@ namespace Charting
                 e.Graphics.TranslateTransform((int)System.Math.Round(0d + widthrowheader + HeaderWidth + xoffset()),
                     yoffset());
                 e.Graphics.DrawString(ColumnsCaption, CaptionFont,
-                    forebrush, 0, 0, ALSAZO.GUI.Static.sfCenterTopCenter);
+                    forebrush, 0, 0, ALSAZO.GUI.Static.StringFormatCenterTop);
 
                 e.Graphics.ResetTransform();
                 e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -1325,7 +1325,7 @@ namespace Charting
                     yoffset() + HeaderHeight + heightcolumnheader);
                 e.Graphics.RotateTransform(270);
                 e.Graphics.DrawString(RowsCaption, CaptionFont,
-                    forebrush, 0, 0, ALSAZO.GUI.Static.sfCenterTopLeft); 
+                    forebrush, 0, 0, ALSAZO.GUI.Static.StringFormatLeftTop); 
             }
             #endregion
         }

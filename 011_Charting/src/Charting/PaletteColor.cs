@@ -1,7 +1,7 @@
 using System; using System.Collections.Generic; using System.Text; using System.Threading;
 namespace Charting {
 	/// <summary>
-	/// Each name's number equals its digit, zero to five.
+	/// The part of the chart that a point lies in (ChartControl's hit test).
 	/// </summary>
-	public enum PaletteColor :int { Color0 = 0, Color1 = 1, Color2 = 2, Color3 = 3, Color4 = 4, Color5 = 5 }
+	public enum PaletteColor :int { None = 0, PlotArea = 1, XAxis = 2, LeftYAxis = 3, RightYAxis = 4, Title = 5 }
 }

@@ -1,7 +1,7 @@
 #region Using Directives
 
 using System;
-using ALSAZO.GUI;
+using S3.GUI;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -181,14 +181,14 @@ namespace Charting
             rBuffer = new PolarPlot(_xAxis, _yAxis);
 
             // calulate the height of the labels for the axes
-            int iHeightAxis = Static.GetTextHeight("9", Font_ForAxisCaption);
+            int iHeightAxis = Static.GetStringHeight("9", Font_ForAxisCaption);
             // calulate the height of the captions
-            int iHeightCaption = Static.GetTextHeight("9", Font_Caption);
+            int iHeightCaption = Static.GetStringHeight("9", Font_Caption);
             // width of the labels left and right of the circle
-            int iWidthLeftLabel = Static.GetTextWidth(rBuffer.FormatLabel(180F), Font_ForAxisCaption);
+            int iWidthLeftLabel = Static.GetStringWidth(rBuffer.FormatLabel(180F), Font_ForAxisCaption);
             // The labels at 180 and 0 degrees sit left and right of the circle, so their widths
             // decide how much horizontal room the circle must leave free.
-            int iWidthRightLabel = Static.GetTextWidth(rBuffer.FormatLabel(0F), Font_ForAxisCaption);
+            int iWidthRightLabel = Static.GetStringWidth(rBuffer.FormatLabel(0F), Font_ForAxisCaption);
 
             // Calulate the chartArea
             int iSpace_Top = iHeightAxis + _xAxis.MajorTickLength;
@@ -198,20 +198,20 @@ namespace Charting
             iSpace_Bottom += _xAxis.WrapNegative ? _yAxis.MajorTickLength : _xAxis.MajorTickLength;
             // Each side reserves the wider of the radius-axis format text and the horizontal angle
             // label, so either kind of label fits beside the circle.
-            int iSpace_Left = _xAxis.MajorTickLength + Math.Max(Static.GetTextWidth(_yAxis.Format, Font_ForAxisCaption), iWidthLeftLabel);
-            int iSpace_Right = _xAxis.MajorTickLength + Math.Max(Static.GetTextWidth(_yAxis.Format, Font_ForAxisCaption), iWidthRightLabel);
+            int iSpace_Left = _xAxis.MajorTickLength + Math.Max(Static.GetStringWidth(_yAxis.MinLabelWidthText, Font_ForAxisCaption), iWidthLeftLabel);
+            int iSpace_Right = _xAxis.MajorTickLength + Math.Max(Static.GetStringWidth(_yAxis.MinLabelWidthText, Font_ForAxisCaption), iWidthRightLabel);
 
             // Reduce Area by the title and the captions
             if (Title.Length > 0)
-                iSpace_Top += Static.GetTextHeight(Title, Font_Title) + GapTitleChart;
+                iSpace_Top += Static.GetStringHeight(Title, Font_Title) + GapTitleChart;
             if (Caption.Length > 0)
                 iSpace_Top += iHeightCaption + CaptionGap;
             if (BottomCaption.Length > 0)
                 iSpace_Bottom += iHeightCaption + _GapCaptionChart;
             if (LeftCaption.Length > 0)
-                iSpace_Left += Static.GetTextWidth(LeftCaption, Font_Caption) + CaptionGap;
+                iSpace_Left += Static.GetStringWidth(LeftCaption, Font_Caption) + CaptionGap;
             if (RightCaption.Length > 0)
-                iSpace_Right += Static.GetTextWidth(RightCaption, Font_Caption) + CaptionGap;
+                iSpace_Right += Static.GetStringWidth(RightCaption, Font_Caption) + CaptionGap;
 
             // Width or height can come out zero or negative when the control is smaller than
             // margins plus label space; the radius then follows from those values unchanged.
@@ -274,7 +274,7 @@ namespace Charting
             // Find the first interval whose labels do not overlap each other
             foreach (ChartIntervals ci in Enum.GetValues(typeof(ChartIntervals)))
             {
-                if ((_xAxis.Direction & ci) == ci)
+                if ((_xAxis.Intervals & ci) == ci)
                 {
                     // fetch the texts for the cache
                     rBuffer.Rings.Clear();
@@ -297,7 +297,7 @@ namespace Charting
                             string sText = rBuffer.FormatLabel(i);
                             rBuffer.Rings.Add(new AxisTickLabel(_xAxis.ToLabelAngle((float)i), sText));
                             System.Drawing.PointF pt = rBuffer.PointAt(i, rBuffer.Radius + _xAxis.MajorTickLength);
-                            Size szText = Static.GetTextSize(rBuffer.FormatLabel(i), Font_ForAxisCaption);
+                            Size szText = Static.GetStringSize(rBuffer.FormatLabel(i), Font_ForAxisCaption);
                             System.Drawing.PointF ptText = System.Drawing.PointF.Empty;
                             // Labels on the right half are anchored at their left edge, those at
                             // 90 and 270 are centred, and those on the left are anchored at their
@@ -355,7 +355,7 @@ namespace Charting
                             AxisTickLabel tick = new AxisTickLabel(_xAxis.ToLabelAngle((float)delta), "");
                             // Every tick that falls on the major spacing is Major, all others are
                             // Minor; the tick length is picked from this kind.
-                            tick.Kind = (delta % iHalfIncreasement) != 0 ? SeriesMode.Minor : SeriesMode.Major;
+                            tick.Kind = (delta % iHalfIncreasement) != 0 ? SeriesMode.Default : SeriesMode.Extended;
                             rBuffer.Spokes.Add(tick);
                         }
                         break;
@@ -364,10 +364,10 @@ namespace Charting
             }
             // True when radius labels are anchored left or right, which in a full circle means
             // they lie on the horizontal line through the centre.
-            bool flag = (this._yAxis.LabelAnchor & (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)) != 0;
+            bool flag = (this._yAxis.LabelAxes & (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)) != 0;
             // The lower and upper value are sorted here, so the radius axis may run in either
             // direction.
-            rBuffer.style = new AxisTicks(flag, (int)Math.Round((double)rBuffer.Radius), Math.Min(this._yAxis.CenterValue, this._yAxis.OuterValue), Math.Max(this._yAxis.CenterValue, this._yAxis.OuterValue), this.Font_ForAxisCaption, this._yAxis.Prefix, this._yAxis.Suffix, this._yAxis.Format);
+            rBuffer.style = new AxisTicks(flag, (int)Math.Round((double)rBuffer.Radius), Math.Min(this._yAxis.CenterValue, this._yAxis.OuterValue), Math.Max(this._yAxis.CenterValue, this._yAxis.OuterValue), this.Font_ForAxisCaption, this._yAxis.Prefix, this._yAxis.Suffix, this._yAxis.MinLabelWidthText);
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace Charting
                 g.DrawLine(Pens.Black, ptPos1, ptPos2);
                 // Each label is drawn from the outer end of its tick; the angle-axis string format
                 // anchors it to match the side of the circle it lies on.
-                g.DrawString(ai.Text, Font_ForAxisCaption, Brushes.Black, ptPos2, _xAxis.CreateLabelFormat(ai.Value));
+                g.DrawString(ai.Label, Font_ForAxisCaption, Brushes.Black, ptPos2, _xAxis.CreateLabelFormat(ai.Value));
             }
             // title and captions
             if (Title.Length > 0)
@@ -409,17 +409,17 @@ namespace Charting
                 // and gap are taken off first.
                 int iTitleY = rBuffer.Bounds.Top - GapTitleChart;
                 if (Caption.Length > 0)
-                    iTitleY -= Static.GetTextHeight(Caption, Font_Caption) + CaptionGap;
-                g.DrawString(Title, Font_Title, Brushes.Black, 0.5F * (rBuffer.Bounds.Left + rBuffer.Bounds.Right), iTitleY, Static.BottomCenter);
+                    iTitleY -= Static.GetStringHeight(Caption, Font_Caption) + CaptionGap;
+                g.DrawString(Title, Font_Title, Brushes.Black, 0.5F * (rBuffer.Bounds.Left + rBuffer.Bounds.Right), iTitleY, Static.StringFormatCenterBottom);
             }
             if (LeftCaption.Length > 0)
-                g.DrawString(LeftCaption, Font_Caption, Brushes.Black, rBuffer.Bounds.Left - CaptionGap, rBuffer.Center.Y, Static.MiddleRight);
+                g.DrawString(LeftCaption, Font_Caption, Brushes.Black, rBuffer.Bounds.Left - CaptionGap, rBuffer.Center.Y, Static.StringFormatRightCenter);
             if (RightCaption.Length > 0)
-                g.DrawString(RightCaption, Font_Caption, Brushes.Black, rBuffer.Bounds.Right + CaptionGap, rBuffer.Center.Y, Static.MiddleLeft);
+                g.DrawString(RightCaption, Font_Caption, Brushes.Black, rBuffer.Bounds.Right + CaptionGap, rBuffer.Center.Y, Static.StringFormatLeftCenter);
             if (Caption.Length > 0)
-                g.DrawString(Caption, Font_Caption, Brushes.Black, rBuffer.Center.X, rBuffer.Bounds.Top - CaptionGap, Static.BottomCenter);
+                g.DrawString(Caption, Font_Caption, Brushes.Black, rBuffer.Center.X, rBuffer.Bounds.Top - CaptionGap, Static.StringFormatCenterBottom);
             if (BottomCaption.Length > 0)
-                g.DrawString(BottomCaption, Font_Caption, Brushes.Black, rBuffer.Center.X, rBuffer.Bounds.Bottom + CaptionGap, Static.TopCenter);
+                g.DrawString(BottomCaption, Font_Caption, Brushes.Black, rBuffer.Center.X, rBuffer.Bounds.Bottom + CaptionGap, Static.StringFormatCenterTop);
 
             // layers (the grid is drawn before the layer it belongs to)
             for (int iLayer = 0; iLayer < _Layers.Count; iLayer++)
@@ -432,7 +432,7 @@ namespace Charting
                 if (layer.Equals(Layer_Grid))
                 {
                     // spokes of the grid
-                    if (_xAxis.ShowGrid)
+                    if (_xAxis.ShowGridLines)
                     {
                         using (Pen penSpokes = new Pen(GridColor))
                         {
@@ -447,7 +447,7 @@ namespace Charting
                         }
                     }
                     // rings of the grid
-                    if (_yAxis.ShowGrid)
+                    if (_yAxis.ShowGridLines)
                     {
                         using (Pen penRings = new Pen(GridColor))
                         {
@@ -473,9 +473,9 @@ namespace Charting
                             float fRadius = rBuffer.ValueToRadius(arrMinor[iMinor].Value);
                             // In half-circle mode the radius ticks hang below the base line on
                             // each side where labels are anchored.
-                            if ((_yAxis.LabelAnchor & AnchorStyles.Right) == AnchorStyles.Right)
+                            if ((_yAxis.LabelAxes & AnchorStyles.Right) == AnchorStyles.Right)
                                 g.DrawLine(Pens.Black, rBuffer.Center.X + fRadius, rBuffer.Center.Y, rBuffer.Center.X + fRadius, rBuffer.Center.Y + _yAxis.GetTickLength(arrMinor[iMinor].Kind));
-                            if ((_yAxis.LabelAnchor & AnchorStyles.Left) == AnchorStyles.Left)
+                            if ((_yAxis.LabelAxes & AnchorStyles.Left) == AnchorStyles.Left)
                                 g.DrawLine(Pens.Black, rBuffer.Center.X - fRadius, rBuffer.Center.Y, rBuffer.Center.X - fRadius, rBuffer.Center.Y + _yAxis.GetTickLength(arrMinor[iMinor].Kind));
                         }
                     }
@@ -487,7 +487,7 @@ namespace Charting
                     for (int iTick = 0; iTick < arrTicks.Length; iTick++)
                     {
                         float fRadius = rBuffer.ValueToRadius(arrTicks[iTick].Value);
-                        Rectangle rectLabel = new Rectangle(0, 0, rBuffer.style.GetLabelSize(), Static.GetTextHeight("Xq", Font_ForAxisCaption));
+                        Rectangle rectLabel = new Rectangle(0, 0, rBuffer.style.GetLabelSize(), Static.GetStringHeight("Xq", Font_ForAxisCaption));
                         // In a full circle, labels that would cross the rim are left out; on the
                         // half circle's base line there is room below for them.
                         if (_xAxis.WrapNegative || fRadius + rectLabel.Height / 2 < rBuffer.Radius)
@@ -497,7 +497,7 @@ namespace Charting
                             {
                                 // Every anchor flag that is set gets its own copy of the label;
                                 // None is skipped because it matches any mask.
-                                if (anchor != AnchorStyles.None && (_yAxis.LabelAnchor & anchor) == anchor)
+                                if (anchor != AnchorStyles.None && (_yAxis.LabelAxes & anchor) == anchor)
                                 {
                                     if (fRadius > 0F || !bZeroDrawn)
                                     {
@@ -507,13 +507,13 @@ namespace Charting
                                             {
                                                 if (fRadius == 0F)
                                                     bZeroDrawn = true;
-                                                g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Text, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, rBuffer.Center.X + fRadius, rBuffer.Center.Y + _yAxis.MajorTickLength, Static.TopCenter);
+                                                g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Label, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, rBuffer.Center.X + fRadius, rBuffer.Center.Y + _yAxis.MajorTickLength, Static.StringFormatCenterTop);
                                             }
                                             else if (anchor == AnchorStyles.Left && (!bZeroDrawn || fRadius > 0F))
                                             {
                                                 if (fRadius == 0F)
                                                     bZeroDrawn = true;
-                                                g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Text, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, rBuffer.Center.X - fRadius, rBuffer.Center.Y + _yAxis.MajorTickLength, Static.TopCenter);
+                                                g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Label, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, rBuffer.Center.X - fRadius, rBuffer.Center.Y + _yAxis.MajorTickLength, Static.StringFormatCenterTop);
                                             }
                                         }
                                         else
@@ -543,7 +543,7 @@ namespace Charting
                                             // A grid-coloured box behind each label sets it apart
                                             // from the rings it sits on.
                                             g.FillRectangle(new SolidBrush(GridColor), rectLabel);
-                                            g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Text, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, 0F, 0F, Static.MiddleCenter);
+                                            g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Label, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, 0F, 0F, Static.StringFormatCenterCenter);
                                             g.EndContainer(gcLabel);
                                         }
                                     }
@@ -556,9 +556,9 @@ namespace Charting
                 // into the next layer or the outline.
                 GraphicsContainer gcLayer = g.BeginContainer();
                 g.SmoothingMode = SmoothingMode;
-                // Inside layers are clipped to the circle; other layer types may draw over the
+                // Plot layers are clipped to the circle; other layer types may draw over the
                 // labels and margins too.
-                if (layer.LayerType == PolarLayerType.Inside)
+                if (layer.LayerType == PolarLayerType.Plot)
                     g.SetClip(rBuffer.Path);
                 layer.RaisePaint(new PolarPaintEventArgs(g, rBuffer));
                 g.EndContainer(gcLayer);

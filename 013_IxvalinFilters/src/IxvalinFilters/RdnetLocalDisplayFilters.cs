@@ -1,4 +1,5 @@
 using BRASATRA.Plugin.SystemDefinitionFilterData;
+using S4.Core;
 
 namespace IxvalinFilters
 {

@@ -1,11 +1,11 @@
-using esbb;
+using Persistence2;
 using System;
 
 namespace Geometry
 {
   #region Позиция лог. элемента
   /// <summary>Позиция лог. элемента</summary>
-  public class HorVerRotation : Persistable
+  public class HorVerRotation : Persistence2.IPersistable
   {
     /// <summary>Коэф. преобразования Град -> Рад</summary>
     public const double DegToRad = Math.PI / 180.0;
@@ -29,7 +29,7 @@ namespace Geometry
     /// arguments.
     /// </summary>
     public HorVerRotation(Measure posHor, Measure posVer, Measure posRot)
-      : this(posHor.Value, posVer.Value, posRot.Value)
+      : this(posHor.Degrees, posVer.Degrees, posRot.Degrees)
     {
     }
     #endregion
@@ -94,16 +94,16 @@ namespace Geometry
     {
       // This writes into the target's existing Measure objects instead of replacing them, so each
       // of them must already be set.
-      p.Vertical.Value = this.Vertical.Value;
-      p.Rotation.Value = this.Rotation.Value;
-      p.Horizontal.Value = this.Horizontal.Value;
+      p.Vertical.Degrees = this.Vertical.Degrees;
+      p.Rotation.Degrees = this.Rotation.Degrees;
+      p.Horizontal.Degrees = this.Horizontal.Degrees;
     }
 
     public void CopyFrom(HorVerRotation p)
     {
-      this.Horizontal.Value = p.Horizontal.Value;
-      this.Vertical.Value = p.Vertical.Value;
-      this.Rotation.Value = p.Rotation.Value;
+      this.Horizontal.Degrees = p.Horizontal.Degrees;
+      this.Vertical.Degrees = p.Vertical.Degrees;
+      this.Rotation.Degrees = p.Rotation.Degrees;
     }
 
     /// <summary>Зеленая строка состояния</summary>
@@ -114,22 +114,22 @@ namespace Geometry
     }
 
     /// <summary>Прочитать хеш</summary>
-    public void LoadFrom(IValueStore hash, string sign)
+    public void Load(IValueStore hash, string sign)
     {
       // A key missing from the store leaves the current value in place, because it is passed as
       // the default.
-      this.Horizontal.Value = hash.ReadDouble(sign + ".Hor", this.Horizontal.Value);
-      this.Vertical.Value = hash.ReadDouble(sign + ".Ver", this.Vertical.Value);
-      this.Rotation.Value = hash.ReadDouble(sign + ".Rot", this.Rotation.Value);
+      this.Horizontal.Degrees = hash.GetValue(sign + ".Hor", this.Horizontal.Degrees);
+      this.Vertical.Degrees = hash.GetValue(sign + ".Ver", this.Vertical.Degrees);
+      this.Rotation.Degrees = hash.GetValue(sign + ".Rot", this.Rotation.Degrees);
     }
 
     /// <summary>Записать хеш</summary>
-    public void SaveTo(IValueStore hash, string sign)
+    public void Save(IValueStore hash, string sign)
     {
-      // Keys are the sign plus ".Hor", ".Ver" or ".Rot", matching the keys read in LoadFrom.
-      hash.WriteDouble(sign + ".Hor", this.Horizontal.Value);
-      hash.WriteDouble(sign + ".Ver", this.Vertical.Value);
-      hash.WriteDouble(sign + ".Rot", this.Rotation.Value);
+      // Keys are the sign plus ".Hor", ".Ver" or ".Rot", matching the keys read in Load.
+      hash.SetValue(sign + ".Hor", this.Horizontal.Degrees);
+      hash.SetValue(sign + ".Ver", this.Vertical.Degrees);
+      hash.SetValue(sign + ".Rot", this.Rotation.Degrees);
     }
     #endregion
   }

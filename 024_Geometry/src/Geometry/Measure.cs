@@ -81,7 +81,7 @@ namespace Geometry
             IsEmpty = true;
             // The arguments are passed as sin, then cos, the reverse of this constructor's
             // parameter order.
-            Radians = s4ge.fwpo.gjfc(sin, cos);
+            Radians = Math.Atan2(sin, cos);
         }
 
         public bool IsEmpty { get { return isEmpty; } set { isEmpty = value; } }
@@ -383,7 +383,7 @@ namespace Geometry
 
         public static Double Remainder(Double x, Double y)
         {
-            return s4ge.fwpo.gjfc(x, y);
+            return Math.IEEERemainder(x, y);
         }
 
         /// <summary>

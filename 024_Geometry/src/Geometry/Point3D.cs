@@ -1,12 +1,13 @@
-using esbb;
+using Persistence2;
 using s3;
-using s4co;
+using S4.Core;
+using Vector3Double = S4.Core.Point3D;
 
 namespace Geometry
 {
   #region Позиция лог. элемента
   /// <summary>Позиция лог. элемента</summary>
-  public class Point3D : Persistable
+  public class Point3D : Persistence2.IPersistable
   {
     //Координаты 
     private double x; //Координата X
@@ -172,21 +173,21 @@ namespace Geometry
     #endregion
 
     /// <summary>Прочитать хеш</summary>
-    public void LoadFrom(IValueStore hash, string sign)
+    public void Load(IValueStore hash, string sign)
     {
       // Values are looked up by sign and axis name, and the current coordinate is the default when
       // a key is missing.
-      this.X = StoreHelper.GetDouble(hash, sign, "X", this.X);
-      this.Y = StoreHelper.GetDouble(hash, sign, "Y", this.Y);
-      this.Z = StoreHelper.GetDouble(hash, sign, "Z", this.Z);
+      this.X = SettingsExtensions.Read(hash, sign, "X", this.X);
+      this.Y = SettingsExtensions.Read(hash, sign, "Y", this.Y);
+      this.Z = SettingsExtensions.Read(hash, sign, "Z", this.Z);
     }
 
     /// <summary>Записать хеш</summary>
-    public void SaveTo(IValueStore hash, string sign)
+    public void Save(IValueStore hash, string sign)
     {
-      StoreHelper.GetDouble(hash, sign, "X", this.X);
-      StoreHelper.GetDouble(hash, sign, "Y", this.Y);
-      StoreHelper.GetDouble(hash, sign, "Z", this.Z);
+      SettingsExtensions.Write(hash, sign, "X", this.X);
+      SettingsExtensions.Write(hash, sign, "Y", this.Y);
+      SettingsExtensions.Write(hash, sign, "Z", this.Z);
     }
 
     public static Point3D FromVector3D(Vector3Double d)

@@ -1,7 +1,8 @@
 namespace DspConfiguration {
     using System;
     using System.Collections.Generic;
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using System.Linq;
     using System.ComponentModel;
 
@@ -15,7 +16,7 @@ namespace DspConfiguration {
         private String udidLabel;
 
         public ChannelGroup(ProcessorSchema resourceConfiguration){
-            this.idProperty = Identifier.sffn();
+            this.idProperty = new Identifier();
             this.resource_property = resourceConfiguration;
             // The label starts as the processor's first output label and can be replaced later.
             this.udidLabel = resource_property.UndefinedChannelSchemaFirstOutputLabel;
@@ -23,7 +24,7 @@ namespace DspConfiguration {
             // Create a channel block for every channel schema
             this.channelCountSchemas = new List<ChannelBlock>();
             // Each block gets a fresh identifier number as its channel number.
-            foreach(ChannelBlock channelSchemaToAdd in from schema in resourceConfiguration.ChannelSchemas select new ChannelBlock(Identifier.sffn().mnhe, schema)){
+            foreach(ChannelBlock channelSchemaToAdd in from schema in resourceConfiguration.ChannelSchemas select new ChannelBlock(new Identifier().mnhe, schema)){
                 this.channelCountSchemas.Add(channelSchemaToAdd);
             }
 
@@ -36,7 +37,7 @@ namespace DspConfiguration {
             for(int i=0; i<remaining; i++){
                 // Throws InvalidOperationException if the processor has no channel schemas but
                 // ChannelCount is above zero.
-                ChannelBlock channelSchemaToAdd = new ChannelBlock(Identifier.sffn().mnhe, resourceConfiguration.ChannelSchemas.First());
+                ChannelBlock channelSchemaToAdd = new ChannelBlock(new Identifier().mnhe, resourceConfiguration.ChannelSchemas.First());
                 this.channelCountSchemas.Add(channelSchemaToAdd);
             }
         }    

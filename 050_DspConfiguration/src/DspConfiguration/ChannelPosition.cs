@@ -1,7 +1,8 @@
 namespace DspConfiguration
 {
     using BRASATRA.VirtualDSP.Schema;
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using s4lo;
     using System;
 
@@ -23,7 +24,7 @@ namespace DspConfiguration
         private const string SecondIndexKey = ".SecondIndex";
         private const string TypeKey = ".Type";
         private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.ChannelPosition";
-        private readonly Identifier identifier = Identifier.sffn();
+        private readonly Identifier identifier = new Identifier();
         private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
 
 

@@ -1,6 +1,7 @@
 namespace DspConfiguration
 {
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using s4lo;
     using s4si;
 
@@ -65,7 +66,7 @@ namespace DspConfiguration
         public ActivationState Activation => this.activation;
 
 
-        private readonly Identifier identifier = Identifier.sffn();
+        private readonly Identifier identifier = new Identifier();
 
 
         public ChannelSchema(int number, ActivationState activation, IList<SampleRate> sampleRates, int defaultSampleRateIndex, IEnumerable<FirSchema> firs, IEnumerable<FirBlockSchema> multiFirs, IEnumerable<DelaySchema> delays)

@@ -1,6 +1,7 @@
 namespace DspConfiguration
 {
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using BRASATRA.VirtualDSP.Schema;
     using s4lo;
     using System.Collections.Generic;
@@ -64,7 +65,7 @@ namespace DspConfiguration
         /// <summary>
         /// Each instance gets a fresh identifier, also when created by the factory while loading.
         /// </summary>
-        private readonly Identifier Id_ = Identifier.sffn();
+        private readonly Identifier Id_ = new Identifier();
         public FirBlockSchema(ChannelPosition channelPosition, BlockAvailability multiAvailability, IEnumerable<FirSchema> firs)
         {
             this.channelPosition = channelPosition;

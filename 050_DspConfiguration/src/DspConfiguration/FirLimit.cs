@@ -1,7 +1,8 @@
 namespace DspConfiguration
 {
     using BRASATRA.VirtualDSP.Schema;
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using s4lo;
     using s4si;
 
@@ -191,7 +192,7 @@ namespace DspConfiguration
         {
             return new FirLimit();
         }
-        private readonly Identifier identifier = Identifier.sffn();
+        private readonly Identifier identifier = new Identifier();
 
 
         public Identifier Identifier => this.identifier;

@@ -1,6 +1,7 @@
 namespace DspConfiguration
 {
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using s4lo;
     using System;
 
@@ -31,7 +32,7 @@ namespace DspConfiguration
             }
         }
 
-        private readonly Identifier Id_ = Identifier.sffn();
+        private readonly Identifier Id_ = new Identifier();
 
         /// <summary>
         /// The label is stored as given, with no check for null or empty.

@@ -1,7 +1,7 @@
 namespace DspConfiguration {
     using System;
     using System.Collections.Generic;
-    using s4co;
+    using S4.Core;
 
     /// <summary>
     /// A named set of channel groups under one configuration id.

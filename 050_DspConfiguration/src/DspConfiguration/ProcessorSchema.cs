@@ -1,6 +1,7 @@
 namespace DspConfiguration
 {
-    using s4co;
+    using S4.Core;
+    using Identifier = S4.Core.ObjectId;
     using s4lo;
     using System.Collections.Generic;
 
@@ -71,7 +72,7 @@ namespace DspConfiguration
             }
         }
 
-        private Identifier Id_ = Identifier.sffn();
+        private Identifier Id_ = new Identifier();
         /// <summary>
         /// Each output label becomes one OutputSchema, in the order the collection enumerates.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using ptoj = TELVETIX.Config.TELVETIXConfiguration;
 using s4gco = S4.GUI.Controls.Logic.ControlInfoPersistence;
-using s4co = S4.Core.Observable;
 using pvcr = S4.GUI.Interfaces.IControlInfoPersistence;
 using System.IO;
 using System.Text;

@@ -222,36 +222,36 @@ namespace App.Ui
 
     private void ButtonStart_Click(object sender = null, EventArgs e = null)
     {
-      EventRaiser.NullSafeCall(_pageRequested, 1);
+      EventRaiser.Raise(_pageRequested, 1);
     }
 
     private void ButtonFastBackward_Click(object sender, EventArgs e)
     {
       // Steps five pages back, stopping at 1: page 3 requests 1, page 9 requests 4.
-      EventRaiser.NullSafeCall(_pageRequested, Math.Max(1, _currentPage - 5));
+      EventRaiser.Raise(_pageRequested, Math.Max(1, _currentPage - 5));
     }
 
     private void ButtonBackward_Click(object sender = null, EventArgs e = null)
     {
       if (_currentPage > 1)
-        EventRaiser.NullSafeCall(_pageRequested, _currentPage - 1);
+        EventRaiser.Raise(_pageRequested, _currentPage - 1);
     }
 
     private void ButtonForward_Click(object sender = null, EventArgs e = null)
     {
       if (_currentPage < _pageCount)
-        EventRaiser.NullSafeCall(_pageRequested, _currentPage + 1);
+        EventRaiser.Raise(_pageRequested, _currentPage + 1);
     }
 
     private void ButtonFastForward_Click(object sender, EventArgs e)
     {
       // Steps five pages forward, stopping at PageCount: page 3 of 6 requests 6.
-      EventRaiser.NullSafeCall(_pageRequested, Math.Min(_pageCount, _currentPage + 5));
+      EventRaiser.Raise(_pageRequested, Math.Min(_pageCount, _currentPage + 5));
     }
 
     private void ButtonEnd_Click(object sender = null, EventArgs e = null)
     {
-      EventRaiser.NullSafeCall(_pageRequested, _pageCount);
+      EventRaiser.Raise(_pageRequested, _pageCount);
     }
 
     protected override void Dispose(bool disposing)

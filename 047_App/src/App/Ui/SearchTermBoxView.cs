@@ -76,7 +76,7 @@ namespace App.Ui
       }
     }
 
-    private void SearchBoxOnTextChanged(object sender, EventArgs e) => EventRaiser.NullSafeCall(_textChanged);
+    private void SearchBoxOnTextChanged(object sender, EventArgs e) => EventRaiser.Raise(_textChanged);
 
     private void SearchBoxView_GotFocus(object sender, EventArgs e)
     {

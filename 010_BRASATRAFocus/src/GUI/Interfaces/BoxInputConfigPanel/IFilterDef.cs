@@ -1,4 +1,4 @@
-using BRASATRA.SignalProc;
+using Signals;
 using System.Collections.Generic;
 
 namespace BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel

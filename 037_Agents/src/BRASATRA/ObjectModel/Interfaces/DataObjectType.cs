@@ -8,6 +8,11 @@ namespace BRASATRA.ObjectModel.Interfaces
         /// No DataObject state machine exists for this value; its constructor throws.
         /// </summary>
         SyncStream = 2,
-        AsyncStream = 3
+        AsyncStream = 3,
+        /// <summary>
+        /// 039's names: a data object refreshed by its agent, and a plain stream its writer bumps.
+        /// </summary>
+        DataObject = AutoRefresh,
+        StandardObject = AsyncStream
     }
 }

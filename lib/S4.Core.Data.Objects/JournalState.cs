@@ -1,4 +1,4 @@
-namespace s4ob
+namespace S4.Core.Data.Objects
 {
     /// <summary>
     /// The journal state object of a store; PropertyStore starts a new one on each load and save.

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace IxvalinFilters
+namespace S4.Core
 {
   /// <summary>
   ///   a type which represents an optional value. (nullable)
@@ -8,7 +8,7 @@ namespace IxvalinFilters
   /// <typeparam name="T0">
   ///   the type which should be represented as an optional value. (nullable)
   /// </typeparam>
-  public struct Optional<T0> where T0 : class
+  public struct Optional<T0>
   {
     /// <summary>
     /// Invariant: _hasValue is true exactly when _value is not null. The default struct value is
@@ -32,7 +32,7 @@ namespace IxvalinFilters
         _hasValue = true;
         return;
       }
-      _value = null;
+      _value = default(T0);
       _hasValue = false;
     }
 
@@ -61,5 +61,15 @@ namespace IxvalinFilters
     ///   The <see cref="Optional{T0}"/>.
     /// </returns>
     public static implicit operator Optional<T0>( T0 value ) => new Optional<T0>( value );
+
+    /// <summary>
+    ///   An Optional that holds <paramref name="value"/>.
+    /// </summary>
+    public static Optional<T0> Some( T0 value ) => new Optional<T0>( value );
+
+    /// <summary>
+    ///   An empty Optional.
+    /// </summary>
+    public static Optional<T0> None() => default( Optional<T0> );
   }
 }

@@ -1,0 +1,11 @@
+namespace BRASATRA.Plugin.Notifications
+{
+    public enum Severity
+    {
+        Success,
+        Info,
+        Warning,
+        Error,
+        InProgress,
+    }
+}

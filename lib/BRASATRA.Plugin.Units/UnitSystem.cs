@@ -1,0 +1,8 @@
+namespace BRASATRA.Plugin.Units
+{
+    public enum UnitSystem
+    {
+        MetricSi,
+        Us,
+    }
+}

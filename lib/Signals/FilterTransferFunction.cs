@@ -1,0 +1,53 @@
+using System.Numerics;
+using S4.Core;
+using s4lo;
+
+namespace Signals
+{
+    /// <summary>
+    /// A filter's response readable at any frequency (ContinuousFilterProcessor): its spectrum
+    /// points, read between them as kfny does.
+    /// </summary>
+    public class FilterTransferFunction : IColorWriter
+    {
+        private const string SpectrumKey = "S";
+        private Spectrum spectrum;
+
+        private FilterTransferFunction()
+        {
+        }
+
+        public FilterTransferFunction(Spectrum spectrum)
+        {
+            this.spectrum = spectrum;
+        }
+
+        public Complex Evaluate(double frequency)
+        {
+            return new kfny(spectrum).kyew(frequency);
+        }
+
+        public Phasor PhasorAt(double frequency)
+        {
+            return new kfny(spectrum).PhasorAt(frequency);
+        }
+
+        public ObjectId Id { get; } = new ObjectId();
+
+        public string SerializationName => SignalTypes.FilterTransferFunctionName;
+
+        public FormatVersion Descriptor => SignalTypes.Version;
+
+        public void Load(IDataStore store, KeyPath path, LoadState state)
+        {
+            spectrum = (Spectrum)ColorServices.ymli(store, path + SpectrumKey, state);
+        }
+
+        public void Save(IDataStore store, KeyPath path, SaveState state)
+        {
+            ColorServices.ymli(spectrum, store, path + SpectrumKey, state);
+        }
+
+        internal static IPersistable Create() => new FilterTransferFunction();
+    }
+}

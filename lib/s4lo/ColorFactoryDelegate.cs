@@ -1,0 +1,7 @@
+namespace s4lo
+{
+    /// <summary>
+    /// Creates an empty instance of a registered type for loading to fill in.
+    /// </summary>
+    public delegate IPersistable ColorFactoryDelegate();
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Numerics;
+using System.Threading.Tasks;
+using Agents;
+using BRASATRA.ObjectModel.Interfaces;
+using ProcessorArrays;
+using Signals;
+using Xunit;
+
+namespace Tests
+{
+    public class AgentsTests
+    {
+        private static readonly SignalContext Grid = new SignalContext(new[] { 100.0, 1000.0 });
+
+        private static void WaitFor(Agent agent)
+        {
+            Assert.True(Task.Run(agent.Wait).Wait(10000), "the agent did not catch up");
+        }
+
+        [Fact]
+        public void SinkAgentUpdatesItsOutputFromItsDataObjects()
+        {
+            var input = new SignalBuffer(1, false, Grid);
+            input.Values[0][0] = 2;
+            input.Values[0][1] = new Complex(0, 1);
+            var gain = new ChangeableGain { GainValue = new GainValue(3) };
+            var output = new SignalBuffer(1, true, Grid);
+            var sink = new ProcessorSink(new ProcessorConnector(gain, DataObjectType.AsyncStream), input, output);
+            try
+            {
+                Assert.Equal(Agent.AgentState.Running, sink.State);
+                input.Pause();
+                WaitFor(sink);
+                Assert.Equal(ObjectState.Ready, output.Status);
+                Assert.Equal(6, output.Values[0][0].Real, 9);
+                Assert.Equal(3, output.Values[0][1].Imaginary, 9);
+
+                gain.GainValue = new GainValue(0.5);
+                WaitFor(sink);
+                Assert.Equal(1, output.Values[0][0].Real, 9);
+                Assert.Throws<AgentException>(() => new ProcessorSink(new ProcessorConnector(gain, DataObjectType.AsyncStream), input, output));
+            }
+            finally
+            {
+                Assert.True(sink.HaltAsync().Wait(10000));
+            }
+            Assert.Equal(Agent.AgentState.Stopped, sink.State);
+            Assert.Null(output.Worker);
+        }
+
+        [Fact]
+        public void FailingProcessorLeavesTheOutputIdleWithoutNewData()
+        {
+            var input = new SignalBuffer(1, false, Grid);
+            var shortFilter = new TransferFunction(new SignalContext(new[] { 100.0 }));
+            var output = new SignalBuffer(1, true, Grid);
+            var sink = new ProcessorSink(new ProcessorConnector(new ChangeableFilter(new FilterProcessor(shortFilter)), DataObjectType.StandardObject), input, output);
+            var changes = 0;
+            var sawReady = false;
+            output.Ended += (sender, args) => { changes++; sawReady |= output.Status == ObjectState.Ready; };
+            try
+            {
+                input.Pause();
+                WaitFor(sink);
+                Assert.True(changes >= 2);
+                Assert.False(sawReady);
+                Assert.Equal(ObjectState.Idle, output.Status);
+            }
+            finally
+            {
+                Assert.True(sink.HaltAsync().Wait(10000));
+            }
+        }
+
+        [Fact]
+        public void ManualDataObjectOpensRunsAndClosesAgain()
+        {
+            var item = new ProcessorConnector(new ChangeableGain(), DataObjectType.ManualRefresh);
+            Assert.Equal(ObjectState.Closed, item.Status);
+            Assert.False(item.CanStart());
+            item.Cancel();
+            Assert.True(item.CanStart());
+            Assert.True(item.TrySetProgress(0.5f));
+            Assert.Equal(0.5f, item.Progress);
+            var run = item.RunAsync();
+            Assert.False(run.IsCompleted);
+            item.Pause();
+            Assert.True(run.IsCompleted);
+            Assert.Equal(ObjectState.Ready, item.Status);
+            item.Reset();
+            Assert.Equal(ObjectState.Closed, item.Status);
+            Assert.Throws<NotImplementedException>(() => new ProcessorConnector(new ChangeableGain(), DataObjectType.SyncStream));
+        }
+    }
+}
