@@ -1196,7 +1196,7 @@ namespace SourceViews
         {
           // If outlines overlap, the later speaker wins hit1. Earlier matches have already been
           // passed to selection.Select, so several speakers can be selected.
-          if (s4ge.PolygonMath.Contains(mkr, graphicsPath.PathPoints))
+          if (s4ge.GeometryMath.IsPointInPolygon(mkr, graphicsPath.PathPoints))
           {
             hit1 = i;
           }
