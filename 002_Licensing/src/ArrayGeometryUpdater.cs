@@ -48,7 +48,7 @@ namespace Licensing
                 var supp = soundSource.Session.Channels[i].Response.Beam;
                 // Each beam response is replaced with unity gain, 1+0i, at every frequency while
                 // the frequency grid is kept.
-                soundSource.Session.Channels[i].Response.Beam = new s4si.BeamData(supp.Frequencies, Enumerable.Repeat(new System.Numerics.Complex(1, 0), supp.FrequencyCount).ToList());
+                soundSource.Session.Channels[i].Response.Beam = new s4si.TransferFunction(supp.Frequencies, Enumerable.Repeat(new System.Numerics.Complex(1, 0), supp.FrequencyCount).ToList());
             }
 
             // Make sure any subarray filter is deactivated (with no LS).

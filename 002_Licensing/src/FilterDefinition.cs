@@ -14,7 +14,7 @@ namespace Licensing
     {
         private string key;
         private string label;
-        private System.Collections.Generic.IList<s4si.ChannelInfo> transferFunctions;
+        private System.Collections.Generic.IList<s4si.TransferFunction> transferFunctions;
 
         public FilterDefinition(psbk filterDefinition)
         {
@@ -54,7 +54,7 @@ namespace Licensing
             }
         }
 
-        public System.Collections.Generic.IList<s4si.ChannelInfo> TransferFunctions
+        public System.Collections.Generic.IList<s4si.TransferFunction> TransferFunctions
         {
             get
             {

@@ -10,7 +10,7 @@ namespace Licensing {
 
         private string label;
 
-        private IList<s4si.ChannelInfo> values;
+        private IList<s4si.TransferFunction> values;
         public FilterDefinitionAdapter(BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel.IFilterDef filterDef) {
             // Checks the filter definition before any member is read.
             Validation.ArgumentGuard.ThrowIfNullNamed(filterDef, "filterDef");
@@ -37,7 +37,7 @@ namespace Licensing {
             }
         }
 
-        public IList<s4si.ChannelInfo> Values {
+        public IList<s4si.TransferFunction> Values {
             get {
                 return values;
             }

@@ -31,7 +31,7 @@ namespace Licensing
 
 		private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
 
-		private List<s4si.BeamData> items;
+		private List<s4si.TransferFunction> items;
 
 		private string name;
 
@@ -80,7 +80,7 @@ namespace Licensing
 			}
 		}
 
-		public List<s4si.BeamData> Criteria => items;
+		public List<s4si.TransferFunction> Criteria => items;
 
 		public ulong Key => id.mnhe;
 
@@ -94,7 +94,7 @@ namespace Licensing
 		{
 		}
 
-		public FilterSet(string filterName, List<s4si.BeamData> filterItems, ConnectionSnapshot connectionSnapshot, OptimizerSettings optimizerSettings)
+		public FilterSet(string filterName, List<s4si.TransferFunction> filterItems, ConnectionSnapshot connectionSnapshot, OptimizerSettings optimizerSettings)
 		{
 			settings = optimizerSettings;
 			name = filterName;
@@ -109,8 +109,8 @@ namespace Licensing
 		/// </summary>
 		public FilterSet(FilterSet other)
 		{
-			items = new List<s4si.BeamData>();
-			items.AddRange(other.items.Select((s4si.BeamData item) => new s4si.BeamData((s4si.ChannelInfo)item)));
+			items = new List<s4si.TransferFunction>();
+			items.AddRange(other.items.Select((s4si.TransferFunction item) => new s4si.TransferFunction((s4si.TransferFunction)item)));
 			name = other.name;
 			snapshot = new ConnectionSnapshot(other.snapshot);
 			flags = other.flags;
@@ -119,7 +119,7 @@ namespace Licensing
 
 		public void ReadFrom(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
 		{
-			items = new List<s4si.BeamData>();
+			items = new List<s4si.TransferFunction>();
 			// Keys are the instance key plus short suffixes. They must match WriteTo and stored
 			// data, so renaming them breaks loading.
 			s4lo.ModelStore.ymli(items, reader, key + "F", context);

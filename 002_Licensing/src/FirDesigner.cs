@@ -9,17 +9,17 @@ namespace Licensing
     /// </summary>
     internal class FirDesigner
     {
-        private readonly s4si.BeamData beamData;
+        private readonly s4si.TransferFunction beamData;
         private readonly IEnvelopeParams parameters;
         private ComplexSpectrum spectrum;
         private TransferFunction transferFunction;
         private double[] coefficients;
-        private FirDesigner(s4si.BeamData beamData, IEnvelopeParams parameters)
+        private FirDesigner(s4si.TransferFunction beamData, IEnvelopeParams parameters)
         {
             this.beamData = beamData;
             this.parameters = parameters;
         }
-        public static s4si.ChannelData Design(s4si.BeamData beamData, IEnvelopeParams parameters)
+        public static s4si.ChannelData Design(s4si.TransferFunction beamData, IEnvelopeParams parameters)
         {
             FirDesigner designer = new FirDesigner(beamData, parameters);
 

@@ -656,7 +656,7 @@ namespace Licensing
     /// </summary>
     internal interface ISoundProject : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IDisposable
     {
-        IList<s4si.BeamData> Items { get; }
+        IList<s4si.TransferFunction> Items { get; }
         s4sin.IProcessorList<s4sin.ChangeableDelay> Layers { get; }
         s4gvm.IPathSource Timeline { get; }
         SoundSourceNetwork.FilterMode Mode { get; set; }
@@ -681,7 +681,7 @@ namespace Licensing
         /// <summary>
         /// Returns the ulong id of the import, which SetMode and Remove take.
         /// </summary>
-        ulong Import(string name, IDictionary<EventRunner.ObjectId, s4si.BeamData> data, OptimizerSettings settings);
+        ulong Import(string name, IDictionary<EventRunner.ObjectId, s4si.TransferFunction> data, OptimizerSettings settings);
         void Remove(ulong id);
         void Apply(SoundSourceNetworkModel model);
         void Attach(s4sogll.Channel channel);
@@ -935,7 +935,7 @@ namespace Licensing
     {
         string Name { get; }
         string Label { get; }
-        IList<s4si.ChannelInfo> Values { get; }
+        IList<s4si.TransferFunction> Values { get; }
     }
 
     internal interface IFilterOptionFactory
@@ -971,7 +971,7 @@ namespace Licensing
 
     internal interface IRouteSource
     {
-        IList<s4si.ChannelInfo> Routes { get; }
+        IList<s4si.TransferFunction> Routes { get; }
     }
 
     internal interface IRouteSet : s4siso.IChannelGroupModel, s4ob.IComponent

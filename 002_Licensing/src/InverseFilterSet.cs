@@ -38,7 +38,7 @@ namespace Licensing
         /// </summary>
         private static ChannelInfo Invert(ChannelInfo filter)
         {
-            BeamData inverted = new BeamData(filter.llyf);
+            TransferFunction inverted = new TransferFunction(filter.llyf);
 
             for (int i = 0; i < filter.llyg; i++)
             {

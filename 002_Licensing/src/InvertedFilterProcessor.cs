@@ -60,7 +60,7 @@ namespace Licensing
         {
             // The inverted route is applied to the input spectrum, cancelling the channel's own
             // filter from the input.
-            return new BeamData(this.invertedInputFilters.Routes[index]).jwur(input.Item2);
+            return new TransferFunction(this.invertedInputFilters.Routes[index]).jwur(input.Item2);
         }
 
         private static int GetConnectionIndex(IAudioProject project, ConnectionRequest connection)

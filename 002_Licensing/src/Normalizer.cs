@@ -10,7 +10,7 @@ namespace Licensing
         /// Returns 1 divided by the largest magnitude found across all responses, so scaling by it
         /// brings the loudest point to exactly 1. For a peak of 4, the factor is 0.25.
         /// </summary>
-        public static double GetNormalizationFactor(IEnumerable<s4si.BeamData> transferFunctions)
+        public static double GetNormalizationFactor(IEnumerable<s4si.TransferFunction> transferFunctions)
         {
             Validate(transferFunctions);
 
@@ -35,7 +35,7 @@ namespace Licensing
             return (1 / d);
         }
 
-        private static void Validate(IEnumerable<s4si.BeamData> transferFunctions)
+        private static void Validate(IEnumerable<s4si.TransferFunction> transferFunctions)
         {
             if (transferFunctions == null)
             {
@@ -50,7 +50,7 @@ namespace Licensing
             }
         }
 
-        private static double GetMaximumMagnitude(s4si.BeamData transferFunction)
+        private static double GetMaximumMagnitude(s4si.TransferFunction transferFunction)
         {
             double d = 0;
 

@@ -175,8 +175,8 @@ namespace Licensing
 			System.Collections.Generic.Dictionary<EventRunner.ObjectId, hfal> beamResults = results.Results;
 			System.Collections.Generic.Dictionary<
 				EventRunner.ObjectId,
-				s4si.BeamData> beams =
-				new System.Collections.Generic.Dictionary<EventRunner.ObjectId, s4si.BeamData> ();
+				s4si.TransferFunction> beams =
+				new System.Collections.Generic.Dictionary<EventRunner.ObjectId, s4si.TransferFunction> ();
 
 			foreach (var entry in beamResults) {
 				beams [entry.Key] = entry.Value.yaft;

@@ -10,7 +10,7 @@ namespace Licensing
         /// <summary>
         /// Designs one result per input in input order; an empty input gives an empty list.
         /// </summary>
-        public static List<ChannelData> ToSelectionList(IEnumerable<BeamData> sequences, AudioSettings settings)
+        public static List<ChannelData> ToSelectionList(IEnumerable<TransferFunction> sequences, AudioSettings settings)
 
         {
             return (sequences.Select(seq => FirDesigner.Design(seq, settings))).ToList();

@@ -51,7 +51,7 @@ namespace Licensing
         private SignalProc.FilterSetTemplate filterTemplate;
         private ChangeKind changes;
         private OptimizerSettings optSettings;
-        private SignalProc.BeamData bypassResponse;
+        private SignalProc.TransferFunction bypassResponse;
         private List<FilterSet> filterSets;
         private FilterSet activeFilterSet;
         private FilterMode mode;
@@ -128,7 +128,7 @@ namespace Licensing
             ConvertFilterParameters();
             project = (SoundSourceProcessor)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
             filterTemplate = (SignalProc.FilterSetTemplate)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
-            bypassResponse = (SignalProc.BeamData)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
+            bypassResponse = (SignalProc.TransferFunction)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
             reader.xtqq(key + SoundSourceNetworkKeys.ActiveFilterModeKey, out storedMode, (int)FilterMode.Bypass);
@@ -194,13 +194,13 @@ namespace Licensing
         /// <summary>
         /// Returns a new list on each call, holding the response of every filter in order.
         /// </summary>
-        public IList<SignalProc.BeamData> FilterResponses
+        public IList<SignalProc.TransferFunction> FilterResponses
         {
             get
             {
                 lock (syncRoot)
                 {
-                    List<SignalProc.BeamData> responses = new List<SignalProc.BeamData>();
+                    List<SignalProc.TransferFunction> responses = new List<SignalProc.TransferFunction>();
 
                     for (int i = 0; i < filters.Count; i++)
                     {
@@ -406,12 +406,12 @@ namespace Licensing
         /// ever added is selected automatically. The returned key is 0 only if the edit did not
         /// complete.
         /// </summary>
-        public ulong AddFilterSet(string name, IDictionary<EventRunner.ObjectId, SignalProc.BeamData> filterMap, OptimizerSettings settings)
+        public ulong AddFilterSet(string name, IDictionary<EventRunner.ObjectId, SignalProc.TransferFunction> filterMap, OptimizerSettings settings)
         {
             ulong newFilterSetId = 0;
             RunChange(() =>
             {
-                List<SignalProc.BeamData> responses = new List<SignalProc.BeamData>();
+                List<SignalProc.TransferFunction> responses = new List<SignalProc.TransferFunction>();
                 for (int i = 0; i < filters.Count; i++)
                 {
                     responses.Add(filterMap[filters[i].Filter.Id]);
@@ -643,7 +643,7 @@ namespace Licensing
         /// </summary>
         private void CreateBypassResponse(SignalProc.FilterSetTemplate template)
         {
-            bypassResponse = new SignalProc.BeamData(template);
+            bypassResponse = new SignalProc.TransferFunction(template);
             for (int i = 0; i < bypassResponse.llyg; i++)
             {
                 bypassResponse[i] = new Complex(1, 0);

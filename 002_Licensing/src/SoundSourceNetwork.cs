@@ -130,7 +130,7 @@ namespace Licensing
 
         #endregion
 
-        public IList<s4si.BeamData> Items => network.Items;
+        public IList<s4si.TransferFunction> Items => network.Items;
 
         /// <summary>
         /// Gets the delays.
@@ -247,7 +247,7 @@ namespace Licensing
         /// <returns>
         /// The identifier of the filter set.
         /// </returns>
-        public ulong Import(string name, IDictionary<EventRunner.ObjectId, s4si.BeamData> filters, OptimizerSettings settings)
+        public ulong Import(string name, IDictionary<EventRunner.ObjectId, s4si.TransferFunction> filters, OptimizerSettings settings)
         {
             return network.AddFilterSet(name, filters, settings);
         }
@@ -347,7 +347,7 @@ namespace Licensing
             s4sin.ProcessorArray<s4sin.ChangeableDelay>.RegisterType(new s4sin.ChangeableDelay().SerializationName);
             s4sin.ProcessorArray<s4sin.ChangeableGain>.RegisterType(new s4sin.ChangeableGain().SerializationName);
             // The filter node built here is used only to read its DisplayName.
-            s4sin.ProcessorArray<s4sin.ChangeableFilter>.RegisterType(new s4sin.ChangeableFilter(new s4sin.FilterProcessor(new s4si.BeamData(new s4si.RangeTemplate(1, 1, 2)))).SerializationName);
+            s4sin.ProcessorArray<s4sin.ChangeableFilter>.RegisterType(new s4sin.ChangeableFilter(new s4sin.FilterProcessor(new s4si.TransferFunction(new s4si.RangeTemplate(1, 1, 2)))).SerializationName);
         }
 
         /// <summary>

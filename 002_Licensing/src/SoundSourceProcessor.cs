@@ -139,7 +139,7 @@ namespace Licensing
 
                     double delayS = (curSPL + incEvalDelayS);
                     losses[i] = delayS;
-                    BeamData measured = new BeamData(spectrum.mtsz);
+                    TransferFunction measured = new TransferFunction(spectrum.mtsz);
 
                     for (int j = 0; j < measured.llyf.Count; ++j)
                     {

@@ -131,7 +131,7 @@ namespace Licensing
         /// </summary>
         private ITransferFunction GetTransferFunction(s3.MixerChannel filterBank)
         {
-            s4si.ChannelInfo channelInfo = signalConverter.qrxe(transferFunctionExtractor.xtsr(filterBank));
+            s4si.TransferFunction channelInfo = signalConverter.qrxe(transferFunctionExtractor.xtsr(filterBank));
             List<double> frequencies = new List<double>();
             List<Complex> values = new List<Complex>();
             // The loop count is the frequency count, so the channel must hold at least that many

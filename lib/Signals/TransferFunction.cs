@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using S4.Core;
@@ -21,6 +22,18 @@ namespace Signals
 
         public TransferFunction(SignalContext context) : base(context)
         {
+        }
+
+        /// <summary>
+        /// One value per frequency of the grid, in order (002's default output filter).
+        /// </summary>
+        public TransferFunction(SignalContext context, IEnumerable<Complex> values) : base(context)
+        {
+            var i = 0;
+            foreach (var value in values)
+            {
+                this[i++] = value;
+            }
         }
 
         public TransferFunction(TransferFunction source) : base(0)
