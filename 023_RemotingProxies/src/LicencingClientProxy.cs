@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AFMG.Licencing.Definitions;
-using AFMG.ExLicencing.Definitions;
+using BELREREX.Licencing.Definitions;
+using BELREREX.ExLicencing.Definitions;
 
 namespace RemotingProxies;
 

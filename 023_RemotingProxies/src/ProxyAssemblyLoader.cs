@@ -8,7 +8,7 @@ namespace RemotingProxies
     using BELREREX.ExLicencing.Definitions;
     using BRASATRA.SoundSources;
     using BRASATRA.SoundSources.DllInterfaceTypes;
-    using s3;
+    using CommonUtilities;
 
     /// <summary>
     /// Runs in the module's domain. It scans one assembly for concrete types implementing supported
@@ -40,7 +40,7 @@ namespace RemotingProxies
 
         public void ScanAssembly(string assemblyPath)
         {
-            searchPaths[0] = uupx.uvck(assemblyPath);
+            searchPaths[0] = PathHelper.GetDirectory(assemblyPath);
             // Reset before the existence check, so a missing file leaves an empty map and later
             // queries find nothing rather than results from an earlier scan.
             implementations = new Dictionary<Type, IEnumerable<Type>>();

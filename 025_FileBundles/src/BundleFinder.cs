@@ -26,19 +26,19 @@ namespace FileBundles
             pSpecificLoaders = specificLoaders;
         }
 
-        public okon<IFileBundle> FindBundle(string fileName, ILog log)
+        public Optional<IFileBundle> FindBundle(string fileName, ILog log)
         {
             // The existence check runs before any loader, so loaders are only asked about existing
             // files.
             if (!pFileSystem.FileInfo.FromFileName(fileName).Exists)
             {
                 log.AddEntry(new LogEntry(LogEntryType.Error, LogMessages.NoValidFileBundleUnderPath, fileName, string.Empty));
-                return okmx<IFileBundle>.uixk();
+                return Optional<IFileBundle>.None();
             }
 
             // All loaders are always called, even after one succeeds, so ambiguity can be
             // detected.
-            okon<IFileBundle>[] loadedFileBundles = (from loader in pSpecificLoaders select loader.TryLoad(fileName, log)).Where(loader => loader.lbiu).ToArray();
+            Optional<IFileBundle>[] loadedFileBundles = (from loader in pSpecificLoaders select loader.TryLoad(fileName, log)).Where(loader => loader.HasValue).ToArray();
 
             // Two loaders claiming the same file is treated as a configuration error, not a
             // choice.
@@ -48,7 +48,7 @@ namespace FileBundles
             }
 
             // Zero matches yields an empty option rather than null.
-            return loadedFileBundles.SingleOrDefault() ?? okmx<IFileBundle>.uixk();
+            return loadedFileBundles.SingleOrDefault();
         }
     }
 }

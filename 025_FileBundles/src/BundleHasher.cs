@@ -25,7 +25,7 @@ namespace FileBundles
                 hash = cryptoProvider.ComputeHash(fileData);
             }
 
-            return new ujit().wqhh(hash);
+            return new Base32Codec().Decode(hash);
         }
 
         /// <summary>

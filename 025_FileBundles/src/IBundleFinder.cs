@@ -9,7 +9,7 @@ namespace FileBundles
     public interface IBundleFinder
     {
         /// <summary>
-        /// Loads a file bundle from the given filename. In case that configured overloads return more than one Option (<see cref="okon{T}"/>)
+        /// Loads a file bundle from the given filename. In case that configured overloads return more than one Option (<see cref="Optional{T}"/>)
         /// with values, an <see cref="System.InvalidOperationException"/> is thrown.
         /// </summary>
         /// <param name="fileName">
@@ -19,6 +19,6 @@ namespace FileBundles
         /// <returns>
         /// Optional value which contains the loaded file bundle, if the user loaded any of the supported file bundle types.
         /// </returns>
-        okon<IFileBundle> FindBundle(string fileName, ILog log);
+        Optional<IFileBundle> FindBundle(string fileName, ILog log);
     }
 }

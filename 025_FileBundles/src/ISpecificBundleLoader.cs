@@ -11,7 +11,7 @@ namespace FileBundles
     {
         /// <summary>
         /// Loads a file bundle from the given filename. Should the loaded file bundle not have the type of the current instance of <see cref="ISpecificBundleLoader"/>, 
-        /// then a None option (<see cref="okon{T}"/>) is returned. Therefore when receiving multiple overloads of the 
+        /// then a None option (<see cref="Optional{T}"/>) is returned. Therefore when receiving multiple overloads of the 
         /// <see cref="IBundleFinder.FindBundle(string, ILog)"/> function, each one having a different type of <see cref="ISpecificBundleLoader"/>
         /// exactly one overload must have a value. All others must be empty options.
         /// In fact the <see cref="BundleFinder.FindBundle(string, ILog)"/> uses this functionality in order to determine the 
@@ -24,6 +24,6 @@ namespace FileBundles
         /// <returns>
         /// Optional value which contains the loaded file bundle, if the user loaded any of the supported file bundle types.
         /// </returns>
-        okon<IFileBundle> TryLoad(string fileName, ILog log);
+        Optional<IFileBundle> TryLoad(string fileName, ILog log);
     }
 }

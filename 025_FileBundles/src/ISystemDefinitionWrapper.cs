@@ -6,7 +6,7 @@ namespace FileBundles
     /// <summary>
     /// Holds a primary file's bytes and its dependent files keyed by file name.
     /// </summary>
-    public interface ISystemDefinitionWrapper : lcqr, lcqp, lcqs, lcqu
+    public interface ISystemDefinitionWrapper : IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         byte[] Data { get; }
 

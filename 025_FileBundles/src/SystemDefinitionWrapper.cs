@@ -9,7 +9,7 @@ namespace FileBundles
     /// Persistable form of a bundle's data. RegisterType must run before reading so the loader can
     /// create instances by type name.
     /// </summary>
-    public class SystemDefinitionWrapper : ISystemDefinitionWrapper, lcqr, lcqp, lcqs, lcqu
+    public class SystemDefinitionWrapper : ISystemDefinitionWrapper, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         /// <summary>
         /// TypeNameValue, DataKey, DependenciesKey and CurrentVersion are part of the stored
@@ -21,15 +21,15 @@ namespace FileBundles
 
         private Dictionary<string, byte[]> pDependencies;
         private byte[] pData;
-        private readonly oknd pId;
+        private readonly ObjectId pId;
 
         /// <summary>
         /// Parameterless constructor used by the registered factory, which then fills fields
-        /// through ReadFrom.
+        /// through Load.
         /// </summary>
         private SystemDefinitionWrapper()
         {
-            pId = new oknd();
+            pId = new ObjectId();
         }
 
         public SystemDefinitionWrapper(byte[] data, Dictionary<string, byte[]> dependencies) : this()
@@ -40,38 +40,38 @@ namespace FileBundles
 
         public static void RegisterType()
         {
-            lcql.eucf(TypeNameValue, CurrentVersion, () => new SystemDefinitionWrapper());
+            ColorServices.ymli(TypeNameValue, CurrentVersion, () => new SystemDefinitionWrapper());
         }
 
         public byte[] Data { get { return pData; } }
 
         public Dictionary<string, byte[]> Dependencies { get { return pDependencies; } }
 
-        public oknd Id { get { return pId; } }
+        public ObjectId Id { get { return pId; } }
 
-        public string TypeName { get { return TypeNameValue; } }
+        public string SerializationName { get { return TypeNameValue; } }
 
-        public lcpz Version { get { return CurrentVersion; } }
+        public FormatVersion Descriptor { get { return CurrentVersion; } }
 
-        public void WriteTo(lcqq writer, lcqh path, lcqn context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            writer.rrqw(path + DataKey, Data);
+            writer.xtou(path + DataKey, Data);
             // Each dependency is written as a nested wrapper with no dependencies of its own, so
             // nesting stays one level deep.
-            lcql.eucf<SystemDefinitionWrapper>(
+            ColorServices.ymli<SystemDefinitionWrapper>(
                 Dependencies.ToDictionary(d => d.Key, d => new SystemDefinitionWrapper(d.Value, new Dictionary<string, byte[]>())),
                 writer, path + DependenciesKey, context);
         }
 
-        public void ReadFrom(lcqq reader, lcqh path, lcqj context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // Missing Data reads back as an empty array rather than null.
-            reader.rrss(path + DataKey, ref pData, new byte[0]);
-            Dictionary<string, SystemDefinitionWrapper> loadedDependencies = lcql.eucf<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
+            reader.xtqq(path + DataKey, out pData, new byte[0]);
+            Dictionary<string, SystemDefinitionWrapper> loadedDependencies = ColorServices.ymli<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
             // Reading replaces the dependency dictionary, keeping only each nested wrapper's Data.
             pDependencies = loadedDependencies.ToDictionary(d => d.Key, d => d.Value.Data);
         }
 
-        private static readonly lcpz CurrentVersion = new lcpz(0, 1);
+        private static readonly FormatVersion CurrentVersion = new FormatVersion(0, 1);
     }
 }

@@ -12,6 +12,7 @@ namespace Signals
         internal const string SpectrumName = "BRASATRA.SignalProc.Spectrum";
         internal const string FilterTransferFunctionName = "BRASATRA.SignalProc.FilterTransferFunction";
         internal const string ExtrapolatorName = "BRASATRA.SignalProc.Extrapolator";
+        internal const string SampleRateName = "BRASATRA.SignalProc.SampleRate";
         internal static readonly FormatVersion Version = new FormatVersion(1, 0);
 
         public static void Register()
@@ -21,6 +22,7 @@ namespace Signals
             ColorServices.ymli(SpectrumName, Version, Spectrum.Create);
             ColorServices.ymli(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
             ColorServices.ymli(ExtrapolatorName, Version, kflk.Create);
+            ColorServices.ymli(SampleRateName, Version, SampleRate.Create);
         }
     }
 }

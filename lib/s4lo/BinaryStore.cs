@@ -64,19 +64,32 @@ namespace s4lo
             value = values.TryGetValue(key.ToString(), out object stored) ? (T)stored : defaultValue;
         }
 
-        public void xtqq<T>(KeyPath key, List<T> items, List<T> defaultItems)
+        public void xtqq<T>(KeyPath key, ICollection<T> items, ICollection<T> defaultItems)
         {
             items.Clear();
-            items.AddRange(values.TryGetValue(key.ToString(), out object stored) ? (IEnumerable<T>)stored : defaultItems);
+            foreach (T item in values.TryGetValue(key.ToString(), out object stored) ? (IEnumerable<T>)stored : defaultItems.ToArray())
+            {
+                items.Add(item);
+            }
+        }
+
+        public void xtox<T>(KeyPath key, out T value, T defaultValue) where T : class, IPersistable
+        {
+            value = (T)ColorServices.ymli(this, key, new LoadState()) ?? defaultValue;
+        }
+
+        public void xtnb<T>(KeyPath key, T value) where T : IColorWriter
+        {
+            ColorServices.ymli(value, this, key, new SaveState());
         }
 
         /// <summary>
-        /// Lists are kept as arrays; a type that the packed form has no tag for throws
+        /// Lists and sets are kept as arrays; a type that the packed form has no tag for throws
         /// NotSupportedException here rather than when saving.
         /// </summary>
         public void xtou<T>(KeyPath key, T value)
         {
-            object stored = value is List<double> list ? list.ToArray() : value is List<int> ints ? ints.ToArray() : (object)value;
+            object stored = value is ICollection<double> list ? list.ToArray() : value is ICollection<int> ints ? ints.ToArray() : (object)value;
             if (stored != null && Array.IndexOf(Tags, stored.GetType()) < 0)
             {
                 throw new NotSupportedException("Cannot store a " + stored.GetType() + " under " + key);

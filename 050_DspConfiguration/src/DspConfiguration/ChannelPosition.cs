@@ -12,10 +12,10 @@ namespace DspConfiguration
     /// either as one index or as an inclusive range.
     /// </summary>
     public class ChannelPosition :
-        ISchemaNode,
-        ISchemaSerializable,
-        ISchemaVersioned,
-        ISchemaWritable
+        IPersistable,
+        IColorDescribable,
+        IColorPersistable,
+        IColorWriter
     {
         private int firstIndex;
         private int secondIndex;
@@ -25,7 +25,7 @@ namespace DspConfiguration
         private const string TypeKey = ".Type";
         private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.ChannelPosition";
         private readonly Identifier identifier = new Identifier();
-        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+        private static readonly FormatVersion version = new FormatVersion(1, 0);
 
 
         /// <summary>
@@ -116,10 +116,10 @@ namespace DspConfiguration
         }
 
 
-        public Identifier Identifier => this.identifier;
+        public Identifier Id => this.identifier;
 
 
-        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             reader.xtqq(path + FirstIndexKey, out this.firstIndex, 0);
             reader.xtqq(path + SecondIndexKey, out this.secondIndex, 0);
@@ -130,7 +130,7 @@ namespace DspConfiguration
         }
 
 
-        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
             writer.xtou(path + FirstIndexKey, this.firstIndex);
             writer.xtou(path + SecondIndexKey, this.secondIndex);
@@ -138,19 +138,19 @@ namespace DspConfiguration
         }
 
 
-        public string SchemaName => SchemaNameValue;
+        public string SerializationName => SchemaNameValue;
 
 
-        public SchemaVersionInfo Version => version;
+        public FormatVersion Descriptor => version;
 
 
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 
-        private static ISchemaNode CreateInstance()
+        private static IPersistable CreateInstance()
         {
             return new ChannelPosition();
         }

@@ -15,10 +15,10 @@ namespace DspConfiguration
     /// multi-FIR and delay blocks it offers.
     /// </summary>
     public class ChannelSchema :
-        ISchemaNode,
-        ISchemaSerializable,
-        ISchemaVersioned,
-        ISchemaWritable
+        IPersistable,
+        IColorDescribable,
+        IColorPersistable,
+        IColorWriter
     {
         private List<SampleRate> sampleRates;
         private int defaultSampleRateIndex;
@@ -35,7 +35,7 @@ namespace DspConfiguration
         private static string MultiFirsKey = "MultiFIRs";
         private static string DelaysKey = "Delays";
         private static string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.ChannelSchema";
-        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+        private static readonly FormatVersion version = new FormatVersion(1, 0);
 
 
         /// <summary>
@@ -88,10 +88,10 @@ namespace DspConfiguration
         }
 
 
-        public Identifier Identifier => this.identifier;
+        public Identifier Id => this.identifier;
 
 
-        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // At least one sample rate is required; a missing count reads as 0 and fails the load.
             reader.xtqq(path + SampleRateCountKey, out int count, 0);
@@ -117,17 +117,17 @@ namespace DspConfiguration
             }
 
             this.firs = new HashSet<FirSchema>();
-            SchemaRegistry.ymli<FirSchema>(this.firs, reader, path + FirsKey, context);
+            ColorServices.ymli<FirSchema>(this.firs, reader, path + FirsKey, context);
 
             this.multiFirs = new HashSet<FirBlockSchema>();
-            SchemaRegistry.ymli<FirBlockSchema>(this.multiFirs, reader, path + MultiFirsKey, context);
+            ColorServices.ymli<FirBlockSchema>(this.multiFirs, reader, path + MultiFirsKey, context);
 
             this.delays = new HashSet<DelaySchema>();
-            SchemaRegistry.ymli<DelaySchema>(this.delays, reader, path + DelaysKey, context);
+            ColorServices.ymli<DelaySchema>(this.delays, reader, path + DelaysKey, context);
         }
 
 
-        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
             // The count is written before the rates because Load reads it first to know how many
             // indexed keys follow.
@@ -139,27 +139,27 @@ namespace DspConfiguration
 
             writer.xtou(path + DefaultSampleRateIndexKey, this.defaultSampleRateIndex);
 
-            SchemaRegistry.ymli<FirSchema>(this.firs, writer, path + FirsKey, context);
+            ColorServices.ymli<FirSchema>(this.firs, writer, path + FirsKey, context);
 
-            SchemaRegistry.ymli<FirBlockSchema>(this.multiFirs, writer, path + MultiFirsKey, context);
+            ColorServices.ymli<FirBlockSchema>(this.multiFirs, writer, path + MultiFirsKey, context);
 
-            SchemaRegistry.ymli<DelaySchema>(this.delays, writer, path + DelaysKey, context);
+            ColorServices.ymli<DelaySchema>(this.delays, writer, path + DelaysKey, context);
         }
 
 
-        public string SchemaName => SchemaNameValue;
+        public string SerializationName => SchemaNameValue;
 
 
-        public SchemaVersionInfo Version => version;
+        public FormatVersion Descriptor => version;
 
 
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 
-        private static ISchemaNode CreateInstance()
+        private static IPersistable CreateInstance()
         {
             return new ChannelSchema();
         }

@@ -13,10 +13,10 @@ namespace DspConfiguration
     /// size.
     /// </summary>
     public class DelaySchema :
-        ISchemaNode,
-        ISchemaSerializable,
-        ISchemaVersioned,
-        ISchemaWritable
+        IPersistable,
+        IColorDescribable,
+        IColorPersistable,
+        IColorWriter
     {
         private BlockAvailability availability;
         private double maximum;
@@ -27,7 +27,7 @@ namespace DspConfiguration
         private const string MaximumKey = "Maximum";
         private const string ResolutionKey = "Resolution";
         private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.DelaySchema";
-        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+        private static readonly FormatVersion version = new FormatVersion(1, 0);
 
 
         public DelaySchema(ChannelPosition position, BlockAvailability availability, double maximum, double resolution)
@@ -59,10 +59,10 @@ namespace DspConfiguration
         private readonly Identifier identifier = new Identifier();
 
 
-        public Identifier Identifier => this.identifier;
+        public Identifier Id => this.identifier;
 
 
-        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // A missing availability reads as 2, not 0.
             reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
@@ -70,7 +70,7 @@ namespace DspConfiguration
 
             // The position is loaded through the registry, so ChannelPosition must have been
             // registered before this loads.
-            position = (ChannelPosition)SchemaRegistry.ymli(reader, path + ChannelPositionKey, context);
+            position = (ChannelPosition)ColorServices.ymli(reader, path + ChannelPositionKey, context);
 
             reader.xtqq(path + MaximumKey, out maximum, 0d);
 
@@ -78,9 +78,9 @@ namespace DspConfiguration
         }
 
 
-        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            SchemaRegistry.ymli((ISchemaWritable)position, writer, path + ChannelPositionKey, context);
+            ColorServices.ymli((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
             writer.xtou(path + AvailabilityKey, (int)availability);
 
@@ -90,19 +90,19 @@ namespace DspConfiguration
         }
 
 
-        public string SchemaName => SchemaNameValue;
+        public string SerializationName => SchemaNameValue;
 
 
-        public SchemaVersionInfo Version => version;
+        public FormatVersion Descriptor => version;
 
 
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 
-        private static ISchemaNode CreateInstance()
+        private static IPersistable CreateInstance()
         {
             return new DelaySchema();
         }

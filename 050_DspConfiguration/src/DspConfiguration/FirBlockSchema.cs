@@ -9,11 +9,11 @@ namespace DspConfiguration
     /// <summary>
     /// Stores multiple possible FIR sample rates, and the channel number they're available on.
     /// </summary>
-    public class FirBlockSchema : ISchemaNode, ISchemaSerializable, ISchemaVersioned, ISchemaWritable
+    public class FirBlockSchema : IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         /// <summary>
-        /// Written and read under ChannelPosition through SchemaRegistry, so it has to be an
-        /// ISchemaWritable node.
+        /// Written and read under ChannelPosition through ColorServices, so it has to be an
+        /// IColorWriter node.
         /// </summary>
         private ChannelPosition channelPosition;
         private BlockAvailability multiAvailability;
@@ -33,7 +33,7 @@ namespace DspConfiguration
         /// </summary>
         private const string key3 = "BRASATRA.VirtualDSP.Schema.MultiFIRSchema";
 
-        public string SchemaName { get { return key3; } }
+        public string SerializationName { get { return key3; } }
 
         /// <summary>
         /// The channel on which the FIRs are available
@@ -83,35 +83,35 @@ namespace DspConfiguration
 
         public Identifier Id { get { return Id_; } }
 
-        public void Deserialize(ISettingsReader registry, SettingsPath state, LoadContext name)
+        public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing availability entry loads as NotAvailable.
             registry.xtqq(state + key1, out int u, (int)BlockAvailability.NotAvailable);
             multiAvailability = (BlockAvailability)u;
 
-            channelPosition = (ChannelPosition)SchemaRegistry.ymli(registry, state + key0, name);
+            channelPosition = (ChannelPosition)ColorServices.ymli(registry, state + key0, name);
             // Replaces any earlier set, so loading twice does not merge FIRs.
             this.firs = new HashSet<FirSchema>();
-            SchemaRegistry.ymli<FirSchema>(this.firs, registry, state + key2, name);
+            ColorServices.ymli<FirSchema>(this.firs, registry, state + key2, name);
         }
 
-        public void Serialize(ISettingsReader registry, SettingsPath state, SaveContext name)
+        public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
-            SchemaRegistry.ymli((ISchemaWritable)channelPosition, registry, state + key0, name);
+            ColorServices.ymli((IColorWriter)channelPosition, registry, state + key0, name);
             registry.xtou(state + key1, (int)multiAvailability);
-            SchemaRegistry.ymli<FirSchema>(firs, registry, state + key2, name);
+            ColorServices.ymli<FirSchema>(firs, registry, state + key2, name);
         }
 
-        private static readonly SchemaVersionInfo version_ = new SchemaVersionInfo(1, 0); public SchemaVersionInfo SchemaVersion { get { return version_; } }
+        private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
         internal static void RegisterSchema()
         {
             // Must run before any saved MultiFIR data is loaded, or the factory for this name is
             // not found.
-            SchemaRegistry.ymli(key3, version_, new SchemaFactory(create));
+            ColorServices.ymli(key3, version_, new ColorFactoryDelegate(create));
         }
         /// <summary>
         /// Factory for loading: returns an empty node that Deserialize then fills.
         /// </summary>
-        private static ISchemaNode create() { return new FirBlockSchema(); }
+        private static IPersistable create() { return new FirBlockSchema(); }
     }
 }

@@ -29,10 +29,10 @@ namespace DspConfiguration {
         }
 
         internal SampleRate SampleRate {
-            get { return fir.hsdj; }
+            get { return fir.SampleRate; }
             set {
                 // A rate within 1e-06 of the current one counts as unchanged, so nothing fires.
-                if (SampleRate.goxc(value, fir.hsdj) < 1e-06){
+                if (SampleRate.goxc(value, fir.SampleRate) < 1e-06){
                     return;
                 }
                 limits = schema.LimitsAt(value);
@@ -43,21 +43,21 @@ namespace DspConfiguration {
                 }
                 // When the tap count no longer fits, it is reset to the largest one the new rate's
                 // first limit allows.
-                if (!isValidTapCount(fir.hsdj)){
+                if (!isValidTapCount(fir.TapCount)){
                     int tapCount = limits.First().LargestTapCount();
                     fir = new tfic(value, tapCount);
                     onChanged(FirChange.TapsChanged | FirChange.RateChanged | FirChange.FirChanged);
                     return;
                 }
-                fir = new tfic(value, fir.hsdj);
+                fir = new tfic(value, fir.TapCount);
                 onChanged(FirChange.RateChanged | FirChange.FirChanged);
             }
         }
 
         public int TapCount {
-            get { return fir.hsdj; }
+            get { return fir.TapCount; }
             set {
-                if (fir.hsdj != value){
+                if (fir.TapCount != value){
                     // A check that fails throws without changing the filter.
                     if (!isValidTapCount(value)){
                         throw new Exception("Tried to set invalid tap count.");
@@ -83,14 +83,14 @@ namespace DspConfiguration {
             get { return fir; }
             set {
                 // The new filter must keep the current sample rate to within 1e-06.
-                if (SampleRate.goxc(fir.hsdj, value.hsdj) > 1e-06){
+                if (SampleRate.goxc(fir.SampleRate, value.SampleRate) > 1e-06){
                     throw new Exception("IR set with invalid sample rate");
                 }
-                if (!isValidTapCount(value.hsdj)){
+                if (!isValidTapCount(value.TapCount)){
                     throw new Exception("Tried to set FIR with invalid tap count.");
                 }
                 // Compared before the assignment, because after it both values are the same.
-                bool tapsChanged = fir.hsdj != value.hsdj;
+                bool tapsChanged = fir.TapCount != value.TapCount;
                 fir = value;
                 if (tapsChanged){
                     onChanged(FirChange.TapsChanged | FirChange.FirChanged);
@@ -121,7 +121,7 @@ namespace DspConfiguration {
         private bool isValidTapCount(int tapCount){
             bool valid = false;
             foreach (FirLimit limit in limits){
-                valid |= limit.Allows(fir.hsdj);
+                valid |= limit.Allows(tapCount);
             }
             return valid;
         }

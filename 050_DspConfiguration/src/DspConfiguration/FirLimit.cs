@@ -16,10 +16,10 @@ namespace DspConfiguration
     /// explicit sorted list.
     /// </summary>
     public class FirLimit :
-        ISchemaNode,
-        ISchemaSerializable,
-        ISchemaVersioned,
-        ISchemaWritable
+        IPersistable,
+        IColorDescribable,
+        IColorPersistable,
+        IColorWriter
     {
         private int maximumTaps;
         private double ripple;
@@ -35,7 +35,7 @@ namespace DspConfiguration
         private const string ValidTapCountListKey = "ValidTapCountList";
         private const string LimitTypeKey = "LimitType";
         private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.FIRLimit";
-        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+        private static readonly FormatVersion version = new FormatVersion(1, 0);
 
 
         /// <summary>
@@ -184,25 +184,25 @@ namespace DspConfiguration
 
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 
-        private static ISchemaNode CreateInstance()
+        private static IPersistable CreateInstance()
         {
             return new FirLimit();
         }
         private readonly Identifier identifier = new Identifier();
 
 
-        public Identifier Identifier => this.identifier;
+        public Identifier Id => this.identifier;
 
 
         /// <summary>
         /// Attenuation and ripple are neither saved nor loaded; after a load they keep their
         /// default of 0.
         /// </summary>
-        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             reader.xtox<SampleRate>(path + SampleRateKey, out sampleRate, new SampleRate(0d));
 
@@ -234,7 +234,7 @@ namespace DspConfiguration
         }
 
 
-        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
             writer.xtnb<SampleRate>(path + SampleRateKey, sampleRate);
 
@@ -251,9 +251,9 @@ namespace DspConfiguration
         }
 
 
-        public string SchemaName => SchemaNameValue;
+        public string SerializationName => SchemaNameValue;
 
 
-        public SchemaVersionInfo Version => version;
+        public FormatVersion Descriptor => version;
     }
 }

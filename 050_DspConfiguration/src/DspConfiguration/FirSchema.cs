@@ -16,10 +16,10 @@ namespace DspConfiguration
     /// supported sample rate.
     /// </summary>
     public class FirSchema :
-        ISchemaNode,
-        ISchemaSerializable,
-        ISchemaVersioned,
-        ISchemaWritable
+        IPersistable,
+        IColorDescribable,
+        IColorPersistable,
+        IColorWriter
     {
         private ChannelPosition position;
         private BlockAvailability availability;
@@ -30,7 +30,7 @@ namespace DspConfiguration
         private const string AvailabilityKey = "Availability";
         private const string LimitsKey = "Limits";
         private const string SchemaNameValue = "BRASATRA.VirtualDSP.Schema.FIRSchema";
-        private static readonly SchemaVersionInfo version = new SchemaVersionInfo(1, 0);
+        private static readonly FormatVersion version = new FormatVersion(1, 0);
 
 
         public FirSchema(ChannelPosition position, BlockAvailability availability, IEnumerable<FirLimit> limits)
@@ -82,47 +82,47 @@ namespace DspConfiguration
         }
 
 
-        public Identifier Identifier => this.identifier;
+        public Identifier Id => this.identifier;
 
 
-        public void Load(ISettingsReader reader, SettingsPath path, LoadContext context)
+        public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // A missing availability reads as 2, matching DelaySchema.
             reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
             availability = (BlockAvailability)availabilityValue;
 
-            position = (ChannelPosition)SchemaRegistry.ymli(reader, path + ChannelPositionKey, context);
+            position = (ChannelPosition)ColorServices.ymli(reader, path + ChannelPositionKey, context);
 
             this.limits = new HashSet<FirLimit>();
             // FirLimit must be registered before this loads, since limits are created by schema
             // name.
-            SchemaRegistry.ymli<FirLimit>(this.limits, reader, path + LimitsKey, context);
+            ColorServices.ymli<FirLimit>(this.limits, reader, path + LimitsKey, context);
         }
 
 
-        public void Save(ISettingsReader writer, SettingsPath path, SaveContext context)
+        public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            SchemaRegistry.ymli((ISchemaWritable)position, writer, path + ChannelPositionKey, context);
+            ColorServices.ymli((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
             writer.xtou(path + AvailabilityKey, (int)availability);
 
-            SchemaRegistry.ymli<FirLimit>(this.limits, writer, path + LimitsKey, context);
+            ColorServices.ymli<FirLimit>(this.limits, writer, path + LimitsKey, context);
         }
 
 
-        public string SchemaName => SchemaNameValue;
+        public string SerializationName => SchemaNameValue;
 
 
-        public SchemaVersionInfo Version => version;
+        public FormatVersion Descriptor => version;
 
 
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(SchemaNameValue, version, new SchemaFactory(CreateInstance));
+            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 
-        private static ISchemaNode CreateInstance()
+        private static IPersistable CreateInstance()
         {
             return new FirSchema();
         }

@@ -8,7 +8,7 @@ namespace DspConfiguration
     /// <summary>
     /// Output schema metadata
     /// </summary>
-    public class OutputSchema : ISchemaNode, ISchemaSerializable, ISchemaVersioned, ISchemaWritable
+    public class OutputSchema : IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         /// <summary>
         /// Stays null when built by the factory until Deserialize runs; a missing entry loads as an
@@ -22,7 +22,7 @@ namespace DspConfiguration
         /// </summary>
         private const string key1 = "BRASATRA.VirtualDSP.Schema.OutputSchema";
 
-        public String SchemaName { get { return key1; } }
+        public String SerializationName { get { return key1; } }
 
         public string Label
         {
@@ -48,25 +48,25 @@ namespace DspConfiguration
 
         public Identifier Id { get { return Id_; } }
 
-        public void Deserialize(ISettingsReader registry, SettingsPath state, LoadContext name)
+        public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing label loads as an empty string rather than null.
             registry.xtqq(state + key0, out label, "");
         }
 
-        public void Serialize(ISettingsReader registry, SettingsPath state, SaveContext name)
+        public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
             registry.xtou(state + key0, label);
         }
-        private static readonly SchemaVersionInfo version_ = new SchemaVersionInfo(1, 0); public SchemaVersionInfo SchemaVersion { get { return version_; } }
+        private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
         /// <summary>
         /// Must be registered before ProcessorSchema data is loaded, since its outputs are read as
         /// OutputSchema nodes.
         /// </summary>
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(key1, version_, new SchemaFactory(create));
+            ColorServices.ymli(key1, version_, new ColorFactoryDelegate(create));
         }
-        private static ISchemaNode create() { return new OutputSchema(); }
+        private static IPersistable create() { return new OutputSchema(); }
     }
 }

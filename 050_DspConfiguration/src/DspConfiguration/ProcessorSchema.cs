@@ -8,7 +8,7 @@ namespace DspConfiguration
     /// <summary>
     /// Specifies all the input and output configurations available for a given processor on a given platform.
     /// </summary>
-    public class ProcessorSchema : ISchemaNode, ISchemaSerializable, ISchemaVersioned, ISchemaWritable
+    public class ProcessorSchema : IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         /// <summary>
         /// Read-only and never saved, so after loading through the factory it is always zero.
@@ -28,7 +28,7 @@ namespace DspConfiguration
         private const string key2 = "OutputSchemas";
         private const string key3 = "BRASATRA.VirtualDSP.Schema.ProcessorSchema";
 
-        public string SchemaName { get { return key3; } }
+        public string SerializationName { get { return key3; } }
 
         /// <summary>
         /// The channel schemas that are supported by this resource.
@@ -100,39 +100,39 @@ namespace DspConfiguration
 
         public Identifier Id { get { return Id_; } }
 
-        public void Deserialize(ISettingsReader registry, SettingsPath state, LoadContext name)
+        public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing entry loads as zero channels.
             registry.xtqq(state + key0, out maxChannelCount, 0);
 
             this.channelSchemas = new List<ChannelSchema>();
-            SchemaRegistry.ymli<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
+            ColorServices.ymli<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
 
             this.outputSchemas = new List<OutputSchema>();
-            SchemaRegistry.ymli<OutputSchema>(this.outputSchemas, registry, state + key2, name);
+            ColorServices.ymli<OutputSchema>(this.outputSchemas, registry, state + key2, name);
         }
 
         /// <summary>
         /// Only the channel count, channel schemas and outputs are written; the resource id and the
         /// first output label are not.
         /// </summary>
-        public void Serialize(ISettingsReader registry, SettingsPath state, SaveContext name)
+        public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
             registry.xtou(state + key0, maxChannelCount);
 
-            SchemaRegistry.ymli<ChannelSchema>(channelSchemas, registry, state + key1, name);
+            ColorServices.ymli<ChannelSchema>(channelSchemas, registry, state + key1, name);
 
-            SchemaRegistry.ymli<OutputSchema>(outputSchemas, registry, state + key2, name);
+            ColorServices.ymli<OutputSchema>(outputSchemas, registry, state + key2, name);
         }
-        private static readonly SchemaVersionInfo version_ = new SchemaVersionInfo(1, 0); public SchemaVersionInfo SchemaVersion { get { return version_; } }
+        private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
         /// <summary>
         /// Must be registered before processor data is loaded; ChannelSchema and OutputSchema need
         /// their own registration too.
         /// </summary>
         internal static void RegisterSchema()
         {
-            SchemaRegistry.ymli(key3, version_, new SchemaFactory(create));
+            ColorServices.ymli(key3, version_, new ColorFactoryDelegate(create));
         }
-        private static ISchemaNode create() { return new ProcessorSchema(); }
+        private static IPersistable create() { return new ProcessorSchema(); }
     }
 }

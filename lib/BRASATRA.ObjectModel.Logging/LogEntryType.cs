@@ -1,0 +1,10 @@
+namespace BRASATRA.ObjectModel.Logging
+{
+    /// <summary>
+    /// How bad a <see cref="LogEntry"/> is.
+    /// </summary>
+    public enum LogEntryType
+    {
+        Error
+    }
+}
