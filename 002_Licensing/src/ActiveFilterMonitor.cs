@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
 using S4.GUI.VirtualEQ.GuiInterfaces;
-using S4.GUI.VirtualEQ.Model;
+using Equalizer.Model;
 
 namespace Licensing
 {

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using S4.GUI.VirtualEQ.Model;
+using Equalizer.Model;
 
 namespace Licensing
 {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using S4.Core;
-using S4.GUI.VirtualEQ.Model;
+using Equalizer.Model;
 
 namespace Licensing
 {

@@ -1,4 +1,3 @@
-using s4gvm = BRASATRA.Focus.ApplicationState;
 using s4gveq = BRASATRA.Focus.ViewEnvironment.ViewModes.TopView ;
 using System;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using s4gvm = BRASATRA.Focus.ApplicationState;
 using s4rep = S4.Report;
 
 namespace Licensing   {

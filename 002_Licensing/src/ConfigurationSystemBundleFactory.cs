@@ -761,7 +761,7 @@ namespace Licensing
             {
                 importTask.Start();
                 // The import runs on a worker task while progress is shown. Progress updates are
-                // sent to the gui thread with xcpj, and the progress view is closed when the
+                // sent to the gui thread with Invoke, and the progress view is closed when the
                 // import finishes.
                 progressController.ShowProgress();
                 // Wait blocks until the import completes, so the directories are deleted only
@@ -811,7 +811,7 @@ namespace Licensing
         /// </summary>
         private void OnImportFinished()
         {
-            guiFramework.xcpj(this.CompleteProgress);
+            guiFramework.Invoke(this.CompleteProgress);
         }
 
         /// <summary>
@@ -820,7 +820,7 @@ namespace Licensing
         /// <param name="progress">A progress value.</param>
         private void OnProgress(int progress)
         {
-            guiFramework.xcpj(() => progressGoal.CompletedCount = progress);
+            guiFramework.Invoke(() => progressGoal.CompletedCount = progress);
         }
         #endregion
 

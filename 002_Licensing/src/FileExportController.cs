@@ -129,9 +129,9 @@ namespace Licensing
         {
             audioSettings = new AudioSettings();
 
-            SteeringModel targetFunctionExporter = (SteeringModel)ServiceLocator.etfk().lywu(typeof(SteeringModel));
-            ChartModel firExporter = (ChartModel)ServiceLocator.etfk().lywu(typeof(ChartModel));
-            RulerModel graphicalExporter = (RulerModel)ServiceLocator.etfk().lywu(typeof(RulerModel));
+            SteeringModel targetFunctionExporter = (SteeringModel)ServiceLocator.etfk().Resolve(typeof(SteeringModel));
+            ChartModel firExporter = (ChartModel)ServiceLocator.etfk().Resolve(typeof(ChartModel));
+            RulerModel graphicalExporter = (RulerModel)ServiceLocator.etfk().Resolve(typeof(RulerModel));
 
             SyncedValueBinder bruExporter = new SyncedValueBinder(targetFunctionExporter, audioSettings);
             SyncedItemBinder gllExporter = new SyncedItemBinder(firExporter, audioSettings);

@@ -110,10 +110,10 @@ namespace Licensing
 				{
 					// Progress is marshalled to the GUI thread, and each attempted file counts
 					// once whether it succeeds or fails.
-					this.guiFramework.xcpj(new global::System.Action(this.IncrementProgress));
+					this.guiFramework.Invoke(new global::System.Action(this.IncrementProgress));
 				}
 			}
-			this.guiFramework.xcpj(new global::System.Action(this.CloseProgress));
+			this.guiFramework.Invoke(new global::System.Action(this.CloseProgress));
 		}
 		private bool IsAlreadyImported(string bundleName)
 		{

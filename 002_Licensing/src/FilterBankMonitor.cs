@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using S4.Core;
-using S4.GUI.VirtualEQ.Model;
+using Equalizer.Model;
 using Geometry;
 
 namespace Licensing

@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System.ComponentModel;
     using s4fgi;
-    using s4gvm;
+    using Equalizer.Model;
     using Signals;
 
     /// <summary>

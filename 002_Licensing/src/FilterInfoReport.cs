@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using System.Collections.Generic;
-    using s4gvm;
+    using Equalizer.Model;
     using s4rep;
 
     /// <summary>

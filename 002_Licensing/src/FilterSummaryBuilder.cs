@@ -4,7 +4,7 @@ using System.Linq;
 using BRASATRA.Focus;
 using S4.Report.ReportModel;
 using s4gvg;
-using s4gvm;
+using Equalizer.Model;
 using s4rep;
 
 namespace Licensing

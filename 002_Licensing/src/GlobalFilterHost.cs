@@ -20,7 +20,7 @@ namespace Licensing
             this.scene = scene;
             this.filterHost = ServiceLocator.etfk().lywv(Strings.GlobalFilterLabel, "GlobalFilter");
             this.filterPanel = new FilterPanel(scene.soundGroupManager.ukwp, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
-            this.filterHost.suhc(this.filterPanel.tlxw());
+            this.filterHost.SetContent(this.filterPanel.tlxw());
             // Each render request replaces the panel with a new one built from the current filter
             // data.
             scene.RenderRequested += RebuildPanel;
@@ -28,7 +28,7 @@ namespace Licensing
 
         public object GetFilter()
         {
-            return this.filterHost.suhd();
+            return this.filterHost.GetView();
         }
 
         private void RebuildPanel()
@@ -37,7 +37,7 @@ namespace Licensing
             // never holds two live panels.
             this.filterPanel.Dispose();
             this.filterPanel = new FilterPanel(this.scene.soundGroupManager.ukwp, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
-            this.filterHost.suhc(this.filterPanel.tlxw());
+            this.filterHost.SetContent(this.filterPanel.tlxw());
         }
     }
 }

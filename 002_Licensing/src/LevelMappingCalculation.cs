@@ -161,27 +161,27 @@ namespace Licensing
 
 		private void RaiseCalculationStartedEvent()
 		{
-			guiFramework.DoInvoke(() => calculationProgress.Increase());
+			guiFramework.Invoke(() => calculationProgress.Increase());
 		}
 
 		private void RaiseCalculationEndedEvent()
 		{
-			guiFramework.DoInvoke(() => calculationProgress.Reset2());
+			guiFramework.Invoke(() => calculationProgress.Reset2());
 		}
 
 		private void RaiseCalculationStartedPrecedenceInputEvents()
 		{
-			guiFramework.DoInvoke(() => calculationProgress.Decrease());
+			guiFramework.Invoke(() => calculationProgress.Decrease());
 		}
 
 		private void RaiseCalculationProgressChangedEvents(float calculationProgressValue)
 		{
-			guiFramework.DoInvoke(() => calculationProgress.SetLevel(calculationProgressValue));
+			guiFramework.Invoke(() => calculationProgress.SetLevel(calculationProgressValue));
 		}
 
 		private void RaiseCalculationProgressOfInputChangedEvents(float calculationProgressValue)
 		{
-			guiFramework.DoInvoke(() => calculationProgress.SetPan(calculationProgressValue));
+			guiFramework.Invoke(() => calculationProgress.SetPan(calculationProgressValue));
 		}
 
 		protected override void UpdateSink(IList<IComponent> data)

@@ -1,5 +1,5 @@
-using AFMG.ExLicencing.Definitions;
-using AFMG.Licencing.Definitions;
+using BELREREX.ExLicencing.Definitions;
+using BELREREX.Licencing.Definitions;
 
 using Microsoft.Win32;
 

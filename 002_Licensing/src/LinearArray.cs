@@ -10,7 +10,6 @@ using Persistence2;
 using s3;
 using S4.Core;
 using s4fgi;
-using s4fm;
 using Geometry;
 using FileDialogs;
 using S4.Core.Data.Objects;

@@ -43,7 +43,7 @@ namespace Licensing
 			{
 				IList<Sample> result = simulationPoints;
 				if (result == null)
-					result = guiFramework.DoInvoke<List<Sample>>(GetSimulationPoints);
+					result = guiFramework.Invoke<List<Sample>>(GetSimulationPoints);
 				simulationPoints = result;
 				return result;
 			}

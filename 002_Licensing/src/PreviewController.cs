@@ -1,6 +1,6 @@
 using System.Drawing;
 using BRASATRA.Focus.Model;
-using S4.GUI.VirtualEQ.Model;
+using Equalizer.Model;
 
 namespace Licensing
 {
@@ -23,7 +23,7 @@ namespace Licensing
 		public PreviewController(SoundScene scene)
 		{
 			this.scene = scene;
-			view = (s4fgi.grdh)ServiceLocator.etfk().lywu(typeof(s4fgi.grdh));
+			view = (s4fgi.grdh)ServiceLocator.etfk().Resolve(typeof(s4fgi.grdh));
 
             // Subscribed here and removed only in Detach; callers must call Detach or the scene
             // keeps this controller alive.

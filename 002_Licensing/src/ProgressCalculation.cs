@@ -18,7 +18,7 @@ namespace Licensing
             this.renderable = renderable;
             // The 'as' cast gives null if the factory returns another type, and the next line
             // would then throw.
-            this.ui = guiFactory.lywu(typeof(MappingCalculationUi)) as MappingCalculationUi;
+            this.ui = guiFactory.Resolve(typeof(MappingCalculationUi)) as MappingCalculationUi;
             this.ui.gvml += this.OnCancelled;
             this.ui.gvmk += this.OnFinished;
             this.ui.snky(this.renderable.Image,

@@ -4,7 +4,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Drawing.Drawing2D;
     using System.Linq;
-    using s4gvm;
+    using Equalizer.Model;
     using s4rep;
     using System.Collections;
 

@@ -53,9 +53,9 @@ namespace Licensing
     {
       get
       {
-        // The origin is read through AccessValue on the GUI framework and not directly from the
+        // The origin is read through Invoke on the GUI framework and not directly from the
         // project.
-        return this.guiFramework.AccessValue(() => this.GetOrigin());
+        return this.guiFramework.Invoke(() => this.GetOrigin());
       }
     }
 

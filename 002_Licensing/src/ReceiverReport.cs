@@ -3,7 +3,7 @@ namespace Licensing
     using S4.Report.ReportModel;
     using System.Collections.Generic;
     using System.Drawing;
-    using s4gvm;
+    using Equalizer.Model;
     using s4rep;
     using BRASATRA.Focus;
 

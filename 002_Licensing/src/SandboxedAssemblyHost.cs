@@ -1,6 +1,6 @@
 namespace Licensing
 {
-  using AFMG.ExLicencing.Definitions;
+  using BELREREX.ExLicencing.Definitions;
 
   using CommonUtilities;
 
@@ -12,7 +12,7 @@ namespace Licensing
   using System.Collections.Generic;
   using System.Reflection;
 
-  using PluginProxies;
+  using RemotingProxies;
   using global::Geometry;
   using System.Security;
   using System.Linq;
@@ -25,7 +25,7 @@ namespace Licensing
     private readonly AppDomain appDomain;
 
     /// <summary>The source loader instance.</summary>
-    private readonly SourceLoader loader;
+    private readonly ProxyAssemblyLoader loader;
 
     /// <summary>Whether <c>Dispose</c> has been called.</summary>
     private bool disposed;
@@ -34,7 +34,7 @@ namespace Licensing
     private readonly string assemblyPath;
 
     /// <summary>Created interface proxy objects that were created in the separate application domain.</summary>
-    private readonly List<ProxyHandle> proxies = new List<ProxyHandle>();
+    private readonly List<LeaseSponsor> proxies = new List<LeaseSponsor>();
 
     /// <summary>Synchronisation object.</summary>
     private readonly object syncRoot = new object();
@@ -55,12 +55,12 @@ namespace Licensing
       PermissionSet d = new PermissionSet(PermissionState.Unrestricted);
       appDomain = AppDomain.CreateDomain(b, AppDomain.CurrentDomain.Evidence, c, d);
       // The loader type is created inside the new domain and reached through a remoting proxy.
-      loader = (SourceLoader)this.appDomain.CreateInstanceFromAndUnwrap(typeof(SourceLoader).Assembly.Location, typeof(SourceLoader).FullName);
+      loader = (ProxyAssemblyLoader)this.appDomain.CreateInstanceFromAndUnwrap(typeof(ProxyAssemblyLoader).Assembly.Location, typeof(ProxyAssemblyLoader).FullName);
       // The loader is tracked like any other proxy, so Dispose releases it too.
-      this.RegisterProxy(new ProxyHandle(this.loader, this));
+      this.RegisterProxy(new LeaseSponsor(this.loader, this));
       // Points the loader at the host's directory for resolving host assemblies.
-      this.loader.BaseDirectory = PathHelper.GetDirectory(Assembly.GetExecutingAssembly().Location);
-      this.loader.LoadAssembly(a);
+      this.loader.ExtraSearchPath = PathHelper.GetDirectory(Assembly.GetExecutingAssembly().Location);
+      this.loader.ScanAssembly(a);
     }
 
     /// <summary>Path to the .NET source assembly. All instances are in a different AppDomain.</summary>
@@ -85,7 +85,7 @@ namespace Licensing
       // Dispose all proxy instances - remote instances will be disposed too in the process
       foreach (var i in proxies)
       {
-        i.Release();
+        i.ReleaseOwner();
       }
       proxies.Clear();
 
@@ -112,7 +112,7 @@ namespace Licensing
     {
       // The answer comes back through an out parameter from the remote loader.
       bool a;
-      this.loader.SupportsTypes(types, out a);
+      this.loader.HasImplementation(types, out a);
       return a;
     }
 
@@ -123,7 +123,7 @@ namespace Licensing
     /// +<returns>The list of interfaces provided.</returns>
     public IEnumerable<Object> GetInstances(IEnumerable<Type> types, object state)
     {
-      var a = this.loader.CreateInstances(types);
+      var a = this.loader.CreateProxies(types);
       if (a == null)
       {
         throw new InvalidOperationException("No type in the assembly implements the requested interfaces.");
@@ -134,21 +134,21 @@ namespace Licensing
 
     /// <summary>Register proxy and clean up upon destruction of the proxy.</summary>
     /// +<param name="proxy">Proxy instance.</param>
-    private void RegisterProxy(ProxyHandle proxy)
+    private void RegisterProxy(LeaseSponsor proxy)
     {
       lock (this.syncRoot)
       {
         this.proxies.Add(proxy);
       }
       // Subscribed outside the lock; the list alone is guarded.
-      proxy.Released += this.OnProxyReleased;
+      proxy.Expired += this.OnProxyReleased;
     }
 
     /// <summary>Remove proxy instance from managed objects list.</summary>
     /// +<param name="proxy">Proxy instance, e.g. <c>ConfigurationProxy</c>.</param>
-    private void OnProxyReleased(ProxyHandle proxy)
+    private void OnProxyReleased(LeaseSponsor proxy)
     {
-      proxy.Released -= this.OnProxyReleased;
+      proxy.Expired -= this.OnProxyReleased;
       lock (this.syncRoot)
       {
         this.proxies.Remove(proxy);
@@ -160,7 +160,7 @@ namespace Licensing
     {
       // The raw remote instance is tracked as well as its wrapper, so both are released on
       // Dispose.
-      this.RegisterProxy(new ProxyHandle(instance, state));
+      this.RegisterProxy(new LeaseSponsor(instance, state));
       MarshalByRefObject a;
 
       // Order matters: the first interface matched picks the proxy, so an instance with several
@@ -169,7 +169,7 @@ namespace Licensing
       else if (instance is IEmbeddedGui) { a = new EmbeddedGuiProxy((IEmbeddedGui)instance); }
       else if (instance is IMouseHandles) { a = new MouseHandlesProxy((IMouseHandles)instance); }
       else if (instance is ISourceProperties) { a = new SourcePropertiesProxy((ISourceProperties)instance); }
-      else if (instance is IOptimizerWithFilterExport) { a = OptimizerWithFilterExportProxy.Factory.Create((IOptimizerWithFilterExport)instance); }
+      else if (instance is IOptimizerWithFilterExport) { a = ProxyFactory.Instance.CreateOptimizer((IOptimizerWithFilterExport)instance); }
       else if (instance is IOptimizationEngine) { a = new OptimizationEngineProxy((IOptimizationEngine)instance); }
       else if (instance is ILinearrayPinPoints) { a = new LinearrayPinPointsProxy((ILinearrayPinPoints)instance); }
       else if (instance is IMessages) { a = new MessagesProxy((IMessages)instance); }
@@ -178,7 +178,7 @@ namespace Licensing
       else if (instance is ISplayableSystem) { a = new SplayableSystemProxy((ISplayableSystem)instance); }
       else if (instance is IReportProvider) { a = new ReportProviderProxy((IReportProvider)instance); }
       else if (instance is IHeightLimitEditor) { a = new HeightLimitEditorProxy((IHeightLimitEditor)instance); }
-      else if (instance is IExtendedLicencingClient) { a = new ExtendedLicencingClientProxy((IExtendedLicencingClient)instance); }
+      else if (instance is IExtendedLicencingClient) { a = new LicencingClientProxy((IExtendedLicencingClient)instance); }
       else if (instance is ILibrary) { a = new LibraryProxy((ILibrary)instance); }
       else if (instance is IReportProviderV2) { a = new ReportProviderV2Proxy((IReportProviderV2)instance); }
       else if (instance is ISignalNetworkController) { a = new SignalNetworkControllerProxy((ISignalNetworkController)instance); }
@@ -188,7 +188,7 @@ namespace Licensing
         throw new Exception("Cannot wrap unknown type: " + instance);
       }
 
-      this.RegisterProxy(new ProxyHandle(a, state));
+      this.RegisterProxy(new LeaseSponsor(a, state));
       return a;
     }
   }

@@ -1,4 +1,4 @@
-using s4gvm;
+using Equalizer.Model;
 using s4rep;
 
 namespace Licensing

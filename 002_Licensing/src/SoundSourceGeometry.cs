@@ -157,7 +157,7 @@ namespace Licensing
         }
         private T RunOnGui<T>(Func<T> action)
         {
-            return this.guiFramework.xcpk<T>(action);
+            return this.guiFramework.Invoke<T>(action);
         }
         private static void ValidateArguments(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework)
         {

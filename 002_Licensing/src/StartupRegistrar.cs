@@ -12,7 +12,7 @@ namespace Licensing
             s4sin.NetworkInitializer.Register();
             s4si.SignalTypes.Register();
             s4siso.SoundSourceRegistry.Register();
-            s4gvm.VirtualEqRegistry.Register();
+            Equalizer.Model.FilterModelInitializer.Initialize();
             SoundSourceProcessor.RegisterProcessor();
             SoundSourceNetworkModel.RegisterModel();
             SoundSourceMatrix.Register();

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using s4gvm;
+using Equalizer.Model;
 using S4.Core.Data.Objects;
 using ProcessorArrays;
 using BRASATRA.ObjectModel.Interfaces;

@@ -17,7 +17,7 @@ namespace Licensing {
                 action.Invoke();
                 return;
             }
-            framework.xcpk(action);
+            framework.BeginInvoke(action);
         }
     }
 }

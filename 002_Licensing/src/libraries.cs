@@ -282,7 +282,7 @@ namespace Licensing
 			view.apso += ImportAll;
 			view.apsp += Close;
 
-			var hostSettings = new s4gco.__n5af0acca57065538ce20fc86
+			var hostSettings = new s4gco.WindowInfo
 			(
 				BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsFromProject,
 				view.vsft,
@@ -530,7 +530,7 @@ namespace Licensing
 			view.rxaq(manufacturerFilterController.rivp);
 			view.rxar(queryResultController.sadz);
 
-			trib = modalHostControllerFactory.__n5af0acca57065538ce20fc86(new s4gco.__n5af0acca57065538ce20fc86
+			trib = modalHostControllerFactory.__n5af0acca57065538ce20fc86(new s4gco.WindowInfo
 				(
 					BRASATRA.Focus.Strings.ExportRemoveSystemDefinitionsViewTitle,
 					view.ublb,
@@ -856,7 +856,7 @@ namespace Licensing
 			// Any Changed from the mover closes the window and disposes the mover.
 			mover.Changed += Close;
 
-			windowDialog = hostControllerFactory.__nd3bff2f46df9d97c71c9e1e2(new s4gco.__n5af0acca57065538ce20fc86
+			windowDialog = hostControllerFactory.__nd3bff2f46df9d97c71c9e1e2(new s4gco.WindowInfo
 			(
 				BRASATRA.Focus.Strings.MoveActiveSoundSourcesWindowTitle,
 				mover.GetView(),
@@ -1288,7 +1288,7 @@ namespace Licensing
 			var view = messagesViewFactory.CreateView();
 			view.ShowMessagesByCategory(messagesByItem);
 
-			var hostSettings = new s4gco.__n5af0acca57065538ce20fc86
+			var hostSettings = new s4gco.WindowInfo
 			(
 				BRASATRA.Focus.Strings.ProjectStatus,
 				view,

@@ -59,13 +59,13 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The Changed event is raised through guiFramework.xcpk and not directly, so handlers do
+        /// The Changed event is raised through guiFramework.BeginInvoke and not directly, so handlers do
         /// not run inline with the caller.
         /// </summary>
         public void SetItems(IList<Sample> newItems)
         {
             items = newItems;
-            guiFramework.xcpk(RaiseChanged);
+            guiFramework.BeginInvoke(RaiseChanged);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Licensing
         public bool UpdateLevel(float level)
         {
             Level = level;
-            guiFramework.xcpk(RaiseCleared);
+            guiFramework.BeginInvoke(RaiseCleared);
             return false;
         }
 

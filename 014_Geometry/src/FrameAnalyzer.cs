@@ -15,7 +15,8 @@ namespace Geometry
 
         /// <summary>
         /// Mechanical data of one cabinet type: mass in kg, height and depth of its rigging points
-        /// in m, and the breaking load of its front and rear links in N.
+        /// in m, and the breaking load of its front and rear links in N. The statics engine's own
+        /// cabinet and flybar tables are not in the tree: the values below are assumed.
         /// </summary>
         private class CabinetData
         {

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using s4dtg;
+using EditState = S4.Core.ObjectId;
 
 namespace ChartEditor
 {
@@ -88,7 +90,7 @@ namespace ChartEditor
 
 		public ChangeItem()
 		{
-			this.Origin = EditState.Create();
+			this.Origin = new EditState();
 			this.Children = new List<IChange>();
 		}
 

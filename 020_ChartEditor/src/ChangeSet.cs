@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using s4dtg;
 
 namespace ChartEditor
 {

@@ -1,11 +1,22 @@
 using System;
 using System.Collections.Generic;
 using S4.Core;
-using s4dr;
+using Highlighting;
 using s4dtg;
-using s4dth;
 using s4dti;
 using Geometry;
+using Figure = S4.Core.Point2D;
+using Extent = Geometry.ObservableRange;
+using EditState = S4.Core.ObjectId;
+using SceneNode = s4dtg.IChartElement;
+using LayerRef = s4dtg.ILabel;
+using PointerInfo = s4dtg.IEditTool;
+using DragInfo = s4dtg.EventClickMouseButton;
+using ChildNode = s4dtg.KeyCode;
+using Gesture = s4dtg.CursorType;
+using Margins = System.Drawing.Printing.Margins;
+using epgx = s4dtg.IAreaShape;
+using epha = s4dtg.IDrawable;
 
 namespace ChartEditor
 {
@@ -20,52 +31,51 @@ namespace ChartEditor
             _data = data;
             _args = args;
             _args.Transformed += RootResized;
-            _args.Extents.vxcp += OnResolutionChanged;
+            _args.Extents.Changed += OnResolutionChanged;
 
             _layerData = layerData;
             _layerData.Changed += OnResolutionChanged;
 
-            _data.Clicked += OnFramesizeChanged;
-            _data.PointerEntered += OnComponentAdded;
-            _data.Selected += OnComponentRemoved;
-            _data.Dragged += OnComponentMouseEntered;
-            _data.Dropped += OnComponentMouseExited;
-            _data.Focused += OnComponentMouseUp;
-            _data.Resized += OnComponentMouseDown;
-            _data.Invalidated += OnComponentMouseDoubleClick;
-            _data.ChildAdded += OnKeyDown;
-            _data.ChildRemoved += OnKeyUp;
+            _data.Resized += OnFramesizeChanged;
+            _data.MenuItemClicked += OnComponentAdded;
+            _data.PointerMoved += OnComponentRemoved;
+            _data.PointerPressed += OnComponentMouseEntered;
+            _data.PointerReleased += OnComponentMouseExited;
+            _data.PointerDoubleClicked += OnComponentMouseUp;
+            _data.WheelScrolled += OnComponentMouseDown;
+            _data.PointerLeft += OnComponentMouseDoubleClick;
+            _data.KeyPressed += OnKeyDown;
+            _data.KeyReleased += OnKeyUp;
         }
 
         #region LAYER INTERFACE
 
         public bool AutoRefresh
         {
-            // Returns the same DepthGroups collection that SelectedIds exposes.
-            get { return _layerData.DepthGroups; }
+            get { return _layerData.GroupByDepth; }
             set
             {
-                _layerData.DepthGroups = value;
+                _layerData.GroupByDepth = value;
                 OnResolutionChanged();
             }
         }
 
         public IEnumerable<int> SelectedIds
-          => _layerData.DepthGroups;
+          => _layerData.Depths;
 
         public RenderStyle Margins
         {
-            get { return new RenderStyle(ConvertFromMMtoIN(_args.Alignment2.gely), ConvertFromMMtoIN(_args.Alignment2.gelz), ConvertFromMMtoIN(_args.Alignment2.gema), ConvertFromMMtoIN(_args.Alignment2.gemb)); }
+            get { return new RenderStyle(ConvertFromMMtoIN(_args.Alignment2.Left), ConvertFromMMtoIN(_args.Alignment2.Right), ConvertFromMMtoIN(_args.Alignment2.Top), ConvertFromMMtoIN(_args.Alignment2.Bottom)); }
             set
             {
                 // Inch values are converted to millimetres and truncated to whole numbers before
                 // they are stored, so reading Margins back can differ from the value just set.
-                var margins = new Margins((int)ConvertFromINtoMM(value.xwlg), (int)ConvertFromINtoMM(value.xwlh), (int)ConvertFromINtoMM(value.xwli), (int)ConvertFromINtoMM(value.xwlj));
-                // Each span is two opposite margins plus one, and it is passed to MoveTo before
+                var margins = new Margins((int)ConvertFromINtoMM(value.Left), (int)ConvertFromINtoMM(value.Right), (int)ConvertFromINtoMM(value.Top), (int)ConvertFromINtoMM(value.Bottom));
+                // Each span is two opposite margins plus one, and it is passed to SetMinimumSize before
                 // the margins are stored. For example, 10 and 15 give 26.
-                var width = margins.gely + margins.gelz + 1;
-                var length = margins.gema + margins.gemb + 1;
-                _data.MoveTo(width, length);
+                var width = margins.Left + margins.Right + 1;
+                var length = margins.Top + margins.Bottom + 1;
+                _data.SetMinimumSize(width, length);
                 _args.Alignment2 = margins;
             }
         }
@@ -109,7 +119,7 @@ namespace ChartEditor
         public Extent Viewport
           => _args.Extents;
 
-        public LayoutEngine Palette
+        public IPaint Palette
         {
             get { return _shadowDrawable; }
             set
@@ -119,7 +129,7 @@ namespace ChartEditor
                     return;
 
                 _shadowDrawable = value;
-                _data.Tint = _shadowDrawable.xogm;
+                _data.BackgroundColor = _shadowDrawable.Color;
             }
         }
 
@@ -140,27 +150,27 @@ namespace ChartEditor
         public void AddSelection(int layer)
         {
             // Adding a layer that is already selected does nothing, so no redraw happens.
-            if (_layerData.DepthGroups.Contains(layer))
+            if (_layerData.Depths.Contains(layer))
                 return;
 
-            _layerData.DepthGroups.Add(layer);
+            _layerData.Depths.Add(layer);
             OnResolutionChanged();
         }
         public void RemoveSelection(int layer)
         {
             // Removing a layer that is not selected does nothing, so no redraw happens.
-            if (!_layerData.DepthGroups.Contains(layer))
+            if (!_layerData.Depths.Contains(layer))
                 return;
-            _layerData.DepthGroups.Remove(layer);
+            _layerData.Depths.Remove(layer);
             OnResolutionChanged();
         }
         public void ApplyChange(Gesture component)
         {
-            _data.Attach(component);
+            _data.SetCursor(component);
         }
         public void ReplaceNodes(IEnumerable<SceneNode> elements)
         {
-            _layerData.RemoveIds(elements);
+            _layerData.AddNodes(elements);
         }
         public void ReplaceSelection(IEnumerable<EditState> navs)
         {
@@ -177,8 +187,8 @@ namespace ChartEditor
         /// </summary>
         public void AddElement(PointerInfo componentData)
         {
-            componentData.kevw(_args.Width, _args.Height);
-            _componentDataMap.Add(componentData.mlez, componentData);
+            componentData.OnResized(_args.Width, _args.Height);
+            _componentDataMap.Add(componentData.Context, componentData);
         }
 
         public void RemoveElement(EditState navs)
@@ -191,31 +201,31 @@ namespace ChartEditor
         #region PUBLIC DATA INTERFACE
         public bool ShowGuides
         {
-            get { return _data.IsSelected; }
-            set { _data.IsSelected = value; }
+            get { return _data.AutoRedraw; }
+            set { _data.AutoRedraw = value; }
         }
         public int GridSpacing
         {
-            get { return _data.ZOrder; }
-            set { _data.ZOrder = value; }
+            get { return _data.FramesPerSecond; }
+            set { _data.FramesPerSecond = value; }
         }
 
         public bool SnapToGrid
         {
-            get { return _data.IsEnabled; }
-            set { _data.IsEnabled = value; }
+            get { return _data.HitTestTransparent; }
+            set { _data.HitTestTransparent = value; }
         }
 
         public bool IsTransparent
         {
-            get { return _data.IsVisible; }
+            get { return _data.TransparentBackground; }
             set
             {
-                _data.IsVisible = value;
+                _data.TransparentBackground = value;
                 // Turning this on also replaces Palette with a transparent one. Turning it off
                 // keeps the current palette.
                 if (value)
-                    Palette = new srsi(System.Drawing.Color.Transparent);
+                    Palette = new SolidColorPaint(System.Drawing.Color.Transparent);
             }
         }
         #endregion PUBLIC DATA INTERFACE
@@ -231,23 +241,23 @@ namespace ChartEditor
             // Dividing by 39.37007874015748, the number of inches in a metre, gives inches.
             // ConvertFromINtoMM applies the same two factors in reverse, so the two helpers undo
             // each other.
-            return mm / MetricUnits.hhdc / 39.37007874015748;
+            return mm / MetricUnits.DotsPerInch / 39.37007874015748;
         }
 
         private static double ConvertFromINtoMM(double mm)
         {
-            return mm * MetricUnits.hhdc * 39.37007874015748;
+            return mm * MetricUnits.DotsPerInch * 39.37007874015748;
         }
 
         private void OnFramesizeChanged()
         {
             // The surface's left and top position are copied into the document offset.
-            _args.Offset = new Tuple<int, int>(_data.Left, _data.Top);
+            _args.Offset = new Tuple<int, int>(_data.SizeX, _data.SizeY);
         }
 
         private static void OnComponentAdded(PointerInfo component, EditState nav)
         {
-            component.kevv(nav);
+            component.OnItemClicked(nav);
         }
 
         private void OnComponentRemoved(Figure nav)
@@ -256,7 +266,7 @@ namespace ChartEditor
             // normalised and the original figure.
             var processedNav = SelectElement(nav);
             foreach (var c in componentDataMap)
-                c.kevq(processedNav, nav);
+                c.OnMoved(processedNav, nav);
         }
 
         private Figure SelectElement(Figure nav)
@@ -265,65 +275,65 @@ namespace ChartEditor
         private void OnKeyDown(ChildNode obj)
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevs(obj);
+                c.OnKeyDown(obj);
         }
 
         private void OnKeyUp(ChildNode obj)
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevt(obj);
+                c.OnKeyUp(obj);
         }
 
         private void OnComponentMouseEntered(DragInfo button, Figure nav)
         {
-            // Input of kind wszf is ignored by this handler and by the next one.
-            if (button == DragInfo.wszf)
+            // The middle button is ignored by this handler and by the next one.
+            if (button == DragInfo.Middle)
                 return;
 
             foreach (var c in _componentDataMap.Values)
-                c.kevm(button);
+                c.OnPressed(button);
         }
 
         private void OnComponentMouseExited(DragInfo button, Figure nav)
         {
-            if (button == DragInfo.wszf)
+            if (button == DragInfo.Middle)
                 return;
 
             foreach (var c in _componentDataMap.Values)
             {
                 ChangeLogBase clickType;
-                // For wsze, an element that reports a result through kevu is routed through _data.
-                // All other elements receive kevn instead.
-                if (button == DragInfo.wsze && c.kevu(out clickType))
+                // For the right button, an element that has a context menu gets it shown by _data.
+                // All other elements receive OnReleased instead.
+                if (button == DragInfo.Right && c.TryGetMenu(out clickType))
                 {
-                    _data.Route(c, clickType);
+                    _data.ShowContextMenu(c, clickType);
                 }
                 else
-                    c.kevn(button);
+                    c.OnReleased(button);
             }
         }
 
         private void OnComponentMouseUp(Figure nav)
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevp();
+                c.OnDoubleClicked();
         }
 
         private void OnComponentMouseDown(DragInfo button, Figure nav)
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevo(button);
+                c.OnWheel(button);
         }
 
         private void OnComponentMouseDoubleClick()
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevr();
+                c.OnLeft();
         }
 
         private void OnResolutionChanged()
         {
-            _data.Redraw();
+            _data.Invalidate();
         }
 
         /// <summary>
@@ -333,16 +343,16 @@ namespace ChartEditor
         private void RootResized()
         {
             foreach (var c in _componentDataMap.Values)
-                c.kevw(_args.Width, _args.Height);
+                c.OnResized(_args.Width, _args.Height);
             _layerData.UpdateAll();
             OnResolutionChanged();
-            ChangeNotifier.ajqd(Refreshed);
+            EventRaiser.Raise(Refreshed);
         }
 
         private readonly IVisualObject _data;
         private readonly SceneTree _layerData;
         private ITransformable _args;
-        private LayoutEngine _shadowDrawable;
+        private IPaint _shadowDrawable;
         private readonly Dictionary<EditState, PointerInfo> _componentDataMap = new Dictionary<EditState, PointerInfo>();
     }
 
@@ -369,7 +379,7 @@ namespace ChartEditor
                 // The node is added to the parent's children before RebuildAll. The transform is
                 // worked out first, because RebuildPoints reads _resDif.
                 _parent.AddChild(this);
-                _resDif = IMapping.pcfp(parentCache._resDif, data.leyx);
+                _resDif = data.leyx.pcfp(parentCache._resDif);
                 _lightClickable = data.leyu && _parent.IsClickable;
             }
             RebuildAll();
@@ -450,7 +460,7 @@ namespace ChartEditor
         /// </summary>
         public void RecomputeTransform()
         {
-            _resDif = _parent != null ? IMapping.pcfp(_parent._resDif, _data.leyx) : _data.leyx.pcfp();
+            _resDif = _parent != null ? _data.leyx.pcfp(_parent._resDif) : _data.leyx.pcfp();
             foreach (var c in _children)
                 c.RecomputeTransform();
         }
@@ -517,7 +527,7 @@ namespace ChartEditor
         internal NodeEnumerator(SceneTree d)
         {
             _data = d;
-            _keyEnumerator = _data.DepthGroups.GetEnumerator();
+            _keyEnumerator = _data.Depths.GetEnumerator();
             // If there are no keys, _innerEnumerator stays null and the first MoveNext returns
             // false.
             SetInnerEnumerator();

@@ -1,4 +1,6 @@
 using s4dtg;
+using LayerRef = s4dtg.ILabel;
+using RenderContext = s4dtg.Alignment2;
 
 using static System.Math;
 

@@ -6,6 +6,11 @@ using s4dtg;
 
 using S4.Core;
 
+using Figure = S4.Core.Point2D;
+using Extent = Geometry.ObservableRange;
+using RenderContext = s4dtg.Alignment2;
+using Margins = System.Drawing.Printing.Margins;
+
 namespace ChartEditor
 {
     /// <summary>Interface <c>ITransformable</c>.</summary>

@@ -7,77 +7,79 @@ using s4dtg;
 
 using S4.Core;
 
+using Figure = S4.Core.Point2D;
+
 namespace ChartEditor
 {
     /// <summary>Interface <c>IVisualObject</c>.</summary>
     public interface IVisualObject
     {
         /// <summary>
-        /// Takes integer coordinates; Left and Top report the resulting position.
+        /// The smallest size of the view in pixels; SizeX and SizeY report its size.
         /// </summary>
-        void MoveTo(
-            int x,
-            int y
+        void SetMinimumSize(
+            int width,
+            int height
         );
 
-        int Left { get; }
+        int SizeX { get; }
 
-        int Top { get; }
+        int SizeY { get; }
 
-        Color Tint { get; set; }
+        Color BackgroundColor { get; set; }
 
-        event Action Clicked;
-
-        /// <summary>
-        /// Passes the pointer info together with the id of the object under it.
-        /// </summary>
-        event Action<PointerInfo, EditState> PointerEntered;
-
-        event Action<Figure> Selected;
+        event Action Resized;
 
         /// <summary>
-        /// Dragged, Dropped and Resized carry the drag info with the figure involved.
+        /// A context menu entry was clicked: the behaviour that showed the menu, and the entry's key.
         /// </summary>
-        event Action<DragInfo, Figure> Dragged;
+        event Action<IEditTool, ObjectId> MenuItemClicked;
 
-        event Action<DragInfo, Figure> Dropped;
+        event Action<Figure> PointerMoved;
 
-        event Action<Figure> Focused;
+        /// <summary>
+        /// Pressed, released and wheel events carry the button with the pixel point (origin bottom left).
+        /// </summary>
+        event Action<EventClickMouseButton, Figure> PointerPressed;
 
-        event Action<DragInfo, Figure> Resized;
+        event Action<EventClickMouseButton, Figure> PointerReleased;
 
-        event Action Invalidated;
+        event Action<Figure> PointerDoubleClicked;
 
-        event Action<ChildNode> ChildAdded;
+        event Action<EventClickMouseButton, Figure> WheelScrolled;
 
-        event Action<ChildNode> ChildRemoved;
+        event Action PointerLeft;
 
-        void Attach(
-            Gesture gesture
+        event Action<KeyCode> KeyPressed;
+
+        event Action<KeyCode> KeyReleased;
+
+        void SetCursor(
+            CursorType cursorType
         );
 
         /// <summary>
-        /// Hands a pointer event to the object along with the change log that records edits.
+        /// Shows a behaviour's context menu; a click on an entry comes back through MenuItemClicked.
         /// </summary>
-        void Route(
-            PointerInfo pointer,
-            ChangeLogBase log
+        void ShowContextMenu(
+            IEditTool context,
+            ChangeLogBase tree
         );
 
-        void Redraw();
+        void Invalidate();
 
-        bool IsVisible { get; set; }
+        bool TransparentBackground { get; set; }
 
-        bool IsEnabled { get; set; }
+        bool HitTestTransparent { get; set; }
 
         /// <summary>
         /// Returns an untyped object; callers must know its type to use it.
         /// </summary>
-        object CreateSnapshot();
+        object GetControl();
 
-        bool IsSelected { get; set; }
+        bool AutoRedraw { get; set; }
 
-        int ZOrder { get; set; }
+        int FramesPerSecond { get; set; }
 
     }
 

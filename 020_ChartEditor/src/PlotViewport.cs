@@ -1,6 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Geometry;
+using S4.Core;
+using s4dtg;
+using Figure = S4.Core.Point2D;
+using Extent = Geometry.ObservableRange;
+using RenderContext = s4dtg.Alignment2;
+using Margins = System.Drawing.Printing.Margins;
 
 namespace ChartEditor
 {
@@ -353,7 +360,7 @@ namespace ChartEditor
 		/// </summary>
 		private PlotViewport.AlignmentPair GetAlignments()
 		{
-			LookupTable<AlignmentKind, PlotViewport.AlignmentPair> table = new LookupTable<AlignmentKind, PlotViewport.AlignmentPair>();
+			Dictionary<AlignmentKind, PlotViewport.AlignmentPair> table = new Dictionary<AlignmentKind, PlotViewport.AlignmentPair>();
 			table.Add(AlignmentKind.Uniform, new PlotViewport.AlignmentPair(PlotViewport.Alignment.Far, PlotViewport.Alignment.Far));
 			table.Add(AlignmentKind.None, new PlotViewport.AlignmentPair(PlotViewport.Alignment.Near, PlotViewport.Alignment.Near));
 			table.Add(AlignmentKind.FixedHorizontal, new PlotViewport.AlignmentPair(PlotViewport.Alignment.Near, PlotViewport.Alignment.Stretch));
@@ -372,7 +379,7 @@ namespace ChartEditor
 		/// </summary>
 		private double GetScale(PlotViewport.Alignment alignment, PlotViewport.Axis axis)
 		{
-			LookupTable<PlotViewport.Alignment, Func<double>> table = new LookupTable<PlotViewport.Alignment, Func<double>>();
+			Dictionary<PlotViewport.Alignment, Func<double>> table = new Dictionary<PlotViewport.Alignment, Func<double>>();
 			table.Add(PlotViewport.Alignment.Stretch, () => this.RatioForAxis(axis));
 			table.Add(PlotViewport.Alignment.Near, () => this.ScaleForAxis(axis));
 			table.Add(PlotViewport.Alignment.Far, () => this.MinimumRatio());
@@ -391,11 +398,11 @@ namespace ChartEditor
 			double result;
 			if (currentAxis != PlotViewport.Axis.Horizontal)
 			{
-				result = this.pixelArea.Min / this.Bounds.Min;
+				result = this.pixelArea.Width / this.Bounds.Width;
 			}
 			else
 			{
-				result = this.pixelArea.Max / this.Bounds.Max;
+				result = this.pixelArea.Height / this.Bounds.Height;
 			}
 			return result;
 		}
@@ -406,12 +413,12 @@ namespace ChartEditor
 		/// </summary>
 		private double MaximumRatio()
 		{
-			return Math.Max(this.pixelArea.Min / this.Bounds.Min, this.pixelArea.Max / this.Bounds.Max);
+			return Math.Max(this.pixelArea.Width / this.Bounds.Width, this.pixelArea.Height / this.Bounds.Height);
 		}
 
 		private double MinimumRatio()
 		{
-			return Math.Min(this.pixelArea.Min / this.Bounds.Min, this.pixelArea.Max / this.Bounds.Max);
+			return Math.Min(this.pixelArea.Width / this.Bounds.Width, this.pixelArea.Height / this.Bounds.Height);
 		}
 
 		private double ScaleForAxis(PlotViewport.Axis axis)
@@ -435,11 +442,11 @@ namespace ChartEditor
 			double result;
 			if (currentAxis != PlotViewport.Axis.Horizontal)
 			{
-				result = this.pixelArea.Max / this.Bounds.Max;
+				result = this.pixelArea.Height / this.Bounds.Height;
 			}
 			else
 			{
-				result = this.pixelArea.Min / this.Bounds.Min;
+				result = this.pixelArea.Width / this.Bounds.Width;
 			}
 			return result;
 		}
@@ -502,12 +509,12 @@ namespace ChartEditor
 
 		private bool IsVerticalRatioSmaller()
 		{
-			return this.pixelArea.Max / this.Bounds.Max < this.pixelArea.Min / this.Bounds.Min;
+			return this.pixelArea.Height / this.Bounds.Height < this.pixelArea.Width / this.Bounds.Width;
 		}
 
 		private bool IsHorizontalRatioSmaller()
 		{
-			return this.pixelArea.Min / this.Bounds.Min < this.pixelArea.Max / this.Bounds.Max;
+			return this.pixelArea.Width / this.Bounds.Width < this.pixelArea.Height / this.Bounds.Height;
 		}
 
 		private static bool IsMiddleOnLargerAxis(PlotViewport.Alignment alignment, bool isSmaller)
@@ -567,7 +574,7 @@ namespace ChartEditor
 			this.UpdateExtents();
 			if (Math.Abs(this.Width - previousWidth) > 1E-05 || Math.Abs(this.Height - previousHeight) > 1E-05)
 			{
-				ChangeNotifier.Raise(this.transformed);
+				EventRaiser.Raise(this.transformed);
 			}
 		}
 

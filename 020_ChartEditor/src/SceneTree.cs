@@ -4,6 +4,10 @@ using System.Linq;
 using S4.Core;
 using s4dtg;
 using Geometry;
+using App.Printing;
+using EditState = S4.Core.ObjectId;
+using SceneNode = s4dtg.IChartElement;
+using LayerRef = s4dtg.ILabel;
 
 namespace ChartEditor
 {
@@ -141,7 +145,7 @@ namespace ChartEditor
             }
             if (added)
             {
-                ChangeNotifier.ajqd(Changed);
+                EventRaiser.Raise(Changed);
             }
         }
 
@@ -171,7 +175,7 @@ namespace ChartEditor
             }
             if (removed)
             {
-                ChangeNotifier.ajqd(Changed);
+                EventRaiser.Raise(Changed);
             }
         }
 
@@ -202,16 +206,16 @@ namespace ChartEditor
                     "IVisuObj2D with Id " + entry.Item1.leys + " can't be added because it is allready present.");
             }
             // A new group is stored in both maps as one shared set.
-            if (!nodesByDepth.ContainsKey(layoutNode.ewod))
+            if (!nodesByDepth.ContainsKey(layoutNode.Depth))
             {
                 var group = new HashSet<LayoutNode>();
                 group.Add(layoutNode);
-                nodesByDepth.Add(layoutNode.ewod, group);
-                this.DepthGroups.Add(layoutNode.ewod, group);
+                nodesByDepth.Add(layoutNode.Depth, group);
+                this.DepthGroups.Add(layoutNode.Depth, group);
             }
             else
             {
-                nodesByDepth[layoutNode.ewod].Add(layoutNode);
+                nodesByDepth[layoutNode.Depth].Add(layoutNode);
             }
 
             // Every handler added here is removed in Unsubscribe; the two lists must stay matched,
@@ -236,7 +240,7 @@ namespace ChartEditor
 
             SceneNode node = entries[id].Item1;
             LayoutNode layoutNode = entries[id].Item2;
-            int depth = layoutNode.ewod;
+            int depth = layoutNode.Depth;
             HashSet<LayoutNode> group = nodesByDepth[depth];
             entries.Remove(id);
             group.Remove(layoutNode);
@@ -319,7 +323,7 @@ namespace ChartEditor
             {
                 this.UpdateDepth(depth);
             }
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         private void OnChildrenRemoved(SceneNode node, ICollection<SceneNode> children)
@@ -338,7 +342,7 @@ namespace ChartEditor
             {
                 this.UpdateDepth(touchedDepth);
             }
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         /// <summary>
@@ -353,19 +357,19 @@ namespace ChartEditor
                 entries[id].Item2.RebuildPoints();
             }
             this.UpdateDepth(node.leyt);
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         private void OnEnabledChanged(SceneNode node)
         {
             entries[node.leys].Item2.RecomputeEnabled();
             this.UpdateDepth(node.leyt);
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         private void OnAppearanceChanged(SceneNode node)
         {
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         /// <summary>
@@ -377,7 +381,7 @@ namespace ChartEditor
         {
             Tuple<SceneNode, LayoutNode> entry = entries[node.leys];
             int newDepth = entry.Item1.leyt;
-            int oldDepth = entry.Item2.ewod;
+            int oldDepth = entry.Item2.Depth;
             entry.Item2.RefreshDepth();
             HashSet<LayoutNode> oldGroup = nodesByDepth[oldDepth];
             oldGroup.Remove(entry.Item2);
@@ -399,14 +403,14 @@ namespace ChartEditor
             }
             this.UpdateDepth(oldDepth);
             this.UpdateDepth(newDepth);
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         private void OnContentChanged(SceneNode node)
         {
             entries[node.leys].Item2.RebuildAll();
             this.UpdateDepth(node.leyt);
-            ChangeNotifier.ajqd(Changed);
+            EventRaiser.Raise(Changed);
         }
 
         private void UpdateAllDepths()
@@ -439,7 +443,7 @@ namespace ChartEditor
             foreach (LayoutNode layoutNode in group.Where(
                 candidate => candidate.IsClosed))
             {
-                foreach (Pair<LayerRef, int> layer in layoutNode.ewod.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
+                foreach (Pair<LayerRef, int> layer in layoutNode.MeshConnectors.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
                 {
                     LayerRef layerRef = layer.First;
                     if (layers.ContainsKey(-layerRef.rpcu))
@@ -469,7 +473,7 @@ namespace ChartEditor
             {
                 foreach (var item in layer.Value)
                 {
-                    BoundingBox? bounds = item.Item1.ewod[item.Item2];
+                    BoundingBox? bounds = item.Item1.MeshBounds[item.Item2];
                     // Null bounds always hide the item and never block others.
                     var visible = bounds != null && IsClearOfAll(placed, bounds.Value);
                     if (visible)
@@ -486,7 +490,7 @@ namespace ChartEditor
             bool clear = true;
             foreach (var item in placed)
             {
-                BoundingBox? placedBounds = item.Item1.ewod[item.Item2];
+                BoundingBox? placedBounds = item.Item1.MeshBounds[item.Item2];
                 // Entries in placed always had non-null bounds, so Value does not throw here.
                 clear = clear && IsClear(bounds, placedBounds.Value);
             }
@@ -499,10 +503,10 @@ namespace ChartEditor
         /// </summary>
         private static bool IsClear(BoundingBox first, BoundingBox second)
         {
-            var rightOf = second.nwfn.X >= first.nwfo.X;
-            var leftOf = second.nwfo.X <= first.nwfn.X;
-            var above = second.nwfn.Y >= first.nwfo.Y;
-            var below = second.nwfo.Y <= first.nwfn.Y;
+            var rightOf = second.Min.X >= first.Max.X;
+            var leftOf = second.Max.X <= first.Min.X;
+            var above = second.Min.Y >= first.Max.Y;
+            var below = second.Max.Y <= first.Min.Y;
 
             var apartX = rightOf || leftOf;
             var apartY = above || below;

@@ -1,3 +1,7 @@
+using Geometry;
+using s4dtg;
+using s4dti;
+
 namespace ChartEditor
 {
 	/// <summary>
@@ -136,7 +140,7 @@ namespace ChartEditor
 			}
 		}
 
-		public LayoutEngine Layout
+		public IPaint Layout
 		{
 			get
 			{
@@ -162,7 +166,7 @@ namespace ChartEditor
 			}
 		}
 
-		public ViewOptions(int width, int height, bool isClosed, System.Collections.Generic.IEnumerable<int> indices, BoundingBox bounds, RenderStyle style, Brush primaryMode, double offsetX, double offsetY, AlignmentKind alignment, LayoutEngine layout, Brush secondaryMode)
+		public ViewOptions(int width, int height, bool isClosed, System.Collections.Generic.IEnumerable<int> indices, BoundingBox bounds, RenderStyle style, Brush primaryMode, double offsetX, double offsetY, AlignmentKind alignment, IPaint layout, Brush secondaryMode)
 		{
 			this.OffsetX = offsetX;
 			this.OffsetY = offsetY;
@@ -198,7 +202,7 @@ namespace ChartEditor
 
 		private AlignmentKind alignment;
 
-		private LayoutEngine layout;
+		private IPaint layout;
 
 		private Brush secondaryMode;
 	}

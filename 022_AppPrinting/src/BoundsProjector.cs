@@ -2,44 +2,45 @@ using System;
 using S4.Core;
 using Vector = S4.Core.Point2D;
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 using Geometry;
+using ITransformable = ChartEditor.ITransformable;
 using System.Collections.Generic;
 using System.Drawing;
-using s4dr;
+using Highlighting;
 
 namespace App.Printing
 {
     /// <summary>
     /// Maps an element's local bounds to an axis-aligned box in view space.
     /// </summary>
-    public class BoundsProjector : IProjector
+    public class BoundsProjector : IBoundsProvider
     {
-        public BoundsProjector(ILayoutContext layoutContext, IBoundsSource boundsSource)
+        public BoundsProjector(ITransformable layoutContext, IBoundsSource boundsSource)
         {
             this.layoutContext = layoutContext;
             this.boundsSource = boundsSource;
         }
 
-        public BoundingBox ProjectBounds(ephd element, fwod view, ephj space)
+        public BoundingBox ComputeBounds(ILabel element, IMapping view, Alignment2 space)
         {
-            var localBounds = boundsSource.immi(element);
-            var scale = layoutContext.sjyp(element.rpcr, space);
+            var localBounds = boundsSource.MeasureText(element);
+            var scale = layoutContext.ScaleValue(element.rpcr, space);
             // Both corners are scaled before projection so the scale applies in local space.
-            var scaled = new BoundingBox(localBounds.nwfn * scale, localBounds.nwfo * scale);
-            var corner1 = scaled.nwfn;
+            var scaled = new BoundingBox(localBounds.Min * scale, localBounds.Max * scale);
+            var corner1 = scaled.Min;
             // The two mixed corners complete the rectangle; projection may rotate or skew it, so
             // all four are needed, not just min and max.
-            var corner2 = new Vector(scaled.nwfo.X, scaled.nwfn.Y);
-            var corner3 = scaled.nwfo;
-            var corner4 = new Vector(scaled.nwfn.X, scaled.nwfo.Y);
+            var corner2 = new Vector(scaled.Max.X, scaled.Min.Y);
+            var corner3 = scaled.Max;
+            var corner4 = new Vector(scaled.Min.X, scaled.Max.Y);
             // The element origin is projected separately and added to each projected corner
             // offset.
-            var origin = layoutContext.sjyq(element.rpcq, view, default(ephj));
-            var projected1 = origin + layoutContext.sjyt(corner1, view);
-            var projected2 = origin + layoutContext.sjyt(corner2, view);
-            var projected3 = origin + layoutContext.sjyt(corner3, view);
-            var projected4 = origin + layoutContext.sjyt(corner4, view);
+            var origin = layoutContext.ApplyRule(element.rpcq, view, default(Alignment2));
+            var projected1 = origin + layoutContext.Stretch(corner1, view);
+            var projected2 = origin + layoutContext.Stretch(corner2, view);
+            var projected3 = origin + layoutContext.Stretch(corner3, view);
+            var projected4 = origin + layoutContext.Stretch(corner4, view);
             return EnclosingBox(projected1, projected2, projected3, projected4);
         }
 
@@ -58,18 +59,18 @@ namespace App.Printing
             return new BoundingBox(min, max);
         }
 
-        readonly ILayoutContext layoutContext;
+        readonly ITransformable layoutContext;
         readonly IBoundsSource boundsSource;
     }
 
     class FontFactory
     {
-        public Font CreateFont(bool bold, bool italic, double physicalTtextSize, ephc fontFamily)
+        public Font CreateFont(bool bold, bool italic, double physicalTtextSize, Justification fontFamily)
         {
             var fontStyle = (bold ? FontStyle.Bold : FontStyle.Regular) | (italic ? FontStyle.Italic : FontStyle.Regular);
             // Converts physical size to device-logical size at 96 per inch; for example 12 with a
             // divisor of 72 gives 16.
-            var deviceLogicTextSize = physicalTtextSize * 96 / njjc.hhdc;
+            var deviceLogicTextSize = physicalTtextSize * 96 / MetricUnits.DotsPerInch;
             // Clamped to 1 through 1000 so zero, negative or huge sizes still produce a
             // constructible Font.
             var clampedTextSize = Math.Min(1000, Math.Max(1, deviceLogicTextSize));
@@ -77,6 +78,6 @@ namespace App.Printing
             return new Font(fontFamilies[fontFamily], (float) clampedTextSize, fontStyle);
         }
 
-        readonly IDictionary<ephc, FontFamily> fontFamilies = new Dictionary<ephc, FontFamily> {{ephc.SansSerif, FontFamily.GenericSansSerif}};
+        readonly IDictionary<Justification, FontFamily> fontFamilies = new Dictionary<Justification, FontFamily> {{Justification.SansSerif, FontFamily.GenericSansSerif}};
     }
 }

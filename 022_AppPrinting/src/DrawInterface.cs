@@ -15,7 +15,7 @@ namespace App.Printing
         /// <param name="primitives">Примитивы для отрисовки.</param>
         /// <param name="graphics">Экранная графика.</param>
         /// <param name="pageSettings">Параметры страницы.</param>
-        void Render(ICollection<Basic2DPrimitive> primitives, Graphics graphics, PageSettings pageSettings);
+        void Render(ICollection<IChartElement> primitives, Graphics graphics, IViewOptions pageSettings);
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using Geometry;
 using s4dtg;
 using Int = System.Int32;
-using s4dr;
+using Highlighting;
 using System.Windows.Forms;
 
 namespace App.Printing
@@ -13,22 +13,22 @@ namespace App.Printing
     /// </summary>
     static class MouseButtonMap
     {
-        public static epho MapButton(MouseButtons button)
+        public static EventClickMouseButton MapButton(MouseButtons button)
         {
-            return buttonMap.get_vehi(button);
+            return buttonMap[button];
         }
 
         static MouseButtonMap()
         {
-            var dict = new wvps<MouseButtons, epho>();
-            dict.nyfz(MouseButtons.Left, epho.Left);
-            dict.nyfz(MouseButtons.Right, epho.Right);
-            dict.nyfz(MouseButtons.Middle, epho.Middle);
+            var dict = new DefaultingDictionary<MouseButtons, EventClickMouseButton>();
+            dict.AddEntry(MouseButtons.Left, EventClickMouseButton.Left);
+            dict.AddEntry(MouseButtons.Right, EventClickMouseButton.Right);
+            dict.AddEntry(MouseButtons.Middle, EventClickMouseButton.Middle);
             // None is registered as the fallback for unmapped buttons.
-            buttonMap = dict.nyfz(epho.None);
+            buttonMap = dict.WithDefault(EventClickMouseButton.None);
         }
 
-        private static readonly wvps<MouseButtons, epho> buttonMap;
+        private static readonly DefaultingDictionary<MouseButtons, EventClickMouseButton> buttonMap;
     }
 
 }

@@ -6,12 +6,15 @@ using System.Drawing.Imaging;
 using System.Linq;
 using S4.Core;
 using Vector = S4.Core.Point2D;
-using s4dr;
+using Highlighting;
 using s4dti;
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 using Geometry;
+using ITransformable = ChartEditor.ITransformable;
 using SmoothingMode = System.Drawing.Drawing2D.SmoothingMode;
+using FillMode = s4dtg.FillMode;
+using Rectangle = System.Drawing.Rectangle;
 using InterpolationMode = System.Drawing.Drawing2D.InterpolationMode;
 
 namespace App.Printing
@@ -24,11 +27,11 @@ namespace App.Printing
     {
         private static readonly FontFactory fontFactory = new FontFactory();
 
-        private readonly ILayoutContext layoutContext;
+        private readonly ITransformable layoutContext;
 
-        private readonly IEnumerable<onkb> visualObjects;
+        private readonly IEnumerable<LayoutNode> visualObjects;
 
-        public ObjectRenderer(ILayoutContext layoutContext, IEnumerable<onkb> visualObjects)
+        public ObjectRenderer(ITransformable layoutContext, IEnumerable<LayoutNode> visualObjects)
         {
             ArgumentGuard.ThrowIfNullNamed(layoutContext, "modelScreenTransformation");
             ArgumentGuard.ThrowIfNullNamed(visualObjects, "visuObjContainer");
@@ -39,61 +42,61 @@ namespace App.Printing
         public void Paint(Graphics graphics)
         {
             graphics.PageUnit = GraphicsUnit.Pixel;
-            // Objects whose ewod is null are skipped entirely.
-            foreach (onkb item in from o in this.visualObjects
-                                  where o.ewod
+            // Objects that are hidden, or below a hidden parent, are skipped entirely.
+            foreach (LayoutNode item in from o in this.visualObjects
+                                  where o.IsClickable
                                   select o)
             {
                 this.PaintObject(item, graphics);
             }
         }
 
-        private void PaintObject(onkb visualObject, Graphics graphics)
+        private void PaintObject(LayoutNode visualObject, Graphics graphics)
         {
             this.DrawImages(visualObject, graphics);
             this.DrawShapes(visualObject, graphics);
             this.DrawTexts(visualObject, graphics);
         }
 
-        private void DrawImages(onkb visualObject, Graphics graphics)
+        private void DrawImages(LayoutNode visualObject, Graphics graphics)
         {
             // The interpolation mode is set once per object, so every image of that object is
             // scaled with the same quality setting.
-            graphics.InterpolationMode = ObjectRenderer.ToInterpolationMode(visualObject.ewod.leyv);
-            foreach (epgv image in visualObject.ewod.lezi)
+            graphics.InterpolationMode = ObjectRenderer.ToInterpolationMode(visualObject.Data.leyv);
+            foreach (IImageItem image in visualObject.Data.lezi)
             {
-                double width = this.layoutContext.sjyp(image.urge, visualObject.ewod.leza);
-                double height = this.layoutContext.sjyp(image.urgf, visualObject.ewod.leza);
-                Vector position = this.layoutContext.sjyq(image.urgg, visualObject.ewod, visualObject.ewod.leyz);
+                double width = this.layoutContext.ScaleValue(image.urge, visualObject.Data.leza);
+                double height = this.layoutContext.ScaleValue(image.urgf, visualObject.Data.leza);
+                Vector position = this.layoutContext.ApplyRule(image.urgg, visualObject.Transform, visualObject.Data.leyz);
                 // Shifts the anchor point to the rectangle's top-left corner. For example, with
                 // clctr and a 40x20 image the shift is (-20, -10).
                 switch (image.urgh)
                 {
-                    case ephm.ncora:
+                    case LabelPosition.ncora:
                         position += new Vector(0.0, 0.0 - height);
                         break;
-                    case ephm.cnctr:
+                    case LabelPosition.cnctr:
                         position += new Vector(0.0 - width / 2.0, 0.0 - height);
                         break;
-                    case ephm.ncrte:
+                    case LabelPosition.ncrte:
                         position += new Vector(0.0 - width, 0.0 - height);
                         break;
-                    case ephm.ncenr:
+                    case LabelPosition.ncenr:
                         position += new Vector(0.0, 0.0 - height / 2.0);
                         break;
-                    case ephm.clctr:
+                    case LabelPosition.clctr:
                         position += new Vector(0.0 - width / 2.0, 0.0 - height / 2.0);
                         break;
-                    case ephm.cenrt:
+                    case LabelPosition.cenrt:
                         position += new Vector(0.0 - width, 0.0 - height / 2.0);
                         break;
-                    case ephm.csest:
+                    case LabelPosition.csest:
                         position += new Vector(0.0, 0.0);
                         break;
-                    case ephm.cctop:
+                    case LabelPosition.cctop:
                         position += new Vector(0.0 - width / 2.0, 0.0);
                         break;
-                    case ephm.csewt:
+                    case LabelPosition.csewt:
                         position += new Vector(0.0 - width, 0.0);
                         break;
                     default:
@@ -124,14 +127,14 @@ namespace App.Printing
             }
         }
 
-        private void DrawShapes(onkb visualObject, Graphics graphics)
+        private void DrawShapes(LayoutNode visualObject, Graphics graphics)
         {
-            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.ewod.leyv);
+            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.leyv);
             // One pen and one brush are shared across all shape kinds and recoloured for each
             // item.
             Pen pen = new Pen(Color.Black);
             SolidBrush brush = new SolidBrush(Color.Black);
-            njki colorScheme = visualObject.ewod.leyw;
+            HighlightState colorScheme = visualObject.Data.leyw;
             // The order sets the stacking: fills, then gradients, then lines, with polygons on
             // top.
             this.DrawFills(visualObject, graphics, brush, colorScheme);
@@ -140,16 +143,16 @@ namespace App.Printing
             this.DrawPolygons(visualObject, graphics, pen, colorScheme, brush);
         }
 
-        private void DrawLines(onkb visualObject, Graphics graphics, Pen pen, njki colorScheme)
+        private void DrawLines(LayoutNode visualObject, Graphics graphics, Pen pen, HighlightState colorScheme)
         {
-            foreach (epha line in visualObject.ewod)
+            foreach (IDrawable line in visualObject.Lines)
             {
-                cjmn color = line.wvqu;
-                ephl lineStyle = line.wvqs;
+                IPaint color = line.wvqu;
+                FillMode lineStyle = line.wvqs;
                 IReadOnlyList<Vector> points = line.wvqq;
                 double lineWidth = line.wvqr;
-                pen.Color = color.xogo[colorScheme];
-                double screenWidth = this.layoutContext.sjyp(lineWidth, visualObject.ewod.leyy);
+                pen.Color = color.Fill[colorScheme];
+                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.leyy);
                 pen.Width = (float)screenWidth;
                 pen.DashStyle = ObjectRenderer.ToDashStyle(lineStyle);
                 PointF[] screenPoints = new PointF[points.Count];
@@ -168,19 +171,19 @@ namespace App.Printing
             }
         }
 
-        private void DrawPolygons(onkb visualObject, Graphics graphics, Pen pen, njki colorScheme, SolidBrush brush)
+        private void DrawPolygons(LayoutNode visualObject, Graphics graphics, Pen pen, HighlightState colorScheme, SolidBrush brush)
         {
-            foreach (epgy polygon in visualObject.ewod)
+            foreach (epgy polygon in visualObject.Arcs)
             {
-                cjmn fillColor = polygon.egpq;
-                cjmn lineColor = polygon.egpr;
-                ephl lineStyle = polygon.egpo;
-                fwob corners = polygon.egpm;
+                IPaint fillColor = polygon.egpq;
+                IPaint lineColor = polygon.egpr;
+                FillMode lineStyle = polygon.egpo;
+                PathGeometry corners = polygon.egpm;
                 double lineWidth = polygon.egpn;
-                pen.Color = lineColor.xogo[colorScheme];
-                double screenWidth = this.layoutContext.sjyp(lineWidth, visualObject.ewod.leyy);
+                pen.Color = lineColor.Fill[colorScheme];
+                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.leyy);
                 pen.Width = (float)screenWidth;
-                brush.Color = fillColor.xogo[colorScheme];
+                brush.Color = fillColor.Fill[colorScheme];
                 pen.DashStyle = ObjectRenderer.ToDashStyle(lineStyle);
                 // The array is one slot larger so the first corner can be repeated at the end,
                 // which closes the outline before CloseFigure is called.
@@ -208,15 +211,15 @@ namespace App.Printing
             }
         }
 
-        private void DrawGradients(onkb visualObject, Graphics graphics)
+        private void DrawGradients(LayoutNode visualObject, Graphics graphics)
         {
-            foreach (epgw gradient in visualObject.ewod)
+            foreach (epgw gradient in visualObject.BezierCurves)
             {
-                fwob corners = gradient.whew;
-                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.ewod, visualObject.ewod.leyz, this.layoutContext, corners);
+                PathGeometry corners = gradient.whew;
+                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.leyz, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
-                    IList<cjmn> colors = gradient.whex;
+                    IList<IPaint> colors = gradient.whex;
                     // The brush comes back null when GDI+ rejects the point set, and the gradient
                     // is then skipped.
                     PathGradientBrush pathGradientBrush = ObjectRenderer.CreateGradientBrush(screenPoints, colors);
@@ -229,13 +232,13 @@ namespace App.Printing
             }
         }
 
-        private void DrawFills(onkb visualObject, Graphics graphics, SolidBrush brush, njki colorScheme)
+        private void DrawFills(LayoutNode visualObject, Graphics graphics, SolidBrush brush, HighlightState colorScheme)
         {
-            foreach (epgx fill in visualObject.ewod)
+            foreach (IAreaShape fill in visualObject.Circles)
             {
-                brush.Color = fill.tbup.xogo[colorScheme];
-                fwob corners = fill.tbuo;
-                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.ewod, visualObject.ewod.leyz, this.layoutContext, corners);
+                brush.Color = fill.tbup.Fill[colorScheme];
+                PathGeometry corners = fill.tbuo;
+                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.leyz, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
                     GraphicsPath path = new GraphicsPath(screenPoints, Enumerable.ToArray(Enumerable.Repeat((byte)1, screenPoints.Length)));
@@ -244,26 +247,26 @@ namespace App.Printing
             }
         }
 
-        private void DrawTexts(onkb visualObject, Graphics graphics)
+        private void DrawTexts(LayoutNode visualObject, Graphics graphics)
         {
-            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.ewod.leyv);
+            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.leyv);
             SolidBrush solidBrush = new SolidBrush(Color.Black);
             // The transform is captured once, so each text either gets a fresh rotation or goes
             // back to this original.
             Matrix originalTransform = graphics.Transform.Clone();
-            foreach (Pair<ephd, int> item in from o in ((IEnumerable<ephd>)visualObject.ewod).Select((ephd o, int i) => new Pair<ephd, int>(o, i))
-                                             where visualObject.ewod[o.Second]
+            foreach (Pair<ILabel, int> item in from o in visualObject.MeshConnectors.Select((ILabel o, int i) => new Pair<ILabel, int>(o, i))
+                                             where visualObject.ActiveStates[o.Second]
                                              select o)
             {
-                ephd text = item.First;
-                Vector position = this.layoutContext.sjyq(text.rpcq, visualObject.ewod, visualObject.ewod.leyz);
+                ILabel text = item.First;
+                Vector position = this.layoutContext.ApplyRule(text.rpcq, visualObject.Transform, visualObject.Data.leyz);
                 // Rotation is applied only for texts flagged rpct and when the angle is not zero.
                 // The angle is in radians and is negated into degrees, so 0.5 becomes about
                 // -28.6°.
-                if (text.rpct && Math.Abs(visualObject.ewod.leyx.wnhp.ocyl) > double.Epsilon)
+                if (text.rpct && Math.Abs(visualObject.Data.leyx.wnhp.ocyl) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
-                    rotation.RotateAt((float)((0.0 - visualObject.ewod.leyx.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
+                    rotation.RotateAt((float)((0.0 - visualObject.Data.leyx.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
                     // The rotation matrix replaces the existing transform entirely rather than
                     // being composed with it.
                     graphics.Transform = rotation;
@@ -272,16 +275,16 @@ namespace App.Printing
                 {
                     graphics.Transform = originalTransform;
                 }
-                solidBrush.Color = text.rpcm.xogo[visualObject.ewod.leyw];
+                solidBrush.Color = text.rpcm.Fill[visualObject.Data.leyw];
                 // This returns bounds per unit of font size, which are then multiplied by the
                 // screen font size. A box at size 1 scaled by 12 gives the box at size 12.
                 BoundingBox unitBounds = new TextMeasurer().MeasureText(text);
-                double fontSize = this.layoutContext.sjyp(text.rpcr, visualObject.ewod.lezb);
+                double fontSize = this.layoutContext.ScaleValue(text.rpcr, visualObject.Data.lezb);
                 BoundingBox bounds = ObjectRenderer.ScaleBounds(unitBounds, fontSize);
                 Font font = ObjectRenderer.fontFactory.CreateFont(text.rpco, text.rpcp, fontSize, text.rpcn);
                 // The left edge and the top edge of the scaled box offset the anchor, so the text
                 // sits according to its alignment.
-                graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.X + (float)bounds.nwfn.X, (float)position.Y - (float)bounds.nwfo.Y));
+                graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.X + (float)bounds.Min.X, (float)position.Y - (float)bounds.Max.Y));
             }
             // The original transform is restored so that later drawing is not rotated.
             graphics.Transform = originalTransform;
@@ -289,28 +292,28 @@ namespace App.Printing
 
         private static BoundingBox ScaleBounds(BoundingBox bounds, double factor)
         {
-            return new BoundingBox(new Vector(bounds.nwfn.X, bounds.nwfn.Y) * factor, new Vector(bounds.nwfo.X, bounds.nwfo.Y) * factor);
+            return new BoundingBox(new Vector(bounds.Min.X, bounds.Min.Y) * factor, new Vector(bounds.Max.X, bounds.Max.Y) * factor);
         }
 
-        private static Vector TransformPoint(onkb visualObject, ILayoutContext layoutContext, Vector point)
+        private static Vector TransformPoint(LayoutNode visualObject, ITransformable layoutContext, Vector point)
         {
             // The routing depends on lezj combined with the coordinate system. Any combination not
-            // matched here falls back to sjyq.
-            bool flag = visualObject.ewod.lezj;
+            // matched here falls back to ApplyRule.
+            bool flag = visualObject.Data.lezj;
             bool flag2 = !flag;
-            if (flag2 && visualObject.ewod.leyz == ephj.plPoint2D)
+            if (flag2 && visualObject.Data.leyz == Alignment2.Physical)
             {
-                return layoutContext.sjyr(point, visualObject.ewod);
+                return layoutContext.Align(point, visualObject.Transform);
             }
-            if (flag && visualObject.ewod.leyz == ephj.csPoint2D)
+            if (flag && visualObject.Data.leyz == Alignment2.Data)
             {
-                return layoutContext.sjys(point, visualObject.ewod);
+                return layoutContext.Distribute(point, visualObject.Transform);
             }
-            if (flag2 && visualObject.ewod.leyz == ephj.unWidget)
+            if (flag2 && visualObject.Data.leyz == Alignment2.Pixel)
             {
-                return layoutContext.sjyt(point, visualObject.ewod);
+                return layoutContext.Stretch(point, visualObject.Transform);
             }
-            return layoutContext.sjyq(point, visualObject.ewod, visualObject.ewod.leyz);
+            return layoutContext.ApplyRule(point, visualObject.Transform, visualObject.Data.leyz);
         }
 
         private static bool IsDrawable(PointF[] points)
@@ -320,7 +323,7 @@ namespace App.Printing
             return points.All((PointF p) => p.X >= -1E+09 && p.X <= 1E+09 && p.Y >= -1E+09 && p.Y <= 1E+09);
         }
 
-        private static PathGradientBrush CreateGradientBrush(PointF[] points, IList<cjmn> colors)
+        private static PathGradientBrush CreateGradientBrush(PointF[] points, IList<IPaint> colors)
         {
             PathGradientBrush pathGradientBrush;
             try
@@ -336,18 +339,18 @@ namespace App.Printing
             // The centre is placed on the first corner, which takes the first color. The surround
             // colors line up with the points by index.
             pathGradientBrush.CenterPoint = points[0];
-            pathGradientBrush.CenterColor = colors[0].xogm;
-            pathGradientBrush.SurroundColors = colors.Select((cjmn c) => c.xogm).ToArray();
+            pathGradientBrush.CenterColor = colors[0].Color;
+            pathGradientBrush.SurroundColors = colors.Select((IPaint c) => c.Color).ToArray();
             return pathGradientBrush;
         }
 
-        private static PointF[] TransformPoints(fwod container, ephj coordinateSystem, ILayoutContext layoutContext, fwob corners)
+        private static PointF[] TransformPoints(IMapping container, Alignment2 coordinateSystem, ITransformable layoutContext, PathGeometry corners)
         {
             PointF[] array = new PointF[corners.oiaf];
             for (int i = 0; i < corners.oiaf; i++)
             {
                 Vector corner = corners[i];
-                Vector screenPoint = layoutContext.sjyq(corner, container, coordinateSystem);
+                Vector screenPoint = layoutContext.ApplyRule(corner, container, coordinateSystem);
                 array[i] = new PointF((float)screenPoint.X, (float)screenPoint.Y);
             }
             return array;
@@ -387,17 +390,17 @@ namespace App.Printing
             }
         }
 
-        private static DashStyle ToDashStyle(ephl lineStyle)
+        private static DashStyle ToDashStyle(FillMode lineStyle)
         {
             switch (lineStyle)
             {
-                case ephl.sold:
+                case FillMode.sold:
                     return DashStyle.Solid;
-                case ephl.dot:
+                case FillMode.dot:
                     return DashStyle.Dot;
-                case ephl.dash:
+                case FillMode.dash:
                     return DashStyle.Dash;
-                case ephl.daDo:
+                case FillMode.daDo:
                     return DashStyle.DashDot;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(lineStyle));

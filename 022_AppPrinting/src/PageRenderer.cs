@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 using Geometry;
 
 namespace App.Printing
@@ -12,21 +12,21 @@ namespace App.Printing
         /// <param name="elements">The elements of the layout.</param>
         /// <param name="graphics">The graphics to be used for rendering.</param>
         /// <param name="pageSettings">The settings of the page.</param>
-        public void Render(ICollection<ephh> elements, Graphics graphics, PageSettings pageSettings)
+        public void Render(ICollection<IChartElement> elements, Graphics graphics, IViewOptions pageSettings)
         {
             // Inches per metre times horizontal DPI gives device pixels per metre, so margins are
             // in metres; 0.01 at 96 DPI gives 37.
             var dpim = 39.37007874015748 * graphics.DpiX;
             // Casting to int truncates each margin toward zero.
-            var physicalMargins = new Margins((int) (pageSettings.bfni.xwlg * dpim), (int) (pageSettings.bfni.xwlh * dpim), (int) (pageSettings.bfni.xwli * dpim), (int) (pageSettings.bfni.xwlj * dpim));
-            var layoutMetrics = new LayoutOptions(pageSettings.bfnh, pageSettings.bfnj, pageSettings.bfnb, pageSettings.bfnc, pageSettings.bfnk, pageSettings.bfnd, pageSettings.bfne, physicalMargins, pageSettings.bfnm);
+            var physicalMargins = new System.Drawing.Printing.Margins((int) (pageSettings.Style.Left * dpim), (int) (pageSettings.Style.Right * dpim), (int) (pageSettings.Style.Top * dpim), (int) (pageSettings.Style.Bottom * dpim));
+            var layoutMetrics = new PlotViewport(pageSettings.Bounds, pageSettings.PrimaryMode, pageSettings.OffsetX, pageSettings.OffsetY, pageSettings.Alignment, pageSettings.Width, pageSettings.Height, physicalMargins, pageSettings.SecondaryMode);
 
             // The session is disposed after painting, so the renderer must not be kept past this
             // block.
-            using (var session = new LayoutSession(new BoundsProjector(layoutMetrics, new TextMeasurer()), pageSettings.bfnf, pageSettings.bfng))
+            using (var session = new SceneTree(new BoundsProjector(layoutMetrics, new TextMeasurer()), pageSettings.IsClosed, pageSettings.Indices))
             {
                 // Elements are loaded into the session before the renderer is created and painted.
-                session.nhcl(elements);
+                session.AddNodes(elements);
                 var renderer = new ObjectRenderer(layoutMetrics, session);
                 renderer.Paint(graphics);
             }

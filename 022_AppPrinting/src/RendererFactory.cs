@@ -1,5 +1,5 @@
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 
 namespace App.Printing
 {

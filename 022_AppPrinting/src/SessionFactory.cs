@@ -1,5 +1,5 @@
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 
 namespace App.Printing
 {
@@ -11,11 +11,11 @@ namespace App.Printing
     {
         public ephg CreateSession()
         {
-            var options = new LayoutOptions();
+            var options = new PlotViewport();
             // The same options instance feeds projection and rendering so both agree on metrics.
-            var session = new LayoutSession(new BoundsProjector(options, new TextMeasurer()), true, null);
-            IDrawer drawer = new Visualizer2DControl(new ObjectRenderer(options, session));
-            return new SessionContext(options, drawer, session);
+            var session = new SceneTree(new BoundsProjector(options, new TextMeasurer()), true, null);
+            IVisualObject drawer = new Visualizer2DControl(new ObjectRenderer(options, session));
+            return new DocumentController(options, drawer, session);
         }
     }
 }

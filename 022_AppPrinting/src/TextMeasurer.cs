@@ -22,7 +22,7 @@ namespace App.Printing
             this.measureGraphics = Graphics.FromImage(image);
         }
 
-        public BoundingBox MeasureText(s4dtg.ephd text)
+        public BoundingBox MeasureText(s4dtg.ILabel text)
         {
             // Text is measured at size 10 and then divided by 10, which gives a box per unit of
             // font size. A width of 55 at size 10 becomes 5.5.
@@ -35,39 +35,39 @@ namespace App.Printing
             // there.
             switch (text.rpcs)
             {
-                case s4dtg.ephm.ncora:
+                case s4dtg.LabelPosition.ncora:
                     left = 0.0;
                     top = 0.0;
                     break;
-                case s4dtg.ephm.cnctr:
+                case s4dtg.LabelPosition.cnctr:
                     left = (0.0 - size.Width) / 2f;
                     top = 0.0;
                     break;
-                case s4dtg.ephm.ncrte:
+                case s4dtg.LabelPosition.ncrte:
                     left = 0.0 - size.Width;
                     top = 0.0;
                     break;
-                case s4dtg.ephm.ncenr:
+                case s4dtg.LabelPosition.ncenr:
                     left = 0.0;
                     top = (0.0 - size.Height) / 2f;
                     break;
-                case s4dtg.ephm.clctr:
+                case s4dtg.LabelPosition.clctr:
                     left = (0.0 - size.Width) / 2f;
                     top = (0.0 - size.Height) / 2f;
                     break;
-                case s4dtg.ephm.cenrt:
+                case s4dtg.LabelPosition.cenrt:
                     left = 0.0 - size.Width;
                     top = (0.0 - size.Height) / 2f;
                     break;
-                case s4dtg.ephm.csest:
+                case s4dtg.LabelPosition.csest:
                     left = 0.0;
                     top = 0.0 - size.Height;
                     break;
-                case s4dtg.ephm.cctop:
+                case s4dtg.LabelPosition.cctop:
                     left = (0.0 - size.Width) / 2f;
                     top = 0.0 - size.Height;
                     break;
-                case s4dtg.ephm.csewt:
+                case s4dtg.LabelPosition.csewt:
                     left = 0.0 - size.Width;
                     top = 0.0 - size.Height;
                     break;

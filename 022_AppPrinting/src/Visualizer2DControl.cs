@@ -8,15 +8,16 @@ namespace App.Printing
     using S4.Core;
     using Vector = S4.Core.Point2D;
     using s4dtg;
-    using s4dtgg;
+    using ChartEditor;
     using global::Geometry;
     using BRASATRA.Drawing.TwoD.WinFormsGui;
+    using CursorConverter = BRASATRA.Drawing.TwoD.WinFormsGui.CursorConverter;
 
     /// <summary>
     /// Пользовательский элемент управления 2D визуалищатора.
     /// </summary>
     [ToolboxItem(true)]
-    internal class Visualizer2DControl : UserControl, IDrawer
+    internal class Visualizer2DControl : UserControl, IVisualObject
     {
         private readonly IPainter painter;
         private bool contextMenuAllowed;
@@ -93,7 +94,7 @@ namespace App.Printing
         /// With AutoRedraw on, an invalidate request only sets a flag. The timer turns any number
         /// of requests between ticks into one repaint, which caps redraws at FramesPerSecond.
         /// </summary>
-        void IDrawer.Invalidate()
+        void IVisualObject.Invalidate()
         {
             if (AutoRedraw)
             {
@@ -109,7 +110,7 @@ namespace App.Printing
         /// <summary>
         /// Событие выбора пункта контекстного меню для обработки внешними подписчиками.
         /// </summary>
-        public event Action<MenuContext, ItemKey> MenuItemClicked;
+        public event Action<IEditTool, ObjectId> MenuItemClicked;
         /// <summary>
         /// Событие движения мышки для обработки внешними подписчиками.
         /// </summary>
@@ -155,22 +156,22 @@ namespace App.Printing
         /// </summary>
         /// <param name="context">Значение, передаваемое подписчикам при выборе пункта.</param>
         /// <param name="tree">Набор кнопок контекстного меню.</param>
-        public void ShowContextMenu(MenuContext context, MenuTree tree)
+        public void ShowContextMenu(IEditTool context, ChangeLogBase tree)
         {
             contextMenuStrip.SuspendLayout();
             // The array is sized to the top-level node count and filled in order, one slot per
             // node.
-            ToolStripItem[] items = new ToolStripItem[tree.Nodes.Count];
+            ToolStripItem[] items = new ToolStripItem[tree.Items.Count];
             int index = 0;
             ToolStripItemCollection collection;
-            foreach (MenuNode node in tree.Nodes)
+            foreach (IChange node in tree.Items)
             {
-                ToolStripMenuItem menuItem = new ToolStripMenuItem(node.Text);
+                ToolStripMenuItem menuItem = new ToolStripMenuItem(node.Title);
                 if (node.Children.Count == 0)
                 {
                     // Only leaf nodes carry a tag and a click handler. MenuItemMouseClick reads
                     // the tag without a null check, so a parent node must never get that handler.
-                    menuItem.Tag = new Tuple<MenuContext, ItemKey>(context, node.Key);
+                    menuItem.Tag = new Tuple<IEditTool, ObjectId>(context, node.Origin);
                     menuItem.Click += MenuItemMouseClick;
                 }
                 else
@@ -344,15 +345,15 @@ namespace App.Printing
         /// Builds the items for a node's children recursively, depth first, using the same leaf and
         /// branch rules as ShowContextMenu.
         /// </summary>
-        private ToolStripItemCollection RecurceAdd(MenuContext context, MenuNode parent)
+        private ToolStripItemCollection RecurceAdd(IEditTool context, IChange parent)
         {
             ToolStripItemCollection items = new ToolStripItemCollection(ContextMenuStrip, new ToolStripItem[0]);
-            foreach (MenuNode node in parent.Children)
+            foreach (IChange node in parent.Children)
             {
-                ToolStripMenuItem menuItem = new ToolStripMenuItem(node.Text);
+                ToolStripMenuItem menuItem = new ToolStripMenuItem(node.Title);
                 if (node.Children.Count == 0)
                 {
-                    menuItem.Tag = new Tuple<MenuContext, ItemKey>(context, node.Key);
+                    menuItem.Tag = new Tuple<IEditTool, ObjectId>(context, node.Origin);
                     menuItem.Click += MenuItemMouseClick;
                 }
                 else
@@ -368,8 +369,8 @@ namespace App.Printing
         private void MenuItemMouseClick(object sender, EventArgs e)
         {
             ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
-            Tuple<MenuContext, ItemKey> tag = menuItem.Tag as Tuple<MenuContext, ItemKey>;
-            Helper.VoidInvoke(MenuItemClicked, tag.Item1, tag.Item2);
+            Tuple<IEditTool, ObjectId> tag = menuItem.Tag as Tuple<IEditTool, ObjectId>;
+            EventRaiser.Raise(MenuItemClicked, tag.Item1, tag.Item2);
         }
         private static void SuppressDropDownClosing(object sender, ToolStripDropDownClosingEventArgs e)
         {
@@ -388,7 +389,7 @@ namespace App.Printing
             }
             // Flips Y so the origin is the bottom-left corner: in a 200-pixel-high control, a
             // point at e.Y = 50 is sent as 150. Every pointer event uses the same mapping.
-            Helper.VoidInvoke(PointerMoved, new Vector(e.X, Height - e.Y));
+            EventRaiser.Raise(PointerMoved, new Vector(e.X, Height - e.Y));
         }
         private void SendMouseDownEvent(object sender, MouseEventArgs e)
         {
@@ -399,7 +400,7 @@ namespace App.Printing
             EventClickMouseButton button = MouseButtonMap.MapButton(e.Button);
             if (button != EventClickMouseButton.None)
             {
-                Helper.VoidInvoke(PointerPressed, button, new Vector(e.X, Height - e.Y));
+                EventRaiser.Raise(PointerPressed, button, new Vector(e.X, Height - e.Y));
             }
         }
         private void SendMouseUpEvent(object sender, MouseEventArgs e)
@@ -410,7 +411,7 @@ namespace App.Printing
             EventClickMouseButton button = MouseButtonMap.MapButton(e.Button);
             if (button != EventClickMouseButton.None)
             {
-                Helper.VoidInvoke(PointerReleased, button, new Vector(e.X, Height - e.Y));
+                EventRaiser.Raise(PointerReleased, button, new Vector(e.X, Height - e.Y));
             }
         }
         private void SendMouseWheelEvent(object sender, MouseEventArgs e)
@@ -421,7 +422,7 @@ namespace App.Printing
             }
             // Any positive delta counts as one WheelUp, and zero or negative counts as WheelDown.
             // The delta's size is not passed on.
-            Helper.VoidInvoke(WheelScrolled, e.Delta > 0 ? EventClickMouseButton.WheelUp : EventClickMouseButton.WheelDown, new Vector(e.X, Height - e.Y));
+            EventRaiser.Raise(WheelScrolled, e.Delta > 0 ? EventClickMouseButton.WheelUp : EventClickMouseButton.WheelDown, new Vector(e.X, Height - e.Y));
         }
         private void SendMouseDoubleClickEvent(object sender, MouseEventArgs e)
         {
@@ -429,7 +430,7 @@ namespace App.Printing
             {
                 return;
             }
-            Helper.VoidInvoke(PointerDoubleClicked, new Vector(e.X, Height - e.Y));
+            EventRaiser.Raise(PointerDoubleClicked, new Vector(e.X, Height - e.Y));
         }
         private void SendKeyDownEvent(object sender, KeyEventArgs e)
         {
@@ -438,7 +439,7 @@ namespace App.Printing
             Optional<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
             if (key.HasValue)
             {
-                Helper.VoidInvoke(KeyPressed, key.Value);
+                EventRaiser.Raise(KeyPressed, key.Value);
             }
         }
         private void SendKeyUpEvent(object sender, KeyEventArgs e)
@@ -446,12 +447,12 @@ namespace App.Printing
             Optional<KeyCode> key = KeyCodeMap.GetKeyPart((Keys)e.KeyValue);
             if (key.HasValue)
             {
-                Helper.VoidInvoke(KeyReleased, key.Value);
+                EventRaiser.Raise(KeyReleased, key.Value);
             }
         }
         private void SendMouseLeaveEvent(object sender, EventArgs e)
         {
-            Helper.VoidInvoke(PointerLeft);
+            EventRaiser.Raise(PointerLeft);
         }
         private void Draw(object sender, PaintEventArgs e)
         {
@@ -464,7 +465,7 @@ namespace App.Printing
         }
         private void SendSizeChangedEvent(object sender, EventArgs e)
         {
-            Helper.VoidInvoke(Resized);
+            EventRaiser.Raise(Resized);
         }
         private void Suppress(object sender, CancelEventArgs e)
         {
@@ -514,9 +515,9 @@ namespace App.Printing
             ResumeLayout(false);
         }
 
-        #region Члены IDrawer
+        #region Члены IVisualObject
 
-        int IDrawer.SizeX
+        int IVisualObject.SizeX
         {
             get
             {
@@ -524,7 +525,7 @@ namespace App.Printing
             }
         }
 
-        int IDrawer.SizeY
+        int IVisualObject.SizeY
         {
             get
             {

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.IO;
 
 using TELVETIX.Base;
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -110,7 +110,7 @@ namespace SpeakerProfiles
 
             public string Name => name;
 
-            public Image Image => image;
+            public Image Picture => image;
 
             public IEnumerable<string> Tags => tags;
 

@@ -1,4 +1,4 @@
-using S4.FormatSpecs;
+using FileBundles;
 using Geometry;
 
 using System.Collections.Generic;
@@ -9,21 +9,21 @@ namespace SpeakerProfiles
     public class CachingLoaderFactory : ILoaderFactory
     {
         private readonly ILoaderFactory innerFactory;
-        private readonly IFileKeyProvider keyProvider;
+        private readonly IBundleHasher keyProvider;
 
         private readonly Dictionary<string, ILoadResult> cache = new Dictionary<string, ILoadResult>();
 
-        public CachingLoaderFactory(ILoaderFactory innerFactory, IFileKeyProvider keyProvider)
+        public CachingLoaderFactory(ILoaderFactory innerFactory, IBundleHasher keyProvider)
         {
             this.innerFactory = innerFactory;
             this.keyProvider = keyProvider;
         }
 
-        public ILoadResult CreateLoader(ITransferFile file)
+        public ILoadResult CreateLoader(IFileBundle file)
         {
             // Two files with the same key share one result; the key provider decides what counts
             // as the same file.
-            string key = keyProvider.GetKey(file);
+            string key = keyProvider.ComputeHash(file);
 
             // Failed results are cached too, so a file that failed to load is not retried while
             // this instance lives.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using TELVETIX.Base;
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {

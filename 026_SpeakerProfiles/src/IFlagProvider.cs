@@ -1,5 +1,5 @@
 using TELVETIX.Base;
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -18,6 +18,6 @@ namespace SpeakerProfiles
         /// </summary>
         /// <param name="system">The loudspeaker system.</param>
         /// <returns>MVR Attributes.</returns>
-        TelvetixConfigurationFunctionData CreateFlag(GeneralSystem system);
+        ItemFlag CreateFlag(GeneralSystem system);
     }
 }

@@ -1,4 +1,4 @@
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -14,6 +14,6 @@ namespace SpeakerProfiles
         /// </summary>
         /// <param name="file">The file content which should contain a GenericDecoder.</param>
         /// <returns>A valid GenericDecoderMetadata class.</returns>
-        ILoadResult CreateLoader(ITransferFile file);
+        ILoadResult CreateLoader(IFileBundle file);
     }
 }

@@ -1,4 +1,4 @@
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -12,6 +12,6 @@ namespace SpeakerProfiles
         /// </summary>
         /// <param name="sourceType">Sound source type.</param>
         /// <returns>MVR Attributes.</returns>
-        TelvetixConfigurationFunctionData CreateSourceType(string sourceType);
+        ItemFlag CreateSourceType(string sourceType);
     }
 }

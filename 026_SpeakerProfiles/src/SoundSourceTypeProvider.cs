@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -10,7 +10,7 @@ namespace SpeakerProfiles
         /// <summary>
         /// Passes sourceType through unchanged, null included.
         /// </summary>
-        public TelvetixConfigurationFunctionData CreateSourceType(string sourceType)
-            => new TelvetixConfigurationFunctionData("soundSourceType", sourceType);
+        public ItemFlag CreateSourceType(string sourceType)
+            => new ItemFlag("soundSourceType", sourceType);
     }
 }

@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 
 using TELVETIX.Base;
-using S4.FormatSpecs;
+using FileBundles;
 
 namespace SpeakerProfiles
 {
@@ -20,11 +20,11 @@ namespace SpeakerProfiles
 
         public string FlagName => flagName;
 
-        public TelvetixConfigurationFunctionData CreateFlag(GeneralSystem system)
+        public ItemFlag CreateFlag(GeneralSystem system)
         {
             // Lowercases the boolean text, so true becomes "true" rather than "True".
             string value = string.Format("{0}", system.SubArraysEnabled).ToLower();
-            return new TelvetixConfigurationFunctionData(FlagName, value);
+            return new ItemFlag(FlagName, value);
         }
     }
 }

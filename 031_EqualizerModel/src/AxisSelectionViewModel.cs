@@ -1,6 +1,6 @@
 using s4gvg;
 using s4lo;
-using s4si;
+using Signals;
 using System.Runtime.CompilerServices;
 using System;
 using System.Collections;

@@ -1,7 +1,7 @@
 using S4.Core;
 using s4gvg;
 using s4lo;
-using s4si;
+using Signals;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,7 +13,7 @@ namespace Equalizer.Model
     /// High-shelf band whose frequency and gain live in the wrapped filter; slope and quality
     /// factor are fixed.
     /// </summary>
-    public class HighShelfFilter : pwhz, IFrequencyResponse, jxlq, icey, icew, icez, icfb
+    public class HighShelfFilter : pwhz, IFrequencyResponse, jxlq, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         private bool active;
 
@@ -125,20 +125,20 @@ namespace Equalizer.Model
         {
             get
             {
-                return ((tfhi)filter).tpfu;
+                return ((tfhi)filter).Frequency;
             }
             set
             {
                 // The change test uses the incoming value before clamping and rounding, so a value
                 // outside the range still counts as a change.
-                bool num = !(((tfhi)filter).tpfu == value);
+                bool num = !(((tfhi)filter).Frequency == value);
                 // Clamped to 22..22400 Hz and rounded to 4 places, e.g. 10 becomes 22 and 30000
                 // becomes 22400.
                 value = ((value < 22.0) ? 22.0 : ((value > 22400.0) ? 22400.0 : value));
                 value = Math.Round(value, 4);
                 if (num)
                 {
-                    ((tfhi)filter).tpfu = value;
+                    ((tfhi)filter).Frequency = value;
                     OnPropertyChanged("Frequency");
                 }
             }
@@ -156,18 +156,18 @@ namespace Equalizer.Model
         {
             get
             {
-                return ((tfhi)filter).tpfu.vrgd;
+                return ((tfhi)filter).Gain.vrgd;
             }
             set
             {
-                bool num = !(((tfhi)filter).tpfu.vrgd == value);
+                bool num = !(((tfhi)filter).Gain.vrgd == value);
                 // Clamped to -30..30 dB and rounded to 2 places, e.g. 12.345 becomes 12.35 and 45
                 // becomes 30.
                 value = ((value < -30.0) ? (-30.0) : ((value > 30.0) ? 30.0 : value));
                 value = Math.Round(value, 2);
                 if (num)
                 {
-                    ((tfhi)filter).tpfu = new tfio(value);
+                    ((tfhi)filter).Gain = new tfio(value);
                     OnPropertyChanged("Gain");
                 }
             }
@@ -301,10 +301,10 @@ namespace Equalizer.Model
         }
 
         /// <summary>
-        /// Key suffixes must match SaveState. Missing keys fall back to the defaults given, so
+        /// Key suffixes must match Save. Missing keys fall back to the defaults given, so
         /// Active starts true. Loading raises no notifications.
         /// </summary>
-        public void LoadState(icex storage, iceo prefix, iceq context)
+        public void Load(IDataStore storage, KeyPath prefix, LoadState context)
         {
             storage.xtqq(prefix + "_themeColor", out themeColor, "");
             storage.xtqq(prefix + "_themeColorDark", out themeColorDark, "");
@@ -316,7 +316,7 @@ namespace Equalizer.Model
             storage.xtqq(prefix + "_selected", out selected, false);
             // Replaces the filter object, so anything holding the old Response keeps the old
             // instance.
-            filter = (tfhr)(object)ices.ymli(storage, prefix + "_filter", context);
+            filter = (tfhr)(object)ColorServices.ymli(storage, prefix + "_filter", context);
         }
 
         public ObjectId Id
@@ -332,7 +332,7 @@ namespace Equalizer.Model
         /// </summary>
         private static readonly string typeName = "BRASATRA.GUI.VirtualEQ.Model.HighShelfFilter";
 
-        private static readonly iceg typeVersion = new iceg(1, 0);
+        private static readonly FormatVersion typeVersion = new FormatVersion(1, 0);
 
         private readonly ObjectId id = new ObjectId();
 
@@ -340,7 +340,7 @@ namespace Equalizer.Model
 
         private tfhr filter = new tfhr();
 
-        public string TypeName
+        public string SerializationName
         {
             get
             {
@@ -348,7 +348,7 @@ namespace Equalizer.Model
             }
         }
 
-        public iceg TypeVersion
+        public FormatVersion Descriptor
         {
             get
             {
@@ -357,9 +357,9 @@ namespace Equalizer.Model
         }
 
         /// <summary>
-        /// Each field is written under the same prefix-based key that LoadState reads.
+        /// Each field is written under the same prefix-based key that Load reads.
         /// </summary>
-        public void SaveState(icex storage, iceo prefix, iceu context)
+        public void Save(IDataStore storage, KeyPath prefix, SaveState context)
         {
             storage.xtou(prefix + "_themeColor", themeColor);
             storage.xtou(prefix + "_themeColorDark", themeColorDark);
@@ -369,7 +369,7 @@ namespace Equalizer.Model
             storage.xtou(prefix + "_solo", solo);
             storage.xtou(prefix + "_active", active);
             storage.xtou(prefix + "_selected", selected);
-            ices.ymli((icfb)filter, storage, prefix + "_filter", context);
+            ColorServices.ymli((IColorWriter)filter, storage, prefix + "_filter", context);
         }
 
         private void OnPropertyChanged(string propertyName)
@@ -385,7 +385,7 @@ namespace Equalizer.Model
         {
             // Registers a factory under the type name and version so that loading can create this
             // band.
-            ices.ymli(typeName, typeVersion, () => new HighShelfFilter());
+            ColorServices.ymli(typeName, typeVersion, () => new HighShelfFilter());
         }
     }
 }

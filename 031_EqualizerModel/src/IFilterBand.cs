@@ -6,7 +6,7 @@ namespace Equalizer.Model
     /// <summary>
     /// A band that groups one or more filters and can be saved to and loaded from the pool.
     /// </summary>
-    public interface IFilterBand : s4sin.niwn, s4lo.icey, s4lo.icew, s4lo.icez, s4lo.icfb
+    public interface IFilterBand : s4sin.niwn, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {   
         IList<pwhz> Filters { get; }
 

@@ -10,14 +10,14 @@ namespace Equalizer.Model
     /// property change raises ValueChanged, and state is stored in a pool under keys relative to a
     /// path.
     /// </summary>
-    public class LowShelfFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.icey, s4lo.icew, s4lo.icez, s4lo.icfb
+    public class LowShelfFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {
         public LowShelfFilter()
         {
         }
 
         static readonly string MempoolClassId = "BRASATRA.GUI.VirtualEQ.Model.LowShelfFilter";
-        static readonly s4lo.iceg MempoolClassVersion = new s4lo.iceg(1, 0);
+        static readonly s4lo.FormatVersion MempoolClassVersion = new s4lo.FormatVersion(1, 0);
 
         /// <summary>
         /// Saved and loaded with the band, but SlopeList always reports null because this band type
@@ -102,19 +102,19 @@ namespace Equalizer.Model
 
         public double Frequency
         {
-            get { return ((s4si.tfhi)_filter).tpfu; }
+            get { return ((s4si.tfhi)_filter).Frequency; }
             set
             {
                 // The change test runs before clamping, so it compares the requested value, not
                 // the clamped one, with the stored frequency.
-                bool изменилась = ((s4si.tfhi)_filter).tpfu != value;
+                bool изменилась = ((s4si.tfhi)_filter).Frequency != value;
                 // Range is 22 to 22400, so 15 becomes 22 and 30000 becomes 22400. The result is
                 // then rounded to 4 decimal places.
                 value = value < 22 ? 22 : value > 22400 ? 22400 : value;
                 value = Math.Round(value, 4);
                 if (изменилась)
                 {
-                    ((s4si.tfhi)_filter).tpfu = value;
+                    ((s4si.tfhi)_filter).Frequency = value;
                     NotifyPropertyChanged("Frequency");
                 }
             }
@@ -127,17 +127,17 @@ namespace Equalizer.Model
 
         public double Gain
         {
-            get { return ((s4si.tfhi)_filter).tpfu.vrgd; }
+            get { return ((s4si.tfhi)_filter).Gain.vrgd; }
             set
             {
-                bool изменилась = ((s4si.tfhi)_filter).tpfu.vrgd != value;
+                bool изменилась = ((s4si.tfhi)_filter).Gain.vrgd != value;
                 // Range is -30 to 30 dB, so 40 becomes 30. The result is then rounded to 2 decimal
                 // places.
                 value = value < -30 ? -30 : value > 30 ? 30 : value;
                 value = Math.Round(value, 2);
                 if (изменилась)
                 {
-                    ((s4si.tfhi)_filter).tpfu = new s4si.tfio(value);
+                    ((s4si.tfhi)_filter).Gain = new s4si.tfio(value);
                     NotifyPropertyChanged("Gain");
                 }
             }
@@ -208,7 +208,7 @@ namespace Equalizer.Model
         /// Fields are assigned directly, so Load raises no ValueChanged events. Active is given
         /// true as its fallback, while the other flags are given false.
         /// </summary>
-        public void Load(s4lo.icex pool, s4lo.iceo path, s4lo.iceq context)
+        public void Load(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.LoadState context)
         {
             pool.xtqq(path + kThemeColor, out _ThemeColor, "");
             pool.xtqq(path + kThemeColorDark, out _ThemeColorDark, "");
@@ -220,20 +220,20 @@ namespace Equalizer.Model
             pool.xtqq(path + kSelected, out _Selected, false);
             // Replaces the filter with the object read from the "_filter" sub-path. The cast fails
             // if that entry holds a different filter type.
-            _filter = (s4si.tfhu)s4lo.ices.ymli(pool, path + kChild1, context);
+            _filter = (s4si.tfhu)s4lo.ColorServices.ymli(pool, path + kChild1, context);
         }
 
-        public s4co.ObjectId Identifier
+        public s4co.ObjectId Id
         {
             get { return _Id; }
         }
 
-        public string TypeName
+        public string SerializationName
         {
             get { return MempoolClassId; }
         }
 
-        public s4lo.iceg Version
+        public s4lo.FormatVersion Descriptor
         {
             get { return MempoolClassVersion; }
         }
@@ -242,7 +242,7 @@ namespace Equalizer.Model
         /// Writes the same keys that Load reads, so renaming a key constant breaks loading of data
         /// that is already saved.
         /// </summary>
-        public void Save(s4lo.icex pool, s4lo.iceo path, s4lo.iceu context)
+        public void Save(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.SaveState context)
         {
             pool.xtou(path + kThemeColor, _ThemeColor);
             pool.xtou(path + kThemeColorDark, _ThemeColorDark);
@@ -252,7 +252,7 @@ namespace Equalizer.Model
             pool.xtou(path + kSolo, _Solo);
             pool.xtou(path + kActive, _Active);
             pool.xtou(path + kSelected, _Selected);
-            s4lo.ices.ymli(_filter, pool, path + kChild1, context);
+            s4lo.ColorServices.ymli(_filter, pool, path + kChild1, context);
         }
 
         /// <summary>
@@ -261,10 +261,10 @@ namespace Equalizer.Model
         /// </summary>
         internal static void RegisterType()
         {
-            s4lo.ices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
+            s4lo.ColorServices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
         }
 
-        private static s4lo.icey CreateInstance()
+        private static s4lo.IPersistable CreateInstance()
         {
             return new LowShelfFilter();
         }

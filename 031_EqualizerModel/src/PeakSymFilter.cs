@@ -9,14 +9,14 @@ namespace Equalizer.Model
     /// Symmetric peak band. It works like LowShelfFilter but also exposes a Q factor, which is
     /// clamped between kMinQFactor and kMaxQFactor.
     /// </summary>
-    public class PeakSymFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.icey, s4lo.icew, s4lo.icez, s4lo.icfb
+    public class PeakSymFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {
         public PeakSymFilter()
         {
         }
 
         static readonly string MempoolClassId = "BRASATRA.GUI.VirtualEQ.Model.PeakSymFilter";
-        static readonly s4lo.iceg MempoolClassVersion = new s4lo.iceg(1, 0);
+        static readonly s4lo.FormatVersion MempoolClassVersion = new s4lo.FormatVersion(1, 0);
 
         readonly s4co.ObjectId _Id = new s4co.ObjectId();
         readonly List<double> _SlopeList = new List<double>();
@@ -90,17 +90,17 @@ namespace Equalizer.Model
 
         public double Frequency
         {
-            get { return _filter.pruq; }
+            get { return _filter.Frequency; }
             set
             {
                 // The change test uses the requested value before it is clamped to 22–22400 Hz and
                 // rounded to 4 decimal places.
-                bool изменилась = _filter.pruq != value;
+                bool изменилась = _filter.Frequency != value;
                 value = value < 22 ? 22 : value > 22400 ? 22400 : value;
                 value = Math.Round(value, 4);
                 if (изменилась)
                 {
-                    _filter.pruq = value;
+                    _filter.Frequency = value;
                     NotifyPropertyChanged("Frequency");
                 }
             }
@@ -113,17 +113,17 @@ namespace Equalizer.Model
 
         public double Gain
         {
-            get { return _filter.pruq.vrgd; }
+            get { return _filter.Gain.vrgd; }
             set
             {
                 // The change test runs before the gain is clamped to -30–30 dB and rounded to 2
                 // decimal places.
-                bool изменилась = _filter.pruq.vrgd != value;
+                bool изменилась = _filter.Gain.vrgd != value;
                 value = value < -30 ? -30 : value > 30 ? 30 : value;
                 value = Math.Round(value, 2);
                 if (изменилась)
                 {
-                    _filter.pruq = new s4si.tfio(value);
+                    _filter.Gain = new s4si.tfio(value);
                     NotifyPropertyChanged("Gain");
                 }
             }
@@ -212,7 +212,7 @@ namespace Equalizer.Model
         /// Fields are set without notifications. The filter child is read from the same "_filter"
         /// key that Save writes through kChild1.
         /// </summary>
-        public void Load(s4lo.icex pool, s4lo.iceo path, s4lo.iceq context)
+        public void Load(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.LoadState context)
         {
             pool.xtqq(path + kThemeColor, out _ThemeColor, "");
             pool.xtqq(path + kThemeColorDark, out _ThemeColorDark, "");
@@ -222,20 +222,20 @@ namespace Equalizer.Model
             pool.xtqq(path + kSolo, out _Solo, false);
             pool.xtqq(path + kActive, out _Active, true);
             pool.xtqq(path + kSelected, out _Selected, false);
-            _filter = (s4si.tfhv)s4lo.ices.ymli(pool, path + "_filter", context);
+            _filter = (s4si.tfhv)s4lo.ColorServices.ymli(pool, path + "_filter", context);
         }
 
-        public s4co.ObjectId Identifier
+        public s4co.ObjectId Id
         {
             get { return _Id; }
         }
 
-        public string TypeName
+        public string SerializationName
         {
             get { return MempoolClassId; }
         }
 
-        public s4lo.iceg Version
+        public s4lo.FormatVersion Descriptor
         {
             get { return MempoolClassVersion; }
         }
@@ -243,7 +243,7 @@ namespace Equalizer.Model
         /// <summary>
         /// Uses the same key order and names as Load. Keep both methods in step.
         /// </summary>
-        public void Save(s4lo.icex pool, s4lo.iceo path, s4lo.iceu context)
+        public void Save(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.SaveState context)
         {
             pool.xtou(path + kThemeColor, _ThemeColor);
             pool.xtou(path + kThemeColorDark, _ThemeColorDark);
@@ -253,15 +253,15 @@ namespace Equalizer.Model
             pool.xtou(path + kSolo, _Solo);
             pool.xtou(path + kActive, _Active);
             pool.xtou(path + kSelected, _Selected);
-            s4lo.ices.ymli(_filter, pool, path + kChild1, context);
+            s4lo.ColorServices.ymli(_filter, pool, path + kChild1, context);
         }
         
         internal static void RegisterType()
         {
-            s4lo.ices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
+            s4lo.ColorServices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
         }
 
-        private static s4lo.icey CreateInstance()
+        private static s4lo.IPersistable CreateInstance()
         {
             return new PeakSymFilter();
         }

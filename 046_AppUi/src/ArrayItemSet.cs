@@ -1,3 +1,5 @@
+using S4.Core;
+using Item = s4sy.IQueryResult;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,25 +31,25 @@ namespace App.Ui
     {
       if (!SelectedItems.Any()) return;
       SelectedItems = new Item[0];
-      EventInvoker.ptqb(SelectionChanged);
+      EventRaiser.Raise(SelectionChanged);
     }
 
     public void DeselectItem(Item item)
     {
       // Clears only if the given item's mlkq is the one selected; other items leave the selection
       // alone.
-      if (!SelectedItems.All(selected => selected.mlkq != item.mlkq))
+      if (!SelectedItems.All(selected => selected.ebmh != item.ebmh))
         ClearSelection();
     }
 
     public void SelectItem(Item item)
     {
       // Reselecting the current item raises no event.
-      if (SelectedItems.Any(selected => selected.mlkq == item.mlkq))
+      if (SelectedItems.Any(selected => selected.ebmh == item.ebmh))
         return;
       // A one-item array replaces any previous selection.
       SelectedItems = new[] { item };
-      EventInvoker.ptqb(SelectionChanged);
+      EventRaiser.Raise(SelectionChanged);
     }
   }
 }

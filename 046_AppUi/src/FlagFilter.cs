@@ -1,3 +1,4 @@
+using S4.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,13 +35,13 @@ namespace App.Ui
     public void RemoveFlag(Flag flag)
     {
       flags.Add(flag);
-      EventInvoker.ptqb(FlagsChanged);
+      EventRaiser.Raise(FlagsChanged);
     }
 
     public void AddFlag(Flag flag)
     {
       flags.Remove(flag);
-      EventInvoker.ptqb(FlagsChanged);
+      EventRaiser.Raise(FlagsChanged);
     }
   }
 }

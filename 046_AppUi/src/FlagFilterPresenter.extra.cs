@@ -1,3 +1,5 @@
+using s4sy;
+using BRASATRA.Sync.UI.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,12 +16,12 @@ namespace App.Ui
         private readonly IFlagFilter flagFilter;
         private readonly ILocalServerState localServerState;
         private readonly IItemPropertySearch itemPropertyAnySearchFilter;
-        private readonly IQueryObjectFactory queryObjectFactory;
+        private readonly IStandardQueryFactory queryObjectFactory;
         private readonly ILocalServer localServer;
-        private readonly IFilterView synchronizeView;
+        private readonly ISubView synchronizeView;
 
-        public FlagFilterPresenter(IFilterView view,
-                    IQueryObjectFactory queryObjectFactory,
+        public FlagFilterPresenter(ISubView view,
+                    IStandardQueryFactory queryObjectFactory,
                     ILocalServer localServer,
                     IFlagFilter flagFilter,
                     ILocalServerState localServerState,
@@ -61,7 +63,7 @@ namespace App.Ui
             // Starts empty so a skipped or failed query still yields an empty list.
             IEnumerable<string> items = new string[] { };
 
-            execute(() => items = localServer.fhht<IEnumerable<string>>((IQueryCallback<IEnumerable<string>>)query));
+            execute(() => items = localServer.Execute<IEnumerable<string>>((IQueryCallback<IEnumerable<string>>)query));
 
             return items.ToArray();
         }

@@ -1,3 +1,5 @@
+using S4.Core;
+using Item = s4sy.IQueryResult;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,25 +23,25 @@ namespace App.Ui
       // An already empty selection raises no event.
       if (!SelectedItems.Any()) return;
       selectedItems.Clear();
-      EventInvoker.ptqb(SelectionChanged);
+      EventRaiser.Raise(SelectionChanged);
     }
 
     public void DeselectItem(Item item)
     {
       // SingleOrDefault throws if two selected items share one mlkq; SelectItem keeps that from
       // happening.
-      var selected = SelectedItems.SingleOrDefault(candidate => candidate.mlkq == item.mlkq);
+      var selected = SelectedItems.SingleOrDefault(candidate => candidate.ebmh == item.ebmh);
       if (selected == null) return;
       selectedItems.Remove(selected);
-      EventInvoker.ptqb(SelectionChanged);
+      EventRaiser.Raise(SelectionChanged);
     }
 
     public void SelectItem(Item item)
     {
       // An item whose mlkq is already selected is ignored, so the set holds each mlkq once.
-      if (SelectedItems.Any(candidate => candidate.mlkq == item.mlkq)) return;
+      if (SelectedItems.Any(candidate => candidate.ebmh == item.ebmh)) return;
       selectedItems.Add(item);
-      EventInvoker.ptqb(SelectionChanged);
+      EventRaiser.Raise(SelectionChanged);
     }
   }
 }

@@ -1,3 +1,5 @@
+using Item = s4sy.IQueryResult;
+using BRASATRA.Sync.UI.Interfaces;
 using System;
 
 namespace App.Ui

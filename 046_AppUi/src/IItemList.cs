@@ -1,3 +1,6 @@
+using s4sy;
+using Item = s4sy.IQueryResult;
+using BRASATRA.Sync.UI.Interfaces;
 using System.Collections.Generic;
 
 namespace App.Ui

@@ -1,3 +1,4 @@
+using Item = s4sy.IQueryResult;
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using S4.Core;
 using System;
 
 namespace App.Ui
@@ -18,7 +19,7 @@ namespace App.Ui
         if (value != count)
         {
           count = value;
-          EventInvoker.ptqb(CountChanged);
+          EventRaiser.Raise(CountChanged);
         }
       }
     }

@@ -1,3 +1,6 @@
+using S4.Core;
+using Item = s4sy.IQueryResult;
+using BRASATRA.Sync.UI.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +16,7 @@ namespace App.Ui
     /// </summary>
     public class ItemListController : IItemListController
     {
-        private readonly IItemListView panel;
+        private readonly IListView panel;
         private readonly ISelection selection;
         private readonly IItemPanelControllerFactory itemPanelControllerFactory;
         private readonly ILocalServerState localServerState;
@@ -24,7 +27,7 @@ namespace App.Ui
 
         public ItemListController(ISelection selection,
                     IPaginationViewBinder paginationController,
-                    IItemPanelViewFactory viewFactory,
+                    IListViewFactory viewFactory,
                     IItemPanelControllerFactory itemPanelControllerFactory,
                     ILocalServerState localServerState,
                     IPageItems itemsOnCurrentPage,
@@ -49,7 +52,7 @@ namespace App.Ui
             this.queryPageOfItem = queryPageOfItem;
             this.itemPanelControllerFactory = itemPanelControllerFactory;
 
-            panel = viewFactory.qkyg();
+            panel = viewFactory.CreateListView();
             panel.rbuv(paginationController.CurrentView);
             panel.rbuu(itemPanelPropertyProvider.euhp);
             panel.avsn += update_pagination;
@@ -158,7 +161,7 @@ namespace App.Ui
             panel.rbuw(itemViewModels.Select(it => it.PanelValue).Cast<IListItemView>());
         }
 
-        private void apply_item(Item item) => EventInvoker.ptqb(ItemSelected, item);
+        private void apply_item(Item item) => EventRaiser.Raise(ItemSelected, item);
         private IItemPanelController create_item_view_model(Item item) => itemPanelControllerFactory.CreateItemPanelController(item, selection);
     }
 }

@@ -1,3 +1,5 @@
+using s4sy;
+using Item = s4sy.IQueryResult;
 using System.Linq;
 using ArgumentGuard = Geometry.ArgumentGuard;
 
@@ -19,10 +21,10 @@ namespace App.Ui
 
     private readonly IPagination pagination;
 
-    private readonly IQueryObjectFactory queryFactory;
+    private readonly IStandardQueryFactory queryFactory;
 
     public ItemLocator(ILocalServer localServer, IFlagFilter flagFilter, IItemPropertySearch propertySearch,
-      ISearchSettings searchSettings, IPagination pagination, IQueryObjectFactory queryFactory)
+      ISearchSettings searchSettings, IPagination pagination, IStandardQueryFactory queryFactory)
     {
       ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
       ArgumentGuard.ThrowIfNullNamed(flagFilter, "flagsMatchSpecificValuesFilter");
@@ -42,7 +44,7 @@ namespace App.Ui
     {
       // ToDictionary throws if two flags share a key, so the filter must not hold duplicate keys.
       // The query uses the current page size, so the result matches what Pagination would show.
-      return localServer.fhht(queryFactory.yjwo(item.mlkq, pagination.PageSize,
+      return localServer.Execute(queryFactory.yjwo(item.ebmh, pagination.PageSize,
         flagFilter.Flags.ToDictionary(flag => flag.Key, flag => flag.Value), searchSettings.SearchText, propertySearch.SearchTerms));
     }
   }

@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 using System.Linq;
 
 namespace App.Ui

@@ -1,3 +1,5 @@
+using s4sy;
+using Item = s4sy.IQueryResult;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +19,7 @@ namespace App.Ui
 
     private readonly ISearchSettings searchSettings;
 
-    private readonly IQueryObjectFactory queryFactory;
+    private readonly IStandardQueryFactory queryFactory;
 
     private readonly IPagination pagination;
 
@@ -26,7 +28,7 @@ namespace App.Ui
     private readonly ILocalServerState localServerState;
 
     public ItemView(IFlagFilter flagFilter, IItemPropertySearch propertySearch, ISearchSettings searchSettings,
-      IQueryObjectFactory queryFactory, IPagination pagination, ILocalServer localServer, ILocalServerState localServerState)
+      IStandardQueryFactory queryFactory, IPagination pagination, ILocalServer localServer, ILocalServerState localServerState)
     {
       ArgumentGuard.ThrowIfNullNamed(flagFilter, "flagsMatchSpecificValuesFilter");
       ArgumentGuard.ThrowIfNullNamed(propertySearch, "propertyMatchesAnySearchTermFilter");
@@ -92,7 +94,7 @@ namespace App.Ui
       if (localServerState.IsFaulted) return false;
       try
       {
-        result = localServer.fhht(query);
+        result = localServer.Execute(query);
       }
       catch (Exception)
       {

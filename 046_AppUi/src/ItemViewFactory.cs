@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 namespace App.Ui
 {
   /// <summary>
@@ -7,13 +8,13 @@ namespace App.Ui
   {
     private readonly IPaginationViewBinderFactory paginationViewBinderFactory;
 
-    private readonly IItemPanelViewFactory panelViewFactory;
+    private readonly IListViewFactory panelViewFactory;
 
     private readonly IItemPanelControllerFactory panelControllerFactory;
 
     private readonly IItemPanelPropertyProvider propertyProvider;
 
-    public ItemViewFactory(IPaginationViewBinderFactory paginationViewBinderFactory, IItemPanelViewFactory panelViewFactory,
+    public ItemViewFactory(IPaginationViewBinderFactory paginationViewBinderFactory, IListViewFactory panelViewFactory,
       IItemPanelControllerFactory panelControllerFactory, IItemPanelPropertyProvider propertyProvider)
     {
       this.paginationViewBinderFactory = paginationViewBinderFactory;

@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 using ArgumentGuard = Geometry.ArgumentGuard;
 namespace App.Ui
 {
@@ -7,9 +8,9 @@ namespace App.Ui
     internal class ModelViewBinding : IModelViewBinding
     {
         private readonly ISearchSettings model;
-        private readonly ITextView view;
+        private readonly ISearchTermBoxView view;
 
-        public ModelViewBinding(ISearchSettings model, ITextView view)
+        public ModelViewBinding(ISearchSettings model, ISearchTermBoxView view)
         {
             ArgumentGuard.ThrowIfNullNamed(model, nameof(model));
             ArgumentGuard.ThrowIfNullNamed(view, nameof(view));
@@ -17,15 +18,15 @@ namespace App.Ui
             this.model = model;
             this.view = view;
 
-            this.view.vnyb += update_value;
+            this.view.SearchTextChanged += update_value;
             this.model.SettingsChanged += update_view;
             // The view is filled from the model first, so the model's text wins at start.
             update_view();
         }
 
-        public object CurrentValue => view.xlcf;
+        public object CurrentValue => view.ViewHost;
 
-        private void update_view() => view.xlcg = model.SearchText;
-        private void update_value() => this.model.SearchText = view.xlcg;
+        private void update_view() => view.SearchTerm = model.SearchText;
+        private void update_value() => this.model.SearchText = view.SearchTerm;
     }
 }

@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 namespace App.Ui
 {
   /// <summary>

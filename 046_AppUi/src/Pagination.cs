@@ -1,3 +1,4 @@
+using S4.Core;
 using System;
 
 namespace App.Ui
@@ -39,10 +40,10 @@ namespace App.Ui
       if (currentPage > PageCount)
       {
         currentPage = PageCount;
-        EventInvoker.ptqb(PageChanged);
+        EventRaiser.Raise(PageChanged);
       }
 
-      EventInvoker.ptqb(PageCountChanged);
+      EventRaiser.Raise(PageCountChanged);
     }
 
     public int PageSize
@@ -56,7 +57,7 @@ namespace App.Ui
         pageSize = value;
         UpdatePageCount();
         // FilterChanged fires after PageCountChanged, so listeners see the new page count.
-        EventInvoker.ptqb(FilterChanged);
+        EventRaiser.Raise(FilterChanged);
       }
     }
 
@@ -75,7 +76,7 @@ namespace App.Ui
         if (currentPage == value)
           return;
         currentPage = value;
-        EventInvoker.ptqb(PageChanged);
+        EventRaiser.Raise(PageChanged);
       }
     }
 

@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 using ArgumentGuard = Geometry.ArgumentGuard;
 namespace App.Ui
 {
@@ -15,21 +16,21 @@ namespace App.Ui
             ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
 
             this.model = model;
-            paginateView = viewFactory.pjnr();
+            paginateView = viewFactory.CreatePaginationView();
             // Page count goes before the current page so the view can accept the current page
             // number.
-            paginateView.lglx(this.model.PageCount);
-            paginateView.ebep = this.model.CurrentPage;
+            paginateView.SetPageCount(this.model.PageCount);
+            paginateView.CurrentPage = this.model.CurrentPage;
 
             this.model.PageChanged += set_current_page;
             this.model.PageCountChanged += update_values;
-            paginateView.qqbk += update_current_page;
+            paginateView.PageRequested += update_current_page;
         }
 
-        public object CurrentView => paginateView.ebeq;
+        public object CurrentView => paginateView.ViewHost;
 
         private void update_current_page(int value) => model.CurrentPage = value;
-        private void set_current_page() => paginateView.ebep = model.CurrentPage;
-        private void update_values() => paginateView.lglx(model.PageCount);
+        private void set_current_page() => paginateView.CurrentPage = model.CurrentPage;
+        private void update_values() => paginateView.SetPageCount(model.PageCount);
     }
 }

@@ -1,3 +1,4 @@
+using S4.Core;
 using System;
 using System.Collections.Generic;
 using ArgumentGuard = Geometry.ArgumentGuard;
@@ -37,7 +38,7 @@ namespace App.Ui
         // Copies the terms into a new set, dropping duplicates and cutting ties with the caller's
         // collection.
         searchTerms = new HashSet<string>(value);
-        EventInvoker.ptqb(SearchTermsChanged);
+        EventRaiser.Raise(SearchTermsChanged);
       }
     }
 
@@ -50,7 +51,7 @@ namespace App.Ui
     {
       searchTerms.Clear();
       // Raised even when the set was already empty.
-      EventInvoker.ptqb(SearchTermsChanged);
+      EventRaiser.Raise(SearchTermsChanged);
     }
   }
 }

@@ -1,3 +1,4 @@
+using s4sy;
 namespace App.Ui
 {
   /// <summary>
@@ -5,9 +6,9 @@ namespace App.Ui
   /// </summary>
   public class QueryFactory : IItemPageLocatorFactory
   {
-    private readonly IQueryObjectFactory queryFactory;
+    private readonly IStandardQueryFactory queryFactory;
 
-    public QueryFactory(IQueryObjectFactory queryFactory)
+    public QueryFactory(IStandardQueryFactory queryFactory)
     {
       this.queryFactory = queryFactory;
     }

@@ -1,3 +1,5 @@
+using s4sy;
+using BRASATRA.Sync.UI.Interfaces;
 namespace App.Ui
 {
   /// <summary>
@@ -7,11 +9,11 @@ namespace App.Ui
   {
     private readonly ILocalServer localServer;
 
-    private readonly IQueryObjectFactory queryFactory;
+    private readonly IStandardQueryFactory queryFactory;
 
-    private readonly ISearchContext searchContext;
+    private readonly ISubViewFactory searchContext;
 
-    public SearchFactory(ILocalServer localServer, IQueryObjectFactory queryFactory, ISearchContext searchContext)
+    public SearchFactory(ILocalServer localServer, IStandardQueryFactory queryFactory, ISubViewFactory searchContext)
     {
       this.localServer = localServer;
       this.queryFactory = queryFactory;
@@ -22,7 +24,7 @@ namespace App.Ui
       ILocalServerState serverState)
     {
       // dwex is called again on every creation, not once per factory.
-      return new FlagFilterPresenter(searchContext.dwex(), queryFactory, localServer, flagFilter, serverState, propertySearch);
+      return new FlagFilterPresenter(searchContext.CreateSubView(), queryFactory, localServer, flagFilter, serverState, propertySearch);
     }
   }
 }

@@ -1,3 +1,4 @@
+using S4.Core;
 using System;
 using System.Collections.Generic;
 using ArgumentGuard = Geometry.ArgumentGuard;
@@ -35,7 +36,7 @@ namespace App.Ui
       {
         // Raises the event even when the new text equals the old one.
         searchText = value;
-        EventInvoker.ptqb(SettingsChanged);
+        EventRaiser.Raise(SettingsChanged);
       }
     }
 

@@ -1,3 +1,5 @@
+using S4.Core;
+using Item = s4sy.IQueryResult;
 using System;
 using System.Collections.Generic;
 using ArgumentGuard = Geometry.ArgumentGuard;
@@ -22,7 +24,7 @@ namespace App.Ui
         // Null is rejected; an empty sequence is the way to show no items.
         ArgumentGuard.ThrowIfNull(value);
         items = value;
-        EventInvoker.ptqb(ItemsChanged);
+        EventRaiser.Raise(ItemsChanged);
       }
     }
 

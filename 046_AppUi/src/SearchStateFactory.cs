@@ -1,3 +1,4 @@
+using BRASATRA.Sync.UI.Interfaces;
 namespace App.Ui
 {
   /// <summary>
@@ -5,9 +6,9 @@ namespace App.Ui
   /// </summary>
   public class SearchStateFactory : IModelViewBindingFactory
   {
-    private readonly IStateProvider stateProvider;
+    private readonly ISearchTermBoxViewFactory stateProvider;
 
-    public SearchStateFactory(IStateProvider stateProvider)
+    public SearchStateFactory(ISearchTermBoxViewFactory stateProvider)
     {
       this.stateProvider = stateProvider;
     }
@@ -15,7 +16,7 @@ namespace App.Ui
     public IModelViewBinding CreateModelViewBinding(ISearchSettings searchSettings)
     {
       // vuiy is called on every creation.
-      return new ModelViewBinding(searchSettings, stateProvider.vuiy());
+      return new ModelViewBinding(searchSettings, stateProvider.CreateSearchTermBoxView());
     }
   }
 }

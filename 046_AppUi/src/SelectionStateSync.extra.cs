@@ -1,3 +1,4 @@
+using Item = s4sy.IQueryResult;
 using System;
 using System.Linq;
 using ArgumentGuard = Geometry.ArgumentGuard;
@@ -104,12 +105,12 @@ namespace App.Ui
         {
             // Items are matched by id, not by reference, so reloaded copies of the same item stay
             // selected.
-            var filtered_ids = queryForFilteredItems.GetAllItems().Select(it => it.mlkq).ToList();
+            var filtered_ids = queryForFilteredItems.GetAllItems().Select(it => it.ebmh).ToList();
 
             // ToList copies the selection first because DeselectItem changes the collection being
             // walked.
             foreach (var item in selection.SelectedItems.ToList())
-                if (!filtered_ids.Contains(item.mlkq))
+                if (!filtered_ids.Contains(item.ebmh))
                     selection.DeselectItem(item);
         }
 

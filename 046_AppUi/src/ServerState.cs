@@ -1,3 +1,5 @@
+using S4.Core;
+using s4sy;
 using System;
 using ArgumentGuard = Geometry.ArgumentGuard;
 
@@ -30,7 +32,7 @@ namespace App.Ui
         // Setting the same value again raises no event, so listeners see only real transitions.
         if (isFaulted == value) return;
         isFaulted = value;
-        EventInvoker.ptqb(StateChanged);
+        EventRaiser.Raise(StateChanged);
       }
     }
 
@@ -44,6 +46,6 @@ namespace App.Ui
     /// <summary>
     /// Server changes raise StateChanged without touching IsFaulted.
     /// </summary>
-    private void OnServerChanged() => EventInvoker.ptqb(StateChanged);
+    private void OnServerChanged() => EventRaiser.Raise(StateChanged);
   }
 }

@@ -1,3 +1,4 @@
+using s4sy;
 namespace App.Ui
 {
   /// <summary>

@@ -1,3 +1,4 @@
+using s4sy;
 namespace App.Ui
 {
   /// <summary>
@@ -5,13 +6,13 @@ namespace App.Ui
   /// </summary>
   public class ViewFactory : IQueryForFilteredItemsFactory
   {
-    private readonly IQueryObjectFactory queryFactory;
+    private readonly IStandardQueryFactory queryFactory;
 
     private readonly ILocalServer localServer;
 
     private readonly ILocalServerStateFactory serverStateFactory;
 
-    public ViewFactory(IQueryObjectFactory queryFactory, ILocalServer localServer, ILocalServerStateFactory serverStateFactory)
+    public ViewFactory(IStandardQueryFactory queryFactory, ILocalServer localServer, ILocalServerStateFactory serverStateFactory)
     {
       this.queryFactory = queryFactory;
       this.localServer = localServer;

@@ -5,7 +5,7 @@ using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.Common;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema;
-using s4si;
+using Signals;
 using s4vd;
 using BlockAvailability = BRASATRA.VirtualDSP.Schema.BlockAvailability;
 using BlockAvailabilitySchema = PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema.BlockAvailability;
@@ -211,11 +211,11 @@ namespace ArmoniaClient {
         public static BlockAvailability MapBlockAvailability(BlockAvailabilitySchema schema) {
             switch (schema) {
                 case BlockAvailabilitySchema.Standard:
-                    return BlockAvailability.STANDARD;
+                    return BlockAvailability.AlwaysOn;
                 case BlockAvailabilitySchema.NotAvailable:
-                    return BlockAvailability.NOT_AVAILABLE;
+                    return BlockAvailability.NotAvailable;
                 case BlockAvailabilitySchema.Optional:
-                    return BlockAvailability.OPTIONAL;
+                    return BlockAvailability.Switchable;
                 default:
                     throw new Exception("Unknown block availability: " + schema.ToString());
             }

@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.ServiceModel.Description;
+using Microsoft.Win32;
 using PowersoftSDK.Audio.Common.WCFService;
 
 namespace ArmoniaClient {
@@ -11,12 +12,15 @@ namespace ArmoniaClient {
     /// host, so each call gets its own connection.
     /// </summary>
     public class ArmoniaClientFactory : IHostProvider {
+        private const string AddressKey = "HKEY_CURRENT_USER\\SOFTWARE\\BELREREX\\DSP Communication Service";
         private ChannelFactory<IArmoniaWCFService> _channelFactory;
 
         private void createChannelFactory() {
-            // The service is reached only on this machine, over HTTP on this fixed port and path.
-            var address = new EndpointAddress(new Uri("http://localhost:8732/Armonia/WCFService/ArmoniaWCFService/"));
-            var binding = new WSHttpBinding();
+            // The service is reached over HTTP at the address that the setting gives, else on this machine
+            // at its own fixed port and path.
+            var address = new EndpointAddress(new Uri(Convert.ToString(Registry.GetValue(AddressKey, "Armonia Service Address", null) ?? "http://localhost:8732/Armonia/WCFService/ArmoniaWCFService/")));
+            // Plain SOAP over HTTP: Mono's WCF has no session channel for WSHttpBinding.
+            var binding = new BasicHttpBinding();
 
             //Set max values for the bindings
             binding.MaxBufferPoolSize = Int32.MaxValue;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Persistence2;
-using s4fm;
 using Geometry;
 using BRASATRA.Focus.Model;
 

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using Persistence2;
 using S4.Core;
-using s4fm;
+using BRASATRA.Focus.Model;
 using Geometry;
 
 namespace Diagrams

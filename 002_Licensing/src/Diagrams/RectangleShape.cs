@@ -6,7 +6,6 @@ using System.Linq;
 using Persistence2;
 using BRASATRA.Focus.Model;
 using S4.Core;
-using s4fm;
 using Geometry;
 
 namespace Diagrams

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using Persistence2;
 using S4.Core;
-using s4fm;
 using Geometry;
 using BRASATRA.Focus.Model;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using BRASATRA.Focus.Model;
 using Persistence2;
 using S4.Core;
-using s4fm;
 using Geometry;
 
 namespace Shapes

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
-using s4fm;
+using BRASATRA.Focus.Model;
 using Persistence2;
 using Geometry;
 using BRASATRA.Focus;

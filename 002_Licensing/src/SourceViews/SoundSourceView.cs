@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using s4fm;
+using BRASATRA.Focus.Model;
 using S4.Core.Data.Objects;
 using s4sogll;
 

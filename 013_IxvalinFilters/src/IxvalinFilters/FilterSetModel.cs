@@ -58,7 +58,7 @@ namespace IxvalinFilters
             _filterData.AddRange(filterData);
 
             //Invoke
-            DelegateExtensions.InvokeIfNotNullNoArgs(Changed);
+            Geometry.DelegateExtensions.InvokeIfSetNoArgs(Changed);
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace IxvalinFilters
             _filterData.RemoveRange(_filterData.Count - count, count);
 
             //Invoke
-            DelegateExtensions.InvokeIfNotNullNoArgs(Changed);
+            Geometry.DelegateExtensions.InvokeIfSetNoArgs(Changed);
         }
 
         private int _lowFrequencyLiftCounter;
@@ -91,7 +91,7 @@ namespace IxvalinFilters
                 {
                     _lowFrequencyLiftCounter = value;
 
-                    DelegateExtensions.InvokeIfNotNullNoArgs(LiftUpRequested);
+                    Geometry.DelegateExtensions.InvokeIfSetNoArgs(LiftUpRequested);
                 }
             }
         }
@@ -108,7 +108,7 @@ namespace IxvalinFilters
                 {
                     _highFrequencyLiftCounter = value;
 
-                    DelegateExtensions.InvokeIfNotNullNoArgs(LiftDownRequested);
+                    Geometry.DelegateExtensions.InvokeIfSetNoArgs(LiftDownRequested);
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace IxvalinFilters
             {
                 _liftValues = value;
 
-                DelegateExtensions.InvokeIfNotNullNoArgs(CounterChanged);
+                Geometry.DelegateExtensions.InvokeIfSetNoArgs(CounterChanged);
             }
         }
 

@@ -27,10 +27,10 @@ namespace IxvalinFilters
             _undoHistory = undoHistory;
 
             _model.SelectedSet.Modified += ModelChangedActiveFilterSet;
-            // The panel is seeded from the model before the Updated handler is attached, so this
+            // The panel is seeded from the model before the FilterSetTypeChanged handler is attached, so this
             // first assignment is not handled as a user change.
             _filtersView.ActiveFilterSet = FilterSetTypeMapper.ToGuiFilterSetType(_model.SelectedSet.SelectedFilterSet);
-            _filtersView.Updated += ActiveFilterSetChanged;
+            _filtersView.FilterSetTypeChanged += ActiveFilterSetChanged;
         }
 
         void ModelChangedActiveFilterSet()

@@ -24,7 +24,7 @@ namespace IxvalinFilters
                 {
                     _value = value;
 
-                    DelegateExtensions.InvokeIfNotNullNoArgs(_valueChanged);
+                    Geometry.DelegateExtensions.InvokeIfSetNoArgs(_valueChanged);
                 }
             }
         }

@@ -71,7 +71,7 @@ namespace IxvalinFilters
                 // The surplus count is the number of trailing entries to drop. For example, with 5
                 // views and 3 filters, 2 entries are removed starting at index 3.
                 int count = hfmControllersCount - recontrueFiltersCount;
-                _filtersView.SelectIndex(count);
+                _filtersView.LowFrequencyUpRequested(count);
                 boxFilterControllers.RemoveRange(recontrueFiltersCount, count);
              }
         }
@@ -92,7 +92,7 @@ namespace IxvalinFilters
         {
             var boxFilter = _boxFilterControllerFactory.Create(filter, _model.SelectedSet);
             boxFilterControllers.Add(boxFilter);
-            _filtersView.LoadItems(new object[] { boxFilter.FilterView });
+            _filtersView.AddHighFrequencyFilterViews(new object[] { boxFilter.View });
         }
 
         private void CreateLowFrequencyFilterController()

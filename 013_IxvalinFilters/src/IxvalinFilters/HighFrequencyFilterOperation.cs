@@ -59,9 +59,9 @@ namespace IxvalinFilters
         {
             if (_model.SelectedSet.SelectedFilterSet == FilterSetTypes.Rdnet)
             {
-                return _indexToRdnetDisplayNameMap.RdnetMap.IndexOf(filter);
+                return _indexToRdnetDisplayNameMap.RdnetMap.ContainsValue(filter) ? _indexToRdnetDisplayNameMap.RdnetMap.GetKey(filter) : -1;
             }
-            return _indexToRdnetDisplayNameMap.HighFrequencyMap.IndexOf(filter);
+            return _indexToRdnetDisplayNameMap.HighFrequencyMap.ContainsValue(filter) ? _indexToRdnetDisplayNameMap.HighFrequencyMap.GetKey(filter) : -1;
         }
     }
 }

@@ -84,12 +84,12 @@ namespace IxvalinFilters
         bool LiftDownIsNotPossible()
         {
             // An empty index list disables lifting down.
-            return !_model.HighFrequencyFilterIndices.Any(index => index > 0);
+            return !_model.LiftValues.Any(index => index > 0);
         }
 
         bool LiftUpIsNotPossible()
         {
-            return !_model.HighFrequencyFilterIndices.Any(HasNext);
+            return !_model.LiftValues.Any(HasNext);
         }
         
         /// <summary>

@@ -1,5 +1,6 @@
     using IXVALIN.Filters.Gui.Interfaces;
     using IXVALIN.Filters.Model;
+    using Geometry;
 
 namespace IxvalinFilters
 {

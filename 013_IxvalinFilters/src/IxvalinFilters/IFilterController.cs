@@ -25,7 +25,7 @@ namespace IxvalinFilters
         /// <summary>
         /// Holds one counter per lift position; CounterChanged reports any change to them.
         /// </summary>
-        IReadOnlyList<int> LiftCounters { get; set; }
+        IReadOnlyList<int> LiftValues { get; set; }
         event Action CounterChanged;
     }
 }

@@ -17,6 +17,13 @@ namespace IxvalinFilters
         /// </summary>
         ObservableCollection<IFilterView> HighFrequencyFilterViews { get; }
         void Apply(object parameter);
+        void AddHighFrequencyFilterViews(System.Collections.Generic.IEnumerable<object> filterViews);
+        /// <summary>
+        /// Drops count views from the end of HighFrequencyFilterViews.
+        /// </summary>
+        void LowFrequencyUpRequested(int count);
+        event Action LowFrequencyLiftUpRequested;
+        event Action FilterSetTypeChanged;
         event Action FilterSetChanged;
         event Action LowFrequencyChanged;
         event Action HighFrequencyChanged;

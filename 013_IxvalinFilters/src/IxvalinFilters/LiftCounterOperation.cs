@@ -84,9 +84,9 @@ namespace IxvalinFilters
         {
             if (_model.SelectedSet.SelectedFilterSet == FilterSetTypes.Rdnet)
             {
-                return _indexToRdnetDisplayNameMap.RdnetMap.NameAt(index);
+                return _indexToRdnetDisplayNameMap.RdnetMap.GetValue(index);
             }
-            return _indexToRdnetDisplayNameMap.HighFrequencyMap.NameAt(index);
+            return _indexToRdnetDisplayNameMap.HighFrequencyMap.GetValue(index);
         }
 
         private int NumberOfModelEntries()

@@ -29,9 +29,9 @@ namespace IxvalinFilters
             _changeLowFrequencyFilterOperatiion = changeLowFrequencyFilterOperatiion;
             _undoHistory = undoHistory;
 
-            // FilterSetChanged steps toward index 0 and Refreshed steps toward the end of the map.
+            // FilterSetChanged steps toward index 0 and LowFrequencyLiftUpRequested steps toward the end of the map.
             filtersView.FilterSetChanged += LowFrequencyFilterUpLiftButtonClicked;
-            filtersView.Refreshed += LowFrequencyFilterDownLiftButtonClicked;
+            filtersView.LowFrequencyLiftUpRequested += LowFrequencyFilterDownLiftButtonClicked;
             _model.LiftUpRequested += HandleModelChangedLowFrequencyFilterLiftCounter;
             _model.ActiveFilter.Changed += UpdateLowFrequencyFilterLiftButtons;
             _model.SelectedSet.Modified += ModelChangedActiveFilterSet;

@@ -35,7 +35,7 @@ namespace IxvalinFilters
                 {
                     _message = value;
 
-                    DelegateExtensions.InvokeIfNotNullNoArgs(_valueChanged);
+                    Geometry.DelegateExtensions.InvokeIfSetNoArgs(_valueChanged);
                 }
             }
         }

@@ -136,9 +136,9 @@ namespace IxvalinFilters
         {
             if (_model.SelectedSet.SelectedFilterSet == FilterSetTypes.Rdnet)
             {
-                return _indexToRdnetDisplayNameMap.RdnetMap.IndexOf(id);
+                return _indexToRdnetDisplayNameMap.RdnetMap.ContainsValue(id) ? _indexToRdnetDisplayNameMap.RdnetMap.GetKey(id) : -1;
             }
-            return _indexToRdnetDisplayNameMap.HighFrequencyMap.IndexOf(id);
+            return _indexToRdnetDisplayNameMap.HighFrequencyMap.ContainsValue(id) ? _indexToRdnetDisplayNameMap.HighFrequencyMap.GetKey(id) : -1;
         }
 
         private bool IsFilterIdApplicable(FilterDefinition filter)

@@ -266,8 +266,8 @@ namespace DspConfiguration
 
 
         /// <summary>
-        /// Reading the access control list is used as a probe that the folder exists and may be
-        /// read.
+        /// Listing the folder is used as a probe that it exists and may be read (Mono reads no
+        /// access control lists).
         /// </summary>
         private static bool CanAccessDirectory(string path, out string error)
         {
@@ -275,7 +275,7 @@ namespace DspConfiguration
 
             try
             {
-                Directory.GetAccessControl(path);
+                Directory.GetFiles(path);
                 return true;
             }
             catch (UnauthorizedAccessException unauthorized)

@@ -75,7 +75,7 @@ namespace DspConfiguration
         }
 
         /// <summary>
-        /// Used only by the registered factory; fields stay unset until Deserialize fills them.
+        /// Used only by the registered factory; fields stay unset until Load fills them.
         /// </summary>
         private FirBlockSchema()
         {
@@ -110,7 +110,7 @@ namespace DspConfiguration
             ColorServices.ymli(key3, version_, new ColorFactoryDelegate(create));
         }
         /// <summary>
-        /// Factory for loading: returns an empty node that Deserialize then fills.
+        /// Factory for loading: returns an empty node that Load then fills.
         /// </summary>
         private static IPersistable create() { return new FirBlockSchema(); }
     }

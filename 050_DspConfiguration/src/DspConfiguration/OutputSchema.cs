@@ -11,7 +11,7 @@ namespace DspConfiguration
     public class OutputSchema : IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         /// <summary>
-        /// Stays null when built by the factory until Deserialize runs; a missing entry loads as an
+        /// Stays null when built by the factory until Load runs; a missing entry loads as an
         /// empty string.
         /// </summary>
         private string label;

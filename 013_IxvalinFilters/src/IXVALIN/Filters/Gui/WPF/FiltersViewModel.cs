@@ -86,9 +86,11 @@ namespace IXVALIN.Filters.Gui.WPF
         /// </summary>
         public FiltersViewModel()
         {
+#if WPF // FiltersView (FiltersView.xaml.cs) needs WPF and stays out of the Mono build; DataContext is null there.
             FiltersView view = new FiltersView();
             view.DataContext = this;
             dataContext = view;
+#endif
             LowFrequencyUp = new RelayCommand(OnLowFrequencyUp);
             LowFrequencyDown = new RelayCommand(OnLowFrequencyDown);
             HighFrequencyUp = new RelayCommand(OnHighFrequencyUp);

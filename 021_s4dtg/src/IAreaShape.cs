@@ -1,0 +1,18 @@
+using Geometry;
+using s4dti;
+
+namespace s4dtg
+{
+    /// <summary>
+    /// A filled area without outline of a scene node (002's ArcShape; 022 calls it epgx); cxkq() gives
+    /// a copy.
+    /// </summary>
+    public interface IAreaShape
+    {
+        PathGeometry tbuo { get; }
+
+        IPaint tbup { get; }
+
+        IAreaShape cxkq();
+    }
+}

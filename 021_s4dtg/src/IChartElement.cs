@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using Geometry;
+using Highlighting;
+using S4.Core;
+
+namespace s4dtg
+{
+    /// <summary>
+    /// A node of a 2-D scene (002's visuals, 020's SceneNode): what it draws, where and how, and its
+    /// child nodes. The events tell a scene tree (020) what changed, so it rebuilds only that.
+    /// </summary>
+    public interface IChartElement
+    {
+        /// <summary>The node's identity.</summary>
+        ObjectId leys { get; }
+
+        /// <summary>The depth group: labels of one depth hide each other where they overlap.</summary>
+        int leyt { get; }
+
+        /// <summary>Whether the node is shown and takes the mouse; a child counts only where its parent does.</summary>
+        bool leyu { get; }
+
+        ephi leyv { get; }
+
+        /// <summary>The highlight state its paints are drawn in.</summary>
+        HighlightState leyw { get; }
+
+        /// <summary>The node's placement in its parent.</summary>
+        LayoutEngine leyx { get; }
+
+        /// <summary>The units of its line widths.</summary>
+        Alignment2 leyy { get; }
+
+        /// <summary>The coordinate system of its points.</summary>
+        Alignment2 leyz { get; }
+
+        /// <summary>The units of its image sizes.</summary>
+        Alignment2 leza { get; }
+
+        /// <summary>The units of its text sizes.</summary>
+        Alignment2 lezb { get; }
+
+        /// <summary>Whether its labels take part in hiding overlapping labels.</summary>
+        bool lezc { get; }
+
+        ICollection<epgy> lezd { get; }
+
+        ICollection<IAreaShape> leze { get; }
+
+        ICollection<epgw> lezf { get; }
+
+        ICollection<IDrawable> lezg { get; }
+
+        ICollection<ILabel> lezh { get; }
+
+        ICollection<IImageItem> lezi { get; }
+
+        /// <summary>Whether its data-space points are placed without its own mapping.</summary>
+        bool lezj { get; }
+
+        ICollection<IChartElement> lezk { get; }
+
+        /// <summary>The depth changed.</summary>
+        event Action<IChartElement> licz;
+
+        /// <summary>The highlight state or paints changed.</summary>
+        event Action<IChartElement> lida;
+
+        /// <summary>The placement changed.</summary>
+        event Action<IChartElement> lidb;
+
+        /// <summary>Shown or hidden.</summary>
+        event Action<IChartElement> lidc;
+
+        /// <summary>Its shapes, labels or images changed.</summary>
+        event Action<IChartElement> lidd;
+
+        /// <summary>Children were added (the node, the new children).</summary>
+        event Action<IChartElement, ICollection<IChartElement>> lide;
+
+        /// <summary>Children were removed (the node, the removed children).</summary>
+        event Action<IChartElement, ICollection<IChartElement>> lidf;
+    }
+}

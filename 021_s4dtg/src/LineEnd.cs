@@ -1,0 +1,12 @@
+namespace s4dtg
+{
+    /// <summary>
+    /// The cap at the ends of a line.
+    /// </summary>
+    public enum LineEnd
+    {
+        None,
+        Flat,
+        Round,
+    }
+}

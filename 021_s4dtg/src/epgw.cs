@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using Geometry;
+using s4dti;
+
+namespace s4dtg
+{
+    /// <summary>
+    /// An area filled with a gradient from its first corner's paint to one paint per corner; mcmg()
+    /// gives a copy.
+    /// </summary>
+    public interface epgw
+    {
+        PathGeometry whew { get; }
+
+        IList<IPaint> whex { get; }
+
+        epgw mcmg();
+    }
+}

@@ -1,0 +1,10 @@
+namespace s4dtg
+{
+    /// <summary>
+    /// Makes text measurers (022's TextMeasurerFactory).
+    /// </summary>
+    public interface ephf
+    {
+        IBoundsSource CreateMeasurer();
+    }
+}

@@ -1,0 +1,16 @@
+using s4lo;
+using Signals;
+
+namespace Equalizer.Model
+{
+    /// <summary>
+    /// Registers the peak filter that a band stores under "_filter", so that loading can create it.
+    /// </summary>
+    internal static class pwhn
+    {
+        internal static void rwid()
+        {
+            ColorServices.ymli(tfhv.Name, SignalTypes.Version, tfhv.Create);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using s4lo;
+using Signals;
+
+namespace Equalizer.Model
+{
+    /// <summary>
+    /// Registers the low-shelf filter that a band stores under "_filter", so that loading can create it.
+    /// </summary>
+    internal static class pwho
+    {
+        internal static void sbbg()
+        {
+            ColorServices.ymli(tfhu.Name, SignalTypes.Version, tfhu.Create);
+        }
+    }
+}

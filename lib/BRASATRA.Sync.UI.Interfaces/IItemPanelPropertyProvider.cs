@@ -1,0 +1,13 @@
+namespace BRASATRA.Sync.UI.Interfaces
+{
+    /// <summary>
+    /// What the list needs to know of the item panels.
+    /// </summary>
+    public interface IItemPanelPropertyProvider
+    {
+        /// <summary>
+        /// The height of one item's panel.
+        /// </summary>
+        int euhp { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRASATRA.Sync.UI.Interfaces
+{
+    public interface ISearchTermBoxViewFactory
+    {
+        ISearchTermBoxView CreateSearchTermBoxView();
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using S4.Core;
+
+namespace Geometry
+{
+    /// <summary>
+    /// Where a scene node stands in its parent: a shift (ljxh) and a turn in radians (ocyl); each set
+    /// raises Changed (002 moves and turns its visuals through it, 022 turns texts by ocyl).
+    /// </summary>
+    public class Frame2D : IMapping
+    {
+        private Point2D shift;
+
+        private double angle;
+
+        public Point2D ljxh
+        {
+            get { return shift; }
+            set { shift = value; Changed?.Invoke(); }
+        }
+
+        public double ocyl
+        {
+            get { return angle; }
+            set { angle = value; Changed?.Invoke(); }
+        }
+
+        public event Action Changed;
+
+        public Point2D Map(Point2D point)
+        {
+            double cos = Math.Cos(angle), sin = Math.Sin(angle);
+            return new Point2D(cos * point.X - sin * point.Y, sin * point.X + cos * point.Y) + shift;
+        }
+    }
+}

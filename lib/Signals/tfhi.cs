@@ -1,0 +1,56 @@
+using S4.Core;
+using s3;
+using s4lo;
+
+namespace Signals
+{
+    /// <summary>
+    /// A second-order EQ filter (peak or shelf) by its frequency, gain and Q; its response is 015's
+    /// filter design of that kind.
+    /// </summary>
+    public abstract class tfhi : tfku, IColorWriter
+    {
+        private const string FrequencyKey = "Frequency";
+        private const string GainKey = "Gain";
+        private const string QKey = "Q";
+        private readonly FilterType type;
+        protected double q = 1;
+
+        protected tfhi(FilterType type)
+        {
+            this.type = type;
+        }
+
+        public double Frequency { get; set; } = 1000;
+
+        public tfio Gain { get; set; } = new tfio(0);
+
+        public s3.Complex vjlp(double frequency)
+        {
+            new FilterDesign(type, FilterShape.Biquad, 2, q, Gain.vrgd, FilterAlignment.Minus3dB, Frequency).ComputeFilter(new[] { frequency }, out s3.Complex[] response);
+            return response[0];
+        }
+
+        public ObjectId Id { get; } = new ObjectId();
+
+        public abstract string SerializationName { get; }
+
+        public FormatVersion Descriptor => SignalTypes.Version;
+
+        public void Load(IDataStore store, KeyPath path, LoadState state)
+        {
+            store.xtqq(path + FrequencyKey, out double frequency, 1000d);
+            store.xtqq(path + GainKey, out double gain, 0d);
+            store.xtqq(path + QKey, out q, 1d);
+            Frequency = frequency;
+            Gain = new tfio(gain);
+        }
+
+        public void Save(IDataStore store, KeyPath path, SaveState state)
+        {
+            store.xtou(path + FrequencyKey, Frequency);
+            store.xtou(path + GainKey, Gain.vrgd);
+            store.xtou(path + QKey, q);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using s3;
+using s4lo;
+
+namespace Signals
+{
+    /// <summary>
+    /// The high-shelf filter (031's HighShelfFilter).
+    /// </summary>
+    public class tfhr : tfhi
+    {
+        internal const string Name = "BRASATRA.SignalProc.HighShelfFilter";
+
+        public tfhr() : base(FilterType.HighShelf)
+        {
+        }
+
+        public override string SerializationName => Name;
+
+        internal static IPersistable Create() => new tfhr();
+    }
+}

@@ -1,0 +1,21 @@
+using s3;
+using s4lo;
+
+namespace Signals
+{
+    /// <summary>
+    /// The low-shelf filter (031's LowShelfFilter).
+    /// </summary>
+    public class tfhu : tfhi
+    {
+        internal const string Name = "BRASATRA.SignalProc.LowShelfFilter";
+
+        public tfhu() : base(FilterType.LowShelf)
+        {
+        }
+
+        public override string SerializationName => Name;
+
+        internal static IPersistable Create() => new tfhu();
+    }
+}

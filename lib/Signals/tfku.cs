@@ -1,0 +1,10 @@
+namespace Signals
+{
+    /// <summary>
+    /// A filter whose response can be read at any frequency (031's EQ bands).
+    /// </summary>
+    public interface tfku
+    {
+        s3.Complex vjlp(double frequency);
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using Geometry;
+using Highlighting;
+using S4.Core;
+using s4dtg;
+
+namespace s4dtd
+{
+    /// <summary>
+    /// Base of a scene node (002's visuals): shown, at depth 0, in data coordinates, with no shapes,
+    /// labels, images or children until a subclass overrides them. A subclass tells of its changes
+    /// through dnpv (content), dnpt (appearance, or children removed) and dnps (children added);
+    /// moving or turning leyx tells of itself.
+    /// </summary>
+    public abstract class VisualBase : IChartElement
+    {
+        private readonly ObjectId id = new ObjectId();
+
+        private readonly LayoutEngine layout = new LayoutEngine();
+
+        protected VisualBase()
+        {
+            leyz = Alignment2.Data;
+            layout.wnhp.Changed += () => lidb?.Invoke(this);
+        }
+
+        public ObjectId leys => id;
+
+        public virtual int leyt => 0;
+
+        public virtual bool leyu => true;
+
+        public virtual ephi leyv => ephi.prod;
+
+        public virtual HighlightState leyw => HighlightState.None;
+
+        public LayoutEngine leyx => layout;
+
+        public virtual Alignment2 leyy => Alignment2.Data;
+
+        public Alignment2 leyz { get; set; }
+
+        public virtual Alignment2 leza => Alignment2.Data;
+
+        public virtual Alignment2 lezb => Alignment2.Data;
+
+        public virtual bool lezc => false;
+
+        public virtual ICollection<epgy> lezd { get; } = new List<epgy>();
+
+        public virtual ICollection<IAreaShape> leze { get; } = new List<IAreaShape>();
+
+        public virtual ICollection<epgw> lezf { get; } = new List<epgw>();
+
+        public virtual ICollection<IDrawable> lezg { get; } = new List<IDrawable>();
+
+        public virtual ICollection<ILabel> lezh { get; } = new List<ILabel>();
+
+        public virtual ICollection<IImageItem> lezi { get; } = new List<IImageItem>();
+
+        public virtual bool lezj => false;
+
+        public virtual ICollection<IChartElement> lezk { get; } = new List<IChartElement>();
+
+        public event Action<IChartElement> licz;
+
+        public event Action<IChartElement> lida;
+
+        public event Action<IChartElement> lidb;
+
+        public event Action<IChartElement> lidc;
+
+        public event Action<IChartElement> lidd;
+
+        public event Action<IChartElement, ICollection<IChartElement>> lide;
+
+        public event Action<IChartElement, ICollection<IChartElement>> lidf;
+
+        /// <summary>Its shapes, labels or images changed.</summary>
+        protected void dnpv()
+        {
+            lidd?.Invoke(this);
+        }
+
+        /// <summary>Its highlight state or paints changed.</summary>
+        protected void dnpt()
+        {
+            lida?.Invoke(this);
+        }
+
+        /// <summary>Children are about to leave lezk.</summary>
+        protected void dnpt(ICollection<IChartElement> removed)
+        {
+            lidf?.Invoke(this, removed);
+        }
+
+        /// <summary>Children have joined lezk.</summary>
+        protected void dnps(ICollection<IChartElement> added)
+        {
+            lide?.Invoke(this, added);
+        }
+    }
+}

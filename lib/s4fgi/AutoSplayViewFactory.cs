@@ -1,0 +1,9 @@
+using System;
+
+namespace s4fgi
+{
+    public interface AutoSplayViewFactory
+    {
+        ChartViewModel uemx();
+    }
+}

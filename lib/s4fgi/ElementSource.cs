@@ -1,0 +1,12 @@
+using System;
+
+namespace s4fgi
+{
+    public interface ElementSource
+    {
+        event Action pkom;
+        event Action pkon;
+        event Action pkoo;
+        object seef();
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace s4fgi
+{
+    public interface IGuiCommands
+    {
+    }
+}

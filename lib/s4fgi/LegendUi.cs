@@ -1,0 +1,11 @@
+using System;
+
+namespace s4fgi
+{
+    public interface LegendUi
+    {
+        void tory(object value);
+        void torx(object value);
+        object torz(object value);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace s4fgi
+{
+    public interface SelectionView
+    {
+        event Action hsru;
+        object sdoc();
+        object tvre { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace s4fgi
+{
+    public enum ViewMode
+    {
+        Start,
+        Middle,
+        End,
+    }
+}

@@ -1,0 +1,9 @@
+namespace s4fgi
+{
+    public enum grbn
+    {
+        Standard,
+        _5x,
+        SplayAngle,
+    }
+}

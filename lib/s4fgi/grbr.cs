@@ -1,0 +1,14 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grbr
+    {
+        event Action odfk;
+        event Action odfj;
+        object vnfm(object value);
+        object vnfl();
+        bool ddct { get; set; }
+        bool ddcu { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grbt
+    {
+        event Action<string> apsn;
+        event Action apso;
+        event Action apsp;
+        void bvrl();
+        object vsft { get; }
+    }
+}

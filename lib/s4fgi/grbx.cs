@@ -1,0 +1,12 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grbx
+    {
+        object kapx(object value);
+        void kapy(object value);
+        void kapz();
+        void kaqa();
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grca
+    {
+        event Action xkyr;
+        void ooes(object value);
+        void ooet(object value);
+        void ooeu(object value);
+        void ooev(object value);
+        object sevs { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grcb : IDisposable
+    {
+        event Action tebb;
+        event Action tebi;
+        event Action tebl;
+        event Action tebc;
+        event Action tebd;
+        event Action tebe;
+        event Action tebf;
+        event Action tebg;
+        event Action tebh;
+        event Action tebj;
+        event Action tebk;
+        object esit();
+        object lcgn { get; set; }
+        object lcgo { get; set; }
+    }
+}

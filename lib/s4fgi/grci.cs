@@ -1,0 +1,10 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grci
+    {
+        void hvue(object value);
+        object kqxw { get; set; }
+    }
+}

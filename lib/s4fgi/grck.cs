@@ -1,0 +1,11 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grck
+    {
+        void sonh();
+        void song();
+        void soni(object value0, object value1, object value2, object value3);
+    }
+}

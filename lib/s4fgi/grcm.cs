@@ -1,0 +1,12 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grcm
+    {
+        void lwdy();
+        void lwdz();
+        int conv { get; set; }
+        int conw { get; set; }
+    }
+}

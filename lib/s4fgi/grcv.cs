@@ -1,0 +1,9 @@
+namespace s4fgi
+{
+    public enum grcv
+    {
+        reep,
+        repi,
+        repk,
+    }
+}

@@ -1,0 +1,8 @@
+namespace s4fgi
+{
+    public enum grcw
+    {
+        jxpd,
+        jxpe,
+    }
+}

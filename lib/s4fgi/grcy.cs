@@ -1,0 +1,11 @@
+namespace s4fgi
+{
+    public enum grcy
+    {
+        fmof,
+        fmog,
+        fmoh,
+        fmoi,
+        fmoj,
+    }
+}

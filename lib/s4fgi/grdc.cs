@@ -1,0 +1,15 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grdc
+    {
+        event Action lguk;
+        event Action lgul;
+        void uvxw(object value);
+        void uvxx(object value);
+        void uvxz();
+        void uvxy();
+        object kkrf { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grdd
+    {
+        event Action NewOptimizationRequested;
+        event Action<ulong> FilterSetRemoveRequested;
+        event Action<ulong> FilterSetTransmitted;
+        event Action ExportCurrentFiltersRequested;
+        event Action<grcv> SelectionModeChanged;
+        event Action<string> FilterSetExportRequested;
+        object GetUserInterface();
+        object FilterSets { get; set; }
+        object SelectedSet { get; set; }
+        bool FilterExportEnabled { get; set; }
+        grcv SelectionMode { get; set; }
+    }
+}

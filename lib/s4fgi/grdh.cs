@@ -1,0 +1,11 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grdh
+    {
+        object nair();
+        void naiq(object value);
+        bool evui { get; set; }
+    }
+}

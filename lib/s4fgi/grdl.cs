@@ -1,0 +1,10 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grdl
+    {
+        object kchv(object value);
+        object kchx();
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace s4fgi
+{
+    public interface grdy
+    {
+        event Action kaoc;
+        event Action kaod;
+        event Action kaoe;
+        void lppv();
+        void lppw();
+        object ydkk { get; set; }
+        object ydkl { get; set; }
+        object ydkm { get; set; }
+    }
+}

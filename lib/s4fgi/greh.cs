@@ -1,0 +1,14 @@
+using System;
+
+namespace s4fgi
+{
+    public interface greh
+    {
+        event Action jkkr;
+        event Action jkks;
+        void bdpf(object value);
+        void bdpg(object value);
+        void bdpe();
+        void bdph();
+    }
+}

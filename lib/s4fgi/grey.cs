@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace s4fgi
+{
+    /// <summary>The speaker model a speaker view shows: its channels, the selected one and its parameters.</summary>
+    public interface grey
+    {
+        IList<grez> Channels { get; }
+        string SelectedName { get; set; }
+        IList<grex> Parameters { get; }
+        event Action<grfa> Notified;
+    }
+}

@@ -1,0 +1,9 @@
+namespace s4fgi
+{
+    /// <summary>A channel entry as a speaker view lists it.</summary>
+    public interface grez
+    {
+        string Key { get; }
+        string DisplayText { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace s4fgi
+{
+    public enum grfa
+    {
+        bcba,
+        bcbc,
+    }
+}

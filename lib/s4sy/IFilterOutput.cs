@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace s4sy
+{
+    /// <summary>
+    /// A query whose criteria are filled in step by step.
+    /// </summary>
+    public interface IFilterOutput<T> : IQueryCallback<T>
+    {
+        /// <summary>
+        /// Adds a value that the named property may hold ("Flags.&lt;name&gt;" names an entry).
+        /// </summary>
+        void ximq(string property, string value);
+
+        /// <summary>
+        /// Sets the search text.
+        /// </summary>
+        void ximp(string text);
+
+        /// <summary>
+        /// Sets the properties the search text is looked for in.
+        /// </summary>
+        void xims(IEnumerable<string> properties);
+    }
+}

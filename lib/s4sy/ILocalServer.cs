@@ -1,0 +1,40 @@
+using System;
+
+namespace s4sy
+{
+    /// <summary>
+    /// The client's connection to the local database service that holds the loudspeaker library.
+    /// </summary>
+    public interface ILocalServer : IDisposable
+    {
+        /// <summary>
+        /// Raised when the service's content changes.
+        /// </summary>
+        event Action vjdd;
+
+        /// <summary>
+        /// The service key, handed on to the query factory's product information.
+        /// </summary>
+        string xcye { get; }
+
+        /// <summary>
+        /// What went wrong while reaching the service; empty while it runs.
+        /// </summary>
+        string xcyf { get; }
+
+        /// <summary>
+        /// Where the service was looked for, shown below xcyf.
+        /// </summary>
+        string xcyg { get; }
+
+        /// <summary>
+        /// Whether the service could be reached.
+        /// </summary>
+        bool okep();
+
+        /// <summary>
+        /// Runs the query against what the service holds and returns its answer.
+        /// </summary>
+        T Execute<T>(IQueryCallback<T> query);
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+namespace s4sy
+{
+    /// <summary>
+    /// Builds the queries that the library browser runs against the local server.
+    /// </summary>
+    public interface IStandardQueryFactory
+    {
+        /// <summary>
+        /// The creators (manufacturers) of the matching items, each once.
+        /// </summary>
+        IQueryObject yjwf();
+
+        /// <summary>
+        /// One page of the matching items.
+        /// </summary>
+        IFilterOutput<IEnumerable<IQueryResult>> yjwg();
+
+        /// <summary>
+        /// The number of matching items.
+        /// </summary>
+        IFilterOutput<int> yjwh();
+
+        /// <summary>
+        /// The 1-based page on which the item with the given hash stands among the items that
+        /// have the flags, the search text and one of the creators.
+        /// </summary>
+        IQueryCallback<int> yjwo(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
+
+        /// <summary>
+        /// All items that have the flags, the search text and one of the creators.
+        /// </summary>
+        IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
+    }
+}

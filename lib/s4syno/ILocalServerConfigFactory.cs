@@ -1,0 +1,10 @@
+namespace s4syno
+{
+    /// <summary>
+    /// Describes where the local database service's program and data stand.
+    /// </summary>
+    public interface ILocalServerConfigFactory
+    {
+        LocalServerConfig lani(string directoryPath, string fileName, string appDataPath);
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LocalDatabaseService;
+using s4sy;
+
+namespace s4syno
+{
+    /// <summary>
+    /// The connection to the local database service: it starts the service that the configuration
+    /// names, sends it the criteria of each query and hands the items it answers with to the query.
+    /// </summary>
+    internal class LocalServer : ILocalServer
+    {
+        private readonly DatabaseService service;
+
+        private readonly string error = string.Empty;
+
+        private readonly string location;
+
+        public LocalServer(LocalServerConfig config)
+        {
+            location = string.Format("Service program: {0}{1}Data folder: {2}", config.ProgramPath, Environment.NewLine, config.AppDataPath);
+            try
+            {
+                service = DatabaseService.Start(config.ProgramPath, config.AppDataPath);
+                service.Changed += OnServiceChanged;
+            }
+            catch (Exception ex)
+            {
+                // The service stays unreachable; okep tells the caller, xcyf and xcyg say why.
+                error = ex.Message;
+            }
+        }
+
+        public event Action vjdd;
+
+        public string xcye => service == null ? string.Empty : service.DataFolder;
+
+        public string xcyf => error;
+
+        public string xcyg => location;
+
+        public bool okep() => service != null;
+
+        public T Execute<T>(IQueryCallback<T> query)
+        {
+            if (service == null)
+                throw new bbbk(error, null);
+            List<IQueryResult> matches;
+            try
+            {
+                matches = service.Select(query.Conditions, query.SearchText, query.SearchProperties)
+                    .Select(record => (IQueryResult)new QueryResult(record)).ToList();
+            }
+            catch (Exception ex)
+            {
+                throw new bbbk("The database service could not answer the query.", ex);
+            }
+
+            return query.Answer(matches);
+        }
+
+        public void Dispose()
+        {
+            if (service == null) return;
+            service.Changed -= OnServiceChanged;
+            service.Dispose();
+        }
+
+        private void OnServiceChanged() => S4.Core.EventRaiser.Raise(vjdd);
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using s4sy;
+
+namespace s4syno
+{
+    /// <summary>
+    /// A query whose criteria are collected step by step and whose answer is computed from the
+    /// matching items.
+    /// </summary>
+    internal class StandardQuery<T> : IFilterOutput<T>
+    {
+        private readonly List<KeyValuePair<string, string>> conditions = new List<KeyValuePair<string, string>>();
+
+        private readonly Func<StandardQuery<T>, IList<IQueryResult>, T> answer;
+
+        public StandardQuery(IEnumerable<string> searchProperties, Func<StandardQuery<T>, IList<IQueryResult>, T> answer)
+        {
+            SearchProperties = searchProperties;
+            SearchText = string.Empty;
+            this.answer = answer;
+        }
+
+        public IEnumerable<KeyValuePair<string, string>> Conditions => conditions;
+
+        public string SearchText { get; private set; }
+
+        public IEnumerable<string> SearchProperties { get; private set; }
+
+        public int oujf { get; set; }
+
+        public int ouje { get; set; }
+
+        public void ximq(string property, string value) => conditions.Add(new KeyValuePair<string, string>(property, value));
+
+        public void ximp(string text) => SearchText = text ?? string.Empty;
+
+        public void xims(IEnumerable<string> properties) => SearchProperties = properties;
+
+        public T Answer(IList<IQueryResult> matches) => answer(this, matches);
+    }
+}

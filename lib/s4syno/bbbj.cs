@@ -1,0 +1,13 @@
+namespace s4syno
+{
+    /// <summary>
+    /// Builds the configuration of the local database service from the paths the registry gives.
+    /// </summary>
+    public class bbbj : ILocalServerConfigFactory
+    {
+        public LocalServerConfig lani(string directoryPath, string fileName, string appDataPath)
+        {
+            return new LocalServerConfig(directoryPath, fileName, appDataPath);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace s4vd
+{
+    public enum DSPParams
+    {
+        FIR,
+        DELAY
+    }
+}

@@ -1,0 +1,10 @@
+// Stands in for the Powersoft Armonia SDK's WCF data contract (PowersoftSDK.Audio.Common.WCFService, no package): only the members 051_ArmoniaClient calls.
+namespace PowersoftSDK.Audio.Common.WCFService.DataContracts.ProcessingConfiguration
+{
+    public class OutputInfo
+    {
+        public long OutputSchemaId { get; set; }
+        public string Label { get; set; }
+        public DeviceInfo ConnectedTo { get; set; }
+    }
+}

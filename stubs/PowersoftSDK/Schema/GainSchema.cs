@@ -1,0 +1,9 @@
+// Stands in for the Powersoft Armonia SDK's WCF data contract (PowersoftSDK.Audio.Common.WCFService, no package): only the members 051_ArmoniaClient calls.
+namespace PowersoftSDK.Audio.Common.WCFService.DataContracts.Schema
+{
+    public class GainSchema
+    {
+        public BlockAvailability BlockAvailable { get; set; }
+        public double MaxFactor { get; set; }
+    }
+}

@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Printing;
+using ChartEditor;
+using Geometry;
+using Highlighting;
+using S4.Core;
+using s4dtd;
+using s4dtg;
+using s4dti;
+using Xunit;
+
+namespace Tests
+{
+    public class DrawingEngineTests
+    {
+        private static readonly Color AreaColor = Color.FromArgb(255, 0, 128, 0);
+        private static readonly Color LineColor = Color.FromArgb(255, 200, 0, 0);
+
+        /// <summary>A scene node as 002's visuals make them: a filled square, a line and labels.</summary>
+        private sealed class Scene : VisualBase
+        {
+            private readonly bool hidesLabels;
+
+            public Scene(double left, double bottom, double size, bool hidesLabels = false)
+            {
+                this.hidesLabels = hidesLabels;
+                leze.Add(new ArcShape(new SolidColorPaint(AreaColor), new PathGeometry(new[]
+                {
+                    new Point2D(left, bottom), new Point2D(left + size, bottom), new Point2D(left + size, bottom + size), new Point2D(left, bottom + size),
+                })));
+                lezg.Add(new LineShape(new[] { new Point2D(left, bottom + 2 * size), new Point2D(left + size, bottom + 2 * size) }, new SolidColorPaint(LineColor)));
+            }
+
+            public override bool lezc => hidesLabels;
+
+            public override HighlightState leyw => selected ? HighlightState.Selected : HighlightState.None;
+
+            private bool selected;
+
+            public void Select(bool value)
+            {
+                selected = value;
+                dnpt();
+            }
+        }
+
+        /// <summary>A behaviour as 002's tools make them: it picks the scene under the pointer and has a context menu.</summary>
+        private sealed class PickTool : EditToolBase
+        {
+            private readonly Scene scene;
+
+            private readonly PathGeometry area;
+
+            public PickTool(Scene scene, ChangeSet menu) : base(new[] { new ActionButton("RMB Menu", ActionKind.RightButtonMenu) })
+            {
+                this.scene = scene;
+                this.area = scene.leze.First().tbuo;
+                Session = menu;
+            }
+
+            public Point2D World;
+
+            public ObjectId Clicked;
+
+            public override void OnMoved(Point2D world, Point2D pixel) => World = world;
+
+            public override void OnPressed(EventClickMouseButton button)
+            {
+                var xs = Enumerable.Range(0, area.oiaf).Select(i => area[i].X).ToList();
+                var ys = Enumerable.Range(0, area.oiaf).Select(i => area[i].Y).ToList();
+                scene.Select(button == EventClickMouseButton.Left && World.X >= xs.Min() && World.X <= xs.Max() && World.Y >= ys.Min() && World.Y <= ys.Max());
+            }
+
+            public override void OnItemClicked(ObjectId item) => Clicked = item;
+        }
+
+        private static void Mouse(Control control, string handler, MouseButtons button, int x, int y)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
+        }
+
+        private static (ephg, Visualizer2DControl) Session(int width, int height)
+        {
+            var session = new SessionFactory().CreateSession();
+            var view = (Visualizer2DControl)session.GetViewModel();
+            view.Size = new Size(width, height);
+            return (session, view);
+        }
+
+        private static Bitmap Draw(Control view)
+        {
+            var bitmap = new Bitmap(view.Width, view.Height);
+            view.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, view.Width, view.Height));
+            return bitmap;
+        }
+
+        [Fact]
+        public void SurfaceDrawsTheSceneThroughTheWorldToPixelMapping()
+        {
+            var (session, view) = Session(200, 200);
+            session.ReplaceNodes(new[] { new Scene(10, 10, 30) });
+            using (var bitmap = Draw(view))
+            {
+                bitmap.Save("/tmp/drawing-surface.png");
+                // World 0..100 stretched over 200 pixels, y upward: the square 10..40 covers pixels 20..80, 120..180.
+                Assert.Equal(AreaColor.ToArgb(), bitmap.GetPixel(50, 150).ToArgb());
+                Assert.NotEqual(AreaColor.ToArgb(), bitmap.GetPixel(100, 150).ToArgb());
+                // The line at world y 70 lies on pixel row 60.
+                Assert.Equal(LineColor.ToArgb(), bitmap.GetPixel(50, 60).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void MousePressOverAShapeSelectsItsNode()
+        {
+            var (session, view) = Session(200, 200);
+            var scene = new Scene(10, 10, 30);
+            var tool = new PickTool(scene, new ChangeSet());
+            session.ReplaceNodes(new[] { scene });
+            session.AddElement(tool);
+
+            Mouse(view, "OnMouseMove", MouseButtons.None, 50, 150);
+            Mouse(view, "OnMouseDown", MouseButtons.Left, 50, 150);
+            Assert.Equal(25, tool.World.X, 6);
+            Assert.Equal(25, tool.World.Y, 6);
+            Assert.Equal(HighlightState.Selected, scene.leyw);
+
+            Mouse(view, "OnMouseMove", MouseButtons.None, 150, 50);
+            Mouse(view, "OnMouseDown", MouseButtons.Left, 150, 50);
+            Assert.Equal(HighlightState.None, scene.leyw);
+        }
+
+        [Fact]
+        public void UniformFitCentresTheContentInTheView()
+        {
+            var (session, view) = Session(200, 200);
+            var tool = new PickTool(new Scene(0, 0, 10), new ChangeSet());
+            session.AddElement(tool);
+            session.Anchor = AlignmentKind.Uniform;
+            session.Background = s4dtg.Brush.Center;
+            session.Grid.Set(new Point2D(0, 0), new Point2D(100, 50));
+
+            // 2 pixels per unit on both axes; the 100 pixels of height are centred, so the view's centre is the content's.
+            Mouse(view, "OnMouseMove", MouseButtons.None, 100, 100);
+            Assert.Equal(50, tool.World.X, 6);
+            Assert.Equal(25, tool.World.Y, 6);
+            Mouse(view, "OnMouseMove", MouseButtons.None, 0, 50);
+            Assert.Equal(0, tool.World.X, 6);
+            Assert.Equal(50, tool.World.Y, 6);
+        }
+
+        [Fact]
+        public void PageRendererKeepsTheMarginsFree()
+        {
+            using (var page = new Bitmap(300, 300))
+            using (var graphics = Graphics.FromImage(page))
+            {
+                graphics.Clear(Color.White);
+                var margin = 0.01;
+                var options = new ViewOptions(300, 300, true, null, new BoundingBox(new Point2D(0, 0), new Point2D(10, 10)), new RenderStyle(margin, margin, margin, margin),
+                    s4dtg.Brush.Center, 1, 1, AlignmentKind.Stretch, new SolidColorPaint(Color.White), s4dtg.Brush.BottomLeft);
+                new RendererFactory().CreateRenderer().Render(new List<IChartElement> { new Scene(0, 0, 10) }, graphics, options);
+
+                page.Save("/tmp/drawing-page.png");
+                var pixels = (int)(margin * 39.37007874015748 * graphics.DpiX);
+                Assert.Equal(Color.White.ToArgb(), page.GetPixel(pixels - 3, 150).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), page.GetPixel(150, 300 - pixels + 3).ToArgb());
+                Assert.Equal(AreaColor.ToArgb(), page.GetPixel(pixels + 3, 300 - pixels - 3).ToArgb());
+                Assert.Equal(AreaColor.ToArgb(), page.GetPixel(150, 150).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void RightReleaseShowsTheToolsMenuAndReportsTheClickedEntry()
+        {
+            var (session, view) = Session(200, 200);
+            var menu = new ChangeSet();
+            var entry = new ChangeItem { Title = "Export picture" };
+            menu.Items.Add(entry);
+            var tool = new PickTool(new Scene(0, 0, 10), menu);
+            session.AddElement(tool);
+
+            Mouse(view, "OnMouseUp", MouseButtons.Right, 20, 20);
+            var shown = view.ContextMenuStrip.Items.Cast<ToolStripMenuItem>().Single();
+            Assert.Equal("Export picture", shown.Text);
+            shown.PerformClick();
+            Assert.Same(entry.Origin, tool.Clicked);
+            view.ContextMenuStrip.Close();
+        }
+
+        [Fact]
+        public void OverlappingLabelsKeepTheOneOfHigherPriority()
+        {
+            var scene = new Scene(0, 0, 10, hidesLabels: true);
+            var paint = new SolidColorPaint(Color.Black);
+            scene.lezh.Add(new TextLabel("low", new Point2D(50, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 1));
+            scene.lezh.Add(new TextLabel("high", new Point2D(51, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 2));
+            scene.lezh.Add(new TextLabel("apart", new Point2D(10, 90), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 0));
+            var viewport = new PlotViewport();
+            var tree = new SceneTree(new BoundsProjector(viewport, new TextMeasurer()));
+            tree.AddNodes(new[] { scene });
+
+            var node = tree.Single();
+            Assert.Equal(new[] { false, true, true }, node.ActiveStates);
+        }
+    }
+}
