@@ -48,34 +48,58 @@ namespace Tests
             }
         }
 
-        /// <summary>A behaviour as 002's tools make them: it picks the scene under the pointer and has a context menu.</summary>
-        private sealed class PickTool : EditToolBase
+        /// <summary>Takes the view's input as the engine's input controller would: picks the scene under the pointer, has a context menu.</summary>
+        private sealed class PickTool : PointerInfo
         {
             private readonly Scene scene;
 
             private readonly PathGeometry area;
 
-            public PickTool(Scene scene, ChangeSet menu) : base(new[] { new ActionButton("RMB Menu", ActionKind.RightButtonMenu) })
+            private readonly ChangeSet menu;
+
+            public PickTool(Scene scene, ChangeSet menu)
             {
                 this.scene = scene;
                 this.area = scene.leze.First().tbuo;
-                Session = menu;
+                this.menu = menu;
             }
 
             public Point2D World;
 
             public ObjectId Clicked;
 
-            public override void OnMoved(Point2D world, Point2D pixel) => World = world;
+            public ObjectId Context { get; } = new ObjectId();
 
-            public override void OnPressed(EventClickMouseButton button)
+            public void OnMoved(Point2D world, Point2D pixel) => World = world;
+
+            public void OnPressed(EventClickMouseButton button)
             {
                 var xs = Enumerable.Range(0, area.oiaf).Select(i => area[i].X).ToList();
                 var ys = Enumerable.Range(0, area.oiaf).Select(i => area[i].Y).ToList();
                 scene.Select(button == EventClickMouseButton.Left && World.X >= xs.Min() && World.X <= xs.Max() && World.Y >= ys.Min() && World.Y <= ys.Max());
             }
 
-            public override void OnItemClicked(ObjectId item) => Clicked = item;
+            public bool TryGetMenu(out ChangeLogBase menu)
+            {
+                menu = this.menu;
+                return menu.Items.Count > 0;
+            }
+
+            public void OnItemClicked(ObjectId item) => Clicked = item;
+
+            public void OnReleased(EventClickMouseButton button) { }
+
+            public void OnWheel(EventClickMouseButton button) { }
+
+            public void OnDoubleClicked() { }
+
+            public void OnLeft() { }
+
+            public void OnKeyDown(KeyCode key) { }
+
+            public void OnKeyUp(KeyCode key) { }
+
+            public void OnResized(double horizontal, double vertical) { }
         }
 
         private static void Mouse(Control control, string handler, MouseButtons button, int x, int y)
@@ -102,10 +126,14 @@ namespace Tests
         public void SurfaceDrawsTheSceneThroughTheWorldToPixelMapping()
         {
             var (session, view) = Session(200, 200);
-            session.ReplaceNodes(new[] { new Scene(10, 10, 30) });
+            var scene = new Scene(10, 10, 30);
+            scene.lezh.Add(new TextLabel("A", new Point2D(70, 25), new SolidColorPaint(Color.Black), 10, LabelPosition.clctr, false, Justification.SansSerif, true, false, 0));
+            session.ReplaceNodes(new[] { scene });
             using (var bitmap = Draw(view))
             {
-                bitmap.Save("/tmp/drawing-surface.png");
+                // The label is centred on world (70, 25), pixel (140, 150).
+                var text = from x in Enumerable.Range(120, 40) from y in Enumerable.Range(130, 40) where bitmap.GetPixel(x, y).ToArgb() == Color.Black.ToArgb() select x;
+                Assert.NotEmpty(text);
                 // World 0..100 stretched over 200 pixels, y upward: the square 10..40 covers pixels 20..80, 120..180.
                 Assert.Equal(AreaColor.ToArgb(), bitmap.GetPixel(50, 150).ToArgb());
                 Assert.NotEqual(AreaColor.ToArgb(), bitmap.GetPixel(100, 150).ToArgb());
@@ -165,7 +193,6 @@ namespace Tests
                     s4dtg.Brush.Center, 1, 1, AlignmentKind.Stretch, new SolidColorPaint(Color.White), s4dtg.Brush.BottomLeft);
                 new RendererFactory().CreateRenderer().Render(new List<IChartElement> { new Scene(0, 0, 10) }, graphics, options);
 
-                page.Save("/tmp/drawing-page.png");
                 var pixels = (int)(margin * 39.37007874015748 * graphics.DpiX);
                 Assert.Equal(Color.White.ToArgb(), page.GetPixel(pixels - 3, 150).ToArgb());
                 Assert.Equal(Color.White.ToArgb(), page.GetPixel(150, 300 - pixels + 3).ToArgb());

@@ -48,7 +48,7 @@ namespace Licensing
 			}
 		}
 		public event Action<ElementProperty> ElementChanged;
-		public FocusViews.IElementView Clock
+		public s4fgi.grey Clock
 		{
 			get { return this.view; }
 		}

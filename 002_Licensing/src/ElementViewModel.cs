@@ -34,7 +34,7 @@ namespace Licensing
             this.undoRedoHandler.huma(
                 () =>
                 {
-                    this.element.Clock.levf = name;
+                    this.element.Clock.SelectedName = name;
                 });
         }
 

@@ -862,7 +862,7 @@ namespace Licensing
         bool IsPaused { get; }
         double Position { get; set; }
         string Name { get; }
-        s4fgi.IClock Clock { get; }
+        s4fgi.grey Clock { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> ElementChanged;
     }
 
@@ -945,7 +945,7 @@ namespace Licensing
 
     internal interface IBlockFactory2
     {
-        IBlockGroup CreateBlock(s4fgi.IBlockDefinition definition);
+        IBlockGroup CreateBlock(s4fgi.grex definition);
     }
 
     internal interface IBlockListProvider

@@ -23,7 +23,7 @@ namespace Licensing
 		public OptimizationRunner (
 			IDocumentState document,
 			ISoundSourceItem sourceItem,
-			WindowService service,
+			IModalHostControllerFactory service,
 			grcd firModelFactory,
 			grcj drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
@@ -66,14 +66,14 @@ namespace Licensing
 
 			if (item.Mode == TransportState.tina) {
 				optimizationFactory = drarovoOptimizationFactory;
-				windowInfo = new s4gco.WindowInfo (
+				windowInfo = new s4gco.ModalHostSettings (
 					BRASATRA.Focus.Strings.DrarovoOptimizerTitle,
 					optimizerModel,
 					"DrarovoOptimizerWindow",
 					false);
 			} else {
 				optimizationFactory = firOptimizationFactory;
-				windowInfo = new WindowInfo (
+				windowInfo = new ModalHostSettings (
 					settings.ActiveIndex.shlv == s4siso.hezx.shlw ?
 					BRASATRA.Focus.Strings.FirOptimizerTitle :
 					BRASATRA.Focus.Strings.FirOptimizerTitle3D,
@@ -147,8 +147,8 @@ namespace Licensing
 				windowService.CreateToolWindow (windowInfo) :
 				windowService.CreateWindow (windowInfo);
 
-			optimizerWindow.CloseRequested += CloseWindow;
-			optimizerWindow.Show ();
+			optimizerWindow.Closed += CloseWindow;
+			optimizerWindow.ShowDialog ();
 
 			item.Deactivate ();
 			item.Session.SetMode (resultSet, resultMode);

@@ -20,7 +20,7 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
     private readonly ISessionFactory sessionFactory;
     private readonly IScopeFactory scopeFactory;
     private readonly GuiFramework guiFramework;
-    private readonly s4gco.__n42dc869db5c3559c5d8cc69d definitionRepository2d;
+    private readonly s4gco.IModalHostControllerFactory definitionRepository2d;
     private readonly xkqk nfcArrayFilterDefinitionRegistry;
     private readonly xkqc filterDesignerDefinitionRegistry;
     private readonly xkqg signalAlignmentFilterDefinitionRegistry;
@@ -40,7 +40,7 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
         ISessionFactory aneTransferServiceFactory,
         IScopeFactory scopeServiceFactory,
         GuiFramework loudspeakerDefinitionRepository,
-        s4gco.__n42dc869db5c3559c5d8cc69d loudspeakerDefinitionRepository2d,
+        s4gco.IModalHostControllerFactory loudspeakerDefinitionRepository2d,
         xkqk nfcArrayFilterDefinitionRegistry,
         xkqc filterDesignerDefinitionRegistry,
         xkqg signalAlignmentFilterDefinitionRegistry,

@@ -240,7 +240,7 @@ namespace Licensing
 		private readonly IList<IImageInfo> importers;
 		private s4fgi.grbt view;
 
-		public ImportSystemDefinitionsController(s4gco.__n42dc869db5c3559c5d8cc69d
+		public ImportSystemDefinitionsController(s4gco.IModalHostControllerFactory
 				modalHostControllerFactory,
 			    s4fgi.grbu viewFactory,
 			    IEnumerable<IImageInfo> importer)
@@ -282,7 +282,7 @@ namespace Licensing
 			view.apso += ImportAll;
 			view.apsp += Close;
 
-			var hostSettings = new s4gco.WindowInfo
+			var hostSettings = new s4gco.ModalHostSettings
 			(
 				BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsFromProject,
 				view.vsft,
@@ -290,15 +290,15 @@ namespace Licensing
 				false
 			);
 
-			cjqx = cjqu.__n5af0acca57065538ce20fc86(hostSettings);
+			cjqx = cjqu.Create(hostSettings);
 
-			cjqx.__naa52cd823b66ae2f51565341 += Close;
+			cjqx.Closed += Close;
 
 			// State is updated before the dialog is shown, so a list with nothing importable
 			// reaches the view in that state from the start.
 			UpdateState();
 
-			cjqx.__nbd7333b06d436e7cae2560e0();
+			cjqx.ShowDialog();
 		}
 
 		private void Import
@@ -319,14 +319,14 @@ namespace Licensing
 
 		private void Close()
 		{
-			cjqx.__n42dc869db5c3559c5d8cc69d();
+			cjqx.Close();
 		}
 
 		private void ImportAll()
 		{
 			// The dialog is closed before the loop runs, so the bulk import happens with no dialog
 			// on screen.
-			cjqx.__n42dc869db5c3559c5d8cc69d();
+			cjqx.Close();
 
 			// The names are copied with ToArray first because Import removes entries from
 			// importers, and changing the list while enumerating it directly would throw.
@@ -364,7 +364,7 @@ namespace Licensing
 	{
 		private readonly s4fgi.grbu viewFactory;
 
-		public ImportControllerFactory(s4gco.__n42dc869db5c3559c5d8cc69d modalHostControllerFactory, s4fgi.grbu viewFactory)
+		public ImportControllerFactory(s4gco.IModalHostControllerFactory modalHostControllerFactory, s4fgi.grbu viewFactory)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
@@ -468,7 +468,7 @@ namespace Licensing
 				queryModelFactory,
 			    IQueueSink systemDefinitionExport,
 			    ISelectionSink removeFromLocalDatabase,
-			    s4gco.__n42dc869db5c3559c5d8cc69d modalHostControllerFactory,
+			    s4gco.IModalHostControllerFactory modalHostControllerFactory,
 			    s4synui.uftx queryResultControllerFactory,
 				s4synui.ufty searchTermBoxControllerFactory,
 			    s4synui.uftl manufacturerFilterControllerFactory,
@@ -530,7 +530,7 @@ namespace Licensing
 			view.rxaq(manufacturerFilterController.rivp);
 			view.rxar(queryResultController.sadz);
 
-			trib = modalHostControllerFactory.__n5af0acca57065538ce20fc86(new s4gco.WindowInfo
+			trib = modalHostControllerFactory.Create(new s4gco.ModalHostSettings
 				(
 					BRASATRA.Focus.Strings.ExportRemoveSystemDefinitionsViewTitle,
 					view.ublb,
@@ -538,7 +538,7 @@ namespace Licensing
 					false
 				));
 
-			trib.__naa52cd823b66ae2f51565341 += Close;
+			trib.Closed += Close;
 
 			view.ewxd += ExportSelected;
 
@@ -551,7 +551,7 @@ namespace Licensing
 
 		public void Show()
 		{
-			trib.__nbd7333b06d436e7cae2560e0();
+			trib.ShowDialog();
 		}
 
 		public void Dispose()
@@ -605,7 +605,7 @@ namespace Licensing
 
 		private void Close()
 		{
-			trib.__n42dc869db5c3559c5d8cc69d();
+			trib.Close();
 		}
 	}
 
@@ -627,7 +627,7 @@ namespace Licensing
 				queryModelFactory,
 			    IQueueSink systemDefinitionExport,
 			    ISelectionSink removeFromLocalDatabase,
-			    s4gco.__n42dc869db5c3559c5d8cc69d modalHostControllerFactory,
+			    s4gco.IModalHostControllerFactory modalHostControllerFactory,
 			    s4synui.uftx queryResultControllerFactory,
 				s4synui.ufty searchTermBoxControllerFactory,
 			    s4synui.uftl manufacturerFilterControllerFactory,
@@ -850,20 +850,20 @@ namespace Licensing
 		private readonly ISubscription mover;
 		public const string WindowName = "ActiveSourceMoveWindow";
 
-		public ActiveSourceMoveWindowController(ISubscriptionFactory moverFactory, s4gco.__n42dc869db5c3559c5d8cc69d hostControllerFactory)
+		public ActiveSourceMoveWindowController(ISubscriptionFactory moverFactory, s4gco.IModalHostControllerFactory hostControllerFactory)
 		{
 			mover = moverFactory.Create();
 			// Any Changed from the mover closes the window and disposes the mover.
 			mover.Changed += Close;
 
-			windowDialog = hostControllerFactory.__nd3bff2f46df9d97c71c9e1e2(new s4gco.WindowInfo
+			windowDialog = hostControllerFactory.CreateWindow(new s4gco.ModalHostSettings
 			(
 				BRASATRA.Focus.Strings.MoveActiveSoundSourcesWindowTitle,
 				mover.GetView(),
 				WindowName,
 				false
 			));
-			windowDialog.__naa52cd823b66ae2f51565341 += Close;
+			windowDialog.Closed += Close;
 		}
 
 		private void Close()
@@ -871,12 +871,12 @@ namespace Licensing
 			// The mover is disposed first, so its rebuild of moved sources runs before the host
 			// window is closed.
 			mover.Dispose();
-			windowDialog.__n42dc869db5c3559c5d8cc69d();
+			windowDialog.Close();
 		}
 
 		public void Show()
 		{
-			windowDialog.__nbd7333b06d436e7cae2560e0();
+			windowDialog.ShowDialog();
 		}
 	}
 
@@ -886,7 +886,7 @@ namespace Licensing
 		private readonly ISubscriptionFactory moverFactory;
 
 		public
-			ActiveSourceMoveWindowControllerFactory(ISubscriptionFactory moverFactory, s4gco.__n42dc869db5c3559c5d8cc69d hostControllerFactory)
+			ActiveSourceMoveWindowControllerFactory(ISubscriptionFactory moverFactory, s4gco.IModalHostControllerFactory hostControllerFactory)
 		{
 			this.moverFactory = moverFactory;
 			pict = hostControllerFactory;
@@ -1266,7 +1266,7 @@ namespace Licensing
 
 		public ProjectMessagesDialogController(IHasBinding messagesViewFactory,
 				IDocumentState project,
-				s4gco.__n42dc869db5c3559c5d8cc69d hostControllerFactory,
+				s4gco.IModalHostControllerFactory hostControllerFactory,
 				IBuilderD soundSourceMessagesBuilder,
 				ILookup itemLookup)
 		{
@@ -1288,7 +1288,7 @@ namespace Licensing
 			var view = messagesViewFactory.CreateView();
 			view.ShowMessagesByCategory(messagesByItem);
 
-			var hostSettings = new s4gco.WindowInfo
+			var hostSettings = new s4gco.ModalHostSettings
 			(
 				BRASATRA.Focus.Strings.ProjectStatus,
 				view,
@@ -1296,11 +1296,11 @@ namespace Licensing
 				false
 			);
 
-			var dialog = cuxm.__n216a6bbd2653609466e44d1a(hostSettings);
+			var dialog = cuxm.CreateToolWindow(hostSettings);
 			// The dialog closes either when the view is refreshed or through the host event.
-			view.Refreshed += dialog.__n42dc869db5c3559c5d8cc69d;
-			dialog.__naa52cd823b66ae2f51565341 += dialog.__n42dc869db5c3559c5d8cc69d;
-			dialog.__nbd7333b06d436e7cae2560e0();
+			view.Refreshed += dialog.Close;
+			dialog.Closed += dialog.Close;
+			dialog.ShowDialog();
 
 			// Runs after the dialog call returns; a key bound in the view selects that item in the
 			// project.
@@ -1327,7 +1327,7 @@ namespace Licensing
 		private ILookup itemLookup;
 
 		public ProjectMessagesDialogControllerFactory(IHasBinding messagesViewFactory,
-				s4gco.__n42dc869db5c3559c5d8cc69d hostControllerFactory,
+				s4gco.IModalHostControllerFactory hostControllerFactory,
 				IBuilderD soundSourceMessagesBuilder,
 				ILookup itemLookup)
 		{

@@ -10,7 +10,6 @@ using Extent = Geometry.ObservableRange;
 using EditState = S4.Core.ObjectId;
 using SceneNode = s4dtg.IChartElement;
 using LayerRef = s4dtg.ILabel;
-using PointerInfo = s4dtg.IEditTool;
 using DragInfo = s4dtg.EventClickMouseButton;
 using ChildNode = s4dtg.KeyCode;
 using Gesture = s4dtg.CursorType;

@@ -14,7 +14,7 @@ namespace ChartEditor
 	/// Base for edit tools; every input handler is a no-op, so a subclass overrides only the events
 	/// it handles.
 	/// </summary>
-	public abstract class EditToolBase : IEditTool
+	public abstract class EditToolBase : ICellBehavior
 	{
 		public EditState Context
 		{
@@ -68,53 +68,40 @@ namespace ChartEditor
 		{
 		}
 
-		public virtual void OnPressed(EventClickMouseButton button)
+		public virtual void OnPressed(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnReleased(EventClickMouseButton button)
+		public virtual void OnReleased(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnMoved(Figure world, Figure pixel)
+		public virtual void OnMoved(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnDoubleClicked()
+		public virtual void OnDragStarted(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnLeft()
+		public virtual void OnDragged(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnKeyUp(KeyCode key)
+		public virtual void OnDragEnded(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnWheel(EventClickMouseButton button)
+		public virtual void OnWheel(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnKeyDown(KeyCode key)
+		public virtual void OnKeyDown(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnItemClicked(EditState item)
+		public virtual void OnActivated(EditState state)
 		{
-		}
-
-		public virtual void OnResized(double horizontal, double vertical)
-		{
-		}
-
-		/// <summary>
-		/// A tool that answers to the right-button menu shows its session as its context menu.
-		/// </summary>
-		public virtual bool TryGetMenu(out ChangeLogBase menu)
-		{
-			menu = this.Session;
-			return this.EditModes.Any((EditMode mode) => mode.Kind == ActionKind.RightButtonMenu);
 		}
 
 		/// <summary>

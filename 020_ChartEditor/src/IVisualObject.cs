@@ -31,9 +31,9 @@ namespace ChartEditor
         event Action Resized;
 
         /// <summary>
-        /// A context menu entry was clicked: the behaviour that showed the menu, and the entry's key.
+        /// A context menu entry was clicked: what showed the menu, and the entry's key.
         /// </summary>
-        event Action<IEditTool, ObjectId> MenuItemClicked;
+        event Action<PointerInfo, ObjectId> MenuItemClicked;
 
         event Action<Figure> PointerMoved;
 
@@ -59,10 +59,10 @@ namespace ChartEditor
         );
 
         /// <summary>
-        /// Shows a behaviour's context menu; a click on an entry comes back through MenuItemClicked.
+        /// Shows a context menu; a click on an entry comes back through MenuItemClicked.
         /// </summary>
         void ShowContextMenu(
-            IEditTool context,
+            PointerInfo context,
             ChangeLogBase tree
         );
 

@@ -18,7 +18,7 @@ namespace s4dtg
         /// <summary>Removes scene nodes, by id, with their subtrees.</summary>
         void ReplaceSelection(IEnumerable<ObjectId> navs);
 
-        void AddElement(IEditTool componentData);
+        void AddElement(PointerInfo componentData);
 
         void RemoveElement(ObjectId navs);
 

@@ -110,7 +110,7 @@ namespace App.Printing
         /// <summary>
         /// Событие выбора пункта контекстного меню для обработки внешними подписчиками.
         /// </summary>
-        public event Action<IEditTool, ObjectId> MenuItemClicked;
+        public event Action<PointerInfo, ObjectId> MenuItemClicked;
         /// <summary>
         /// Событие движения мышки для обработки внешними подписчиками.
         /// </summary>
@@ -156,7 +156,7 @@ namespace App.Printing
         /// </summary>
         /// <param name="context">Значение, передаваемое подписчикам при выборе пункта.</param>
         /// <param name="tree">Набор кнопок контекстного меню.</param>
-        public void ShowContextMenu(IEditTool context, ChangeLogBase tree)
+        public void ShowContextMenu(PointerInfo context, ChangeLogBase tree)
         {
             contextMenuStrip.SuspendLayout();
             // The array is sized to the top-level node count and filled in order, one slot per
@@ -171,7 +171,7 @@ namespace App.Printing
                 {
                     // Only leaf nodes carry a tag and a click handler. MenuItemMouseClick reads
                     // the tag without a null check, so a parent node must never get that handler.
-                    menuItem.Tag = new Tuple<IEditTool, ObjectId>(context, node.Origin);
+                    menuItem.Tag = new Tuple<PointerInfo, ObjectId>(context, node.Origin);
                     menuItem.Click += MenuItemMouseClick;
                 }
                 else
@@ -345,7 +345,7 @@ namespace App.Printing
         /// Builds the items for a node's children recursively, depth first, using the same leaf and
         /// branch rules as ShowContextMenu.
         /// </summary>
-        private ToolStripItemCollection RecurceAdd(IEditTool context, IChange parent)
+        private ToolStripItemCollection RecurceAdd(PointerInfo context, IChange parent)
         {
             ToolStripItemCollection items = new ToolStripItemCollection(ContextMenuStrip, new ToolStripItem[0]);
             foreach (IChange node in parent.Children)
@@ -353,7 +353,7 @@ namespace App.Printing
                 ToolStripMenuItem menuItem = new ToolStripMenuItem(node.Title);
                 if (node.Children.Count == 0)
                 {
-                    menuItem.Tag = new Tuple<IEditTool, ObjectId>(context, node.Origin);
+                    menuItem.Tag = new Tuple<PointerInfo, ObjectId>(context, node.Origin);
                     menuItem.Click += MenuItemMouseClick;
                 }
                 else
@@ -369,7 +369,7 @@ namespace App.Printing
         private void MenuItemMouseClick(object sender, EventArgs e)
         {
             ToolStripMenuItem menuItem = sender as ToolStripMenuItem;
-            Tuple<IEditTool, ObjectId> tag = menuItem.Tag as Tuple<IEditTool, ObjectId>;
+            Tuple<PointerInfo, ObjectId> tag = menuItem.Tag as Tuple<PointerInfo, ObjectId>;
             EventRaiser.Raise(MenuItemClicked, tag.Item1, tag.Item2);
         }
         private static void SuppressDropDownClosing(object sender, ToolStripDropDownClosingEventArgs e)

@@ -5,6 +5,6 @@ namespace s4fgi
     public interface ChartModel
     {
         event Action gxpn;
-        object dooj { get; set; }
+        bool dooj { get; set; }
     }
 }

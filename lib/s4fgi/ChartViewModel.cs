@@ -18,6 +18,6 @@ namespace s4fgi
         object eghd { get; set; }
         object eghe { get; set; }
         object eggz { get; set; }
-        object egha { get; set; }
+        bool egha { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IInputView
     {
         event Action<string> SelectionEdited;
-        object SetChoices(object value);
+        void SetChoices(object value);
         object GetSelected();
         void ShowSelected(object value);
         void ShowNoChoices();

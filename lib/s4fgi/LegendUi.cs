@@ -6,6 +6,6 @@ namespace s4fgi
     {
         void tory(object value);
         void torx(object value);
-        object torz(object value);
+        void torz(object value);
     }
 }

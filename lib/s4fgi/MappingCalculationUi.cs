@@ -8,7 +8,7 @@ namespace s4fgi
         event Action gvmk;
         void snky(object value0, object value1, object value2, object value3, object value4, object value5, object value6);
         void snkz();
-        object snla();
+        void snla();
         object qsod { get; }
         object qsoe { get; }
         object qsof { get; }

@@ -13,6 +13,6 @@ namespace s4fgi
         void vevc();
         void vevf();
         object qfpf { get; set; }
-        object qfpg { get; set; }
+        int qfpg { get; set; }
     }
 }

@@ -6,6 +6,6 @@ namespace s4fgi
     {
         event Action hsru;
         object sdoc();
-        object tvre { get; set; }
+        bool tvre { get; set; }
     }
 }

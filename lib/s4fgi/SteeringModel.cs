@@ -5,6 +5,6 @@ namespace s4fgi
     public interface SteeringModel
     {
         event Action fhix;
-        object aely { get; set; }
+        double aely { get; set; }
     }
 }

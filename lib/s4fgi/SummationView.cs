@@ -6,8 +6,8 @@ namespace s4fgi
     {
         event Action<double> affd;
         event Action<bool> affe;
-        object kpep(object value);
-        object kpeq(object value);
-        object kpeo(object value);
+        void kpep(object value);
+        void kpeq(object value);
+        void kpeo(object value);
     }
 }

@@ -6,7 +6,7 @@ namespace s4fgi
     {
         event Action odfk;
         event Action odfj;
-        object vnfm(object value);
+        void vnfm(object value);
         object vnfl();
         bool ddct { get; set; }
         bool ddcu { get; set; }

@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface grbx
     {
-        object kapx(object value);
+        void kapx(object value);
         void kapy(object value);
         void kapz();
         void kaqa();

@@ -5,6 +5,6 @@ namespace s4fgi
     public interface grbz
     {
         object ouuy { get; }
-        object ouux { get; set; }
+        System.Collections.Generic.IList<grcz> ouux { get; set; }
     }
 }

@@ -5,6 +5,6 @@ namespace s4fgi
     public interface grci
     {
         void hvue(object value);
-        object kqxw { get; set; }
+        string kqxw { get; set; }
     }
 }

@@ -10,6 +10,6 @@ namespace s4fgi
         void uvxx(object value);
         void uvxz();
         void uvxy();
-        object kkrf { get; set; }
+        bool kkrf { get; set; }
     }
 }

@@ -11,8 +11,8 @@ namespace s4fgi
         event Action<grcv> SelectionModeChanged;
         event Action<string> FilterSetExportRequested;
         object GetUserInterface();
-        object FilterSets { get; set; }
-        object SelectedSet { get; set; }
+        System.Collections.Generic.IList<Tuple<ulong, string>> FilterSets { get; set; }
+        ulong SelectedSet { get; set; }
         bool FilterExportEnabled { get; set; }
         grcv SelectionMode { get; set; }
     }

@@ -8,24 +8,24 @@ namespace s4fgi
         event Action wrkj;
         event Action wrkk;
         event Action wrkl;
-        object ikng();
-        object iknh();
-        object ikni();
-        object iknj();
+        void ikng();
+        void iknh();
+        void ikni();
+        void iknj();
         void iknk();
         void iknl();
-        object jyud { get; set; }
-        object jyue { get; set; }
-        object jyuf { get; set; }
-        object jyug { get; set; }
-        object jyuh { get; set; }
-        object jyui { get; set; }
-        object jyuj { get; set; }
-        object jyuk { get; set; }
-        object jyul { get; set; }
-        object jyum { get; set; }
-        object jyuo { get; set; }
-        object jyun { get; set; }
-        object jyup { get; set; }
+        bool jyud { get; set; }
+        bool jyue { get; set; }
+        bool jyuf { get; set; }
+        bool jyug { get; set; }
+        bool jyuh { get; set; }
+        bool jyui { get; set; }
+        bool jyuj { get; set; }
+        bool jyuk { get; set; }
+        bool jyul { get; set; }
+        bool jyum { get; set; }
+        bool jyuo { get; set; }
+        bool jyun { get; set; }
+        bool jyup { get; set; }
     }
 }

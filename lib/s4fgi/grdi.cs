@@ -8,7 +8,7 @@ namespace s4fgi
         event Action pept;
         object eobs();
         object xjld { get; }
-        object xjlb { get; set; }
-        object xjlc { get; set; }
+        System.Collections.Generic.IEnumerable<string> xjlb { get; set; }
+        int xjlc { get; set; }
     }
 }

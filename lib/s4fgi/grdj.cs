@@ -11,14 +11,14 @@ namespace s4fgi
         void kowo(object value);
         void kowp(object value);
         void kowq(object value);
-        object wpaq { get; set; }
+        string wpaq { get; set; }
         grcw wpau { get; set; }
-        object wpas { get; set; }
-        object wpat { get; set; }
-        object wpav { get; set; }
-        object wpaw { get; set; }
-        object wpax { get; set; }
-        object wpay { get; set; }
+        S4.Core.Point3D wpas { get; set; }
+        double wpat { get; set; }
+        int wpav { get; set; }
+        double wpaw { get; set; }
+        double wpax { get; set; }
+        double wpay { get; set; }
         object wpar { get; set; }
     }
 }

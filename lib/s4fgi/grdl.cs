@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface grdl
     {
-        object kchv(object value);
+        void kchv(object value);
         object kchx();
     }
 }

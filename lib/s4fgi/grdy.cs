@@ -9,7 +9,7 @@ namespace s4fgi
         event Action kaoe;
         void lppv();
         void lppw();
-        object ydkk { get; set; }
+        double ydkk { get; set; }
         object ydkl { get; set; }
         object ydkm { get; set; }
     }

@@ -7,7 +7,7 @@ namespace s4fgi
         event Action fyjn;
         void aeil(object value);
         object aeim();
-        object qjis { get; set; }
-        object qjit { get; set; }
+        string qjis { get; set; }
+        int qjit { get; set; }
     }
 }

@@ -7,40 +7,38 @@ namespace s4gco
     /// Drives one modal host window: shows the view in it where it last stood, keeps its
     /// position when it closes, and tells when the user asks to close it.
     /// </summary>
-    public class ModalHostController
+    public class ModalHostController : IModalHostController
     {
         private readonly s4gi.IModalHostView host;
         private readonly IPositionSettings positions;
         private readonly string key;
 
-        public ModalHostController(s4gi.IModalHostView host, IPositionSettings positions, WindowInfo info)
+        public ModalHostController(s4gi.IModalHostView host, IPositionSettings positions, ModalHostSettings settings)
         {
             this.host = host;
             this.positions = positions;
-            key = info.Key;
-            host.SetTitle(info.Title);
-            host.AddChild(info.View);
-            host.SetNotSupportedFlag(info.NotSupported);
+            key = settings.Key;
+            host.SetTitle(settings.Title);
+            host.AddChild(settings.View);
+            host.SetNotSupportedFlag(settings.NotSupported);
             var position = positions.GetPosition(key);
             if (position.HasValue)
             {
                 host.SetStartLocation(position.Value.X, position.Value.Y);
                 host.SetContentSize(position.Value.Width, position.Value.Height);
             }
-            host.EscapePressed += () => __naa52cd823b66ae2f51565341?.Invoke();
+            host.EscapePressed += () => Closed?.Invoke();
         }
 
-        /// <summary>Raised when the user presses Escape or tries to close the window.</summary>
-        public event Action __naa52cd823b66ae2f51565341;
+        public event Action Closed;
 
-        /// <summary>Shows the window modally.</summary>
-        public void __nbd7333b06d436e7cae2560e0()
+        public void ShowDialog()
         {
             host.ShowModal();
         }
 
         /// <summary>Keeps the window's position under its key and closes it.</summary>
-        public void __n42dc869db5c3559c5d8cc69d()
+        public void Close()
         {
             Point location = host.GetLocation();
             Size size = host.GetSize();

@@ -4,9 +4,9 @@ namespace s4gco
     /// What a modal host window shows: its title, the hosted view, the key its position is kept
     /// under, and the not-supported flag the host is given.
     /// </summary>
-    public class WindowInfo
+    public class ModalHostSettings
     {
-        public WindowInfo(string title, object view, string key, bool notSupported)
+        public ModalHostSettings(string title, object view, string key, bool notSupported)
         {
             Title = title;
             View = view;

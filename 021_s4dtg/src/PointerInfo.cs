@@ -3,12 +3,12 @@ using S4.Core;
 namespace s4dtg
 {
     /// <summary>
-    /// A behaviour of a 2-D view (020 calls it PointerInfo, 022 MenuContext): the view's session hands
-    /// it every pointer, wheel and key event and the view size, and shows its context menu.
+    /// What takes a 2-D view's input (022 calls it MenuContext): the view's session hands it every
+    /// pointer, wheel and key event and the view's scale, and shows its context menu.
     /// </summary>
-    public interface IEditTool
+    public interface PointerInfo
     {
-        /// <summary>The key the session files the behaviour under.</summary>
+        /// <summary>The key the session files it under.</summary>
         ObjectId Context { get; }
 
         void OnPressed(EventClickMouseButton button);
@@ -28,7 +28,7 @@ namespace s4dtg
 
         void OnKeyUp(KeyCode key);
 
-        /// <summary>Whether the behaviour has a context menu to show at a right-button release.</summary>
+        /// <summary>Whether it has a context menu to show at a right-button release.</summary>
         bool TryGetMenu(out ChangeLogBase menu);
 
         void OnItemClicked(ObjectId item);

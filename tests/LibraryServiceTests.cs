@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using App.Ui;
+using BRASATRA.Sync.UI.Interfaces;
+using Geometry;
+using Microsoft.Win32;
+using s4sy;
+using s4syno;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The library browser over the database service stand-in, wired as the select-system dialog's
+    /// session factory wires it.
+    /// </summary>
+    public class LibraryServiceTests : IDisposable
+    {
+        private const string Key = @"HKEY_LOCAL_MACHINE\SOFTWARE\BELREREX\BELREREX Database Service";
+
+        private readonly string root = Path.Combine(Path.GetTempPath(), "library-" + Guid.NewGuid().ToString("N"));
+
+        private readonly List<IDisposable> owned = new List<IDisposable>();
+
+        private ILocalServer server;
+        private IFlagFilter flags;
+        private IItemPropertySearch creators;
+        private ISearchSettings search;
+        private IPagination pagination;
+        private IPageItems page;
+        private ISelection selection;
+        private ILocalServerState state;
+        private IStandardQueryFactory queries;
+
+        public LibraryServiceTests()
+        {
+            var library = Directory.CreateDirectory(Path.Combine(root, "data", "SystemDefinitions")).FullName;
+            var systems = new[] { ("Alpha", "Acme", "Loudspeaker"), ("Bravo", "Bolt", "Subwoofer"), ("Charlie", "Acme", "Loudspeaker"),
+                ("Delta", "Bolt", "Loudspeaker"), ("Echo", "Acme", "Loudspeaker"), ("Foxtrot", "Cirrus", "Loudspeaker") };
+            foreach (var (name, creator, type) in systems)
+                File.WriteAllLines(Path.Combine(library, name.ToLower() + ".sdef"),
+                    new[] { "Name=" + name, "Creator=" + creator, "Version=1.0", "Flags.soundSourceType=" + type });
+        }
+
+        public void Dispose()
+        {
+            foreach (var item in Enumerable.Reverse(owned)) item.Dispose();
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void StartsTheServiceAndListsTheFirstPage()
+        {
+            Start(true);
+
+            Assert.True(server.okep());
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta" }, page.Items.Select(item => item.Name));
+            Assert.Equal(2, pagination.PageCount);
+        }
+
+        [Fact]
+        public void SearchesByText()
+        {
+            Start(true);
+
+            search.SearchText = "ECH";
+
+            Assert.Equal(new[] { "Echo" }, page.Items.Select(item => item.Name));
+            Assert.Equal(1, pagination.PageCount);
+        }
+
+        [Fact]
+        public void FiltersByFlagAndManufacturer()
+        {
+            Start(true, new Flag("soundSourceType", "Loudspeaker"));
+            var view = new SubView();
+            owned.Add(view);
+            new SearchFactory(server, queries, new SubViewFactory()).CreateFlagFilterPresenter(flags, creators, state);
+            var prefilter = new FlagFilterPresenter(view, queries, server, flags, state, creators);
+            var combo = view.Controls.OfType<ComboBox>().Single();
+
+            // Bolt's only loudspeaker is Delta; Bravo is a subwoofer.
+            Assert.Equal(new[] { "Acme", "Bolt", "Cirrus" }, combo.Items.Cast<string>().Skip(1));
+            combo.SelectedIndex = 2;
+
+            Assert.Same(view, prefilter.View);
+            Assert.Equal(new[] { "Delta" }, page.Items.Select(item => item.Name));
+        }
+
+        [Fact]
+        public void PagesForwardAndBack()
+        {
+            Start(true);
+            var view = (PaginationView)new PagerFactory(new PaginationViewFactory()).CreatePaginationViewBinder(pagination).CurrentView;
+            owned.Add(view);
+
+            view.HandleKeyDown(new KeyEventArgs(Keys.Next));
+            Assert.Equal(new[] { "Echo", "Foxtrot" }, page.Items.Select(item => item.Name));
+            Assert.Equal(2, view.CurrentPage);
+
+            view.HandleKeyDown(new KeyEventArgs(Keys.Prior));
+            Assert.Equal("Alpha", page.Items.First().Name);
+        }
+
+        [Fact]
+        public void KeepsTheSelectedItemInViewAndDropsItWhenFilteredOut()
+        {
+            Start(true);
+            var foxtrot = queries.yjwp(new Dictionary<string, string>(), "Foxtrot", new string[0]);
+            selection.SelectItem(server.Execute(foxtrot).Single());
+
+            search.SearchText = "o";
+            Assert.Equal(2, pagination.CurrentPage);
+            Assert.Contains("Foxtrot", page.Items.Select(item => item.Name));
+
+            search.SearchText = "Alpha";
+            Assert.Empty(selection.SelectedItems);
+            Assert.Equal(1, pagination.CurrentPage);
+        }
+
+        [Fact]
+        public void ShowsTheServerNotAvailableMessage()
+        {
+            Start(false);
+            var list = new ItemViewFactory(new PagerFactory(new PaginationViewFactory()), new ListViewFactory(), new NoPanels(), new NoPanels())
+                .CreateItemListController(selection, state, pagination, page, new QueryFactory(queries).CreateItemPageLocator(server, flags, creators, search, pagination));
+            var view = (Control)list.ViewModel;
+            owned.Add(view);
+
+            search.SearchText = "a";
+
+            Assert.False(server.okep());
+            Assert.Contains(Path.Combine(root, "BELREREXDatabaseService.exe"), server.xcyg);
+            Assert.True(state.IsFaulted);
+            Assert.Equal(BRASATRA.Sync.UI.WinForms.Properties.Resources.ErrorMessage_ServerIsNotAvailable,
+                view.Controls.Find("_labelMessage", false).Single().Text);
+        }
+
+        /// <summary>
+        /// As DatabaseServiceHost.Stop: the paths from the registry, the configuration, the server;
+        /// then the session as ServerFilterStateFactory.Create builds it.
+        /// </summary>
+        private void Start(bool installed, params Flag[] preset)
+        {
+            var program = Path.Combine(root, "BELREREXDatabaseService.exe");
+            if (installed) File.WriteAllText(program, string.Empty);
+            Registry.SetValue(Key, "ExecutablePath", program);
+            Registry.SetValue(Key, "AppData Path", Path.Combine(root, "data"));
+            var registry = new RegistryValueGetter();
+            var executable = registry.pywg(Key, "ExecutablePath").Value;
+            var config = new bbbj().lani(Path.GetDirectoryName(executable), Path.GetFileName(executable), registry.pywg(Key, "AppData Path").Value);
+            server = new bbbl().uclg(config);
+            owned.Add(server);
+
+            queries = new LocalQueryServer(new Product());
+            flags = new FlagFilterFactory().CreateFlagFilter(preset);
+            var count = new ItemCountFactory().CreateFilteredCount();
+            creators = new PropertyFilterFactory().CreateItemPropertySearch("Creator");
+            search = new SearchQueryFactory().CreateSearchSettings(new[] { "Name", "Version", "Creator", " Description", "Tags" });
+            pagination = new PaginationFactory().CreatePagination(count);
+            page = new SearchResultsFactory().CreatePageItems();
+            var stateFactory = new ServerStateFactory(server);
+            var query = new ViewFactory(queries, server, stateFactory).CreateQueryForFilteredItems(flags, creators, search, pagination);
+            var locator = new QueryFactory(queries).CreateItemPageLocator(server, flags, creators, search, pagination);
+            selection = new ItemSetCreator().GetPrimarySelection();
+            state = stateFactory.CreateLocalServerState();
+            owned.Add(state);
+            owned.Add(new BindingFactory().CreateFilteredListBinding(new SubscriptionFactory(), new SynchronizerFactory(), flags, creators,
+                search, pagination, page, query, locator, selection, state, count));
+        }
+
+        private class Product : bbat
+        {
+            public string LocalServerKey => string.Empty;
+            public string CustomizationName => "Test";
+            public string CustomizationVersion => "1";
+        }
+
+        /// <summary>
+        /// The item panels (002's speaker item panels) are not needed to see the message.
+        /// </summary>
+        private class NoPanels : IItemPanelControllerFactory, IItemPanelPropertyProvider
+        {
+            public int euhp => 40;
+            public IItemPanelController CreateItemPanelController(IQueryResult item, ISelection selectedItems) => throw new InvalidOperationException(item.Name);
+        }
+    }
+}
