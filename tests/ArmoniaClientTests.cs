@@ -27,6 +27,14 @@ namespace Tests
             return address;
         }
 
+        private static void ForgetAddress()
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\BELREREX\DSP Communication Service", true))
+            {
+                key.DeleteValue("Armonia Service Address");
+            }
+        }
+
         private static ProcessingConfigInfo Configure(DspInfo dsp, int channels, double delay)
         {
             var settings = Enumerable.Range(0, channels)
@@ -67,7 +75,7 @@ namespace Tests
             finally
             {
                 service.Close();
-                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\BELREREX\DSP Communication Service");
+                ForgetAddress();
             }
         }
 
@@ -81,7 +89,7 @@ namespace Tests
             }
             finally
             {
-                Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\BELREREX\DSP Communication Service");
+                ForgetAddress();
             }
         }
     }

@@ -29,6 +29,22 @@ namespace Tests
             Application.DoEvents();
             Assert.Equal(2, calls);
         }
+        [Fact]
+        public void GuiFactoryGivesOneFrameworkAndDockWindowsHoldingTheirView()
+        {
+            s4fgi.GuiFactory factory = new s4fgwi.PrimaryService();
+            Assert.Same(factory.Resolve(typeof(s4fgi.GuiFramework)), factory.Resolve(typeof(s4fgi.GuiFramework)));
+            Assert.Throws<System.ArgumentException>(() => factory.Resolve(typeof(s4fgi.OverlayView)));
+
+            var host = factory.CreateFilterHost("Side view", "SideView");
+            var view = new UserControl();
+            host.SetContent(view);
+            var window = Assert.IsAssignableFrom<WeifenLuo.WinFormsUI.Docking.DockContent>(host.GetView());
+            Assert.Equal("Side view", window.Text);
+            Assert.Same(window, view.Parent);
+            Assert.Equal(DockStyle.Fill, view.Dock);
+        }
+
         private class PositionStore : s4gco.IPositionSettings
         {
             private readonly Dictionary<string, s4gco.WindowPosition> positions = new Dictionary<string, s4gco.WindowPosition>();
@@ -42,23 +58,47 @@ namespace Tests
             }
         }
 
-        [Fact]
-        public void ModalHostReopensWithTheSizeItWasClosedAtUnderItsKey()
+        private class HostView : FileDialogs.IModalHostView
         {
-            var factory = new s4gco.ModalHostControllerFactory(new s4gwi.ModalHostFactory(), new PositionStore());
-            var firstView = new UserControl();
-            var first = factory.Create(new s4gco.ModalHostSettings("Title", firstView, "Key", false));
-            Size closedSize = new Size(firstView.FindForm().Width + 37, firstView.FindForm().Height + 23);
-            firstView.FindForm().Size = closedSize;
+            public Point Location;
+            public Size Size = new Size(200, 100);
+            public Point GetLocation() { return Location; }
+            public Size GetSize() { return Size; }
+            public event System.Action EscapePressed;
+            public void SetStartLocation(int x, int y) { Location = new Point(x, y); }
+            public bool IsEnabled { get { return true; } }
+            public void SetTitle(string value) { }
+            public void AddChild(object item) { }
+            public void SetContentSize(int width, int height) { Size = new Size(width, height); }
+            public void ShowModal() { }
+            public void SetNotSupportedFlag(bool value) { }
+            public void RequestClose() { EscapePressed?.Invoke(); }
+        }
+
+        private class HostFactory : FileDialogs.ModalHostFactoryBase
+        {
+            public readonly List<HostView> Hosts = new List<HostView>();
+            public FileDialogs.IModalHostView CreateModalHost() { var host = new HostView(); Hosts.Add(host); return host; }
+            public FileDialogs.IModalHostView CreateVerticallyResizableHost() { return CreateModalHost(); }
+            public FileDialogs.IModalHostView CreateResizableHost() { return CreateModalHost(); }
+        }
+
+        [Fact]
+        public void ModalHostReopensWhereItWasClosedUnderItsKey()
+        {
+            var hosts = new HostFactory();
+            var factory = new s4gco.ModalHostControllerFactory(hosts, new PositionStore());
+            var first = factory.Create(new s4gco.ModalHostSettings("Title", null, "Key", false));
+            hosts.Hosts[0].Location = new Point(40, 50);
+            hosts.Hosts[0].Size = new Size(300, 250);
             first.Close();
 
-            var secondView = new UserControl();
-            factory.Create(new s4gco.ModalHostSettings("Title", secondView, "Key", false));
-            var otherView = new UserControl();
-            factory.Create(new s4gco.ModalHostSettings("Title", otherView, "Other", false));
+            factory.CreateWindow(new s4gco.ModalHostSettings("Title", null, "Key", false));
+            factory.CreateToolWindow(new s4gco.ModalHostSettings("Title", null, "Other", false));
 
-            Assert.Equal(closedSize, secondView.FindForm().Size);
-            Assert.NotEqual(closedSize, otherView.FindForm().Size);
+            Assert.Equal(new Point(40, 50), hosts.Hosts[1].Location);
+            Assert.Equal(new Size(300, 250), hosts.Hosts[1].Size);
+            Assert.Equal(new Point(0, 0), hosts.Hosts[2].Location);
         }
     }
 }

@@ -65,8 +65,10 @@ namespace Tests
         public void SearchesByText()
         {
             Start(true);
+            var box = (SearchTermBoxView)new SearchStateFactory(new SearchTermBoxViewFactory()).CreateModelViewBinding(search).CurrentValue;
+            owned.Add(box);
 
-            search.SearchText = "ECH";
+            box.SearchTerm = "ECH";
 
             Assert.Equal(new[] { "Echo" }, page.Items.Select(item => item.Name));
             Assert.Equal(1, pagination.PageCount);
@@ -75,19 +77,24 @@ namespace Tests
         [Fact]
         public void FiltersByFlagAndManufacturer()
         {
-            Start(true, new Flag("soundSourceType", "Loudspeaker"));
-            var view = new SubView();
+            Start(true);
+            // As the change-system dialog presets the sub-array flags before their check box exists.
+            flags.AddFlag(new Flag("soundSourceType", "Loudspeaker"));
+            var checkBox = new FlagCheck();
+            new ItemListFactory().CreateItemSelectionSync(new[] { new Flag("soundSourceType", "Loudspeaker") }, flags, checkBox);
+            Assert.True(checkBox.hrjj);
+            var view = (SubView)new SearchFactory(server, queries, new SubViewFactory()).CreateFlagFilterPresenter(flags, creators, state).View;
             owned.Add(view);
-            new SearchFactory(server, queries, new SubViewFactory()).CreateFlagFilterPresenter(flags, creators, state);
-            var prefilter = new FlagFilterPresenter(view, queries, server, flags, state, creators);
             var combo = view.Controls.OfType<ComboBox>().Single();
 
             // Bolt's only loudspeaker is Delta; Bravo is a subwoofer.
             Assert.Equal(new[] { "Acme", "Bolt", "Cirrus" }, combo.Items.Cast<string>().Skip(1));
             combo.SelectedIndex = 2;
 
-            Assert.Same(view, prefilter.View);
             Assert.Equal(new[] { "Delta" }, page.Items.Select(item => item.Name));
+
+            checkBox.Check(false);
+            Assert.Equal(new[] { "Bravo", "Delta" }, page.Items.Select(item => item.Name));
         }
 
         [Fact]
@@ -112,7 +119,7 @@ namespace Tests
             var foxtrot = queries.yjwp(new Dictionary<string, string>(), "Foxtrot", new string[0]);
             selection.SelectItem(server.Execute(foxtrot).Single());
 
-            search.SearchText = "o";
+            search.SearchText = "";
             Assert.Equal(2, pagination.CurrentPage);
             Assert.Contains("Foxtrot", page.Items.Select(item => item.Name));
 
@@ -125,12 +132,11 @@ namespace Tests
         public void ShowsTheServerNotAvailableMessage()
         {
             Start(false);
+            new SearchFactory(server, queries, new SubViewFactory()).CreateFlagFilterPresenter(flags, creators, state);
             var list = new ItemViewFactory(new PagerFactory(new PaginationViewFactory()), new ListViewFactory(), new NoPanels(), new NoPanels())
                 .CreateItemListController(selection, state, pagination, page, new QueryFactory(queries).CreateItemPageLocator(server, flags, creators, search, pagination));
             var view = (Control)list.ViewModel;
             owned.Add(view);
-
-            search.SearchText = "a";
 
             Assert.False(server.okep());
             Assert.Contains(Path.Combine(root, "BELREREXDatabaseService.exe"), server.xcyg);
@@ -143,7 +149,7 @@ namespace Tests
         /// As DatabaseServiceHost.Stop: the paths from the registry, the configuration, the server;
         /// then the session as ServerFilterStateFactory.Create builds it.
         /// </summary>
-        private void Start(bool installed, params Flag[] preset)
+        private void Start(bool installed)
         {
             var program = Path.Combine(root, "BELREREXDatabaseService.exe");
             if (installed) File.WriteAllText(program, string.Empty);
@@ -156,7 +162,7 @@ namespace Tests
             owned.Add(server);
 
             queries = new LocalQueryServer(new Product());
-            flags = new FlagFilterFactory().CreateFlagFilter(preset);
+            flags = new FlagFilterFactory().CreateFlagFilter(new Flag[0]);
             var count = new ItemCountFactory().CreateFilteredCount();
             creators = new PropertyFilterFactory().CreateItemPropertySearch("Creator");
             search = new SearchQueryFactory().CreateSearchSettings(new[] { "Name", "Version", "Creator", " Description", "Tags" });
@@ -170,6 +176,17 @@ namespace Tests
             owned.Add(state);
             owned.Add(new BindingFactory().CreateFilteredListBinding(new SubscriptionFactory(), new SynchronizerFactory(), flags, creators,
                 search, pagination, page, query, locator, selection, state, count));
+        }
+
+        /// <summary>
+        /// The flag filter's check box (002's flag filter view).
+        /// </summary>
+        private class FlagCheck : IFlagSelectionState
+        {
+            public event Action emxz;
+            public object hrji => this;
+            public bool hrjj { get; set; }
+            public void Check(bool on) { hrjj = on; emxz(); }
         }
 
         private class Product : bbat

@@ -35,7 +35,7 @@ namespace Licensing {
 
 		public EventRunner.ObjectId Element { get { return element; } }
 		public ICollection<ActionButton> Buttons { get { return buttons; } }
-		public s4dtg.CellBrush Background { get { return null; } }
+		public s4dtg.ChangeLogBase Background { get { return null; } }
 		public Curve Layout { get { return layout; } }
 
 		public void HandleConnectPress(EventRunner.ObjectId id, EventRunner.Point2D point) {

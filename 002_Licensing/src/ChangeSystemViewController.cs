@@ -9,7 +9,7 @@ namespace Licensing
 	using s4syno;
 	using s4sy;
 	using global::Geometry;
-	using s4synui;
+	using App.Ui;
 
 	using BRASATRA.Focus.GUI.Interfaces;
 
@@ -25,7 +25,7 @@ namespace Licensing
 		private readonly IStateApplier changeSelectedSoundSourceTo;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly IRefreshable updatePanelLogoToSelectedSoundSource;
-		private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+		private readonly IItemPageLocatorFactory queryPageOfItemFactory;
 		private readonly bool databaseError;
 		private readonly IModalHostController modalHost;
 		private readonly IMultiSession queryModel;
@@ -33,11 +33,11 @@ namespace Licensing
 		/// These flags are offered in the flag filter. They are also preset as active when the
 		/// selected source is a main source of a linear sub-array.
 		/// </summary>
-		private readonly QueryFlag[] loudspeakerFlags = new QueryFlag[]
+		private readonly Flag[] loudspeakerFlags = new Flag[]
 		{
-			new QueryFlag("soundSourceType", "Loudspeaker"),
-			new QueryFlag("hasExternals", "false"),
-			new QueryFlag("enableForSubArrays", "true"),
+			new Flag("soundSourceType", "Loudspeaker"),
+			new Flag("hasExternals", "false"),
+			new Flag("enableForSubArrays", "true"),
 		};
 
 		#endregion
@@ -45,7 +45,7 @@ namespace Licensing
 
 		#region Ctor(s) & Dtor
 
-		public ChangeSystemViewController(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IRefreshable updatePanelLogoToSelectedSoundSource, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+		public ChangeSystemViewController(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IRefreshable updatePanelLogoToSelectedSoundSource, IModalHostControllerFactory modalHostControllerFactory, IModelViewBindingFactory searchTermBoxControllerFactory, IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory, IItemListControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IItemSelectionSyncFactory flagFilterControllerFactory, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IItemPageLocatorFactory queryPageOfItemFactory)
 		{
 			ArgumentGuard.ThrowIfNullNamed(queryModelFactory, nameof(queryModelFactory));
 			ArgumentGuard.ThrowIfNullNamed(changeSystemViewFactory, nameof(changeSystemViewFactory));
@@ -66,27 +66,27 @@ namespace Licensing
 			this.updatePanelLogoToSelectedSoundSource = updatePanelLogoToSelectedSoundSource;
 			this.queryPageOfItemFactory = queryPageOfItemFactory;
 
-			ISearchTermBoxController searchTermBox;
-			IItemSearchPrefilterViewController prefilter;
-			IQueryResultsController queryResults;
-			IFlagFilterController flagFilter;
+			IModelViewBinding searchTermBox;
+			IFlagFilterPresenter prefilter;
+			IItemListController queryResults;
+			ISelectionBinding flagFilter;
 			// Every step that touches the database sits inside this try. A DatabaseException shows
 			// the error box and ends construction early.
 			try
 			{
 				this.queryModel = queryModelFactory.Create(false, null, null);
 
-				searchTermBox = searchTermBoxControllerFactory.Create(this.queryModel.SearchTermBoxFilter);
-				prefilter = itemSearchPrefilterViewControllerFactory.Create(queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
+				searchTermBox = searchTermBoxControllerFactory.CreateModelViewBinding(this.queryModel.SearchTermBoxFilter);
+				prefilter = itemSearchPrefilterViewControllerFactory.CreateFlagFilterPresenter(queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
 				// A fresh query page is created for the results controller. Another is created
 				// later for the scroll controller.
-				queryResults = queryResultsControllerFactory.Create(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
+				queryResults = queryResultsControllerFactory.CreateItemListController(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
 
 				// Flags are applied before the flag filter controller is created, so the filter
 				// starts with them already active. If no source is selected, the exception raised
 				// here is not a DatabaseException and escapes the constructor.
 				this.ApplySubArrayFlags(getSelectedSoundSource, soundSourceIsLinearSubArray);
-				flagFilter = flagFilterControllerFactory.Create(this.loudspeakerFlags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
+				flagFilter = flagFilterControllerFactory.CreateItemSelectionSync(this.loudspeakerFlags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
 			}
 			catch (DatabaseException)
 			{
@@ -102,13 +102,13 @@ namespace Licensing
 			this.databaseErrorMessageBoxController = databaseErrorMessageBoxController;
 			this.modalHost = modalHostControllerFactory.Create(new ModalHostSettings(Strings.ChangeSystemViewTitle, this.view.View, "ChangeSystem", false));
 
-			this.view.ShowSearchTermFilterView(searchTermBox.View);
+			this.view.ShowSearchTermFilterView(searchTermBox.CurrentValue);
 			this.view.ShowPrefilterView(prefilter.View);
-			this.view.ShowQueryResultView(queryResults.View);
-			this.view.ShowFlagFilterView(flagFilter.View);
+			this.view.ShowQueryResultView(queryResults.ViewModel);
+			this.view.ShowFlagFilterView(flagFilter.oxjm);
 
-			scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, this.CreateQueryPage(), queryResults.GetScrollTarget());
-			queryResults.ItemChosen += this.OnItemChosen;
+			scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, this.CreateQueryPage(), queryResults.GetView());
+			queryResults.ItemSelected += this.OnItemChosen;
 
 			this.view.UseSelectedItems += this.OnUseSelectedItems;
 			this.view.CancelSelection += this.Close;
@@ -138,9 +138,9 @@ namespace Licensing
 
 
 		#region Utility
-		private IQueryPageOfItem CreateQueryPage()
+		private IItemPageLocator CreateQueryPage()
 		{
-			return this.queryPageOfItemFactory.Create(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
+			return this.queryPageOfItemFactory.CreateItemPageLocator(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
 		}
 
 		private void ApplySubArrayFlags(IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray)
@@ -159,7 +159,7 @@ namespace Licensing
 			}
 			foreach (var flag in this.loudspeakerFlags)
 			{
-				this.queryModel.FlagFilter.Add(flag);
+				this.queryModel.FlagFilter.AddFlag(flag);
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace Licensing
 		{
 			// The result of this check is passed on as the sub-array flag. A search with the
 			// "Loudspeaker" flag active counts as a sub-array change.
-			return this.queryModel.FlagFilter.ActiveFlags.Contains(new QueryFlag("soundSourceType", "Loudspeaker"));
+			return this.queryModel.FlagFilter.Flags.Contains(new Flag("soundSourceType", "Loudspeaker"));
 		}
 
 		/// <summary>
@@ -221,7 +221,7 @@ namespace Licensing
 			this.modalHost.Close();
 			// Clearing the selection after closing leaves no stale choice when the same query
 			// model is shown again.
-			this.queryModel.Selection.Clear();
+			this.queryModel.Selection.ClearSelection();
 		}
 		#endregion
 	}

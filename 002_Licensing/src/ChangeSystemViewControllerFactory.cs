@@ -9,7 +9,7 @@ namespace Licensing
 	using global::Geometry;
 
 	using BRASATRA.Focus.GUI.Interfaces;
-	using s4synui;
+	using App.Ui;
 
 	/// <summary>
 	/// The factory is exported for composition and stores its dependencies without checks. The
@@ -24,16 +24,16 @@ namespace Licensing
 		private readonly IStateApplier changeSelectedSoundSourceTo;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly IModalHostControllerFactory modalHostControllerFactory;
-		private readonly ISearchTermBoxControllerFactory searchTermBoxControllerFactory;
-		private readonly IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory;
-		private readonly IQueryResultsControllerFactory queryResultsControllerFactory;
+		private readonly IModelViewBindingFactory searchTermBoxControllerFactory;
+		private readonly IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory;
+		private readonly IItemListControllerFactory queryResultsControllerFactory;
 		private readonly IFlagFilterViewFactory flagFilterViewFactory;
-		private readonly IFlagFilterControllerFactory flagFilterControllerFactory;
+		private readonly IItemSelectionSyncFactory flagFilterControllerFactory;
 		private readonly IRefreshable updatePanelLogoToSelectedSoundSource;
 		private readonly IPickable getSelectedSoundSource;
 		private readonly ISelectable soundSourceIsLinearSubArray;
 		private readonly IBuilderG scrollItemSelectionControllerFactory;
-		private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+		private readonly IItemPageLocatorFactory queryPageOfItemFactory;
 		private readonly IMultiSessionFactory queryModelFactory;
         #endregion
 
@@ -45,7 +45,7 @@ namespace Licensing
         /// updatePanelLogoToSelectedSoundSource comes right after databaseErrorMessageBoxController
         /// there, so any reordering must be matched in CreateController.
         /// </summary>
-        public ChangeSystemViewControllerFactory(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IRefreshable updatePanelLogoToSelectedSoundSource, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+        public ChangeSystemViewControllerFactory(IMultiSessionFactory queryModelFactory, IChangeSystemViewFactory changeSystemViewFactory, IStateApplier changeSelectedSoundSourceTo, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, IModelViewBindingFactory searchTermBoxControllerFactory, IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory, IItemListControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IItemSelectionSyncFactory flagFilterControllerFactory, IRefreshable updatePanelLogoToSelectedSoundSource, IPickable getSelectedSoundSource, ISelectable soundSourceIsLinearSubArray, IBuilderG scrollItemSelectionControllerFactory, IItemPageLocatorFactory queryPageOfItemFactory)
 		{
             this.queryModelFactory = queryModelFactory;
 			this.changeSystemViewFactory = changeSystemViewFactory;

@@ -108,7 +108,7 @@ namespace Licensing
             }
 
             s4sy.glmj condition = standardQueryFactory.qocr(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
-            return server.okeq<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.glmo<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)condition);
+            return server.Execute<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)condition);
         }
         private static System.Collections.Generic.List<int> GetStandaloneIndices(Persistence2.IValueStore store, EventRunner.Optional<IRecordData>[] definitions)
         {
@@ -254,9 +254,9 @@ namespace Licensing
 
                 s4sy.glmq query = queryFactory.qock();
                 ((s4sy.glml<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)query).peva(projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
-                foreach (s4sy.IQueryResult result in server.okeq<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.glmo<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)query))
+                foreach (s4sy.IQueryResult result in server.Execute<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)query))
                 {
-                    server.okeq(commandFactory.efxo(), result);
+                    server.Execute(commandFactory.efxo(), result);
                 }
 
                 return;

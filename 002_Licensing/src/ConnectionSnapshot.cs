@@ -4,7 +4,7 @@ using S4.Core;
 using s4lo;
 
 namespace Licensing {
-internal class ConnectionSnapshot:FileBundleSource,IDataKeyed,IDataVersioned,IDataNotifier {
+internal class ConnectionSnapshot:s4lo.IPersistable,IColorDescribable,IColorPersistable,IColorWriter {
     /// <summary>
     /// The store matches saved data to this class by this name, so renaming it stops earlier data
     /// from loading.
@@ -47,8 +47,8 @@ internal class ConnectionSnapshot:FileBundleSource,IDataKeyed,IDataVersioned,IDa
     public int InputCount => inputCount;
 
     public ObjectId Id => id;
-    public string RegistrationName => TypeName;
-    public DataTypeVersion Registration => TypeVersion;
+    public string SerializationName => TypeName;
+    public FormatVersion Descriptor => TypeVersion;
 
     public static bool operator !=(ConnectionSnapshot left,ConnectionSnapshot right) {
       return !(left==right);
@@ -78,30 +78,30 @@ internal class ConnectionSnapshot:FileBundleSource,IDataKeyed,IDataVersioned,IDa
     /// Counts missing from the store read as 0. The list is rebuilt, so entries loaded earlier are
     /// dropped.
     /// </summary>
-    public void Deserialize(IDataReader data,IDataKey key,IDataReadContext context) {
+    public void Load(IDataStore data,KeyPath key,s4lo.LoadState context) {
       connections=new List<ConnectionEntry>();
       // The literal "C" matches ConnectionsKey and must stay in step with Serialize.
-      ModelStore.ymli(connections,data,key+"C",context);
+      ColorServices.ymli(connections,data,key+"C",context);
       data.xtqq(key+OutputCountKey,out outputCount,0);
       data.xtqq(key+InputCountKey,out inputCount,0);
     }
 
-    public void Serialize(IDataReader data,IDataKey key,IDataWriter writer) {
-      ModelStore.ymli(connections,data,key+"C",writer);
+    public void Save(IDataStore data,KeyPath key,SaveState writer) {
+      ColorServices.ymli(connections,data,key+"C",writer);
       data.xtou(key+OutputCountKey,outputCount);
       data.xtou(key+InputCountKey,inputCount);
     }
 
     internal static void RegisterType() {
-      ModelStore.ymli(TypeName,TypeVersion,Create);
+      ColorServices.ymli(TypeName,TypeVersion,Create);
     }
-    private static FileBundleSource Create() {
+    private static s4lo.IPersistable Create() {
       return new ConnectionSnapshot();
     }
 
-    private static readonly DataTypeVersion TypeVersion=new DataTypeVersion(1,0);
+    private static readonly FormatVersion TypeVersion=new FormatVersion(1,0);
 
-    public class ConnectionEntry:FileBundleSource,IDataKeyed,IDataVersioned,IDataNotifier {
+    public class ConnectionEntry:s4lo.IPersistable,IColorDescribable,IColorPersistable,IColorWriter {
       private const string TypeName="S4.Focus.Model.MatrixRoutingInfo.Connection";
       private const string InputKey="I";
       private const string OutputKey="O";
@@ -140,8 +140,8 @@ internal class ConnectionSnapshot:FileBundleSource,IDataKeyed,IDataVersioned,IDa
       }
 
       public ObjectId Id => id;
-      public string RegistrationName => TypeName;
-      public DataTypeVersion Registration => TypeVersion;
+      public string SerializationName => TypeName;
+      public FormatVersion Descriptor => TypeVersion;
 
       public static bool operator !=(ConnectionEntry left,ConnectionEntry right) {
         return !(left==right);
@@ -154,24 +154,24 @@ internal class ConnectionSnapshot:FileBundleSource,IDataKeyed,IDataVersioned,IDa
         return left.inputIndex==right.inputIndex && left.outputIndex==right.outputIndex;
       }
 
-      public void Deserialize(IDataReader data,IDataKey key,IDataReadContext context) {
+      public void Load(IDataStore data,KeyPath key,s4lo.LoadState context) {
         data.xtqq(key+"I",out inputIndex,0);
         data.xtqq(key+"O",out outputIndex,0);
       }
-      public void Serialize(IDataReader data,IDataKey key,IDataWriter writer) {
+      public void Save(IDataStore data,KeyPath key,SaveState writer) {
         data.xtou(key+"I",inputIndex);
         data.xtou(key+"O",outputIndex);
       }
 
       internal static void RegisterConnection() {
-        ModelStore.ymli(TypeName,TypeVersion,Create);
+        ColorServices.ymli(TypeName,TypeVersion,Create);
       }
 
-      private static FileBundleSource Create() {
+      private static s4lo.IPersistable Create() {
         return new ConnectionEntry();
       }
 
-      private static readonly DataTypeVersion TypeVersion=new DataTypeVersion(1,0);
+      private static readonly FormatVersion TypeVersion=new FormatVersion(1,0);
     }
 
   }

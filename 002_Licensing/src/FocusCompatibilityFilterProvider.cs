@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using s4synui;
+using App.Ui;
 using Geometry;
 
 namespace Licensing
@@ -11,23 +11,23 @@ namespace Licensing
     [Export]
     internal class FocusCompatibilityFilterProvider : IUiProvider
     {
-        private readonly uftw filterFactory;
+        private readonly IFlagFilterFactory filterFactory;
         private readonly IProjectSettings applicationCustomization;
-        public FocusCompatibilityFilterProvider(uftw flagsMatchSpecificValuesFilterFactory, IProjectSettings applicationCustomization)
+        public FocusCompatibilityFilterProvider(IFlagFilterFactory flagsMatchSpecificValuesFilterFactory, IProjectSettings applicationCustomization)
         {
             ArgumentGuard.ThrowIfNullNamed(flagsMatchSpecificValuesFilterFactory, "flagsMatchSpecificValuesFilterFactory");
             ArgumentGuard.ThrowIfNullNamed(applicationCustomization, "applicationCustomization");
             this.filterFactory = flagsMatchSpecificValuesFilterFactory;
             this.applicationCustomization = applicationCustomization;
         }
-        public ufsm GetUi()
+        public IFlagFilter GetUi()
         {
-            ufsj[] items = new[]
+            Flag[] items = new[]
                                {
-                                   new ufsj(this.applicationCustomization.LicenseFileName, FlagStateConverter.FlagToString(true)),
-                                   new ufsj("FocusCompatibilityV3_1_13", FlagStateConverter.FlagToString(true))
+                                   new Flag(this.applicationCustomization.LicenseFileName, FlagStateConverter.FlagToString(true)),
+                                   new Flag("FocusCompatibilityV3_1_13", FlagStateConverter.FlagToString(true))
                                };
-            return this.filterFactory.mtoj(items);
+            return this.filterFactory.CreateFlagFilter(items);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Licensing
         public GlobalFilterHost(SoundScene scene)
         {
             this.scene = scene;
-            this.filterHost = ServiceLocator.etfk().lywv(Strings.GlobalFilterLabel, "GlobalFilter");
+            this.filterHost = ServiceLocator.etfk().CreateFilterHost(Strings.GlobalFilterLabel, "GlobalFilter");
             this.filterPanel = new FilterPanel(scene.soundGroupManager.ukwp, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
             this.filterHost.SetContent(this.filterPanel.tlxw());
             // Each render request replaces the panel with a new one built from the current filter

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Combines five models into one navigator.
         /// </summary>
-        Licensing.PageItemNavigator Create(s4synui.PageItemsModel pageItems, s4synui.ItemListModel itemList, s4synui.ItemSortModel itemSort, s4synui.ItemDetailsModel itemDetails, s4syui.ItemActionHandler actionHandler);
+        Licensing.PageItemNavigator Create(s4synui.IPageItems pageItems, s4synui.IPageState itemList, s4synui.IItemCollection itemSort, s4synui.IItemPageLocator itemDetails, s4syui.IListView actionHandler);
     }
 }

@@ -10,7 +10,7 @@ namespace Licensing
     /// Configure takes a single spectrum and an array of spectra together with a parallel weights
     /// array.
     /// </summary>
-    public interface IAudioProject : s4sin.IConnectionView, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.ComplexSpectrum spectrum, s3.AirMedium interval, bool enabled, s4si.ComplexSpectrum[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
+    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.ComplexSpectrum spectrum, s3.AirMedium interval, bool enabled, s4si.ComplexSpectrum[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
 
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
@@ -173,7 +173,7 @@ namespace Licensing
 
     internal interface IUiProvider
     {
-        s4synui.IUserInterface GetUi();
+        s4synui.IFlagFilter GetUi();
     }
 
     internal interface IConfigProvider
@@ -654,7 +654,7 @@ namespace Licensing
     /// <summary>
     /// Versioned, keyed and notifying data owner; disposable.
     /// </summary>
-    internal interface ISoundProject : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IDisposable
+    internal interface ISoundProject : s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter, IDisposable
     {
         IList<s4si.TransferFunction> Items { get; }
         s4sin.IProcessorList<s4sin.ChangeableDelay> Layers { get; }

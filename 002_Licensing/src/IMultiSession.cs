@@ -8,12 +8,12 @@ namespace Licensing
         /// Disposable session bundling the server and its UI models.
         /// </summary>
         s4sy.ILocalServer LocalServer { get; }
-        s4synui.SelectionModel Selection { get; }
-        s4synui.FlagFilterModel FlagFilter { get; }
-        s4synui.ManufacturerFilterModel ManufacturerFilter { get; }
-        s4synui.SearchTermFilterModel SearchTermBoxFilter { get; }
-        s4synui.PaginationModel Pagination { get; }
-        s4synui.LocalServerStateModel LocalServerState { get; }
-        s4synui.PageItemsModel ItemsOnCurrentPage { get; }
+        s4synui.ISelection Selection { get; }
+        s4synui.IFlagFilter FlagFilter { get; }
+        s4synui.IItemPropertySearch ManufacturerFilter { get; }
+        s4synui.ISearchSettings SearchTermBoxFilter { get; }
+        s4synui.IPagination Pagination { get; }
+        s4synui.ILocalServerState LocalServerState { get; }
+        s4synui.IPageItems ItemsOnCurrentPage { get; }
     }
 }

@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Filters and preselection are optional and default to null.
         /// </summary>
-        Licensing.IMultiSession Create(bool useLocalServer, System.Collections.Generic.IEnumerable<s4synui.ItemFilterOption> filters = null, s4sy.IQueryResult preselected = null);
+        Licensing.IMultiSession Create(bool useLocalServer, System.Collections.Generic.IEnumerable<s4synui.Flag> filters = null, s4sy.IQueryResult preselected = null);
     }
 }

@@ -13,35 +13,35 @@ namespace Licensing
         string ShortProductName { get; }
         string ProductIcon { get; }
         System.Drawing.Icon ProductIconFile { get; }
-        System.Collections.Generic.IList<s4gi.ChannelOption> FeatureList { get; }
-        System.Collections.Generic.IList<s4gi.ChannelOption> OptionalFeatureList { get; }
-        System.Collections.Generic.IList<string> ModuleNames { get; }
-        string ProductCode { get; }
+        System.Collections.Generic.IList<s4gi.FileType> FeatureList { get; }
+        System.Collections.Generic.IList<s4gi.FileType> OpenFileExtensions { get; }
+        System.Collections.Generic.IList<string> SupportedExtensions { get; }
+        string DefaultSaveExtension { get; }
         /// <summary>
         /// Licence level the product requires to run.
         /// </summary>
-        eaba.LicenseFlags.LicenseLevel RequiredLicenseLevel { get; }
+        eaba.LicenseFlags.LicenseLevel LicenseLevel { get; }
         bool IsLicensed { get; }
         ToggleMode ProductKindValue { get; }
         bool HasNewsletter { get; }
-        System.Collections.Generic.IEnumerable<string> SupportedFileExtensions { get; }
+        System.Collections.Generic.IEnumerable<string> AllowedThemes { get; }
         string RegistryKeyPath { get; }
         string LicenseTitle { get; }
         string AboutImage { get; }
         string LicenseText { get; }
-        string CopyrightText { get; }
+        string ExtraLabel { get; }
         string ProductVersion { get; }
         string ShortProductVersion { get; }
         string WebsiteUrl { get; }
         string SupportText { get; }
         string LicenseFileName { get; }
-        string ManualFileName { get; }
-        string DataFolderName { get; }
+        string ImportSource { get; }
+        string ExcludedFeature { get; }
         /// <summary>
         /// Marked obsolete, so every use is flagged at build time.
         /// </summary>
         [System.Obsolete("This is very ugly")]
-        int LegacyBuildNumber { get; }
+        int UpdateMode { get; }
         System.Drawing.Font DefaultFont { get; }
         /// <summary>
         /// Age limit for a licence, expressed in days.

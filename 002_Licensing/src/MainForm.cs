@@ -718,7 +718,7 @@ namespace Licensing
                     _context.DataValidation),
                 new ProgressDialogPresenter(new s4fgwi.EventSequence(), progress),
                 progress,
-                new s4fgwi.BasicTypes(),
+                new s4fgwi.WinFormsGuiFramework(),
                 _context.SheetIndex,
                 CloseSplashScreen);
 

@@ -2,7 +2,7 @@ using Castle.Windsor;
 using s4fs;
 using s4sy;
 using s4syno;
-using s4synui;
+using App.Ui;
 namespace Licensing
 {
 	/// <summary>

@@ -8,15 +8,15 @@ namespace Licensing
 	/// </summary>
 	internal class PageItemNavigator
 	{
-		private readonly global::s4synui.ufsp itemsOnCurrentPage;
-		private readonly global::s4synui.ufsl currentPage;
-		private readonly global::s4synui.ufso itemSelector;
-		private readonly global::s4synui.ufsu queryPageOfItem;
+		private readonly s4synui.IPageItems itemsOnCurrentPage;
+		private readonly s4synui.IPageState currentPage;
+		private readonly s4synui.IItemCollection itemSelector;
+		private readonly s4synui.IItemPageLocator queryPageOfItem;
 		private int selectedIndex;
 		private global::s4sy.IQueryResult selectedItem;
 		private bool movePrevious;
 		private int step;
-		public PageItemNavigator(global::s4synui.ufsp itemsOnCurrentPage, global::s4synui.ufsl currentPage, global::s4synui.ufso itemSelector, global::s4synui.ufsu queryPageOfItem, global::s4syui.ekap scrollItemSelectionControl)
+		public PageItemNavigator(s4synui.IPageItems itemsOnCurrentPage, s4synui.IPageState currentPage, s4synui.IItemCollection itemSelector, s4synui.IItemPageLocator queryPageOfItem, s4syui.IListView scrollItemSelectionControl)
 		{
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(itemsOnCurrentPage, "itemsOnCurrentPage");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(currentPage, "currentPage");
@@ -69,11 +69,11 @@ namespace Licensing
 		}
 		private bool HasNoSingleSelection()
 		{
-			return !(global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemSelector.jygv) == 1);
+			return !(global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemSelector.SelectedItems) == 1);
 		}
 		private void SyncCurrentPageWithSelection()
 		{
-			this.selectedItem = global::System.Linq.Enumerable.First<global::s4sy.IQueryResult>(this.itemSelector.jygv);
+			this.selectedItem = global::System.Linq.Enumerable.First<global::s4sy.IQueryResult>(this.itemSelector.SelectedItems);
 			int page = this.queryPageOfItem.upkm(this.selectedItem);
 			// Assigned only on a real change, so an unchanged page triggers no page reload.
 			if (this.currentPage.vpqy != page)
@@ -85,9 +85,9 @@ namespace Licensing
 		{
 			// If the selected item's name matches no item on the page, selectedIndex keeps its
 			// value from the previous call. With duplicate names the last match wins.
-			for (int index = 0; (index < global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo)); index++)
+			for (int index = 0; (index < global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items)); index++)
 			{
-				if (this.selectedItem.ebmh == global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo, index).ebmh)
+				if (this.selectedItem.ebmh == global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, index).ebmh)
 				{
 					this.selectedIndex = index;
 				}
@@ -116,15 +116,15 @@ namespace Licensing
 			{
 				// For example, with 10 items on the page, moving forward is allowed from indices 0
 				// to 8.
-				return this.selectedIndex < (global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo) - 1);
+				return this.selectedIndex < (global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items) - 1);
 			}
 		}
 		private void MoveWithinPage()
 		{
 			// The old item is deselected before the new one is selected, so the single-selection
 			// rule holds throughout.
-			this.itemSelector.wepr(this.selectedItem);
-			this.itemSelector.wepq(global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo, (this.selectedIndex + this.step)));
+			this.itemSelector.DeselectItem(this.selectedItem);
+			this.itemSelector.SelectItem(global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, (this.selectedIndex + this.step)));
 		}
 		private bool CanMoveToOtherPage()
 		{
@@ -141,11 +141,11 @@ namespace Licensing
 		}
 		private void MoveToOtherPage()
 		{
-			this.itemSelector.wepr(this.selectedItem);
+			this.itemSelector.DeselectItem(this.selectedItem);
 			// Changing the page number must refill itemsOnCurrentPage before the target index is
 			// read on the next line.
 			this.currentPage.vpqy += this.step;
-			this.itemSelector.wepq(global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo, this.GetTargetIndexOnNewPage()));
+			this.itemSelector.SelectItem(global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, this.GetTargetIndexOnNewPage()));
 		}
 		private int GetTargetIndexOnNewPage()
 		{
@@ -153,7 +153,7 @@ namespace Licensing
 			{
 				// Going back lands on the last item of the previous page and going forward lands
 				// on the first item of the next page.
-				return (global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.yryo) - 1);
+				return (global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items) - 1);
 			}
 			else
 			{
@@ -168,7 +168,7 @@ namespace Licensing
 	[global::System.ComponentModel.Composition.Export]
 	internal class PageItemNavigatorFactory : global::Licensing.IBuilderG
 	{
-		public global::Licensing.PageItemNavigator Create(global::s4synui.ufsp itemsOnCurrentPage, global::s4synui.ufsl currentPage, global::s4synui.ufso itemSelector, global::s4synui.ufsu queryPageOfItem, global::s4syui.ekap scrollItemSelectionControl)
+		public global::Licensing.PageItemNavigator Create(s4synui.IPageItems itemsOnCurrentPage, s4synui.IPageState currentPage, s4synui.IItemCollection itemSelector, s4synui.IItemPageLocator queryPageOfItem, s4syui.IListView scrollItemSelectionControl)
 		{
 			return new global::Licensing.PageItemNavigator(itemsOnCurrentPage, currentPage, itemSelector, queryPageOfItem, scrollItemSelectionControl);
 		}

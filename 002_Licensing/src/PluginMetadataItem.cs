@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using System;
-    using s4syui;
+    using BRASATRA.Sync.UI.Interfaces;
 
     /// <summary>
     /// A simple mutable holder. Both values are copied from persisted metadata and may be null.

@@ -5,7 +5,7 @@ namespace Licensing
     using System.ComponentModel.Composition;
     using global::Geometry;
     using BRASATRA.Focus.Sync;
-    using s4syui;
+    using BRASATRA.Sync.UI.Interfaces;
     using s4sy;
 
     [Export]

@@ -11,7 +11,7 @@ namespace Licensing
     using s4syno;
     using s4sy;
     using global::Geometry;
-    using s4synui;
+    using App.Ui;
 
     /// <summary>
     /// The class controlling the select sound source dialog window
@@ -21,7 +21,7 @@ namespace Licensing
         #region Fields
 
         private readonly INamed createSoundSourceItemSelection;
-        private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+        private readonly IItemPageLocatorFactory queryPageOfItemFactory;
         private readonly ISelectSystemDefinitionView view;
         private readonly IModalHostController modalHost;
         private readonly IMultiSession queryModel;
@@ -44,7 +44,7 @@ namespace Licensing
         /// createSoundSourceItemSelection.Text. That lookup also sits inside the database try
         /// block.
         /// </summary>
-        public SelectSystemDefinitionController(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+        public SelectSystemDefinitionController(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, IModelViewBindingFactory searchTermBoxControllerFactory, IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory, IItemListControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IItemSelectionSyncFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IItemPageLocatorFactory queryPageOfItemFactory)
         {
             ArgumentGuard.ThrowIfNullNamed(queryModelFactory, nameof(queryModelFactory));
             ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
@@ -63,10 +63,10 @@ namespace Licensing
             this.createSoundSourceItemSelection = createSoundSourceItemSelection;
             this.queryPageOfItemFactory = queryPageOfItemFactory;
 
-            ISearchTermBoxController searchTermBox;
-            IItemSearchPrefilterViewController prefilter;
-            IQueryResultsController queryResults;
-            IFlagFilterController flagFilter;
+            IModelViewBinding searchTermBox;
+            IFlagFilterPresenter prefilter;
+            IItemListController queryResults;
+            ISelectionBinding flagFilter;
             try
             {
                 // GetFirst takes the first match for the name. The result is handed to the query
@@ -75,19 +75,19 @@ namespace Licensing
 
                 this.queryModel = queryModelFactory.Create(false, null, currentDefinition);
 
-                searchTermBox = searchTermBoxControllerFactory.Create(this.queryModel.SearchTermBoxFilter);
-                prefilter = itemSearchPrefilterViewControllerFactory.Create(this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
+                searchTermBox = searchTermBoxControllerFactory.CreateModelViewBinding(this.queryModel.SearchTermBoxFilter);
+                prefilter = itemSearchPrefilterViewControllerFactory.CreateFlagFilterPresenter(this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.LocalServerState);
 
-                queryResults = queryResultsControllerFactory.Create(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
+                queryResults = queryResultsControllerFactory.CreateItemListController(this.queryModel.Selection, this.queryModel.LocalServerState, this.queryModel.Pagination, this.queryModel.ItemsOnCurrentPage, this.CreateQueryPage());
 
-                QueryFlag[] flags = new QueryFlag[]
+                Flag[] flags = new Flag[]
                 {
-                    new QueryFlag("soundSourceType", "Loudspeaker"),
-                    new QueryFlag("hasExternals", "false"),
-                    new QueryFlag("enableForSubArrays", "true"),
+                    new Flag("soundSourceType", "Loudspeaker"),
+                    new Flag("hasExternals", "false"),
+                    new Flag("enableForSubArrays", "true"),
                 };
 
-                flagFilter = flagFilterControllerFactory.Create(flags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
+                flagFilter = flagFilterControllerFactory.CreateItemSelectionSync(flags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
             }
             catch (DatabaseException ex)
             {
@@ -103,14 +103,14 @@ namespace Licensing
             this.modalHost = modalHostControllerFactory.Create(new ModalHostSettings(Strings.InsertSystemDefintionTitle, this.view.View, "CreateSoundSource", false));
             this.modalHost.Closed += this.Close;
 
-            this.view.ShowSearchTermFilterView(searchTermBox.View);
+            this.view.ShowSearchTermFilterView(searchTermBox.CurrentValue);
             this.view.ShowPrefilterView(prefilter.View);
-            this.view.ShowQueryResultView(queryResults.View);
-            this.view.ShowFlagFilterView(flagFilter.View);
+            this.view.ShowQueryResultView(queryResults.ViewModel);
+            this.view.ShowFlagFilterView(flagFilter.oxjm);
 
-            scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, CreateQueryPage(), queryResults.GetScrollTarget());
+            scrollItemSelectionControllerFactory.Create(queryModel.ItemsOnCurrentPage, queryModel.Pagination, queryModel.Selection, CreateQueryPage(), queryResults.GetView());
 
-            queryResults.ItemChosen += this.OnItemChosen;
+            queryResults.ItemSelected += this.OnItemChosen;
             this.queryModel.Selection.SelectionChanged += this.OnSelectionChanged;
             this.view.UseSelectedItems += this.OnUseSelectedItems;
             this.view.CancelSelection += this.Close;
@@ -149,9 +149,9 @@ namespace Licensing
             this.queryModel?.Dispose();
         }
 
-        private IQueryPageOfItem CreateQueryPage()
+        private IItemPageLocator CreateQueryPage()
         {
-            return this.queryPageOfItemFactory.Create(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
+            return this.queryPageOfItemFactory.CreateItemPageLocator(this.queryModel.LocalServer, this.queryModel.FlagFilter, this.queryModel.ManufacturerFilter, this.queryModel.SearchTermBoxFilter, this.queryModel.Pagination);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Licensing
         private void OnItemChosen(IQueryResult item)
         {
             this.createSoundSourceItemSelection.Text = item.Name;
-            bool isLinearSubArray = this.queryModel.FlagFilter.ActiveFlags.Contains(new QueryFlag("soundSourceType", "Loudspeaker"));
+            bool isLinearSubArray = this.queryModel.FlagFilter.Flags.Contains(new Flag("soundSourceType", "Loudspeaker"));
             this.result = new SoundSourceSelectionResult(item, isLinearSubArray);
             this.Close();
         }
@@ -183,7 +183,7 @@ namespace Licensing
         private void Close()
         {
             this.modalHost.Close();
-            this.queryModel.Selection.Clear();
+            this.queryModel.Selection.ClearSelection();
         }
         #endregion
     }

@@ -6,7 +6,7 @@ namespace Licensing
 	using s4syno;
 	using s4sy;
 	using global::Geometry;
-	using s4synui;
+	using App.Ui;
 
 	/// <summary>
 	/// Factory for <see cref="SelectSystemDefinitionController"/>
@@ -21,15 +21,15 @@ namespace Licensing
 		private readonly ISelectSystemDefinitionViewFactory viewFactory;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly IModalHostControllerFactory modalHostControllerFactory;
-		private readonly ISearchTermBoxControllerFactory searchTermBoxControllerFactory;
-		private readonly IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory;
-		private readonly IQueryResultsControllerFactory queryResultsControllerFactory;
+		private readonly IModelViewBindingFactory searchTermBoxControllerFactory;
+		private readonly IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory;
+		private readonly IItemListControllerFactory queryResultsControllerFactory;
 		private readonly IFlagFilterViewFactory flagFilterViewFactory;
-		private readonly IFlagFilterControllerFactory flagFilterControllerFactory;
+		private readonly IItemSelectionSyncFactory flagFilterControllerFactory;
 		private readonly IStandardQueryFactory standardQueryObjectFactory;
 		private readonly INamed createSoundSourceItemSelection;
 		private readonly IBuilderG scrollItemSelectionControllerFactory;
-		private readonly IQueryPageOfItemFactory queryPageOfItemFactory;
+		private readonly IItemPageLocatorFactory queryPageOfItemFactory;
 		#endregion
 
 
@@ -39,7 +39,7 @@ namespace Licensing
 		/// Dependencies are stored without null checks. The controller's constructor checks each
 		/// one when CreateController runs.
 		/// </summary>
-		public SelectSystemDefinitionControllerFactory(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, ISearchTermBoxControllerFactory searchTermBoxControllerFactory, IItemSearchPrefilterViewControllerFactory itemSearchPrefilterViewControllerFactory, IQueryResultsControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IFlagFilterControllerFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IQueryPageOfItemFactory queryPageOfItemFactory)
+		public SelectSystemDefinitionControllerFactory(IMultiSessionFactory queryModelFactory, ISelectSystemDefinitionViewFactory viewFactory, IResettable databaseErrorMessageBoxController, IModalHostControllerFactory modalHostControllerFactory, IModelViewBindingFactory searchTermBoxControllerFactory, IFlagFilterPresenterFactory itemSearchPrefilterViewControllerFactory, IItemListControllerFactory queryResultsControllerFactory, IFlagFilterViewFactory flagFilterViewFactory, IItemSelectionSyncFactory flagFilterControllerFactory, IStandardQueryFactory standardQueryObjectFactory, INamed createSoundSourceItemSelection, IBuilderG scrollItemSelectionControllerFactory, IItemPageLocatorFactory queryPageOfItemFactory)
 		{
 			this.queryModelFactory = queryModelFactory;
 			this.viewFactory = viewFactory;

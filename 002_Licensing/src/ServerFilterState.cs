@@ -13,14 +13,14 @@ namespace Licensing
 		/// </summary>
 		private readonly global::System.IDisposable changeManager;
 		private global::s4sy.ILocalServer localServer;
-		private global::s4synui.ufsq localServerState;
-		private global::s4synui.ufsp itemsOnCurrentPage;
-		private global::s4synui.ufsn selection;
-		private global::s4synui.ufsm flagFilter;
-		private global::s4synui.ufst manufacturerFilter;
-		private global::s4synui.ufsk searchTermBoxFilter;
-		private global::s4synui.ufss pagination;
-		public ServerFilterState(global::s4sy.ILocalServer localServer, global::s4synui.ufsn selection, global::s4synui.ufsm flagFilter, global::s4synui.ufst manufacturerFilter, global::s4synui.ufsk searchTermBoxFilter, global::s4synui.ufss pagination, global::s4synui.ufsq localServerState, global::s4synui.ufsp itemsOnCurrentPage, global::System.IDisposable manageServerStateAndFilterAndPaginationChanges)
+		private s4synui.ILocalServerState localServerState;
+		private s4synui.IPageItems itemsOnCurrentPage;
+		private s4synui.ISelection selection;
+		private s4synui.IFlagFilter flagFilter;
+		private s4synui.IItemPropertySearch manufacturerFilter;
+		private s4synui.ISearchSettings searchTermBoxFilter;
+		private s4synui.IPagination pagination;
+		public ServerFilterState(global::s4sy.ILocalServer localServer, s4synui.ISelection selection, s4synui.IFlagFilter flagFilter, s4synui.IItemPropertySearch manufacturerFilter, s4synui.ISearchSettings searchTermBoxFilter, s4synui.IPagination pagination, s4synui.ILocalServerState localServerState, s4synui.IPageItems itemsOnCurrentPage, global::System.IDisposable manageServerStateAndFilterAndPaginationChanges)
 		{
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(selection, "selection");
@@ -53,7 +53,7 @@ namespace Licensing
 				this.localServer = value;
 			}
 		}
-		public global::s4synui.ufsq LocalServerState
+		public s4synui.ILocalServerState LocalServerState
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace Licensing
 				this.localServerState = value;
 			}
 		}
-		public global::s4synui.ufsp ItemsOnCurrentPage
+		public s4synui.IPageItems ItemsOnCurrentPage
 		{
 			get
 			{
@@ -75,7 +75,7 @@ namespace Licensing
 				this.itemsOnCurrentPage = value;
 			}
 		}
-		public global::s4synui.ufsn Selection
+		public s4synui.ISelection Selection
 		{
 			get
 			{
@@ -86,7 +86,7 @@ namespace Licensing
 				this.selection = value;
 			}
 		}
-		public global::s4synui.ufsm FlagFilter
+		public s4synui.IFlagFilter FlagFilter
 		{
 			get
 			{
@@ -97,7 +97,7 @@ namespace Licensing
 				this.flagFilter = value;
 			}
 		}
-		public global::s4synui.ufst ManufacturerFilter
+		public s4synui.IItemPropertySearch ManufacturerFilter
 		{
 			get
 			{
@@ -108,7 +108,7 @@ namespace Licensing
 				this.manufacturerFilter = value;
 			}
 		}
-		public global::s4synui.ufsk SearchTermBoxFilter
+		public s4synui.ISearchSettings SearchTermBoxFilter
 		{
 			get
 			{
@@ -119,7 +119,7 @@ namespace Licensing
 				this.searchTermBoxFilter = value;
 			}
 		}
-		public global::s4synui.ufss Pagination
+		public s4synui.IPagination Pagination
 		{
 			get
 			{

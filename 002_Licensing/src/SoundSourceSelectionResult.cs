@@ -1,6 +1,6 @@
 namespace Licensing
 {
-	using s4syui;
+	using BRASATRA.Sync.UI.Interfaces;
 	using global::Geometry;
 	using s4sy;
 

@@ -13,15 +13,15 @@ namespace Licensing
     /// holds an entry with the same id, and raises ItemSelected when the view reports a pick.
     /// </summary>
     class SpeakerItemPanel
-       : s4synui.ufuz
+       : s4synui.IItemPanelController
        , IDisposable
     {
         private readonly IEntryProvider pluginInfoGenerator;
         private readonly s4syui.ekaj view;
         IQueryResult item;
-        s4synui.ufsn model;
+        s4synui.ISelection model;
 
-        public SpeakerItemPanel(IQueryResult item, s4syui.ekae itemPanelViewFactory, s4synui.ufsn model, IEntryProvider pluginInfoGenerator)
+        public SpeakerItemPanel(IQueryResult item, s4syui.ekae itemPanelViewFactory, s4synui.ISelection model, IEntryProvider pluginInfoGenerator)
         {
             model.hmdn("model");
             item.hmdn("item");
@@ -37,7 +37,7 @@ namespace Licensing
             InitializeView();
             // The panel subscribes to the model's selection event here; Dispose must be called to
             // detach it, or the model keeps this panel alive and keeps updating its view.
-            Model.ufmc += (UpdateSelection);
+            Model.SelectionChanged += (UpdateSelection);
             view.icro += (OnFirstViewAction);
             view.icrp += (OnSecondViewAction);
             view.icrq += (OnItemChosen);
@@ -59,7 +59,7 @@ namespace Licensing
             }
         }
 
-        private s4synui.ufsn Model
+        private s4synui.ISelection Model
         {
             get
             {
@@ -72,14 +72,14 @@ namespace Licensing
             }
         }
 
-        public void SetVisibility(bool visible)
+        public void SetSelected(bool visible)
         {
             view.ayxl(visible);
         }
 
-        public object View => view;
+        public object PanelValue => view;
 
-        public event Action<IQueryResult> ItemSelected;
+        public event Action<IQueryResult> SelectionRequested;
 
         /// <summary>
         /// Only the model subscription is removed; the view handlers stay attached and end with the
@@ -87,14 +87,14 @@ namespace Licensing
         /// </summary>
         public void Dispose()
         {
-            Model.ufmc -= (UpdateSelection);
+            Model.SelectionChanged -= (UpdateSelection);
         }
 
         private void InitializeView()
         {
             view.ayxg(Item.ebmk);
             view.ayxf(Item.ebmi);
-            view.ayxe(Item.ebmc);
+            view.ayxe(Item.Name);
             // First() throws if ebmn is empty, so every item must carry at least one entry there.
             view.ayxk(Item.ebmn.First().tuqb);
             ShowIdPrefix();
@@ -119,22 +119,22 @@ namespace Licensing
         {
             // Selection is matched by id through HasSameId, not by reference, so a different
             // result object with the same id still counts as selected.
-            view.ayxl(((s4synui.ufso)Model).jygv.Any(HasSameId));
+            view.ayxl(((s4synui.IItemCollection)Model).SelectedItems.Any(HasSameId));
         }
 
         private void OnFirstViewAction()
         {
-            ((s4synui.ufso)Model).wepq(Item);
+            ((s4synui.IItemCollection)Model).SelectItem(Item);
         }
 
         private void OnSecondViewAction()
         {
-            ((s4synui.ufso)Model).wepr(Item);
+            ((s4synui.IItemCollection)Model).DeselectItem(Item);
         }
 
         private void OnItemChosen()
         {
-            EventRaiser.Raise(ItemSelected, Item);
+            EventRaiser.Raise(SelectionRequested, Item);
         }
 
         /// <summary>

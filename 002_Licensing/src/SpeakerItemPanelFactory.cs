@@ -1,7 +1,7 @@
 using TELVETIX.SB.Base.GUI.Core;
 using BRASATRA.Plugin.Interfaces.WindowManagement;
 using s4sy;
-using s4syui;
+using BRASATRA.Sync.UI.Interfaces;
 using Geometry;
 using System.ComponentModel.Composition;
 
@@ -13,7 +13,7 @@ namespace Licensing
     /// </summary>
     [Export]
     class SpeakerItemPanelFactory
-        : s4synui.ufun
+        : s4synui.IItemPanelControllerFactory
     {
         private readonly s4syui.ekae itemPanelViewFactory;
         private readonly IEntryProvider pluginInfoGenerator;
@@ -28,7 +28,7 @@ namespace Licensing
         /// Each call returns a new panel that subscribes to the model; the caller owns it and must
         /// dispose it.
         /// </summary>
-        public s4synui.ufuz CreateItemPanel(IQueryResult item, s4synui.ufsn model)
+        public s4synui.IItemPanelController CreateItemPanelController(IQueryResult item, s4synui.ISelection model)
         {
             return new SpeakerItemPanel(item, itemPanelViewFactory, model, pluginInfoGenerator);
         }

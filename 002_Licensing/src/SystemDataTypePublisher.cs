@@ -65,15 +65,15 @@ namespace Licensing
             glmq query=this.queryFactory.qock();
             ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Name", "System Definition");
             ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Version", "0.1");
-            return this.localServer.okeq(query);
+            return this.localServer.Execute(query);
         }
 
         private void ExecuteOnOriginal(IQueryResult item){
-            this.localServer.okeq(this.commandFactory.efxo(), item);
+            this.localServer.Execute(this.commandFactory.efxo(), item);
         }
 
         private void ExecuteOnUpdated(IQueryResult item){
-            this.localServer.okeq(this.commandFactory.efxp(), item);
+            this.localServer.Execute(this.commandFactory.efxp(), item);
         }
 
         private IQueryResult CreateUpdatedItem(IQueryResult item){
@@ -92,7 +92,7 @@ namespace Licensing
             string hash=this.hashFactory.wgwg(new HashRequestBody(HashMode.Gmf, firstFile, otherFiles));
             // All other fields are copied from the stored item. Only the hash and the data type
             // change.
-            return this.itemFactory.ruiw(hash, item.ebmd, item.ebmi, item.ebmk, this.dataType, item.ebmc, item.ebmg, item.ebmj, item.ebmm, item.ebmf, images);
+            return this.itemFactory.ruiw(hash, item.ebmd, item.ebmi, item.ebmk, this.dataType, item.Name, item.ebmg, item.ebmj, item.ebmm, item.ebmf, images);
         }
     }
 }

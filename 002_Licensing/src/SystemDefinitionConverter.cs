@@ -59,7 +59,7 @@ namespace Licensing
             try
             {
                 string fileName = item.ebmm["filename"];
-                string ebmc = item.ebmc;
+                string ebmc = item.Name;
                 string ebmi = item.ebmi;
                 // The version is parsed with the invariant culture, so "3.1" reads the same on any
                 // machine locale. A non-numeric text throws.

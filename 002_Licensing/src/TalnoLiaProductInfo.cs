@@ -17,9 +17,9 @@ namespace Licensing
         public string ProductIcon { get { return BRASATRA.Focus._BELREREX.BELREREX.njqh; } }
         public Icon ProductIconFile { get { return BRASATRA.Focus._BELREREX.BELREREX.njqf; } }
         // List of file extensions associated with the application. All given extensions are case insensitive.
-        public IList<s4gi.ChannelOption> FeatureList { get { return new List<s4gi.ChannelOption> { new s4gi.ChannelOption(new[] { "cs3", "cs+" }, Strings.TalnoLiaProjectFilesDescription), new s4gi.ChannelOption("cs3", Strings.TalnoLiaProjectFilesDescription), new s4gi.ChannelOption("cs+", Strings.TalnoLiaProjectFilesDescription), new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription) }; } }
+        public IList<s4gi.FileType> FeatureList { get { return new List<s4gi.FileType> { new s4gi.FileType(new[] { "cs3", "cs+" }, Strings.TalnoLiaProjectFilesDescription), new s4gi.FileType("cs3", Strings.TalnoLiaProjectFilesDescription), new s4gi.FileType("cs+", Strings.TalnoLiaProjectFilesDescription), new s4gi.FileType("*", Strings.FileDialogAllFilesDescription) }; } }
         // List of file extensions shown in the file open dialog. All given extensions are case insensitive.
-        public IList<s4gi.ChannelOption> OpenFileExtensions { get { return new List<s4gi.ChannelOption> { new s4gi.ChannelOption("cs3", Strings.TalnoLiaProjectFilesDescription), new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription) }; } }
+        public IList<s4gi.FileType> OpenFileExtensions { get { return new List<s4gi.FileType> { new s4gi.FileType("cs3", Strings.TalnoLiaProjectFilesDescription), new s4gi.FileType("*", Strings.FileDialogAllFilesDescription) }; } }
         // List of relevant file extensions supported for opening. Without asterisks.
         public IList<string> SupportedExtensions { get { return new List<string>() { "cs+", "cs3"}; } }
         // Which file extension is shown first in the file save dialog.

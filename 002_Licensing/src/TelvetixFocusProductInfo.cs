@@ -18,16 +18,16 @@ namespace Licensing
         public string ShortProductName { get { return "TELVETIX Focus"; } }
         public string ProductIcon { get { return BRASATRA.Focus._BELREREX.BELREREX.njqg; } }
         // List of file extensions associated with the application. All given extensions are case insensitive.
-        public IList<s4gi.ChannelOption> FeatureList { get { return new List<s4gi.ChannelOption> {
-            new s4gi.ChannelOption(new[] { "fc3", "fc2" }, Strings.FocusAllProjectFileFormatsDescription),
-            new s4gi.ChannelOption("fc3", Strings.Focus3ProjectFilesDescription),
-            new s4gi.ChannelOption("fc2", Strings.Focus2ProjectFilesDescription),
-            new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription)
+        public IList<s4gi.FileType> FeatureList { get { return new List<s4gi.FileType> {
+            new s4gi.FileType(new[] { "fc3", "fc2" }, Strings.FocusAllProjectFileFormatsDescription),
+            new s4gi.FileType("fc3", Strings.Focus3ProjectFilesDescription),
+            new s4gi.FileType("fc2", Strings.Focus2ProjectFilesDescription),
+            new s4gi.FileType("*", Strings.FileDialogAllFilesDescription)
         }; } }
         // List of file extensions shown in the file open dialog. All given extensions are case insensitive.
-        public IList<s4gi.ChannelOption> OpenFileExtensions { get { return new List<s4gi.ChannelOption> {
-            new s4gi.ChannelOption("fc3", Strings.Focus3ProjectFilesDescription),
-            new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription)
+        public IList<s4gi.FileType> OpenFileExtensions { get { return new List<s4gi.FileType> {
+            new s4gi.FileType("fc3", Strings.Focus3ProjectFilesDescription),
+            new s4gi.FileType("*", Strings.FileDialogAllFilesDescription)
         }; } }
         public Icon ProductIconFile { get { return BRASATRA.Focus._BELREREX.BELREREX.njqi; } }
         // List of relevant file extensions supported for opening. Without asterisks.

@@ -1,8 +1,8 @@
 using Castle.Windsor;
 using s4fgi;
 using s4fgwi;
-using s4synui;
-using s4syui;
+using App.Ui;
+using BRASATRA.Sync.UI.Interfaces;
 using s4sywi;
 namespace Licensing
 {

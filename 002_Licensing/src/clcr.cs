@@ -568,22 +568,22 @@ namespace Licensing {
     }
 
     /// <summary>An object providing host services for projection.</summary>
-    internal sealed class ContextMenuBehavior : s4dtgg.CommandBase {
+    internal sealed class ContextMenuBehavior : s4dtgg.EditToolBase {
         /// <summary>The picture exporter.</summary>
         private readonly IPlaybackControl boundaries;
 
         /// <summary>The savetoclipboard context menu item.</summary>
-        private readonly s4dtg.epgr savetoclipboardMenuItem;
+        private readonly s4dtg.IChange savetoclipboardMenuItem;
 
         /// <summary>The savetofile context menu item.</summary>
-        private readonly s4dtg.epgr saveToFileMenuItem;
+        private readonly s4dtg.IChange saveToFileMenuItem;
 
         /// <summary>Initializes a new instance of the <see cref="ContextMenuBehavior"/> class.</summary>
         /// <param name="exporter">The picture exporter.</param>
         /// <param name="contextMenu">The menu.</param>
         /// <param name="saveToClipboardMenuItem">The save to clipboard menu item.</param>
         /// <param name="saveToFileMenuItem">The file menu item.</param>
-        public ContextMenuBehavior(IPlaybackControl exporter, s4dtg.CellBrush contextMenu, s4dtg.epgr saveToClipboardMenuItem, s4dtg.epgr saveToFileMenuItem)
+        public ContextMenuBehavior(IPlaybackControl exporter, s4dtg.ChangeLogBase contextMenu, s4dtg.IChange saveToClipboardMenuItem, s4dtg.IChange saveToFileMenuItem)
             : base(
                 new[] { new s4dtd.ActionButton("RMB Menu", s4dtd.ActionKind.RightButtonMenu)
                 }) {
@@ -598,31 +598,31 @@ namespace Licensing {
             this.savetoclipboardMenuItem = saveToClipboardMenuItem;
             this.saveToFileMenuItem = saveToFileMenuItem;
             // The clipboard item is added first, so it is listed above the export item.
-            contextMenu.ndck.Add(this.savetoclipboardMenuItem);
-            contextMenu.ndck.Add(this.saveToFileMenuItem);
-            // The menu that was passed in becomes the behaviour's cursor.
-            base.Cursor = contextMenu;
+            contextMenu.Items.Add(this.savetoclipboardMenuItem);
+            contextMenu.Items.Add(this.saveToFileMenuItem);
+            // The menu that was passed in becomes the behaviour's context menu.
+            base.Session = contextMenu;
             // This behaviour draws nothing, so it uses a renderer that does nothing.
-            base.Renderer = new NoOpEditState();
+            base.Frame = new NoOpEditState();
         }
 
         /// <summary>Initializes a new instance of the <see cref="ContextMenuBehavior"/> class.</summary>
         /// <param name="exporter">The picture exporter.</param>
         public ContextMenuBehavior(IPlaybackControl exporter)
-            : this(exporter, new s4dtgg.onjs(),
-                  new s4dtgg.onjt { mhhy = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard, mhhz = string.Empty },
-                  new s4dtgg.onjt { mhhy = BRASATRA.Focus.Strings.CommonLabelExportPicture, mhhz = string.Empty }) {
+            : this(exporter, new s4dtgg.ChangeSet(),
+                  new s4dtgg.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard, Caption = string.Empty },
+                  new s4dtgg.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelExportPicture, Caption = string.Empty }) {
         }
 
         /// <summary>Handles the menu click event.</summary>
         /// <param name="pointInfo">The point info.</param>
         ///
         /// <exception cref="System.ArgumentException">The menu item.</exception>
-        public override void OnItemClicked(EventRunner.ObjectId pointInfo) {
+        public override void OnActivated(EventRunner.ObjectId pointInfo) {
             // The click is matched to an item by comparing identifiers.
-            if (pointInfo.mnhe == this.savetoclipboardMenuItem.mhhv.mnhe) {
+            if (pointInfo.mnhe == this.savetoclipboardMenuItem.Origin.mnhe) {
                 this.boundaries.CopyToClipboard();
-            } else if (pointInfo.mnhe == this.saveToFileMenuItem.mhhv.mnhe) {
+            } else if (pointInfo.mnhe == this.saveToFileMenuItem.Origin.mnhe) {
                 this.boundaries.SaveToFile();
             } else {
                 // A click on any other menu item throws, so every item added to this menu needs a

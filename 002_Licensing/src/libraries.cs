@@ -167,7 +167,7 @@ namespace Licensing
 
 		public string Version
 		{
-			get { return package.ebmc; }
+			get { return package.Name; }
 		}
 
 		public string Vendor
@@ -193,7 +193,7 @@ namespace Licensing
 		/// </summary>
 		public void Apply()
 		{
-			localServer.okeq
+			localServer.Execute
 			(
 				commandObjectFactory.efxp(),
 				package
@@ -460,7 +460,7 @@ namespace Licensing
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
 		private readonly IResettable databaseErrorMessageBoxController;
-		private readonly s4synui.ufsv queryPageOfItemFactory;
+		private readonly s4synui.IItemPageLocatorFactory queryPageOfItemFactory;
 		private readonly s4fgi.grby view;
 		private readonly IMultiSession queryModel;
 
@@ -469,13 +469,13 @@ namespace Licensing
 			    IQueueSink systemDefinitionExport,
 			    ISelectionSink removeFromLocalDatabase,
 			    s4gco.IModalHostControllerFactory modalHostControllerFactory,
-			    s4synui.uftx queryResultControllerFactory,
-				s4synui.ufty searchTermBoxControllerFactory,
-			    s4synui.uftl manufacturerFilterControllerFactory,
+			    s4synui.IItemListControllerFactory queryResultControllerFactory,
+				s4synui.IModelViewBindingFactory searchTermBoxControllerFactory,
+			    s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory,
 			    s4fgi.grer viewFactory,
 			    IResettable databaseErrorMessageBoxController,
 			    IBuilderG scrollItemSelectionControllerFactory,
-			    s4synui.ufsv queryPageOfItemFactory)
+			    s4synui.IItemPageLocatorFactory queryPageOfItemFactory)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(queryModelFactory, "queryModelFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(systemDefinitionExport, "systemDefinitionExport");
@@ -501,18 +501,18 @@ namespace Licensing
 			queryModel = queryModelFactory.Create(
 				true, null, null
 			);
-			var searchTermBoxController = searchTermBoxControllerFactory.qjqv(queryModel.SearchTermBoxFilter);
+			var searchTermBoxController = searchTermBoxControllerFactory.CreateModelViewBinding(queryModel.SearchTermBoxFilter);
 
-			var manufacturerFilterController = manufacturerFilterControllerFactory.jrss(
+			var manufacturerFilterController = manufacturerFilterControllerFactory.CreateFlagFilterPresenter(
 				queryModel.FlagFilter,
 				queryModel.ManufacturerFilter,
 				queryModel.LocalServerState);
 
 			// The handler is attached before the result controllers are built, so selection
 			// changes made while they set up still refresh the buttons.
-			queryModel.Selection.ufmc += UpdateButtons;
+			queryModel.Selection.SelectionChanged += UpdateButtons;
 
-			var queryResultController = queryResultControllerFactory.klgx(
+			var queryResultController = queryResultControllerFactory.CreateItemListController(
 				queryModel.Selection,
 				queryModel.LocalServerState,
 				queryModel.Pagination,
@@ -524,11 +524,11 @@ namespace Licensing
 				queryModel.Pagination,
 				queryModel.Selection,
 				CreatePageOfItemQuery(),
-				queryResultController.dvsz());
+				queryResultController.GetView());
 
-			view.rxap(searchTermBoxController.vsqd);
-			view.rxaq(manufacturerFilterController.rivp);
-			view.rxar(queryResultController.sadz);
+			view.rxap(searchTermBoxController.CurrentValue);
+			view.rxaq(manufacturerFilterController.View);
+			view.rxar(queryResultController.ViewModel);
 
 			trib = modalHostControllerFactory.Create(new s4gco.ModalHostSettings
 				(
@@ -559,9 +559,9 @@ namespace Licensing
 			queryModel.Dispose();
 		}
 
-		private s4synui.ufsu CreatePageOfItemQuery()
+		private s4synui.IItemPageLocator CreatePageOfItemQuery()
 		{
-			return queryPageOfItemFactory.otsj(
+			return queryPageOfItemFactory.CreateItemPageLocator(
 				queryModel.LocalServer,
 				queryModel.FlagFilter,
 				queryModel.ManufacturerFilter,
@@ -574,7 +574,7 @@ namespace Licensing
 		{
 			// Both buttons are enabled only while something is selected, and UpdateButtons is
 			// re-run on every selection change.
-			if (((s4synui.ufso)queryModel.Selection).jygv.Any())
+			if (((s4synui.IItemCollection)queryModel.Selection).SelectedItems.Any())
 			{
 				view.rxau();
 
@@ -588,14 +588,14 @@ namespace Licensing
 
 		private void RemoveSelected()
 		{
-			removeFromLocalDatabase.SendItems(((s4synui.ufso)queryModel.Selection).jygv);
+			removeFromLocalDatabase.SendItems(((s4synui.IItemCollection)queryModel.Selection).SelectedItems);
 		}
 
 		private void ExportSelected()
 		{
 			try
 			{
-				systemDefinitionExport.ExportToFolders(((s4synui.ufso)queryModel.Selection).jygv);
+				systemDefinitionExport.ExportToFolders(((s4synui.IItemCollection)queryModel.Selection).SelectedItems);
 			}
 			catch (s4syno.bbbk)
 			{
@@ -615,26 +615,26 @@ namespace Licensing
 		private readonly IMultiSessionFactory queryModelFactory;
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
-		private readonly s4synui.uftx queryResultControllerFactory;
-		private readonly s4synui.ufty searchTermBoxControllerFactory;
-		private readonly s4synui.uftl manufacturerFilterControllerFactory;
+		private readonly s4synui.IItemListControllerFactory queryResultControllerFactory;
+		private readonly s4synui.IModelViewBindingFactory searchTermBoxControllerFactory;
+		private readonly s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory;
 		private readonly s4fgi.grer viewFactory;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly IBuilderG scrollItemSelectionControllerFactory;
-		private readonly s4synui.ufsv queryPageOfItemFactory;
+		private readonly s4synui.IItemPageLocatorFactory queryPageOfItemFactory;
 
 		public ManageSystemDefinitionsControllerFactory(IMultiSessionFactory
 				queryModelFactory,
 			    IQueueSink systemDefinitionExport,
 			    ISelectionSink removeFromLocalDatabase,
 			    s4gco.IModalHostControllerFactory modalHostControllerFactory,
-			    s4synui.uftx queryResultControllerFactory,
-				s4synui.ufty searchTermBoxControllerFactory,
-			    s4synui.uftl manufacturerFilterControllerFactory,
+			    s4synui.IItemListControllerFactory queryResultControllerFactory,
+				s4synui.IModelViewBindingFactory searchTermBoxControllerFactory,
+			    s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory,
 			    s4fgi.grer viewFactory,
 			    IResettable databaseErrorMessageBoxController,
 			    IBuilderG scrollItemSelectionControllerFactory,
-			    s4synui.ufsv queryPageOfItemFactory)
+			    s4synui.IItemPageLocatorFactory queryPageOfItemFactory)
 		{
 			this.queryModelFactory = queryModelFactory;
 			this.systemDefinitionExport = systemDefinitionExport;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace AreaSettingsUi
 {

@@ -1,5 +1,5 @@
 using System;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace AreaSettingsUi
 {

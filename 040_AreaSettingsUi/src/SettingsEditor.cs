@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace AreaSettingsUi
 {

@@ -5,8 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using S4.Core;
 using S4.GUI.WinForms.ExtendedControls;
-using s4si;
-using s4siso;
+using Signals;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace AreaSettingsUi
 {

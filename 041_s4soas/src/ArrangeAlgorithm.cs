@@ -3,6 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
 using Geometry;
+using Point3 = Geometry.Vector3;
+using Frame = Geometry.PlaneWithCoordinateSystem;
+using RigidTransform = Geometry.PositionOrientation2;
+using TranslationWrapper = Geometry.Translation;
+using IncomingTransform = Geometry.PositionSystem;
+using OutgoingTransform = Geometry.Orientation;
+using TransformAccumulator = Geometry.HierarchicalCoordinateSystem;
 
 namespace s4soas
 {
@@ -15,7 +22,7 @@ namespace s4soas
 		internal ShiftedPath(ISearchContext source)
 		{
 			this.source = source;
-			this.baseModel = new RigidTransform(new Rotation(source.Model.qmak), new TranslationWrapper(source.Model.qmaj));
+			this.baseModel = new RigidTransform(new Rotation(source.Model.Orientation), new TranslationWrapper(source.Model.Position));
 			foreach (PathNodeView item in from candidate in source.Candidates
 								  select new PathNodeView(candidate))
 			{
@@ -36,7 +43,7 @@ namespace s4soas
 			get
 			{
 				Rotation rotation = new Rotation(this.source.Bounds, this.angle);
-				return new RigidTransform(Rotation.hjrs(this.baseModel.qmak, rotation), this.baseModel.qmaj);
+				return new RigidTransform(Rotation.Multiply(this.baseModel.Orientation, rotation), this.baseModel.Position);
 			}
 		}
 
@@ -360,18 +367,18 @@ namespace s4soas
 				}
 				ICandidate node = listen.Candidates[i];
 				TransformAccumulator accumulator = new TransformAccumulator();
-				accumulator.bvby(listen.Model);
+				accumulator.AddChild(listen.Model);
 				do
 				{
-					accumulator.bvby(node.Weight);
-					accumulator.bvby(node.Cost);
+					accumulator.AddChild(node.Weight);
+					accumulator.AddChild(node.Cost);
 
 					if (num >= firstTrackIndex)
 					{
-						Point3 origin = accumulator.xfwa(new Point3(0.0, 0.0, 0.0));
-						Point3 upper = accumulator.xfwa(node.UpperBound);
-						Point3 lower = accumulator.xfwa(node.LowerBound) - accumulator.xfwa(Point3.moqx());
-						Point3 offset = accumulator.xfwa(node.Offset) - accumulator.xfwa(Point3.moqx());
+						Point3 origin = accumulator.Inverse(new Point3(0.0, 0.0, 0.0));
+						Point3 upper = accumulator.Inverse(node.UpperBound);
+						Point3 lower = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
+						Point3 offset = accumulator.Inverse(node.Offset) - accumulator.Inverse(Point3.Zero());
 						double num2 = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
 						int num3 = 0;
 						IList<double> coefficients = node.Coefficients;
@@ -392,10 +399,10 @@ namespace s4soas
 						node.Index = num3;
 						// The last two transforms are removed and reapplied with the new index, so
 						// the following elements build on the chosen angle.
-						accumulator.bvby();
-						accumulator.bvby();
-						accumulator.bvby(node.Weight);
-						accumulator.bvby(node.Cost);
+						accumulator.RemoveLastChild();
+						accumulator.RemoveLastChild();
+						accumulator.AddChild(node.Weight);
+						accumulator.AddChild(node.Cost);
 						enumerator.MoveNext();
 					}
 					num++;

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
 using Geometry;
+using Point3 = Geometry.Vector3;
+using Frame = Geometry.PlaneWithCoordinateSystem;
+using TransformAccumulator = Geometry.HierarchicalCoordinateSystem;
 
 namespace s4soas
 {
@@ -195,11 +198,11 @@ namespace s4soas
 					{
 						break;
 					}
-					accumulator.bvby(shiftedPath.Model);
+					accumulator.AddChild(shiftedPath.Model);
 					while (num3 <= num2)
 					{
-						accumulator.bvby(candidate.Weight);
-						accumulator.bvby(candidate.Cost);
+						accumulator.AddChild(candidate.Weight);
+						accumulator.AddChild(candidate.Cost);
 						num3++;
 						ICandidate parent = candidate.Parent;
 						if (parent == null)
@@ -209,10 +212,10 @@ namespace s4soas
 						candidate = parent;
 					}
 				}
-				Point3 origin = shiftedPath.Model.xfwa(default(Point3));
-				Point3 upper = accumulator.xfwa(candidate.UpperBound);
-				Point3 lower = accumulator.xfwa(candidate.LowerBound);
-				Point3 zero = accumulator.xfwa(Point3.moqx());
+				Point3 origin = shiftedPath.Model.Inverse(default(Point3));
+				Point3 upper = accumulator.Inverse(candidate.UpperBound);
+				Point3 lower = accumulator.Inverse(candidate.LowerBound);
+				Point3 zero = accumulator.Inverse(Point3.Zero());
 				Point3 direction = lower - zero;
 				// The returned angle is applied to the whole path as a rotation about the Bounds
 				// axis.
@@ -309,7 +312,7 @@ namespace s4soas
 		{
 			PathResampler.ResampleState state = new PathResampler.ResampleState();
 			// Areas and angles are measured from the array origin projected into the frame plane.
-			state.origin = samples.oojz(listen.Model.xfwa(default(Point3)));
+			state.origin = samples.ProjectToPlane(listen.Model.Inverse(default(Point3)));
 			List<List<Vector2>> list = new List<List<Vector2>>();
 			List<Vector2> list2 = new List<Vector2>();
 			IEnumerator<Point3> enumerator = startPoints.GetEnumerator();
@@ -317,17 +320,17 @@ namespace s4soas
 			// startPoints must have at least two entries; Resample returns before this otherwise.
 			enumerator.MoveNext();
 			Point3 point = enumerator.Current;
-			Vector2 item = samples.oojz(point);
+			Vector2 item = samples.ProjectToPlane(point);
 			list2.Add(item);
 			Point3 previous = enumerator.Current;
 			while (enumerator.MoveNext())
 			{
 				point = enumerator.Current;
-				item = samples.oojz(point);
+				item = samples.ProjectToPlane(point);
 				Point3 gap = previous - enumerator.Current;
 				// A chain only continues while consecutive points stay within 2^bestCenter of each
 				// other.
-				if (gap.lrpc > Math.Pow(2.0, bestCenter))
+				if (gap.Length > Math.Pow(2.0, bestCenter))
 				{
 					// A chain shorter than two points has no area and is dropped, except the final
 					// one, which is always added.
@@ -377,9 +380,9 @@ namespace s4soas
 				array[list4[j].Item1]++;
 			}
 			// Unit frame direction of world Z, used to rank chain ends by how high they point.
-			state.direction = samples.oojz(new Point3(0.0, 0.0, 1.0)) - samples.oojz(Point3.moqx());
+			state.direction = samples.ProjectToPlane(new Point3(0.0, 0.0, 1.0)) - samples.ProjectToPlane(Point3.Zero());
 			// normalisation du vecteur
-			state.direction = state.direction.vdjv();
+			state.direction = state.direction.Normalized();
 			// Starting below -1 ensures a normalised dot product always wins on the first chain.
 			double num4 = -1.1;
 			int num5 = -1;
@@ -389,7 +392,7 @@ namespace s4soas
 			for (int k = 0; k < list.Count; k++)
 			{
 				Vector2 vector = list[k][0] - state.origin;
-				vector = vector.vdjv();
+				vector = vector.Normalized();
 				if (vector * state.direction > num4)
 				{
 					flag = true;
@@ -397,7 +400,7 @@ namespace s4soas
 					num5 = k;
 				}
 				vector = list[k].Last<Vector2>() - state.origin;
-				vector = vector.vdjv();
+				vector = vector.Normalized();
 				if (vector * state.direction > num4)
 				{
 					flag = false;
@@ -484,8 +487,8 @@ namespace s4soas
 			{
 				// Arguments are swapped in the comparison, so the sort is descending.
 				Vector2 vector = second - origin;
-				double num = vector.vdjv() * direction;
-				return num.CompareTo((first - origin).vdjv() * direction);
+				double num = vector.Normalized() * direction;
+				return num.CompareTo((first - origin).Normalized() * direction);
 			}
 		}
 

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using S4.Core;
 using Geometry;
+using Point3 = Geometry.Vector3;
+using IncomingTransform = Geometry.PositionSystem;
+using OutgoingTransform = Geometry.Orientation;
 
 namespace s4soas
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using S4.Core;
 using Geometry;
+using Frame = Geometry.PlaneWithCoordinateSystem;
 
 namespace s4soas
 {

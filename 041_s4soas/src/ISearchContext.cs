@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using S4.Core;
 using Geometry;
+using Point3 = Geometry.Vector3;
+using RigidTransform = Geometry.PositionOrientation2;
 
 namespace s4soas
 {

@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
 using Geometry;
+using Point3 = Geometry.Vector3;
+using Frame = Geometry.PlaneWithCoordinateSystem;
+using OrientedFrame = Geometry.Plane;
+using TransformAccumulator = Geometry.HierarchicalCoordinateSystem;
+using AngleHelper = Geometry.OrientationMath;
 
 namespace s4soas
 {
@@ -27,15 +32,15 @@ namespace s4soas
 				}
 				ICandidate node = candidate;
 				TransformAccumulator accumulator = new TransformAccumulator();
-				accumulator.bvby(context.Model);
+				accumulator.AddChild(context.Model);
 				while (node != null && num <= lastIndex)
 				{
-					accumulator.bvby(node.Weight);
-					accumulator.bvby(node.Cost);
-					Point3 point = accumulator.xfwa(node.LowerBound) - accumulator.xfwa(Point3.moqx());
+					accumulator.AddChild(node.Weight);
+					accumulator.AddChild(node.Cost);
+					Point3 point = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
 					// Only the x component is tested, so an exit pointing straight along y is
 					// skipped.
-					if (point.lroy != 0.0 && num >= firstIndex)
+					if (point.X != 0.0 && num >= firstIndex)
 					{
 						direction = point;
 						break;
@@ -43,20 +48,20 @@ namespace s4soas
 					num++;
 					node = node.Parent;
 				}
-				if (direction.lroy != 0.0)
+				if (direction.X != 0.0)
 				{
 					break;
 				}
 			}
-			if (direction.lroy == 0.0 && direction.lroz == 0.0)
+			if (direction.X == 0.0 && direction.Y == 0.0)
 			{
-				double item = AngleHelper.srhj(context.Model.qmak).Item1;
+				double item = AngleHelper.ToEulerAngles(context.Model.Orientation).Item1;
 				direction = new Point3(Math.Cos(item), Math.Sin(item), 0.0);
 			}
 			// The flattened direction keeps the frame level even when the element points up or
 			// down.
-			Point3 flatDirection = direction.moqz(0.0);
-			Point3 origin = context.Model.xfwa(default(Point3));
+			Point3 flatDirection = direction.WithZ(0.0);
+			Point3 origin = context.Model.Inverse(default(Point3));
 			return new Frame(new OrientedFrame(origin, new Point3(0.0, 0.0, 1.0), direction), origin, flatDirection);
 		}
 
@@ -69,14 +74,14 @@ namespace s4soas
 		/// <returns>Liste des points retenus.</returns>
 		internal static List<Point3> FilterPointsAhead(this ISearchContext context, IEnumerable<Point3> points, Frame horizon)
 		{
-			Point3 origin = context.Model.xfwa(default(Point3));
-			Point3 axis = horizon.oojz(new Vector2(1.0, 0.0)) - horizon.oojz(default(Vector2));
+			Point3 origin = context.Model.Inverse(default(Point3));
+			Point3 axis = horizon.ToWorldPoint(new Vector2(1.0, 0.0)) - horizon.ToWorldPoint(default(Vector2));
 			List<Point3> list = new List<Point3>();
 			foreach (Point3 point in points)
 			{
 				// Only the point's x and y are used; points exactly on the plane through the
 				// origin are kept.
-				if (!((new Point3(point.lroy, point.lroz, 0.0) - origin) * axis < 0.0))
+				if (!((new Point3(point.X, point.Y, 0.0) - origin) * axis < 0.0))
 				{
 					list.Add(point);
 				}
@@ -91,24 +96,24 @@ namespace s4soas
 		internal static bool IsReversed(this ISearchContext context)
 		{
 			TransformAccumulator accumulator = new TransformAccumulator();
-			accumulator.bvby(context.Model);
+			accumulator.AddChild(context.Model);
 			ICandidate firstNode = context.Candidates[0];
-			accumulator.bvby(firstNode.Weight);
-			accumulator.bvby(firstNode.Cost);
-			Point3 point = accumulator.xfwa(firstNode.UpperBound);
+			accumulator.AddChild(firstNode.Weight);
+			accumulator.AddChild(firstNode.Cost);
+			Point3 point = accumulator.Inverse(firstNode.UpperBound);
 			TransformAccumulator accumulator2 = new TransformAccumulator();
-			accumulator2.bvby(context.Model);
+			accumulator2.AddChild(context.Model);
 			ICandidate lastNode = context.Candidates[context.Candidates.Count - 1];
-			accumulator2.bvby(lastNode.Weight);
-			accumulator2.bvby(lastNode.Cost);
+			accumulator2.AddChild(lastNode.Weight);
+			accumulator2.AddChild(lastNode.Cost);
 			// The last chain is walked to its end so the comparison uses its final element.
 			while (lastNode.Parent != null)
 			{
 				lastNode = lastNode.Parent;
-				accumulator2.bvby(lastNode.Weight);
-				accumulator2.bvby(lastNode.Cost);
+				accumulator2.AddChild(lastNode.Weight);
+				accumulator2.AddChild(lastNode.Cost);
 			}
-			return accumulator2.xfwa(lastNode.UpperBound).lrpa > point.lrpa;
+			return accumulator2.Inverse(lastNode.UpperBound).Z > point.Z;
 		}
 
 		/// <summary>
@@ -222,17 +227,17 @@ namespace s4soas
 				}
 				ICandidate node = candidate;
 				TransformAccumulator accumulator = new TransformAccumulator();
-				accumulator.bvby(context.Model);
+				accumulator.AddChild(context.Model);
 				do
 				{
-					accumulator.bvby(node.Weight);
-					accumulator.bvby(node.Cost);
+					accumulator.AddChild(node.Weight);
+					accumulator.AddChild(node.Cost);
 					if (num2 >= firstTrackIndex)
 					{
-						Point3 origin = accumulator.xfwa(new Point3(0.0, 0.0, 0.0));
-						Point3 upper = accumulator.xfwa(node.UpperBound);
-						Point3 lower = accumulator.xfwa(node.LowerBound) - accumulator.xfwa(Point3.moqx());
-						Point3 offset = accumulator.xfwa(node.Offset) - accumulator.xfwa(Point3.moqx());
+						Point3 origin = accumulator.Inverse(new Point3(0.0, 0.0, 0.0));
+						Point3 upper = accumulator.Inverse(node.UpperBound);
+						Point3 lower = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
+						Point3 offset = accumulator.Inverse(node.Offset) - accumulator.Inverse(Point3.Zero());
 						double num3 = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
 						double num4 = PathMath.AngleDifference(0.0, num3);
 						num += num4 * num4;
@@ -258,18 +263,18 @@ namespace s4soas
 		/// <returns>La différence des angles dans le plan de l'horizon.</returns>
 		internal static double ComputeOffsetAngle(Point3 positionOrigine, Point3 positionTrackScanned, Point3 exitDirection, Point3 rotationAxis, Frame horizon, Vector2 wantedDirection)
 		{
-			Point3 xAxis = horizon.oojz(new Vector2(1.0, 0.0)) - horizon.oojz(default(Vector2));
-			Point3 yAxis = horizon.oojz(new Vector2(0.0, 1.0)) - horizon.oojz(default(Vector2));
-			Vector2 origin = horizon.oojz(positionOrigine);
-			Vector2 position = horizon.oojz(positionTrackScanned);
-			Vector2 exit = horizon.oojz(exitDirection) - horizon.oojz(Point3.moqx());
+			Point3 xAxis = horizon.ToWorldPoint(new Vector2(1.0, 0.0)) - horizon.ToWorldPoint(default(Vector2));
+			Point3 yAxis = horizon.ToWorldPoint(new Vector2(0.0, 1.0)) - horizon.ToWorldPoint(default(Vector2));
+			Vector2 origin = horizon.ProjectToPlane(positionOrigine);
+			Vector2 position = horizon.ProjectToPlane(positionTrackScanned);
+			Vector2 exit = horizon.ProjectToPlane(exitDirection) - horizon.ProjectToPlane(Point3.Zero());
 			// The sign depends on whether the rotation axis points along the frame's normal, so
 			// the angle turns in the same sense as the element.
-			double num = ((rotationAxis * xAxis.moqx(yAxis) > 0.0) ? 1.0 : -1.0);
+			double num = ((rotationAxis * xAxis.Cross(yAxis) > 0.0) ? 1.0 : -1.0);
 			Vector2 vector = wantedDirection - origin;
-			double num2 = vector.vdjv();
+			double num2 = vector.Length();
 			vector = position - origin;
-			double num3 = vector.vdjv();
+			double num3 = vector.Length();
 			// When the element sits at the origin, or its exit points straight back to the origin,
 			// the triangle degenerates and the plain angle between exit and target is used.
 			if (num3 < 1E-07)
@@ -277,7 +282,7 @@ namespace s4soas
 				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
 			}
 			vector = origin - position;
-			double num4 = Math.Acos(exit * vector / (exit.vdjv() * vector.vdjv()));
+			double num4 = Math.Acos(exit * vector / (exit.Length() * vector.Length()));
 			if (num4 < 1E-07)
 			{
 				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
@@ -295,9 +300,9 @@ namespace s4soas
 			}
 			double num6 = Math.Asin(num5);
 			double num7 = Math.Sin(Math.PI - num4 - num6) * num2 / Math.Sin(num4);
-			Vector2 aimed = position + exit.vdjv() * num7 - origin;
+			Vector2 aimed = position + exit.Normalized() * num7 - origin;
 			vector = wantedDirection - origin;
-			return num * Vector2.vdjv(aimed, vector);
+			return num * Vector2.SignedAngle(aimed, vector);
 		}
 
 		/// <summary>
@@ -310,7 +315,7 @@ namespace s4soas
 		/// <returns>Valeur de l'angle orienté.</returns>
 		private static double SignedAngle(Vector2 wantedDirection, double sign, Vector2 vectorFace, Vector2 vectorEye)
 		{
-			return sign * Vector2.vdjv(vectorFace, wantedDirection - vectorEye);
+			return sign * Vector2.SignedAngle(vectorFace, wantedDirection - vectorEye);
 		}
 	}
 }

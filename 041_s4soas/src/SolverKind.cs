@@ -5,8 +5,11 @@ namespace s4soas
     /// </summary>
     public enum SolverKind
     {
-        Primary,
-        Secondary,
+        /// <summary>ExhaustiveSpacer.</summary>
+        Exhaustive,
+        /// <summary>SubsetSearch.</summary>
+        Proportional,
+        /// <summary>GreedySpacer, which SpacerFactory also returns for any other value.</summary>
         Tertiary
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
 using Geometry;
+using Frame = Geometry.PlaneWithCoordinateSystem;
 
 namespace s4soas
 {

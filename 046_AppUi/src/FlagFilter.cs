@@ -34,13 +34,13 @@ namespace App.Ui
 
     public void RemoveFlag(Flag flag)
     {
-      flags.Add(flag);
+      flags.Remove(flag);
       EventRaiser.Raise(FlagsChanged);
     }
 
     public void AddFlag(Flag flag)
     {
-      flags.Remove(flag);
+      flags.Add(flag);
       EventRaiser.Raise(FlagsChanged);
     }
   }

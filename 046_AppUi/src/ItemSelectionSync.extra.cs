@@ -40,9 +40,9 @@ namespace App.Ui
             // Only acts when state and filter disagree, so setting the state from the filter in
             // on_filter_changed does not loop back into the filter.
             if (selectionState.hrjj && !all_flags_filtered)
-                remove_flags_in_flag_filter();
-            else if (selectionState.hrjj == false && all_flags_filtered)
                 add_flags_in_flag_filter();
+            else if (selectionState.hrjj == false && all_flags_filtered)
+                remove_flags_in_flag_filter();
         }
 
         private void add_flags_in_flag_filter()

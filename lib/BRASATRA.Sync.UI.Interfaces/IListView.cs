@@ -19,6 +19,16 @@ namespace BRASATRA.Sync.UI.Interfaces
         event Action<int> avsn;
 
         /// <summary>
+        /// Raised when the user asks for the next item (down arrow).
+        /// </summary>
+        event Action agmo;
+
+        /// <summary>
+        /// Raised when the user asks for the previous item (up arrow).
+        /// </summary>
+        event Action agmn;
+
+        /// <summary>
         /// Places the page navigation (its view host).
         /// </summary>
         void rbuv(object paginationView);

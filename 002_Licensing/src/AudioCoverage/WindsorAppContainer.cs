@@ -6,6 +6,7 @@ using Castle.MicroKernel;
 using Castle.MicroKernel.Registration;
 using Castle.MicroKernel.Resolvers.SpecializedResolvers;
 using Castle.Windsor;
+using Licensing;
 namespace AudioCoverage
 {
     /// <summary>

@@ -11,7 +11,8 @@ namespace App.Ui
 {
   /// <summary>
   /// The items of the current page, one panel under the other, with the page navigation below.
-  /// Page Up/Down, Home/End and the mouse wheel go to the page navigation; the number of panels
+  /// Page Up/Down, Home/End and the mouse wheel go to the page navigation, the arrow keys ask for
+  /// the next or previous item; the number of panels
   /// that fit is raised as a new page size whenever the list's height or the panel height changes.
   /// </summary>
   public class ItemListView : UserControl, IListView
@@ -41,6 +42,10 @@ namespace App.Ui
       add { _pageSizeChanged += value; }
       remove { _pageSizeChanged -= value; }
     }
+
+    public event Action agmo;
+
+    public event Action agmn;
 
     public void rbuv(object paginationView)
     {
@@ -78,9 +83,17 @@ namespace App.Ui
       ShowMessage(Resources.ErrorMessage_ServerIsNotAvailable);
     }
 
+    /// <summary>
+    /// The arrow keys move the selection by one item; the page keys go to the page navigation.
+    /// </summary>
     protected override void OnKeyDown(KeyEventArgs e)
     {
-      (_paginationView as IUiControl)?.HandleKeyDown(e);
+      if (e.KeyCode == Keys.Down)
+        EventRaiser.Raise(agmo);
+      else if (e.KeyCode == Keys.Up)
+        EventRaiser.Raise(agmn);
+      else
+        (_paginationView as IUiControl)?.HandleKeyDown(e);
       base.OnKeyDown(e);
     }
 

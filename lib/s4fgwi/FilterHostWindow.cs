@@ -1,0 +1,40 @@
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// A dock window that holds one view (the side view, the global filter): titled with its
+    /// label and kept in saved layouts under its key.
+    /// </summary>
+    public class FilterHostWindow : DockContent, s4fgi.FilterHost
+    {
+        private readonly string key;
+
+        public FilterHostWindow(string title, string key)
+        {
+            this.key = key;
+            Text = title;
+            Name = key;
+        }
+
+        /// <summary>Shows the view, a control, filling the window; it replaces any earlier one.</summary>
+        public void SetContent(object view)
+        {
+            Control control = (Control)view;
+            Controls.Clear();
+            control.Dock = DockStyle.Fill;
+            Controls.Add(control);
+        }
+
+        public object GetView()
+        {
+            return this;
+        }
+
+        protected override string GetPersistString()
+        {
+            return key;
+        }
+    }
+}

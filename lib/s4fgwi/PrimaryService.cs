@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// The Windows Forms GUI factory: one GUI framework for the program, a new object for every
+    /// other view it knows, and dock windows for filter hosts.
+    /// </summary>
+    public class PrimaryService : s4fgi.GuiFactory
+    {
+        private readonly Dictionary<Type, Func<object>> creators = new Dictionary<Type, Func<object>>();
+        private s4fgi.GuiFramework framework;
+
+        public PrimaryService()
+        {
+            creators.Add(typeof(s4fgi.GuiFramework), () => framework ?? (framework = new WinFormsGuiFramework()));
+            creators.Add(typeof(s4fgi.grcm), () => new EventSequence());
+            creators.Add(typeof(s4fgi.IToolState), () => new ToolState());
+        }
+
+        public override object Resolve(Type type)
+        {
+            Func<object> create;
+            if (!creators.TryGetValue(type, out create))
+            {
+                throw new ArgumentException("Cannot create GUI object of type " + type + ".");
+            }
+            return create();
+        }
+
+        public override s4fgi.FilterHost CreateFilterHost(string title, string key)
+        {
+            return new FilterHostWindow(title, key);
+        }
+    }
+}
