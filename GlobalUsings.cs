@@ -23,3 +23,5 @@ global using s4dtgg = ChartEditor;
 global using s4gvm = Equalizer.Model;
 global using s4synui = App.Ui; // 002's name of the library browser's models (046, 047)
 global using s4syui = BRASATRA.Sync.UI.Interfaces; // 002's name of the library browser's view interfaces
+global using DialogService = FileDialogs.MessageBoxFactoryBase; // 002's name of the message-box factory (kqij = CreateMessageBox)
+global using FileDialogFactory = FileDialogs.SaveFileFactoryBase; // 002's name of the save-dialog factory (ytpn = CreateSaveFileDialog)

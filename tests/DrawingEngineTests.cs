@@ -128,6 +128,7 @@ namespace Tests
             var (session, view) = Session(200, 200);
             var scene = new Scene(10, 10, 30);
             scene.lezh.Add(new TextLabel("A", new Point2D(70, 25), new SolidColorPaint(Color.Black), 10, LabelPosition.clctr, false, Justification.SansSerif, true, false, 0));
+            scene.lezd.Add(new ArrowShape(new PathGeometry(new[] { new Point2D(60, 60), new Point2D(90, 60), new Point2D(75, 90) }), new SolidColorPaint(Color.Blue), new SolidColorPaint(Color.Black), 1, FillMode.sold, LineEnd.None));
             session.ReplaceNodes(new[] { scene });
             using (var bitmap = Draw(view))
             {
@@ -139,6 +140,8 @@ namespace Tests
                 Assert.NotEqual(AreaColor.ToArgb(), bitmap.GetPixel(100, 150).ToArgb());
                 // The line at world y 70 lies on pixel row 60.
                 Assert.Equal(LineColor.ToArgb(), bitmap.GetPixel(50, 60).ToArgb());
+                // The outlined triangle (60, 60), (90, 60), (75, 90) is filled inside, pixel (150, 60).
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(150, 60).ToArgb());
             }
         }
 

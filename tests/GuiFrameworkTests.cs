@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using S4.Core;
@@ -43,6 +44,19 @@ namespace Tests
             Assert.Equal("Side view", window.Text);
             Assert.Same(window, view.Parent);
             Assert.Equal(DockStyle.Fill, view.Dock);
+        }
+
+        [Fact]
+        public void InputViewReportsOnlyTheUsersChoice()
+        {
+            s4fgi.IInputView view = new s4fgwi.WinFormsInputViewFactory().CreateView();
+            var edited = new List<string>();
+            view.SelectionEdited += edited.Add;
+            view.SetChoices(new[] { "Stereo", "Mono" });
+            view.ShowSelected("Stereo");
+            var choices = ((Control)view.GetSelected()).Controls.OfType<ComboBox>().Single();
+            choices.SelectedItem = "Mono";
+            Assert.Equal(new[] { "Mono" }, edited);
         }
 
         private class PositionStore : s4gco.IPositionSettings

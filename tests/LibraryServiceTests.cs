@@ -25,6 +25,10 @@ namespace Tests
 
         private readonly List<IDisposable> owned = new List<IDisposable>();
 
+        private static readonly string[] Names = { "ExecutablePath", "AppData Path" };
+
+        private readonly object[] settings = Names.Select(name => Registry.GetValue(Key, name, null)).ToArray();
+
         private ILocalServer server;
         private IFlagFilter flags;
         private IItemPropertySearch creators;
@@ -48,6 +52,10 @@ namespace Tests
         public void Dispose()
         {
             foreach (var item in Enumerable.Reverse(owned)) item.Dispose();
+            // The machine's own settings come back.
+            using (var key = Registry.LocalMachine.CreateSubKey(Key.Substring(Key.IndexOf('\\') + 1)))
+                for (var i = 0; i < 2; i++)
+                    if (settings[i] == null) key.DeleteValue(Names[i], false); else key.SetValue(Names[i], settings[i]);
             Directory.Delete(root, true);
         }
 

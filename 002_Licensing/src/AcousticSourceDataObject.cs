@@ -7,7 +7,7 @@ namespace Licensing
   /// <summary>
   /// Data object wrapper for an <see cref="ISourceGroup"/>.
   /// </summary>
-  public class AcousticSourceDataObject : DataObjectBase, IExportableNode, IComponent
+  public class AcousticSourceDataObject : Agents.DataObject, IExportableNode, Agents.IWorkItem
   {
     /// <summary>
     /// Defaults to raising the data-changed event; a caller can replace it to change what a source

@@ -1,5 +1,4 @@
 using BRASATRA.ObjectModel.Interfaces;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
 using System.Collections.Generic;
 
 namespace Licensing

@@ -11,9 +11,9 @@ namespace Licensing
 	/// Recomputes the projected grid of mapping points whenever the projection or the resolution
 	/// settings change.
 	/// </summary>
-	internal class AreaPointsMapper : DataSinkBase
+	internal class AreaPointsMapper : Agents.Agent
 	{
-		public AreaPointsMapper(IStreamMapper projection, INamedSource mappingResolutionSettings, IDataModel mappingPoints) : base((IComponent)mappingPoints)
+		public AreaPointsMapper(IStreamMapper projection, INamedSource mappingResolutionSettings, IDataModel mappingPoints) : base((Agents.IWorkItem)mappingPoints)
 		{
 			ArgumentGuard.ThrowIfNullNamed(projection, "projection");
 			ArgumentGuard.ThrowIfNullNamed(mappingResolutionSettings, "mappingResolutionSettings");
@@ -21,8 +21,8 @@ namespace Licensing
 			this.projection = projection;
 			this.mappingResolutionSettings = mappingResolutionSettings;
 			this.mappingPoints = mappingPoints;
-			this.AddSource((IComponent)projection);
-			this.AddSource((IComponent)mappingResolutionSettings);
+			this.AddSource((Agents.IWorkItem)projection);
+			this.AddSource((Agents.IWorkItem)mappingResolutionSettings);
 			// Updates are delayed by 100, so bursts of source changes can fold into a single
 			// recompute.
 			this.SetUpdateDelay(100);
@@ -47,7 +47,7 @@ namespace Licensing
 			}
 		}
 
-		protected override void UpdateSink(IList<IComponent> sources)
+		protected override void UpdateSink(IList<Agents.IWorkItem> sources)
 		{
 			// The model is cleared under BeginUpdate and only notified at the end, once Lines
 			// holds the new set.

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using BRASATRA.Focus;
 using S4.Core;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

@@ -6,7 +6,7 @@ using Geometry;
 using BRASATRA.Focus;
 using s4dtd;
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 using FileDialogs;
 
 namespace Licensing
@@ -159,7 +159,7 @@ namespace Licensing
             this.profile    =   profile;
             this.binders    =   binders;
             // The marker spans 24 units across (-12 to 12) and 22 units down (7 to 29).
-            Bounds2 bounds =  new Bounds2(
+            BoundingBox bounds =  new BoundingBox(
                 new Point2D(-12, 7),
                 new Point2D(12, 29));
 

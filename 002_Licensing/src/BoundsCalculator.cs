@@ -10,7 +10,7 @@ namespace Licensing
 	/// </summary>
 	internal static class BoundsCalculator
 	{
-		internal static Bounds2 ComputeBounds(IPanelModel panel, Bounds bounds)
+		internal static BoundingBox ComputeBounds(IPanelModel panel, Bounds bounds)
 		{
 			// Each cell's two end points are moved into the element's body space, then into the
 			// panel layout space, then projected to 2D.
@@ -27,7 +27,7 @@ namespace Licensing
 			// an empty range, which Min and Max would throw on.
 			if (points.Any())
 			{
-				return new Bounds2(
+				return new BoundingBox(
 					new Point2D(points.Min(point => point.X), points.Min(point => point.Y)),
 					new Point2D(points.Max(point => point.X), points.Max(point => point.Y)));
 			}
@@ -35,7 +35,7 @@ namespace Licensing
 			else
 			{
 				Point2D point = bounds.ebvz(panel.Layout.jtlt.wqcm);
-				return new Bounds2(point, point);
+				return new BoundingBox(point, point);
 			}
 		}
 	}

@@ -111,7 +111,7 @@ namespace Licensing
 
         public override ISoundProject Network => patn;
 
-        public override Geometry.Vector32 Position
+        public override global::Geometry.Vector32 Position
         {
             get { return base.Position; }
             set
@@ -300,7 +300,7 @@ namespace Licensing
             return GetOutlinePaths(width, height, false);
         }
 
-        public override List<GraphicsPath> BuildPaths(double width, double height, Geometry.Angle2 angle)
+        public override List<GraphicsPath> BuildPaths(double width, double height, global::Geometry.Angle2 angle)
         {
             // Paths are cached and rebuilt only when size or angle differ from the cached values.
             if (patl == null || patu != width || patv != height || patw.dvvk != angle.dvvk)
@@ -316,8 +316,8 @@ namespace Licensing
                     var arrayPosition = arrayDesc.bola;
                     // Aiming angles are stored in radians and converted to degrees; for example
                     // π/2 gives 90.
-                    var angleHor = new Geometry.Angle2(arrayDesc.bolb.get_yxio(0) / 2 / Math.PI * 360);
-                    var angleVer = new Geometry.Angle2(arrayDesc.bolb.get_yxio(1) / 2 / Math.PI * 360);
+                    var angleHor = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(0) / 2 / Math.PI * 360);
+                    var angleVer = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(1) / 2 / Math.PI * 360);
                     var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, Position, wlpk.grdi,
                         wlpk.grdk, width, height, angle);
                     foreach (var boxPath in boxPaths)

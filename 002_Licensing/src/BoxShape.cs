@@ -9,21 +9,21 @@ namespace Licensing {
     internal class BoxShape : IPatchItem
     {
         private readonly Meshes.ShapeKind kind;
-        private readonly Geometry.Vector2 start;
+        private readonly global::Geometry.Vector2 start;
         private readonly string name;
         private readonly string label;
-        private readonly Geometry.Vector2 end;
+        private readonly global::Geometry.Vector2 end;
         private readonly double duration;
         private readonly bool isEnabled;
         private readonly double volume;
         private List<GraphicsPath> outlines;
-        private List<Geometry.Vector2> points;
+        private List<global::Geometry.Vector2> points;
 
         /// <summary>
         /// The private constructor sets volume to 0; the public one then overwrites it with the
         /// value given.
         /// </summary>
-        private BoxShape(string name, string label, Geometry.Vector2 end, Geometry.Vector2 start, double duration, bool isEnabled)
+        private BoxShape(string name, string label, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double duration, bool isEnabled)
         {
             this.name = name;
             this.label = label;
@@ -34,7 +34,7 @@ namespace Licensing {
             this.volume = 0d;
         }
 
-        public BoxShape(string name, string label, Geometry.Vector2 end, Geometry.Vector2 start, double duration, bool isEnabled, 
+        public BoxShape(string name, string label, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double duration, bool isEnabled, 
             Meshes.ShapeKind kind, double volume) : this(name, label, end, start, duration, isEnabled)
         {
             this.kind = kind;
@@ -48,7 +48,7 @@ namespace Licensing {
         {
             get { return this.kind; }
         }
-        public Geometry.Vector2 Start
+        public global::Geometry.Vector2 Start
         {
             get { return this.start; }
         }
@@ -64,7 +64,7 @@ namespace Licensing {
         {
             get { return this.label; }
         }
-        public Geometry.Vector2 End
+        public global::Geometry.Vector2 End
         {
             get { return this.end; }
         }
@@ -82,7 +82,7 @@ namespace Licensing {
                 return this.outlines;
             }
         }
-        public List<Geometry.Vector2> Points
+        public List<global::Geometry.Vector2> Points
         {
             get
             {

@@ -28,11 +28,11 @@ namespace Licensing
     public SpectrumResult Solve(
       ISourceGroup acousticSource,
       IList<Sample> mappingPoints,
-      FilterSetTemplate systemDefinitionFrequencyScale,
-      IList<ComplexSpectrum> systemDefinitionTransferFunctions,
+      SignalContext systemDefinitionFrequencyScale,
+      IList<TransferFunction> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
       AirMedium environmentOrigin,
-      FilterSetTemplate acousticSourceCalculationFrequencyScale)
+      SignalContext acousticSourceCalculationFrequencyScale)
     {
       var key = ComputeKey(acousticSource, mappingPoints, systemDefinitionFrequencyScale, systemDefinitionTransferFunctions, systemDefinitionTimeDelayOutputs, environmentOrigin, acousticSourceCalculationFrequencyScale);
 
@@ -67,11 +67,11 @@ namespace Licensing
     private static long ComputeKey(
       ISourceGroup acousticSource, 
       IList<Sample> mappingPoints,
-      FilterSetTemplate systemDefinitionFrequencyScale, 
-      IList<ComplexSpectrum> systemDefinitionTransferFunctions,
+      SignalContext systemDefinitionFrequencyScale, 
+      IList<TransferFunction> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
       AirMedium environmentOrigin,
-      FilterSetTemplate acousticSourceCalculationFrequencyScale)
+      SignalContext acousticSourceCalculationFrequencyScale)
     {
       using (var crypto = new Crc64HashAlgorithm(0x42F0E1EBA9EA3693UL))
       {

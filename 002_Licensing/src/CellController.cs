@@ -24,7 +24,7 @@ namespace Licensing {
 			disconnectButtonId=disconnect.wweb.mnhe;
 			// The cell spans 0.8 units centred on (column, -row), so rows run downward with a 0.2
 			// gap. For example, row 2, column 3 spans x 2.6..3.4 and y -2.4..-1.6.
-			Paths.Bounds2 bounds=new Paths.Bounds2(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
+			Paths.BoundingBox bounds=new Paths.BoundingBox(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
 			layout=new CellLayout(bounds, s4dtg.Alignment2.cgul, 0, s4dtg.Alignment2.cgun);
 			buttons=new List<ActionButton> { 
 				connect,

@@ -1,4 +1,4 @@
-using s3g;
+using Charting;
 using s4dti;
 using s4fgi;
 using System;
@@ -92,7 +92,7 @@ namespace Licensing
                 panelDistributionInfo1.Dock = value ? System.Windows.Forms.DockStyle.Right : System.Windows.Forms.DockStyle.Bottom;
             }
         }
-        public ShapeStyle BarStyle
+        public Charting.ColorSpectrum BarStyle
         {
             get
             {
@@ -435,8 +435,8 @@ namespace Licensing
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DistributionView));
-            ChartAxis chartAxis1 = new ChartAxis();
-            ChartAxis chartAxis2 = new ChartAxis();
+            Charting.Axis chartAxis1 = new Charting.Axis();
+            Charting.Axis chartAxis2 = new Charting.Axis();
             this.label1 = new System.Windows.Forms.Label();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.exportPictureToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -478,11 +478,11 @@ namespace Licensing
             this.chart2DDistributionGraph1.AxesLabelColor = System.Drawing.Color.Black;
             chartAxis1.Caption = "SPL [dB]";
             chartAxis1.CaptionColor = System.Drawing.Color.Black;
-            chartAxis1.DrawCaption = true;
+            chartAxis1.ShowGridLines = true;
             this.chart2DDistributionGraph1.XAxis = chartAxis1;
             chartAxis2.Caption = "Distribution [%]";
             chartAxis2.CaptionColor = System.Drawing.Color.Black;
-            chartAxis2.DrawCaption = true;
+            chartAxis2.ShowGridLines = true;
             this.chart2DDistributionGraph1.YAxis = chartAxis2;
             this.chart2DDistributionGraph1.BackgroundColor = System.Drawing.Color.White;
             this.chart2DDistributionGraph1.YAxisLabel = "Distribution [%]";
@@ -768,8 +768,8 @@ namespace Licensing
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrequencyResponseView));
-            ChartAxis chartAxis1 = new ChartAxis();
-            ChartAxis chartAxis2 = new ChartAxis();
+            Charting.Axis chartAxis1 = new Charting.Axis();
+            Charting.Axis chartAxis2 = new Charting.Axis();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.exportPictureToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.copyPictureToClipboardToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -805,12 +805,12 @@ namespace Licensing
             this.frequencyView.AxesLabelColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             chartAxis1.Caption = "Frequency [Hz]";
             chartAxis1.CaptionColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
-            chartAxis1.DrawCaption = true;
+            chartAxis1.ShowGridLines = true;
             this.frequencyView.XAxis = chartAxis1;
             chartAxis2.Caption = "Level [dB]";
             chartAxis2.CaptionColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
-            chartAxis2.DrawCaption = true;
-            chartAxis2.LabelMask = "888";
+            chartAxis2.ShowGridLines = true;
+            chartAxis2.MinLabelWidthText = "888";
             this.frequencyView.YAxis = chartAxis2;
             this.frequencyView.BackgroundColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(255)))), ((int)(((byte)(255)))));
             this.frequencyView.PlotPadding = new System.Windows.Forms.Padding(0, 6, 6, 0);

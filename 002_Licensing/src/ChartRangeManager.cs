@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
 
-using s3g;
+using Charting;
 using s4dti;
 
 namespace Licensing
@@ -18,8 +18,8 @@ namespace Licensing
     #region Fields
 
     private readonly IProjectSettings settings;
-    private readonly ShapeStyle tvStyle;
-    private readonly ShapeStyle svStyle;
+    private readonly ColorSpectrum tvStyle;
+    private readonly ColorSpectrum svStyle;
     private readonly s4dti.IPaint foregroundColor;
     private float tvMin;
     private float tvMax;
@@ -27,8 +27,8 @@ namespace Licensing
     private float svMax;
     private float centerMin;
     private float centerMax;
-    private ChartLabel tvLabel;
-    private ChartLabel svLabel;
+    private ColorSpectrumLegend tvLabel;
+    private ColorSpectrumLegend svLabel;
     private bool dualSpectrum;
     private float center;
     private bool extendMinimum;
@@ -64,8 +64,8 @@ namespace Licensing
       tvMax = float.NaN;
       svMin = float.NaN;
       svMax = float.NaN;
-      tvStyle = new ShapeStyle();
-      svStyle = new ShapeStyle();
+      tvStyle = new ColorSpectrum();
+      svStyle = new ColorSpectrum();
     } 
 
     #endregion
@@ -115,24 +115,24 @@ namespace Licensing
     /// <summary>
     /// The label used for the top-view chart.
     /// </summary>
-    public ChartLabel TopViewLabel
+    public ColorSpectrumLegend TopViewLabel
     {
       get
       {
         if (tvLabel == null)
         {
-          tvLabel = new ChartLabel();
+          tvLabel = new ColorSpectrumLegend();
           tvLabel.BackColor = Color.Pink;
           tvLabel.ForeColor = Color.Pink;
           tvLabel.BorderStyle = BorderStyle.FixedSingle;
-          tvLabel.pcuj = new Font(settings.DefaultFont, FontStyle.Bold);
-          tvLabel.dbwt = "dB";
+          tvLabel.FontUnit = new Font(settings.DefaultFont, FontStyle.Bold);
+          tvLabel.Unit = "dB";
           // GetTvRange updates the ranges and returns the readonly tvStyle field itself. So the
-          // label holds the same instance that later updates pass to gtxt.
-          tvLabel.sxxb = GetTvRange();
+          // label holds the same instance that later updates pass to CopyTo.
+          tvLabel.ColorSpectrum = GetTvRange();
         }
         // This is reapplied on every access, not only when the label is created.
-        tvLabel.nelm = foregroundColor.xogm;
+        tvLabel.TextColor = foregroundColor.xogm;
         return tvLabel;
       }
     }
@@ -140,21 +140,21 @@ namespace Licensing
     /// <summary>
     /// The label used for the side-view chart.
     /// </summary>
-    public ChartLabel SideViewLabel
+    public ColorSpectrumLegend SideViewLabel
     {
       get
       {
         if (svLabel == null)
         {
-          svLabel = new ChartLabel();
+          svLabel = new ColorSpectrumLegend();
           svLabel.BackColor = Color.White;
           svLabel.BorderStyle = BorderStyle.FixedSingle;
-          svLabel.pcuj = new Font(settings.DefaultFont, FontStyle.Bold);
-          svLabel.dbwt = "dB";
+          svLabel.FontUnit = new Font(settings.DefaultFont, FontStyle.Bold);
+          svLabel.Unit = "dB";
           // Unlike the top-view label, this takes svStyle without running UpdateRanges first.
-          svLabel.sxxb = svStyle;
+          svLabel.ColorSpectrum = svStyle;
         }
-        svLabel.nelm = foregroundColor.xogm;
+        svLabel.TextColor = foregroundColor.xogm;
         return svLabel;
       }
     }
@@ -168,7 +168,7 @@ namespace Licensing
       {
         // This is also false while either value is NaN, because every comparison with NaN is
         // false.
-        return tvStyle.nvkv > tvStyle.nvkt;
+        return tvStyle.MaxValue > tvStyle.MinValue;
       }
     }
 
@@ -179,7 +179,7 @@ namespace Licensing
     {
       get
       {
-        return svStyle.nvkv > svStyle.nvkt;
+        return svStyle.MaxValue > svStyle.MinValue;
       }
     }
 
@@ -272,10 +272,10 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Gets the <see cref="ShapeStyle"/> of the top view.
+    /// Gets the <see cref="ColorSpectrum"/> of the top view.
     /// </summary>
-    /// <returns>The up-to-date <see cref="ShapeStyle"/> of the top view.</returns>
-    public ShapeStyle GetTvRange()
+    /// <returns>The up-to-date <see cref="ColorSpectrum"/> of the top view.</returns>
+    public ColorSpectrum GetTvRange()
     {
       UpdateRanges();
       return tvStyle;
@@ -319,26 +319,26 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Gets a copy of the <see cref="ShapeStyle"/> of the top view.
+    /// Gets a copy of the <see cref="ColorSpectrum"/> of the top view.
     /// </summary>
-    /// <returns>A copy of the top-view <see cref="ShapeStyle"/>.</returns>
-    public ShapeStyle CloneTvRange()
+    /// <returns>A copy of the top-view <see cref="ColorSpectrum"/>.</returns>
+    public ColorSpectrum CloneTvRange()
     {
       UpdateRanges();
-      ShapeStyle copy = new ShapeStyle();
-      this.tvStyle.gtxt(copy);
+      ColorSpectrum copy = new ColorSpectrum();
+      this.tvStyle.CopyTo(copy);
       return copy;
     }
 
     /// <summary>
-    /// Gets a copy of the <see cref="ShapeStyle"/> of the side view.
+    /// Gets a copy of the <see cref="ColorSpectrum"/> of the side view.
     /// </summary>
-    /// <returns>A copy of the side-view <see cref="ShapeStyle"/>.</returns>
-    public ShapeStyle CloneSvRange()
+    /// <returns>A copy of the side-view <see cref="ColorSpectrum"/>.</returns>
+    public ColorSpectrum CloneSvRange()
     {
       UpdateRanges();
-      ShapeStyle copy = new ShapeStyle();
-      this.svStyle.gtxt(copy);
+      ColorSpectrum copy = new ColorSpectrum();
+      this.svStyle.CopyTo(copy);
       return copy;
     }
 
@@ -421,7 +421,7 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Updates the <see cref="ShapeStyle"/> instances for top and side view.
+    /// Updates the <see cref="ColorSpectrum"/> instances for top and side view.
     /// </summary>
     private void UpdateRanges()
     {
@@ -443,14 +443,14 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Updates a <see cref="ShapeStyle"/> for dual-spectrum.
+    /// Updates a <see cref="ColorSpectrum"/> for dual-spectrum.
     /// </summary>
     private void UpdateDualSpectrum(bool topView)
     {
-      ShapeStyle style = new ShapeStyle();
-      style.nvkt = this.tvMin;
-      style.nvkv = this.tvMax;
-      style.nvku = this.center;
+      ColorSpectrum style = new ColorSpectrum();
+      style.MinValue = this.tvMin;
+      style.MaxValue = this.tvMax;
+      style.Offset = this.center;
       bool extendedMin = false;
       bool extendedMax = false;
       // This condition is true only for the non-primary view.
@@ -458,12 +458,12 @@ namespace Licensing
       {
         if (!float.IsNaN(this.svMin) && this.svMin < this.tvMin)
         {
-          style.nvkt = this.svMin;
+          style.MinValue = this.svMin;
           extendedMin = true;
         }
         if (!float.IsNaN(this.svMax) && this.svMax > this.tvMax)
         {
-          style.nvkv = this.svMax;
+          style.MaxValue = this.svMax;
           extendedMax = true;
         }
       }
@@ -474,62 +474,62 @@ namespace Licensing
       // Stops are positions from 0 to 1 over the style's two limits. For example, limits of 60 and
       // 110 with centerMin 84 give lowerEdge (84-60)/50 = 0.48. The stop at 0.479 makes a sharp
       // step into the centre colour.
-      if (style.nvkt < this.centerMin)
+      if (style.MinValue < this.centerMin)
         {
-        lowerEdge = (this.centerMin - style.nvkt) / (style.nvkv - style.nvkt);
+        lowerEdge = (this.centerMin - style.MinValue) / (style.MaxValue - style.MinValue);
         floatList.Add(0.0f);
         // The widened part gets an extra stop halfway to the lower edge, 0.24 in the example
         // above.
         if (extendedMin)
         {
-          colorList.Add(ShapeStyle.vvyt[0]);
+          colorList.Add(ColorSpectrum.DefaultColors[0]);
           floatList.Add(0.5f * lowerEdge);
         }
-        colorList.Add(ShapeStyle.vvyt[1]);
+        colorList.Add(ColorSpectrum.DefaultColors[1]);
         floatList.Add(lowerEdge - 0.001f);
-        colorList.Add(ShapeStyle.vvyt[2]);
+        colorList.Add(ColorSpectrum.DefaultColors[2]);
       }
       // With no lower band, lowerEdge stays 0, so the first stop sits at 0 with the centre colour.
       floatList.Add(lowerEdge);
-      colorList.Add(ShapeStyle.vvyu);
+      colorList.Add(ColorSpectrum.FallbackColor);
       // Every branch adds exactly as many colours as positions. ColorBlend needs equal lengths, a
       // first position of 0 and a last of 1.
-      if (style.nvkv > this.centerMax)
+      if (style.MaxValue > this.centerMax)
         {
         // With centerMax 96 and limits of 60 and 110, this gives (96-60)/50 = 0.72. The widened
         // stop then lands at 1-0.5*0.28 = 0.86.
-        float upperEdge = (this.centerMax - style.nvkt) / (style.nvkv - style.nvkt);
+        float upperEdge = (this.centerMax - style.MinValue) / (style.MaxValue - style.MinValue);
         floatList.Add(upperEdge);
-        colorList.Add(ShapeStyle.vvyu);
+        colorList.Add(ColorSpectrum.FallbackColor);
         floatList.Add(upperEdge + 0.001f);
-        colorList.Add(ShapeStyle.vvyt[3]);
-        colorList.Add(ShapeStyle.vvyt[4]);
+        colorList.Add(ColorSpectrum.DefaultColors[3]);
+        colorList.Add(ColorSpectrum.DefaultColors[4]);
         if (extendedMax)
         {
           floatList.Add(1f - 0.5f * (1f - upperEdge));
-          colorList.Add(ShapeStyle.vvyt[5]);
+          colorList.Add(ColorSpectrum.DefaultColors[5]);
         }
         floatList.Add(1f);
       }
       else
       {
         floatList.Add(1f);
-        colorList.Add(ShapeStyle.vvyu);
+        colorList.Add(ColorSpectrum.FallbackColor);
       }
-      style.nvks.Positions = floatList.ToArray();
-      style.nvks.Colors = colorList.ToArray();
+      style.ColorBlend.Positions = floatList.ToArray();
+      style.ColorBlend.Colors = colorList.ToArray();
       style.ExtendMinimum = this.extendMinimum;
       if (topView)
       {
-        style.gtxt(this.tvStyle);
+        style.CopyTo(this.tvStyle);
         this.tvDirty = false;
-        this.tvStyle.gtxt("AllSettings");
+        this.tvStyle.RaisePropertyChanged("AllSettings");
       }
       else
       {
-        style.gtxt(this.svStyle);
+        style.CopyTo(this.svStyle);
         this.svDirty = false;
-        this.svStyle.gtxt("AllSettings");
+        this.svStyle.RaisePropertyChanged("AllSettings");
       }
     }
 
@@ -570,41 +570,41 @@ namespace Licensing
     }
     
     /// <summary>
-    /// Updates a <see cref="ShapeStyle"/> for single-spectrum.
+    /// Updates a <see cref="ColorSpectrum"/> for single-spectrum.
     /// </summary>
     private void UpdateSingleSpectrum(bool topView)
     {
-      ShapeStyle style = new ShapeStyle();
-      style.gtxt(true);
+      ColorSpectrum style = new ColorSpectrum();
+      style.ResetColors(true);
       bool isPrimary = topView && this.TopViewPrimary || !topView && !this.TopViewPrimary;
       // A NaN primary limit falls back to the matching secondary limit.
-      style.nvkt = float.IsNaN(this.PrimaryMin) ? this.SecondaryMin : this.PrimaryMin;
-      style.nvkv = float.IsNaN(this.PrimaryMax) ? this.SecondaryMax : this.PrimaryMax;
+      style.MinValue = float.IsNaN(this.PrimaryMin) ? this.SecondaryMin : this.PrimaryMin;
+      style.MaxValue = float.IsNaN(this.PrimaryMax) ? this.SecondaryMax : this.PrimaryMax;
       if (!isPrimary)
       {
         // For example, primary limits of 60 and 110 with a secondary minimum of 50 give an offset
         // of 10/60, about 0.167, and the minimum becomes 50.
         if (!float.IsNaN(this.SecondaryMin) && !float.IsNaN(this.PrimaryMin) && this.SecondaryMin < this.PrimaryMin)
         {
-          float offset = (style.nvkt - this.SecondaryMin) / (style.nvkv - this.SecondaryMin);
+          float offset = (style.MinValue - this.SecondaryMin) / (style.MaxValue - this.SecondaryMin);
           List<Color> colorList = new List<Color>();
           List<float> floatList = new List<float>();
-          colorList.Add(ShapeStyle.vvyt[0]);
+          colorList.Add(ColorSpectrum.DefaultColors[0]);
           floatList.Add(0.0f);
-          ChartRangeManager.PrependBlend(style.nvks, colorList, floatList, offset);
-          style.nvkt = this.SecondaryMin;
+          ChartRangeManager.PrependBlend(style.ColorBlend, colorList, floatList, offset);
+          style.MinValue = this.SecondaryMin;
         }
         if (!float.IsNaN(this.SecondaryMax) && !float.IsNaN(this.PrimaryMax) && this.SecondaryMax > this.PrimaryMax)
         {
           List<Color> colorList = new List<Color>();
           List<float> floatList = new List<float>();
-          colorList.Add(ShapeStyle.vvyt[ShapeStyle.vvyt.Length - 1]);
+          colorList.Add(ColorSpectrum.DefaultColors[ColorSpectrum.DefaultColors.Length - 1]);
           floatList.Add(1f);
           // This uses the minimum already lowered above, so the minimum must be widened first.
           // With 50 to 110 and a secondary maximum of 120, the scale is 60/70, about 0.857.
-          float scale = (style.nvkv - style.nvkt) / (this.SecondaryMax - style.nvkt);
-          ChartRangeManager.AppendBlend(style.nvks, colorList, floatList, scale);
-          style.nvkv = this.SecondaryMax;
+          float scale = (style.MaxValue - style.MinValue) / (this.SecondaryMax - style.MinValue);
+          ChartRangeManager.AppendBlend(style.ColorBlend, colorList, floatList, scale);
+          style.MaxValue = this.SecondaryMax;
         }
       }
       style.ExtendMinimum = this.extendMinimum;
@@ -617,38 +617,38 @@ namespace Licensing
         {
           List<Color> colorList1 = new List<Color>();
           List<float> floatList = new List<float>();
-          colorList1.Add(style.gtxt(this.tvMin));
+          colorList1.Add(style.GetColor(this.tvMin));
           floatList.Add(0.0f);
-          for (int index = 0; index < style.nvks.Positions.Length; ++index)
+          for (int index = 0; index < style.ColorBlend.Positions.Length; ++index)
           {
             // This turns a 0-to-1 position back into a value. For example, position 0.5 over 50 to
             // 120 gives 85.
-            float value = style.nvkt + style.nvks.Positions[index] * (style.nvkv - style.nvkt);
+            float value = style.MinValue + style.ColorBlend.Positions[index] * (style.MaxValue - style.MinValue);
             if (value >= this.tvMin && value <= this.tvMax)
             {
-              colorList1.Add(style.nvks.Colors[index]);
+              colorList1.Add(style.ColorBlend.Colors[index]);
               float position = (value - this.tvMin) / (this.tvMax - this.tvMin);
               floatList.Add(position);
             }
           }
-          colorList1.Add(style.gtxt(this.tvMax));
+          colorList1.Add(style.GetColor(this.tvMax));
           floatList.Add(1f);
             
-          style.nvks.Colors = colorList1.ToArray();
-          style.nvks.Positions = floatList.ToArray();
+          style.ColorBlend.Colors = colorList1.ToArray();
+          style.ColorBlend.Positions = floatList.ToArray();
         }
-        style.gtxt(this.tvMin, this.tvMax);
-        style.gtxt(this.tvStyle);
+        style.SetRange(this.tvMin, this.tvMax);
+        style.CopyTo(this.tvStyle);
         this.tvDirty = false;
-        this.tvStyle.gtxt("AllSettings");
+        this.tvStyle.RaisePropertyChanged("AllSettings");
       }
       else
       {
-        style.gtxt(this.svStyle);
+        style.CopyTo(this.svStyle);
         this.svDirty = false;
-        this.svStyle.gtxt("AllSettings");
+        this.svStyle.RaisePropertyChanged("AllSettings");
       }
-      if (float.IsNegativeInfinity(style.nvkt))
+      if (float.IsNegativeInfinity(style.MinValue))
         throw new Exception("Invalid minimum value for color spectrum");
     }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
-using S4.Units;
+using Measurement;
 using Geometry;
 
 namespace Licensing
@@ -13,10 +13,10 @@ namespace Licensing
     /// </summary>
     internal class CombinedMessages : IDisposableSource, IDisposable
     {
-        private readonly IUnitSink _unitSystem;
+        private readonly IUnitManager _unitSystem;
         private readonly IDisposableSource[] _messageProviders;
 
-        public CombinedMessages(IEnumerable<IDisposableSource> messageProviders, IUnitSink unitSystem)
+        public CombinedMessages(IEnumerable<IDisposableSource> messageProviders, IUnitManager unitSystem)
         {
             ArgumentGuard.ThrowIfNullNamed(messageProviders, nameof(messageProviders));
             ArgumentGuard.ThrowIfNullNamed(unitSystem, nameof(unitSystem));
@@ -31,7 +31,7 @@ namespace Licensing
 
             // The list is rebuilt when units change, because message text may depend on the unit
             // system.
-            _unitSystem.UnitsChanged += UpdateMessages;
+            _unitSystem.Changed += UpdateMessages;
             foreach (IDisposableSource messagesProvider in _messageProviders)
             {
                 messagesProvider.Changed += UpdateMessages;
@@ -43,7 +43,7 @@ namespace Licensing
         /// </summary>
         public void Dispose()
         {
-            _unitSystem.UnitsChanged -= UpdateMessages;
+            _unitSystem.Changed -= UpdateMessages;
             foreach (IDisposableSource messagesProvider in _messageProviders)
             {
                 messagesProvider.Changed -= UpdateMessages;

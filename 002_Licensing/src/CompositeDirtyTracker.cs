@@ -63,7 +63,7 @@ namespace Licensing
     [Export]
     internal class TrackerFactory : IHandleCombiner
     {
-        public IHandle Create(IEnumerable<IHandle> handles)
+        public IHandle Combine(IEnumerable<IHandle> handles)
         {
             return new CompositeDirtyTracker(handles);
         }

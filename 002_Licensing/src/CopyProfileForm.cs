@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using BRASATRA.Focus;
 using BRASATRA.Focus.GUI.WinForms;
 using BRASATRA.Focus.Model.Systems;
-using s3g;
+using Charting;
 
 namespace Licensing
 {
@@ -29,9 +29,9 @@ namespace Licensing
 		private System.Windows.Forms.Panel			panelExtendZones;
 		private System.Windows.Forms.CheckedListBox	checkedListBoxGroups;
 		private System.Windows.Forms.CheckBox		checkBoxExtendAreaGroups;
-		private Divider dividerLabel1;
+		private EtchedLabel dividerLabel1;
 		private SmallButton smallButtonToggleOptions;
-		private TreeViewDoubleClickSave treeViewDoubleClickSave1;
+		private NoDoubleClickTreeView treeViewDoubleClickSave1;
 		private System.Windows.Forms.Label labelCreateGroupsAcrossZones;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Panel panelOKButton;
@@ -265,7 +265,7 @@ namespace Licensing
 			this.labelZoneName	= new System.Windows.Forms.Label();
 			this.panel1	= new System.Windows.Forms.Panel();
 			this.smallButtonToggleOptions	= new SmallButton();
-			this.dividerLabel1	= new Divider();
+			this.dividerLabel1	= new EtchedLabel();
 			this.panelCreateNewGroups	= new System.Windows.Forms.Panel();
 			this.labelCreateGroupsAcrossZones	= new System.Windows.Forms.Label();
 			this.checkBoxCreateGroupsAcrossZones	= new System.Windows.Forms.CheckBox();
@@ -274,7 +274,7 @@ namespace Licensing
 			this.checkedListBoxGroups	= new System.Windows.Forms.CheckedListBox();
 			this.checkBoxExtendAreaGroups	= new System.Windows.Forms.CheckBox();
 			this.panelOKButton	= new System.Windows.Forms.Panel();
-			this.treeViewDoubleClickSave1	= new TreeViewDoubleClickSave();
+			this.treeViewDoubleClickSave1	= new NoDoubleClickTreeView();
 			this.panel1.SuspendLayout();
 			this.panelCreateNewGroups.SuspendLayout();
 			this.panelExtendZones.SuspendLayout();
@@ -340,9 +340,9 @@ namespace Licensing
 			// dividerLabel1
 			// 
 			x.ApplyResources(this.dividerLabel1, "dividerLabel1");
-			this.dividerLabel1.Centered		= false;
-			this.dividerLabel1.Indent		= 10;
-			this.dividerLabel1.LineStyle	= System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabel1.AutoSize		= false;
+			this.dividerLabel1.LineLengthRatio		= 10;
+			this.dividerLabel1.Bordered	= System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabel1.Name		= "dividerLabel1";
 			this.dividerLabel1.Click		+= new System.EventHandler(HandleDividerClick);
 			// 

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using S3.GUI;
-using s3g;
+using Charting;
 
 namespace Licensing
 {
@@ -23,7 +23,7 @@ namespace Licensing
         /// <summary>
         /// The color mapping.
         /// </summary>
-        private ShapeStyle colorMapping;
+        private Charting.ColorSpectrum colorMapping;
 
         /// <summary>
         /// The distribution.
@@ -217,7 +217,7 @@ namespace Licensing
         /// <summary>
         /// Gets or sets the color mapping.
         /// </summary>
-        public ShapeStyle ColorMapping
+        public Charting.ColorSpectrum ColorMapping
         {
             get
             {
@@ -258,7 +258,7 @@ namespace Licensing
             {
                 // Without a colour map whose Minimum is strictly below Maximum nothing is drawn,
                 // including the marked bin's outline.
-                if (this.distribution == null || this.distribution.Bins.Count <= 0 || this.colorMapping == null || !(this.colorMapping.Minimum < this.colorMapping.Maximum))
+                if (this.distribution == null || this.distribution.Bins.Count <= 0 || this.colorMapping == null || !(this.colorMapping.MinValue < this.colorMapping.MaxValue))
                 {
                     return;
                 }
@@ -556,10 +556,10 @@ namespace Licensing
             this.markerLayer.PaintLayer += this.PaintBandMarker;
 
             this.AutoScaleMode = AutoScaleMode.None;
-            ChartAxis xaxseries = new ChartAxis { Label = "SPL [dB]", LabelColor = Color.Black, ShowGrid = true };
+            Charting.Axis xaxseries = new Charting.Axis { Caption = "SPL [dB]", CaptionColor = Color.Black, ShowGridLines = true };
             this.XAxis = xaxseries;
 
-            ChartAxis yaxseries = new ChartAxis { Label = "Distribution [%]", LabelColor = Color.Black, ShowGrid = true };
+            Charting.Axis yaxseries = new Charting.Axis { Caption = "Distribution [%]", CaptionColor = Color.Black, ShowGridLines = true };
             this.YAxis = yaxseries;
 
             this.BackColor = Color.White;

@@ -215,7 +215,7 @@ namespace Licensing
             // Arguments are passed as (X, Y), not (Y, X), so the angle is measured from the Y
             // axis.
             var angle =
-                Geometry.Angle2.Atan2(difference.X,
+                global::Geometry.Angle2.Atan2(difference.X,
                                       difference.Y);
             Presenter.ViewMode = CursorForAngle(angle);
         }

@@ -16,7 +16,7 @@ namespace Licensing {
         private readonly IRefreshable2 state;
         private bool isDragging;
 
-        public DragTool(LayoutEngine hotSpot, Bounds2 boundingBox, IPanelModel document, IPositionable teamData, IRefreshable2 state, IProfileHolder worldSpace) : base(new ActionButton[] { new ActionButton("Hover", ActionKind.Hover), new ActionButton("LMB Drag", ActionKind.LeftDrag) }, worldSpace) {
+        public DragTool(LayoutEngine hotSpot, BoundingBox boundingBox, IPanelModel document, IPositionable teamData, IRefreshable2 state, IProfileHolder worldSpace) : base(new ActionButton[] { new ActionButton("Hover", ActionKind.Hover), new ActionButton("LMB Drag", ActionKind.LeftDrag) }, worldSpace) {
             this.state = state;
             // The guide is the bounding box fixed when the tool was built; the owning session
             // replaces the tool whenever that box would change.

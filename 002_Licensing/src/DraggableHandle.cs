@@ -32,7 +32,7 @@ namespace Licensing
         /// <summary>
         /// Created lazily by Rotation, so it stays null until first read.
         /// </summary>
-        private Geometry.Angle2 rotation;
+        private global::Geometry.Angle2 rotation;
 
         private bool isDirty;
 
@@ -182,13 +182,13 @@ namespace Licensing
         /// <summary>
         /// Never returns null: the first read creates a default angle and keeps it.
         /// </summary>
-        public Geometry.Angle2 Rotation
+        public global::Geometry.Angle2 Rotation
         {
             get
             {
                 if (this.rotation == null)
                 {
-                    this.rotation = new Geometry.Angle2();
+                    this.rotation = new global::Geometry.Angle2();
                 }
 
                 return this.rotation;

@@ -1,7 +1,7 @@
 using BRASATRA.Focus;
 using S3.GUI;
 using Persistence2;
-using s3g;
+using Charting;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -70,9 +70,9 @@ namespace Licensing
 
         private Button buttonCancel;
 
-        private DoubleBufferedPanel panelImage;
+        private TransparentPanel panelImage;
 
-        private DoubleBufferedPanel panelZoom;
+        private TransparentPanel panelZoom;
 
         private Panel panelZoomContainer;
 
@@ -516,8 +516,8 @@ namespace Licensing
             this.buttonOK = new Button();
             this.openFileDialog = new OpenFileDialog();
             this.buttonCancel = new Button();
-            this.panelImage = new DoubleBufferedPanel();
-            this.panelZoom = new DoubleBufferedPanel();
+            this.panelImage = new TransparentPanel();
+            this.panelZoom = new TransparentPanel();
             this.panelZoomContainer = new Panel();
             this.groupBox1 = new GroupBox();
             this.numericUpDownYOffset = new NumericUpDown();

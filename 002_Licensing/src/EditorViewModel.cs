@@ -10,9 +10,9 @@ namespace Licensing
 {
     class EditorViewModel : EditorBase, IPanelModel, ITaggable, IKeyHolder, System.IDisposable
     {
-        private readonly s4ob.oxxc<s4sogll.TimedSample> samples;
+        private readonly s4ob.ObservableStore<s4sogll.TimedSample> samples;
         private readonly bool hasExternalHandles;
-        private readonly s4ob.oxxc<s4sogll.psci> sources;
+        private readonly s4ob.ObservableStore<s4sogll.SourcePlacement> sources;
         private readonly System.Collections.Generic.Dictionary<s4sogll.TimedSample, IFrameSource> framesBySample = new System.Collections.Generic.Dictionary<s4sogll.TimedSample, IFrameSource>();
         private readonly System.Collections.Generic.SortedDictionary<s4sogll.TimedSample, SourceItem> itemsBySample = new System.Collections.Generic.SortedDictionary<s4sogll.TimedSample, SourceItem>(new ProgressComparer());
         private readonly System.Collections.Generic.Dictionary<s4sogll.TimedSample, IFrameEntry> entriesBySample = new System.Collections.Generic.Dictionary<s4sogll.TimedSample, IFrameEntry>();
@@ -92,18 +92,18 @@ namespace Licensing
             }
             soundSource = item;
             lastName = item.Label;
-            foreach (var leadSource in soundSource.Project.uqki.xejb<s4sogll.psbc>().cioc())
+            foreach (var leadSource in soundSource.Project.Parameters.GetCollection<s4sogll.SourceDefinition>().GetItems())
             {
-                frames.Add((IFrameSource)new LeadEntry(leadSource as s4sogll.pscb));
+                frames.Add((IFrameSource)new LeadEntry(leadSource as s4sogll.ArraySource));
             }
-            sources = soundSource.Project.uqki.xejb<s4sogll.psci>();
-            samples = soundSource.Project.uqki.xejb<s4sogll.TimedSample>();
-            AddSamples(samples.cioc());
-            samples.cioc();
-            samples.ensz += OnSamplesAdded;
-            samples.enta += OnSamplesRemoved;
-            sources.entd += OnSourcePropertiesChanged;
-            sources.cioc();
+            sources = soundSource.Project.Parameters.GetCollection<s4sogll.SourcePlacement>();
+            samples = soundSource.Project.Parameters.GetCollection<s4sogll.TimedSample>();
+            AddSamples(samples.GetItems());
+            samples.GetItems();
+            samples.ItemsAdded += OnSamplesAdded;
+            samples.ItemsRemoved += OnSamplesRemoved;
+            sources.ItemsChanged += OnSourcePropertiesChanged;
+            sources.GetItems();
             if (mouseHandles != null)
             {
                 sourceList = listProvider.GetList(mouseHandles);
@@ -377,7 +377,7 @@ namespace Licensing
                     }
                     else
                     {
-                        IFrameEntry entry = new HandleBinding(soundSource.Project.uqki, sample, sourceItem, soundSource);
+                        IFrameEntry entry = new HandleBinding(soundSource.Project.Parameters, sample, sourceItem, soundSource);
                         entriesBySample.Add(sample, entry);
                         entries.Add(entry);
                         // itemsBySample is sorted by ProgressComparer. The item just before the
@@ -402,7 +402,7 @@ namespace Licensing
         /// does nothing. Any other non-empty batch still re-syncs with both flags false, which only
         /// detaches and reattaches the handlers.
         /// </summary>
-        private void OnSourcePropertiesChanged(System.Collections.Generic.IEnumerable<System.Tuple<s4sogll.psci, System.ComponentModel.PropertyChangedEventArgs>> changes)
+        private void OnSourcePropertiesChanged(System.Collections.Generic.IEnumerable<System.Tuple<s4sogll.SourcePlacement, System.ComponentModel.PropertyChangedEventArgs>> changes)
         {
             var propertyNames = changes.Select(change => change.Item2.PropertyName).ToArray();
             if (!propertyNames.Any())
@@ -423,11 +423,11 @@ namespace Licensing
             DetachRotationHandler();
             if (updatePosition)
             {
-                layout.jtlt.vxqh((Paths.IConstraint)new Paths.PositionConstraint(sources.cioc().First().wfcn.ToRotatedVector()));
+                layout.jtlt.vxqh((Paths.IConstraint)new Paths.PositionConstraint(sources.GetItems().First().Position.ToRotatedVector()));
             }
             if (updateOrientation)
             {
-                layout.jtlu.vxqh((Paths.IForceConstraint)sources.cioc().First().wfco.ToFrameFromPoints().RotateFrameCcw());
+                layout.jtlu.vxqh((Paths.IForceConstraint)sources.GetItems().First().Orientation.ToFrameFromPoints().RotateFrameCcw());
             }
             AttachPositionHandler();
             AttachRotationHandler();

@@ -4,7 +4,7 @@ namespace Licensing
 	/// Builds editable sound sources. Each one receives this builder's services and the current
 	/// Parent.
 	/// </summary>
-	internal class ElementBuilder : IBuilder<IEditableSoundSource, SystemView, s4sogll.SpeakerDef>
+	internal class ElementBuilder : IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock>
 	{
 		private readonly IItemResolver2 resolver;
 		private readonly ITransactionFactory transactionFactory;
@@ -17,7 +17,7 @@ namespace Licensing
 		private readonly ISnapshotFactory snapshotFactory;
 		private readonly IProjectSettings projectSettings;
 
-		private IBuilder<IEditableSoundSource, SystemView, s4sogll.SpeakerDef> parent;
+		private IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock> parent;
 		public ElementBuilder(IItemResolver2 itemResolver, ITransactionFactory transactions, s4gi.hkfj helperService, s4gi.FileDialogFactory fileDialogs, s4gi.DialogService dialogs, IPlaybackHandleFactory handleFactory, IBatchWriter writer, ISnapshotFactory snapshots, IProjectSettings settings)
 		{
 			dialogService = dialogs;
@@ -34,7 +34,7 @@ namespace Licensing
 			Parent = this;
 		}
 
-		public IBuilder<IEditableSoundSource, SystemView, s4sogll.SpeakerDef> Parent
+		public IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock> Parent
 		{
 			get
 			{
@@ -50,7 +50,7 @@ namespace Licensing
 		/// Each call creates a new session; nothing is cached, and the builder's services are
 		/// shared across every session.
 		/// </summary>
-		public IEditableSoundSource Build(SystemView view, s4sogll.SpeakerDef definition, IMetrics metrics, s4sin.ISoundSourceSettings primarySettings, s4sin.ISoundSourceSettings secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder)
+		public IEditableSoundSource Build(SystemView view, s4sogll.LinearrayBlock definition, IMetrics metrics, s4sin.ISoundSourceSettings primarySettings, s4sin.ISoundSourceSettings secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder)
 		{
 			return new PersistentPluginSession(view, definition, metrics, primarySettings, secondarySettings, network, valueHolder, resolver, transactionFactory, Parent, helper, fileDialogFactory, dialogService, playbackHandleFactory, batchWriter, snapshotFactory, projectSettings);
 		}

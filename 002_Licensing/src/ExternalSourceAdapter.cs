@@ -10,7 +10,7 @@ using S4.Core.Data.Objects;
 using s4sogll;
 using FileDialogs;
 using s4fap;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 using s4sisigui;
 using BRASATRA.Focus.Model;
 using BRASATRA.SoundSources;
@@ -31,11 +31,11 @@ namespace Licensing {
         private readonly IUndoStack undoStack;
         private OptimizerPresenter optimizerPresenter;
         #region armonia definition dependent data
-        private readonly LoudspeakerSource loudspeaker;
+        private readonly s4sogll.LoudspeakerSource loudspeaker;
         private readonly ClusterSource cluster;
         private readonly LinearraySource linearray;
         private readonly List<Message> externalMessages = new List<Message>();
-        private readonly ChangeQuery<TimedSample> elementQuery;
+        private readonly ObservableStore<TimedSample> elementQuery;
         #endregion
         private readonly ISoundProjectFactory projectFactory;
         private readonly ISessionFactory3 networkSessionFactory;
@@ -43,7 +43,7 @@ namespace Licensing {
         private readonly ISessionFactory sessionFactory;
         private readonly IScopeFactory scopeFactory;
         private readonly s4fgi.GuiFramework guiFramework;
-        private readonly s4gco.IDataSourceFactory dataSourceFactory;
+        private readonly s4gco.IModalHostControllerFactory dataSourceFactory;
         private readonly IMapColorCalculatorFactory mapColorCalculatorFactory;
         private readonly IMapPositionCalculatorFactory mapPositionCalculatorFactory;
         private readonly INodeCalculatorFactory nodeCalculatorFactory;
@@ -103,7 +103,7 @@ namespace Licensing {
                     ISessionFactory sessionFactory,
                     IScopeFactory scopeFactory,
                     s4fgi.GuiFramework guiFramework,
-                    s4gco.IDataSourceFactory dataSourceFactory,
+                    s4gco.IModalHostControllerFactory dataSourceFactory,
                     IMapColorCalculatorFactory mapColorCalculatorFactory,
                     IMapPositionCalculatorFactory mapPositionCalculatorFactory,
                     INodeCalculatorFactory nodeCalculatorFactory,
@@ -144,9 +144,9 @@ namespace Licensing {
                     linearray = (Owner as IGraphicItem).BuildLinearray();
                 // Only a linearray is observed for element changes. OnElementsChanged pushes those
                 // changes to the plugin's GLL model.
-                elementQuery = linearray.Changes.Observe<TimedSample>();
-                elementQuery.Changed += new ChangeQueryHandler<TimedSample>(OnElementsChanged);
-                elementQuery.Activate();
+                elementQuery = linearray.Parameters.GetCollection<TimedSample>();
+                elementQuery.ItemsChanged += OnElementsChanged;
+                elementQuery.GetItems();
                 systemObject = linearray;
                 break;
             }
@@ -497,15 +497,15 @@ namespace Licensing {
                 return ret;
             }
         }
-        public override ChangeTracker SystemChanges {
+        public override ObjectExtent Extent {
             get {
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker:
-                      return loudspeaker.Changes;
+                      return loudspeaker.Parameters;
                     case SystemDefinitionType.Cluster:
-                      return cluster.Changes;
+                      return cluster.Parameters;
                     case SystemDefinitionType.Linearray:
-                      return linearray.Changes;
+                      return linearray.Parameters;
                     default:
                       throw new Exception("Type not supported: " + Owner.SystemType.ToString());
                 }
@@ -1386,7 +1386,7 @@ namespace Licensing {
         /// The session is created only once under the lock. Repeated calls just raise the property
         /// change.
         /// </summary>
-        private void InitializeNetwork(s4si.FilterSetTemplate template) {
+        private void InitializeNetwork(s4si.SignalContext template) {
             lock(networkSyncRoot) {
                 if(soundProject==null) {
                     soundProject = networkSessionFactory.CreateSession(audioProject, template);
@@ -1418,11 +1418,11 @@ namespace Licensing {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     nvXGLC = loudspeaker.Definition.WithPosition(GeometryExtensions.RotateQuarterCw(new s3.Point3D(End.X,End.Y,End.Z)));
-                    loudspeaker.Changes.Apply(nvXGLC);
+                    loudspeaker.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Cluster:
                     nvXGLC = cluster.Definition.WithPosition(GeometryExtensions.RotateQuarterCw(new s3.Point3D(End.X,End.Y,End.Z)));
-                    cluster.Changes.Apply(nvXGLC);
+                    cluster.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Linearray:
                     nvXGLC = linearray.Definition.WithPosition(GeometryExtensions.RotateQuarterCw(new s3.Point3D(End.X,End.Y,End.Z)));
@@ -1439,7 +1439,7 @@ namespace Licensing {
         /// </summary>
         private void ApplyLinearrayRecord(Record value) {
             suppressGllSync=true;
-            linearray.Changes.Apply(value);
+            linearray.Parameters.Apply(value);
             suppressGllSync=false;
         }
         private void UpdateOrientation() {
@@ -1447,11 +1447,11 @@ namespace Licensing {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     nvXGLC = loudspeaker.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
-                    loudspeaker.Changes.Apply(nvXGLC);
+                    loudspeaker.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Cluster:
                     nvXGLC = cluster.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
-                    cluster.Changes.Apply(nvXGLC);
+                    cluster.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Linearray:
                     nvXGLC = linearray.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
@@ -1470,11 +1470,11 @@ namespace Licensing {
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker:
                         NXLG=loudspeaker.Definition.WithConfiguration(NGLC);
-                        loudspeaker.Changes.Apply(NXLG);
+                        loudspeaker.Parameters.Apply(NXLG);
                         break;
                     case SystemDefinitionType.Cluster:
                         NXLG=cluster.Definition.WithConfiguration(NGLC);
-                        cluster.Changes.Apply(NXLG);
+                        cluster.Parameters.Apply(NXLG);
                         break;
                     case SystemDefinitionType.Linearray:
                         NXLG=linearray.Definition.WithConfiguration(NGLC);

@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using S4.Core;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

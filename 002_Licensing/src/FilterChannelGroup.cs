@@ -3,7 +3,7 @@ using System.Linq;
 using BRASATRA.ObjectModel.Interfaces;
 using S4.Core.Data.Objects;
 using ProcessorArrays;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 using Geometry;
 
 namespace Licensing

@@ -11,7 +11,7 @@ namespace Licensing
     {
         private readonly s4si.TransferFunction beamData;
         private readonly IEnvelopeParams parameters;
-        private ComplexSpectrum spectrum;
+        private TransferFunction spectrum;
         private TransferFunction transferFunction;
         private double[] coefficients;
         private FirDesigner(s4si.TransferFunction beamData, IEnvelopeParams parameters)
@@ -52,7 +52,7 @@ namespace Licensing
                     FilterType.LowPass, FilterCharacteristic.Butterworth, 8, 1.0, 0.0, FilterResponseType.Magnitude, 18000.0)
                 .Evaluate(relativeComplexSpectrum.GetFrequencies(), out ResponsePoint[] lowPassResponse);
 
-            spectrum = new ComplexSpectrum(relativeComplexSpectrum);
+            spectrum = new TransferFunction(relativeComplexSpectrum);
 
             var re = new double[beamData.ValueCount];
             var im = new double[beamData.ValueCount];

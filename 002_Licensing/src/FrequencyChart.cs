@@ -8,7 +8,7 @@ namespace Licensing
     using System.Linq;
     using System.Windows.Forms;
     using s3;
-    using s3g;
+    using Charting;
     using s4dti;
     using S3.GUI;
     using BRASATRA.Focus;

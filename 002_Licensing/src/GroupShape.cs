@@ -8,19 +8,19 @@ namespace Licensing {
     internal class GroupShape : IPatchSegment
     {
         private readonly Meshes.ShapeKind kind;
-        private readonly Geometry.Vector2 start;
+        private readonly global::Geometry.Vector2 start;
         private readonly bool isVisible;
         private readonly string name;
         private readonly string label;
-        private readonly List<Geometry.Vector2> points;
-        private readonly Geometry.Vector2 end;
+        private readonly List<global::Geometry.Vector2> points;
+        private readonly global::Geometry.Vector2 end;
         private readonly double length;
         private List<GraphicsPath> outlines;
-        private List<Geometry.Vector2> anchors;
+        private List<global::Geometry.Vector2> anchors;
         private int index;
         private int count;
 
-        private GroupShape(string name, string label, bool isVisible, Geometry.Vector2 end, Geometry.Vector2 start, double length, List<Geometry.Vector2> points)
+        private GroupShape(string name, string label, bool isVisible, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double length, List<global::Geometry.Vector2> points)
         {
             // The value -1 marks Index and Count as not set, so their getters return the defaults
             // of 30 and 1.
@@ -35,7 +35,7 @@ namespace Licensing {
             this.points = points;
         }
 
-        public GroupShape(string name, string label, bool isVisible, Geometry.Vector2 end, Geometry.Vector2 start, double length, List<Geometry.Vector2> points,
+        public GroupShape(string name, string label, bool isVisible, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double length, List<global::Geometry.Vector2> points,
             Meshes.ShapeKind kind) : this(name, label, isVisible, end, start, length, points)
         {
             this.kind = kind;
@@ -70,7 +70,7 @@ namespace Licensing {
             }
             set { this.count = value; }
         }
-        public Geometry.Vector2 Start
+        public global::Geometry.Vector2 Start
         {
             get { return this.start; }
         }
@@ -86,11 +86,11 @@ namespace Licensing {
         {
             get { return this.label; }
         }
-        public List<Geometry.Vector2> Points
+        public List<global::Geometry.Vector2> Points
         {
             get { return this.points; }
         }
-        public Geometry.Vector2 End
+        public global::Geometry.Vector2 End
         {
             get { return this.end; }
         }
@@ -107,7 +107,7 @@ namespace Licensing {
                 return this.outlines;
             }
         }
-        public List<Geometry.Vector2> Anchors
+        public List<global::Geometry.Vector2> Anchors
         {
             get
             {

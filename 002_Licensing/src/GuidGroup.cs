@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Licensing
 {
-	internal class GuidGroup : IPersistable
+	internal class GuidGroup : Persistence2.IPersistable
 	{
 		private readonly List<Guid> guids;
 

@@ -20,7 +20,7 @@ namespace Licensing
         private NumericUpDown numericUpDownLowerHeightLimit;
         private NumericUpDown numericUpDownUpperHeightLimit;
         private CheckBox checkBoxUpperHeightLimit;
-        private s3g.Divider dividerLabel;
+        private Charting.EtchedLabel dividerLabel;
         private Button buttonOK;
         private Button buttonCancel;
         private Panel panelIndividualLimit;
@@ -114,7 +114,7 @@ namespace Licensing
             this.numericUpDownLowerHeightLimit = new System.Windows.Forms.NumericUpDown();
             this.numericUpDownUpperHeightLimit = new System.Windows.Forms.NumericUpDown();
             this.checkBoxUpperHeightLimit = new System.Windows.Forms.CheckBox();
-            this.dividerLabel = new s3g.Divider();
+            this.dividerLabel = new Charting.EtchedLabel();
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.panelIndividualLimit = new System.Windows.Forms.Panel();
@@ -168,9 +168,9 @@ namespace Licensing
             // dividerLabel1
             // 
             resources.ApplyResources(this.dividerLabel, "dividerLabel1");
-            this.dividerLabel.Vertical = false;
-            this.dividerLabel.LineOffset = 0;
-            this.dividerLabel.LineStyle = System.Windows.Forms.Border3DStyle.Etched;
+            this.dividerLabel.AutoSize = false;
+            this.dividerLabel.LineLengthRatio = 0;
+            this.dividerLabel.Bordered = System.Windows.Forms.Border3DStyle.Etched;
             this.dividerLabel.Name = "dividerLabel1";
             // 
             // buttonOK

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Exposes the host sink.
         /// </summary>
-        s4un.IUnitSink Host { get; }
+        Measurement.IUnitManager Host { get; }
     }
 }

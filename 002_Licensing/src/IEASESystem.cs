@@ -10,7 +10,7 @@ namespace Licensing
     /// Configure takes a single spectrum and an array of spectra together with a parallel weights
     /// array.
     /// </summary>
-    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.ComplexSpectrum spectrum, s3.AirMedium interval, bool enabled, s4si.ComplexSpectrum[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
+    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.TransferFunction spectrum, s3.AirMedium interval, bool enabled, s4si.TransferFunction[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
 
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
@@ -393,8 +393,8 @@ namespace Licensing
         List<FilterCondition> Segments { get; }
         List<Tuple<string, Image>> Thumbnails { get; }
         bool IsSelected { get; }
-        Geometry.Transform Start { get; set; }
-        Geometry.Vector32 End { get; set; }
+        global::Geometry.Transform Start { get; set; }
+        global::Geometry.Vector32 End { get; set; }
         IStyleInfo Owner { get; set; }
         double Duration { get; }
         string Label2 { get; }
@@ -445,7 +445,7 @@ namespace Licensing
         SystemView Kind { get; }
         IPatchTable Table { get; }
         List<bool> Flags { get; }
-        Geometry.Angle2 Length { get; }
+        global::Geometry.Angle2 Length { get; }
         s4sogll.LinearraySource Schedule2 { get; }
         EventRunner.Optional<eaba.Preset> Sequence { get; }
         s4sogll.LinearrayBlock Clock { get; }
@@ -529,7 +529,7 @@ namespace Licensing
     {
         event Action Changed;
         IEnumerable<s4sin.ConnectionRequest> Sources { get; }
-        GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.FilterSetTemplate template, s3.AirMedium interval);
+        GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval);
         int Count { get; }
     }
 
@@ -648,7 +648,7 @@ namespace Licensing
 
     internal interface ISessionFactory3
     {
-        ISoundProject CreateSession(IAudioProject project, s4si.FilterSetTemplate template);
+        ISoundProject CreateSession(IAudioProject project, s4si.SignalContext template);
     }
 
     /// <summary>
@@ -737,30 +737,30 @@ namespace Licensing
         string Name { get; set; }
         double Level { get; set; }
         Guid Id { get; set; }
-        Geometry.Transform Start { get; }
-        Geometry.Vector32 End { get; }
-        Geometry.Vector32 Anchor { get; }
-        Geometry.Vector32 Pivot { get; }
+        global::Geometry.Transform Start { get; }
+        global::Geometry.Vector32 End { get; }
+        global::Geometry.Vector32 Anchor { get; }
+        global::Geometry.Vector32 Pivot { get; }
         event Action Loaded;
         event Action Saved;
         event Action Cleared;
         event Action Changed;
         SpeakerElement Snapshot();
         void Commit();
-        void Move(Geometry.Vector32 offset, double amount);
+        void Move(global::Geometry.Vector32 offset, double amount);
     }
 
     internal interface IPatchItem
     {
         eaba.Mesh Kind { get; }
-        Geometry.Vector32 Start { get; }
+        global::Geometry.Vector32 Start { get; }
         double Volume { get; }
         string Name { get; }
         string Label { get; }
-        Geometry.Vector32 End { get; }
+        global::Geometry.Vector32 End { get; }
         bool IsEnabled { get; }
         List<GraphicsPath> Outlines { get; }
-        List<Geometry.Vector32> Points { get; }
+        List<global::Geometry.Vector32> Points { get; }
         double Duration { get; }
     }
 
@@ -781,14 +781,14 @@ namespace Licensing
         eaba.Mesh Kind { get; }
         int Index { get; set; }
         int Count { get; set; }
-        Geometry.Vector32 Start { get; }
+        global::Geometry.Vector32 Start { get; }
         bool IsVisible { get; }
         string Name { get; }
         string Label { get; }
-        List<Geometry.Vector32> Points { get; }
-        Geometry.Vector32 End { get; }
+        List<global::Geometry.Vector32> Points { get; }
+        global::Geometry.Vector32 End { get; }
         IEnumerable<GraphicsPath> Outlines { get; }
-        List<Geometry.Vector32> Anchors { get; }
+        List<global::Geometry.Vector32> Anchors { get; }
         double Length { get; }
     }
 
@@ -796,7 +796,7 @@ namespace Licensing
     {
         int Index { get; set; }
         IList<SpeakerElement> Items { get; }
-        Geometry.Vector32 Start { get; }
+        global::Geometry.Vector32 Start { get; }
         List<IPatchMarker> Segments { get; }
         IPatchSegment Current { get; set; }
         bool IsLocked { get; set; }
@@ -813,7 +813,7 @@ namespace Licensing
         LinearArrayModel CreateItem(IEditableSoundSource source);
         void Merge(IPatchTrack track);
         double GetStart(int index);
-        int GetIndex(Geometry.Angle2 angle);
+        int GetIndex(global::Geometry.Angle2 angle);
         int GetChannel(string name);
         /// <summary>
         /// includeHidden decides whether hidden segments are returned.
@@ -913,7 +913,7 @@ namespace Licensing
 
     internal interface ITemplateMerger
     {
-        IRouteSource Merge(IRouteSource source, s4si.FilterSet filterSet, s4si.FilterSetTemplate template);
+        IRouteSource Merge(IRouteSource source, s4si.FilterSet filterSet, s4si.SignalContext template);
     }
 
     internal interface ILookupProvider

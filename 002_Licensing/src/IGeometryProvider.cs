@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Computes bounds on each call.
         /// </summary>
-        s4ge.Bounds2 CalculateBounds();
+        s4ge.BoundingBox CalculateBounds();
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates a processing module bound to a sink.
         /// </summary>
-        IProcessingModule CreateProcessingModule(s4un.IUnitSink sink);
+        IProcessingModule CreateProcessingModule(Measurement.IUnitManager sink);
     }
 }

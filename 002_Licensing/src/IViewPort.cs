@@ -11,15 +11,15 @@ namespace Licensing
         /// <summary>
         /// Creates, highlight and selection styles are separate calls.
         /// </summary>
-        s3g.ShapeStyle CreateStyle();
+        Charting.ColorSpectrum CreateStyle();
         void Reset();
         void Refresh(object sender, bool redraw, bool notify);
         /// <summary>
         /// Redeclares ToString as part of the contract.
         /// </summary>
         string ToString();
-        s3g.ShapeStyle GetHighlightStyle();
-        s3g.ShapeStyle GetSelectionStyle();
+        Charting.ColorSpectrum GetHighlightStyle();
+        Charting.ColorSpectrum GetSelectionStyle();
         /// <summary>
         /// Positioning in float coordinates.
         /// </summary>

@@ -14,7 +14,7 @@ namespace Licensing
 
         private Dictionary<ISoundSourceItem, double> channelValues;
 
-        private Geometry.Vector32 position;
+        private global::Geometry.Vector32 position;
 
         private object tag;
 
@@ -32,7 +32,7 @@ namespace Licensing
         /// <param name="resolution">Resolution (same in x, y and z room direction)</param>
         /// <param name="tag">A tag, usually a source data object, a layer object for layers and null for background</param>
         /// <exception cref="ArgumentNullException">If the position is null</exception>
-        public Sample(Geometry.Vector32 position, ViewFlags2 resolution, object tag = null)
+        public Sample(global::Geometry.Vector32 position, ViewFlags2 resolution, object tag = null)
         {
             if (position == null)
             {
@@ -100,7 +100,7 @@ namespace Licensing
         /// <summary>
         /// The position of the point
         /// </summary>
-        public Geometry.Vector32 Position
+        public global::Geometry.Vector32 Position
         {
             get
             {
@@ -202,16 +202,16 @@ namespace Licensing
         private s3.SampledScale minimum;
 
         // The discrete frequency resolution
-        private s4si.FilterSetTemplate minimumPoint;
+        private s4si.SignalContext minimumPoint;
 
         // The discrete impulse response length
         private s3.SampledScale maximum;
 
         // The discrete impulse response length
-        private s4si.FilterSetTemplate maximumPoint;
+        private s4si.SignalContext maximumPoint;
 
         // The complex transfer function for the IR
-        private s4si.ComplexSpectrum step;
+        private s4si.TransferFunction step;
 
         public s3.AirMedium Baseline
         {
@@ -227,7 +227,7 @@ namespace Licensing
         }
 
         // The discrete frequency resolution
-        public s4si.FilterSetTemplate MinimumPoint
+        public s4si.SignalContext MinimumPoint
         {
             get { return this.minimumPoint; }
             private set { this.minimumPoint = value; }
@@ -241,14 +241,14 @@ namespace Licensing
         }
 
         // The discrete impulse response length
-        public s4si.FilterSetTemplate MaximumPoint
+        public s4si.SignalContext MaximumPoint
         {
             get { return this.maximumPoint; }
             private set { this.maximumPoint = value; }
         }
 
         // The complex transfer function for the IR
-        public s4si.ComplexSpectrum Step
+        public s4si.TransferFunction Step
         {
             get { return this.step; }
             private set { this.step = value; }
@@ -259,7 +259,7 @@ namespace Licensing
             Minimum = timeResolution;
             MinimumPoint = BandSpacing.ToFrequencyArray(timeResolution);
             Maximum = responseLength;
-            s4si.FilterSetTemplate frequencies = BandSpacing.ToFrequencyArray(responseLength);
+            s4si.SignalContext frequencies = BandSpacing.ToFrequencyArray(responseLength);
             // If the response-length grid covers the time-resolution grid, the smaller grid is
             // reused for both.
             if (frequencies.Covers(MinimumPoint))
@@ -272,7 +272,7 @@ namespace Licensing
             }
             
             // Compose an impulse response.
-            Step = new s4si.ComplexSpectrum(MinimumPoint);
+            Step = new s4si.TransferFunction(MinimumPoint);
             {
                 s3.SampledScale axis;
                 double[] values;

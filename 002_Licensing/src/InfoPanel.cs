@@ -23,7 +23,7 @@ namespace Licensing
         private IContainer components;
         private ComboBox comboBoxClassWidth;
         private GroupBox groupBoxDistributionInformation;
-        private s3g.DoubleBufferedPanel panelDistributionData;
+        private Charting.TransparentPanel panelDistributionData;
 
         public InfoPanel()
         {
@@ -195,7 +195,7 @@ namespace Licensing
             ComponentResourceManager resources = new ComponentResourceManager(typeof(InfoPanel));
             comboBoxClassWidth = new ComboBox();
             groupBoxDistributionInformation = new GroupBox();
-            panelDistributionData = new s3g.DoubleBufferedPanel();
+            panelDistributionData = new Charting.TransparentPanel();
             groupBoxDistributionInformation.SuspendLayout();
             SuspendLayout();
 

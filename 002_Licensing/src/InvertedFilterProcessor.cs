@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using S4.Core;
 using Signals;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 using ProcessorArrays;
 using Geometry;
 
@@ -21,7 +21,7 @@ namespace Licensing
             this.invertedInputFilters = invertedInputFilters;
         }
 
-        public ComplexSpectrum[] Process(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, ComplexSpectrum> input)
+        public TransferFunction[] Process(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, TransferFunction> input)
         {
             // The model is expected to be a route set; any other model leaves this null and the
             // later calls fail.
@@ -38,14 +38,14 @@ namespace Licensing
             // connections must share the same order.
             int index = GetConnectionIndex(project, connection);
 
-            ComplexSpectrum filter = this.CreateFilter(input, index);
+            TransferFunction filter = this.CreateFilter(input, index);
 
             return this.Compute(receivers, project, connection, filter);
         }
 
-        private ComplexSpectrum[] Compute(hfaw[] receivers, IAudioProject project, ConnectionRequest connection, ComplexSpectrum filter)
+        private TransferFunction[] Compute(hfaw[] receivers, IAudioProject project, ConnectionRequest connection, TransferFunction filter)
         {
-            ComplexSpectrum[] results = new ComplexSpectrum[receivers.Length];
+            TransferFunction[] results = new TransferFunction[receivers.Length];
 
             double[] levels = new double[receivers.Length];
 
@@ -56,7 +56,7 @@ namespace Licensing
             return results;
         }
 
-        private ComplexSpectrum CreateFilter(Tuple<ObjectId, ComplexSpectrum> input, int index)
+        private TransferFunction CreateFilter(Tuple<ObjectId, TransferFunction> input, int index)
         {
             // The inverted route is applied to the input spectrum, cancelling the channel's own
             // filter from the input.
@@ -68,7 +68,7 @@ namespace Licensing
             return ((IConnectionView)project).xdvz.IndexOf(connection);
         }
 
-        private static ConnectionRequest FindConnection(Tuple<ObjectId, ComplexSpectrum> input, IAudioProject project)
+        private static ConnectionRequest FindConnection(Tuple<ObjectId, TransferFunction> input, IAudioProject project)
         {
             return ((IConnectionView)project).xdvz.Single(connection => connection.Id == input.Item1);
         }

@@ -12,7 +12,7 @@ namespace Licensing
         #region Fields
 
         private readonly Paths.ConnectorSource _body = new Paths.ConnectorSource();
-        private readonly s4sogll.pscb _element;
+        private readonly s4sogll.ArraySource _element;
         private ItemCollector _collector;
         private IFrameEntry _owner;
         private Action<Severity2> _stateChanged;
@@ -22,7 +22,7 @@ namespace Licensing
 
         #region Constructors
 
-        public LeadEntry(s4sogll.pscb element)
+        public LeadEntry(s4sogll.ArraySource element)
         {
             _element = element;
             // Cells are rebuilt only when FrameTypeDefinition changes, and listeners then get

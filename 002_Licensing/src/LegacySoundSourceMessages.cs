@@ -59,15 +59,15 @@ namespace Licensing
             EventRaiser.Raise(Changed);
         }
 
-        private SortItem CreateSortItem(FilterCondition condition)
+        private FocusNote CreateSortItem(FilterCondition condition)
         {
-            return new SortItem(_legacySoundSource, condition);
+            return new FocusNote(_legacySoundSource, condition);
         }
 
-        private ValidationIssue CreateMessage(SortItem item)
+        private ValidationIssue CreateMessage(FocusNote item)
         {
             // Items that are not warnings are always reported as errors.
-            return new ValidationIssue(item.IsWarning ? Severity.Warning : Severity.Error, item.Text, _legacySoundSource.Key.ToString());
+            return new ValidationIssue(item.IsWarning ? Severity.Warning : Severity.Error, item.Message, _legacySoundSource.Key.ToString());
         }
     }
 }

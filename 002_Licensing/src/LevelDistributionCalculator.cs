@@ -1,9 +1,10 @@
 using BRASATRA.Focus.GUI.Interfaces;
 using S4.Core;
 using ProcessorArrays;
-using S4.SignalProc.Interfaces;
+using Signals;
 using System.Collections.Generic;
-using BRASATRA.SoundSources.Interfaces;
+using S4.SignalNetwork.Objects.Interfaces;
+using Geometry;
 using S3;
 using System.Numerics;
 namespace Licensing
@@ -16,13 +17,13 @@ internal class LevelDistributionCalculator : ILevelCalculator
 /// <summary>
 /// Throws when no project has a key matching the input id. Only the first match is used.
 /// </summary>
-public ComplexSpectrum[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, System.Tuple<ObjectId, ComplexSpectrum> input)
+public TransferFunction[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, System.Tuple<ObjectId, TransferFunction> input)
 {
-ComplexSpectrum spectrum = input.Item2;
+TransferFunction spectrum = input.Item2;
 ChannelGroupModel channelGroups = model as ChannelGroupModel;
 foreach (ISoundProject project in channelGroups.Sessions)
 {
-IList<IDataObjectSource> sources = project.Groups;
+IList<IChangeNotifier> sources = project.Groups;
 IList<ObjectId> keys = project.Keys;
 // The channel count comes from the first group, so every project needs at least one group.
 IList<ConnectionRequest> inputs = sources[0].yokf.xdvz;
@@ -42,14 +43,14 @@ throw new System.Exception("Specified input not found!");
 /// Fills the chosen input channel with the spectrum and every other channel with silence. Each
 /// group then maps the channel list in order.
 /// </summary>
-private static ComplexSpectrum[] ComputeLevels(int inputCount, ComplexSpectrum spectrum, int inputIndex, IList<IDataObjectSource> sources, hfaw[] receivers, IAudioProject project, Interval interval)
+private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction spectrum, int inputIndex, IList<IChangeNotifier> sources, hfaw[] receivers, IAudioProject project, Interval interval)
 {
-List<ComplexSpectrum> current = new List<ComplexSpectrum>();
-List<ComplexSpectrum> next = new List<ComplexSpectrum>();
-ComplexSpectrum silence = new ComplexSpectrum(spectrum.mtsz);
+List<TransferFunction> current = new List<TransferFunction>();
+List<TransferFunction> next = new List<TransferFunction>();
+TransferFunction silence = new TransferFunction(spectrum.mtsz);
 double[] levels = new double[receivers.Length];
-ComplexSpectrum[] results;
-ComplexSpectrum[] partial;
+TransferFunction[] results;
+TransferFunction[] partial;
 IList<ConnectionRequest> outputs;
 Point3D[] positions;
 bool isFirst;
@@ -62,26 +63,26 @@ for (int channel = 0; channel < inputCount; channel++)
 {
 if (channel == inputIndex)
 {
-current.Add(new ComplexSpectrum(spectrum));
+current.Add(new TransferFunction(spectrum));
 }
 else
 {
-current.Add(new ComplexSpectrum(silence));
+current.Add(new TransferFunction(silence));
 }
 }
 
-foreach (IDataObjectSource source in sources)
+foreach (IChangeNotifier source in sources)
 {
 source.yokf.udia(current, next);
 // The two buffers are swapped, so after the loop current holds the last group's output and next is
 // scratch.
-List<ComplexSpectrum> swap = current;
+List<TransferFunction> swap = current;
 current = next;
 next = swap;
 }
 
-results = new ComplexSpectrum[receivers.Length];
-partial = new ComplexSpectrum[receivers.Length];
+results = new TransferFunction[receivers.Length];
+partial = new TransferFunction[receivers.Length];
 outputs = ((IConnectionView)project).xdvz;
 positions = new Point3D[receivers.Length];
 for (int receiver = 0; receiver < receivers.Length; receiver++)
@@ -115,7 +116,7 @@ results[receiver].kjen(partial[receiver]);
 // With no audible output at all, every receiver gets the same empty spectrum instance.
 if (isFirst)
 {
-ComplexSpectrum empty = new ComplexSpectrum(spectrum.mtsz);
+TransferFunction empty = new TransferFunction(spectrum.mtsz);
 for (int receiver = 0; receiver < results.Length; receiver++)
 {
 results[receiver] = empty;
@@ -125,7 +126,7 @@ results[receiver] = empty;
 return results;
 }
 
-private static bool IsSilent(ComplexSpectrum spectrum)
+private static bool IsSilent(TransferFunction spectrum)
 {
 for (int bin = 0; bin < spectrum.mtsz; bin++)
 {

@@ -13,7 +13,7 @@ namespace Licensing
 	/// result class of each point and processed in batches, then publishes them into the level
 	/// spectra collection.
 	/// </summary>
-	internal class LevelMappingCalculation : DataSinkBase, IJobRunner, IMappingSink, IDisposable
+	internal class LevelMappingCalculation : Agents.Agent, IJobRunner, IMappingSink, IDisposable
 	{
 		private const int TimedOutCalculationFinalizeTimeout = 100;
 		private const int ChangedInputTriggeredCalculationFinalizeTimeout = 300;
@@ -30,7 +30,7 @@ namespace Licensing
 			new Dictionary<IExportableNode, SoundSourceData>();
 		private readonly object directSoundCalculationInputsSync = new object();
 		private readonly Dictionary<Sample, double[]> simulationPointSplSums = new Dictionary<Sample, double[]>();
-		private readonly Dictionary<Sample, ComplexSpectrum> simulationPointSpectra = new Dictionary<Sample, ComplexSpectrum>();
+		private readonly Dictionary<Sample, TransferFunction> simulationPointSpectra = new Dictionary<Sample, TransferFunction>();
 		/// <summary>
 		/// Reference amplitude shared by the dB-to-linear and attenuation conversions, so summed
 		/// and reference levels use the same scale.
@@ -82,7 +82,7 @@ namespace Licensing
 			ISolver directSoundCalculator,
 			bool runCalculationsInitially,
 			ThreadPriority priority
-		) : base((IComponent)levelSpectraDataObject)
+		) : base((Agents.IWorkItem)levelSpectraDataObject)
 		{
 			if (mappingPointsDataObject == null) throw new ArgumentNullException("mappingPointsDataObject");
 			if (airPropertiesDataObject == null) throw new ArgumentNullException("airPropertiesDataObject");
@@ -107,11 +107,11 @@ namespace Licensing
 			this.directSoundCalculator = directSoundCalculator;
 			ThreadPriority = priority;
 
-			AddInputForTrigger((IComponent)airPropertiesDataObject);
-			AddInputForTrigger((IComponent)mappingPointsDataObject);
-			AddInputForTrigger((IComponent)simulationSettingsDataObject);
-			AddInputForTrigger((IComponent)resultFrequenciesDataObject);
-			AddInputForTrigger((IComponent)soundPressureSummationSettingsDataObject);
+			AddInputForTrigger((Agents.IWorkItem)airPropertiesDataObject);
+			AddInputForTrigger((Agents.IWorkItem)mappingPointsDataObject);
+			AddInputForTrigger((Agents.IWorkItem)simulationSettingsDataObject);
+			AddInputForTrigger((Agents.IWorkItem)resultFrequenciesDataObject);
+			AddInputForTrigger((Agents.IWorkItem)soundPressureSummationSettingsDataObject);
 
 			// Delayed trigger lets several input changes arriving together start one calculation
 			// after 300 ms.
@@ -133,9 +133,9 @@ namespace Licensing
 			// calculation thread.
 			lock (directSoundCalculationInputsSync)
 			{
-				AddInputForTrigger((IComponent)directSoundCalculationInput);
-				AddInputForTrigger((IComponent)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
-				AddInputForTrigger((IComponent)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
+				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationInput);
+				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
+				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
 				// Registering the same node again replaces its algorithm input rather than adding
 				// a second entry.
 				directSoundCalculationInputs[directSoundCalculationInput] = directSoundCalculationAlgorithmInput;
@@ -148,9 +148,9 @@ namespace Licensing
 			// indexer is used before Remove.
 			lock (directSoundCalculationInputsSync)
 			{
-				RemoveInputFromTrigger((IComponent)directSoundCalculationInput);
-				RemoveInputFromTrigger((IComponent)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
-				RemoveInputFromTrigger((IComponent)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
+				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInput);
+				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
+				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
 				directSoundCalculationInputs.Remove(directSoundCalculationInput);
 			}
 		}
@@ -184,7 +184,7 @@ namespace Licensing
 			guiFramework.Invoke(() => calculationProgress.SetPan(calculationProgressValue));
 		}
 
-		protected override void UpdateSink(IList<IComponent> data)
+		protected override void UpdateSink(IList<Agents.IWorkItem> data)
 		{
 			// Works on a snapshot so Run and Cancel can change registrations while the calculation
 			// is in progress.
@@ -308,7 +308,7 @@ namespace Licensing
 			{
 				// Every accumulator uses the first source's frequency grid; UpdateSink already
 				// rejected sources with differing grids.
-				simulationPointSpectra[targetPoint] = new ComplexSpectrum(inputs.Values.First().SoundSourceInputDelays.Spectra.First().Frequencies);
+				simulationPointSpectra[targetPoint] = new TransferFunction(inputs.Values.First().SoundSourceInputDelays.Spectra.First().Frequencies);
 				simulationPointSplSums[targetPoint] = new double[resultFrequenciesDataObject.Source.Count];
 			}
 		}
@@ -365,7 +365,7 @@ namespace Licensing
 				var levels = GetSoundPressureLevels(targetPoint);
 				if (soundPressureSummationSettingsDataObject.IsActive)
 				{
-					var spectrum = new FilteredSpectrum((FilteredSpectrum)simulationPointSpectra[targetPoint]);
+					var spectrum = new Spectrum((Spectrum)simulationPointSpectra[targetPoint]);
 					spectrum = ResampleToResultFrequencies(spectrum);
 					var referenceLevels = new double[spectrum.Frequencies.Count];
 					for (var i = 0; i < spectrum.Frequencies.Count; i++)
@@ -449,13 +449,13 @@ namespace Licensing
 				}
 		}
 
-		private void SetObserverReferenceFrequency(ComplexSpectrum referenceFrequencies, Sample targetPoint)
+		private void SetObserverReferenceFrequency(TransferFunction referenceFrequencies, Sample targetPoint)
 		{
-			ComplexSpectrum observerReferenceFrequency = new ComplexSpectrum(referenceFrequencies);
+			TransferFunction observerReferenceFrequency = new TransferFunction(referenceFrequencies);
 			simulationPointSpectra[targetPoint].Add(observerReferenceFrequency);
 		}
 
-		private void AddValuesToSPLResult(Sample targetPoint, ISourceGroup source, FilteredSpectrum result)
+		private void AddValuesToSPLResult(Sample targetPoint, ISourceGroup source, Spectrum result)
 		{
 			double[] sPLResult = simulationPointSplSums[targetPoint];
 			List<double> finalResult = new List<double>();
@@ -470,7 +470,7 @@ namespace Licensing
 			targetPoint.SourceLevels.SetLevels(source, finalResult);
 		}
 
-		private FilteredSpectrum ResampleToResultFrequencies(FilteredSpectrum spectrum)
+		private Spectrum ResampleToResultFrequencies(Spectrum spectrum)
 		{
 			if (!spectrum.Frequencies.SameAs(resultFrequenciesDataObject.Source))
 			{

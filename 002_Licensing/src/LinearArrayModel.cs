@@ -13,7 +13,7 @@ namespace Licensing {
         private int primaryPinpoint;
         private int secondaryPinpoint;
         private Direction pinpointMode;
-        private Geometry.Vector32 center;
+        private global::Geometry.Vector32 center;
         private System.Collections.Generic.List<IPatchMarker> connectors;
 
         /// <summary>
@@ -250,10 +250,10 @@ namespace Licensing {
         /// Length-weighted centroid of the frame and all boxes. Example: a frame of length 1 at x=0
         /// and one box of duration 3 at x=4 gives x=3. If every weight is 0, this divides by zero.
         /// </summary>
-        public Geometry.Vector32 Start {
+        public global::Geometry.Vector32 Start {
             get {
                 if (frame == null) {
-                    center = new Geometry.Vector32();
+                    center = new global::Geometry.Vector32();
                 } else {
                     double weight = frame.Length;
                     center = frame.Start.kcst() * frame.Length;
@@ -294,15 +294,15 @@ namespace Licensing {
         /// subtracted from a fixed reference angle.
         /// </summary>
         public double GetStart(int index) {
-            Geometry.Vector32 point = Current.Points[index];
-            Geometry.Vector32 centre = Start;
-            return Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.qrpm - centre.qrpm, point.qrpo - centre.qrpo);
+            global::Geometry.Vector32 point = Current.Points[index];
+            global::Geometry.Vector32 centre = Start;
+            return global::Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.qrpm - centre.qrpm, point.qrpo - centre.qrpo);
         }
         /// <summary>
         /// Index of the point whose angle is nearest to the given angle, or -1 when the frame has
         /// no points.
         /// </summary>
-        public int GetIndex(Geometry.Angle2 angle) {
+        public int GetIndex(global::Geometry.Angle2 angle) {
             double smallest = double.MaxValue;
             int best = -1;
             for (int i = 0; i < Current.Points.Count; i++) {
@@ -442,11 +442,11 @@ namespace Licensing {
         /// end, and the others stack upward by rotating the output end offset.
         /// </summary>
         public void Clear() {
-            Geometry.Vector32 anchor;
-            Geometry.Transform orientation;
+            global::Geometry.Vector32 anchor;
+            global::Geometry.Transform orientation;
             if (frame.IsVisible) {
                 anchor = frame.End;
-                orientation = new Geometry.Transform();
+                orientation = new global::Geometry.Transform();
                 for (int i = 0; i < boxes.Count; i++) {
                     // The splay angle is relative to the previous box's orientation.
                     boxes.Items[i].Move(anchor, orientation.grdk.dvvl - Segments[i].Position.ltpp);
@@ -456,16 +456,16 @@ namespace Licensing {
                 return;
             }
             anchor = frame.End;
-            orientation = new Geometry.Transform();
+            orientation = new global::Geometry.Transform();
             for (int i = 0; i < boxes.Count; i++) {
                 SpeakerElement box = boxes.Items[i];
                 // Angles add up, so each box's tilt is the sum of every connector angle above it.
                 orientation.grdk.dvvl = orientation.grdk.dvvl + Segments[i].Position.ltpp;
-                Geometry.Vector32 offset = new Geometry.Vector32();
+                global::Geometry.Vector32 offset = new global::Geometry.Vector32();
                 offset.qrpm = box.Output.End.qrpm * orientation.grdk.dvvj - box.Output.End.qrpo * orientation.grdk.dvvm;
                 offset.qrpn = box.Output.End.qrpn;
                 offset.qrpo = box.Output.End.qrpm * orientation.grdk.dvvm + box.Output.End.qrpo * orientation.grdk.dvvj;
-                Geometry.Vector32 position = anchor - offset;
+                global::Geometry.Vector32 position = anchor - offset;
                 box.Move(position, orientation.grdk.dvvl);
                 anchor = position;
             }

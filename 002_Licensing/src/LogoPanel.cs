@@ -19,7 +19,7 @@ namespace Licensing
         private readonly s4dti.IImagePaint splashImage;
         private IStyleInfo license;
         private IContainer components;
-        private s3g.DoubleBufferedPanel transparentPanel1;
+        private Charting.TransparentPanel transparentPanel1;
 
         public LogoPanel()
         {
@@ -162,7 +162,7 @@ namespace Licensing
 
         private void InitializeComponent()
         {
-            transparentPanel1 = new s3g.DoubleBufferedPanel();
+            transparentPanel1 = new Charting.TransparentPanel();
             SuspendLayout();
 
             transparentPanel1.BackColor = Color.Transparent;

@@ -62,7 +62,7 @@ namespace Licensing
             this.engine = engineHandle;
             this.valueHolder = holder;
             this.builder = documentBuilder;
-            this.source = engine.ulkg();
+            this.source = engine.CreateSource();
             patt = source;
             patm = metrics;
             patx = new SoundSourceProcessor((Channel)source);
@@ -449,7 +449,7 @@ namespace Licensing
             return SystemGeometry.GetComponentPoints(this);
         }
 
-        public override SceneNodes Extent { get { return source.uqki; } }
+        public override s4ob.ObjectExtent Extent { get { return source.Parameters; } }
 
         public override void Commit()
         {

@@ -14,7 +14,7 @@ namespace Licensing
     class MappedResult : IBlockReader
     {
         private readonly IList<double> delays;
-        private readonly FilterSetTemplate frequencies;
+        private readonly SignalContext frequencies;
         private readonly MemoryMappedFile file;
         private readonly long offset;
         private readonly int complexValueCount;
@@ -22,7 +22,7 @@ namespace Licensing
         private readonly int spectrumCount;
         private readonly int frequencyCount;
         private readonly int realByteCount;
-        private readonly FilterSetTemplate filterFrequencies;
+        private readonly SignalContext filterFrequencies;
         private readonly int filterFrequencyCount;
 
         public MappedResult(SpectrumResult inputResult, MemoryMappedFile file, long offset)
@@ -103,7 +103,7 @@ namespace Licensing
         /// Packs spectra row by row as interleaved real and imaginary pairs, 2 * frequencyCount
         /// doubles per spectrum.
         /// </summary>
-        private double[] Flatten(IList<ComplexSpectrum> spectra)
+        private double[] Flatten(IList<TransferFunction> spectra)
         {
             var values = new double[spectra.Count * frequencyCount * 2];
             for (var i = 0; i < spectra.Count; i++)
@@ -121,7 +121,7 @@ namespace Licensing
         /// <summary>
         /// Packs one real value per filter frequency, filterFrequencyCount doubles per spectrum.
         /// </summary>
-        private double[] Flatten(IList<FilteredSpectrum> spectra)
+        private double[] Flatten(IList<Spectrum> spectra)
         {
             var values = new double[spectra.Count * filterFrequencyCount];
             for (var i = 0; i < spectra.Count; i++)
@@ -135,13 +135,13 @@ namespace Licensing
             return values;
         }
 
-        private IList<ComplexSpectrum> ToComplexSpectra(double[] values)
+        private IList<TransferFunction> ToComplexSpectra(double[] values)
         {
-            var spectra = new List<ComplexSpectrum>();
+            var spectra = new List<TransferFunction>();
             // Rebuilds spectrumCount spectra, each sharing the stored frequency set instance.
             for (var i = 0; i < spectrumCount; i++)
             {
-                var spectrum = new ComplexSpectrum(frequencies);
+                var spectrum = new TransferFunction(frequencies);
                 var j = i * frequencyCount * 2;
                 for (var k = 0; k < frequencyCount; k++)
                 {
@@ -153,14 +153,14 @@ namespace Licensing
             return spectra;
         }
 
-        private IList<FilteredSpectrum> ToFilteredSpectra(double[] values)
+        private IList<Spectrum> ToFilteredSpectra(double[] values)
         {
-            var spectra = new List<FilteredSpectrum>();
+            var spectra = new List<Spectrum>();
             // Uses spectrumCount, the number of transfer functions, as the count of filtered
             // spectra too.
             for (var i = 0; i < spectrumCount; i++)
             {
-                var spectrum = new FilteredSpectrum(filterFrequencies);
+                var spectrum = new Spectrum(filterFrequencies);
                 var j = i * filterFrequencyCount;
                 for (var k = 0; k < filterFrequencyCount; k++)
                 {

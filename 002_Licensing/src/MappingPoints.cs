@@ -8,7 +8,7 @@ namespace Licensing
 	/// <summary>
 	/// Output model: the current mapping samples and the grid bounds that produced them.
 	/// </summary>
-	internal class MappingPoints : DataObjectBase, IDataModel, IComponent
+	internal class MappingPoints : Agents.DataObject, IDataModel, Agents.IWorkItem
 	{
 		public MappingPoints() : base(DataObjectType.None)
 		{

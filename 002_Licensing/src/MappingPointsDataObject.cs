@@ -8,7 +8,7 @@ using S4.Core.Data.Objects;
 
 namespace Licensing
 {
-    internal class MappingPointsDataObject : DataObjectBase, IDataModel, IComponent
+    internal class MappingPointsDataObject : Agents.DataObject, IDataModel, Agents.IWorkItem
 	{
 		private readonly IStatusReporter levelLinePointsDataObject;
 		private readonly GuiFramework guiFramework;

@@ -9,7 +9,7 @@ namespace Licensing
 	/// Wraps the resolution settings as a derived data object, so level changes reach dependents
 	/// through NotifyChanged.
 	/// </summary>
-	internal class MappingResolutionSource : DataObjectBase, INamedSource, IComponent
+	internal class MappingResolutionSource : Agents.DataObject, INamedSource, Agents.IWorkItem
 	{
 		public MappingResolutionSource(IMeasurementSource settings) : base(DataObjectType.Derived)
 		{

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Persistence2;
 using s3;
-using s3g;
+using Charting;
 using BRASATRA.Focus;
 using BRASATRA.Focus.GUI.WinForms;
 using FileDialogs;
@@ -39,7 +39,7 @@ namespace Licensing
     private IShapeModel[] emptyAreas;
     private IContainer components;
     public ToolStrip MappingToolStrip;
-    private MappingToggleButton toolStripButtonMappingOn;
+    private ImageToolButton toolStripButtonMappingOn;
     private ToolStripSeparator toolStripSeparator3;
     private ToolStripLabel toolStripLabelMappingType;
     private ToolStripComboBox toolStripComboBoxWeighting;
@@ -83,7 +83,7 @@ namespace Licensing
       emptyAreas = new IShapeModel[0];
       actionDispatcher = dispatcher;
       InitializeComponent();
-      toolStripButtonMappingOn.Theme = ThemeManager.CurrentTheme;
+      toolStripButtonMappingOn.ImageManager = ThemeManager.CurrentTheme;
       MappingToolStrip.RenderMode = MainForm.GetToolStripRenderMode();
       relativeCheckBox = new CheckBox();
       relativeCheckBox.Text = "";
@@ -1641,7 +1641,7 @@ namespace Licensing
       manageAreaGroupsToolStripMenuItem = new ToolStripMenuItem();
       saveCurrentAreaSelectionToolStripMenuItem = new ToolStripMenuItem();
       separatorAboveRemoveAreaGroups = new ToolStripSeparator();
-      toolStripButtonMappingOn = new MappingToggleButton();
+      toolStripButtonMappingOn = new ImageToolButton();
       MappingToolStrip.SuspendLayout();
       SuspendLayout();
       resources.ApplyResources(MappingToolStrip, "toolStripMapping");
@@ -1785,8 +1785,8 @@ namespace Licensing
       toolStripButtonMappingOn.ForeColor = SystemColors.ControlText;
       resources.ApplyResources(toolStripButtonMappingOn, "toolStripButtonMappingOn");
       toolStripButtonMappingOn.Name = "toolStripButtonMappingOn";
-      toolStripButtonMappingOn.ThemedImageKey = "MappingOn";
-      toolStripButtonMappingOn.UseThemedImage = true;
+      toolStripButtonMappingOn.ImageKey = "MappingOn";
+      toolStripButtonMappingOn.IsTwoStateMode = true;
       toolStripButtonMappingOn.CheckStateChanged += new EventHandler(OnMappingButtonCheckStateChanged);
       Controls.Add(MappingToolStrip);
       Name = "MappingSettingsToolbar";

@@ -1,5 +1,5 @@
 using Castle.Windsor;
-using s4fs;
+using FileBundles;
 using s4sy;
 using s4syno;
 using App.Ui;

@@ -49,7 +49,7 @@ namespace Licensing
             // Hit region for the handle: 3.175e-3 wide, centred on x, and rising from 0 to 6.35e-3
             // in y.
             var region =
-                new Paths.Bounds2(
+                new Paths.BoundingBox(
                     new EventRunner.Point2D(
                         -1.5875e-3,
                         0.0),

@@ -31,7 +31,7 @@ namespace Licensing
         {
         }
 
-        public void Bind(IList<ComplexSpectrum> spectra)
+        public void Bind(IList<TransferFunction> spectra)
         {
         }
     }

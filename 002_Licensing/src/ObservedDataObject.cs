@@ -6,7 +6,7 @@ namespace Licensing;
 /// <summary>
 /// Forwards every project change to wrcw.
 /// </summary>
-internal class ObservedDataObject : DataObjectBase
+internal class ObservedDataObject : Agents.DataObject
 {
     private readonly IAudioProject project;
 

@@ -15,7 +15,7 @@ namespace Licensing
 
         private double scale;
 
-        private Geometry.Angle2 frame;
+        private global::Geometry.Angle2 frame;
 
         private double spacing;
 
@@ -29,7 +29,7 @@ namespace Licensing
             double cx,
             double cy,
             double radius,
-            Geometry.Angle2 center,
+            global::Geometry.Angle2 center,
             double length,
             ShapeBase level,
             bool showControlCross)
@@ -97,7 +97,7 @@ namespace Licensing
             }
         }
 
-        public Geometry.Angle2 Frame
+        public global::Geometry.Angle2 Frame
         {
             get
             {

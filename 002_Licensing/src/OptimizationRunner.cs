@@ -4,7 +4,7 @@ using BRASATRA.Focus;
 using BRASATRA.ObjectModel;
 using BRASATRA.Plugin;
 using s4fgi;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

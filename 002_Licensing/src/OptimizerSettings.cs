@@ -5,21 +5,7 @@ using S4.Core;
 using S4.Core.Data;
 using BRASATRA.Focus.Model;
 using BRASATRA.ObjectModel.Interfaces;
-using s4si = S4.Signal;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
-using BRASATRA.Focus.Model.Optimizer;
-using BRASATRA.Focus.Gui.WinForms;
-using S4.Drawing.TwoD;
-using S4.Drawing.TwoD.GuiInterfaces;
-using S4.Drawing.Themes;
-using S4.Drawing.Themes.Interfaces;
-using BRASATRA.Focus.Gui.Interfaces;
-using BRASATRA.Focus.Gui.WinForms.DataPreview;
-using S4.Drawing.PropertiesViewControl;
-using S4.Drawing.Interfaces;
 using Signals;
-using S4.Drawing.TwoD.GenericGui.GenericControls;
-using S4.Signal;
 using Geometry;
 using System.Numerics;
 
@@ -29,7 +15,7 @@ namespace Licensing
    /// Optimizer settings persisted in the document: parameters, per-area target infos, the active
    /// receiver and a map from shape identifier to target info.
    /// </summary>
-   internal class OptimizerSettings : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier
+   internal class OptimizerSettings : s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
    {
       private const string SettingsTypeName = "S4.Focus.Model.Optimizer.OptimizerSettings";
       private s4siso.hfah parameters;
@@ -37,7 +23,7 @@ namespace Licensing
       private int activeIndex;
       private readonly s4co.ObjectId id = new s4co.ObjectId();
       private Dictionary<string, ReceiverAreaTargetInfo> targetInfoByGuid = new Dictionary<string, ReceiverAreaTargetInfo>();
-      private static readonly s4lo.DataTypeVersion DataVersion = new s4lo.DataTypeVersion(1, 0);
+      private static readonly s4lo.FormatVersion DataVersion = new s4lo.FormatVersion(1, 0);
       /// <summary>
       /// These suffixes are part of the saved format; renaming them stops older files from loading.
       /// </summary>
@@ -106,7 +92,7 @@ namespace Licensing
          }
       }
 
-      public string SettingsName
+      public string SerializationName
       {
          get
          {
@@ -114,7 +100,7 @@ namespace Licensing
          }
       }
 
-      public s4lo.DataTypeVersion Version
+      public s4lo.FormatVersion Descriptor
       {
          get
          {
@@ -122,25 +108,25 @@ namespace Licensing
          }
       }
 
-      public void Load(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
+      public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
       {
-         this.parameters = (s4siso.hfah)s4lo.ModelStore.ymli(reader, key + ParametersKey, context);
-         this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ModelStore.ymli(reader, key + TargetInfosKey, context);
+         this.parameters = (s4siso.hfah)s4lo.ColorServices.ymli(reader, key + ParametersKey, context);
+         this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.ymli(reader, key + TargetInfosKey, context);
          // A missing GuidToTI entry leaves the map empty, which makes ApplyModel fall back to
          // matching by name.
          reader.xtqq(key + ActiveIndexKey, out this.activeIndex);
 
-         s4lo.IDataKey guidKey = key + GuidToTargetInfoKey;
-         if (s4lo.ModelStore.ymlk(reader, guidKey))
-            this.targetInfoByGuid = s4lo.ModelStore.ymli<ReceiverAreaTargetInfo>(reader, guidKey, context);
+         s4lo.KeyPath guidKey = key + GuidToTargetInfoKey;
+         if (s4lo.ColorServices.ymlk(reader, guidKey))
+            this.targetInfoByGuid = s4lo.ColorServices.ymli<ReceiverAreaTargetInfo>(reader, guidKey, context);
       }
 
-      public void Save(s4lo.IDataReader writer, s4lo.IDataKey key, s4lo.IDataWriter context)
+      public void Save(s4lo.IDataStore writer, s4lo.KeyPath key, s4lo.SaveState context)
       {
-         s4lo.ModelStore.ymli(this.parameters, writer, key + ParametersKey, context);
-         s4lo.ModelStore.ymli(this.targetInfos, writer, key + TargetInfosKey, context);
+         s4lo.ColorServices.ymli(this.parameters, writer, key + ParametersKey, context);
+         s4lo.ColorServices.ymli(this.targetInfos, writer, key + TargetInfosKey, context);
          writer.xtou(key + ActiveIndexKey, this.activeIndex);
-         s4lo.ModelStore.ymli(targetInfoByGuid, writer, key + GuidToTargetInfoKey, context);
+         s4lo.ColorServices.ymli(targetInfoByGuid, writer, key + GuidToTargetInfoKey, context);
       }
 
       public void ApplyModel(IDocumentState model)
@@ -233,10 +219,10 @@ namespace Licensing
 
       internal static void RegisterSettings()
       {
-         s4lo.ModelStore.ymli(SettingsTypeName, DataVersion, CreateEmpty);
+         s4lo.ColorServices.ymli(SettingsTypeName, DataVersion, CreateEmpty);
       }
 
-      private static s4lo.FileBundleSource CreateEmpty()
+      private static s4lo.IPersistable CreateEmpty()
       {
          return new OptimizerSettings(false);
       }

@@ -27,14 +27,14 @@ namespace Licensing
 		/// </summary>
 		private class PlaceholderHost : s4sogll.Channel
 		{
-			private s4ob.oxxb parameters;
+			private s4ob.ObjectExtent parameters;
 			private byte[] data;
 			public PlaceholderHost()
 			{
-				Parameters = new s4ob.oxxb();
+				Parameters = new s4ob.ObjectExtent();
 			}
 
-			public s4ob.oxxb Parameters
+			public s4ob.ObjectExtent Parameters
 			{
 				get
 				{

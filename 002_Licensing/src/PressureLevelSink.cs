@@ -5,7 +5,7 @@ using ProcessorArrays;
 
 namespace Licensing
 {
-  class PressureLevelSink : DataSinkBase
+  class PressureLevelSink : Agents.Agent
   {
     /// <summary>
     /// This value is handed to SetInputUpdateThreshold in the base class.
@@ -16,7 +16,7 @@ namespace Licensing
     private readonly ISoundSourceSettings sourceSettings;
     private readonly SinkDataObject sink;
 
-    public PressureLevelSink(ChangeableGain target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<IComponent> dependencies)
+    public PressureLevelSink(ChangeableGain target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<Agents.IWorkItem> dependencies)
                                                                               : base(projectSignalsCombineResult)
     {
       gainStage = target;
@@ -41,7 +41,7 @@ namespace Licensing
     /// Rebuilds the equivalent diffuse level from the first connected network; any exception, or a
     /// result longer than 1e6, is reported as an error in place of data.
     /// </summary>
-    protected override void UpdateSink(IList<IComponent> updatedSources)
+    protected override void UpdateSink(IList<Agents.IWorkItem> updatedSources)
     {
       sink.InvokeDataChanging();
 

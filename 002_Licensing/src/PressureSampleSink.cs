@@ -6,7 +6,7 @@ namespace Licensing
     /// Derives Width and Height for the sized object from the first spectrum of two source
     /// settings, recomputing whenever an observed input changes.
     /// </summary>
-    internal class PressureSampleSink : s4ob.DataSinkBase
+    internal class PressureSampleSink : Agents.Agent
     {
         private readonly s4sin.ISoundSourceSettings widthSettings;
 
@@ -36,7 +36,7 @@ namespace Licensing
         /// The wrct call opens the update; a successful update ends with wrcw and any exception
         /// ends with wrcv, and the exception is not rethrown.
         /// </summary>
-        protected override void UpdateSink(IList<s4ob.IComponent> components)
+        protected override void UpdateSink(IList<Agents.IWorkItem> components)
         {
             sizedObject.wrct();
             try
@@ -52,12 +52,12 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Throws InvalidCastException unless the spectrum is a FilteredSpectrum; UpdateSink then
+        /// Throws InvalidCastException unless the spectrum is a Spectrum; UpdateSink then
         /// takes the failure path.
         /// </summary>
-        private static double ComputeLevel(s4si.ComplexSpectrum spectrum)
+        private static double ComputeLevel(s4si.TransferFunction spectrum)
         {
-            s4si.FilteredSpectrum filtered = (s4si.FilteredSpectrum)spectrum;
+            s4si.Spectrum filtered = (s4si.Spectrum)spectrum;
             double[] magnitudes = new double[filtered.gwuj.Count];
             for (int i = 0; i < magnitudes.Length; i++)
             {

@@ -158,8 +158,8 @@ namespace Licensing
             // ones; otherwise each is reset to a zero angle.
             target.Start.grdi = source.Start.grdi;
 
-            target.Start.grdk = target.IsSolo ? source.Start.grdk : new Geometry.Angle2(0.0);
-            target.Start.grdj = target.IsMuted ? source.Start.grdj : new Geometry.Angle2(0.0);
+            target.Start.grdk = target.IsSolo ? source.Start.grdk : new global::Geometry.Angle2(0.0);
+            target.Start.grdj = target.IsMuted ? source.Start.grdj : new global::Geometry.Angle2(0.0);
         }
     }
 }

@@ -1,4 +1,4 @@
-using s3g;
+using Charting;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

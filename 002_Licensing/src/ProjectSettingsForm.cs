@@ -3,7 +3,7 @@ namespace Licensing
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using s3g;
+    using Charting;
     using BRASATRA.Focus;
 
     /// <summary>
@@ -27,13 +27,13 @@ namespace Licensing
         private Label labelCustom;
         private Button buttonCancel;
         private Button buttonOK;
-        private Divider dividerLabelEarheights;
-        private Divider dividerLabelHeightLimits;
+        private EtchedLabel dividerLabelEarheights;
+        private EtchedLabel dividerLabelHeightLimits;
         private CheckBox checkBoxUpperHeightLimit;
         private NumericUpDown numericUpDownUpperHeightLimit;
         private NumericUpDown numericUpDownLowerHeightLimit;
         private CheckBox checkBoxLowerHeightLimit;
-        private Divider dividerLabel1;
+        private EtchedLabel dividerLabel1;
         private NumericUpDown numericUpDownSitting;
         private NumericUpDown numericUpDownStanding;
         private NumericUpDown numericUpDownCustom;
@@ -212,13 +212,13 @@ namespace Licensing
             this.labelCustom = new Label();
             this.buttonCancel = new Button();
             this.buttonOK = new Button();
-            this.dividerLabelEarheights = new Divider();
-            this.dividerLabelHeightLimits = new Divider();
+            this.dividerLabelEarheights = new EtchedLabel();
+            this.dividerLabelHeightLimits = new EtchedLabel();
             this.checkBoxUpperHeightLimit = new CheckBox();
             this.numericUpDownUpperHeightLimit = new NumericUpDown();
             this.numericUpDownLowerHeightLimit = new NumericUpDown();
             this.checkBoxLowerHeightLimit = new CheckBox();
-            this.dividerLabel1 = new Divider();
+            this.dividerLabel1 = new EtchedLabel();
             this.numericUpDownSitting = new NumericUpDown();
             this.numericUpDownStanding = new NumericUpDown();
             this.numericUpDownCustom = new NumericUpDown();
@@ -243,14 +243,14 @@ namespace Licensing
             this.buttonOK.UseVisualStyleBackColor = true;
             this.buttonOK.Click += new EventHandler(this.OkButtonClick);
             resources.ApplyResources(this.dividerLabelEarheights, "dividerLabelEarheights");
-            this.dividerLabelEarheights.ShowGradient = false;
-            this.dividerLabelEarheights.LineSpacing = 0;
-            this.dividerLabelEarheights.LineStyle = Border3DStyle.Etched;
+            this.dividerLabelEarheights.AutoSize = false;
+            this.dividerLabelEarheights.LineLengthRatio = 0;
+            this.dividerLabelEarheights.Bordered = Border3DStyle.Etched;
             this.dividerLabelEarheights.Name = "dividerLabelEarheights";
             resources.ApplyResources(this.dividerLabelHeightLimits, "dividerLabelHeightLimits");
-            this.dividerLabelHeightLimits.ShowGradient = false;
-            this.dividerLabelHeightLimits.LineSpacing = 0;
-            this.dividerLabelHeightLimits.LineStyle = Border3DStyle.Etched;
+            this.dividerLabelHeightLimits.AutoSize = false;
+            this.dividerLabelHeightLimits.LineLengthRatio = 0;
+            this.dividerLabelHeightLimits.Bordered = Border3DStyle.Etched;
             this.dividerLabelHeightLimits.Name = "dividerLabelHeightLimits";
             resources.ApplyResources(this.checkBoxUpperHeightLimit, "checkBoxUpperHeightLimit");
             this.checkBoxUpperHeightLimit.Name = "checkBoxUpperHeightLimit";
@@ -267,9 +267,9 @@ namespace Licensing
             this.checkBoxLowerHeightLimit.UseVisualStyleBackColor = true;
             this.checkBoxLowerHeightLimit.CheckedChanged += new EventHandler(this.HeightLimitCheckedChanged);
             resources.ApplyResources(this.dividerLabel1, "dividerLabel1");
-            this.dividerLabel1.ShowGradient = false;
-            this.dividerLabel1.LineSpacing = 0;
-            this.dividerLabel1.LineStyle = Border3DStyle.Etched;
+            this.dividerLabel1.AutoSize = false;
+            this.dividerLabel1.LineLengthRatio = 0;
+            this.dividerLabel1.Bordered = Border3DStyle.Etched;
             this.dividerLabel1.Name = "dividerLabel1";
             this.numericUpDownSitting.DecimalPlaces = 2;
             this.numericUpDownSitting.Increment = new decimal(new int[] { 1, 0, 0, 0x10000 });

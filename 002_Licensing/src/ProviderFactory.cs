@@ -1,4 +1,3 @@
-using BRASATRA.Focus.Product.Interfaces;
 using System.ComponentModel.Composition;
 namespace Licensing
 {

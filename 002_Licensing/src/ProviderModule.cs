@@ -18,6 +18,14 @@ namespace Licensing
             this.suspensionProvider = suspensionProvider;
         }
 
+        /// <summary>
+        /// Hands the plugin the suspension access of the sound source it is configured for.
+        /// </summary>
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            registration.PluginInstance.InjectModel(suspensionProvider.CreateSuspensionV02(soundSource));
+        }
+
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
     }
 }

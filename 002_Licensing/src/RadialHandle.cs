@@ -12,7 +12,7 @@ namespace Licensing
 
         private double distance;
 
-        private Geometry.Angle2 direction;
+        private global::Geometry.Angle2 direction;
 
         private double factor;
 
@@ -26,7 +26,7 @@ namespace Licensing
             double cx,
             double cy,
             double radius,
-            Geometry.Angle2 center,
+            global::Geometry.Angle2 center,
             double length,
             ShapeBase level,
             bool showControlCross)
@@ -88,7 +88,7 @@ namespace Licensing
             }
         }
 
-        public Geometry.Angle2 Direction
+        public global::Geometry.Angle2 Direction
         {
             get
             {

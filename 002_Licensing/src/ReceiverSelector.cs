@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

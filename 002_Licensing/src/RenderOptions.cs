@@ -44,7 +44,7 @@ namespace Licensing
             }
         }
 
-        public s3g.ShapeStyle Style
+        public Charting.ColorSpectrum Style
         {
             get
             {
@@ -96,7 +96,7 @@ namespace Licensing
         /// <summary>
         /// The sample list is kept by reference, so edits to the caller's list are visible here.
         /// </summary>
-        public RenderOptions(List<Sample> sampleList, double thresholdValue, ViewFlags2 viewFlags, s3g.ShapeStyle shapeStyle, bool isFilled, bool isClosed, int indexValue)
+        public RenderOptions(List<Sample> sampleList, double thresholdValue, ViewFlags2 viewFlags, Charting.ColorSpectrum shapeStyle, bool isFilled, bool isClosed, int indexValue)
         {
             Samples = sampleList;
             Threshold = thresholdValue;
@@ -110,7 +110,7 @@ namespace Licensing
         private List<Sample> samples;
         private double threshold;
         private ViewFlags2 flags;
-        private s3g.ShapeStyle style;
+        private Charting.ColorSpectrum style;
         private bool filled;
         private bool closed;
         private int index;

@@ -7,13 +7,13 @@ namespace Licensing
 {
     internal class ResamplingFilterSet : IRouteSource
     {
-        private readonly FilterSetTemplate targetFrequencies;
+        private readonly SignalContext targetFrequencies;
 
         private readonly tfjs transferFunctionResampler;
 
         private IList<ChannelInfo> routes;
 
-        public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, FilterSetTemplate targetFrequencies)
+        public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, SignalContext targetFrequencies)
         {
             ArgumentGuard.ThrowIfNullNamed(inputFilters, nameof(inputFilters));
             ArgumentGuard.ThrowIfNullNamed(transferFunctionResampler, nameof(transferFunctionResampler));

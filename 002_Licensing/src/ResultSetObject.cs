@@ -1,13 +1,8 @@
 using S4.Core;
 using S4.Core.Data;
-using S4.Core.Persistence;
-using S4.Core.Persistence.Objects;
-using BRASATRA.Focus.Model.Optimizer;
 using BRASATRA.ObjectModel.Interfaces;
 using System.Collections.Generic;
 using System.Numerics;
-using s4si = S4.Signal;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {
@@ -15,7 +10,7 @@ namespace Licensing
    /// Holds optimizer results keyed by object id; both accessors copy so callers cannot change the
    /// stored dictionary.
    /// </summary>
-   internal class ResultSetObject : s4ob.DataObjectBase, s4siso.hfan, s4ob.IComponent
+   internal class ResultSetObject : Agents.DataObject, s4siso.hfan, Agents.IWorkItem
    {
       private Dictionary<s4co.ObjectId, s4siso.hfal> results;
       private readonly s4co.ObjectId sourceId = new s4co.ObjectId();

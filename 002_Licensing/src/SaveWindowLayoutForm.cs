@@ -3,7 +3,7 @@ namespace Licensing
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
-    using s3g;
+    using Charting;
     using BRASATRA.Focus;
     using FileDialogs;
 

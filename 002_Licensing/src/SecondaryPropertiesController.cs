@@ -1,4 +1,4 @@
-using GuiInterfaces;
+using s4fgi;
 using Geometry;
 using BRASATRA.Focus;
 
@@ -21,7 +21,7 @@ namespace Licensing {
             this.selector = selector;
             this.nullViewFactory = nullViewFactory;
             this.selection = selection;
-            this.host = guiFactory.CreateHost(Strings.SecondaryPropertiesTitle,"SecondaryProperties");
+            this.host = guiFactory.CreateFilterHost(Strings.SecondaryPropertiesTitle,"SecondaryProperties");
             // The first content is filled in before subscribing, so the panel is never empty. The
             // subscription is never removed.
             this.UpdateContent();
@@ -30,7 +30,7 @@ namespace Licensing {
 
         public object Held {
             get {
-                return this.host.GetContent();
+                return this.host.GetView();
             }
         }
 

@@ -161,7 +161,7 @@ namespace Licensing
                 double midX = sectionPlane.MidX;
                 double midY = sectionPlane.MidY;
 
-                sectionPlane.Direction = new Geometry.Angle2(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction.Degrees));
+                sectionPlane.Direction = new global::Geometry.Angle2(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction.Degrees));
 
                 sectionPlane.MidX = midX;
                 sectionPlane.MidY = midY;

@@ -10,8 +10,8 @@ namespace Licensing
 			new s4fgwi.PrimaryService();
 		private static readonly s4gvg.ISecondaryService secondService =
 			new s4gvwi.SecondaryService();
-		private static readonly s4gi.DialogFactory thirdService =
-			new s4gwi.DefaultDialogFactory();
+		private static readonly s4gi.DialogFactoryBase thirdService =
+			new s4gwi.DialogFactory();
 
 		public static s4fgi.GuiFactory GetFirstService()
 		{
@@ -23,7 +23,7 @@ namespace Licensing
 			return secondService;
 		}
 
-		public static s4gi.DialogFactory GetThirdService()
+		public static s4gi.DialogFactoryBase GetThirdService()
 		{
 			return thirdService;
 		}

@@ -2,7 +2,6 @@ using BRASATRA.Focus.Model;
 using Geometry;
 using System;
 using System.Collections.Generic;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

@@ -5,7 +5,7 @@ namespace Licensing
     /// <summary>
     /// An object with a width and a height.
     /// </summary>
-    internal class SizedObject : s4ob.DataObjectBase
+    internal class SizedObject : Agents.DataObject
     {
         #region members
 

@@ -283,7 +283,7 @@ namespace Licensing {
         /// Returns the sources' ground footprint relative to the group's ground anchor, so the box
         /// moves with the anchor instead of holding absolute coordinates.
         /// </summary>
-        private Bounds2 ComputeBoundingBox() {
+        private BoundingBox ComputeBoundingBox() {
             List<Point3D> auralizationLocationLocal = new List<Point3D>();
             foreach (IFrameSource module in document.Frames) {
                 foreach (Body auralizationModuleSource in module.Cells) {
@@ -308,7 +308,7 @@ namespace Licensing {
             // With no frames or no sources, a degenerate box at the anchor is returned rather than
             // throwing on First().
             if (auralizationLocationGround.Count == 0) {
-                return new Bounds2(Point2D.Zero(), Point2D.Zero());
+                return new BoundingBox(Point2D.Zero(), Point2D.Zero());
             }
 
             // The box is seeded with a real point instead of zero so it never includes the anchor
@@ -317,7 +317,7 @@ namespace Licensing {
             foreach (Point2D element in auralizationLocationGround) {
                 bbx.Include(element);
             }
-            return new Bounds2(bbx.Min, bbx.Max);
+            return new BoundingBox(bbx.Min, bbx.Max);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Licensing {
         private readonly ScaleLimits defaultHeightLimit;
         private IRecordReader recordReader;
         private IModelBuilder modelBuilder;
-        private s4gi.DialogService dialogService;
+        private s4gi.MessageBoxFactoryBase dialogService;
         private IMetrics calcSettings;
         private s4sin.ISoundSourceSettings soundSourceInput;
         private s4sin.ISoundSourceSettings referenceInput;
@@ -562,7 +562,7 @@ namespace Licensing {
             soundSourceCreator = creator;
         }
 
-        public void Configure(s4gi.DialogService service)
+        public void Configure(s4gi.MessageBoxFactoryBase service)
         {
             dialogService = service;
         }

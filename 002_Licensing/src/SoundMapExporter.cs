@@ -48,7 +48,7 @@ namespace Licensing
         /// </summary>
         internal void Export()
         {
-            List<s4si.ComplexSpectrum> list = ComputeSpectra();
+            List<s4si.TransferFunction> list = ComputeSpectra();
             if (pipeline.Validate())
             {
                 ShowGainWarning();
@@ -90,7 +90,7 @@ namespace Licensing
         /// Drives the network with a flat unit excitation (1+0i in every band), so each result is
         /// the transfer function itself.
         /// </summary>
-        private List<s4si.ComplexSpectrum> ComputeSpectra()
+        private List<s4si.TransferFunction> ComputeSpectra()
         {
             s4sin.ISoundSourceSettings excitation = new s4sin.ISoundSourceSettings(1, true, BandSpacing.ToFrequencyArray(bandResolution));
             int count = excitation.vdmw[0].mtsz.Count;
@@ -106,20 +106,20 @@ namespace Licensing
             {
                 Thread.Sleep(1);
             }
-            IList<s4si.ComplexSpectrum> results = calculation.xrui.vdmw;
+            IList<s4si.TransferFunction> results = calculation.xrui.vdmw;
             // Results are bound before the calculation is disposed; the returned list copies the
             // references first.
             pipeline.Bind(results);
             calculation.Dispose();
             chain.kiee();
-            return new List<s4si.ComplexSpectrum>(results);
+            return new List<s4si.TransferFunction>(results);
         }
 
         /// <summary>
         /// A spectrum whose magnitudes all equal the first one within 1e-5 and whose wrapped phases
         /// are all 0 becomes a single level; any other becomes a full curve.
         /// </summary>
-        private static s3.MixerChannel ToFilterData(s4si.ComplexSpectrum spectrum)
+        private static s3.MixerChannel ToFilterData(s4si.TransferFunction spectrum)
         {
             s3.MixerChannel filter = new s3.MixerChannel();
             int count = spectrum.mtsz.Count;

@@ -24,11 +24,11 @@ namespace Licensing
     public SpectrumResult Solve(
       ISourceGroup acousticSource,
       IList<Sample> mappingPoints,
-      FilterSetTemplate systemDefinitionFrequencyScale,
-      IList<ComplexSpectrum> systemDefinitionTransferFunctions,
+      SignalContext systemDefinitionFrequencyScale,
+      IList<TransferFunction> systemDefinitionTransferFunctions,
       IList<double> systemDefinitionTimeDelayOutputs,
       AirMedium environmentOrigin,
-      FilterSetTemplate acousticSourceCalculationFrequencyScale)
+      SignalContext acousticSourceCalculationFrequencyScale)
     {
       var internalResult = CalculateDriverSpectra(acousticSource, mappingPoints, systemDefinitionFrequencyScale, environmentOrigin);
       var calculationResult = CombineDrivers(mappingPoints, systemDefinitionFrequencyScale, systemDefinitionTransferFunctions, systemDefinitionTimeDelayOutputs, internalResult);
@@ -37,13 +37,13 @@ namespace Licensing
       return calculationResult;
     }
 
-    private void ApplyCalculationFrequencyScale(FilterSetTemplate acousticSourceCalculationFrequencyScale, SpectrumResult calculationResult)
+    private void ApplyCalculationFrequencyScale(SignalContext acousticSourceCalculationFrequencyScale, SpectrumResult calculationResult)
     {
       calculationResult.FilteredTransferFunctions = calculationResult.TransferFunctions.Select(transferFunction =>
       {
-        // Each transfer function must in fact be a FilteredSpectrum, or the cast throws
+        // Each transfer function must in fact be a Spectrum, or the cast throws
         // InvalidCastException.
-        var filtered = new FilteredSpectrum((FilteredSpectrum)transferFunction);
+        var filtered = new Spectrum((Spectrum)transferFunction);
         if (!filtered.FrequencyScale.IsEqual(acousticSourceCalculationFrequencyScale))
         {
           filtered = this.radiationCalculator.Multiply(filtered, acousticSourceCalculationFrequencyScale);
@@ -52,10 +52,10 @@ namespace Licensing
       }).ToList();
     }
 
-    private static SpectrumResult CombineDrivers(IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, IList<ComplexSpectrum> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angularLevelSpectra)
+    private static SpectrumResult CombineDrivers(IList<Sample> mappingPoints, SignalContext systemDefinitionFrequencyScale, IList<TransferFunction> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angularLevelSpectra)
     {
       var outputTimeDelays = new List<double>();
-      var transferFunctions = new List<ComplexSpectrum>();
+      var transferFunctions = new List<TransferFunction>();
       for (int i = 0; i < mappingPoints.Count(); i++)
       {
         // The arrival delay is that of the earliest driver, so with 2 ms + 1 ms and 3 ms + 0 ms it
@@ -75,14 +75,14 @@ namespace Licensing
     /// Complex sum of every driver's transfer function after its beam is applied, so drivers can
     /// cancel one another.
     /// </summary>
-    private static ComplexSpectrum SumTransferFunction(FilterSetTemplate systemDefinitionFrequencyScale, IList<ComplexSpectrum> systemDefinitionTransferFunctions, List<GeometryBatch> angles, int mappingPointIndex)
+    private static TransferFunction SumTransferFunction(SignalContext systemDefinitionFrequencyScale, IList<TransferFunction> systemDefinitionTransferFunctions, List<GeometryBatch> angles, int mappingPointIndex)
     {
-      var tfresult = ComplexSpectrum.CreateZero(systemDefinitionFrequencyScale);
+      var tfresult = TransferFunction.CreateZero(systemDefinitionFrequencyScale);
       // Indexes the drivers by transfer function; angles needs at least as many entries, and they
       // must be in the same order as acousticSource.Sources.
       for (int driverIndex = 0; driverIndex < systemDefinitionTransferFunctions.Count; driverIndex++)
       {
-        ComplexSpectrum tfPerDriver = new ComplexSpectrum(systemDefinitionTransferFunctions[driverIndex]);
+        TransferFunction tfPerDriver = new TransferFunction(systemDefinitionTransferFunctions[driverIndex]);
         var spec = angles[driverIndex];
 
         tfPerDriver.ApplyBeam(spec.Beams[mappingPointIndex]);
@@ -92,7 +92,7 @@ namespace Licensing
       return tfresult;
     }
 
-    private static double GetMinimumTimeDelay(IList<ComplexSpectrum> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angles, int mappingPointIndex)
+    private static double GetMinimumTimeDelay(IList<TransferFunction> systemDefinitionTransferFunctions, IList<double> systemDefinitionTimeDelayOutputs, List<GeometryBatch> angles, int mappingPointIndex)
     {
       // With no drivers the result stays double.MaxValue.
       double time_delay = double.MaxValue;
@@ -109,7 +109,7 @@ namespace Licensing
       return time_delay;
     }
 
-    private static List<GeometryBatch> CalculateDriverSpectra(ISourceGroup acousticSource, IList<Sample> mappingPoints, FilterSetTemplate systemDefinitionFrequencyScale, AirMedium environmentOrigin)
+    private static List<GeometryBatch> CalculateDriverSpectra(ISourceGroup acousticSource, IList<Sample> mappingPoints, SignalContext systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
       List<GeometryBatch> angularLevelSpectra = new List<GeometryBatch>();
       foreach (var drivers in acousticSource.Sources)
@@ -121,7 +121,7 @@ namespace Licensing
       return angularLevelSpectra;
     }
 
-    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, FilterSetTemplate systemDefinitionFrequencyScale, AirMedium environmentOrigin)
+    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, SignalContext systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
       Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
       GeometryBatch spec = new GeometryBatch(new List<ChannelInfo>(), new List<double>(), isAngularSpectrum: true);

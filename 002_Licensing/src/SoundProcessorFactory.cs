@@ -1,5 +1,5 @@
 using S4.Core.Data.Objects;
-using s4siso;
+using S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {

@@ -16,7 +16,7 @@ using ProcessorArrays;
 
 namespace Licensing
 {
-	internal class SoundScene : IDocumentState, IPersistable, IDisposable
+	internal class SoundScene : IDocumentState, Persistence2.IPersistable, IDisposable
 	{
 		/// <summary>
 		/// The order matters: the spectrum sample and source settings must exist before the view is
@@ -48,7 +48,7 @@ namespace Licensing
 			SpectrumSample sample = new SpectrumSample(OriginContext, ContextA, ContextB, RenderContext);
 			soundGroupManager = new GlobalNetwork();
 			sourceSettings = new ISoundSourceSettings(1, true, sample.MinimumPoint);
-			sourceSettings.Channels[0].SetSpectrum((ComplexSpectrum)sample.Step.Clone());
+			sourceSettings.Channels[0].SetSpectrum((TransferFunction)sample.Step.Clone());
 			((DataObjectBase)sourceSettings).NotifyChanged();
 			networkBinding = new NetworkBinding(soundGroupManager, sourceSettings);
 			soundSourcesManager = builder.CreateView(sample, networkBinding.EffectiveSettings, sourceSettings, soundGroupManager, valueHolder, store);
@@ -983,7 +983,7 @@ namespace Licensing
 			}
 			this.RaiseOwnerChanged(sender);
 		}
-		ValueFunc IDocumentState.SceneState
+		ValueFunc IDocumentState.ValueFunction
 		{
 			get
 			{
@@ -1012,7 +1012,7 @@ namespace Licensing
 			this.SetSelected(this, null);
 			this.soundGroupManager = new GlobalNetwork();
 			this.sourceSettings = new ISoundSourceSettings(1, true, this.host.Config.MinimumPoint);
-			this.sourceSettings.Channels[0].SetSpectrum((ComplexSpectrum)this.host.Config.Step.Clone());
+			this.sourceSettings.Channels[0].SetSpectrum((TransferFunction)this.host.Config.Step.Clone());
 			((DataObjectBase)this.sourceSettings).NotifyChanged();
 			if (this.networkBinding != null)
 			{
@@ -1038,7 +1038,7 @@ namespace Licensing
 			RectangleF empty = RectangleF.Empty;
 			if (this.geometryHolder != null)
 			{
-				Bounds2 bounds = this.geometryHolder.CreateBoundsCalculator().Calculate();
+				BoundingBox bounds = this.geometryHolder.CreateBoundsCalculator().Calculate();
 				empty = new RectangleF(Convert.ToSingle(bounds.Origin.X), Convert.ToSingle(bounds.Origin.Y), Convert.ToSingle(bounds.Width), Convert.ToSingle(bounds.Height));
 			}
 			return empty;
@@ -1499,7 +1499,7 @@ namespace Licensing
 			SpectrumSample sample = new SpectrumSample(this.OriginContext, this.ContextA, this.ContextB, this.RenderContext);
 			this.host.Config = sample;
 			this.soundSourcesManager.SetScope(sample);
-			this.sourceSettings.Channels[0].SetSpectrum((ComplexSpectrum)sample.Step.Clone());
+			this.sourceSettings.Channels[0].SetSpectrum((TransferFunction)sample.Step.Clone());
 			((DataObjectBase)this.sourceSettings).NotifyChanged();
 		}
 

@@ -100,7 +100,7 @@ namespace Licensing
             get { return matrix; }
         }
 
-        public s4si.DecibelLevel Evaluate(s4sin.ConnectionRequest ss, s4si.ComplexSpectrum groups, out bool unconnected)
+        public s4si.DecibelLevel Evaluate(s4sin.ConnectionRequest ss, s4si.TransferFunction groups, out bool unconnected)
         {
             // The evaluation runs under the lock so that it never sees a resize in progress.
             lock (syncRoot)

@@ -48,7 +48,7 @@ namespace Licensing
         private SoundSourceMatrix matrix;
         private SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter> filters;
         private IAudioProject project;
-        private SignalProc.FilterSetTemplate filterTemplate;
+        private SignalProc.SignalContext filterTemplate;
         private ChangeKind changes;
         private OptimizerSettings optSettings;
         private SignalProc.TransferFunction bypassResponse;
@@ -67,7 +67,7 @@ namespace Licensing
         /// Bypass with no filter sets, and its filters are sized by ConnectSources through the
         /// matrix.
         /// </summary>
-        public SoundSourceNetwork(IAudioProject audioProject, SignalProc.FilterSetTemplate template, IEnumerable<IIndexer> sourceIndexers)
+        public SoundSourceNetwork(IAudioProject audioProject, SignalProc.SignalContext template, IEnumerable<IIndexer> sourceIndexers)
         {
             indexers = sourceIndexers.ToList();
             optSettings = new OptimizerSettings();
@@ -127,7 +127,7 @@ namespace Licensing
             filters = (SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter>)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
             project = (SoundSourceProcessor)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            filterTemplate = (SignalProc.FilterSetTemplate)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            filterTemplate = (SignalProc.SignalContext)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             bypassResponse = (SignalProc.TransferFunction)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
@@ -641,7 +641,7 @@ namespace Licensing
         /// Every bin is 1+0i, which passes the signal with unity gain and no phase change. This is
         /// the response a filter takes in Bypass.
         /// </summary>
-        private void CreateBypassResponse(SignalProc.FilterSetTemplate template)
+        private void CreateBypassResponse(SignalProc.SignalContext template)
         {
             bypassResponse = new SignalProc.TransferFunction(template);
             for (int i = 0; i < bypassResponse.llyg; i++)

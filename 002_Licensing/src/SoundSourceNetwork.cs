@@ -52,7 +52,7 @@ namespace Licensing
             network.Changed += OnNetworkChanged;
         }
 
-        public SoundSourceNetworkModel(IAudioProject project, s4si.FilterSetTemplate template)
+        public SoundSourceNetworkModel(IAudioProject project, s4si.SignalContext template)
         {
             // As in the parameterless constructor, the processor sets must be created before the
             // network that indexes them.
@@ -369,7 +369,7 @@ namespace Licensing
     [Export]
     internal class SoundSourceNetworkExportFactory : ISessionFactory3
     {
-        public ISoundProject CreateSession(IAudioProject project, s4si.FilterSetTemplate template)
+        public ISoundProject CreateSession(IAudioProject project, s4si.SignalContext template)
         {
             // Each call creates a new model bound to the given project and template.
             return new SoundSourceNetworkModel(project, template);

@@ -108,7 +108,7 @@ namespace Licensing
         /// </summary>
         public event System.Action ProjectChanged;
 
-        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, ComplexSpectrum spectrum, AirMedium interval, bool passive, ComplexSpectrum[] measuredsignals, double[] losses)
+        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, TransferFunction spectrum, AirMedium interval, bool passive, TransferFunction[] measuredsignals, double[] losses)
         {
             lock (tracker.Tag)
             {
@@ -169,7 +169,7 @@ namespace Licensing
             }
         }
 
-        public DecibelLevel ComputeMinDifference(ConnectionRequest request, ComplexSpectrum input, out bool foundsomething)
+        public DecibelLevel ComputeMinDifference(ConnectionRequest request, TransferFunction input, out bool foundsomething)
         {
             lock (tracker.Tag)
             {
@@ -178,7 +178,7 @@ namespace Licensing
                 int[] column = new int[] { forrow.Channel };
                 SampledScale dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
                 s3.Vector rez = new s3.Vector(dimension);
-                FilteredSpectrum inputif = ((FilteredSpectrum)input);
+                Spectrum inputif = ((Spectrum)input);
                 double[] inputfreqs = new double[inputif.gwuj];
                 for (int i = 0; i < inputif.gwuj; ++i)
                     inputfreqs[i] = new DecibelLevel(inputif[i]).vrgd;
@@ -213,7 +213,7 @@ namespace Licensing
             throw new System.Exception("Soundsource has no output -> cannot process spectra");
         }
 
-        public bool RejectSpectra(IList<ComplexSpectrum> input, IList<ComplexSpectrum> output)
+        public bool RejectSpectra(IList<TransferFunction> input, IList<TransferFunction> output)
         {
             throw new System.Exception("Soundsource has no output -> cannot process spectra");
         }

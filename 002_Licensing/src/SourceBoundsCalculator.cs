@@ -18,17 +18,17 @@ namespace Licensing
             this._boxFactory = boxFactory;
         }
 
-        public Paths.Bounds2 CalculateBounds()
+        public Paths.BoundingBox CalculateBounds()
         {
             // An empty collection returns the default bounds instead of throwing from Min and Max.
             if (!this._sourceCollection.Items.Any())
-                return default(Paths.Bounds2);
+                return default(Paths.BoundingBox);
 
             // Boxes are built once and cached in an array, since four passes read them.
             IEnumerable<Paths.fwoq> boxes = this._sourceCollection.Items.Select(GetBox).ToArray();
             // The minimum corner comes from the smallest minima of all boxes and the maximum
             // corner from the largest maxima, so the result encloses every source.
-            return new Paths.Bounds2(new EventRunner.Point2D(boxes.Min(box => box.hbem), boxes.Min(box => box.hbeo)), new EventRunner.Point2D(boxes.Max(box => box.hben), boxes.Max(box => box.hbep)));
+            return new Paths.BoundingBox(new EventRunner.Point2D(boxes.Min(box => box.hbem), boxes.Min(box => box.hbeo)), new EventRunner.Point2D(boxes.Max(box => box.hben), boxes.Max(box => box.hbep)));
         }
 
         private Paths.fwoq GetBox(IPanelModel source)

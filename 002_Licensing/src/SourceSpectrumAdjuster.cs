@@ -44,7 +44,7 @@ namespace Licensing
             return false;
         }
 
-        public void Bind(IList<ComplexSpectrum> spectra)
+        public void Bind(IList<TransferFunction> spectra)
         {
             for (var index = 0; index < spectra.Count; index++)
             {

@@ -9,20 +9,20 @@ namespace Licensing
 	internal class SpeakerElement : IPatchEditor
 	{
 		private IPatchItem output;
-		private Geometry.Vector2 anchor;
+		private global::Geometry.Vector2 anchor;
 		private List<string> path;
 		private double level;
 		private Guid id;
 		private string name;
-		private Geometry.Transform start;
-		private Geometry.Vector2 end;
-		private Geometry.Vector2 pivot;
+		private global::Geometry.Transform start;
+		private global::Geometry.Vector2 end;
+		private global::Geometry.Vector2 pivot;
 		private readonly object syncRoot = new object();
 		public SpeakerElement(IPatchItem item)
 		{
 			this.output = item;
-			this.pivot = new Geometry.Vector2();
-			this.start = new Geometry.Transform();
+			this.pivot = new global::Geometry.Vector2();
+			this.start = new global::Geometry.Transform();
 			this.end = null;
 			this.anchor = null;
 			this.path = new List<string>();
@@ -84,11 +84,11 @@ namespace Licensing
 			get { return this.id; }
 			set { this.id = value; }
 		}
-		public Geometry.Transform Start
+		public global::Geometry.Transform Start
 		{
 			get { return this.start; }
 		}
-		public Geometry.Vector2 End
+		public global::Geometry.Vector2 End
 		{
 			get
 			{
@@ -103,7 +103,7 @@ namespace Licensing
 				return this.end;
 			}
 		}
-		public Geometry.Vector2 Anchor
+		public global::Geometry.Vector2 Anchor
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace Licensing
 				return this.anchor;
 			}
 		}
-		public Geometry.Vector2 Pivot
+		public global::Geometry.Vector2 Pivot
 		{
 			get { return this.pivot; }
 		}
@@ -148,7 +148,7 @@ namespace Licensing
 				this.end = null;
 			}
 		}
-		public void Move(Geometry.Vector2 position, double angle)
+		public void Move(global::Geometry.Vector2 position, double angle)
 		{
 			// Skips Commit when neither the position nor the angle changes, so the cached points
 			// stay in use.

@@ -9,13 +9,13 @@ namespace Licensing
   /// </summary>
   class SpectrumResult
   {
-    public IList<ComplexSpectrum> TransferFunctions
+    public IList<TransferFunction> TransferFunctions
     {
       get { return transferFunctions; }
       set { transferFunctions = value; }
     }
 
-    public IList<FilteredSpectrum> FilteredTransferFunctions
+    public IList<Spectrum> FilteredTransferFunctions
     {
       get { return filteredTransferFunctions; }
       set { filteredTransferFunctions = value; }
@@ -27,9 +27,9 @@ namespace Licensing
       set { delays = value; }
     }
 
-    private IList<ComplexSpectrum> transferFunctions;
+    private IList<TransferFunction> transferFunctions;
 
-    private IList<FilteredSpectrum> filteredTransferFunctions;
+    private IList<Spectrum> filteredTransferFunctions;
 
     private IList<double> delays;
   }

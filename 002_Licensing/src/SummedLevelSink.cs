@@ -6,7 +6,7 @@ using BRASATRA.ObjectModel.Interfaces;
 
 namespace Licensing
 {
-  class SummedLevelSink : DataSinkBase
+  class SummedLevelSink : Agents.Agent
   {
     private readonly List<IPathSource> pathSources;
     private readonly IProcessorList<ChangeableDelay> levels;
@@ -35,7 +35,7 @@ namespace Licensing
     /// Adds the summed level of every non-coherent path to each output level. Any exception is
     /// reported as an error.
     /// </summary>
-    protected override void UpdateSink(IList<IComponent> updatedSources)
+    protected override void UpdateSink(IList<Agents.IWorkItem> updatedSources)
     {
       this.summedLevels.InvokeDataChanging();
 

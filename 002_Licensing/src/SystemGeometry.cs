@@ -257,7 +257,7 @@ namespace Licensing
                 (
                  GeometryExtensions.RotateFrameCcw( GeometryExtensions.ToFrameFromPoints
                                 (
-                                 new Geometry.Transform
+                                 new global::Geometry.Transform
                                      (
                                       offset.grdi.dvvk,
                                       offset.grdk.dvvk,

@@ -1,6 +1,6 @@
 using S4.Core;
 using s4dtg;
-using s4dtgg;
+using ChartEditor;
 using s4dtw;
 using Geometry;
 using S4.Drawing.TwoD;
@@ -18,7 +18,7 @@ namespace Licensing
         private IGridVisualizerFactory visualizerFactory;
         private IBoundsProvider boundsProvider;
         private ICollection<IChartElement> elements;
-        private Action<ICollection<IChartElement>, Graphics, onjz> drawAction;
+        private Action<ICollection<IChartElement>, Graphics, ViewOptions> drawAction;
         public SystemImageRenderer(IGridVisualizerFactory factory, IBoundsProvider bounds, ICollection<IChartElement> items)
         {
             visualizerFactory = factory;
@@ -27,7 +27,7 @@ namespace Licensing
             // The default draw action can be replaced through DrawAction before rendering.
             DrawAction = (list, graphics, drawInfo) => { new xvsj().yofp().ygxi(list, graphics, drawInfo); };
         }
-        public Action<ICollection<IChartElement>, Graphics, onjz> DrawAction
+        public Action<ICollection<IChartElement>, Graphics, ViewOptions> DrawAction
         {
             get => drawAction;
             set => drawAction = value;
@@ -62,7 +62,7 @@ namespace Licensing
         {
             // Width and height must be positive or the Bitmap constructor throws.
             Bitmap ret = new Bitmap(width, height);
-            onjz drawInfo = new onjz(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new Bounds2(view.xcsc, view.xcsd), new ephp(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
+            ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new BoundingBox(view.xcsc, view.xcsd), new RenderStyle(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
             using (Graphics g = Graphics.FromImage(ret))
             using (Brush b = new SolidBrush(background))
             {

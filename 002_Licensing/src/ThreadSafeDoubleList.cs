@@ -8,7 +8,7 @@ namespace Licensing;
 /// Delay list guarded by a single lock; Snapshot hands out a copy so callers can iterate without
 /// holding it.
 /// </summary>
-internal class ThreadSafeDoubleList : DataObjectBase
+internal class ThreadSafeDoubleList : Agents.DataObject
 {
     private readonly List<double> _delays;
     private readonly object _lock = new();

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using S3.GUI;
-using s3g;
+using Charting;
 using s4dti;
 
 namespace Licensing

@@ -244,9 +244,9 @@ namespace Licensing
 			components = new System.ComponentModel.Container();
 			var resources =
 				new System.ComponentModel.ComponentResourceManager(typeof(TimeOfArrivalPanel));
-			s3g.ChartAxis axisX = new s3g.ChartAxis();
-			s3g.ChartAxis axisY = new s3g.ChartAxis();
-			s3g.ChartAxis axisSecondary = new s3g.ChartAxis();
+			Charting.Axis axisX = new Charting.Axis();
+			Charting.Axis axisY = new Charting.Axis();
+			Charting.Axis axisSecondary = new Charting.Axis();
 			this.contextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.exportPictureMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.copyPictureMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -271,19 +271,19 @@ namespace Licensing
 			resources.ApplyResources(this.messageLabel, "labelMessage");
 			this.messageLabel.Name = "labelMessage";
 
-            this.chart.LineColor = Color.FromArgb(0, 0, 0);
+            this.chart.CaptionColor = Color.FromArgb(0, 0, 0);
             this.chart.MarkerColor = Color.FromArgb(0, 0, 0);
-            axisX.LineColor = Color.FromArgb(0,0,0);
-			axisX.ShowLabels = true;
+            axisX.CaptionColor = Color.FromArgb(0,0,0);
+			axisX.ShowGridLines = true;
             this.chart.AxisX=axisX;
             
-            axisY.LineColor = Color.FromArgb(0, 0, 0);
-            axisY.ShowLabels = true;
-            axisY.LabelTemplate = "888";
+            axisY.CaptionColor = Color.FromArgb(0, 0, 0);
+            axisY.ShowGridLines = true;
+            axisY.MinLabelWidthText = "888";
             this.chart.AxisY =axisY;
-            axisSecondary.LineColor = Color.Black;
-            axisSecondary.ShowLabels = true;
-            axisSecondary.LabelTemplate = "888";
+            axisSecondary.CaptionColor = Color.Black;
+            axisSecondary.ShowGridLines = true;
+            axisSecondary.MinLabelWidthText = "888";
             this.chart.AxisSecondary =axisSecondary;
 
 			this.chart.ChartBackColor =

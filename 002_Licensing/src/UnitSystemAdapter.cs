@@ -7,7 +7,7 @@ namespace Licensing
     /// <inheritdoc />
     internal class UnitSystemAdapter : IProcessingModule, IUnitSystem, System.IDisposable
     {
-        private readonly s4un.IUnitSink unitSink;
+        private readonly Measurement.IUnitManager unitSink;
         private readonly IUnit length;
         private readonly IUnit area;
         private readonly IUnit volume;
@@ -18,12 +18,12 @@ namespace Licensing
         private readonly IUnit force;
 
         /// <inheritdoc />
-        public UnitSystemAdapter(s4un.IUnitSink unitSink)
+        public UnitSystemAdapter(Measurement.IUnitManager unitSink)
         {
             // The guard reports the parameter as "unitSystemManager", not "unitSink".
             s4ut.ArgumentGuard.ThrowIfNullNamed(unitSink, "unitSystemManager");
             this.unitSink = unitSink;
-            this.unitSink.UnitSystemChanged += OnUnitSystemChanged;
+            this.unitSink.Changed += OnUnitSystemChanged;
             // Each unit keeps only its quantity name and asks the sink on every call, so these
             // adapters follow unit-system switches without being rebuilt.
             length = new UnitAdapter("Length", this.unitSink);
@@ -62,7 +62,7 @@ namespace Licensing
             {
                 // Only the names "MKS" and "US" are mapped; any other current system name makes
                 // this getter throw NotImplementedException.
-                switch (unitSink.CurrentSystemName)
+                switch (unitSink.Name)
                 {
                     case "MKS":
                         return UnitSystem.MetricSi;
@@ -78,7 +78,7 @@ namespace Licensing
         {
             // Only the sink subscription is removed; the unit adapters still point at the sink and
             // keep working after Dispose.
-            unitSink.UnitSystemChanged -= OnUnitSystemChanged;
+            unitSink.Changed -= OnUnitSystemChanged;
         }
 
         private void OnUnitSystemChanged()
@@ -90,9 +90,9 @@ namespace Licensing
         private class UnitAdapter : IUnit
         {
             private readonly string quantity;
-            private readonly s4un.IUnitSink unitSink;
+            private readonly Measurement.IUnitManager unitSink;
 
-            public UnitAdapter(string quantity, s4un.IUnitSink unitSink)
+            public UnitAdapter(string quantity, Measurement.IUnitManager unitSink)
             {
                 this.unitSink = unitSink;
                 this.quantity = quantity;
@@ -103,19 +103,19 @@ namespace Licensing
             /// <inheritdoc />
             public double ConvertToSI(double value)
             {
-                return unitSink.ConvertToSi(quantity, value);
+                return unitSink.ToSi(quantity, value);
             }
 
             /// <inheritdoc />
             public double ConvertFromSI(double value)
             {
-                return unitSink.ConvertFromSi(quantity, value);
+                return unitSink.FromSi(quantity, value);
             }
 
             /// <inheritdoc />
             public string ToFormattedUnitString(double value)
             {
-                return unitSink.FormatValue(quantity, value);
+                return unitSink.FormatWithSymbol(quantity, value);
             }
 
             /// <inheritdoc />
@@ -125,7 +125,7 @@ namespace Licensing
                 // callers cannot tell a bad string from another failure.
                 try
                 {
-                    return unitSink.ParseToSi(text, quantity);
+                    return unitSink.ParseValue(text, quantity);
                 }
                 catch (Exception)
                 {

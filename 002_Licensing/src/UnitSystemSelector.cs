@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using System.ComponentModel.Composition;
-    using s4un;
+    using Measurement;
 
     /// <summary>
     /// Builds the US and MKS unit sets once, then gives the host the set that matches the
@@ -10,9 +10,9 @@ namespace Licensing
     [Export]
     internal class UnitSystemSelector : IDeviceSource
     {
-        private readonly IUnitSink _Host;
-        private readonly UnitSystem2 _FeetBasedUnits;
-        private readonly UnitSystem2 _MeterBasedUnits;
+        private readonly IUnitManager _Host;
+        private readonly UnitSystem _FeetBasedUnits;
+        private readonly UnitSystem _MeterBasedUnits;
 
         /// <summary>
         /// Both unit sets register the same keys, so a lookup by key works whichever set is active.
@@ -28,35 +28,35 @@ namespace Licensing
         public const string UsSystemName = "US";
         public const string MksSystemName = "MKS";
 
-        private UnitSystem2 _CurrentUnits;
+        private UnitSystem _CurrentUnits;
 
-        public UnitSystemSelector(IUnitSink host)
+        public UnitSystemSelector(IUnitManager host)
         {
             _Host = host;
-            _FeetBasedUnits = new UnitSystem2(UsSystemName);
-            _MeterBasedUnits = new UnitSystem2(MksSystemName);
+            _FeetBasedUnits = new UnitSystem(UsSystemName);
+            _MeterBasedUnits = new UnitSystem(MksSystemName);
 
-            _MeterBasedUnits.AddUnit("Angle", new AngleUnit());
-            _MeterBasedUnits.AddUnit(LengthKey, new LengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.AddUnit(VenueAreaKey, new VenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.AddUnit(VenueVolumeKey, new VenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.AddUnit(SystemMassKey, new MassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _MeterBasedUnits.Add("Angle", new AngleUnit());
+            _MeterBasedUnits.Add(LengthKey, new LengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _MeterBasedUnits.Add(VenueAreaKey, new VenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _MeterBasedUnits.Add(VenueVolumeKey, new VenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _MeterBasedUnits.Add(SystemMassKey, new MassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
             // Air pressure is registered with Factor 100 and no decimals in both sets, so it is
             // identical under MKS and US.
-            _MeterBasedUnits.AddUnit(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
-            _MeterBasedUnits.AddUnit(TemperatureKey, new TemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _MeterBasedUnits.AddUnit(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<LengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _MeterBasedUnits.AddUnit(ForceKey, new ForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _MeterBasedUnits.Add(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
+            _MeterBasedUnits.Add(TemperatureKey, new TemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _MeterBasedUnits.Add(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<LengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _MeterBasedUnits.Add(ForceKey, new ForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
 
-            _FeetBasedUnits.AddUnit("Angle", new AngleUnit());
-            _FeetBasedUnits.AddUnit(LengthKey, new UsLengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.AddUnit(VenueAreaKey, new UsVenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.AddUnit(VenueVolumeKey, new UsVenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.AddUnit(SystemMassKey, new UsMassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.AddUnit(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
-            _FeetBasedUnits.AddUnit(TemperatureKey, new UsTemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _FeetBasedUnits.AddUnit(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<UsLengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _FeetBasedUnits.AddUnit(ForceKey, new UsForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _FeetBasedUnits.Add("Angle", new AngleUnit());
+            _FeetBasedUnits.Add(LengthKey, new UsLengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _FeetBasedUnits.Add(VenueAreaKey, new UsVenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _FeetBasedUnits.Add(VenueVolumeKey, new UsVenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _FeetBasedUnits.Add(SystemMassKey, new UsMassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
+            _FeetBasedUnits.Add(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
+            _FeetBasedUnits.Add(TemperatureKey, new UsTemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _FeetBasedUnits.Add(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<UsLengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _FeetBasedUnits.Add(ForceKey, new UsForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
 
             // Reacts to every settings change, whatever its name. The ReferenceEquals check in
             // HandleUnitsChanged keeps the host from being called again while MetricUnits is
@@ -67,7 +67,7 @@ namespace Licensing
             HandleUnitsChanged();
         }
 
-        public IUnitSink Host
+        public IUnitManager Host
         {
             get
             {

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using BRASATRA.Focus.Product.Interfaces;
 namespace Licensing
 {
 [Export]

@@ -13,7 +13,7 @@ namespace Licensing
    /// </summary>
    internal class WeightingFilter : s4siso.hfak
    {
-      private readonly s4si.ComplexSpectrum weights;
+      private readonly s4si.TransferFunction weights;
       private IList<s4siso.IReceiverOrientation> sources;
       private readonly s4co.ObjectId identifier;
 
@@ -24,7 +24,7 @@ namespace Licensing
 
          var inc = prediction.MinimumPoint;
          // The spectrum size comes from the prediction's MinimumPoint.
-         weights = new s4si.ComplexSpectrum(inc);
+         weights = new s4si.TransferFunction(inc);
 
          // Set all (model) inputs to one
          for (int i = 0; i < weights.mtsz; i++)
@@ -44,7 +44,7 @@ namespace Licensing
 
      
 
-      public s4si.ComplexSpectrum Weights
+      public s4si.TransferFunction Weights
       {
          get
          {

@@ -1,6 +1,4 @@
-using BRASATRA.Focus.Model.Optimizer;
 using BRASATRA.ObjectModel.Interfaces;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,7 +8,7 @@ namespace Licensing
    /// Builds one source group holding a weighting filter per project key, all over the same sources
    /// and metrics.
    /// </summary>
-   internal class WeightingGroupObject : s4ob.DataObjectBase, s4siso.hfam, s4ob.IComponent
+   internal class WeightingGroupObject : Agents.DataObject, s4siso.hfam, Agents.IWorkItem
    {
       private readonly ISoundProject project;
       private readonly IList<ISoundSourceItem> sources;

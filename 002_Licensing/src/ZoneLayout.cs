@@ -321,7 +321,7 @@ namespace Licensing
             ((AudienceZone)rectangleZone).Scale = 100d;
             rectangleZone.Position = 50d;
             rectangleZone.Anchor2 = 0d;
-            rectangleZone.Rotation = new Geometry.Angle2(0d);
+            rectangleZone.Rotation = new global::Geometry.Angle2(0d);
             this.AddZone(rectangleZone);
         }
 

@@ -413,7 +413,7 @@ namespace Licensing {
             EventRunner.Point2D unitVector = this.parentPosition.xdwq(this.pivot);
             EventRunner.Point2D direction = this.parentPosition.xdwq(position) - unitVector;
             // Angle of the drag direction. GetCursor turns it into a cursor.
-            double angle = Geometry.Angle2.amwk(direction.X, direction.Y);
+            double angle = global::Geometry.Angle2.amwk(direction.X, direction.Y);
             base.Presenter.ViewMode = ConnectorDragBehavior.GetCursor(angle);
         }
 

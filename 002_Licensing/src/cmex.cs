@@ -754,7 +754,7 @@ namespace Licensing
 
     interface ITokenReader
     {
-        s4siso.hezl CreateFilter(IBlockList blocks, s4si.FilterSetTemplate template);
+        s4siso.hezl CreateFilter(IBlockList blocks, s4si.SignalContext template);
     }
 
     interface IResultProvider2
@@ -1038,7 +1038,7 @@ namespace Licensing
         double Width { get; set; }
         double Height { get; set; }
         System.Guid Identifier { get; set; }
-        Geometry.Angle2 Angle { get; }
+        global::Geometry.Angle2 Angle { get; }
         EventRunner.ObjectId Store { get; }
         string Label { get; set; }
         double OriginX { get; set; }
@@ -1052,7 +1052,7 @@ namespace Licensing
         /// <summary>
         /// Builds drawing paths for the given scale, offset and angle.
         /// </summary>
-        System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double scale, double offset, Geometry.Angle2 angle);
+        System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double scale, double offset, global::Geometry.Angle2 angle);
         System.Drawing.Drawing2D.GraphicsPath BuildPath();
 
         /// <summary>
@@ -1149,11 +1149,11 @@ namespace Licensing
         event System.Action<object, ProjectChangeNotice> Changed;
 
         // Properties
-        Geometry.Vector2 Position { get; set; }
+        global::Geometry.Vector2 Position { get; set; }
         IStyleInfo Owner { get; }
         double VirtualEqDelay { get; }
         double ProjectDelay { get; set; }
-        Geometry.Transform Transform { get; }
+        global::Geometry.Transform Transform { get; }
         double Height { get; }
 
         // Methods
@@ -1268,7 +1268,7 @@ namespace Licensing
         double MaxX { get; }
         double MaxY { get; }
         double Thickness { get; set; }
-        Geometry.Angle2 Metrics { get; set; }
+        global::Geometry.Angle2 Metrics { get; set; }
         bool IsSelected { get; set; }
         System.Collections.Generic.List<NumberedPoint> Receivers { get; }
         double Elevation { get; set; }
@@ -1290,7 +1290,7 @@ namespace Licensing
         /// </summary>
         bool AssignZone(AudienceZone zone, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
-        System.Collections.Generic.IEnumerable<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double scale, double offset, Geometry.Angle2 angle, AudienceZone zone,bool highlighted);
+        System.Collections.Generic.IEnumerable<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double scale, double offset, global::Geometry.Angle2 angle, AudienceZone zone,bool highlighted);
 
         bool Contains(double x, double y);
 

@@ -16,7 +16,7 @@ namespace Licensing
     /// Holds the computed direct-sound spectra and notifies listeners of new items and of level
     /// updates.
     /// </summary>
-    internal class LevelSpectraDataObject : s4ob.DataObjectBase, IItemGroup, s4ob.IComponent
+    internal class LevelSpectraDataObject : Agents.DataObject, IItemGroup, Agents.IWorkItem
     {
         private readonly GuiFramework guiFramework;
         private IList<Sample> items = new List<Sample>();
@@ -142,7 +142,7 @@ namespace Licensing
         }
     }
 
-    internal class MappingPointsDataObject2 : s4ob.DataObjectBase, IDataModel, s4ob.IComponent
+    internal class MappingPointsDataObject2 : Agents.DataObject, IDataModel, Agents.IWorkItem
     {
         private IList<Sample> lines;
 
@@ -366,11 +366,11 @@ namespace Licensing
         }
     }
 
-    internal class ProjectSettingsDataObject : s4ob.DataObjectBase, IProvider2, s4ob.IComponent
+    internal class ProjectSettingsDataObject : Agents.DataObject, IProvider2, Agents.IWorkItem
     {
         private readonly IDocumentState project;
 
-        public s4si.FilterSetTemplate Source
+        public s4si.SignalContext Source
         {
             get
             {
@@ -610,7 +610,7 @@ namespace Licensing
         }
     }
 
-    internal class AlwaysEnabledSimulationSettings : s4ob.DataObjectBase, IValidity, s4ob.IComponent
+    internal class AlwaysEnabledSimulationSettings : Agents.DataObject, IValidity, Agents.IWorkItem
     {
         public AlwaysEnabledSimulationSettings()
             : base(DataObjectType.Input)
@@ -637,7 +637,7 @@ namespace Licensing
         }
     }
 
-    internal class SimulationSettingsFromMapping : s4ob.DataObjectBase, IValidity, s4ob.IComponent
+    internal class SimulationSettingsFromMapping : Agents.DataObject, IValidity, Agents.IWorkItem
     {
         private readonly ISettingsSource mappingSettings;
         private Action changed;
@@ -690,7 +690,7 @@ namespace Licensing
         }
     }
 
-    internal class SoundPressureSummationDataObject : s4ob.DataObjectBase, IRange, s4ob.IComponent
+    internal class SoundPressureSummationDataObject : Agents.DataObject, IRange, Agents.IWorkItem
     {
         private readonly IValueSource summationSettings;
         private Action changed;
@@ -752,7 +752,7 @@ namespace Licensing
         }
     }
 
-    internal class ProjectChangeNotifier2 : s4ob.DataObjectBase
+    internal class ProjectChangeNotifier2 : Agents.DataObject
     {
         private s4ob.oxxc<s4sogll.psbt> firstItems;
         private s4ob.oxxc<s4sogll.psbg> secondItems;

@@ -289,10 +289,10 @@ namespace Licensing
     {
         global::s3.AirMedium Baseline { get; }
         global::s3.SampledScale Minimum { get; }
-        s4si.FilterSetTemplate MinimumPoint { get; }
+        s4si.SignalContext MinimumPoint { get; }
         global::s3.SampledScale Maximum { get; }
-        s4si.FilterSetTemplate MaximumPoint { get; }
-        s4si.ComplexSpectrum Step { get; }
+        s4si.SignalContext MaximumPoint { get; }
+        s4si.TransferFunction Step { get; }
     }
 
     internal interface IDataMapper
@@ -403,7 +403,7 @@ namespace Licensing
 
     internal interface ISolver
     {
-        SpectrumResult Solve(ISourceGroup group, System.Collections.Generic.IList<Sample> samples, s4si.FilterSetTemplate template, System.Collections.Generic.IList<s4si.ComplexSpectrum> spectra, System.Collections.Generic.IList<double> values, global::s3.AirMedium interval, s4si.FilterSetTemplate reference);
+        SpectrumResult Solve(ISourceGroup group, System.Collections.Generic.IList<Sample> samples, s4si.SignalContext template, System.Collections.Generic.IList<s4si.TransferFunction> spectra, System.Collections.Generic.IList<double> values, global::s3.AirMedium interval, s4si.SignalContext reference);
     }
 
     internal interface ISolverFactory
@@ -427,7 +427,7 @@ namespace Licensing
         s4sogll.Channel Settings { get; }
         bool Validate();
         void Load(System.Collections.Generic.List<s4ob.Record> records);
-        void Bind(System.Collections.Generic.IList<s4si.ComplexSpectrum> spectra);
+        void Bind(System.Collections.Generic.IList<s4si.TransferFunction> spectra);
     }
 
     internal interface IConfigBuilder
@@ -469,7 +469,7 @@ namespace Licensing
 
     public interface IProvider2 : s4ob.IComponent
     {
-        s4si.FilterSetTemplate Source { get; }
+        s4si.SignalContext Source { get; }
     }
 
     internal interface IScopeFactory2

@@ -15,6 +15,7 @@ using ChildNode = s4dtg.KeyCode;
 using Gesture = s4dtg.CursorType;
 using Margins = System.Drawing.Printing.Margins;
 using epgx = s4dtg.IAreaShape;
+using epgy = s4dtg.Arrow;
 using epha = s4dtg.IDrawable;
 
 namespace ChartEditor

@@ -44,7 +44,7 @@ namespace s4dtg
         /// <summary>Whether its labels take part in hiding overlapping labels.</summary>
         bool lezc { get; }
 
-        ICollection<epgy> lezd { get; }
+        ICollection<Arrow> lezd { get; }
 
         ICollection<IAreaShape> leze { get; }
 

@@ -173,7 +173,7 @@ namespace App.Printing
 
         private void DrawPolygons(LayoutNode visualObject, Graphics graphics, Pen pen, HighlightState colorScheme, SolidBrush brush)
         {
-            foreach (epgy polygon in visualObject.Arcs)
+            foreach (Arrow polygon in visualObject.Arcs)
             {
                 IPaint fillColor = polygon.egpq;
                 IPaint lineColor = polygon.egpr;

@@ -47,7 +47,7 @@ namespace s4dtd
 
         public virtual bool lezc => false;
 
-        public virtual ICollection<epgy> lezd { get; } = new List<epgy>();
+        public virtual ICollection<Arrow> lezd { get; } = new List<Arrow>();
 
         public virtual ICollection<IAreaShape> leze { get; } = new List<IAreaShape>();
 

@@ -7,6 +7,6 @@ namespace s4fgi
         event Action pkom;
         event Action pkon;
         event Action pkoo;
-        object seef();
+        System.Collections.Generic.IEnumerable<object> seef();
     }
 }

@@ -1,10 +1,12 @@
-using System;
+using System.Collections.Generic;
 
 namespace s4fgi
 {
+    /// <summary>A toolbar view: its item indices, its items, and the toolbar itself.</summary>
     public interface grdl
     {
-        void kchv(object value);
+        void kchw(IEnumerable<int> indices);
+        void kchv(IEnumerable<object> items);
         object kchx();
     }
 }

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using BRASATRA.Focus.Model;
 
-namespace AudioCoverage;
+namespace Licensing;
 internal sealed class AnnulusSector : ArcZone
 {
 	private double innerRadius;

@@ -7,7 +7,7 @@ using eaba;
 using S4.Core;
 using Geometry;
 
-namespace AudioCoverage
+namespace Licensing
 {
     internal static class MeshPathBuilder
     {

@@ -1,4 +1,4 @@
-namespace AudioCoverage
+namespace Licensing
 {
     /// <summary>
     /// Pairs a scene source with its toggle; the toggle is fixed at construction.

@@ -1,4 +1,4 @@
-namespace AudioCoverage
+namespace Licensing
 {
     internal class RenderFactory : IItemLocator
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4sogll = S4.Sound.Gll;
 using s4soas = S4.Sound.AutoSplay;
 using S4;
 
@@ -29,7 +28,7 @@ namespace AudioCoverage
             this.soundSource = soundSource;
             lastName = soundSource.Name;
 
-            var nglSources = this.soundSource.Project.Database.GetCollection<s4sogll.SourceDefinition>().GetItems();
+            var nglSources = this.soundSource.Project.Parameters.GetCollection<s4sogll.SourceDefinition>().GetItems();
             // A lead entry exists only when the project holds exactly one source definition; with
             // none or several, leadEntry stays null.
             if (nglSources.Count == 1)
@@ -38,8 +37,8 @@ namespace AudioCoverage
                 frames.Add(leadEntry);
             }
 
-            placements = this.soundSource.Project.Database.GetCollection<s4sogll.SourcePlacement>();
-            samples = this.soundSource.Project.Database.GetCollection<s4sogll.TimedSample>();
+            placements = this.soundSource.Project.Parameters.GetCollection<s4sogll.SourcePlacement>();
+            samples = this.soundSource.Project.Parameters.GetCollection<s4sogll.TimedSample>();
 
             // Loads the samples already present before subscribing, so they are not added twice.
             AddSamples(samples.GetItems());
@@ -227,7 +226,7 @@ namespace AudioCoverage
                 frames.Add(src);
                 addedSources.Add(src);
 
-                IFrameEntry line = new HandleBinding(soundSource.Project.Database, item, src, soundSource);
+                IFrameEntry line = new HandleBinding(soundSource.Project.Parameters, item, src, soundSource);
 
                 // Only the very first sample added owns the lead entry, and only when one exists.
                 if (itemsBySample.Count == 1 && leadEntry != null)

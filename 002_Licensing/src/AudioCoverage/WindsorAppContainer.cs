@@ -422,7 +422,7 @@ namespace AudioCoverage
         private void RegisterUnits()
         {
             ContainerExtensions.RegisterSingleton<s4un.IUnitSource, s4un.UnitSource>(container);
-            ContainerExtensions.RegisterSingleton<s4un.IUnitSink, s4un.UnitSink>(container);
+            ContainerExtensions.RegisterSingleton<Measurement.IUnitManager, Measurement.UnitManager>(container);
             ContainerExtensions.RegisterSingleton<RefreshTrigger, RefreshTrigger>(container);
         }
         private void RegisterCalculationContext()

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Linq;
-using s4fm = BRASATRA.Focus.Model;
 
 namespace Diagrams
 {

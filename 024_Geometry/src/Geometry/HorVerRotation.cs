@@ -19,27 +19,27 @@ namespace Geometry
 
     public HorVerRotation(double posHor, double posVer, double posRot)
     {
-      this.horizontal = new Measure(posHor);
-      this.vertical = new Measure(posVer);
-      this.rotation = new Measure(posRot);
+      this.horizontal = new Angle2(posHor);
+      this.vertical = new Angle2(posVer);
+      this.rotation = new Angle2(posRot);
     }
 
     /// <summary>
-    /// Only the values are taken, so the new object never shares Measure instances with the
+    /// Only the values are taken, so the new object never shares Angle2 instances with the
     /// arguments.
     /// </summary>
-    public HorVerRotation(Measure posHor, Measure posVer, Measure posRot)
+    public HorVerRotation(Angle2 posHor, Angle2 posVer, Angle2 posRot)
       : this(posHor.Degrees, posVer.Degrees, posRot.Degrees)
     {
     }
     #endregion
 
     #region Свойства
-    private Measure horizontal;
-    public Measure Horizontal
+    private Angle2 horizontal;
+    public Angle2 Horizontal
     {
       get { return this.horizontal; }
-      // The setter stores the given reference, so two positions given the same Measure share it
+      // The setter stores the given reference, so two positions given the same Angle2 share it
       // afterwards.
       set
       {
@@ -50,9 +50,9 @@ namespace Geometry
       }
     }
 
-    private Measure rotation;
-    private Measure vertical;
-    public Measure Rotation
+    private Angle2 rotation;
+    private Angle2 vertical;
+    public Angle2 Rotation
     {
       get
       {
@@ -66,7 +66,7 @@ namespace Geometry
         }
       }
     }
-    public Measure Vertical
+    public Angle2 Vertical
     {
       get
       {
@@ -85,14 +85,14 @@ namespace Geometry
     #region Методы
     public HorVerRotation Clone()
     {
-      // This goes through the value constructor, so the copy gets its own Measure objects and
+      // This goes through the value constructor, so the copy gets its own Angle2 objects and
       // later edits do not reach the source.
       return new HorVerRotation(this.horizontal, this.vertical, this.rotation);
     }
 
     public void CopyTo(HorVerRotation p)
     {
-      // This writes into the target's existing Measure objects instead of replacing them, so each
+      // This writes into the target's existing Angle2 objects instead of replacing them, so each
       // of them must already be set.
       p.Vertical.Degrees = this.Vertical.Degrees;
       p.Rotation.Degrees = this.Rotation.Degrees;

@@ -83,6 +83,11 @@ namespace App.Ui
       ShowMessage(Resources.ErrorMessage_ServerIsNotAvailable);
     }
 
+    protected override bool IsInputKey(Keys keyData)
+    {
+      return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+    }
+
     /// <summary>
     /// The arrow keys move the selection by one item; the page keys go to the page navigation.
     /// </summary>

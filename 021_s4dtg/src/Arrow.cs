@@ -4,9 +4,10 @@ using s4dti;
 namespace s4dtg
 {
     /// <summary>
-    /// A closed polygon, filled and outlined, of a scene node; okuc() gives a copy.
+    /// A closed polygon, filled and outlined, of a scene node (002's ArrowShape; 020 and 022 call it
+    /// epgy); okuc() gives a copy.
     /// </summary>
-    public interface epgy
+    public interface Arrow
     {
         PathGeometry egpm { get; }
 
@@ -14,10 +15,12 @@ namespace s4dtg
 
         FillMode egpo { get; }
 
+        LineEnd egpp { get; }
+
         IPaint egpq { get; }
 
         IPaint egpr { get; }
 
-        epgy okuc();
+        Arrow okuc();
     }
 }

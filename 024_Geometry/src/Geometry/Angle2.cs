@@ -5,7 +5,7 @@ namespace Geometry
     /// <summary>
     ///  Value object class which encapsulates an angle and can provide both degrees and radians.
     /// </summary>
-    public class Measure
+    public class Angle2
     {
         private bool clamped;
         private double cos;
@@ -15,33 +15,33 @@ namespace Geometry
         private bool isEmpty;
 
         /// <summary>Holds static orientation object with angle set to 0.</summary>
-        private static Measure zero;
+        private static Angle2 zero;
         /// <summary>Holds static orientation object with angle set to 90.</summary>
-        private static Measure rightAngle;
+        private static Angle2 rightAngle;
         /// <summary>Holds static orientation object with angle set to 180.</summary>
-        private static Measure straightAngle;
+        private static Angle2 straightAngle;
 
         /// <summary>
         /// These shared instances can be changed through Degrees, Add and the other mutators, and
         /// any such change is seen by every caller of Zero, RightAngle and StraightAngle.
         /// </summary>
-        static Measure()
+        static Angle2()
         {
-            Zero = new Measure(0);
-            RightAngle = new Measure(90);
-            StraightAngle = new Measure(180);
+            Zero = new Angle2(0);
+            RightAngle = new Angle2(90);
+            StraightAngle = new Angle2(180);
         }
 
         /// <summary>
         ///     Create an instance of Angle with value angle zero.
         /// </summary>
-        public Measure() : this(0) { }
+        public Angle2() : this(0) { }
 
         /// <summary>
         ///     Create an instance of Angle with angle value in degrees.
         /// </summary>
         /// <param name="degrees"> An angle in degrees. </param>
-        public Measure(double degrees) { IsEmpty = true; Degrees = degrees; }
+        public Angle2(double degrees) { IsEmpty = true; Degrees = degrees; }
 
         /// <summary>
         ///     Create an instance of Angle with value in degrees and option to clamp it from -180 to 180
@@ -49,13 +49,13 @@ namespace Geometry
         /// </summary>
         /// <param name="degrees">  Angle in degrees. </param>
         /// <param name="clamped"> Option to clamp degrees between 0-360. </param>
-        public Measure(double degrees, bool clamped) : this(degrees) { Clamped = clamped; }
+        public Angle2(double degrees, bool clamped) : this(degrees) { Clamped = clamped; }
 
         /// <summary>
         ///     Create an instance of Angle with value angle zero and the option to clamp it between 0-360.
         /// </summary>
         /// <param name="clamped"> Option to clamp the angle between 0-360. </param>
-        public Measure(bool clamped) : this() { Clamped = clamped; }
+        public Angle2(bool clamped) : this() { Clamped = clamped; }
 
         /// <summary>
         ///     Create an instance of Angle by providing the angle as a sin and cosine.
@@ -68,13 +68,13 @@ namespace Geometry
         /// double s = Math.Sqrt(3.0);
         /// // Sets angle with a =  1/2
         /// //               b = sqrt(3)/2
-        /// var a = new Measure(1.0/2.0, s/2);
+        /// var a = new Angle2(1.0/2.0, s/2);
         /// double angle = a.Degrees;  // angle is approximately 60 degrees
         /// double cos   = a.Cosine;  // cos is approximately 1.0/2.0
         /// double sin   = a.Sine;  // sin is approximately sqrt(3.0)/2.0
         /// </code>
         /// </example>
-        public Measure(double cos, double sin)
+        public Angle2(double cos, double sin)
         {
             // IsEmpty is set first so the Radians setter takes its full path even when the result
             // equals the default 0 field. That path fills degrees and resets the caches.
@@ -86,10 +86,10 @@ namespace Geometry
 
         public bool IsEmpty { get { return isEmpty; } set { isEmpty = value; } }
         /// <summary>Gets an angle of 0.</summary>
-        public static Measure Zero { get { return zero; } private set { zero = value; } }
+        public static Angle2 Zero { get { return zero; } private set { zero = value; } }
 
         /// <summary>Gets an angle of 90 degrees.</summary>
-        public static Measure RightAngle { get { return rightAngle; } private set { rightAngle = value; } }
+        public static Angle2 RightAngle { get { return rightAngle; } private set { rightAngle = value; } }
 
         /// <summary>
         /// string.Format without a provider formats the number in the current culture and shows the
@@ -101,12 +101,12 @@ namespace Geometry
         }
 
         /// <summary>Gets an angle of 180 degrees.</summary>
-        public static Measure StraightAngle { get { return straightAngle; } private set { straightAngle = value; } }
+        public static Angle2 StraightAngle { get { return straightAngle; } private set { straightAngle = value; } }
 
         /// <summary>
         ///     Gets an equivalent angle but guaranteed to be non-negative.
         /// </summary>
-        public Measure Abs { get { return new Measure(Math.Abs(Degrees)); } }
+        public Angle2 Abs { get { return new Angle2(Math.Abs(Degrees)); } }
 
         /// <summary>
         /// Gets an instance which is cos(a) where a is the angle.
@@ -129,7 +129,7 @@ namespace Geometry
             set
             {
                 // IsEmpty forces the first assignment through even when the value equals the field
-                // default of 0. Without it, new Measure(0) would keep sin and cos at 0 instead of
+                // default of 0. Without it, new Angle2(0) would keep sin and cos at 0 instead of
                 // NaN, and Cosine would return 0.
                 if (IsEmpty || degrees != value)
                 {
@@ -204,7 +204,7 @@ namespace Geometry
         /// <returns>
         ///     Quotient of a1/a2 calculation as double.
         /// </returns>
-        public static double operator /(Measure a1, Measure a2)
+        public static double operator /(Angle2 a1, Angle2 a2)
         {
             // Both operands are read through Degrees, so Clamped affects the quotient. A zero
             // divisor gives infinity or NaN, not an exception.
@@ -219,7 +219,7 @@ namespace Geometry
         /// <returns>
         ///     Returns true if the Angles angle and orientation are equal, false otherwiser.
         /// </returns> 
-        public static bool operator ==(Measure a1, Measure a2)
+        public static bool operator ==(Angle2 a1, Angle2 a2)
         {
             // The casts to object make these null checks reference comparisons; without them this
             // operator would call itself without end.
@@ -241,10 +241,10 @@ namespace Geometry
         /// </returns>
         public override bool Equals(Object obj)
         {
-            if (obj == null && this == (Measure)null)
+            if (obj == null && this == (Angle2)null)
                 return true;
-            // A null argument or one that is not a Measure fails the is test and returns false.
-            return obj is Measure && this == (Measure)obj;
+            // A null argument or one that is not a Angle2 fails the is test and returns false.
+            return obj is Angle2 && this == (Angle2)obj;
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace Geometry
         /// <returns>
         ///     True or fals depending on whether its objects are equal or not.
         /// </returns> 
-        public static bool operator !=(Measure a1, Measure a2)
+        public static bool operator !=(Angle2 a1, Angle2 a2)
         {
             return !(a1 == a2);
         }
@@ -268,7 +268,7 @@ namespace Geometry
         /// <returns>
         ///     boolean, if a1 is greater than a2.
         /// </returns>  
-        public static bool operator >(Measure a1, Measure a2)
+        public static bool operator >(Angle2 a1, Angle2 a2)
         {
             // A null operand throws NullReferenceException. Order is judged in each operand's
             // display range: clamped 270 is greater than 90, but unclamped -90 is less.
@@ -283,7 +283,7 @@ namespace Geometry
         /// <returns>
         ///     boolean, if a1 is less than a2.
         /// </returns>
-        public static bool operator <(Measure a1, Measure a2)
+        public static bool operator <(Angle2 a1, Angle2 a2)
         {
             return a1.Degrees < a2.Degrees;
         }
@@ -296,7 +296,7 @@ namespace Geometry
         /// <returns>
         ///     boolean, if a1 is greater or equal than a2.
         /// </returns>
-        public static bool operator >=(Measure a1, Measure a2)
+        public static bool operator >=(Angle2 a1, Angle2 a2)
         {
             return a1.Degrees >= a2.Degrees;
         }
@@ -309,7 +309,7 @@ namespace Geometry
         /// <returns>
         ///     boolean, if a1 is less or equal than a2.
         /// </returns>
-        public static bool operator <=(Measure a1, Measure a2)
+        public static bool operator <=(Angle2 a1, Angle2 a2)
         {
             return a1.Degrees <= a2.Degrees;
         }
@@ -339,7 +339,7 @@ namespace Geometry
         ///     Adds an Angle to anothers angle.
         /// </summary>
         /// <param name="other"> Angle we are adding to the current angle. </param>
-        public void Add(Measure other)
+        public void Add(Angle2 other)
         {
             // The sum is normalized again by the setter. A clamped 350 plus 20 gives 370, which is
             // stored as 10.
@@ -350,7 +350,7 @@ namespace Geometry
         /// Subtracts an angle from the current angle.
         /// </summary>
         /// <param name="other"> Angle we are subtracting from the current angle. </param>
-        public void Subtract(Measure other)
+        public void Subtract(Angle2 other)
         {
             Degrees -= other.Degrees;
         }
@@ -392,11 +392,11 @@ namespace Geometry
         /// <returns>
         ///     A new instance of Angle class.
         /// </returns>
-        public Measure Copy()
+        public Angle2 Copy()
         {
             // A clamped value in [0, 360) is passed through the setter, which maps it back to the
             // same stored value before Clamped is copied.
-            return new Measure(this.Degrees, this.Clamped);
+            return new Angle2(this.Degrees, this.Clamped);
         }
     }
 }

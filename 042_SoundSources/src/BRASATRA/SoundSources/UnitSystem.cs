@@ -1,0 +1,12 @@
+namespace BRASATRA.SoundSources
+{
+
+  /// <summary>
+  /// The unit system a sound source plug-in shows lengths in (metres or feet).
+  /// </summary>
+  public enum UnitSystem
+  {
+    Metric,
+    Feet
+  }
+}

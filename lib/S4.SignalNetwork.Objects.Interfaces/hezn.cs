@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace S4.SignalNetwork.Objects.Interfaces
+{
+    /// <summary>
+    /// Makes a channel from its routes and label.
+    /// </summary>
+    public interface hezn
+    {
+        hezm qrdc(IEnumerable<ILevelRoute> routes, string label);
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace S4.SignalNetwork.Objects.Interfaces
+{
+    /// <summary>
+    /// Runs work on the UI thread.
+    /// </summary>
+    public interface hfbf
+    {
+        void RunOnUiThread(Action action);
+    }
+}

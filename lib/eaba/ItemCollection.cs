@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace eaba
+{
+    /// <summary>
+    /// The points of a mesh.
+    /// </summary>
+    public class ItemCollection : List<ItemLayer>
+    {
+    }
+}

@@ -1,0 +1,39 @@
+using Geometry;
+using s4dtg;
+using s4dti;
+
+namespace s4dtd
+{
+    /// <summary>
+    /// A closed polygon of a scene node, filled and outlined (002's arrow heads, flags and frames).
+    /// </summary>
+    public class ArrowShape : Arrow
+    {
+        public ArrowShape(PathGeometry corners, IPaint fill, IPaint outline, double width, FillMode style, LineEnd ends)
+        {
+            egpm = corners;
+            egpq = fill;
+            egpr = outline;
+            egpn = width;
+            egpo = style;
+            egpp = ends;
+        }
+
+        public PathGeometry egpm { get; }
+
+        public double egpn { get; }
+
+        public FillMode egpo { get; }
+
+        public LineEnd egpp { get; }
+
+        public IPaint egpq { get; }
+
+        public IPaint egpr { get; }
+
+        public Arrow okuc()
+        {
+            return new ArrowShape(egpm, egpq, egpr, egpn, egpo, egpp);
+        }
+    }
+}

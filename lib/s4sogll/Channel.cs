@@ -1,0 +1,18 @@
+using System;
+using S4.Core.Data.Objects;
+
+namespace s4sogll
+{
+    /// <summary>
+    /// A loudspeaker project read from a GLL file (a loudspeaker, a cluster or a line array): the
+    /// objects it holds, the file's bytes, and the signal when its calculation has finished.
+    /// </summary>
+    public interface Channel
+    {
+        ObjectExtent Parameters { get; }
+
+        byte[] Data { get; set; }
+
+        event Action Finished;
+    }
+}

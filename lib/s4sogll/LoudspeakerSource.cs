@@ -1,0 +1,23 @@
+using System;
+using S4.Core.Data.Objects;
+
+namespace s4sogll
+{
+    /// <summary>
+    /// The loudspeaker project of a single loudspeaker, read from its GLL file (Data): its elements, placements
+    /// and definitions stand in Parameters.
+    /// </summary>
+    public class LoudspeakerSource : Channel
+    {
+        public LoudspeakerSource(byte[] data)
+        {
+            Data = data;
+        }
+
+        public ObjectExtent Parameters { get; } = new ObjectExtent();
+
+        public byte[] Data { get; set; }
+
+        public event Action Finished;
+    }
+}
