@@ -19,9 +19,20 @@ global using s4fs = FileBundles;
 global using s4fm = BRASATRA.Focus.Model;
 global using ArgumentChecks = Geometry.ArgumentGuard; // 013 calls 014's ArgumentGuard by this name
 global using Canvas2D = s4dtd;
+global using CanvasTheme = s4dtg; // 002's name of the 2-D drawing contracts
+global using s4dth = s4dti; // 002's name of 018's paints: its ArrowFill is SolidColorPaint
+global using ColorBrush = s4dti.IPaint; // 002's name of a paint
+global using s4dtw = App.Printing; // 002's name of 022, the WinForms 2-D view
+global using ConnectorSource = Geometry.PositionOrientation2; // 002's name of 014's pose (041's RigidTransform)
+global using Bounds = Geometry.PlaneWithCoordinateSystem; // 002's name of 014's plane with axes (041's Frame)
+global using DataCursor = Geometry.Plane; // 002's name of 014's plane (041's OrientedFrame)
 global using s4dtgg = ChartEditor;
 global using s4gvm = Equalizer.Model;
+global using s4rep = S4.Report; // 002's name of the report engine (lib/S4.Report)
 global using s4synui = App.Ui; // 002's name of the library browser's models (046, 047)
 global using s4syui = BRASATRA.Sync.UI.Interfaces; // 002's name of the library browser's view interfaces
 global using DialogService = FileDialogs.MessageBoxFactoryBase; // 002's name of the message-box factory (kqij = CreateMessageBox)
 global using FileDialogFactory = FileDialogs.SaveFileFactoryBase; // 002's name of the save-dialog factory (ytpn = CreateSaveFileDialog)
+global using ConnectionRequest = ProcessorArrays.Input; // 002's name of a processor's input port
+global using IConnectionView = ProcessorArrays.IProcessor; // 002's name of a processor with ports
+global using ISoundSourceOutput = ProcessorArrays.Output; // 002's name of a processor's output port

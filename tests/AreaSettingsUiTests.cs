@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using AreaSettingsUi;
 using S4.GUI.WinForms.ExtendedControls;
 using S4.SignalNetwork.Objects.Interfaces;
+using Signals;
 using Xunit;
 
 namespace Tests
@@ -47,8 +48,8 @@ namespace Tests
 
                 // Settings made in the model show in the editor.
                 stalls.SetAreaName("Stalls");
-                stalls.RelativeLevel = new LevelValue(-6);
-                stalls.AreaType = AreaKind.mobh;
+                stalls.RelativeLevel = new DecibelLevel(-6);
+                stalls.AreaType = AreaKind.NonAudience;
                 ui.Pump();
                 var editor = (Control)stalls;
                 Assert.Equal("Stalls", Find<Label>(editor, "_labelArea").Text);
@@ -59,8 +60,8 @@ namespace Tests
                 // What the user changes reaches the model once.
                 Find<NumericUpDown>(editor, "_spinnerSplDecay").Value = 3;
                 Find<ComboBox>(editor, "_comboBoxAreaType").SelectedItem = "Don't Care";
-                Assert.Equal(3, stalls.SplDecay.dxpo);
-                Assert.Equal(AreaKind.mobi, stalls.AreaType);
+                Assert.Equal(3, stalls.SplDecay.Level);
+                Assert.Equal(AreaKind.Excluded, stalls.AreaType);
                 Assert.Equal(new[] { "RelativeLevel", "AreaType", "SplDecay", "AreaType" }, changes);
 
                 // The area list grows with its rows and the layout with it; a rebuild empties it.

@@ -107,7 +107,7 @@ namespace Tests
             typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new MouseEventArgs(button, 1, x, y, 0) });
         }
 
-        private static (ephg, Visualizer2DControl) Session(int width, int height)
+        private static (IGridVisualizerFactory, Visualizer2DControl) Session(int width, int height)
         {
             var session = new SessionFactory().CreateSession();
             var view = (Visualizer2DControl)session.GetViewModel();
@@ -236,6 +236,62 @@ namespace Tests
 
             var node = tree.Single();
             Assert.Equal(new[] { false, true, true }, node.ActiveStates);
+        }
+
+        /// <summary>A tool as 002's drag tools are: a point marker on its item, hover and left drag.</summary>
+        private sealed class MarkerTool : EditToolBase
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public MarkerTool(Point2D at, double tolerance)
+                : base(new[] { new ActionButton("Hover", ActionKind.Hover), new ActionButton("LMB Drag", ActionKind.LeftDrag) })
+            {
+                Frame = new PointMarker(at, 0, Alignment2.Data, tolerance, Alignment2.Data);
+            }
+
+            public override void OnEntered(ObjectId state, Point2D position) => Calls.Add("enter");
+
+            public override void OnLeft(ObjectId state, Point2D position) => Calls.Add("leave");
+
+            public override void OnDragStarted(ObjectId state, Point2D position) => Calls.Add("start");
+
+            public override void OnDragged(ObjectId state, Point2D position) => Calls.Add($"drag {position.X}");
+
+            public override void OnDragEnded(ObjectId state, Point2D position) => Calls.Add("end");
+        }
+
+        private sealed class ToolNode : IGridNode
+        {
+            public ToolNode(params ICellBehavior[] tools) { Tools = tools; }
+            public ObjectId Id { get; } = new ObjectId();
+            public LayoutEngine Layout { get; } = new LayoutEngine();
+            public ICollection<ICellBehavior> Tools { get; }
+            public bool IsEnabled => true;
+            public int Level => 0;
+            public ICollection<IGridNode> Children { get; } = new List<IGridNode>();
+            public event System.Action<IGridNode> Changed, ToolsChanged, EnabledChanged, LevelChanged, Updated;
+            public event System.Action<IGridNode, ICollection<IGridNode>> ChildrenAdded, ChildrenRemoved;
+        }
+
+        [Fact]
+        public void ToolTreeGivesADragToTheToolThePressHitsUntilTheRelease()
+        {
+            var near = new MarkerTool(new Point2D(1, 1), 0.5);
+            var far = new MarkerTool(new Point2D(5, 5), 0.5);
+            var tools = new VisualCollection();
+            tools.AddNodes(new[] { new ToolNode(near, far) });
+            PointerInfo input = tools;
+
+            input.OnMoved(new Point2D(1.2, 1), Point2D.Zero());
+            input.OnPressed(EventClickMouseButton.Left);
+            input.OnMoved(new Point2D(3, 1), Point2D.Zero());
+            input.OnReleased(EventClickMouseButton.Left);
+            input.OnMoved(new Point2D(3, 1), Point2D.Zero());
+            input.OnKeyDown(KeyCode.Shift);
+
+            Assert.Equal(new[] { "enter", "start", "drag 3", "end", "leave" }, near.Calls);
+            Assert.Empty(far.Calls);
+            Assert.True(tools.Context.shyt(KeyCode.Shift));
         }
     }
 }

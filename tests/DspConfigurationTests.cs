@@ -16,11 +16,13 @@ namespace Tests
     {
         private static void Await(Func<bool> condition)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            // The watcher's thread changes the list while it is read here: a read that meets a change is tried again.
+            Func<bool> settled = () => { try { return condition(); } catch (InvalidOperationException) { return false; } };
+            for (int i = 0; i < 200 && !settled(); i++)
             {
                 Thread.Sleep(50);
             }
-            Assert.True(condition());
+            Assert.True(settled());
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Licensing
 
       Result = acousticSource;
 
-      PositionChanged = () => InvokeDataChanged();
+      PositionChanged = () => Pause();
 
       // The handler stays subscribed for the life of the source, since it is never removed here.
       acousticSource.Changed += g_PositionChanged;

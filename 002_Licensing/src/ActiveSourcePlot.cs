@@ -8,7 +8,6 @@ namespace Licensing
 	using s4dti;
 	using s4dtg;
 	using s4dtd;
-	using s4dth;
 	using global::Geometry;
 
 	/// <summary>
@@ -96,23 +95,23 @@ namespace Licensing
 		}
 
 
-		public override int Layer
+		public override int leyt
 		{
 			get { return this.layer; }
 		}
 
-		public override Alignment2 RenderMode
+		public override s4dtg.Alignment2 leyy
 		{
 			get { return Alignment2.Plane; }
 		}
 
 
-		public override ICollection<IDrawable> Markers
+		public override ICollection<IDrawable> lezg
 		{
 			get { return this.markers; }
 		}
 
-		public override ICollection<Arrow> Primitives
+		public override ICollection<Arrow> lezd
 		{
 			get { return this.primitives; }
 		}

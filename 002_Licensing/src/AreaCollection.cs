@@ -11,7 +11,7 @@ using BRASATRA.Focus.Model;
 
 namespace Licensing
 {
-    class AreaCollection : IPersistable
+    class AreaCollection : Persistence2.IPersistable
     {
         public enum DisplayMode : int
         {
@@ -37,7 +37,7 @@ namespace Licensing
             areas = new List<IShapeModel>();
 
             // Without an AreaCount key the collection starts empty. With the key, a missing value
-            // defaults to 1, and area i is read from "path.Area[i]", the same keys SaveSettings
+            // defaults to 1, and area i is read from "path.Area[i]", the same keys Save
             // writes.
             if (store.HasKey(path + ".AreaCount"))
             {
@@ -273,9 +273,9 @@ namespace Licensing
                 // identifier of the copy.
                 foreach (AudienceAreaGroup lensData in groups)
                 {
-                    if (lensData.ContainsArea(aa) == true)
+                    if (lensData.ContainsItem(aa) == true)
                     {
-                        lensData.MemberIds.Add(ab.Identifier);
+                        lensData.Guids.Add(ab.Identifier);
                     }
                 }
                 lst.Add(ab);
@@ -355,7 +355,7 @@ namespace Licensing
             List<IShapeModel> lst = new List<IShapeModel>();
             ownArea = null;
             lst.AddRange(areas);
-            // A sorted copy is used so the stored order of areas, which SaveSettings and
+            // A sorted copy is used so the stored order of areas, which Save and
             // CollectPaths rely on, is not changed.
             lst.Sort(AreaComparer.Compare);
 
@@ -391,13 +391,13 @@ namespace Licensing
             return lst;
         }
 
-        public void LoadSettings(Persistence2.IValueStore store, string path)
+        public void Load(Persistence2.IValueStore store, string path)
         {
         }
         /// <summary>
         /// Writes the areas of this layout to the store.
         /// </summary>
-        public void SaveSettings(Persistence2.IValueStore store, string path)
+        public void Save(Persistence2.IValueStore store, string path)
         {
             store.WriteInt(path + ".AreaCount", areas.Count);
             for (int i = 0; i < areas.Count; i++)

@@ -6,7 +6,7 @@ namespace Licensing
    /// <summary>
    /// Thread-safe list of display areas; readers get copies taken under the lock.
    /// </summary>
-   internal class AreaCollection2 : s4ob.DataObjectBase, s4siso.hfap, s4ob.IComponent
+   internal class AreaCollection2 : Agents.DataObject, s4siso.ILevelResult, Agents.IWorkItem
    {
       private List<ShapeArea> areas = new List<ShapeArea>();
       private readonly object syncRoot = new object();

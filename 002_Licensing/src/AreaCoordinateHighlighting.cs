@@ -86,13 +86,13 @@ namespace Licensing {
 
         private void UpdateVisibility() => leyu = sideViewSettings.ShowAudienceIndicators;
 
-        public override int ZOrder {
+        public override int leyt {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels {
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh {
             get {
                 return labels;
             }
@@ -269,19 +269,19 @@ namespace Licensing {
             UpdateFeatures();
         }
 
-        public override int ZOrder {
+        public override int leyt {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Shapes {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
             get {
                 return shapes;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Visuals {
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk {
             get {
                 return visuals;
             }
@@ -522,13 +522,13 @@ namespace Licensing {
             Refresh();
         }
 
-        public override int ZOrder {
+        public override int leyt {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Shapes {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
             get {
                 return shapes;
             }
@@ -685,19 +685,19 @@ namespace Licensing {
         /// </summary>
         private void UpdateVisibility() => leyu = isActive && referencePoint.IsEnabled;
 
-        public override int ZOrder {
+        public override int leyt {
             get {
                 return layerInfo.Dimension5500;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Arcs {
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze {
             get {
                 return arcs;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels {
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh {
             get {
                 return labels;
             }

@@ -79,12 +79,12 @@ namespace Licensing
             UpdateArea();
         }
 
-        public override ICollection<IAreaShape> Areas => _areas;
+        public override ICollection<IAreaShape> leze => _areas;
 
         /// <summary>
         /// Drawn on the IIntMap's Dimension10000 layer.
         /// </summary>
-        public override int Layer => _layerInfo.Dimension10000;
+        public override int leyt => _layerInfo.Dimension10000;
 
         public void Dispose()
         {

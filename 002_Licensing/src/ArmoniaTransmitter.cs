@@ -67,21 +67,21 @@ namespace Licensing
                     throw new Exception();
                 }
                 driver.Transmit(firs, item.Session.GetOutputs(), driverName, item.Label);
-                ShowMessage(Strings.FirFilterToArmoniaTransmitterTransferSuccessful, MessageIcon.Information);
+                ShowMessage(Strings.FirFilterToArmoniaTransmitterTransferSuccessful, MessageIconKind.Info);
             }
             catch (System.ServiceModel.EndpointNotFoundException)
             {
-                ShowMessage(Strings.FirFilterToArmoniaTransmitterArmoniaWcfNotAvailable, MessageIcon.Error);
+                ShowMessage(Strings.FirFilterToArmoniaTransmitterArmoniaWcfNotAvailable, MessageIconKind.Critical);
             }
             catch (System.Exception ex)
             {
-                ShowMessage(string.Format(Strings.FirFilterToArmoniaTransmitterTransferFailedWithError, ex.Message), MessageIcon.Error);
+                ShowMessage(string.Format(Strings.FirFilterToArmoniaTransmitterTransferFailedWithError, ex.Message), MessageIconKind.Critical);
             }
         }
 
-        private void ShowMessage(string text, MessageIcon icon)
+        private void ShowMessage(string text, MessageIconKind icon)
         {
-            MessageDialog dialog = dialogService.CreateMessageDialog();
+            MessageBoxDialogBase dialog = dialogService.CreateMessageBox();
             dialog.Text = text;
             dialog.Icon = icon;
             dialog.Show();

@@ -6,7 +6,6 @@ namespace Licensing
     using s4dr;
     using s4dtd;
     using s4dtg;
-    using s4dth;
     using s4dti;
 
     /// <summary>
@@ -48,12 +47,12 @@ namespace Licensing
             this.BuildShapes();
             this.UpdatePosition();
         }
-        public override int Layer => this.dimensions.Dimension4500B;
-        public override ICollection<IDrawable> Segments => this.segments;
-        public override ICollection<Arrow> Arrows => this.arrows;
-        public override Alignment2 PrimaryKind => Alignment2.Near;
-        public override Alignment2 SecondaryKind => Alignment2.Far;
-        public override Alignment2 TertiaryKind => Alignment2.Center;
+        public override int leyt => this.dimensions.Dimension4500B;
+        public override ICollection<IDrawable> lezg => this.segments;
+        public override ICollection<Arrow> lezd => this.arrows;
+        public override s4dtg.Alignment2 leyy => Alignment2.Near;
+        public override s4dtg.Alignment2 leza => Alignment2.Far;
+        public override s4dtg.Alignment2 lezb => Alignment2.Center;
         private void OnThemeChanged()
         {
             this.LoadColors();

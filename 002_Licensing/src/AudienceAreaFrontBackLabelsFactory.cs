@@ -29,13 +29,13 @@ namespace Licensing {
             Refresh();
         }
 
-        public override int ZOrder {
+        public override int leyt {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Shapes {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
             get {
                 return shapes;
             }

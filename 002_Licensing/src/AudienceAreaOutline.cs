@@ -37,7 +37,7 @@ namespace Licensing
         #endregion
 
         #region Overrides
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -45,12 +45,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.mixedLengthUnit; }
         }
 
-        public override ICollection<s4dtg.IDrawable> Paths
+        public override ICollection<s4dtg.IDrawable> lezg
         {
             get
             {

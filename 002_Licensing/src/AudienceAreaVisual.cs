@@ -100,7 +100,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override ICollection<s4dtg.IDrawable> Paths
+        public override ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -113,12 +113,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.mixedLengthUnit; }
         }
 
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -126,15 +126,15 @@ namespace Licensing
             }
         }
 
-        public override s4dr.ColorVariant State
+        public override s4dr.HighlightState leyw
         {
             get
             {
                 if (IsHighlighted())
                 {
-                    return s4dr.ColorVariant.ActiveHighlighted;
+                    return s4dr.HighlightState.Highlighted;
                 }
-                return s4dr.ColorVariant.Active;
+                return s4dr.HighlightState.None;
             }
         }
 
@@ -173,7 +173,7 @@ namespace Licensing
             RequestVisualization = false;
         }
 
-        public override ICollection<s4dtg.IChartElement> Children
+        public override ICollection<s4dtg.IChartElement> lezk
         {
             get
             {

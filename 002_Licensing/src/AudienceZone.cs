@@ -782,7 +782,7 @@ namespace Licensing
         {
             base.WriteState(store, name);
 
-            this.Geometry.SaveSettings(store, name);
+            this.Geometry.Save(store, name);
             this.Overlay.Save(store, name + ".LayoutBitmapSide");
 
             store.Write(name + ".X", this.PositionX);

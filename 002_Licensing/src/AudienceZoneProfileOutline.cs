@@ -32,14 +32,14 @@ namespace Licensing
             this.zone.Body.yhww += new System.Action(this.OnBodyChanged);
             Refresh();
         }
-        public override int ZoneIndex
+        public override int leyt
         {
             get
             {
                 return zoneIndex;
             }
         }
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Segments
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -51,7 +51,7 @@ namespace Licensing
                 }
             }
         }
-        public override s4dtg.Alignment2 ProfileKind
+        public override s4dtg.Alignment2 leyy
         {
             get
             {

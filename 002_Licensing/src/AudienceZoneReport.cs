@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using s4rep = S4.Report ;
 using s4dr = S4.Drawing;
 using s4dti = S4.Drawing.Themes.Interfaces;
 
@@ -32,9 +31,9 @@ foreach (AudienceZone zone in documentState.AudienceZones) {
 content.Add(new s4rep.ReportPageBreak()) ;
 var heading = new s4rep.ReportHeading() ;
 heading.Title = string.Format("{0} - {1}", BRASATRA.Focus.Strings.ExportAudienceZone, zone.Label)  ;
-heading.AddItem(BuildSummaryTable(zone))  ;
-heading.AddItem(BuildAreaTable(zone))  ;
-heading.AddItem(BuildImage(zone))  ;
+heading.Add(BuildSummaryTable(zone))  ;
+heading.Add(BuildAreaTable(zone))  ;
+heading.Add(BuildImage(zone))  ;
 content.Add(heading)  ;   }  //for each AZ
 return content  ;   }  //function
 
@@ -49,12 +48,12 @@ return new System.Collections.Generic.List<string>() {"AudienceZones"} ;  }  //f
 private static s4rep.ReportTable BuildSummaryTable(AudienceZone zone)   {
 var table = new s4rep.ReportTable(2, 2) ;
 var titleCell = new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title) ;
-table.SetCellStyle(0, 0, titleCell) ;
-table.SetCellStyle(1, 0, titleCell) ;
-table.SetCellContent(0, 0, new s4rep.ReportCellText(BRASATRA.Focus.Strings.ExportLabel + ":")) ;
-table.SetCellContent(0, 1, new s4rep.ReportCellText(zone.Label)) ;
-table.SetCellContent(1, 0, new s4rep.ReportCellText(BRASATRA.Focus.Strings.ExportShape + ":")) ;
-table.SetCellContent(1, 1, new s4rep.ReportCellText(zone is RectangleShape ? BRASATRA.Focus.Strings.ExportRectangle : zone is AnnulusSector ? BRASATRA.Focus.Strings.ExportAnnulus : zone is ArcZone ? BRASATRA.Focus.Strings.ExportArc : zone is RightTrapezoid ? BRASATRA.Focus.Strings.ExportRightTrapezoid : BRASATRA.Focus.Strings.ExportTrapezoid)) ;
+table.SetFormat(0, 0, titleCell) ;
+table.SetFormat(1, 0, titleCell) ;
+table.SetContent(0, 0, new s4rep.ReportCellText(BRASATRA.Focus.Strings.ExportLabel + ":")) ;
+table.SetContent(0, 1, new s4rep.ReportCellText(zone.Label)) ;
+table.SetContent(1, 0, new s4rep.ReportCellText(BRASATRA.Focus.Strings.ExportShape + ":")) ;
+table.SetContent(1, 1, new s4rep.ReportCellText(zone is RectangleShape ? BRASATRA.Focus.Strings.ExportRectangle : zone is AnnulusSector ? BRASATRA.Focus.Strings.ExportAnnulus : zone is ArcZone ? BRASATRA.Focus.Strings.ExportArc : zone is RightTrapezoid ? BRASATRA.Focus.Strings.ExportRightTrapezoid : BRASATRA.Focus.Strings.ExportTrapezoid)) ;
 return table  ;   }  //function
 
 /// <summary>
@@ -99,8 +98,8 @@ var table = new s4rep.ReportTable(rows.Count, rows[0].Count) ;
 for (var i=0; i<=rows.Count - 1; ++i) {
 for (var j=0; j<=rows[0].Count - 1; ++j) {
 if (i==0 || j==0) {
-table.SetCellStyle(i, j, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
-table.SetCellContent(i, j, new s4rep.ReportCellText(rows[i][j]))  ;  }  }  //for 1,1
+table.SetFormat(i, j, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
+table.SetContent(i, j, new s4rep.ReportCellText(rows[i][j]))  ;  }  }  //for 1,1
 return table ;  }  //function
 
 /// <summary>

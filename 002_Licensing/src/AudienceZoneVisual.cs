@@ -47,7 +47,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Paths
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -58,7 +58,7 @@ namespace Licensing
             }
         }
 
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -66,21 +66,21 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.mixedLengthUnit; }
         }
 
-        public override s4dr.ColorVariant State
+        public override s4dr.HighlightState leyw
         {
             get
             {
                 // Highlighting only changes State; the line itself is not rebuilt on hover.
                 if (m_highlightedObject.Value == m_audienceZone.Tag)
                 {
-                    return s4dr.ColorVariant.ActiveHighlighted;
+                    return s4dr.HighlightState.Highlighted;
                 }
-                return s4dr.ColorVariant.Active;
+                return s4dr.HighlightState.None;
             }
         }
 

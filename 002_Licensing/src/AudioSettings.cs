@@ -13,11 +13,11 @@ namespace Licensing
         /// Starts from a shape built with 48000; the later setter only accepts shapes whose sjqz
         /// differs.
         /// </summary>
-        private tfiu shape = new tfiu(48000);
+        private SampleRate shape = new SampleRate(48000);
 
         #region PUBLIC PROPERTIES
 
-        public tfiu Shape
+        public SampleRate Shape
         {
             get
             {

@@ -109,12 +109,12 @@ namespace Licensing
             _verticalLimits.OffsetY = _meterValues.VerticalRequiredMax * _meterValues.VerticalSpacing;
         }
 
-        public override ICollection<IChartElement> FixedChildren => _children;
+        public override ICollection<IChartElement> lezk => _children;
 
-        public override Alignment2 HorizontalAlignment => Alignment2.Near;
+        public override s4dtg.Alignment2 leyy => Alignment2.Near;
 
-        public override Alignment2 ScaleAlignment => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => Alignment2.Far;
 
-        public override Alignment2 VerticalAlignment => Alignment2.Near;
+        public override s4dtg.Alignment2 lezb => Alignment2.Near;
     }
 }

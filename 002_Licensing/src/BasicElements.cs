@@ -34,7 +34,7 @@ namespace Licensing
             // Each node gets its own command object, created by the factory for this entry.
             var command=   commands.CreateNode(entry);
             items.   Add(command);
-            // Sets the layout from the entry's current target and raises Refreshed once during
+            // Sets the layout from the entry's current target and raises Changed once during
             // construction.
             Refresh();
             }
@@ -43,12 +43,12 @@ namespace Licensing
             Refresh();
             }
         /// <summary>
-        /// Copies the entry's current Target into the layout, then notifies Refreshed listeners.
+        /// Copies the entry's current Target into the layout, then notifies Changed listeners.
         /// </summary>
         private void Refresh()
             {
             Layout.wnhp.ljxh = entry.Target;
-            EventRaiser.Raise(Refreshed, this);
+            EventRaiser.Raise(Changed, this);
             }
 
         /// <summary>
@@ -70,18 +70,18 @@ namespace Licensing
                 return layout;
                 }
             }
-        public event Action<IGridNode> Refreshed;
+        public event Action<IGridNode> Changed;
         /// <summary>
         /// Associated command.
         /// </summary>
-        public ICollection<ICellBehavior> Items
+        public ICollection<ICellBehavior> Tools
             {
             get
                 {
                 return items;
                 }
             }
-        public event Action<IGridNode> Opened;
+        public event Action<IGridNode> ToolsChanged;
         public bool IsEnabled
             {
             get
@@ -89,8 +89,8 @@ namespace Licensing
                 return true;
                 }
             }
-        public event Action<IGridNode> Closed;
-        public ObjectId Position
+        public event Action<IGridNode> EnabledChanged;
+        public ObjectId Id
             {
             get
                 {
@@ -100,7 +100,7 @@ namespace Licensing
         /// <summary>
         /// Stacking order.
         /// </summary>
-        public int Depth
+        public int Level
             {
             get
                 {
@@ -108,8 +108,8 @@ namespace Licensing
                 return map.Dimension11;
                 }
             }
-        public event Action<IGridNode> Selected;
-        public event Action<IGridNode> Deselected;
+        public event Action<IGridNode> LevelChanged;
+        public event Action<IGridNode> Updated;
         }
 
     internal class NodeBuilder : IPathSource
@@ -276,7 +276,7 @@ namespace Licensing
         /// <summary>
         /// Associated command.
         /// </summary>
-        public ICollection<ICellBehavior> Items
+        public ICollection<ICellBehavior> Tools
             {
             get
                 {
@@ -285,7 +285,7 @@ namespace Licensing
             }
         readonly List<ICellBehavior> items = new List<ICellBehavior>();
 
-        public ObjectId Position
+        public ObjectId Id
             {
             get
                 {
@@ -297,7 +297,7 @@ namespace Licensing
         /// <summary>
         /// Stacking order.
         /// </summary>
-        public int Depth
+        public int Level
             {
             get
                 {
@@ -305,11 +305,11 @@ namespace Licensing
                 return 0;
                 }
             }
-        public event Action<IGridNode> Refreshed;
-        public event Action<IGridNode> Opened;
-        public event Action<IGridNode> Deselected;
-        public event Action<IGridNode> Selected;
-        public event Action<IGridNode> Closed;
+        public event Action<IGridNode> Changed;
+        public event Action<IGridNode> ToolsChanged;
+        public event Action<IGridNode> Updated;
+        public event Action<IGridNode> LevelChanged;
+        public event Action<IGridNode> EnabledChanged;
 
         /// <summary>
         /// Unregister.

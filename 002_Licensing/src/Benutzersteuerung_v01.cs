@@ -18,7 +18,7 @@ namespace Licensing
         private readonly IExecutableNode node;
         private readonly System.Collections.Generic.List<s4dtg.IDrawable> crossLines;
         private readonly System.Collections.Generic.List<s4dtg.IAreaShape> circleAreas;
-        private s4dr.ColorVariant state;
+        private s4dr.HighlightState state;
         private s4dti.IPaint circleColor;
         private s4dti.IPaint crossColor;
         // Konstruktoren
@@ -48,10 +48,10 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int Layer => this.layer;
-        public override s4dr.ColorVariant State => this.state;
+        public override int leyt => this.layer;
+        public override s4dr.HighlightState leyw => this.state;
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Polygons
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -68,7 +68,7 @@ namespace Licensing
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Polylines
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze
         {
             get
             {
@@ -83,9 +83,9 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
 
         // Methoden
         public void Dispose()
@@ -118,7 +118,7 @@ namespace Licensing
         private void UpdateState()
         {
             // Unlike the flag, this always calls RefreshState, even when the state is unchanged.
-            this.state = this.selection.Value == this.node.Tag ? s4dr.ColorVariant.Selected : s4dr.ColorVariant.Normal;
+            this.state = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
             this.RefreshState();
         }
 
@@ -199,11 +199,11 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int Layer => this.layers.Dimension4000;
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children => this.children;
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
+        public override int leyt => this.layers.Dimension4000;
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
 
         // Methoden
         public void Dispose()
@@ -239,7 +239,7 @@ namespace Licensing
         private readonly IValueHolder3 selection;
         private readonly IValueHolder3 highlight;
         private readonly IExecutableNode node;
-        private s4dr.ColorVariant state;
+        private s4dr.HighlightState state;
         private bool highlighted;
         private s4dti.IPaint outlineColor;
         private System.Collections.Generic.List<s4dti.IPaint> backgroundColors;
@@ -262,12 +262,12 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override s4dr.ColorVariant State => this.state;
-        public override int Layer => this.layer;
-        public override System.Collections.Generic.ICollection<s4dtg.Arrow> Shapes => this.shapes;
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
+        public override s4dr.HighlightState leyw => this.state;
+        public override int leyt => this.layer;
+        public override System.Collections.Generic.ICollection<s4dtg.Arrow> lezd => this.shapes;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
 
         // Methoden
         public void Dispose()
@@ -294,7 +294,7 @@ namespace Licensing
         {
             // The early return avoids a needless RefreshState when another node's selection
             // changes.
-            var newState = this.selection.Value == this.node.Tag ? s4dr.ColorVariant.Selected : s4dr.ColorVariant.Normal;
+            var newState = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
             if (newState == this.state)
             {
                 return;
@@ -352,15 +352,15 @@ namespace Licensing
             int alpha;
             // Four opacity levels. Plain is 120, hovered is 160, selected is 215, and selected
             // plus hovered is 255, so selection outweighs hover.
-            if (!this.highlighted && this.state != s4dr.ColorVariant.Selected)
+            if (!this.highlighted && this.state != s4dr.HighlightState.Selected)
             {
                 alpha = 120;
             }
-            else if (this.highlighted && this.state != s4dr.ColorVariant.Selected)
+            else if (this.highlighted && this.state != s4dr.HighlightState.Selected)
             {
                 alpha = 160;
             }
-            else if (!this.highlighted && this.state == s4dr.ColorVariant.Selected)
+            else if (!this.highlighted && this.state == s4dr.HighlightState.Selected)
             {
                 alpha = 215;
             }
@@ -403,11 +403,11 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int Layer => this.layer + 1;
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels => this.labels;
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
+        public override int leyt => this.layer + 1;
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
 
         // Methoden
         public void Dispose()
@@ -474,12 +474,12 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int Layer => this.layer;
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Polygons => this.lines;
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Polylines => this.arrowHeads;
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.Center;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
+        public override int leyt => this.layer;
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg => this.lines;
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.arrowHeads;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
 
         // Methoden
         private void UpdateColor()
@@ -588,14 +588,14 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int Layer => this.layers.Dimension4500A;
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children => this.children;
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Polylines => this.boxes;
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels => this.labels;
-        public override s4dtg.Alignment2 Placement => s4dtg.Alignment2.Center;
-        public override s4dtg.Alignment2 Alignment => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 Anchor => s4dtg.Alignment2.Center;
-        public override bool Visible => true;
+        public override int leyt => this.layers.Dimension4500A;
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.boxes;
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override bool leyu => true;
 
         // Methoden
         private void OnCellHeightChanged()
@@ -630,7 +630,7 @@ namespace Licensing
             this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.Center, false, s4dtg.Justification.Left, false, false, 0);
             this.labels.Add(this.label);
             // The ticks are placed one layer above this element so that they draw over the box.
-            this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.Layer + 1);
+            this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.leyt + 1);
             this.children.Add(this.ticks);
             this.AddChildren(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
         }

@@ -27,7 +27,7 @@ namespace Licensing
         {
         }
 
-        public BoxArrayModel(PlainSystemItem item, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaultSettings, GlobalNetwork globalNetwork, ITransactionFactory transactionFactory) : base(item, globalNetwork, transactionFactory)
+        public BoxArrayModel(PlainSystemItem item, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaultSettings, GlobalNetwork globalNetwork, ITransactionFactory transactionFactory) : base(item, globalNetwork, transactionFactory)
         {
             // The project must be loaded before the observers and processor below, which all read
             // GllProject.
@@ -107,11 +107,11 @@ namespace Licensing
 
         internal virtual int BoxCount => GllProject.lgee.wfcr;
 
-        public override IAudioProject OutputGroup => null;
+        public override IAudioProject Parent => null;
 
-        public override ISoundProject Network => patn;
+        public override ISoundProject Session => patn;
 
-        public override global::Geometry.Vector32 Position
+        public override global::Geometry.Point3D Position
         {
             get { return base.Position; }
             set
@@ -189,7 +189,7 @@ namespace Licensing
 
                 // Raised outside the lock so handlers that read Boxes do not run while the lock is
                 // held.
-                OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+                OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
             }
         }
 
@@ -224,36 +224,36 @@ namespace Licensing
             return GllProject.ooyl().Select(boxes => boxes.Count).ToList();
         }
 
-        public override void Load(GlobalNetwork network)
+        public override void ApplyStyle(GlobalNetwork network)
         {
             throw new NotSupportedException();
         }
 
-        public override void WriteSettings(Persistence2.IValueStore store, string prefix)
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
-            base.WriteSettings(store, prefix);
+            base.WriteState(store, prefix);
             store.svxn(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
             store.svxn(string.Format("{0}.{1}", prefix, "Type"), "Linearray");
             tlwb(store, prefix);
         }
 
-        public override void ReadSettings(Persistence2.IValueStore store, string prefix)
+        public override void ReadState(Persistence2.IValueStore store, string prefix)
         {
-            base.ReadSettings(store, prefix);
+            base.ReadState(store, prefix);
             tlwt(store, prefix);
         }
 
-        public override object CloneState()
+        public override object SaveState()
         {
             throw new NotSupportedException();
         }
 
-        public override object GetProject()
+        public override object Snapshot()
         {
             return GllProject;
         }
 
-        public override void OnChanged(object sender, Option option, ProjectChangedStage stage)
+        public override void OnProjectChanged(object sender, Option option, ProjectChangedStage stage)
         {
             // Position and orientation flags are tested separately because one change can carry
             // both.
@@ -275,7 +275,7 @@ namespace Licensing
                 }
             }
 
-            base.OnChanged(sender, option, stage);
+            base.OnProjectChanged(sender, option, stage);
         }
 
         public void SetPositions(List<double> values)
@@ -285,19 +285,19 @@ namespace Licensing
 
         public string SourceName => GllProject.lgee.wfcp[0].bolf.wmwh;
 
-        public override List<GraphicsPath> GetOutlinePaths(double width, double height, bool highlighted)
+        public override List<GraphicsPath> BuildPaths(double width, double height, bool highlighted)
         {
             return BuildPaths(width, height, wlpk.grdi);
         }
 
-        public override List<GraphicsPath> GetEmptyPaths(double width, double height)
+        public override List<GraphicsPath> BuildOutline(double width, double height)
         {
             return new List<GraphicsPath>();
         }
 
-        public override List<GraphicsPath> GetDefaultPaths(double width, double height)
+        public override List<GraphicsPath> BuildFill(double width, double height)
         {
-            return GetOutlinePaths(width, height, false);
+            return BuildPaths(width, height, false);
         }
 
         public override List<GraphicsPath> BuildPaths(double width, double height, global::Geometry.Angle2 angle)
@@ -334,22 +334,22 @@ namespace Licensing
             return patl;
         }
 
-        public override List<GraphicsPath> GetLimitPaths(double limit)
+        public override List<GraphicsPath> GetPathsAt(double limit)
         {
             return new List<GraphicsPath>();
         }
 
-        public override void SetLocation(PointF location)
+        public override void MoveTo(PointF location)
         {
             throw new NotSupportedException();
         }
 
-        public override IEnumerable<EventRunner.Point3D> EnumerateBoxes()
+        public override IEnumerable<EventRunner.Point3D> GetKeys()
         {
             return SystemGeometry.GetSystemPoints(this);
         }
 
-        public override s4ob.oxxb CommandStack => gllProject.uqki;
+        public override s4ob.ObjectExtent Extent => gllProject.uqki;
 
         public override void Reset()
         {
@@ -417,7 +417,7 @@ namespace Licensing
             }
 
             // Always raised, even when no listed property changed.
-            OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+            OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
         }
 
         private void OnSamplesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)
@@ -437,7 +437,7 @@ namespace Licensing
                 tlvz("BoxPositions");
             }
 
-            OnChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+            OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
         }
 
         private void UpdateVirtualEqDelay()

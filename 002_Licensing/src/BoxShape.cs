@@ -8,22 +8,22 @@ namespace Licensing {
     /// </summary>
     internal class BoxShape : IPatchItem
     {
-        private readonly Meshes.ShapeKind kind;
-        private readonly global::Geometry.Vector2 start;
+        private readonly eaba.Mesh kind;
+        private readonly global::Geometry.Point3D start;
         private readonly string name;
         private readonly string label;
-        private readonly global::Geometry.Vector2 end;
+        private readonly global::Geometry.Point3D end;
         private readonly double duration;
         private readonly bool isEnabled;
         private readonly double volume;
         private List<GraphicsPath> outlines;
-        private List<global::Geometry.Vector2> points;
+        private List<global::Geometry.Point3D> points;
 
         /// <summary>
         /// The private constructor sets volume to 0; the public one then overwrites it with the
         /// value given.
         /// </summary>
-        private BoxShape(string name, string label, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double duration, bool isEnabled)
+        private BoxShape(string name, string label, global::Geometry.Point3D end, global::Geometry.Point3D start, double duration, bool isEnabled)
         {
             this.name = name;
             this.label = label;
@@ -34,8 +34,8 @@ namespace Licensing {
             this.volume = 0d;
         }
 
-        public BoxShape(string name, string label, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double duration, bool isEnabled, 
-            Meshes.ShapeKind kind, double volume) : this(name, label, end, start, duration, isEnabled)
+        public BoxShape(string name, string label, global::Geometry.Point3D end, global::Geometry.Point3D start, double duration, bool isEnabled, 
+            eaba.Mesh kind, double volume) : this(name, label, end, start, duration, isEnabled)
         {
             this.kind = kind;
             // A null value makes Outlines build the shape on first read. The same lists are
@@ -44,11 +44,11 @@ namespace Licensing {
             this.volume = volume;
         }
         
-        public Meshes.ShapeKind Kind
+        public eaba.Mesh Kind
         {
             get { return this.kind; }
         }
-        public global::Geometry.Vector2 Start
+        public global::Geometry.Point3D Start
         {
             get { return this.start; }
         }
@@ -64,7 +64,7 @@ namespace Licensing {
         {
             get { return this.label; }
         }
-        public global::Geometry.Vector2 End
+        public global::Geometry.Point3D End
         {
             get { return this.end; }
         }
@@ -82,7 +82,7 @@ namespace Licensing {
                 return this.outlines;
             }
         }
-        public List<global::Geometry.Vector2> Points
+        public List<global::Geometry.Point3D> Points
         {
             get
             {

@@ -1,4 +1,4 @@
-using s4fs;
+using FileBundles;
 using s4lo;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -11,8 +11,8 @@ namespace Licensing
         /// <summary>
         /// Creates a bundle with no additional files.
         /// </summary>
-        public FileBundleSource CreateBundle(byte[] systemBytes){
-            return new FileBundle(systemBytes, new Dictionary<string, byte[]>());
+        public s4lo.IPersistable CreateBundle(byte[] systemBytes){
+            return new SystemDefinitionWrapper(systemBytes, new Dictionary<string, byte[]>());
         }
     }
 }

@@ -2,7 +2,7 @@ using s4sy;
 using s4dtg;
 using s4dti;
 using s4fgi;
-using s4fs;
+using FileBundles;
 using s4gco;
 using FileDialogs;
 using Persistence2;
@@ -79,7 +79,7 @@ namespace Licensing
         private readonly IGroupState _spillRanges;
         private readonly IInitializable _tableRefs;
         private readonly FileDialogFactory _namedRanges;
-        private readonly MessageDialogFactory _pivotCache;
+        private readonly OpenFileFactoryBase _pivotCache;
         private readonly ISourceFactory _chartLinks;
         private readonly IReleaseFactory _shapeRefs;
         private readonly FolderDialogFactory _protectionRules;
@@ -106,7 +106,7 @@ namespace Licensing
         private readonly IWorkItemSource _pathResolver;
         private readonly IPluginRegistry _workbookReader;
         private readonly IBuilderF _workbookWriter;
-        private readonly SerializationHost _serializerHost;
+        private readonly IModalHostControllerFactory _serializerHost;
         private readonly ThemeManager _xmlParts;
         private readonly IBuilderD _relationshipMap;
         private readonly ILookup _contentTypes;
@@ -145,11 +145,11 @@ namespace Licensing
             ISnapshotFactory conversionRules, PresetViewFactory functionLibrary, GainDelayPolarityEditorViewFactory operatorTable, IResolver3 typeCoercion,
             IPlaybackControl2 stringPool, IConfigLoader dateSerials, IHandleFactory numberFormats,
             IQueryFactory errorValues, IOperationFactory blankCells, ProjectionSwitcher projectionSwitcher, IGroupState spillRanges, IInitializable tableRefs,
-            FileDialogFactory namedRanges, MessageDialogFactory pivotCache, IModelBuilder resultStore, ISourceFactory chartLinks, IReleaseFactory shapeRefs, FolderDialogFactory protectionRules, ITokenFactory hiddenRows,
+            FileDialogFactory namedRanges, OpenFileFactoryBase pivotCache, IModelBuilder resultStore, ISourceFactory chartLinks, IReleaseFactory shapeRefs, FolderDialogFactory protectionRules, ITokenFactory hiddenRows,
             IGeometryHolder filterState, IRouteBuilder sortState, IRecordReader mergedRegions,
             ICommandObjectFactory arrayFormulas, IStandardQueryFactory dataValidation, ILocalServer conditionalFormats, ItemFactory commentStore, ImageFactory hyperlinkStore,
             IReadyState imageStore, IPayloadFactory styleCache, IHandleFactoryF themeColors, IDocumentStore hashCache, IHandleFactoryE fontCache,
-            IRefreshFactory borderCache, IValueBinder fillCache, IBatchWriter numberCache, IReleaserFactory dateCache, IQueryRunner timeZoneInfo, IKeyLookup localeInfo, IFileSystem fileSystem, IWorkItemSource pathResolver, IPluginRegistry workbookReader, IBuilderF workbookWriter, SerializationHost serializerHost, ThemeManager xmlParts, IBuilderD relationshipMap, ILookup contentTypes, IPayloadBuilder packageReader,
+            IRefreshFactory borderCache, IValueBinder fillCache, IBatchWriter numberCache, IReleaserFactory dateCache, IQueryRunner timeZoneInfo, IKeyLookup localeInfo, IFileSystem fileSystem, IWorkItemSource pathResolver, IPluginRegistry workbookReader, IBuilderF workbookWriter, IModalHostControllerFactory serializerHost, ThemeManager xmlParts, IBuilderD relationshipMap, ILookup contentTypes, IPayloadBuilder packageReader,
             GroupViewFactory sharedStrings, PanelViewFactory stylesPart, IBuilderB calcChainPart, ICompletableFactory metadataPart,
             IValueProvider customXml, IEnableable externalCache,
             IFinisherFactory objectRegistry, IFlowFactory eventBus,
@@ -308,7 +308,7 @@ namespace Licensing
         public IGroupState SpillRanges => _spillRanges;
         public IInitializable TableRefs => _tableRefs;
         public FileDialogFactory NamedRanges => _namedRanges;
-        public MessageDialogFactory PivotCache => _pivotCache;
+        public OpenFileFactoryBase PivotCache => _pivotCache;
         public ISourceFactory ChartLinks => _chartLinks;
         public IReleaseFactory ShapeRefs => _shapeRefs;
         public FolderDialogFactory ProtectionRules => _protectionRules;
@@ -335,7 +335,7 @@ namespace Licensing
         public IWorkItemSource PathResolver => _pathResolver;
         public IPluginRegistry WorkbookReader => _workbookReader;
         public IBuilderF WorkbookWriter => _workbookWriter;
-        public SerializationHost SerializerHost => _serializerHost;
+        public IModalHostControllerFactory SerializerHost => _serializerHost;
         public ThemeManager XmlParts => _xmlParts;
         public IBuilderD RelationshipMap => _relationshipMap;
         public ILookup ContentTypes => _contentTypes;

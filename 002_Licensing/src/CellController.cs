@@ -33,26 +33,26 @@ namespace Licensing {
 			};
 		}
 
-		public EventRunner.ObjectId Element { get { return element; } }
-		public ICollection<ActionButton> Buttons { get { return buttons; } }
-		public s4dtg.ChangeLogBase Background { get { return null; } }
-		public Curve Layout { get { return layout; } }
+		public EventRunner.ObjectId Context { get { return element; } }
+		public ICollection<ActionButton> EditModes { get { return buttons; } }
+		public s4dtg.ChangeLogBase Session { get { return null; } }
+		public Curve Frame { get { return layout; } }
 
-		public void HandleConnectPress(EventRunner.ObjectId id, EventRunner.Point2D point) {
+		public void OnPressed(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// Disconnect moves down. Connect and Highlight or Connect both move up.
 			if(id.mnhe==disconnectButtonId)
 				mover.MoveDown(row, column);
 			else
 				mover.MoveUp(row, column);
 		}
-		public void OnPointerMove(EventRunner.ObjectId id, EventRunner.Point2D point) { }
-		public void OnPointerLeave(EventRunner.ObjectId id, EventRunner.Point2D point) { }
-		public void HandleHighlightRelease(EventRunner.ObjectId id, EventRunner.Point2D point) {
+		public void OnMoved(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnReleased(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnLeft(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// Only the highlight button clears, and only if this cell holds the highlight.
 			if(id.mnhe==highlightButtonId)
 				positionSetter.ClearHighlight(row, column);
 		}
-		public void HandleKeyPress(EventRunner.ObjectId id, EventRunner.Point2D point) {
+		public void OnEntered(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// When the context reports this selection event, a key press connects. Otherwise it
 			// highlights.
 			if(context.shyt(s4dtg.ISelectionEvent.dmbq))
@@ -60,10 +60,10 @@ namespace Licensing {
 			else
 				positionSetter.Highlight(row, column);
 		}
-		public void OnPointerEnter(EventRunner.ObjectId id, EventRunner.Point2D point) { }
-		public void OnPointerDown(EventRunner.ObjectId id, EventRunner.Point2D point) { }
-		public void OnPointerDrag(EventRunner.ObjectId id, EventRunner.Point2D point) { }
-		public void OnRemoved(EventRunner.ObjectId id) { }
+		public void OnDragEnded(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnDragStarted(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnDragged(EventRunner.ObjectId id, EventRunner.Point2D point) { }
+		public void OnActivated(EventRunner.ObjectId id) { }
 
 		readonly List<ActionButton> buttons;
 		readonly Curve layout;

@@ -10,50 +10,50 @@ namespace Licensing {
         /// <summary>
         /// Sets every box in every chain to angle index 0, then raises the change once.
         /// </summary>
-        internal static void ResetAll( ISystemSource source ) //zero rotation
+        internal static void ResetAll( ISearchContext source ) //zero rotation
         {
-            foreach ( var system in source.jwyq ) {
+            foreach ( var system in source.Candidates ) {
                 ResetChain( system );
             }
-            source.ywtc();
+            source.Reset();
         }
 
         /// <summary>
         /// Walks the linked list through rejc and expects a non-null head.
         /// </summary>
-        private static void ResetChain( IBoxSource box ) {
+        private static void ResetChain( ICandidate box ) {
             do {
-                box.rejb = 0;
-                box = box.rejc;
+                box.Index = 0;
+                box = box.Parent;
             } while ( box != null );
         }
 
-        internal static void AssignNearestAll( ISystemSource source ) //flat curvature
+        internal static void AssignNearestAll( ISearchContext source ) //flat curvature
         {
-            foreach ( var system in source.jwyq ) {
+            foreach ( var system in source.Candidates ) {
                 AssignFlatChain( system );
             }
-            source.ywtc();
+            source.Reset();
         }
 
-        private static void AssignFlatChain( IBoxSource box ) {
+        private static void AssignFlatChain( ICandidate box ) {
             do {
                 //Just take an angle larger than the range covered by the vertical angles in order to obtain a flat splay.
-                double desiredVerticalAngle = 0.5*(box.reja.Last() - box.reja.First()) + 0.001;
-                box.rejb = FindNearestIndex( box.reja, desiredVerticalAngle );
-                box = box.rejc;
+                double desiredVerticalAngle = 0.5*(box.Coefficients.Last() - box.Coefficients.First()) + 0.001;
+                box.Index = FindNearestIndex( box.Coefficients, desiredVerticalAngle );
+                box = box.Parent;
             } while ( box != null );
         }
 
-        internal static void AssignHalfAll( ISystemSource source ) //curvature only in the upper half
+        internal static void AssignHalfAll( ISearchContext source ) //curvature only in the upper half
         {
-            foreach ( var system in source.jwyq ) {
+            foreach ( var system in source.Candidates ) {
                 AssignHalfChain( system );
             }
-            source.ywtc();
+            source.Reset();
         }
 
-        private static void AssignHalfChain( IBoxSource box ) {
+        private static void AssignHalfChain( ICandidate box ) {
             // The first floor(n/2) boxes aim for angle 0 and the rest take the same target as the
             // flat splay; 5 boxes give 2 at 0.
             int boxCount = CountBoxes( box );
@@ -63,19 +63,19 @@ namespace Licensing {
                 if ( count < Math.Floor( 0.5*boxCount ) ) {
                     desiredVerticalAngle = 0.0;
                 } else {
-                    desiredVerticalAngle = 0.5*(box.reja.Last() - box.reja.First()) + 0.001;
+                    desiredVerticalAngle = 0.5*(box.Coefficients.Last() - box.Coefficients.First()) + 0.001;
                 }
-                box.rejb = FindNearestIndex( box.reja, desiredVerticalAngle );
+                box.Index = FindNearestIndex( box.Coefficients, desiredVerticalAngle );
                 count++;
-                box = box.rejc;
+                box = box.Parent;
             } while ( box != null );
         }
 
-        private static int CountBoxes( IBoxSource box ) {
+        private static int CountBoxes( ICandidate box ) {
             int boxCount = 0;
             do {
                 boxCount++;
-                box = box.rejc;
+                box = box.Parent;
             } while ( box != null );
             return boxCount;
         }

@@ -1,21 +1,18 @@
 using System;
 using System.Collections.Generic;
 using S4.Core;
-using S4.GUI.Interfaces;
 using BRASATRA.ObjectModel.Interfaces;
-using S4.SignalProc.Interfaces;
-using BRASATRA.SoundSources.Interfaces;
 using BRASATRA.Sync;
 using S3;
 using BRASATRA.Focus.GUI.Interfaces;
-using BRASATRA.Focus.Product.Interfaces;
+using S4.SignalNetwork.Objects.Interfaces;
 namespace Licensing
 {
 /// <summary>
 /// Groups the sound projects with a metrics scope and reports a change on every project change
 /// except filter set changes.
 /// </summary>
-internal class ChannelGroupModel : DataObjectBase, IRouteSet, IChannelGroupModel, IComponent
+internal class ChannelGroupModel : Agents.DataObject, IRouteSet, IChannelGroupModel, Agents.IWorkItem
 {
 private readonly IList<ISoundProject> sessions;
 private readonly IMetrics scope;

@@ -5,7 +5,7 @@ namespace Licensing
   using System.Threading;
 
   using BRASATRA.Plugin.VirtualDSP.OutputFilters;
-  using SignalNetwork;
+  using ProcessorArrays;
   using global::Geometry;
   using System.Collections.Concurrent;
 
@@ -83,7 +83,7 @@ namespace Licensing
     private void UpdateChannels()
     {
       channels = new List<IChannel>();
-      foreach (ConnectionRequest s in ((IConnectionView)soundSource.Parent).Connections)
+      foreach (ConnectionRequest s in ((IConnectionView)soundSource.Parent).InputPorts)
       {
         // One entry per connection, in the order the parent lists its connections.
         channels.Add(new ChannelInfo(soundSource.Parent.GetBoxIndex(s), soundSource.Parent.GetInputIndex(s)));

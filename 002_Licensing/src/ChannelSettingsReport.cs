@@ -1,4 +1,3 @@
-using s4rep = S4.Report;
 
 namespace Licensing   {
 
@@ -27,8 +26,8 @@ for (var row = 0; row <= table.RowCount - 1; ++row) {
 for (var col = 0; col <= rows[row].Length - 1; ++col) {
 // The first row and the first column are styled as titles.
 if (row == 0 || col == 0) {
-table.SetCellStyle(row, col, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
-table.SetCellContent(row, col, new s4rep.ReportCellText(rows[row][col]))  ;  }   }    //for rows
+table.SetFormat(row, col, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
+table.SetContent(row, col, new s4rep.ReportCellText(rows[row][col]))  ;  }   }    //for rows
 return table  ;   }  //function
 
 } //class

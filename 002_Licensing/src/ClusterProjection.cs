@@ -61,7 +61,7 @@ namespace Licensing
 			}
 
 			ICollection<Paths.CurveSegment> segments = item.Children;
-			Paths.DataCursor cursor = Paths.RayMath.dqwy
+			Paths.Plane cursor = Paths.RayMath.dqwy
 			(source, position.Location.ltty);
 			Paths.IDataSourceEvents sourceEvents = source;
 			List<Paths.Interval> intervals = (from segment in segments

@@ -84,7 +84,7 @@ namespace Licensing
 		/// Virtual so a subclass can supply another handle type; the group's Body is passed as the
 		/// data source.
 		/// </summary>
-		public virtual IHistoryHandle ignq(IEditableItem editableItem, Paths.ConnectorSource connectorSource, IPositionable positionable)
+		public virtual IHistoryHandle ignq(IEditableItem editableItem, Paths.PositionOrientation2 connectorSource, IPositionable positionable)
 		{
 			return new ClusterProjection(editableItem, positionable, connectorSource);
 		}

@@ -1,5 +1,4 @@
 using S4.Core;
-using s4dth;
 using s4dti;
 using s4dtd;
 using s4dtg;
@@ -14,10 +13,10 @@ namespace Licensing
     ///     Represents a scene where cell lines and cells for a subsignal are drawn.
     /// </summary>
     internal class ColoredEditProxy
-        : IVisualCollection, ILevelListener
+        : IVisualCollection, PointerInfo
     {
         /// <summary>
-        /// The zoom, selection and mouse members cast this field to ILevelListener, so the wrapped
+        /// The zoom, selection and mouse members cast this field to PointerInfo, so the wrapped
         /// collection must implement that interface as well.
         /// </summary>
         private readonly IVisualCollection _sceneManager;
@@ -47,7 +46,7 @@ namespace Licensing
             _sceneManager = sceneManager;
             _visualizer = scene2D;
             // Orange is fixed as the highlight colour and is not taken from the theme.
-            _visualizer.HighlightColor = new ArrowFill(Color.Orange);
+            _visualizer.HighlightColor = new SolidColorPaint(Color.Orange);
         }
 
         public bool IsEnabled
@@ -60,7 +59,7 @@ namespace Licensing
 
         public IGridContext Context => _sceneManager.Context;
 
-        public ObjectId ActiveId => ((ILevelListener)_sceneManager).ActiveId;
+        ObjectId PointerInfo.Context => ((PointerInfo)_sceneManager).Context;
 
         public void SelectIndex(int intCode)
         {
@@ -72,11 +71,11 @@ namespace Licensing
             _sceneManager.DeselectIndex(extCode);
         }
 
-        public void AddEdits(IEnumerable<IGridNode> elements)
+        public void AddNodes(IEnumerable<IGridNode> elements)
         {
             // Forwarded first, so the wrapped collection receives the edits even if marker
             // creation below throws.
-            _sceneManager.AddEdits(elements);
+            _sceneManager.AddNodes(elements);
 
             var phs = new List<IChartElement>();
             // elements is enumerated twice, here and in the wrapped collection, so it must yield
@@ -95,10 +94,10 @@ namespace Licensing
             _visualizer.AddChildren(phs);
         }
 
-        public void RemoveEdits(IEnumerable<ObjectId> elementUids)
+        public void RemoveNodes(IEnumerable<ObjectId> elementUids)
         {
             var eUids = elementUids.ToArray();
-            _sceneManager.RemoveEdits(eUids);
+            _sceneManager.RemoveNodes(eUids);
 
             // Marker ids are looked up before the map entries are removed. GetNodeId throws for an
             // id that was never added.
@@ -115,59 +114,59 @@ namespace Licensing
             }
         }
 
-        public void OnZoomLevelChanged(ILevelEvent newZoomLevel)
+        public void OnPressed(EventClickMouseButton newZoomLevel)
         {
-            ((ILevelListener)_sceneManager).OnZoomLevelChanged(newZoomLevel);
+            ((PointerInfo)_sceneManager).OnPressed(newZoomLevel);
         }
 
-        public void OnZoomStarted(ILevelEvent zoomLevel)
+        public void OnReleased(EventClickMouseButton zoomLevel)
         {
-            ((ILevelListener)_sceneManager).OnZoomStarted(zoomLevel);
+            ((PointerInfo)_sceneManager).OnReleased(zoomLevel);
         }
 
-        public void OnZoomEnded(ILevelEvent zoomLevel)
+        public void OnWheel(EventClickMouseButton zoomLevel)
         {
-            ((ILevelListener)_sceneManager).OnZoomEnded(zoomLevel);
+            ((PointerInfo)_sceneManager).OnWheel(zoomLevel);
         }
 
-        public void OnZoomReset()
+        public void OnDoubleClicked()
         {
-            ((ILevelListener)_sceneManager).OnZoomReset();
+            ((PointerInfo)_sceneManager).OnDoubleClicked();
         }
 
-        public void OnViewportChanged(Point2D scrollOffset, Point2D size)
+        public void OnMoved(Point2D scrollOffset, Point2D size)
         {
-            ((ILevelListener)_sceneManager).OnViewportChanged(scrollOffset, size);
+            ((PointerInfo)_sceneManager).OnMoved(scrollOffset, size);
         }
 
-        public void OnRefresh()
+        public void OnLeft()
         {
-            ((ILevelListener)_sceneManager).OnRefresh();
+            ((PointerInfo)_sceneManager).OnLeft();
         }
 
-        public void OnSelectionStarted(ISelectionEvent newCoordinateSystem)
+        public void OnKeyDown(KeyCode newCoordinateSystem)
         {
-            ((ILevelListener)_sceneManager).OnSelectionStarted(newCoordinateSystem);
+            ((PointerInfo)_sceneManager).OnKeyDown(newCoordinateSystem);
         }
 
-        public void OnSelectionEnded(ISelectionEvent newCoordinateSystem)
+        public void OnKeyUp(KeyCode newCoordinateSystem)
         {
-            ((ILevelListener)_sceneManager).OnSelectionEnded(newCoordinateSystem);
+            ((PointerInfo)_sceneManager).OnKeyUp(newCoordinateSystem);
         }
 
-        public bool TryGetCellBrush(out CellBrush worldSpace)
+        public bool TryGetMenu(out ChangeLogBase worldSpace)
         {
-            return ((ILevelListener)_sceneManager).TryGetCellBrush(out worldSpace);
+            return ((PointerInfo)_sceneManager).TryGetMenu(out worldSpace);
         }
 
-        public void OnElementClicked(ObjectId clickedPhUid)
+        public void OnItemClicked(ObjectId clickedPhUid)
         {
-            ((ILevelListener)_sceneManager).OnElementClicked(clickedPhUid);
+            ((PointerInfo)_sceneManager).OnItemClicked(clickedPhUid);
         }
 
-        public void OnMouseMoved(double x, double y)
+        public void OnResized(double x, double y)
         {
-            ((ILevelListener)_sceneManager).OnMouseMoved(x, y);
+            ((PointerInfo)_sceneManager).OnResized(x, y);
         }
 
         /// <summary>
@@ -193,7 +192,7 @@ namespace Licensing
             // palette has 30 entries.
             do
             {
-                colour = new ArrowFill(_palette[_random.Next(0, _palette.Length)]);
+                colour = new SolidColorPaint(_palette[_random.Next(0, _palette.Length)]);
             } while (_colors.Any(entry => entry.Value == colour));
 
             _colors.Add(d.Id, colour);

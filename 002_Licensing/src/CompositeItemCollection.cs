@@ -14,11 +14,11 @@ namespace Licensing
 		/// </summary>
 		private readonly global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement> children = new global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement>();
 		private readonly global::System.Collections.Generic.HashSet<global::IBackground> backgrounds = new global::System.Collections.Generic.HashSet<global::IBackground>();
-		public CompositeItemCollection(global::Geometry.ConnectorSource connectorSource, global::Licensing.IPositionable positionable)
+		public CompositeItemCollection(global::Geometry.PositionOrientation2 connectorSource, global::Licensing.IPositionable positionable)
 		{
 			this.pointSynchronizer = new global::Licensing.PointSynchronizer(connectorSource, positionable, base.leyx);
 		}
-		public override global::System.Collections.Generic.ICollection<global::s4dtg.IChartElement> Children
+		public override global::System.Collections.Generic.ICollection<global::s4dtg.IChartElement> lezk
 		{
 			get
 			{

@@ -107,8 +107,8 @@ namespace Licensing
                 return System.Linq.Enumerable.Empty<s4sy.IQueryResult>();
             }
 
-            s4sy.glmj condition = standardQueryFactory.qocr(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
-            return server.Execute<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)condition);
+            s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>> condition = standardQueryFactory.qocr(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
+            return server.Execute(condition);
         }
         private static System.Collections.Generic.List<int> GetStandaloneIndices(Persistence2.IValueStore store, EventRunner.Optional<IRecordData>[] definitions)
         {
@@ -175,7 +175,7 @@ namespace Licensing
         /// <summary>
         /// Creator for message boxes.
         /// </summary>
-        private readonly s4gi.DialogService dialogService;
+        private readonly DialogService dialogService;
         /// <summary>
         /// Closes splash screen if being shown.
         /// </summary>
@@ -196,7 +196,7 @@ namespace Licensing
         /// <param name="messageBoxFactory">A message box factory.</param>
         /// <param name="closeSplashIfShown">A close splash if shown action.</param>
         /// <exception cref="ArgumentNullException">If any argument is null.</exception>
-        public EmptySystemDefinitionCleaner(System.IO.Abstractions.IFileSystem files, IProjectSettings settings, s4sy.IStandardQueryFactory standardQueryFactory, s4sy.ICommandObjectFactory commandObjectFactory, s4sy.ILocalServer localServer, s4gi.DialogService messageBoxFactory, System.Action closeSplashIfShown)
+        public EmptySystemDefinitionCleaner(System.IO.Abstractions.IFileSystem files, IProjectSettings settings, s4sy.IStandardQueryFactory standardQueryFactory, s4sy.ICommandObjectFactory commandObjectFactory, s4sy.ILocalServer localServer, DialogService messageBoxFactory, System.Action closeSplashIfShown)
         {
             s4ut.ArgumentGuard.ThrowIfNullNamed(files, "fileSystem,");
             s4ut.ArgumentGuard.ThrowIfNullNamed(settings, "applicationCustomization,");
@@ -252,9 +252,9 @@ namespace Licensing
                     return;
                 }
 
-                s4sy.glmq query = queryFactory.qock();
-                ((s4sy.glml<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)query).peva(projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
-                foreach (s4sy.IQueryResult result in server.Execute<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>((s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>>)query))
+                var query = queryFactory.qock();
+                query.ximq("Flags." + projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
+                foreach (s4sy.IQueryResult result in server.Execute(query))
                 {
                     server.Execute(commandFactory.efxo(), result);
                 }
@@ -609,12 +609,12 @@ namespace Licensing
             }
         }
 
-        public s4fs.ecwr CreateResult(System.Collections.Generic.IEnumerable<s4fs.ecwr> properties)
+        public s4fs.ItemFlag CreateResult(System.Collections.Generic.IEnumerable<s4fs.ItemFlag> properties)
         {
-            return new s4fs.ecwr(PluginName, this.GetCompatibilityValue(properties));
+            return new s4fs.ItemFlag(PluginName, this.GetCompatibilityValue(properties));
         }
 
-        private string GetCompatibilityValue(System.Collections.Generic.IEnumerable<s4fs.ecwr> properties)
+        private string GetCompatibilityValue(System.Collections.Generic.IEnumerable<s4fs.ItemFlag> properties)
         {
             string soundSourceType = GetValue(properties, "soundSourceType");
             string hasExternals = GetValue(properties, "hasExternals");
@@ -640,11 +640,11 @@ namespace Licensing
             return Compatible;
         }
 
-        private static string GetValue(System.Collections.Generic.IEnumerable<s4fs.ecwr> properties, string key)
+        private static string GetValue(System.Collections.Generic.IEnumerable<s4fs.ItemFlag> properties, string key)
         {
             // Single throws when a key is missing or appears more than once, so each required key
             // must appear exactly once.
-            return System.Linq.Enumerable.Single(properties, (Func<s4fs.ecwr, bool>)((s4fs.ecwr property) => property.rmhm == key)).rmhn;
+            return System.Linq.Enumerable.Single(properties, (Func<s4fs.ItemFlag, bool>)((s4fs.ItemFlag property) => property.Key == key)).Value;
         }
 
         private bool IsUnknownType(string soundSourceType)
@@ -695,7 +695,7 @@ namespace Licensing
         /// <summary>
         /// A message box factory.
         /// </summary>
-        private readonly s4gi.DialogService dialogService;
+        private readonly DialogService dialogService;
         /// <summary>
         /// A close splash if shown action.
         /// </summary>
@@ -717,7 +717,7 @@ namespace Licensing
         /// <param name="messageBoxFactory">A message box factory.</param>
         /// <param name="closeSplashIfShown">A close splash if shown action.</param>
         /// <exception cref="ArgumentNullException">If any argument is null.</exception>
-        public SystemDefinitionImportJob(System.IO.Abstractions.IFileSystem files, System.Collections.Generic.IEnumerable<string> directories, ITextSource importFactory, IEventPairHandler<int> controller, IEventPair<int> goal, s4fgi.GuiFramework gui, s4gi.DialogService messageBoxFactory, System.Action closeSplashIfShown)
+        public SystemDefinitionImportJob(System.IO.Abstractions.IFileSystem files, System.Collections.Generic.IEnumerable<string> directories, ITextSource importFactory, IEventPairHandler<int> controller, IEventPair<int> goal, s4fgi.GuiFramework gui, DialogService messageBoxFactory, System.Action closeSplashIfShown)
         {
             s4ut.ArgumentGuard.ThrowIfNullNamed(files, "fileSystem");
             s4ut.ArgumentGuard.ThrowIfNullNamed(directories, "inputDirectories");
@@ -734,12 +734,12 @@ namespace Licensing
             guiFramework = gui;
             dialogService = messageBoxFactory;
             closeSplash = closeSplashIfShown;
-            // The import is built in the constructor. TotalCount is set from cldm before any
+            // The import is built in the constructor. TotalCount is set from FileCount before any
             // progress events are wired.
             systemDefinitionImport = importFactory.BuildText(inputDirectories);
-            progressGoal.TotalCount = systemDefinitionImport.cldm;
-            systemDefinitionImport.fspi += new Action<int>(this.OnProgress);
-            systemDefinitionImport.fspj += new System.Action(this.OnImportFinished);
+            progressGoal.TotalCount = systemDefinitionImport.FileCount;
+            systemDefinitionImport.FileProcessed += new Action<int>(this.OnProgress);
+            systemDefinitionImport.ImportCompleted += new System.Action(this.OnImportFinished);
         }
 
         #endregion
@@ -752,7 +752,7 @@ namespace Licensing
         public void ExecuteImport()
         {
             // With nothing to import, the input directories are left in place.
-            if (systemDefinitionImport.cldm <= 0)
+            if (systemDefinitionImport.FileCount <= 0)
             {
                 return;
             }
@@ -831,7 +831,7 @@ namespace Licensing
         /// </summary>
         private void RunImport()
         {
-            systemDefinitionImport.dufq();
+            systemDefinitionImport.ImportFiles();
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace Licensing
 		private readonly Paths.LayoutEngine local;
 		private readonly IEventSource barriers;
 		private readonly int layer;
-		private readonly s4dti.IPaint lineColor = new s4dth.ArrowFill(Color.DarkGray);
+		private readonly s4dti.IPaint lineColor = new s4dth.SolidColorPaint(Color.DarkGray);
 
 		private readonly IList<s4dtg.IDrawable> segments = new List<s4dtg.IDrawable>();
 
@@ -69,10 +69,10 @@ namespace Licensing
 			}
 		}
 
-		public override int ZOrder => this.layer;
+		public override int leyt => this.layer;
 
-		public override ICollection<s4dtg.IDrawable> Segments => this.segments;
-		public override s4dtg.Alignment2 ShapeKind => (s4dtg.Alignment2)2;
+		public override ICollection<s4dtg.IDrawable> lezg => this.segments;
+		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)2;
 		public IFrameEntry Connector => this.connector;
 
 		public void Dispose()

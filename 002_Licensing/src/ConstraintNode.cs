@@ -43,14 +43,14 @@ namespace Licensing {
             this.teamData.Moved += UpdateLocation;
         }
 
-        public ObjectId Attributes => attributes;
+        public ObjectId Id => attributes;
 
 
         public int Level => level;
 
         public bool IsEnabled => true;
 
-        public LayoutEngine Bounds => bounds;
+        public LayoutEngine Layout => bounds;
 
         /// <summary>
         /// Children
@@ -63,7 +63,7 @@ namespace Licensing {
         /// Same lock-free compare-and-swap accessor pattern as in SnapSession: the swap is retried
         /// until no concurrent change to the field came in between.
         /// </summary>
-        public event Action<IGridNode, ICollection<IGridNode>> ChildrenChanged {
+        public event Action<IGridNode, ICollection<IGridNode>> ChildrenAdded {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
@@ -84,7 +84,7 @@ namespace Licensing {
             }
         }
 
-        public event Action<IGridNode, ICollection<IGridNode>> ToolsChanged {
+        public event Action<IGridNode, ICollection<IGridNode>> ChildrenRemoved {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
@@ -101,95 +101,95 @@ namespace Licensing {
                     Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Invalidated {
-            add {
-                Action<IGridNode> initialValue = invalidated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = invalidated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> ToolsUpdated {
-            add {
-                Action<IGridNode> initialValue = toolsUpdated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = toolsUpdated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Activated {
-            add {
-                Action<IGridNode> initialValue = activated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = activated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Deactivated {
-            add {
-                Action<IGridNode> initialValue = deactivated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = deactivated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
             }
         }
 
         public event Action<IGridNode> Changed {
+            add {
+                Action<IGridNode> initialValue = invalidated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = invalidated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> ToolsChanged {
+            add {
+                Action<IGridNode> initialValue = toolsUpdated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = toolsUpdated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> EnabledChanged {
+            add {
+                Action<IGridNode> initialValue = activated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = activated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> LevelChanged {
+            add {
+                Action<IGridNode> initialValue = deactivated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = deactivated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> Updated {
             add {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using S4.DrawingTwoD.Definitions;
-using S4.DrawingTwoD.Generic;
+using s4dtd;
+using s4dtg;
 using BRASATRA.Focus.GUI.Interfaces;
 namespace Licensing
 {
@@ -16,14 +16,14 @@ namespace Licensing
           private readonly IGridVisualizerFactory visualizerFactory;
           private readonly IEventSource2 eventSource;
           private readonly IVisualCollection visuals;
-          private readonly IToolState toolState;
+          private readonly s4fgi.IToolState toolState;
           private readonly VenueStateSet states;
           private readonly CoverageGroupManager coverageGroups;
           private readonly ToggleableItem toggleable;
           private ISelectSegment segment;
           private IChartElement element;
           private IGridNode node;
-          public CoverageAreaEditState( IModelSource modelSource, IHandleProvider handleProvider, IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, IVisualCollection visuals, IToolState toolState, VenueStateSet states, CoverageGroupManager coverageGroups, ToggleableItem toggleable ){ this.modelSource = modelSource; this.handleProvider = handleProvider; this.visualizerFactory = visualizerFactory; this.eventSource = eventSource; this.visuals = visuals; this.toolState = toolState; this.states = states; this.coverageGroups = coverageGroups; this.toggleable = toggleable;}
+          public CoverageAreaEditState( IModelSource modelSource, IHandleProvider handleProvider, IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, IVisualCollection visuals, s4fgi.IToolState toolState, VenueStateSet states, CoverageGroupManager coverageGroups, ToggleableItem toggleable ){ this.modelSource = modelSource; this.handleProvider = handleProvider; this.visualizerFactory = visualizerFactory; this.eventSource = eventSource; this.visuals = visuals; this.toolState = toolState; this.states = states; this.coverageGroups = coverageGroups; this.toggleable = toggleable;}
           public override void Activate()
           {
                // Switched off for as long as editing runs; this state never turns it back on.

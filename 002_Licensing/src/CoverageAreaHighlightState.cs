@@ -1,5 +1,5 @@
 using System.Linq;
-using S4.DrawingTwoD.Definitions;
+using s4dtd;
 namespace Licensing
 {
      /// <summary>

@@ -1,8 +1,8 @@
 using System;
 using S4.Core;
 using Geometry;
-using S4.DrawingTwoD.Definitions;
-using S4.DrawingTwoD.Generic;
+using s4dtd;
+using s4dtg;
 namespace Licensing
 {
      /// <summary>
@@ -24,22 +24,22 @@ namespace Licensing
           {
                EventRaiser.Raise( Changed);
           }
-          public Point2D HitTest( Point2D point)
+          public Point2D Transform( Point2D point)
           {
                // A zero point means a hit; a miss returns (2, 0).
                if( GeometryHelper3.IsNear( this.coverageArea.Origin, point))
                     return Point2D.Zero();
                return new Point2D( 2.0, 0.0);
           }
-          public double Rotation
+          public double Angle
           {
                get { return 0.0; }
           }
-          public Alignment2 Fill
+          public s4dtg.Alignment2 Priority
           {
                get { return 0; }
           }
-          public Alignment2 Stroke
+          public s4dtg.Alignment2 Kind
           {
                get { return 0; }
           }

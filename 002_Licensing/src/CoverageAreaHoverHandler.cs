@@ -1,14 +1,14 @@
 using System;
 using S4.Core;
-using S4.DrawingTwoD.Definitions;
-using S4.DrawingTwoD.GenericGui;
+using s4dtd;
+using ChartEditor;
 namespace Licensing
 {
      /// <summary>
      /// Publishes the area's tag to the shared highlight holder while the pointer is over it; owns
      /// the hit-test shape.
      /// </summary>
-     internal class CoverageAreaHoverHandler : CommandBase, DisposableResource, ICellBehavior, IDisposable
+     internal class CoverageAreaHoverHandler : EditToolBase, DisposableResource, ICellBehavior, IDisposable
      {
           private readonly IVoiceHandle coverageArea;
           private readonly IValueHolder3 highlightedCoverageArea;
@@ -37,7 +37,7 @@ namespace Licensing
           {
                this.highlightedCoverageArea.Accept( this.coverageArea.Tag);
           }
-          public override Curve HighlightShape
+          public override Curve Frame
           {
                get { return this.shape; }
           }

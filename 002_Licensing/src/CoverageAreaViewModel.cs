@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using S4.Core;
 using Geometry;
-using S4.DrawingTwoD.Definitions;
+using s4dtd;
 namespace Licensing
 {
      /// <summary>
@@ -13,13 +13,13 @@ namespace Licensing
      {
           private readonly DisposableResource hoverHandler;
           private readonly IIntMap layerInfo;
-          public event Action< IGridNode> Invalidated;
-          public event Action< IGridNode> Moved;
-          public event Action< IGridNode> Resized;
-          public event Action< IGridNode> Selected;
-          public event Action< IGridNode> Deselected;
-          public event Action< IGridNode, System.Collections.Generic.ICollection<IGridNode>> ChildAdded;
-          public event Action< IGridNode, System.Collections.Generic.ICollection<IGridNode>> ChildRemoved;
+          public event Action< IGridNode> Changed;
+          public event Action< IGridNode> ToolsChanged;
+          public event Action< IGridNode> EnabledChanged;
+          public event Action< IGridNode> LevelChanged;
+          public event Action< IGridNode> Updated;
+          public event Action< IGridNode, System.Collections.Generic.ICollection<IGridNode>> ChildrenAdded;
+          public event Action< IGridNode, System.Collections.Generic.ICollection<IGridNode>> ChildrenRemoved;
           private readonly System.Collections.Generic.List<ICellBehavior> handles = new System.Collections.Generic.List<ICellBehavior>();
           private readonly System.Collections.Generic.List<IGridNode> children = new System.Collections.Generic.List<IGridNode>();
           private readonly ObjectId bounds = new ObjectId();
@@ -37,19 +37,19 @@ namespace Licensing
                if( hoverHandlerFactory == null)
                     throw new System.ArgumentNullException( "coverageAreaEditHanndleFactory");
                this.layerInfo = layerInfo;
-               // The handler is both kept for disposal and listed in Handles, so the grid and
+               // The handler is both kept for disposal and listed in Tools, so the grid and
                // Dispose see the same instance.
                this.hoverHandler = hoverHandlerFactory.CreateHoverHandler(  coverageArea, highlightedCoverageArea);
                this.handles.Add( this.hoverHandler);
           }
-          public ObjectId Bounds
+          public ObjectId Id
           {
                get
                {
                     return this.bounds;
                }
           }
-          public int LayerIndex
+          public int Level
           {
                get
                {
@@ -68,14 +68,14 @@ namespace Licensing
           /// <summary>
           /// Returns the live list, so callers can change it.
           /// </summary>
-          public System.Collections.Generic.ICollection<ICellBehavior> Handles
+          public System.Collections.Generic.ICollection<ICellBehavior> Tools
           {
                get
                {
                     return this.handles;
                }
           }
-          public LayoutEngine Transform
+          public LayoutEngine Layout
           {
                get
                {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using S4.DrawingTwoD.Definitions;
+using s4dtd;
 namespace Licensing
 {
      /// <summary>

@@ -9,10 +9,10 @@ namespace Licensing
      /// <summary>
      /// Coverage point stored as a one-element sample list; the grid size is not supported.
      /// </summary>
-     internal class CoveragePointDataObject : DataObjectBase
+     internal class CoveragePointDataObject : Agents.DataObject
           , IConfigurable
           , IDataModel
-          , IComponent
+          , Agents.IWorkItem
      {
           private readonly ViewFlags2 flags;
           private System.Collections.Generic.IList<Sample> lines;

@@ -25,7 +25,7 @@ namespace Licensing
             // additions would get a warning.
             OnAddCollection();
         }
-        public override ICollection<s4dtg.IChartElement> Children
+        public override ICollection<s4dtg.IChartElement> lezk
         {
             get
             {

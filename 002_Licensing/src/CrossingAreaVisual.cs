@@ -142,7 +142,7 @@ namespace Licensing
 
         #region IBackground implementation
 
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -151,7 +151,7 @@ namespace Licensing
             }
         }
 
-        public override ICollection<s4dtg.IDrawable> Paths
+        public override ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -159,12 +159,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.displayLengthUnit; }
         }
 
-        public override ICollection<s4dtg.IChartElement> Children
+        public override ICollection<s4dtg.IChartElement> lezk
         {
             get
             {
@@ -172,7 +172,7 @@ namespace Licensing
             }
         }
 
-        public override ICollection<s4dtg.Arrow> Polygons
+        public override ICollection<s4dtg.Arrow> lezd
         {
             get
             {

@@ -12,7 +12,7 @@ namespace Licensing
     /// <summary>
     /// A control that displays a 2D graph.
     /// </summary>
-    internal class DistributionChart : ChartBase
+    internal class DistributionChart : ChartControl
     {
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace Licensing
         {
             get
             {
-                return this.XAxis.Label;
+                return this.XAxis.Caption;
             }
             set
             {
-                this.XAxis.Label = value;
+                this.XAxis.Caption = value;
             }
         }
 
@@ -101,11 +101,11 @@ namespace Licensing
         {
             get
             {
-                return this.YAxis.Label;
+                return this.LeftYAxis.Caption;
             }
             set
             {
-                this.YAxis.Label = value;
+                this.LeftYAxis.Caption = value;
             }
         }
 
@@ -181,11 +181,11 @@ namespace Licensing
                     // with the minimum above the range reaches half a bin past both end bars. With
                     // BinWidth 2, Start 0 and Length 10 the x axis runs from -1 to 21.
                     this.XAxis.Maximum = this.distribution.BinWidth * (this.distribution.Length + 0.5f);
-                    this.YAxis.Minimum = 0;
+                    this.LeftYAxis.Minimum = 0;
                     // Rounds the tallest bin plus about 3% headroom up to a multiple of 10. A peak
                     // of 42 gives ceil(4.326) = 5, so 50, and a peak of 97 gives 100, but a peak
                     // of exactly 100 gives 110.
-                    this.YAxis.Maximum = (float)(10 * Math.Ceiling(0.103f * maxval));
+                    this.LeftYAxis.Maximum = (float)(10 * Math.Ceiling(0.103f * maxval));
 
                     this.UpdateChartRectangle(); // update the chart rect
                 }
@@ -251,8 +251,8 @@ namespace Licensing
         /// Draws the coloured bars.
         /// </summary>
         /// <param name="obje">Calling object.</param>
-        /// <param name="e">The <see cref="ChartPaintEventArgs" /> instance containing the event data.</param>
-        private void PaintBars(object obje, ChartPaintEventArgs e)
+        /// <param name="e">The <see cref="PaintContextArgs" /> instance containing the event data.</param>
+        private void PaintBars(object obje, PaintContextArgs e)
         {
             try
             {
@@ -272,8 +272,8 @@ namespace Licensing
                         {
                             // A bar spans from half a bin left to half a bin right of i *
                             // BinWidth, and from zero up to the bin's value.
-                            System.Drawing.Point p0 = e.Transform.Transform(new PointF((i - 0.5f) * this.distribution.BinWidth, 0));
-                            System.Drawing.Point p1 = e.Transform.Transform(new PointF((i + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[i]));
+                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((i - 0.5f) * this.distribution.BinWidth, 0));
+                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((i + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[i]));
 
                             // In relative mode the colour is looked up at the bin's value shifted
                             // by the map's Offset.
@@ -288,8 +288,8 @@ namespace Licensing
 
                             // The transform may flip the y direction, so the corner is the minimum
                             // of the two points and the size is their absolute difference.
-                            e.Graphics.FillRectangle(b, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
-                            e.Graphics.DrawRectangle(pen, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
+                            e.Canvas.FillRectangle(b, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
+                            e.Canvas.DrawRectangle(pen, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
                         }
 
                         // draw a marker at the position
@@ -297,8 +297,8 @@ namespace Licensing
                         {
                             // Reached only when markerIndex lies in Start..Length. The initial
                             // int.MinValue marks no bin.
-                            System.Drawing.Point p0 = e.Transform.Transform(new PointF((this.markerIndex - 0.5f) * this.distribution.BinWidth, 0));
-                            System.Drawing.Point p1 = e.Transform.Transform(new PointF((this.markerIndex + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[this.markerIndex]));
+                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((this.markerIndex - 0.5f) * this.distribution.BinWidth, 0));
+                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((this.markerIndex + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[this.markerIndex]));
 
                             // Widens the box by one pixel on each side and lifts its top by one
                             // pixel, so the white outline sits just outside the bar's own black
@@ -308,9 +308,9 @@ namespace Licensing
                             p1.Y--;
 
                             pen.Color = Color.White;
-                            e.Graphics.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
-                            e.Graphics.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
-                            e.Graphics.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
+                            e.Canvas.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
+                            e.Canvas.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
+                            e.Canvas.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
 
                             // A second one-pixel step puts the black outline outside the white
                             // one.
@@ -319,9 +319,9 @@ namespace Licensing
                             p1.Y--;
 
                             pen.Color = Color.Black;
-                            e.Graphics.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
-                            e.Graphics.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
-                            e.Graphics.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
+                            e.Canvas.DrawLine(pen, p0.X, p0.Y, p0.X, p1.Y);
+                            e.Canvas.DrawLine(pen, p0.X, p1.Y, p1.X, p1.Y);
+                            e.Canvas.DrawLine(pen, p1.X, p1.Y, p1.X, p0.Y);
                         }
                     }
                 }
@@ -337,8 +337,8 @@ namespace Licensing
         /// Draws the vertical labels for the x-axis.
         /// </summary>
         /// <param name="obje">The object.</param>
-        /// <param name="e">The <see cref="ChartPaintEventArgs" /> instance containing the event data.</param>
-        private void PaintXLabels(object obje, ChartPaintEventArgs e)
+        /// <param name="e">The <see cref="PaintContextArgs" /> instance containing the event data.</param>
+        private void PaintXLabels(object obje, PaintContextArgs e)
         {
             try
             {
@@ -364,8 +364,8 @@ namespace Licensing
                 }
 
                 // determine the maximum size of the labels
-                System.Drawing.Point p0 = e.Transform.Transform(new PointF(0, 0));
-                System.Drawing.Point p1 = e.Transform.Transform(new PointF(this.distribution.BinWidth, 0));
+                System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF(0, 0));
+                System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF(this.distribution.BinWidth, 0));
 
                 int labelWidth = p1.X - p0.X;
                 // True when the widest label plus 2 pixels fits within one bin's pixel width. The
@@ -408,34 +408,34 @@ namespace Licensing
                         // get the label
                         string lbl = string.Format("{0:F1}", this.distribution.Bins[j]);
 
-                        var size = e.Graphics.MeasureString(lbl, this.Font);
-                        p0 = e.Transform.Transform(new PointF(x - 0.5f * this.distribution.BinWidth, 0));
-                        p1 = e.Transform.Transform(new PointF(x + 0.5f * this.distribution.BinWidth, 0));
+                        var size = e.Canvas.MeasureString(lbl, this.Font);
+                        p0 = e.Transform.TransformPoint(new PointF(x - 0.5f * this.distribution.BinWidth, 0));
+                        p1 = e.Transform.TransformPoint(new PointF(x + 0.5f * this.distribution.BinWidth, 0));
 
                         if (drawVert)
                         {
                             p0.X += 1;
                             p1.X -= 1;
 
-                            var rect = new Rectangle(p0.X, this.PlotRectangle.Bottom - 1, p1.X - p0.X, (int)Math.Round(size.Height));
-                            e.Graphics.FillRectangle(Brushes.White, rect);
-                            e.Graphics.DrawRectangle(Pens.Black, rect);
-                            e.Graphics.DrawString(lbl, this.Font, Brushes.Black, 0.5f * (p0.X + p1.X), this.PlotRectangle.Bottom, Static.FormatTopCenter);
+                            var rect = new Rectangle(p0.X, this.ChartArea.Bottom - 1, p1.X - p0.X, (int)Math.Round(size.Height));
+                            e.Canvas.FillRectangle(Brushes.White, rect);
+                            e.Canvas.DrawRectangle(Pens.Black, rect);
+                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0.5f * (p0.X + p1.X), this.ChartArea.Bottom, Static.FormatTopCenter);
                         }
                         else
                         {
-                            GraphicsContainer oldstate = e.Graphics.BeginContainer();
-                            e.Graphics.TranslateTransform(0.5f * (p0.X + p1.X), this.PlotRectangle.Bottom);
+                            GraphicsContainer oldstate = e.Canvas.BeginContainer();
+                            e.Canvas.TranslateTransform(0.5f * (p0.X + p1.X), this.ChartArea.Bottom);
                             using (var brush = new SolidBrush(Color.FromArgb(200, Color.White)))
                             {
                                 float lw = Math.Min(p1.X - p0.X, size.Height);
-                                e.Graphics.FillRectangle(brush, -0.5f * lw, 0, lw, longestLabel);
-                                e.Graphics.DrawRectangle(Pens.Black, -0.5f * lw, 0, lw, longestLabel);
+                                e.Canvas.FillRectangle(brush, -0.5f * lw, 0, lw, longestLabel);
+                                e.Canvas.DrawRectangle(Pens.Black, -0.5f * lw, 0, lw, longestLabel);
                             }
 
-                            e.Graphics.RotateTransform(270);
-                            e.Graphics.DrawString(lbl, this.Font, Brushes.Black, 0, -1, Static.FormatMiddleRight);
-                            e.Graphics.EndContainer(oldstate);
+                            e.Canvas.RotateTransform(270);
+                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0, -1, Static.FormatMiddleRight);
+                            e.Canvas.EndContainer(oldstate);
                         }
                     }
                 }
@@ -449,8 +449,8 @@ namespace Licensing
         /// Draws the x-axis marker.
         /// </summary>
         /// <param name="obje">Calling object.</param>
-        /// <param name="e">The <see cref="ChartPaintEventArgs"/> instance containing the event data.</param>
-        private void PaintBandMarker(object obje, ChartPaintEventArgs e)
+        /// <param name="e">The <see cref="PaintContextArgs"/> instance containing the event data.</param>
+        private void PaintBandMarker(object obje, PaintContextArgs e)
         {
             try
             {
@@ -460,10 +460,10 @@ namespace Licensing
                 }
 
                 // draw marker
-                PointF p_l = e.Transform.Transform(new PointF(-this.bandOffset, 0));
+                PointF p_l = e.Transform.TransformPoint(new PointF(-this.bandOffset, 0));
                 // The band runs from -bandOffset to +bandOffset in x-axis units, symmetric around
                 // zero.
-                PointF p_r = e.Transform.Transform(new PointF(this.bandOffset, 0));
+                PointF p_r = e.Transform.TransformPoint(new PointF(this.bandOffset, 0));
                 float xl = p_l.X;
                 float xr = p_r.X;
                 // The band line sits 5 pixels above the baseline, halfway up the 10 pixel end
@@ -471,43 +471,43 @@ namespace Licensing
                 float y = p_l.Y - 5;
 
                 // save clipping region
-                Region oldclip = e.Graphics.Clip;
+                Region oldclip = e.Canvas.Clip;
                 // Restricts drawing to the plot area, so a band wider than the x range is cut off
                 // at its edges.
-                e.Graphics.SetClip(e.PlotArea);
+                e.Canvas.SetClip(e.ClipRectangle);
                 using (Pen pen = new Pen(Color.Black))
                 {
                     using (SolidBrush brush = new SolidBrush(Color.Black))
                     {
-                        e.Graphics.DrawLine(pen, xl, p_l.Y, xl, p_l.Y - 10);
-                        e.Graphics.DrawLine(pen, xr, p_l.Y, xr, p_l.Y - 10);
-                        e.Graphics.DrawLine(pen, xl, y, xr, y);
+                        e.Canvas.DrawLine(pen, xl, p_l.Y, xl, p_l.Y - 10);
+                        e.Canvas.DrawLine(pen, xr, p_l.Y, xr, p_l.Y - 10);
+                        e.Canvas.DrawLine(pen, xl, y, xr, y);
 
                         // Arrowheads are 6 pixels long and 6 pixels high, with their tips on the
                         // band ends.
-                        e.Graphics.FillPolygon(brush, new[] { new PointF(xl, y), new PointF(xl + 6, y - 3), new PointF(xl + 6, y + 3) });
-                        e.Graphics.FillPolygon(brush, new[] { new PointF(xr, y), new PointF(xr - 6, y - 3), new PointF(xr - 6, y + 3) });
+                        e.Canvas.FillPolygon(brush, new[] { new PointF(xl, y), new PointF(xl + 6, y - 3), new PointF(xl + 6, y + 3) });
+                        e.Canvas.FillPolygon(brush, new[] { new PointF(xr, y), new PointF(xr - 6, y - 3), new PointF(xr - 6, y + 3) });
 
                         // show the label
-                        GraphicsContainer oldstate = e.Graphics.BeginContainer();
+                        GraphicsContainer oldstate = e.Canvas.BeginContainer();
                         // CoveredFraction is a fraction, so 0.8734 shows as "87.3%".
                         string s = string.Format("{0:F1}%", 100 * this.distribution.CoveredFraction);
                         Size size = Static.GetTextSize(s, this.Font);
                         // The origin moves to the band's centre, 3 pixels below the line. The
                         // backing box and the bottom-centred text both extend upward from there.
-                        e.Graphics.TranslateTransform(0.5f * (xl + xr), y + 3);
+                        e.Canvas.TranslateTransform(0.5f * (xl + xr), y + 3);
                         using (var mb = new SolidBrush(Color.FromArgb(220, Color.White)))
                         {
-                            e.Graphics.FillRectangle(mb, new RectangleF(-(size.Width + 1) / 2, -size.Height, size.Width, size.Height));
+                            e.Canvas.FillRectangle(mb, new RectangleF(-(size.Width + 1) / 2, -size.Height, size.Width, size.Height));
                         }
 
-                        e.Graphics.DrawString(s, this.Font, brush, 0, 0, Static.FormatBottomCenter);
-                        e.Graphics.EndContainer(oldstate);
+                        e.Canvas.DrawString(s, this.Font, brush, 0, 0, Static.FormatBottomCenter);
+                        e.Canvas.EndContainer(oldstate);
                     }
                 }
 
                 // reset clipping region
-                e.Graphics.Clip = oldclip;
+                e.Canvas.Clip = oldclip;
             }
             catch
             {
@@ -550,17 +550,17 @@ namespace Licensing
             // 
             // mainLayer
             // 
-            this.mainLayer.LayerType = LayerType.BackgroundFix;
-            this.barLayer.PaintLayer += this.PaintBars;
-            this.labelLayer.PaintLayer += this.PaintXLabels;
-            this.markerLayer.PaintLayer += this.PaintBandMarker;
+            this.mainLayer.LayerType = LayerType.Independent;
+            this.barLayer.LayerPaint += this.PaintBars;
+            this.labelLayer.LayerPaint += this.PaintXLabels;
+            this.markerLayer.LayerPaint += this.PaintBandMarker;
 
             this.AutoScaleMode = AutoScaleMode.None;
             Charting.Axis xaxseries = new Charting.Axis { Caption = "SPL [dB]", CaptionColor = Color.Black, ShowGridLines = true };
             this.XAxis = xaxseries;
 
             Charting.Axis yaxseries = new Charting.Axis { Caption = "Distribution [%]", CaptionColor = Color.Black, ShowGridLines = true };
-            this.YAxis = yaxseries;
+            this.LeftYAxis = yaxseries;
 
             this.BackColor = Color.White;
             this.Padding = new Padding(5, 10, 10, 5);

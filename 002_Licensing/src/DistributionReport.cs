@@ -1,4 +1,3 @@
-using s4rep = S4.Report ;
 
 namespace Licensing   {
 
@@ -44,8 +43,8 @@ for (var row = 0; row <= rows.Count - 1; ++row) {
 for (var col = 0; col <= rows[0].Length - 1; ++col) {
 // Only the first column is styled as titles; this table has no header row.
 if (col == 0) {
-table.SetCellStyle(row, col, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
-table.SetCellContent(row, col, new s4rep.ReportCellText(rows[row][col]))  ;  }   }    //for rows
+table.SetFormat(row, col, new s4rep.ReportCell(S4.Report.ReportModel.CellType._Title))  ; }
+table.SetContent(row, col, new s4rep.ReportCellText(rows[row][col]))  ;  }   }    //for rows
 return table  ;   }  //function
 
 } //class

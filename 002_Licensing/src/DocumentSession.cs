@@ -7,7 +7,7 @@ namespace Licensing {
     /// </summary>
     internal class DocumentSession : ICacheEntry {
         private IMetrics spanKey;
-        private s4siso.hfap areas;
+        private s4siso.ILevelResult areas;
         private s4siso.IChannelGroupModel channelGroups;
         private OptimizerSettings settings;
         public DocumentSession(IDocumentState document, ISpanSource spanSource) {
@@ -31,7 +31,7 @@ namespace Licensing {
                 spanKey = value;
             }
         }
-        public s4siso.hfap Value {
+        public s4siso.ILevelResult Value {
             get {
                 return areas;
             }

@@ -94,7 +94,7 @@ namespace Licensing
             // rather than the connector alone.
             renderer = new ConnectorProjector(connector.Parent, projection, events, layout);
         }
-        public override Canvas2D.Curve Renderer
+        public override Canvas2D.Curve Frame
         {
             get { return renderer; }
         }
@@ -102,7 +102,7 @@ namespace Licensing
         /// Highlights the parent and picks a resize cursor matching the mouse's direction from the
         /// parent's projected origin.
         /// </summary>
-        public override void EnterHover(EventRunner.ObjectId id, EventRunner.Point2D point)
+        public override void OnEntered(EventRunner.ObjectId id, EventRunner.Point2D point)
         {
             highlightingSelection.Assign(connector.Parent.Tag);
             IFrameSource parent = connector.Parent;
@@ -110,7 +110,7 @@ namespace Licensing
             UpdateCursor(point,
                  origin);
         }
-        public override void LeaveHover(EventRunner.ObjectId id, EventRunner.Point2D point)
+        public override void OnLeft(EventRunner.ObjectId id, EventRunner.Point2D point)
         {
             highlightingSelection.Accept(connector.Parent.Tag);
         }
@@ -118,7 +118,7 @@ namespace Licensing
         /// Precomputes one screen-space ray per sample so Drag only has to measure point-to-segment
         /// distances.
         /// </summary>
-        public override void BeginDrag(EventRunner.ObjectId id, EventRunner.Point2D point)
+        public override void OnDragStarted(EventRunner.ObjectId id, EventRunner.Point2D point)
         {
             // A second BeginDrag before EndDrag throws, so begin, drag and end must strictly
             // alternate.
@@ -166,7 +166,7 @@ namespace Licensing
                         origin + (a * 0.1),
                         origin + (a * 1000))));
         }
-        public override void Drag(EventRunner.ObjectId id, EventRunner.Point2D point)
+        public override void OnDragged(EventRunner.ObjectId id, EventRunner.Point2D point)
         {
             if (!dragging)
             {
@@ -188,7 +188,7 @@ namespace Licensing
             }
             connector.Index = leastItemIndex;
         }
-        public override void EndDrag(EventRunner.ObjectId id, EventRunner.Point2D point)
+        public override void OnDragEnded(EventRunner.ObjectId id, EventRunner.Point2D point)
         {
             if (!dragging)
             {

@@ -20,29 +20,29 @@ namespace Licensing {
             this.state = state;
             // The guide is the bounding box fixed when the tool was built; the owning session
             // replaces the tool whenever that box would change.
-            Guide = new CellLayout(boundingBox, Alignment2.Near, 1.0E-3, Alignment2.Center);
+            Frame = new CellLayout(boundingBox, Alignment2.Near, 1.0E-3, Alignment2.Center);
             this.document = document;
             dragOffset = new DragOffsetCalculator(hotSpot, teamData);
         }
 
-        public override void OnPress(ObjectId pick, Point2D referencePickPoint) {
+        public override void OnDragStarted(ObjectId pick, Point2D referencePickPoint) {
             BeginDragMode();
             dragOffset.SetStartPoint(referencePickPoint);
             state.Show();
         }
 
-        public override void OnHover(ObjectId pick, Point2D referencePickPoint) {
+        public override void OnEntered(ObjectId pick, Point2D referencePickPoint) {
             Presenter.ViewMode = Status.Hovered;
         }
 
-        public override void OnDrag(ObjectId pick, Point2D referencePickPoint) {
+        public override void OnDragged(ObjectId pick, Point2D referencePickPoint) {
             CheckDragMode();
             // The offset is added to the current translation, so the calculator must return the
             // step since the previous drag event, not the total movement since the press.
             document.Layout.Translation.Value += dragOffset.CalculateOffset(referencePickPoint);
         }
 
-        public override void OnRelease(ObjectId pick, Point2D referencePickPoint) {
+        public override void OnDragEnded(ObjectId pick, Point2D referencePickPoint) {
             EndDragMode();
             // The rebuild runs once on release rather than on every drag step, so dragging only
             // moves the layout.

@@ -19,12 +19,12 @@ namespace Licensing
 		/// </summary>
 		public EditCollection(IEnumerable<IGridNode> source)
 		{
-			foreach (var edit in source.Select(edit => new EditNode(edit, new s4dth.ArrowFill(System.Drawing.Color.Black))))
+			foreach (var edit in source.Select(edit => new EditNode(edit, new s4dth.SolidColorPaint(System.Drawing.Color.Black))))
 			{
 				_children.Add(edit);
 			}
 		}
 
-		public override ICollection<IChartElement> FixedChildren => _children;
+		public override ICollection<IChartElement> lezk => _children;
 	}
 }

@@ -36,7 +36,7 @@ namespace Licensing
 
             selection.ValueChanged += OnSelectionChanged;
         }
-        public CanvasTheme.ILevelListener Mode()
+        public CanvasTheme.PointerInfo Mode()
         {
             return resources.AsState();
         }

@@ -51,7 +51,7 @@ namespace Licensing
         private Canvas2D.Curve renderer;
         private System.Collections.Generic.ICollection<Canvas2D.ActionButton>
         bindings;
-        private CanvasTheme.CellBrush cursor;
+        private CanvasTheme.ChangeLogBase cursor;
         public UndefinedEditMode(
             IPositionable projection,
             IBatchWriter2 writer)
@@ -62,51 +62,51 @@ namespace Licensing
             this.writer = writer;
             // Defaults keep every property non-null: an empty id, a renderer that draws nothing,
             // and a single Hover binding.
-            State = new EventRunner.ObjectId();
-            Renderer = new NoOpEditState();
-            Bindings = new System.Collections.Generic.List<Canvas2D.ActionButton>
+            Context = new EventRunner.ObjectId();
+            Frame = new NoOpEditState();
+            EditModes = new System.Collections.Generic.List<Canvas2D.ActionButton>
             {
                 new Canvas2D.ActionButton(
                     "Hover",
                     Canvas2D.ActionKind.Hover)
             };
         }
-        public EventRunner.ObjectId State
+        public EventRunner.ObjectId Context
         {
             get { return state; }
             private set { state = value; }
         }
-        public Canvas2D.Curve Renderer
+        public Canvas2D.Curve Frame
         {
             get { return renderer; }
             private set { renderer = value; }
         }
         public System.Collections.Generic.ICollection<Canvas2D.ActionButton>
-        Bindings
+        EditModes
         {
             get { return bindings; }
             private set { bindings = value; }
         }
-        public CanvasTheme.CellBrush Cursor
+        public CanvasTheme.ChangeLogBase Session
         {
             get { return cursor; }
             private set { cursor = value; }
         }
-        public void PressUnsupported(
+        public void OnPressed(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");
         }
-        public void ReleaseUnsupported(
+        public void OnReleased(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");
         }
-        public void SelectPoint(
+        public void OnEntered(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -115,41 +115,41 @@ namespace Licensing
             EventRunner.Point3D worldPoint = projection.Location.Project(point);
             writer.Write(worldPoint);
         }
-        public void SelectRegion(
+        public void OnMoved(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             EventRunner.Point3D worldPoint = projection.Location.Project(point);
             writer.Write(worldPoint);
         }
-        public void ClearSelection(
+        public void OnLeft(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             writer.Flush();
         }
-        public void BeginDragUnsupported(
+        public void OnDragStarted(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");
         }
-        public void DragUnsupported(
+        public void OnDragged(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");
         }
-        public void EndDragUnsupported(
+        public void OnDragEnded(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");
         }
-        public void HoverUnsupported(EventRunner.ObjectId id)
+        public void OnActivated(EventRunner.ObjectId id)
         {
             throw new System.InvalidOperationException(
                 "This edit mode is not defined.");

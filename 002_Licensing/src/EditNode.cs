@@ -74,17 +74,17 @@ namespace Licensing
             edit.Changed += OnEditChanged;
         }
 
-        public override ICollection<IChartElement> FixedChildren => _children;
+        public override ICollection<IChartElement> lezk => _children;
 
-        public override int Layer => _layer;
+        public override int leyt => _layer;
 
-        public override Alignment2 ScaleAlignment => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => Alignment2.Far;
 
-        public override Alignment2 VerticalAlignment => Alignment2.Far;
+        public override s4dtg.Alignment2 lezb => Alignment2.Far;
 
-        public override ICollection<IDrawable> Drawables => _drawables;
+        public override ICollection<IDrawable> lezg => _drawables;
 
-        public override ICollection<ILabel> Labels => _labels;
+        public override ICollection<ILabel> lezh => _labels;
 
         private void OnEditChanged(IGridNode changedEdit)
         {

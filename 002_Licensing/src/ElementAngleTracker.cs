@@ -8,12 +8,12 @@ namespace Licensing
     /// <inheritdoc />
     internal class ElementAngleTracker : IMechanicsModel
     {
-        private readonly s4gi.DialogService dialogService;
+        private readonly DialogService dialogService;
         private readonly IElementCollection elements;
         private readonly IEditableSoundSource soundSource;
 
         /// <inheritdoc />
-        internal ElementAngleTracker(IElementCollection elements, IPanelModel panel, IStatusSource3 statusSource, s4gi.DialogService dialogService)
+        internal ElementAngleTracker(IElementCollection elements, IPanelModel panel, IStatusSource3 statusSource, DialogService dialogService)
         {
             this.elements = elements;
             this.dialogService = dialogService;

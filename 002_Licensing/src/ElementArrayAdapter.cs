@@ -12,14 +12,14 @@ namespace Licensing
     {
         private readonly IAngleValidator angleValidator;
         private readonly IElementLayout elementLayout;
-        private readonly s4gi.DialogService dialogService;
+        private readonly DialogService dialogService;
         private readonly IEditableSoundSource soundSource;
         private readonly Persistence2.IWorker projectServices;
 
         public ElementArrayAdapter(
             IAngleValidator checker,
             IElementLayout handler,
-            s4gi.DialogService errorReporter,
+            DialogService errorReporter,
             IEditableSoundSource soundSource,
             Persistence2.IWorker systemRestorePointManager
         )

@@ -15,7 +15,7 @@ namespace Licensing
 		private readonly SpeakerViewModel view;
 		private IPatchSession leader;
 		private readonly object syncRoot = new object();
-		public ElementBinding(IPatchEditor editor, Action onChange, SpeakerFormats.SpeakerDef speakerDef, Units2.IWorker host)
+		public ElementBinding(IPatchEditor editor, Action onChange, s4sogll.LinearrayBlock speakerDef, Units2.IWorker host)
 		{
 			this.element = editor;
 			this.element.Saved += OnMechanicsChange;

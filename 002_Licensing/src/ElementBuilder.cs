@@ -8,9 +8,9 @@ namespace Licensing
 	{
 		private readonly IItemResolver2 resolver;
 		private readonly ITransactionFactory transactionFactory;
-		private readonly s4gi.hkfj helper;
-		private readonly s4gi.FileDialogFactory fileDialogFactory;
-		private readonly s4gi.DialogService dialogService;
+		private readonly s4gi.OpenFileFactoryBase helper;
+		private readonly FileDialogFactory fileDialogFactory;
+		private readonly DialogService dialogService;
 
 		private readonly IPlaybackHandleFactory playbackHandleFactory;
 		private readonly IBatchWriter batchWriter;
@@ -18,7 +18,7 @@ namespace Licensing
 		private readonly IProjectSettings projectSettings;
 
 		private IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock> parent;
-		public ElementBuilder(IItemResolver2 itemResolver, ITransactionFactory transactions, s4gi.hkfj helperService, s4gi.FileDialogFactory fileDialogs, s4gi.DialogService dialogs, IPlaybackHandleFactory handleFactory, IBatchWriter writer, ISnapshotFactory snapshots, IProjectSettings settings)
+		public ElementBuilder(IItemResolver2 itemResolver, ITransactionFactory transactions, s4gi.OpenFileFactoryBase helperService, FileDialogFactory fileDialogs, DialogService dialogs, IPlaybackHandleFactory handleFactory, IBatchWriter writer, ISnapshotFactory snapshots, IProjectSettings settings)
 		{
 			dialogService = dialogs;
 			playbackHandleFactory = handleFactory;
@@ -50,7 +50,7 @@ namespace Licensing
 		/// Each call creates a new session; nothing is cached, and the builder's services are
 		/// shared across every session.
 		/// </summary>
-		public IEditableSoundSource Build(SystemView view, s4sogll.LinearrayBlock definition, IMetrics metrics, s4sin.ISoundSourceSettings primarySettings, s4sin.ISoundSourceSettings secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder)
+		public IEditableSoundSource Build(SystemView view, s4sogll.LinearrayBlock definition, IMetrics metrics, s4sin.SignalBuffer primarySettings, s4sin.SignalBuffer secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder)
 		{
 			return new PersistentPluginSession(view, definition, metrics, primarySettings, secondarySettings, network, valueHolder, resolver, transactionFactory, Parent, helper, fileDialogFactory, dialogService, playbackHandleFactory, batchWriter, snapshotFactory, projectSettings);
 		}

@@ -16,11 +16,11 @@ namespace Licensing
 		private readonly Units2.IWorker host;
 		private bool groupingEnabled;
 		private int groupSize;
-		private SpeakerFormats.SpeakerDef speakerDef;
+		private s4sogll.LinearrayBlock speakerDef;
 		private bool isActive;
 		private readonly List<SpeakerElement> elements = new List<SpeakerElement>();
 		private readonly List<IPatchSession> bindings = new List<IPatchSession>();
-		public ElementCollection2(Action callback, bool isActive, SpeakerFormats.SpeakerDef speakerDef, IAsyncRunner runner, Units2.IWorker host, IStatusSource settings)
+		public ElementCollection2(Action callback, bool isActive, s4sogll.LinearrayBlock speakerDef, IAsyncRunner runner, Units2.IWorker host, IStatusSource settings)
 		{
 			if (speakerDef == null) {
 				throw new Exception("Cannot initialized without valid speaker def.");
@@ -64,7 +64,7 @@ namespace Licensing
 		{
 			get { return this.callback; }
 		}
-		public SpeakerFormats.SpeakerDef SpeakerDef
+		public s4sogll.LinearrayBlock SpeakerDef
 		{
 			get { return this.speakerDef; }
 		}
@@ -131,7 +131,7 @@ namespace Licensing
 			this.bindings.Clear();
 			OnStatusChanged(ViewFlags.None);
 		}
-		public void SetSpeakerDef(SpeakerFormats.SpeakerDef speakerDef)
+		public void SetSpeakerDef(s4sogll.LinearrayBlock speakerDef)
 		{
 			if (speakerDef == null) {
 				throw new Exception("SpeakerDef is null.");

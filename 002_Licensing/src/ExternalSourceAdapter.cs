@@ -71,7 +71,7 @@ namespace Licensing {
         private PinPointMode pinPointMode;
         /// <summary>
         /// Index into the element list of the active system type; -1 means no element is selected.
-        /// HitTestSelect sets it.
+        /// MoveTo sets it.
         /// </summary>
         private int selectedElement = -1;
         private bool isPluginInstance;
@@ -92,8 +92,8 @@ namespace Licensing {
         #region constructors
         public ExternalSourceAdapter(IGraphicItem model,
                     IMetrics metrics,
-                    s4sin.ISoundSourceSettings calculationSettings,
-                    s4sin.ISoundSourceSettings resultSettings,
+                    s4sin.SignalBuffer calculationSettings,
+                    s4sin.SignalBuffer resultSettings,
                     GlobalNetwork globalNetwork,
                     IValueHolder3 selectionHolder,
                     IUndoStack undoStack,
@@ -237,7 +237,7 @@ namespace Licensing {
         /// Returns an empty list, never null, when the plugin offers no report provider or no extra
         /// rigging info.
         /// </summary>
-        public override List<Tuple<string,Image>> RiggingInfoImages {
+        public override List<Tuple<string,Image>> Thumbnails {
             get {
                 if(reportProvider!=null && reportProvider.AdditionalRiggingInfo!=null) {
                     List<Tuple<string,Image>> additionalGraphicsInformation=new List<Tuple<string,Image>>();
@@ -261,12 +261,12 @@ namespace Licensing {
         /// Reports the external transport state only when a legacy plugin part announced a
         /// preferred external optimization engine.
         /// </summary>
-        public override TransportState EngineMode {
+        public override TransportState Mode {
             get {
                 if(usesExternalOptimizer) {
                     return TransportState.External;
                 } else {
-                    return base.EngineMode;
+                    return base.Mode;
                 }
             }
         }
@@ -276,7 +276,7 @@ namespace Licensing {
         /// </summary>
         public IntPtr GuiHandle { get { IntPtr handle = embeddedGui.GetGuiHandle(); SyncSourceProperties(); return handle; } }
         public object WinFormsGui { get { if(winFormsGui==null) { return null; } SyncSourceProperties(); return winFormsGui; } }
-        public override string SourceLabel {
+        public override string Label {
             get {
                 // A null label is replaced by "default" and written back to the plugin, so later
                 // reads agree with it.
@@ -287,7 +287,7 @@ namespace Licensing {
             }
             set { sourceProperties.Label = value; }
         }
-        public override bool HasDefaultName {
+        public override bool IsSelected {
             get {
                 if(Owner.Caption == sourceProperties.Label) {
                     return true;
@@ -302,7 +302,7 @@ namespace Licensing {
                 return false;
             }
         }
-        public LoudspeakerSource Loudspeaker { get { return loudspeaker; } }
+        public s4sogll.LoudspeakerSource Loudspeaker { get { return loudspeaker; } }
         public ClusterSource Cluster { get { return cluster; } }
         public virtual ArraySourceBase Linearray { get { return linearray; } }
         /// <summary>
@@ -322,7 +322,7 @@ namespace Licensing {
                 }
             }
         }
-        public override bool IsTiltLocked {
+        public override bool IsLooping {
             get {
                 if(Owner.SystemType != SystemDefinitionType.Linearray) {
                     return false;
@@ -335,9 +335,9 @@ namespace Licensing {
         /// The top of the bounding box of every outline, offset by the source's own X/Y. With
         /// offset equal to End the horizontal shift is zero.
         /// </summary>
-        public override double TopBound {
+        public override double Pitch {
             get {
-                List<GraphicsPath> paths=GetAllPaths(End.X,End.Y,false);
+                List<GraphicsPath> paths=BuildPaths(End.X,End.Y,false);
                 GraphicsPath all=new GraphicsPath();
                 foreach(GraphicsPath p in paths) {
                     all.AddPath(p,false);
@@ -511,8 +511,8 @@ namespace Licensing {
                 }
             }
         }
-        public override ISoundProject Network { get { return soundProject; } }
-        public override IAudioProject Geometry { get { return audioProject; } }
+        public override ISoundProject Session { get { return soundProject; } }
+        public override IAudioProject Parent { get { return audioProject; } }
         /// <summary>
         /// Prefers the plugin's splayable system; a linearray without one falls back to its node
         /// collection. Returns null for other types.
@@ -754,9 +754,9 @@ namespace Licensing {
         /// The result is cached per offset and rotation. A call with the same three values returns
         /// the cached list, including the outline path appended below.
         /// </summary>
-        public override List<GraphicsPath> BuildSourcePaths(double offsetX, double offsetY, Angle2 rotation) {
+        public override List<GraphicsPath> BuildPaths(double offsetX, double offsetY, Angle2 rotation) {
             if(cachedSourcePaths == null||cachedOffsetX!=offsetX||cachedOffsetY!=offsetY||cachedRotation.Value!=rotation.Value) {
-                cachedSourcePaths=base.BuildSourcePaths(offsetX,offsetY,rotation);
+                cachedSourcePaths=base.BuildPaths(offsetX,offsetY,rotation);
                 GraphicsPath path = new GraphicsPath();
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
@@ -839,7 +839,7 @@ namespace Licensing {
         /// <summary>
         /// A loudspeaker has a single element, so any selection index of 0 or more selects it.
         /// </summary>
-        public override List<GraphicsPath> GetSelectedElementPaths(double offsetX, double offsetY) {
+        public override List<GraphicsPath> BuildOutline(double offsetX, double offsetY) {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     if(selectedElement>=0) {
@@ -922,7 +922,7 @@ namespace Licensing {
             }
         }
 
-        public override List<GraphicsPath> GetPathsExcludingSelected(double offsetX, double offsetY) {
+        public override List<GraphicsPath> BuildFill(double offsetX, double offsetY) {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     // A loudspeaker's outline is returned only when it is not selected. Its single
@@ -1000,8 +1000,8 @@ namespace Licensing {
         /// Unlike BuildSourcePaths, every outline here is cloned and transformed by the side-view
         /// matrix on each call; no cache is used.
         /// </summary>
-        public override List<GraphicsPath> GetAllPaths(double offsetX, double offsetY, bool relative) {
-            List<GraphicsPath> paths =base.GetAllPaths(offsetX,offsetY,relative);
+        public override List<GraphicsPath> BuildPaths(double offsetX, double offsetY, bool relative) {
+            List<GraphicsPath> paths =base.BuildPaths(offsetX,offsetY,relative);
 
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
@@ -1047,7 +1047,7 @@ namespace Licensing {
         /// Only a loudspeaker with a positive horizontal angle gets boundary paths. The angle is
         /// converted from degrees to radians, for example 90° becomes π/2.
         /// </summary>
-        public override List<GraphicsPath> GetBoundaryPaths(double offset) {
+        public override List<GraphicsPath> GetPathsAt(double offset) {
             lock(syncRoot) {
                 double humd = 0d;
                 switch(Owner.SystemType) {
@@ -1068,7 +1068,7 @@ namespace Licensing {
                 return new List<GraphicsPath>();
             }
         }
-        public override void HitTestSelect(PointF location) {
+        public override void MoveTo(PointF location) {
             // Incoming transformation
             Matrix T=new Matrix();
             // Maps the click into element space by undoing the tilt and the height in reverse
@@ -1123,17 +1123,17 @@ namespace Licensing {
             }
             selectedElement=foundArrEl;
         }
-        public override void ActivateHandles() {
+        public override void Activate() {
             if(handleGroup!=null) {
                 handleGroup.Show();
             }
         }
-        public override void EndEdit() {
+        public override void Deactivate() {
             if(handleGroup!=null) {
                 handleGroup.Hide();
             }
         }
-        public override object GetSystemObject() {
+        public override object Snapshot() {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     return loudspeaker;
@@ -1163,8 +1163,8 @@ namespace Licensing {
         private bool IsLiveUpdate(Option type,js stage) {
             return isPluginInstance&&stage!=js.FinishedDragging&&type!=Option.AzimuthChanged;
         }
-        public override void SaveState(Persistence2.IValueStore store,string prefix) {
-            base.SaveState(store,prefix);
+        public override void WriteState(Persistence2.IValueStore store,string prefix) {
+            base.WriteState(store,prefix);
             // The plugin's opaque state is stored under the ".DLLData" key next to the base state.
             store.WriteBytes(prefix+".DLLData",GetDllData());
             Effects.WriteState(store,prefix+".AutosplaySettings");
@@ -1177,8 +1177,8 @@ namespace Licensing {
                 return externalPersistence.GetState();
             }
         }
-        public override void LoadState(Persistence2.IValueStore store,string prefix) {
-            base.LoadState(store,prefix);
+        public override void ReadState(Persistence2.IValueStore store,string prefix) {
+            base.ReadState(store,prefix);
             // The orientation handler is detached while the plugin restores its state, so the
             // plugin's stored orientation does not overwrite the Start just loaded.
             // UpdateOrientation then pushes the loaded values back to the plugin.
@@ -1188,7 +1188,7 @@ namespace Licensing {
             Effects.ReadState(store,prefix+".AutosplaySettings");
             UpdatePosition();
             UpdateOrientation();
-            LoadNetworkState(store, prefix);
+            LoadFrom(store, prefix);
             if(signalNetworkController!=null) {
                 // A new SignalNetwork is created so the controller sees the network state just
                 // loaded.
@@ -1213,24 +1213,24 @@ namespace Licensing {
                 embeddedGui.SendKey((int)keyCode);
             }
         }
-        public override bool CopyFrom(ISoundSourceItem orig) {
+        public override bool Contains(ISoundSourceItem orig) {
             ExternalSourceAdapter armOrig=(orig as ExternalSourceAdapter);
             // Only sources of the same adapter type built from the same library source can be
             // copied; otherwise false is returned and nothing changes.
             if(armOrig == null || armOrig.Owner.Source.CompareTo(Owner.Source)!=0){
                 return false;
             }
-            // Height and tilt are taken over before base.CopyFrom. Tilt is copied rather than
+            // Height and tilt are taken over before base.Contains. Tilt is copied rather than
             // shared.
             End.Z=armOrig.End.Z;
             Start.Tilt=armOrig.Start.Tilt.Copy();
-            base.CopyFrom(orig);
+            base.Contains(orig);
             Persistence2.PropertyStore temp=new Persistence2.PropertyStore();
             // The plugin state travels through a temporary bag under the prefix "C", the same key
-            // layout SaveState writes.
-            armOrig.SaveState(temp,"C");
+            // layout WriteState writes.
+            armOrig.WriteState(temp,"C");
             SetDllData(temp.ReadBytes("C.DLLData",new byte[]{}));
-            LoadNetworkState(temp, "C");
+            LoadFrom(temp, "C");
             OnProjectChanged(null, Option.SourceCopied, js.None);
             if(signalNetworkController != null) {
                 signalNetwork = new SignalNetwork(soundProject);
@@ -1244,7 +1244,7 @@ namespace Licensing {
             UpdateOrientation();
             return true;
         }
-        public override object Clone() {
+        public override object SaveState() {
             // The clone is a fresh adapter with its own plugin instance. All state is then copied
             // over rather than shared.
             ExternalSourceAdapter ret=new ExternalSourceAdapter(Owner as LibrarySystemItem, metrics, calculationSettings, resultSettings, globalNetwork, selectionHolder, undoStack, projectFactory, networkSessionFactory, transactionFactory, sessionFactory, scopeFactory, guiFramework, dataSourceFactory, mapColorCalculatorFactory, mapPositionCalculatorFactory, nodeCalculatorFactory, splineCalculatorFactory, permissionCheck, fileDialogFactory, dialogService);
@@ -1254,13 +1254,13 @@ namespace Licensing {
             ret.UpdatePosition();
             ret.Start = Start.Clone();
             ret.UpdateOrientation();
-            ret.SourceLabel = SourceLabel;
+            ret.Label = Label;
             Persistence2.PropertyStore temp=new Persistence2.PropertyStore();
             // Saving into a temporary bag and loading it into the clone keeps the clone's plugin
             // state independent of this one.
-            SaveState(temp,"C");
+            WriteState(temp,"C");
             ret.SetDllData(temp.ReadBytes("C.DLLData",new byte[]{}));
-            ret.LoadNetworkState(temp, "C");
+            ret.LoadFrom(temp, "C");
             if(ret.signalNetworkController!=null) {
                 ret.signalNetwork = new SignalNetwork(ret.soundProject);
                 ret.signalNetworkController.SignalNetwork = ret.signalNetwork;
@@ -1327,10 +1327,10 @@ namespace Licensing {
                 OnProjectChanged(Envelope.ResolveTag(),Option.AzimuthChanged | changeType, stage);
             }
         }
-        public override IEnumerable<EventRunner.Point3D> GetSourceActions() {
+        public override IEnumerable<EventRunner.Point3D> GetKeys() {
             return SystemGeometry.GetPointsByType(this);
         }
-        public override void SaveCheckpoint() {
+        public override void Commit() {
             // Only plugin instances receive the shared undo stack, so only they get checkpoints.
             if(isPluginInstance) {
                 undoStack.CreateCheckpoint();
@@ -1339,7 +1339,7 @@ namespace Licensing {
         private void ShowHeightLimitEditor() {
             HeightLimitsDialog w;
             w = new HeightLimitsDialog();
-            w.Text = String.Format(mr.TitleFormHeightLimitsBySource, SourceLabel);
+            w.Text = String.Format(mr.TitleFormHeightLimitsBySource, Label);
             // The dialog edits a copy. Layer changes only when the user confirms and the limits
             // actually differ.
             ScaleLimits limitsBuffer = new ScaleLimits();

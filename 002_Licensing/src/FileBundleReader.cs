@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using s4fs;
+    using FileBundles;
     using global::Geometry;
     using System.IO;
     using System.IO.Abstractions;
@@ -9,9 +9,9 @@ namespace Licensing
     internal class FileBundleReader : IItemFinder
     {
         private readonly IFileSystem fileSystem;
-        private readonly BundleHashFactory hashFactory;
+        private readonly IBundleHasher hashFactory;
 
-        public FileBundleReader(IFileSystem fileSystem, BundleHashFactory hashFactory){
+        public FileBundleReader(IFileSystem fileSystem, IBundleHasher hashFactory){
             ArgumentGuard.ThrowIfNullNamed(fileSystem, "fileSystem");
             ArgumentGuard.ThrowIfNullNamed(hashFactory, "hashFromFileBundle");
             this.fileSystem=fileSystem;
@@ -25,7 +25,7 @@ namespace Licensing
         public IRecordData ReadBundle(string path){
             byte[] content=this.fileSystem.File.ReadAllBytes(path);
             string fileName=Path.GetFileName(path);
-            string hash=this.hashFactory.wgwg(new HashRequestBody(HashMode.Gmf, new HashFileEntry(fileName, content)));
+            string hash=this.hashFactory.ComputeHash(new FileBundle(BundleType.Gll, new BundleFile(fileName, content)));
             return new PluginFileBundle(content, fileName, hash);
         }
     }

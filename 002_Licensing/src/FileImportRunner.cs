@@ -18,13 +18,13 @@ namespace Licensing
 		private readonly global::s4fgi.GuiFramework guiFramework;
 		private readonly global::Licensing.IEventPair<int> progress;
 		private readonly global::Licensing.IEventPairHandler<int> progressController;
-		private readonly global::s4gi.DialogService messageBoxFactory;
+		private readonly DialogService messageBoxFactory;
 		private readonly global::Licensing.IResettable databaseErrorMessageBoxController;
 		private bool databaseErrorOccurred;
 		private global::System.Collections.Generic.List<string> alreadyImportedFiles;
 		private global::System.Collections.Generic.List<string> incompatibleFiles;
 		private global::System.Collections.Generic.List<string> notLicensedFiles;
-		public FileImportRunner(global::System.Collections.Generic.IEnumerable<string> fileNames, global::Licensing.IKeyLookup fileItemImporterFactory, global::Licensing.IDocumentStore systemDefinitionManager, global::s4fgi.GuiFramework guiFramework, global::Licensing.IEventPair<int> progress, global::Licensing.IEventPairHandler<int> progressController, global::s4gi.DialogService messageBoxFactory, global::Licensing.IResettable databaseErrorMessageBoxController)
+		public FileImportRunner(global::System.Collections.Generic.IEnumerable<string> fileNames, global::Licensing.IKeyLookup fileItemImporterFactory, global::Licensing.IDocumentStore systemDefinitionManager, global::s4fgi.GuiFramework guiFramework, global::Licensing.IEventPair<int> progress, global::Licensing.IEventPairHandler<int> progressController, DialogService messageBoxFactory, global::Licensing.IResettable databaseErrorMessageBoxController)
 		{
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(fileNames, "fileNames");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(fileItemImporterFactory, "fileItemImporterFactory");
@@ -159,12 +159,12 @@ namespace Licensing
 		private void ShowNotLicensedMessage()
 		{
 			string header = (this.notLicensedFiles.Count > 1) ? global::BRASATRA.Focus.Strings.ErrorNotLicensedSystemDefinitions : global::BRASATRA.Focus.Strings.ErrorNotLicensedSystemDefinition;
-			this.ShowFileListMessage(this.notLicensedFiles, global::s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportLicenseMissingSolutionText);
+			this.ShowFileListMessage(this.notLicensedFiles, s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportLicenseMissingSolutionText);
 		}
 		private void ShowIncompatibleMessage()
 		{
 			string header = (this.incompatibleFiles.Count > 1) ? global::BRASATRA.Focus.Strings.ErrorIncompatibleSystemDefinitions : global::BRASATRA.Focus.Strings.ErrorIncompatibleSystemDefinition;
-			this.ShowFileListMessage(this.incompatibleFiles, global::s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportUpdateAndContactGllSuplier);
+			this.ShowFileListMessage(this.incompatibleFiles, s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportUpdateAndContactGllSuplier);
 		}
 		private void ShowDatabaseError()
 		{
@@ -173,9 +173,9 @@ namespace Licensing
 		private void ShowAlreadyImportedMessage()
 		{
 			string header = (this.alreadyImportedFiles.Count > 1) ? global::BRASATRA.Focus.Strings.SystemDefinitionsAlreadyImported : global::BRASATRA.Focus.Strings.SystemDefinitionAlreadyImported;
-			this.ShowFileListMessage(this.alreadyImportedFiles, global::s4gi.MessageIcon.Information, header);
+			this.ShowFileListMessage(this.alreadyImportedFiles, s4gi.MessageIcon.Information, header);
 		}
-		private void ShowFileListMessage(global::System.Collections.Generic.IEnumerable<string> files, global::s4gi.MessageIcon icon, string header, string footer = "")
+		private void ShowFileListMessage(global::System.Collections.Generic.IEnumerable<string> files, s4gi.MessageIcon icon, string header, string footer = "")
 		{
 			string countText = "";
 			string[] lines = global::System.Linq.Enumerable.ToArray(files);
@@ -195,7 +195,7 @@ namespace Licensing
 			{
 				message = message + global::System.Environment.NewLine + global::System.Environment.NewLine + footer;
 			}
-			global::s4gi.MessageDialog dialog = this.messageBoxFactory.kqij();
+			s4gi.MessageDialog dialog = this.messageBoxFactory.kqij();
 			dialog.ekpw = icon;
 			dialog.ekpy = global::BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsManual;
 			dialog.ekpx = message;

@@ -10,7 +10,7 @@ namespace Licensing
         /// <summary>
         /// Each route wraps a single sound source under the given connection id.
         /// </summary>
-        public hfak CreateRoute(ISoundSourceItem soundSource, IMetrics metrics, ObjectId id)
+        public ILevelRoute CreateRoute(ISoundSourceItem soundSource, IMetrics metrics, ObjectId id)
         {
             return new WeightingFilter(new[] { soundSource }, metrics, id);
         }

@@ -8,7 +8,7 @@ using Geometry;
 
 namespace Licensing
 {
-    internal class FilterChannelGroup : DataObjectBase, hfam, IComponent
+    internal class FilterChannelGroup : Agents.DataObject, ILevelMeasure, Agents.IWorkItem
     {
         private readonly IConnectionView signalProcessor;
 
@@ -62,19 +62,19 @@ namespace Licensing
         /// Only one channel is ever created, holding every route and named after the sound source's
         /// label.
         /// </summary>
-        private void CreateChannels(IEnumerable<hfak> routes)
+        private void CreateChannels(IEnumerable<ILevelRoute> routes)
         {
             this.Channels = new List<hezm>();
             var channel = this.filterChannelGroupFactory.qrdc(routes, this.legacySoundSource.Label);
             this.Channels.Add(channel);
         }
 
-        private IEnumerable<hfak> CreateRoutes()
+        private IEnumerable<ILevelRoute> CreateRoutes()
         {
-            return this.signalProcessor.xdvz.Select(connection => this.CreateRoute(connection));
+            return this.signalProcessor.InputPorts.Select(connection => this.CreateRoute(connection));
         }
 
-        private hfak CreateRoute(ConnectionRequest connection)
+        private ILevelRoute CreateRoute(ConnectionRequest connection)
         {
             return this.filterChannelFactory.CreateRoute(this.legacySoundSource, this.calculationSettings, connection.Id);
         }

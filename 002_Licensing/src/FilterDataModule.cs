@@ -25,6 +25,12 @@ namespace Licensing
             filterProvider = soundSourceFilterDataPluginAdapterFactory;
         }
 
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            // The plugin gets the filter sets of the source's own system definition.
+            registration.PluginInstance.InjectModel(filterProvider.CreateFilterData(SystemDefinitionService.GetOrParseDefinition(soundSource.Kind.Source.Data)));
+        }
+
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
     }
 }

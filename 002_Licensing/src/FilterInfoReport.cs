@@ -2,7 +2,7 @@ namespace Licensing
 {
     using System.Collections.Generic;
     using Equalizer.Model;
-    using s4rep;
+    using S4.Report;
 
     /// <summary>
     /// Filter settings section; the chart and the filter summary appear only in expert mode.

@@ -14,11 +14,11 @@ namespace Licensing
     {
         private readonly IPatchEditor editor;
         private readonly Action onChanged;
-        private readonly psbj parameter;
+        private readonly InputDefinition parameter;
         private readonly int index;
         private EventRunner.Optional<string> options;
 
-        internal FilterParameter(IPatchEditor editor, int index, psbj parameter, Action onChanged)
+        internal FilterParameter(IPatchEditor editor, int index, InputDefinition parameter, Action onChanged)
         {
             this.editor = editor;
             this.index = index;
@@ -35,7 +35,7 @@ namespace Licensing
         {
             get
             {
-                return this.parameter.tovh;
+                return this.parameter.Name;
             }
         }
 
@@ -45,7 +45,7 @@ namespace Licensing
             {
                 // Builds new wrapper objects on every read, so callers should not rely on
                 // reference equality between reads.
-                return this.parameter.tovg.Select(entry => new FilterDefinition(entry.Value)).Cast<IFilterDef>().ToList();
+                return this.parameter.Filters.Select(entry => new FilterDefinition(entry.Value)).Cast<IFilterDef>().ToList();
             }
         }
 

@@ -21,7 +21,7 @@ namespace Licensing
 
             // One option per filter of the input, in the input's order, so option positions line
             // up with Index.
-            this.Options = input.okae.Select(filter => filterFactory.CreateOption(filter)).ToList();
+            this.Options = input.Filters.Select(filter => filterFactory.CreateOption(filter)).ToList();
         }
 
         public IList<IFilterOption> Options
@@ -45,14 +45,14 @@ namespace Licensing
         {
             get
             {
-                return this.input.okae.Select(filter => filter.Key).ToList().IndexOf(this.input.okaf);
+                return this.input.Filters.Select(filter => filter.Key).ToList().IndexOf(this.input.Value);
             }
 
             set
             {
                 // Out-of-range values throw from ElementAt; the selection is stored on the input,
                 // not here.
-                this.input.okaf = this.input.okae.Select(filter => filter.Key).ElementAt(value);
+                this.input.Value = this.input.Filters.Select(filter => filter.Key).ElementAt(value);
             }
         }
     }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Licensing
 {
-	internal class FilterSet : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier
+	internal class FilterSet : s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
 	{
 		[Flags]
 		private enum ChangedFlags : int
@@ -27,7 +27,7 @@ namespace Licensing
 
 		private const string SettingsKey = "OS";
 
-		private static readonly s4lo.DataTypeVersion version = new s4lo.DataTypeVersion(1, 0);
+		private static readonly s4lo.FormatVersion version = new s4lo.FormatVersion(1, 0);
 
 		private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
 
@@ -86,9 +86,9 @@ namespace Licensing
 
 		public EventRunner.ObjectId Id => id;
 
-		public string TypeNameValue => "S4.Focus.Model.FilterSet";
+		public string SerializationName => "S4.Focus.Model.FilterSet";
 
-		public s4lo.DataTypeVersion PersistenceVersionValue => version;
+		public s4lo.FormatVersion Descriptor => version;
 
 		private FilterSet()
 		{
@@ -117,37 +117,37 @@ namespace Licensing
 			settings = new OptimizerSettings(other.settings);
 		}
 
-		public void ReadFrom(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
+		public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
 		{
 			items = new List<s4si.TransferFunction>();
-			// Keys are the instance key plus short suffixes. They must match WriteTo and stored
+			// Keys are the instance key plus short suffixes. They must match Save and stored
 			// data, so renaming them breaks loading.
-			s4lo.ModelStore.ymli(items, reader, key + "F", context);
-			snapshot = (ConnectionSnapshot)s4lo.ModelStore.ymli(reader, key + "R", context);
-			settings = (OptimizerSettings)s4lo.ModelStore.ymli(reader, key + "OS", context);
+			s4lo.ColorServices.ymli(items, reader, key + "F", context);
+			snapshot = (ConnectionSnapshot)s4lo.ColorServices.ymli(reader, key + "R", context);
+			settings = (OptimizerSettings)s4lo.ColorServices.ymli(reader, key + "OS", context);
 			reader.xtqq(key + "N", out name, "");
 			reader.xtqq(key + "Fl", out int value, 0);
 			// The stored integer is cast without checks; unknown bits make DisplayName throw.
 			flags = (ChangedFlags)value;
 		}
 
-		public void WriteTo(s4lo.IDataReader store, s4lo.IDataKey key, s4lo.IDataWriter writer)
+		public void Save(s4lo.IDataStore store, s4lo.KeyPath key, s4lo.SaveState writer)
 		{
 			store.xtou(key + "N", name);
 			store.xtou(key + "Fl", (int)flags);
-			s4lo.ModelStore.ymli(snapshot, store, key + "R", writer);
-			s4lo.ModelStore.ymli(items, store, key + "F", writer);
-			s4lo.ModelStore.ymli(settings, store, key + "OS", writer);
+			s4lo.ColorServices.ymli(snapshot, store, key + "R", writer);
+			s4lo.ColorServices.ymli(items, store, key + "F", writer);
+			s4lo.ColorServices.ymli(settings, store, key + "OS", writer);
 		}
 
 		internal static void RegisterFactory()
 		{
 			// Registers the type name and version with the store so that CreateInstance can
 			// rebuild saved sets.
-			s4lo.ModelStore.ymli("S4.Focus.Model.FilterSet", version, CreateInstance);
+			s4lo.ColorServices.ymli("S4.Focus.Model.FilterSet", version, CreateInstance);
 		}
 
-		private static s4lo.FileBundleSource CreateInstance()
+		private static s4lo.IPersistable CreateInstance()
 		{
 			return new FilterSet();
 		}

@@ -5,7 +5,7 @@ using BRASATRA.Focus;
 using S4.Report.ReportModel;
 using s4gvg;
 using Equalizer.Model;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {

@@ -34,7 +34,7 @@ namespace Licensing
         {
             if (items.Count == 0)
             {
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommNoSoundSources, MessageIcon.Error);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommNoSoundSources, MessageIconKind.Critical);
                 return;
             }
             // Unlicensed items are dropped, and the user is warned if this removed some but not
@@ -42,12 +42,12 @@ namespace Licensing
             var licensed = FilterLicensed(items).ToArray();
             if (!licensed.Any())
             {
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommNoLicensedSources, MessageIcon.Error);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommNoLicensedSources, MessageIconKind.Critical);
                 return;
             }
             if (licensed.Count() < items.Count)
             {
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommWarningNotAllSourcesLicensed, MessageIcon.Warning);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommWarningNotAllSourcesLicensed, MessageIconKind.Warning);
             }
             // Labels must be unique among the sources sent, so each duplicate is listed with its
             // count and nothing is sent.
@@ -64,15 +64,15 @@ namespace Licensing
                             + Environment.NewLine
                             + Environment.NewLine
                             + Strings.DspCommFixDuplicateLabel;
-                ShowMessage(Strings.DspCommHeading, message, MessageIcon.Error);
+                ShowMessage(Strings.DspCommHeading, message, MessageIconKind.Critical);
                 return;
             }
             Send(licensed);
         }
 
-        private void ShowMessage(string caption, string text, MessageIcon icon)
+        private void ShowMessage(string caption, string text, MessageIconKind icon)
         {
-            MessageDialog dialog = dialogService.CreateMessageDialog();
+            MessageBoxDialogBase dialog = dialogService.CreateMessageBox();
             dialog.Caption = caption;
             dialog.Text = text;
             dialog.Icon = icon;
@@ -100,15 +100,15 @@ namespace Licensing
                 }
                 settings.Release = settings.Loop ? factor : 1;
                 CreateDriver().Transmit(items, settings);
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommSuccess, MessageIcon.Information);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommSuccess, MessageIconKind.Info);
             }
             catch (s4vd.ServerConnectionException)
             {
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommConnectionFailed, MessageIcon.Error);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + Strings.DspCommConnectionFailed, MessageIconKind.Critical);
             }
             catch (Exception ex)
             {
-                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + ex.Message, MessageIcon.Error);
+                ShowMessage(Strings.DspCommHeading, Strings.DspCommError + " " + ex.Message, MessageIconKind.Critical);
             }
         }
 

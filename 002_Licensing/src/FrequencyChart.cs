@@ -17,18 +17,18 @@ namespace Licensing
     /// Chart that draws one step or line series per receiver across frequency bands, optionally
     /// minus a reference receiver's levels, and reports the band and level under the mouse.
     /// </summary>
-    internal class FrequencyChart : ChartControlBase
+    internal class FrequencyChart : ChartControl
     {
         private readonly IPairTracker pairTracker;
         private readonly IChangeNotifier changeNotifier;
-        private readonly ThemeColor foregroundColor;
-        private readonly ThemeColor backgroundColor;
-        private readonly ThemeColor plotAreaColor;
-        private readonly ThemeColor borderColor;
-        private readonly ThemeColor xAxisColor;
-        private readonly ThemeColor yAxisColor;
-        private readonly ThemeColor gridColor;
-        private readonly ThemeColor ratedBandwidthColor;
+        private readonly IPaint foregroundColor;
+        private readonly IPaint backgroundColor;
+        private readonly IPaint plotAreaColor;
+        private readonly IPaint borderColor;
+        private readonly IPaint xAxisColor;
+        private readonly IPaint yAxisColor;
+        private readonly IPaint gridColor;
+        private readonly IPaint ratedBandwidthColor;
         private List<Sample> samples;
         private string[] bandLabels;
         private Dictionary<NumberedPoint, double[]> bandLevels;
@@ -66,7 +66,7 @@ namespace Licensing
             this.InitializeComponent();
 
             // Sample text used to size the Y axis labels for values up to three digits wide.
-            this.YAxis.LabelTemplate = "888";
+            this.LeftYAxis.MinLabelWidthText = "888";
 
             MainForm.Settings2.PropertyChanged += this.OnSettingsChanged;
 
@@ -154,10 +154,10 @@ namespace Licensing
             this.GridColor = this.gridColor.Color;
             this.ForeColor = this.foregroundColor.Color;
             this.ChartBackColor = this.backgroundColor.Color;
-            this.PlotAreaColor = this.plotAreaColor.Color;
+            this.PlotBackColor = this.plotAreaColor.Color;
             this.BorderColor = this.borderColor.Color;
-            this.XAxis.AxisColor = this.xAxisColor.Color;
-            this.YAxis.AxisColor = this.yAxisColor.Color;
+            this.XAxis.CaptionColor = this.xAxisColor.Color;
+            this.LeftYAxis.CaptionColor = this.yAxisColor.Color;
             this.Invalidate();
         }
 
@@ -247,9 +247,9 @@ namespace Licensing
             this.XAxis.Maximum = bandCount - 0.5f;
             this.XAxis.Caption = Strings.CaptionFrequencyHz;
 
-            this.YAxis.Minimum = (float)lowerLimit;
-            this.YAxis.Maximum = (float)upperLimit;
-            this.YAxis.Caption = Strings.CaptionLevelDb;
+            this.LeftYAxis.Minimum = (float)lowerLimit;
+            this.LeftYAxis.Maximum = (float)upperLimit;
+            this.LeftYAxis.Caption = Strings.CaptionLevelDb;
 
             var ticks = new List<ChartPoint>();
             for (int band = 0; band < bandCount; band++) {
@@ -297,7 +297,7 @@ namespace Licensing
             return complete;
         }
 
-        private void OnPaintLayer(object sender, ChartPaintArgs e)
+        private void OnPaintLayer(object sender, PaintContextArgs e)
         {
             try {
             if (this.samples == null || this.BandLevels == null)
@@ -310,8 +310,8 @@ namespace Licensing
                 using (var brush = new SolidBrush(this.ratedBandwidthColor.Color)) {
                     // Shades the regions outside the rated bandwidth, from the left axis edge up
                     // to the lower frequency and from the upper frequency to the right edge.
-                    e.Graphics.FillRectangle(brush, this.XAxis.Minimum, this.YAxis.Minimum, (float)(resolution.GetBandPosition(lowerFrequency) - this.XAxis.Minimum), this.YAxis.Maximum - this.YAxis.Minimum);
-                    e.Graphics.FillRectangle(brush, (float)resolution.GetBandPosition(upperFrequency), this.YAxis.Minimum, (float)(this.XAxis.Maximum - resolution.GetBandPosition(upperFrequency)), this.YAxis.Maximum - this.YAxis.Minimum);
+                    e.Canvas.FillRectangle(brush, this.XAxis.Minimum, this.LeftYAxis.Minimum, (float)(resolution.GetBandPosition(lowerFrequency) - this.XAxis.Minimum), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
+                    e.Canvas.FillRectangle(brush, (float)resolution.GetBandPosition(upperFrequency), this.LeftYAxis.Minimum, (float)(this.XAxis.Maximum - resolution.GetBandPosition(upperFrequency)), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
                 }
             }
 
@@ -329,15 +329,15 @@ namespace Licensing
                     using (var pen = new Pen(SeriesPenFactory.GetColor(receiver.Number, true, false, false))) {
                             // Cancels the chart's world-to-pixel scale so lines stay one pixel
                             // wide.
-                            pen.ScaleTransform(1f / e.Graphics.Transform.Elements[0], 1f / e.Graphics.Transform.Elements[3]);
+                            pen.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1f / e.Canvas.Transform.Elements[3]);
                             if (MainForm.Settings2.FrequencyView_ShowLinesInsteadOfBars) {
                                 for (int band = 0; band < this.BandLevels[receiver].Length; band++) {
                                     if (band > 0) {
                                         if (reference == null) {
-                                            e.Graphics.DrawLine(pen, band - 1, (float)this.BandLevels[receiver][band - 1], band, (float)this.BandLevels[receiver][band]);
+                                            e.Canvas.DrawLine(pen, band - 1, (float)this.BandLevels[receiver][band - 1], band, (float)this.BandLevels[receiver][band]);
                                         }
                                         else {
-                                            e.Graphics.DrawLine(pen, band - 1, (float)this.BandLevels[receiver][band - 1] - (float)this.BandLevels[reference][band - 1], band, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
+                                            e.Canvas.DrawLine(pen, band - 1, (float)this.BandLevels[receiver][band - 1] - (float)this.BandLevels[reference][band - 1], band, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
                                         }
                                     }
                                 }
@@ -348,15 +348,15 @@ namespace Licensing
                                 for (int band = 0; band < this.BandLevels[receiver].Length; band++) {
                                     if (reference == null) {
                                         if (band > 0)
-                                            e.Graphics.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band - 1], band - 0.5f, (float)this.BandLevels[receiver][band]);
-                                        e.Graphics.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band], band + 0.5f, (float)this.BandLevels[receiver][band]);
+                                            e.Canvas.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band - 1], band - 0.5f, (float)this.BandLevels[receiver][band]);
+                                        e.Canvas.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band], band + 0.5f, (float)this.BandLevels[receiver][band]);
                                     }
                                     else
                                     {
                                         if (band > 0) {
-                                            e.Graphics.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band - 1] - (float)this.BandLevels[reference][band - 1], band - 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
+                                            e.Canvas.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band - 1] - (float)this.BandLevels[reference][band - 1], band - 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
                                         }
-                                        e.Graphics.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band], band + 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
+                                        e.Canvas.DrawLine(pen, band - 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band], band + 0.5f, (float)this.BandLevels[receiver][band] - (float)this.BandLevels[reference][band]);
                                     }
                                 }
                             }
@@ -371,7 +371,7 @@ namespace Licensing
             this.UpdateChart();
         }
 
-        private void OnChartMouse(object sender, ChartMouseArgs e)
+        private void OnChartMouse(object sender, ChartMouseEventArgs e)
         {
             try {
             if (e.Kind == MouseEventKind.Down && e.MouseArgs.Button == MouseButtons.Left && e.Region == ClickKind.Item) {
@@ -439,12 +439,12 @@ namespace Licensing
             this.overlayLayer = new LayerForChart(this.components);
             this.SuspendLayout();
 
-            this.dataLayer.LayerType = LayerType.Foreground;
+            this.dataLayer.LayerType = LayerType.Plot1;
             this.dataLayer.LayerPaint += this.OnPaintLayer;
-            this.overlayLayer.LayerType = LayerType.Foreground;
+            this.overlayLayer.LayerType = LayerType.Plot1;
 
             resources.ApplyResources(this, "$this");
-            this.PlotAreaColor = Color.FromArgb(0, 0, 0, 0);
+            this.PlotBackColor = Color.FromArgb(0, 0, 0, 0);
             this.BorderColor = Color.FromArgb(0, 0, 0, 0);
             this.GridVisible = true;
             this.GridColor = SystemColors.ControlText;
@@ -452,7 +452,7 @@ namespace Licensing
             this.Layers.Add(this.dataLayer);
             this.Layers.Add(this.overlayLayer);
             this.Name = "FrequencyView";
-            this.ChartMouse += this.OnChartMouse;
+            this.MouseAction += this.OnChartMouse;
             this.MouseLeave += this.OnMouseLeaveChart;
             this.ResumeLayout(false);
         }

@@ -35,19 +35,19 @@ namespace Licensing
             })
         {
             this.controller = controller;
-            Renderer = new NoOpEditState();
+            Frame = new NoOpEditState();
         }
-        public override void OnWheel(
+        public override void OnPressed(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
-            if (id == wheelUp.Key)
+            if (id == wheelUp.wweb)
             {
                 controller.ZoomOutAt(point);
             }
 
             // This is not an else branch; if both bindings share a key, both zoom calls run.
-            if (id == wheelDown.Key)
+            if (id == wheelDown.wweb)
             {
                 controller.ZoomInAt(point);
             }

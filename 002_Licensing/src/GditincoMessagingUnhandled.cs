@@ -14,7 +14,7 @@ namespace Licensing
             this.resources = resources;
             this.resources.Source().AddRange(nodes);
         }
-        public CanvasTheme.ILevelListener Mode()
+        public CanvasTheme.PointerInfo Mode()
         {
             return resources.AsState();
         }

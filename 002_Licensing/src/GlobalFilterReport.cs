@@ -1,9 +1,8 @@
 namespace Licensing
 {
-    using S4.Report.Interfaces;
     using S4.Report.ReportModel;
     using System.Collections.Generic;
-    using s4rep;
+    using S4.Report;
 
     /// <summary>
     /// Global filter section for the project. It is empty unless expert mode is on, so no heading

@@ -5,7 +5,7 @@ namespace Licensing
     /// <summary>
     /// The global network, stored in the project file.
     /// </summary>
-    internal class GlobalNetwork : s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier
+    internal class GlobalNetwork : s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {
         /// <summary>Type name.</summary>
         private const string TypeName = "S4.Focus.Model.GlobalNetwork";
@@ -64,7 +64,7 @@ namespace Licensing
         /// Gets the type name of this object.
         /// </summary>
         /// <value>The type name.</value>
-        public string ModelName2
+        public string SerializationName
         {
             get
             {
@@ -76,7 +76,7 @@ namespace Licensing
         /// Gets the stored version.
         /// </summary>
         /// <value>The stored version.</value>
-        public s4lo.DataTypeVersion Version
+        public s4lo.FormatVersion Descriptor
         {
             get
             {
@@ -92,11 +92,11 @@ namespace Licensing
         /// <param name="fileVersion">The key.</param>
         /// <param name="writerLogFunc">The read context.</param>
         /// <exception cref="InvalidCastException">.</exception>
-        public void Bind(s4lo.IDataReader reader, s4lo.IDataKey fileVersion, s4lo.IDataReadContext writerLogFunc)
+        public void Load(s4lo.IDataStore reader, s4lo.KeyPath fileVersion, s4lo.LoadState writerLogFunc)
         {
             // The data sits under the given key plus the folder name; the result is cast, so data
             // of another type throws InvalidCastException.
-            network = (s4gvm.IPathSource)s4lo.ModelStore.ymli(reader, fileVersion + FolderName, writerLogFunc);
+            network = (s4gvm.IPathSource)s4lo.ColorServices.ymli(reader, fileVersion + FolderName, writerLogFunc);
         }
 
         /// <summary>
@@ -105,10 +105,10 @@ namespace Licensing
         /// <param name="reader">The reader.</param>
         /// <param name="fileVersion">The key.</param>
         /// <param name="saveTo">The writer.</param>
-        public void Register(s4lo.IDataReader reader, s4lo.IDataKey fileVersion, s4lo.IDataWriter saveTo)
+        public void Save(s4lo.IDataStore reader, s4lo.KeyPath fileVersion, s4lo.SaveState saveTo)
         {
-            // Written under the same key and folder name that Bind reads.
-            s4lo.ModelStore.ymli(network, reader, fileVersion + FolderName, saveTo);
+            // Written under the same key and folder name that Load reads.
+            s4lo.ColorServices.ymli(network, reader, fileVersion + FolderName, saveTo);
         }
 
         /// <summary>
@@ -118,14 +118,14 @@ namespace Licensing
         {
             // Links the type name and version to a factory so stored data can create instances on
             // demand.
-            s4lo.ModelStore.ymli(TypeName, StoredVersion, CreateInstance);
+            s4lo.ColorServices.ymli(TypeName, StoredVersion, CreateInstance);
         }
 
         /// <summary>
         /// Creates a new instance.
         /// </summary>
         /// <returns>The new instance.</returns>
-        private static s4lo.FileBundleSource CreateInstance()
+        private static s4lo.IPersistable CreateInstance()
         {
             return new GlobalNetwork(false);
         }
@@ -133,6 +133,6 @@ namespace Licensing
         /// <summary>
         /// The version of the stored data.
         /// </summary>
-        private static readonly s4lo.DataTypeVersion StoredVersion = new s4lo.DataTypeVersion(1, 0);
+        private static readonly s4lo.FormatVersion StoredVersion = new s4lo.FormatVersion(1, 0);
     }
 }

@@ -19,18 +19,18 @@ namespace Licensing {
 		}
 
 		public ICollection<s4dtd.IGridNode> Children { get { return children; } }
-		public Paths.LayoutEngine Attributes { get { return attributes; } }
-		public ICollection<s4dtd.ICellBehavior> Entries { get { return entries; } }
+		public Paths.LayoutEngine Layout { get { return attributes; } }
+		public ICollection<s4dtd.ICellBehavior> Tools { get { return entries; } }
 		public bool IsEnabled { get { return true; } }
-		public EventRunner.ObjectId Element { get { return element; } }
+		public EventRunner.ObjectId Id { get { return element; } }
 		public int Level { get { return 1; } }
 
 		public event EventHandler ChildrenAdded;
 		public event EventHandler ChildrenRemoved;
-		public event Action<s4dtd.IGridNode> Entered;
-		public event Action<s4dtd.IGridNode> Left;
-		public event Action<s4dtd.IGridNode> Selected;
-		public event Action<s4dtd.IGridNode> Deselected;
+		public event Action<s4dtd.IGridNode> Changed;
+		public event Action<s4dtd.IGridNode> ToolsChanged;
+		public event Action<s4dtd.IGridNode> EnabledChanged;
+		public event Action<s4dtd.IGridNode> LevelChanged;
 		public event Action<s4dtd.IGridNode> Updated;
 
 		static readonly List<s4dtd.IGridNode> children=new List<s4dtd.IGridNode>();

@@ -50,13 +50,13 @@ namespace Licensing
 			Category = Alignment2.Far;
 		}
 
-		public override int Layer => _layer;
+		public override int leyt => _layer;
 
-		public override bool IsVisible => _isVisible;
+		public override bool leyu => _isVisible;
 
-		public override ICollection<IDrawable> Drawables => _drawables;
+		public override ICollection<IDrawable> lezg => _drawables;
 
-		public override Alignment2 ScaleAlignment => Alignment2.Far;
+		public override s4dtg.Alignment2 leza => Alignment2.Far;
 
 		public void MoveOrigin(double x, double y)
 		{

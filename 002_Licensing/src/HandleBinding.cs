@@ -13,19 +13,19 @@ namespace Licensing
     {
         #region Fields
 
-        private readonly Paths.fwow _center = new Paths.ConnectorSource();
-        private readonly s4ob.oxxb _store;
+        private readonly Paths.fwow _center = new Paths.PositionOrientation2();
+        private readonly s4ob.ObjectExtent _store;
         private readonly s4sogll.TimedSample _sample;
         private readonly IFrameSource _parent;
         private readonly ISoundSourceItem _source;
-        private readonly s4ob.oxxc<s4sogll.TimedSample> _observer;
+        private readonly s4ob.ObservableStore<s4sogll.TimedSample> _observer;
         private Action _changed;
 
         #endregion
 
         #region Constructors
 
-        public HandleBinding(s4ob.oxxb store, s4sogll.TimedSample sample, IFrameSource parent, ISoundSourceItem source)
+        public HandleBinding(s4ob.ObjectExtent store, s4sogll.TimedSample sample, IFrameSource parent, ISoundSourceItem source)
         {
             _parent = parent;
             _source = source;
@@ -33,9 +33,9 @@ namespace Licensing
             _sample = sample;
             // The observer is created and started before its handler is attached; the sample
             // handler comes next, and the initial position and orientation are applied last.
-            _observer = _store.xejb<s4sogll.TimedSample>();
-            _observer.cioc();
-            _observer.entd += OnPropertiesChanged;
+            _observer = _store.GetCollection<s4sogll.TimedSample>();
+            _observer.GetItems();
+            _observer.ItemsChanged += OnPropertiesChanged;
             _sample.webb += OnSampleChanged;
             UpdatePosition();
             UpdateOrientation();

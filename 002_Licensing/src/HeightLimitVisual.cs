@@ -68,13 +68,13 @@ namespace Licensing
 			this.Update();
 		}
 
-		public override s4dtg.Alignment2 ShapeKind => (s4dtg.Alignment2)2;
+		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)2;
 
-		public override ICollection<s4dtg.IAreaShape> Shapes => this.shapes;
+		public override ICollection<s4dtg.IAreaShape> leze => this.shapes;
 
-		public override ICollection<s4dtg.IDrawable> Outlines => this.outlines;
+		public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
 
-		public override int ZOrder => this.layer.Dimension400;
+		public override int leyt => this.layer.Dimension400;
 
 		private void OnSelectionChanged(object selectedObject)
 		{

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Decodes a byte array into a file bundle.
         /// </summary>
-        s4lo.FileBundleSource CreateBundle(byte[] data);
+        s4lo.IPersistable CreateBundle(byte[] data);
     }
 }

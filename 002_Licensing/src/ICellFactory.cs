@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates a cell at a row and column of a table.
         /// </summary>
-        Licensing.ICellReport CreateCell(int row, int column, s4rep.TableContent table);
+        Licensing.ICellReport CreateCell(int row, int column, s4rep.ReportTable table);
     }
 }

@@ -393,8 +393,8 @@ namespace Licensing
         List<FilterCondition> Segments { get; }
         List<Tuple<string, Image>> Thumbnails { get; }
         bool IsSelected { get; }
-        global::Geometry.Transform Start { get; set; }
-        global::Geometry.Vector32 End { get; set; }
+        global::Geometry.HorVerRotation Start { get; set; }
+        global::Geometry.Point3D End { get; set; }
         IStyleInfo Owner { get; set; }
         double Duration { get; }
         string Label2 { get; }
@@ -737,30 +737,30 @@ namespace Licensing
         string Name { get; set; }
         double Level { get; set; }
         Guid Id { get; set; }
-        global::Geometry.Transform Start { get; }
-        global::Geometry.Vector32 End { get; }
-        global::Geometry.Vector32 Anchor { get; }
-        global::Geometry.Vector32 Pivot { get; }
+        global::Geometry.HorVerRotation Start { get; }
+        global::Geometry.Point3D End { get; }
+        global::Geometry.Point3D Anchor { get; }
+        global::Geometry.Point3D Pivot { get; }
         event Action Loaded;
         event Action Saved;
         event Action Cleared;
         event Action Changed;
         SpeakerElement Snapshot();
         void Commit();
-        void Move(global::Geometry.Vector32 offset, double amount);
+        void Move(global::Geometry.Point3D offset, double amount);
     }
 
     internal interface IPatchItem
     {
         eaba.Mesh Kind { get; }
-        global::Geometry.Vector32 Start { get; }
+        global::Geometry.Point3D Start { get; }
         double Volume { get; }
         string Name { get; }
         string Label { get; }
-        global::Geometry.Vector32 End { get; }
+        global::Geometry.Point3D End { get; }
         bool IsEnabled { get; }
         List<GraphicsPath> Outlines { get; }
-        List<global::Geometry.Vector32> Points { get; }
+        List<global::Geometry.Point3D> Points { get; }
         double Duration { get; }
     }
 
@@ -781,14 +781,14 @@ namespace Licensing
         eaba.Mesh Kind { get; }
         int Index { get; set; }
         int Count { get; set; }
-        global::Geometry.Vector32 Start { get; }
+        global::Geometry.Point3D Start { get; }
         bool IsVisible { get; }
         string Name { get; }
         string Label { get; }
-        List<global::Geometry.Vector32> Points { get; }
-        global::Geometry.Vector32 End { get; }
+        List<global::Geometry.Point3D> Points { get; }
+        global::Geometry.Point3D End { get; }
         IEnumerable<GraphicsPath> Outlines { get; }
-        List<global::Geometry.Vector32> Anchors { get; }
+        List<global::Geometry.Point3D> Anchors { get; }
         double Length { get; }
     }
 
@@ -796,7 +796,7 @@ namespace Licensing
     {
         int Index { get; set; }
         IList<SpeakerElement> Items { get; }
-        global::Geometry.Vector32 Start { get; }
+        global::Geometry.Point3D Start { get; }
         List<IPatchMarker> Segments { get; }
         IPatchSegment Current { get; set; }
         bool IsLocked { get; set; }
@@ -1141,7 +1141,7 @@ namespace Licensing
 
     internal interface IEnvelopeParams
     {
-        s4si.EnvelopeShape Shape { get; set; }
+        s4si.SampleRate Shape { get; set; }
         int Steps { get; set; }
         double Attack { get; set; }
         bool Loop { get; set; }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Combines a spectrum with a filter set template.
         /// </summary>
-        s4si.Spectrum Multiply(s4si.Spectrum spectrum, s4si.SignalContext filterSet);
+        s4si.FilteredSpectrum Multiply(s4si.FilteredSpectrum spectrum, s4si.SignalContext filterSet);
     }
 }

@@ -9,6 +9,6 @@ namespace Licensing
         /// <summary>
         /// Combines several spec entries into one result.
         /// </summary>
-        s4fs.SpecEntry CreateResult(System.Collections.Generic.IEnumerable<s4fs.SpecEntry> entries);
+        s4fs.ItemFlag CreateResult(System.Collections.Generic.IEnumerable<s4fs.ItemFlag> entries);
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates the version 02 suspension access for a source.
         /// </summary>
-        BRASATRA.Plugin.LineArraySuspension_v02.ILineArraySuspension_v02 CreateSuspensionV02(Licensing.IEditableSoundSource source);
+        BRASATRA.Plugin.LineArraySuspension.ILineArraySuspension CreateSuspensionV02(Licensing.IEditableSoundSource source);
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Returns a listener.
         /// </summary>
-        s4dtg.ILevelListener Mode();
+        s4dtg.PointerInfo Mode();
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Takes both original and new settings for one sound source.
         /// </summary>
-        Licensing.ISession CreateSession(Licensing.ISoundProject project, s4sin.ISoundSourceSettings originalSettings, s4sin.ISoundSourceSettings newSettings, Licensing.ISoundSourceItem soundSource);
+        Licensing.ISession CreateSession(Licensing.ISoundProject project, s4sin.SignalBuffer originalSettings, s4sin.SignalBuffer newSettings, Licensing.ISoundSourceItem soundSource);
     }
 }

@@ -6,6 +6,6 @@ namespace Licensing
         /// Configure before reading the table.
         /// </summary>
         void Configure();
-        s4rep.TableContent GetTable();
+        s4rep.ReportTable GetTable();
     }
 }

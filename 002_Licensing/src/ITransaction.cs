@@ -7,8 +7,8 @@ namespace Licensing
     /// </summary>
     internal interface ITransaction : IDisposable
     {
-        s4sin.ISoundSourceSettings OriginalSettings { get; }
-        s4sin.ISoundSourceSettings ModifiedSettings { get; }
+        s4sin.SignalBuffer OriginalSettings { get; }
+        s4sin.SignalBuffer ModifiedSettings { get; }
         void Apply();
         void Commit();
         void Revert();

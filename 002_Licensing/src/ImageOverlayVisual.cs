@@ -35,11 +35,11 @@ namespace Licensing
 			this.Refresh();
 		}
 
-		public override int ZOrder => this.layer.Dimension1000;
+		public override int leyt => this.layer.Dimension1000;
 
-		public override ICollection<s4dtg.IImageItem> Images => this.images;
+		public override ICollection<s4dtg.IImageItem> lezi => this.images;
 
-		public override s4dtg.Alignment2 ShapeKind => (s4dtg.Alignment2)0;
+		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)0;
 
 		private void Refresh()
 		{

@@ -8,11 +8,11 @@ namespace Licensing
     /// </summary>
     class InputConfigView : INamedGroup
     {
-        private readonly s4sogll.psbf definition;
+        private readonly s4sogll.InputConfiguration definition;
         private readonly IStringStore speaker;
         private IEnumerable<IGroupNode> nodes;
 
-        public InputConfigView(s4sogll.psbf inputConfigDefinition, IStringStore speaker, bool isLfe)
+        public InputConfigView(s4sogll.InputConfiguration inputConfigDefinition, IStringStore speaker, bool isLfe)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(inputConfigDefinition, nameof(inputConfigDefinition));
             Validation.ArgumentGuard.ThrowIfNullNamed(speaker, nameof(speaker));
@@ -20,12 +20,12 @@ namespace Licensing
             this.speaker = speaker;
             // Nodes are built once here, so later changes to the definition's channels are not
             // reflected.
-            Nodes = definition.ekua.Select((channel, index) => new InputChannel2(channel, this.speaker, index, isLfe)).ToArray();
+            Nodes = definition.Inputs.Select((channel, index) => new InputChannel2(channel, this.speaker, index, isLfe)).ToArray();
         }
 
-        public string Path => definition.ekty;
+        public string Path => definition.Path;
 
-        public string Name => definition.ektz;
+        public string Name => definition.Name;
 
         public IEnumerable<IGroupNode> Nodes
         {

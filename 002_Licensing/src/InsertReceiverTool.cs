@@ -182,7 +182,7 @@ namespace Licensing
 		/// <param name="eph">
 		/// key map
 		/// </param>
-		private void OnKeyChanged(ISelectionEvent eph)
+		private void OnKeyChanged(s4dtg.KeyCode eph)
 		{
 			UpdatePosition();
 		}

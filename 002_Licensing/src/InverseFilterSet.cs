@@ -8,7 +8,7 @@ namespace Licensing
 {
     internal class InverseFilterSet : IRouteSource
     {
-        private IList<ChannelInfo> routes;
+        private IList<TransferFunction> routes;
 
         public InverseFilterSet(IRouteSource inputFilters)
         {
@@ -19,7 +19,7 @@ namespace Licensing
             this.Routes = inputFilters.Routes.Select(route => Invert(route)).ToList();
         }
 
-        public IList<ChannelInfo> Routes
+        public IList<TransferFunction> Routes
         {
             get
             {
@@ -36,11 +36,11 @@ namespace Licensing
         /// Each sample is replaced by its reciprocal; a zero sample gives a non-finite result
         /// rather than an exception.
         /// </summary>
-        private static ChannelInfo Invert(ChannelInfo filter)
+        private static TransferFunction Invert(TransferFunction filter)
         {
-            TransferFunction inverted = new TransferFunction(filter.llyf);
+            TransferFunction inverted = new TransferFunction(filter.Context);
 
-            for (int i = 0; i < filter.llyg; i++)
+            for (int i = 0; i < filter.Length; i++)
             {
                 inverted[i] = Invert(filter[i]);
             }

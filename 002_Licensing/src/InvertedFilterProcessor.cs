@@ -21,7 +21,7 @@ namespace Licensing
             this.invertedInputFilters = invertedInputFilters;
         }
 
-        public TransferFunction[] Process(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, TransferFunction> input)
+        public TransferFunction[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, TransferFunction> input)
         {
             // The model is expected to be a route set; any other model leaves this null and the
             // later calls fail.
@@ -65,12 +65,12 @@ namespace Licensing
 
         private static int GetConnectionIndex(IAudioProject project, ConnectionRequest connection)
         {
-            return ((IConnectionView)project).xdvz.IndexOf(connection);
+            return ((IConnectionView)project).InputPorts.IndexOf(connection);
         }
 
         private static ConnectionRequest FindConnection(Tuple<ObjectId, TransferFunction> input, IAudioProject project)
         {
-            return ((IConnectionView)project).xdvz.Single(connection => connection.Id == input.Item1);
+            return ((IConnectionView)project).InputPorts.Single(connection => connection.Id == input.Item1);
         }
 
         private IAudioProject GetProject()

@@ -46,10 +46,10 @@ namespace Licensing
             {
                 foreach (IQueryResult item in items)
                 {
-                    localServer.Execute(commandFactory.CreateRemoveCommand(), item);
+                    localServer.Execute(commandFactory.efxo(), item);
                 }
             }
-            catch (s4syno.SyncServerException)
+            catch (s4syno.bbbk)
             {
                 resettable.Show();
             }

@@ -32,17 +32,17 @@ namespace Licensing
 
         public event System.Action<s4dtd.IGridNode, System.Collections.Generic.ICollection<s4dtd.IGridNode>> ChildrenRemoved;
 
-        public event System.Action<s4dtd.IGridNode> ItemAttached;
+        public event System.Action<s4dtd.IGridNode> Changed;
 
-        public event System.Action<s4dtd.IGridNode> ItemDetached;
+        public event System.Action<s4dtd.IGridNode> ToolsChanged;
 
-        public event System.Action<s4dtd.IGridNode> IsEnabledChanged;
+        public event System.Action<s4dtd.IGridNode> EnabledChanged;
 
-        public event System.Action<s4dtd.IGridNode> ItemHighlighted;
+        public event System.Action<s4dtd.IGridNode> LevelChanged;
 
-        public event System.Action<s4dtd.IGridNode> ItemRemoved;
+        public event System.Action<s4dtd.IGridNode> Updated;
 
-        public System.Collections.Generic.ICollection<s4dtd.IGridNode> Visuals
+        public System.Collections.Generic.ICollection<s4dtd.IGridNode> Children
         {
             get
             {
@@ -106,7 +106,7 @@ namespace Licensing
             }
         }
 
-        public System.Collections.Generic.ICollection<s4dtd.ICellBehavior> Annotations
+        public System.Collections.Generic.ICollection<s4dtd.ICellBehavior> Tools
         {
             get
             {
@@ -123,11 +123,11 @@ namespace Licensing
             set
             {
                 isEnabled = value;
-                EventRunner.EventRaiser.Raise<s4dtd.IGridNode>(IsEnabledChanged, this);
+                EventRunner.EventRaiser.Raise<s4dtd.IGridNode>(EnabledChanged, this);
             }
         }
 
-        public EventRunner.ObjectId Key
+        public EventRunner.ObjectId Id
         {
             get
             {
@@ -135,11 +135,11 @@ namespace Licensing
             }
         }
 
-        public int Count
+        public int Level
         {
             get
             {
-                // Always reports zero, whatever Visuals holds.
+                // Always reports zero, whatever Children holds.
                 return 0;
             }
         }

@@ -11,7 +11,7 @@ namespace Licensing
     {
         #region Fields
 
-        private readonly Paths.ConnectorSource _body = new Paths.ConnectorSource();
+        private readonly Paths.PositionOrientation2 _body = new Paths.PositionOrientation2();
         private readonly s4sogll.ArraySource _element;
         private ItemCollector _collector;
         private IFrameEntry _owner;

@@ -105,13 +105,13 @@ namespace Licensing
 			this.calculationProgress = calculationProgress;
 			this.guiFramework = guiFramework;
 			this.directSoundCalculator = directSoundCalculator;
-			ThreadPriority = priority;
+			Priority = priority;
 
-			AddInputForTrigger((Agents.IWorkItem)airPropertiesDataObject);
-			AddInputForTrigger((Agents.IWorkItem)mappingPointsDataObject);
-			AddInputForTrigger((Agents.IWorkItem)simulationSettingsDataObject);
-			AddInputForTrigger((Agents.IWorkItem)resultFrequenciesDataObject);
-			AddInputForTrigger((Agents.IWorkItem)soundPressureSummationSettingsDataObject);
+			AddSource((Agents.IWorkItem)airPropertiesDataObject);
+			AddSource((Agents.IWorkItem)mappingPointsDataObject);
+			AddSource((Agents.IWorkItem)simulationSettingsDataObject);
+			AddSource((Agents.IWorkItem)resultFrequenciesDataObject);
+			AddSource((Agents.IWorkItem)soundPressureSummationSettingsDataObject);
 
 			// Delayed trigger lets several input changes arriving together start one calculation
 			// after 300 ms.
@@ -133,9 +133,9 @@ namespace Licensing
 			// calculation thread.
 			lock (directSoundCalculationInputsSync)
 			{
-				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationInput);
-				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
-				AddInputForTrigger((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
+				AddSource((Agents.IWorkItem)directSoundCalculationInput);
+				AddSource((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
+				AddSource((Agents.IWorkItem)directSoundCalculationAlgorithmInput.SoundSourceInputDelays);
 				// Registering the same node again replaces its algorithm input rather than adding
 				// a second entry.
 				directSoundCalculationInputs[directSoundCalculationInput] = directSoundCalculationAlgorithmInput;
@@ -148,9 +148,9 @@ namespace Licensing
 			// indexer is used before Remove.
 			lock (directSoundCalculationInputsSync)
 			{
-				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInput);
-				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
-				RemoveInputFromTrigger((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
+				RemoveSource((Agents.IWorkItem)directSoundCalculationInput);
+				RemoveSource((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
+				RemoveSource((Agents.IWorkItem)directSoundCalculationInputs[directSoundCalculationInput].SoundSourceInputDelays);
 				directSoundCalculationInputs.Remove(directSoundCalculationInput);
 			}
 		}
@@ -365,7 +365,7 @@ namespace Licensing
 				var levels = GetSoundPressureLevels(targetPoint);
 				if (soundPressureSummationSettingsDataObject.IsActive)
 				{
-					var spectrum = new Spectrum((Spectrum)simulationPointSpectra[targetPoint]);
+					var spectrum = new FilteredSpectrum((FilteredSpectrum)simulationPointSpectra[targetPoint]);
 					spectrum = ResampleToResultFrequencies(spectrum);
 					var referenceLevels = new double[spectrum.Frequencies.Count];
 					for (var i = 0; i < spectrum.Frequencies.Count; i++)
@@ -455,7 +455,7 @@ namespace Licensing
 			simulationPointSpectra[targetPoint].Add(observerReferenceFrequency);
 		}
 
-		private void AddValuesToSPLResult(Sample targetPoint, ISourceGroup source, Spectrum result)
+		private void AddValuesToSPLResult(Sample targetPoint, ISourceGroup source, FilteredSpectrum result)
 		{
 			double[] sPLResult = simulationPointSplSums[targetPoint];
 			List<double> finalResult = new List<double>();
@@ -470,7 +470,7 @@ namespace Licensing
 			targetPoint.SourceLevels.SetLevels(source, finalResult);
 		}
 
-		private Spectrum ResampleToResultFrequencies(Spectrum spectrum)
+		private FilteredSpectrum ResampleToResultFrequencies(FilteredSpectrum spectrum)
 		{
 			if (!spectrum.Frequencies.SameAs(resultFrequenciesDataObject.Source))
 			{

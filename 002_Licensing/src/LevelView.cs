@@ -1,4 +1,5 @@
 using S3.GUI;
+using Charting;
 using S4.Core;
 using S4.Drawing.Themes.Interfaces;
 using S4.Drawing.TwoD.GuiInterfaces;
@@ -11,7 +12,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 namespace Licensing {
-    internal class LevelView : ChartBase, ILevelListener {
+    internal class LevelView : ChartControl, ILevelListener {
 
         private System.ComponentModel.IContainer components;
         private LayerForChart plotLayer;
@@ -211,11 +212,11 @@ namespace Licensing {
         }
 
         private void UpdateXAxisTitle() {
-            XAxis.HeaderText = "D [" + deviceSource.Host.GetUnit("Length") + "]";
+            XAxis.Caption = "D [" + deviceSource.Host.GetUnit("Length") + "]";
         }
 
         private void UpdateYAxisTitle() {
-            YAxis.HeaderText = BRASATRA.Focus.Strings.CaptionLevelDb;
+            YAxis.Caption = BRASATRA.Focus.Strings.CaptionLevelDb;
         }
 
         private void UpdateRanges() {
@@ -390,11 +391,11 @@ namespace Licensing {
             return Samples.Any(x => double.IsNaN(x.Level));
         }
 
-        private void onPaintPlatform(object sender, ChartPaintEventArgs e) {
+        private void onPaintPlatform(object sender, PaintContextArgs e) {
             // These are the reciprocals of the transform's X and Y scale factors. Applied to the
             // pen, they keep the stroke about one pixel wide however the chart scales its data.
-            var scaleX = 1f / e.Graphics.Transform.Elements[0];
-            var scaleY = 1f / e.Graphics.Transform.Elements[3];
+            var scaleX = 1f / e.Canvas.Transform.Elements[0];
+            var scaleY = 1f / e.Canvas.Transform.Elements[3];
             foreach (var line in DataPerLine) {
                 var path = new GraphicsPath();
                 // A line with fewer than two points adds no segments and draws nothing.
@@ -403,7 +404,7 @@ namespace Licensing {
                 }
                 using (var pen = new Pen(individualLinesProperty.Value, 1f)) {
                     pen.ScaleTransform(scaleX, scaleY);
-                    e.Graphics.DrawPath(pen, path);
+                    e.Canvas.DrawPath(pen, path);
                 }
             }
         }
@@ -420,8 +421,8 @@ namespace Licensing {
             base.BorderColor = minimumLineProperty.Value;
             base.TickColor = maximumLineProperty.Value;
 
-            base.XAxis.TextColor = averageLineProperty.Value;
-            base.YAxis.TextColor = foreground.Value;
+            base.XAxis.CaptionColor = averageLineProperty.Value;
+            base.LeftYAxis.CaptionColor = foreground.Value;
             Invalidate();
         }
 
@@ -451,7 +452,7 @@ namespace Licensing {
             OnPaint(new PaintEventArgs(Graphics.FromImage(bitmap), default(Rectangle)));
         }
 
-        private void UpdateCursor(ChartMouseAction action) {
+        private void UpdateCursor(PaletteColor action) {
             Cursor = action == ChartMouseAction.Select ? Cursors.Hand : Cursors.Default;
         }
 
@@ -469,39 +470,39 @@ namespace Licensing {
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(LevelView));
-            var xAxis = new ChartAxis();
-            var yAxis = new ChartAxis();
+            var xAxis = new Charting.Axis();
+            var yAxis = new Charting.Axis();
             this.plotLayer = new S3.GUI.LayerForChart(this.components);
             this.textLayer = new S3.GUI.LayerForChart(this.components);
             this.SuspendLayout();
             // 
             // plotLayer
             // 
-            this.plotLayer.LayerType = S3.GUI.LayerType.Foreground;
+            this.plotLayer.LayerType = S3.GUI.LayerType.Plot1;
             // 
             // textLayer
             // 
-            this.textLayer.LayerType = S3.GUI.LayerType.Foreground;
-            this.textLayer.Paint += new ChartLayerEventHandler(this.onPaintPlatform);
+            this.textLayer.LayerType = S3.GUI.LayerType.Plot1;
+            this.textLayer.LayerPaint += new LabelMovedHandler(this.onPaintPlatform);
             // 
             // LevelView
             // 
             resources.ApplyResources(this, "$this");
-            xAxis.HeaderText = "D [m]";
-            xAxis.TextColor = System.Drawing.Color.Black;
+            xAxis.Caption = "D [m]";
+            xAxis.CaptionColor = System.Drawing.Color.Black;
             xAxis.ReverseOrder = true;
             this.XAxis = xAxis;
-            yAxis.HeaderText = "Level [dB]";
-            yAxis.TextColor = System.Drawing.Color.Black;
+            yAxis.Caption = "Level [dB]";
+            yAxis.CaptionColor = System.Drawing.Color.Black;
             yAxis.ReverseOrder = true;
-            this.YAxis = yAxis;
+            this.LeftYAxis = yAxis;
             this.BackColor = System.Drawing.Color.White;
             this.AdditionalPaintingArea = new System.Windows.Forms.Padding(0, 5, 5, 0);
             this.ActiveLayer = this.textLayer;
             this.Layers.Add(this.plotLayer);
             this.Layers.Add(this.textLayer);
             this.Name = "LevelView";
-            this.ChartMouse += new ChartSelectionHandler(this.onChartMouse);
+            this.MouseAction += new LayerMovedHandler(this.onChartMouse);
             this.Resize += this.onResize;
             this.ResumeLayout(false);
 

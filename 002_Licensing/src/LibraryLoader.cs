@@ -1,10 +1,10 @@
 using S4.Core;
 using S4.Drawing.TwoD;
-using S4.GUI.Interfaces;
+using FileDialogs;
 using BRASATRA.ObjectModel;
 using BRASATRA.SoundSources;
 using System;
-using s4dtw;
+using App.Printing;
 using System.Linq;
 using System.Text;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ namespace Licensing
 
   using System.ComponentModel.Composition;
 
-  using GuiServices;
   using Persistence2;
 
   [Export]

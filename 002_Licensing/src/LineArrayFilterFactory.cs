@@ -6,10 +6,10 @@ namespace Licensing
   internal class LineArrayFilterFactory : IMechanicsFactory
   {
     private readonly IElementSource elementSource;
-    private readonly GuiServices.DialogService dialogService;
+    private readonly DialogService dialogService;
 
     [ImportingConstructor]
-    public LineArrayFilterFactory(IElementSource elementSource, GuiServices.DialogService dialogService)
+    public LineArrayFilterFactory(IElementSource elementSource, DialogService dialogService)
     {
       this.elementSource = elementSource;
       this.dialogService = dialogService;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BRASATRA.Plugin.LineArraySuspension_v02;
+using BRASATRA.Plugin.LineArraySuspension;
 
 namespace Licensing
 {
@@ -9,7 +9,7 @@ namespace Licensing
     /// Exposes the suspension pinpoints of one sound source. It raises SelectedPinpointsChanged
     /// only when the computed list really differs.
     /// </summary>
-    internal class LineArraySuspensionAdapter : ILineArraySuspension_v02
+    internal class LineArraySuspensionAdapter : ILineArraySuspension
     {
         private readonly IEditableSoundSource soundSource;
         private List<Pinpoint> selectedPinpoints;

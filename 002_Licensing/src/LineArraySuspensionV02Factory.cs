@@ -1,7 +1,7 @@
 namespace Licensing
 {
   using BRASATRA.Plugin;
-  using BRASATRA.Plugin.LineArraySuspension_v02;
+  using BRASATRA.Plugin.LineArraySuspension;
 
   using System.ComponentModel.Composition;
 
@@ -11,7 +11,7 @@ namespace Licensing
     /// <summary>
     /// Makes a new suspension adapter for the given source on each call.
     /// </summary>
-    public ILineArraySuspension_v02 CreateSuspensionV02(IEditableSoundSource soundSource)
+    public ILineArraySuspension CreateSuspensionV02(IEditableSoundSource soundSource)
     {
       return new LineArraySuspensionAdapter(soundSource);
     }

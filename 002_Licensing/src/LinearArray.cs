@@ -52,7 +52,7 @@ namespace Licensing
 
         private readonly IBuilder<IEditableSoundSource, SystemView, LinearrayBlock> builder;
 
-        private readonly ImportDialogService importDialogService;
+        private readonly OpenFileFactoryBase importDialogService;
 
         private readonly FileDialogFactory fileDialogFactory;
 
@@ -97,7 +97,7 @@ namespace Licensing
         {
         }
 
-        public LinearArray(SystemView systemView, LinearrayBlock block, IMetrics metrics, ISoundSourceSettings settings, ISoundSourceSettings displaySettings, GlobalNetwork network, IValueHolder3 selection, IItemResolver2 itemResolver, ITransactionFactory transactionFactory, IBuilder<IEditableSoundSource, SystemView, LinearrayBlock> builder, ImportDialogService importDialogService, FileDialogFactory fileDialogFactory, DialogService dialogService, IPlaybackHandleFactory playbackHandleFactory, IBatchWriter batchWriter, ISnapshotFactory snapshotFactory, IProjectSettings projectSettings)
+        public LinearArray(SystemView systemView, LinearrayBlock block, IMetrics metrics, SignalBuffer settings, SignalBuffer displaySettings, GlobalNetwork network, IValueHolder3 selection, IItemResolver2 itemResolver, ITransactionFactory transactionFactory, IBuilder<IEditableSoundSource, SystemView, LinearrayBlock> builder, OpenFileFactoryBase importDialogService, FileDialogFactory fileDialogFactory, DialogService dialogService, IPlaybackHandleFactory playbackHandleFactory, IBatchWriter batchWriter, ISnapshotFactory snapshotFactory, IProjectSettings projectSettings)
             : base(systemView, network, transactionFactory)
         {
             this.fileDialogFactory = fileDialogFactory;

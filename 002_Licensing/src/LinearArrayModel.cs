@@ -13,7 +13,7 @@ namespace Licensing {
         private int primaryPinpoint;
         private int secondaryPinpoint;
         private Direction pinpointMode;
-        private global::Geometry.Vector32 center;
+        private global::Geometry.Point3D center;
         private System.Collections.Generic.List<IPatchMarker> connectors;
 
         /// <summary>
@@ -250,10 +250,10 @@ namespace Licensing {
         /// Length-weighted centroid of the frame and all boxes. Example: a frame of length 1 at x=0
         /// and one box of duration 3 at x=4 gives x=3. If every weight is 0, this divides by zero.
         /// </summary>
-        public global::Geometry.Vector32 Start {
+        public global::Geometry.Point3D Start {
             get {
                 if (frame == null) {
-                    center = new global::Geometry.Vector32();
+                    center = new global::Geometry.Point3D();
                 } else {
                     double weight = frame.Length;
                     center = frame.Start.kcst() * frame.Length;
@@ -294,8 +294,8 @@ namespace Licensing {
         /// subtracted from a fixed reference angle.
         /// </summary>
         public double GetStart(int index) {
-            global::Geometry.Vector32 point = Current.Points[index];
-            global::Geometry.Vector32 centre = Start;
+            global::Geometry.Point3D point = Current.Points[index];
+            global::Geometry.Point3D centre = Start;
             return global::Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.qrpm - centre.qrpm, point.qrpo - centre.qrpo);
         }
         /// <summary>
@@ -442,11 +442,11 @@ namespace Licensing {
         /// end, and the others stack upward by rotating the output end offset.
         /// </summary>
         public void Clear() {
-            global::Geometry.Vector32 anchor;
-            global::Geometry.Transform orientation;
+            global::Geometry.Point3D anchor;
+            global::Geometry.HorVerRotation orientation;
             if (frame.IsVisible) {
                 anchor = frame.End;
-                orientation = new global::Geometry.Transform();
+                orientation = new global::Geometry.HorVerRotation();
                 for (int i = 0; i < boxes.Count; i++) {
                     // The splay angle is relative to the previous box's orientation.
                     boxes.Items[i].Move(anchor, orientation.grdk.dvvl - Segments[i].Position.ltpp);
@@ -456,16 +456,16 @@ namespace Licensing {
                 return;
             }
             anchor = frame.End;
-            orientation = new global::Geometry.Transform();
+            orientation = new global::Geometry.HorVerRotation();
             for (int i = 0; i < boxes.Count; i++) {
                 SpeakerElement box = boxes.Items[i];
                 // Angles add up, so each box's tilt is the sum of every connector angle above it.
                 orientation.grdk.dvvl = orientation.grdk.dvvl + Segments[i].Position.ltpp;
-                global::Geometry.Vector32 offset = new global::Geometry.Vector32();
+                global::Geometry.Point3D offset = new global::Geometry.Point3D();
                 offset.qrpm = box.Output.End.qrpm * orientation.grdk.dvvj - box.Output.End.qrpo * orientation.grdk.dvvm;
                 offset.qrpn = box.Output.End.qrpn;
                 offset.qrpo = box.Output.End.qrpm * orientation.grdk.dvvm + box.Output.End.qrpo * orientation.grdk.dvvj;
-                global::Geometry.Vector32 position = anchor - offset;
+                global::Geometry.Point3D position = anchor - offset;
                 box.Move(position, orientation.grdk.dvvl);
                 anchor = position;
             }

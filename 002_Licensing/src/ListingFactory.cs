@@ -9,7 +9,7 @@ namespace Licensing {
 		/// <summary>
 		/// Measures a single source by wrapping it in a one-item list.
 		/// </summary>
-		public s4siso.hfam Measure(ISoundSourceItem source, IMetrics metrics) {
+		public s4siso.ILevelMeasure Measure(ISoundSourceItem source, IMetrics metrics) {
 			return new WeightingGroupObject(new List<ISoundSourceItem> {source}, metrics);
 		}
 	}

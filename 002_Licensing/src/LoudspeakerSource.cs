@@ -41,8 +41,8 @@ namespace Licensing
         public LoudspeakerSource(SystemItemBase item,
                     EngineHandle engineHandle,
                     IMetrics metrics,
-                    ISoundSourceSettings inputSettings,
-                    ISoundSourceSettings outputSettings,
+                    SignalBuffer inputSettings,
+                    SignalBuffer outputSettings,
                     GlobalNetwork network,
                     IValueHolder3 holder,
                     ITransactionFactory transactions,
@@ -179,7 +179,7 @@ namespace Licensing
                 store.svxn(string.Format("{0}.FilterDefKey_{1}", prefix, i), Tags[i]);
             }
             store.svxn(string.Format("{0}.Type", prefix), "Loudspeaker");
-            tlwb(store, prefix);
+            SaveNetworkState(store, prefix);
 
             foreach (KeyValuePair<string, IPersistentData> pr in pluginData)
             {
@@ -225,7 +225,7 @@ namespace Licensing
             PropertyStore clipboard = new PropertyStore();
             // Round-trips the tlwb state through a property bag under prefix "C" to carry it into
             // the copy.
-            tlwb(clipboard, "C");
+            SaveNetworkState(clipboard, "C");
             copy.LoadFrom(clipboard, "C");
 
             copy.Refresh();
@@ -252,7 +252,7 @@ namespace Licensing
 
             //clipboard for copying filter defs
             PropertyStore clipboard = new PropertyStore();
-            original.tlwb(clipboard, "C");
+            original.SaveNetworkState(clipboard, "C");
             LoadFrom(clipboard, "C");
 
             this.OnProjectChanged(null, Option.ajjm, BRASATRA.Focus.Model.ProjectChangedStage.None);

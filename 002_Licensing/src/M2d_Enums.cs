@@ -1,3 +1,5 @@
+using eaba;
+
 namespace Licensing
 {
 	public static class TargetModeExtensions

@@ -121,7 +121,7 @@ namespace Licensing
         /// <summary>
         /// Packs one real value per filter frequency, filterFrequencyCount doubles per spectrum.
         /// </summary>
-        private double[] Flatten(IList<Spectrum> spectra)
+        private double[] Flatten(IList<FilteredSpectrum> spectra)
         {
             var values = new double[spectra.Count * filterFrequencyCount];
             for (var i = 0; i < spectra.Count; i++)
@@ -153,14 +153,14 @@ namespace Licensing
             return spectra;
         }
 
-        private IList<Spectrum> ToFilteredSpectra(double[] values)
+        private IList<FilteredSpectrum> ToFilteredSpectra(double[] values)
         {
-            var spectra = new List<Spectrum>();
+            var spectra = new List<FilteredSpectrum>();
             // Uses spectrumCount, the number of transfer functions, as the count of filtered
             // spectra too.
             for (var i = 0; i < spectrumCount; i++)
             {
-                var spectrum = new Spectrum(filterFrequencies);
+                var spectrum = new FilteredSpectrum(filterFrequencies);
                 var j = i * filterFrequencyCount;
                 for (var k = 0; k < filterFrequencyCount; k++)
                 {

@@ -122,27 +122,27 @@ namespace Licensing
 		/// <summary>
 		/// Gets the layer to which the entity belongs
 		/// </summary>
-		public override int Layer => layerIndex;
+		public override int leyt => layerIndex;
 
 		/// <summary>
 		/// Gets the collection of all shapes.
 		/// </summary>
-		public override System.Collections.Generic.ICollection<IDrawable> Paths => paths;
+		public override System.Collections.Generic.ICollection<IDrawable> lezg => paths;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		/// <summary>
 		/// Directions of the line

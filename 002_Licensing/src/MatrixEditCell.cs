@@ -35,15 +35,15 @@ namespace Licensing
 			children.Add(columnArrow);
 		}
 
-		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
+		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
 
-		public override int Layer => layerIndex;
+		public override int leyt => layerIndex;
 
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		/// <summary>
 		/// Moving a cell updates its marker and both arrows together, so they stay aligned. Each

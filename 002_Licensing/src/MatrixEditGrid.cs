@@ -32,15 +32,15 @@ namespace Licensing
 			children = new System.Collections.Generic.HashSet<IChartElement>();
 		}
 
-		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
+		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
 
-		public override int Layer => 1;
+		public override int leyt => 1;
 
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		/// <summary>
 		/// Removals are announced through dnpt before they leave the children set, and additions

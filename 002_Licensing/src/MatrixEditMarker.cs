@@ -50,15 +50,15 @@ namespace Licensing
 			UpdatePosition();
 		}
 
-		public override int Layer => layerIndex;
+		public override int leyt => layerIndex;
 
-		public override System.Collections.Generic.ICollection<IAreaShape> Shapes => shapes;
+		public override System.Collections.Generic.ICollection<IAreaShape> leze => shapes;
 
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		public void SetCell(int channelindex, int soundsourceindex)
 		{

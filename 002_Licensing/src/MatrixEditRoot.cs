@@ -40,22 +40,22 @@ namespace Licensing
 		/// Gets the entities.
 		/// </summary>
 		/// <value>The entities.</value>
-		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
+		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		private void UpdateGrid()
 		{

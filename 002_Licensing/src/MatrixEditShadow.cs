@@ -98,22 +98,22 @@ namespace Licensing
 		/// <summary>
 		/// Gets the shadow shapes
 		/// </summary>
-		public override System.Collections.Generic.ICollection<epgw> Paths => shapes;
+		public override System.Collections.Generic.ICollection<epgw> lezf => shapes;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 
 		/// <summary>
 		/// Rows grow downward, so a row index becomes a negative y. Columns map directly to x.

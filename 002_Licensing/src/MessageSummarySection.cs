@@ -4,7 +4,7 @@ using System.Linq;
 using BRASATRA.Focus;
 using BRASATRA.Focus.DerivedModel;
 using S4.Report.ReportModel;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {
@@ -16,7 +16,7 @@ namespace Licensing
     {
         private readonly IDisposableSource messagesProvider;
         private readonly s4rep.ReportSectionFactory elementFactory;
-        private ReportGrid table;
+        private ReportTable table;
 
         public MessageSummarySection(IDisposableSource messagesProvider, s4rep.ReportSectionFactory elementFactory)
         {

@@ -2,7 +2,7 @@ namespace Licensing
 {
     /// <summary>
     /// Exposes one visual collection under two views. AsState casts it and throws
-    /// InvalidCastException if it does not implement ILevelListener.
+    /// InvalidCastException if it does not implement PointerInfo.
     /// </summary>
     class ModeHostAdapter : IResourceProvider
     {
@@ -11,9 +11,9 @@ namespace Licensing
         {
             this.visuals = visuals;
         }
-        public CanvasTheme.ILevelListener AsState()
+        public CanvasTheme.PointerInfo AsState()
         {
-            return (CanvasTheme.ILevelListener)visuals;
+            return (CanvasTheme.PointerInfo)visuals;
         }
         public Canvas2D.IVisualCollection Source()
         {

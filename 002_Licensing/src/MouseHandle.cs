@@ -43,7 +43,7 @@ namespace Licensing
             ReConstruct();
         }
 
-        public override ICollection<s4dtg.Arrow> Polygons
+        public override ICollection<s4dtg.Arrow> lezd
         {
             get
             {
@@ -51,7 +51,7 @@ namespace Licensing
             }
         }
 
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -59,12 +59,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.displayLengthUnit; }
         }
 
-        public override s4dr.ColorVariant State
+        public override s4dr.HighlightState leyw
         {
             get { return m_colorVariant; }
         }
@@ -95,7 +95,7 @@ namespace Licensing
         {
             // The handle counts as hovered only when the holder's value equals this item's Tag.
             m_hoveredElement_Visible = m_hoveredElement.Value == m_lineArea.Tag;
-            m_colorVariant = m_hoveredElement_Visible ? s4dr.ColorVariant.Active : s4dr.ColorVariant.Normal;
+            m_colorVariant = m_hoveredElement_Visible ? s4dr.HighlightState.Active : s4dr.HighlightState.Normal;
             NotifyStateChanged();
         }
 
@@ -132,6 +132,6 @@ namespace Licensing
         private bool m_hoveredElement_Visible = false;
         private s4dti.IPaint m_highlightingColor;
         private s4dti.IPaint m_outlineHighlightingColor;
-        private s4dr.ColorVariant m_colorVariant;
+        private s4dr.HighlightState m_colorVariant;
     }
 }

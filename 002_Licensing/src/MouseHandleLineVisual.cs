@@ -22,7 +22,7 @@ namespace Licensing
 		private readonly IValueHolder3 draggedObject;
 		private readonly Paths.LayoutEngine target;
 		private readonly s4dti.ThemeManager theme;
-		private s4dr.ColorVariant handleState;
+		private s4dr.HighlightState handleState;
 
 		public MouseHandleLineVisual(
 			IFrameSource pointOfInterest,
@@ -57,14 +57,14 @@ namespace Licensing
 		private void UpdateVisibility()
 			=> this.leyu = this.pointOfInterest.IsVisible;
 
-		public override int ZOrder => this.layer;
+		public override int leyt => this.layer;
 
-		public override ICollection<s4dtg.IDrawable> Lines => this.lines;
+		public override ICollection<s4dtg.IDrawable> lezg => this.lines;
 
-		public override s4dtg.Alignment2 ShapeKind2 => (s4dtg.Alignment2)0;
-		public override s4dtg.Alignment2 ShapeKind => (s4dtg.Alignment2)1;
-		public override s4dtg.Alignment2 LabelKind => (s4dtg.Alignment2)0;
-		public override s4dr.ColorVariant HandleState => this.handleState;
+		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)0;
+		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)1;
+		public override s4dtg.Alignment2 lezb => (s4dtg.Alignment2)0;
+		public override s4dr.HighlightState leyw => this.handleState;
 
 		public void Dispose()
 		{
@@ -120,7 +120,7 @@ namespace Licensing
 			// Handle state is updated before the width is chosen, since the width depends on it.
 			UpdateHandleState();
 			// A dragged object gets a line two pixels wide; otherwise it is one pixel.
-			var multiplicator = this.handleState == (s4dr.ColorVariant)2 ? 2 : 1;
+			var multiplicator = this.handleState == (s4dr.HighlightState)2 ? 2 : 1;
 			// create the light-line.
 			this.lines.Add(new s4dtd.LineShape(points, this.lineColor, DisplayUnits.PixelSizeMeters * multiplicator, (s4dtg.FillMode)0, (s4dtg.LineEnd)1));
 			this.dnpv();
@@ -128,7 +128,7 @@ namespace Licensing
 
 		private void UpdateHandleState()
 		{
-			var state = this.draggedObject.Value == this.pointOfInterest.Tag ? (s4dr.ColorVariant)2: (s4dr.ColorVariant)0;
+			var state = this.draggedObject.Value == this.pointOfInterest.Tag ? (s4dr.HighlightState)2: (s4dr.HighlightState)0;
 			// Raises a change only when the state actually flips.
 			if (state != this.handleState)
 			{

@@ -65,7 +65,7 @@ namespace Licensing
             offsetCalculator = new DragOffsetCalculator(layout,
                             projection);
         }
-        public override void BeginDrag(
+        public override void OnDragStarted(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -76,7 +76,7 @@ namespace Licensing
             Presenter.ViewMode =
                 CanvasTheme.Status.SizeAll;
         }
-        public override void EnterHover(
+        public override void OnEntered(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -84,7 +84,7 @@ namespace Licensing
             Presenter.ViewMode =
                 CanvasTheme.Status.Hand;
         }
-        public override void Drag(
+        public override void OnDragged(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -95,7 +95,7 @@ namespace Licensing
             node.Body.Frame.Position = od;
             UpdateLabel(od);
         }
-        public override void EndDrag(
+        public override void OnDragEnded(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -104,7 +104,7 @@ namespace Licensing
             node.Execute();
             updateSuspender.Hide();
         }
-        public override void LeaveHover(
+        public override void OnLeft(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {

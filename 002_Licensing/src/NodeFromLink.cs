@@ -21,9 +21,9 @@ namespace Licensing
         private static readonly AudienceZone.ZoneChangeFlags[] TransformFlags = new[] {AudienceZone.ZoneChangeFlags.PositionXChanged, AudienceZone.ZoneChangeFlags.PositionYChanged, AudienceZone.ZoneChangeFlags.OrientationChanged, AudienceZone.ZoneChangeFlags.LayoutChanged, AudienceZone.ZoneChangeFlags.dhse};
         private static readonly AudienceZone.ZoneChangeFlags[] ContentFlags = new[] {AudienceZone.ZoneChangeFlags.dhse, AudienceZone.ZoneChangeFlags.VisibilityChanged, AudienceZone.ZoneChangeFlags.ScaleChanged, AudienceZone.ZoneChangeFlags.SelectionChanged};
         private readonly Dictionary<AudienceZoneViewModel, IShapeModel> _viewModels;
-        private readonly Paths.Bounds _bounds;
+        private readonly Paths.PlaneWithCoordinateSystem _bounds;
         private readonly AudienceZone _zone;
-        private readonly Paths.ConnectorSource _body;
+        private readonly Paths.PositionOrientation2 _body;
         private string _name;
         private ICollection<Paths.CurveSegment> _children;
         private ICollection<IEditableItem> _members;
@@ -39,7 +39,7 @@ namespace Licensing
 
         internal NodeFromLink(AudienceZone zone)
         {
-            _body = new Paths.ConnectorSource();
+            _body = new Paths.PositionOrientation2();
             _zone = zone;
             _zone.FlagsChanged += OnFlagsChanged;
             _zone.Changed += OnZoneChanged;
@@ -48,8 +48,8 @@ namespace Licensing
             _viewModels = _zone.Geometry.hofs.ToDictionary(shape => new AudienceZoneViewModel(shape, _zone));
             RebuildMembers();
             _zone.Geometry.vkfp += OnGeometryChanged;
-            var cursor = new Paths.DataCursor(new EventRunner.Point3D(0, 1, 0), 0);
-            _bounds = new Paths.Bounds(cursor, EventRunner.Point3D.Zero(), new EventRunner.Point3D(1, 0, 0));
+            var cursor = new Paths.Plane(new EventRunner.Point3D(0, 1, 0), 0);
+            _bounds = new Paths.PlaneWithCoordinateSystem(cursor, EventRunner.Point3D.Zero(), new EventRunner.Point3D(1, 0, 0));
             // The transform is computed once here because flag events only update it on later
             // changes.
             UpdateTransform();
@@ -63,7 +63,7 @@ namespace Licensing
 
         #region IGroupNode2 - Main
 
-        public Paths.ConnectorSource Body => _body;
+        public Paths.PositionOrientation2 Body => _body;
         public EventRunner.Point3D Anchor => new EventRunner.Point3D(1, 0, 0);
         public EventRunner.ObjectId Header => _zone.Store;
         public double Weight => _zone.Thickness;
@@ -84,7 +84,7 @@ namespace Licensing
         /// NameChanged are updated afterwards by OnZoneChanged, not here.
         /// </summary>
         public string Name { get { return _zone.Label; } set { _zone.Label = value; _zone.NotifyChanged(this, AudienceZoneChangedTypes.Metadata, ProjectChangedStage.None); } }
-        public Paths.Bounds Bounds => _bounds;
+        public Paths.PlaneWithCoordinateSystem Bounds => _bounds;
         public object Tag => _zone;
         public ICollection<Paths.CurveSegment> Children => _children;
 

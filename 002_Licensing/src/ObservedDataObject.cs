@@ -4,7 +4,7 @@ using BRASATRA.ObjectModel.Interfaces;
 namespace Licensing;
 
 /// <summary>
-/// Forwards every project change to wrcw.
+/// Forwards every project change to Pause.
 /// </summary>
 internal class ObservedDataObject : Agents.DataObject
 {
@@ -20,6 +20,6 @@ internal class ObservedDataObject : Agents.DataObject
 
     private void OnProjectChanged()
     {
-        wrcw();
+        Pause();
     }
 }

@@ -74,7 +74,7 @@ namespace Licensing
 			} else {
 				optimizationFactory = firOptimizationFactory;
 				windowInfo = new ModalHostSettings (
-					settings.ActiveIndex.shlv == s4siso.hezx.shlw ?
+					settings.Parameters.shlv == s4siso.hezx.shlw ?
 					BRASATRA.Focus.Strings.FirOptimizerTitle :
 					BRASATRA.Focus.Strings.FirOptimizerTitle3D,
 					optimizerModel,
@@ -84,7 +84,7 @@ namespace Licensing
 
 			receiverSelector = new ReceiverSelector (document.ReceiverManager, settings);
 			optimization = optimizationFactory.yntq (
-				settings.ActiveIndex,
+				settings.Parameters,
 				cacheEntry.Value,
 				receiverSelector,
 				measureProvider.Measure (item, spanSource.GetSpan ()),
@@ -160,7 +160,7 @@ namespace Licensing
 
 		private void ApplyDimension (ISoundSourceItem sourceItem, IAcceptRule acceptRule) {
 			bool accepted = acceptRule.Accept (sourceItem);
-			settings.ActiveIndex.shlv = accepted ? hezx.shlx : hezx.shlw;
+			settings.Parameters.shlv = accepted ? hezx.shlx : hezx.shlw;
 		}
 
 		private void CloseWindow () {

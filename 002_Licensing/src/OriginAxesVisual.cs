@@ -54,7 +54,7 @@ namespace Licensing
 															new EventRunner.Point2D(0.0056875, -0.0013125),
 															new EventRunner.Point2D(0.0056875, 0.0056875),
 															new EventRunner.Point2D(-0.0013125, 0.0056875) }),
-				new s4dth.ArrowFill(Color.FromArgb(128, Color.White)), this.axisColor);
+				new s4dth.SolidColorPaint(Color.FromArgb(128, Color.White)), this.axisColor);
 			arrowShapes.Clear();
 			arrowShapes.Add(background);
 			// creating the cursor. i.e. the two segments crossing each other at the corener of the bottom-left.
@@ -92,13 +92,13 @@ namespace Licensing
 			this.Rebuild();
 		}
 
-		public override int ZOrder => this.layerIndex;
-		public override ICollection<s4dtg.IDrawable> Axes => this.axes;
-		public override ICollection<s4dtg.Arrow> ArrowShapes => this.arrowShapes;
-		public override ICollection<s4dtg.ILabel> Labels => this.labels;
+		public override int leyt => this.layerIndex;
+		public override ICollection<s4dtg.IDrawable> lezg => this.axes;
+		public override ICollection<s4dtg.Arrow> lezd => this.arrowShapes;
+		public override ICollection<s4dtg.ILabel> lezh => this.labels;
 
-        public override s4dtg.Alignment2 ArrowKind => (s4dtg.Alignment2)1;
-        public override s4dtg.Alignment2 AxisKind => (s4dtg.Alignment2)2;
-        public override s4dtg.Alignment2 LabelKind => (s4dtg.Alignment2)1;
+        public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)1;
+        public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)2;
+        public override s4dtg.Alignment2 lezb => (s4dtg.Alignment2)1;
 	}
 }

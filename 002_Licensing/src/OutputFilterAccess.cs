@@ -4,7 +4,8 @@ namespace Licensing
 
   using BRASATRA.Plugin;
   using BRASATRA.Plugin.TransferFunction;
-  using SignalNetwork;
+  using BRASATRA.Plugin.VirtualDSP.OutputFilters;
+  using ProcessorArrays;
 
   /// <summary>
   /// Writes transfer functions into the session's output filters by position.
@@ -19,11 +20,11 @@ namespace Licensing
       this.soundSource = soundSource;
     }
 
-    private DataObjectCollection<FilterNode> OutputFilters
+    private ProcessorArray<ChangeableFilter> OutputFilters
     {
       get
       {
-        return soundSource.Session.Filters;
+        return soundSource.Session.OutputFilterProcessors;
       }
     }
 
@@ -40,7 +41,7 @@ namespace Licensing
       }
       // Frequencies and values are copied into lists; their counts are taken as they come, without
       // checking that they match.
-      OutputFilters[index].Filter.Response = new SignalProcessing.BeamData(new SignalProcessing.FrequencyGrid(transferFunction.Frequencies.ToList()), transferFunction.Values.ToList());
+      OutputFilters[index].Filter.TransferFunction = new Signals.TransferFunction(new Signals.SignalContext(transferFunction.Frequencies.ToList()), transferFunction.Values.ToList());
     }
   }
 }

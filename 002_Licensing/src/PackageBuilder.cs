@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using s4fs;
+    using FileBundles;
     using s4fsg;
     using s4lo;
     using s4sy;
@@ -12,10 +12,10 @@ namespace Licensing
     internal class PackageBuilder : IRecordLookup
     {
         private readonly ItemFactory itemFactory;
-        private readonly ecxk bundleSourceFactory;
+        private readonly IWrapperFactory bundleSourceFactory;
         private readonly IShapeParser shapeParser;
         private readonly tmkg descriptionMapper;
-        private readonly ecxc fileNameEntryFactory;
+        private readonly IFlagFactory fileNameEntryFactory;
         private readonly IItemEvaluator soundSourceTypeProvider;
         private readonly tmke systemRoleMapper;
         private readonly IEntryNamer licenseEntryProvider;
@@ -25,7 +25,7 @@ namespace Licensing
         private readonly DataTypeDescriptor dataType;
         private readonly ImageFactory imageFactory;
 
-        public PackageBuilder(ItemFactory itemFactory, ecxk bundleSourceFactory, IShapeParser shapeParser, tmkg descriptionMapper, ecxc fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, tmke systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, tmkh imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
+        public PackageBuilder(ItemFactory itemFactory, IWrapperFactory bundleSourceFactory, IShapeParser shapeParser, tmkg descriptionMapper, IFlagFactory fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, tmke systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, tmkh imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
             this.itemFactory=itemFactory;
             this.bundleSourceFactory=bundleSourceFactory;
             this.shapeParser=shapeParser;
@@ -48,18 +48,18 @@ namespace Licensing
         /// </summary>
         public IQueryResult BuildPackage(IRecordData record){
             eaba.License license=this.shapeParser.ParseShape(record.SystemBytes);
-            FileBundleSource bundle=this.bundleSourceFactory.jvuk(record.SystemBytes, new Dictionary<string, byte[]>());
+            ISystemDefinitionWrapper bundle=this.bundleSourceFactory.CreateWrapper(record.SystemBytes, new Dictionary<string, byte[]>());
             tmkf description=this.descriptionMapper.qsan(license);
             string[] names=new string[0];
             // Every key that the combined entry reads must already be present here, or the indexer
             // in CreateCombinedEntry throws KeyNotFoundException.
             Dictionary<string, string> entries=this.CreateEntries(record.FileName, license);
-            ecwr combined=this.CreateCombinedEntry(entries);
+            ItemFlag combined=this.CreateCombinedEntry(entries);
             // Added after the combined entry is built, so the combined value is derived only from
             // the individual entries and never from itself. Add throws if its key matches one of
             // the existing keys.
-            entries.Add(combined.rmhm, combined.rmhn);
-            IEnumerable<ItemImage> images=this.imageSource.whhq(license).Select(new Func<ecxg,ItemImage>(this.CreateImage));
+            entries.Add(combined.Key, combined.Value);
+            IEnumerable<ItemImage> images=this.imageSource.whhq(license).Select(new Func<IImageResource,ItemImage>(this.CreateImage));
             // Description is passed empty, and names and tags are passed as empty collections.
             return this.itemFactory.ruiw(record.Hash, bundle, description.srar, description.sras, this.dataType, description.srat, "", names, entries, new List<ItemTag>(), images);
         }
@@ -68,8 +68,8 @@ namespace Licensing
         /// Takes only the keys listed in RequiredKeys, in that order, and hands the key/value pairs
         /// to the result builder to merge into one entry.
         /// </summary>
-        private ecwr CreateCombinedEntry(Dictionary<string, string> entries){
-            var namesAndLicenses=this.resultBuilder.RequiredKeys.Select(key => new ecwr(key,entries[key])).ToList();
+        private ItemFlag CreateCombinedEntry(Dictionary<string, string> entries){
+            var namesAndLicenses=this.resultBuilder.RequiredKeys.Select(key => new ItemFlag(key,entries[key])).ToList();
             return this.resultBuilder.CreateResult(namesAndLicenses);
         }
 
@@ -78,24 +78,24 @@ namespace Licensing
         /// ArgumentException is thrown here.
         /// </summary>
         private Dictionary<string, string> CreateEntries(string fileName, eaba.License license){
-            ecwr fileNameEntry=this.fileNameEntryFactory.wetx(fileName);
-            ecwr soundSourceTypeEntry=this.soundSourceTypeProvider.GetSoundSourceType(license);
-            ecwr systemRoleEntry=this.systemRoleMapper.tdqz(license);
-            ecwr licenseEntry=this.licenseEntryProvider.GetLicenseEntry(license);
-            ecwr metadataEntry=this.metadataProvider.GetMetadataEntry(license);
+            ItemFlag fileNameEntry=this.fileNameEntryFactory.CreateFilenameFlag(fileName);
+            ItemFlag soundSourceTypeEntry=this.soundSourceTypeProvider.GetSoundSourceType(license);
+            ItemFlag systemRoleEntry=this.systemRoleMapper.tdqz(license);
+            ItemFlag licenseEntry=this.licenseEntryProvider.GetLicenseEntry(license);
+            ItemFlag metadataEntry=this.metadataProvider.GetMetadataEntry(license);
             return new Dictionary<string, string>
             {
                 {
-                    fileNameEntry.rmhm,
-                    fileNameEntry.rmhn
+                    fileNameEntry.Key,
+                    fileNameEntry.Value
                 },
                 {
-                    soundSourceTypeEntry.rmhm,
-                    soundSourceTypeEntry.rmhn
+                    soundSourceTypeEntry.Key,
+                    soundSourceTypeEntry.Value
                 },
                 {
-                    systemRoleEntry.rmhm,
-                    systemRoleEntry.rmhn
+                    systemRoleEntry.Key,
+                    systemRoleEntry.Value
                 },
                 {
                     "ExternalSpeakerDllVersion",
@@ -106,12 +106,12 @@ namespace Licensing
                     "false"
                 },
                 {
-                    metadataEntry.rmhm,
-                    metadataEntry.rmhn
+                    metadataEntry.Key,
+                    metadataEntry.Value
                 },
                 {
-                    licenseEntry.rmhm,
-                    licenseEntry.rmhn
+                    licenseEntry.Key,
+                    licenseEntry.Value
                 }
             };
         }
@@ -119,8 +119,8 @@ namespace Licensing
         /// <summary>
         /// Passes the source fields straight through to the image factory.
         /// </summary>
-        private ItemImage CreateImage(ecxg source){
-            return this.imageFactory.xfcq(source.kgwh, source.kgwj, source.kgwg, source.kgwi);
+        private ItemImage CreateImage(IImageResource source){
+            return this.imageFactory.xfcq(source.Picture, source.Format, source.Name, source.Tags.ToArray());
         }
     }
 }

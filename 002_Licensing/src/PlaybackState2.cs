@@ -24,7 +24,7 @@ namespace Licensing
 
 		private readonly s4dtd.PointMarker guide = new s4dtd.PointMarker(default(EventRunner.Point2D), 0.0, s4dtg.Alignment2.Near, 0.0012, s4dtg.Alignment2.Center);
 
-		public override s4dtd.Curve Guide
+		public override s4dtd.Curve Frame
 		{
 			get
 			{
@@ -49,7 +49,7 @@ namespace Licensing
 			this.UpdateGuide();
 		}
 
-		public override void OnMouseDown(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragStarted(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.overlay.Show();
 			// Records the grab point's distance from the end point, so MoveTo shifts the point by
@@ -59,18 +59,18 @@ namespace Licensing
 			this.selectionHolder.Assign(this.item.Tag);
 		}
 
-		public override void OnMouseCancel(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
 			this.Presenter.ViewMode = s4dtg.Status.Active;
 		}
 
-		public override void OnMouseMove(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.MoveTo(point);
 		}
 
-		public override void OnMouseUp(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragEnded(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			// The final position is applied once more before Apply, so a release with no prior
 			// move event still commits the release point.
@@ -82,7 +82,7 @@ namespace Licensing
 			this.selectionHolder.Accept(this.item.Tag);
 		}
 
-		public override void OnMouseLeave(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnLeft(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Accept(this.item.Tag);
 		}
@@ -140,7 +140,7 @@ namespace Licensing
 
 		private readonly s4dtd.SegmentMarker guide = new s4dtd.SegmentMarker(EventRunner.Point2D.Undefined(), EventRunner.Point2D.Undefined(), s4dtg.Alignment2.Near, 0.0012, s4dtg.Alignment2.Center);
 
-		public override s4dtd.Curve Guide
+		public override s4dtd.Curve Frame
 		{
 			get
 			{
@@ -163,7 +163,7 @@ namespace Licensing
 			this.UpdateGuide();
 		}
 
-		public override void OnMouseDown(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragStarted(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.overlay.Show();
 			// The offset keeps the grab point's distance from the control point during the drag,
@@ -172,18 +172,18 @@ namespace Licensing
 			this.hoverHolder.Assign(this.item.Tag);
 		}
 
-		public override void OnMouseCancel(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
 			this.Presenter.ViewMode = s4dtg.Status.Snapping;
 		}
 
-		public override void OnMouseMove(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.MoveTo(point);
 		}
 
-		public override void OnMouseUp(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragEnded(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.MoveTo(point);
 			this.overlay.Hide();
@@ -191,7 +191,7 @@ namespace Licensing
 			this.hoverHolder.Accept(this.item.Tag);
 		}
 
-		public override void OnMouseLeave(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnLeft(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Accept(this.item.Tag);
 		}
@@ -288,7 +288,7 @@ namespace Licensing
 
 		private readonly IValueHolder3 selectionHolder;
 
-		public override s4dtd.Curve Guide
+		public override s4dtd.Curve Frame
 		{
 			get
 			{
@@ -314,7 +314,7 @@ namespace Licensing
 			this.UpdateGuide();
 		}
 
-		public override void OnMouseDown(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragStarted(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			overlay.Show();
 			// The audience item is dragged by its start point, whereas the receiver tool drags the
@@ -325,18 +325,18 @@ namespace Licensing
 			this.Presenter.ViewMode = s4dtg.Status.Active;
 		}
 
-		public override void OnMouseCancel(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
 			this.Presenter.ViewMode = s4dtg.Status.Active;
 		}
 
-		public override void OnMouseMove(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.MoveTo(point);
 		}
 
-		public override void OnMouseUp(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnDragEnded(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.MoveTo(point);
 			this.overlay.Hide();
@@ -345,7 +345,7 @@ namespace Licensing
 			this.selectionHolder.Accept(this.item.Tag);
 		}
 
-		public override void OnMouseLeave(EventRunner.ObjectId objectId, EventRunner.Point2D point)
+		public override void OnLeft(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Accept(this.item.Tag);
 		}
@@ -399,21 +399,21 @@ namespace Licensing
 
 		private readonly Paths.LayoutEngine appearance = new Paths.LayoutEngine();
 
-		public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ItemsAdded;
+		public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ChildrenAdded;
 
-		public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ItemsRemoved;
+		public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ChildrenRemoved;
 
-		public event Action<s4dtd.IGridNode> ItemShown;
+		public event Action<s4dtd.IGridNode> Changed;
 
-		public event Action<s4dtd.IGridNode> ItemHidden;
+		public event Action<s4dtd.IGridNode> ToolsChanged;
 
-		public event Action<s4dtd.IGridNode> ItemSelected;
+		public event Action<s4dtd.IGridNode> EnabledChanged;
 
-		public event Action<s4dtd.IGridNode> ItemDeselected;
+		public event Action<s4dtd.IGridNode> LevelChanged;
 
-		public event Action<s4dtd.IGridNode> ItemUpdated;
+		public event Action<s4dtd.IGridNode> Updated;
 
-		public EventRunner.ObjectId Origin
+		public EventRunner.ObjectId Id
 		{
 			get
 			{
@@ -421,7 +421,7 @@ namespace Licensing
 			}
 		}
 
-		public int ViewIndex
+		public int Level
 		{
 			get
 			{
@@ -429,7 +429,7 @@ namespace Licensing
 			}
 		}
 
-		public ICollection<s4dtd.IGridNode> Items
+		public ICollection<s4dtd.IGridNode> Children
 		{
 			get
 			{
@@ -437,7 +437,7 @@ namespace Licensing
 			}
 		}
 
-		public Paths.LayoutEngine Appearance
+		public Paths.LayoutEngine Layout
 		{
 			get
 			{
@@ -445,7 +445,7 @@ namespace Licensing
 			}
 		}
 
-		public ICollection<s4dtd.ICellBehavior> Handles
+		public ICollection<s4dtd.ICellBehavior> Tools
 		{
 			get
 			{
@@ -453,7 +453,7 @@ namespace Licensing
 			}
 		}
 
-		public bool IsVisible
+		public bool IsEnabled
 		{
 			get
 			{
@@ -786,7 +786,7 @@ namespace Licensing
 		{
 			// Visuals are removed by origin before disposal, so the trackers' behaviors are no
 			// longer shown when they detach.
-			visuals.RemoveNodes(trackers.Select(tracker => tracker.Origin));
+			visuals.RemoveNodes(trackers.Select(tracker => tracker.Id));
 			foreach (IDisposable item in trackers.OfType<IDisposable>())
 			{
 				item.Dispose();
@@ -959,7 +959,7 @@ namespace Licensing
 
 		private void Hide()
 		{
-            visuals.RemoveNodes(Enumerable.Repeat(this.item.Origin, 1));
+            visuals.RemoveNodes(Enumerable.Repeat(this.item.Id, 1));
 		}
 	}
 }

@@ -12,11 +12,11 @@ namespace Licensing
 	{
 		private readonly Paths.LayoutEngine target;
 		private readonly IPositionable projection;
-		private readonly Paths.ConnectorSource source;
+		private readonly Paths.PositionOrientation2 source;
 
 
 		public PointSynchronizer(
-			Paths.ConnectorSource source,
+			Paths.PositionOrientation2 source,
 			IPositionable projection,
 			Paths.LayoutEngine target)
 		{

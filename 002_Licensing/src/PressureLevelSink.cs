@@ -13,10 +13,10 @@ namespace Licensing
     private readonly int inputUpdateThreshold = 10;
 
     private readonly ChangeableGain gainStage;
-    private readonly ISoundSourceSettings sourceSettings;
+    private readonly ProcessorArrays.SignalBuffer sourceSettings;
     private readonly SinkDataObject sink;
 
-    public PressureLevelSink(ChangeableGain target, SinkDataObject projectSignalsCombineResult, ISoundSourceSettings transferFunctionSettings, List<Agents.IWorkItem> dependencies)
+    public PressureLevelSink(ChangeableGain target, SinkDataObject projectSignalsCombineResult, ProcessorArrays.SignalBuffer transferFunctionSettings, List<Agents.IWorkItem> dependencies)
                                                                               : base(projectSignalsCombineResult)
     {
       gainStage = target;
@@ -29,9 +29,9 @@ namespace Licensing
 
       this.AddSource(sourceSettings);
 
-      this.SetInputUpdateThreshold(inputUpdateThreshold);
+      this.SetPollInterval(inputUpdateThreshold);
 
-      this.AddAffectee();
+      this.InitializeScheduler();
     }
 
     protected override void Terminate()
@@ -43,7 +43,7 @@ namespace Licensing
     /// </summary>
     protected override void UpdateSink(IList<Agents.IWorkItem> updatedSources)
     {
-      sink.InvokeDataChanging();
+      sink.CanStart();
 
       // Assumes at least one input connection; when there is none, the exception is thrown outside
       // the try block.
@@ -55,17 +55,17 @@ namespace Licensing
 
         if (eqSignal.RealLength > 1e6)
         {
-          sink.InvokeErrorOccurred();
+          sink.Reset();
         }
         else
         {
           gainStage.EquediffusiveLevel = new GainValue(1d) * eqSignal;
-          sink.InvokeDataChanged();
+          sink.Pause();
         }
       }
       catch
       {
-        sink.InvokeErrorOccurred();
+        sink.Reset();
       }
     }
   }

@@ -8,15 +8,15 @@ namespace Licensing
     /// </summary>
     internal class PressureSampleSink : Agents.Agent
     {
-        private readonly s4sin.ISoundSourceSettings widthSettings;
+        private readonly ProcessorArrays.SignalBuffer widthSettings;
 
-        private readonly s4sin.ISoundSourceSettings heightSettings;
+        private readonly ProcessorArrays.SignalBuffer heightSettings;
 
         private readonly SizedObject sizedObject;
 
         private ObservedDataObject observedObject;
 
-        public PressureSampleSink(ObservedDataObject observed, s4sin.ISoundSourceSettings widthSource, s4sin.ISoundSourceSettings heightSource, SizedObject target) : base(target)
+        public PressureSampleSink(ObservedDataObject observed, ProcessorArrays.SignalBuffer widthSource, ProcessorArrays.SignalBuffer heightSource, SizedObject target) : base(target)
         {
             observedObject = observed;
             heightSettings = heightSource;
@@ -33,7 +33,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The wrct call opens the update; a successful update ends with wrcw and any exception
+        /// The wrct call opens the update; a successful update ends with Pause and any exception
         /// ends with wrcv, and the exception is not rethrown.
         /// </summary>
         protected override void UpdateSink(IList<Agents.IWorkItem> components)
@@ -43,7 +43,7 @@ namespace Licensing
             {
                 sizedObject.Width = ComputeLevel(widthSettings.vdmw[0]);
                 sizedObject.Height = ComputeLevel(heightSettings.vdmw[0]);
-                sizedObject.wrcw();
+                sizedObject.Pause();
             }
             catch
             {
@@ -52,12 +52,12 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Throws InvalidCastException unless the spectrum is a Spectrum; UpdateSink then
+        /// Throws InvalidCastException unless the spectrum is a FilteredSpectrum; UpdateSink then
         /// takes the failure path.
         /// </summary>
         private static double ComputeLevel(s4si.TransferFunction spectrum)
         {
-            s4si.Spectrum filtered = (s4si.Spectrum)spectrum;
+            s4si.FilteredSpectrum filtered = (s4si.FilteredSpectrum)spectrum;
             double[] magnitudes = new double[filtered.gwuj.Count];
             for (int i = 0; i < magnitudes.Length; i++)
             {

@@ -12,7 +12,7 @@ namespace Licensing {
         /// Builds a channel group for the given view, source and metrics, sharing the injected
         /// route factory and calculator.
         /// </summary>
-        public s4siso.hfam CreateMeasure(s4sin.IConnectionView view, ISoundSourceItem source, IMetrics metrics) {
+        public s4siso.ILevelMeasure CreateMeasure(s4sin.IProcessor view, ISoundSourceItem source, IMetrics metrics) {
             return new FilterChannelGroup(view, source, metrics, routeFactory, calculator);
         }
     }

@@ -2,7 +2,7 @@
 namespace Licensing
 {
 	using System.Collections.Generic;
-	using BRASATRA.SoundSources.Gll;
+	using s4sogll;
 
 	/// <summary>
 	/// Defines the order of timed samples.

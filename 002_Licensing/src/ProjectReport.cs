@@ -5,7 +5,7 @@ namespace Licensing
     using System.Drawing.Drawing2D;
     using System.Linq;
     using Equalizer.Model;
-    using s4rep;
+    using S4.Report;
     using System.Collections;
 
     /// <summary>
@@ -25,7 +25,7 @@ namespace Licensing
         private readonly IHandleFactoryF themeColors;
         private readonly IPluginRegistry pluginRegistry;
         private readonly CalculationContext calculationContext;
-        public ProjectReport(IDocumentState state, DistributionView distributionView, ProjectOverviewView overviewView, FrequencyResponseView frequencyResponseView, CalculationContext context)
+        public ProjectReport(IDocumentState state, DistributionView distributionView, TopViewDock overviewView, FrequencyResponseView frequencyResponseView, CalculationContext context)
         {
             calculationContext = context;
             documentState = state;
@@ -69,11 +69,11 @@ namespace Licensing
         /// Each source gets new job parameters and a new section factory, so no state is shared
         /// between source sections.
         /// </summary>
-        IEnumerable<ReportElement> BuildSourceElements(ISoundSourceItem ssource)
+        IEnumerable<ReportItem> BuildSourceElements(ISoundSourceItem ssource)
         {
-            List<ReportElement> ssourceEles = new List<ReportElement>();
+            List<ReportItem> ssourceEles = new List<ReportItem>();
 
-            ReportJobParameters jobParameters = new ReportJobParameters();
+            DefaultReportSectionFactory jobParameters = new DefaultReportSectionFactory();
             ReportSectionFactory distanceRulerSupplier = new ReportSectionFactory(jobParameters);
 
             // The checks are tried in order and the first match wins, so a type that fits several

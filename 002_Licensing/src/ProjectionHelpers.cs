@@ -6,7 +6,7 @@ namespace Licensing
 {
 	internal static class ProjectionHelpers
 	{
-		public static IEnumerable<double> CollectValues(Paths.Bounds frame, IObservableSeries<IPanelModel> sources, IObservableSeries<IGroupNode2> zones, IObservableSeries<IExecutableNode> receivers, IObservableSeries<IPresetSource> segments)
+		public static IEnumerable<double> CollectValues(Paths.PlaneWithCoordinateSystem frame, IObservableSeries<IPanelModel> sources, IObservableSeries<IGroupNode2> zones, IObservableSeries<IExecutableNode> receivers, IObservableSeries<IPresetSource> segments)
 		{
 			// Collects the horizontal coordinate of every relevant model point after projection
 			// into the frame.
@@ -26,12 +26,12 @@ namespace Licensing
 				.Select (body => body.ymyp(EventRunner.Point3D.Zero()));
 		}
 
-		private static IEnumerable<EventRunner.Point3D> GetZoneIntersections(Paths.Bounds frame, IObservableSeries<IGroupNode2> zones)
+		private static IEnumerable<EventRunner.Point3D> GetZoneIntersections(Paths.PlaneWithCoordinateSystem frame, IObservableSeries<IGroupNode2> zones)
 		{
 			// The normal is flipped when it faces away, so the cutting line is always built with a
 			// non-negative offset.
 			bool positive 		= (frame.lttz.wijd (frame.ltty) > 0);
-			Paths.DataCursor line = new Paths.DataCursor (frame.ltty * ((positive) ? 1.0 : -1.0), Math.Abs (frame.lttz.wijd (frame.ltty)));
+			Paths.Plane line = new Paths.Plane (frame.ltty * ((positive) ? 1.0 : -1.0), Math.Abs (frame.lttz.wijd (frame.ltty)));
 			foreach (var sheet in zones.Items) {
 				var cut = Paths.RayMath.dqwy (sheet.Body, line);
 				foreach (var segment in sheet.Children) {

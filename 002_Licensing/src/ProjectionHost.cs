@@ -70,7 +70,7 @@ namespace Licensing
 			}
 		}
 
-		public Paths.Bounds LineGeometry
+		public Paths.PlaneWithCoordinateSystem LineGeometry
 		{
 			get
 			{

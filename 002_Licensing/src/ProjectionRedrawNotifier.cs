@@ -17,7 +17,7 @@ namespace Licensing
 			source.Changed += OnSourceChanged;
 		}
 
-		public Paths.Bounds Location {
+		public Paths.PlaneWithCoordinateSystem Location {
 			get {
 				return source.LineGeometry;
 			}

@@ -5,7 +5,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Drawing;
     using System.Linq;
-    using s4rep;
+    using S4.Report;
 
     /// <summary>
     /// Turns the content an external source's report provider supplies into report items,
@@ -182,19 +182,19 @@ namespace Licensing
                     switch (cell.CellType)
                     {
                         case BRASATRA.SoundSources.DllInterfaceTypes.CellType.Body:
-                            reportModelTable.SetCell(row, col, new ReportCell(S4.Report.ReportModel.CellType.Body));
+                            reportModelTable.SetFormat(row, col, new ReportCell(S4.Report.ReportModel.CellType.Body));
                             break;
                         case BRASATRA.SoundSources.DllInterfaceTypes.CellType.Header:
-                            reportModelTable.SetCell(row, col, new ReportCell(S4.Report.ReportModel.CellType.Header));
+                            reportModelTable.SetFormat(row, col, new ReportCell(S4.Report.ReportModel.CellType.Header));
                             break;
                         case BRASATRA.SoundSources.DllInterfaceTypes.CellType.Section:
-                            reportModelTable.SetCell(row, col, new ReportCell(S4.Report.ReportModel.CellType.Section));
+                            reportModelTable.SetFormat(row, col, new ReportCell(S4.Report.ReportModel.CellType.Section));
                             break;
                         case BRASATRA.SoundSources.DllInterfaceTypes.CellType.Link:
-                            reportModelTable.SetCell(row, col, new ReportCell(S4.Report.ReportModel.CellType.Link));
+                            reportModelTable.SetFormat(row, col, new ReportCell(S4.Report.ReportModel.CellType.Link));
                             break;
                         case BRASATRA.SoundSources.DllInterfaceTypes.CellType.HeaderColumnContainer:
-                            reportModelTable.SetCell(row, col, new ReportCell(S4.Report.ReportModel.CellType.HeaderColumnContainer));
+                            reportModelTable.SetFormat(row, col, new ReportCell(S4.Report.ReportModel.CellType.HeaderColumnContainer));
                             break;
                         default:
                             throw new NotImplementedException();

@@ -133,7 +133,7 @@ namespace Licensing
             private static double CalculateDistance(Paths.CurveSegment triangle, EventRunner.Point2D point)
             {
                 // Calculate the two vectors to form a plane.
-                var plane = new Paths.DataCursor(
+                var plane = new Paths.Plane(
                     triangle.get_uoos(0),
                     triangle.get_uoos(1) - triangle.get_uoos(0),
                     triangle.get_uoos(2) - triangle.get_uoos(0));

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using S4.Core;
-using BRASATRA.Sync;
-using S4.GUI.Interfaces;
-using S4.LoadSave;
 using BRASATRA.ObjectModel.Interfaces;
-using S4.SignalProc.Interfaces;
-using BRASATRA.SoundSources.Interfaces;
-using BRASATRA.Sync.Interfaces;
+using Signals;
 using System.Numerics;
 using BRASATRA.Focus.GUI.Interfaces;
 namespace Licensing
@@ -16,7 +11,7 @@ namespace Licensing
 /// Per-area optimizer target: area type, weight, target level, fall-off rules and coherent channel
 /// group assignment, saved under short keys below a caller-supplied prefix.
 /// </summary>
-internal class ReceiverAreaTargetInfo : IReceiverAreaTargetInfo, FileBundleSource, IDataKeyed, IDataVersioned, IDataNotifier
+internal class ReceiverAreaTargetInfo : IReceiverAreaTargetInfo, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
 {
 private const string AreaTypeKey = "AT";
 private const string NonAudienceKey = "NA";
@@ -40,7 +35,7 @@ private List<double> coherentChannelGroupAssign;
 private string name;
 private readonly ObjectId id = new ObjectId();
 private static readonly string modelTypeName = "TELVETIX.Focus2.Model.Optimizer.ReceiverAreaTargetInfo";
-private static readonly DataTypeVersion modelTypeVersion = new DataTypeVersion(1, 1);
+private static readonly s4lo.FormatVersion modelTypeVersion = new s4lo.FormatVersion(1, 1);
 /// <summary>
 /// Used only by the registered factory; fields stay unset until Load fills them.
 /// </summary>
@@ -206,7 +201,7 @@ return id;
 }
 }
 
-public string TypeName
+public string SerializationName
 {
 get
 {
@@ -214,7 +209,7 @@ return modelTypeName;
 }
 }
 
-public DataTypeVersion TypeVersion
+public s4lo.FormatVersion Descriptor
 {
 get
 {
@@ -242,7 +237,7 @@ SetDefaults();
 /// Files that hold the "RTLdB" key use the newer layout. Files without it fall back to the older
 /// booleans and plain doubles.
 /// </summary>
-public void Load(IDataReader data, IDataKey key, IDataReadContext context)
+public void Load(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.LoadState context)
 {
 int storedAreaType;
 int storedMode;
@@ -297,7 +292,7 @@ data.xtqq(key + NameKey, out name, "");
 /// Writes both layouts, so a reader of either one finds its keys. Keep the duplicate keys in step
 /// with Load.
 /// </summary>
-public void Save(IDataReader data, IDataKey key, IDataWriter writer)
+public void Save(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.SaveState writer)
 {
 data.xtou(key + AreaTypeKey, (int)areaType);
 data.xtou(key + NonAudienceKey, areaType == AreaType.NonAudience);
@@ -337,10 +332,10 @@ CoherentChannelGroupAssign = new List<double>()
 /// </summary>
 internal static void RegisterType()
 {
-ModelStore.ymli(modelTypeName, modelTypeVersion, new ModelFactory(CreateInstance));
+s4lo.ColorServices.ymli(modelTypeName, modelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
 }
 
-private static FileBundleSource CreateInstance()
+private static s4lo.IPersistable CreateInstance()
 {
 return new ReceiverAreaTargetInfo();
 }

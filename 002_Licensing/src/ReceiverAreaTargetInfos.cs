@@ -1,12 +1,7 @@
 using S4.Core;
-using BRASATRA.Sync;
-using S4.GUI.Interfaces;
-using S4.LoadSave;
 using BRASATRA.ObjectModel.Interfaces;
 using System.Collections.Generic;
-using S4.SignalProc.Interfaces;
-using BRASATRA.SoundSources.Interfaces;
-using BRASATRA.Sync.Interfaces;
+using Signals;
 using BRASATRA.Focus.GUI.Interfaces;
 namespace Licensing
 {
@@ -14,14 +9,14 @@ namespace Licensing
 /// Holds the target infos for all areas and reports a change when the list is replaced or any item
 /// changes.
 /// </summary>
-internal class ReceiverAreaTargetInfos : DataObjectBase, ITargetInfoList, IComponent, FileBundleSource, IDataKeyed, IDataVersioned, IDataNotifier
+internal class ReceiverAreaTargetInfos : Agents.DataObject, ITargetInfoList, Agents.IWorkItem, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
 {
 private const string TargetInfosKey = "_targetInfos";
 private const string ModelTypeName = "TELVETIX.Focus2.Model.Optimizer.ReceiverAreaTargetInfos";
 private readonly object syncRoot = new object();
 private readonly ObjectId id = new ObjectId();
 private List<ReceiverAreaTargetInfo> targetInfos = new List<ReceiverAreaTargetInfo>();
-private static readonly DataTypeVersion ModelTypeVersion = new DataTypeVersion(1, 0);
+private static readonly s4lo.FormatVersion ModelTypeVersion = new s4lo.FormatVersion(1, 0);
 public ReceiverAreaTargetInfos() : base((DataObjectType)3)
 {
 }
@@ -46,7 +41,7 @@ return id;
 }
 }
 
-public string TypeName
+public string SerializationName
 {
 get
 {
@@ -54,7 +49,7 @@ return ModelTypeName;
 }
 }
 
-public DataTypeVersion TypeVersion
+public s4lo.FormatVersion Descriptor
 {
 get
 {
@@ -84,23 +79,23 @@ return new List<ReceiverAreaTargetInfo>(targetInfos);
 }
 }
 
-public void Load(IDataReader data, IDataKey key, IDataReadContext context)
+public void Load(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.LoadState context)
 {
 // Fills the current list in place and adds no change handlers to the loaded items.
-ModelStore.ymli(targetInfos, data, key + TargetInfosKey, context);
+s4lo.ColorServices.ymli(targetInfos, data, key + TargetInfosKey, context);
 }
 
-public void Save(IDataReader data, IDataKey key, IDataWriter writer)
+public void Save(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.SaveState writer)
 {
-ModelStore.ymli(targetInfos, data, key + TargetInfosKey, writer);
+s4lo.ColorServices.ymli(targetInfos, data, key + TargetInfosKey, writer);
 }
 
 internal static void RegisterType()
 {
-ModelStore.ymli(ModelTypeName, ModelTypeVersion, new ModelFactory(CreateInstance));
+s4lo.ColorServices.ymli(ModelTypeName, ModelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
 }
 
-private static FileBundleSource CreateInstance()
+private static s4lo.IPersistable CreateInstance()
 {
 return new ReceiverAreaTargetInfos();
 }

@@ -1,9 +1,8 @@
 using BRASATRA.Focus.GUI.Interfaces;
-using BRASATRA.Focus.Product.Interfaces;
 using Geometry;
 using S4.Core;
 using Point3D = S4.Core.Point3D;
-using BRASATRA.SoundSources.Interfaces;
+using S4.SignalNetwork.Objects.Interfaces;
 namespace Licensing
 {
 /// <summary>
@@ -14,7 +13,7 @@ internal class ReceiverOrientation : IReceiverOrientation
 {
 private readonly Point3D position;
 private readonly Point3D forward;
-private readonly OrientationData orientation;
+private readonly Orientation orientation;
 public ReceiverOrientation(ISoundSourceItem item)
 {
 // Forward is always the +X axis; the rotation supplies the actual heading.
@@ -22,7 +21,7 @@ forward = new Point3D(1d, 0d, 0d);
 position =
 new Point3D(item.End.qrpm, item.End.qrpn, item.End.qrpo);
 orientation =
-new OrientationData((IForceConstraint)RotationFactory.ComposeZThenY(item.Start.grdi.dvvl, item.Start.grdk.dvvl));
+new Orientation((IForceConstraint)RotationFactory.ComposeZThenY(item.Start.grdi.dvvl, item.Start.grdk.dvvl));
 }
 
 public Point3D Position
@@ -33,7 +32,7 @@ return position;
 }
 }
 
-public OrientationData Orientation
+public Orientation Orientation
 {
 get
 {

@@ -43,7 +43,7 @@ namespace Licensing
 		}
 
 		// Public instance properties
-		public Paths.Bounds LineGeometry 
+		public Paths.PlaneWithCoordinateSystem LineGeometry 
 		{
 			get {
 				return frame.Frame;

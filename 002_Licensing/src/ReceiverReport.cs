@@ -4,7 +4,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Drawing;
     using Equalizer.Model;
-    using s4rep;
+    using S4.Report;
     using BRASATRA.Focus;
 
     /// <summary>
@@ -35,8 +35,8 @@ namespace Licensing
                 reportContent.Add(receiverInfoSectionReport);
                 receiverInfoSectionReport.Title = Strings.ExportReceivers;
 
-                receiverInfoSectionReport.AddChild(BuildReceiverTable());
-                receiverInfoSectionReport.AddChild(BuildResponseImage());
+                receiverInfoSectionReport.Add(BuildReceiverTable());
+                receiverInfoSectionReport.Add(BuildResponseImage());
 
             }
             return reportContent;
@@ -44,7 +44,7 @@ namespace Licensing
 
         protected override IEnumerable<string> Tags()
         {
-            return new List<string> { "Reiceiver" };
+            return new List<string> { "Receiver" };
         }
 
         private ReportImage BuildResponseImage()
@@ -77,12 +77,12 @@ namespace Licensing
                 {
                     if (i == 0) //heading row
                     {
-                        table.SetCell(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
+                        table.SetFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
                     }
                     else if (j == 0) //label column
                     {
                         ReportCell cellStyle = new ReportCell(Color.FromArgb(255,220,220,220), SeriesPenFactory.GetColor(documentState.Receivers[i - 1].Number, false, false, false), CellStyle.Italic);
-                        table.SetCell(i, j, cellStyle);
+                        table.SetFormat(i, j, cellStyle);
                     }
 
                     table.SetContent(i, j, new ReportCellText(cellsContent[i][j]));

@@ -1,16 +1,16 @@
 using System.Collections.Generic;
 using BRASATRA.Plugin.Report;
 using S4.Report.ReportModel;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {
     /// <summary>
     /// Holds cell settings until Commit writes them into the grid in a single step.
     /// </summary>
-    internal class ReportCell : ICellReport, ICell
+    internal class CellReport : ICellReport, ICell
     {
-        private readonly ReportGrid table;
+        private readonly ReportTable table;
         private readonly int rowIndex;
         private readonly int cellIndex;
 
@@ -53,7 +53,7 @@ namespace Licensing
 
         private string text = "";
 
-        public ReportCell(int rowIndex, int cellIndex, ReportGrid table)
+        public CellReport(int rowIndex, int cellIndex, ReportTable table)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(table, "table");
             this.cellIndex = cellIndex;

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {
@@ -9,9 +9,9 @@ namespace Licensing
     [Export]
     internal class ReportCellFactory : ICellFactory
     {
-        public ICellReport CreateCell(int rowIndex, int cellIndex, ReportGrid table)
+        public ICellReport CreateCell(int rowIndex, int cellIndex, ReportTable table)
         {
-            return new ReportCell(rowIndex, cellIndex, table);
+            return new CellReport(rowIndex, cellIndex, table);
         }
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using BRASATRA.Plugin.Report;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using BRASATRA.Plugin.Report;
 using S4.Report.ReportModel;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {

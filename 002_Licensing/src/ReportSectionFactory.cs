@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {

@@ -1,6 +1,6 @@
 using System;
 using BRASATRA.Plugin.Report;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {
@@ -8,16 +8,16 @@ namespace Licensing
     /// Wraps a report grid and builds its cells up front; the grid is available only after
     /// Configure.
     /// </summary>
-    internal class ReportTable : ITableReport, ITable
+    internal class TableReport : ITableReport, ITable
     {
-        private readonly ReportGrid table;
+        private readonly ReportTable table;
         private readonly ICellFactory cellBuilderFactory;
         private ICellReport[,] cells;
         private bool configured;
         private double? width;
         private bool evenlySpacedColumns;
 
-        public ReportTable(int rows, int columns, s4rep.ReportSectionFactory tableFactory, ICellFactory cellBuilderFactory)
+        public TableReport(int rows, int columns, s4rep.ReportSectionFactory tableFactory, ICellFactory cellBuilderFactory)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(tableFactory, "tableFactory");
             Validation.ArgumentGuard.ThrowIfNullNamed(cellBuilderFactory, "cellBuilderFactory");
@@ -42,7 +42,7 @@ namespace Licensing
             return cells[row, column];
         }
 
-        public ReportGrid GetTable()
+        public ReportTable GetTable()
         {
             if (!configured)
             {

@@ -21,7 +21,7 @@ namespace Licensing
 
         public ITableReport CreateTable(int rows, int columns)
         {
-            return new ReportTable(rows, columns, tableFactory, cellBuilderFactory);
+            return new TableReport(rows, columns, tableFactory, cellBuilderFactory);
         }
     }
 }

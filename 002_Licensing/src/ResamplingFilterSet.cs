@@ -11,7 +11,7 @@ namespace Licensing
 
         private readonly tfjs transferFunctionResampler;
 
-        private IList<ChannelInfo> routes;
+        private IList<TransferFunction> routes;
 
         public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, SignalContext targetFrequencies)
         {
@@ -28,7 +28,7 @@ namespace Licensing
             this.Routes = inputFilters.Routes.Select(route => this.Resample(route)).ToList();
         }
 
-        public IList<ChannelInfo> Routes
+        public IList<TransferFunction> Routes
         {
             get
             {
@@ -45,7 +45,7 @@ namespace Licensing
         /// The scale reported by the resampler is discarded; only the resampled response is kept,
         /// one per input route in the same order.
         /// </summary>
-        private ChannelInfo Resample(ChannelInfo route)
+        private TransferFunction Resample(TransferFunction route)
         {
             double scale;
 

@@ -32,7 +32,7 @@ namespace Licensing {
         /// <summary>
         /// Passes the current Parent so that nested builds also go through the decorators.
         /// </summary>
-        public IEditableDocument Build( SystemItemBase source, EngineHandle engine, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings otherSettings, GlobalNetwork network, IValueHolder3 selection ) {
+        public IEditableDocument Build( SystemItemBase source, EngineHandle engine, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer otherSettings, GlobalNetwork network, IValueHolder3 selection ) {
             return new LoudspeakerSource( source, engine, metrics, settings, otherSettings, network, selection, this.dataSheetCurveDrawer, this.Parent, this.audioSignalPathVisibilitySetter, this.audioSignalPathRemovingSetter );
         }
     }

@@ -128,7 +128,7 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="ProfileFlowBase.OnEnter" />
 		/// </summary>
-		public override void OnEnter(ObjectId pole, Point2D site)
+		public override void OnEntered(ObjectId pole, Point2D site)
 		{
 			Presenter.ViewMode = Status.Crystal;
 		}
@@ -136,7 +136,7 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="ProfileFlowBase.OnLeftButtonDown" />
 		/// </summary>
-		public override void OnLeftButtonDown(ObjectId pole, Point2D site)
+		public override void OnDragStarted(ObjectId pole, Point2D site)
 		{
 			dragCommand.Show();
 			StartDrag();
@@ -147,7 +147,7 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="ProfileFlowBase.OnDrag" />
 		/// </summary>
-		public override void OnDrag(ObjectId pole, Point2D site)
+		public override void OnDragged(ObjectId pole, Point2D site)
 		{
 			EnsureDragging();
 			TrackDrag(handleTracker.WrapPoint(site));
@@ -156,7 +156,7 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="ProfileFlowBase.OnRelease" />
 		/// </summary>
-		public override void OnRelease(ObjectId pole, Point2D site)
+		public override void OnDragEnded(ObjectId pole, Point2D site)
 		{
 			// The drag ends before the last point is tracked; TrackDrag does not check the
 			// dragging flag, so this order does not fail.
@@ -169,7 +169,7 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="ProfileFlowBase.OnCancel" />
 		/// </summary>
-		public override void OnCancel(ObjectId pole, Point2D site)
+		public override void OnReleased(ObjectId pole, Point2D site)
 		{
 			EventRaiser.Raise(committed);
 		}

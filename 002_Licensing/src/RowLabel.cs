@@ -24,12 +24,12 @@ namespace Licensing
 			};
 		}
 
-		public override System.Collections.Generic.ICollection<ILabel> Labels => labels;
+		public override System.Collections.Generic.ICollection<ILabel> lezh => labels;
 
-		public override Alignment2 DefaultLineStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => Alignment2.Top;
 
-		public override Alignment2 DefaultFillStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => Alignment2.Top;
 
-		public override Alignment2 DefaultTextStyle => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => Alignment2.Top;
 	}
 }

@@ -1,5 +1,5 @@
 using Equalizer.Model;
-using s4rep;
+using S4.Report;
 
 namespace Licensing
 {

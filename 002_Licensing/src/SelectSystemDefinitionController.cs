@@ -69,9 +69,9 @@ namespace Licensing
             ISelectionBinding flagFilter;
             try
             {
-                // GetFirst takes the first match for the name. The result is handed to the query
+                // plcj takes the first match for the name. The result is handed to the query
                 // model as its starting item.
-                IQueryResult currentDefinition = standardQueryObjectFactory.CreateForName(createSoundSourceItemSelection.Text).GetFirst();
+                IQueryResult currentDefinition = standardQueryObjectFactory.CreateForName(createSoundSourceItemSelection.Text).plcj();
 
                 this.queryModel = queryModelFactory.Create(false, null, currentDefinition);
 
@@ -89,7 +89,7 @@ namespace Licensing
 
                 flagFilter = flagFilterControllerFactory.CreateItemSelectionSync(flags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
             }
-            catch (DatabaseException ex)
+            catch (bbbk ex)
             {
                 System.Console.WriteLine(ex.Message);
                 databaseErrorMessageBoxController.Show();

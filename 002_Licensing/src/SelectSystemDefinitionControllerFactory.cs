@@ -7,6 +7,7 @@ namespace Licensing
 	using s4sy;
 	using global::Geometry;
 	using App.Ui;
+	using BRASATRA.Focus.GUI.Interfaces;
 
 	/// <summary>
 	/// Factory for <see cref="SelectSystemDefinitionController"/>

@@ -22,7 +22,7 @@ namespace Licensing
             this.projectionFactory = circleMechanismVisuFactory;
         }
 
-        public IEnumerable<IBackground> wuon(IFrameSource flagging, int layerPosition, int layerVisuBaseItemId)
+        public IEnumerable<IBackground> CreateItems(IFrameSource flagging, int layerPosition, int layerVisuBaseItemId)
         {
             var outputVisu = this.projectionFactory.CreateProjection(this.projectionPlane, this.perspective, EventRunner.Point3D.Zero());
 

@@ -58,13 +58,13 @@ namespace Licensing {
         /// </summary>
         public ICollection<IGridNode> Children => new List<IGridNode>();
 
-        public LayoutEngine Bounds => bounds;
+        public LayoutEngine Layout => bounds;
 
         public ICollection<ICellBehavior> Tools => tools;
 
         public bool IsEnabled => true;
 
-        public ObjectId Attributes => attributes;
+        public ObjectId Id => attributes;
 
         /// <summary>
         /// The level is read from eqData on every access, not cached as ConstraintNode does.
@@ -76,7 +76,7 @@ namespace Licensing {
         /// delegate is retried until no other thread has replaced the field in between, so
         /// concurrent subscribe and unsubscribe calls never lose a handler.
         /// </summary>
-        public event Action<IGridNode, ICollection<IGridNode>> ChildrenChanged {
+        public event Action<IGridNode, ICollection<IGridNode>> ChildrenAdded {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
@@ -97,7 +97,7 @@ namespace Licensing {
             }
         }
 
-        public event Action<IGridNode, ICollection<IGridNode>> ToolsChanged {
+        public event Action<IGridNode, ICollection<IGridNode>> ChildrenRemoved {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
@@ -114,95 +114,95 @@ namespace Licensing {
                     Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Invalidated {
-            add {
-                Action<IGridNode> initialValue = invalidated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = invalidated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> ToolsUpdated {
-            add {
-                Action<IGridNode> initialValue = toolsUpdated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = toolsUpdated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Activated {
-            add {
-                Action<IGridNode> initialValue = activated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = activated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-        }
-
-        public event Action<IGridNode> Deactivated {
-            add {
-                Action<IGridNode> initialValue = deactivated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
-                } while ((object)initialValue != comparand);
-            }
-            remove {
-                Action<IGridNode> initialValue = deactivated;
-                Action<IGridNode> newValue;
-                do {
-                    Action<IGridNode> comparand = initialValue;
-                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
-                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
             }
         }
 
         public event Action<IGridNode> Changed {
+            add {
+                Action<IGridNode> initialValue = invalidated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = invalidated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> ToolsChanged {
+            add {
+                Action<IGridNode> initialValue = toolsUpdated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = toolsUpdated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> EnabledChanged {
+            add {
+                Action<IGridNode> initialValue = activated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = activated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> LevelChanged {
+            add {
+                Action<IGridNode> initialValue = deactivated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+            remove {
+                Action<IGridNode> initialValue = deactivated;
+                Action<IGridNode> newValue;
+                do {
+                    Action<IGridNode> comparand = initialValue;
+                    newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
+                    initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
+                } while ((object)initialValue != comparand);
+            }
+        }
+
+        public event Action<IGridNode> Updated {
             add {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;

@@ -27,8 +27,8 @@ namespace Licensing {
         private IModelBuilder modelBuilder;
         private s4gi.MessageBoxFactoryBase dialogService;
         private IMetrics calcSettings;
-        private s4sin.ISoundSourceSettings soundSourceInput;
-        private s4sin.ISoundSourceSettings referenceInput;
+        private s4sin.SignalBuffer soundSourceInput;
+        private s4sin.SignalBuffer referenceInput;
         private GlobalNetwork globalNetwork;
         private bool isDirty;
         private bool allSourcesLoaded = true;
@@ -46,7 +46,7 @@ namespace Licensing {
 
         #region public methods
 
-        public SoundArray(IMetrics calcSettings, s4sin.ISoundSourceSettings soundSourceInput, s4sin.ISoundSourceSettings referenceInput, GlobalNetwork globalNetwork, IValueHolder3 boxHighlighting, IDocumentStore documentStore, IProjectSettings applicationCustomization)
+        public SoundArray(IMetrics calcSettings, s4sin.SignalBuffer soundSourceInput, s4sin.SignalBuffer referenceInput, GlobalNetwork globalNetwork, IValueHolder3 boxHighlighting, IDocumentStore documentStore, IProjectSettings applicationCustomization)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(calcSettings, "calcSettings");
             Validation.ArgumentGuard.ThrowIfNullNamed(soundSourceInput, "soundSourceInput");
@@ -219,7 +219,7 @@ namespace Licensing {
             }
         }
 
-        public void ApplyStyle(s4sin.ISoundSourceSettings sourceSettings, s4sin.ISoundSourceSettings referenceSettings, GlobalNetwork network)
+        public void ApplyStyle(s4sin.SignalBuffer sourceSettings, s4sin.SignalBuffer referenceSettings, GlobalNetwork network)
         {
             soundSourceInput = sourceSettings;
             referenceInput = referenceSettings;

@@ -291,7 +291,7 @@ namespace Licensing
         {
             foreach (IEditableItem item in items)
             {
-                mappingSinks[item].ypka();
+                mappingSinks[item].Stop();
                 lock (syncRoot)
                 {
                     // Unhook before disposing the worker so a late Changed event cannot start a

@@ -41,9 +41,9 @@ namespace Licensing
     {
       calculationResult.FilteredTransferFunctions = calculationResult.TransferFunctions.Select(transferFunction =>
       {
-        // Each transfer function must in fact be a Spectrum, or the cast throws
+        // Each transfer function must in fact be a FilteredSpectrum, or the cast throws
         // InvalidCastException.
-        var filtered = new Spectrum((Spectrum)transferFunction);
+        var filtered = new FilteredSpectrum((FilteredSpectrum)transferFunction);
         if (!filtered.FrequencyScale.IsEqual(acousticSourceCalculationFrequencyScale))
         {
           filtered = this.radiationCalculator.Multiply(filtered, acousticSourceCalculationFrequencyScale);

@@ -8,7 +8,7 @@ namespace Licensing
     internal class SoundSourceData
     {
         public SoundSourceData(
-            s4sin.ISoundSourceSettings spectraDataObject,
+            s4sin.SignalBuffer spectraDataObject,
             ThreadSafeDoubleList soundSourceInputDelaysDataObject)
         {
             // Both arguments are checked before any assignment, so a partly built object is never
@@ -19,7 +19,7 @@ namespace Licensing
             this.SoundSourceInputDelays = soundSourceInputDelaysDataObject;
         }
 
-        public s4sin.ISoundSourceSettings Spectra { get; private set; }
+        public s4sin.SignalBuffer Spectra { get; private set; }
 
         public ThreadSafeDoubleList SoundSourceInputDelays { get; private set; }
     }

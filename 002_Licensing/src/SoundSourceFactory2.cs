@@ -71,7 +71,7 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
     /// <summary>
     /// Picks the builder by the concrete definition type; any other type throws ArgumentException.
     /// </summary>
-    public ISoundSourceItem CreateSoundSource(IMediaInfo soundSource, IMetrics programVersion, ISoundSourceSettings soundSourceGuid, ISoundSourceSettings fileGuid, GlobalNetwork initializationValues, IValueHolder3 saveFileVersion)
+    public ISoundSourceItem CreateSoundSource(IMediaInfo soundSource, IMetrics programVersion, SignalBuffer soundSourceGuid, SignalBuffer fileGuid, GlobalNetwork initializationValues, IValueHolder3 saveFileVersion)
     {
         SystemItemBase baseSoundSource = FindDefinition(soundSource);
         var soundSourceDllInterface = ToDefinitionKey(baseSoundSource);
@@ -98,7 +98,7 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
         throw new System.ArgumentException("Unknown implementation of abstract class SystemDefinition.");
     }
 
-    public ISoundSourceItem CreateSoundSourceWithoutStyle(IMediaInfo soundSource, IMetrics programVersion, ISoundSourceSettings soundSourceGuid, ISoundSourceSettings fileGuid, GlobalNetwork initializationValues)
+    public ISoundSourceItem CreateSoundSourceWithoutStyle(IMediaInfo soundSource, IMetrics programVersion, SignalBuffer soundSourceGuid, SignalBuffer fileGuid, GlobalNetwork initializationValues)
     {
         // Returns null-typed input when the definition is not a PlainSystemItem, because of the as
         // cast.

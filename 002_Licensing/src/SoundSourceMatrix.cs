@@ -6,7 +6,7 @@ namespace Licensing
     /// <summary>
     /// A simple implementation of a sound source input matrix.
     /// </summary>
-    internal class SoundSourceMatrix : s4sin.IChangeNotifier, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, IGridMover
+    internal class SoundSourceMatrix : s4sin.IChangeNotifier, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter, IGridMover
     {
         /// <summary>
         /// The number of inputs in this matrix.
@@ -30,7 +30,7 @@ namespace Licensing
                     // event.
                     if (newCount != matrix.InputPorts.Count)
                     {
-                        matrix.hmvw(newCount);
+                        matrix.ResizeInputs(newCount);
                         livevalschanged = true;
                         // Resizing drops or adds rows, so the routing is laid out again while
                         // still under the lock.
@@ -61,7 +61,7 @@ namespace Licensing
                         if (matrix.InputPorts.Count == matrix.OutputPorts.Count)
                         {
                             var n = value; // Make sure all sources are assigned.
-                            matrix.hmvw(n, n);
+                            matrix.ResizePorts(n, n);
                             DistributeInputs();
                             changes |= ChangeFlags.RowCount | ChangeFlags.ColumnCount | ChangeFlags.CellCount;
                         }
@@ -73,13 +73,13 @@ namespace Licensing
                             var newOuputCount = Math.Min(newInputCnt, matrix.InputPorts.Count);
                             if (newOuputCount != matrix.InputPorts.Count)
                             {
-                                matrix.hmvw(newOuputCount, newInputCnt);
+                                matrix.ResizePorts(newOuputCount, newInputCnt);
                                 changes |= ChangeFlags.RowCount | ChangeFlags.ColumnCount;
                             }
                             else
                             {
                                 // The input count is unaffected, so only the columns are resized.
-                                matrix.hmvx(newInputCnt);
+                                matrix.ResizeOutputs(newInputCnt);
                                 changes |= ChangeFlags.ColumnCount;
                             }
                             DistributeInputs();
@@ -95,12 +95,12 @@ namespace Licensing
         /// <summary>
         /// The underlying matrix
         /// </summary>
-        public s4sin.IConnectionView Matrix
+        public s4sin.IProcessor Matrix
         {
             get { return matrix; }
         }
 
-        public s4si.DecibelLevel Evaluate(s4sin.ConnectionRequest ss, s4si.TransferFunction groups, out bool unconnected)
+        public s4si.DecibelLevel Evaluate(s4sin.Input ss, s4si.TransferFunction groups, out bool unconnected)
         {
             // The evaluation runs under the lock so that it never sees a resize in progress.
             lock (syncRoot)
@@ -133,12 +133,16 @@ namespace Licensing
         readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
         public EventRunner.ObjectId Id { get { return id; } }
 
-        public string ModelName { get { return TypeName; } }
+        public string SerializationName { get { return TypeName; } }
 
-        private static readonly s4lo.DataTypeVersion version = new s4lo.DataTypeVersion(1, 0);
+        private static readonly s4lo.FormatVersion version = new s4lo.FormatVersion(1, 0);
 
         public event Action<ChangeFlags> Changed;
         public event Action Refreshed;
+
+        event Action s4sin.IChangeNotifier.Changed { add { Refreshed += value; } remove { Refreshed -= value; } }
+
+        s4sin.IProcessor s4sin.IChangeNotifier.UnderlyingProcessor => matrix;
 
         /// <summary>
         /// This constructor is only for the factory, which creates an instance before LoadFrom
@@ -160,7 +164,7 @@ namespace Licensing
         public ICollection<int> GetConnections(int outputIndex)
         {
             // This read does not take the lock.
-            return matrix.hmvv(outputIndex);
+            return matrix.DisconnectOutput(outputIndex);
         }
 
         /// <summary>
@@ -176,9 +180,9 @@ namespace Licensing
             {
                 // A notice is raised only when the pair exists. A missing pair leaves the matrix
                 // as it was and raises nothing.
-                if (matrix.hmvv(outputIndex).Contains(inputIndex))
+                if (matrix.GetConnections(outputIndex).Contains(inputIndex))
                 {
-                    matrix.hmvv(inputIndex);
+                    matrix.DisconnectOutput(inputIndex);
                     changed = true;
                 }
             }
@@ -197,9 +201,9 @@ namespace Licensing
             lock (syncRoot)
             {
                 // A pair that already exists is not added twice and raises no notice.
-                if (!matrix.hmvv(outputIndex).Contains(inputIndex))
+                if (!matrix.GetConnections(outputIndex).Contains(inputIndex))
                 {
-                    matrix.hmvv(outputIndex, inputIndex);
+                    matrix.Connect(outputIndex, inputIndex);
                     changed = true;
                 }
             }
@@ -219,7 +223,7 @@ namespace Licensing
             NotifyChangeEvents(ChangeFlags.CellCount);
         }
 
-        public s4lo.DataTypeVersion Version
+        public s4lo.FormatVersion Descriptor
         {
             get
             {
@@ -240,7 +244,7 @@ namespace Licensing
                 var outputCnt = matrix.InputPorts.Count;
                 var result = new List<ConnectionSnapshot.ConnectionEntry>();
                 for (int i = 0; i < outputCnt; ++i)
-                    foreach (var j in matrix.hmvv(i)) result.Add(new ConnectionSnapshot.ConnectionEntry(i, j));
+                    foreach (var j in matrix.GetConnections(i)) result.Add(new ConnectionSnapshot.ConnectionEntry(i, j));
                 return new ConnectionSnapshot(outputCnt, matrix.OutputPorts.Count, result);
             }
         }
@@ -265,19 +269,19 @@ namespace Licensing
                     outputs[i.xfkm] = i.xfkl;
                     if (i.xfkm < matrix.OutputPorts.Count)
                     {
-                        if (!matrix.hmvv(i.xfkl).Contains(i.xfkm))
+                        if (!matrix.GetConnections(i.xfkl).Contains(i.xfkm))
                         {
                             matrixchanged = true;
                             break;
                         }
-                        matrix.hmvv(i.xfkl, i.xfkm);
+                        matrix.Connect(i.xfkl, i.xfkm);
                     }
                 }
                 // Any assigned cell whose key is missing from the snapshot, or maps to a different
                 // row, marks the matrix as changed.
                 for (int outputIndex = 0; outputIndex < matrix.InputPorts.Count; ++outputIndex)
                 {
-                    foreach (int assignedInputIndex in matrix.hmvv(outputIndex))
+                    foreach (int assignedInputIndex in matrix.GetConnections(outputIndex))
                     {
                         int listOutsideInput;
                         if (outputs.TryGetValue(assignedInputIndex, out listOutsideInput))
@@ -303,31 +307,31 @@ namespace Licensing
             lock (syncRoot)
             {
                 for (int i = 0; i < matrix.OutputPorts.Count; ++i)
-                    matrix.hmvv(i);
+                    matrix.DisconnectOutput(i);
                 // Rows are resized only after clearing and before the pairs are re-added, so that
                 // indexes beyond the old size are valid.
                 if (pairs.ubde != matrix.InputPorts.Count)
                 {
-                    matrix.hmvw(pairs.ubde);
+                    matrix.ResizeInputs(pairs.ubde);
                     changed |= ChangeFlags.RowCount;
                 }
                 foreach (var i in pairs.ogoo())
                     if (i.xfkm < matrix.OutputPorts.Count)
-                        matrix.hmvv(i.xfkl, i.xfkm);
+                        matrix.Connect(i.xfkl, i.xfkm);
             }
             NotifyChangeEvents(changed); // sent only once.
 
         }
 
-        public void LoadFrom(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataReadContext context)
+        public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
         {
             // This replaces the matrix outright, without the lock and without raising a notice.
-            matrix = (s4sin.MatrixMxNProcessor)s4lo.ModelStore.ymli(reader, key + RoutingMatrixXmlNodeName, context);
+            matrix = (s4sin.MatrixMxNProcessor)s4lo.ColorServices.ymli(reader, key + RoutingMatrixXmlNodeName, context);
         }
 
-        public void Save(s4lo.IDataReader reader, s4lo.IDataKey key, s4lo.IDataWriter writer)
+        public void Save(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.SaveState writer)
         {
-            s4lo.ModelStore.ymli(matrix, reader, key + RoutingMatrixXmlNodeName, writer);
+            s4lo.ColorServices.ymli(matrix, reader, key + RoutingMatrixXmlNodeName, writer);
         }
 
         private void DistributeInputs()
@@ -345,7 +349,7 @@ namespace Licensing
             for (int outputIndex = 0; outputIndex < (devider + 1) * cnt; ++outputIndex)
             {
                 var inputIndex = outputIndex / (devider + 1);
-                matrix.hmvv(inputIndex, outputIndex);
+                matrix.Connect(inputIndex, outputIndex);
             }
 
             // The remaining outputs go devider at a time to the inputs from cnt onwards. If
@@ -354,7 +358,7 @@ namespace Licensing
             for (int inputIndex = 0; inputIndex < outputCount - (devider + 1) * cnt; ++inputIndex)
             {
                 var outputIndex = cnt + inputIndex / devider;
-                matrix.hmvv(outputIndex, inputIndex + (devider + 1) * cnt);
+                matrix.GetConnections(outputIndex, inputIndex + (devider + 1) * cnt);
             }
         }
 
@@ -371,10 +375,10 @@ namespace Licensing
         internal static void Register()
         {
             // This must run before loading, so that the store can create instances under TypeName.
-            s4lo.ModelStore.ymli(TypeName, version, new s4lo.ModelFactory(CreateInstance));
+            s4lo.ColorServices.ymli(TypeName, version, new s4lo.ColorFactoryDelegate(CreateInstance));
         }
 
-        private static s4lo.FileBundleSource CreateInstance()
+        private static s4lo.IPersistable CreateInstance()
         {
             return new SoundSourceMatrix();
         }

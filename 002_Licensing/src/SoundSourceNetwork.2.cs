@@ -1,8 +1,7 @@
-using Matrices = S4.Geometry.Vectors.Matrices;
-using SignalNetwork = ProcessorArrays;
+using Matrices = Equalizer.Model;
 using SignalProc = Signals;
-using LoadSave = S4.LoadSave;
-using LocationICs = BRASATRA.Sync.NoSql.LineDim.LocationICs;
+using LoadSave = s4lo;
+using LocationICs = s4sogll;
 using System;
 using System.Numerics;
 using System.Collections.Generic;
@@ -31,22 +30,22 @@ namespace Licensing
             public const string ActiveFilterModeKey = "ActiveFilterMode";
             public const string VeqKey = "VEQ";
 
-            public static LoadSave.DataTypeVersion Version
+            public static LoadSave.FormatVersion Version
             {
                 get { return version; }
             }
 
-            private static readonly LoadSave.DataTypeVersion version = new LoadSave.DataTypeVersion(1, 0);
+            private static readonly LoadSave.FormatVersion version = new LoadSave.FormatVersion(1, 0);
         }
 
         private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
-        private SignalNetwork.ChangeableGain maxPowerGain;
+        private s4sin.ChangeableGain maxPowerGain;
         private Matrices.IPathSource veq;
-        private SignalNetwork.ChangeableMatrix1xN inputMatrix;
+        private s4sin.ChangeableMatrix1xN inputMatrix;
         private readonly object syncRoot = new object();
         private List<IIndexer> indexers;
         private SoundSourceMatrix matrix;
-        private SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter> filters;
+        private s4sin.ProcessorArray<s4sin.ChangeableFilter> filters;
         private IAudioProject project;
         private SignalProc.SignalContext filterTemplate;
         private ChangeKind changes;
@@ -76,12 +75,12 @@ namespace Licensing
             matrix = new SoundSourceMatrix(0, 0);
             matrix.Changed += OnMatrixChanged;
             veq = new Matrices.IPathSource(new SignalProc.tfmd());
-            inputMatrix = new SignalNetwork.ChangeableMatrix1xN(0);
-            filters = new SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter>();
+            inputMatrix = new s4sin.ChangeableMatrix1xN(0);
+            filters = new s4sin.ProcessorArray<s4sin.ChangeableFilter>();
             filterTemplate = template;
-            maxPowerGain = new SignalNetwork.ChangeableGain();
-            SignalNetwork.ConnectionFactory.Create(veq.UnderlyingProcessor, veq.UnderlyingProcessor.OutputPorts[0], maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.InputPorts[0]);
-            SignalNetwork.ConnectionFactory.Create(maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.OutputPorts[0], inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.InputPorts[0]);
+            maxPowerGain = new s4sin.ChangeableGain();
+            s4sin.ConnectionFactory.Create(veq.UnderlyingProcessor, veq.UnderlyingProcessor.OutputPorts[0], maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.InputPorts[0]);
+            s4sin.ConnectionFactory.Create(maxPowerGain.UnderlyingProcessor, maxPowerGain.UnderlyingProcessor.OutputPorts[0], inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.InputPorts[0]);
             CreateBypassResponse(filterTemplate);
             filterSets = new List<FilterSet>();
             mode = FilterMode.Bypass;
@@ -104,7 +103,7 @@ namespace Licensing
             }
         }
 
-        public static LoadSave.DataTypeVersion Version
+        public static LoadSave.FormatVersion Version
         {
             get
             {
@@ -117,26 +116,26 @@ namespace Licensing
         /// value is read as Bypass. An active set that fails to read becomes null. Event handlers
         /// are hooked last, once project and matrix are loaded.
         /// </summary>
-        public void Load(LoadSave.IDataReader reader, LoadSave.IDataKey key, LoadSave.IDataReadContext context)
+        public void Load(LoadSave.IDataStore reader, LoadSave.KeyPath key, LoadSave.LoadState context)
         {
-            optSettings = (OptimizerSettings)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
-            maxPowerGain = (SignalNetwork.ChangeableGain)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
-            inputMatrix = (SignalNetwork.ChangeableMatrix1xN)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
-            veq = (Matrices.IPathSource)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
-            matrix = (SoundSourceMatrix)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
-            filters = (SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter>)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
+            optSettings = (OptimizerSettings)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
+            maxPowerGain = (s4sin.ChangeableGain)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
+            inputMatrix = (s4sin.ChangeableMatrix1xN)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
+            veq = (Matrices.IPathSource)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
+            matrix = (SoundSourceMatrix)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
+            filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
-            project = (SoundSourceProcessor)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            filterTemplate = (SignalProc.SignalContext)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
-            bypassResponse = (SignalProc.TransferFunction)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
+            project = (SoundSourceProcessor)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
+            filterTemplate = (SignalProc.SignalContext)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            bypassResponse = (SignalProc.TransferFunction)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
             reader.xtqq(key + SoundSourceNetworkKeys.ActiveFilterModeKey, out storedMode, (int)FilterMode.Bypass);
             mode = (FilterMode)storedMode;
-            LoadSave.ModelStore.ymli<FilterSet>(filterSets, reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            LoadSave.ColorServices.ymli<FilterSet>(filterSets, reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             try
             {
-                activeFilterSet = (FilterSet)LoadSave.ModelStore.ymli(reader, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
+                activeFilterSet = (FilterSet)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
             }
             catch
             {
@@ -149,22 +148,22 @@ namespace Licensing
         /// <summary>
         /// The active set is written only when present. Load reads a missing one as null.
         /// </summary>
-        public void Save(LoadSave.IDataReader writer, LoadSave.IDataKey key, LoadSave.IDataWriter context)
+        public void Save(LoadSave.IDataStore writer, LoadSave.KeyPath key, LoadSave.SaveState context)
         {
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)optSettings, writer, key + SoundSourceNetworkKeys.OptSettingsKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)maxPowerGain, writer, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)inputMatrix, writer, key + SoundSourceNetworkKeys.InMatrixKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)veq, writer, key + SoundSourceNetworkKeys.VeqKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)filterTemplate, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
-            LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
-            LoadSave.ModelStore.ymli<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)optSettings, writer, key + SoundSourceNetworkKeys.OptSettingsKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)maxPowerGain, writer, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)inputMatrix, writer, key + SoundSourceNetworkKeys.InMatrixKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)veq, writer, key + SoundSourceNetworkKeys.VeqKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)filterTemplate, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
+            LoadSave.ColorServices.ymli<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             writer.xtou(key + SoundSourceNetworkKeys.ActiveFilterModeKey, (int)mode);
             if (activeFilterSet != null)
             {
-                LoadSave.ModelStore.ymli((LoadSave.IDataNotifier)activeFilterSet, writer, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
+                LoadSave.ColorServices.ymli((LoadSave.IColorWriter)activeFilterSet, writer, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
             }
         }
 
@@ -175,7 +174,7 @@ namespace Licensing
         /// </summary>
         private void ConvertFilterParameters()
         {
-            if (filters.Count == 0 || filters[0].Filter is SignalNetwork.ResamplingFilterProcessor)
+            if (filters.Count == 0 || filters[0].Filter is s4sin.ResamplingFilterProcessor)
             {
                 return;
             }
@@ -186,9 +185,9 @@ namespace Licensing
             }
         }
 
-        private static SignalNetwork.ResamplingFilterProcessor ToParameterHolder(SignalNetwork.FilterProcessor parameter)
+        private static s4sin.ResamplingFilterProcessor ToParameterHolder(s4sin.FilterProcessor parameter)
         {
-            return new SignalNetwork.ResamplingFilterProcessor(parameter.TransferFunction, new SignalProc.kflk());
+            return new s4sin.ResamplingFilterProcessor(parameter.TransferFunction, new SignalProc.kflk());
         }
 
         /// <summary>
@@ -204,7 +203,7 @@ namespace Licensing
 
                     for (int i = 0; i < filters.Count; i++)
                     {
-                        SignalNetwork.FilterProcessor parameter = filters[i].Filter;
+                        s4sin.FilterProcessor parameter = filters[i].Filter;
                         responses.Add(parameter.TransferFunction);
                     }
                     return responses;
@@ -212,7 +211,7 @@ namespace Licensing
             }
         }
 
-        public SignalNetwork.ProcessorArray<SignalNetwork.ChangeableFilter> Filters
+        public s4sin.ProcessorArray<s4sin.ChangeableFilter> Filters
         {
             get
             {
@@ -243,11 +242,11 @@ namespace Licensing
             }
         }
 
-        public IList<SignalNetwork.IChangeNotifier> VeqNodes
+        public IList<s4sin.IChangeNotifier> VeqNodes
         {
             get
             {
-                return new List<SignalNetwork.IChangeNotifier> { veq };
+                return new List<s4sin.IChangeNotifier> { veq };
             }
         }
 
@@ -255,21 +254,21 @@ namespace Licensing
         /// A new list is built on each call. It holds the input matrix, the filters, the matrix and
         /// each indexer's current node.
         /// </summary>
-        public IList<SignalNetwork.IChangeNotifier> AllNodes
+        public IList<s4sin.IChangeNotifier> AllNodes
         {
             get
             {
-                var nodes = new List<SignalNetwork.IChangeNotifier> { inputMatrix, filters, matrix };
+                var nodes = new List<s4sin.IChangeNotifier> { inputMatrix, filters, matrix };
                 nodes.AddRange(indexers.Select(indexer => indexer.Current));
                 return nodes;
             }
         }
 
-        public IList<SignalNetwork.IChangeNotifier> MatrixAndSourceNodes
+        public IList<s4sin.IChangeNotifier> MatrixAndSourceNodes
         {
             get
             {
-                var nodes = new List<SignalNetwork.IChangeNotifier> { matrix };
+                var nodes = new List<s4sin.IChangeNotifier> { matrix };
                 nodes.AddRange(indexers.Select(indexer => indexer.Current));
                 return nodes;
             }
@@ -288,7 +287,7 @@ namespace Licensing
             }
         }
 
-        public SignalNetwork.ChangeableGain MaxPowerGain
+        public s4sin.ChangeableGain MaxPowerGain
         {
             get
             {
@@ -382,7 +381,7 @@ namespace Licensing
             }
         }
 
-        public SignalNetwork.IConnectionView GetInputMatrixNode()
+        public s4sin.IProcessor GetInputMatrixNode()
         {
             return inputMatrix.UnderlyingProcessor;
         }
@@ -557,7 +556,7 @@ namespace Licensing
         {
             if (change.HasFlag(SoundSourceMatrix.ChangeFlags.ColumnCount))
             {
-                if (matrix.OutputCount != ((SignalNetwork.IConnectionView)project).InputPorts.Count)
+                if (matrix.OutputCount != ((s4sin.IProcessor)project).InputPorts.Count)
                 {
                     throw new InvalidOperationException("It is not allowed to change the output count of a SoundSourceMatrix");
                 }
@@ -599,7 +598,7 @@ namespace Licensing
                     {
                         if (mode == FilterMode.Bypass)
                         {
-                            if (matrix.InputCount != ((SignalNetwork.IConnectionView)project).InputPorts.Count)
+                            if (matrix.InputCount != ((s4sin.IProcessor)project).InputPorts.Count)
                             {
                                 throw new InvalidOperationException("It is not allowed to change the input count when in bypass mode.");
                             }
@@ -735,7 +734,7 @@ namespace Licensing
         /// </summary>
         private void ConnectSources()
         {
-            int count = ((SignalNetwork.IConnectionView)project).InputPorts.Count;
+            int count = ((s4sin.IProcessor)project).InputPorts.Count;
 
             foreach (var indexer in indexers)
             {
@@ -743,22 +742,22 @@ namespace Licensing
             }
 
             matrix.OutputCount = count;
-            var chain = new List<SignalNetwork.IConnectionView>();
+            var chain = new List<s4sin.IProcessor>();
             chain.Add(matrix.Matrix);
-            chain.AddRange(indexers.Select(indexer => (SignalNetwork.IConnectionView)indexer.Current));
-            chain.Add((SignalNetwork.IConnectionView)project);
+            chain.AddRange(indexers.Select(indexer => (s4sin.IProcessor)indexer.Current));
+            chain.Add((s4sin.IProcessor)project);
 
             for (int node = 0; node < chain.Count - 1; node++)
             {
                 for (int channel = 0; channel < count; channel++)
                 {
-                    SignalNetwork.ConnectionFactory.Create(chain[node], chain[node].OutputPorts[channel], chain[node + 1], chain[node + 1].InputPorts[channel]);
+                    s4sin.ConnectionFactory.Create(chain[node], chain[node].OutputPorts[channel], chain[node + 1], chain[node + 1].InputPorts[channel]);
                 }
             }
 
             for (int output = 0; output < matrix.OutputCount; output++)
             {
-                matrix.Matrix.OutputPorts[output].vgkm = ((SignalNetwork.IConnectionView)project).InputPorts[output].tnnh;
+                matrix.Matrix.OutputPorts[output].vgkm = ((s4sin.IProcessor)project).InputPorts[output].tnnh;
             }
         }
 
@@ -781,8 +780,8 @@ namespace Licensing
             while (filters.Count < inputCount)
             {
                 int index = filters.Count;
-                filters.AddProcessor(new SignalNetwork.ChangeableFilter(new SignalNetwork.ResamplingFilterProcessor(bypassResponse, new SignalProc.kflk())));
-                SignalNetwork.ConnectionFactory.Create(filters, filters.OutputPorts[index], matrix.Matrix, matrix.Matrix.InputPorts[index]);
+                filters.AddProcessor(new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(bypassResponse, new SignalProc.kflk())));
+                s4sin.ConnectionFactory.Create(filters, filters.OutputPorts[index], matrix.Matrix, matrix.Matrix.InputPorts[index]);
             }
 
             if (inputMatrix.xytl != inputCount)
@@ -794,7 +793,7 @@ namespace Licensing
 
                 for (channel = previousCount; channel < inputCount; channel++)
                 {
-                    SignalNetwork.ConnectionFactory.Create(inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.OutputPorts[channel], filters, filters.InputPorts[channel]);
+                    s4sin.ConnectionFactory.Create(inputMatrix.UnderlyingProcessor, inputMatrix.UnderlyingProcessor.OutputPorts[channel], filters, filters.InputPorts[channel]);
                 }
             }
         }

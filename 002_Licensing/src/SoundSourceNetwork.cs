@@ -14,7 +14,7 @@ namespace Licensing
     /// <summary>
     /// Represents a network of sound sources.
     /// </summary>
-    internal class SoundSourceNetworkModel : ISoundProject, s4lo.FileBundleSource, s4lo.IDataKeyed, s4lo.IDataVersioned, s4lo.IDataNotifier, System.IDisposable
+    internal class SoundSourceNetworkModel : ISoundProject, s4lo.IFilterProvider<s4sin.ChangeableFilter>, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter, System.IDisposable
     {
         /// <summary>
         /// The impl.
@@ -70,46 +70,46 @@ namespace Licensing
         #region Identification
 
         /// <inheritdoc />
-        s4sin.ProcessorArray<s4sin.ChangeableFilter> s4lo.IFilterProvider<s4sin.ChangeableFilter>.OutputFilterProcessors => network.OutputFilters;
+        s4sin.ProcessorArray<s4sin.ChangeableFilter> s4lo.IFilterProvider<s4sin.ChangeableFilter>.OutputFilterProcessors => network.Filters;
 
         /// <inheritdoc />
         public EventRunner.ObjectId Id => network.Id;
 
         /// <inheritdoc />
-        public string DisplayName => SoundSourceNetwork.TypeName;
+        public string SerializationName => SoundSourceNetwork.TypeName;
 
         /// <inheritdoc />
-        public s4lo.DataTypeVersion Category => SoundSourceNetwork.TypeVersion;
+        public s4lo.FormatVersion Descriptor => SoundSourceNetwork.Version;
 
         #endregion
 
         #region Persistence
 
         /// <inheritdoc />
-        public void SaveState(s4lo.IDataReader data, s4lo.IDataKey key, s4lo.IDataWriter writer)
+        public void Save(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.SaveState writer)
         {
             // The network's own state is saved first. Each processor collection then gets a key
             // made from the model key plus a fixed suffix.
             network.Save(data, key, writer);
 
-            s4lo.ModelStore.Save(delays.Items, data, $"{key}Delays", writer);
-            s4lo.ModelStore.Save(gains.Items, data, $"{key}Gains", writer);
-            s4lo.ModelStore.Save(outputFilters.Items, data, $"{key}OutputFilter", writer);
+            s4lo.ColorServices.ymli(delays.Items, data, $"{key}Delays", writer);
+            s4lo.ColorServices.ymli(gains.Items, data, $"{key}Gains", writer);
+            s4lo.ColorServices.ymli(outputFilters.Items, data, $"{key}OutputFilter", writer);
         }
 
 
-        public void LoadState(s4lo.IDataReader data, s4lo.IDataKey key, s4lo.IDataReadContext context)
+        public void Load(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.LoadState context)
         {
             // The loaded object is cast to FilterList, so the stored collection must be of that
             // concrete type or the cast throws.
-            delays.Items = (s4sin.ProcessorArray<s4sin.ChangeableDelay>)s4lo.ModelStore.Load(data, $"{key}Delays", context);
-            gains.Items = (s4sin.ProcessorArray<s4sin.ChangeableGain>)s4lo.ModelStore.Load(data, $"{key}Gains", context);
+            delays.Items = (s4sin.ProcessorArray<s4sin.ChangeableDelay>)s4lo.ColorServices.ymli(data, $"{key}Delays", context);
+            gains.Items = (s4sin.ProcessorArray<s4sin.ChangeableGain>)s4lo.ColorServices.ymli(data, $"{key}Gains", context);
 
             // Output filters are loaded only when they are present in the stored data. If they are
             // missing, the set keeps its current collection.
-            if (s4lo.ModelStore.Contains(data, $"{key}OutputFilter"))
+            if (s4lo.ColorServices.Contains(data, $"{key}OutputFilter"))
             {
-                outputFilters.Items = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)s4lo.ModelStore.Load(data, $"{key}OutputFilter", context);
+                outputFilters.Items = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)s4lo.ColorServices.ymli(data, $"{key}OutputFilter", context);
             }
 
             // The network loads last, so the processor collections have already been replaced when
@@ -130,35 +130,35 @@ namespace Licensing
 
         #endregion
 
-        public IList<s4si.TransferFunction> Items => network.Items;
+        public IList<s4si.TransferFunction> Items => network.FilterResponses;
 
         /// <summary>
         /// Gets the delays.
         /// </summary>
         public s4sin.IProcessorList<s4sin.ChangeableDelay> Layers => delays.Items;
 
-        s4gvm.IPathSource ISoundProject.Timeline => network.Timeline;
+        s4gvm.IPathSource ISoundProject.Timeline => network.Veq;
 
         SoundSourceNetwork.FilterMode ISoundProject.Mode { get => network.Mode; set => network.Mode = value; }
 
-        IList<s4sin.IChangeNotifier> ISoundProject.Sources => network.Sources;
+        IList<s4sin.IChangeNotifier> ISoundProject.Sources => network.VeqNodes;
 
         IList<s4sin.IChangeNotifier> ISoundProject.Selected => network.AllNodes;
 
         IList<s4sin.IChangeNotifier> ISoundProject.Groups => network.MatrixAndSourceNodes;
 
-        IList<EventRunner.ObjectId> ISoundProject.Keys => network.Keys;
+        IList<EventRunner.ObjectId> ISoundProject.Keys => network.FilterIds;
 
         /// <summary>
         /// Gets the gains.
         /// </summary>
-        s4sin.ChangeableGain ISoundProject.Metadata => network.Metadata;
+        s4sin.ChangeableGain ISoundProject.Metadata => network.MaxPowerGain;
 
-        SoundSourceMatrix ISoundProject.Settings => network.Settings;
+        SoundSourceMatrix ISoundProject.Settings => network.Matrix;
 
-        IAudioProject ISoundProject.Parent => network.Parent;
+        IAudioProject ISoundProject.Parent => network.Project;
 
-        IEnumerable<Tuple<ulong, string>> ISoundProject.Names => network.Names;
+        IEnumerable<Tuple<ulong, string>> ISoundProject.Names => network.FilterSetNames;
 
         ulong ISoundProject.Version { get => network.ActiveFilterSetId; set => network.ActiveFilterSetId = value; }
 
@@ -173,7 +173,7 @@ namespace Licensing
         /// <returns>
         /// The input matrix node.
         /// </returns>
-        public s4sin.IConnectionView GetRoot()
+        public s4sin.IProcessor GetRoot()
         {
             return network.GetInputMatrixNode();
         }
@@ -341,7 +341,7 @@ namespace Licensing
         {
             // This type name and version are used to find CreateInstance when a stored model is
             // loaded.
-            s4lo.ModelStore.Register("S4.Focus.Model.SoundSourceNetwork", SoundSourceNetwork.SoundSourceNetworkKeys.Version, CreateInstance);
+            s4lo.ColorServices.ymli("S4.Focus.Model.SoundSourceNetwork", SoundSourceNetwork.SoundSourceNetworkKeys.Version, CreateInstance);
             // Each FilterList element type is registered under the DisplayName of a temporary
             // instance.
             s4sin.ProcessorArray<s4sin.ChangeableDelay>.RegisterType(new s4sin.ChangeableDelay().SerializationName);
@@ -356,9 +356,9 @@ namespace Licensing
         /// <returns>
         /// A new instance of <see cref="SoundSourceNetworkModel"/>.
         /// </returns>
-        private static s4lo.FileBundleSource CreateInstance()
+        private static s4lo.IPersistable CreateInstance()
         {
-            // Creates the network without a project or template. LoadState then fills it in.
+            // Creates the network without a project or template. Load then fills it in.
             return new SoundSourceNetworkModel();
         }
     }

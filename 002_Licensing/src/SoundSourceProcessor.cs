@@ -15,7 +15,7 @@ namespace Licensing
     /// Sound source processor without outputs. Routes inputs through a NoInputTracker and computes
     /// per-point complex responses and delays from the channel.
     /// </summary>
-    class SoundSourceProcessor : IAudioProject, IConnectionView, FileBundleSource, IDataKeyed, IDataVersioned, IDataNotifier
+    class SoundSourceProcessor : IAudioProject, IConnectionView, s4lo.IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         private const string ProcessorTypeName = "S4.Focus.Model.SoundSourceProcessor";
         private const string InputsKey = "Inputs";
@@ -44,7 +44,7 @@ namespace Licensing
         /// <summary>
         /// Retrieve ordered list of available sound source inputs
         /// </summary>
-        public IList<ConnectionRequest> Sources
+        public IList<ConnectionRequest> InputPorts
         {
             get
             {
@@ -57,7 +57,7 @@ namespace Licensing
             }
         }
 
-        public IList<ISoundSourceOutput> Outputs
+        public IList<ISoundSourceOutput> OutputPorts
         {
             get
             {
@@ -70,7 +70,7 @@ namespace Licensing
         /// <summary>
         /// Object id (unique string used in save files etc.)
         /// </summary>
-        public ObjectId Identifier
+        public ObjectId Id
         {
             get
             {
@@ -78,12 +78,12 @@ namespace Licensing
             }
         }
 
-        private static readonly DataTypeVersion CurrentVersion = new DataTypeVersion(1, 0);
+        private static readonly FormatVersion CurrentVersion = new FormatVersion(1, 0);
 
         /// <summary>
         /// Object identifier (to be set once at construction and not changed afterwards)
         /// </summary>
-        public string TypeName
+        public string SerializationName
         {
             get
             {
@@ -94,7 +94,7 @@ namespace Licensing
         /// <summary>
         /// Object version (incremented for changes to object behaviour)
         /// </summary>
-        public DataTypeVersion Version
+        public FormatVersion Descriptor
         {
             get
             {
@@ -169,7 +169,7 @@ namespace Licensing
             }
         }
 
-        public DecibelLevel ComputeMinDifference(ConnectionRequest request, TransferFunction input, out bool foundsomething)
+        public DecibelLevel QueryResponse(ConnectionRequest request, ComplexSignal input, out bool foundsomething)
         {
             lock (tracker.Tag)
             {
@@ -178,7 +178,7 @@ namespace Licensing
                 int[] column = new int[] { forrow.Channel };
                 SampledScale dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
                 s3.Vector rez = new s3.Vector(dimension);
-                Spectrum inputif = ((Spectrum)input);
+                FilteredSpectrum inputif = ((FilteredSpectrum)input);
                 double[] inputfreqs = new double[inputif.gwuj];
                 for (int i = 0; i < inputif.gwuj; ++i)
                     inputfreqs[i] = new DecibelLevel(inputif[i]).vrgd;
@@ -207,27 +207,27 @@ namespace Licensing
         }
 
 
-        public bool RejectSpectra(IList<SpectrumList> input, IList<SpectrumList> output)
+        public bool ProcessComplex(IList<SignalVector> input, IList<SignalVector> output)
         {
             // Both overloads always throw, since this processor has no outputs.
             throw new System.Exception("Soundsource has no output -> cannot process spectra");
         }
 
-        public bool RejectSpectra(IList<TransferFunction> input, IList<TransferFunction> output)
+        public bool ProcessComplex(IList<ComplexSignal> input, IList<ComplexSignal> output)
         {
             throw new System.Exception("Soundsource has no output -> cannot process spectra");
         }
 
-        public void LoadInputs(IDataReader reader, IDataKey key, IDataReadContext context)
+        public void Load(IDataStore reader, KeyPath key, s4lo.LoadState context)
         {
-            // Replaces the list, whereas LoadSourceItems fills the existing one.
+            // Replaces the list, whereas Save writes the existing one.
             inputs = new List<ConnectionRequest>();
-            ModelStore.ymli(inputs, reader, key + InputsKey, context);
+            ColorServices.ymli(inputs, reader, key + InputsKey, context);
         }
 
-        public void LoadSourceItems(IDataReader reader, IDataKey key, IDataWriter data)
+        public void Save(IDataStore reader, KeyPath key, SaveState data)
         {
-            ModelStore.ymli(inputs, reader, key + InputsKey, data);
+            ColorServices.ymli(inputs, reader, key + InputsKey, data);
         }
 
         /// <summary>
@@ -265,7 +265,7 @@ namespace Licensing
 
         internal static void RegisterProcessor()
         {
-            ModelStore.ymli(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
+            ColorServices.ymli(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
         }
 
         public int GetStartIndex(ConnectionRequest input)

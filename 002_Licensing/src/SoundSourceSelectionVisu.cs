@@ -46,7 +46,7 @@ namespace Licensing
 
 		#region Caches & Backing Fields
 
-		private ColorVariant selectionState;
+		private global::Highlighting.HighlightState selectionState;
 		private ICollection<Arrow> primitives;
 		private IPanelModel soundSource;
 
@@ -85,16 +85,16 @@ namespace Licensing
 
 
 		#region Properties & Indexers
-		public override int Layer
+		public override int leyt
 		{
 			get { return this.layer; }
 		}
-		public override ColorVariant SelectionState
+		public override global::Highlighting.HighlightState leyw
 		{
 			get { return this.selectionState; }
 		}
 
-		public override ICollection<Arrow> Primitives
+		public override ICollection<Arrow> lezd
 		{
 			get { return this.primitives; }
 		}
@@ -130,16 +130,16 @@ namespace Licensing
 		/// first. Otherwise it would be reported as just Selected. A source counts as selected or
 		/// highlighted only when the holder's value is this source's Tag.
 		/// </summary>
-		private ColorVariant GetSelectionState()
+		private global::Highlighting.HighlightState GetSelectionState()
 		{
 			if (this.selection.Value == SoundSource.Tag && this.highlighting.Value == SoundSource.Tag)
-				return ColorVariant.SelectedHighlighted;
+				return global::Highlighting.HighlightState.HighlightSelected;
 			else if (this.selection.Value == this.SoundSource.Tag)
-				return ColorVariant.Selected;
+				return global::Highlighting.HighlightState.Selected;
 			else if (this.highlighting.Value == this.SoundSource.Tag)
-				return ColorVariant.Highlighted;
+				return global::Highlighting.HighlightState.Highlighted;
 			else
-				return ColorVariant.Default;
+				return global::Highlighting.HighlightState.None;
 		}
 
 		/// <summary>
@@ -168,7 +168,7 @@ namespace Licensing
 			ColorBrush soundsource = theme.GetColor("TopView_SoundSource_OutlineColor");
 			ColorBrush soundsourceBG = theme.GetColor("TopView_SoundSource_BackgroundColor");
 
-			double width = SelectionState == ColorVariant.Highlighted || SelectionState == ColorVariant.SelectedHighlighted ? HighlightedLineWidth : LineWidth;
+			double width = leyw == global::Highlighting.HighlightState.Highlighted || leyw == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : LineWidth;
 
 			primitives = new ArrowShape[]
 			{

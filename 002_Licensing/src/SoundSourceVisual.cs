@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using s4dr;
+using Highlighting;
 using s4dtd;
 using s4dtg;
 using s4dti;
@@ -49,12 +49,12 @@ namespace Licensing
 		/// <summary>
 		/// Gets the layer to which the entity belongs
 		/// </summary>
-		public override int Layer => layerIndex;
+		public override int leyt => layerIndex;
 
 		/// <summary>
 		/// Gets all shapes
 		/// </summary>
-		public override System.Collections.Generic.ICollection<IDrawable> Paths => currentShapes;
+		public override System.Collections.Generic.ICollection<IDrawable> lezg => currentShapes;
 
 		#region IDisposable support
 		/// <summary>
@@ -85,7 +85,7 @@ namespace Licensing
 			// The line runs from the local origin to the source's position. The orientation is
 			// then set as a rotation in the transform by UpdateOrientation.
 			global::S4.Core.Point2D position = new global::S4.Core.Point2D(SoundSource.Left.X, SoundSource.Left.Y).Normalized();
-			double lineWidth = VisualState == ColorVariant.Highlighted || VisualState == ColorVariant.SelectionAndHighlight ? HighlightedLineWidth : DefaultLineWidth;
+			double lineWidth = leyw == global::Highlighting.HighlightState.Highlighted || leyw == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : DefaultLineWidth;
 
 			ColorBrush outlineColor = themeManager.GetColor("TopView_SoundSource_OutlineColor");
 
@@ -106,23 +106,23 @@ namespace Licensing
 		/// <summary>
 		/// Determines the visual state from the selection and the highlighting
 		/// </summary>
-		private ColorVariant GetVisualState()
+		private global::Highlighting.HighlightState GetVisualState()
 		{
 			// The combined state is checked first. Otherwise, a source that is both selected and
 			// highlighted would report only Selection.
 			if (selectionHolder.Value == SoundSource.Tag && highlightHolder.Value == SoundSource.Tag)
 			{
-				return ColorVariant.SelectionAndHighlight;
+				return global::Highlighting.HighlightState.HighlightSelected;
 			}
 			if (selectionHolder.Value == SoundSource.Tag)
 			{
-				return ColorVariant.Selection;
+				return global::Highlighting.HighlightState.Selected;
 			}
 			if (highlightHolder.Value == SoundSource.Tag)
 			{
-				return ColorVariant.Highlighted;
+				return global::Highlighting.HighlightState.Highlighted;
 			}
-			return ColorVariant.Default;
+			return global::Highlighting.HighlightState.None;
 		}
 
 		private void OnSelectionChanged(object o)
@@ -149,7 +149,7 @@ namespace Licensing
 		/// <summary>
 		/// Gets the selection level of the item
 		/// </summary>
-		public override ColorVariant VisualState => visualState;
+		public override global::Highlighting.HighlightState leyw => visualState;
 
 		/// <summary>
 		/// Gets the default fill style
@@ -159,7 +159,7 @@ namespace Licensing
 		/// <summary>
 		/// The current visual state
 		/// </summary>
-		private ColorVariant visualState;
+		private global::Highlighting.HighlightState visualState;
 
 		/// <summary>
 		/// The theme to retrieve the colors from

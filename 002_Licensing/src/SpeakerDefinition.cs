@@ -4,7 +4,7 @@ namespace Licensing
     using System.Collections.Generic;
     using System.Linq;
 
-    using BRASATRA.Sync.NoSql;
+    using s4sogll;
 
     using global::Geometry;
 

@@ -9,20 +9,20 @@ namespace Licensing
 	internal class SpeakerElement : IPatchEditor
 	{
 		private IPatchItem output;
-		private global::Geometry.Vector2 anchor;
+		private global::Geometry.Point3D anchor;
 		private List<string> path;
 		private double level;
 		private Guid id;
 		private string name;
-		private global::Geometry.Transform start;
-		private global::Geometry.Vector2 end;
-		private global::Geometry.Vector2 pivot;
+		private global::Geometry.HorVerRotation start;
+		private global::Geometry.Point3D end;
+		private global::Geometry.Point3D pivot;
 		private readonly object syncRoot = new object();
 		public SpeakerElement(IPatchItem item)
 		{
 			this.output = item;
-			this.pivot = new global::Geometry.Vector2();
-			this.start = new global::Geometry.Transform();
+			this.pivot = new global::Geometry.Point3D();
+			this.start = new global::Geometry.HorVerRotation();
 			this.end = null;
 			this.anchor = null;
 			this.path = new List<string>();
@@ -84,11 +84,11 @@ namespace Licensing
 			get { return this.id; }
 			set { this.id = value; }
 		}
-		public global::Geometry.Transform Start
+		public global::Geometry.HorVerRotation Start
 		{
 			get { return this.start; }
 		}
-		public global::Geometry.Vector2 End
+		public global::Geometry.Point3D End
 		{
 			get
 			{
@@ -103,7 +103,7 @@ namespace Licensing
 				return this.end;
 			}
 		}
-		public global::Geometry.Vector2 Anchor
+		public global::Geometry.Point3D Anchor
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace Licensing
 				return this.anchor;
 			}
 		}
-		public global::Geometry.Vector2 Pivot
+		public global::Geometry.Point3D Pivot
 		{
 			get { return this.pivot; }
 		}
@@ -148,7 +148,7 @@ namespace Licensing
 				this.end = null;
 			}
 		}
-		public void Move(global::Geometry.Vector2 position, double angle)
+		public void Move(global::Geometry.Point3D position, double angle)
 		{
 			// Skips Commit when neither the position nor the angle changes, so the cached points
 			// stay in use.

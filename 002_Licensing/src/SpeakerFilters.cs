@@ -8,16 +8,16 @@ namespace Licensing
     /// </summary>
     internal class SpeakerFilters
     {
-        private readonly psbf channel;
+        private readonly InputConfiguration channel;
         private readonly IList<psbk> filters;
 
-        internal SpeakerFilters(psbf channel, IList<psbk> filters)
+        internal SpeakerFilters(InputConfiguration channel, IList<psbk> filters)
         {
             this.channel = channel;
             this.filters = filters;
         }
 
-        internal psbf Channel
+        internal InputConfiguration Channel
         {
             get
             {

@@ -15,7 +15,7 @@ namespace Licensing
       set { transferFunctions = value; }
     }
 
-    public IList<Spectrum> FilteredTransferFunctions
+    public IList<FilteredSpectrum> FilteredTransferFunctions
     {
       get { return filteredTransferFunctions; }
       set { filteredTransferFunctions = value; }
@@ -29,7 +29,7 @@ namespace Licensing
 
     private IList<TransferFunction> transferFunctions;
 
-    private IList<Spectrum> filteredTransferFunctions;
+    private IList<FilteredSpectrum> filteredTransferFunctions;
 
     private IList<double> delays;
   }

@@ -1,6 +1,6 @@
 namespace Licensing
 {
-    using s4rep;
+    using S4.Report;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -157,10 +157,10 @@ namespace Licensing
                 {
                     if (j == 0)
                     {
-                        report.SetCellFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
+                        report.SetFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
                     }
 
-                    report.SetCellContent(i, j, new ReportCellText(mainsubarrayinfo[i][j]));
+                    report.SetContent(i, j, new ReportCellText(mainsubarrayinfo[i][j]));
                 }
             }
 
@@ -255,10 +255,10 @@ namespace Licensing
                     // so both are formatted as headers.
                     if ((i == 0) || (j == 0))
                     {
-                        report.SetCellFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
+                        report.SetFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
                     }
 
-                    report.SetCellContent(i, j, new ReportCellText(subarr[i][j]));
+                    report.SetContent(i, j, new ReportCellText(subarr[i][j]));
                 }
             }
 
@@ -350,10 +350,10 @@ namespace Licensing
                 {
                     if ((i == 0) || (j == 0))
                     {
-                        report.SetCellFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
+                        report.SetFormat(i, j, new ReportCell(S4.Report.ReportModel.CellType.Header));
                     }
 
-                    report.SetCellContent(i, j, new ReportCellText(data[i][j]));
+                    report.SetContent(i, j, new ReportCellText(data[i][j]));
                 }
             }
 

@@ -25,7 +25,7 @@ namespace Licensing
         this.AddSource(new SinkDataObject(item, DataObjectType.InputData));
       }
 
-      this.AddAffectee();
+      this.InitializeScheduler();
     }
 
     protected override void Terminate()
@@ -37,7 +37,7 @@ namespace Licensing
     /// </summary>
     protected override void UpdateSink(IList<Agents.IWorkItem> updatedSources)
     {
-      this.summedLevels.InvokeDataChanging();
+      this.summedLevels.CanStart();
 
       try
       {
@@ -53,11 +53,11 @@ namespace Licensing
         {
           summedLevels[i] = levels[i].Level + uncoherentVelocity;
         }
-        summedLevels.InvokeDataChanged();
+        summedLevels.Pause();
       }
       catch
       {
-        this.summedLevels.InvokeErrorOccurred();
+        this.summedLevels.Reset();
       }
     }
   }

@@ -1,7 +1,7 @@
 namespace Licensing
 {
     using BRASATRA.Focus.Sync;
-    using s4fs;
+    using FileBundles;
     using s4sy;
     using global::Geometry;
     using System;
@@ -24,11 +24,11 @@ namespace Licensing
         private readonly IStandardQueryFactory queryFactory;
         private readonly ItemFactory itemFactory;
         private readonly ImageFactory imageFactory;
-        private readonly BundleHashFactory hashFactory;
+        private readonly IBundleHasher hashFactory;
         private readonly DataTypeDescriptor dataType;
         private readonly ICommandObjectFactory commandFactory;
 
-        public SystemDataTypePublisher(ILocalServer localServer, IStandardQueryFactory queryFactory, ICommandObjectFactory commandFactory, ItemFactory itemFactory, ImageFactory imageFactory, BundleHashFactory hashFactory, DataTypeDescriptor dataType){
+        public SystemDataTypePublisher(ILocalServer localServer, IStandardQueryFactory queryFactory, ICommandObjectFactory commandFactory, ItemFactory itemFactory, ImageFactory imageFactory, IBundleHasher hashFactory, DataTypeDescriptor dataType){
             ArgumentGuard.ThrowIfNullNamed(localServer, "localServer");
             ArgumentGuard.ThrowIfNullNamed(queryFactory, "queryObjectFactory");
             ArgumentGuard.ThrowIfNullNamed(commandFactory, "commandObjectFactory");
@@ -62,9 +62,9 @@ namespace Licensing
         /// Both filters are applied, so only items matching the name and the version are returned.
         /// </summary>
         private IEnumerable<IQueryResult> QuerySystemDefinitions(){
-            glmq query=this.queryFactory.qock();
-            ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Name", "System Definition");
-            ((glml<IEnumerable<IQueryResult>>)query).peuz("DataType.Version", "0.1");
+            var query=this.queryFactory.qock();
+            query.ximq("DataType.Name", "System Definition");
+            query.ximq("DataType.Version", "0.1");
             return this.localServer.Execute(query);
         }
 
@@ -83,13 +83,13 @@ namespace Licensing
 
             // The 'as' cast yields null for any other bundle type, and the next member access then
             // throws NullReferenceException.
-            FileBundle genSystemToBundle=item.ebmd as FileBundle;
+            SystemDefinitionWrapper genSystemToBundle=item.ebmd as SystemDefinitionWrapper;
             // Every file is hashed with an empty name, so the hash depends only on the bytes: the
             // main file first, then the other files in dictionary order.
             string filename=string.Empty;
-            var otherFiles=genSystemToBundle.ucso.Values.Select(bytes => new HashFileEntry(filename, bytes)).ToArray<HashFile>();
-            var firstFile=new HashFileEntry(filename, genSystemToBundle.ucsn);
-            string hash=this.hashFactory.wgwg(new HashRequestBody(HashMode.Gmf, firstFile, otherFiles));
+            var otherFiles=genSystemToBundle.Dependencies.Values.Select(bytes => new BundleFile(filename, bytes)).ToArray<IBundleFile>();
+            var firstFile=new BundleFile(filename, genSystemToBundle.Data);
+            string hash=this.hashFactory.ComputeHash(new FileBundle(BundleType.Gll, firstFile, otherFiles));
             // All other fields are copied from the stored item. Only the hash and the data type
             // change.
             return this.itemFactory.ruiw(hash, item.ebmd, item.ebmi, item.ebmk, this.dataType, item.Name, item.ebmg, item.ebmj, item.ebmm, item.ebmf, images);

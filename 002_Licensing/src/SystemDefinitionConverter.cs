@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Globalization;
 using S4.Core;
 using BRASATRA.Focus.Model;
-using s4fs;
+using FileBundles;
 using S4.Core.Data.Objects;
 using s4sy;
 
@@ -17,11 +17,11 @@ namespace Licensing
     /// </summary>
     internal class SystemDefinitionConverter : IScopeHandle, IDisposable
     {
-        private readonly oxxu<string, IMediaInfo> cache;
+        private readonly ConcurrentCache<string, IMediaInfo> cache;
 
         public SystemDefinitionConverter()
         {
-            this.cache = new oxxu<string, IMediaInfo>();
+            this.cache = new ConcurrentCache<string, IMediaInfo>();
             // Registers this instance globally. Dispose clears the registration, and a newer
             // instance replaces this one.
             LibraryLoader.Host = this;
@@ -33,7 +33,7 @@ namespace Licensing
 
             // A repeated id returns the cached instance, so the same object is shared between
             // callers.
-            Optional<IMediaInfo> result = this.cache.khsl(item.ebmh);
+            Optional<IMediaInfo> result = this.cache.TryGet(item.ebmh);
             if (result.HasValue)
             {
                 return result.Value;
@@ -50,9 +50,9 @@ namespace Licensing
         {
             // The item type is read and the first image fetched before the try block. The bitmap
             // is created there too, so errors before it was made need no cleanup.
-            FileBundle bundle = (FileBundle)item.ebmd;
-            byte[] data = bundle.ucsn;
-            Dictionary<string, byte[]> attributes = bundle.ucso;
+            SystemDefinitionWrapper bundle = (SystemDefinitionWrapper)item.ebmd;
+            byte[] data = bundle.Data;
+            Dictionary<string, byte[]> attributes = bundle.Dependencies;
             SystemDefinitionType systemDefinitionType = GetSystemDefinitionType(item);
             Bitmap bitmap = new Bitmap(GetFirstImage(item).tuqb);
             IMediaInfo result;
@@ -74,7 +74,7 @@ namespace Licensing
                 {
                     mediaInfo.Attributes.Add(current.Key, current.Value);
                 }
-                this.cache.khsk(item.ebmh, mediaInfo);
+                this.cache.Add(item.ebmh, mediaInfo);
                 result = mediaInfo;
             }
             catch

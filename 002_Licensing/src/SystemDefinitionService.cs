@@ -259,8 +259,8 @@ namespace Licensing
 
             scopes.Clear();
             // The license cache is static, so resetting one instance clears it for every instance.
-            licenseCache.khsm();
-            libraryItems.khsm();
+            licenseCache.Clear();
+            libraryItems.Clear();
         }
 
         public static eaba.License GetOrParseDefinition(byte[] data)
@@ -270,7 +270,7 @@ namespace Licensing
             // Licenses are cached by the CRC-64 of the raw bytes; equal data is validated only
             // once.
             ulong key = Crc64Extensions.ComputeCrc64(data);
-            Optional<eaba.License> value = licenseCache.khsl(key);
+            Optional<eaba.License> value = licenseCache.TryGet(key);
 
             // IsEmpty is true when the cache has no entry; only then is the data validated.
             if (value.IsEmpty)
@@ -278,7 +278,7 @@ namespace Licensing
                 try
                 {
                     license = LicenseChecker.ValidateBytes(data);
-                    licenseCache.khsk(key, license);
+                    licenseCache.Add(key, license);
                 }
                 catch (Exception)
                 {
@@ -296,7 +296,7 @@ namespace Licensing
         private SystemItemBase GetOrCreateLibraryItem(IMediaInfo systemDefinition)
         {
             LibrarySystemItem soundSource = null;
-            Optional<LibrarySystemItem> cachedSoundSource = libraryItems.khsl(systemDefinition.Checksum);
+            Optional<LibrarySystemItem> cachedSoundSource = libraryItems.TryGet(systemDefinition.Checksum);
 
             if (cachedSoundSource.IsEmpty)
             {
@@ -304,7 +304,7 @@ namespace Licensing
                 // return it and Reset can dispose it.
                 soundSource = new LibrarySystemItem(LibraryLoader.LoadLibrary(LibraryLoader.PrepareCachePath(systemDefinition, new BundleCache()), out var scope), systemDefinition);
                 scopes.Add(soundSource, scope);
-                libraryItems.khsk(systemDefinition.Checksum, soundSource);
+                libraryItems.Add(systemDefinition.Checksum, soundSource);
             }
             else
             {
@@ -322,13 +322,13 @@ namespace Licensing
         /// <summary>
         /// Shared across instances and threads without locking in this class.
         /// </summary>
-        private static readonly oxxu<ulong, eaba.License> licenseCache = new oxxu<ulong, eaba.License>();
+        private static readonly ConcurrentCache<ulong, eaba.License> licenseCache = new ConcurrentCache<ulong, eaba.License>();
         private static IDocumentStore current;
         private static IStandardQueryFactory sharedQueryFactory;
         private static ILocalServer sharedLocalServer;
 
         private readonly Dictionary<IGraphicItem, IPluginScope> scopes = new Dictionary<IGraphicItem, IPluginScope>();
-        private readonly oxxu<string, LibrarySystemItem> libraryItems = new oxxu<string, LibrarySystemItem>();
+        private readonly ConcurrentCache<string, LibrarySystemItem> libraryItems = new ConcurrentCache<string, LibrarySystemItem>();
         private readonly IScopeHandle scopeHandle;
     }
 }

@@ -1,7 +1,7 @@
 using S4.Core;
 using s4dtg;
 using ChartEditor;
-using s4dtw;
+using App.Printing;
 using Geometry;
 using S4.Drawing.TwoD;
 using System;

@@ -58,11 +58,11 @@ namespace Licensing
             UpdateLine();
         }
 
-        public override int Layer => _layer;
+        public override int leyt => _layer;
 
-        public override ICollection<IDrawable> Drawables => _drawables;
+        public override ICollection<IDrawable> lezg => _drawables;
 
-        public override Alignment2 ScaleAlignment => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => Alignment2.Far;
 
         /// <summary>
         ///     Invoked when the theme is changed.

@@ -57,9 +57,9 @@ namespace Licensing
             UpdateLines();
         }
 
-        public override Alignment2 ScaleAlignment => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => Alignment2.Far;
 
-        public override ICollection<IChartElement> FixedChildren => _lines;
+        public override ICollection<IChartElement> lezk => _lines;
 
         private void UpdateLines()
         {

@@ -14,7 +14,7 @@ namespace Licensing
 	/// <summary>
 	/// Diagram showing the time of arrival.
 	/// </summary>
-	internal class TimeOfArrivalChart : ChartBase
+	internal class TimeOfArrivalChart : ChartControl
 	{
 		#region fields
 		private readonly IPairTracker pairTracker;
@@ -440,7 +440,7 @@ namespace Licensing
 			Refresh();
 		}
 
-		private void DrawToa(object sender, ChartPaintEventArgs e)
+		private void DrawToa(object sender, PaintContextArgs e)
 		{
 			try
 			{
@@ -448,8 +448,8 @@ namespace Licensing
 				{
 					// The pen is scaled by the inverse of the chart transform, so lines keep a
 					// constant on-screen width instead of being stretched by the data scaling.
-					peak.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1f / e.wlnw.Transform.Elements[3]);
-					peakref.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1f / e.wlnw.Transform.Elements[3]);
+					peak.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1f / e.Canvas.Transform.Elements[3]);
+					peakref.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1f / e.Canvas.Transform.Elements[3]);
 
 					foreach (var s in sortedSources)
 					{
@@ -457,7 +457,7 @@ namespace Licensing
 
 						// Each peak is drawn as a vertical line from 0 dB to its level, at its
 						// arrival time relative to the reference.
-						e.wlnw.DrawLine(p, (float)(arrivalTimes[s] - timeOffset), 0, (float)(arrivalTimes[s] - timeOffset), (float)peakValues[s]);
+						e.Canvas.DrawLine(p, (float)(arrivalTimes[s] - timeOffset), 0, (float)(arrivalTimes[s] - timeOffset), (float)peakValues[s]);
 					}
 				}
 			}
@@ -593,17 +593,17 @@ namespace Licensing
 		}
 		#endregion
 		#region  drawing
-		private void DrawBackgroundLines(object sender, ChartPaintEventArgs e)
+		private void DrawBackgroundLines(object sender, PaintContextArgs e)
 		{
 			try
 			{
 				//smoothing..
-				e.wlnw.SmoothingMode = SmoothingMode.HighQuality;
+				e.Canvas.SmoothingMode = SmoothingMode.HighQuality;
 
 				//to draw the background line..
 				using (Pen p = new Pen(foregroundColor.xogm))
 				{
-					p.ScaleTransform(1f / e.wlnw.Transform.Elements[0], 1 / e.wlnw.Transform.Elements[3]);
+					p.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1 / e.Canvas.Transform.Elements[3]);
 
 					int num = 0;
 
@@ -612,7 +612,7 @@ namespace Licensing
 						num++;
 						// Draws a guide line on row num from the left edge of the time axis to the
 						// source's arrival.
-						e.wlnw.DrawLine(p, this.grvu.dqcd, num, (float)(arrivalTimes[s] - timeOffset), num);
+						e.Canvas.DrawLine(p, this.grvu.dqcd, num, (float)(arrivalTimes[s] - timeOffset), num);
 					}
 				}
 			}
@@ -649,13 +649,13 @@ namespace Licensing
 			// 
 			// dataLayer
 			// 
-			dataLayer.LayerType = LayerType.Data;
-			dataLayer.lyny += DrawToa;
+			dataLayer.LayerType = LayerType.Plot1;
+			dataLayer.LayerPaint += DrawToa;
 			// 
 			// backgroundLayer
 			// 
-			backgroundLayer.LayerType = LayerType.Background;
-			backgroundLayer.lyny += DrawBackgroundLines;
+			backgroundLayer.LayerType = LayerType.Plot1;
+			backgroundLayer.LayerPaint += DrawBackgroundLines;
 			// 
 			// TimeOfArrivalChart
 			// 
@@ -669,7 +669,7 @@ namespace Licensing
 			Name = "TimeOfArrival";
 			grvu = true;
 			MouseLeave += Diagram_Leave;
-			dxni += Chart_MouseAction;
+			MouseAction += Chart_MouseAction;
 			Resize += Chart_Resize;
 			ResumeLayout(false);
 

@@ -1,13 +1,12 @@
-using s4rep = S4.Report ;
 
 namespace Licensing   {
 
 internal class TopViewReport : s4rep.ReportContentBase   {
 
-private readonly TopViewPanel topView;
+private readonly TopViewDock topView;
 
 
-public TopViewReport(TopViewPanel view)   {
+public TopViewReport(TopViewDock view)   {
 topView = view ;  } //Sub New
 
 

@@ -9,7 +9,7 @@ namespace Licensing
 {
     internal class TransferFunctionChannels : IRouteSource
     {
-        private IList<ChannelInfo> routes;
+        private IList<TransferFunction> routes;
 
         public TransferFunctionChannels(IBlockList channels)
         {
@@ -27,7 +27,7 @@ namespace Licensing
             this.Routes = channels.Blocks.Select(block => block.Options[block.Index].Values.Single()).ToList();
         }
 
-        public IList<ChannelInfo> Routes
+        public IList<TransferFunction> Routes
         {
             get
             {

@@ -8,7 +8,7 @@ namespace Licensing
     /// </summary>
     internal class TransferFunctionProduct : IFormulaEvaluator
     {
-        public s4si.Spectrum Multiply(s4si.Spectrum spectrum, s4si.SignalContext template)
+        public s4si.FilteredSpectrum Multiply(s4si.FilteredSpectrum spectrum, s4si.SignalContext template)
         {
             var sourceBands = BandSpacing.ToBandSpec((s4si.IFrequencyAxis)spectrum.Values);
             var targetBands = BandSpacing.ToBandSpec((s4si.IFrequencyAxis)template);
@@ -28,7 +28,7 @@ namespace Licensing
             // would read the source bands.
             interpolator = interpolator.Resample(targetBands);
 
-            var result = new s4si.Spectrum(template);
+            var result = new s4si.FilteredSpectrum(template);
             interpolator.GetValues(
                 out _,
                 out double[] resultValues);

@@ -9,7 +9,7 @@ namespace Licensing
         public tfjs GetKey()
         {
             // A new resampler is made on each request.
-            return new tfjg(ComplexFactory.leis());
+            return new tfjg(new kflk());
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Licensing
 			}
 		}
 
-		public Paths.LayoutEngine Store {
+		public Paths.LayoutEngine Layout {
 			get {
 				return store;
 			}
@@ -40,7 +40,7 @@ namespace Licensing
 		/// <summary>
 		/// Returns a new one-element list on each call, so changes to it are not kept.
 		/// </summary>
-		public ICollection<ICellBehavior> Parents {
+		public ICollection<ICellBehavior> Tools {
 			get {
 				return new List<ICellBehavior> {
 					parent
@@ -48,19 +48,19 @@ namespace Licensing
 			}
 		}
 
-		public bool IsExpandable {
+		public bool IsEnabled {
 			get {
 				return true;
 			}
 		}
 
-		public EventRunner.ObjectId Metadata {
+		public EventRunner.ObjectId Id {
 			get {
 				return metadata;
 			}
 		}
 
-		public int Depth {
+		public int Level {
 			get {
 				return depth;
 			}
@@ -68,14 +68,14 @@ namespace Licensing
 
 		private static readonly List<IGridNode> noChildren = new List<IGridNode> ();
 
-		public event Action<IGridNode, ICollection<IGridNode>> ChildrenChanged;
-		public event Action<IGridNode, ICollection<IGridNode>> ParentsChanged;
-		public event Action<IGridNode> Activated;
-		public event Action<IGridNode> Deactivated;
-		public event Action<IGridNode> Started;
+		public event Action<IGridNode, ICollection<IGridNode>> ChildrenAdded;
+		public event Action<IGridNode, ICollection<IGridNode>> ChildrenRemoved;
+		public event Action<IGridNode> Changed;
+		public event Action<IGridNode> ToolsChanged;
+		public event Action<IGridNode> EnabledChanged;
 
-		public event Action<IGridNode> Stopped;
+		public event Action<IGridNode> LevelChanged;
 
-		public event Action<IGridNode> Completed;
+		public event Action<IGridNode> Updated;
 	}
 }

@@ -25,9 +25,9 @@ internal static class VectorConversions
 
     #region Orientation
 
-    public static OrientationData ToOrientation(this Orientation orientation)
+    public static global::Geometry.Orientation ToOrientation(this Orientation orientation)
     {
-        return new OrientationData(orientation.ToRotation());
+        return new global::Geometry.Orientation(orientation.ToRotation());
     }
 
     public static DirectionConstraint ToRotation(this Orientation orientation)

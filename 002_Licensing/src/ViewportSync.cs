@@ -20,7 +20,7 @@ namespace Licensing
         /// <summary>
         /// The cached line geometry.
         /// </summary>
-        private Paths.Bounds lineGeometry;
+        private Paths.PlaneWithCoordinateSystem lineGeometry;
 
         /// <summary>
         /// Flag: Synchronization disabled (true) or synchronization enabled (false).
@@ -77,7 +77,7 @@ namespace Licensing
         #region Implementation of IScope2
 
         /// <inheritdoc />
-        public Paths.Bounds LineGeometry =>
+        public Paths.PlaneWithCoordinateSystem LineGeometry =>
             this.lineGeometry;
 
         /// <inheritdoc />

@@ -44,7 +44,7 @@ namespace Licensing
 
         #region IBackground implementation
 
-        public override int LayerIndex
+        public override int leyt
         {
             get
             {
@@ -54,12 +54,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 VelocityScale
+        public override s4dtg.Alignment2 leza
         {
             get { return s4dtg.Alignment2.displayLengthUnit; }
         }
 
-        public override ICollection<s4dtg.IImageItem> Shapes
+        public override ICollection<s4dtg.IImageItem> lezi
         {
             get
             {

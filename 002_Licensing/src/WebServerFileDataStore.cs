@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
-using s4fs;
+using FileBundles;
 
 namespace Licensing
 {
@@ -122,7 +122,7 @@ namespace Licensing
 		public ItemBuilder(s4sy.ItemFactory itemFactory,
 			s4sy.ImageFactory imageFactory,
 			RuleSet updateFlagOperations,
-			s4fs.BundleHashFactory hashFromFileBundle,
+			IBundleHasher hashFromFileBundle,
 			s4sy.DataTypeDescriptor dataType)
 		{
 			s4ut.ArgumentGuard.ThrowIfNullNamed(itemFactory, "itemFactory");
@@ -157,10 +157,10 @@ namespace Licensing
 			var images = new[]
 				{CreateImage(mediaInfo, imagePrefix)};
 
-			var hash = hashFactory.wgwg(new HashRequestBody(
-				HashMode.Bundle,
-				new HashFileEntry(mediaInfo.FilePath, mediaInfo.Data),
-				mediaInfo.Attributes.Select(x => new HashFileEntry(x.Key, x.Value)).Cast<HashFile>().ToArray()));
+			var hash = hashFactory.ComputeHash(new FileBundle(
+				BundleType.Gll,
+				new BundleFile(mediaInfo.FilePath, mediaInfo.Data),
+				mediaInfo.Attributes.Select(x => new BundleFile(x.Key, x.Value)).Cast<IBundleFile>().ToArray()));
 
 			var result = itemFactory.ruiw(
 				hash,
@@ -183,9 +183,9 @@ namespace Licensing
 			return result;
 		}
 
-		private static FileBundle CreateBundle(IMediaInfo mediaInfo)
+		private static SystemDefinitionWrapper CreateBundle(IMediaInfo mediaInfo)
 		{
-			return new FileBundle(mediaInfo.Data, mediaInfo.Attributes);
+			return new SystemDefinitionWrapper(mediaInfo.Data, mediaInfo.Attributes);
 		}
 
 		private s4sy.ItemImage CreateImage(IMediaInfo mediaInfo, string imagePrefix)
@@ -206,7 +206,7 @@ namespace Licensing
 		private readonly s4sy.ItemFactory itemFactory;
 		private readonly s4sy.ImageFactory imageFactory;
 		private readonly IEnumerable<IAttributeSource> attributeSources;
-		private readonly s4fs.BundleHashFactory hashFactory;
+		private readonly IBundleHasher hashFactory;
 		private readonly s4sy.DataTypeDescriptor dataType;
 	}
 

@@ -2,16 +2,14 @@ using
 System.Collections.Generic;
 
 
-using S4.Signal;
-using s4siso = S4.SignalNetwork.Objects.Interfaces;
-using s4si = S4.Signal;
+using Signals;
 
 namespace Licensing
 {
    /// <summary>
    /// A filter whose weights are all set to one over every bin, tied to the first source item only.
    /// </summary>
-   internal class WeightingFilter : s4siso.hfak
+   internal class WeightingFilter : s4siso.ILevelRoute
    {
       private readonly s4si.TransferFunction weights;
       private IList<s4siso.IReceiverOrientation> sources;

@@ -8,7 +8,7 @@ namespace Licensing
    /// Builds one source group holding a weighting filter per project key, all over the same sources
    /// and metrics.
    /// </summary>
-   internal class WeightingGroupObject : Agents.DataObject, s4siso.hfam, Agents.IWorkItem
+   internal class WeightingGroupObject : Agents.DataObject, s4siso.ILevelMeasure, Agents.IWorkItem
    {
       private readonly ISoundProject project;
       private readonly IList<ISoundSourceItem> sources;
@@ -26,12 +26,12 @@ namespace Licensing
          metrics = prediction;
          project = obj.Session;
       }
-      public IList<s4siso.hezm> SourceGroups
+      public IList<s4siso.hezm> Channels
       {
          get
          {
             // Built anew on every read, so each access returns new filter instances.
-            var substOptimPreds = new List<s4siso.hfak>(project.Keys.Cast<s4co.ObjectId>().Select(key => new WeightingFilter(sources, metrics, key)));
+            var substOptimPreds = new List<s4siso.ILevelRoute>(project.Keys.Cast<s4co.ObjectId>().Select(key => new WeightingFilter(sources, metrics, key)));
             return new List<s4siso.hezm>
             {
                new s4siso.hezg().qrdc(substOptimPreds, sources[0].Owner.hweo.ojmv)

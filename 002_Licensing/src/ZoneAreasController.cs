@@ -1,4 +1,4 @@
-using GuiInterfaces;
+using s4fgi;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace Licensing {
         private readonly IRefresherFactory copyAreasFactory;
         private readonly IDrawingFactory defaultAreaFactory;
         private readonly IDrawingFactory relativeAreaFactory;
-        private readonly IZoneAreasView view;
+        private readonly grdu view;
         private readonly IGroupNode2 zone;
         private readonly IObservableSeries<IGroupNode2> zones;
         /// <summary>
@@ -83,7 +83,7 @@ namespace Licensing {
             this.view.ViewOffsetChanged += this.OnViewOffsetChanged;
         }
 
-        public IZoneAreasView View {
+        public grdu View {
             get {
                 return view;
             }

@@ -1,4 +1,4 @@
-using GuiInterfaces;
+using s4fgi;
 using System;
 
 namespace Licensing {

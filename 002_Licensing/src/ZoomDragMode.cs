@@ -32,14 +32,14 @@ namespace Licensing
             controller = zoomControlling;
             Renderer = new NoOpEditState();
         }
-        public override void EnterHover(
+        public override void OnEntered(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
             Presenter.ViewMode =
                 CanvasTheme.Status.OpenHand;
         }
-        public override void BeginDrag(
+        public override void OnDragStarted(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -64,7 +64,7 @@ namespace Licensing
             Presenter.ViewMode =
                 CanvasTheme.Status.ClosedHand;
         }
-        public override void Drag(
+        public override void OnDragged(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
@@ -80,7 +80,7 @@ namespace Licensing
                 controller.DragBy(point - start);
             }
         }
-        public override void EndDrag(
+        public override void OnDragEnded(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {

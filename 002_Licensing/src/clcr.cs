@@ -12,7 +12,7 @@ namespace Licensing {
         private readonly IEventSource barriers;
         private readonly Paths.LayoutEngine parentPosition;
         /// <summary>
-        /// Segment that ProjectPoint keeps positions on. Recalculate rebuilds it whenever any of
+        /// Segment that Transform keeps positions on. Recalculate rebuilds it whenever any of
         /// the four sources raises an event.
         /// </summary>
         private Paths.Interval dragCircle;
@@ -49,7 +49,7 @@ namespace Licensing {
             barriers.SegmentsChanged += this.Recalculate;
             projection.Moved += this.Recalculate;
             parentPosition.womv += this.Recalculate;
-            // The segment is computed once here, so ProjectPoint has a segment before any source
+            // The segment is computed once here, so Transform has a segment before any source
             // raises an event.
             this.Recalculate();
         }
@@ -92,7 +92,7 @@ namespace Licensing {
 
         /// <summary>Gets the currently active behavior.</summary>
         /// <value>The currently active behavior.</value>
-        public s4dtg.Alignment2 LowerBound {
+        public s4dtg.Alignment2 Priority {
             get {
                 return this.behavior;
             }
@@ -104,7 +104,7 @@ namespace Licensing {
 
         /// <summary>Gets the grid step.</summary>
         /// <value>The grid step.</value>
-        public double Tolerance {
+        public double Angle {
             get {
                 return this.gridDirection;
             }
@@ -116,7 +116,7 @@ namespace Licensing {
 
         /// <summary>Gets the highlighting behavior.</summary>
         /// <value>The highlighting behavior.</value>
-        public s4dtg.Alignment2 UpperBound {
+        public s4dtg.Alignment2 Kind {
             get {
                 return this.highlightBehavior;
             }
@@ -129,7 +129,7 @@ namespace Licensing {
         /// <summary>Converts arbitrary screen position to the projection segment.</summary>
         /// <param name="position">The position translation to convert.</param>
         /// <returns>The converted translation.</returns>
-        public EventRunner.Point2D ProjectPoint(EventRunner.Point2D position) {
+        public EventRunner.Point2D Transform(EventRunner.Point2D position) {
             // Distance of the position along the segment.
             double length = this.dragCircle.ParameterOf(position);
 
@@ -307,7 +307,7 @@ namespace Licensing {
         /// <summary>Provides acknowledge from pointer.</summary>
         /// <param name="pointInfo">Object describing point in systems.</param>
         /// <param name="endPoint">The pointer end point.</param>
-        public override void OnDragEnter(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
+        public override void OnEntered(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
             // Hovering highlights the connector region, and OnDragLeave clears it again.
             this.highlightingSelection.Assign(this.connector.Region.Tag);
             // Sets the rotation cursor as soon as the pointer enters, before any drag starts.
@@ -317,7 +317,7 @@ namespace Licensing {
         /// <summary>Provides context status from pointer.</summary>
         /// <param name="pointInfo">Object describing point in systems.</param>
         /// <param name="endPoint">The pointer end point.</param>
-        public override void OnDragLeave(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
+        public override void OnLeft(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
             this.highlightingSelection.Accept(this.connector.Region.Tag);
         }
 
@@ -325,7 +325,7 @@ namespace Licensing {
         /// <param name="pointInfo">Object describing point in systems.</param>
         /// <param name="endPoint">The pointer end point.</param>
         /// <exception cref="System.InvalidOperationException">If the previous drag didn't ended.</exception>
-        public override void OnDragStart(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
+        public override void OnDragStarted(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
             // Start and end must alternate. A second start without an end throws.
             if (this.isDragging) {
                 throw new System.InvalidOperationException("irregular drag sequence");
@@ -343,7 +343,7 @@ namespace Licensing {
         /// <param name="pointInfo">Object describing point in systems.</param>
         /// <param name="endPoint">The pointer end point.</param>
         /// <exception cref="System.InvalidOperationException">If the previous was not started.</exception>
-        public override void OnDragMove(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
+        public override void OnDragged(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
             // A move without a preceding start throws.
             if (!this.isDragging) {
                 throw new System.InvalidOperationException("irregular drag sequence");
@@ -361,7 +361,7 @@ namespace Licensing {
         /// <param name="pointInfo">Object describing point in systems.</param>
         /// <param name="endPoint">The pointer end point.</param>
         /// <exception cref="System.InvalidOperationException">If the previous was not started.</exception>
-        public override void OnDragEnd(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
+        public override void OnDragEnded(EventRunner.ObjectId pointInfo, EventRunner.Point2D endPoint) {
             // An end without a preceding start throws.
             if (!this.isDragging) {
                 throw new System.InvalidOperationException("irregular drag sequence");
@@ -772,7 +772,7 @@ namespace Licensing {
 
         /// <summary>Gets the suspenders.</summary>
         /// <value>The suspenders.</value>
-        public ICollection<s4dtd.ICellBehavior> DragTargets {
+        public ICollection<s4dtd.ICellBehavior> Tools {
             get {
                 // Returns the live set, so callers see each target added or removed later.
                 return this.updateSuspenders;
@@ -781,7 +781,7 @@ namespace Licensing {
 
         /// <summary>Gets a value indicating whether this instance is visible.</summary>
         /// <value>Always true.</value>
-        public bool IsVisible {
+        public bool IsEnabled {
             get {
                 // The item is always visible.
                 return true;
@@ -790,7 +790,7 @@ namespace Licensing {
 
         /// <summary>Gets the translation.</summary>
         /// <value>The translation.</value>
-        public EventRunner.ObjectId ItemDescriptor {
+        public EventRunner.ObjectId Id {
             get {
                 return this.translation;
             }
@@ -802,7 +802,7 @@ namespace Licensing {
 
         /// <summary>Gets the weigth.</summary>
         /// <value>The weigth.</value>
-        public System.Int32 Index {
+        public System.Int32 Level {
             get {
                 return this.weigth;
             }
@@ -813,7 +813,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the children change.</summary>
-        public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ChildrenChangedEvent {
+        public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ChildrenAdded {
             // Same lock-free pattern as the other events: the delegate is rebuilt and swapped in
             // with CompareExchange, and the loop retries if another thread changed the field.
             add {
@@ -847,7 +847,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the siblings change.</summary>
-        public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> SiblingsChangedEvent {
+        public event Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> ChildrenRemoved {
             add {
                 Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> current;
                 Action<s4dtd.IGridNode, ICollection<s4dtd.IGridNode>> previous;
@@ -879,7 +879,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the layout is refreshed.</summary>
-        public event Action<s4dtd.IGridNode> RefreshedEvent {
+        public event Action<s4dtd.IGridNode> Changed {
             add {
                 Action<s4dtd.IGridNode> current;
                 Action<s4dtd.IGridNode> previous;
@@ -910,7 +910,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the drag targets change.</summary>
-        public event Action<s4dtd.IGridNode> AddedEvent {
+        public event Action<s4dtd.IGridNode> ToolsChanged {
             add {
                 Action<s4dtd.IGridNode> current;
                 Action<s4dtd.IGridNode> previous;
@@ -941,7 +941,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the item is removed.</summary>
-        public event Action<s4dtd.IGridNode> RemovedEvent {
+        public event Action<s4dtd.IGridNode> EnabledChanged {
             add {
                 Action<s4dtd.IGridNode> current;
                 Action<s4dtd.IGridNode> previous;
@@ -972,7 +972,7 @@ namespace Licensing {
         }
 
         /// <summary>Occurs when the item is selected.</summary>
-        public event Action<s4dtd.IGridNode> SelectedEvent {
+        public event Action<s4dtd.IGridNode> LevelChanged {
             add {
                 Action<s4dtd.IGridNode> current;
                 Action<s4dtd.IGridNode> previous;
@@ -1005,7 +1005,7 @@ namespace Licensing {
         /// <summary>
         /// Occurs when the item is deselected.
         /// </summary>
-        public event Action<s4dtd.IGridNode> DeselectedEvent {
+        public event Action<s4dtd.IGridNode> Updated {
             add {
                 Action<s4dtd.IGridNode> current;
                 Action<s4dtd.IGridNode> previous;

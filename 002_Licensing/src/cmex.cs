@@ -196,7 +196,7 @@ namespace Licensing
 
     interface IItemSearch
     {
-        IExtendedHandle Create(IEditableItem item, Paths.ConnectorSource source);
+        IExtendedHandle Create(IEditableItem item, Paths.PositionOrientation2 source);
     }
 
     interface IFlagHolder<T>
@@ -259,7 +259,7 @@ namespace Licensing
 
     interface IResourceProvider
     {
-        s4dtg.ILevelListener AsState();
+        s4dtg.PointerInfo AsState();
         s4dtd.IVisualCollection Source();
     }
 
@@ -399,12 +399,12 @@ namespace Licensing
 
     interface IPartFactory
     {
-        IProjectionModel CreateProjection(IPositionable target, Paths.ConnectorSource source, EventRunner.Point3D position);
+        IProjectionModel CreateProjection(IPositionable target, Paths.PositionOrientation2 source, EventRunner.Point3D position);
     }
 
     interface IPartBuilder
     {
-        IProjectionModel CreateProjectionModel(Paths.ConnectorSource source);
+        IProjectionModel CreateProjectionModel(Paths.PositionOrientation2 source);
     }
 
     interface IMetricsSource
@@ -486,7 +486,7 @@ namespace Licensing
         event System.Action Changed;
 
         // Properties
-        Paths.Bounds LineGeometry { get; }
+        Paths.PlaneWithCoordinateSystem LineGeometry { get; }
         Paths.AnchorFrame Position { get; }
     }
 

@@ -191,7 +191,7 @@ namespace Licensing
         {
             lines = new List<Sample>();
             // The default handler keeps PointsChanged non-null until a consumer replaces it.
-            PointsChanged = wrcw;
+            PointsChanged = Pause;
         }
     }
 
@@ -671,7 +671,7 @@ namespace Licensing
             EnsureNotNull(settings);
             // Changed is set before subscribing, so a settings event can never meet a null
             // delegate.
-            Changed = wrcw;
+            Changed = Pause;
             mappingSettings = settings;
             mappingSettings.MappingOnChanged += OnMappingOnChanged;
         }
@@ -732,7 +732,7 @@ namespace Licensing
             ReadSettings();
             summationSettings.SoundPressureSummationChanged += OnSettingsChanged;
             // The default handler keeps Changed callable even before a consumer assigns one.
-            Changed = wrcw;
+            Changed = Pause;
         }
 
         private void ReadSettings()
@@ -754,8 +754,8 @@ namespace Licensing
 
     internal class ProjectChangeNotifier2 : Agents.DataObject
     {
-        private s4ob.oxxc<s4sogll.psbt> firstItems;
-        private s4ob.oxxc<s4sogll.psbg> secondItems;
+        private s4ob.ObservableStore<s4sogll.psbt> firstItems;
+        private s4ob.ObservableStore<s4sogll.psbg> secondItems;
         private Action changed;
 
         public Action Changed
@@ -773,14 +773,14 @@ namespace Licensing
         public ProjectChangeNotifier2(ISoundSourceItem sourceItem)
             : base(DataObjectType.Input)
         {
-            Changed = wrcw;
+            Changed = Pause;
             sourceItem.Changed2 += OnProjectChanged;
-            firstItems = sourceItem.Extent.xejb<s4sogll.psbt>();
+            firstItems = sourceItem.Extent.GetCollection<s4sogll.psbt>();
             // cioc is called after each handler is attached, in the same order for both
             // collections.
             firstItems.entc += OnItemsChanged;
             firstItems.cioc();
-            secondItems = sourceItem.Extent.xejb<s4sogll.psbg>();
+            secondItems = sourceItem.Extent.GetCollection<s4sogll.psbg>();
             secondItems.entc += OnItemsChanged;
             secondItems.ensz += OnItemsChanged;
             secondItems.cioc();

@@ -4,7 +4,7 @@ namespace Geometry
     /// Pose made of a translation and a rotation; Forward removes the translation and then undoes
     /// the rotation, Inverse rotates and then translates.
     /// </summary>
-    public class PositionOrientation2 : Geometry.ITransformable, global::ICoordinateSystem, Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
+    public class PositionOrientation2 : Geometry.IScene, Geometry.ITransformable, global::ICoordinateSystem, Geometry.SerializableBase, Geometry.IGeometryObject, Geometry.IPersistable, Geometry.CacheItem
     {
         private readonly Geometry.UniqueId metadata;
         private Geometry.Translation translation;

@@ -6,7 +6,7 @@ using s4dtg;
 using s4dti;
 using Geometry;
 using Figure = S4.Core.Point2D;
-using Extent = Geometry.ObservableRange;
+using Extent = Geometry.ViewBounds;
 using EditState = S4.Core.ObjectId;
 using SceneNode = s4dtg.IChartElement;
 using LayerRef = s4dtg.ILabel;
@@ -20,7 +20,7 @@ using epha = s4dtg.IDrawable;
 
 namespace ChartEditor
 {
-    public class DocumentController : ephg
+    public class DocumentController : IGridVisualizerFactory
     {
         /// <summary>
         /// Document, tree and surface events are all connected here, so every handler below runs
@@ -133,7 +133,7 @@ namespace ChartEditor
             }
         }
 
-        public ObservableRange Grid
+        public ViewBounds Grid
         {
             get { return _args.Bounds; }
         }

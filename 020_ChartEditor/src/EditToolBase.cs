@@ -92,11 +92,11 @@ namespace ChartEditor
 		{
 		}
 
-		public virtual void OnWheel(EditState state, Figure position)
+		public virtual void OnEntered(EditState state, Figure position)
 		{
 		}
 
-		public virtual void OnKeyDown(EditState state, Figure position)
+		public virtual void OnLeft(EditState state, Figure position)
 		{
 		}
 

@@ -7,7 +7,7 @@ using s4dtg;
 using S4.Core;
 
 using Figure = S4.Core.Point2D;
-using Extent = Geometry.ObservableRange;
+using Extent = Geometry.ViewBounds;
 using RenderContext = s4dtg.Alignment2;
 using Margins = System.Drawing.Printing.Margins;
 
@@ -19,7 +19,7 @@ namespace ChartEditor
         /// <summary>
         /// Read-only; setting the transform goes through the settable members below.
         /// </summary>
-        ObservableRange Bounds { get; }
+        ViewBounds Bounds { get; }
 
         Margins Alignment2 { get; set; }
 

@@ -5,7 +5,7 @@ using Geometry;
 using S4.Core;
 using s4dtg;
 using Figure = S4.Core.Point2D;
-using Extent = Geometry.ObservableRange;
+using Extent = Geometry.ViewBounds;
 using RenderContext = s4dtg.Alignment2;
 using Margins = System.Drawing.Printing.Margins;
 
@@ -51,7 +51,7 @@ namespace ChartEditor
 			}
 		}
 
-		public ObservableRange Bounds
+		public ViewBounds Bounds
 		{
 			get
 			{
@@ -334,7 +334,7 @@ namespace ChartEditor
 			// Handlers are attached before UpdatePixelArea, which therefore already triggers
 			// OnChanged; anchor, scales and mode are still defaults then, which is why OnChanged
 			// runs again at the end.
-			this.bounds = new ObservableRange(worldBounds.Min, worldBounds.Max);
+			this.bounds = new ViewBounds(worldBounds.Min, worldBounds.Max);
 			this.Bounds.Changed += this.OnChanged;
 			this.pixelArea.Changed += this.OnChanged;
 			this.UpdatePixelArea();
@@ -621,9 +621,9 @@ namespace ChartEditor
 		/// Starts as a single point at zero until UpdatePixelArea sets the real area in the
 		/// constructor.
 		/// </summary>
-		private readonly ObservableRange pixelArea = new ObservableRange(Enumerable.Repeat<Figure>(new Figure(0.0, 0.0), 1));
+		private readonly ViewBounds pixelArea = new ViewBounds(Enumerable.Repeat<Figure>(new Figure(0.0, 0.0), 1));
 
-		private readonly ObservableRange extents = new ObservableRange(Figure.Undefined(), Figure.Undefined());
+		private readonly ViewBounds extents = new ViewBounds(Figure.Undefined(), Figure.Undefined());
 
 		private readonly Brush pixelOrigin;
 
@@ -647,7 +647,7 @@ namespace ChartEditor
 
 		private Action transformed;
 
-		private readonly ObservableRange bounds;
+		private readonly ViewBounds bounds;
 
 		private double horizontalFactor;
 

@@ -5,6 +5,6 @@ namespace s4dtg
     /// </summary>
     public interface epgu
     {
-        ephg CreateSession();
+        IGridVisualizerFactory CreateSession();
     }
 }

@@ -9,7 +9,7 @@ namespace App.Printing
     /// </summary>
     public class SessionFactory : epgu
     {
-        public ephg CreateSession()
+        public IGridVisualizerFactory CreateSession()
         {
             var options = new PlotViewport();
             // The same options instance feeds projection and rendering so both agree on metrics.

@@ -6,25 +6,25 @@ namespace FileBundles
 {
     public class BundleConverter : IBundleConverter
     {
-        public IFileBundle ToFileBundle(imke item)
+        public IFileBundle ToFileBundle(IQueryResult item)
         {
             // Type is checked before the filename flag, so unsupported items fail with a plain
             // Exception first.
-            BundleType? bundleType = GetBundleType(item.pdez);
+            BundleType? bundleType = GetBundleType(item.ebme);
             if (!bundleType.HasValue)
             {
                 throw new Exception("Only items with DataType gll, dll or spk supported by current implementation of this class!");
             }
 
-            if (!item.pdfh.ContainsKey(MetadataKeys.FilenameKey))
+            if (!item.ebmm.ContainsKey(MetadataKeys.FilenameKey))
             {
                 throw new ArgumentException("The item must contain the filename flag, but doesnt!");
             }
 
-            string fileName = item.pdfh[MetadataKeys.FilenameKey];
+            string fileName = item.ebmm[MetadataKeys.FilenameKey];
             // The cast assumes the item's payload implements ISystemDefinitionWrapper; any other
             // type throws InvalidCastException.
-            ISystemDefinitionWrapper wrapper = (ISystemDefinitionWrapper)item.pdey;
+            ISystemDefinitionWrapper wrapper = (ISystemDefinitionWrapper)item.ebmd;
             BundleFile primaryFile = new BundleFile(fileName, wrapper.Data);
             // Dependency keys become file names; a null Data value throws inside BundleFile.
             BundleFile[] additionalFiles = wrapper.Dependencies.Select(d => new BundleFile(d.Key, d.Value)).ToArray();
@@ -36,19 +36,19 @@ namespace FileBundles
         /// Compares both identifying fields of each known type; returns null when nothing matches,
         /// which the caller rejects.
         /// </summary>
-        private static BundleType? GetBundleType(imkb dataType)
+        private static BundleType? GetBundleType(DataTypeDescriptor dataType)
         {
-            if (dataType.xlwy == KnownDataTypes.Gll.xlwy && dataType.xlwz == KnownDataTypes.Gll.xlwz)
+            if (dataType.ctef == KnownDataTypes.Gll.ctef && dataType.cteg == KnownDataTypes.Gll.cteg)
             {
                 return BundleType.Gll;
             }
 
-            if (dataType.xlwy == KnownDataTypes.Spk.xlwy && dataType.xlwz == KnownDataTypes.Spk.xlwz)
+            if (dataType.ctef == KnownDataTypes.Spk.ctef && dataType.cteg == KnownDataTypes.Spk.cteg)
             {
                 return BundleType.Spk;
             }
 
-            if (dataType.xlwy == KnownDataTypes.Dll.xlwy && dataType.xlwz == KnownDataTypes.Dll.xlwz)
+            if (dataType.ctef == KnownDataTypes.Dll.ctef && dataType.cteg == KnownDataTypes.Dll.cteg)
             {
                 return BundleType.Dll;
             }

@@ -5,6 +5,6 @@ namespace FileBundles
         /// <summary>
         /// Builds a bundle from a stored item; throws for unsupported types.
         /// </summary>
-        IFileBundle ToFileBundle(s4sy.imke item);
+        IFileBundle ToFileBundle(s4sy.IQueryResult item);
     }
 }

@@ -5,8 +5,8 @@ namespace FileBundles
     /// </summary>
     public static class KnownDataTypes
     {
-        public static readonly s4sy.imkb Gll = new s4syno.ykcd("GLL", "1.0", string.Empty);
-        public static readonly s4sy.imkb Dll = new s4syno.ykcd("DLL", "1.0", string.Empty);
-        public static readonly s4sy.imkb Spk = new s4syno.ykcd("SPK", "1.0", string.Empty);
+        public static readonly s4sy.DataTypeDescriptor Gll = new s4sy.DataTypeDescriptor("GLL", "1.0", string.Empty);
+        public static readonly s4sy.DataTypeDescriptor Dll = new s4sy.DataTypeDescriptor("DLL", "1.0", string.Empty);
+        public static readonly s4sy.DataTypeDescriptor Spk = new s4sy.DataTypeDescriptor("SPK", "1.0", string.Empty);
     }
 }

@@ -17,8 +17,8 @@ namespace AreaSettingsUi
         private Dictionary<string, AreaKind> _targetTypeOption;
         private Dictionary<AreaKind, string> _targetTypeCaption;
         private AreaKind _areaType;
-        private LevelValue _relativeLevel;
-        private LevelValue _splDecay;
+        private DecibelLevel _relativeLevel;
+        private DecibelLevel _splDecay;
         private string _areaName;
         private Label _labelArea;
         private NumericUpDown _spinnerSplDecay;
@@ -60,12 +60,12 @@ namespace AreaSettingsUi
         }
 
         // SPL to be achieved relatively to overall SPL.
-        public LevelValue RelativeLevel {
+        public DecibelLevel RelativeLevel {
             get { return _relativeLevel; }
             set {
-                // Only the dxpo values are compared; two LevelValues with equal dxpo count as
+                // Only the Level values are compared; two DecibelLevels with equal Level count as
                 // unchanged.
-                if (_relativeLevel.dxpo != value.dxpo) {
+                if (_relativeLevel.Level != value.Level) {
                     _relativeLevel = value;
                     UiDispatcher.RunOnUi(ShowRelativeLevel);
                     RaiseSettingChanged("RelativeLevel");
@@ -74,10 +74,10 @@ namespace AreaSettingsUi
         }
 
         // SPL decrease per back metre.
-        public LevelValue SplDecay {
+        public DecibelLevel SplDecay {
             get { return _splDecay; }
             set {
-                if (_splDecay.dxpo != value.dxpo) {
+                if (_splDecay.Level != value.Level) {
                     _splDecay = value;
                     UiDispatcher.RunOnUi(ShowSplDecay);
                     RaiseSettingChanged("SplDecay");
@@ -117,9 +117,9 @@ namespace AreaSettingsUi
             _targetTypeOption = new Dictionary<string, AreaKind>();
             // Each caption must be unique and map to a distinct kind, or the reverse lookup loses
             // entries.
-            _targetTypeOption["SPL"] = AreaKind.mobg;
-            _targetTypeOption["Don't Care"] = AreaKind.mobi;
-            _targetTypeOption["Silent"] = AreaKind.mobh;
+            _targetTypeOption["SPL"] = AreaKind.Audience;
+            _targetTypeOption["Don't Care"] = AreaKind.Excluded;
+            _targetTypeOption["Silent"] = AreaKind.NonAudience;
 
             _targetTypeCaption = new Dictionary<AreaKind, string>();
             foreach (KeyValuePair<string, AreaKind> entry in _targetTypeOption)
@@ -139,14 +139,14 @@ namespace AreaSettingsUi
             // The decimal cast throws OverflowException for values decimal cannot hold, and the
             // spinner throws ArgumentOutOfRangeException for values outside its Minimum and
             // Maximum.
-            _spinnerRelativeLevel.Value = (decimal)_relativeLevel.dxpo;
+            _spinnerRelativeLevel.Value = (decimal)_relativeLevel.Level;
         }
 
         // Transfers sound pressure level decay per back metre to user
         // interface.
         private void ShowSplDecay()
         {
-            _spinnerSplDecay.Value = (decimal)_splDecay.dxpo;
+            _spinnerSplDecay.Value = (decimal)_splDecay.Level;
         }
 
         // Transfers area name to user interface.
@@ -163,8 +163,8 @@ namespace AreaSettingsUi
             double value = (double)(decimal)_spinnerSplDecay.Value;
             // Setting the spinner from ShowSplDecay fires this handler too; the equality check
             // keeps that echo from raising a second event.
-            if (value != _splDecay.dxpo) {
-                _splDecay = new LevelValue(value);
+            if (value != _splDecay.Level) {
+                _splDecay = new DecibelLevel(value);
                 RaiseSettingChanged("SplDecay");
             }
         }
@@ -173,8 +173,8 @@ namespace AreaSettingsUi
             EventArgs e)
         {
             double value = (double)(decimal)_spinnerRelativeLevel.Value;
-            if (value != _relativeLevel.dxpo) {
-                _relativeLevel = new LevelValue(value);
+            if (value != _relativeLevel.Level) {
+                _relativeLevel = new DecibelLevel(value);
                 RaiseSettingChanged("RelativeLevel");
             }
         }

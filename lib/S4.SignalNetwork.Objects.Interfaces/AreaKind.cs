@@ -1,15 +1,15 @@
 namespace S4.SignalNetwork.Objects.Interfaces
 {
     /// <summary>
-    /// What the optimisation aims for in an area (the editor's captions: "SPL", "Silent", "Don't Care").
+    /// What the optimisation aims for in an area (002 calls it AreaType; the editor's captions: "SPL", "Silent", "Don't Care").
     /// </summary>
     public enum AreaKind
     {
         /// <summary>A target level ("SPL").</summary>
-        mobg,
+        Audience,
         /// <summary>As little sound as can be ("Silent").</summary>
-        mobh,
+        NonAudience,
         /// <summary>Not taken into account ("Don't Care").</summary>
-        mobi
+        Excluded
     }
 }

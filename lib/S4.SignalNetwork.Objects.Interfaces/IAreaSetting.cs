@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Signals;
 
 namespace S4.SignalNetwork.Objects.Interfaces
 {
@@ -11,9 +12,9 @@ namespace S4.SignalNetwork.Objects.Interfaces
 
         AreaKind AreaType { get; set; }
 
-        LevelValue RelativeLevel { get; set; }
+        DecibelLevel RelativeLevel { get; set; }
 
-        LevelValue SplDecay { get; set; }
+        DecibelLevel SplDecay { get; set; }
 
         void SetAreaName(string areaName);
     }

@@ -1,15 +1,11 @@
-using System.Collections.Generic;
-using Geometry;
-
 namespace S4.SignalNetwork.Objects.Interfaces
 {
     /// <summary>
-    /// One audience area: its surface as triangles, the key of its shape and its display name.
+    /// One audience area: the key of its shape and its display name. (002's ShapeArea also gives
+    /// its surface as triangles, Polygons, over 002's CurveSegment, which nothing defines yet.)
     /// </summary>
     public interface hfao
     {
-        IList<CurveSegment> Polygons { get; }
-
         ulong Key { get; }
 
         string Name { get; }

@@ -1,3 +1,5 @@
+using S4.Core;
+
 namespace s4dtd
 {
     /// <summary>
@@ -15,5 +17,8 @@ namespace s4dtd
         public string Name { get; }
 
         public ActionKind Kind { get; }
+
+        /// <summary>The id its behaviour's handlers are given with the input.</summary>
+        public ObjectId wweb { get; } = new ObjectId();
     }
 }

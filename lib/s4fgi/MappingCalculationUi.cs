@@ -9,7 +9,7 @@ namespace s4fgi
         void snky(object value0, object value1, object value2, object value3, object value4, object value5, object value6);
         void snkz();
         void snla();
-        object qsod { get; }
+        bool qsod { get; }
         object qsoe { get; }
         object qsof { get; }
         object qsog { get; }

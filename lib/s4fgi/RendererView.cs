@@ -10,6 +10,6 @@ namespace s4fgi
         void spwn();
         void spwp(object value0, object value1, object value2, object value3);
         void spwo(object value);
-        object dvuq { get; }
+        int dvuq { get; }
     }
 }

@@ -16,7 +16,7 @@ namespace s4fgi
         event Action tebj;
         event Action tebk;
         object esit();
-        object lcgn { get; set; }
-        object lcgo { get; set; }
+        double lcgn { get; set; }
+        double lcgo { get; set; }
     }
 }

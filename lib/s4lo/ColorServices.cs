@@ -87,6 +87,15 @@ namespace s4lo
         }
 
         /// <summary>
+        /// Whether an object (or a null written as one) is stored under the path.
+        /// </summary>
+        public static bool Contains(IDataStore store, KeyPath path)
+        {
+            store.xtqq(path + TypeKey, out string typeName, null);
+            return typeName != null;
+        }
+
+        /// <summary>
         /// Reads the objects written by the matching write, by name.
         /// </summary>
         public static Dictionary<string, T> ymli<T>(IDataStore store, KeyPath path, LoadState state)

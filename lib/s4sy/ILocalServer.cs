@@ -36,5 +36,10 @@ namespace s4sy
         /// Runs the query against what the service holds and returns its answer.
         /// </summary>
         T Execute<T>(IQueryCallback<T> query);
+
+        /// <summary>
+        /// Makes the change to the library: stores or removes the item.
+        /// </summary>
+        void Execute(ICommandObject command, IQueryResult item);
     }
 }

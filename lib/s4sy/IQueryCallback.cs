@@ -9,5 +9,10 @@ namespace s4sy
     public interface IQueryCallback<T> : IQueryObject
     {
         T Answer(IList<IQueryResult> matches);
+
+        /// <summary>
+        /// Runs the query against the server its factory was made for and returns its answer.
+        /// </summary>
+        T plcj();
     }
 }

@@ -32,5 +32,35 @@ namespace s4sy
         /// All items that have the flags, the search text and one of the creators.
         /// </summary>
         IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
+
+        /// <summary>
+        /// The item with the given hash, or null.
+        /// </summary>
+        IQueryCallback<IQueryResult> qocq(string id);
+
+        /// <summary>
+        /// The number of items in the library.
+        /// </summary>
+        IQueryCallback<int> qocl();
+
+        /// <summary>
+        /// The first item with the given name, or null.
+        /// </summary>
+        IQueryCallback<IQueryResult> CreateForName(string name);
+
+        /// <summary>
+        /// All items that match the criteria the caller adds.
+        /// </summary>
+        IFilterOutput<IEnumerable<IQueryResult>> qock();
+
+        /// <summary>
+        /// The items with one of the given hashes.
+        /// </summary>
+        IQueryCallback<IEnumerable<IQueryResult>> qocr(IEnumerable<string> ids);
+
+        /// <summary>
+        /// The items whose entry (flag) holds one of the values; an item without the entry holds "".
+        /// </summary>
+        IQueryCallback<IEnumerable<IQueryResult>> In(string flag, IEnumerable<string> values);
     }
 }

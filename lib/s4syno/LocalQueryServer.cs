@@ -24,24 +24,24 @@ namespace s4syno
 
         public IQueryObject yjwf()
         {
-            return new StandardQuery<IEnumerable<string>>(SearchColumns, (query, matches) =>
+            return new StandardQuery<IEnumerable<string>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
                 matches.Select(item => item.ebmi).Where(creator => creator != string.Empty).Distinct().OrderBy(creator => creator).ToList());
         }
 
         public IFilterOutput<IEnumerable<IQueryResult>> yjwg()
         {
-            return new StandardQuery<IEnumerable<IQueryResult>>(SearchColumns, (query, matches) =>
+            return new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
                 matches.Skip((query.ouje - 1) * query.oujf).Take(query.oujf).ToList());
         }
 
         public IFilterOutput<int> yjwh()
         {
-            return new StandardQuery<int>(SearchColumns, (query, matches) => matches.Count);
+            return new StandardQuery<int>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.Count);
         }
 
         public IQueryCallback<int> yjwo(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
-            return Filtered(new StandardQuery<int>(SearchColumns, (query, matches) =>
+            return Filtered(new StandardQuery<int>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
             {
                 // An item outside the filter is looked for on the first page.
                 var index = matches.ToList().FindIndex(item => item.ebmh == id);
@@ -51,8 +51,40 @@ namespace s4syno
 
         public IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
-            return Filtered(new StandardQuery<IEnumerable<IQueryResult>>(SearchColumns, (query, matches) => matches.ToList()),
+            return Filtered(new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.ToList()),
                 flags, searchText, creators);
+        }
+
+        public IQueryCallback<IQueryResult> qocq(string id) => Where(First(), "Id", new[] { id });
+
+        public IQueryCallback<int> qocl() => yjwh();
+
+        /// <summary>
+        /// The first item with the given name, or null.
+        /// </summary>
+        public IQueryCallback<IQueryResult> CreateForName(string name) => Where(First(), "Name", new[] { name });
+
+        public IFilterOutput<IEnumerable<IQueryResult>> qock() => All();
+
+        public IQueryCallback<IEnumerable<IQueryResult>> qocr(IEnumerable<string> ids) => Where(All(), "Id", ids);
+
+        public IQueryCallback<IEnumerable<IQueryResult>> In(string flag, IEnumerable<string> values) => Where(All(), "Flags." + flag, values);
+
+        private StandardQuery<IEnumerable<IQueryResult>> All()
+        {
+            return new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.ToList());
+        }
+
+        private StandardQuery<IQueryResult> First()
+        {
+            return new StandardQuery<IQueryResult>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.FirstOrDefault());
+        }
+
+        private static StandardQuery<T> Where<T>(StandardQuery<T> query, string property, IEnumerable<string> values)
+        {
+            foreach (var value in values)
+                query.ximq(property, value);
+            return query;
         }
 
         private static StandardQuery<T> Filtered<T>(StandardQuery<T> query, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)

@@ -47,11 +47,19 @@ namespace s4syno
         {
             if (service == null)
                 throw new bbbk(error, null);
+            return Run(service, query);
+        }
+
+        /// <summary>
+        /// Hands the items of the service that match the query's criteria to the query.
+        /// </summary>
+        internal static T Run<T>(DatabaseService service, IQueryCallback<T> query)
+        {
             List<IQueryResult> matches;
             try
             {
                 matches = service.Select(query.Conditions, query.SearchText, query.SearchProperties)
-                    .Select(record => (IQueryResult)new QueryResult(record)).ToList();
+                    .Select(record => (IQueryResult)new QueryResult(record, () => service.ReadData(record["Id"]))).ToList();
             }
             catch (Exception ex)
             {
@@ -59,6 +67,29 @@ namespace s4syno
             }
 
             return query.Answer(matches);
+        }
+
+        /// <summary>
+        /// Stores the item or removes it by its hash.
+        /// </summary>
+        public void Execute(ICommandObject command, IQueryResult item)
+        {
+            if (service == null)
+                throw new bbbk(error, null);
+            try
+            {
+                if (command.Removes)
+                {
+                    service.Remove(item.ebmh);
+                    return;
+                }
+                var stored = (QueryResult)item;
+                service.Store(stored.Record, stored.Pack());
+            }
+            catch (Exception ex)
+            {
+                throw new bbbk("The database service could not change the library.", ex);
+            }
         }
 
         public void Dispose()

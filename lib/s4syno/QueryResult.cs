@@ -1,24 +1,43 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using s4lo;
 using s4sy;
 
 namespace s4syno
 {
     /// <summary>
-    /// An item as the database service returns it: its properties by name, its entries as
-    /// "Flags.&lt;name&gt;".
+    /// An item of the library. The database service keeps it as a record, its properties by name
+    /// and its entries as "Flags.&lt;name&gt;", and its data and pictures packed beside it; the
+    /// packed part is read when first asked for.
     /// </summary>
     internal class QueryResult : IQueryResult
     {
         private const string FlagPrefix = "Flags.";
 
+        private const char ListSeparator = '|';
+
         private readonly IDictionary<string, string> record;
 
-        public QueryResult(IDictionary<string, string> record)
+        private readonly Lazy<Tuple<object, IEnumerable<ItemImage>>> packed;
+
+        public QueryResult(IDictionary<string, string> record, Func<byte[]> readData)
         {
             this.record = record;
             ebmm = record.Where(entry => entry.Key.StartsWith(FlagPrefix))
                 .ToDictionary(entry => entry.Key.Substring(FlagPrefix.Length), entry => entry.Value);
+            packed = new Lazy<Tuple<object, IEnumerable<ItemImage>>>(() => Unpack(readData()));
+        }
+
+        public QueryResult(string id, object data, string creator, string version, DataTypeDescriptor dataType, string name, string description,
+            IEnumerable<string> names, IDictionary<string, string> flags, IEnumerable<ItemTag> tags, IEnumerable<ItemImage> images)
+            : this(ToRecord(id, creator, version, dataType, name, description, names, flags, tags), () => new byte[0])
+        {
+            packed = new Lazy<Tuple<object, IEnumerable<ItemImage>>>(() => Tuple.Create(data, (IEnumerable<ItemImage>)images.ToList()));
         }
 
         public string ebmh => Get("Id");
@@ -30,6 +49,102 @@ namespace s4syno
         public string ebmk => Get("Version");
 
         public IDictionary<string, string> ebmm { get; }
+
+        public DateTime ebmb => record.ContainsKey("Date") ? DateTime.Parse(Get("Date"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : DateTime.MinValue;
+
+        public object ebmd => packed.Value.Item1;
+
+        public DataTypeDescriptor ebme => new DataTypeDescriptor(Get("DataType.Name"), Get("DataType.Version"), Get("DataType.Description"));
+
+        public IEnumerable<ItemTag> ebmf => List("Tags").Select(tag => new ItemTag(tag));
+
+        public string ebmg => Get("Description");
+
+        public IEnumerable<string> ebmj => List("Names");
+
+        public IEnumerable<ItemImage> ebmn => packed.Value.Item2;
+
+        /// <summary>
+        /// The record the service stores, with the entries as they are now; an item built here takes
+        /// the present time as its date.
+        /// </summary>
+        public IDictionary<string, string> Record => record.Where(entry => !entry.Key.StartsWith(FlagPrefix))
+            .Concat(ebmm.Select(flag => new KeyValuePair<string, string>(FlagPrefix + flag.Key, flag.Value)))
+            .ToDictionary(entry => entry.Key, entry => entry.Value);
+
+        /// <summary>
+        /// The data and the pictures packed into one array: the data through its registered type
+        /// under "Data", each picture in its own format under "Images.&lt;n&gt;".
+        /// </summary>
+        public byte[] Pack()
+        {
+            var store = new BinaryStore();
+            var writer = ebmd as IColorWriter;
+            if (writer != null)
+                store.xtnb(new KeyPath("Data"), writer);
+            var images = ebmn.ToList();
+            if (images.Count > 0)
+                store.xtou(new KeyPath("Images.Count"), images.Count);
+            for (var index = 0; index < images.Count; index++)
+            {
+                var key = new KeyPath("Images." + index + ".");
+                using (var stream = new MemoryStream())
+                {
+                    images[index].tuqb.Save(stream, (ImageFormat)new ImageFormatConverter().ConvertFrom(images[index].tupz));
+                    store.xtou(key + "Data", stream.ToArray());
+                }
+                store.xtou(key + "Format", images[index].tupz);
+                store.xtou(key + "Name", images[index].tupv);
+                store.xtou(key + "Tags", images[index].tuqa);
+            }
+            return store.S4FileSaveToByteArray(true);
+        }
+
+        private static Tuple<object, IEnumerable<ItemImage>> Unpack(byte[] data)
+        {
+            var store = new BinaryStore();
+            store.S4FileLoadFromByteArray(data, true);
+            IPersistable payload;
+            store.xtox(new KeyPath("Data"), out payload, null);
+            int count;
+            store.xtqq(new KeyPath("Images.Count"), out count, 0);
+            var images = new List<ItemImage>();
+            for (var index = 0; index < count; index++)
+            {
+                var key = new KeyPath("Images." + index + ".");
+                byte[] bytes;
+                string format, name;
+                string[] tags;
+                store.xtqq(key + "Data", out bytes, new byte[0]);
+                store.xtqq(key + "Format", out format, string.Empty);
+                store.xtqq(key + "Name", out name, string.Empty);
+                store.xtqq(key + "Tags", out tags, new string[0]);
+                using (var stream = new MemoryStream(bytes))
+                using (var image = Image.FromStream(stream))
+                    images.Add(new ItemImage(new Bitmap(image), format, name, tags));
+            }
+            return Tuple.Create((object)payload, (IEnumerable<ItemImage>)images);
+        }
+
+        private static IDictionary<string, string> ToRecord(string id, string creator, string version, DataTypeDescriptor dataType, string name,
+            string description, IEnumerable<string> names, IDictionary<string, string> flags, IEnumerable<ItemTag> tags)
+        {
+            var result = new Dictionary<string, string>
+            {
+                { "Id", id }, { "Name", name }, { "Version", version }, { "Creator", creator }, { "Description", description },
+                { "Date", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) },
+                { "Names", string.Join(ListSeparator.ToString(), names) }, { "Tags", string.Join(ListSeparator.ToString(), tags.Select(tag => tag.Name)) },
+                { "DataType.Name", dataType.ctef }, { "DataType.Version", dataType.cteg }, { "DataType.Description", dataType.Description }
+            };
+            foreach (var flag in flags)
+                result[FlagPrefix + flag.Key] = flag.Value;
+            return result;
+        }
+
+        private IEnumerable<string> List(string property)
+        {
+            return Get(property).Split(new[] { ListSeparator }, StringSplitOptions.RemoveEmptyEntries);
+        }
 
         private string Get(string property)
         {

@@ -14,8 +14,11 @@ namespace s4syno
 
         private readonly Func<StandardQuery<T>, IList<IQueryResult>, T> answer;
 
-        public StandardQuery(IEnumerable<string> searchProperties, Func<StandardQuery<T>, IList<IQueryResult>, T> answer)
+        private readonly string serverKey;
+
+        public StandardQuery(string serverKey, IEnumerable<string> searchProperties, Func<StandardQuery<T>, IList<IQueryResult>, T> answer)
         {
+            this.serverKey = serverKey;
             SearchProperties = searchProperties;
             SearchText = string.Empty;
             this.answer = answer;
@@ -38,5 +41,13 @@ namespace s4syno
         public void xims(IEnumerable<string> properties) => SearchProperties = properties;
 
         public T Answer(IList<IQueryResult> matches) => answer(this, matches);
+
+        public T plcj()
+        {
+            var service = LocalDatabaseService.DatabaseService.Find(serverKey);
+            if (service == null)
+                throw new bbbk("The database service " + serverKey + " is not running.", null);
+            return LocalServer.Run(service, this);
+        }
     }
 }

@@ -3,7 +3,8 @@
 // the program's queries. This stand-in runs inside the program: Start checks that the service program named by
 // the registry is there and serves the system definitions kept as "<id>.sdef" files ("Key=Value" lines: Name,
 // Version, Creator, Description, Tags and "Flags.<name>" entries) in the folder "SystemDefinitions" under the
-// service's AppData Path.
+// service's AppData Path. Store and Remove write and delete a definition, with its packed data beside it in
+// "<id>.data".
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,10 @@ namespace LocalDatabaseService
     public sealed class DatabaseService : IDisposable
     {
         private const string Extension = ".sdef";
+
+        private const string DataExtension = ".data";
+
+        private static readonly Dictionary<string, DatabaseService> Running = new Dictionary<string, DatabaseService>();
 
         private readonly FileSystemWatcher watcher;
 
@@ -48,19 +53,32 @@ namespace LocalDatabaseService
             if (string.IsNullOrEmpty(appDataPath))
                 throw new ArgumentException("The database service has no data folder.", nameof(appDataPath));
             var folder = Directory.CreateDirectory(Path.Combine(appDataPath, "SystemDefinitions")).FullName;
-            return new DatabaseService(folder);
+            var service = new DatabaseService(folder);
+            lock (Running)
+                Running[folder] = service;
+            return service;
+        }
+
+        /// <summary>
+        /// The started service whose data folder (its key) is given, or null.
+        /// </summary>
+        public static DatabaseService Find(string dataFolder)
+        {
+            DatabaseService service;
+            lock (Running)
+                return Running.TryGetValue(dataFolder ?? string.Empty, out service) ? service : null;
         }
 
         /// <summary>
         /// The definitions that hold, for each property named in conditions, one of the values given
-        /// for it, and whose text properties contain the text (any case), ordered by name and id.
+        /// for it (a property they do not have counts as empty), and whose text properties contain the text (any case), ordered by name and id.
         /// </summary>
         public IList<IDictionary<string, string>> Select(IEnumerable<KeyValuePair<string, string>> conditions, string text, IEnumerable<string> textProperties)
         {
             var required = conditions.GroupBy(condition => condition.Key, condition => condition.Value).ToList();
             return Directory.GetFiles(DataFolder, "*" + Extension)
                 .Select(Read)
-                .Where(record => required.All(condition => condition.Contains(Get(record, condition.Key))))
+                .Where(record => required.All(condition => condition.Contains(Get(record, condition.Key) ?? string.Empty)))
                 .Where(record => string.IsNullOrEmpty(text) ||
                     textProperties.Any(property => (Get(record, property) ?? string.Empty).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0))
                 .OrderBy(record => Get(record, "Name") ?? string.Empty, StringComparer.OrdinalIgnoreCase)
@@ -68,10 +86,49 @@ namespace LocalDatabaseService
                 .ToList();
         }
 
+        /// <summary>
+        /// Stores the definition under its "Id", replacing the one stored under that id, with its
+        /// packed data (none when empty). Keys and values must not hold line breaks.
+        /// </summary>
+        public void Store(IDictionary<string, string> record, byte[] data)
+        {
+            var id = record["Id"];
+            var dataFile = PathOf(id, DataExtension);
+            if (data.Length == 0)
+                File.Delete(dataFile);
+            else
+                File.WriteAllBytes(dataFile, data);
+            File.WriteAllLines(PathOf(id, Extension), record.Where(entry => entry.Key != "Id").Select(entry => entry.Key + "=" + entry.Value));
+        }
+
+        /// <summary>
+        /// Removes the definition with the id and its data; an id not stored is left alone.
+        /// </summary>
+        public void Remove(string id)
+        {
+            File.Delete(PathOf(id, Extension));
+            File.Delete(PathOf(id, DataExtension));
+        }
+
+        /// <summary>
+        /// The packed data stored with the definition, empty when it has none.
+        /// </summary>
+        public byte[] ReadData(string id)
+        {
+            var file = PathOf(id, DataExtension);
+            return File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+        }
+
         public void Dispose()
         {
+            DatabaseService registered;
+            lock (Running)
+                if (Running.TryGetValue(DataFolder, out registered) && registered == this)
+                    Running.Remove(DataFolder);
             watcher.Dispose();
         }
+
+        private string PathOf(string id, string extension) => Path.Combine(DataFolder, id + extension);
 
         private static IDictionary<string, string> Read(string file)
         {

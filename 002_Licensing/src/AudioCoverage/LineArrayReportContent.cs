@@ -7,6 +7,8 @@ using BRASATRA.Focus;
 using BRASATRA.Plugin;
 using BRASATRA.Plugin.Report;
 using S4.Report;
+using Licensing;
+using ReportSectionFactory = S4.Report.ReportSectionFactory; // Licensing has its own ReportSectionFactory
 
 namespace AudioCoverage
 {
@@ -48,7 +50,7 @@ namespace AudioCoverage
          // where the built-in content is placed.
          AdditionalContentCollector additional = new AdditionalContentCollector(lineArray, pluginRegistry, documentFactory);
 
-         ReportGroup group = sectionFactory.CreateGroup();
+         ReportHeading group = sectionFactory.CreateGroup();
          group.Title = Strings.ExportSoundSource + " - " + lineArray.Label;
          var target = group;
 
@@ -78,7 +80,7 @@ namespace AudioCoverage
 
          // Plugin content is added to the outer group after the built-in content, in provider
          // order.
-         foreach (ReportElement element in additional.Contents)
+         foreach (ReportItem element in additional.Contents)
          {
             group.Add(element);
          }
@@ -102,7 +104,7 @@ namespace AudioCoverage
          // Properties table on the left half, rigging drawing on the right half.
          ReportImageBlock block = new ReportImageBlock(0.5);
          var table = CreatePropertiesTable();
-         block.Left.Add(table);
+         block.LeftColumn.Add(table);
 
          Bitmap image = RenderRiggingImage(lineArray, 350);
          float scale = 1f;
@@ -116,7 +118,7 @@ namespace AudioCoverage
             scale = maxRatio / ratio;
          }
 
-         block.Right.Add(new ReportImage(image, "", scale));
+         block.RightColumn.Add(new ReportImage(image, "", scale));
 
          return block;
       }
@@ -182,10 +184,10 @@ namespace AudioCoverage
             {
                if(column == 0)
                {
-                  table.SetCellStyle(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
+                  table.SetFormat(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
                }
 
-               table.SetCellText(row, column, new ReportCellText(rows[row][column]));
+               table.SetContent(row, column, new ReportCellText(rows[row][column]));
             }
          }
 
@@ -393,10 +395,10 @@ namespace AudioCoverage
             {
                if (row == 0 || column == 0)
                {
-                  table.SetCellStyle(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
+                  table.SetFormat(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
                }
 
-               table.SetCellText(row, column, new ReportCellText(rows[row][column]));
+               table.SetContent(row, column, new ReportCellText(rows[row][column]));
             }
          }
 
@@ -562,12 +564,12 @@ namespace AudioCoverage
       private class AdditionalContentCollector
       {
          private bool hasStartedSection;
-         private IEnumerable<ReportElement> contents;
+         private IEnumerable<ReportItem> contents;
 
          public AdditionalContentCollector(ICanvasItem item, IPluginRegistry pluginRegistry, IFactory documentFactory)
          {
             List<IAdditionalSectionContent> providers = pluginRegistry.GetInstancesForScope(item.Store.ToString(), "AdditionalReportContent").Select(instance => instance.GetModel<IAdditionalSectionContent>()).ToList();
-            List<ReportElement> elements = new List<ReportElement>();
+            List<ReportItem> elements = new List<ReportItem>();
 
             foreach (IAdditionalSectionContent provider in providers)
             {
@@ -594,7 +596,7 @@ namespace AudioCoverage
                hasStartedSection = value;
             }
          }
-         public IEnumerable<ReportElement> Contents
+         public IEnumerable<ReportItem> Contents
          {
             get
             {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BRASATRA.Focus;
 using S4.Report;
+using Licensing;
+using ReportSectionFactory = S4.Report.ReportSectionFactory; // Licensing has its own ReportSectionFactory
 
 namespace AudioCoverage
 {
@@ -74,7 +76,7 @@ namespace AudioCoverage
             heading.Title = string.Format("{0} - {1}", Strings.ExportSoundSource, loudspeaker.Label);
 
             ReportImageBlock block = new ReportImageBlock(0.5);
-            block.Left.Add(CreatePropertiesTable());
+            block.LeftColumn.Add(CreatePropertiesTable());
             heading.Add(block);
 
             heading.Add(new ReportSpacer(15));
@@ -188,10 +190,10 @@ namespace AudioCoverage
                 {
                     if (column == 0)
                     {
-                        table.SetCellStyle(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
+                        table.SetFormat(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
                     }
 
-                    table.SetCellText(row, column, new ReportCellText(rows[row][column]));
+                    table.SetContent(row, column, new ReportCellText(rows[row][column]));
                 }
             }
 
@@ -274,10 +276,10 @@ namespace AudioCoverage
                 {
                     if (row == 0 || column == 0)
                     {
-                        table.SetCellStyle(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
+                        table.SetFormat(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
                     }
 
-                    table.SetCellText(row, column, new ReportCellText(rows[row][column]));
+                    table.SetContent(row, column, new ReportCellText(rows[row][column]));
                 }
             }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using BRASATRA.Focus;
 using BRASATRA.Focus.Model;
 using S4.Report;
+using Licensing;
 
 namespace AudioCoverage
 {
@@ -67,10 +68,10 @@ namespace AudioCoverage
                     // the label column in every row.
                     if (row == 0 && column != 0 || column == 1)
                     {
-                        table.SetCellStyle(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
+                        table.SetFormat(row, column, new ReportCell(S4.Report.ReportModel.CellType.EvenColor));
                     }
 
-                    table.SetCellText(row, column, new ReportCellText(rows[row][column]));
+                    table.SetContent(row, column, new ReportCellText(rows[row][column]));
                 }
             }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using s4soas = S4.Sound.AutoSplay;
 using S4;
 
 namespace AudioCoverage
@@ -96,9 +95,9 @@ namespace AudioCoverage
         private readonly NotifyingCollection<IFrameEntry, HashSet<IFrameEntry>> entries = new NotifyingCollection<IFrameEntry, HashSet<IFrameEntry>>();
         private readonly HashSet<IFrameSource> frames = new HashSet<IFrameSource>();
         private readonly HashSet<IPlacement> groups = new HashSet<IPlacement>();
-        private readonly Paths.ConnectorSource layout = new Paths.ConnectorSource();
+        private readonly Paths.PositionOrientation2 layout = new Paths.PositionOrientation2();
 
-        public Paths.ConnectorSource Layout => layout;
+        public Paths.PositionOrientation2 Layout => layout;
 
         public IEnumerable<IFrameSource> Frames => frames;
 

@@ -6,23 +6,29 @@ using S4.Core;
 namespace Geometry
 {
     /// <summary>
-    /// A rectangle that tells its listeners when it is set anew (020's world bounds, pixel area and
-    /// extents of a plot viewport; 020 also calls it Extent, and its event vxcp).
+    /// A rectangle that tells its listeners when it is set anew (002's view bounds; 020's world bounds,
+    /// pixel area and extents of a plot viewport, which 020 calls ObservableRange and Extent).
     /// </summary>
-    public class ObservableRange
+    public class ViewBounds : AnchorFrame
     {
-        public ObservableRange(Point2D min, Point2D max)
+        public ViewBounds(Point2D min, Point2D max)
         {
             Min = min;
             Max = max;
         }
 
         /// <summary>The smallest box that holds all the points.</summary>
-        public ObservableRange(IEnumerable<Point2D> points)
+        public ViewBounds(IEnumerable<Point2D> points)
         {
             var all = points.ToList();
             Min = new Point2D(all.Min(p => p.X), all.Min(p => p.Y));
             Max = new Point2D(all.Max(p => p.X), all.Max(p => p.Y));
+        }
+
+        /// <summary>A copy of another's corners, which does not follow it.</summary>
+        public ViewBounds(AnchorFrame other)
+            : this(other.Min, other.Max)
+        {
         }
 
         public Point2D Min { get; private set; }

@@ -10,7 +10,7 @@ namespace s4dtg
     /// A 2-D view session (020's DocumentController, made by 022's SessionFactory): the scene it
     /// shows, the behaviours that get its input, how the world fits the view, and the view itself.
     /// </summary>
-    public interface ephg
+    public interface IGridVisualizerFactory
     {
         /// <summary>Adds scene nodes with their subtrees.</summary>
         void ReplaceNodes(IEnumerable<IChartElement> elements);
@@ -26,7 +26,7 @@ namespace s4dtg
         object GetViewModel();
 
         /// <summary>The world bounds the view fits.</summary>
-        ObservableRange Grid { get; }
+        ViewBounds Grid { get; }
 
         AlignmentKind Anchor { get; set; }
 

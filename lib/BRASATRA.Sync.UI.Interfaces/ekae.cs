@@ -1,0 +1,10 @@
+namespace BRASATRA.Sync.UI.Interfaces
+{
+    /// <summary>
+    /// Creates the panel that shows one library item in the list.
+    /// </summary>
+    public interface ekae
+    {
+        ekaj edkt();
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Geometry
+{
+    /// <summary>
+    /// A flat polygon in space, most often a triangle (002's render and sample items of audience
+    /// zones, and the shapes' segments; 002 also calls it Path, OutlinePath and PointSequence): its
+    /// corners uoos, read by index.
+    /// </summary>
+    public class CurveSegment
+    {
+        public CurveSegment(IEnumerable<S4.Core.Point3D> points)
+        {
+            uoos = points.ToList();
+        }
+
+        /// <summary>A copy with its own list of corners.</summary>
+        public CurveSegment(CurveSegment other)
+            : this(other.uoos)
+        {
+        }
+
+        public IList<S4.Core.Point3D> uoos { get; }
+
+        public S4.Core.Point3D this[int index] => uoos[index];
+    }
+}

@@ -1,0 +1,10 @@
+namespace S4.Report
+{
+    public enum ReportFormat
+    {
+        Pdf,
+        Rtf,
+        Html,
+        Docx
+    }
+}

@@ -1,0 +1,27 @@
+namespace Signals
+{
+    /// <summary>
+    /// Resamples by unwrapping the phase, extending the spectrum to the target's range and
+    /// interpolating magnitude and phase linearly at each target frequency.
+    /// </summary>
+    public class tfjg : tfjs
+    {
+        private readonly kflk extrapolator;
+
+        public tfjg(kflk extrapolator)
+        {
+            this.extrapolator = extrapolator;
+        }
+
+        public TransferFunction yxkn(TransferFunction source, SignalContext target, out double unwrapError)
+        {
+            var interpolator = new kfny(extrapolator.ypvv(source.Unwrap(out unwrapError), target));
+            var result = new TransferFunction(target);
+            for (var i = 0; i < target.Count; i++)
+            {
+                result[i] = interpolator.kyew(target[i]);
+            }
+            return result;
+        }
+    }
+}

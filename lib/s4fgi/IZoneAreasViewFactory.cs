@@ -1,0 +1,10 @@
+namespace s4fgi
+{
+    /// <summary>
+    /// Makes a new areas view for each audience zone that ZoneAreasController shows.
+    /// </summary>
+    public interface IZoneAreasViewFactory
+    {
+        grdu CreateView();
+    }
+}

@@ -1,0 +1,16 @@
+namespace s4sogll
+{
+    /// <summary>
+    /// One output of a cabinet's signal path in a GLL project, by its name; outputs that no input
+    /// feeds are named with the "noinput" prefix.
+    /// </summary>
+    public class psbe
+    {
+        public psbe(string name)
+        {
+            xaxy = name;
+        }
+
+        public string xaxy { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace s4sy
+{
+    /// <summary>
+    /// Makes the pictures of the library's items.
+    /// </summary>
+    public interface ImageFactory
+    {
+        ItemImage xfcq(Image image, ImageFormat format, string name, string[] tags);
+    }
+}

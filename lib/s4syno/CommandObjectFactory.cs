@@ -1,0 +1,14 @@
+using s4sy;
+
+namespace s4syno
+{
+    /// <summary>
+    /// Builds the changes that the local server makes to the library.
+    /// </summary>
+    public class CommandObjectFactory : ICommandObjectFactory
+    {
+        public ICommandObject efxo() => new ItemCommand(true);
+
+        public ICommandObject efxp() => new ItemCommand(false);
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using FileBundles;
+using s4sy;
+using s4syno;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// System definitions stored in and removed from the library through the local server, as the
+    /// import and the definition management send them.
+    /// </summary>
+    public class LibraryImportTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
+
+        private readonly ILocalServer server;
+
+        public LibraryImportTests()
+        {
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "service.exe"), string.Empty);
+            server = new bbbl().uclg(new LocalServerConfig(root, "service.exe", Path.Combine(root, "data")));
+            SystemDefinitionWrapper.RegisterType();
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void StoredDefinitionReadsBackAsItsBundleAndIsRemoved()
+        {
+            var queries = new LocalQueryServer(new Product { LocalServerKey = server.xcye });
+            var commands = new CommandObjectFactory();
+            var data = new byte[] { 7, 1, 9 };
+            var banner = new Bitmap(6, 3);
+            var image = new StandardImageFactory().xfcq(banner, ImageFormat.Png, "alpha_Banner468", new[] { "logo", "banner" });
+            var item = new StandardItemFactory().ruiw("ALPHA1", new SystemDefinitionWrapper(data, new Dictionary<string, byte[]> { { "alpha.dll", new byte[] { 4 } } }),
+                "Acme", "1.0", KnownDataTypes.Gll, "Alpha", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "alpha.gll" } },
+                new List<ItemTag>(), new[] { image });
+            item.ebmm["hasExternals"] = "true";
+
+            server.Execute(commands.efxp(), item);
+            var stored = queries.CreateForName("Alpha").plcj();
+            var bundle = new BundleConverter().ToFileBundle(stored);
+
+            Assert.Equal(BundleType.Gll, bundle.Kind);
+            Assert.Equal("alpha.gll", bundle.PrimaryFile.FileName);
+            Assert.Equal(data, bundle.PrimaryFile.Data);
+            Assert.Equal(new[] { "alpha.dll" }, bundle.AdditionalFiles.Select(file => file.FileName));
+            Assert.Equal("true", stored.ebmm["hasExternals"]);
+            Assert.Equal(banner.Size, stored.ebmn.Single().tuqb.Size);
+            Assert.Equal(new[] { "logo", "banner" }, stored.ebmn.Single().tuqa);
+            Assert.Single(server.Execute(queries.In("FocusCompatibilityV3_1_13", new[] { string.Empty })));
+
+            server.Execute(commands.efxo(), stored);
+            Assert.Null(server.Execute(queries.qocq("ALPHA1")));
+            Assert.Equal(0, server.Execute(queries.qocl()));
+        }
+
+        private class Product : bbat
+        {
+            public string LocalServerKey { get; set; }
+            public string CustomizationName => "Test";
+            public string CustomizationVersion => "1";
+        }
+    }
+}
