@@ -33,6 +33,13 @@ global using s4synui = App.Ui; // 002's name of the library browser's models (04
 global using s4syui = BRASATRA.Sync.UI.Interfaces; // 002's name of the library browser's view interfaces
 global using DialogService = FileDialogs.MessageBoxFactoryBase; // 002's name of the message-box factory (kqij = CreateMessageBox)
 global using FileDialogFactory = FileDialogs.SaveFileFactoryBase; // 002's name of the save-dialog factory (ytpn = CreateSaveFileDialog)
+global using ChannelOption = FileDialogs.FileType; // 002's name of a file type of a file dialog
+global using FirmwareDialog = FileDialogs.ISaveFileDialog; // 002's name of the save dialog
+global using DialogFactory = FileDialogs.DialogFactoryBase; // 002's name of the dialog factory (032's s4gwi.DialogFactory builds it)
+global using FolderDialogFactory = FileDialogs.SettingsFactoryBase; // 002's name of the folder-dialog factory
+global using IFolderDialog = FileDialogs.FolderDialogBase; // 002's name of the folder dialog
 global using ConnectionRequest = ProcessorArrays.Input; // 002's name of a processor's input port
 global using IConnectionView = ProcessorArrays.IProcessor; // 002's name of a processor with ports
 global using ISoundSourceOutput = ProcessorArrays.Output; // 002's name of a processor's output port
+global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
+global using License = TELVETIX.Base.GeneralSystem; // 002's eaba.License: the GLL library's system (LicenseLoader/sksf = S3.SystemDocument/Load, eaba.LicenseValidator.mkei = GeneralSystemReader.TryRead)

@@ -4,7 +4,7 @@ using s4fgi;
 
 namespace Licensing;
 
-internal class ArrayLayoutState : IPersistable
+internal class ArrayLayoutState : Persistence2.IPersistable
 {
     private List<ulong> selectedAreas;
 
@@ -36,7 +36,7 @@ internal class ArrayLayoutState : IPersistable
 
     internal bool TargetAreasSectionExpanded { get; set; }
 
-    public void SaveLayout(Persistence2.IValueStore converter, string settings)
+    public void Save(Persistence2.IValueStore converter, string settings)
     {
         converter.svxn(settings + ".FirstBox", FirstBox);
         converter.svxn(settings + ".LastBox", LastBox);
@@ -69,7 +69,7 @@ internal class ArrayLayoutState : IPersistable
         }
     }
 
-    public void LoadLayout(Persistence2.IValueStore converter, string settings)
+    public void Load(Persistence2.IValueStore converter, string settings)
     {
         FirstBox = converter.svwy(settings + ".FirstBox",
             0);

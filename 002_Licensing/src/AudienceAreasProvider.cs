@@ -160,7 +160,7 @@ namespace Licensing
             /// <summary>
             /// Each segment is treated as a triangle made of its points 0 to 2.
             /// </summary>
-            private static Triangle Project(Paths.CurveSegment segment, Paths.ConnectorSource source, IEditableItem area)
+            private static Triangle Project(Paths.CurveSegment segment, Paths.PositionOrientation2 source, IEditableItem area)
             {
                 return new Triangle
                 (
@@ -170,7 +170,7 @@ namespace Licensing
                 );
             }
 
-            private static Vector3 Project(EventRunner.Point3D point, Paths.ConnectorSource source, IEditableItem area)
+            private static Vector3 Project(EventRunner.Point3D point, Paths.PositionOrientation2 source, IEditableItem area)
             {
                 point = source.Transform(point);
                 // Points are moved by the group transform and then raised by the ear height, e.g.

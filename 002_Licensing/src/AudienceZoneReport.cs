@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using s4dr = S4.Drawing;
-using s4dti = S4.Drawing.Themes.Interfaces;
 
 namespace Licensing   {
 

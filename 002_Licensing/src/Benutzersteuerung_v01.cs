@@ -173,7 +173,7 @@ namespace Licensing
     {
         // Felder
         private readonly IPositionable position;
-        private readonly s4ge.ConnectorSource body;
+        private readonly s4ge.PositionOrientation2 body;
         private readonly IIntMap layers;
         private readonly System.Collections.Generic.List<s4dtg.IChartElement> children = new System.Collections.Generic.List<s4dtg.IChartElement>();
         private readonly ReceiverMarkers markers;

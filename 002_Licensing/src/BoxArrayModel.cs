@@ -16,9 +16,9 @@ namespace Licensing
     /// </summary>
     internal class BoxArrayModel : SoundSourceBase, IDocumentView, IDisposable
     {
-        private readonly s4sogll.psco gllProject;
-        private readonly s4ob.oxxc<s4sogll.psbr> arrayObserver;
-        private readonly s4ob.oxxc<s4sogll.TimedSample> sampleObserver;
+        private readonly s4sogll.Channel gllProject;
+        private readonly s4ob.ObservableStore<s4sogll.psbr> arrayObserver;
+        private readonly s4ob.ObservableStore<s4sogll.TimedSample> sampleObserver;
         private bool selectedInTopview;
         private bool isUpdating;
         private double virtualEqDelay;
@@ -75,11 +75,11 @@ namespace Licensing
             }
         }
 
-        public override double Latency => throw new NotSupportedException();
+        public override double Volume => throw new NotSupportedException();
 
         public override bool IsMuted => false;
 
-        public override double Gain => throw new NotSupportedException();
+        public override double Pan => throw new NotSupportedException();
 
         public double Height
         {
@@ -101,9 +101,9 @@ namespace Licensing
             }
         }
 
-        public s4sogll.psco GllProject => gllProject;
+        public s4sogll.Channel GllProject => gllProject;
 
-        public override bool IsActive => false;
+        public override bool IsSolo => false;
 
         internal virtual int BoxCount => GllProject.lgee.wfcr;
 
@@ -355,7 +355,7 @@ namespace Licensing
         {
         }
 
-        private static s4sogll.psco LoadProject(PlainSystemItem item)
+        private static s4sogll.Channel LoadProject(PlainSystemItem item)
         {
             var tassproject = item.Source;
             var patc = new BundleCache();

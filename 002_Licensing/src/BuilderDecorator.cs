@@ -22,7 +22,7 @@ namespace Licensing {
             this.registry = registry;
         }
 
-        public TItem Build( TSource source, TEngine engine, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings otherSettings, GlobalNetwork network, IValueHolder3 selection ) {
+        public TItem Build( TSource source, TEngine engine, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer otherSettings, GlobalNetwork network, IValueHolder3 selection ) {
             // Metadata is read before building; any disabled registration marks the item's source.
             var registrations = this.workItemSource.ReadSignedPluginMetadata( source.SystemData );
             var result = this.inner.Build( source, engine, metrics, settings, otherSettings, network, selection );

@@ -62,7 +62,7 @@ namespace Licensing
 		/// Returns the cached handle, or null when no group contains the item; a null result is not
 		/// cached.
 		/// </summary>
-		public IHistoryHandle ignp(IEditableItem editableItem)
+		public IHistoryHandle CreateHandle(IEditableItem editableItem)
 		{
 			if(handles.ContainsKey(editableItem))
 			{

@@ -45,7 +45,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override ICollection<s4dtg.IDrawable> Paths
+        public override ICollection<s4dtg.IDrawable> lezg
         {
             get
             {
@@ -53,7 +53,7 @@ namespace Licensing
             }
         }
 
-        public override int LayerIndex
+        public override int leyt
         {
             get { return m_layerInfo.Dimension3500; }
         }

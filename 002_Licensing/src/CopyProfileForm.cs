@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BRASATRA.Focus;
 using BRASATRA.Focus.GUI.WinForms;
-using BRASATRA.Focus.Model.Systems;
 using Charting;
 
 namespace Licensing
@@ -37,7 +36,7 @@ namespace Licensing
 		private System.Windows.Forms.Panel panelOKButton;
 		public CopyProfileForm(SoundScene soundScene, IProjectSettings settings)
 		{
-			new FormInitializer(this, true);
+			new FormStateKeeper(this, true);
 			InitializeComponent();
 			buttonCancel.Text	= Strings.CommonLabelCancel;
 			buttonOK.Text		= Strings.CommonLabelOk;

@@ -27,13 +27,13 @@ namespace Licensing
                // The shape subscribes to the area, so Dispose must run to unsubscribe it.
                this.shape = shapeFactory.CreateShape( this.coverageArea);
           }
-          public override void OnPointerEntered(ObjectId id, Point2D point)
+          public override void OnEntered(ObjectId id, Point2D point)
           {
                // Entering assigns the tag while exiting passes it to Accept; the holder decides
                // what each does with it.
                this.highlightedCoverageArea.Assign( this.coverageArea.Tag);
           }
-          public override void OnPointerExited(ObjectId id, Point2D point)
+          public override void OnLeft(ObjectId id, Point2D point)
           {
                this.highlightedCoverageArea.Accept( this.coverageArea.Tag);
           }

@@ -8,12 +8,12 @@ namespace Licensing
     [Export]
     internal class DataTypeUpdate : IAttributeSource
     {
-        private readonly tmke systemRoleMapper;
+        private readonly IFlagProvider systemRoleMapper;
         private readonly IShapeParser shapeParser;
         private readonly IEntryFilter entryFilter;
         private readonly System.Collections.Generic.IEnumerable<string> dependencies=new string[0];
 
-        public DataTypeUpdate(tmke systemRoleMapper, IShapeParser shapeParser, IEntryFilter entryFilter){
+        public DataTypeUpdate(IFlagProvider systemRoleMapper, IShapeParser shapeParser, IEntryFilter entryFilter){
             this.systemRoleMapper=systemRoleMapper;
             this.shapeParser=shapeParser;
             this.entryFilter=entryFilter;
@@ -25,7 +25,7 @@ namespace Licensing
         }
 
         public string Name{get{
-            return this.systemRoleMapper.xjpr;
+            return this.systemRoleMapper.FlagName;
         }
         }
 
@@ -41,8 +41,8 @@ namespace Licensing
             }
             else{
                 ecxj bundle=(ecxj)item.ebmd;
-                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
-                item.ebmm[this.Name]=this.systemRoleMapper.tdqz(license).rmhn;
+                License license=this.shapeParser.ParseShape(bundle.ucsn);
+                item.ebmm[this.Name]=this.systemRoleMapper.CreateFlag(license).Value;
                 result=true;
             }
             return result;

@@ -88,7 +88,7 @@ namespace Licensing
                 var name = plugin.Element("name").Attribute("value").Value;
                 var version = plugin.Attribute("version").Value;
                 var fileName = plugin.Attribute("file").Value;
-                var pluginInfo = pluginTypeInstantiator.Instantiate<IPluginInfo>(
+                var pluginInfo = pluginTypeInstantiator.LoadPlugin<IPluginInfo>(
                     pluginFiles.Single(file => file.FileName == fileName).Content);
                 // A missing attribute means false. The value is compared case-insensitively, so
                 // "True" and "TRUE" also count.
@@ -128,9 +128,9 @@ namespace Licensing
     [Export]
     internal class SecondaryPropertiesControllerFactory : ISecondaryPropertiesHandler
     {
-        private readonly GuiFramework guiFramework;
+        private readonly s4fgi.GuiFramework guiFramework;
 
-        public SecondaryPropertiesControllerFactory(GuiFramework guiFramework)
+        public SecondaryPropertiesControllerFactory(s4fgi.GuiFramework guiFramework)
         {
             this.guiFramework = guiFramework;
         }
@@ -169,7 +169,7 @@ namespace Licensing
     [Export]
     internal class ProcessingModuleFactory : IProjectLoader
     {
-        public IProcessingModule CreateProcessingModule(IUnitSink unitSink)
+        public IProcessingModule CreateProcessingModule(Measurement.IUnitManager unitSink)
         {
             return new UnitSystemAdapter(unitSink);
         }
@@ -207,14 +207,16 @@ namespace Licensing
 
         private readonly IAudienceMap pluginModules;
 
+        private readonly BRASATRA.Cryptography.IDigitalSigning digitalSigning;
+
         private readonly IDataLoader pluginTypeInstantiator;
 
-        private readonly IHashFunction hashFunction;
+        private readonly Signing.IHasher hashFunction;
 
-        private readonly IHashDataAggregator hashDataAggregator;
+        private readonly Signing.IPayloadComposer hashDataAggregator;
 
-        public SignedPluginMetadataReader(IAudienceMap pluginModules, IHashFunction hashFunction,
-            IHashDataAggregator hashDataAggregator, IDigitalSigner digitalSigning, IDataLoader pluginTypeInstantiator)
+        public SignedPluginMetadataReader(IAudienceMap pluginModules, Signing.IHasher hashFunction,
+            Signing.IPayloadComposer hashDataAggregator, BRASATRA.Cryptography.IDigitalSigning digitalSigning, IDataLoader pluginTypeInstantiator)
         {
             ArgumentGuard.ThrowIfNullNamed(pluginModules, "pluginModules");
             ArgumentGuard.ThrowIfNullNamed(hashFunction, "hashFunction");
@@ -254,14 +256,14 @@ namespace Licensing
                 var isSignatureValid = false;
                 if (signature != null)
                 {
-                    var hash = hashFunction.ComputeHash(content);
+                    var hash = hashFunction.Hash(content);
                     // The signed data combines the plugin hash with the licence id and content. A
                     // signature is therefore only valid for this exact plugin file inside this
                     // exact licence.
-                    var signedData = hashDataAggregator.Aggregate(hash, license.Id, license.Content);
+                    var signedData = hashDataAggregator.Compose(hash, license.Id, license.Content);
                     try
                     {
-                        isSignatureValid = digitalSigning.Verify(signedData, signature.Value, new SignatureKey(SignatureVerificationKey));
+                        isSignatureValid = digitalSigning.VerifySignedHash(signedData, signature.Value, new BRASATRA.Cryptography.PublicKey(SignatureVerificationKey));
                     }
                     catch (ArgumentException)
                     {

@@ -204,7 +204,7 @@ namespace Licensing
         /// <returns>the prepared dialog</returns>
         private static FirmwareDialog CreateFirSaveDialog(IReadOnlyList<ChannelOption> exportTypes)
         {
-            DialogFactory dialogFactory = new DefaultDialogFactory();
+            DialogFactory dialogFactory = new s4gwi.DialogFactory();
             FirmwareDialog saveFileDialog = dialogFactory.rfrb<FirmwareDialog>();
             saveFileDialog.ysib(exportTypes);
             saveFileDialog.ysic(exportTypes[0]);

@@ -57,12 +57,12 @@ namespace Licensing
 
     private void WriteValue(string key, int value)
     {
-      FormStateKeeper.AppSettings.svxn(string.Format("{0}.{1}", this.formName, key), value);
+      FormStateKeeper.AppSettings.SetValue(string.Format("{0}.{1}", this.formName, key), value);
     }
 
     private int ReadValue(string key, int defaultValue)
     {
-      return FormStateKeeper.AppSettings.svwy(string.Format("{0}.{1}", this.formName, key), defaultValue);
+      return FormStateKeeper.AppSettings.GetValue(string.Format("{0}.{1}", this.formName, key), defaultValue);
     }
 
     private void OnFormLoad(object sender, System.EventArgs e)

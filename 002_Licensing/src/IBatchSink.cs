@@ -5,9 +5,9 @@ namespace Licensing
     internal interface IBatchSink
     {
         /// <summary>
-        /// Takes a concrete List of sources but any enumerable of shapes.
+        /// Takes concrete lists: the sources, and the zones whose areas it lists.
         /// </summary>
         void SetSoundSources(System.Collections.Generic.List<ISoundSourceItem> soundSources);
-        void SetShapes(System.Collections.Generic.IEnumerable<IShapeModel> shapes);
+        void SetAudienceZones(System.Collections.Generic.List<AudienceZone> zones);
     }
 }

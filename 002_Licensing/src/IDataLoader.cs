@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Empty Optional when the data cannot be read as T.
         /// </summary>
-        s4co.Optional<T> Deserialize<T>(byte[] data) where T : class;
+        s4co.Optional<T> LoadPlugin<T>(byte[] data) where T : class;
     }
 }

@@ -357,7 +357,7 @@ namespace Licensing
     /// </summary>
     internal interface IBuilder<TItem, TSystem, TContext> where TItem : ISoundSourceItem where TSystem : SystemItemBase
     {
-        TItem Build(TSystem system, TContext context, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network, IValueHolder3 value);
+        TItem Build(TSystem system, TContext context, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network, IValueHolder3 value);
         IBuilder<TItem, TSystem, TContext> Parent { get; set; }
     }
 
@@ -398,7 +398,7 @@ namespace Licensing
         IStyleInfo Owner { get; set; }
         double Duration { get; }
         string Label2 { get; }
-        s4sin.ISoundSourceSettings Bounds { get; }
+        s4sin.SignalBuffer Bounds { get; }
         ThreadSafeDoubleList Route { get; }
         s4ob.ObjectExtent Extent { get; }
         EditorBase Target { get; set; }
@@ -521,8 +521,8 @@ namespace Licensing
         /// <summary>
         /// Try-pattern: the out flag reports whether a new item was created.
         /// </summary>
-        ISoundSourceItem TryCreateSoundSource(IMediaInfo info, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network, IValueHolder3 value, out bool created);
-        ISoundSourceItem TryCreateSource(IMediaInfo info, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network, out bool created);
+        ISoundSourceItem TryCreateSoundSource(IMediaInfo info, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network, IValueHolder3 value, out bool created);
+        ISoundSourceItem TryCreateSource(IMediaInfo info, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network, out bool created);
     }
 
     public interface ISourceGroup : ITaggable

@@ -6,6 +6,6 @@ namespace Licensing
         /// <summary>
         /// Reads the licence entry for the product.
         /// </summary>
-        s4fs.SpecEntry GetLicenseEntry(eaba.License license);
+        FileBundles.ItemFlag GetLicenseEntry(License license);
     }
 }

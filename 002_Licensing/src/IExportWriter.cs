@@ -11,10 +11,10 @@ namespace Licensing
         /// <summary>
         /// Reads into an existing response and returns an int result.
         /// </summary>
-        int ReadResponse(string filePath, s4si.FrequencyResponse response);
+        int ReadResponse(string filePath, s3.FrequencyResponse response);
         /// <summary>
         /// Loads a new response from a file.
         /// </summary>
-        s4si.FrequencyResponse LoadResponse(string filePath);
+        s3.FrequencyResponse LoadResponse(string filePath);
     }
 }

@@ -6,6 +6,6 @@ namespace Licensing
         /// <summary>
         /// Reads the metadata entry for the key from a licence.
         /// </summary>
-        s4fs.SpecEntry GetMetadataEntry(eaba.License license);
+        FileBundles.ItemFlag GetMetadataEntry(License license);
     }
 }

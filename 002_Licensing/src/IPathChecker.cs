@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Returns whether the licence is valid.
         /// </summary>
-        bool IsValid(eaba.License license);
+        bool IsValid(License license);
     }
 }

@@ -3,8 +3,8 @@ namespace Licensing
     internal interface IValueHolder
     {
         /// <summary>
-        /// Read-write style.
+        /// The system whose logo is shown.
         /// </summary>
-        Licensing.IStyleInfo Style { get; set; }
+        Licensing.IStyleInfo CurrentSystem { get; set; }
     }
 }

@@ -3,28 +3,28 @@ namespace Licensing
     internal interface IViewPort
     {
         /// <summary>
-        /// Active and visible state of the view.
+        /// Whether the top view and the side view have data.
         /// </summary>
-        bool IsActive { get; }
-        bool IsVisible { get; }
-        event Licensing.ViewEventHandler ViewChanged;
+        bool HasTvData { get; }
+        bool HasSvData { get; }
+        event Licensing.ViewEventHandler Changed;
         /// <summary>
-        /// Creates, highlight and selection styles are separate calls.
+        /// The top-view range; its clone and the side-view clone are separate calls.
         /// </summary>
-        Charting.ColorSpectrum CreateStyle();
-        void Reset();
-        void Refresh(object sender, bool redraw, bool notify);
+        Charting.ColorSpectrum GetTvRange();
+        void ResetLimits();
+        void RaiseChanged(object sender, bool topViewChanged, bool sideViewChanged);
         /// <summary>
         /// Redeclares ToString as part of the contract.
         /// </summary>
         string ToString();
-        Charting.ColorSpectrum GetHighlightStyle();
-        Charting.ColorSpectrum GetSelectionStyle();
+        Charting.ColorSpectrum CloneTvRange();
+        Charting.ColorSpectrum CloneSvRange();
         /// <summary>
-        /// Positioning in float coordinates.
+        /// Ranges in float level values.
         /// </summary>
-        void MoveTo(float x, float y);
-        void SetBounds(float x, float y, float width, float height);
-        void Resize(float width, float height);
+        void SetTvRange(float min, float max);
+        void SetSideView(float min, float max, float centerValue, float radius);
+        void SetSvRange(float min, float max);
     }
 }

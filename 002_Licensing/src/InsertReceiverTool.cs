@@ -145,26 +145,26 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="ProfileFlowBase.OnEnter" />
+		/// <see cref="ProfileFlowBase.OnEntered" />
 		/// </summary>
-		public override void OnEnter(ObjectId pole, Point2D site)
+		public override void OnEntered(ObjectId pole, Point2D site)
 		{
 			Presenter.ViewMode = Status.Crystal;
 		}
 
 		/// <summary>
-		/// <see cref="ProfileFlowBase.OnMove" />
+		/// <see cref="ProfileFlowBase.OnMoved" />
 		/// </summary>
-		public override void OnMove(ObjectId pole, Point2D site)
+		public override void OnMoved(ObjectId pole, Point2D site)
 		{
 			currentSite = site;
 			UpdatePosition();
 		}
 
 		/// <summary>
-		/// <see cref="ProfileFlowBase.OnCancel" />
+		/// <see cref="ProfileFlowBase.OnReleased" />
 		/// </summary>
-		public override void OnCancel(ObjectId pole, Point2D site)
+		public override void OnReleased(ObjectId pole, Point2D site)
 		{
 			currentSite = site;
 			// Only the select button inserts; any other cancel, such as the rotate button, just

@@ -1,8 +1,8 @@
 using S3.GUI;
 using Charting;
 using S4.Core;
-using S4.Drawing.Themes.Interfaces;
-using S4.Drawing.TwoD.GuiInterfaces;
+using s4dti;
+using s4dtg;
 using S4.GUI.WinForms.ExtendedControls;
 using System;
 using System.Collections.Generic;
@@ -108,7 +108,7 @@ namespace Licensing {
         public void HandleDeselect(ISelectionEvent selectionEvent) {
         }
 
-        public bool TryGetTarget(out CellBrush brush) {
+        public bool TryGetTarget(out ChangeLogBase brush) {
             brush = null;
             return false;
         }

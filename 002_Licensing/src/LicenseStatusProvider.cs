@@ -25,9 +25,9 @@ namespace Licensing
         /// The key is the configured license file name, and the value is the validity flag
         /// converted to text.
         /// </summary>
-        public ecwr GetLicenseEntry(eaba.License license){
+        public ItemFlag GetLicenseEntry(License license){
             bool isValid=this.licenseValidator.IsValid(license);
-            return new ecwr(this.ProductName, FlagStateConverter.FlagToString(isValid));
+            return new ItemFlag(this.ProductName, FlagStateConverter.FlagToString(isValid));
         }
     }
 }

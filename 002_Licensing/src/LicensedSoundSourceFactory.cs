@@ -20,7 +20,7 @@ internal class LicensedSoundSourceFactory : ISoundSourceCreator
     /// Builds the source first and checks the licence on its system data; an unlicensed source is
     /// disposed and null is returned with valid set to false.
     /// </summary>
-    public ISoundSourceItem TryCreateSoundSource(IMediaInfo soundSource, IMetrics programVersion, ISoundSourceSettings soundSourceGuid, ISoundSourceSettings fileGuid, GlobalNetwork initializationValues, IValueHolder3 saveFileVersion, out bool valid)
+    public ISoundSourceItem TryCreateSoundSource(IMediaInfo soundSource, IMetrics programVersion, s4sin.SignalBuffer soundSourceGuid, s4sin.SignalBuffer fileGuid, GlobalNetwork initializationValues, IValueHolder3 saveFileVersion, out bool valid)
     {
         valid = true;
 
@@ -35,7 +35,7 @@ internal class LicensedSoundSourceFactory : ISoundSourceCreator
         return soundSource2;
     }
 
-    public ISoundSourceItem TryCreateSource(IMediaInfo soundSource, IMetrics programVersion, ISoundSourceSettings soundSourceGuid, ISoundSourceSettings fileGuid, GlobalNetwork initializationValues, out bool valid)
+    public ISoundSourceItem TryCreateSource(IMediaInfo soundSource, IMetrics programVersion, s4sin.SignalBuffer soundSourceGuid, s4sin.SignalBuffer fileGuid, GlobalNetwork initializationValues, out bool valid)
     {
         valid = true;
 

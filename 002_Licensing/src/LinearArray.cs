@@ -85,13 +85,13 @@ namespace Licensing
         /// </summary>
         private readonly object syncRoot = new object();
 
-        private readonly EventLifetime settingsSubscription = new EventLifetime();
+        private readonly SubscriptionTable settingsSubscription = new SubscriptionTable();
 
         /// <summary>
         /// Empty unless a configuration has been imported and still matches the track;
         /// ValidateImport and Insert reset it.
         /// </summary>
-        private Optional<ArrayConfiguration> importedConfiguration = (ArrayConfiguration)null;
+        private Optional<Preset> importedConfiguration = (Preset)null;
 
         internal LinearArray()
         {
@@ -298,7 +298,7 @@ namespace Licensing
             get { return source; }
         }
 
-        Optional<ArrayConfiguration> IEditableSoundSource.Sequence
+        Optional<Preset> IEditableSoundSource.Sequence
         {
             get { return importedConfiguration; }
         }
@@ -340,7 +340,7 @@ namespace Licensing
         /// the imported filters. Gains the table cannot match are collected and shown together
         /// after the change has been raised.
         /// </summary>
-        private void ApplyConfiguration(ArrayConfiguration configuration)
+        private void ApplyConfiguration(Preset configuration)
         {
             SystemView view = Owner as SystemView;
             if (view == null)
@@ -508,7 +508,7 @@ namespace Licensing
             byte[] data = store.Read(prefix + "." + ImportedXglcKey, Array.Empty<byte>());
             if (data.Length != 0)
             {
-                importedConfiguration = new ArrayConfiguration();
+                importedConfiguration = new Preset();
                 LicenseLoader loader = new LicenseLoader();
                 loader.Load(data);
                 importedConfiguration.Value.Read(loader);
@@ -908,7 +908,7 @@ namespace Licensing
         /// </summary>
         public void Lock()
         {
-            Optional<ArrayConfiguration> imported = new ModelImporter(importDialogService, dialogService).ImportModel(systemView.SystemData);
+            Optional<Preset> imported = new ModelImporter(importDialogService, dialogService).ImportModel(systemView.SystemData);
             if (imported.IsEmpty)
             {
                 return;
@@ -921,7 +921,7 @@ namespace Licensing
         /// The import is kept only when it brought filter keys. Its gains, types and names stay
         /// applied either way.
         /// </summary>
-        public void Insert(ArrayConfiguration configuration)
+        public void Insert(Preset configuration)
         {
             importedConfiguration = configuration;
             ApplyConfiguration(importedConfiguration.Value);
@@ -930,7 +930,7 @@ namespace Licensing
                 return;
             }
 
-            importedConfiguration = Optional<ArrayConfiguration>.None();
+            importedConfiguration = Optional<Preset>.None();
         }
 
         private bool HasImportedFilters
@@ -944,7 +944,7 @@ namespace Licensing
         /// </summary>
         private void ResetImport()
         {
-            importedConfiguration = (ArrayConfiguration)null;
+            importedConfiguration = (Preset)null;
             IPlaybackState[] states = Track.Style.States.ToArray();
             for (int i = 0; i < states.Length; i++)
             {
@@ -958,7 +958,7 @@ namespace Licensing
         /// </summary>
         private void ResetImportedFilters()
         {
-            importedConfiguration = (ArrayConfiguration)null;
+            importedConfiguration = (Preset)null;
             IPlaybackState[] states = Track.Style.States.ToArray();
             IPlaybackState[] resetStates = Track.Style.States.ToArray();
             for (int i = 0; i < states.Length; i++)
@@ -1025,7 +1025,7 @@ namespace Licensing
             return SystemGeometry.EnumerateOutlinePoints(this);
         }
 
-        public override RecordSet Extent
+        public override ObjectExtent Extent
         {
             get { return source.Records; }
         }
@@ -1134,7 +1134,7 @@ namespace Licensing
             SystemView view = Kind;
             ExportModel model = new ExportModel();
             model.Setup.BeginUpdate(view.SystemData);
-            ArrayConfiguration configuration = model.Setup.Configuration;
+            Preset configuration = model.Setup.Configuration;
             Library library = view.SystemData.Library;
             ResolvePropertyPaths(library);
             configuration.SetType(library, ((ReadOnlyItemList<ItemEntry>)library.Entries).Find(Track.Current.Key));

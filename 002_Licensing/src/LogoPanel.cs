@@ -32,7 +32,7 @@ namespace Licensing
             InitializeComponent();
         }
 
-        public IStyleInfo License
+        public IStyleInfo CurrentSystem
         {
             get
             { 

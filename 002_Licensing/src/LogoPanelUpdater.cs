@@ -1,7 +1,6 @@
 namespace Licensing
 {
     using BRASATRA.Focus.Model;
-    using BRASATRA.Focus.Persistence;
     using global::Geometry;
 
 #pragma warning disable
@@ -32,7 +31,7 @@ namespace Licensing
             // The return value is ignored, so panel has to be non-null here. A Tag that is not an
             // ISoundSourceItem makes the as cast null and throws on Owner.
             sourcePicker.TryFindSelectedSource(out var panel);
-            logoPanel.tgkl = (panel.Tag as ISoundSourceItem).Owner;
+            logoPanel.CurrentSystem = (panel.Tag as ISoundSourceItem).Owner;
         }
     }
 }

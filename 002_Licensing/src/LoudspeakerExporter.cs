@@ -24,9 +24,9 @@ namespace Licensing
 
         private static readonly s3.SampledScale Resolution = s3.LogScaleFactory.CreateDefault();
 
-        private static readonly IEulerAngleConverter AngleConverter = new EulerAngleConverterFactory().Create(new Point3D(0, -1, 0), new Point3D(0, 0, 1));
+        private static readonly RotationDecomposer AngleConverter = new RotationDecomposer(); // its axes are west (0, -1, 0) and up (0, 0, 1)
 
-        private static readonly DirectionConstraint BaseRotation = new DirectionConstraint(new Point3D(0, 0, 1), System.Math.PI / 2);
+        private static readonly Rotation BaseRotation = new Rotation(new Vector3(0, 0, 1), System.Math.PI / 2);
 
         private readonly IProjectSettings projectSettings;
 
@@ -154,12 +154,12 @@ namespace Licensing
             yield return new ExportEntry(item.Label, response.Copy(), item.End.ToPoint3D(), item.Target.Layout.Orientation, item.Owner.Name, 0);
         }
 
-        public static string FormatOrientation(IOperation orientation)
+        public static string FormatOrientation(Rotation orientation)
         {
             // The base rotation is combined with the orientation before converting to Euler
             // angles, so the angles are measured from the frame the converter was set up with.
-            IOperation rotated = DirectionConstraint.Combine(BaseRotation, orientation);
-            EulerAngles angles = AngleConverter.ToAngles(rotated);
+            Rotation rotated = Rotation.Multiply(BaseRotation, orientation);
+            EulerAngles angles = AngleConverter.DecomposeRotation(rotated);
             double horizontal = AngleCalculator.ToDegrees(angles.Yaw);
             double vertical = AngleCalculator.ToDegrees(angles.Pitch);
             double rotation = AngleCalculator.ToDegrees(angles.Roll);
@@ -273,13 +273,13 @@ namespace Licensing
 
             private readonly Point3D position;
 
-            private readonly IOperation orientation;
+            private readonly Rotation orientation;
 
             private readonly string speaker;
 
             private readonly double delay;
 
-            public ExportEntry(string label, s3.FrequencyResponse driver, Point3D position, IOperation orientation, string speaker, double delay = 0)
+            public ExportEntry(string label, s3.FrequencyResponse driver, Point3D position, Rotation orientation, string speaker, double delay = 0)
             {
                 this.label = label;
                 this.driver = driver;
@@ -295,7 +295,7 @@ namespace Licensing
 
             public Point3D Position => position;
 
-            public IOperation Orientation => orientation;
+            public Rotation Orientation => orientation;
 
             public string Speaker => speaker;
 

@@ -1200,7 +1200,7 @@ namespace Licensing
             if (soundSourceGroups[i] != group && soundSourceGroups[i].Name == text)
             {
               ShowMessage(Strings.ErrorSoundSourceGroupNameInUse,
-                MainForm.Settings2, MessageIcon.Error, MessageButtons.OK);
+                MainForm.Settings2, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
               flag = true;
             }
           }
@@ -1235,10 +1235,10 @@ namespace Licensing
       UpdateSourcesText();
     }
 
-    private static void ShowMessage(string message, string caption, MessageIcon icon, MessageButtons buttons)
+    private static void ShowMessage(string message, string caption, s4gi.MessageIconKind icon, s4gi.MessageButtonsKind buttons)
     {
-      var dialog = ServiceLocator.GetInstance().Resolve<MessageDialog>();
-      dialog.Message = message;
+      var dialog = ServiceLocator.GetInstance().Resolve<s4gi.MessageBoxDialogBase>();
+      dialog.Text = message;
       dialog.Caption = caption;
       dialog.Icon = icon;
       dialog.Buttons = buttons;
@@ -1380,7 +1380,7 @@ namespace Licensing
             if (audienceAreaGroups[i] != group && audienceAreaGroups[i].Name == text)
             {
               ShowMessage(Strings.ErrorAudienceAreaGroupNameInUse,
-                MainForm.Settings2, MessageIcon.Error, MessageButtons.OK);
+                MainForm.Settings2, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
               flag = true;
             }
           }

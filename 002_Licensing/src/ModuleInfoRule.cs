@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using eaba;
-using s4fs;
+using FileBundles;
 using s4sy;
 
 namespace Licensing

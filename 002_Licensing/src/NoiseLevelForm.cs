@@ -34,7 +34,7 @@ namespace Licensing
 
         public NoiseLevelForm()
         {
-            new FormInitializer(this);
+            new FormStateKeeper(this);
             this.InitializeComponent();
             this.buttonOK.Text = Strings.CommonLabelOk;
             // Level editor accepts -200 to 150 in steps of 0.1, shown with one decimal place, e.g.
@@ -136,22 +136,22 @@ namespace Licensing
             }
             catch (ErrorCodeException ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelFrequency, ex.Code), MainForm.ApplicationTitle, MessageIcon.Error);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelFrequency, ex.Code), MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
             }
             catch (SlotException ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelLevel, ex.Slot), MainForm.ApplicationTitle, MessageIcon.Error);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelLevel, ex.Slot), MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
             }
             catch (Exception ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + ex.Message, MainForm.ApplicationTitle, MessageIcon.Error);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + ex.Message, MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
             }
         }
 
-        private static void ShowMessage(string text, string caption, MessageIcon icon)
+        private static void ShowMessage(string text, string caption, s4gi.MessageIconKind icon)
         {
-            MessageDialog box = ServiceLocator.GetCurrent().Resolve<MessageDialog>();
-            box.Message = text;
+            s4gi.MessageBoxDialogBase box = ServiceLocator.GetCurrent().Resolve<s4gi.MessageBoxDialogBase>();
+            box.Text = text;
             box.Caption = caption;
             box.Icon = icon;
             box.Show();

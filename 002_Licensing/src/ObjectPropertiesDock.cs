@@ -19,7 +19,7 @@ namespace Licensing
         private readonly ReceiverControl controlReceiver;
         private readonly SectionPlaneControl controlSectionPlane;
         private readonly SoundSourceControl controlSoundSource;
-        private readonly LoudspeakerSourceControl controlSoundSourceLoudspeaker;
+        private readonly SoundSourceLoudspeakerEditor controlSoundSourceLoudspeaker;
         private readonly ExtGuiControl extGUI;
         private readonly IDocumentState project;
         private readonly IObservableSeries<IPanelModel> targetLayerList;
@@ -70,7 +70,7 @@ namespace Licensing
                 coverageAreaSettings, showCopySetupDialog, optimizationControllerFactory, autoSplayViewFactory, lineArrayMessagesFactory,
                 messagesControllerFactory, iirOptimizationPreconditionStateFactory, iirOptimizationStartupControllerFactory, secondaryPropertiesFactory);
             this.extGUI = new ExtGuiControl();
-            this.controlSoundSourceLoudspeaker = new LoudspeakerSourceControl(project, gainDelayPolarityEditorViewFactory,
+            this.controlSoundSourceLoudspeaker = new SoundSourceLoudspeakerEditor(project, gainDelayPolarityEditorViewFactory,
                 loudspeakerInputConfigurationsFactory, inputConfigurationsEditorControllerFactory);
             this.controlAudienceZone = new AudienceZoneControl(project, groupNodes, highlightedObject, missedPlayObjectMessages);
             this.controlReceiver = new ReceiverControl(project);
@@ -86,7 +86,7 @@ namespace Licensing
             // editor open the same dialog.
             controlSoundSource.HeightLimitsRequested += HandleExtGuiValueChanged;
             controlSoundSource.UpdatingAndProcessing += ControlIsUpdatingAndProcessed;
-            controlSoundSourceLoudspeaker.HeightLimitsRequested += HandleExtGuiValueChanged;
+            controlSoundSourceLoudspeaker.Changed += HandleExtGuiValueChanged;
             ThemeManager.CurrentTheme.ThemeChanged += ControlExtGui_Changed;
             // panelExtGui is added after InitializeComponent because panelIndividualControls is
             // only created there.
@@ -109,7 +109,7 @@ namespace Licensing
         {
             get { return controlSoundSource; }
         }
-        internal LoudspeakerSourceControl ControlSoundSourceLoudspeaker
+        internal SoundSourceLoudspeakerEditor ControlSoundSourceLoudspeaker
         {
             get { return controlSoundSourceLoudspeaker; }
         }
@@ -244,14 +244,14 @@ namespace Licensing
             {
                 return;
             }
-            HeightLimitsDialog dialog = new HeightLimitsDialog();
+            HeightLimitsBySourceForm dialog = new HeightLimitsBySourceForm();
             dialog.Text = string.Format(Strings.TitleFormHeightLimitsBySource, project.SelectedSoundSource.Label);
 
             // The dialog gets a separate ScaleLimits, so cancelling leaves the source's layer
             // untouched.
             var limitData = new ScaleLimits();
             project.SelectedSoundSource.Layer.CopyTo(limitData);
-            dialog.Limits = limitData;
+            dialog.HeightLimits = limitData;
 
             if (dialog.ShowDialog(this) != DialogResult.OK)
             {
@@ -260,18 +260,18 @@ namespace Licensing
 
             // If the limits are unchanged, nothing is copied, the stored settings keep their
             // values and no change notification is raised.
-            if (dialog.Limits.IsEqualTo(project.SelectedSoundSource.Layer))
+            if (dialog.HeightLimits.IsEqualTo(project.SelectedSoundSource.Layer))
             {
                 return;
             }
 
             // The dialog edited a copy made from the source's layer. The source is only changed
             // here, after OK with different values.
-            dialog.Limits.CopyTo(project.SelectedSoundSource.Layer);
+            dialog.HeightLimits.CopyTo(project.SelectedSoundSource.Layer);
             
             // store the last values for the editor only if changed by the user explicitly
-            MainForm.Settings2.LastUpperHeightLimit = dialog.Limits.IsActive;
-            MainForm.Settings2.LastLowerHeightLimit = dialog.Limits.LowerLimit;
+            MainForm.Settings2.LastUpperHeightLimit = dialog.HeightLimits.UpperLimit;
+            MainForm.Settings2.LastLowerHeightLimit = dialog.HeightLimits.LowerLimit;
             
             // The source is validated with the new limits before listeners are told the geometry
             // changed.

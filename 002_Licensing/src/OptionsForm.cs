@@ -21,7 +21,7 @@ namespace Licensing
 		private System.Windows.Forms.TreeView treeViewPanelSelection;
 		private System.Windows.Forms.Button buttonOK;
 		private System.Windows.Forms.Button buttonCancel;
-		private Divider dividerLabel1;
+		private Charting.EtchedLabel dividerLabel1;
 		private System.Windows.Forms.Panel subpanels;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog;
 		private System.Windows.Forms.Panel panelMappingScaling;
@@ -30,8 +30,8 @@ namespace Licensing
 		private System.Windows.Forms.Label label17;
 		private System.Windows.Forms.ComboBox comboBoxLanguage;
 		private System.Windows.Forms.Label label16;
-		private Divider dividerLabelLanguageAndUnits;
-		private Divider dividerLabelMappingSettings;
+		private Charting.EtchedLabel dividerLabelLanguageAndUnits;
+		private Charting.EtchedLabel dividerLabelMappingSettings;
 		private System.Windows.Forms.ComboBox comboBoxMappingResolution;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Panel panelCalculationParameters;
@@ -42,11 +42,11 @@ namespace Licensing
 		private System.Windows.Forms.Panel panel4;
 		private System.Windows.Forms.RadioButton radioButtonAccuracyFast;
 		private System.Windows.Forms.RadioButton radioButtonAccuracyHigh;
-		private Divider dividerLabelCalcAccuracy;
-		private Divider dividerLabelInputSignalType;
+		private Charting.EtchedLabel dividerLabelCalcAccuracy;
+		private Charting.EtchedLabel dividerLabelInputSignalType;
 		private System.Windows.Forms.GroupBox groupBoxMappingScaleDirectSPL;
 		private System.Windows.Forms.Label label3;
-		private Divider dividerLabelMappingColors;
+		private Charting.EtchedLabel dividerLabelMappingColors;
 		private System.Windows.Forms.Label label6;
 		private System.Windows.Forms.Label label5;
 		private System.Windows.Forms.Label label4;
@@ -60,7 +60,7 @@ namespace Licensing
 		private System.Windows.Forms.NumericUpDown numericUpDownUpperLimitSNRatio;
 		private System.Windows.Forms.CheckBox checkBoxMappingScaleAutoSNRatio;
 		private System.Windows.Forms.Panel panelFrequencyResponse;
-		private Divider dividerLabelFrequencyResponse;
+		private Charting.EtchedLabel dividerLabelFrequencyResponse;
 		private System.Windows.Forms.ComboBox comboBoxBarLineChart;
 		private System.Windows.Forms.Label labelFrequencyResponseChartType;
 		private System.Windows.Forms.CheckBox checkBoxFrequencyResponseScaling;
@@ -79,18 +79,18 @@ namespace Licensing
 		private System.Windows.Forms.NumericUpDown numericUpDownLevelsUpper;
 		private System.Windows.Forms.Label labelLevelsUpper;
 		private System.Windows.Forms.CheckBox checkBoxLevelsScaleAuto;
-		private Divider dividerLabelLevelView;
-		private Divider dividerLabelUserMode;
+		private Charting.EtchedLabel dividerLabelLevelView;
+		private Charting.EtchedLabel dividerLabelUserMode;
 		private System.Windows.Forms.ComboBox comboBoxUserMode;
 		private System.Windows.Forms.Label labelUserMode;
 		private System.Windows.Forms.Panel panelViewOptions;
-		private Divider dividerLabelViewOptions;
+		private Charting.EtchedLabel dividerLabelViewOptions;
 		private System.Windows.Forms.CheckBox checkBoxShowTopRuler;
-		private Divider dividerLabelGridAndSnapping;
+		private Charting.EtchedLabel dividerLabelGridAndSnapping;
 		private System.Windows.Forms.ComboBox comboBoxGridAppearance;
 		private System.Windows.Forms.Label label7;
 		private System.Windows.Forms.CheckBox checkBoxShowSideRuler;
-		private Divider dividerLabelSideview;
+		private Charting.EtchedLabel dividerLabelSideview;
 		private System.Windows.Forms.CheckBox checkBoxShowTopOriginIndicator;
 		private System.Windows.Forms.CheckBox checkBoxShowSideOriginIndicator;
 		private System.Windows.Forms.CheckBox checkBoxShowSideLevelLines;
@@ -101,7 +101,7 @@ namespace Licensing
 		private System.Windows.Forms.Panel panelGridSuboptions;
 		private System.Windows.Forms.Panel panelGridAndSnapping;
 		private System.Windows.Forms.Panel panelGridMain;
-		private Divider dividerLabelSnapping;
+		private Charting.EtchedLabel dividerLabelSnapping;
 		private System.Windows.Forms.ComboBox comboBoxSnappingSphereOfAction;
 		private System.Windows.Forms.Label labelSnappingSphere;
 		private System.Windows.Forms.CheckBox checkBoxSnapPosAudienceZones;
@@ -114,7 +114,7 @@ namespace Licensing
 		private System.Windows.Forms.CheckBox checkBoxSnapAngleAudienceZones;
 		private System.Windows.Forms.CheckBox checkBoxSoundSourcesIncludeRearwardZones;
 		private System.Windows.Forms.Panel panelTimeOfArrival;
-		private Divider dividerLabelTimeOfArrival;
+		private Charting.EtchedLabel dividerLabelTimeOfArrival;
 		private System.Windows.Forms.Panel panelTimeOfArrivalLimits;
 		private System.Windows.Forms.NumericUpDown numericUpDownTimeOfArrivalLowerLimit;
 		private System.Windows.Forms.Label label2;
@@ -127,7 +127,7 @@ namespace Licensing
 		private System.Windows.Forms.GroupBox groupBoxSnappingPosition;
 		private System.Windows.Forms.Panel panelLevelView;
 		private System.Windows.Forms.CheckBox checkBoxRiggingDimensions;
-		private Divider dividerLabelRigging;
+		private Charting.EtchedLabel dividerLabelRigging;
 		private System.Windows.Forms.Label label8;
 		private System.Windows.Forms.Label label11;
 		private System.Windows.Forms.Label label12;
@@ -140,10 +140,10 @@ namespace Licensing
 		private System.Windows.Forms.CheckBox enableGainGroupingCheckBox;
 		private System.Windows.Forms.ComboBox groupSizeComboBox;
 		private System.Windows.Forms.Label groupSizeLabel;
-		private Divider dividerLaberSoundPressureSummation;
+		private Charting.EtchedLabel dividerLaberSoundPressureSummation;
 		private System.Windows.Forms.Panel panelSoundPressureSummation;
 		private System.Windows.Forms.CheckBox checkBoxDisableSideViewAudienceAreaFrontBackIndicators;
-		private Divider dividerLabelGainGrouping;
+		private Charting.EtchedLabel dividerLabelGainGrouping;
 
 		#region Methods
 
@@ -155,7 +155,7 @@ namespace Licensing
 			displayable = display;
 			// The initializer is created only for its side effects on the form; no reference is
 			// kept.
-			new FormInitializer(this, true);
+			new FormStateKeeper(this, true);
 			Font = projectSettings.DefaultFont;
 
 			InitializeComponent();
@@ -325,14 +325,14 @@ namespace Licensing
 			radioButtonAccuracyFast.Checked = !value;
 		}
 
-		public void SetInputSignalType(SpectrumContext.InputSignalType signalType)
+		public void SetInputSignalType(eaba.SpectrumContext.InputSignalType signalType)
 		{
 			switch (signalType)
 			{
-				case SpectrumContext.InputSignalType.Program:
+				case eaba.SpectrumContext.InputSignalType.Program:
 					radioButtonInputTypeProgram.Checked = true;
 					break;
-				case SpectrumContext.InputSignalType.Music:
+				case eaba.SpectrumContext.InputSignalType.Music:
 					radioButtonInputTypeMusic.Checked = true;
 					break;
 				// Any other value, Aes2 included, selects the AES2 button.
@@ -489,7 +489,7 @@ namespace Licensing
 				
 				displayable.DisplayName = language;
 
-				if (ShowMessage(BRASATRA.Focus.Strings.TextRestartForNewLanguage, MainForm.ApplicationName, MessageIcon.Question, MessageButtons.YesNo) == MessageResult.Yes)
+				if (ShowMessage(BRASATRA.Focus.Strings.TextRestartForNewLanguage, MainForm.ApplicationName, s4gi.MessageIconKind.Info, s4gi.MessageButtonsKind.YesNo) == s4gi.MessageResult.Yes)
 				{
 					var text = string.Empty;
 					var args = Environment.GetCommandLineArgs();
@@ -594,11 +594,11 @@ namespace Licensing
 
 			if (radioButtonInputTypeProgram.Checked)
 			{
-				value = (int)SpectrumContext.InputSignalType.Program;
+				value = (int)eaba.SpectrumContext.InputSignalType.Program;
 			}
 			else
 			{
-				value = radioButtonInputTypeMusic.Checked ? (int)SpectrumContext.InputSignalType.Music : (int)SpectrumContext.InputSignalType.Aes2;
+				value = radioButtonInputTypeMusic.Checked ? (int)eaba.SpectrumContext.InputSignalType.Music : (int)eaba.SpectrumContext.InputSignalType.Aes2;
 			}
 
 			if (MainForm.Settings2.CalculationInputSignalType != value)
@@ -748,10 +748,10 @@ namespace Licensing
 
 			switch (MainForm.Settings2.CalculationInputSignalType)
 			{
-				case (int)SpectrumContext.InputSignalType.Program:
+				case (int)eaba.SpectrumContext.InputSignalType.Program:
 					radioButtonInputTypeProgram.Checked = true;
 					break;
-				case (int)SpectrumContext.InputSignalType.Music:
+				case (int)eaba.SpectrumContext.InputSignalType.Music:
 					radioButtonInputTypeMusic.Checked = true;
 					break;
 				// Any unknown stored signal type falls back to AES2.
@@ -850,10 +850,10 @@ namespace Licensing
 			UpdateGroupSizeEnabled();
 		}
 
-		private static MessageResult ShowMessage(string message, string caption, MessageIcon icon, MessageButtons buttons)
+		private static s4gi.MessageResult ShowMessage(string message, string caption, s4gi.MessageIconKind icon, s4gi.MessageButtonsKind buttons)
 		{
-			var dialog = ServiceLocator.Factory().Create<MessageDialog>();
-			dialog.Message = message;
+			var dialog = ServiceLocator.Factory().Create<s4gi.MessageBoxDialogBase>();
+			dialog.Text = message;
 			dialog.Caption = caption;
 			dialog.Icon = icon;
 			dialog.Buttons = buttons;
@@ -1002,7 +1002,7 @@ namespace Licensing
 
 		private static void ShowError(string message)
 		{
-			ShowMessage(message, MainForm.ApplicationName, MessageIcon.Error, MessageButtons.Ok);
+			ShowMessage(message, MainForm.ApplicationName, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
 		}
 
 		private bool IsTimeOfArrivalInvalid()
@@ -1158,7 +1158,7 @@ namespace Licensing
 			this.treeViewPanelSelection = new System.Windows.Forms.TreeView();
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
-			this.dividerLabel1 = new Divider();
+			this.dividerLabel1 = new Charting.EtchedLabel();
 			this.subpanels = new System.Windows.Forms.Panel();
 			this.panelEnvironment = new System.Windows.Forms.Panel();
 			this.groupSizeComboBox = new System.Windows.Forms.ComboBox();
@@ -1166,19 +1166,19 @@ namespace Licensing
 			this.enableGainGroupingCheckBox = new System.Windows.Forms.CheckBox();
 			this.comboBoxUserMode = new System.Windows.Forms.ComboBox();
 			this.labelUserMode = new System.Windows.Forms.Label();
-			this.dividerLabelGainGrouping = new Divider();
-			this.dividerLabelUserMode = new Divider();
+			this.dividerLabelGainGrouping = new Charting.EtchedLabel();
+			this.dividerLabelUserMode = new Charting.EtchedLabel();
 			this.comboBoxUnits = new System.Windows.Forms.ComboBox();
 			this.label17 = new System.Windows.Forms.Label();
 			this.comboBoxLanguage = new System.Windows.Forms.ComboBox();
 			this.label16 = new System.Windows.Forms.Label();
-			this.dividerLabelLanguageAndUnits = new Divider();
+			this.dividerLabelLanguageAndUnits = new Charting.EtchedLabel();
 			this.panelCalculationParameters = new System.Windows.Forms.Panel();
 			this.panelSoundPressureSummation = new System.Windows.Forms.Panel();
-			this.dividerLaberSoundPressureSummation = new Divider();
-			this.dividerLabelMappingSettings = new Divider();
-			this.dividerLabelCalcAccuracy = new Divider();
-			this.dividerLabelInputSignalType = new Divider();
+			this.dividerLaberSoundPressureSummation = new Charting.EtchedLabel();
+			this.dividerLabelMappingSettings = new Charting.EtchedLabel();
+			this.dividerLabelCalcAccuracy = new Charting.EtchedLabel();
+			this.dividerLabelInputSignalType = new Charting.EtchedLabel();
 			this.label1 = new System.Windows.Forms.Label();
 			this.panel3 = new System.Windows.Forms.Panel();
 			this.radioButtonInputTypeProgram = new System.Windows.Forms.RadioButton();
@@ -1202,13 +1202,13 @@ namespace Licensing
 			this.checkBoxSnapPosReceiver = new System.Windows.Forms.CheckBox();
 			this.comboBoxSnappingSphereOfAction = new System.Windows.Forms.ComboBox();
 			this.labelSnappingSphere = new System.Windows.Forms.Label();
-			this.dividerLabelSnapping = new Divider();
+			this.dividerLabelSnapping = new Charting.EtchedLabel();
 			this.labelGridSize = new System.Windows.Forms.Label();
 			this.numericUpDownGridSizeManual = new System.Windows.Forms.NumericUpDown();
 			this.radioButtonGridSizeAuto = new System.Windows.Forms.RadioButton();
 			this.radioButtonGridSizeManual = new System.Windows.Forms.RadioButton();
 			this.panelGridMain = new System.Windows.Forms.Panel();
-			this.dividerLabelGridAndSnapping = new Divider();
+			this.dividerLabelGridAndSnapping = new Charting.EtchedLabel();
 			this.label7 = new System.Windows.Forms.Label();
 			this.comboBoxGridAppearance = new System.Windows.Forms.ComboBox();
 			this.panelMappingScaling = new System.Windows.Forms.Panel();
@@ -1230,14 +1230,14 @@ namespace Licensing
 			this.label4 = new System.Windows.Forms.Label();
 			this.checkBoxMappingScaleAutoDirectSPL = new System.Windows.Forms.CheckBox();
 			this.label3 = new System.Windows.Forms.Label();
-			this.dividerLabelMappingColors = new Divider();
+			this.dividerLabelMappingColors = new Charting.EtchedLabel();
 			this.panelLevelView = new System.Windows.Forms.Panel();
 			this.panelLevelLimits = new System.Windows.Forms.Panel();
 			this.numericUpDownLevelsLower = new System.Windows.Forms.NumericUpDown();
 			this.labelLevelsLower = new System.Windows.Forms.Label();
 			this.numericUpDownLevelsUpper = new System.Windows.Forms.NumericUpDown();
 			this.labelLevelsUpper = new System.Windows.Forms.Label();
-			this.dividerLabelLevelView = new Divider();
+			this.dividerLabelLevelView = new Charting.EtchedLabel();
 			this.checkBoxLevelsScaleAuto = new System.Windows.Forms.CheckBox();
 			this.panelFrequencyResponse = new System.Windows.Forms.Panel();
 			this.panelFreqRespScaleLimits = new System.Windows.Forms.Panel();
@@ -1254,9 +1254,9 @@ namespace Licensing
 			this.checkBoxFrequencyResponseScaling = new System.Windows.Forms.CheckBox();
 			this.comboBoxBarLineChart = new System.Windows.Forms.ComboBox();
 			this.labelFrequencyResponseChartType = new System.Windows.Forms.Label();
-			this.dividerLabelFrequencyResponse = new Divider();
+			this.dividerLabelFrequencyResponse = new Charting.EtchedLabel();
 			this.panelTimeOfArrival = new System.Windows.Forms.Panel();
-			this.dividerLabelTimeOfArrival = new Divider();
+			this.dividerLabelTimeOfArrival = new Charting.EtchedLabel();
 			this.panelTimeOfArrivalLimits = new System.Windows.Forms.Panel();
 			this.numericUpDownTimeOfArrivalUpperDelay = new System.Windows.Forms.NumericUpDown();
 			this.label10 = new System.Windows.Forms.Label();
@@ -1268,7 +1268,7 @@ namespace Licensing
 			this.panelViewOptions = new System.Windows.Forms.Panel();
 			this.checkBoxNonSelectedSources = new System.Windows.Forms.CheckBox();
 			this.checkBoxRiggingDimensions = new System.Windows.Forms.CheckBox();
-			this.dividerLabelRigging = new Divider();
+			this.dividerLabelRigging = new Charting.EtchedLabel();
 			this.checkBoxSoundSourcesIncludeRearwardZones = new System.Windows.Forms.CheckBox();
 			this.checkBoxShowSideLevelLines = new System.Windows.Forms.CheckBox();
 			this.checkBoxShowSideOriginIndicator = new System.Windows.Forms.CheckBox();
@@ -1276,9 +1276,9 @@ namespace Licensing
 			this.checkBoxShowSideRuler = new System.Windows.Forms.CheckBox();
 			this.checkBoxSynchronizeSideviewWithLevelview = new System.Windows.Forms.CheckBox();
 			this.checkBoxAreCoverageAreasVisible = new System.Windows.Forms.CheckBox();
-			this.dividerLabelSideview = new Divider();
+			this.dividerLabelSideview = new Charting.EtchedLabel();
 			this.checkBoxShowTopRuler = new System.Windows.Forms.CheckBox();
-			this.dividerLabelViewOptions = new Divider();
+			this.dividerLabelViewOptions = new Charting.EtchedLabel();
 			this.checkBoxDisableSideViewAudienceAreaFrontBackIndicators = new System.Windows.Forms.CheckBox();
 			this.folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 			this.subpanels.SuspendLayout();
@@ -1346,9 +1346,9 @@ namespace Licensing
 			// 
 			// dividerLabel1
 			// 
-			this.dividerLabel1.Gradient = false;
-			this.dividerLabel1.Spacing = 0;
-			this.dividerLabel1.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabel1.AutoSize = false;
+			this.dividerLabel1.LineLengthRatio = 0;
+			this.dividerLabel1.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			componentResourceManager.ApplyResources(this.dividerLabel1, "dividerLabel1");
 			this.dividerLabel1.Name = "dividerLabel1";
 			// 
@@ -1425,18 +1425,18 @@ namespace Licensing
 			// 
 			// dividerLabelGainGrouping
 			// 
-			this.dividerLabelGainGrouping.Gradient = true;
-			this.dividerLabelGainGrouping.Spacing = 10;
+			this.dividerLabelGainGrouping.AutoSize = true;
+			this.dividerLabelGainGrouping.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelGainGrouping, "dividerLabelGainGrouping");
-			this.dividerLabelGainGrouping.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelGainGrouping.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelGainGrouping.Name = "dividerLabelGainGrouping";
 			// 
 			// dividerLabelUserMode
 			// 
-			this.dividerLabelUserMode.Gradient = false;
-			this.dividerLabelUserMode.Spacing = 10;
+			this.dividerLabelUserMode.AutoSize = false;
+			this.dividerLabelUserMode.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelUserMode, "dividerLabelUserMode");
-			this.dividerLabelUserMode.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelUserMode.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelUserMode.Name = "dividerLabelUserMode";
 			// 
 			// comboBoxUnits
@@ -1470,10 +1470,10 @@ namespace Licensing
 			// 
 			// dividerLabelLanguageAndUnits
 			// 
-			this.dividerLabelLanguageAndUnits.Gradient = false;
-			this.dividerLabelLanguageAndUnits.Spacing = 10;
+			this.dividerLabelLanguageAndUnits.AutoSize = false;
+			this.dividerLabelLanguageAndUnits.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelLanguageAndUnits, "dividerLabelLanguageAndUnits");
-			this.dividerLabelLanguageAndUnits.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelLanguageAndUnits.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelLanguageAndUnits.Name = "dividerLabelLanguageAndUnits";
 			// 
 			// panelCalculationParameters
@@ -1498,34 +1498,34 @@ namespace Licensing
 			// 
 			// dividerLaberSoundPressureSummation
 			// 
-			this.dividerLaberSoundPressureSummation.Gradient = true;
-			this.dividerLaberSoundPressureSummation.Spacing = 10;
+			this.dividerLaberSoundPressureSummation.AutoSize = true;
+			this.dividerLaberSoundPressureSummation.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLaberSoundPressureSummation, "dividerLaberSoundPressureSummation");
-			this.dividerLaberSoundPressureSummation.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLaberSoundPressureSummation.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLaberSoundPressureSummation.Name = "dividerLaberSoundPressureSummation";
 			// 
 			// dividerLabelMappingSettings
 			// 
-			this.dividerLabelMappingSettings.Gradient = false;
-			this.dividerLabelMappingSettings.Spacing = 10;
+			this.dividerLabelMappingSettings.AutoSize = false;
+			this.dividerLabelMappingSettings.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelMappingSettings, "dividerLabelMappingSettings");
-			this.dividerLabelMappingSettings.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelMappingSettings.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelMappingSettings.Name = "dividerLabelMappingSettings";
 			// 
 			// dividerLabelCalcAccuracy
 			// 
-			this.dividerLabelCalcAccuracy.Gradient = true;
-			this.dividerLabelCalcAccuracy.Spacing = 10;
+			this.dividerLabelCalcAccuracy.AutoSize = true;
+			this.dividerLabelCalcAccuracy.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelCalcAccuracy, "dividerLabelCalcAccuracy");
-			this.dividerLabelCalcAccuracy.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelCalcAccuracy.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelCalcAccuracy.Name = "dividerLabelCalcAccuracy";
 			// 
 			// dividerLabelInputSignalType
 			// 
-			this.dividerLabelInputSignalType.Gradient = true;
-			this.dividerLabelInputSignalType.Spacing = 10;
+			this.dividerLabelInputSignalType.AutoSize = true;
+			this.dividerLabelInputSignalType.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelInputSignalType, "dividerLabelInputSignalType");
-			this.dividerLabelInputSignalType.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelInputSignalType.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelInputSignalType.Name = "dividerLabelInputSignalType";
 			// 
 			// label1
@@ -1704,9 +1704,9 @@ namespace Licensing
 			// dividerLabelSnapping
 			// 
 			componentResourceManager.ApplyResources(this.dividerLabelSnapping, "dividerLabelSnapping");
-			this.dividerLabelSnapping.Gradient = false;
-			this.dividerLabelSnapping.Spacing = 10;
-			this.dividerLabelSnapping.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelSnapping.AutoSize = false;
+			this.dividerLabelSnapping.LineLengthRatio = 10;
+			this.dividerLabelSnapping.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelSnapping.Name = "dividerLabelSnapping";
 			// 
 			// labelGridSize
@@ -1757,9 +1757,9 @@ namespace Licensing
 			// dividerLabelGridAndSnapping
 			// 
 			componentResourceManager.ApplyResources(this.dividerLabelGridAndSnapping, "dividerLabelGridAndSnapping");
-			this.dividerLabelGridAndSnapping.Gradient = false;
-			this.dividerLabelGridAndSnapping.Spacing = 10;
-			this.dividerLabelGridAndSnapping.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelGridAndSnapping.AutoSize = false;
+			this.dividerLabelGridAndSnapping.LineLengthRatio = 10;
+			this.dividerLabelGridAndSnapping.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelGridAndSnapping.Name = "dividerLabelGridAndSnapping";
 			// 
 			// label7
@@ -1944,10 +1944,10 @@ namespace Licensing
 			// 
 			// dividerLabelMappingColors
 			// 
-			this.dividerLabelMappingColors.Gradient = false;
-			this.dividerLabelMappingColors.Spacing = 10;
+			this.dividerLabelMappingColors.AutoSize = false;
+			this.dividerLabelMappingColors.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelMappingColors, "dividerLabelMappingColors");
-			this.dividerLabelMappingColors.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelMappingColors.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelMappingColors.Name = "dividerLabelMappingColors";
 			// 
 			// panelLevelView
@@ -2009,10 +2009,10 @@ namespace Licensing
 			// 
 			// dividerLabelLevelView
 			// 
-			this.dividerLabelLevelView.Gradient = false;
-			this.dividerLabelLevelView.Spacing = 0;
+			this.dividerLabelLevelView.AutoSize = false;
+			this.dividerLabelLevelView.LineLengthRatio = 0;
 			componentResourceManager.ApplyResources(this.dividerLabelLevelView, "dividerLabelLevelView");
-			this.dividerLabelLevelView.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelLevelView.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelLevelView.Name = "dividerLabelLevelView";
 			// 
 			// checkBoxLevelsScaleAuto
@@ -2164,10 +2164,10 @@ namespace Licensing
 			// 
 			// dividerLabelFrequencyResponse
 			// 
-			this.dividerLabelFrequencyResponse.Gradient = false;
-			this.dividerLabelFrequencyResponse.Spacing = 0;
+			this.dividerLabelFrequencyResponse.AutoSize = false;
+			this.dividerLabelFrequencyResponse.LineLengthRatio = 0;
 			componentResourceManager.ApplyResources(this.dividerLabelFrequencyResponse, "dividerLabelFrequencyResponse");
-			this.dividerLabelFrequencyResponse.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelFrequencyResponse.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelFrequencyResponse.Name = "dividerLabelFrequencyResponse";
 			// 
 			// panelTimeOfArrival
@@ -2180,10 +2180,10 @@ namespace Licensing
 			// 
 			// dividerLabelTimeOfArrival
 			// 
-			this.dividerLabelTimeOfArrival.Gradient = false;
-			this.dividerLabelTimeOfArrival.Spacing = 0;
+			this.dividerLabelTimeOfArrival.AutoSize = false;
+			this.dividerLabelTimeOfArrival.LineLengthRatio = 0;
 			componentResourceManager.ApplyResources(this.dividerLabelTimeOfArrival, "dividerLabelTimeOfArrival");
-			this.dividerLabelTimeOfArrival.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelTimeOfArrival.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelTimeOfArrival.Name = "dividerLabelTimeOfArrival";
 			// 
 			// panelTimeOfArrivalLimits
@@ -2292,10 +2292,10 @@ namespace Licensing
 			// 
 			// dividerLabelRigging
 			// 
-			this.dividerLabelRigging.Gradient = false;
-			this.dividerLabelRigging.Spacing = 10;
+			this.dividerLabelRigging.AutoSize = false;
+			this.dividerLabelRigging.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelRigging, "dividerLabelRigging");
-			this.dividerLabelRigging.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelRigging.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelRigging.Name = "dividerLabelRigging";
 			// 
 			// checkBoxSoundSourcesIncludeRearwardZones
@@ -2342,10 +2342,10 @@ namespace Licensing
 			// 
 			// dividerLabelSideview
 			// 
-			this.dividerLabelSideview.Gradient = false;
-			this.dividerLabelSideview.Spacing = 10;
+			this.dividerLabelSideview.AutoSize = false;
+			this.dividerLabelSideview.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelSideview, "dividerLabelSideview");
-			this.dividerLabelSideview.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelSideview.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelSideview.Name = "dividerLabelSideview";
 			// 
 			// checkBoxShowTopRuler
@@ -2356,10 +2356,10 @@ namespace Licensing
 			// 
 			// dividerLabelViewOptions
 			// 
-			this.dividerLabelViewOptions.Gradient = false;
-			this.dividerLabelViewOptions.Spacing = 10;
+			this.dividerLabelViewOptions.AutoSize = false;
+			this.dividerLabelViewOptions.LineLengthRatio = 10;
 			componentResourceManager.ApplyResources(this.dividerLabelViewOptions, "dividerLabelViewOptions");
-			this.dividerLabelViewOptions.DividerStyle = System.Windows.Forms.Border3DStyle.Etched;
+			this.dividerLabelViewOptions.Bordered = System.Windows.Forms.Border3DStyle.Etched;
 			this.dividerLabelViewOptions.Name = "dividerLabelViewOptions";
 			// 
 			// checkBoxDisableSideViewAudienceAreaFrontBackIndicators

@@ -36,7 +36,7 @@ namespace Licensing
 		public SaveSoundSourceGroupForm()
 		{
 			// FormInitializer is constructed before InitializeComponent runs.
-			new FormInitializer(this);
+			new FormStateKeeper(this);
 
 			InitializeComponent();
 

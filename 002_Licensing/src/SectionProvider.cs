@@ -8,7 +8,7 @@ namespace Licensing
     /// </summary>
     public class SectionProvider : IResultProvider
     {
-        public ReportContentBase CreateSection(IPathSource pathSource, IReadyState readyState)
+        public ReportContentBase CreateSection(s4gvm.IPathSource pathSource, IReadyState readyState)
         {
             return new FilterInfoReport(pathSource, readyState);
         }

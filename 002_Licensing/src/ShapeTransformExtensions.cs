@@ -8,7 +8,7 @@ namespace Licensing
         /// Projects three corners of the bounds through the constraint, so the result is a
         /// parallelogram and not necessarily a rectangle.
         /// </summary>
-        public static Bounds GetBoundingParallelogram(this DirectionConstraint constraint, Bounds bounds)
+        public static Bounds GetBoundingParallelogram(this Rotation constraint, Bounds bounds)
         {
             var origin = bounds.Origin;
             var xEnd = bounds.GetPoint(new s4co.Point2D(1, 0));

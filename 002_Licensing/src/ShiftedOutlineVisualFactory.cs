@@ -14,7 +14,7 @@ namespace Licensing
         /// <param name="perspective">The perspective source.</param>
         /// <param name="settings">The settings.</param>
         /// <param name="circleMechanismVisuFactory">Creation assistant for the projections.</param>
-        public ShiftedOutlineVisualFactory(IPositionable projectionPlane, Paths.ConnectorSource perspective, s4dti.ThemeManager settings, IPartFactory circleMechanismVisuFactory)
+        public ShiftedOutlineVisualFactory(IPositionable projectionPlane, Paths.PositionOrientation2 perspective, s4dti.ThemeManager settings, IPartFactory circleMechanismVisuFactory)
         {
             this.projectionPlane = projectionPlane;
             this.perspective = perspective;
@@ -33,7 +33,7 @@ namespace Licensing
 
         private readonly IPositionable projectionPlane;
 
-        private readonly Paths.ConnectorSource perspective;
+        private readonly Paths.PositionOrientation2 perspective;
 
         private readonly s4dti.ThemeManager settings;
 

@@ -37,11 +37,11 @@ namespace Licensing
         {
             // Channels are built outside the lock; layers without a level object get no channel.
             var channels = new List<IInputChannel>();
-            var reoo = project.Layers.reoo;
+            var reoo = project.Layers.Count;
             for (var i = 0; i < reoo; i++)
             {
-                var level = project.Layers.get_reon(i);
-                var name = project.Layers.Sources[i].tnnh;
+                var level = project.Layers[i];
+                var name = project.Layers.InputPorts[i].Label;
                 if (level != null)
                     channels.Add(new InputChannel(name, 0UL, new DelayChannel(level), new EmptyGain(), new EmptyFilter()));
             }

@@ -17,7 +17,7 @@ namespace Licensing {
             this.state = state;
         }
 
-        public ISession2 CreateSession(IPanelModel document) {
+        public ISession2 Create(IPanelModel document) {
             return new SnapSession(document, teamData, state, eqData, worldSpace);
         }
     }

@@ -25,11 +25,11 @@ namespace Licensing
 
         private readonly IPipeline pipeline;
 
-        private readonly s4gi.FileDialogFactory fileDialogFactory;
+        private readonly FileDialogFactory fileDialogFactory;
 
-        private readonly s4gi.DialogService dialogService;
+        private readonly DialogService dialogService;
 
-        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.SampledScale bandResolution, string configName, IPipeline pipeline, s4gi.FileDialogFactory fileDialogFactory, s4gi.DialogService dialogService)
+        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.SampledScale bandResolution, string configName, IPipeline pipeline, FileDialogFactory fileDialogFactory, DialogService dialogService)
         {
             this.dialogService = dialogService;
             this.fileDialogFactory = fileDialogFactory;

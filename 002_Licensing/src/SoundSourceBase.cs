@@ -52,6 +52,8 @@ namespace Licensing
         /// <summary>Makes the transactions that copy settings between sources.</summary>
         protected readonly ITransactionFactory transactions;
         private readonly List<FilterCondition> segments = new List<FilterCondition>();
+        private readonly ScaleLimits heightLimits = new ScaleLimits();
+        private readonly ArrayLayoutState autoSplaySettings = new ArrayLayoutState();
         private IStyleInfo owner;
 
         protected SoundSourceBase()
@@ -174,18 +176,28 @@ namespace Licensing
             segments.AddRange(conditions);
         }
 
-        public abstract bool IsMuted { get; }
-        public abstract bool IsSolo { get; }
+        /// <summary>Whether the source may be rolled; a rotation drag keeps roll only then (EditorViewModel).</summary>
+        public virtual bool IsMuted => false;
+
+        /// <summary>Whether the source may be tilted; otherwise pitch stays zero when it is rotated or copied.</summary>
+        public virtual bool IsSolo => true;
+
         public abstract PolygonHandle Envelope { get; }
         public abstract TransportState Mode { get; }
         public abstract double Volume { get; }
         public abstract double Pan { get; }
         public abstract bool IsLooping { get; }
-        public abstract ArrayLayoutState Effects { get; }
-        public abstract ScaleLimits Layer { get; }
+        /// <summary>The source's auto-splay settings (boxes, strategy, tilt mode, target areas).</summary>
+        public virtual ArrayLayoutState Effects => autoSplaySettings;
+
+        /// <summary>The source's height limits, edited in the height-limits dialog and copied with the source.</summary>
+        public virtual ScaleLimits Layer => heightLimits;
+
         public abstract double Duration { get; }
         public abstract string Label2 { get; }
-        public abstract s4sin.SignalBuffer Bounds { get; }
+        /// <summary>The calculation and result settings of the source's inputs (patr).</summary>
+        public virtual s4sin.SignalBuffer Bounds => patr;
+
         public abstract ThreadSafeDoubleList Route { get; }
         public abstract IEnumerable<s4sin.ConnectionRequest> Sources { get; }
         public abstract int Count { get; }

@@ -643,7 +643,7 @@ namespace Licensing
         private void CreateBypassResponse(SignalProc.SignalContext template)
         {
             bypassResponse = new SignalProc.TransferFunction(template);
-            for (int i = 0; i < bypassResponse.llyg; i++)
+            for (int i = 0; i < bypassResponse.Length; i++)
             {
                 bypassResponse[i] = new Complex(1, 0);
             }
@@ -730,7 +730,7 @@ namespace Licensing
         /// Builds a chain from the matrix, through each indexer's current node, to the project,
         /// linking it channel by channel. The channel count comes from the project's inputs. For
         /// example, 4 channels and 2 indexers give 3 links of 4 connections each, 12 in all. Matrix
-        /// outputs then take the project inputs' vgkm values.
+        /// outputs then take the project inputs' labels.
         /// </summary>
         private void ConnectSources()
         {
@@ -757,7 +757,7 @@ namespace Licensing
 
             for (int output = 0; output < matrix.OutputCount; output++)
             {
-                matrix.Matrix.OutputPorts[output].vgkm = ((s4sin.IProcessor)project).InputPorts[output].tnnh;
+                matrix.Matrix.OutputPorts[output].Label = ((s4sin.IProcessor)project).InputPorts[output].Label;
             }
         }
 
@@ -774,7 +774,7 @@ namespace Licensing
             if (filters.Count > inputCount)
             {
                 var surplus = filters.Count - inputCount;
-                filters.ktjf(surplus);
+                filters.RemoveProcessorAt(surplus);
             }
 
             while (filters.Count < inputCount)
@@ -784,12 +784,12 @@ namespace Licensing
                 s4sin.ConnectionFactory.Create(filters, filters.OutputPorts[index], matrix.Matrix, matrix.Matrix.InputPorts[index]);
             }
 
-            if (inputMatrix.xytl != inputCount)
+            if (inputMatrix.OutputCount != inputCount)
             {
                 int channel, previousCount;
 
-                previousCount = inputMatrix.xytl;
-                inputMatrix.xytl = inputCount;
+                previousCount = inputMatrix.OutputCount;
+                inputMatrix.OutputCount = inputCount;
 
                 for (channel = previousCount; channel < inputCount; channel++)
                 {

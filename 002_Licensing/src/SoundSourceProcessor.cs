@@ -116,14 +116,14 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == input);
                 int row = forrow.Index;
                 int column = forrow.Channel;
-                SampledScale dimension = BandSpacing.ToBandSpec(spectrum.mtsz as SpectrumFormat);
+                SampledScale dimension = BandSpacing.ToBandSpec(spectrum.Context as SpectrumFormat);
                 // Work arrays are sized to the band count once and reused for every point.
-                double[] atten = new double[spectrum.mtsz.Count];
-                double[] phaser = new double[spectrum.mtsz.Count];
-                double[] xArg = new double[spectrum.mtsz.Count];
-                double[] yArg = new double[spectrum.mtsz.Count];
-                double[] temp0 = new double[spectrum.mtsz.Count];
-                double[] temp1 = new double[spectrum.mtsz.Count];
+                double[] atten = new double[spectrum.Context.Count];
+                double[] phaser = new double[spectrum.Context.Count];
+                double[] xArg = new double[spectrum.Context.Count];
+                double[] yArg = new double[spectrum.Context.Count];
+                double[] temp0 = new double[spectrum.Context.Count];
+                double[] temp1 = new double[spectrum.Context.Count];
                 SampledScale origin = new SampledScale(0, 0, 0);
                 double curSPL = 0.0;
 
@@ -139,11 +139,11 @@ namespace Licensing
 
                     double delayS = (curSPL + incEvalDelayS);
                     losses[i] = delayS;
-                    TransferFunction measured = new TransferFunction(spectrum.mtsz);
+                    TransferFunction measured = new TransferFunction(spectrum.Context);
 
-                    for (int j = 0; j < measured.llyf.Count; ++j)
+                    for (int j = 0; j < measured.Context.Count; ++j)
                     {
-                        phaser[j] = measured.llyf[j];
+                        phaser[j] = measured.Context[j];
                     }
                     // Each llyf value is scaled by -2π·delayS and added to the phase held in
                     // temp1.
@@ -160,7 +160,7 @@ namespace Licensing
                     Yeppp.Math.Sin_V64f_V64f(temp1, 0, yArg, 0, temp1.Length);
                     Yeppp.Core.Multiply_IV64fV64f_IV64f(xArg, 0, atten, 0 , xArg.Length);
                     Yeppp.Core.Multiply_IV64fV64f_IV64f(yArg, 0, atten, 0, yArg.Length);
-                    for (int j = 0; j < measured.llyg; ++j)
+                    for (int j = 0; j < measured.Length; ++j)
                     {
                         measured[j] = new Complex(xArg[j], yArg[j]);
                     }
@@ -176,11 +176,11 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == request);
                 int row = forrow.Index;
                 int[] column = new int[] { forrow.Channel };
-                SampledScale dimension = BandSpacing.ToBandSpec(input.mtsz as SpectrumFormat);
+                SampledScale dimension = BandSpacing.ToBandSpec(input.Context as SpectrumFormat);
                 s3.Vector rez = new s3.Vector(dimension);
                 FilteredSpectrum inputif = ((FilteredSpectrum)input);
-                double[] inputfreqs = new double[inputif.gwuj];
-                for (int i = 0; i < inputif.gwuj; ++i)
+                double[] inputfreqs = new double[inputif.Length];
+                for (int i = 0; i < inputif.Length; ++i)
                     inputfreqs[i] = new DecibelLevel(inputif[i]).vrgd;
                 rez.eqij(dimension, inputfreqs);
                 SpectrumContext lnrt = new SpectrumContext(rez);

@@ -1,4 +1,3 @@
-using TELVETIX.SB.Base.GUI.Core;
 using BRASATRA.Focus.GUI.Interfaces;
 using S4.Core;
 using s4sy;

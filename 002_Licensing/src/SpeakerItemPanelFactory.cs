@@ -1,5 +1,3 @@
-using TELVETIX.SB.Base.GUI.Core;
-using BRASATRA.Plugin.Interfaces.WindowManagement;
 using s4sy;
 using BRASATRA.Sync.UI.Interfaces;
 using Geometry;

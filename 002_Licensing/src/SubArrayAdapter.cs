@@ -68,14 +68,14 @@ internal class SubArrayAdapter : IIndexedStore
         return filterDefinition;
     }
 
-    private psaq GetSubArray(int index)
+    private TimedSample GetSubArray(int index)
     {
         return model.Boxes.lgee.wfcp[index];
     }
 
-    private static psbf GetInputConfiguration(string key, TimedSample subArray)
+    private static InputConfiguration GetInputConfiguration(string key, TimedSample subArray)
     {
-        psbf inputConfiguration;
+        InputConfiguration inputConfiguration;
         if (!subArray.bolf.wmwp.TryGetValue(key, out inputConfiguration))
             throw new ArgumentException("An input configuration with the key " + key + " does not exist.");
 

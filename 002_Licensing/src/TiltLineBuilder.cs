@@ -15,7 +15,7 @@ namespace Licensing
     internal class TiltLineBuilder
     {
         private readonly IDocumentState project;
-        private readonly ISystemSource lineArray;
+        private readonly ISearchContext lineArray;
         private readonly ArrayLayoutState settings;
         private readonly ChartViewModel viewModel;
 
@@ -26,7 +26,7 @@ namespace Licensing
         /// <param name="lineArray">The line array.</param>
         /// <param name="settings">The stored settings.</param>
         /// <param name="viewFactory">The factory of the view.</param>
-        internal TiltLineBuilder(IDocumentState project, ISystemSource lineArray, ArrayLayoutState settings, AutoSplayViewFactory viewFactory)
+        internal TiltLineBuilder(IDocumentState project, ISearchContext lineArray, ArrayLayoutState settings, AutoSplayViewFactory viewFactory)
         {
             ArgumentGuard.ThrowIfNullNamed(project, "project");
             ArgumentGuard.ThrowIfNullNamed(lineArray, "lineArray");
@@ -108,7 +108,7 @@ namespace Licensing
 
         private void ApplySkin()
         {
-            switch (this.lineArray.jwyt)
+            switch (this.lineArray.Status)
             {
                 case Skin.TiltAlways:
                     EnableTilt();
@@ -125,7 +125,7 @@ namespace Licensing
                 default:
                     // An unknown tilt value stops construction instead of leaving the tilt
                     // controls undefined.
-                    throw new Exception("Unknown tilt handling: " + this.lineArray.jwyt.ToString());
+                    throw new Exception("Unknown tilt handling: " + this.lineArray.Status.ToString());
             }
         }
 
@@ -171,9 +171,9 @@ namespace Licensing
             List<string> names = new List<string>();
 
             int index = 0;
-            foreach (IBoxSource next in this.lineArray.jwyq)
+            foreach (ICandidate next in this.lineArray.Candidates)
             {
-                IBoxSource loopCopy = next;
+                ICandidate loopCopy = next;
 
                 // Each entry starts a chain followed through rejc, so a chained cabinet counts on
                 // its own; numbering runs from 1 across all chains.
@@ -202,11 +202,11 @@ namespace Licensing
         {
             List<IReceiverSite> sites = new List<IReceiverSite>();
 
-            double x = this.lineArray.jwyr.jtlt.wqcj;
-            double y = this.lineArray.jwyr.jtlt.wqck;
+            double x = this.lineArray.Model.jtlt.wqcj;
+            double y = this.lineArray.Model.jtlt.wqck;
 
             // Item1 is taken as an angle in radians, as the conversion to degrees below shows.
-            double angle = GeometryHelper.gdko(this.lineArray.jwyr.jtlu).Item1;
+            double angle = GeometryHelper.gdko(this.lineArray.Model.jtlu).Item1;
 
             foreach (AudienceZone zone in this.project.AudienceZoneManager.wmpw)
             {
@@ -245,15 +245,15 @@ namespace Licensing
         /// <returns>The samples of the selected receivers</returns>
         private List<Sample> GetSelectedSamples()
         {
-            double x1 = this.lineArray.jwyr.jtlt.wqcj;
-            double y1 = this.lineArray.jwyr.jtlt.wqck;
+            double x1 = this.lineArray.Model.jtlt.wqcj;
+            double y1 = this.lineArray.Model.jtlt.wqck;
 
-            double angle = GeometryHelper.gdko(this.lineArray.jwyr.jtlu).Item1;
+            double angle = GeometryHelper.gdko(this.lineArray.Model.jtlu).Item1;
 
             // A point one million units along the array's axis stands in for an endless line from
             // the array.
-            double x2_02 = this.lineArray.jwyr.jtlt.wqcj + 1000000.0 * Math.Cos(angle);
-            double y2_02 = this.lineArray.jwyr.jtlt.wqck + 1000000.0 * Math.Sin(angle);
+            double x2_02 = this.lineArray.Model.jtlt.wqcj + 1000000.0 * Math.Cos(angle);
+            double y2_02 = this.lineArray.Model.jtlt.wqck + 1000000.0 * Math.Sin(angle);
 
             List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.baqu, MainForm.Settings2.HighestLevelInterval);
 
@@ -302,9 +302,9 @@ namespace Licensing
             int speakerCount = 0;
             // Counted the same way as in GetSpeakerNames, so the stored index and the last-cabinet
             // flag use the same numbering.
-            foreach (IBoxSource next in this.lineArray.jwyq)
+            foreach (ICandidate next in this.lineArray.Candidates)
             {
-                IBoxSource loopCopy = next;
+                ICandidate loopCopy = next;
 
                 do
                 {

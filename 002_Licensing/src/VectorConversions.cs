@@ -30,9 +30,9 @@ internal static class VectorConversions
         return new global::Geometry.Orientation(orientation.ToRotation());
     }
 
-    public static DirectionConstraint ToRotation(this Orientation orientation)
+    public static Rotation ToRotation(this Orientation orientation)
     {
-        return new DirectionConstraint(orientation.RotationAxis.ToPosition(), orientation.RotationAngle);
+        return new Rotation(orientation.RotationAxis.ToPosition(), orientation.RotationAngle);
     }
 
     #endregion

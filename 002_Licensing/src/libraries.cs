@@ -692,7 +692,7 @@ namespace Licensing
 
 		private void UpdateAudienceAreas()
 		{
-			view.encv(project.AudienceAreas);
+			view.SetAudienceZones(project.AudienceZones);
 		}
 
 		/// <summary>

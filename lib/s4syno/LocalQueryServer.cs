@@ -51,8 +51,7 @@ namespace s4syno
 
         public IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
-            return Filtered(new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.ToList()),
-                flags, searchText, creators);
+            return Filtered(All(), flags, searchText, creators);
         }
 
         public IQueryCallback<IQueryResult> qocq(string id) => Where(First(), "Id", new[] { id });
