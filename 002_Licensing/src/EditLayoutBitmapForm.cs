@@ -144,10 +144,10 @@ namespace Licensing
             // are not converted back into the overlay. NumericUpDown.Value throws if a value is
             // outside Minimum..Maximum.
             this.updatingControls = true;
-            this.numericUpDownXOffset.Value = (decimal)Units.myji(UnitConverter.likw((double)this.overlay.RealPosition.X));
-            this.numericUpDownYOffset.Value = (decimal)Units.myji(UnitConverter.likx((double)this.overlay.RealPosition.Y));
+            this.numericUpDownXOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetX((double)this.overlay.RealPosition.X));
+            this.numericUpDownYOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetY((double)this.overlay.RealPosition.Y));
             this.numericUpDownOpacity.Value = (decimal)this.overlay.Opacity;
-            this.numericUpDownLineLength.Value = (decimal)Units.myjh(this.overlay.Distance);
+            this.numericUpDownLineLength.Value = (decimal)Units.ToImperialLength(this.overlay.Distance);
             // With no image there is nothing to scale or place, so the inputs are disabled and the
             // magnifier is hidden.
             this.numericUpDownLineLength.Enabled = !this.overlay.IsEmpty;
@@ -155,9 +155,9 @@ namespace Licensing
             this.numericUpDownXOffset.Enabled = !this.overlay.IsEmpty;
             this.numericUpDownYOffset.Enabled = !this.overlay.IsEmpty;
             this.panelZoomContainer.Visible = !this.overlay.IsEmpty;
-            this.labelLineLength.Text = string.Format(Strings.LabelLineLength, Units.nofi);
-            this.labelXOffset.Text = string.Format("{0} [{1}]:", this.xOffsetText, Units.nofi);
-            this.labelYOffset.Text = string.Format("{0} [{1}]:", this.yOffsetText, Units.nofi);
+            this.labelLineLength.Text = string.Format(Strings.LabelLineLength, Units.LengthSuffix);
+            this.labelXOffset.Text = string.Format("{0} [{1}]:", this.xOffsetText, Units.LengthSuffix);
+            this.labelYOffset.Text = string.Format("{0} [{1}]:", this.yOffsetText, Units.LengthSuffix);
             this.updatingControls = false;
         }
 
@@ -291,8 +291,8 @@ namespace Licensing
         private void numericUpDownOffset_ValueChanged(object sender, EventArgs e)
         {
             if (this.updatingControls) { return; }
-            float x = (float)UnitConverter.liky((double)Units.myjg((float)this.numericUpDownXOffset.Value));
-            float y = (float)UnitConverter.likz((double)Units.myjg((float)this.numericUpDownYOffset.Value));
+            float x = (float)OffsetTracker.AddOffsetX((double)Units.ToMetricLength((float)this.numericUpDownXOffset.Value));
+            float y = (float)OffsetTracker.AddOffsetY((double)Units.ToMetricLength((float)this.numericUpDownYOffset.Value));
             this.overlay.SetRealPosition(x, y);
             this.panelImage.Invalidate();
         }
@@ -457,7 +457,7 @@ namespace Licensing
         private void numericUpDownLineLength_ValueChanged(object sender, EventArgs e)
         {
             if (this.updatingControls) { return; }
-            this.overlay.Distance = (float)Units.myjg((float)this.numericUpDownLineLength.Value);
+            this.overlay.Distance = (float)Units.ToMetricLength((float)this.numericUpDownLineLength.Value);
             this.panelImage.Invalidate();
         }
 

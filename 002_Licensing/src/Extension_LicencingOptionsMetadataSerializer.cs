@@ -89,7 +89,7 @@ namespace Licensing
                 var version = plugin.Attribute("version").Value;
                 var fileName = plugin.Attribute("file").Value;
                 var pluginInfo = pluginTypeInstantiator.LoadPlugin<IPluginInfo>(
-                    pluginFiles.Single(file => file.FileName == fileName).Content);
+                    pluginFiles.Single(file => file.Name == fileName).Content);
                 // A missing attribute means false. The value is compared case-insensitively, so
                 // "True" and "TRUE" also count.
                 var isNecessaryForGll = plugin.Attribute("necessityForGll")
@@ -249,7 +249,7 @@ namespace Licensing
                 var fileName = plugin.Attribute("file").Value;
                 var version = plugin.Attribute("version").Value;
                 var name = plugin.Element("name").Attribute("value").Value;
-                var content = pluginFiles.Single(file => file.FileName == fileName).Content;
+                var content = pluginFiles.Single(file => file.Name == fileName).Content;
                 var signature = plugin.Element("signature");
                 // A plugin without a signature element is not skipped. It is passed on with
                 // isSignatureValid false.

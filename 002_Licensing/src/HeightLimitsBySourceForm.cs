@@ -33,8 +33,8 @@ namespace Licensing
 
             buttonCancel.Text = BRASATRA.Focus.Strings.CommonLabelCancel;
             buttonOK.Text = BRASATRA.Focus.Strings.CommonLabelOk;
-            checkBoxLowerHeightLimit.Text = string.Format(BRASATRA.Focus.Strings.LabelLowerHeightLimit, Units2.Units.UnitSymbol);
-            checkBoxUpperHeightLimit.Text = string.Format(BRASATRA.Focus.Strings.LabelUpperHeightLimit, Units2.Units.UnitSymbol);
+            checkBoxLowerHeightLimit.Text = string.Format(BRASATRA.Focus.Strings.LabelLowerHeightLimit, Units2.Units.LengthSuffix);
+            checkBoxUpperHeightLimit.Text = string.Format(BRASATRA.Focus.Strings.LabelUpperHeightLimit, Units2.Units.LengthSuffix);
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace Licensing
                 // assigned.
                 if (limits != null)
                 {
-                    limits.LowerLimit = Units2.Units.ToInternal((double)numericUpDownLowerHeightLimit.Value);
-                    limits.UpperLimit = Units2.Units.ToInternal((double)numericUpDownUpperHeightLimit.Value);
+                    limits.LowerLimit = Units2.Units.ToMetricLength((double)numericUpDownLowerHeightLimit.Value);
+                    limits.UpperLimit = Units2.Units.ToMetricLength((double)numericUpDownUpperHeightLimit.Value);
                     limits.LowerLimitEnabled = checkBoxLowerHeightLimit.Checked;
                     limits.UpperLimitEnabled = checkBoxUpperHeightLimit.Checked;
                     limits.IsActive = radioButtonIndividual.Checked;
@@ -64,8 +64,8 @@ namespace Licensing
                 {
                     // NumericUpDown throws when a value lies outside its Minimum and Maximum, so
                     // limits beyond the spinner range fail here.
-                    numericUpDownLowerHeightLimit.Value = (decimal)Units2.Units.ToDisplay(limits.LowerLimit);
-                    numericUpDownUpperHeightLimit.Value = (decimal)Units2.Units.ToDisplay(limits.UpperLimit);
+                    numericUpDownLowerHeightLimit.Value = (decimal)Units2.Units.ToImperialLength(limits.LowerLimit);
+                    numericUpDownUpperHeightLimit.Value = (decimal)Units2.Units.ToImperialLength(limits.UpperLimit);
                     checkBoxLowerHeightLimit.Checked = limits.LowerLimitEnabled;
                     checkBoxUpperHeightLimit.Checked = limits.UpperLimitEnabled;
                     radioButtonIndividual.Checked = limits.IsActive;

@@ -318,8 +318,8 @@ namespace Licensing
 
     internal interface IFilterResolver
     {
-        eaba.Preset ResolveFilter(eaba.License license, string name);
-        eaba.Preset ResolveTarget(IPatchTrack track, eaba.License license);
+        eaba.Preset ResolveFilter(License license, string name);
+        eaba.Preset ResolveTarget(IPatchTrack track, License license);
     }
 
     internal interface IPlaybackHandle
@@ -507,7 +507,7 @@ namespace Licensing
 
     internal interface IReferenceResolver
     {
-        eaba.License ResolveReference(IMediaInfo info);
+        License ResolveReference(IMediaInfo info);
     }
 
     internal interface ISoundSourceFactory

@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Lists plugin metadata for an item.
         /// </summary>
-        System.Collections.Generic.IEnumerable<s4syui.PluginMetadataEntry> GetPluginMetadata(s4sy.IQueryResult item);
+        System.Collections.Generic.IEnumerable<s4syui.IPluginMetadata> GetPluginMetadata(s4sy.IQueryResult item);
     }
 }

@@ -3,8 +3,6 @@ using BELREREX.Licencing.Definitions;
 
 using Microsoft.Win32;
 
-using S4.GUI.Interfaces;
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -53,7 +51,7 @@ namespace Licensing
 
                 foreach (var trustedafmg in maccTrustedAfmgDlLs)
                 {
-                    if (LicenceMatcher.vyrr(trustedafmg.Payload, aFPropertyName))
+                    if (LicenceMatcher.VerifyKey(trustedafmg.Payload, aFPropertyName))
                     {
                         // Only the first matching key is cached; later keys that match the same
                         // name are never consulted for it.

@@ -26,11 +26,11 @@ internal class  LicenseChecker : IShapeParser {
     /// </summary>
     internal static License ValidateBytes(byte[] inData) {
         return SaveModel(() => {
-            var r = new LicenseLoader(true);
-            r.sksf(inData);
+            var r = new S3.SystemDocument(true);
+            r.Load(inData);
 
-            License  model;
-            if (!LicenseValidator.mkei(r, out model)) {
+            License  model = null;
+            if (!TELVETIX.Base.GeneralSystemReader.TryRead(r, ref model)) {
                 // Invalid and unauthorized data give the same message, so callers cannot tell them
                 // apart.
                 throw new System.Exception("GLL not valid or not authorized.");

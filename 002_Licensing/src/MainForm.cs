@@ -71,7 +71,7 @@ namespace Licensing
         private List<ToolStripMenuItem> _layoutMenuItems;
         private List<ToolStripMenuItem> _removeLayoutMenuItems;
         private List<ToolStripMenuItem> _replaceLayoutMenuItems;
-        private WindsorAppContainer _container;
+        private AudioCoverage.WindsorAppContainer _container;
         private bool _closing;
 
         private static SplashForm _splash;
@@ -82,7 +82,7 @@ namespace Licensing
         private ToolStripContainer toolStripContainer1;
         private StatusStrip _statusStrip;
         private MenuStrip menuStripMainMenu;
-        private NoPersistDockPanel dockPanel;
+        private SavedLayoutDockPanel dockPanel;
         private ToolStripMenuItem fileToolStripMenuItem;
         private ToolStripMenuItem exitToolStripMenuItem;
         private ToolStripMenuItem saveToolStripMenuItem;
@@ -203,7 +203,7 @@ namespace Licensing
             // Must run before ProductInfo is created, because it sets _localServer.
             StartSimulationJob();
 
-            _product = ApplicationInfo.GetProductSettings();
+            _product = ActiveRendererProvider.GetRenderer();
 
             _cultureSelector = new CultureSelector(new System.IO.Abstractions.FileSystem());
             _optionsForwarder = new ActionForwarder(ShowOptionsDialog);
@@ -214,18 +214,18 @@ namespace Licensing
             OnSettingsLoaded(null, null);
 
             FormHost.Entries = this;
-            ColorLegend = new ColorLegendSettings(_product, ThemeManager.CurrentTheme) { TopviewIsPrimary = AppSettings.ColorLegendTopviewIsPrimary };
+            ColorLegend = new ColorLegendSettings(_product, ThemeManager.CurrentTheme) { TopviewIsPrimary = Settings2.ColorLegendTopviewIsPrimary };
 
             BRASATRA.Focus.GuiSettings.Instance.SettingsSaving += OnGuiSettingsSaving;
             BRASATRA.Focus.Properties.Settings.Default.PropertyChanged += OnSettingsPropertyChanged;
             BRASATRA.Focus.Properties.Settings.Default.SettingsSaving += OnSettingsSaving;
 
-            _frequency = AppSettings.MappingSettingsFrequency;
-            _bandwidth = AppSettings.MappingSettingsBandwidth;
-            _weighting = AppSettings.MappingSettingsWeighting;
-            NoiseSpectrum.DefaultBroadbandLevel = AppSettings.DefaultNoiseLevelBroadband;
-            NoiseSpectrum.DefaultLevel = AppSettings.DefaultNoiseLevel;
-            Persistence2.Units.MetricUnits = AppSettings.MetricUnits;
+            _frequency = Settings2.MappingSettingsFrequency;
+            _bandwidth = Settings2.MappingSettingsBandwidth;
+            _weighting = Settings2.MappingSettingsWeighting;
+            NoiseSpectrum.DefaultBroadbandLevel = Settings2.DefaultNoiseLevelBroadband;
+            NoiseSpectrum.DefaultLevel = Settings2.DefaultNoiseLevel;
+            Persistence2.Units.MetricUnits = Settings2.MetricUnits;
 
             // Static hooks: the scene calls back into this form for level and frequency
             // calculations. That uses the current bandwidth, weighting and frequency fields, so
@@ -260,8 +260,8 @@ namespace Licensing
             _scene.StageChanged += OnStageChanged;
             _scene.Changed += OnSceneChanged;
             _scene.SoundSourcesManager.LimitReached += OnSoundSourceLimitReached;
-            _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)AppSettings.CalculationInputSignalType;
-            _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)AppSettings.CalculationAccuracy;
+            _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)Settings2.CalculationInputSignalType;
+            _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)Settings2.CalculationAccuracy;
 
             // The dispatcher must exist before the mapping toolbar and the tool windows, which
             // both take it. Its IsBusy stays true until OnFormShown.
@@ -277,7 +277,7 @@ namespace Licensing
             aboutTELVETIXFocus2ToolStripMenuItem.Text = _product.AboutImage;
 
             //themes item
-            if (AppSettings.DarkThemeEnabled)
+            if (Settings2.DarkThemeEnabled)
             {
                 defaultThemeToolStripMenuItem.Checked = false;
                 darkThemeToolStripMenuItem.Checked = true;
@@ -299,7 +299,7 @@ namespace Licensing
 
             _filterPreviewController = new PreviewController(_scene);
             _filterContent = (DockContent)_filterPreviewController.ReadState();
-            _mappingOnFlag = new ChangeNotifyingFlag { Value = AppSettings.MappingSettingsMappingOn };
+            _mappingOnFlag = new ChangeNotifyingFlag { Value = Settings2.MappingSettingsMappingOn };
             GlobalFilterHost globalFilterHost = new GlobalFilterHost(_scene);
             _globalFilterContent = (DockContent)globalFilterHost.GetFilter();
 
@@ -333,7 +333,7 @@ namespace Licensing
             OnSettingsPropertyChanged(BRASATRA.Focus.Properties.Settings.Default, new PropertyChangedEventArgs("MappingSettingsMappingOn"));
 
             // setup functionality
-            _recentFiles = new DropDownMenuRange(fileToolStripMenuItem, recentFilesToolStripMenuItem, OnRecentFileClicked, "LastFile", true, AppSettings.MaxLastFiles);
+            _recentFiles = new DropDownMenuRange(fileToolStripMenuItem, recentFilesToolStripMenuItem, OnRecentFileClicked, "LastFile", true, Settings2.MaxLastFiles);
 
             Icon = _product.ProductIconFile;
             ApplyExpertMode(false);
@@ -391,7 +391,7 @@ namespace Licensing
         /// <summary>
         /// Gets the application settings.
         /// </summary>
-        public static BRASATRA.Focus.Properties.Settings AppSettings
+        public static BRASATRA.Focus.Properties.Settings Settings2
         {
             get { return BRASATRA.Focus.Properties.Settings.Default; }
         }
@@ -512,11 +512,11 @@ namespace Licensing
         public void OnSettingsLoaded(object sender, SettingsLoadedEventArgs e)
         {
             // version upgrade
-            if (AppSettings.ShouldUpgradeSettings)
+            if (Settings2.ShouldUpgradeSettings)
             {
-                AppSettings.Upgrade();
-                AppSettings.ShouldUpgradeSettings = false;
-                AppSettings.ShouldRescanSystemDefinitions = true;
+                Settings2.Upgrade();
+                Settings2.ShouldUpgradeSettings = false;
+                Settings2.ShouldRescanSystemDefinitions = true;
             }
 
             // init language
@@ -525,10 +525,10 @@ namespace Licensing
                 // Applies the stored language. When the selector normalises or rejects the name,
                 // the resulting name is written back, keeping the setting and the UI culture in
                 // step.
-                _cultureSelector.DisplayName = AppSettings.Language;
-                if (_cultureSelector.DisplayName != AppSettings.Language)
+                _cultureSelector.DisplayName = Settings2.Language;
+                if (_cultureSelector.DisplayName != Settings2.Language)
                 {
-                    AppSettings.Language = _cultureSelector.DisplayName;
+                    Settings2.Language = _cultureSelector.DisplayName;
                 }
             }
 
@@ -549,11 +549,11 @@ namespace Licensing
             }
 
             // update params based on these settings
-            AppSettings.FrequencyView_BandResolution = AppSettings.MappingSettingsBandwidth == 0 ? 1 : 2;
-            ZoneLayout.AutoSortEnabled = AppSettings.AudienceZone_RotateAroundMiddleInsteadOfFront;
+            Settings2.FrequencyView_BandResolution = Settings2.MappingSettingsBandwidth == 0 ? 1 : 2;
+            ZoneLayout.AutoSortEnabled = Settings2.AudienceZone_RotateAroundMiddleInsteadOfFront;
 
-            ScaleLimits.DefaultLowerLimit = AppSettings.LastLowerHeightLimit;
-            ScaleLimits.DefaultUpperLimit = AppSettings.LastUpperHeightLimit;
+            ScaleLimits.DefaultLowerLimit = Settings2.LastLowerHeightLimit;
+            ScaleLimits.DefaultUpperLimit = Settings2.LastUpperHeightLimit;
         }
 
         private double GetSourceLevel(Sample sample, ISoundSourceItem source)
@@ -620,7 +620,7 @@ namespace Licensing
         public static ViewFlags2 GetMappingResolution()
         {
             // Values 3 and 0, and any unknown value, fall back to OptionsABC.
-            switch (AppSettings.MappingSettingsResolution)
+            switch (Settings2.MappingSettingsResolution)
             {
                 case 1: return ViewFlags2.AllBits;
                 case 2: return ViewFlags2.OptionsABCD;
@@ -1118,7 +1118,7 @@ namespace Licensing
                 if (_scene.SoundSourcesManager.TryAdd(source, null))
                 {
                     // The default height applies only to a source that was actually added.
-                    source.End.Height = AppSettings.SoundSourceDefaultHeight;
+                    source.End.Height = Settings2.SoundSourceDefaultHeight;
                     source.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
                     _scene.SetSelected(this, source);
                     return true;
@@ -1155,7 +1155,7 @@ namespace Licensing
         {
             ISoundSourceItem source = _scene.SelectedSoundSource;
 
-            EventRunner.Optional<s4soas.ISystemSource> system = FindSystemSource(source);
+            EventRunner.Optional<s4soas.ISearchContext> system = FindSystemSource(source);
             if (system.HasValue)
             {
                 new ChainIndexAssigner();
@@ -1176,7 +1176,7 @@ namespace Licensing
             }
         }
 
-        private EventRunner.Optional<s4soas.ISystemSource> FindSystemSource(ISoundSourceItem source)
+        private EventRunner.Optional<s4soas.ISearchContext> FindSystemSource(ISoundSourceItem source)
         {
             // SingleOrDefault throws if more than one panel carries the same source as its tag. A
             // source is expected to map to at most one panel.
@@ -1185,7 +1185,7 @@ namespace Licensing
             {
                 return new NodeCollection(panel);
             }
-            return default(EventRunner.Optional<s4soas.ISystemSource>);
+            return default(EventRunner.Optional<s4soas.ISearchContext>);
         }
 
         private IDockContent GetDockContent(string persistString)
@@ -1324,7 +1324,7 @@ namespace Licensing
 
             // GetDockContent maps the persisted names back to the existing view instances. Names
             // it does not know return null.
-            dockPanel.LoadLayoutString(BRASATRA.Focus.GuiSettings.Instance.DockingLayoutExt, GetDockContent);
+            dockPanel.LoadLayout(BRASATRA.Focus.GuiSettings.Instance.DockingLayoutExt, GetDockContent);
 
             ApplyExpertMode(false);
             BRASATRA.Focus.GuiSettings.Instance.ResetRequested = false;
@@ -1451,7 +1451,7 @@ namespace Licensing
         {
             // prevent settings from being changed while resetting
             if (BRASATRA.Focus.GuiSettings.Instance.ResetRequested) { return; }
-            BRASATRA.Focus.GuiSettings.Instance.DockingLayoutExt = dockPanel.SaveLayoutString();
+            BRASATRA.Focus.GuiSettings.Instance.DockingLayoutExt = dockPanel.SaveLayout();
             BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates = FormInitializer.States.Serialize(false);
         }
 
@@ -1463,7 +1463,7 @@ namespace Licensing
                         new s4gi.ChannelOption("gll", Strings.SystemDefintionFileTypeLabel),
                         new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription)
                     });
-            dialog.SetInitialDirectory(AppSettings.LastImportSystemDefinitionsDirectory);
+            dialog.SetInitialDirectory(Settings2.LastImportSystemDefinitionsDirectory);
             dialog.SetMultiselect(true);
             if (!dialog.ShowDialog()) { return; }
 
@@ -1491,7 +1491,7 @@ namespace Licensing
         }
         #endregion
 
-        private s4gi.MessageDialog CreateMessageDialog()
+        private s4gi.MessageBoxDialogBase CreateMessageDialog()
         {
             return _context.SheetIndex.CreateMessageDialog();
         }
@@ -1500,9 +1500,9 @@ namespace Licensing
         {
             // Assign our custom implementation of the dock pane strip factory,
             // so that all tool windows will see our custom implementation of dock pane strip.
-            dockPanel.Extender.DockPaneStripFactory = new OverriddenDockPaneStripFactory();
+            dockPanel.Extender.DockPaneStripFactory = new PaneStripFactory();
 
-            _container = new WindsorAppContainer(ServiceLocator.GetContainer(), ThemeManager.CurrentTheme, _scene, _dispatcher, _mappingOnFlag, _primaryValue, _secondaryValue, _tertiaryValue, ColorLegend, _scene.AudienceZoneManager, toolStripStatusLabelMouseSPL, ShowCopyProfileDialog, _scene.Distribution, _scene.ResultCache, _product, _localServer, _panelLogo, _server, _systemDefinitionConverter, _systemDefinitionService, _optionsForwarder);
+            _container = new AudioCoverage.WindsorAppContainer(ServiceLocator.GetContainer(), ThemeManager.CurrentTheme, _scene, _dispatcher, _mappingOnFlag, _primaryValue, _secondaryValue, _tertiaryValue, ColorLegend, _scene.AudienceZoneManager, toolStripStatusLabelMouseSPL, ShowCopyProfileDialog, _scene.Distribution, _scene.ResultCache, _product, _localServer, _panelLogo, _server, _systemDefinitionConverter, _systemDefinitionService, _optionsForwarder);
             _context = _container.ResolveRoot();
             _context.SpillRanges.ActiveSourcesChanged += OnActiveSourcesChanged;
 
@@ -1641,7 +1641,7 @@ namespace Licensing
 
         private void CreateProjectPropertiesView()
         {
-            _projectProperties = new ProjectPropertiesPanel(_product) { ExpertMode = AppSettings.ExpertMode, CurrentProject = _scene };
+            _projectProperties = new ProjectPropertiesPanel(_product) { ExpertMode = Settings2.ExpertMode, CurrentProject = _scene };
 
             _projectProperties.Show(dockPanel, DockState.DockLeft);
             StaticState.ProjectProperties = _projectProperties;
@@ -1665,7 +1665,7 @@ namespace Licensing
 
             _topView.Show(dockPanel, DockState.Document);
 
-            _topView.ShowRuler = AppSettings.ShowTopRuler;
+            _topView.ShowRuler = Settings2.ShowTopRuler;
             _topView.OverviewOpen = BRASATRA.Focus.GuiSettings.Instance.TopviewOverviewOpen;
 
             RefreshRequested += _topView.OnRefreshRequested;
@@ -1908,12 +1908,12 @@ namespace Licensing
 
         private void OnMappingSettingsChanged(object sender, EventArgs e)
         {
-            AppSettings.MappingSettingsFrequency = _mappingToolbar.Frequency;
-            AppSettings.MappingSettingsMappingOn = _mappingToolbar.MappingOn;
-            AppSettings.MappingSettingsBandwidth = (int)_mappingToolbar.Bandwidth;
-            AppSettings.MappingSettingsWeighting = (int)_mappingToolbar.Weighting;
-            AppSettings.MappingSettingsRelative = _mappingToolbar.RelativeRangeEnabled;
-            AppSettings.MappingSettingsRelativeRangeDb = _mappingToolbar.RelativeRangeDb;
+            Settings2.MappingSettingsFrequency = _mappingToolbar.Frequency;
+            Settings2.MappingSettingsMappingOn = _mappingToolbar.MappingOn;
+            Settings2.MappingSettingsBandwidth = (int)_mappingToolbar.Bandwidth;
+            Settings2.MappingSettingsWeighting = (int)_mappingToolbar.Weighting;
+            Settings2.MappingSettingsRelative = _mappingToolbar.RelativeRangeEnabled;
+            Settings2.MappingSettingsRelativeRangeDb = _mappingToolbar.RelativeRangeDb;
 
             _scene.SoundSources = _mappingToolbar.SelectedSoundSources;
             _scene.AudienceAreas = _mappingToolbar.SelectedAudienceAreas;
@@ -1933,7 +1933,7 @@ namespace Licensing
             RaiseRefreshRequested();
 
             // Set last, so listeners on the flag see the other settings already updated.
-            _mappingOnFlag.Value = AppSettings.MappingSettingsMappingOn;
+            _mappingOnFlag.Value = Settings2.MappingSettingsMappingOn;
         }
 
         private void OnNewProjectClicked(object sender, EventArgs e)
@@ -1958,7 +1958,7 @@ namespace Licensing
             if (!dialog.ShowDialog()) { return; }
 
             string fileName = dialog.FileNames.First();
-            AppSettings.LastUsedProjectDirectory = Path.GetDirectoryName(fileName);
+            Settings2.LastUsedProjectDirectory = Path.GetDirectoryName(fileName);
             OpenProjectFile(fileName);
         }
 
@@ -1992,7 +1992,7 @@ namespace Licensing
 
         public void OnOptionsClicked(object sender, EventArgs e)
         {
-            ShowOptionsDialog((ChangeKind)AppSettings.LastOptionsSubpage);
+            ShowOptionsDialog((ChangeKind)Settings2.LastOptionsSubpage);
         }
 
         private void CreateMappingToolbar()
@@ -2000,16 +2000,16 @@ namespace Licensing
             _mappingToolbar = new MappingSettingsToolbar(_dispatcher)
             {
                 FrequencyResolution = _scene.ContextB,
-                AdvancedMode = AppSettings.ExpertMode,
-                MappingOn = AppSettings.MappingSettingsMappingOn,
-                Frequency = AppSettings.MappingSettingsFrequency,
-                Bandwidth = (ScaleMode)AppSettings.MappingSettingsBandwidth,
-                Weighting = (PlaybackState)AppSettings.MappingSettingsWeighting
+                AdvancedMode = Settings2.ExpertMode,
+                MappingOn = Settings2.MappingSettingsMappingOn,
+                Frequency = Settings2.MappingSettingsFrequency,
+                Bandwidth = (ScaleMode)Settings2.MappingSettingsBandwidth,
+                Weighting = (PlaybackState)Settings2.MappingSettingsWeighting
             };
 
-            _mappingToolbar.SetRelativeRanges(AppSettings.MappingSettingsRelativeRanges);
-            _mappingToolbar.RelativeRangeEnabled = AppSettings.MappingSettingsRelative;
-            _mappingToolbar.RelativeRangeDb = AppSettings.MappingSettingsRelativeRangeDb;
+            _mappingToolbar.SetRelativeRanges(Settings2.MappingSettingsRelativeRanges);
+            _mappingToolbar.RelativeRangeEnabled = Settings2.MappingSettingsRelative;
+            _mappingToolbar.RelativeRangeDb = Settings2.MappingSettingsRelativeRangeDb;
 
             toolStripContainer1.TopToolStripPanel.Controls.Add(_mappingToolbar.MappingToolStrip);
 
@@ -2215,7 +2215,7 @@ namespace Licensing
             {
                 SaveProject(request.FileName);
                 UpdateTitle();
-                AppSettings.LastUsedProjectDirectory = Path.GetDirectoryName(request.FileName);
+                Settings2.LastUsedProjectDirectory = Path.GetDirectoryName(request.FileName);
                 _recentFiles.AddEntry(request.FileName);
 
                 return true;
@@ -2294,7 +2294,7 @@ namespace Licensing
             {
                 case "MetricUnits":
                     {
-                        Persistence2.Units.MetricUnits = AppSettings.MetricUnits;
+                        Persistence2.Units.MetricUnits = Settings2.MetricUnits;
                         break;
                     }
                 case "MappingSettingsResolution":
@@ -2304,30 +2304,30 @@ namespace Licensing
                     }
                 case "MappingSettingsBandwidth":
                     {
-                        _bandwidth = AppSettings.MappingSettingsBandwidth;
+                        _bandwidth = Settings2.MappingSettingsBandwidth;
                         // Resolution 1 goes with bandwidth 0 (third octave); every other bandwidth
                         // uses 2.
-                        AppSettings.FrequencyView_BandResolution = _bandwidth == 0 ? 1 : 2;
+                        Settings2.FrequencyView_BandResolution = _bandwidth == 0 ? 1 : 2;
                         break;
                     }
                 case "MappingSettingsWeighting":
                     {
-                        _weighting = AppSettings.MappingSettingsWeighting;
+                        _weighting = Settings2.MappingSettingsWeighting;
                         break;
                     }
                 case "MappingSettingsFrequency":
                     {
-                        _frequency = AppSettings.MappingSettingsFrequency;
+                        _frequency = Settings2.MappingSettingsFrequency;
                         break;
                     }
                 case "CalculationInputSignalType":
                     {
-                        _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)AppSettings.CalculationInputSignalType;
+                        _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)Settings2.CalculationInputSignalType;
                         break;
                     }
                 case "CalculationAccuracy":
                     {
-                        _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)AppSettings.CalculationAccuracy;
+                        _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)Settings2.CalculationAccuracy;
                         _topView.ResetMapping();
                         break;
                     }
@@ -2338,7 +2338,7 @@ namespace Licensing
                     }
                 case "ShowTopRuler":
                     {
-                        _topView.ShowRuler = AppSettings.ShowTopRuler;
+                        _topView.ShowRuler = Settings2.ShowTopRuler;
                         break;
                     }
                 case "RiggingShowDimensions":
@@ -2348,23 +2348,23 @@ namespace Licensing
                     }
                 case "AudienceZone_RotateAroundMiddleInsteadOfFront":
                     {
-                        ZoneLayout.AutoSortEnabled = AppSettings.AudienceZone_RotateAroundMiddleInsteadOfFront;
+                        ZoneLayout.AutoSortEnabled = Settings2.AudienceZone_RotateAroundMiddleInsteadOfFront;
                         break;
                     }
                 case "LastLowerHeightLimit":
                     {
-                        ScaleLimits.DefaultLowerLimit = AppSettings.LastLowerHeightLimit;
+                        ScaleLimits.DefaultLowerLimit = Settings2.LastLowerHeightLimit;
                         break;
                     }
                 case "LastUpperHeightLimit":
                     {
-                        ScaleLimits.DefaultUpperLimit = AppSettings.LastUpperHeightLimit;
+                        ScaleLimits.DefaultUpperLimit = Settings2.LastUpperHeightLimit;
                         break;
                     }
                 case "MappingSettingsMappingOn":
                     {
                         // clear distribution when mapping is off
-                        if (!AppSettings.MappingSettingsMappingOn)
+                        if (!Settings2.MappingSettingsMappingOn)
                         {
                             _distributionView.ResetDistribution();
                             _topView.RefreshMapping();
@@ -2385,15 +2385,15 @@ namespace Licensing
         /// <param name="storeVisibility">If <c>true</c>, the visibility of the expert windows is stored and restored.</param>
         private void ApplyExpertMode(bool storeVisibility)
         {
-            _mappingToolbar.AdvancedMode = AppSettings.ExpertMode;
-            _projectProperties.ExpertMode = AppSettings.ExpertMode;
-            _scene.SoundSourcesManager.SimpleMode = !AppSettings.ExpertMode;
+            _mappingToolbar.AdvancedMode = Settings2.ExpertMode;
+            _projectProperties.ExpertMode = Settings2.ExpertMode;
+            _scene.SoundSourcesManager.SimpleMode = !Settings2.ExpertMode;
 
-            if (!AppSettings.ExpertMode)
+            if (!Settings2.ExpertMode)
             {
                 if (storeVisibility)
                 {
-                    AppSettings.ExpertMode_FilterVisible = !_filterContent.IsHidden && _filterContent.DockPanel != null;
+                    Settings2.ExpertMode_FilterVisible = !_filterContent.IsHidden && _filterContent.DockPanel != null;
                 }
 
                 _filterContent.Hide();
@@ -2407,7 +2407,7 @@ namespace Licensing
                 }
 
                 if (storeVisibility
-                    && AppSettings.ExpertMode_FilterVisible
+                    && Settings2.ExpertMode_FilterVisible
                     && _filterContent.IsHidden ||
                     _filterContent.DockPanel == null)
                 {
@@ -2424,11 +2424,11 @@ namespace Licensing
                 }
             }
 
-            if (!AppSettings.ExpertMode)
+            if (!Settings2.ExpertMode)
             {
                 if (storeVisibility)
                 {
-                    AppSettings.ExpertMode_GlobalFilterVisible = !_globalFilterContent.IsHidden && _globalFilterContent.DockPanel != null;
+                    Settings2.ExpertMode_GlobalFilterVisible = !_globalFilterContent.IsHidden && _globalFilterContent.DockPanel != null;
                 }
 
                 _globalFilterContent.Hide();
@@ -2442,7 +2442,7 @@ namespace Licensing
                 }
 
                 if (storeVisibility
-                    && AppSettings.ExpertMode_GlobalFilterVisible
+                    && Settings2.ExpertMode_GlobalFilterVisible
                     && _globalFilterContent.IsHidden ||
                      _globalFilterContent.DockPanel == null)
                 {
@@ -2456,16 +2456,16 @@ namespace Licensing
                 }
             }
 
-            if (!AppSettings.ExpertMode)
+            if (!Settings2.ExpertMode)
             {
                 if (storeVisibility)
                 {
-                    AppSettings.ExpertMode_TimeOfArrivalVisible = !_timeOfArrival.IsHidden && _timeOfArrival.DockPanel != null;
+                    Settings2.ExpertMode_TimeOfArrivalVisible = !_timeOfArrival.IsHidden && _timeOfArrival.DockPanel != null;
                 }
 
                 // The time-of-arrival view is hidden only when the stored flag says it was
                 // visible.
-                if (AppSettings.ExpertMode_TimeOfArrivalVisible)
+                if (Settings2.ExpertMode_TimeOfArrivalVisible)
                 {
                     _timeOfArrival.Hide();
                 }
@@ -2487,7 +2487,7 @@ namespace Licensing
                     exportPictureToolStripMenuItem.DropDownItems.Insert(exportPictureToolStripMenuItem.DropDownItems.IndexOf(exportFrequencyResponseToolStripMenuItem) + 1, exportTimeOfArrivalToolStripMenuItem);
                 }
 
-                if (storeVisibility && AppSettings.ExpertMode_TimeOfArrivalVisible)
+                if (storeVisibility && Settings2.ExpertMode_TimeOfArrivalVisible)
                 {
                     IDockContent active = _timeOfArrival.PanelPane != null ? _timeOfArrival.PanelPane.ActiveContent : null;
                     if (active == null)
@@ -2678,7 +2678,7 @@ namespace Licensing
             {
                 // The layout named by Strings.WindowLayoutsEq is listed only in expert mode.
                 if (layoutName != Strings.WindowLayoutsEq ||
-                    AppSettings.ExpertMode)
+                    Settings2.ExpertMode)
                 {
                     int ordinal = _windowLayouts.GetLayoutOrdinal(layoutName);
                     // Ordinals below 10 get a leading "&" so their digit becomes the menu
@@ -2742,7 +2742,7 @@ namespace Licensing
 
                 // get name from user
                 SaveWindowLayoutForm form = new SaveWindowLayoutForm() { Font = _product.DefaultFont };
-                string currentLayout = dockPanel.SaveLayoutString();
+                string currentLayout = dockPanel.SaveLayout();
 
                 form.SetLayoutAndIndex(layoutSettings, layoutName, _windowLayouts.GetLayoutOrdinal(layoutName));
                 if (form.ShowDialog(this) != DialogResult.OK) { return; }
@@ -2779,7 +2779,7 @@ namespace Licensing
             if (_scene.Selected is ISoundSourceItem)
             {
                 ISoundSourceItem source = _scene.Selected as ISoundSourceItem;
-                EventRunner.Optional<s4soas.ISystemSource> system = FindSystemSource(source);
+                EventRunner.Optional<s4soas.ISearchContext> system = FindSystemSource(source);
                 if (system.HasValue)
                 {
                     new TiltLineBuilder(_scene, system.Value, source.Effects, _context.CellMapper).Show();
@@ -2801,7 +2801,7 @@ namespace Licensing
                 // the secondary properties during the load would be taken as the user closing
                 // them, and the setting would be turned off.
                 _secondaryProperties.DockStateChanged -= OnSecondaryPropertiesDockStateChanged;
-                dockPanel.LoadLayoutString((string)item.Tag, GetDockContent);
+                dockPanel.LoadLayout((string)item.Tag, GetDockContent);
                 _secondaryProperties.DockStateChanged += OnSecondaryPropertiesDockStateChanged;
 
                 UpdateSecondaryPropertiesVisibility();
@@ -2821,7 +2821,7 @@ namespace Licensing
             if (windowLayoutsInTextdateiSpeichernFileDialog.ShowDialog(this) == DialogResult.OK)
             {
                 StreamWriter stream = new StreamWriter(windowLayoutsInTextdateiSpeichernFileDialog.FileName);
-                stream.Write(AppSettings.WindowLayouts);
+                stream.Write(Settings2.WindowLayouts);
                 stream.Close();
             }
         }
@@ -2865,7 +2865,7 @@ namespace Licensing
             if (!_windowLayouts.HasContiguousOrdinals())
             {
                 SaveWindowLayoutForm form = new SaveWindowLayoutForm() { Font = _product.DefaultFont };
-                string currentLayout = dockPanel.SaveLayoutString();
+                string currentLayout = dockPanel.SaveLayout();
                 form.SetLayout("", "");
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
@@ -2882,8 +2882,8 @@ namespace Licensing
 
         private void OnExportPictureMenuOpening(object sender, EventArgs e)
         {
-            exportFilterToolStripMenuItem.Visible = AppSettings.ExpertMode;
-            exportGlobalFilterToolStripMenuItem.Visible = AppSettings.ExpertMode;
+            exportFilterToolStripMenuItem.Visible = Settings2.ExpertMode;
+            exportGlobalFilterToolStripMenuItem.Visible = Settings2.ExpertMode;
 
             foreach (ToolStripItem item in exportPictureToolStripMenuItem.DropDownItems)
             {
@@ -3260,7 +3260,7 @@ namespace Licensing
 
         private void OnColorLegendPriorityClicked(object sender, EventArgs e)
         {
-            AppSettings.ColorLegendTopviewIsPrimary = !AppSettings.ColorLegendTopviewIsPrimary;
+            Settings2.ColorLegendTopviewIsPrimary = !Settings2.ColorLegendTopviewIsPrimary;
         }
 
         private void OnProjectPropertiesClicked(object sender, EventArgs e)
@@ -3270,7 +3270,7 @@ namespace Licensing
 
         private void OnDefaultThemeClicked(object sender, EventArgs e)
         {
-            AppSettings.DarkThemeEnabled = false;
+            Settings2.DarkThemeEnabled = false;
             defaultThemeToolStripMenuItem.Checked = true;
             darkThemeToolStripMenuItem.Checked = false;
             SkinSoft.VisualStyler.VisualStyler.RemoveApplicationSkin();
@@ -3281,7 +3281,7 @@ namespace Licensing
 
         private void OnDarkThemeClicked(object sender, EventArgs e)
         {
-            AppSettings.DarkThemeEnabled = true;
+            Settings2.DarkThemeEnabled = true;
             defaultThemeToolStripMenuItem.Checked = false;
             darkThemeToolStripMenuItem.Checked = true;
             SkinSoft.VisualStyler.VisualStyler.RestoreApplicationSkin();
@@ -3370,7 +3370,7 @@ namespace Licensing
             var tabGradient6 = new WeifenLuo.WinFormsUI.Docking.TabGradient();
             var tabGradient7 = new WeifenLuo.WinFormsUI.Docking.TabGradient();
             toolStripContainer1 = new System.Windows.Forms.ToolStripContainer();
-            dockPanel = new NoPersistDockPanel();
+            dockPanel = new SavedLayoutDockPanel();
             _statusStrip = new System.Windows.Forms.StatusStrip();
             toolStripStatusLabelMouseSPL = new System.Windows.Forms.ToolStripStatusLabel();
             toolStripStatusLabelLeft = new System.Windows.Forms.ToolStripStatusLabel();
@@ -3538,7 +3538,7 @@ namespace Licensing
             dockPaneStripToolWindowGradient.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin.ToolWindowGradient = dockPaneStripToolWindowGradient;
             dockPanelSkin.DockPaneStripSkin = dockPaneStripSkin;
-            dockPanel.Skin = dockPanelSkin;
+            dockPanel.Theme = new SkinTheme(dockPanelSkin, new PaneStripFactory());
             // 
             // _statusStrip
             // 
@@ -4290,7 +4290,7 @@ namespace Licensing
                 Application.DoEvents();
             }
 
-            AppSettings.Save();
+            Settings2.Save();
 
             GC.Collect();
             GC.WaitForPendingFinalizers();

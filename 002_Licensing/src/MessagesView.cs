@@ -138,10 +138,10 @@ namespace Licensing
             var images = new ImageList();
             // The success icon is taken from the theme under "ok", while the list uses SuccessKey
             // as its key.
-            images.Images.Add(SuccessKey, formFactory.qtaz("ok").qslo);
-            images.Images.Add(InfoKey, formFactory.qtaz(InfoKey).qslo);
-            images.Images.Add(WarningKey, formFactory.qtaz(WarningKey).qslo);
-            images.Images.Add(ErrorKey, formFactory.qtaz(ErrorKey).qslo);
+            images.Images.Add(SuccessKey, formFactory.GetImage("ok").Image);
+            images.Images.Add(InfoKey, formFactory.GetImage(InfoKey).Image);
+            images.Images.Add(WarningKey, formFactory.GetImage(WarningKey).Image);
+            images.Images.Add(ErrorKey, formFactory.GetImage(ErrorKey).Image);
 
             _messagesList.SmallImageList = images;
         }

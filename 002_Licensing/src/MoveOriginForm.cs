@@ -42,30 +42,30 @@ namespace Licensing
 
         private void OnFormLoad(object sender, System.EventArgs e)
 		{
-			labelUnitX.Text = Units2.Units.UnitSymbol;
-			labelUnitY.Text = Units2.Units.UnitSymbol;
+			labelUnitX.Text = Units2.Units.LengthSuffix;
+			labelUnitY.Text = Units2.Units.LengthSuffix;
 			// Stored coordinates are converted to user coordinates, then to display units;
 			// OnApplyClicked reverses both steps.
-			DisplayValues(Persistence2.OffsetTracker.ToUserX(originX), Persistence2.OffsetTracker.ToUserY(originY));
+			DisplayValues(Persistence2.OffsetTracker.SubtractOffsetX(originX), Persistence2.OffsetTracker.SubtractOffsetY(originY));
 		}
 
 		public void DisplayValues(double x, double y)
 		{
-			textBoxX.Text = Units2.Units.ToDisplay(x).ToString("0.00");
-			textBoxY.Text = Units2.Units.ToDisplay(y).ToString("0.00");
+			textBoxX.Text = Units2.Units.ToImperialLength(x).ToString("0.00");
+			textBoxY.Text = Units2.Units.ToImperialLength(y).ToString("0.00");
 		}
 
 		public void OnApplyClicked(object sender, System.EventArgs e)
 		{
 			// Unparsable text falls back to the current origin, leaving that axis unchanged.
-			var d = Persistence2.Helpers.ParseOrDefault(textBoxX.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserX(originX)));
-			var e2 = Persistence2.Helpers.ParseOrDefault(
-				textBoxY.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserY(originY)));
-			originX = Persistence2.OffsetTracker.FromUserX(
-				Units2.Units.ToInternal(d));
-			originY = Persistence2.OffsetTracker.FromUserY(
-				Units2.Units.ToInternal(e2));
-			Persistence2.OffsetTracker.MoveOrigin(originX, originY);
+			var d = Persistence2.Helpers.ParseDoubleOr(textBoxX.Text, Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(originX)));
+			var e2 = Persistence2.Helpers.ParseDoubleOr(
+				textBoxY.Text, Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(originY)));
+			originX = Persistence2.OffsetTracker.AddOffsetX(
+				Units2.Units.ToMetricLength(d));
+			originY = Persistence2.OffsetTracker.AddOffsetY(
+				Units2.Units.ToMetricLength(e2));
+			Persistence2.OffsetTracker.SetOffset(originX, originY);
 			// OriginChanged is invoked without a null check, so it needs a subscriber.
 			MainForm.OriginChanged.Invoke();
 			Close();
@@ -77,13 +77,13 @@ namespace Licensing
         /// </summary>
         private void OnTextBoxXLeave(object sender, System.EventArgs e)
 		{
-			var d = Persistence2.Helpers.ParseOrDefault(textBoxX.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserX(originX)));
+			var d = Persistence2.Helpers.ParseDoubleOr(textBoxX.Text, Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(originX)));
             textBoxX.Text = d.ToString("0.00");
 		}
 
 		private void OnTextBoxYLeave(object sender, System.EventArgs e)
 		{
-			var d = Persistence2.Helpers.ParseOrDefault(textBoxY.Text, Units2.Units.ToDisplay(Persistence2.OffsetTracker.ToUserY(originY)));
+			var d = Persistence2.Helpers.ParseDoubleOr(textBoxY.Text, Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(originY)));
 			textBoxY.Text = d.ToString("0.00");
 		}
 

@@ -464,8 +464,8 @@ namespace Licensing
 			{
 				// The display value is rounded to one decimal, while the unrounded internal value
 				// is stored separately below.
-				MainForm.Settings2.TopView_Grid_DistanceInUnit = System.Math.Round(Units2.Units.ToDisplayUnit(gridDistance), 1);
-				MainForm.Settings2.SideView_Grid_DistanceInUnit = System.Math.Round(Units2.Units.ToDisplayUnit(gridDistance), 1);
+				MainForm.Settings2.TopView_Grid_DistanceInUnit = System.Math.Round(Units2.Units.ToImperialLength(gridDistance), 1);
+				MainForm.Settings2.SideView_Grid_DistanceInUnit = System.Math.Round(Units2.Units.ToImperialLength(gridDistance), 1);
 			}
 			else
 			{
@@ -631,7 +631,7 @@ namespace Licensing
 
 			MainForm.Settings2.SideView_Grid_AutoSize = radioButtonGridSizeAuto.Checked;
 			MainForm.Settings2.TopView_Grid_AutoSize = radioButtonGridSizeAuto.Checked;
-			var gridDistance = Units2.Units.FromDisplayUnit((double)numericUpDownGridSizeManual.Value);
+			var gridDistance = Units2.Units.ToMetricLength((double)numericUpDownGridSizeManual.Value);
 
 			MainForm.Settings2.Snap_Sensitivity = comboBoxSnappingSphereOfAction.SelectedIndex;
 			// The snap angle follows the sensitivity: index 0 small, 2 large, and anything else,
@@ -795,10 +795,10 @@ namespace Licensing
 
 		private void LoadGridAndSnapping()
 		{
-			radioButtonGridSizeManual.Text = string.Format(BRASATRA.Focus.Strings.LabelGridSizeManual, Units2.Units.DistanceUnitName);
+			radioButtonGridSizeManual.Text = string.Format(BRASATRA.Focus.Strings.LabelGridSizeManual, Units2.Units.LengthSuffix);
 			radioButtonGridSizeAuto.Checked = MainForm.Settings2.TopView_Grid_AutoSize;
 			radioButtonGridSizeManual.Checked = !MainForm.Settings2.TopView_Grid_AutoSize;
-			var gridDistance = Units2.Units.ToDisplayUnit((double)MainForm.Settings2.Grid_Manual_DistanceMeter);
+			var gridDistance = Units2.Units.ToImperialLength((double)MainForm.Settings2.Grid_Manual_DistanceMeter);
 			// The displayed grid size is rounded to two places and kept at 0.1 or more, matching
 			// the control minimum, so an assignment below Minimum cannot throw.
 			numericUpDownGridSizeManual.Value = (decimal)Math.Max(0.1, Math.Round(gridDistance, 2));

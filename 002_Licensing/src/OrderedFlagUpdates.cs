@@ -1,6 +1,5 @@
 namespace Licensing
 {
-    using MongoDB.Driver.Linq;
     using global::Geometry;
     using System;
     using System.Collections;

@@ -60,8 +60,8 @@ namespace Licensing
             _textBoxAngleHorizontal.ValueEntered += OnAngleHorizontalEntered;
             // Static events; unhooked in Dispose so these static publishers do not keep a disposed
             // panel alive.
-            Units.UnitsChanged += OnUnitsChanged;
-            UnitConverter.OriginChanged += OnOriginChanged;
+            Units.UnitSystemChanged += OnUnitsChanged;
+            OffsetTracker.OffsetChanged += OnOriginChanged;
         }
 
 
@@ -99,9 +99,9 @@ namespace Licensing
 
         private void UpdateUnitLabels()
         {
-            _labelPositionX.Text = string.Format(Strings.LabelPosX, Units.UnitName);
-            _labelPositionY.Text = string.Format(Strings.LabelPosY, Units.UnitName);
-            _labelPositionZ.Text = string.Format(Strings.LabelPosZ, Units.UnitName);
+            _labelPositionX.Text = string.Format(Strings.LabelPosX, Units.LengthSuffix);
+            _labelPositionY.Text = string.Format(Strings.LabelPosY, Units.LengthSuffix);
+            _labelPositionZ.Text = string.Format(Strings.LabelPosZ, Units.LengthSuffix);
         }
 
         private void Subscribe() { _soundSource.Changed3 += OnSoundSourceChanged; }
@@ -128,9 +128,9 @@ namespace Licensing
 
             // X and Y go through the origin conversion and then the display unit; Z uses only the
             // unit conversion, so origin changes never alter the height shown.
-            _textBoxPositionX.Value = Units.ToDisplay(UnitConverter.ToUserX(_soundSource.End.X));
-            _textBoxPositionY.Value = Units.ToDisplay(UnitConverter.ToUserY(_soundSource.End.Y));
-            _textBoxPositionZ.Value = Units.ToDisplay(_soundSource.End.Z);
+            _textBoxPositionX.Value = Units.ToImperialLength(OffsetTracker.SubtractOffsetX(_soundSource.End.X));
+            _textBoxPositionY.Value = Units.ToImperialLength(OffsetTracker.SubtractOffsetY(_soundSource.End.Y));
+            _textBoxPositionZ.Value = Units.ToImperialLength(_soundSource.End.Z);
         }
 
         private void OnSoundSourceChanged(object sender, ProjectChangeNotice notice)
@@ -176,21 +176,21 @@ namespace Licensing
         private void OnPositionXEntered(object sender, EventArgs e)
         {
             // Reverses the display path: display unit to internal, then user origin to model X.
-            _soundSource.End.X = UnitConverter.FromUserX(Units.FromDisplay(_textBoxPositionX.Value));
+            _soundSource.End.X = OffsetTracker.AddOffsetX(Units.ToMetricLength(_textBoxPositionX.Value));
 
             _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionYEntered(object sender, EventArgs e)
         {
-            _soundSource.End.Y = UnitConverter.FromUserY(Units.FromDisplay(_textBoxPositionY.Value));
+            _soundSource.End.Y = OffsetTracker.AddOffsetY(Units.ToMetricLength(_textBoxPositionY.Value));
 
             _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionZEntered(object sender, EventArgs e)
         {
-            _soundSource.End.Z = Units.FromDisplay(_textBoxPositionZ.Value);
+            _soundSource.End.Z = Units.ToMetricLength(_textBoxPositionZ.Value);
 
             _soundSource.OnProjectChanged(this, Option.Height, ProjectChangedStage.FromGUI);
             // The entered height becomes the default for later sound sources.
@@ -281,8 +281,8 @@ namespace Licensing
 
         protected override void Dispose(bool disposing)
         {
-            Units.UnitsChanged -= OnUnitsChanged;
-            UnitConverter.OriginChanged -= OnOriginChanged;
+            Units.UnitSystemChanged -= OnUnitsChanged;
+            OffsetTracker.OffsetChanged -= OnOriginChanged;
 
             if (disposing && (components != null))
             {

@@ -48,7 +48,7 @@ namespace Licensing
             this.projectSettings = settings;
             this.InitializeComponent();
             // Unsubscribed in Dispose; this event holds the panel alive until then.
-            Units2.Units.UnitsChanged += this.OnUnitsChanged;
+            Units2.Units.UnitSystemChanged += this.OnUnitsChanged;
             var pressurePresets = PriceTiers.GetPricePresets();
             var humidityPresets = PriceTiers.GetSizePresets();
             this.comboBoxPressure.Items.Clear();
@@ -114,7 +114,7 @@ namespace Licensing
             this.textBoxTitle.Text = this.CurrentProject.Title;
             // The label is rebuilt every time because the temperature unit can change at run time.
             this.labelTemperature.Text = string.Format(Strings.LabelTemperatureWithUnit, Units2.Units.TemperatureUnit);
-            this.textBoxTemperature.Text = string.Format("{0:F1}", Units2.Units.ToDisplayTemperature(this.CurrentProject.Temperature));
+            this.textBoxTemperature.Text = string.Format("{0:F1}", Units2.Units.ToFahrenheit(this.CurrentProject.Temperature));
             // The combo box index comes from the stored value's position in the preset list, so a
             // value not among the presets gives whatever index IndexOf returns for a missing item.
             this.comboBoxHumidity.SelectedIndex = Units2.LabeledValue.IndexOf(this.CurrentProject.Humidity, (Units2.LabeledValue[])this.comboBoxHumidity.Tag);
@@ -221,7 +221,7 @@ namespace Licensing
                     // Text that does not parse falls back to the current temperature, and any
                     // failure is ignored. In both cases the box is rewritten below with the stored
                     // value.
-                    double temperature = Units2.Units.FromDisplayTemperature(Persistence2.Helpers.Parse(this.textBoxTemperature.Text, this.CurrentProject.Temperature));
+                    double temperature = Units2.Units.ToCelsius(Persistence2.Helpers.ParseDoubleOr(this.textBoxTemperature.Text, this.CurrentProject.Temperature));
                     // The value is clamped to the configured Celsius range after conversion from
                     // display units, so the limits apply whatever unit is shown.
                     temperature = Math.Max(temperature, MainForm.Settings2.MinimumTemperatureCelsius);
@@ -235,7 +235,7 @@ namespace Licensing
 
                 // Always reformats to one decimal place, so clamped or rejected input shows the
                 // value actually stored.
-                this.textBoxTemperature.Text = string.Format("{0:F1}", Units2.Units.ToDisplayTemperature(this.CurrentProject.Temperature));
+                this.textBoxTemperature.Text = string.Format("{0:F1}", Units2.Units.ToFahrenheit(this.CurrentProject.Temperature));
                 return;
             }
         }
@@ -355,7 +355,7 @@ namespace Licensing
         {
             // Removed whether or not disposing is true, because the converter's event would
             // otherwise keep this panel reachable.
-            Units2.Units.UnitsChanged -= this.OnUnitsChanged;
+            Units2.Units.UnitSystemChanged -= this.OnUnitsChanged;
 
             if (disposing && null != this.components) {
                 this.components.Dispose();

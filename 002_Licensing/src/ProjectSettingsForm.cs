@@ -84,8 +84,8 @@ namespace Licensing
                 }
                 // Limit values are copied even when their checkbox is off; the Enabled flags
                 // decide whether they apply.
-                this.heightLimits.UpperLimit = Units2.Units.FromDisplayLength((double) this.numericUpDownUpperHeightLimit.Value);
-                this.heightLimits.LowerLimit = Units2.Units.FromDisplayLength((double) this.numericUpDownLowerHeightLimit.Value);
+                this.heightLimits.UpperLimit = Units2.Units.ToMetricLength((double) this.numericUpDownUpperHeightLimit.Value);
+                this.heightLimits.LowerLimit = Units2.Units.ToMetricLength((double) this.numericUpDownLowerHeightLimit.Value);
                 this.heightLimits.LowerLimitEnabled = this.checkBoxLowerHeightLimit.Checked;
                 this.heightLimits.UpperLimitEnabled = this.checkBoxUpperHeightLimit.Checked;
                 return this.heightLimits;
@@ -102,11 +102,11 @@ namespace Licensing
         /// </summary>
         internal void LoadHeights(double sitting, double standing, double custom)
         {
-            this.dividerLabelEarheights.Text = string.Format(Strings.LabelEarHeights, Units2.Units.LengthUnitName);
-            this.dividerLabelHeightLimits.Text = string.Format(Strings.LabelHeightLimits, Units2.Units.LengthUnitName);
-            this.numericUpDownSitting.Value = (decimal) Units2.Units.ToDisplayLength(sitting);
-            this.numericUpDownStanding.Value = (decimal) Units2.Units.ToDisplayLength(standing);
-            this.numericUpDownCustom.Value = (decimal) Units2.Units.ToDisplayLength(custom);
+            this.dividerLabelEarheights.Text = string.Format(Strings.LabelEarHeights, Units2.Units.LengthSuffix);
+            this.dividerLabelHeightLimits.Text = string.Format(Strings.LabelHeightLimits, Units2.Units.LengthSuffix);
+            this.numericUpDownSitting.Value = (decimal) Units2.Units.ToImperialLength(sitting);
+            this.numericUpDownStanding.Value = (decimal) Units2.Units.ToImperialLength(standing);
+            this.numericUpDownCustom.Value = (decimal) Units2.Units.ToImperialLength(custom);
         }
 
         /// <summary>
@@ -118,11 +118,11 @@ namespace Licensing
         {
             get
             {
-                return Units2.Units.FromDisplayLength((double) this.numericUpDownSitting.Value);
+                return Units2.Units.ToMetricLength((double) this.numericUpDownSitting.Value);
             }
             set
             {
-                this.numericUpDownSitting.Value = (decimal) Units2.Units.ToDisplayLength(value);
+                this.numericUpDownSitting.Value = (decimal) Units2.Units.ToImperialLength(value);
             }
         }
 
@@ -131,11 +131,11 @@ namespace Licensing
         {
             get
             {
-                return Units2.Units.FromDisplayLength((double) this.numericUpDownStanding.Value);
+                return Units2.Units.ToMetricLength((double) this.numericUpDownStanding.Value);
             }
             set
             {
-                this.numericUpDownStanding.Value = (decimal) Units2.Units.ToDisplayLength(value);
+                this.numericUpDownStanding.Value = (decimal) Units2.Units.ToImperialLength(value);
             }
         }
 
@@ -144,11 +144,11 @@ namespace Licensing
         {
             get
             {
-                return Units2.Units.FromDisplayLength((double) this.numericUpDownCustom.Value);
+                return Units2.Units.ToMetricLength((double) this.numericUpDownCustom.Value);
             }
             set
             {
-                this.numericUpDownCustom.Value = (decimal) Units2.Units.ToDisplayLength(value);
+                this.numericUpDownCustom.Value = (decimal) Units2.Units.ToImperialLength(value);
             }
         }
 
@@ -165,9 +165,9 @@ namespace Licensing
         /// </summary>
         private void OkButtonClick(object sender, EventArgs e)
         {
-            this.sittingHeight = Units2.Units.FromDisplayLength((double) this.numericUpDownSitting.Value);
-            this.standingHeight = Units2.Units.FromDisplayLength((double) this.numericUpDownStanding.Value);
-            this.customHeight = Units2.Units.FromDisplayLength((double) this.numericUpDownCustom.Value);
+            this.sittingHeight = Units2.Units.ToMetricLength((double) this.numericUpDownSitting.Value);
+            this.standingHeight = Units2.Units.ToMetricLength((double) this.numericUpDownStanding.Value);
+            this.customHeight = Units2.Units.ToMetricLength((double) this.numericUpDownCustom.Value);
             this.DialogResult = DialogResult.OK;
         }
 
@@ -187,8 +187,8 @@ namespace Licensing
             {
                 this.checkBoxLowerHeightLimit.Checked = this.heightLimits.LowerLimitEnabled;
                 this.checkBoxUpperHeightLimit.Checked = this.heightLimits.UpperLimitEnabled;
-                this.numericUpDownLowerHeightLimit.Value = (decimal) Units2.Units.ToDisplayLength(this.heightLimits.LowerLimit);
-                this.numericUpDownUpperHeightLimit.Value = (decimal) Units2.Units.ToDisplayLength(this.heightLimits.UpperLimit);
+                this.numericUpDownLowerHeightLimit.Value = (decimal) Units2.Units.ToImperialLength(this.heightLimits.LowerLimit);
+                this.numericUpDownUpperHeightLimit.Value = (decimal) Units2.Units.ToImperialLength(this.heightLimits.UpperLimit);
             }
             // Called explicitly because CheckedChanged does not fire when the checkboxes stay
             // unchecked, and the spinners must still be disabled to match.

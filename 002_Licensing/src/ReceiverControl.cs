@@ -35,7 +35,7 @@ namespace Licensing
 
             // These are static events. Dispose removes the two handlers, otherwise the events
             // would keep this control referenced.
-            Persistence2.Units.UnitChanged += OnUnitChanged;
+            Persistence2.Units.UnitSystemChanged += OnUnitChanged;
             Persistence2.OffsetTracker.Changed += OnConversionChanged;
             document.OwnerChanged += OnOwnerChanged;
         }
@@ -152,9 +152,9 @@ namespace Licensing
             
             // Model to screen: display transform first, then user unit, then two decimals. ApplyX
             // and ApplyY reverse this chain.
-            textBoxX.Text = Persistence2.Units.ToUserUnit(Persistence2.OffsetTracker.ToDisplayX(receiver.OriginX)).ToString("0.00");
-            textBoxY.Text = Persistence2.Units.ToUserUnit(Persistence2.OffsetTracker.ToDisplayY(receiver.OriginY)).ToString("0.00");
-            textBoxZ.Text = Persistence2.Units.ToUserUnit(receiver.Height).ToString("0.00");
+            textBoxX.Text = Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(receiver.OriginX)).ToString("0.00");
+            textBoxY.Text = Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(receiver.OriginY)).ToString("0.00");
+            textBoxZ.Text = Persistence2.Units.ToImperialLength(receiver.Height).ToString("0.00");
 
             // The shown angle is the model angle plus 180, folded into (-180, 180]. Model 90 shows
             // -90, model 0 shows 180, model -90 shows 90.
@@ -163,9 +163,9 @@ namespace Licensing
                 angle -= 360;
 
             textBoxAngle.Text = angle.ToString("0.00");
-            labelX.Text = string.Format("X [{0}]:", Persistence2.Units.UnitSymbol);
-            labelY.Text = string.Format("Y [{0}]:", Persistence2.Units.UnitSymbol);
-            labelZ.Text = string.Format("Z [{0}]:", Persistence2.Units.UnitSymbol);
+            labelX.Text = string.Format("X [{0}]:", Persistence2.Units.LengthSuffix);
+            labelY.Text = string.Format("Y [{0}]:", Persistence2.Units.LengthSuffix);
+            labelZ.Text = string.Format("Z [{0}]:", Persistence2.Units.LengthSuffix);
 
             checkBoxAnchored.Checked = receiver.IsAnchored;
             // Anchoring is offered only if some zone hit-tests the receiver's location at its
@@ -197,7 +197,7 @@ namespace Licensing
         private void ApplyX()
         {
             // Check if data changed
-            double x = Persistence2.OffsetTracker.FromDisplayX(Persistence2.Units.FromUserUnit(Persistence2.Helpers.ParseOrDefault(textBoxX.Text, receiver.OriginX)));
+            double x = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxX.Text, receiver.OriginX)));
             // Text that fails to parse falls back to the current value. Changes of 0.01 or less
             // are ignored, so re-applying the rounded text neither moves the receiver nor raises a
             // change.
@@ -214,7 +214,7 @@ namespace Licensing
         private void ApplyY()
         {
             // Check if data changed
-            double y = Persistence2.OffsetTracker.FromDisplayY(Persistence2.Units.FromUserUnit(Persistence2.Helpers.ParseOrDefault(textBoxY.Text, receiver.OriginY)));
+            double y = Persistence2.OffsetTracker.AddOffsetY(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxY.Text, receiver.OriginY)));
             if (!(Math.Abs(y - receiver.OriginY) > 0.01))
                 return;
 
@@ -228,7 +228,7 @@ namespace Licensing
         private void ApplyZ()
         {
             // Check if data changed
-            double z = Persistence2.Units.FromUserUnit(Persistence2.Helpers.ParseOrDefault(textBoxZ.Text, receiver.Height));
+            double z = Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxZ.Text, receiver.Height));
             // A typed height detaches the receiver from its anchor before it is stored.
             if (!(Math.Abs(receiver.Height - z) > 0.01))
                 return;
@@ -244,7 +244,7 @@ namespace Licensing
         private void ApplyAngle()
         {
             // Check if data changed
-            double theta = Persistence2.Helpers.ParseOrDefault(textBoxAngle.Text, receiver.Angle.Degrees) + 180;
+            double theta = Persistence2.Helpers.ParseDoubleOr(textBoxAngle.Text, receiver.Angle.Degrees) + 180;
             // Skipped when the new angle equals the current one modulo 360, within 0.01. Model 350
             // shows 170, and typing 170 gives 350, so nothing is stored. The value is not folded,
             // so typing 190 stores 370.
@@ -317,7 +317,7 @@ namespace Licensing
         protected override void Dispose(bool disposing)
         {
             // Unregister from unit events
-            Persistence2.Units.UnitChanged -= this.OnUnitChanged;
+            Persistence2.Units.UnitSystemChanged -= this.OnUnitChanged;
             Persistence2.OffsetTracker.Changed -= this.OnConversionChanged;
 
             if (disposing && components != null)

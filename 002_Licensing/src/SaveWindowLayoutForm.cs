@@ -67,9 +67,9 @@ namespace Licensing
         /// </summary>
         private void OkButtonClick(object sender, EventArgs e)
         {
-            MessageDialog box = ServiceLocator.GetCurrent().Resolve<MessageDialog>();
-            box.Message = string.Format(Strings.WindowLayoutsOverwrite, this.originalLayoutName);
-            box.Buttons = MessageButtons.YesNo;
+            MessageBoxDialogBase box = ServiceLocator.GetCurrent().Resolve<MessageBoxDialogBase>();
+            box.Text = string.Format(Strings.WindowLayoutsOverwrite, this.originalLayoutName);
+            box.Buttons = MessageButtonsKind.YesNo;
             // Short-circuit: the Yes/No box is shown only for an existing layout. Answering No
             // closes the dialog with Cancel instead of returning to the name field.
             if (!this.isExistingLayout || (box.Show() == MessageResult.Yes))

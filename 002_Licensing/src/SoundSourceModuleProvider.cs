@@ -21,5 +21,13 @@ namespace Licensing
         }
 
         public PluginInstanceModuleType ModuleType => moduleType;
+
+        /// <summary>
+        /// Hands the plugin the line-array elements of the sound source it is configured for.
+        /// </summary>
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            registration.PluginInstance.InjectModel(elementsProvider.CreateElements(soundSource));
+        }
     }
 }

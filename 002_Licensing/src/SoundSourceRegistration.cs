@@ -36,5 +36,16 @@ namespace Licensing
         }
 
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
+
+        /// <summary>
+        /// Hands the plugin the mechanics and splay angles of the sound source it is configured for, both on one model
+        /// built from the source's panel and its track's style.
+        /// </summary>
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            IMechanicsModel model = mechanicsFactory.CreateFilter(panelFactory.Create(soundSource), soundSource.Track.Style);
+            registration.PluginInstance.InjectModel(mechanicsProvider.CreateMechanics(model));
+            registration.PluginInstance.InjectModel(splayAnglesProvider.CreateSplayAngles(model));
+        }
     }
 }

@@ -19,5 +19,13 @@ namespace Licensing
         }
 
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
+
+        /// <summary>
+        /// Hands the plugin the suspension of the sound source it is configured for.
+        /// </summary>
+        public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
+        {
+            registration.PluginInstance.InjectModel(suspensionProvider.CreateSuspension(soundSource));
+        }
     }
 }

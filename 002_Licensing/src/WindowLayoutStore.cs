@@ -100,7 +100,7 @@ namespace Licensing
             PartInfo layout = new PartInfo();
             foreach (PartInfo candidate in _layouts)
             {
-                if (candidate.ruem == name)
+                if (candidate.Name == name)
                 {
                     layout = candidate;
                     found = true;
@@ -132,7 +132,7 @@ namespace Licensing
             bool found = false;
             foreach (PartInfo view in _layouts)
             {
-                if (view.ruem == name)
+                if (view.Name == name)
                 {
                     found = true;
                     break;
@@ -144,7 +144,7 @@ namespace Licensing
                 PartInfo layout = new PartInfo();
                 foreach (PartInfo view in _layouts)
                 {
-                    if (view.ruem == name)
+                    if (view.Name == name)
                     {
                         layout = view;
                         break;
@@ -187,7 +187,7 @@ namespace Licensing
         {
             foreach (PartInfo view in _layouts)
             {
-                if (view.ruem == name)
+                if (view.Name == name)
                 {
                     return view.PartCount;
                 }
@@ -207,9 +207,9 @@ namespace Licensing
         {
             foreach (PartInfo view in _layouts)
             {
-                if (view.ruem == name)
+                if (view.Name == name)
                 {
-                    return view.ruen;
+                    return view.Description;
                 }
             }
             // Callers get an empty string for an unknown name; Insert never stores empty settings,
@@ -228,7 +228,7 @@ namespace Licensing
             List<string> views = new List<string>();
             foreach (PartInfo view in _layouts)
             {
-                views.Add(view.ruem);
+                views.Add(view.Name);
             }
             return views;
         }
@@ -369,7 +369,7 @@ namespace Licensing
             {
                 // Escaping comes before the name encoding so that underscores in the inserted
                 // markers are not escaped; values are written as slot|name|settings|.
-                saved += view.PartCount + "|" + EncodeLayoutName(Escape(view.ruem)) + "|" + Escape(view.ruen) + "|";
+                saved += view.PartCount + "|" + EncodeLayoutName(Escape(view.Name)) + "|" + Escape(view.Description) + "|";
             }
 
             // The trailing '|' is cut off so that a split gives exactly three parts per layout.
@@ -396,7 +396,7 @@ namespace Licensing
             {
                 // Slots and names must both be unique, since the lookups by name return only the
                 // first match.
-                if (layout.PartCount == ordinal || layout.ruem == name)
+                if (layout.PartCount == ordinal || layout.Name == name)
                 {
                     return -1;
                 }
@@ -404,8 +404,8 @@ namespace Licensing
 
             PartInfo view = new PartInfo();
             view.PartCount = ordinal;
-            view.ruem = name;
-            view.ruen = settings;
+            view.Name = name;
+            view.Description = settings;
             // The list is not re-sorted here; SaveToSettings and LoadFromSettings sort it.
             _layouts.Add(view);
             return 0;

@@ -1017,7 +1017,7 @@ namespace Licensing
 
     interface IShapeParser
     {
-        eaba.License ParseShape(byte[] data);
+        License ParseShape(byte[] data);
     }
 
     public interface ITextSource
@@ -1105,7 +1105,7 @@ namespace Licensing
         string CategoryTag { get; }
         IMediaInfo Source { get; }
         double Weight { get; }
-        eaba.License SystemData { get; }
+        License SystemData { get; }
     }
 
     /// <summary>
