@@ -42,4 +42,4 @@ global using ConnectionRequest = ProcessorArrays.Input; // 002's name of a proce
 global using IConnectionView = ProcessorArrays.IProcessor; // 002's name of a processor with ports
 global using ISoundSourceOutput = ProcessorArrays.Output; // 002's name of a processor's output port
 global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
-global using License = TELVETIX.Base.GeneralSystem; // 002's eaba.License: the GLL library's system (LicenseLoader/sksf = S3.SystemDocument/Load, eaba.LicenseValidator.mkei = GeneralSystemReader.TryRead)
+global using Vector32 = Geometry.Point3D; // 002's name of 024's point (qrpm/qrpn/qrpo are X/Y/Z; issue 23)

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Numerics;
 using Equalizer.Model;
 using s4lo;
 using Xunit;
@@ -44,12 +46,60 @@ namespace Tests
         {
             var peak = new PeakSymFilter { QFactor = 10, Frequency = 22 };
             var changed = new List<string>();
-            peak.ValueChanged += (sender, args) => changed.Add(args.PropertyName);
+            peak.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
             peak.QFactor = 15;
             peak.Frequency = 5;
             peak.Frequency = 22;
             Assert.Equal(new[] { "QFactor", "Frequency" }, changed);
             Assert.Equal(22, peak.Frequency);
+        }
+
+        [Fact]
+        public void FilterBankMultipliesItsSoundingFiltersWithTheGlobalValuesAndKeepsThemThroughTheStore()
+        {
+            FilterModelInitializer.Initialize();
+            ProcessorArrays.NetworkInitializer.Register();
+            var peak = new PeakSymFilter { Frequency = 1000, Gain = 6, QFactor = 2 };
+            var low = new LowShelfFilter { Frequency = 200, Gain = -4 };
+            var bank = new FilterBank(new Signals.tfmd()) { Gain = new Signals.tfio(3), Delay = 0.001, IsPolarityInverted = true };
+            bank.Filters.Add(peak);
+            bank.Filters.Add(low);
+            low.Bypass = true;
+            var grid = new Signals.SignalContext(new[] { 50d, 1000, 5000 });
+            Func<FilterBank, Signals.ComplexSignal> run = b =>
+            {
+                var input = new Signals.ComplexSignal(grid);
+                var output = new Signals.ComplexSignal(grid.Count);
+                for (var i = 0; i < grid.Count; i++) input[i] = new Complex(0.5, 0.25);
+                b.UnderlyingProcessor.ProcessComplex(new[] { input }, new[] { output });
+                return output;
+            };
+            var result = run(bank);
+            for (var i = 0; i < grid.Count; i++)
+            {
+                var h = peak.Response.vjlp(grid[i]);
+                var expected = new Complex(0.5, 0.25) * -Math.Pow(10, 3 / 20.0) * Complex.Exp(new Complex(0, -2 * Math.PI * grid[i] * 0.001)) * new Complex(h.Real, h.Imaginary);
+                Assert.Equal(0, (result[i] - expected).Magnitude, 9);
+            }
+
+            var store = new BinaryStore();
+            ColorServices.ymli(bank, store, "veq", new SaveState());
+            var reloaded = new BinaryStore();
+            reloaded.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
+            var loaded = (FilterBank)ColorServices.ymli(reloaded, "veq", new LoadState());
+            Assert.Equal(new[] { typeof(PeakSymFilter), typeof(LowShelfFilter) }, loaded.Filters.Select(filter => filter.GetType()));
+            Assert.Equal(new object[] { 3d, 0.001, true, false }, new object[] { loaded.Gain.vrgd, loaded.Delay, loaded.IsPolarityInverted, loaded.IsBypassed });
+            var loadedResult = run(loaded);
+            Assert.Equal(Enumerable.Range(0, grid.Count).Select(i => result[i]), Enumerable.Range(0, grid.Count).Select(i => loadedResult[i]));
+
+            var changed = new List<string>();
+            loaded.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
+            loaded.IsBypassed = true;
+            loaded.Filters[1].Bypass = false;
+            Assert.Equal(new[] { "GlobalBypass" }, changed);
+            Assert.All(Enumerable.Range(0, grid.Count).Select(i => run(loaded)[i]), value => Assert.Equal(new Complex(0.5, 0.25), value));
+            loaded.IsBypassed = false;
+            Assert.Equal(peak.MagnitudeDb(200) + low.MagnitudeDb(200) + 3, loaded.MagnitudeDb(200), 9);
         }
     }
 }

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
-using S4.GUI.VirtualEQ.GuiInterfaces;
 using Equalizer.Model;
 
 namespace Licensing
 {
 	internal class ActiveFilterMonitor : IHandle, IDisposable
 	{
-		private readonly IChannelAccessor settingsAccessor;
+		private readonly pwhz settingsAccessor;
 		private bool isAudible;
 		private Action audibleChanged;
 
@@ -22,10 +21,10 @@ namespace Licensing
 			"SelectedSlopeIndex",
 		};
 
-		public ActiveFilterMonitor(IChannelAccessor parentAccessor)
+		public ActiveFilterMonitor(pwhz parentAccessor)
 		{
 			settingsAccessor = parentAccessor;
-			((IEqualizerChannel)settingsAccessor).PropertyChanged += OnPropertyChanged;
+			settingsAccessor.PropertyChanged += OnPropertyChanged;
 			// The initial state is computed once here so that Update only raises AudibleChanged on
 			// a real transition, not on the first property change.
 			isAudible = EvaluateIsAudible();
@@ -44,7 +43,7 @@ namespace Licensing
 
 		public void Dispose()
 		{
-			((IEqualizerChannel)settingsAccessor).PropertyChanged -= OnPropertyChanged;
+			settingsAccessor.PropertyChanged -= OnPropertyChanged;
 		}
 
 		private bool EvaluateIsAudible()
@@ -52,10 +51,10 @@ namespace Licensing
 			return IsPlaySignalContributionVisible(settingsAccessor);
 		}
 
-		private bool IsPlaySignalContributionVisible(IChannelAccessor accessor)
+		private bool IsPlaySignalContributionVisible(pwhz accessor)
 		{
 			// A bypassed channel is never audible, regardless of gain or slope values.
-			if (((IEqualizerChannel)accessor).Bypass)
+			if (accessor.Bypass)
 			{
 				return false;
 			}
@@ -83,17 +82,17 @@ namespace Licensing
 			}
 		}
 
-		private static bool HasImpactingSlope(IChannelAccessor accessor)
+		private static bool HasImpactingSlope(pwhz accessor)
 		{
-			var channel = (IEqualizerChannel)accessor;
+			var channel = accessor;
 			// SelectedSlopeIndex must be a valid index into SlopeList whenever HasSlope is true,
 			// otherwise ElementAt throws.
-			return channel.HasSlope && Math.Abs(channel.SlopeList.ElementAt(channel.SelectedSlopeIndex)) > 0;
+			return channel.HasSlope && Math.Abs(channel.SlopeList.ElementAt(channel.SlopeIndex)) > 0;
 		}
 
-		private static bool HasImpactingGain(IChannelAccessor accessor)
+		private static bool HasImpactingGain(pwhz accessor)
 		{
-			var channel = (IEqualizerChannel)accessor;
+			var channel = accessor;
 			return channel.HasGain && Math.Abs(channel.Gain) > 0;
 		}
 	}

@@ -6,7 +6,7 @@ namespace Licensing
 	[Export]
 	internal class ActiveFilterMonitorFactory : IHandleFactoryC
 	{
-			public IHandle Create(IChannelAccessor channel)
+			public IHandle Create(pwhz channel)
 			{
 				return new ActiveFilterMonitor(channel);
 			}

@@ -387,8 +387,8 @@ namespace Licensing
 
             // 1. Set the profile points of the zone: its front and its rear edge.
             var profile = new System.Collections.Generic.List<Point2D>();
-            profile.Add(new Point2D(offset + shape.InnerDistance, shape.InnerHeight));
-            profile.Add(new Point2D(offset + shape.OuterDistance, shape.OuterHeight));
+            profile.Add(new Point2D(offset + shape.StartDistance, shape.StartHeight));
+            profile.Add(new Point2D(offset + shape.EndDistance, shape.EndHeight));
 
             // 2. Sweep the profile along the arc.
             double sweepRadians = SweepAngle.Radians;
@@ -606,62 +606,62 @@ namespace Licensing
         {
             // The GetArea members return the x or y coordinate of the zone's corners at the
             // shape's inner or outer distance: side A, side B, or the midline.
-            return CenterX + shape.InnerDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
+            return CenterX + shape.StartDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaWidth(IShapeModel shape)
         {
-            return Anchor2 + shape.InnerDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
+            return Anchor2 + shape.StartDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaHeight(IShapeModel shape)
         {
-            return CenterX + shape.InnerDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
+            return CenterX + shape.StartDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaRotation(IShapeModel shape)
         {
-            return Anchor2 + shape.InnerDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
+            return Anchor2 + shape.StartDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaOffsetX(IShapeModel shape)
         {
-            return CenterX + shape.OuterDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
+            return CenterX + shape.EndDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaOffsetY(IShapeModel shape)
         {
-            return Anchor2 + shape.OuterDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
+            return Anchor2 + shape.EndDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaWeight(IShapeModel shape)
         {
-            return CenterX + shape.OuterDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
+            return CenterX + shape.EndDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaDepth(IShapeModel shape)
         {
-            return Anchor2 + shape.OuterDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
+            return Anchor2 + shape.EndDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaMargin(IShapeModel shape)
         {
-            return CenterX + shape.InnerDistance * Orientation.Cos;
+            return CenterX + shape.StartDistance * Orientation.Cos;
         }
 
         public override double GetAreaPadding(IShapeModel shape)
         {
-            return Anchor2 + shape.InnerDistance * Orientation.Sin;
+            return Anchor2 + shape.StartDistance * Orientation.Sin;
         }
 
         public override double GetAreaStroke(IShapeModel shape)
         {
-            return CenterX + shape.OuterDistance * Orientation.Cos;
+            return CenterX + shape.EndDistance * Orientation.Cos;
         }
 
         public override double GetAreaTilt(IShapeModel shape)
         {
-            return Anchor2 + shape.OuterDistance * Orientation.Sin;
+            return Anchor2 + shape.EndDistance * Orientation.Sin;
         }
 
         protected override void SyncDragHandle()

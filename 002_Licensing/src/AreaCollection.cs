@@ -402,7 +402,7 @@ namespace Licensing
             store.WriteInt(path + ".AreaCount", areas.Count);
             for (int i = 0; i < areas.Count; i++)
             {
-                areas[i].WriteState(store, path + ".Area[" + i.ToString() + "]");
+                areas[i].Save(store, path + ".Area[" + i.ToString() + "]");
             }
         }
         public void Collapse()

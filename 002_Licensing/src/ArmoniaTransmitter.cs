@@ -104,8 +104,8 @@ namespace Licensing
 
         private bool EditSettings(AudioSettings settings, double factor)
         {
-            SteeringModel steeringModel = (SteeringModel)ServiceLocator.GetInstance().GetService(typeof(SteeringModel));
-            ChartModel chartModel = (ChartModel)ServiceLocator.GetInstance().GetService(typeof(ChartModel));
+            SteeringModel steeringModel = (SteeringModel)ServiceLocator.GetContainer().Resolve(typeof(SteeringModel));
+            ChartModel chartModel = (ChartModel)ServiceLocator.GetContainer().Resolve(typeof(ChartModel));
             SyncedValueBinder valueBinder = new SyncedValueBinder(steeringModel, settings);
             SyncedItemBinder itemBinder = new SyncedItemBinder(chartModel, settings);
             // A factor within 1e-8 of 1 counts as not normalised.

@@ -1,4 +1,3 @@
-using s4gveq = BRASATRA.Focus.ViewEnvironment.ViewModes.TopView ;
 using System;
 using System.Drawing;
 
@@ -6,10 +5,10 @@ namespace Licensing   {
 
 internal class BitmapRenderer   {
 
-private readonly s4gvm.IPathSource pathSource;
+private readonly s4gvm.FilterBank pathSource;
 
 
-public BitmapRenderer(s4gvm.IPathSource source)   {
+public BitmapRenderer(s4gvm.FilterBank source)   {
 pathSource = source ;  } //Sub New
 
 

@@ -46,8 +46,8 @@ namespace Licensing
             patn = new SoundSourceNetworkModel(patx, patm.MinimumPoint);
             // Both timeline and network delay changes feed VirtualEqDelay; Dispose removes these
             // same two handlers.
-            Network.Timeline.togs += OnDelayPropertyChanged;
-            patk.Network.togs += OnDelayPropertyChanged;
+            Network.Timeline.PropertyChanged += OnDelayPropertyChanged;
+            patk.Network.PropertyChanged += OnDelayPropertyChanged;
             tlwa(patm.MinimumPoint);
             patr = settings;
             pats = defaultSettings;
@@ -214,8 +214,8 @@ namespace Licensing
 
         public override void Dispose()
         {
-            patk.Network.togs -= OnDelayPropertyChanged;
-            Network.Timeline.togs -= OnDelayPropertyChanged;
+            patk.Network.PropertyChanged -= OnDelayPropertyChanged;
+            Network.Timeline.PropertyChanged -= OnDelayPropertyChanged;
             base.Dispose();
         }
 
@@ -443,8 +443,8 @@ namespace Licensing
         private void UpdateVirtualEqDelay()
         {
             var patydelay1 = 0.0;
-            patydelay1 += patk.Network.gngl;
-            patydelay1 += Network.Timeline.gngl;
+            patydelay1 += patk.Network.Delay;
+            patydelay1 += Network.Timeline.Delay;
             // Notifies only when the summed delay actually changes.
             if (VirtualEqDelay == patydelay1) return;
             VirtualEqDelay = patydelay1;

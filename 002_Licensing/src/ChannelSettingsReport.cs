@@ -3,9 +3,9 @@ namespace Licensing   {
 
 internal class ChannelSettingsReport   {
 
-private readonly s4gvm.IPathSource pathSource;
+private readonly s4gvm.FilterBank pathSource;
 
-public ChannelSettingsReport(s4gvm.IPathSource source)   {
+public ChannelSettingsReport(s4gvm.FilterBank source)   {
 pathSource = source ;  } //Sub New
 
 
@@ -17,10 +17,10 @@ public s4rep.ReportTable BuildReport()   {
 var rows = new System.Collections.Generic.List<string[]>() ;
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportFilterStatus + ":", pathSource.IsBypassed ? BRASATRA.Focus.Strings.ExportBypass : BRASATRA.Focus.Strings.ExportActive}) ;
 if (!pathSource.IsBypassed) {
-rows.Add(new string[] {BRASATRA.Focus.Strings.ExportGain + ":", pathSource.Gain.Value.ToString("0.0") + " dB"}) ;
+rows.Add(new string[] {BRASATRA.Focus.Strings.ExportGain + ":", pathSource.Gain.vrgd.ToString("0.0") + " dB"}) ;
 // Delay is held in seconds and shown in milliseconds, e.g. 0.0125 becomes "12.500 ms".
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportDelay + ":", (pathSource.Delay * 1000).ToString("0.000") + " ms"}) ;
-rows.Add(new string[] {BRASATRA.Focus.Strings.ExportPolarity + ":", pathSource.IsInverted ? "Inverted" : "Normal"}) ;  }
+rows.Add(new string[] {BRASATRA.Focus.Strings.ExportPolarity + ":", pathSource.IsPolarityInverted ? "Inverted" : "Normal"}) ;  }
 var table = new s4rep.ReportTable(rows.Count, rows[0].Length) ;
 for (var row = 0; row <= table.RowCount - 1; ++row) {
 for (var col = 0; col <= rows[row].Length - 1; ++col) {

@@ -61,7 +61,7 @@ namespace Licensing
                set
                {
                     // Every new sample uses the flags given at construction.
-                    var sample = new Sample( Vector32.FromPoint3D( value), this.flags, null);
+                    var sample = new Sample( new Vector32( value.X, value.Y, value.Z), this.flags, null);
                     this.Lines = new Sample[]{ sample};
                }
           }

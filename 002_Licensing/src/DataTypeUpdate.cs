@@ -41,7 +41,7 @@ namespace Licensing
             }
             else{
                 ecxj bundle=(ecxj)item.ebmd;
-                License license=this.shapeParser.ParseShape(bundle.ucsn);
+                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
                 item.ebmm[this.Name]=this.systemRoleMapper.CreateFlag(license).Value;
                 result=true;
             }

@@ -179,16 +179,16 @@ namespace Licensing
         private void ShowStartupError()
         {
             // The text is the two server messages separated by a blank line.
-            var message = ServiceLocator.aak().rfrb<s4gi.MessageDialog>();
-            message.ekpx = 
+            var message = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
+            message.Text = 
                 this.Result.xcyf + Environment.NewLine +
                 Environment.NewLine +
                 this.Result.xcyg;
 
-            message.ekpw = s4gi.MessageIcon.Error;
+            message.Icon = s4gi.MessageIconKind.Critical;
 
-            message.ekpy = ApplicationInfo.nrkr().mfvh + " - Startup";
-            message.ahvc();
+            message.Caption = ActiveRendererProvider.GetRenderer().ProductName + " - Startup";
+            message.Show();
         }
 
         /// <summary>

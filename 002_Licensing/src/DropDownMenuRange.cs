@@ -7,7 +7,7 @@ namespace Licensing
 		private ToolStripMenuItem parentMenu;
 		private ToolStripMenuItem firstItem;
 
-		public DropDownMenuRange(ToolStripMenuItem parentMenu, ToolStripMenuItem firstItem, RangeOptions emptyElement, string emptyText, bool addCaption, int maxEntries)
+		public DropDownMenuRange(ToolStripMenuItem parentMenu, ToolStripMenuItem firstItem, System.Action<int, string> emptyElement, string emptyText, bool addCaption, int maxEntries)
 		{
 			// Set before Create, which receives the caller's maxEntries separately.
 			this.MaxEntries = 48;
@@ -53,7 +53,7 @@ namespace Licensing
 			this.MenuItems.Remove(this.EmptyElement);
 		}
 
-		protected override void SetFirstFile ( FirstFileInfo firstFile )
+		protected override void SetFirstFile ( ToolStripMenuItem firstFile )
 		{
 			this.FirstItem = firstFile;
 		}

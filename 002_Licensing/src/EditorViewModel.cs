@@ -186,9 +186,9 @@ namespace Licensing
             // Each drag move copies the position handle into the source's end point, then only
             // marks the stage. The project notice is sent later by the timer, so a fast drag
             // produces at most one notice per 20 ms tick, not one per mouse event.
-            soundSource.End.qrpm = layout.jtlt.wqcj;
-            soundSource.End.qrpn = layout.jtlt.wqck;
-            soundSource.End.qrpo = layout.jtlt.wqcl;
+            soundSource.End.X = layout.jtlt.wqcj;
+            soundSource.End.Y = layout.jtlt.wqck;
+            soundSource.End.Z = layout.jtlt.wqcl;
             pendingStage = Stage.Middle;
         }
 

@@ -11,13 +11,13 @@ namespace Licensing
     /// </summary>
     internal class FilterBankSync : System.IDisposable
     {
-        private readonly pwhs filterBank;
+        private readonly FilterBank filterBank;
 
         private readonly IDocumentState project;
 
         private readonly grdy view;
 
-        public FilterBankSync(pwhs filterBank, grdy view, IDocumentState project)
+        public FilterBankSync(FilterBank filterBank, grdy view, IDocumentState project)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(filterBank, "filterBank");
             Validation.ArgumentGuard.ThrowIfNullNamed(view, "view");
@@ -30,7 +30,7 @@ namespace Licensing
             this.InitializeView();
             this.UpdateActiveState();
 
-            this.filterBank.togs += this.OnFilterBankPropertyChanged;
+            this.filterBank.PropertyChanged += this.OnFilterBankPropertyChanged;
 
             this.view.kaoc += this.OnGainChanged;
             this.view.kaod += this.OnDelayChanged;
@@ -39,7 +39,7 @@ namespace Licensing
 
         public void Dispose()
         {
-            this.filterBank.togs -= this.OnFilterBankPropertyChanged;
+            this.filterBank.PropertyChanged -= this.OnFilterBankPropertyChanged;
 
             this.view.kaoc -= this.OnGainChanged;
             this.view.kaod -= this.OnDelayChanged;
@@ -50,10 +50,10 @@ namespace Licensing
         {
             // The 1e-20 threshold treats near-zero delay and gain as unset, so values from
             // rounding do not count as a change.
-            var isModified = (System.Math.Abs(filterBank.gngl) > 1e-20 || System.Math.Abs(filterBank.gngk.vrgd) > 1e-20) || filterBank.gngm;
-            // The view shows active only when that flag is set and the bank has gain, delay or
+            var isModified = (System.Math.Abs(filterBank.Delay) > 1e-20 || System.Math.Abs(filterBank.Gain.vrgd) > 1e-20) || filterBank.IsPolarityInverted;
+            // The view shows active only when the bank is not bypassed and the bank has gain, delay or
             // inversion; the non-short-circuit & still reads both.
-            if (this.filterBank.gngj & isModified)
+            if (!this.filterBank.IsBypassed & isModified)
             {
                 this.view.lppv();
             }
@@ -77,17 +77,17 @@ namespace Licensing
 
         private void UpdateGain()
         {
-            this.view.ydkk = this.filterBank.gngk.vrgd;
+            this.view.ydkk = this.filterBank.Gain.vrgd;
         }
 
         private void UpdateDelay()
         {
-            this.view.ydkl = this.filterBank.gngl;
+            this.view.ydkl = this.filterBank.Delay;
         }
 
         private void UpdatePolarity()
         {
-            this.view.ydkm = this.filterBank.gngm;
+            this.view.ydkm = this.filterBank.IsPolarityInverted;
         }
 
         /// <summary>
@@ -119,20 +119,20 @@ namespace Licensing
 
         private void OnGainChanged()
         {
-            // Gain from the view is wrapped as a decibel level before it is stored.
-            this.filterBank.gngk = new DecibelLevel(this.view.ydkk);
+            // Gain from the view is wrapped as a gain in dB before it is stored.
+            this.filterBank.Gain = new tfio(this.view.ydkk);
             this.MarkProjectChanged();
         }
 
         private void OnDelayChanged()
         {
-            this.filterBank.gngl = this.view.ydkl;
+            this.filterBank.Delay = this.view.ydkl;
             this.MarkProjectChanged();
         }
 
         private void OnPolarityChanged()
         {
-            this.filterBank.gngm = this.view.ydkm;
+            this.filterBank.IsPolarityInverted = this.view.ydkm;
             this.MarkProjectChanged();
         }
 

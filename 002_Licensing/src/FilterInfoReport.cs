@@ -15,7 +15,7 @@ namespace Licensing
 
         private readonly IReadyState readyState;
 
-        public FilterInfoReport(s4gvm.IPathSource pathSource, IReadyState state)
+        public FilterInfoReport(s4gvm.FilterBank pathSource, IReadyState state)
         {
             readyState = state;
             channelSettingsReport = new ChannelSettingsReport(pathSource);

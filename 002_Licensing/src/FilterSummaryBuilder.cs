@@ -15,7 +15,7 @@ namespace Licensing
     /// </summary>
     internal class FilterSummaryBuilder
     {
-        private readonly IPathSource pathSource;
+        private readonly FilterBank pathSource;
         private readonly Dictionary<FilterType, string> filterTypeNames = new Dictionary<FilterType, string>
         {
             {FilterType.HighPass, Strings.ExportHighPass},
@@ -25,7 +25,7 @@ namespace Licensing
             {FilterType.Peaking, Strings.ExportPeak}
         };
 
-        public FilterSummaryBuilder(IPathSource pathSource)
+        public FilterSummaryBuilder(FilterBank pathSource)
         {
             this.pathSource = pathSource;
         }
@@ -64,19 +64,18 @@ namespace Licensing
                 var row = new List<string>();
                 // Filter numbers start at 1.
                 row.Add(string.Format(Strings.ExportFilterNumberX, i + 1));
-                // Throws for any filter type that is not in filterTypeNames, and the cast throws
-                // for anything that is not an EqFilter.
-                var type = filterTypeNames[((EqFilter) filter).Type];
+                // Throws for any filter type that is not in filterTypeNames.
+                var type = filterTypeNames[filter.Kind];
                 row.Add(type);
-                row.Add(((EqFilter) filter).Frequency.ToString("0") + " Hz");
+                row.Add(filter.Frequency.ToString("0") + " Hz");
                 // Low pass and high pass show a negated slope in dB per octave, so a slope of 12
                 // shows as "-12.0"; all other types show gain in dB.
-                var gain = (((EqFilter) filter).Type == FilterType.LowPass ||
-                            ((EqFilter) filter).Type == FilterType.HighPass)
-                    ? $"{(-((EqFilter) filter).Slopes.ToArray()[((EqFilter) filter).SlopeIndex]).ToString("0.0")} {Strings.ExportDbProOctave}"
-                    : $"{((EqFilter) filter).Gain.ToString("0.0")} dB";
+                var gain = (filter.Kind == FilterType.LowPass ||
+                            filter.Kind == FilterType.HighPass)
+                    ? $"{(-filter.SlopeList.ToArray()[filter.SlopeIndex]).ToString("0.0")} {Strings.ExportDbProOctave}"
+                    : $"{filter.Gain.ToString("0.0")} dB";
                 row.Add(gain);
-                var q = ((EqFilter) filter).Q.ToString("0.00");
+                var q = filter.QFactor.ToString("0.00");
                 row.Add(q);
                 rows.Add(row);
             }
@@ -96,7 +95,7 @@ namespace Licensing
             return table;
         }
 
-        private static bool IsAudible(IEqFilter filter)
+        private static bool IsAudible(pwhz filter)
         {
             using (var eapdReportContentBuilder = new ActiveFilterMonitor(filter))
             {

@@ -84,8 +84,8 @@ namespace Licensing
             try
             {
                 AudioSettings settings = new AudioSettings();
-                SteeringModel steeringModel = (SteeringModel)ServiceLocator.GetInstance().GetService(typeof(SteeringModel));
-                ChartModel chartModel = (ChartModel)ServiceLocator.GetInstance().GetService(typeof(ChartModel));
+                SteeringModel steeringModel = (SteeringModel)ServiceLocator.GetContainer().Resolve(typeof(SteeringModel));
+                ChartModel chartModel = (ChartModel)ServiceLocator.GetContainer().Resolve(typeof(ChartModel));
                 SyncedValueBinder valueBinder = new SyncedValueBinder(steeringModel, settings);
                 SyncedItemBinder itemBinder = new SyncedItemBinder(chartModel, settings);
                 // One factor is computed over the beams of all the items, so every filter in the

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Angle2 = global::Geometry.Angle2;
-using Vector32 = global::Geometry.Vector32;
 
 namespace Licensing
 {
@@ -23,7 +22,7 @@ namespace Licensing
             // Squared components are summed directly; for example (3,4,0) minus the origin gives
             // the square root of 9+16+0, which is 5.
             Vector32 difference = first - second;
-            return System.Math.Sqrt(difference.qrpm * difference.qrpm + difference.qrpn * difference.qrpn + difference.qrpo * difference.qrpo);
+            return System.Math.Sqrt(difference.X * difference.X + difference.Y * difference.Y + difference.Z * difference.Z);
         }
 
         #region Orthogonal functions
@@ -394,14 +393,14 @@ namespace Licensing
         {
             // Only the along-axis distance and the height are rotated. The offset across the axis
             // is kept by subtracting the projected part and adding back the rotated part.
-            PointF projected = Geometry.ProjectPointOnAxis(point.qrpm, point.qrpn, point.qrpo, 0d, 0d, axis);
+            PointF projected = Geometry.ProjectPointOnAxis(point.X, point.Y, point.Z, 0d, 0d, axis);
             // The rotation happens in the vertical plane made of the distance along the axis and
             // Z.
-            double[] rotated = Geometry.RotateVector(projected.X, point.qrpo, rotation);
+            double[] rotated = Geometry.RotateVector(projected.X, point.Z, rotation);
 
             return new Vector32(
-                rotated[0] * axis.dvvj + point.qrpm - projected.X * axis.dvvj,
-                rotated[0] * axis.dvvm + point.qrpn - projected.X * axis.dvvm,
+                rotated[0] * axis.dvvj + point.X - projected.X * axis.dvvj,
+                rotated[0] * axis.dvvm + point.Y - projected.X * axis.dvvm,
                 rotated[1]);
         }
         /// <summary>

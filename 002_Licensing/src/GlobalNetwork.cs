@@ -14,7 +14,7 @@ namespace Licensing
         private const string FolderName = "VEQ";
 
         /// <summary>Backing field for the network</summary>
-        private s4gvm.IPathSource network;
+        private s4gvm.FilterBank network;
 
         /// <summary>Unique identifier of this object</summary>
         private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
@@ -25,7 +25,7 @@ namespace Licensing
         public GlobalNetwork()
         {
             // The public constructor creates an empty network; Bind replaces it when loading.
-            network = new s4gvm.IPathSource(new s4si.tfmd());
+            network = new s4gvm.FilterBank(new s4si.tfmd());
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Licensing
         /// Gets the network.
         /// </summary>
         /// <value>The network.</value>
-        public s4gvm.IPathSource Network
+        public s4gvm.FilterBank Network
         {
             get
             {
@@ -96,7 +96,7 @@ namespace Licensing
         {
             // The data sits under the given key plus the folder name; the result is cast, so data
             // of another type throws InvalidCastException.
-            network = (s4gvm.IPathSource)s4lo.ColorServices.ymli(reader, fileVersion + FolderName, writerLogFunc);
+            network = (s4gvm.FilterBank)s4lo.ColorServices.ymli(reader, fileVersion + FolderName, writerLogFunc);
         }
 
         /// <summary>

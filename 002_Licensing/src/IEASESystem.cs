@@ -318,8 +318,8 @@ namespace Licensing
 
     internal interface IFilterResolver
     {
-        eaba.Preset ResolveFilter(License license, string name);
-        eaba.Preset ResolveTarget(IPatchTrack track, License license);
+        eaba.Preset ResolveFilter(eaba.License license, string name);
+        eaba.Preset ResolveTarget(IPatchTrack track, eaba.License license);
     }
 
     internal interface IPlaybackHandle
@@ -507,7 +507,7 @@ namespace Licensing
 
     internal interface IReferenceResolver
     {
-        License ResolveReference(IMediaInfo info);
+        eaba.License ResolveReference(IMediaInfo info);
     }
 
     internal interface ISoundSourceFactory
@@ -658,7 +658,7 @@ namespace Licensing
     {
         IList<s4si.TransferFunction> Items { get; }
         s4sin.IProcessorList<s4sin.ChangeableDelay> Layers { get; }
-        s4gvm.IPathSource Timeline { get; }
+        s4gvm.FilterBank Timeline { get; }
         SoundSourceNetwork.FilterMode Mode { get; set; }
         IList<s4sin.IChangeNotifier> Sources { get; }
         IList<s4sin.IChangeNotifier> Selected { get; }

@@ -6,6 +6,6 @@ namespace Licensing
         /// <summary>
         /// Reads the licence entry for the product.
         /// </summary>
-        FileBundles.ItemFlag GetLicenseEntry(License license);
+        FileBundles.ItemFlag GetLicenseEntry(eaba.License license);
     }
 }

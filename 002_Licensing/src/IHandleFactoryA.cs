@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Monitors audible state of a source.
         /// </summary>
-        Licensing.IHandle CreateAudibleStateMonitor(s4gvm.IEqSource source);
+        Licensing.IHandle CreateAudibleStateMonitor(s4gvm.FilterBank source);
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Monitors a source's filter bank.
         /// </summary>
-        Licensing.IHandle CreateFilterBankMonitor(s4gvm.IEqSource source);
+        Licensing.IHandle CreateFilterBankMonitor(s4gvm.FilterBank source);
     }
 }

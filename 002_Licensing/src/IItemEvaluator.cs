@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Reads the sound source type from a licence.
         /// </summary>
-        s4fs.ItemFlag GetSoundSourceType(License license);
+        s4fs.ItemFlag GetSoundSourceType(eaba.License license);
     }
 }

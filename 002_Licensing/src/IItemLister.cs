@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Lists sound source types from a licence.
         /// </summary>
-        System.Collections.Generic.IEnumerable<string> GetSoundSourceTypes(License license);
+        System.Collections.Generic.IEnumerable<string> GetSoundSourceTypes(eaba.License license);
     }
 }

@@ -6,6 +6,6 @@ namespace Licensing
         /// <summary>
         /// Reads the metadata entry for the key from a licence.
         /// </summary>
-        FileBundles.ItemFlag GetMetadataEntry(License license);
+        FileBundles.ItemFlag GetMetadataEntry(eaba.License license);
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Returns whether the licence is valid.
         /// </summary>
-        bool IsValid(License license);
+        bool IsValid(eaba.License license);
     }
 }

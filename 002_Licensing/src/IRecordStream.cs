@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Reads plugin metadata from a licence.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Licensing.PluginMetadata> ReadPlugins(License license);
+        System.Collections.Generic.IEnumerable<Licensing.PluginMetadata> ReadPlugins(eaba.License license);
     }
 }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Builds a report section; state supplies the expert mode flag.
         /// </summary>
-        s4rep.ReportContentBase CreateSection(s4gvm.IPathSource source, Licensing.IReadyState state);
+        s4rep.ReportContentBase CreateSection(s4gvm.FilterBank source, Licensing.IReadyState state);
     }
 }

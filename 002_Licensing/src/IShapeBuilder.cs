@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Returns source geometry for the given panel model.
         /// </summary>
-        s4gvm.IEqSource GetSourceGeometry(IPanelModel source);
+        s4gvm.FilterBank GetSourceGeometry(IPanelModel source);
     }
 }

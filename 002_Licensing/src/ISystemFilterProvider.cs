@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates filter data from a licence.
         /// </summary>
-        BRASATRA.Plugin.SystemDefinitionFilterData.ISystemDefinitionFilterData CreateFilterData(License license);
+        BRASATRA.Plugin.SystemDefinitionFilterData.ISystemDefinitionFilterData CreateFilterData(eaba.License license);
     }
 }

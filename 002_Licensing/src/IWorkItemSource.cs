@@ -7,6 +7,6 @@ namespace Licensing
         /// <summary>
         /// Reads signed plugin registrations from a licence.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Licensing.PluginRegistration> ReadSignedPluginMetadata(License license);
+        System.Collections.Generic.IEnumerable<Licensing.PluginRegistration> ReadSignedPluginMetadata(eaba.License license);
     }
 }

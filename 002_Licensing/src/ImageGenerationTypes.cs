@@ -14,7 +14,7 @@ namespace Licensing
 
         private Dictionary<ISoundSourceItem, double> channelValues;
 
-        private global::Geometry.Vector32 position;
+        private Vector32 position;
 
         private object tag;
 
@@ -32,7 +32,7 @@ namespace Licensing
         /// <param name="resolution">Resolution (same in x, y and z room direction)</param>
         /// <param name="tag">A tag, usually a source data object, a layer object for layers and null for background</param>
         /// <exception cref="ArgumentNullException">If the position is null</exception>
-        public Sample(global::Geometry.Vector32 position, ViewFlags2 resolution, object tag = null)
+        public Sample(Vector32 position, ViewFlags2 resolution, object tag = null)
         {
             if (position == null)
             {
@@ -100,7 +100,7 @@ namespace Licensing
         /// <summary>
         /// The position of the point
         /// </summary>
-        public global::Geometry.Vector32 Position
+        public Vector32 Position
         {
             get
             {

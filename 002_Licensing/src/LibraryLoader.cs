@@ -45,7 +45,7 @@ namespace Licensing
 
             var bundle = File.ReadAllBytes(file.FullName);
             var definition = LicenseChecker.ValidateBytes(bundle);
-            var entry = new ProjectFile(file.Name, definition.lwyq, definition.lwyp, definition.lwyp, DateTime.Now, RenderPreview(definition), definition.lwyu, SystemTypeMapper.ToSystemType(definition.lwyp), bundle, null);
+            var entry = new ProjectFile(file.Name, definition.ModelName, definition.Manufacturer, definition.Version, DateTime.Now, RenderPreview(definition), definition.Description, SystemTypeMapper.ToSystemType(definition.Kind), bundle, null);
             //look for a dll which has the same name as the tsd
             var dllfile = new FileInfo(Path.ChangeExtension(file.FullName, "dll"));
             if (dllfile.Exists) {
@@ -59,8 +59,8 @@ namespace Licensing
         /// </summary>
         public static ProjectFile LoadFromBytes(byte[] bundle, string name, string source = null) {
             var def = LicenseChecker.ValidateBytes(bundle);
-            var type = SystemTypeMapper.ToSystemType(def.lwyp);
-            return new ProjectFile(name, def.lwyq, def.lwyp, def.lwyp, DateTime.Now, RenderPreview(def), def.lwyu, type, bundle, source);
+            var type = SystemTypeMapper.ToSystemType(def.Kind);
+            return new ProjectFile(name, def.ModelName, def.Manufacturer, def.Version, DateTime.Now, RenderPreview(def), def.Description, type, bundle, source);
         }
 
         /// <summary>
@@ -69,10 +69,10 @@ namespace Licensing
         /// </summary>
         public static Bitmap RenderPreview(License license) {
             var picture = new Bitmap(468, 60);
-            if (license.lwyp.yvoi[0].lgwy.Length == 0) {
+            if (license.Logo.Images[0].Data.Length == 0) {
                 return RenderFallback(license);
             } else {
-                var image = new MemoryStream(license.lwyp.yvoi[0].lgwy); // binary image content
+                var image = new MemoryStream(license.Logo.Images[0].Data); // binary image content
             Image img = null;
                 try {
                     img = Image.FromStream(image);
@@ -182,7 +182,7 @@ namespace Licensing
         }
 
         private static Bitmap RenderFallback(License license) {
-            return RenderSolid(Color.FromArgb(license.lwyp));
+            return RenderSolid(Color.FromArgb(license.BackgroundColor));
         }
 
         private static Bitmap RenderSolid(Color color) {

@@ -22,7 +22,7 @@ namespace Licensing
                     return displayColor;
                 }
 
-                Color a = Color.FromArgb(SystemData.ColorValue);
+                Color a = Color.FromArgb(SystemData.BackgroundColor);
 
                 // Unlike the other items, the library color is always made opaque, even when RGB
                 // is zero.

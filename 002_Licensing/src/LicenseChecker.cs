@@ -29,14 +29,14 @@ internal class  LicenseChecker : IShapeParser {
             var r = new S3.SystemDocument(true);
             r.Load(inData);
 
-            License  model = null;
+            TELVETIX.Base.GeneralSystem  model = null;
             if (!TELVETIX.Base.GeneralSystemReader.TryRead(r, ref model)) {
                 // Invalid and unauthorized data give the same message, so callers cannot tell them
                 // apart.
                 throw new System.Exception("GLL not valid or not authorized.");
             }
 
-            return model;
+            return License.Read(model, r);
         });
     }
 

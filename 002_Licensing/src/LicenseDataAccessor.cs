@@ -3,42 +3,42 @@ using eaba;
 namespace Licensing
 {
     /// <summary>
-    /// Reads license fields directly, so apart from HasLicenseData every method dereferences lwyp
+    /// Reads license fields directly, so apart from HasLicenseData every method dereferences LicenseData
     /// without a null check.
     /// </summary>
     internal class LicenseDataAccessor : IPathResolver
     {
         public int GetComponentCount( License license )
         {   
-            return license.lwyp.yvoi.oemd;
+            return license.LicenseData.Components.Count;
         }
 
         public string GetComponentName( License license, int index )
         {
-            return license.lwyp.yvoi[ index ].jkcr;
+            return license.LicenseData.Components[ index ].Name;
         }
 
         public string GetComponentVersion( License license, int index )
         {
-            return license.lwyp.yvoi[ index ].ukwq;
+            return license.LicenseData.Components[ index ].Version;
         }
 
         public bool CheckLicense( License license, LicenseFlags.LicenseLevel level, string componentName, string componentVersion )
         {
-            return license.lwyp.nvky( level
+            return license.LicenseData.IsLicensed( level
                                     , componentName
                                     , componentVersion             );
         }
 
         public bool IsLicenseFlagSet( License license )
         {
-            return license.lwys;
+            return license.IsAuthorized;
         }
 
         public bool HasLicenseData( License license )
         {
-            // True only when lwyp is present; the other accessors rely on it.
-            return license.lwyp != null;
+            // True only when LicenseData is present; the other accessors rely on it.
+            return license.LicenseData != null;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Licensing
         /// The key is the configured license file name, and the value is the validity flag
         /// converted to text.
         /// </summary>
-        public ItemFlag GetLicenseEntry(License license){
+        public ItemFlag GetLicenseEntry(eaba.License license){
             bool isValid=this.licenseValidator.IsValid(license);
             return new ItemFlag(this.ProductName, FlagStateConverter.FlagToString(isValid));
         }

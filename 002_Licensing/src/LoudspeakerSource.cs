@@ -288,10 +288,10 @@ namespace Licensing
 
             Matrix rotMat = new Matrix();
             // Projects the offset from the screen origin onto (dvvj, dvvm). For example End (3,4),
-            // screen (1,1) and factors (1,0) give x = 2, with height End.qrpo as y.
-            float x = (float)((this.End.qrpm - xscreen) * this.Start.grdi.dvvj +
-                (this.End.qrpn - yscreen) * this.Start.grdi.dvvm);
-            rotMat.Translate(x, (float)this.End.qrpo);
+            // screen (1,1) and factors (1,0) give x = 2, with height End.Z as y.
+            float x = (float)((this.End.X - xscreen) * this.Start.grdi.dvvj +
+                (this.End.Y - yscreen) * this.Start.grdi.dvvm);
+            rotMat.Translate(x, (float)this.End.Z);
 
             List<GraphicsPath> result = new List<GraphicsPath>();
             List<GraphicsPath> gps = MeshPathBuilder.BuildOutlinePaths(bht);
@@ -371,10 +371,10 @@ namespace Licensing
             }
 
             // Unit square centred on the origin. With the default prepend order it is rotated by
-            // dvvk degrees about its centre, then moved to (qrpm, qrpn).
+            // dvvk degrees about its centre, then moved to (X, Y).
             result.AddRectangle(new RectangleF(-0.5f, -0.5f, 1f, 1f));
             Matrix rotMat = new Matrix();
-            rotMat.Translate((float)End.qrpm, (float)End.qrpn);
+            rotMat.Translate((float)End.X, (float)End.Y);
             rotMat.Rotate((float)Start.grdi.dvvk);
             result.Transform(rotMat);
             return result;
@@ -394,11 +394,11 @@ namespace Licensing
 
         public override void MoveTo(PointF sp)
         {
-            // Maps the screen point into the speaker's frame: first shift y by -qrpo, then rotate
+            // Maps the screen point into the speaker's frame: first shift y by -Z, then rotate
             // by -dvvk, inverting the placement used for drawing.
             Matrix mat = new Matrix();
             mat.Rotate(-(float)Start.grdk.dvvk);
-            mat.Translate(0, -(float)End.qrpo);
+            mat.Translate(0, -(float)End.Z);
             PointF[] pts = new[] { sp };
             mat.TransformPoints(pts);
             sp = pts[0];
@@ -498,7 +498,7 @@ namespace Licensing
                 List<Record> pvals = new List<Record>();
                 pvals.Add(source.uqkj.wnhh(defFileCopy));
                 // Engine coordinates are (y, -x, z) of the plan; End (2,5,1) becomes (5,-2,1).
-                pvals.Add(source.uqkj.wnhf(new s3.Point3D(End.qrpn, -End.qrpm, End.qrpo)));
+                pvals.Add(source.uqkj.wnhf(new s3.Point3D(End.Y, -End.X, End.Z)));
                 pvals.Add(source.uqkj.wnhg(new Rotation(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl)));
                 // Def data, position and rotation are applied together in one call while the write
                 // lock is held.
@@ -578,7 +578,7 @@ namespace Licensing
             CompiledProject copy = new CompiledProject();
             copy.ssvq.ycoq(this.SystemItem.SystemData);
             // Same (y, -x, z) mapping as the engine position in SyncToEngine.
-            copy.ssvq.vrsg = new s3.Point3D(End.qrpn, -End.qrpm, End.qrpo);
+            copy.ssvq.vrsg = new s3.Point3D(End.Y, -End.X, End.Z);
             copy.ssvq.vrsg.ucwm(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
 
             //store noinput numfilters

@@ -7,14 +7,14 @@ namespace Licensing
 		public static LoopMode ToTargetMode ( this License license )
 		{
 			// Throws KeyNotFoundException for any source type not listed in the table below.
-			return targetModes[license.SourceType];
+			return targetModes[license.Kind];
 		}
 
-		private static readonly System.Collections.Generic.Dictionary<License.SourceTypeKind , LoopMode> targetModes = new System.Collections.Generic.Dictionary<License.SourceTypeKind , LoopMode>()
+		private static readonly System.Collections.Generic.Dictionary<License.SystemKind , LoopMode> targetModes = new System.Collections.Generic.Dictionary<License.SystemKind , LoopMode>()
 		{
-			{ License.SourceTypeKind.Single, LoopMode.Once },
-			{ License.SourceTypeKind.Looped, LoopMode.Repeat },
-			{ License.SourceTypeKind.Held, LoopMode.Hold }
+			{ License.SystemKind.Loudspeaker, LoopMode.Once },
+			{ License.SystemKind.LineArray, LoopMode.Repeat },
+			{ License.SystemKind.Cluster, LoopMode.Hold }
 		};
 
 	}

@@ -309,7 +309,7 @@ namespace Licensing
             _soundSourcesWatcher = new SoundSourcesChangeWatcher(_mappingToolbar, _context.PageSources, _scene);
 
             _statusView = _context.PackageReader.CreateStatusView(_scene);
-            StaticState.StatusView = _statusView.ViewContent;
+            StaticState.ActiveSelection = _statusView.ViewContent;
             _statusControl = _statusView.ViewContent as Control;
             _statusControl.VisibleChanged += OnStatusControlVisibleChanged;
             _statusStrip.Items.Add(new ToolStripControlHost(_statusControl));
@@ -347,9 +347,9 @@ namespace Licensing
             OnProjectLoaded();
 
             // register late events
-            StaticState.SelectionValue = _primaryValue;
-            StaticState.SecondaryDependencies = _context.SecondaryDependencies;
-            StaticState.ShowCopyProfile = ShowCopyProfileDialog;
+            StaticState.PrimaryValue = _primaryValue;
+            StaticState.SecondaryValue = _context.SecondaryDependencies;
+            StaticState.OnRefresh = ShowCopyProfileDialog;
             StaticState.OnClose = Undo;
             StaticState.OnReset = Redo;
             StaticState.QueryFactory = _server;
@@ -409,7 +409,7 @@ namespace Licensing
         /// </summary>
         public static string ProductTitle
         {
-            get { return string.Format(Strings.LabelVersion, _product.ProductName, _product.ShortProductVersion, _product.BuildInfo); }
+            get { return string.Format(Strings.LabelVersion, _product.ProductName, _product.ShortProductVersion, _product.ExtraLabel); }
         }
 
         /// <summary>
@@ -417,7 +417,7 @@ namespace Licensing
         /// </summary>
         public static string ProductTitleLong
         {
-            get { return string.Format(Strings.LabelVersion, _product.ProductName, _product.ProductVersion, _product.BuildInfo); }
+            get { return string.Format(Strings.LabelVersion, _product.ProductName, _product.ProductVersion, _product.ExtraLabel); }
         }
 
         /// <summary>
@@ -533,19 +533,19 @@ namespace Licensing
             }
 
             // A language override wins over the stored setting but is not persisted.
-            if (StaticState.HasLanguageOverride)
+            if (StaticState.CultureName != null)
             {
-                _cultureSelector.DisplayName = StaticState.LanguageOverride;
+                _cultureSelector.DisplayName = StaticState.CultureName;
             }
 
             // An empty persisted state clears the form states instead of deserialising nothing.
             if (BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates.Length > 0)
             {
-                FormInitializer.States.Deserialize(BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates);
+                FormStateKeeper.AppSettings.Deserialize(BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates);
             }
             else
             {
-                FormInitializer.States.Clear();
+                FormStateKeeper.AppSettings.Reset();
             }
 
             // update params based on these settings
@@ -610,7 +610,7 @@ namespace Licensing
         {
             OptionsForm form = new OptionsForm(_optionsSource, _product, _cultureSelector);
             form.SelectSubpage(subpage);
-            StaticState.OptionsForm = form;
+            StaticState.OptionsDialog = form;
 
             form.ShowDialog();
 
@@ -677,7 +677,7 @@ namespace Licensing
             }
             catch
             {
-                s4gi.MessageDialog dialog = ServiceLocator.GetCurrent().Resolve<s4gi.MessageDialog>();
+                s4gi.MessageDialog dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
                 dialog.Text = string.Format(Strings.ErrorHelpfileNotFound, "\"" + _product.LicenseTitle + "\"");
                 dialog.Caption = _product.ShortProductVersion;
                 dialog.Icon = s4gi.MessageIcon.Warning;
@@ -883,7 +883,7 @@ namespace Licensing
 
         private static bool IsProjectFile(string fileName)
         {
-            foreach (string extension in _product.ProjectFileExtensions)
+            foreach (string extension in _product.SupportedExtensions)
             {
                 // The comparison is case-sensitive, so "x.PRJ" does not match an extension "prj".
                 if (fileName.EndsWith("." + extension)) { return true; }
@@ -1238,7 +1238,7 @@ namespace Licensing
             }
             catch
             {
-                if (!StaticState.IgnoreErrors)
+                if (!StaticState.IsStarted)
                 {
                     throw;
                 }
@@ -1290,7 +1290,7 @@ namespace Licensing
             }
             catch
             {
-                if (!StaticState.IgnoreErrors)
+                if (!StaticState.IsStarted)
                 {
                     throw;
                 }
@@ -1310,7 +1310,7 @@ namespace Licensing
             if (BRASATRA.Focus.GuiSettings.Instance.ResetRequested) { BRASATRA.Focus.GuiSettings.Instance.Reset(); }
 
             // if no window size, take the displayed
-            if (FormInitializer.States.GetValue("MainForm.WindowState", -1) < 0)
+            if (FormStateKeeper.AppSettings.GetValue("MainForm.WindowState", -1) < 0)
             {
                 SuspendLayout();
                 Rectangle area = Screen.PrimaryScreen.WorkingArea;
@@ -1452,7 +1452,7 @@ namespace Licensing
             // prevent settings from being changed while resetting
             if (BRASATRA.Focus.GuiSettings.Instance.ResetRequested) { return; }
             BRASATRA.Focus.GuiSettings.Instance.DockingLayoutExt = dockPanel.SaveLayout();
-            BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates = FormInitializer.States.Serialize(false);
+            BRASATRA.Focus.GuiSettings.Instance.PersistentFormStates = FormStateKeeper.AppSettings.Serialize(false);
         }
 
         private void OnImportSystemDefinitionClicked(object sender, EventArgs e)
@@ -1611,7 +1611,7 @@ namespace Licensing
 
             // distribution has to know where to report status messages
             _distributionView.StatusSink = ShowStatusMessage;
-            StaticState.DistributionView = _distributionView;
+            StaticState.Distribution = _distributionView;
         }
 
         private void CreateRiggingView()
@@ -1630,7 +1630,7 @@ namespace Licensing
         {
             _objectProperties = new ObjectPropertiesDock(_scene, _primaryValue, _tertiaryValue, _context.PageSources, _context.FormulaParsers, _context.ValueSources, _context.RangeLocks, ShowSourceOptionsDialog, _context.CalculationScheduler, _context.UndoJournal, _context.CellMapper, _context.OperatorTable, _context.DateSerials, _context.NumberFormats, _context.StyleCache, _context.ThemeColors, _context.WorkbookWriter, _context.EventBus, _context.ObjectRegistry, _context.Tracer);
             _objectProperties.StateChanged += OnObjectPropertiesStateChanged;
-            StaticState.ObjectProperties = _objectProperties;
+            StaticState.PropertiesDock = _objectProperties;
             _objectProperties.Show(dockPanel, DockState.DockLeft);
         }
 
@@ -1741,7 +1741,7 @@ namespace Licensing
 
         private void ShowCoordinateReadout(double x, double y)
         {
-            FormCoordinateReadout form = new FormCoordinateReadout(x, y) { Font = _product.DefaultFont };
+            MoveOriginForm form = new MoveOriginForm(x, y) { Font = _product.DefaultFont };
             StaticState.CoordinateReadout = form;
             form.ShowDialog(this);
         }
@@ -2196,7 +2196,7 @@ namespace Licensing
             request.SetInitialDirectory(ProjectLocator.FindProjectDirectory());
             request.SetFileName(_product.ProductIcon);
             request.SetTitle(Strings.WindowTitleSaveProjectAs);
-            request.SetFilters(_product.ProjectFileFilters);
+            request.SetFilters(_product.OpenFileExtensions);
 
             if (_scene != null && _scene.FilePath != "")
             {
@@ -2205,7 +2205,7 @@ namespace Licensing
 
                 // The suggested name keeps the current file name but switches it to the product's
                 // project extension.
-                string fileName = Path.ChangeExtension(_scene.FilePath, _product.ProjectFileExtension);
+                string fileName = Path.ChangeExtension(_scene.FilePath, _product.DefaultSaveExtension);
                 request.SetFileName(Path.GetFileName(fileName));
             }
 
@@ -2237,7 +2237,7 @@ namespace Licensing
             // Saving in place requires the current product extension. Other files, such as those
             // opened in another format, go through Save As so they are not overwritten in a
             // foreign format.
-            if (_scene.FilePath.Length > 0 && _scene.FilePath.EndsWith("." + _product.ProjectFileExtension))
+            if (_scene.FilePath.Length > 0 && _scene.FilePath.EndsWith("." + _product.DefaultSaveExtension))
             {
                 try { SaveProject(_scene.FilePath); }
                 catch (Exception ex)
@@ -3276,7 +3276,7 @@ namespace Licensing
             SkinSoft.VisualStyler.VisualStyler.RemoveApplicationSkin();
             // The default theme index comes from the product, while the dark theme is always the
             // second theme name.
-            ThemeManager.CurrentTheme.ApplyTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[_product.DefaultThemeIndex]);
+            ThemeManager.CurrentTheme.ApplyTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[_product.UpdateMode]);
         }
 
         private void OnDarkThemeClicked(object sender, EventArgs e)

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using whc;
+using WindowHosting;
 using BRASATRA.Focus.Model;
 using Strings = BRASATRA.Focus.Strings;
 
@@ -20,7 +20,7 @@ namespace Licensing
         private readonly SectionPlaneControl controlSectionPlane;
         private readonly SoundSourceControl controlSoundSource;
         private readonly SoundSourceLoudspeakerEditor controlSoundSourceLoudspeaker;
-        private readonly ExtGuiControl extGUI;
+        private readonly WindowHandleContainer extGUI;
         private readonly IDocumentState project;
         private readonly IObservableSeries<IPanelModel> targetLayerList;
         private readonly Panel panelExtGui;
@@ -69,7 +69,7 @@ namespace Licensing
             this.controlSoundSource = new SoundSourceControl(project, highlightedObject, highlightedCoverageArea, targetLayerList, voiceHandles,
                 coverageAreaSettings, showCopySetupDialog, optimizationControllerFactory, autoSplayViewFactory, lineArrayMessagesFactory,
                 messagesControllerFactory, iirOptimizationPreconditionStateFactory, iirOptimizationStartupControllerFactory, secondaryPropertiesFactory);
-            this.extGUI = new ExtGuiControl();
+            this.extGUI = new WindowHandleContainer();
             this.controlSoundSourceLoudspeaker = new SoundSourceLoudspeakerEditor(project, gainDelayPolarityEditorViewFactory,
                 loudspeakerInputConfigurationsFactory, inputConfigurationsEditorControllerFactory);
             this.controlAudienceZone = new AudienceZoneControl(project, groupNodes, highlightedObject, missedPlayObjectMessages);
@@ -80,7 +80,7 @@ namespace Licensing
             // constructed at this point.
             InitializeComponent ();
             this.project.OwnerChanged += HandleProjectChanged;
-            this.extGUI.GuiKeyPressed += ExtGUI_KeyPressed;
+            this.extGUI.KeyPressed += ExtGUI_KeyPressed;
             controlObjectList.SelectionChanged += HandleProjectChanged;
             // Height-limit requests from both the editable-source editor and the loudspeaker
             // editor open the same dialog.
@@ -179,7 +179,7 @@ namespace Licensing
                             // External GUIs without a user control are hosted by attaching their
                             // native window handle.
                             IntPtr windowHandle = externalSource.WindowHandle;
-                            extGUI.AttachWindow (windowHandle, false);
+                            extGUI.SetHostedWindowByHandle (windowHandle, false);
                         }
                         else
                         {
@@ -324,7 +324,7 @@ namespace Licensing
             ShowControlType (controlObjectList);
         }
 
-        private void ExtGUI_KeyPressed (object sender, ExtGuiEventArgs e)
+        private void ExtGUI_KeyPressed (object sender, KeyPressArgs e)
         {
             // Keys are forwarded only while the selected source is an external source.
             ExternalSourceAdapter externalSource = project.SelectedSoundSource as ExternalSourceAdapter;

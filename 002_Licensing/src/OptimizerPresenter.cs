@@ -252,11 +252,11 @@ namespace Licensing
 			}
 
 			if (document.ContextA.lwgg < 241) {
-				s4gi.MessageDialog dialog = ServiceLocator.aak ().rfrb <s4gi.MessageDialog> ();
-				dialog.ekpw = s4gi.MessageIcon.ekpz;
-				dialog.ekpx = BRASATRA.Focus.Strings.TextOptimizerLowInternalResolutionWarning;
+				s4gi.MessageBoxDialogBase dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
+				dialog.Icon = s4gi.MessageIcon.ekpz;
+				dialog.Text = BRASATRA.Focus.Strings.TextOptimizerLowInternalResolutionWarning;
 				dialog.ekpv = s4gi.MessageButtons.ekpy;
-				dialog.ahvc ();
+				dialog.Show();
 			}
 
 			// Start returns only after the optimization window is shown and the results are

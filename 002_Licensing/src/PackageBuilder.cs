@@ -47,7 +47,7 @@ namespace Licensing
         /// entries from the license.
         /// </summary>
         public IQueryResult BuildPackage(IRecordData record){
-            License license=this.shapeParser.ParseShape(record.SystemBytes);
+            eaba.License license=this.shapeParser.ParseShape(record.SystemBytes);
             ISystemDefinitionWrapper bundle=this.bundleSourceFactory.CreateWrapper(record.SystemBytes, new Dictionary<string, byte[]>());
             tmkf description=this.descriptionMapper.qsan(license);
             string[] names=new string[0];
@@ -77,7 +77,7 @@ namespace Licensing
         /// Dictionary initializer syntax calls Add, so if two providers return the same key, an
         /// ArgumentException is thrown here.
         /// </summary>
-        private Dictionary<string, string> CreateEntries(string fileName, License license){
+        private Dictionary<string, string> CreateEntries(string fileName, eaba.License license){
             ItemFlag fileNameEntry=this.fileNameEntryFactory.CreateFilenameFlag(fileName);
             ItemFlag soundSourceTypeEntry=this.soundSourceTypeProvider.GetSoundSourceType(license);
             ItemFlag systemRoleEntry=this.systemRoleMapper.tdqz(license);

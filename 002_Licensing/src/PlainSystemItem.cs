@@ -24,11 +24,11 @@ namespace Licensing
                     return displayColor;
                 }
 
-                Color a = Color.FromArgb(systemData.ColorValue);
+                Color a = Color.FromArgb(systemData.BackgroundColor);
 
                 // Same rule as the system view: a nonzero RGB is made opaque, an all-zero RGB
                 // keeps its alpha.
-                displayColor = (systemData.ColorValue & 0x00ffffff) != 0 ? Color.FromArgb(0xff, a.R, a.G, a.B) : a;
+                displayColor = (systemData.BackgroundColor & 0x00ffffff) != 0 ? Color.FromArgb(0xff, a.R, a.G, a.B) : a;
 
                 return displayColor;
             }
@@ -36,9 +36,9 @@ namespace Licensing
 
         public override string NameText => SystemData.Name;
 
-        public override string ModelCode => SystemData.Model;
+        public override string ModelCode => SystemData.ModelName;
 
-        public override string VersionTag => SystemData.Version;
+        public override string VersionTag => SystemData.Version.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         public override string GroupTag => SystemData.Group;
 

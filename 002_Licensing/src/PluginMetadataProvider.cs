@@ -20,7 +20,7 @@ namespace Licensing
         /// <summary>
         /// The key is always "pluginMetadata". The value is either the JSON array or an error text.
         /// </summary>
-        public ItemFlag GetMetadataEntry(License license){
+        public ItemFlag GetMetadataEntry(eaba.License license){
             return new ItemFlag(this.MetadataKey, this.ReadMetadata(license));
         }
 
@@ -33,7 +33,7 @@ namespace Licensing
         /// A failure while reading plugins is recorded as message text instead of being thrown. The
         /// stored value is then not valid JSON, and the validator rejects it.
         /// </summary>
-        private string ReadMetadata(License license){
+        private string ReadMetadata(eaba.License license){
             string result;
             try{
                 result=PersistedPluginMetadata.Serialize(from plugin in this.pluginReader.ReadPlugins(license)select new PersistedPluginMetadata{

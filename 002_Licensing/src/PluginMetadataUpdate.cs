@@ -44,7 +44,7 @@ namespace Licensing
             }
             else{
                 ecxj bundle=(ecxj)item.ebmd;
-                License license=this.shapeParser.ParseShape(bundle.ucsn);
+                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
                 item.ebmm[this.Name]=this.metadataProvider.GetMetadataEntry(license).rmhn;
                 result=true;
             }

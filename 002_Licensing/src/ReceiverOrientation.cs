@@ -19,7 +19,7 @@ public ReceiverOrientation(ISoundSourceItem item)
 // Forward is always the +X axis; the rotation supplies the actual heading.
 forward = new Point3D(1d, 0d, 0d);
 position =
-new Point3D(item.End.qrpm, item.End.qrpn, item.End.qrpo);
+new Point3D(item.End.X, item.End.Y, item.End.Z);
 orientation =
 new Orientation((IForceConstraint)RotationFactory.ComposeZThenY(item.Start.grdi.dvvl, item.Start.grdk.dvvl));
 }

@@ -61,7 +61,7 @@ namespace Licensing
 
             // The view is resolved from the service locator rather than passed in, so each
             // presenter gets whatever instance the locator returns.
-            view = (OverlayView)ServiceLocator.etfk().Resolve(typeof(OverlayView));
+            view = (OverlayView)ServiceLocator.GetContainer().Resolve(typeof(OverlayView));
 
             view.uqkj = ThemeManager.CurrentTheme.GetColor("Receiver_FlagOutlineColor");
             view.uqkk = ThemeManager.CurrentTheme.GetColor("Receiver_CrossColor");

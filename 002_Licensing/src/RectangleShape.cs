@@ -554,42 +554,42 @@ namespace Licensing
         /// </summary>
         public override double GetAreaScale(IShapeModel model)
         {
-            return Angle2 + model.NearDistance * Rotation.Cos;
+            return Angle2 + model.StartDistance * Rotation.Cos;
         }
 
         public override double GetAreaWidth(IShapeModel model)
         {
-            return Opacity + model.NearDistance * Rotation.Sin;
+            return Opacity + model.StartDistance * Rotation.Sin;
         }
 
         public override double GetAreaHeight(IShapeModel model)
         {
-            return Margin + model.NearDistance * Rotation.Cos;
+            return Margin + model.StartDistance * Rotation.Cos;
         }
 
         public override double GetAreaRotation(IShapeModel model)
         {
-            return Padding + model.NearDistance * Rotation.Sin;
+            return Padding + model.StartDistance * Rotation.Sin;
         }
 
         public override double GetAreaOffsetX(IShapeModel model)
         {
-            return Angle2 + model.FarDistance * Rotation.Cos;
+            return Angle2 + model.EndDistance * Rotation.Cos;
         }
 
         public override double GetAreaOffsetY(IShapeModel model)
         {
-            return Opacity + model.FarDistance * Rotation.Sin;
+            return Opacity + model.EndDistance * Rotation.Sin;
         }
 
         public override double GetAreaWeight(IShapeModel model)
         {
-            return Margin + model.FarDistance * Rotation.Cos;
+            return Margin + model.EndDistance * Rotation.Cos;
         }
 
         public override double GetAreaDepth(IShapeModel model)
         {
-            return Padding + model.FarDistance * Rotation.Sin;
+            return Padding + model.EndDistance * Rotation.Sin;
         }
 
         /// <summary>
@@ -631,8 +631,8 @@ namespace Licensing
         public override ICollection<CurveSegment> BuildRenderItems(IShapeModel model)
         {
             List<Point2D> profile = new List<Point2D>();
-            profile.Add(new Point2D(model.NearDistance, model.NearHeight));
-            profile.Add(new Point2D(model.FarDistance, model.FarHeight));
+            profile.Add(new Point2D(model.StartDistance, model.StartHeight));
+            profile.Add(new Point2D(model.EndDistance, model.EndHeight));
             List<double> widths = new List<double>();
             widths.Add(-RectWidth / 2d);
             widths.Add(RectWidth / 2d);

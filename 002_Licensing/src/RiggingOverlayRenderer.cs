@@ -77,16 +77,16 @@ namespace Licensing
                 Matrix transform = new Matrix();
                 // The element outlines are placed through this transform, so aim lines, the
                 // reference point and pinpoints line up with them.
-                transform.Translate(0f, (float)source.End.qrpo);
+                transform.Translate(0f, (float)source.End.Z);
                 transform.Rotate((float)source.Start.grdk.dvvk);
 
-                List<GraphicsPath> paths = source.BuildPaths(source.End.qrpm, source.End.qrpn, false);
+                List<GraphicsPath> paths = source.BuildPaths(source.End.X, source.End.Y, false);
                 List<GraphicsPath> selectedPaths = null;
                 List<GraphicsPath> otherPaths = null;
                 if ((options & OverlayOptions.Alternate) != 0)
                 {
-                    selectedPaths = source.BuildOutline(source.End.qrpm, source.End.qrpn);
-                    otherPaths = source.BuildFill(source.End.qrpm, source.End.qrpn);
+                    selectedPaths = source.BuildOutline(source.End.X, source.End.Y);
+                    otherPaths = source.BuildFill(source.End.X, source.End.Y);
                 }
 
                 // A width of scale keeps the outline one pixel thick whatever the zoom.
@@ -384,7 +384,7 @@ namespace Licensing
                     List<PointF> endList = new List<PointF>();
                     for (int index = 0; index < editable.Track.ynyv; index++)
                     {
-                        PointF start = new PointF((float)editable.Track.ynzb[index].wjuq.qrpm, (float)editable.Track.ynzb[index].wjuq.qrpo);
+                        PointF start = new PointF((float)editable.Track.ynzb[index].wjuq.X, (float)editable.Track.ynzb[index].wjuq.Z);
                         startList.Add(start);
 
                         // Each line is 100 units long along that element's direction components.
@@ -486,7 +486,7 @@ namespace Licensing
 
             if (source is IEditableSoundSource)
             {
-                referencePoint = new PointF((float)(source as IEditableSoundSource).Track.ynzf.qrpm, (float)(source as IEditableSoundSource).Track.ynzf.qrpo);
+                referencePoint = new PointF((float)(source as IEditableSoundSource).Track.ynzf.X, (float)(source as IEditableSoundSource).Track.ynzf.Z);
             }
             // A reference point is drawn for external sources only when their owner is a line
             // array.
@@ -517,7 +517,7 @@ namespace Licensing
                 if (editable.IsReadOnly)
                 {
                     s4fm.Vector2 anchor = editable.Track.ynzf;
-                    DrawPinpoints(context, (from position in editable.Track.ynzd.tack select new s3.Point3D(position.qrpm, position.qrpn, position.qrpo)).ToArray(), editable.Track.ynyw, editable.Track.ynyy, PinPointModeMapper.ToPinPointMode(editable.Track.ynza), new s3.Point3D(anchor.qrpm, anchor.qrpn, anchor.qrpo));
+                    DrawPinpoints(context, (from position in editable.Track.ynzd.tack select new s3.Point3D(position.X, position.Y, position.Z)).ToArray(), editable.Track.ynyw, editable.Track.ynyy, PinPointModeMapper.ToPinPointMode(editable.Track.ynza), new s3.Point3D(anchor.X, anchor.Y, anchor.Z));
                 }
             }
             else if (source is ExternalSourceAdapter)
@@ -838,7 +838,7 @@ namespace Licensing
             }
             else if (source is ExternalSourceAdapter)
             {
-                paths = (source as ExternalSourceAdapter).GetLastElementPaths(source.End.qrpm, source.End.qrpn);
+                paths = (source as ExternalSourceAdapter).GetLastElementPaths(source.End.X, source.End.Y);
             }
             else
             {

@@ -749,35 +749,35 @@ namespace Licensing
 
 		public override double GetAreaMargin(IShapeModel model)
 		{
-			// Finds the edge point at position uxls measured from the zone centre across the depth
+			// Finds the edge point at position StartDistance measured from the zone centre across the depth
 			// Scale, with the half depth as the reference.
-			return Geometry - Geometry.dvvj*( Scale / 2 - model.uxls );
+			return Geometry - Geometry.dvvj*( Scale / 2 - model.StartDistance );
 		}
 
 		public override double GetAreaPadding(IShapeModel model)
 		{
-			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.uxls );
+			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.StartDistance );
 		}
 
 		public override double GetAreaStroke(IShapeModel model)
 		{
-			return Geometry - Geometry.dvvj*( Scale / 2 - model.uxlu );
+			return Geometry - Geometry.dvvj*( Scale / 2 - model.EndDistance );
 		}
 
 		public override double GetAreaTilt(IShapeModel model)
 		{
-			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.uxlu );
+			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.EndDistance );
 		}
 
         public override ICollection<CurveSegment> BuildRenderItems(IShapeModel model)
         {
 	        List<Point3D> points = new List<Point3D>();
-	        // Points 0 and 1 are the upper and lower offsets at uxls, and points 2 and 3 are the
-	        // same at uxlu; the two curves share points 1 and 2.
-	        points.Add( new Point3D( model.uxls, -GetUpperOffset(model.uxls), model.uxlt ) );
-	        points.Add( new Point3D( model.uxls, -GetLowerOffset(model.uxls), model.uxlt ) );
-	        points.Add( new Point3D( model.uxlu, -GetUpperOffset(model.uxlu), model.uxlv ) );
-	        points.Add( new Point3D( model.uxlu, -GetLowerOffset(model.uxlu), model.uxlv ) );
+	        // Points 0 and 1 are the upper and lower offsets at StartDistance, and points 2 and 3 are the
+	        // same at EndDistance; the two curves share points 1 and 2.
+	        points.Add( new Point3D( model.StartDistance, -GetUpperOffset(model.StartDistance), model.StartHeight ) );
+	        points.Add( new Point3D( model.StartDistance, -GetLowerOffset(model.StartDistance), model.StartHeight ) );
+	        points.Add( new Point3D( model.EndDistance, -GetUpperOffset(model.EndDistance), model.EndHeight ) );
+	        points.Add( new Point3D( model.EndDistance, -GetLowerOffset(model.EndDistance), model.EndHeight ) );
 
 	        return new List<CurveSegment>
 		        {

@@ -8,7 +8,7 @@ namespace Licensing
     /// </summary>
     public class SectionProvider : IResultProvider
     {
-        public ReportContentBase CreateSection(s4gvm.IPathSource pathSource, IReadyState readyState)
+        public ReportContentBase CreateSection(s4gvm.FilterBank pathSource, IReadyState readyState)
         {
             return new FilterInfoReport(pathSource, readyState);
         }

@@ -4,7 +4,7 @@ namespace Licensing
 	/// Holds one shared instance of each service, created at type initialisation and returned on
 	/// every call.
 	/// </summary>
-	internal static class ServiceRegistry
+	internal static class ServiceLocator
 	{
 		private static readonly s4fgi.GuiFactory firstService =
 			new s4fgwi.PrimaryService();
@@ -13,17 +13,17 @@ namespace Licensing
 		private static readonly s4gi.DialogFactoryBase thirdService =
 			new s4gwi.DialogFactory();
 
-		public static s4fgi.GuiFactory GetFirstService()
+		public static s4fgi.GuiFactory GetContainer()
 		{
 			return firstService;
 		}
 
-		public static s4gvg.ISecondaryService GetSecondService()
+		public static s4gvg.ISecondaryService GetUnitSettings()
 		{
 			return secondService;
 		}
 
-		public static s4gi.DialogFactoryBase GetThirdService()
+		public static s4gi.DialogFactoryBase GetCurrent()
 		{
 			return thirdService;
 		}

@@ -77,8 +77,8 @@ namespace Licensing
 
          double sector = zone.afwz.dvvl;
          var center = new s4co.Point2D(zone.Geometry, zone.Anchor2);
-         var inner = new s4co.Point2D(shape.uxmh, shape.uxmi);
-         var outer = new s4co.Point2D(shape.uxmj, shape.uxmk);
+         var inner = new s4co.Point2D(shape.StartDistance, shape.StartHeight);
+         var outer = new s4co.Point2D(shape.EndDistance, shape.EndHeight);
 
          double innerRadius = Math.Sqrt((inner.X - center.X) * (inner.X - center.X) + (inner.Y - center.Y) * (inner.Y - center.Y));
          double outerRadius = Math.Sqrt((outer.X - center.X) * (outer.X - center.X) + (outer.Y - center.Y) * (outer.Y - center.Y));

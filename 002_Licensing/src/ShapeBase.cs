@@ -7,7 +7,7 @@ using Persistence2;
 namespace Licensing {
     abstract
     class ShapeBase
-     : Persistence2.IPersistable, IInteractiveItem, ICanvasItem {
+     : IInteractiveItem, ICanvasItem {
   
        DraggableHandle anchor;
        public OffsetHandle Offset;
@@ -626,7 +626,7 @@ namespace Licensing {
        }
     }
 
-    class ScaleLimits : Persistence2.IPersistable {
+    class ScaleLimits {
        /// <summary>
        /// Static and writable, so a change affects every ScaleLimits created or reset afterwards.
        /// </summary>

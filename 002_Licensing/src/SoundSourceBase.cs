@@ -18,36 +18,48 @@ namespace Licensing
     internal abstract class SoundSourceBase : ShapeBase, ISoundSourceItem
     {
         /// <summary>The source's signal network (its filter sets, gains and delays).</summary>
-        protected ISoundProject patn;
+        protected ISoundProject soundProject;
 
         /// <summary>The calculation metrics (frequency grid, resolution) the source was made for.</summary>
-        protected IMetrics patm;
+        protected IMetrics metrics;
 
         /// <summary>The calculation and result settings of the source's inputs.</summary>
-        protected s4sin.SignalBuffer patr;
+        protected s4sin.SignalBuffer settings;
 
-        protected s4sin.SignalBuffer pats;
+        protected s4sin.SignalBuffer displaySettings;
 
         /// <summary>The loudspeaker project the source computes with.</summary>
-        protected s4sogll.Channel patt;
+        protected s4sogll.Channel soundSource;
 
         /// <summary>The processor that feeds the project into the network.</summary>
-        protected IAudioProject patx;
+        protected IAudioProject processor;
 
         /// <summary>The project-wide network the source belongs to.</summary>
-        protected GlobalNetwork patk;
+        protected GlobalNetwork network;
+
+        /// <summary>The calculation session of the source (its result sizes).</summary>
+        protected ISession editor;
+
+        /// <summary>The source's scope in the project network (its delays, Route).</summary>
+        protected IScope viewer;
 
         /// <summary>Guards the cached paths and the network against the calculation threads.</summary>
-        protected readonly ReaderWriterLockSlim pati = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
+        protected readonly ReaderWriterLockSlim sourceLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
-        /// <summary>The paths of the last BuildPaths call and the scale, offset and angle they were built for.</summary>
-        protected List<GraphicsPath> patl;
+        /// <summary>Guards the creation of the network (SetOrigin).</summary>
+        protected readonly object networkSyncRoot = new object();
 
-        protected double patu;
+        /// <summary>Guards the drawing of the coverage boundary against a configuration change.</summary>
+        protected readonly object syncRoot = new object();
 
-        protected double patv;
+        /// <summary>The paths of the last BuildPaths call and the offset and angle they were built for.</summary>
+        protected List<GraphicsPath> cachedPaths;
 
-        protected global::Geometry.Angle2 patw;
+        protected double cachedX;
+
+        protected double cachedY;
+
+        protected global::Geometry.Angle2 cachedAngle;
 
         /// <summary>Makes the transactions that copy settings between sources.</summary>
         protected readonly ITransactionFactory transactions;
@@ -63,7 +75,7 @@ namespace Licensing
         protected SoundSourceBase(IStyleInfo owner, GlobalNetwork network, ITransactionFactory transactions)
         {
             this.owner = owner;
-            patk = network;
+            this.network = network;
             this.transactions = transactions;
             Label = owner?.Caption;
         }
@@ -124,7 +136,7 @@ namespace Licensing
         }
 
         /// <summary>The loudspeaker project the source computes with.</summary>
-        public virtual s4sogll.Channel Project => patt;
+        public virtual s4sogll.Channel Project => soundSource;
 
         /// <summary>The objects of the source's project (its elements, placements and definitions).</summary>
         public virtual s4ob.ObjectExtent Extent => Project?.Parameters;
@@ -133,10 +145,10 @@ namespace Licensing
         public virtual s4sogll.TimedSample Origin => Extent?.GetCollection<s4sogll.TimedSample>().GetItems().FirstOrDefault();
 
         /// <summary>The source's signal network.</summary>
-        public virtual ISoundProject Session => patn;
+        public virtual ISoundProject Session => soundProject;
 
         /// <summary>The processor that feeds the source's project into its network.</summary>
-        public virtual IAudioProject Parent => patx;
+        public virtual IAudioProject Parent => processor;
 
         /// <summary>
         /// The top edge of the source's side view outline at its current position: the top of the
@@ -195,8 +207,8 @@ namespace Licensing
 
         public abstract double Duration { get; }
         public abstract string Label2 { get; }
-        /// <summary>The calculation and result settings of the source's inputs (patr).</summary>
-        public virtual s4sin.SignalBuffer Bounds => patr;
+        /// <summary>The calculation and result settings of the source's inputs (settings).</summary>
+        public virtual s4sin.SignalBuffer Bounds => settings;
 
         public abstract ThreadSafeDoubleList Route { get; }
         public abstract IEnumerable<s4sin.ConnectionRequest> Sources { get; }

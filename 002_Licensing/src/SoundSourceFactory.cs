@@ -8,12 +8,12 @@ namespace Licensing
     /// </summary>
     internal class SoundSourceFactory : IShapeFactory
     {
-        public IShapeModel hfsv(AudienceZone zone, string name, double x, double y, double width, double depth, Anchor anchor, bool flag)
+        public IShapeModel Create(AudienceZone zone, string name, double x, double y, double width, double depth, Anchor anchor, bool flag)
         {
             return new AreaComparer(zone, name, x, y, width, depth, anchor, flag);
         }
 
-        public IShapeModel hfsv(Persistence2.IValueStore store, string key, AudienceZone zone)
+        public IShapeModel Create(Persistence2.IValueStore store, string key, AudienceZone zone)
         {
             return new AreaComparer(store, key, zone);
         }

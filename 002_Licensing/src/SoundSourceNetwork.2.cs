@@ -40,7 +40,7 @@ namespace Licensing
 
         private readonly EventRunner.ObjectId id = new EventRunner.ObjectId();
         private s4sin.ChangeableGain maxPowerGain;
-        private Matrices.IPathSource veq;
+        private Matrices.FilterBank veq;
         private s4sin.ChangeableMatrix1xN inputMatrix;
         private readonly object syncRoot = new object();
         private List<IIndexer> indexers;
@@ -74,7 +74,7 @@ namespace Licensing
             project.ProjectChanged += OnProjectChanged;
             matrix = new SoundSourceMatrix(0, 0);
             matrix.Changed += OnMatrixChanged;
-            veq = new Matrices.IPathSource(new SignalProc.tfmd());
+            veq = new Matrices.FilterBank(new SignalProc.tfmd());
             inputMatrix = new s4sin.ChangeableMatrix1xN(0);
             filters = new s4sin.ProcessorArray<s4sin.ChangeableFilter>();
             filterTemplate = template;
@@ -121,7 +121,7 @@ namespace Licensing
             optSettings = (OptimizerSettings)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
             maxPowerGain = (s4sin.ChangeableGain)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
             inputMatrix = (s4sin.ChangeableMatrix1xN)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
-            veq = (Matrices.IPathSource)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
+            veq = (Matrices.FilterBank)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
             matrix = (SoundSourceMatrix)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
             filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
@@ -219,7 +219,7 @@ namespace Licensing
             }
         }
 
-        public Matrices.IPathSource Veq
+        public Matrices.FilterBank Veq
         {
             get
             {

@@ -137,7 +137,7 @@ namespace Licensing
         /// </summary>
         public s4sin.IProcessorList<s4sin.ChangeableDelay> Layers => delays.Items;
 
-        s4gvm.IPathSource ISoundProject.Timeline => network.Veq;
+        s4gvm.FilterBank ISoundProject.Timeline => network.Veq;
 
         SoundSourceNetwork.FilterMode ISoundProject.Mode { get => network.Mode; set => network.Mode = value; }
 

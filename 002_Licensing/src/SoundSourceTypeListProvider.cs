@@ -19,7 +19,7 @@ namespace Licensing
         /// <summary>
         /// Always returns a single-element list.
         /// </summary>
-        public IEnumerable<string> GetSoundSourceTypes(License license){
+        public IEnumerable<string> GetSoundSourceTypes(eaba.License license){
             return new List<string>
             {
                 this.soundSourceTypeMapper.oawh(license)

@@ -18,7 +18,7 @@ namespace Licensing
         /// <summary>
         /// The key "soundSourceType" is one of the dependencies that OrderedFlagUpdates ignores.
         /// </summary>
-        public ecwr GetSoundSourceType(License license){
+        public ecwr GetSoundSourceType(eaba.License license){
             string text=this.soundSourceTypeMapper.oawh(license);
             return new ecwr("soundSourceType", text);
         }

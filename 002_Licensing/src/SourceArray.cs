@@ -94,7 +94,7 @@ internal class SourceArray
             }
             EventRaiser.Raise(Changed, nameof(Position));
         }
-        get => new Point3D(soundSource.Position.qrpm, soundSource.Position.qrpn, soundSource.Position.qrpo);
+        get => new Point3D(soundSource.Position.X, soundSource.Position.Y, soundSource.Position.Z);
     }
 
     public double HorAngle
@@ -159,7 +159,7 @@ internal class SourceArray
             double delta = centered ? spacing * (boxCount - 1) * 0.5 : -spacing * (boxCount - 1) * 0.5;
             var offset = new Point3D(-delta * Math.Sin(theta), delta * Math.Cos(theta), 0);
 
-            soundSource.Position = new Vector32(soundSource.Position.qrpm + offset[0], soundSource.Position.qrpn + offset[1], soundSource.Position.qrpo);
+            soundSource.Position = new Vector32(soundSource.Position.X + offset[0], soundSource.Position.Y + offset[1], soundSource.Position.Z);
 
             UpdatePositions();
 

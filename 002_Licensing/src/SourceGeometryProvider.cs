@@ -5,9 +5,9 @@ namespace Licensing
     [Export]
     internal class SourceGeometryProvider : IShapeBuilder
     {
-        public s4gvm.pwhs GetSourceGeometry(IPanelModel panel)
+        public s4gvm.FilterBank GetSourceGeometry(IPanelModel panel)
         {
-            return ((ISoundSourceItem)panel.Tag).Session.woca;
+            return ((ISoundSourceItem)panel.Tag).Session.Timeline;
         }
     }
 }

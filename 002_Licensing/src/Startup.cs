@@ -37,18 +37,18 @@ namespace Licensing
 				Startup.SettingsResetPending = false;
 			}
 			ThemeManager.SetThemeLoader(new ThemeLoader());
-			MainForm.daxe = new ckxf(ApplicationInfo.nrkr().mfvk);
-			if (MainForm.daxe != null)
+			MainForm.Splash = new SplashForm(ActiveRendererProvider.GetRenderer().ProductIconFile);
+			if (MainForm.Splash != null)
 			{
-				MainForm.daxe.Show();
+				MainForm.Splash.Show();
 			}
 			UiDispatcher.CaptureUiContext();
 			Application.DoEvents();
-			if (MainForm.daxe != null)
+			if (MainForm.Splash != null)
 			{
-				MainForm.daxe.Visible = true;
+				MainForm.Splash.Visible = true;
 			}
-			ckwx.qaof();
+			StartupRegistrar.InitializeServices();
 			// The flag's setter is private and only this method sets it, always to false, so this
 			// block only runs if something else in the class sets it between the two checks.
 			if (Startup.SettingsResetPending)
@@ -65,7 +65,7 @@ namespace Licensing
 			{
 				// A DatabaseServiceException from building the main form skips Application.Run,
 				// but the splash is still closed and the handler removed.
-				StaticState.ActiveDocument = new MainForm(job);
+				StaticState.MainWindow = new MainForm(job);
 			}
 			catch (DatabaseServiceException)
 			{
@@ -73,12 +73,12 @@ namespace Licensing
 			}
 			if (flag)
 			{
-				Application.Run(StaticState.ActiveDocument);
+				Application.Run(StaticState.MainWindow);
 				StaticState.ResetAll();
 			}
-			if (MainForm.daxe != null)
+			if (MainForm.Splash != null)
 			{
-				MainForm.daxe.Close();
+				MainForm.Splash.Close();
 			}
 			// Pumps the message loop ten times over about 500 ms so the splash close and pending
 			// window messages are handled before shutdown.

@@ -36,6 +36,7 @@ namespace Licensing
         private static RiggingPanel rigging;
         private static LevelView levels;
         private static object activeSelection;
+        private static MoveOriginForm coordinateReadout;
         private static s4sy.IStandardQueryFactory queryFactory;
         /// <summary>
         /// Starts null, not DefaultCulture; only ResetAll sets the default culture.
@@ -152,6 +153,11 @@ namespace Licensing
             get => activeSelection;
             set => activeSelection = value;
         }
+        public static MoveOriginForm CoordinateReadout
+        {
+            get => coordinateReadout;
+            set => coordinateReadout = value;
+        }
         public static s4sy.IStandardQueryFactory QueryFactory
         {
             get => queryFactory;
@@ -195,6 +201,7 @@ namespace Licensing
             Rigging = null;
             Levels = null;
             ActiveSelection = null;
+            CoordinateReadout = null;
             QueryFactory = null;
             // Unlike the other members, the culture is reset to the default rather than to null,
             // so readers after a reset always get a culture name.

@@ -11,13 +11,13 @@ namespace Licensing
     /// </summary>
     internal class SystemDefinitionFilterData2 : ISystemDefinitionFilterData
     {
-        private readonly License genSystem;
+        private readonly eaba.License genSystem;
         private readonly s4sogll.psda transferFunctionExtractor;
         private readonly s4sogll.psdb signalConverter;
         private readonly List<IFilterSet> filterSets = new List<IFilterSet>();
 
         public SystemDefinitionFilterData2(
-            License genSystem,
+            eaba.License genSystem,
             s4sogll.psda extractTransferFunctionFromGenericFilterBank,
             s4sogll.psdb signalProcS3ToS4Converter
         )

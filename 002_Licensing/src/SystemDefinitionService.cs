@@ -263,14 +263,14 @@ namespace Licensing
             libraryItems.Clear();
         }
 
-        public static License GetOrParseDefinition(byte[] data)
+        public static eaba.License GetOrParseDefinition(byte[] data)
         {
-            License license = null;
+            eaba.License license = null;
 
             // Licenses are cached by the CRC-64 of the raw bytes; equal data is validated only
             // once.
             ulong key = Crc64Extensions.ComputeCrc64(data);
-            Optional<License> value = licenseCache.TryGet(key);
+            Optional<eaba.License> value = licenseCache.TryGet(key);
 
             // IsEmpty is true when the cache has no entry; only then is the data validated.
             if (value.IsEmpty)
@@ -322,7 +322,7 @@ namespace Licensing
         /// <summary>
         /// Shared across instances and threads without locking in this class.
         /// </summary>
-        private static readonly ConcurrentCache<ulong, License> licenseCache = new ConcurrentCache<ulong, License>();
+        private static readonly ConcurrentCache<ulong, eaba.License> licenseCache = new ConcurrentCache<ulong, eaba.License>();
         private static IDocumentStore current;
         private static IStandardQueryFactory sharedQueryFactory;
         private static ILocalServer sharedLocalServer;

@@ -148,9 +148,9 @@ namespace Licensing
             // A single point at the source position, used when no outline geometry applies.
             return new[]
                    {
-                       new Point3D( source.End.qrpm   // X
-                                  , source.End.qrpn   // Y
-                                  , source.End.qrpo ) // Z
+                       new Point3D( source.End.X   // X
+                                  , source.End.Y   // Y
+                                  , source.End.Z ) // Z
                    };
         }
 
@@ -251,7 +251,7 @@ namespace Licensing
             var offset          = source.Start;
 
             PositionConstraint translationOfPoints
-                = new PositionConstraint( new Point3D( positionOfPatch.qrpm, positionOfPatch.qrpn, positionOfPatch.qrpo ) );
+                = new PositionConstraint( new Point3D( positionOfPatch.X, positionOfPatch.Y, positionOfPatch.Z ) );
 
             return new ConnectorSource
                 (

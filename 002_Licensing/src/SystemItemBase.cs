@@ -89,9 +89,9 @@ namespace Licensing
             {
                 // Only the second parameter set's image is used; an empty array falls through to
                 // the colored placeholder.
-                if (license.Content.ParameterSets[1].ImageData.Length != 0)
+                if (license.Logo.Images[1].Data.Length != 0)
                 {
-                    MemoryStream memoryStream = new MemoryStream(license.Content.ParameterSets[1].ImageData);
+                    MemoryStream memoryStream = new MemoryStream(license.Logo.Images[1].Data);
                     // The decoded image is copied into a new Bitmap so the stream can be closed;
                     // GDI+ needs the source stream kept open for the life of a Bitmap built from
                     // it.
@@ -112,7 +112,7 @@ namespace Licensing
             // alpha byte.
             bitmap = new Bitmap(234, 60);
             Graphics graphics = Graphics.FromImage(bitmap);
-            using (SolidBrush brush = new SolidBrush(Color.FromArgb(license.ColorValue)))
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(license.BackgroundColor)))
             {
                 graphics.FillRectangle(brush, 0, 0, 235, 60 + 1);
             }

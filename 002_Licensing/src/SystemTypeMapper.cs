@@ -12,7 +12,7 @@ namespace Licensing
     public static class SystemTypeMapper
     {
         private static readonly BiDictionary<string, SystemDefinitionType> namesByType;
-        private static readonly BiDictionary<License.SourceTypeKind, SystemDefinitionType> typesByKind;
+        private static readonly BiDictionary<License.SystemKind, SystemDefinitionType> typesByKind;
         static SystemTypeMapper()
         {
             // "Unknown" is mapped explicitly so GetTypeName and ParseSystemType agree on the
@@ -20,7 +20,7 @@ namespace Licensing
             namesByType = new BiDictionary<string, SystemDefinitionType>() { { "Cluster", SystemDefinitionType.Cluster }, { "Line array", SystemDefinitionType.Linearray }, { "Loudspeaker", SystemDefinitionType.Loudspeaker }, { "Unknown", SystemDefinitionType.Unknown } };
 
             // Only three kinds are mapped; any other kind falls to Unknown in ToSystemType.
-            typesByKind = new BiDictionary<License.SourceTypeKind, SystemDefinitionType>() { { License.SourceTypeKind.Cluster, SystemDefinitionType.Cluster }, { License.SourceTypeKind.LineArray, SystemDefinitionType.Linearray }, { License.SourceTypeKind.Loudspeaker, SystemDefinitionType.Loudspeaker } };
+            typesByKind = new BiDictionary<License.SystemKind, SystemDefinitionType>() { { License.SystemKind.Cluster, SystemDefinitionType.Cluster }, { License.SystemKind.LineArray, SystemDefinitionType.Linearray }, { License.SystemKind.Loudspeaker, SystemDefinitionType.Loudspeaker } };
         }
 
         public static string GetTypeName(this SystemDefinitionType type)
@@ -44,7 +44,7 @@ namespace Licensing
             return namesByType.GetValue(name);
         }
 
-        public static SystemDefinitionType ToSystemType(License.SourceTypeKind kind)
+        public static SystemDefinitionType ToSystemType(License.SystemKind kind)
         {
             if (typesByKind.ContainsKey(kind))
             {

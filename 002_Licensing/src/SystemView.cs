@@ -19,9 +19,9 @@ namespace Licensing
 
         public override string NameText => SystemData.Name;
 
-        public override string ModelCode => SystemData.Model;
+        public override string ModelCode => SystemData.ModelName;
 
-        public override string VersionTag => SystemData.Version;
+        public override string VersionTag => SystemData.Version.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         public override string GroupTag => SystemData.Group;
 
@@ -224,11 +224,11 @@ namespace Licensing
 
         private void BuildDisplayColor()
         {
-            Color a = Color.FromArgb(this.SystemData.ColorValue);
+            Color a = Color.FromArgb(this.SystemData.BackgroundColor);
 
             // When the RGB part is nonzero the color is forced opaque, so a stored alpha of 0 does
             // not hide it; an all-zero RGB keeps the stored alpha.
-            if ((this.SystemData.ColorValue & 0x00ffffff) != 0)
+            if ((this.SystemData.BackgroundColor & 0x00ffffff) != 0)
             {
                 this.displayColor = Color.FromArgb(0xff, a.R, a.G, a.B);
             }

@@ -82,11 +82,11 @@ namespace Licensing
             }
             catch
             {
-                s4gi.MessageDialog dialog = ServiceLocator.aak().rfrb<s4gi.MessageDialog>();
-                dialog.ekpx = string.Format(Strings.ErrorWebsiteNotAvailable, WebsiteUrl);
-                dialog.ekpy = ShortProductVersion;
-                dialog.ekpw = s4gi.MessageIcon.Error;
-                dialog.ahvc();
+                s4gi.MessageBoxDialogBase dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
+                dialog.Text = string.Format(Strings.ErrorWebsiteNotAvailable, WebsiteUrl);
+                dialog.Caption = ShortProductVersion;
+                dialog.Icon = s4gi.MessageIconKind.Critical;
+                dialog.Show();
             }
         }
         /// <summary>

@@ -283,7 +283,7 @@ namespace Licensing
             SaveSettings();
             List<Sample> points = GetSelectedSamples();
 
-            ExportJob job = new ExportJob(new ExportInput(this.lineArray, points.ConvertAll(sample => new Point3D(sample.Coefficients.qrpm, sample.Coefficients.qrpn, sample.Coefficients.qrpo)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
+            ExportJob job = new ExportJob(new ExportInput(this.lineArray, points.ConvertAll(sample => new Point3D(sample.Coefficients.X, sample.Coefficients.Y, sample.Coefficients.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
 
             // The wait cursor is not reset if yexm throws.
             Cursor.Current = Cursors.WaitCursor;

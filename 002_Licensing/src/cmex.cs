@@ -1017,7 +1017,7 @@ namespace Licensing
 
     interface IShapeParser
     {
-        License ParseShape(byte[] data);
+        eaba.License ParseShape(byte[] data);
     }
 
     public interface ITextSource
@@ -1105,7 +1105,7 @@ namespace Licensing
         string CategoryTag { get; }
         IMediaInfo Source { get; }
         double Weight { get; }
-        License SystemData { get; }
+        eaba.License SystemData { get; }
     }
 
     /// <summary>
@@ -1245,6 +1245,7 @@ namespace Licensing
     {
         // Properties
         EventRunner.ObjectId Store { get; }
+        System.Guid Identifier { get; }
         double Area { get; }
         string Label { get; set; }
         bool IsEnabled { get; set; }
@@ -1301,7 +1302,7 @@ namespace Licensing
         /// <summary>
         /// Makes a copy of the area that belongs to the given zone.
         /// </summary>
-        IShapeModel CloneFor(AudienceZone zone);
+        IShapeModel Clone(AudienceZone zone);
 
         /// <summary>
         /// Yields the sample frames inside the given rectangle at the given resolution.

@@ -1,30 +1,28 @@
-namespace App.Rendering {
-using Math2;
-
-using Model;
+namespace s4dtd {
+using S4.Core;
 
 /// <summary>
-/// Labelled button entry with its own Handle. It starts disabled and stays so until IsEnabled is
+/// Labelled button entry (one input a target answers to) with its own id. It starts disabled and stays so until IsEnabled is
 /// set.
 /// </summary>
-public class Annotation
+public class ActionButton
 {
-    private readonly Handle id;
+    private readonly ObjectId id;
     private readonly string label;
-    private readonly ButtonAction buttonAction;
+    private readonly ActionKind buttonAction;
     private bool isEnabled;
 
-    public Annotation(string label, ButtonAction buttonAction)
+    public ActionButton(string label, ActionKind buttonAction)
     {
-        // Every instance creates a fresh Handle, so two annotations never share an Id even when
+        // Every instance creates a fresh id, so two annotations never share an Id even when
         // their labels match.
-        id = new Handle();
+        id = new ObjectId();
         this.label = label;
         this.buttonAction = buttonAction;
         this.isEnabled = false;
     }
 
-    public Handle Id
+    public ObjectId Id
     {
         get
         {
@@ -32,7 +30,7 @@ public class Annotation
         }
     }
 
-    public string Label
+    public string Name
     {
         get
         {
@@ -40,7 +38,7 @@ public class Annotation
         }
     }
 
-    public ButtonAction ButtonAction
+    public ActionKind Kind
     {
         get
         {

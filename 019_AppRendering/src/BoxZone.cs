@@ -1,23 +1,25 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
 using System.Collections.Generic;
-using Math2;
+using Geometry;
+using S4.Core;
+using s4dtg;
 
 /// <summary>
 /// Rectangular hit zone: Apply returns how far a point lies outside Bounds on each axis, and zero
 /// on an axis where it lies within the range.
 /// </summary>
-public class BoxZone : IEditTransform
+public class CellLayout : Curve
 {
     #region Attributes
     private double scale;
-    private Shapes.Bounds bounds;
-    private Model.LengthUnit minUnit;
-    private Model.LengthUnit kind;
+    private BoundingBox bounds;
+    private Alignment2 minUnit;
+    private Alignment2 kind;
     private Action changed;
     #endregion
     #region Constructor
-    public BoxZone(Shapes.Bounds bounds, Model.LengthUnit minUnit, double scale, Model.LengthUnit kind)
+    public CellLayout(BoundingBox bounds, Alignment2 minUnit, double scale, Alignment2 kind)
     {
         this.minUnit = minUnit;
         this.kind = kind;
@@ -29,7 +31,7 @@ public class BoxZone : IEditTransform
     #region Properties
 
     /// <inheritdoc />
-    public Model.LengthUnit MinUnit
+    public Alignment2 Priority
     {
         get
         {
@@ -38,12 +40,12 @@ public class BoxZone : IEditTransform
         set
         {
             minUnit = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
     /// <inheritdoc />
-    public Model.LengthUnit Kind
+    public Alignment2 Kind
     {
         get
         {
@@ -52,12 +54,12 @@ public class BoxZone : IEditTransform
         set
         {
             kind = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
     /// <inheritdoc />
-    public double Scale
+    public double Angle
     {
         get
         {
@@ -66,7 +68,7 @@ public class BoxZone : IEditTransform
         set
         {
             scale = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
     #endregion
@@ -108,7 +110,7 @@ public class BoxZone : IEditTransform
     }
 
     /// <inheritdoc />
-    public Vector Apply(Vector point)
+    public Point2D Transform(Point2D point)
     {
         double x;
 
@@ -128,13 +130,13 @@ public class BoxZone : IEditTransform
         else
             y = 0;
 
-        return new Vector(x, y);
+        return new Point2D(x, y);
     }
 
     /// <summary>
     ///     Returns or defines the rectangle being hit by this instance.
     /// </summary>
-    public Shapes.Bounds Bounds
+    public BoundingBox Bounds
     {
         get
         {
@@ -143,7 +145,7 @@ public class BoxZone : IEditTransform
         set
         {
             bounds = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 }

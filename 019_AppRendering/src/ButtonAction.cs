@@ -1,4 +1,4 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
@@ -6,19 +6,19 @@ namespace App.Rendering
     #endregion
 
     /// <summary>
-    /// Maps handles to the button and phase that trigger them.
+    /// Maps handles to the button and phase that trigger them (002's names where it calls them).
     /// </summary>
-    public enum ButtonAction
+    public enum ActionKind
     {
-        LeftDown,
+        LeftClick,
         MiddleDown,
-        RightDown,
-        ExtraDown1,
-        ExtraDown2,
+        RightClick,
+        WheelUp,
+        WheelDown,
         LeftUp,
-        MiddleUp,
-        Click,
-        LeftHandle,
+        RightButtonMenu,
+        Hover,
+        LeftDrag,
         MiddleHandle,
         RightHandle,
     }

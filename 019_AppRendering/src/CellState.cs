@@ -1,46 +1,44 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
 using System.Collections.Generic;
-
-using Math2;
-
-using Model;
+using S4.Core;
+using s4dtg;
 
 /// <summary>
-/// Mutable per-cell record of the input gesture in progress: pressed buttons, the current action,
-/// the node and target being edited, and the start and current pointer positions.
+/// Mutable per-cell record of the input gesture in progress: the selected depths, snapping, the
+/// current action, the node and target being edited, and the world and screen pointer positions.
 /// </summary>
 public class CellState
 {
     #region Attributes
     private SortedSet<int>                      buttons;
     private Boolean                             isIdle;
-    private InputAction                         currentAction;
-    private IEditNode                           node;
-    private IEditTarget                         target;
-    private Vector                              startPoint;
-    private Vector                              currentPoint;
+    private EventClickMouseButton               currentAction;
+    private IGridNode                           node;
+    private ICellBehavior                       target;
+    private Point2D                             startPoint;
+    private Point2D                             currentPoint;
     private Boolean                             isActive;
     #endregion
 
     #region Constructor
     internal CellState()
     {
-        // SortedSet keeps button ids unique and in order, so pressing the same button twice is
+        // SortedSet keeps the depths unique and in order, so selecting the same depth twice is
         // recorded once.
-        Buttons = new SortedSet<int>();
-        IsIdle = true;
-        CurrentAction = InputAction.None;
+        SelectedIds = new SortedSet<int>();
+        SnapEnabled = true;
+        CurrentAction = EventClickMouseButton.None;
         // Far-off coordinates act as "no position yet", so no real pointer location is mistaken
         // for a start point.
-        StartPoint = new Vector(-1E100, -1E100);
-        CurrentPoint = new Vector(-1E100, -1E100);
-        IsActive = false;
+        WorldPosition = new Point2D(-1E100, -1E100);
+        ScreenPosition = new Point2D(-1E100, -1E100);
+        PointerActive = false;
     }
     #endregion
 
     #region Properties
-    public SortedSet<int> Buttons
+    public SortedSet<int> SelectedIds
     {
         get
         {
@@ -53,7 +51,7 @@ public class CellState
     }
     #endregion
     #region Properties
-    public Boolean IsIdle
+    public Boolean SnapEnabled
     {
         get
         {
@@ -66,7 +64,7 @@ public class CellState
     }
     #endregion
 
-    public InputAction CurrentAction
+    public EventClickMouseButton CurrentAction
     {
         get
         {
@@ -78,7 +76,7 @@ public class CellState
         }
     }
 
-    public IEditNode Node
+    public IGridNode CurrentNode
     {
         get
         {
@@ -90,7 +88,7 @@ public class CellState
         }
     }
 
-    public IEditTarget Target
+    public ICellBehavior CurrentTarget
     {
         get
         {
@@ -102,7 +100,7 @@ public class CellState
         }
     }
 
-    public Vector StartPoint
+    public Point2D WorldPosition
     {
         get
         {
@@ -114,7 +112,7 @@ public class CellState
         }
     }
 
-    public Vector CurrentPoint
+    public Point2D ScreenPosition
     {
         get
         {
@@ -126,7 +124,7 @@ public class CellState
         }
     }
 
-    public Boolean IsActive
+    public Boolean PointerActive
     {
         get
         {

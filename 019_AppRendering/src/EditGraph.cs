@@ -1,10 +1,8 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Model;
-    using global::Geometry;
+    using S4.Core;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -19,8 +17,8 @@ namespace App.Rendering
     {
         #region Declarations
 
-        private readonly Dictionary<Handle, Tuple<IEditNode, ZoneNode>> nodes = new Dictionary<Handle, Tuple<IEditNode, ZoneNode>>();
-        private Action<Handle> objectChanged;
+        private readonly Dictionary<ObjectId, Tuple<IGridNode, ZoneNode>> nodes = new Dictionary<ObjectId, Tuple<IGridNode, ZoneNode>>();
+        private Action<ObjectId> objectChanged;
         private Double scaleX = 1;
         private Double scaleY = 1;
 
@@ -32,20 +30,20 @@ namespace App.Rendering
         /// Walks the tree depth first, parent before children, so each child's zone is created with
         /// its parent's zone already built; the flat list is in pre-order.
         /// </summary>
-        private static List<Tuple<IEditNode, ZoneNode>> BuildZones(IEditNode node, List<Tuple<IEditNode, ZoneNode>> result = null, ZoneNode parent = null)
+        private static List<Tuple<IGridNode, ZoneNode>> BuildZones(IGridNode node, List<Tuple<IGridNode, ZoneNode>> result = null, ZoneNode parent = null)
         {
             if (result == null)
             {
-                result = new List<Tuple<IEditNode, ZoneNode>>();
+                result = new List<Tuple<IGridNode, ZoneNode>>();
             }
 
             ZoneNode zone = new ZoneNode(node, parent);
 
-            Tuple<IEditNode, ZoneNode> entry = new Tuple<IEditNode, ZoneNode>(node, zone);
+            Tuple<IGridNode, ZoneNode> entry = new Tuple<IGridNode, ZoneNode>(node, zone);
 
             result.Add(entry);
 
-            foreach (IEditNode child in node.Children)
+            foreach (IGridNode child in node.Children)
             {
                 BuildZones(child, result, zone);
             }
@@ -57,16 +55,16 @@ namespace App.Rendering
         /// Collects the Id of a node and all its descendants in pre-order; the same order
         /// BuildZones produces.
         /// </summary>
-        private static List<Handle> CollectIds(IEditNode node, List<Handle> result = null)
+        private static List<ObjectId> CollectIds(IGridNode node, List<ObjectId> result = null)
         {
             if (result == null)
             {
-                result = new List<Handle>();
+                result = new List<ObjectId>();
             }
 
             result.Add(node.Id);
 
-            foreach (IEditNode child in node.Children)
+            foreach (IGridNode child in node.Children)
             {
                 CollectIds(child, result);
             }
@@ -78,17 +76,17 @@ namespace App.Rendering
         /// Tests every registered node, not only roots, and keeps only nodes with at least one zone
         /// under the point; an empty list means nothing was hit.
         /// </summary>
-        private List<Tuple<IEditNode, Dictionary<Handle, IEditTarget>>> FindHits(Vector point)
+        private List<Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>> FindHits(Point2D point)
         {
-            List<Tuple<IEditNode, Dictionary<Handle, IEditTarget>>> hits = new List<Tuple<IEditNode, Dictionary<Handle, IEditTarget>>>();
+            List<Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>> hits = new List<Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>>();
 
-            foreach (Tuple<IEditNode, ZoneNode> entry in this.nodes.Values)
+            foreach (Tuple<IGridNode, ZoneNode> entry in this.nodes.Values)
             {
-                Dictionary<Handle, IEditTarget> zones = entry.Item2.FindZones(point, this.scaleX, this.scaleY);
+                Dictionary<ObjectId, ICellBehavior> zones = entry.Item2.FindZones(point, this.scaleX, this.scaleY);
 
                 if (zones.Count > 0)
                 {
-                    Tuple<IEditNode, Dictionary<Handle, IEditTarget>> hit = new Tuple<IEditNode, Dictionary<Handle, IEditTarget>>(entry.Item1, zones);
+                    Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>> hit = new Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>(entry.Item1, zones);
 
                     hits.Add(hit);
                 }
@@ -101,16 +99,16 @@ namespace App.Rendering
         /// A duplicate Id throws before any handler is attached, so a failed add leaves no dangling
         /// subscriptions.
         /// </summary>
-        private void Register(Tuple<IEditNode, ZoneNode> entry)
+        private void Register(Tuple<IGridNode, ZoneNode> entry)
         {
             if (this.nodes.ContainsKey(entry.Item1.Id))
             {
                 throw new Exception("IEditObj2D with Id " + entry.Item1.Id + " can't be added because it is allready present.");
             }
 
-            entry.Item1.Moving += this.OnNodeMoving;
-            entry.Item1.Moved += OnNodeMoved;
-            entry.Item1.Resized += OnNodeResized;
+            entry.Item1.ToolsChanged += this.OnNodeMoving;
+            entry.Item1.EnabledChanged += OnNodeMoved;
+            entry.Item1.Updated += OnNodeResized;
 
             entry.Item1.ChildrenAdded += this.OnChildrenAdded;
             entry.Item1.ChildrenRemoved += OnChildrenRemoved;
@@ -118,7 +116,7 @@ namespace App.Rendering
             this.nodes.Add(entry.Item1.Id, entry);
         }
 
-        private void Unregister(Handle id)
+        private void Unregister(ObjectId id)
         {
             if (!this.nodes.ContainsKey(id))
             {
@@ -129,11 +127,11 @@ namespace App.Rendering
             // looked up by Id.
             this.nodes[id].Item2.Detach();
 
-            IEditNode node = this.nodes[id].Item1;
+            IGridNode node = this.nodes[id].Item1;
 
-            node.Moving -= this.OnNodeMoving;
-            node.Moved -= OnNodeMoved;
-            node.Resized -= OnNodeResized;
+            node.ToolsChanged -= this.OnNodeMoving;
+            node.EnabledChanged -= OnNodeMoved;
+            node.Updated -= OnNodeResized;
 
             node.ChildrenAdded -= this.OnChildrenAdded;
             node.ChildrenRemoved -= OnChildrenRemoved;
@@ -146,19 +144,19 @@ namespace App.Rendering
         }
 
         /// <summary>
-        /// Moving and Resized rebuild the zone; Moved only refreshes its enabled flag.
+        /// ToolsChanged and Updated rebuild the zone; EnabledChanged only refreshes its enabled flag.
         /// </summary>
-        private void OnNodeMoving(IEditNode node)
+        private void OnNodeMoving(IGridNode node)
         {
             this.nodes[node.Id].Item2.Refresh();
         }
 
-        private void OnNodeMoved(IEditNode node)
+        private void OnNodeMoved(IGridNode node)
         {
             this.nodes[node.Id].Item2.RefreshEnabled();
         }
 
-        private void OnNodeResized(IEditNode node)
+        private void OnNodeResized(IGridNode node)
         {
             this.nodes[node.Id].Item2.Refresh();
         }
@@ -167,60 +165,60 @@ namespace App.Rendering
         /// New children are registered under the parent's existing zone, so the parent must already
         /// be registered or the lookup throws.
         /// </summary>
-        private void OnChildrenAdded(IEditNode parent, ICollection<IEditNode> children)
+        private void OnChildrenAdded(IGridNode parent, ICollection<IGridNode> children)
         {
-            foreach (IEditNode child in children)
+            foreach (IGridNode child in children)
             {
-                List<Tuple<IEditNode, ZoneNode>> entries = BuildZones(child, null, this.nodes[parent.Id].Item2);
+                List<Tuple<IGridNode, ZoneNode>> entries = BuildZones(child, null, this.nodes[parent.Id].Item2);
 
-                foreach (Tuple<IEditNode, ZoneNode> entry in entries)
+                foreach (Tuple<IGridNode, ZoneNode> entry in entries)
                 {
                     this.Register(entry);
                 }
             }
         }
 
-        private void OnChildrenRemoved(IEditNode parent, ICollection<IEditNode> children)
+        private void OnChildrenRemoved(IGridNode parent, ICollection<IGridNode> children)
         {
-            foreach (IEditNode child in children)
+            foreach (IGridNode child in children)
             {
-                List<Handle> ids = CollectIds(child);
+                List<ObjectId> ids = CollectIds(child);
 
-                foreach (Handle id in ids)
+                foreach (ObjectId id in ids)
                 {
                     this.Unregister(id);
                 }
             }
         }
 
-        private void RaiseObjectChanged(Handle id)
+        private void RaiseObjectChanged(ObjectId id)
         {
-            EventUtil.Raise(this.objectChanged, id);
+            EventRaiser.Raise(this.objectChanged, id);
         }
 
         /// <summary>
-        /// Keeps the hit with the greatest Depth; on equal depth the first one met stays, so ties
+        /// Keeps the hit with the greatest Level; on equal depth the first one met stays, so ties
         /// follow dictionary enumeration order. Returns null when nothing matches.
         /// </summary>
-        private static Tuple<IEditNode, IEditTarget> SelectTopmost(IEnumerable<Tuple<IEditNode, Dictionary<Handle, IEditTarget>>> hits, SortedSet<Int32> depths, Boolean allDepths)
+        private static Tuple<IGridNode, ICellBehavior> SelectTopmost(IEnumerable<Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>> hits, SortedSet<Int32> depths, Boolean allDepths)
         {
-            Tuple<IEditNode, IEditTarget> best = null;
+            Tuple<IGridNode, ICellBehavior> best = null;
 
-            foreach (Tuple<IEditNode, Dictionary<Handle, IEditTarget>> hit in hits)
+            foreach (Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>> hit in hits)
             {
-                // allDepths ignores the depth filter entirely; otherwise only hits whose Depth is
+                // allDepths ignores the depth filter entirely; otherwise only hits whose Level is
                 // in the set count.
-                if (allDepths || depths.Contains(hit.Item1.Depth))
+                if (allDepths || depths.Contains(hit.Item1.Level))
                 {
-                    foreach (IEditTarget target in hit.Item2.Values)
+                    foreach (ICellBehavior target in hit.Item2.Values)
                     {
                         if (best == null)
                         {
-                            best = new Tuple<IEditNode, IEditTarget>(hit.Item1, target);
+                            best = new Tuple<IGridNode, ICellBehavior>(hit.Item1, target);
                         }
-                        else if (hit.Item1.Depth > best.Item1.Depth)
+                        else if (hit.Item1.Level > best.Item1.Level)
                         {
-                            best = new Tuple<IEditNode, IEditTarget>(hit.Item1, target);
+                            best = new Tuple<IGridNode, ICellBehavior>(hit.Item1, target);
                         }
                     }
                 }
@@ -233,11 +231,11 @@ namespace App.Rendering
 
         #region Public Methods
 
-        public void AddTree(IEditNode node)
+        public void AddTree(IGridNode node)
         {
-            List<Tuple<IEditNode, ZoneNode>> entries = BuildZones(node);
+            List<Tuple<IGridNode, ZoneNode>> entries = BuildZones(node);
 
-            foreach (Tuple<IEditNode, ZoneNode> entry in entries)
+            foreach (Tuple<IGridNode, ZoneNode> entry in entries)
             {
                 this.Register(entry);
             }
@@ -247,11 +245,11 @@ namespace App.Rendering
         /// Throws if the Id is not registered. The whole subtree is removed, each node raising
         /// ObjectChanged in turn.
         /// </summary>
-        public void RemoveTree(Handle id)
+        public void RemoveTree(ObjectId id)
         {
-            List<Handle> ids = CollectIds(this.nodes[id].Item1);
+            List<ObjectId> ids = CollectIds(this.nodes[id].Item1);
 
-            foreach (Handle childId in ids)
+            foreach (ObjectId childId in ids)
             {
                 this.Unregister(childId);
             }
@@ -266,23 +264,23 @@ namespace App.Rendering
         /// <summary>
         /// Returns null when no zone is under the position or no hit passes the depth filter.
         /// </summary>
-        public Tuple<IEditNode, IEditTarget> PickAt(SortedSet<Int32> depths, Boolean allDepths, Vector position)
+        public Tuple<IGridNode, ICellBehavior> PickAt(SortedSet<Int32> depths, Boolean allDepths, Point2D position)
         {
-            List<Tuple<IEditNode, Dictionary<Handle, IEditTarget>>> hits = this.FindHits(position);
+            List<Tuple<IGridNode, Dictionary<ObjectId, ICellBehavior>>> hits = this.FindHits(position);
 
             return SelectTopmost(hits, depths, allDepths);
         }
 
-        public Vector ToLocal(Handle id, Vector point)
+        public Point2D ToLocal(ObjectId id, Point2D point)
         {
-            return this.nodes[id].Item2.Transform.ToLocal(point);
+            return this.nodes[id].Item2.MapPoint(point);
         }
 
         #endregion
 
         #region Events
 
-        public event Action<Handle> ObjectChanged
+        public event Action<ObjectId> ObjectChanged
         {
             add => this.objectChanged += value;
             remove => this.objectChanged -= value;

@@ -1,11 +1,10 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Model;
-    using S4.Core.Data.Objects;
-    using global::Geometry;
+    using Agents;
+    using S4.Core;
+    using s4dtg;
     using System;
 
     #endregion
@@ -13,27 +12,27 @@ namespace App.Rendering
     /// <summary>
     /// Base of the edit modes; every input hook does nothing unless a mode overrides it.
     /// </summary>
-    internal abstract class EditState : StateBase
+    internal abstract class EditState : State
     {
         #region Virtual Methods
 
-        public virtual void OnPointerDown(InputAction input) { }
+        public virtual void OnPointerDown(EventClickMouseButton input) { }
 
-        public virtual void OnPointerUp(InputAction input) { }
+        public virtual void OnPointerUp(EventClickMouseButton input) { }
 
-        public virtual void OnPointerClick(InputAction input) { }
+        public virtual void OnPointerClick(EventClickMouseButton input) { }
 
         public virtual void OnCancel() { }
 
-        public virtual void OnDrag(Vector position, Vector screenPosition) { }
+        public virtual void OnDrag(Point2D position, Point2D screenPosition) { }
 
         public virtual void OnEscape() { }
 
-        public virtual void OnObjectRemoved(Handle id) { }
+        public virtual void OnObjectRemoved(ObjectId id) { }
 
-        public virtual Boolean TryGetSelection(out SelectionInfo selection) { selection = null; return false; }
+        public virtual Boolean TryGetSelection(out ChangeLogBase selection) { selection = null; return false; }
 
-        public virtual void OnObjectChanged(Handle id) { }
+        public virtual void OnObjectChanged(ObjectId id) { }
 
         #endregion
     }

@@ -1,8 +1,8 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
+    using S4.Core;
     using System;
     using System.Collections.Generic;
 
@@ -13,20 +13,20 @@ namespace App.Rendering
     /// </summary>
     internal interface IEditEngine
     {
-        void AddTree(IEditNode node);
+        void AddTree(IGridNode node);
 
-        void RemoveTree(Handle id);
+        void RemoveTree(ObjectId id);
 
         #region Events
 
-        event Action<Handle> ObjectChanged;
+        event Action<ObjectId> ObjectChanged;
 
         #endregion
 
         void SetScale(Double scaleX, Double scaleY);
 
-        Tuple<IEditNode, IEditTarget> PickAt(SortedSet<Int32> depths, Boolean allDepths, Vector position);
+        Tuple<IGridNode, ICellBehavior> PickAt(SortedSet<Int32> depths, Boolean allDepths, Point2D position);
 
-        Vector ToLocal(Handle id, Vector point);
+        Point2D ToLocal(ObjectId id, Point2D point);
     }
 }

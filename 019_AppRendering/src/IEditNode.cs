@@ -1,40 +1,40 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Shapes;
+    using Geometry;
+    using S4.Core;
     using System;
     using System.Collections.Generic;
 
     #endregion
 
     /// <summary>
-    /// An editable shape in a tree; Depth orders picking, higher being on top.
+    /// An editable shape in a tree (002's edit nodes, handles and grid cells); Level orders picking, higher being on top.
     /// </summary>
-    public interface IEditNode
+    public interface IGridNode
     {
-        Handle Id { get; }
+        ObjectId Id { get; }
 
-        Int32 Depth { get; }
+        Int32 Level { get; }
 
-        Boolean IsLocked { get; }
+        Boolean IsEnabled { get; }
 
-        ICollection<IEditTarget> Targets { get; }
+        ICollection<ICellBehavior> Tools { get; }
 
-        Reachability Shape { get; }
+        LayoutEngine Layout { get; }
 
-        ICollection<IEditNode> Children { get; }
+        ICollection<IGridNode> Children { get; }
 
         #region Events
 
-        event Action<IEditNode> Created;
-        event Action<IEditNode> Moving;
-        event Action<IEditNode> Moved;
-        event Action<IEditNode> Resizing;
-        event Action<IEditNode> Resized;
-        event Action<IEditNode, ICollection<IEditNode>> ChildrenAdded;
-        event Action<IEditNode, ICollection<IEditNode>> ChildrenRemoved;
+        event Action<IGridNode> Changed;
+        event Action<IGridNode> ToolsChanged;
+        event Action<IGridNode> EnabledChanged;
+        event Action<IGridNode> LevelChanged;
+        event Action<IGridNode> Updated;
+        event Action<IGridNode, ICollection<IGridNode>> ChildrenAdded;
+        event Action<IGridNode, ICollection<IGridNode>> ChildrenRemoved;
 
         #endregion
     }

@@ -1,35 +1,35 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Model;
+    using S4.Core;
+    using s4dtg;
     using System.Collections.Generic;
 
     #endregion
 
     /// <summary>
-    /// Receives handle interactions; every point passed in is already in the node's local
-    /// coordinates.
+    /// Receives handle interactions (002's tools, 020's EditToolBase); every point passed in is
+    /// already in the node's local coordinates.
     /// </summary>
-    public interface IEditTarget
+    public interface ICellBehavior
     {
-        Handle Id { get; }
+        ObjectId Context { get; }
 
-        IEditTransform Transform { get; }
+        Curve Frame { get; }
 
-        ICollection<Annotation> Handles { get; }
+        ICollection<ActionButton> EditModes { get; }
 
-        SelectionInfo CurrentSelection { get; }
+        ChangeLogBase Session { get; }
 
-        void Attach(Handle handle, Vector point);
-        void Hover(Handle handle, Vector point);
-        void BeginHandleDrag(Handle handle, Vector point);
-        void EndHandleDrag(Handle handle, Vector point);
-        void ClearHandle(Handle handle, Vector point);
-        void UpdateBounds(Handle handle, Vector point);
-        void BeginScale(Handle handle, Vector point);
-        void EndScale(Handle handle, Vector point);
-        void RemoveFrom(Handle handle);
+        void OnPressed(ObjectId handle, Point2D point);
+        void OnReleased(ObjectId handle, Point2D point);
+        void OnEntered(ObjectId handle, Point2D point);
+        void OnMoved(ObjectId handle, Point2D point);
+        void OnLeft(ObjectId handle, Point2D point);
+        void OnDragStarted(ObjectId handle, Point2D point);
+        void OnDragged(ObjectId handle, Point2D point);
+        void OnDragEnded(ObjectId handle, Point2D point);
+        void OnActivated(ObjectId handle);
     }
 }

@@ -1,23 +1,27 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Model;
+    using S4.Core;
+    using s4dtg;
     using System;
 
     #endregion
 
     /// <summary>
-    /// A node's coordinate transform and its unit.
+    /// Where a target takes input (a hit zone): Transform gives the offset of a point, in the unit
+    /// Priority names, from the zone, zero on it; the offset, turned into the unit Kind names, hits
+    /// when it is no longer than the tolerance Angle. Changed tells that the zone changed.
     /// </summary>
-    public interface IEditTransform
+    public interface Curve
     {
-        Double Scale { get; }
+        Double Angle { get; }
 
-        LengthUnit Kind { get; }
+        Alignment2 Priority { get; }
+
+        Alignment2 Kind { get; }
 
         event Action Changed;
-        Vector Apply(Vector point);
+        Point2D Transform(Point2D point);
     }
 }

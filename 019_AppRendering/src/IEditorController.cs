@@ -1,8 +1,8 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
+    using S4.Core;
     using System;
     using System.Collections.Generic;
 
@@ -11,20 +11,21 @@ namespace App.Rendering
     /// <summary>
     /// Public editor surface for selection, snapping, nodes and tools.
     /// </summary>
-    public interface IEditorController
+    public interface IVisualCollection
     {
         void SelectIndex(Int32 id);
 
         void DeselectIndex(Int32 id);
 
-        Boolean SnapEnabled { get; set; }
+        /// <summary>Targets of every depth can be picked, not only those of the selected ones.</summary>
+        Boolean IsEnabled { get; set; }
 
-        SortedSet<Int32> SelectedIds { get; }
+        SortedSet<Int32> SelectedIndices { get; }
 
-        void AddNodes(IEnumerable<IEditNode> nodes);
+        void AddNodes(IEnumerable<IGridNode> nodes);
 
-        void RemoveNodeIds(IEnumerable<Handle> ids);
+        void RemoveNodes(IEnumerable<ObjectId> ids);
 
-        ITool Tools { get; }
+        IGridContext Context { get; }
     }
 }

@@ -1,8 +1,7 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using global::Geometry;
 
     #endregion
 

@@ -1,23 +1,23 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Model;
+    using s4dtg;
     using System;
 
     #endregion
 
     /// <summary>
-    /// Tool registry that reports activation changes.
+    /// Tool registry that reports activation changes (the keys held down in a view).
     /// </summary>
-    public interface ITool
+    public interface IGridContext
     {
-        Boolean TryActivate(ToolInfo tool);
+        Boolean TryActivate(KeyCode tool);
 
         #region Events
 
-        event Action<ToolInfo> Activated;
-        event Action<ToolInfo> Deactivated;
+        event Action<KeyCode> Activated;
+        event Action<KeyCode> Deactivated;
 
         #endregion
 

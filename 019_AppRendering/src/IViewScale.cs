@@ -1,4 +1,4 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 

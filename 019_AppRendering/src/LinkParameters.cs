@@ -1,5 +1,4 @@
-namespace App.Rendering {
-using Units;
+namespace s4dtd {
 
 /// <summary>
 /// Holds the move, scale, select and hover states as one set. There are no defaults, so each stays

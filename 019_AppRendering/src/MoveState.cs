@@ -1,8 +1,8 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
+    using S4.Core;
     using System;
 
     #endregion
@@ -46,14 +46,14 @@ namespace App.Rendering
             }
         }
 
-        public override void Exit() { }
+        public override void Resume() { }
 
-        public override void OnObjectRemoved(Handle id)
+        public override void OnObjectRemoved(ObjectId id)
         {
-            this.state.CurrentTarget.RemoveFrom(id);
+            this.state.CurrentTarget.OnActivated(id);
         }
 
-        public override void OnDrag(Vector position, Vector screenPosition)
+        public override void OnDrag(Point2D position, Point2D screenPosition)
         {
             this.state.PointerActive = true;
 
@@ -73,7 +73,7 @@ namespace App.Rendering
         /// </summary>
         private void PickTarget()
         {
-            Tuple<IEditNode, IEditTarget> hit = this.graph.PickAt(this.state.SelectedIds, this.state.SnapEnabled, this.state.WorldPosition);
+            Tuple<IGridNode, ICellBehavior> hit = this.graph.PickAt(this.state.SelectedIds, this.state.SnapEnabled, this.state.WorldPosition);
 
             if (hit == null)
             {
@@ -82,7 +82,7 @@ namespace App.Rendering
 
             // A target without handles gives nothing to interact with, so the mode stays
             // unchanged.
-            if (hit.Item2.Handles.Count <= 0)
+            if (hit.Item2.EditModes.Count <= 0)
             {
                 return;
             }
@@ -90,7 +90,7 @@ namespace App.Rendering
             this.state.CurrentNode = hit.Item1;
             this.state.CurrentTarget = hit.Item2;
 
-            this.ChangeState(this.states.SelectState);
+            this.RaiseFinished(this.states.SelectState);
         }
 
         #endregion

@@ -1,27 +1,25 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
-using Math2;
-
-using Units;
-using Model;
+using S4.Core;
+using s4dtg;
 
 /// <summary>
 /// Circular hit zone: Apply returns the offset from the nearest point on the circle of the given
 /// radius around Center, or zero when the point lies inside it.
 /// </summary>
-public class RadialZone : IEditTransform
+public class PointMarker : Curve
 {
     #region Attributes
     private double scale;
-    private Vector center;
+    private Point2D center;
     private double radius;
-    private LengthUnit unit;
-    private LengthUnit kind;
+    private Alignment2 unit;
+    private Alignment2 kind;
     private Action changed;
     #endregion
 
     #region Constructor
-    public RadialZone(Vector center, double radius, LengthUnit unit, double scale, LengthUnit kind)
+    public PointMarker(Point2D center, double radius, Alignment2 unit, double scale, Alignment2 kind)
     {
         this.unit = unit;
         this.kind = kind;
@@ -32,7 +30,7 @@ public class RadialZone : IEditTransform
     #endregion
 
     #region Properties
-    public LengthUnit Unit
+    public Alignment2 Priority
     {
         get
         {
@@ -41,11 +39,11 @@ public class RadialZone : IEditTransform
         set
         {
             unit = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
-    public LengthUnit Kind
+    public Alignment2 Kind
     {
         get
         {
@@ -54,11 +52,11 @@ public class RadialZone : IEditTransform
         set
         {
             kind = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
-    public Vector Center
+    public Point2D Position
     {
         get
         {
@@ -67,7 +65,7 @@ public class RadialZone : IEditTransform
         set
         {
             center = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
@@ -80,11 +78,11 @@ public class RadialZone : IEditTransform
         set
         {
             radius = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 
-    public double Scale
+    public double Angle
     {
         get
         {
@@ -93,7 +91,7 @@ public class RadialZone : IEditTransform
         set
         {
             scale = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
     #endregion
@@ -139,9 +137,9 @@ public class RadialZone : IEditTransform
     }
 
     /// <inheritdoc />
-    public Vector Apply(Vector point)
+    public Point2D Transform(Point2D point)
     {
-        Vector offset;
+        Point2D offset;
 
         // Example: center (0,0), radius 5, point (8,6) gives length 10 and factor 1 - 5/10 = 0.5,
         // so the result is (4,3).
@@ -149,7 +147,7 @@ public class RadialZone : IEditTransform
 
         // Max clamps points inside the radius to a zero vector. A point exactly at Center gives a
         // length of 0 and a non-finite factor.
-        return offset * Math.Max(0, 1 - radius/offset.Length());
+        return offset * Math.Max(0, 1 - radius/offset.Length);
     }
 }
 }

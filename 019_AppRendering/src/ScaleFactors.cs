@@ -1,5 +1,4 @@
-namespace App.Rendering {
-using Units;
+namespace s4dtd {
 
 /// <summary>
 /// Horizontal and vertical display scale factors. The default of 1 on both axes means no scaling.

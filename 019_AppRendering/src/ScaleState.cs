@@ -1,11 +1,10 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Shapes;
-    using Model;
-    using S4.Core.Data.Objects;
+    using Agents;
+    using S4.Core;
+    using s4dtg;
     using System;
 
     #endregion
@@ -22,9 +21,9 @@ namespace App.Rendering
         private readonly IStateSet states;
         private readonly EditGraph graph;
         private readonly IViewScale viewScale;
-        private Annotation handle;
-        private Vector startPosition;
-        private Vector startScreenPosition;
+        private ActionButton handle;
+        private Point2D startPosition;
+        private Point2D startScreenPosition;
         private ScaleFactors startScale;
         /// <summary>
         /// Guards Finish so EndScale runs only once per entry even if several end triggers arrive.
@@ -47,7 +46,7 @@ namespace App.Rendering
 
         #region Public Methods
 
-        public void SetHandle(Annotation handle)
+        public void SetHandle(ActionButton handle)
         {
             this.handle = handle;
         }
@@ -64,12 +63,12 @@ namespace App.Rendering
             this.startScreenPosition = this.state.ScreenPosition;
             this.startScale = new ScaleFactors(this.viewScale);
 
-            this.state.CurrentTarget.UpdateBounds(this.handle.Id, this.ToLocal(this.state.WorldPosition));
+            this.state.CurrentTarget.OnDragStarted(this.handle.Id, this.ToLocal(this.state.WorldPosition));
         }
 
-        public override void Exit() { }
+        public override void Resume() { }
 
-        public override void OnObjectChanged(Handle id)
+        public override void OnObjectChanged(ObjectId id)
         {
             if (this.state.CurrentNode.Id == id)
             {
@@ -77,11 +76,11 @@ namespace App.Rendering
             }
         }
 
-        public override void OnPointerUp(InputAction input)
+        public override void OnPointerUp(EventClickMouseButton input)
         {
-            Boolean leftReleased = this.handle.Action == ButtonAction.LeftHandle && input == InputAction.Left;
-            Boolean middleReleased = this.handle.Action == ButtonAction.MiddleHandle && input == InputAction.Middle;
-            Boolean rightReleased = this.handle.Action == ButtonAction.RightHandle && input == InputAction.Right;
+            Boolean leftReleased = this.handle.Kind == ActionKind.LeftDrag && input == EventClickMouseButton.Left;
+            Boolean middleReleased = this.handle.Kind == ActionKind.MiddleHandle && input == EventClickMouseButton.Middle;
+            Boolean rightReleased = this.handle.Kind == ActionKind.RightHandle && input == EventClickMouseButton.Right;
 
             // Only the button bound to this handle ends the scale; releasing another button is
             // ignored.
@@ -91,21 +90,21 @@ namespace App.Rendering
             }
         }
 
-        public override void OnDrag(Vector position, Vector screenPosition)
+        public override void OnDrag(Point2D position, Point2D screenPosition)
         {
             this.state.WorldPosition = position;
             this.state.ScreenPosition = screenPosition;
 
-            this.state.CurrentTarget.BeginScale(this.handle.Id, this.ToLocal(this.CurrentPosition()));
+            this.state.CurrentTarget.OnDragged(this.handle.Id, this.ToLocal(this.CurrentPosition()));
         }
 
         /// <summary>
         /// Converts a screen offset into world units using the scale at entry, e.g. an offset of
         /// (10, 4) at scale (2, 2) gives (5, 2).
         /// </summary>
-        public Vector ScalePoint(Vector offset)
+        public Point2D ScalePoint(Point2D offset)
         {
-            return new Vector(offset.X / this.startScale.ScaleX, offset.Y / this.startScale.ScaleY);
+            return new Point2D(offset.X / this.startScale.ScaleX, offset.Y / this.startScale.ScaleY);
         }
 
         public override void OnEscape()
@@ -119,7 +118,7 @@ namespace App.Rendering
 
         #region Private Methods
 
-        private void Finish(StateBase next)
+        private void Finish(State next)
         {
             if (this.finished)
             {
@@ -128,29 +127,29 @@ namespace App.Rendering
 
             this.finished = true;
 
-            this.state.CurrentTarget.EndScale(this.handle.Id, this.ToLocal(this.CurrentPosition()));
+            this.state.CurrentTarget.OnDragEnded(this.handle.Id, this.ToLocal(this.CurrentPosition()));
 
-            this.ChangeState(next);
+            this.RaiseFinished(next);
         }
 
         /// <summary>
         /// Relative handles move from the start point by the scaled screen delta instead of
         /// following the world pointer directly.
         /// </summary>
-        private Vector CurrentPosition()
+        private Point2D CurrentPosition()
         {
-            if (!this.handle.IsRelative)
+            if (!this.handle.IsEnabled)
             {
                 return this.state.WorldPosition;
             }
 
-            Vector offset = this.state.ScreenPosition - this.startScreenPosition;
-            Vector scaled = this.ScalePoint(offset);
+            Point2D offset = this.state.ScreenPosition - this.startScreenPosition;
+            Point2D scaled = this.ScalePoint(offset);
 
             return this.startPosition + scaled;
         }
 
-        private Vector ToLocal(Vector point)
+        private Point2D ToLocal(Point2D point)
         {
             return this.graph.ToLocal(this.state.CurrentNode.Id, point);
         }

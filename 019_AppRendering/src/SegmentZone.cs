@@ -1,28 +1,27 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
 using System.Collections.Generic;
-
-using Math2;
-using Model;
+using S4.Core;
+using s4dtg;
 
 /// <summary>
 /// Hit zone for a line segment: Apply returns the perpendicular offset from the segment's line, but
 /// only for points whose projection falls between Start and End.
 /// </summary>
-public class SegmentZone : IEditTransform
+public class SegmentMarker : Curve
 {
     #region Attributes
-    private LengthUnit startUnit;
-    private LengthUnit kind;
+    private Alignment2 startUnit;
+    private Alignment2 kind;
     private double scale;
-    private Vector start;
-    private Vector end;
-    private Vector direction;
+    private Point2D start;
+    private Point2D end;
+    private Point2D direction;
     private Action changed;
     #endregion
 
     #region Constructor
-    public SegmentZone(Vector start, Vector end, LengthUnit startUnit, double scale, LengthUnit kind)
+    public SegmentMarker(Point2D start, Point2D end, Alignment2 startUnit, double scale, Alignment2 kind)
     {
         this.startUnit = startUnit;
         this.kind = kind;
@@ -36,7 +35,7 @@ public class SegmentZone : IEditTransform
     #endregion
 
     #region Properties
-    public LengthUnit StartUnit
+    public Alignment2 Priority
     {
         get
         {
@@ -45,10 +44,10 @@ public class SegmentZone : IEditTransform
         set
         {
             startUnit = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
-    public LengthUnit Kind
+    public Alignment2 Kind
     {
         get
         {
@@ -57,10 +56,10 @@ public class SegmentZone : IEditTransform
         set
         {
             kind = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
-    public double Scale
+    public double Angle
     {
         get
         {
@@ -69,7 +68,7 @@ public class SegmentZone : IEditTransform
         set
         {
             scale = value;
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
     #endregion
@@ -111,7 +110,7 @@ public class SegmentZone : IEditTransform
     }
 
     /// <inheritdoc />
-    public Vector Apply(Vector point)
+    public Point2D Transform(Point2D point)
     {
         double minimum = 0;
         // The product of two Vectors is used as a dot product here, so this is the segment length.
@@ -123,7 +122,7 @@ public class SegmentZone : IEditTransform
         // Points that project beyond either end get a huge offset, so any tolerance check treats
         // them as a miss.
         if (projection < minimum || projection > length)
-            return new Vector(double.MaxValue, double.MaxValue);
+            return new Point2D(double.MaxValue, double.MaxValue);
 
         // Example: start (0,0), end (10,0), point (4,3) gives projection 4 and offset (0,3).
         return point - start - direction * projection;
@@ -132,7 +131,7 @@ public class SegmentZone : IEditTransform
     /// <summary>
     ///     Gets or sets the initial point the segment.
     /// </summary>
-    public Vector Start
+    public Point2D Start
     {
         get
         {
@@ -142,13 +141,13 @@ public class SegmentZone : IEditTransform
         {
             start = value;
             direction = (end - start).Normalized();
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
     /// <summary>
     ///     Gets or sets the final point the segment.
     /// </summary>
-    public Vector End
+    public Point2D End
     {
         get
         {
@@ -158,7 +157,7 @@ public class SegmentZone : IEditTransform
         {
             end = value;
             direction = (end - start).Normalized();
-            EventUtil.Raise(changed);
+            EventRaiser.Raise(changed);
         }
     }
 }

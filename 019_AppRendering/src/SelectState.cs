@@ -1,10 +1,10 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using Model;
-    using global::Geometry;
+    using Geometry;
+    using S4.Core;
+    using s4dtg;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -23,8 +23,8 @@ namespace App.Rendering
         private readonly EditGraph graph;
         private readonly CellState state;
 
-        private Annotation activeHandle;
-        private IEditTarget activeTarget;
+        private ActionButton activeHandle;
+        private ICellBehavior activeTarget;
 
         #endregion
 
@@ -41,7 +41,7 @@ namespace App.Rendering
 
         #region Private Properties
 
-        private IEnumerable<Annotation> Handles => this.state.CurrentTarget.Handles;
+        private IEnumerable<ActionButton> Handles => this.state.CurrentTarget.EditModes;
 
         #endregion
 
@@ -51,7 +51,7 @@ namespace App.Rendering
         {
             // Only the first Click handle gets drag feedback; without one, activeTarget keeps its
             // previous value and is not used.
-            this.activeHandle = this.Handles.FirstOrDefault(handle => handle.Action == ButtonAction.Click);
+            this.activeHandle = this.Handles.FirstOrDefault(handle => handle.Kind == ActionKind.Hover);
 
             if (this.activeHandle == null)
             {
@@ -59,20 +59,20 @@ namespace App.Rendering
             }
 
             this.activeTarget = this.state.CurrentTarget;
-            this.activeTarget.BeginHandleDrag(this.activeHandle.Id, this.ToLocal(this.state.WorldPosition));
+            this.activeTarget.OnEntered(this.activeHandle.Id, this.ToLocal(this.state.WorldPosition));
         }
 
-        public override void Exit() { }
+        public override void Resume() { }
 
-        public override void OnObjectChanged(Handle id)
+        public override void OnObjectChanged(ObjectId id)
         {
             if (this.state.CurrentNode.Id == id)
             {
-                this.ChangeState(this.states.MoveState);
+                this.RaiseFinished(this.states.MoveState);
             }
         }
 
-        public override void OnPointerDown(InputAction input)
+        public override void OnPointerDown(EventClickMouseButton input)
         {
             // A press that a Down or Up handle consumes does not start a scale.
             if (this.HasPressedAction(input))
@@ -80,7 +80,7 @@ namespace App.Rendering
                 return;
             }
 
-            Annotation handle = this.FindHandleAction(input);
+            ActionButton handle = this.FindHandleAction(input);
 
             if (handle == null)
             {
@@ -92,45 +92,45 @@ namespace App.Rendering
             this.LeaveTo(this.states.ScaleState);
         }
 
-        public override void OnPointerClick(InputAction input)
+        public override void OnPointerClick(EventClickMouseButton input)
         {
-            ActionMap<InputAction, Action> map = new ActionMap<InputAction, Action>();
+            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
 
-            map.Add(InputAction.Extra1, this.AttachExtra1);
-            map.Add(InputAction.Extra2, AttachExtra2);
+            map.Add(EventClickMouseButton.WheelUp, this.AttachExtra1);
+            map.Add(EventClickMouseButton.WheelDown, AttachExtra2);
 
             // Extra buttons other than Extra1 and Extra2 are ignored here, unlike releases, which
             // throw on unknown buttons.
             map.WithDefault(ActionKeys.Ignore)[input].Invoke();
         }
 
-        public override void OnPointerUp(InputAction input)
+        public override void OnPointerUp(EventClickMouseButton input)
         {
-            ActionMap<InputAction, Action> map = new ActionMap<InputAction, Action>();
+            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
 
-            map.Add(InputAction.Left, AttachLeft);
-            map.Add(InputAction.Middle, AttachMiddle);
-            map.Add(InputAction.Right, AttachRight);
+            map.Add(EventClickMouseButton.Left, AttachLeft);
+            map.Add(EventClickMouseButton.Middle, AttachMiddle);
+            map.Add(EventClickMouseButton.Right, AttachRight);
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
         }
 
         public override void OnCancel()
         {
-            foreach (Annotation handle in this.Handles.Where(item => item.Action == ButtonAction.LeftUp))
+            foreach (ActionButton handle in this.Handles.Where(item => item.Kind == ActionKind.LeftUp))
             {
-                this.state.CurrentTarget.Hover(handle.Id, this.ToLocal(this.state.WorldPosition));
+                this.state.CurrentTarget.OnReleased(handle.Id, this.ToLocal(this.state.WorldPosition));
             }
         }
 
-        public override void OnDrag(Vector position, Vector screenPosition)
+        public override void OnDrag(Point2D position, Point2D screenPosition)
         {
             this.state.WorldPosition = position;
             this.state.ScreenPosition = screenPosition;
 
             // Picks again on every drag so the selection follows the topmost target under the
             // pointer.
-            Tuple<IEditNode, IEditTarget> hit = this.graph.PickAt(this.state.SelectedIds, this.state.SnapEnabled, this.state.WorldPosition);
+            Tuple<IGridNode, ICellBehavior> hit = this.graph.PickAt(this.state.SelectedIds, this.state.SnapEnabled, this.state.WorldPosition);
 
             if (hit == null)
             {
@@ -153,7 +153,7 @@ namespace App.Rendering
 
             if (this.activeHandle != null)
             {
-                this.activeTarget.EndHandleDrag(this.activeHandle.Id, this.ToLocal(position));
+                this.activeTarget.OnMoved(this.activeHandle.Id, this.ToLocal(position));
             }
         }
 
@@ -164,12 +164,12 @@ namespace App.Rendering
             this.LeaveTo(this.states.MoveState);
         }
 
-        public override Boolean TryGetSelection(out SelectionInfo selection)
+        public override Boolean TryGetSelection(out ChangeLogBase selection)
         {
             // A selection exists only while the target offers a MiddleUp handle.
-            if (this.Handles.Any(handle => handle.Action == ButtonAction.MiddleUp))
+            if (this.Handles.Any(handle => handle.Kind == ActionKind.RightButtonMenu))
             {
-                selection = this.state.CurrentTarget.CurrentSelection;
+                selection = this.state.CurrentTarget.Session;
 
                 return true;
             }
@@ -179,9 +179,9 @@ namespace App.Rendering
             return false;
         }
 
-        public override void OnObjectRemoved(Handle id)
+        public override void OnObjectRemoved(ObjectId id)
         {
-            this.state.CurrentTarget.RemoveFrom(id);
+            this.state.CurrentTarget.OnActivated(id);
         }
 
         #endregion
@@ -196,33 +196,33 @@ namespace App.Rendering
         {
             if (this.activeHandle != null)
             {
-                this.activeTarget.ClearHandle(this.activeHandle.Id, this.ToLocal(this.state.WorldPosition));
+                this.activeTarget.OnLeft(this.activeHandle.Id, this.ToLocal(this.state.WorldPosition));
             }
 
-            this.ChangeState(next);
+            this.RaiseFinished(next);
         }
 
         /// <summary>
         /// Left checks both LeftUp and LeftDown, Right only RightDown, Middle both Middle actions.
         /// </summary>
-        private Boolean HasPressedAction(InputAction input)
+        private Boolean HasPressedAction(EventClickMouseButton input)
         {
-            HashSet<ButtonAction> pressed = new HashSet<ButtonAction>();
+            HashSet<ActionKind> pressed = new HashSet<ActionKind>();
 
-            ActionMap<InputAction, Action> map = new ActionMap<InputAction, Action>();
+            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
 
-            map.Add(InputAction.Left, () => AddActions(pressed, ButtonAction.LeftUp, ButtonAction.LeftDown));
-            map.Add(InputAction.Right, () => AddActions(pressed, ButtonAction.RightDown));
-            map.Add(InputAction.Middle, () => AddActions(pressed, ButtonAction.MiddleDown, ButtonAction.MiddleUp));
+            map.Add(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftUp, ActionKind.LeftClick));
+            map.Add(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightClick));
+            map.Add(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleDown, ActionKind.RightButtonMenu));
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
 
-            return this.Handles.Any(handle => pressed.Contains(handle.Action));
+            return this.Handles.Any(handle => pressed.Contains(handle.Kind));
         }
 
-        private static void AddActions(ISet<ButtonAction> target, params ButtonAction[] actions)
+        private static void AddActions(ISet<ActionKind> target, params ActionKind[] actions)
         {
-            foreach (ButtonAction action in actions)
+            foreach (ActionKind action in actions)
             {
                 target.Add(action);
             }
@@ -231,62 +231,62 @@ namespace App.Rendering
         /// <summary>
         /// Returns the first handle bound to the pressed button's Handle action, or null.
         /// </summary>
-        private Annotation FindHandleAction(InputAction input)
+        private ActionButton FindHandleAction(EventClickMouseButton input)
         {
-            HashSet<ButtonAction> pressed = new HashSet<ButtonAction>();
+            HashSet<ActionKind> pressed = new HashSet<ActionKind>();
 
-            ActionMap<InputAction, Action> map = new ActionMap<InputAction, Action>();
+            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
 
-            map.Add(InputAction.Left, () => AddActions(pressed, ButtonAction.LeftHandle));
-            map.Add(InputAction.Right, () => AddActions(pressed, ButtonAction.RightHandle));
-            map.Add(InputAction.Middle, () => AddActions(pressed, ButtonAction.MiddleHandle));
+            map.Add(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftDrag));
+            map.Add(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightHandle));
+            map.Add(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleHandle));
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
 
-            return this.Handles.FirstOrDefault(handle => pressed.Contains(handle.Action));
+            return this.Handles.FirstOrDefault(handle => pressed.Contains(handle.Kind));
         }
 
-        private void AttachAll(ButtonAction action)
+        private void AttachAll(ActionKind action)
         {
-            foreach (Annotation handle in this.Handles.Where(item => item.Action == action))
+            foreach (ActionButton handle in this.Handles.Where(item => item.Kind == action))
             {
                 this.Attach(handle.Id);
             }
         }
 
-        private void Attach(Handle id)
+        private void Attach(ObjectId id)
         {
-            this.state.CurrentTarget.Attach(id, this.ToLocal(this.state.WorldPosition));
+            this.state.CurrentTarget.OnPressed(id, this.ToLocal(this.state.WorldPosition));
         }
 
-        private Vector ToLocal(Vector point)
+        private Point2D ToLocal(Point2D point)
         {
             return this.graph.ToLocal(this.state.CurrentNode.Id, point);
         }
 
         private void AttachExtra1()
         {
-            this.AttachAll(ButtonAction.ExtraDown1);
+            this.AttachAll(ActionKind.WheelUp);
         }
 
         private void AttachExtra2()
         {
-            this.AttachAll(ButtonAction.ExtraDown2);
+            this.AttachAll(ActionKind.WheelDown);
         }
 
         private void AttachLeft()
         {
-            this.AttachAll(ButtonAction.LeftDown);
+            this.AttachAll(ActionKind.LeftClick);
         }
 
         private void AttachMiddle()
         {
-            this.AttachAll(ButtonAction.MiddleDown);
+            this.AttachAll(ActionKind.MiddleDown);
         }
 
         private void AttachRight()
         {
-            this.AttachAll(ButtonAction.RightDown);
+            this.AttachAll(ActionKind.RightClick);
         }
 
         #endregion

@@ -1,103 +1,99 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
 using System.Collections.Generic;
-
-using Math2;
-using Shapes;
-
-using Model;
+using s4dtg;
 
 /// <summary>
 /// Set of tools that can be activated. It raises Activated and Deactivated only on actual
 /// membership changes.
 /// </summary>
-public class SelectionSet : ITool
+public class SelectionSet : IGridContext
 {
-    private Action<Model.ToolInfo> activated;
-    private Action<Model.ToolInfo> deactivated;
+    private Action<KeyCode> activated;
+    private Action<KeyCode> deactivated;
 
     /// <summary>
     /// Subscriptions use a compare-exchange loop, so concurrent subscribers are not lost. The same
     /// pattern is used for Deactivated.
     /// </summary>
-    public event Action<Model.ToolInfo> Activated
+    public event Action<KeyCode> Activated
     {
         add
         {
-            Action<Model.ToolInfo> current;
+            Action<KeyCode> current;
     
-            Action<Model.ToolInfo> previous;
-            Action<Model.ToolInfo> updated;
+            Action<KeyCode> previous;
+            Action<KeyCode> updated;
     
             current = activated;
             do
             {
                 previous = current;
-                updated = (Action<Model.ToolInfo>)Delegate.Combine(previous, value);
+                updated = (Action<KeyCode>)Delegate.Combine(previous, value);
                 current = System.Threading.Interlocked.CompareExchange(ref activated, updated, previous);
             
             } while (current != previous);
         }
         remove
         {
-            Action<Model.ToolInfo> current;
+            Action<KeyCode> current;
     
-            Action<Model.ToolInfo> previous;
-            Action<Model.ToolInfo> updated;
+            Action<KeyCode> previous;
+            Action<KeyCode> updated;
     
             current = activated;
             do
             {
                 previous = current;
-                updated = (Action<Model.ToolInfo>)Delegate.Remove(previous, value);
+                updated = (Action<KeyCode>)Delegate.Remove(previous, value);
                 current = System.Threading.Interlocked.CompareExchange(ref activated, updated, previous);
             
             } while (current != previous);
         }
     }
-    public event Action<Model.ToolInfo> Deactivated
+    public event Action<KeyCode> Deactivated
     {
         add
         {
-            Action<Model.ToolInfo> current;
+            Action<KeyCode> current;
     
-            Action<Model.ToolInfo> previous;
-            Action<Model.ToolInfo> updated;
+            Action<KeyCode> previous;
+            Action<KeyCode> updated;
     
             current = deactivated;
             do
             {
                 previous = current;
-                updated = (Action<Model.ToolInfo>)Delegate.Combine(previous, value);
+                updated = (Action<KeyCode>)Delegate.Combine(previous, value);
                 current = System.Threading.Interlocked.CompareExchange(ref deactivated, updated, previous);
             
             } while (current != previous);
         }
         remove
         {
-            Action<Model.ToolInfo> current;
+            Action<KeyCode> current;
     
-            Action<Model.ToolInfo> previous;
-            Action<Model.ToolInfo> updated;
+            Action<KeyCode> previous;
+            Action<KeyCode> updated;
     
             current = deactivated;
             do
             {
                 previous = current;
-                updated = (Action<Model.ToolInfo>)Delegate.Remove(previous, value);
+                updated = (Action<KeyCode>)Delegate.Remove(previous, value);
                 current = System.Threading.Interlocked.CompareExchange(ref deactivated, updated, previous);
             
             } while (current != previous);
         }
     }
 
-    public Boolean TryActivate(Model.ToolInfo tool)
+    public Boolean TryActivate(KeyCode tool)
     {
         // Only reports membership. It neither adds the tool nor raises Activated.
         return tools.Contains(tool);
     }
 
-    internal void Add(Model.ToolInfo tool)
+    internal void Add(KeyCode tool)
     {
         // Adding a tool that is already present does nothing and raises no second Activated event.
         if (!(tools.Contains(tool)))
@@ -107,7 +103,7 @@ public class SelectionSet : ITool
         }
     }
 
-    internal void Remove(Model.ToolInfo tool)
+    internal void Remove(KeyCode tool)
     {
         // Removing a tool that is absent does nothing, so Deactivated fires once per removal of a
         // present tool.
@@ -118,9 +114,9 @@ public class SelectionSet : ITool
         }
     }
 
-    private void OnActivated(Model.ToolInfo tool)
+    private void OnActivated(KeyCode tool)
     {
-        Action<Model.ToolInfo> handler;
+        Action<KeyCode> handler;
         // The handler is copied to a local first, so an unsubscription on another thread between
         // the null check and the call cannot cause a null invocation.
         handler = this.activated;
@@ -128,14 +124,14 @@ public class SelectionSet : ITool
             handler(tool);
     }
 
-    private void OnDeactivated(Model.ToolInfo tool)
+    private void OnDeactivated(KeyCode tool)
     {
-        Action<Model.ToolInfo> handler;
+        Action<KeyCode> handler;
         handler = this.deactivated;
         if (handler != null)
             handler(tool);
     }
 
-    private readonly HashSet<Model.ToolInfo> tools = new HashSet<Model.ToolInfo>();
+    private readonly HashSet<KeyCode> tools = new HashSet<KeyCode>();
 }
 }

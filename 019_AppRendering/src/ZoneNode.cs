@@ -1,44 +1,41 @@
-namespace App.Rendering {
+namespace s4dtd {
 using System;
 using System.Collections.Generic;
-
-using Math2;
-using Units;
-
-using Model;
+using Geometry;
+using S4.Core;
+using s4dtg;
 
 /// <summary>
 ///     Describes a scene (or part of it) that is distorted by due to viewing in displays with specific resolutions.
 /// </summary>
 internal class ZoneNode
 {
-    private readonly IEditNode  node;
+    private readonly IGridNode  node;
     private readonly ZoneNode parent;
     private readonly HashSet<ZoneNode> children;
     private Boolean enabled;
-    private Shapes.Reachability reach;
+    private IMapping reach;
 
     /// <summary>
     /// Registers itself with the parent on construction. Reach and Enabled are derived from the
     /// parent, so the parent must already be up to date.
     /// </summary>
-    public ZoneNode(IEditNode node, ZoneNode parent = null) : base()
+    public ZoneNode(IGridNode node, ZoneNode parent = null) : base()
     {
         children = new HashSet<ZoneNode>();
         this.node = node;
         if (parent == null)
         {
-            Reach = node.Shape.ToReachability();
-            // Enabled is taken from node.IsLocked as written. A child is enabled only if every
-            // ancestor is enabled too.
-            Enabled = node.IsLocked;
+            Reach = node.Layout.pcfp();
+            // A child is enabled only if every ancestor is enabled too.
+            Enabled = node.IsEnabled;
         }
         else
         {
             this.parent = parent;
             this.parent.AddChild(this);
-            Reach = Shapes.Reachability.Combine(this.parent.Reach, node.Shape);
-            Enabled = this.parent.Enabled && node.IsLocked;
+            Reach = node.Layout.pcfp(this.parent.Reach);
+            Enabled = this.parent.Enabled && node.IsEnabled;
         }
     }
 
@@ -53,7 +50,7 @@ internal class ZoneNode
             enabled = value;
         }
     }
-    public Shapes.Reachability Reach
+    public IMapping Reach
     {
         get
         {
@@ -72,9 +69,9 @@ internal class ZoneNode
     public void Refresh()
     {
         if (parent != null)
-            Reach = Shapes.Reachability.Combine(parent.Reach, node.Shape);
+            Reach = node.Layout.pcfp(parent.Reach);
         else
-            Reach = node.Shape.ToReachability();
+            Reach = node.Layout.pcfp();
 
         foreach (ZoneNode child in children) child.Refresh();
     }
@@ -82,9 +79,9 @@ internal class ZoneNode
     public void RefreshEnabled()
     {
         if (parent != null)
-            Enabled = parent.Enabled && node.IsLocked;
+            Enabled = parent.Enabled && node.IsEnabled;
         else
-            Enabled = node.IsLocked;
+            Enabled = node.IsEnabled;
 
         foreach (ZoneNode child in children) child.RefreshEnabled();
     }
@@ -103,46 +100,66 @@ internal class ZoneNode
     /// Returns the targets whose zone lies within tolerance of the point, keyed by Id. A disabled
     /// node returns an empty map, and a duplicate Id throws from Add.
     /// </summary>
-    public Dictionary<Handle, IEditTarget> FindZones(Vector point, double scaleX, double scaleY)
+    public Dictionary<ObjectId, ICellBehavior> FindZones(Point2D point, double scaleX, double scaleY)
     {
-        var zones = new Dictionary<Handle, IEditTarget>();
+        var zones = new Dictionary<ObjectId, ICellBehavior>();
         if (!Enabled)
             return zones;
 
-        foreach (var target in node.Targets)
+        foreach (var target in node.Tools)
         {
             // The point is mapped into this node's frame before units are converted, because the
             // distortion depends on the frame angle.
-            var local            = Reach.MapPoint(point);
-            var p0               = FromNative(target.Transform.Unit, Reach.Frame.Angle, scaleX, scaleY, local);
+            var local            = Reach.Unmap(point);
+            var p0               = FromNative(target.Frame.Priority, Angle, scaleX, scaleY, local);
             // The point is converted into the zone's own unit before Apply, and the resulting
             // offset is then converted into the unit given by Kind and compared with Scale there.
-            var closestPoint     = target.Transform.Apply(p0);
-            Vector p1;
-            switch (target.Transform.Unit)
+            var closestPoint     = target.Frame.Transform(p0);
+            Point2D p1;
+            switch (target.Frame.Priority)
             {
-            case LengthUnit.Native:
-                p1 = FromNative(target.Transform.Kind, Reach.Frame.Angle, scaleX, scaleY, closestPoint);
+            case Alignment2.Data:
+                p1 = FromNative(target.Frame.Kind, Angle, scaleX, scaleY, closestPoint);
                 break;
 
-            case LengthUnit.Meters:
-                p1 = FromMeters(target.Transform.Kind, Reach.Frame.Angle, scaleX, scaleY, closestPoint);
+            case Alignment2.Physical:
+                p1 = FromMeters(target.Frame.Kind, Angle, scaleX, scaleY, closestPoint);
                 break;
 
-            case LengthUnit.Points:
-                p1 = FromPoints(target.Transform.Kind, Reach.Frame.Angle, scaleX, scaleY, closestPoint);
+            case Alignment2.Pixel:
+                p1 = FromPoints(target.Frame.Kind, Angle, scaleX, scaleY, closestPoint);
                 break;
 
             default:
                 throw new Exception("Unknown UnitOfLength.");
             }
             // Scale acts as the hit tolerance, measured in the Kind unit.
-            if (Math.Sqrt(p1.X * p1.X + p1.Y * p1.Y) <= target.Transform.Scale)
-                zones.Add(target.Id, target);
+            if (Math.Sqrt(p1.X * p1.X + p1.Y * p1.Y) <= target.Frame.Angle)
+                zones.Add(target.Context, target);
         }
 
         return zones;
     }
+    /// <summary>
+    /// Maps a scene point into this node's frame.
+    /// </summary>
+    public Point2D MapPoint(Point2D point)
+    {
+        return Reach.Unmap(point);
+    }
+
+    /// <summary>
+    /// The turn of this node's frame in the scene, in radians.
+    /// </summary>
+    private double Angle
+    {
+        get
+        {
+            var axis = Reach.Map(new Point2D(1, 0)) - Reach.Map(Point2D.Zero());
+            return Math.Atan2(axis.Y, axis.X);
+        }
+    }
+
     private void AddChild(ZoneNode child)
     {
         children.Add(child);
@@ -165,40 +182,40 @@ internal class ZoneNode
     /// <summary>
     /// Determines the result from the distortion of A into B.
     /// </summary>
-    private static Vector Distort(double angle, double scaleX, double scaleY, Vector point)
+    private static Point2D Distort(double angle, double scaleX, double scaleY, Point2D point)
     {
         var k = DistortionFactors(angle, scaleX, scaleY);
-        return new Vector(point.X * k.Item1, point.Y * k.Item2);
+        return new Point2D(point.X * k.Item1, point.Y * k.Item2);
     }
 
     /// <summary>
     /// Inverts the result from the distortion of A into B.
     /// </summary>
-    private static Vector Undistort(double angle, double scaleX, double scaleY, Vector point)
+    private static Point2D Undistort(double angle, double scaleX, double scaleY, Point2D point)
     {
         var k = DistortionFactors(angle, scaleX, scaleY);
         // Exact inverse of Distort for the same angle and scale. A zero scale factor yields
         // non-finite values.
-        return new Vector(point.X * (1/k.Item1), point.Y * (1/k.Item2));
+        return new Point2D(point.X * (1/k.Item1), point.Y * (1/k.Item2));
     }
 
     /// <summary>
     /// Native units pass through without distortion. Points are native units corrected for display
     /// scaling, and meters additionally divide by units per inch and by inches per meter.
     /// </summary>
-    private static Vector FromNative(LengthUnit unit, double angle, double scaleX, double scaleY, Vector point)
+    private static Point2D FromNative(Alignment2 unit, double angle, double scaleX, double scaleY, Point2D point)
     {
         switch (unit)
         {
-        case LengthUnit.Native:
+        case Alignment2.Data:
             return point;
 
-        case LengthUnit.Meters:
+        case Alignment2.Physical:
             // 39.37007874015748 is inches per meter, so this converts scaled units to inches and
             // then to meters.
-            return Distort(angle, scaleX, scaleY, point) * (1d/Units.UnitConstants.UnitsPerInch / 39.37007874015748);
+            return Distort(angle, scaleX, scaleY, point) * (1d/MetricUnits.DotsPerInch / 39.37007874015748);
 
-        case LengthUnit.Points:
+        case Alignment2.Pixel:
             return Distort(angle, scaleX, scaleY, point);
 
         default:
@@ -206,39 +223,39 @@ internal class ZoneNode
         }
     }
 
-    private static Vector FromMeters(LengthUnit unit, double angle, double scaleX, double scaleY, Vector point)
+    private static Point2D FromMeters(Alignment2 unit, double angle, double scaleX, double scaleY, Point2D point)
     {
         switch (unit)
         {
-        case LengthUnit.Native:
+        case Alignment2.Data:
             // Meters are converted to points through inches before undistorting, the reverse order
             // of FromNative.
-            var  inPoints = point * Units.UnitConstants.UnitsPerInch * 39.37007874015748;
+            var  inPoints = point * MetricUnits.DotsPerInch * 39.37007874015748;
             return Undistort(angle, scaleX, scaleY, inPoints);
 
-        case LengthUnit.Meters:
+        case Alignment2.Physical:
             return point;
 
-        case LengthUnit.Points:
-            return point * Units.UnitConstants.UnitsPerInch * 39.37007874015748;
+        case Alignment2.Pixel:
+            return point * MetricUnits.DotsPerInch * 39.37007874015748;
 
         default:
             throw new Exception("Unknown UnitOfLength.");
         }
     }
 
-    private static Vector FromPoints(LengthUnit unit, double angle, double scaleX, double scaleY, Vector point)
+    private static Point2D FromPoints(Alignment2 unit, double angle, double scaleX, double scaleY, Point2D point)
     {
         switch (unit)
         {
-        case LengthUnit.Native:
+        case Alignment2.Data:
             return Undistort(angle, scaleX, scaleY, point);
 
-        case LengthUnit.Meters:
-            var inMeters = point * (1d/Units.UnitConstants.UnitsPerInch / 39.37007874015748);
+        case Alignment2.Physical:
+            var inMeters = point * (1d/MetricUnits.DotsPerInch / 39.37007874015748);
             return Undistort(angle, scaleX, scaleY, inMeters);
 
-        case LengthUnit.Points:
+        case Alignment2.Pixel:
                 return point;
 
         default:

@@ -23,6 +23,7 @@ namespace Equalizer.Model
             HighShelfFilter.Register();
             LowShelfFilter.RegisterType();
             PeakSymFilter.RegisterType();
+            FilterBank.RegisterType();
             // Set only after every registration completes, so a failed step is tried again on the
             // next call.
             initialized = true;

@@ -113,11 +113,11 @@ namespace Equalizer.Model
             }
         }
 
-        public jxll FilterType
+        public FilterType Kind
         {
             get
             {
-                return jxll.HighShelf;
+                return FilterType.HighShelf;
             }
         }
 
@@ -152,6 +152,14 @@ namespace Equalizer.Model
             }
         }
 
+        public bool HasGain
+        {
+            get
+            {
+                return true;
+            }
+        }
+
         public double Gain
         {
             get
@@ -173,7 +181,7 @@ namespace Equalizer.Model
             }
         }
 
-        public bool HasSlopeList
+        public bool HasSlope
         {
             get
             {
@@ -182,7 +190,7 @@ namespace Equalizer.Model
         }
 
         /// <summary>
-        /// Always null; HasSlopeList is false, so callers should check it before listing.
+        /// Always null; HasSlope is false, so callers should check it before listing.
         /// </summary>
         public IEnumerable<double> SlopeList
         {
@@ -217,7 +225,7 @@ namespace Equalizer.Model
         /// <summary>
         /// Fixed at 1.0; assignments are ignored.
         /// </summary>
-        public double QualityFactor
+        public double QFactor
         {
             get
             {

@@ -7,7 +7,7 @@ namespace Equalizer.Model
 {
     /// <summary>
     /// Low-shelf band. Frequency and gain are clamped and rounded before storing, each visible
-    /// property change raises ValueChanged, and state is stored in a pool under keys relative to a
+    /// property change raises PropertyChanged, and state is stored in a pool under keys relative to a
     /// path.
     /// </summary>
     public class LowShelfFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
@@ -66,7 +66,7 @@ namespace Equalizer.Model
             return Math.Round(MagnitudeDb(frequency), decPlaces);
         }
 
-        public event PropertyChangedEventHandler ValueChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public string ThemeColor
         {
@@ -95,9 +95,9 @@ namespace Equalizer.Model
             set { if (_ShortLabel != value) { _ShortLabel = value; NotifyPropertyChanged("ShortLabel"); } }
         }
 
-        public s4gvg.jxll Kind
+        public s4gvg.FilterType Kind
         {
-            get { return s4gvg.jxll.LowShelf; }
+            get { return s4gvg.FilterType.LowShelf; }
         }
 
         public double Frequency
@@ -121,6 +121,11 @@ namespace Equalizer.Model
         }
 
         public bool HasFrequency
+        {
+            get { return true; }
+        }
+
+        public bool HasGain
         {
             get { return true; }
         }
@@ -154,7 +159,7 @@ namespace Equalizer.Model
             set { }
         }
 
-        public int SlopeOrder
+        public int SlopeIndex
         {
             get { return 0 ; }
             set { }
@@ -205,7 +210,7 @@ namespace Equalizer.Model
         #region --- Mempool ---
 
         /// <summary>
-        /// Fields are assigned directly, so Load raises no ValueChanged events. Active is given
+        /// Fields are assigned directly, so Load raises no PropertyChanged events. Active is given
         /// true as its fallback, while the other flags are given false.
         /// </summary>
         public void Load(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.LoadState context)
@@ -275,7 +280,7 @@ namespace Equalizer.Model
         {
             // Copies the handler into a local first, so an unsubscribe between the null check and
             // the call cannot cause a null invocation.
-            PropertyChangedEventHandler handler = ValueChanged;
+            PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
                 handler(this, new PropertyChangedEventArgs(propertyName));
         }

@@ -58,7 +58,7 @@ namespace Equalizer.Model
             return Math.Round(MagnitudeDb(frequency), decPlaces);
         }
 
-        public event PropertyChangedEventHandler ValueChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public string ThemeColor
         {
@@ -83,9 +83,9 @@ namespace Equalizer.Model
             set { if (_ShortLabel != value) { _ShortLabel = value; NotifyPropertyChanged("ShortLabel"); } }
         }
 
-        public s4gvg.jxll Kind
+        public s4gvg.FilterType Kind
         {
-            get { return s4gvg.jxll.PeakSym; }
+            get { return s4gvg.FilterType.Peaking; }
         }
 
         public double Frequency
@@ -107,6 +107,11 @@ namespace Equalizer.Model
         }
 
         public bool HasFrequency
+        {
+            get { return true; }
+        }
+
+        public bool HasGain
         {
             get { return true; }
         }
@@ -140,7 +145,7 @@ namespace Equalizer.Model
             set { }
         }
 
-        public int SlopeOrder
+        public int SlopeIndex
         {
             get { return 0; }
             set { }
@@ -274,7 +279,7 @@ namespace Equalizer.Model
         /// </summary>
         private void NotifyPropertyChanged(String propertyName)
         {
-            PropertyChangedEventHandler handler = ValueChanged;
+            PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
                 handler(this, new PropertyChangedEventArgs(propertyName));
         }

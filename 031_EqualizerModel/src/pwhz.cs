@@ -1,9 +1,33 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+
 namespace Equalizer.Model
 {
     /// <summary>
-    /// One filter of an EQ band (the peak and shelf models implement it; nothing calls members through it).
+    /// One filter of the virtual EQ's filter bank (the peak and shelf models implement it).
     /// </summary>
-    public interface pwhz
+    public interface pwhz : IFrequencyResponse
     {
+        event PropertyChangedEventHandler PropertyChanged;
+
+        string ThemeColor { get; set; }
+
+        s4gvg.FilterType Kind { get; }
+
+        double Frequency { get; set; }
+
+        bool HasGain { get; }
+
+        double Gain { get; set; }
+
+        bool HasSlope { get; }
+
+        IEnumerable<double> SlopeList { get; set; }
+
+        int SlopeIndex { get; set; }
+
+        double QFactor { get; set; }
+
+        bool Bypass { get; set; }
     }
 }

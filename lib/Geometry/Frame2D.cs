@@ -32,5 +32,12 @@ namespace Geometry
             double cos = Math.Cos(angle), sin = Math.Sin(angle);
             return new Point2D(cos * point.X - sin * point.Y, sin * point.X + cos * point.Y) + shift;
         }
+
+        public Point2D Unmap(Point2D point)
+        {
+            double cos = Math.Cos(angle), sin = Math.Sin(angle);
+            Point2D p = point - shift;
+            return new Point2D(cos * p.X + sin * p.Y, -sin * p.X + cos * p.Y);
+        }
     }
 }

@@ -9,5 +9,8 @@ namespace Geometry
     public interface IMapping
     {
         Point2D Map(Point2D point);
+
+        /// <summary>The inverse: a world point in the node's coordinates (019's hit zones).</summary>
+        Point2D Unmap(Point2D point);
     }
 }

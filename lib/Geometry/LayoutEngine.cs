@@ -40,6 +40,11 @@ namespace Geometry
                 var local = frame.Map(point);
                 return parent == null ? local : parent.Map(local);
             }
+
+            public S4.Core.Point2D Unmap(S4.Core.Point2D point)
+            {
+                return frame.Unmap(parent == null ? point : parent.Unmap(point));
+            }
         }
     }
 }

@@ -113,6 +113,12 @@ namespace S4.Core
             return new Point2D(a.X * factor, a.Y * factor);
         }
 
+        /// <summary>The dot product (019's hit zones).</summary>
+        public static double operator *(Point2D a, Point2D b)
+        {
+            return a.X * b.X + a.Y * b.Y;
+        }
+
         public static Point2D operator /(Point2D a, double divisor)
         {
             return new Point2D(a.X / divisor, a.Y / divisor);

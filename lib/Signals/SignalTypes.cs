@@ -23,6 +23,7 @@ namespace Signals
             ColorServices.ymli(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
             ColorServices.ymli(ExtrapolatorName, Version, kflk.Create);
             ColorServices.ymli(SampleRateName, Version, SampleRate.Create);
+            ColorServices.ymli(tfmd.Name, Version, tfmd.Create);
         }
     }
 }

@@ -25,6 +25,14 @@ namespace TELVETIX.Base
             Logo = logo;
         }
 
+        /// <summary>
+        /// Takes over another system's properties, for a fuller model read from the same document.
+        /// </summary>
+        protected GeneralSystem(GeneralSystem other)
+            : this(other.Manufacturer, other.ModelName, other.Version, other.Description, other.Kind, other.SubArraysEnabled, other.BackgroundColor, other.Logo)
+        {
+        }
+
         public string Manufacturer { get; }
 
         public string ModelName { get; }

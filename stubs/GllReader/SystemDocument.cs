@@ -5,6 +5,7 @@
 //   Manufacturer, Model, Version (a decimal number, '.' as separator), Description,
 //   Kind (Cluster, LineArray or Loudspeaker), SubArrays (true or false), Background (ARGB as 8 hex digits),
 //   Logo (the logo image's bytes in base64, one line per image; empty for none).
+// The system's content (box types, filters, licence data) is read from further keys by eaba.License.
 // A strict document throws InvalidDataException on a line without '='; a lenient one skips it. Text that is not
 // UTF-8 throws ArgumentException.
 using System;
@@ -47,12 +48,12 @@ namespace S3
             }
         }
 
-        internal IList<string> GetValues(string key)
+        public IList<string> GetValues(string key)
         {
             return values.TryGetValue(key, out List<string> list) ? list : new List<string>();
         }
 
-        internal string GetValue(string key)
+        public string GetValue(string key)
         {
             return values.TryGetValue(key, out List<string> list) ? list[0] : null;
         }

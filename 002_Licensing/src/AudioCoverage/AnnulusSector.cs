@@ -456,62 +456,62 @@ internal sealed class AnnulusSector : ArcZone
 
 	public override double GetAreaScale(IShapeModel model)
 	{
-		return InnerStartX + model.NearDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartX + model.StartDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
 	}
 
 	public override double GetAreaWidth(IShapeModel model)
 	{
-		return InnerStartY + model.NearDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartY + model.StartDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
 	}
 
 	public override double GetAreaHeight(IShapeModel model)
 	{
-		return InnerEndX + model.NearDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndX + model.StartDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
 	}
 
 	public override double GetAreaRotation(IShapeModel model)
 	{
-		return InnerEndY + model.NearDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndY + model.StartDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
 	}
 
 	public override double GetAreaOffsetX(IShapeModel model)
 	{
-		return InnerStartX + model.FarDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartX + model.EndDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
 	}
 
 	public override double GetAreaOffsetY(IShapeModel model)
 	{
-		return InnerStartY + model.FarDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartY + model.EndDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
 	}
 
 	public override double GetAreaWeight(IShapeModel model)
 	{
-		return InnerEndX + model.FarDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndX + model.EndDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
 	}
 
 	public override double GetAreaDepth(IShapeModel model)
 	{
-		return InnerEndY + model.FarDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndY + model.EndDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
 	}
 
 	public override double GetAreaMargin(IShapeModel model)
 	{
-		return base.CenterX + (model.NearDistance + DepthOffset) * base.Rotation.Cos;
+		return base.CenterX + (model.StartDistance + DepthOffset) * base.Rotation.Cos;
 	}
 
 	public override double GetAreaPadding(IShapeModel model)
 	{
-		return base.Anchor2 + (model.NearDistance + DepthOffset) * base.Rotation.Sin;
+		return base.Anchor2 + (model.StartDistance + DepthOffset) * base.Rotation.Sin;
 	}
 
 	public override double GetAreaStroke(IShapeModel model)
 	{
-		return base.CenterX + (model.FarDistance + DepthOffset) * base.Rotation.Cos;
+		return base.CenterX + (model.EndDistance + DepthOffset) * base.Rotation.Cos;
 	}
 
 	public override double GetAreaTilt(IShapeModel model)
 	{
-		return base.Anchor2 + (model.FarDistance + DepthOffset) * base.Rotation.Sin;
+		return base.Anchor2 + (model.EndDistance + DepthOffset) * base.Rotation.Sin;
 	}
 
 	protected override void SyncDragHandle()

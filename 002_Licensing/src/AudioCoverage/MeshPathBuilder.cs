@@ -308,14 +308,14 @@ namespace Licensing
             // point is ignored.
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Point3D start = new Point3D (points[i].qrpm, points[i].qrpn, points[i].qrpo);
-                Point3D end = new Point3D (points[i + 1].qrpm, points[i + 1].qrpn, points[i + 1].qrpo);
+                Point3D start = new Point3D (points[i].X, points[i].Y, points[i].Z);
+                Point3D end = new Point3D (points[i + 1].X, points[i + 1].Y, points[i + 1].Z);
 
                 Point3D rotatedStart = ((ITransformer)rotation).utok (start);
                 Point3D rotatedEnd = ((ITransformer)rotation).utok (end);
 
-                PointF startPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedStart.X, origin.qrpn + rotatedStart.Y, origin.qrpo + rotatedStart.Z, projectionRight, projectionLeft, projectionAngle);
-                PointF endPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedEnd.X, origin.qrpn + rotatedEnd.Y, origin.qrpo + rotatedEnd.Z, projectionRight, projectionLeft, projectionAngle);
+                PointF startPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedStart.X, origin.Y + rotatedStart.Y, origin.Z + rotatedStart.Z, projectionRight, projectionLeft, projectionAngle);
+                PointF endPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedEnd.X, origin.Y + rotatedEnd.Y, origin.Z + rotatedEnd.Z, projectionRight, projectionLeft, projectionAngle);
 
                 GraphicsPath segment = new GraphicsPath ();
                 segment.AddLine (startPoint, endPoint);
@@ -354,16 +354,16 @@ namespace Licensing
 
                 // The origin is applied in the same swapped form as the outline: its second
                 // component is subtracted from x, and its first is added to y.
-                double[] movedStart = Geometry.TransformOffsetValues (start.qrpm - origin.rsgs[1], start.qrpn + origin.rsgs[0], start.qrpo + origin.rsgs[2], Angle2.dvvj, viewAngle);
-                double[] movedEnd = Geometry.TransformOffsetValues (end.qrpm - origin.rsgs[1], end.qrpn + origin.rsgs[0], end.qrpo + origin.rsgs[2], Angle2.dvvj, viewAngle);
+                double[] movedStart = Geometry.TransformOffsetValues (start.X - origin.rsgs[1], start.Y + origin.rsgs[0], start.Z + origin.rsgs[2], Angle2.dvvj, viewAngle);
+                double[] movedEnd = Geometry.TransformOffsetValues (end.X - origin.rsgs[1], end.Y + origin.rsgs[0], end.Z + origin.rsgs[2], Angle2.dvvj, viewAngle);
 
                 // Only x and y are rotated by the split angle. z is taken from the moved point
                 // without rotation.
                 double[] rotatedStart = Geometry.RotateVector (movedStart[0], movedStart[1], splitAngle);
                 double[] rotatedEnd = Geometry.RotateVector (movedEnd[0], movedEnd[1], splitAngle);
 
-                PointF startPoint = Geometry.ProjectPointOnAxis (offset.qrpm + rotatedStart[0], offset.qrpn + rotatedStart[1], offset.qrpo + movedStart[2], projectionRight, projectionLeft, projectionAngle);
-                PointF endPoint = Geometry.ProjectPointOnAxis (offset.qrpm + rotatedEnd[0], offset.qrpn + rotatedEnd[1], offset.qrpo + movedEnd[2], projectionRight, projectionLeft, projectionAngle);
+                PointF startPoint = Geometry.ProjectPointOnAxis (offset.X + rotatedStart[0], offset.Y + rotatedStart[1], offset.Z + movedStart[2], projectionRight, projectionLeft, projectionAngle);
+                PointF endPoint = Geometry.ProjectPointOnAxis (offset.X + rotatedEnd[0], offset.Y + rotatedEnd[1], offset.Z + movedEnd[2], projectionRight, projectionLeft, projectionAngle);
 
                 GraphicsPath segment = new GraphicsPath ();
                 segment.AddLine (startPoint, endPoint);
@@ -394,12 +394,12 @@ namespace Licensing
                 Vector32 start = Geometry.TransformOffset (points[i], Angle2.dvvj, offsetAngle);
                 Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.dvvj, offsetAngle);
 
-                double[] rotatedStart = Geometry.RotateVector (start.qrpm, start.qrpn, rotation);
-                double[] rotatedEnd = Geometry.RotateVector (end.qrpm, end.qrpn, rotation);
+                double[] rotatedStart = Geometry.RotateVector (start.X, start.Y, rotation);
+                double[] rotatedEnd = Geometry.RotateVector (end.X, end.Y, rotation);
 
                 // Height comes from the offset-rotated point, not from the in-plane rotation.
-                PointF startPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedStart[0], origin.qrpn + rotatedStart[1], origin.qrpo + start.qrpo, projectionRight, projectionLeft, projectionAngle);
-                PointF endPoint = Geometry.ProjectPointOnAxis (origin.qrpm + rotatedEnd[0], origin.qrpn + rotatedEnd[1], origin.qrpo + end.qrpo, projectionRight, projectionLeft, projectionAngle);
+                PointF startPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedStart[0], origin.Y + rotatedStart[1], origin.Z + start.Z, projectionRight, projectionLeft, projectionAngle);
+                PointF endPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedEnd[0], origin.Y + rotatedEnd[1], origin.Z + end.Z, projectionRight, projectionLeft, projectionAngle);
 
                 GraphicsPath segment = new GraphicsPath ();
                 segment.AddLine (startPoint, endPoint);

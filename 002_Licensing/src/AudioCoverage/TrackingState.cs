@@ -1,3 +1,5 @@
+using Licensing;
+
 namespace AudioCoverage
 {
     /// <summary>

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using ProcessorArrays;
+using S4.Core;
+using s4lo;
+
+namespace Signals
+{
+    /// <summary>
+    /// The virtual EQ's block (031's FilterBank): one input, one output. Its response is the
+    /// product of its filters' responses, scaled by the global gain, turned by the global delay
+    /// and negated when the polarity is inverted; bypassed, it passes the signal unchanged.
+    /// </summary>
+    public class tfmd : tfku, IProcessor, IColorWriter
+    {
+        internal const string Name = "BRASATRA.SignalProc.FilterBank";
+        private const string GainKey = "G";
+        private const string DelayKey = "D";
+        private const string InvertedKey = "P";
+        private const string BypassKey = "B";
+        private List<Output> outputs;
+        private List<Input> inputs;
+
+        public tfmd()
+        {
+            outputs = new List<Output> { new Output("VEQ Output") };
+            inputs = new List<Input> { new Input("VEQ Input") };
+        }
+
+        public tfio Gain { get; set; } = new tfio(0);
+
+        /// <summary>
+        /// The delay in seconds.
+        /// </summary>
+        public double Delay { get; set; }
+
+        public bool IsInverted { get; set; }
+
+        public bool IsBypassed { get; set; }
+
+        /// <summary>
+        /// The filters that sound (the bank hands them on; they are not stored here).
+        /// </summary>
+        public IList<tfku> Filters { get; set; } = new List<tfku>();
+
+        /// <summary>
+        /// Magnitude and unwrapped phase at one frequency: each filter's phase adds, the delay turns
+        /// by -2π·f·delay, an inverted polarity by π.
+        /// </summary>
+        public Phasor PhasorAt(double frequency)
+        {
+            if (IsBypassed)
+            {
+                return new Phasor(new GainValue(1.0), new Phase(0.0));
+            }
+            var magnitude = Math.Pow(10.0, Gain.vrgd / 20.0);
+            var phase = (IsInverted ? Math.PI : 0.0) - 2.0 * Math.PI * frequency * Delay;
+            foreach (var filter in Filters)
+            {
+                var response = filter.vjlp(frequency);
+                magnitude *= response.Magnitude;
+                phase += response.Phase;
+            }
+            return new Phasor(new GainValue(magnitude), new Phase(phase));
+        }
+
+        public s3.Complex vjlp(double frequency)
+        {
+            var phasor = PhasorAt(frequency);
+            var response = new s3.Complex();
+            response.SetPolar(phasor.Magnitude.Value, phasor.Phase.Radians);
+            return response;
+        }
+
+        public IList<Output> OutputPorts => outputs.AsReadOnly();
+
+        public IList<Input> InputPorts => inputs.AsReadOnly();
+
+        public bool ProcessComplex(IList<ComplexSignal> inputSignals, IList<ComplexSignal> outputSignals)
+        {
+            outputSignals[0].CopyFrom(inputSignals[0]);
+            var signal = outputSignals[0];
+            for (var i = 0; i < signal.Length; i++)
+            {
+                var phasor = PhasorAt(signal.Context[i]);
+                signal[i] *= System.Numerics.Complex.FromPolarCoordinates(phasor.Magnitude.Value, phasor.Phase.Radians);
+            }
+            return true;
+        }
+
+        public bool ProcessComplex(IList<SignalVector> inputSignals, IList<SignalVector> outputSignals)
+        {
+            for (var i = 0; i < inputSignals[0].Length; i++)
+            {
+                var phasor = PhasorAt(inputSignals[0].Context[i]);
+                var value = inputSignals[0][i];
+                outputSignals[0][i] = new Phasor(new GainValue(value.Magnitude.Value * phasor.Magnitude.Value), new Phase(value.Phase.Radians + phasor.Phase.Radians));
+            }
+            return true;
+        }
+
+        public ResponseQuery QueryResponse(Input input, ComplexSignal signal, out bool handled)
+        {
+            handled = false;
+            return new ResponseQuery(double.PositiveInfinity);
+        }
+
+        public ObjectId Id { get; } = new ObjectId();
+
+        public string SerializationName => Name;
+
+        public FormatVersion Descriptor => SignalTypes.Version;
+
+        public void Load(IDataStore store, KeyPath path, LoadState state)
+        {
+            outputs = new List<Output>();
+            ColorServices.ymli(outputs, store, path + "O", state);
+            inputs = new List<Input>();
+            ColorServices.ymli(inputs, store, path + "I", state);
+            store.xtqq(path + GainKey, out double gain, 0d);
+            Gain = new tfio(gain);
+            store.xtqq(path + DelayKey, out double delay, 0d);
+            Delay = delay;
+            store.xtqq(path + InvertedKey, out bool inverted, false);
+            IsInverted = inverted;
+            store.xtqq(path + BypassKey, out bool bypassed, false);
+            IsBypassed = bypassed;
+        }
+
+        public void Save(IDataStore store, KeyPath path, SaveState state)
+        {
+            ColorServices.ymli(outputs, store, path + "O", state);
+            ColorServices.ymli(inputs, store, path + "I", state);
+            store.xtou(path + GainKey, Gain.vrgd);
+            store.xtou(path + DelayKey, Delay);
+            store.xtou(path + InvertedKey, IsInverted);
+            store.xtou(path + BypassKey, IsBypassed);
+        }
+
+        internal static IPersistable Create() => new tfmd();
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using S3;
+using TELVETIX.Base;
+
+namespace eaba
+{
+    /// <summary>
+    /// A loudspeaker system definition as a GLL file gives it: the header that GeneralSystemReader reads, and the
+    /// content read by Read from further keys of the same document (the plain layout of S3.SystemDocument; fields
+    /// separated by ';', list items by ','):
+    ///   Name, Group, Category (texts; Name falls back to the model name),
+    ///   BoxType=key;title, Connection=box type key;name;target:filter entry,... (an input configuration of a box type),
+    ///   Filter=name;filter,... (a filter library entry and the filters it offers),
+    ///   Plugin=file name;base64 bytes (a plug-in file the system carries),
+    ///   Licence=level,... (the licence levels the system holds; no Licence line, no licence data),
+    ///   Component=name;version;level,... (a licensed component), Authorized=true|false (the licence flag).
+    /// A line with too few fields, an unknown level or a connection of an unknown box type throws InvalidDataException.
+    /// </summary>
+    public class License : GeneralSystem
+    {
+        private License(GeneralSystem header, string name, string group, string category, SystemContent content, LicenseData licenseData, bool isAuthorized)
+            : base(header)
+        {
+            Name = name;
+            Group = group;
+            Category = category;
+            Content = content;
+            LicenseData = licenseData;
+            IsAuthorized = isAuthorized;
+        }
+
+        public string Name { get; }
+
+        public string Group { get; }
+
+        public string Category { get; }
+
+        public SystemContent Content { get; }
+
+        /// <summary>
+        /// Null when the file carries no licence data.
+        /// </summary>
+        public LicenseData LicenseData { get; }
+
+        public bool IsAuthorized { get; }
+
+        public bool HasLevel(LicenseFlags.LicenseLevel level)
+        {
+            return LicenseData != null && LicenseData.Levels.Contains(level);
+        }
+
+        public static License Read(GeneralSystem header, SystemDocument document)
+        {
+            var boxTypes = document.GetValues("BoxType").Select(line => Fields(line, 2)).ToList();
+            var connections = document.GetValues("Connection").Select(line => Fields(line, 2)).ToList();
+            foreach (string[] connection in connections.Where(connection => !boxTypes.Any(box => box[0] == connection[0])))
+                throw new InvalidDataException("Connection of an unknown box type: " + connection[0]);
+            var arrayTypes = boxTypes.Select(box => new ArrayTypeDefinition(box[0], box[1], new ReadOnlyItemList<NodeConnection>(
+                connections.Where(connection => connection[0] == box[0]).Select(connection => new NodeConnection(connection[1], Items(connection, 2).Select(ReadSlot).ToList())))));
+            var entries = document.GetValues("Filter").Select(line => Fields(line, 1))
+                .Select(entry => new LibraryEntry(entry[0], new ParameterList(Items(entry, 1).Select(part => new LibraryPart(part)))));
+            var plugins = document.GetValues("Plugin").Select(line => Fields(line, 2)).Select(plugin => new PluginFile(plugin[0], Convert.FromBase64String(plugin[1])));
+            var content = new SystemContent(new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList());
+
+            LicenseData licenseData = null;
+            IList<string> levels = document.GetValues("Licence");
+            if (levels.Count > 0)
+            {
+                var components = document.GetValues("Component").Select(line => Fields(line, 2))
+                    .Select(component => new LicensedComponent(component[0], component[1], Items(component, 2).Select(ReadLevel).ToList()));
+                licenseData = new LicenseData(levels.SelectMany(line => line.Split(',')).Select(ReadLevel).ToList(), new ReadOnlyItemList<LicensedComponent>(components));
+            }
+            bool.TryParse(document.GetValue("Authorized"), out bool authorized);
+
+            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, authorized);
+        }
+
+        private static string[] Fields(string line, int count)
+        {
+            string[] fields = line.Split(';').Select(field => field.Trim()).ToArray();
+            if (fields.Length < count)
+                throw new InvalidDataException("Too few fields: " + line);
+            return fields;
+        }
+
+        private static IEnumerable<string> Items(string[] fields, int index)
+        {
+            return fields.Length <= index ? Enumerable.Empty<string>() : fields[index].Split(',').Select(item => item.Trim()).Where(item => item.Length > 0);
+        }
+
+        private static ConnectionSlot ReadSlot(string slot)
+        {
+            int separator = slot.IndexOf(':');
+            return separator < 0 ? new ConnectionSlot(slot, "") : new ConnectionSlot(slot.Substring(0, separator), slot.Substring(separator + 1));
+        }
+
+        private static LicenseFlags.LicenseLevel ReadLevel(string level)
+        {
+            if (!Enum.TryParse(level.Trim(), true, out LicenseFlags.LicenseLevel value) || !Enum.IsDefined(typeof(LicenseFlags.LicenseLevel), value))
+                throw new InvalidDataException("Unknown licence level: " + level);
+            return value;
+        }
+    }
+}
