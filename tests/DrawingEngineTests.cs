@@ -267,7 +267,7 @@ namespace Tests
             public LayoutEngine Layout { get; } = new LayoutEngine();
             public ICollection<ICellBehavior> Tools { get; }
             public bool IsEnabled => true;
-            public int Level => 0;
+            public int Level { get; set; }
             public ICollection<IGridNode> Children { get; } = new List<IGridNode>();
             public event System.Action<IGridNode> Changed, ToolsChanged, EnabledChanged, LevelChanged, Updated;
             public event System.Action<IGridNode, ICollection<IGridNode>> ChildrenAdded, ChildrenRemoved;
@@ -289,9 +289,31 @@ namespace Tests
             input.OnMoved(new Point2D(3, 1), Point2D.Zero());
             input.OnKeyDown(KeyCode.Shift);
 
-            Assert.Equal(new[] { "enter", "start", "drag 3", "end", "leave" }, near.Calls);
+            Assert.Equal(new[] { "enter", "leave", "start", "drag 3", "end" }, near.Calls);
             Assert.Empty(far.Calls);
-            Assert.True(tools.Context.shyt(KeyCode.Shift));
+            Assert.True(tools.Context.TryActivate(KeyCode.Shift));
+        }
+
+        [Fact]
+        public void ToolTreeGivesTheHigherLevelToolThePointsInItsNodesFrame()
+        {
+            // The turned node's tool sits at (1, 0) in its frame, (1, 1) in the world, over the other one's.
+            var low = new MarkerTool(new Point2D(1, 1), 0.5);
+            var high = new MarkerTool(new Point2D(1, 0), 0.5);
+            var turned = new ToolNode(high) { Level = 1 };
+            turned.Layout.wnhp.ljxh = new Point2D(1, 0);
+            turned.Layout.wnhp.ocyl = System.Math.PI / 2;
+            var tools = new VisualCollection();
+            tools.AddNodes(new[] { new ToolNode(low), turned });
+            PointerInfo input = tools;
+
+            input.OnMoved(new Point2D(1.2, 1), Point2D.Zero());
+            input.OnPressed(EventClickMouseButton.Left);
+            input.OnMoved(new Point2D(1, 3), Point2D.Zero());
+            input.OnReleased(EventClickMouseButton.Left);
+
+            Assert.Empty(low.Calls);
+            Assert.Equal(new[] { "enter", "leave", "start", "drag 3", "end" }, high.Calls);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using System.Text;
+using eaba;
 using System.Linq;
 using S4.Core.Data.Objects;
 using s4sogll;
@@ -52,6 +55,71 @@ namespace Tests
             LoudspeakerSource one = block.CreateSource();
             one.Data[0] = 9;
             Assert.Equal(7, block.CreateSource().Data[0]);
+        }
+
+        private static eaba.License ReadDefinition(string content)
+        {
+            var document = new S3.SystemDocument(true);
+            document.Load(Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=L1\nVersion=2\nKind=LineArray\n" + content));
+            TELVETIX.Base.GeneralSystem header = null;
+            Assert.True(TELVETIX.Base.GeneralSystemReader.TryRead(document, ref header));
+            return eaba.License.Read(header, document);
+        }
+
+        [Fact]
+        public void DefinitionReadsBoxTypesFiltersFramesAndLicence()
+        {
+            eaba.License system = ReadDefinition("BoxType=top;Top\nBoxType=sub;Sub\nConnection=top;bi;hf:hfEq,lf:lfEq\nConnection=top;full;hf:hfEq\nConnection=sub;single;noinput\n"
+                + "Filter=hfEq;HF;flat:Flat,cut:Cut:-6\nFrame=fly;Fly bar;top,top,sub\nLicence=Full,Trial\nComponent=Core;1.0;Full\n");
+
+            Assert.Equal("L1", system.Name);
+            ArrayTypeDefinition top = system.Content.ArrayTypes.Find("top");
+            top.Connections.Find("bi").Slots[1].GetParts(out string target, out string entry);
+            Assert.Equal(new[] { "lf", "lfEq" }, new[] { target, entry });
+            Assert.Equal(-1, system.Content.ArrayTypes.IndexOf("mid"));
+            Assert.Equal(new[] { "flat", "cut" }, system.Content.LibraryEntries.Find("hfEq").Parameters.Select(part => part.Name));
+            Assert.Equal(-6, system.Content.LibraryEntries[0].Parameters[1].FilterBank.Gain);
+            Assert.True(system.HasLevel(LicenseFlags.LicenseLevel.Trial) && !system.HasLevel(LicenseFlags.LicenseLevel.Basic));
+            Assert.True(system.LicenseData.IsLicensed(LicenseFlags.LicenseLevel.Full, "Core", "1.0"));
+            Assert.False(system.LicenseData.IsLicensed(LicenseFlags.LicenseLevel.Trial, "Core", "1.0"));
+
+            var preset = new Preset();
+            preset.SetType(system.Content, system.Content.Frames.Find("fly"));
+            preset.SetElementCount(system.Content, 4);
+            Assert.Equal(new[] { "top", "top", "sub", "sub" }, preset.Elements.Select(element => element.GetTypeName()));
+            Assert.Equal(new[] { 2, 2, 1, 1 }, preset.Elements.Select(element => element.GetInputCount()));
+            preset.Elements[0].SetFilter(1, "lfEq");
+            preset.Elements[0].SplayAngle = 2.5;
+            var written = new S3.SystemDocument();
+            preset.Write(written);
+            var loaded = new S3.SystemDocument(true);
+            loaded.Load(written.ToArray());
+            var read = new Preset();
+            read.Read(loaded);
+            Assert.Equal("fly", read.GetTypeKey());
+            Assert.Equal(new[] { "lfEq", "sub" }, new[] { read.Elements[0].GetFilter(1), read.Elements[3].GetTypeName() });
+            Assert.Equal(2.5, read.Elements[0].SplayAngle);
+        }
+
+        [Fact]
+        public void DefinitionWithoutLicenceOrWithBrokenLinesIsRefused()
+        {
+            eaba.License system = ReadDefinition("Authorized=true\n");
+            Assert.Null(system.LicenseData);
+            Assert.False(system.HasLevel(LicenseFlags.LicenseLevel.Trial));
+            Assert.Throws<InvalidDataException>(() => ReadDefinition("Connection=top;bi;hf:hfEq\n"));
+            Assert.Throws<InvalidDataException>(() => ReadDefinition("Licence=Gold\n"));
+            Assert.Throws<InvalidDataException>(() => ReadDefinition("BoxType=top\n"));
+        }
+
+        [Fact]
+        public void FilterBankGainBecomesTransferFunction()
+        {
+            eaba.License system = ReadDefinition("Filter=eq;EQ;boost:Boost:6\n");
+            var converter = new SignalProcS3ToS4Converter();
+            Signals.TransferFunction function = converter.Convert(new ExtractTransferFunctionFromGenericFilterBank().Extract(system.Content.LibraryEntries[0].Parameters[0].FilterBank));
+            Assert.Equal(241, function.Context.Count);
+            Assert.Equal(Math.Pow(10, 6 / 20.0), function[120].Magnitude, 2);
         }
     }
 }

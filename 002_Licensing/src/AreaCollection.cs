@@ -618,9 +618,9 @@ namespace Licensing
                 {
                     // Each RemovePoint call must take the point out of AttachedPoints, or this
                     // loop never ends.
-                    while (aa.AttachedPoints.Count > 0)
+                    while (aa.Receivers.Count > 0)
                     {
-                        wrapper.Item.RemovePoint(aa.AttachedPoints[0]);
+                        wrapper.Item.RemovePoint(aa.Receivers[0]);
                     }
                     RaiseChanged();
                     return true;
@@ -674,9 +674,9 @@ namespace Licensing
                 // AttachedPoints.
                 if (changed)
                 {
-                    while (aa.AttachedPoints.Count > 0)
+                    while (aa.Receivers.Count > 0)
                     {
-                        aa.AttachedPoints[0].RaiseDragged(this, new ItemHolder(aa.AttachedPoints[0]));
+                        aa.Receivers[0].RaiseDragged(this, new ItemHolder(aa.Receivers[0]));
                     }
                     RaiseChanged();
                 }
@@ -733,7 +733,7 @@ namespace Licensing
                 {
                     // This is a plain absolute difference with no wrap-around, so angles on either
                     // side of a wrap point count as far apart.
-                    double val = Math.Abs(aa.GetAngle(point.X, point.Y, true) - angle);
+                    double val = Math.Abs(aa.GetHeight(point.X, point.Y, true) - angle);
                     if (double.IsNaN(maxLimit) || (val < maxLimit))
                     {
                         maxLimit = val;

@@ -22,8 +22,8 @@ namespace Licensing
             areas.Clear();
             for (int i = 0; i < zones.Count; i++)
             {
-               for (int j = 0; j < zones[i].Geometry.hofs.Count; j++)
-                  areas.Add(new ShapeArea(zones[i], zones[i].Geometry.hofs[j]));
+               for (int j = 0; j < zones[i].Geometry.Areas.Count; j++)
+                  areas.Add(new ShapeArea(zones[i], zones[i].Geometry.Areas[j]));
             }
          }
          // Notification is raised outside the lock so handlers can read Items without blocking.

@@ -8,17 +8,17 @@ namespace Licensing {
 /// </summary>
 internal class  AudienceAreaChangedEventArgs2 {
 
-    // (settable) B
+    // (settable) Source
     private object          mB;
-    public  object B {
+    public  object Source {
         get { return mB; }
         private set { mB = value; }
     }
 
 
-    // (settable) ChangedType
+    // (settable) ChangeTypes
     private AudienceAreaChangedTypes  mChangedType;
-    public  AudienceAreaChangedTypes  ChangedType {
+    public  AudienceAreaChangedTypes  ChangeTypes {
         get { return mChangedType; }
         private set { mChangedType = value; }
     }
@@ -33,8 +33,8 @@ internal class  AudienceAreaChangedEventArgs2 {
 
 
     public AudienceAreaChangedEventArgs2(object b, AudienceAreaChangedTypes changedType, ProjectChangedStage stage) {
-        B           = b;
-        ChangedType = changedType;
+        Source      = b;
+        ChangeTypes = changedType;
         Stage       = stage;
     }
 
@@ -42,7 +42,7 @@ internal class  AudienceAreaChangedEventArgs2 {
     public override string ToString() {
         // Prints the type name without the trailing 2, so log output reads as
         // AudienceAreaChangedEventArgs.
-        return "AudienceAreaChangedEventArgs(" + B + ", " + ChangedType + ", " + Stage + ")";
+        return "AudienceAreaChangedEventArgs(" + Source + ", " + ChangeTypes + ", " + Stage + ")";
     }
 
 }

@@ -353,7 +353,7 @@ namespace Licensing
             {
                 if (item.FollowsZoneScale)
                 {
-                    item.Scale = scale;
+                    item.EndDistance = scale;
                 }
             }
         }

@@ -15,8 +15,8 @@ namespace Licensing {
         public void OpenSession( IGroupNode2 audienceZone ) {
             AudienceZone zone = this.GetZone( audienceZone );
             double width = zone.GetWidthMetric() + 3;
-            int count = zone.Geometry.hofs;
-            zone.Geometry.lemu( zone, zone.Thickness * count / (count + 1), zone.Thickness, width, width, Anchor.Start, false );
+            int count = zone.Geometry.AreaCount;
+            zone.Geometry.AddNamedArea( zone, zone.Thickness * count / (count + 1), zone.Thickness, width, width, Anchor.Start, false );
             zone.NotifyChanged( this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI );
         }
 
@@ -26,7 +26,7 @@ namespace Licensing {
         /// </summary>
         public void CloseSession( IEditableItem item ) {
             AreaComparer area = this.GetArea( item );
-            area.urxa( audienceZonesFactory );
+            area.Remove( audienceZonesFactory );
             ((AudienceZone)area.Display).NotifyChanged( this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ProfileAreaRemoved, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI );
         }
 

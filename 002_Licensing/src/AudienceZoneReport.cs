@@ -83,9 +83,9 @@ row.Add(area.Label) ;
 row.Add(string.Format("{0} {1}", Units2.Units.ToDisplay(area.Length).ToString("0.00"), Units2.Units.LengthUnit)) ;
 string heightMode ;
 // End means custom height, Start means sitting, any other anchor means standing.
-if (area.HeightAnchor == Anchor.End) {
+if (area.EarAnchor == Anchor.End) {
 heightMode = BRASATRA.Focus.Strings.ExportCustom ;
-} else if (area.HeightAnchor == Anchor.Start) {
+} else if (area.EarAnchor == Anchor.Start) {
 heightMode = BRASATRA.Focus.Strings.ExportSitting ;
 } else {
 heightMode = BRASATRA.Focus.Strings.ExportStanding ;  }
@@ -189,8 +189,8 @@ var labelBounds = labelPath.GetBounds()  ;
 
 //find center of label/area
 var centering = new System.Drawing.Drawing2D.Matrix()  ;
-// Centers the label on the middle of the area's X1..X2 and Y1..Y2 range.
-centering.Translate((float)(area.X1 + area.X2) / 2 - labelBounds.Width / 2 - labelBounds.Left, (float)(area.Y1 + area.Y2) / 2 - labelBounds.Height / 2 - labelBounds.Top)  ;
+// Centers the label on the middle of the area's start and end distance and height.
+centering.Translate((float)(area.StartDistance + area.EndDistance) / 2 - labelBounds.Width / 2 - labelBounds.Left, (float)(area.StartHeight + area.EndHeight) / 2 - labelBounds.Height / 2 - labelBounds.Top)  ;
 labelPath.Transform(centering)  ;
 labelBounds = labelPath.GetBounds()  ;
 

@@ -102,7 +102,7 @@ namespace Licensing
 
         private bool RenderLayers(DoWorkEventArgs e, RenderOptions options, BitmapCache cache)
         {
-            var sampleTree = new Dictionary<LayerKey, List<Sample>>();
+            var sampleTree = new Dictionary<AreaComparer, List<Sample>>();
 
             // Build the tree
             if (BuildTree(e, options, sampleTree))
@@ -133,12 +133,12 @@ namespace Licensing
         /// <summary>
         /// Builds the tree by pushing the data based on their dynamic range criteria.
         /// </summary>
-        private bool BuildTree(DoWorkEventArgs e, RenderOptions options, Dictionary<LayerKey, List<Sample>> sampleTree)
+        private bool BuildTree(DoWorkEventArgs e, RenderOptions options, Dictionary<AreaComparer, List<Sample>> sampleTree)
         {
             foreach (var point in options.Filled)
             {
-                var tag = point.Tag as LayerKey;
-                // Samples without a LayerKey tag belong to no layer and are skipped.
+                var tag = point.Tag as AreaComparer;
+                // Samples without a AreaComparer tag belong to no layer and are skipped.
                 if (tag == null)
                 {
                     continue;
@@ -168,7 +168,7 @@ namespace Licensing
         /// <summary>
         /// Draw the points into layers
         /// </summary>
-        private bool RenderLayer(DoWorkEventArgs e, KeyValuePair<LayerKey, List<Sample>> levelAndPoints, RenderOptions options, Dictionary<LayerKey, List<Sample>> sampleTree, BitmapCache cache)
+        private bool RenderLayer(DoWorkEventArgs e, KeyValuePair<AreaComparer, List<Sample>> levelAndPoints, RenderOptions options, Dictionary<AreaComparer, List<Sample>> sampleTree, BitmapCache cache)
         {
             var points = levelAndPoints.Value;
             // Sorts in place by X, then Y, so dots are drawn in a fixed order and later dots
@@ -197,7 +197,7 @@ namespace Licensing
         /// <summary>
         /// Converts a list of points to a bitmap
         /// </summary>
-        private bool CreateBitmap(DoWorkEventArgs e, RenderOptions options, Dictionary<LayerKey, List<Sample>> sampleTree, List<Sample> points, LayerKey level, out Bitmap bitmap)
+        private bool CreateBitmap(DoWorkEventArgs e, RenderOptions options, Dictionary<AreaComparer, List<Sample>> sampleTree, List<Sample> points, AreaComparer level, out Bitmap bitmap)
         {
             // Max throws on an empty list; the exception is caught in OnDoWork and the whole run
             // ends as cancelled.
@@ -247,7 +247,7 @@ namespace Licensing
             image.DrawDot(bitmap.Width / 2, bitmap.Height / 2, bitmap.Width + bitmap.Height, 0xffffff);
         }
 
-        private bool DrawPoints(DoWorkEventArgs e, Dictionary<LayerKey, List<Sample>> sampleTree, LayerKey level, ViewFlags2 mask, RectangleF region, float scale, RenderOptions options, int radius, Persistence2.FastBitmap image)
+        private bool DrawPoints(DoWorkEventArgs e, Dictionary<AreaComparer, List<Sample>> sampleTree, AreaComparer level, ViewFlags2 mask, RectangleF region, float scale, RenderOptions options, int radius, Persistence2.FastBitmap image)
         {
             foreach (var point in sampleTree[level])
             {

@@ -32,9 +32,9 @@ namespace Licensing
             // The project must be loaded before the observers and processor below, which all read
             // GllProject.
             gllProject = LoadProject(item);
-            wlpj = item;
-            patm = metrics;
-            patt = GllProject;
+            Owner = item;
+            this.metrics = metrics;
+            soundSource = GllProject;
             arrayObserver = GllProject.uqki.xejb<s4sogll.psbr>();
             arrayObserver.entd += OnArraysChanged;
             // Observers are subscribed before being started so no early change batch is missed.
@@ -42,32 +42,32 @@ namespace Licensing
             sampleObserver = GllProject.uqki.xejb<s4sogll.TimedSample>();
             sampleObserver.entd += OnSamplesChanged;
             sampleObserver.cioc();
-            patx = new SoundSourceProcessor(GllProject);
-            patn = new SoundSourceNetworkModel(patx, patm.MinimumPoint);
+            processor = new SoundSourceProcessor(GllProject);
+            soundProject = new SoundSourceNetworkModel(processor, metrics.MinimumPoint);
             // Both timeline and network delay changes feed VirtualEqDelay; Dispose removes these
             // same two handlers.
             Network.Timeline.PropertyChanged += OnDelayPropertyChanged;
-            patk.Network.PropertyChanged += OnDelayPropertyChanged;
-            tlwa(patm.MinimumPoint);
-            patr = settings;
-            pats = defaultSettings;
-            tlwc();
-            patp = new SourceEditor(patn, patr, pato.xrui, this);
-            patq = new SourceViewer(patk, patn);
-            patp.orog.pubo += tlwd;
+            network.Network.PropertyChanged += OnDelayPropertyChanged;
+            SetOrigin(metrics.MinimumPoint);
+            this.settings = settings;
+            displaySettings = defaultSettings;
+            Initialize();
+            editor = new SourceEditor(soundProject, settings, renderer.Canvas, this);
+            viewer = new SourceViewer(network, soundProject);
+            editor.Result.Ended += OnEditorChanged;
         }
 
         public virtual double ProjectDelay
         {
-            get { return wlpk.grdi.dvvl; }
+            get { return Start.grdi.dvvl; }
             set
             {
                 // Skips equal values so an unchanged delay does not push a redundant orientation
                 // update into the project.
-                if (wlpk.grdi.dvvl == value) return;
-                lock (pati)
+                if (Start.grdi.dvvl == value) return;
+                lock (sourceLock)
                 {
-                    wlpk.grdi.dvvl = value;
+                    Start.grdi.dvvl = value;
                     // Passing false leaves isUpdating clear, so OnArraysChanged still reports the
                     // change back to the editor.
                     ApplyOrientation(false);
@@ -109,26 +109,26 @@ namespace Licensing
 
         public override IAudioProject Parent => null;
 
-        public override ISoundProject Session => patn;
+        public override ISoundProject Session => soundProject;
 
-        public override global::Geometry.Point3D Position
+        public override global::Geometry.Point3D End
         {
-            get { return base.Position; }
+            get { return base.End; }
             set
             {
-                lock (pati)
+                lock (sourceLock)
                 {
-                    base.Position = value;
+                    base.End = value;
                     ApplyPosition(false);
                 }
             }
         }
 
-        public virtual List<EventRunner.Point3D> Boxes
+        public virtual List<EventRunner.Point3D> Positions
         {
             get
             {
-                lock (pati)
+                lock (sourceLock)
                 {
                     var positions = new List<EventRunner.Point3D>();
                     var number = GllProject.lgee.wfcr;
@@ -146,7 +146,7 @@ namespace Licensing
             }
             set
             {
-                lock (pati)
+                lock (sourceLock)
                 {
                     var existingnCount = GllProject.lgee.wfcr;
                     // Example: 5 existing boxes and 7 given gives 5 updates, 2 new and 0 removed;
@@ -187,7 +187,7 @@ namespace Licensing
                     GllProject.uqki.xejb(updates);
                 }
 
-                // Raised outside the lock so handlers that read Boxes do not run while the lock is
+                // Raised outside the lock so handlers that read Positions do not run while the lock is
                 // held.
                 OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
             }
@@ -204,7 +204,7 @@ namespace Licensing
         {
             if (selectedInTopview == selected) return;
             selectedInTopview = selected;
-            tlvz("SelectedInTopview");
+            OnPropertyChanged("SelectedInTopview");
         }
 
         private void OnDelayPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -214,7 +214,7 @@ namespace Licensing
 
         public override void Dispose()
         {
-            patk.Network.PropertyChanged -= OnDelayPropertyChanged;
+            network.Network.PropertyChanged -= OnDelayPropertyChanged;
             Network.Timeline.PropertyChanged -= OnDelayPropertyChanged;
             base.Dispose();
         }
@@ -259,7 +259,7 @@ namespace Licensing
             // both.
             if ((option & Option.ajjd) == Option.ajjd)
             {
-                lock (pati)
+                lock (sourceLock)
                 {
                     // Passing true sets isUpdating so the resulting project notices are not echoed
                     // back as a new change.
@@ -269,7 +269,7 @@ namespace Licensing
 
             if ((option & Option.ajjk) == Option.ajjk)
             {
-                lock (pati)
+                lock (sourceLock)
                 {
                     ApplyOrientation(true);
                 }
@@ -280,14 +280,14 @@ namespace Licensing
 
         public void SetPositions(List<double> values)
         {
-            patn.SetValues(values);
+            soundProject.SetValues(values);
         }
 
         public string SourceName => GllProject.lgee.wfcp[0].bolf.wmwh;
 
         public override List<GraphicsPath> BuildPaths(double width, double height, bool highlighted)
         {
-            return BuildPaths(width, height, wlpk.grdi);
+            return BuildPaths(width, height, Start.grdi);
         }
 
         public override List<GraphicsPath> BuildOutline(double width, double height)
@@ -303,9 +303,9 @@ namespace Licensing
         public override List<GraphicsPath> BuildPaths(double width, double height, global::Geometry.Angle2 angle)
         {
             // Paths are cached and rebuilt only when size or angle differ from the cached values.
-            if (patl == null || patu != width || patv != height || patw.dvvk != angle.dvvk)
+            if (cachedPaths == null || cachedX != width || cachedY != height || cachedAngle.dvvk != angle.dvvk)
             {
-                patl = base.BuildPaths(width, height, angle);
+                cachedPaths = base.BuildPaths(width, height, angle);
 
                 var multiPath = new GraphicsPath();
 
@@ -318,8 +318,8 @@ namespace Licensing
                     // π/2 gives 90.
                     var angleHor = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(0) / 2 / Math.PI * 360);
                     var angleVer = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(1) / 2 / Math.PI * 360);
-                    var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, Position, wlpk.grdi,
-                        wlpk.grdk, width, height, angle);
+                    var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, End, Start.grdi,
+                        Start.grdk, width, height, angle);
                     foreach (var boxPath in boxPaths)
                     {
                         // Passing false keeps each box outline as its own figure instead of
@@ -328,10 +328,10 @@ namespace Licensing
                     }
                 }
 
-                patl.Add(multiPath);
+                cachedPaths.Add(multiPath);
             }
 
-            return patl;
+            return cachedPaths;
         }
 
         public override List<GraphicsPath> GetPathsAt(double limit)
@@ -364,7 +364,7 @@ namespace Licensing
             var lokadir = patc.GetBundleCachePath(tassproject);
             patc.WriteBundleFiles(tassproject, lokadir);
 
-            return s4sogll.psdd.illp(new System.IO.FileInfo(System.IO.Path.Combine(lokadir, tassproject.FilePath))).ulkg();
+            return s4sogll.psdd.Load(new System.IO.FileInfo(System.IO.Path.Combine(lokadir, tassproject.FilePath))).CreateSource();
         }
 
         private void ApplyPosition(bool suppress)
@@ -372,7 +372,7 @@ namespace Licensing
             // isUpdating is cleared again after the update is pushed; if the push throws, it stays
             // set.
             isUpdating = suppress;
-            var point = GeometryExtensions.RotateQuarterCw(new VectorND(Position.qrpm, Position.qrpn, Position.qrpo));
+            var point = GeometryExtensions.RotateQuarterCw(new VectorND(End.qrpm, End.qrpn, End.qrpo));
             var update = GllProject.lgee.wnhf(point);
             GllProject.uqki.xejb(update);
             isUpdating = false;
@@ -382,7 +382,7 @@ namespace Licensing
         {
             isUpdating = suppress;
             // The second angle is negated when passed to the project.
-            var orientation = new VectorSpherical(wlpk.grdi.dvvl, -wlpk.grdk.dvvl, wlpk.grdj.dvvl);
+            var orientation = new VectorSpherical(Start.grdi.dvvl, -Start.grdk.dvvl, Start.grdj.dvvl);
             var update = GllProject.lgee.wnhg(orientation);
             GllProject.uqki.xejb(update);
             isUpdating = false;
@@ -397,23 +397,23 @@ namespace Licensing
             var propertyNames = changes.Select(change => change.Item2.PropertyName).ToArray();
             if (propertyNames.Any(name => name == "NumberOfBoxes"))
             {
-                tlvz(nameof(BoxCount));
+                OnPropertyChanged(nameof(BoxCount));
             }
 
             // A box count or aiming change moves every box, so both raise BoxPositions.
             if (propertyNames.Any(name => name == "NumberOfBoxes" || name == "Orientation"))
             {
-                tlvz("BoxPositions");
+                OnPropertyChanged("BoxPositions");
             }
 
             if (propertyNames.Any(name => name == "Orientation"))
             {
-                tlvz("HorAngle");
+                OnPropertyChanged("HorAngle");
             }
 
             if (propertyNames.Any(name => name == "Position"))
             {
-                tlvz(nameof(Position));
+                OnPropertyChanged("Position");
             }
 
             // Always raised, even when no listed property changed.
@@ -434,7 +434,7 @@ namespace Licensing
 
             if (flag)
             {
-                tlvz("BoxPositions");
+                OnPropertyChanged("BoxPositions");
             }
 
             OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
@@ -443,12 +443,12 @@ namespace Licensing
         private void UpdateVirtualEqDelay()
         {
             var patydelay1 = 0.0;
-            patydelay1 += patk.Network.Delay;
+            patydelay1 += network.Network.Delay;
             patydelay1 += Network.Timeline.Delay;
             // Notifies only when the summed delay actually changes.
             if (VirtualEqDelay == patydelay1) return;
             VirtualEqDelay = patydelay1;
-            tlvz("VirtualEQDelay");
+            OnPropertyChanged("VirtualEQDelay");
         }
     }
 }

@@ -56,12 +56,12 @@ namespace Licensing {
         }
 
         private void ScheduleUnregister( TItem item ) {
-            string objectId = item.Key.ToString();
+            string objectId = item.Store.ToString();
             item.Schedule( () => this.registry.Unregister( objectId ) );
         }
 
         private void Register( TItem item, PluginRegistration registration ) {
-            this.registry.Register( item.Key.ToString(), registration.Enabled, registration.Enabled );
+            this.registry.Register( item.Store.ToString(), registration.Enabled, registration.Enabled );
         }
     }
 }

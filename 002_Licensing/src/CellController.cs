@@ -20,8 +20,8 @@ namespace Licensing {
 			ActionButton disconnect=new ActionButton("Disconnect", ActionKind.xihy);
 			// Only these two ids are kept, so any other button id counts as Connect in the
 			// handlers.
-			highlightButtonId=highlightOrConnect.wweb.mnhe;
-			disconnectButtonId=disconnect.wweb.mnhe;
+			highlightButtonId=highlightOrConnect.Id.mnhe;
+			disconnectButtonId=disconnect.Id.mnhe;
 			// The cell spans 0.8 units centred on (column, -row), so rows run downward with a 0.2
 			// gap. For example, row 2, column 3 spans x 2.6..3.4 and y -2.4..-1.6.
 			Paths.BoundingBox bounds=new Paths.BoundingBox(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
@@ -55,7 +55,7 @@ namespace Licensing {
 		public void OnEntered(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// When the context reports this selection event, a key press connects. Otherwise it
 			// highlights.
-			if(context.shyt(s4dtg.ISelectionEvent.dmbq))
+			if(context.TryActivate(s4dtg.ISelectionEvent.dmbq))
 				mover.MoveUp(row, column);
 			else
 				positionSetter.Highlight(row, column);

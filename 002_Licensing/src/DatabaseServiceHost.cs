@@ -111,10 +111,10 @@ namespace Licensing
                 return;
             }
 
-            // On failure the settings are closed and the error message is shown while Result is
-            // still alive, because the message reads its fields. Only then is the server disposed
-            // and the exception thrown.
-            MainForm.Settings2.Close();
+            // On failure the splash screen is closed, so that it does not cover the error message,
+            // and the message is shown while Result is still alive, because the message reads its
+            // fields. Only then is the server disposed and the exception thrown.
+            MainForm.Splash.Close();
 
             this.ShowStartupError();
             

@@ -72,7 +72,7 @@ namespace Licensing
         /// exceptions surface during enumeration. Unparsable metadata yields an empty sequence
         /// rather than an error.
         /// </summary>
-        public IEnumerable<PluginMetadata> ReadPlugins(License license)
+        public IEnumerable<PluginMetadata> ReadPlugins(eaba.License license)
         {
             var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
             var metadata = MetadataValidator.ParseMetadata(pluginFiles);
@@ -234,7 +234,7 @@ namespace Licensing
         /// Unlike ReadPlugins, this builds the whole list eagerly. It returns an empty array when
         /// the metadata cannot be parsed.
         /// </summary>
-        public IEnumerable<PluginRegistration> ReadSignedPluginMetadata(License license)
+        public IEnumerable<PluginRegistration> ReadSignedPluginMetadata(eaba.License license)
         {
             var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
             var metadata = MetadataValidator.ParseMetadata(pluginFiles);

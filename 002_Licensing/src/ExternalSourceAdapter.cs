@@ -92,9 +92,9 @@ namespace Licensing {
         #region constructors
         public ExternalSourceAdapter(IGraphicItem model,
                     IMetrics metrics,
-                    s4sin.SignalBuffer calculationSettings,
-                    s4sin.SignalBuffer resultSettings,
-                    GlobalNetwork globalNetwork,
+                    s4sin.SignalBuffer settings,
+                    s4sin.SignalBuffer displaySettings,
+                    GlobalNetwork network,
                     IValueHolder3 selectionHolder,
                     IUndoStack undoStack,
                     ISoundProjectFactory projectFactory,
@@ -110,7 +110,7 @@ namespace Licensing {
                     ISplineCalculatorFactory splineCalculatorFactory,
                     IPermissionCheck permissionCheck,
                     FileDialogFactory fileDialogFactory,
-                    DialogService dialogService) : base(model, globalNetwork, transactionFactory) {
+                    DialogService dialogService) : base(model, network, transactionFactory) {
             this.fileDialogFactory = fileDialogFactory;
             this.dialogService = dialogService;
             this.permissionCheck = permissionCheck;
@@ -134,11 +134,11 @@ namespace Licensing {
             switch (Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     loudspeaker = (Owner as IGraphicItem).BuildLoudspeaker();
-                systemObject = loudspeaker;
+                soundSource = loudspeaker;
                 break;
                 case SystemDefinitionType.Cluster:
                     cluster = (Owner as IGraphicItem).BuildCluster();
-                systemObject = cluster;
+                soundSource = cluster;
                 break;
                 case SystemDefinitionType.Linearray:
                     linearray = (Owner as IGraphicItem).BuildLinearray();
@@ -147,12 +147,12 @@ namespace Licensing {
                 elementQuery = linearray.Parameters.GetCollection<TimedSample>();
                 elementQuery.ItemsChanged += OnElementsChanged;
                 elementQuery.GetItems();
-                systemObject = linearray;
+                soundSource = linearray;
                 break;
             }
             // The audio project must exist before InitializeNetwork, because the network session
             // is created from it.
-            audioProject = projectFactory.CreateProject(systemObject);
+            processor = projectFactory.CreateProject(soundSource);
             #endregion
             // This creates soundProject before LoadPlugin runs. The legacy plugin path wraps
             // soundProject in a SignalNetwork, and the calculation session below also uses it.
@@ -181,14 +181,14 @@ namespace Licensing {
             #region copy uninjectable dependent data (model injectables)
             // Owner is assigned again here, after the plugin has been loaded from the same model.
             Owner = model;
-            this.calculationSettings = calculationSettings;
-            this.resultSettings = resultSettings;
+            this.settings = settings;
+            this.displaySettings = displaySettings;
             #endregion
             #region initialize uninjectable dependent data (software object hierarchy concerns)
-            InitializeHandles();
-            // handleGroup is created by InitializeHandles, so that call has to come first.
-            calculationSession = this.sessionFactory.CreateSession(soundProject, this.resultSettings, handleGroup.Key, this);
-            calculationScope = this.scopeFactory.CreateScope(globalNetwork, soundProject);
+            Initialize();
+            // renderer is created by Initialize, so that call has to come first.
+            editor = this.sessionFactory.CreateSession(soundProject, this.displaySettings, renderer.Canvas, this);
+            viewer = this.scopeFactory.CreateScope(network, soundProject);
             #endregion
             byte[] shadingSetting;
             // The presenter and all its calculator factories exist only when an optimizer survived
@@ -229,7 +229,7 @@ namespace Licensing {
             // plugin after everything else is wired up.
             UpdatePosition();
             UpdateOrientation();
-            calculationSession.Results.Updated += new EventHandler(OnResultsUpdated);
+            editor.Result.Ended += new EventHandler(OnEditorChanged);
         }
         #endregion
         #region Properties
@@ -254,7 +254,7 @@ namespace Licensing {
         public override IMouseHandles MouseHandles {
             get { return mouseHandles; }
         }
-        public IReportProviderV2 ReportProviderV2 {
+        public IReportProviderV2 ReportProvider {
             get { return reportProviderV2; }
         }
         /// <summary>
@@ -274,8 +274,8 @@ namespace Licensing {
         /// Source properties are synced before the handle is handed out, so the embedded GUI opens
         /// with the current origin, units, position and orientation.
         /// </summary>
-        public IntPtr GuiHandle { get { IntPtr handle = embeddedGui.GetGuiHandle(); SyncSourceProperties(); return handle; } }
-        public object WinFormsGui { get { if(winFormsGui==null) { return null; } SyncSourceProperties(); return winFormsGui; } }
+        public IntPtr WindowHandle { get { IntPtr handle = embeddedGui.GetGuiHandle(); SyncSourceProperties(); return handle; } }
+        public object UserControl { get { if(winFormsGui==null) { return null; } SyncSourceProperties(); return winFormsGui; } }
         public override string Label {
             get {
                 // A null label is replaced by "default" and written back to the plugin, so later
@@ -330,7 +330,7 @@ namespace Licensing {
                 return linearray.Definition.Layout.Rigging.Frame.IsTiltLocked;
             }
         }
-        public bool IsLinearray { get { return Owner.SystemType == SystemDefinitionType.Linearray; } }
+        public bool IsArray { get { return Owner.SystemType == SystemDefinitionType.Linearray; } }
         /// <summary>
         /// The top of the bounding box of every outline, offset by the source's own X/Y. With
         /// offset equal to End the horizontal shift is zero.
@@ -350,7 +350,7 @@ namespace Licensing {
         /// Only defined for a linearray. The plugin's frame axes are turned back by a quarter turn
         /// counter-clockwise, the inverse of the clockwise turn used in UpdatePosition.
         /// </summary>
-        public s3.Point3D ArrayOrientation {
+        public s3.Point3D ReferencePoint {
             get {
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
@@ -367,7 +367,7 @@ namespace Licensing {
                 }
             }
         }
-        public List<s3.Point3D> ElementOrientations {
+        public List<s3.Point3D> PinpointPositions {
             get {
                 List<s3.Point3D> orientations;
                 switch(Owner.SystemType) {
@@ -423,7 +423,7 @@ namespace Licensing {
         /// Index 1 of Rotation is the tilt component, in the same units the plugin stores it in; no
         /// conversion is applied.
         /// </summary>
-        public List<double> ElementTilts {
+        public List<double> ElementAngles {
             get {
                 List<double> angles=new List<double>();
                 switch(Owner.SystemType) {
@@ -450,7 +450,7 @@ namespace Licensing {
         /// <summary>
         /// An element counts as shaded when its filter bank has at least one set.
         /// </summary>
-        public List<bool> ElementShadings {
+        public List<bool> ShowAimLines {
             get {
                 List<bool> shadingSettings=new List<bool>();
                 switch(Owner.SystemType) {
@@ -474,9 +474,9 @@ namespace Licensing {
                 return shadingSettings;
             }
         }
-        public virtual PinPointMode CurrentPinPointMode { get { return pinPointMode; } }
-        public int LeftPinPoint { get { return leftPinPoint; } }
-        public int RightPinPoint { get { return rightPinPoint; } }
+        public virtual PinPointMode PinpointMode { get { return pinPointMode; } }
+        public int PrimaryPinpointIndex { get { return leftPinPoint; } }
+        public int SecondaryPinpointIndex { get { return rightPinPoint; } }
         /// <summary>
         /// Only valid for a linearray. Outside the one mode compared here the angle is zero.
         /// </summary>
@@ -512,7 +512,7 @@ namespace Licensing {
             }
         }
         public override ISoundProject Session { get { return soundProject; } }
-        public override IAudioProject Parent { get { return audioProject; } }
+        public override IAudioProject Parent { get { return processor; } }
         /// <summary>
         /// Prefers the plugin's splayable system; a linearray without one falls back to its node
         /// collection. Returns null for other types.
@@ -755,8 +755,8 @@ namespace Licensing {
         /// the cached list, including the outline path appended below.
         /// </summary>
         public override List<GraphicsPath> BuildPaths(double offsetX, double offsetY, Angle2 rotation) {
-            if(cachedSourcePaths == null||cachedOffsetX!=offsetX||cachedOffsetY!=offsetY||cachedRotation.Value!=rotation.Value) {
-                cachedSourcePaths=base.BuildPaths(offsetX,offsetY,rotation);
+            if(cachedPaths == null||cachedX!=offsetX||cachedY!=offsetY||cachedAngle.Degrees!=rotation.Degrees) {
+                cachedPaths=base.BuildPaths(offsetX,offsetY,rotation);
                 GraphicsPath path = new GraphicsPath();
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
@@ -831,9 +831,9 @@ namespace Licensing {
                 }
                 // All element outlines are merged into one path, which is appended after the base
                 // class paths.
-                cachedSourcePaths.Add(path);
+                cachedPaths.Add(path);
             }
-            return cachedSourcePaths;
+            return cachedPaths;
         }
 
         /// <summary>
@@ -1063,7 +1063,7 @@ namespace Licensing {
                 }
                 if(humd>0d) {
                     double humRad = humd*System.Math.PI/180d;
-                    return GetBoundaryPaths(humRad,offset);
+                    return GetPathsAt(humRad,offset);
                 }
                 return new List<GraphicsPath>();
             }
@@ -1124,13 +1124,13 @@ namespace Licensing {
             selectedElement=foundArrEl;
         }
         public override void Activate() {
-            if(handleGroup!=null) {
-                handleGroup.Show();
+            if(renderer!=null) {
+                renderer.Show();
             }
         }
         public override void Deactivate() {
-            if(handleGroup!=null) {
-                handleGroup.Hide();
+            if(renderer!=null) {
+                renderer.Hide();
             }
         }
         public override object Snapshot() {
@@ -1247,7 +1247,7 @@ namespace Licensing {
         public override object SaveState() {
             // The clone is a fresh adapter with its own plugin instance. All state is then copied
             // over rather than shared.
-            ExternalSourceAdapter ret=new ExternalSourceAdapter(Owner as LibrarySystemItem, metrics, calculationSettings, resultSettings, globalNetwork, selectionHolder, undoStack, projectFactory, networkSessionFactory, transactionFactory, sessionFactory, scopeFactory, guiFramework, dataSourceFactory, mapColorCalculatorFactory, mapPositionCalculatorFactory, nodeCalculatorFactory, splineCalculatorFactory, permissionCheck, fileDialogFactory, dialogService);
+            ExternalSourceAdapter ret=new ExternalSourceAdapter(Owner as LibrarySystemItem, metrics, settings, displaySettings, network, selectionHolder, undoStack, projectFactory, networkSessionFactory, transactionFactory, sessionFactory, scopeFactory, guiFramework, dataSourceFactory, mapColorCalculatorFactory, mapPositionCalculatorFactory, nodeCalculatorFactory, splineCalculatorFactory, permissionCheck, fileDialogFactory, dialogService);
             // The position is pushed before the orientation is set, mirroring the constructor's
             // order.
             ret.End = End.Clone();
@@ -1389,7 +1389,7 @@ namespace Licensing {
         private void InitializeNetwork(s4si.SignalContext template) {
             lock(networkSyncRoot) {
                 if(soundProject==null) {
-                    soundProject = networkSessionFactory.CreateSession(audioProject, template);
+                    soundProject = networkSessionFactory.CreateSession(processor, template);
                     soundProject.Changed += new System.Action<SoundSourceNetwork.ChangeKind>(OnNetworkChanged);
                 }
             }
@@ -1461,7 +1461,7 @@ namespace Licensing {
             sourceProperties.SetOrientation(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees);
         }
         /// <summary>
-        /// Takes the same lock as GetBoundaryPaths, so drawing never reads a half-applied
+        /// Takes the same lock as GetPathsAt, so drawing never reads a half-applied
         /// configuration.
         /// </summary>
         private void ApplyGllConfiguration(byte[] NGLC) {

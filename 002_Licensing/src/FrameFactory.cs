@@ -9,45 +9,42 @@ namespace Licensing {
         /// Throws when frameKey is not in the system's list; otherwise returns a filter for that
         /// license and frame.
         /// </summary>
-        public usme ResolveFilter( License license, string frameKey ) {
-            usld system = license.lwyp;
-            int frameIndex = ((ReadOnlyItemList<ItemEntry>)system.yvoi).nsfm( frameKey );
+        public Preset ResolveFilter( License license, string frameKey ) {
+            SystemContent system = license.Content;
+            int frameIndex = system.Frames.IndexOf( frameKey );
             if ( frameIndex == -1 ) {
                 throw new ArgumentException( "A frame with key '" + frameKey + "' does not exist in the given system ('"
-                + license.lwyp + "')" );
+                + license.Name + "')" );
             }
-            usme filter = new usme();
-            filter.kylz( license );
-            filter.kylz( system, frameIndex );
+            Preset filter = new Preset();
+            filter.SetType( system, system.Frames[ frameIndex ] );
             return filter;
         }
 
-        public usme ResolveTarget( IPatchTrack track, License license ) {
-            usld system = license.lwyp;
-            uslx target = new uslx();
-            target.ssvq.ycoq( license );
-            usme filter = target.ssvq.nwhl;
+        public Preset ResolveTarget( IPatchTrack track, License license ) {
+            SystemContent system = license.Content;
+            Preset filter = new Preset();
             string frameKey = track.Current.taci;
-            int frameIndex = ((ReadOnlyItemList<ItemEntry>)system.yvoi).nsfm( frameKey );
+            int frameIndex = system.Frames.IndexOf( frameKey );
             if ( frameIndex == -1 ) {
                 throw new ArgumentException( "A frame with key '" + frameKey + "' does not exist in the given system ('"
-                + license.lwyp + "')" );
+                + license.Name + "')" );
             }
-            filter.kylz( system, frameIndex );
+            filter.SetType( system, system.Frames[ frameIndex ] );
             // Box slots below track.Index are then filled from the track items in order, and each
             // key must resolve to a box type.
-            filter.kylz( system, track.Index );
+            filter.SetElementCount( system, track.Index );
             for ( int i = 0; i < track.Index; i++ ) {
                 string boxKey = track.Items[ i ].wjuj.mesb;
-                ArrayTypeDefinition boxType = ((ReadOnlyItemList<ArrayTypeDefinition>)system.yvoi).nsfm( boxKey );
+                ArrayTypeDefinition boxType = system.ArrayTypes.Find( boxKey );
                 if ( boxType == null ) {
-                    throw new ArgumentException( "A box type with key '" + boxKey + "' does not exist in the given system ('" + license.lwyp + "')" );
+                    throw new ArgumentException( "A box type with key '" + boxKey + "' does not exist in the given system ('" + license.Name + "')" );
                 }
-                int count = ((ListBase<uslg>)boxType.jkcr).Count;
-                ((ListBase<usmc>)filter.yhcg)[ i ].okhe( boxKey, count );
-                ((ListBase<usmc>)filter.yhcg)[ i ].gbhj = track.Segments[ i ].ragh.ltpp;
+                int count = boxType.Connections.Count;
+                filter.Elements[ i ].SetType( boxKey, count );
+                filter.Elements[ i ].SplayAngle = track.Segments[ i ].ragh.ltpp;
             }
-            return target.ssvq.nwhl;
+            return filter;
         }
     }
 }

@@ -667,7 +667,7 @@ namespace Licensing
             this.shape = shape;
             this.audienceZone = audienceZone;
 
-            this.shape.Changed += this.OnShapeChanged;
+            this.shape.FlagsChanged += this.OnShapeChanged;
 
             // The start, end, anchor and area values are cached so that later change flags can be
             // compared against them and events raised only for real differences.
@@ -687,8 +687,8 @@ namespace Licensing
         /// <summary>
         /// The start, end and control points of the shape.
         /// </summary>
-        public EventRunner.Point2D StartPoint { get { return this.startPoint; } set { shape.StartX = value.X; shape.StartY = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
-        public EventRunner.Point2D EndPoint { get { return this.endPoint; } set { shape.EndX = value.X; shape.EndY = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
+        public EventRunner.Point2D StartPoint { get { return this.startPoint; } set { shape.StartDistance = value.X; shape.StartHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
+        public EventRunner.Point2D EndPoint { get { return this.endPoint; } set { shape.EndDistance = value.X; shape.EndHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
         /// <summary>
         /// Unlike the start and end points, the control point has no cache and is always read live
         /// from the shape.
@@ -854,7 +854,7 @@ namespace Licensing
         /// Update the element from the changed properties of the shape.
         /// </summary>
         /// <param name="flags">Properties changed</param>
-        private void OnShapeChanged(LayerKey.ChangeFlags flags)
+        private void OnShapeChanged(AreaComparer.ChangeFlags flags)
         {
             // Points run before the anchor check, so segment rebuild events come before the Active
             // and Paused events when both are in one change.
@@ -863,9 +863,9 @@ namespace Licensing
             this.UpdateName(flags);
         }
 
-        private void UpdatePoints(LayerKey.ChangeFlags flags)
+        private void UpdatePoints(AreaComparer.ChangeFlags flags)
         {
-            if (flags.HasFlag(LayerKey.ChangeFlags.StartX) || flags.HasFlag(LayerKey.ChangeFlags.StartY))
+            if (flags.HasFlag(AreaComparer.ChangeFlags.StartX) || flags.HasFlag(AreaComparer.ChangeFlags.StartY))
             {
                 // DistanceTo greater than zero means a flag without a real move is ignored. The
                 // sequence is Unset, then Closed from RefreshMembers.
@@ -876,7 +876,7 @@ namespace Licensing
                     RefreshMembers(); /* => Closed */
                 }
             }
-            if (flags.HasFlag(LayerKey.ChangeFlags.EndX) || flags.HasFlag(LayerKey.ChangeFlags.EndY))
+            if (flags.HasFlag(AreaComparer.ChangeFlags.EndX) || flags.HasFlag(AreaComparer.ChangeFlags.EndY))
             {
                 // Same check as for the start point, but Pending precedes Closed, so listeners can
                 // tell which end moved.
@@ -889,29 +889,29 @@ namespace Licensing
             }
         }
 
-        private void UpdateName(LayerKey.ChangeFlags flags)
+        private void UpdateName(AreaComparer.ChangeFlags flags)
         {
             // Raised with the label as it stands now; the new text is not compared with an older
             // one.
-            if (flags.HasFlag(LayerKey.ChangeFlags.Name))
+            if (flags.HasFlag(AreaComparer.ChangeFlags.Name))
                 EventRunner.EventRaiser.Raise(this.nameChanged, this.shape.Label);
         }
 
-        private void UpdateAnchor(LayerKey.ChangeFlags flags)
+        private void UpdateAnchor(AreaComparer.ChangeFlags flags)
         {
             // The anchor change only counts when the area also differs from the cached one; if the
             // anchor changes while the area stays equal, the cached anchor is kept and no events
             // are raised.
-            if (flags.HasFlag(LayerKey.ChangeFlags.Anchor) && this.length != this.shape.Area) {
+            if (flags.HasFlag(AreaComparer.ChangeFlags.Anchor) && this.length != this.shape.Area) {
                 this.anchor = this.shape.EarAnchor; this.length = this.shape.Area;
                 RaiseStateChanged(ItemState2.Active);
                 RaiseStateChanged(ItemState2.Paused);
             }
             // Only the height at the current anchor position matters. For example, a StartHeight
             // change is ignored while the anchor is Middle, and the cached area is left stale.
-            if (flags.HasFlag(LayerKey.ChangeFlags.StartHeight) && this.anchor == Anchor.Start) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
-            if (flags.HasFlag(LayerKey.ChangeFlags.MiddleHeight) && this.anchor == Anchor.Middle) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
-            if (flags.HasFlag(LayerKey.ChangeFlags.EndHeight) && this.anchor == Anchor.End) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
+            if (flags.HasFlag(AreaComparer.ChangeFlags.StartHeight) && this.anchor == Anchor.Start) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
+            if (flags.HasFlag(AreaComparer.ChangeFlags.MiddleHeight) && this.anchor == Anchor.Middle) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
+            if (flags.HasFlag(AreaComparer.ChangeFlags.EndHeight) && this.anchor == Anchor.End) { this.length = this.shape.Area; RaiseStateChanged(ItemState2.Paused); }
         }
 
         /// <summary>
@@ -919,7 +919,7 @@ namespace Licensing
         /// </summary>
         private EventRunner.Point2D GetStartPoint()
         {
-            return new EventRunner.Point2D(this.shape.StartX, this.shape.StartY);
+            return new EventRunner.Point2D(this.shape.StartDistance, this.shape.StartHeight);
         }
 
         /// <summary>
@@ -928,7 +928,7 @@ namespace Licensing
         /// <seealso cref="EventRunner.Point2D"/>
         private EventRunner.Point2D GetEndPoint()
         {
-            return new EventRunner.Point2D(this.shape.EndX, this.shape.EndY);
+            return new EventRunner.Point2D(this.shape.EndDistance, this.shape.EndHeight);
         }
 
         #endregion

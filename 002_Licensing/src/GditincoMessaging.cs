@@ -41,13 +41,13 @@ namespace Licensing
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
-            if (id == wheelUp.wweb)
+            if (id == wheelUp.Id)
             {
                 controller.ZoomOutAt(point);
             }
 
             // This is not an else branch; if both bindings share a key, both zoom calls run.
-            if (id == wheelDown.wweb)
+            if (id == wheelDown.Id)
             {
                 controller.ZoomInAt(point);
             }

@@ -10,7 +10,7 @@ namespace Licensing
     /// Configure takes a single spectrum and an array of spectra together with a parallel weights
     /// array.
     /// </summary>
-    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.ConnectionRequest request, EventRunner.Point3D[] points, s4si.TransferFunction spectrum, s3.AirMedium interval, bool enabled, s4si.TransferFunction[] spectra, double[] weights); int GetStartIndex(s4sin.ConnectionRequest request); int GetEndIndex(s4sin.ConnectionRequest request); }
+    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.Input request, EventRunner.Point3D[] points, s4si.TransferFunction spectrum, s3.AirMedium interval, bool enabled, s4si.TransferFunction[] spectra, double[] weights); int GetStartIndex(s4sin.Input request); int GetEndIndex(s4sin.Input request); }
 
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
@@ -338,7 +338,7 @@ namespace Licensing
     {
         int Index { get; }
         int Channel { get; }
-        s4sin.ConnectionRequest Source { get; }
+        s4sin.Input Source { get; }
         s4sogll.OutputSlot Destination { get; }
     }
 
@@ -446,7 +446,7 @@ namespace Licensing
         IPatchTable Table { get; }
         List<bool> Flags { get; }
         global::Geometry.Angle2 Length { get; }
-        s4sogll.LinearraySource Schedule2 { get; }
+        s4sogll.LinearraySource SourceModel { get; }
         EventRunner.Optional<eaba.Preset> Sequence { get; }
         s4sogll.LinearrayBlock Clock { get; }
         void Rename(string name);
@@ -528,8 +528,8 @@ namespace Licensing
     public interface ISourceGroup : ITaggable
     {
         event Action Changed;
-        IEnumerable<s4sin.ConnectionRequest> Sources { get; }
-        GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval);
+        IEnumerable<s4sin.Input> Sources { get; }
+        GeometryBatch AddSource(s4sin.Input request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval);
         int Count { get; }
     }
 

@@ -109,8 +109,8 @@ namespace Licensing
 			hitTester = nearestTiltedPlane;
 			// Both key events trigger a reposition, so pressing or releasing the snap key moves
 			// the receiver without a mouse move; the handlers are never removed here.
-			keys.yoyp += OnKeyChanged;
-			keys.yoyq += OnKeyChanged;
+			keys.Activated += OnKeyChanged;
+			keys.Deactivated += OnKeyChanged;
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace Licensing
 			currentSite = site;
 			// Only the select button inserts; any other cancel, such as the rotate button, just
 			// ends the tool through Committed.
-			if (pole == selectButton.wweb)
+			if (pole == selectButton.Id)
 			{
 				Insert();
 			}
@@ -241,7 +241,7 @@ namespace Licensing
 		private bool IsSnapping()
 		{
 			// Snapping is on by default and turned off while the SnapD key is held.
-			return !keys.shyt(ISelectionEvent.SnapD);
+			return !keys.TryActivate(ISelectionEvent.SnapD);
 		}
 
 		/// <summary>

@@ -67,7 +67,7 @@ namespace Licensing
         private ValidationIssue CreateMessage(FocusNote item)
         {
             // Items that are not warnings are always reported as errors.
-            return new ValidationIssue(item.IsWarning ? Severity.Warning : Severity.Error, item.Message, _legacySoundSource.Key.ToString());
+            return new ValidationIssue(item.IsWarning ? Severity.Warning : Severity.Error, item.Message, _legacySoundSource.Store.ToString());
         }
     }
 }

@@ -196,10 +196,10 @@ namespace Licensing
 
         public static IEnumerable<T> GetItems<T>(this ReadOnlyItemList<T> list) where T : uupg, new() {
             // Walks the list by index from zero up to its count.
-            return Enumerable.Range(0, list.oemd).Select(index => list[index]);
+            return Enumerable.Range(0, list.Count).Select(index => list[index]);
         }
-        public static IEnumerable<usmc> GetEntries(this usmd entries) {
-            return Enumerable.Range(0, entries.oemd).Select(index => entries[index]);
+        public static IEnumerable<ArrayElement> GetEntries(this IList<ArrayElement> entries) {
+            return Enumerable.Range(0, entries.Count).Select(index => entries[index]);
         }
     }
 }

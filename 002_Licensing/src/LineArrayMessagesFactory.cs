@@ -33,7 +33,7 @@ namespace Licensing
             CombinedMessages combinedMessages = new CombinedMessages(new IDisposableSource[]
             {
                 new LegacySoundSourceMessages(lineArray),
-                new PluginNotificationMessages(lineArray.Key.ToString(), _pluginInstanceStore),
+                new PluginNotificationMessages(lineArray.Store.ToString(), _pluginInstanceStore),
             }, _unitSystem.Host);
 
             return _sortedMessagesDecoratorFactory.CreateSortedMessages(combinedMessages);

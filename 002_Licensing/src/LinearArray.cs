@@ -135,7 +135,7 @@ namespace Licensing
             // The export model is built once here so UpdateRecords has a model before the first
             // project change.
             exportModel = CreateExportModel();
-            editor.Properties.Changed += OnEditorChanged;
+            editor.Result.Ended += OnEditorChanged;
             MainForm.Settings2.Changes.Subscribe(OnSettingsChanged, settingsSubscription);
             // The synchronizer is bound to the track style that exists now; ReadState rebuilds it
             // because loading can replace that style.
@@ -293,11 +293,6 @@ namespace Licensing
             get { return soundProject; }
         }
 
-        public LinearraySource Schedule2
-        {
-            get { return source; }
-        }
-
         Optional<Preset> IEditableSoundSource.Sequence
         {
             get { return importedConfiguration; }
@@ -452,7 +447,7 @@ namespace Licensing
         /// </summary>
         public override object SaveState()
         {
-            License definition = SystemDefinitionService.GetOrParseDefinition(Kind.Source.Data);
+            eaba.License definition = SystemDefinitionService.GetOrParseDefinition(Kind.Source.Data);
             IEditableSoundSource copy = builder.Build(Kind, new SourceBuilder().Create(definition), metrics, settings, displaySettings, network, selection);
             // The track is created for the copy before the geometry and import are set, because
             // Insert writes into the copy's track.
@@ -467,7 +462,7 @@ namespace Licensing
             }
 
             PropertyStore bag = new PropertyStore();
-            SaveTo(bag, "C");
+            SaveNetworkState(bag, "C");
             copy.LoadFrom(bag, "C");
             copy.Refresh();
             copy.Flush();
@@ -509,7 +504,7 @@ namespace Licensing
             if (data.Length != 0)
             {
                 importedConfiguration = new Preset();
-                LicenseLoader loader = new LicenseLoader();
+                S3.SystemDocument loader = new S3.SystemDocument();
                 loader.Load(data);
                 importedConfiguration.Value.Read(loader);
             }
@@ -547,12 +542,12 @@ namespace Licensing
             Track.Save(store, prefix + ".Rigging");
             if (importedConfiguration.HasValue)
             {
-                LicenseLoader writer = new LicenseLoader();
+                S3.SystemDocument writer = new S3.SystemDocument();
                 importedConfiguration.Value.Write(writer);
                 store.Write(prefix + "." + ImportedXglcKey, writer.ToArray());
             }
 
-            SaveTo(store, prefix);
+            SaveNetworkState(store, prefix);
         }
 
         public override object Snapshot()
@@ -593,25 +588,6 @@ namespace Licensing
 
             cachedPaths.Add(combined);
             return cachedPaths;
-        }
-
-        /// <summary>
-        /// Unit square centred on the source position and turned by the horizontal angle, drawn
-        /// only for multi-channel owners. Otherwise the path is empty.
-        /// </summary>
-        public override GraphicsPath BuildPath()
-        {
-            GraphicsPath path = new GraphicsPath();
-            if (Owner.IsMultiChannel)
-            {
-                path.AddRectangle(new RectangleF(-0.5f, -0.5f, 1, 1));
-                Matrix transform = new Matrix();
-                transform.Translate((float)End.X, (float)End.Y);
-                transform.Rotate((float)Start.Horizontal.Degrees);
-                path.Transform(transform);
-            }
-
-            return path;
         }
 
         /// <summary>
@@ -998,7 +974,7 @@ namespace Licensing
         /// First part name of the slot's target entry. The result is empty when the entry is
         /// missing, has no parts, or has a part named "".
         /// </summary>
-        private static string GetDefaultInputName(int slot, NodeConnection connection, License data)
+        private static string GetDefaultInputName(int slot, NodeConnection connection, eaba.License data)
         {
             connection.Slots[slot].GetTargets(out _, out string entryName);
             LibraryEntry entry = ((ReadOnlyItemList<LibraryEntry>)data.Library.Entries).Find(entryName);

@@ -85,15 +85,15 @@ namespace Licensing {
                     System.Linq.Enumerable.Select(
                         System.Linq.Enumerable.Zip(boxes.Items, Segments, (box, connector) => new BoxConnector<SpeakerElement, IPatchMarker>(box, connector)),
                         pair => new FilterConfiguration<string, double, string, System.Collections.Generic.List<string>, int, double>(pair.Box.Output.Name, pair.Box.Level, pair.Box.Name, pair.Box.Path, pair.Connector.Index, pair.Connector.Position.ltpp)));
-                eaba.usme target = filterResolver.ResolveTarget(this, linearray.Kind.SystemData);
-                target.kylz(linearray.Owner.SystemData.lwyp, value);
+                eaba.Preset target = filterResolver.ResolveTarget(this, linearray.Kind.SystemData);
+                target.SetElementCount(linearray.Owner.SystemData.Content, value);
                 // Every box is removed and appended again, so connectors are rebuilt in chain
                 // order.
                 while (boxes.Count > 0) {
                     RemoveLastBox();
                 }
-                for (int i = 0; i < target.yhcg.oemd; i++) {
-                    string key = target.yhcg.get_oemd(i).okhe();
+                for (int i = 0; i < target.Elements.Count; i++) {
+                    string key = target.Elements[i].GetTypeName();
                     AppendBox(key);
                     // Old settings are carried over only when the box at that position keeps the
                     // same key. Otherwise the new box starts from defaults.
@@ -192,17 +192,17 @@ namespace Licensing {
                 if ((object)frame == (object)value) {
                     return;
                 }
-                eaba.usme filters = filterResolver.ResolveFilter(linearray.Kind.SystemData, value.Name);
+                eaba.Preset filters = filterResolver.ResolveFilter(linearray.Kind.SystemData, value.Name);
                 boxes.Clear();
                 Segments.Clear();
                 frame = value;
                 string previous = value.Name;
-                for (int i = 0; i < filters.yhcg.oemd; i++) {
-                    string key = filters.yhcg.get_oemd(i).okhe();
+                for (int i = 0; i < filters.Elements.Count; i++) {
+                    string key = filters.Elements[i].GetTypeName();
                     // Which end the key and the previous key go to depends on the frame's
                     // IsVisible, the same as in AppendBox and UpdateConnectors.
                     CurveCursor connector = new CurveCursor(frame.IsVisible ? Mode.Connect(key, previous, frame.Name) : Mode.Connect(previous, key, frame.Name));
-                    connector.Shift(filters.yhcg.get_oemd(i).gbhj);
+                    connector.Shift(filters.Elements[i].SplayAngle);
                     Segments.Add(connector);
                     IPatchItem box = Mode.Outputs[key];
                     // Inserting at Index, which is the current count, appends, so boxes stay in

@@ -63,16 +63,16 @@ namespace Licensing
             this.valueHolder = holder;
             this.builder = documentBuilder;
             this.source = engine.CreateSource();
-            patt = source;
-            patm = metrics;
-            patx = new SoundSourceProcessor((Channel)source);
-            tlwa(patm.MinimumPoint);
-            patr = inputSettings;
-            pats = outputSettings;
-            tlwc();
-            patp = new SourceEditor(patn, pats, pato.xrui, this);
-            patq = new SourceViewer(patk, patn);
-            patp.orog.pubo += new EventHandler(tlwd);
+            soundSource = source;
+            this.metrics = metrics;
+            processor = new SoundSourceProcessor((Channel)source);
+            SetOrigin(metrics.MinimumPoint);
+            settings = inputSettings;
+            displaySettings = outputSettings;
+            Initialize();
+            editor = new SourceEditor(soundProject, displaySettings, renderer.Canvas, this);
+            viewer = new SourceViewer(network, soundProject);
+            editor.Result.Ended += new EventHandler(OnEditorChanged);
         }
 
         public PlainSystemItem SystemItem { get { return Owner as PlainSystemItem; } }
@@ -132,8 +132,8 @@ namespace Licensing
         public override bool IsMuted { get { return true; } }
         public override TimedSample Origin { get { return source.uoul(0); } }
         public override bool IsLooping { get { return false; } }
-        public override IAudioProject Parent { get { return patx; } }
-        public override ISoundProject Session { get { return patn; } }
+        public override IAudioProject Parent { get { return processor; } }
+        public override ISoundProject Session { get { return soundProject; } }
 
         public void SetTag(int index, string key)
         {
@@ -206,9 +206,9 @@ namespace Licensing
         {
             License nib = SystemDefinitionService.GetOrParseDefinition(SystemItem.Source.ojmq);
 
-            IEditableDocument copy = builder.Build(SystemItem, new SourceBuilder().xhpe(nib),
-                patm, patr, pats,
-                patk,
+            IEditableDocument copy = builder.Build(SystemItem, new SourceBuilder().CreateLoudspeaker(nib),
+                metrics, settings, displaySettings,
+                network,
                 valueHolder);
 
             copy.End = this.End.kcst();
@@ -329,20 +329,20 @@ namespace Licensing
         public override List<GraphicsPath> BuildPaths(double xscreen,
         double yscreen, Angle2 spinfo)
         {
-            // Serializes access to the shared patl cache.
+            // Serializes access to the shared cachedPaths cache.
             lock (pathLock) //prevents multiple access to this field from crashing Focus
             {
                 // Returns the cached list itself when screen origin and angle match the stored
                 // values.
-                if (patl != null &&
-                    patu == xscreen &&
-                    patv == yscreen &&
-                    patw.dvvk == spinfo.dvvk)
+                if (cachedPaths != null &&
+                    cachedX == xscreen &&
+                    cachedY == yscreen &&
+                    cachedAngle.dvvk == spinfo.dvvk)
                 {
-                    return patl;
+                    return cachedPaths;
                 }
 
-                patl = base.BuildPaths(xscreen, yscreen, spinfo);
+                cachedPaths = base.BuildPaths(xscreen, yscreen, spinfo);
 
                 List<Vector32> planes = MeshPathBuilder.BuildWallNodes(((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkcr);
                 GraphicsPath resultGp = new GraphicsPath();
@@ -356,28 +356,9 @@ namespace Licensing
                 }
 
                 // All segments are merged into one path appended after the base paths.
-                patl.Add(resultGp);
-                return patl;
+                cachedPaths.Add(resultGp);
+                return cachedPaths;
             }
-        }
-
-        public override GraphicsPath BuildPath()
-        {
-            GraphicsPath result = new GraphicsPath();
-            // Single-channel owners get an empty path.
-            if (!Owner.IsMultiChannel)
-            {
-                return result;
-            }
-
-            // Unit square centred on the origin. With the default prepend order it is rotated by
-            // dvvk degrees about its centre, then moved to (X, Y).
-            result.AddRectangle(new RectangleF(-0.5f, -0.5f, 1f, 1f));
-            Matrix rotMat = new Matrix();
-            rotMat.Translate((float)End.X, (float)End.Y);
-            rotMat.Rotate((float)Start.grdi.dvvk);
-            result.Transform(rotMat);
-            return result;
         }
 
         public override List<GraphicsPath> GetPathsAt(double sphereSize)
@@ -387,7 +368,7 @@ namespace Licensing
             // gives π/2 ≈ 1.571.
             if (eopeningAngle > 0 && eopeningAngle <= 360)
             {
-                return yvnm(eopeningAngle * (Math.PI / 180), sphereSize);
+                return GetPathsAt(eopeningAngle * (Math.PI / 180), sphereSize);
             }
             return new List<GraphicsPath>();
         }
@@ -433,10 +414,10 @@ namespace Licensing
         {
             SoundMapExporter exporter = new SoundMapExporter(
                 network,
-                patn,
+                soundProject,
                 engine.yvth,
                 Optional<EmptyList>.None(),
-                patm.Minimum,
+                metrics.Minimum,
                 Label,
                 new NullSpectrumAdjuster(this.source),
                 fileDialogFactory,
@@ -483,7 +464,7 @@ namespace Licensing
             if (engine == null || compiledProject == null) return;
 
             // This lock prevents other threads (e.g. Renderer) from reading an incomplete copy of the DEF data during async export
-            pati.EnterWriteLock();
+            sourceLock.EnterWriteLock();
 
             try
             {
@@ -507,7 +488,7 @@ namespace Licensing
             finally
             {
                 // Releases the lock even if writing or the engine call throws.
-                pati.ExitWriteLock();
+                sourceLock.ExitWriteLock();
             }
         }
 

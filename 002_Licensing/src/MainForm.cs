@@ -677,10 +677,10 @@ namespace Licensing
             }
             catch
             {
-                s4gi.MessageDialog dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
+                s4gi.MessageBoxDialogBase dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
                 dialog.Text = string.Format(Strings.ErrorHelpfileNotFound, "\"" + _product.LicenseTitle + "\"");
                 dialog.Caption = _product.ShortProductVersion;
-                dialog.Icon = s4gi.MessageIcon.Warning;
+                dialog.Icon = s4gi.MessageIconKind.Warning;
 
                 dialog.Show();
             }
@@ -844,10 +844,10 @@ namespace Licensing
 
         private void OnSoundSourceLimitReached(object sender, IndexHolder e)
         {
-            s4gi.MessageDialog dialog = CreateMessageDialog();
+            s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
             dialog.Text = string.Format(Strings.TextSoundSourcesLimitReached, e.Index);
             dialog.Caption = ProductTitle;
-            dialog.Icon = s4gi.MessageIcon.Warning;
+            dialog.Icon = s4gi.MessageIconKind.Warning;
             dialog.Show();
         }
 
@@ -908,11 +908,11 @@ namespace Licensing
             {
                 string name = _scene.FilePath == "" ? _product.ProductIcon : _scene.FilePath;
 
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.MessageBoxSaveChanges, name);
                 dialog.Caption = ProductTitle;
-                dialog.Buttons = s4gi.MessageButtons.YesNoCancel;
-                dialog.Icon = s4gi.MessageIcon.Warning;
+                dialog.Buttons = s4gi.MessageButtonsKind.YesNoCancel;
+                dialog.Icon = s4gi.MessageIconKind.Warning;
 
                 switch (dialog.Show())
                 {
@@ -1493,7 +1493,7 @@ namespace Licensing
 
         private s4gi.MessageBoxDialogBase CreateMessageDialog()
         {
-            return _context.SheetIndex.CreateMessageDialog();
+            return _context.SheetIndex.CreateMessageBox();
         }
 
         private void CreateToolWindows()
@@ -1766,10 +1766,10 @@ namespace Licensing
                 if (!new string[] { "2.0", "3.0", "4.0" }.Contains(version))
                 {
                     Cursor = Cursors.Default;
-                    s4gi.MessageDialog incompatible = CreateMessageDialog();
+                    s4gi.MessageBoxDialogBase incompatible = CreateMessageDialog();
                     incompatible.Text = Strings.ErrorProjectNotCompatible;
                     incompatible.Caption = ProductTitle;
-                    incompatible.Icon = s4gi.MessageIcon.Error;
+                    incompatible.Icon = s4gi.MessageIconKind.Critical;
                     incompatible.Show();
                     return;
                 }
@@ -1819,10 +1819,10 @@ namespace Licensing
                     string more = count > 6 ? "\r\n...\r\n(" + string.Format(Strings.NumberOfSoundSourcesOverallFormat, count) + ")" : string.Empty;
                     string text = string.Format(Strings.WarningPluginPersistenceDataMissingDuringProjectLoad) + names + more;
 
-                    s4gi.MessageDialog dialog = CreateMessageDialog();
+                    s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                     dialog.Text = text;
                     dialog.Caption = caption;
-                    dialog.Icon = s4gi.MessageIcon.Warning;
+                    dialog.Icon = s4gi.MessageIconKind.Warning;
                     dialog.Show();
                 }
 
@@ -1979,11 +1979,11 @@ namespace Licensing
             {
                 _recentFiles.RemoveEntry(fileName);
 
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.ErrorLoadProject, fileName, ex.Message);
                 dialog.Caption = ProductTitle;
-                dialog.Buttons = s4gi.MessageButtons.OK;
-                dialog.Icon = s4gi.MessageIcon.Error;
+                dialog.Buttons = s4gi.MessageButtonsKind.Ok;
+                dialog.Icon = s4gi.MessageIconKind.Critical;
                 dialog.Show();
             }
 
@@ -2158,11 +2158,11 @@ namespace Licensing
             _resetLayoutRequested = !_resetLayoutRequested;
             if (!_resetLayoutRequested) { return; }
 
-            s4gi.MessageDialog dialog = CreateMessageDialog();
+            s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
             dialog.Text = Strings.InfoDefaultSettingsOnRestart;
             dialog.Caption = ProductTitle;
-            dialog.Buttons = s4gi.MessageButtons.YesNo;
-            dialog.Icon = s4gi.MessageIcon.Information;
+            dialog.Buttons = s4gi.MessageButtonsKind.YesNo;
+            dialog.Icon = s4gi.MessageIconKind.Info;
             if (dialog.Show() != s4gi.MessageResult.Yes) { return; }
 
             string arguments = string.Empty;
@@ -2222,10 +2222,10 @@ namespace Licensing
             }
             catch (Exception ex)
             {
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.ErrorSaveProject, request.FileName, ex.Message);
                 dialog.Caption = ProductTitle;
-                dialog.Icon = s4gi.MessageIcon.Error;
+                dialog.Icon = s4gi.MessageIconKind.Critical;
                 dialog.Show();
             }
 
@@ -2242,10 +2242,10 @@ namespace Licensing
                 try { SaveProject(_scene.FilePath); }
                 catch (Exception ex)
                 {
-                    s4gi.MessageDialog dialog = CreateMessageDialog();
+                    s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                     dialog.Text = string.Format(Strings.ErrorSaveProject, _scene.FilePath, ex.Message);
                     dialog.Caption = ProductTitle;
-                    dialog.Icon = s4gi.MessageIcon.Error;
+                    dialog.Icon = s4gi.MessageIconKind.Critical;
                     dialog.Show();
                 }
             }
@@ -2750,9 +2750,9 @@ namespace Licensing
                 // A negative result means the new name was rejected.
                 if (_windowLayouts.ReplaceLayout(layoutName, form.LayoutName, currentLayout) < 0)
                 {
-                    s4gi.MessageDialog dialog = CreateMessageDialog();
+                    s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                     dialog.Text = "Error while saving the current Window Layout. Invalid or already existing name.";
-                    dialog.Icon = s4gi.MessageIcon.Error;
+                    dialog.Icon = s4gi.MessageIconKind.Critical;
                     dialog.Show();
                 }
             }
@@ -2763,10 +2763,10 @@ namespace Licensing
             ToolStripMenuItem item = sender as ToolStripMenuItem;
             if (item != null && item.Tag is string && (string)item.Tag != "")
             {
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.WindowLayoutsRemove, item.Tag);
                 dialog.Caption = ProductTitle;
-                dialog.Buttons = s4gi.MessageButtons.YesNo;
+                dialog.Buttons = s4gi.MessageButtonsKind.YesNo;
                 if (dialog.Show() == s4gi.MessageResult.Yes)
                 {
                     _windowLayouts.RemoveLayout((string)item.Tag);
@@ -2872,7 +2872,7 @@ namespace Licensing
                     // Any non-zero result means the layout was not stored.
                     if (_windowLayouts.AddLayout(form.LayoutName, currentLayout) != 0)
                     {
-                        s4gi.MessageDialog dialog = CreateMessageDialog();
+                        s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                         dialog.Text = Strings.ErrorLayoutNotSaved;
                         dialog.Show();
                     }
@@ -3008,7 +3008,7 @@ namespace Licensing
             }
             catch
             {
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.PictureSaved, saveImageFileDialog.FileName);
                 dialog.Caption = ProductTitle;
                 dialog.Show();
@@ -3121,7 +3121,7 @@ namespace Licensing
                 }
                 catch
                 {
-                    s4gi.MessageDialog dialog = CreateMessageDialog();
+                    s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                     dialog.Text = string.Format(Strings.ExportPrintVersionSaved, fileName);
                     dialog.Caption = ProductTitle;
                     dialog.Show();
@@ -3152,10 +3152,10 @@ namespace Licensing
             }
             catch
             {
-                s4gi.MessageDialog dialog = CreateMessageDialog();
+                s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
                 dialog.Text = string.Format(Strings.ErrorWebsiteNotAvailable, _product.LicenseText);
                 dialog.Caption = ProductTitle;
-                dialog.Icon = s4gi.MessageIcon.Warning;
+                dialog.Icon = s4gi.MessageIconKind.Warning;
                 dialog.Show();
             }
         }
@@ -3276,7 +3276,7 @@ namespace Licensing
             SkinSoft.VisualStyler.VisualStyler.RemoveApplicationSkin();
             // The default theme index comes from the product, while the dark theme is always the
             // second theme name.
-            ThemeManager.CurrentTheme.ApplyTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[_product.UpdateMode]);
+            ThemeManager.CurrentTheme.ActivateTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[_product.UpdateMode]);
         }
 
         private void OnDarkThemeClicked(object sender, EventArgs e)
@@ -3285,7 +3285,7 @@ namespace Licensing
             defaultThemeToolStripMenuItem.Checked = false;
             darkThemeToolStripMenuItem.Checked = true;
             SkinSoft.VisualStyler.VisualStyler.RestoreApplicationSkin();
-            ThemeManager.CurrentTheme.ApplyTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[1]);
+            ThemeManager.CurrentTheme.ActivateTheme(ThemeManager.CurrentTheme.GetThemeNames().ToArray()[1]);
         }
 
         private void OnThemeChanged()

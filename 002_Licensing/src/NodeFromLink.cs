@@ -45,7 +45,7 @@ namespace Licensing
             _zone.Changed += OnZoneChanged;
             // Keys are view models and values are shapes, so a shape is found by its value; the
             // dictionary must be filled before RebuildMembers, which looks each shape up in it.
-            _viewModels = _zone.Geometry.hofs.ToDictionary(shape => new AudienceZoneViewModel(shape, _zone));
+            _viewModels = _zone.Geometry.Areas.ToDictionary(shape => new AudienceZoneViewModel(shape, _zone));
             RebuildMembers();
             _zone.Geometry.vkfp += OnGeometryChanged;
             var cursor = new Paths.Plane(new EventRunner.Point3D(0, 1, 0), 0);
@@ -128,7 +128,7 @@ namespace Licensing
         public double ComputeWeight(IEditableItem item, double x, double y)
         {
             var local = _body.ymyp(new EventRunner.Point3D(x, y, 0));
-            return _viewModels[item as AudienceZoneViewModel].urxe(local.X, local.Y, false);
+            return _viewModels[item as AudienceZoneViewModel].GetHeight(local.X, local.Y, false);
         }
 
         #endregion
@@ -155,7 +155,7 @@ namespace Licensing
         {
             // Shapes already held as dictionary values are excluded, so only new shapes get a view
             // model.
-            var added = _zone.Geometry.hofs.Except(_viewModels.Values).ToDictionary(CreateViewModel);
+            var added = _zone.Geometry.Areas.Except(_viewModels.Values).ToDictionary(CreateViewModel);
             var removed = _viewModels.Where(IsRemoved).Select(pair => pair.Key).ToList();
             // Removals come before additions, and members are rebuilt before the events are
             // raised, so handlers already see the final member list.
@@ -166,7 +166,7 @@ namespace Licensing
             RaiseItemsRemoved(removed.Select(viewModel => (IEditableItem) viewModel).ToArray());
         }
 
-        private bool IsRemoved(KeyValuePair<AudienceZoneViewModel, IShapeModel> pair) { return !_zone.Geometry.hofs.Contains(pair.Value); }
+        private bool IsRemoved(KeyValuePair<AudienceZoneViewModel, IShapeModel> pair) { return !_zone.Geometry.Areas.Contains(pair.Value); }
 
         /// <summary>
         /// Members follow the geometry's shape order rather than dictionary order; every shape must
@@ -175,7 +175,7 @@ namespace Licensing
         private void RebuildMembers()
         {
             _members = new Collection<IEditableItem>();
-            foreach (var shape in _zone.Geometry.hofs) { _members.Add(_viewModels.Keys.First(viewModel => _viewModels[viewModel] == shape)); }
+            foreach (var shape in _zone.Geometry.Areas) { _members.Add(_viewModels.Keys.First(viewModel => _viewModels[viewModel] == shape)); }
         }
 
         private void OnGeometryChanged(object sender, EventArgs e) { SyncViewModels(); }

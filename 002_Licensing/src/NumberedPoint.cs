@@ -75,7 +75,7 @@ namespace Licensing {
       }
       set {
         if (Model != null) {
-          Model.RemovePoint(this);
+          Model.RemoveReceiver(this);
           Model.Changed -= OnZoneChanged;
         }
 
@@ -85,7 +85,7 @@ namespace Licensing {
         model = value;
         Position = position;
         if (Model != null) {
-          Model.AddPoint(this);
+          Model.AddReceiver(this);
           Model.Changed += OnZoneChanged;
         }
       }
@@ -556,15 +556,15 @@ namespace Licensing {
     }
 
     /// <summary>
-    /// Only a zone change that sets a flag above the two lowest bits re-places the point; a change
+    /// Only an area change that sets a flag above the two lowest bits re-places the point; a change
     /// with only those bits set, e.g. 0x0001, 0x0002 or 0x0003, leaves the point where it is.
     /// </summary>
-    private void OnZoneChanged(object sender, AudienceZoneChangedEventArgs2 e) {
+    private void OnZoneChanged(object sender, AudienceAreaChangedEventArgs2 e) {
       if (((int)e.ChangeTypes | DragStages) != DragStages) {
         // Self-assignment is deliberate: the setter recomputes depth, lateral and angular offset
         // from the current coordinates against the changed zone.
         Position = Position;
-        RaiseChanged(sender, Scope.Everything, e.ChangeTypes);
+        RaiseChanged(sender, Scope.Everything, e.Stage);
       }
     }
   }

@@ -66,7 +66,7 @@ namespace Licensing
 
 			var themeName = enumerator.Current;
 			themeSource.fwgu(themeName);
-			panel.tlxw(graphics, width, height, themeSource);
+			panel.Draw(graphics, width, height, themeSource);
 
 			return bitmap;
 		}

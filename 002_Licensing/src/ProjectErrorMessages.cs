@@ -69,7 +69,7 @@ namespace Licensing
             return new ValidationIssue(
                 Severity.Error,
                 string.Format(Strings.WarningIntersectingAreasSideView, intersection.Start.Label, intersection.End.Label),
-                ((IInteractiveItem)intersection.Start).Display.Key.ToString());
+                ((IInteractiveItem)intersection.Start).Display.Store.ToString());
         }
     }
 }

@@ -323,7 +323,7 @@ namespace Licensing
                 // Recalculates the sources before notifying the selected one, so listeners see the
                 // results for the new limits.
                 this.currentProject.SoundSourcesManager.Recalculate();
-                this.currentProject.SelectedSoundSource?.NotifyChanged(this, Option.HeightLimits, ProjectChangedStage.FromGUI);
+                this.currentProject.SelectedSoundSource?.OnProjectChanged(this, Option.HeightLimits, ProjectChangedStage.FromGUI);
             }
 
             MainForm.Settings2.Invoke();

@@ -8,12 +8,12 @@ namespace Licensing
     class PropertyPathResolver
     {
         private readonly ArrayTypeDefinition arrayType;
-        private readonly LibraryCatalog library;
+        private readonly ReadOnlyItemList<LibraryEntry> library;
         private readonly SpeakerElement element;
         private NodeConnection connection;
         private int slotCount;
 
-        public PropertyPathResolver(ArrayTypeDefinition arrayType, LibraryCatalog library, SpeakerElement element)
+        public PropertyPathResolver(ArrayTypeDefinition arrayType, ReadOnlyItemList<LibraryEntry> library, SpeakerElement element)
         {
             this.arrayType = arrayType;
             this.library = library;
@@ -28,13 +28,13 @@ namespace Licensing
 
         private void ResolveConnection()
         {
-            connection = arrayType.Connections.FindByName(element.Name);
+            connection = arrayType.Connections.Find(element.Name);
             if (connection == null)
             {
                 // An unknown name falls back to the first connection, or to an empty name when
                 // there is none.
                 element.Name = arrayType.Connections.Count == 0 ? "" : arrayType.Connections[0].Name;
-                connection = arrayType.Connections.FindByName(element.Name);
+                connection = arrayType.Connections.Find(element.Name);
             }
         }
 
@@ -71,18 +71,18 @@ namespace Licensing
                 return;
             }
 
-            if (entry.Parts.FindByName(element.Path[index]) == null)
+            if (entry.Parameters.Find(element.Path[index]) == null)
             {
                 // An unknown part name is replaced by the first part, or empty when the entry has
                 // no parts.
-                element.Path[index] = entry.Parts.Count > 0 ? entry.Parts[0].Name : "";
+                element.Path[index] = entry.Parameters.Count > 0 ? entry.Parameters[0].Name : "";
             }
         }
 
         private LibraryEntry FindLibraryEntry(int index)
         {
-            connection.Slots[index].GetReference(out var slotName, out var entryName);
-            var entry = library.FindByName(entryName);
+            connection.Slots[index].GetParts(out var slotName, out var entryName);
+            var entry = library.Find(entryName);
 
             return entry;
         }

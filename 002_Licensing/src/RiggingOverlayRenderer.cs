@@ -523,7 +523,7 @@ namespace Licensing
             else if (source is ExternalSourceAdapter)
             {
                 ExternalSourceAdapter adapter = source as ExternalSourceAdapter;
-                if (adapter.HasPinpoints)
+                if (adapter.IsArray)
                 {
                     DrawPinpoints(context, adapter.PinpointPositions.ToArray(), adapter.PrimaryPinpointIndex, adapter.SecondaryPinpointIndex, adapter.PinpointMode, adapter.ReferencePoint);
                 }
@@ -864,7 +864,7 @@ namespace Licensing
             else if (source is ExternalSourceAdapter)
             {
                 ExternalSourceAdapter adapter = source as ExternalSourceAdapter;
-                paths = MeshPathBuilder.BuildOutlinePaths(adapter.SourceDefinition.uykl.soyi.tdtk[adapter.SourceDefinition.uykl.soyi.tdti - 1].bolf.wmwc);
+                paths = MeshPathBuilder.BuildOutlinePaths(adapter.Linearray.uykl.soyi.tdtk[adapter.Linearray.uykl.soyi.tdti - 1].bolf.wmwc);
             }
             else
             {

@@ -30,7 +30,7 @@ namespace Licensing
             // The default name is numbered from hofs + 1, so the name follows hofs. The x values
             // come from bkwy and the y values from bkwz of both points.
             var viewModel = new AudienceZoneViewModel(
-                zone.Geometry.lemv(zone, string.Format(BRASATRA.Focus.Strings.DefaultNameAudienceAreaX, zone.Geometry.hofs + 1), start.X, end.X, start.Y, end.Y, Anchor.Start, false),
+                zone.Geometry.AddArea(zone, string.Format(BRASATRA.Focus.Strings.DefaultNameAudienceAreaX, zone.Geometry.AreaCount + 1), start.X, end.X, start.Y, end.Y, Anchor.Start, false),
                 zone);
 
             return viewModel;

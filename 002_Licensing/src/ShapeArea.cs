@@ -46,15 +46,15 @@ namespace Licensing
       /// <param name="shape">Area</param>
       private static List<CurveSegment> CreateBoxTriangles(IShapeModel shape)
       {
-         // Each corner's height is taken from the shape's urxe at that x and y.
+         // Each corner's height is taken from the shape's GetHeight at that x and y.
          s4co.Point3D first = new s4co.Point3D(shape.Stroke, shape.Tilt, 
-            shape.urxe(shape.Stroke, shape.Tilt, true));
+            shape.GetHeight(shape.Stroke, shape.Tilt, true));
          s4co.Point3D second = new s4co.Point3D(shape.Depth, shape.Weight, 
-            shape.urxe(shape.Depth, shape.Weight, true));
+            shape.GetHeight(shape.Depth, shape.Weight, true));
          s4co.Point3D third = new s4co.Point3D(shape.Angle2, shape.Opacity, 
-            shape.urxe(shape.Angle2, shape.Opacity, true));
+            shape.GetHeight(shape.Angle2, shape.Opacity, true));
          s4co.Point3D fourth = new s4co.Point3D(shape.Margin, shape.Padding, 
-            shape.urxe(shape.Margin, shape.Padding, true));
+            shape.GetHeight(shape.Margin, shape.Padding, true));
 
          // The two triangles share the first and fourth corners, which form the diagonal of the
          // quadrilateral.
@@ -105,19 +105,19 @@ namespace Licensing
                // the sector width before it.
                double x = zone.Geometry + radius * Math.Cos(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
                double y = zone.Anchor2 + radius * Math.Sin(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               s4co.Point3D first = new s4co.Point3D(x, y, shape.urxe(x, y, true));
+               s4co.Point3D first = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
                x = zone.Geometry + radius * Math.Cos(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
                y = zone.Anchor2 + radius * Math.Sin(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               s4co.Point3D second = new s4co.Point3D(x, y, shape.urxe(x, y, true));
+               s4co.Point3D second = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
                x = zone.Geometry + (radius + radiusIncrement) * Math.Cos(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
                y = zone.Anchor2 + (radius + radiusIncrement) * Math.Sin(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               s4co.Point3D third = new s4co.Point3D(x, y, shape.urxe(x, y, true));
+               s4co.Point3D third = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
                x = zone.Geometry + (radius + radiusIncrement) * Math.Cos(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
                y = zone.Anchor2 + (radius + radiusIncrement) * Math.Sin(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               s4co.Point3D fourth = new s4co.Point3D(x, y, shape.urxe(x, y, true));
+               s4co.Point3D fourth = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
                // Each cell between two radii and two angles is split into two triangles sharing
                // the second and third points.

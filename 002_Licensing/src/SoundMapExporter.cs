@@ -21,7 +21,7 @@ namespace Licensing
 
         private readonly License license;
 
-        private readonly EventRunner.Optional<usme> licenseOption;
+        private readonly EventRunner.Optional<Preset> licenseOption;
 
         private readonly IPipeline pipeline;
 
@@ -29,7 +29,7 @@ namespace Licensing
 
         private readonly DialogService dialogService;
 
-        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<usme> licenseOption, s3.SampledScale bandResolution, string configName, IPipeline pipeline, FileDialogFactory fileDialogFactory, DialogService dialogService)
+        internal SoundMapExporter(GlobalNetwork network, ISoundProject project, License license, EventRunner.Optional<Preset> licenseOption, s3.SampledScale bandResolution, string configName, IPipeline pipeline, FileDialogFactory fileDialogFactory, DialogService dialogService)
         {
             this.dialogService = dialogService;
             this.fileDialogFactory = fileDialogFactory;

@@ -67,6 +67,8 @@ namespace Licensing
         private readonly ScaleLimits heightLimits = new ScaleLimits();
         private readonly ArrayLayoutState autoSplaySettings = new ArrayLayoutState();
         private IStyleInfo owner;
+        private PolygonHandle envelope;
+        private string label;
 
         protected SoundSourceBase()
         {
@@ -77,7 +79,7 @@ namespace Licensing
             this.owner = owner;
             this.network = network;
             this.transactions = transactions;
-            Label = owner?.Caption;
+            label = owner?.Caption;
         }
 
         public event Action<object, ProjectChangeNotice> Changed3;
@@ -95,11 +97,16 @@ namespace Licensing
             set { owner = value; OnPropertyChanged(nameof(Owner)); }
         }
 
-        public virtual global::Geometry.HorVerRotation Start { get; set; }
+        public virtual global::Geometry.HorVerRotation Start { get; set; } = new global::Geometry.HorVerRotation();
 
-        public virtual global::Geometry.Point3D End { get; set; }
+        public virtual global::Geometry.Point3D End { get; set; } = new global::Geometry.Point3D();
 
-        public override string Label { get; set; }
+        /// <summary>The source's name; it starts as its system's caption (set without the override, which a plug-in source reads from its plug-in).</summary>
+        public override string Label
+        {
+            get { return label; }
+            set { label = value; }
+        }
 
         /// <summary>The source's place in the top view: End's X and Y.</summary>
         public override double OriginX
@@ -112,6 +119,19 @@ namespace Licensing
         {
             get { return End.Y; }
             set { End.Y = value; }
+        }
+
+        /// <summary>The canvas reference point of the source is its place: Width and Height are End's X and Y, as OriginX and OriginY.</summary>
+        public override double Width
+        {
+            get { return OriginX; }
+            set { OriginX = value; }
+        }
+
+        public override double Height
+        {
+            get { return OriginY; }
+            set { OriginY = value; }
         }
 
         /// <summary>The source's aim in the top view, so turning or mirroring the shape turns the source.</summary>
@@ -194,48 +214,301 @@ namespace Licensing
         /// <summary>Whether the source may be tilted; otherwise pitch stays zero when it is rotated or copied.</summary>
         public virtual bool IsSolo => true;
 
-        public abstract PolygonHandle Envelope { get; }
-        public abstract TransportState Mode { get; }
-        public abstract double Volume { get; }
-        public abstract double Pan { get; }
-        public abstract bool IsLooping { get; }
+        /// <summary>The rotation handle: it sits in the aim direction, GetLength away from the source (Anchor is the position handle).</summary>
+        public virtual PolygonHandle Envelope
+        {
+            get
+            {
+                if (envelope == null)
+                {
+                    GetHandles();
+                }
+                return envelope;
+            }
+        }
+
+        /// <summary>Playing while the system it was made from is active (its filters may be optimized and written), else Stopped.</summary>
+        public virtual TransportState Mode => Owner != null && Owner.IsActive ? TransportState.Playing : TransportState.Stopped;
+
+        /// <summary>
+        /// The input voltage the source's settings need, from its calculation session's result
+        /// (width); NaN while the source has no session (the status bar hides it then).
+        /// </summary>
+        public virtual double Volume => editor != null ? editor.Result.Width : double.NaN;
+
+        /// <summary>The input voltage the source allows, from the session's result (height); NaN without a session.</summary>
+        public virtual double Pan => editor != null ? editor.Result.Height : double.NaN;
+
+        /// <summary>Whether the source's tilt is locked (a line array on a fixed rigging); a source's tilt is free unless its subclass locks it.</summary>
+        public virtual bool IsLooping => false;
+
         /// <summary>The source's auto-splay settings (boxes, strategy, tilt mode, target areas).</summary>
         public virtual ArrayLayoutState Effects => autoSplaySettings;
 
         /// <summary>The source's height limits, edited in the height-limits dialog and copied with the source.</summary>
         public virtual ScaleLimits Layer => heightLimits;
 
-        public abstract double Duration { get; }
-        public abstract string Label2 { get; }
+        /// <summary>The weight of the source: its system's weight (shown in the rigging overlay).</summary>
+        public virtual double Duration => Owner.Weight;
+
+        /// <summary>The model code of the system, the token the permission check matches against the licence features.</summary>
+        public virtual string Label2 => Owner?.ModelCode;
+
         /// <summary>The calculation and result settings of the source's inputs (settings).</summary>
         public virtual s4sin.SignalBuffer Bounds => settings;
 
-        public abstract ThreadSafeDoubleList Route { get; }
-        public abstract IEnumerable<s4sin.ConnectionRequest> Sources { get; }
-        public abstract int Count { get; }
+        /// <summary>The source's delays in the project network (its scope's values).</summary>
+        public virtual ThreadSafeDoubleList Route => viewer?.Values;
+
+        /// <summary>The inputs (drivers) of the source's processor.</summary>
+        public virtual IEnumerable<s4sin.Input> Sources => Parent.InputPorts;
+
+        public virtual int Count => Parent.InputPorts.Count;
 
         public abstract void Reset();
-        public abstract List<GraphicsPath> BuildPaths(double scale, double offset, bool outline);
+
+        /// <summary>
+        /// The side view paths of the source's own, before a subclass adds its elements and turns
+        /// them into place: the base draws nothing there, so the list starts empty.
+        /// </summary>
+        public virtual List<GraphicsPath> BuildPaths(double scale, double offset, bool outline)
+        {
+            return new List<GraphicsPath>();
+        }
+
+        /// <summary>The top view paths of the source's own: its marker (BuildPath) where it has one.</summary>
+        public override List<GraphicsPath> BuildPaths(double x, double y, global::Geometry.Angle2 rotation)
+        {
+            List<GraphicsPath> paths = new List<GraphicsPath>();
+            GraphicsPath marker = BuildPath();
+            if (marker.PointCount > 0)
+            {
+                paths.Add(marker);
+            }
+            cachedX = x;
+            cachedY = y;
+            cachedAngle = rotation.Copy();
+            return paths;
+        }
+
+        /// <summary>
+        /// Unit square centred on the source position and turned by its aim, drawn only for
+        /// multi-channel systems; otherwise the path is empty.
+        /// </summary>
+        public override GraphicsPath BuildPath()
+        {
+            GraphicsPath path = new GraphicsPath();
+            if (Owner != null && Owner.IsMultiChannel)
+            {
+                path.AddRectangle(new RectangleF(-0.5f, -0.5f, 1, 1));
+                Matrix transform = new Matrix();
+                transform.Translate((float)End.X, (float)End.Y);
+                transform.Rotate((float)Start.Horizontal.Degrees);
+                path.Transform(transform);
+            }
+            return path;
+        }
         public abstract List<GraphicsPath> BuildOutline(double scale, double offset);
         public abstract List<GraphicsPath> BuildFill(double scale, double offset);
         public abstract object Snapshot();
         public abstract void Activate();
         public abstract void Deactivate();
-        public abstract bool Contains(ISoundSourceItem item);
+
+        /// <summary>
+        /// Takes over the settings every source shares from item (its height limits) and checks
+        /// them again; subclasses copy their own settings around this call.
+        /// </summary>
+        public virtual bool Contains(ISoundSourceItem item)
+        {
+            if (item == null || item == this)
+            {
+                return false;
+            }
+            item.Layer.CopyTo(Layer);
+            Validate();
+            return true;
+        }
         public abstract void MoveTo(PointF location);
         public abstract void ApplyStyle(GlobalNetwork network);
-        public abstract bool HitTest(PointF point);
-        public abstract IEnumerable<GraphicsPath> GetOutlines(RectangleF area);
+
+        /// <summary>True where the point lies inside one of the source's top view outlines.</summary>
+        public virtual bool HitTest(PointF point)
+        {
+            return BuildPaths(0, 0, new global::Geometry.Angle2(0)).Any(path => path.PointCount > 0 && path.IsVisible(point));
+        }
+
+        /// <summary>The source's top view outlines that reach into area.</summary>
+        public virtual IEnumerable<GraphicsPath> GetOutlines(RectangleF area)
+        {
+            return BuildPaths(0, 0, new global::Geometry.Angle2(0)).Where(path => path.PointCount > 0 && path.GetBounds().IntersectsWith(area));
+        }
+
+        /// <summary>
+        /// The two edges of the coverage angle (radians) in the side view, length long, from the
+        /// source at its height, either side of its tilt.
+        /// </summary>
+        protected List<GraphicsPath> GetPathsAt(double angle, double length)
+        {
+            lock (syncRoot)
+            {
+                List<GraphicsPath> paths = new List<GraphicsPath>();
+                double tilt = Start.Vertical.Radians;
+                foreach (double edge in new[] { tilt - angle / 2, tilt + angle / 2 })
+                {
+                    GraphicsPath path = new GraphicsPath();
+                    path.AddLine(0f, (float)End.Z, (float)(length * Math.Cos(edge)), (float)(End.Z + length * Math.Sin(edge)));
+                    paths.Add(path);
+                }
+                return paths;
+            }
+        }
         public abstract List<GraphicsPath> GetPathsAt(double position);
-        public abstract void Refresh();
-        public abstract void Validate();
+
+        /// <summary>Drops the cached paths so the next drawing builds them anew, and tells the canvas.</summary>
+        public virtual void Refresh()
+        {
+            cachedPaths = null;
+            Updated?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Checks the source again (height limits, focus areas, client version): the Moved
+        /// listeners add the conditions that hold, which become the source's Segments.
+        /// </summary>
+        public virtual void Validate()
+        {
+            ZoneChangeEventArgs args = new ZoneChangeEventArgs(this);
+            OnMoved(args);
+            SetSegments(args.position);
+        }
         public abstract void Commit();
         public abstract IEnumerable<EventRunner.Point3D> GetKeys();
-        public abstract double GetLength();
 
-        /// <summary>A handle of the source (its anchor or a rotation handle) was dragged to posX, posY.</summary>
-        protected abstract void OnDragged(object change, double posX, double posY, bool rotFixX, PointConstraint mode, ProjectChangedStage stage);
-        public abstract GeometryBatch AddSource(s4sin.ConnectionRequest request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval);
+        /// <summary>
+        /// The reach of the source in the top view: the largest distance from its position to a
+        /// point of its outlines. The rotation handle sits that far out in the aim direction.
+        /// </summary>
+        public virtual double GetLength()
+        {
+            double length = 0;
+            foreach (GraphicsPath path in BuildPaths(0, 0, new global::Geometry.Angle2(0)).Where(path => path.PointCount > 0))
+            {
+                foreach (PointF point in path.PathPoints)
+                {
+                    length = Math.Max(length, Math.Sqrt((point.X - End.X) * (point.X - End.X) + (point.Y - End.Y) * (point.Y - End.Y)));
+                }
+            }
+            return length;
+        }
+
+        /// <summary>
+        /// The position handle (Anchor) and the rotation handle (Envelope), made on first call
+        /// and placed at the source and at GetLength out along its aim.
+        /// </summary>
+        public override List<DraggableHandle> GetHandles()
+        {
+            if (Anchor == null)
+            {
+                Anchor = new DraggableHandle(this, false);
+                Anchor.Moved += OnDragged;
+                Anchor.DragEnded += ApplyResize;
+                envelope = new PolygonHandle(this, false);
+                envelope.Moved += OnDragged;
+                envelope.DragEnded += ApplyResize;
+            }
+            UpdateDirection();
+            return new List<DraggableHandle> { Anchor, envelope };
+        }
+
+        /// <summary>Puts the handles back on the source: the anchor at its position, the rotation handle on its aim.</summary>
+        protected void UpdateDirection()
+        {
+            if (Anchor == null)
+            {
+                return;
+            }
+            Anchor.X = End.X;
+            Anchor.Y = End.Y;
+            envelope.CenterX = End.X;
+            envelope.CenterY = End.Y;
+            double length = GetLength();
+            envelope.X = End.X + length * Start.Horizontal.Cosine;
+            envelope.Y = End.Y + length * Start.Horizontal.Sine;
+        }
+
+        /// <summary>The calculation session has new results (the input voltages): the canvas and the status bar read them again.</summary>
+        protected void OnEditorChanged(object sender, EventArgs e)
+        {
+            Updated?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>A drag on the canvas from start to end moves the source (its anchor) to end.</summary>
+        public override void ApplyDrag(PointF start, PointF end, PointConstraint constraint, bool snap)
+        {
+            GetHandles();
+            OnDragged(Anchor, end.X, end.Y, snap, constraint, ProjectChangedStage.FinishedDragging);
+        }
+
+        /// <summary>A handle was let go at x, y: the last step of its drag.</summary>
+        protected override void ApplyResize(object handle, double x, double y, bool snap, PointConstraint constraint)
+        {
+            OnDragged(handle, x, y, snap, constraint, ProjectChangedStage.FinishedDragging);
+        }
+
+        /// <summary>
+        /// A handle of the source was dragged to posX, posY: the anchor moves the source there,
+        /// the rotation handle aims it from its position at the handle (with the constraint's
+        /// correction). Every step but the last is marked intermediate.
+        /// </summary>
+        protected virtual void OnDragged(object change, double posX, double posY, bool rotFixX, PointConstraint mode, ProjectChangedStage stage)
+        {
+            Option changeType = stage == ProjectChangedStage.FinishedDragging ? Option.None : Option.Intermediate;
+            if (change == (object)Anchor)
+            {
+                End.X = posX;
+                End.Y = posY;
+                UpdateDirection();
+                OnProjectChanged(Anchor.ResolveTag(), Option.PositionChanged | changeType, stage);
+            }
+            else if (change == (object)Envelope)
+            {
+                Start.Horizontal.Radians = Math.Atan2(posY - End.Y, posX - End.X);
+                UpdateDirection();
+                Start.Horizontal.Degrees += PointConstraint.MeasureVector(mode, new Persistence2.Segment[] {
+                    new Persistence2.Segment(new PointF((float)End.X, (float)End.Y), new PointF((float)envelope.X, (float)envelope.Y))
+                }, Alignment2.Right).Degrees;
+                OnProjectChanged(Envelope.ResolveTag(), Option.AzimuthChanged | changeType, stage);
+            }
+        }
+
+        /// <summary>
+        /// The spectra the driver request gives at points (on the template's frequencies, through
+        /// the air of interval) and their delays, from the source's processor.
+        /// </summary>
+        public virtual GeometryBatch AddSource(s4sin.Input request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval)
+        {
+            EventRunner.Point3D[] targets = points.ToArray();
+            s4si.TransferFunction[] spectra = new s4si.TransferFunction[targets.Length];
+            double[] delays = new double[targets.Length];
+            Parent.Configure(request, targets, new s4si.TransferFunction(template), interval, false, spectra, delays);
+            return new GeometryBatch(spectra, delays, true);
+        }
+
+        /// <summary>
+        /// Makes the source's network on the frequency grid template, once (under the lock), and
+        /// tells the listeners of the new network.
+        /// </summary>
+        protected void SetOrigin(s4si.SignalContext template)
+        {
+            lock (networkSyncRoot)
+            {
+                if (soundProject == null)
+                {
+                    soundProject = new SoundSourceNetworkModel(processor, template);
+                }
+            }
+            OnPropertyChanged("Network");
+        }
 
         /// <summary>
         /// Tells the listeners that the source changed: the project (Changed3), the canvas
@@ -279,6 +552,8 @@ namespace Licensing
         public virtual void Dispose()
         {
             Disposed?.Invoke();
+            editor?.Dispose();
+            viewer?.Dispose();
         }
 
         public override string ToString()

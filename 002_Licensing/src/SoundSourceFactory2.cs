@@ -110,12 +110,12 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
     /// </summary>
     protected virtual LinearrayBlock ResolveSourceDefinition(License systemDefinition)
     {
-        return sourceBuilder.xhpd(systemDefinition);
+        return sourceBuilder.CreateLinearray(systemDefinition);
     }
 
     protected virtual EngineHandle ResolveArrayDefinition(License systemDefinition)
     {
-        return sourceBuilder.xhpe(systemDefinition);
+        return sourceBuilder.CreateLoudspeaker(systemDefinition);
     }
 
     protected virtual License ToDefinitionKey(SystemItemBase systemItem)

@@ -52,7 +52,7 @@ internal class SourceArray
         ApplyFilters();
 
         // Assigns the position to itself so the sound source refreshes with the new layout.
-        this.soundSource.Position = this.soundSource.Position;
+        this.soundSource.End = this.soundSource.End;
     }
 
     public int Stack
@@ -90,11 +90,11 @@ internal class SourceArray
             // The position is only written while its Length is below 1e10; Changed is raised either way.
             if (value.Length < 1e10)
             {
-                soundSource.Position = new Vector32(value.X, value.Y, value.Z);
+                soundSource.End = new Vector32(value.X, value.Y, value.Z);
             }
             EventRaiser.Raise(Changed, nameof(Position));
         }
-        get => new Point3D(soundSource.Position.X, soundSource.Position.Y, soundSource.Position.Z);
+        get => new Point3D(soundSource.End.X, soundSource.End.Y, soundSource.End.Z);
     }
 
     public double HorAngle
@@ -159,7 +159,7 @@ internal class SourceArray
             double delta = centered ? spacing * (boxCount - 1) * 0.5 : -spacing * (boxCount - 1) * 0.5;
             var offset = new Point3D(-delta * Math.Sin(theta), delta * Math.Cos(theta), 0);
 
-            soundSource.Position = new Vector32(soundSource.Position.X + offset[0], soundSource.Position.Y + offset[1], soundSource.Position.Z);
+            soundSource.End = new Vector32(soundSource.End.X + offset[0], soundSource.End.Y + offset[1], soundSource.End.Z);
 
             UpdatePositions();
 

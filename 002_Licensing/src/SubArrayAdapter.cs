@@ -25,7 +25,7 @@ internal class SubArrayAdapter : IIndexedStore
         // Throws ArgumentException when the named filter definition is not available for that
         // constraint.
         var filterOperation = subarray.boli.mwxp[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
-        model.Boxes.uqki.xejb(filterOperation);
+        model.GllProject.uqki.xejb(filterOperation);
     }
 
     public string GetLabel(int index, int bx)
@@ -42,7 +42,7 @@ internal class SubArrayAdapter : IIndexedStore
     {
         TimedSample subArray = GetSubArray(index);
         var inputConfiguration = subArray.boli.vdfc(GetInputConfiguration(inputConfName, subArray));
-        model.Boxes.uqki.xejb(inputConfiguration);
+        model.GllProject.uqki.xejb(inputConfiguration);
     }
 
     public string GetName(int index)
@@ -70,7 +70,7 @@ internal class SubArrayAdapter : IIndexedStore
 
     private TimedSample GetSubArray(int index)
     {
-        return model.Boxes.lgee.wfcp[index];
+        return model.GllProject.lgee.wfcp[index];
     }
 
     private static InputConfiguration GetInputConfiguration(string key, TimedSample subArray)

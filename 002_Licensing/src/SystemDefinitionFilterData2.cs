@@ -12,14 +12,14 @@ namespace Licensing
     internal class SystemDefinitionFilterData2 : ISystemDefinitionFilterData
     {
         private readonly eaba.License genSystem;
-        private readonly s4sogll.psda transferFunctionExtractor;
-        private readonly s4sogll.psdb signalConverter;
+        private readonly s4sogll.ExtractTransferFunctionFromGenericFilterBank transferFunctionExtractor;
+        private readonly s4sogll.SignalProcS3ToS4Converter signalConverter;
         private readonly List<IFilterSet> filterSets = new List<IFilterSet>();
 
         public SystemDefinitionFilterData2(
             eaba.License genSystem,
-            s4sogll.psda extractTransferFunctionFromGenericFilterBank,
-            s4sogll.psdb signalProcS3ToS4Converter
+            s4sogll.ExtractTransferFunctionFromGenericFilterBank extractTransferFunctionFromGenericFilterBank,
+            s4sogll.SignalProcS3ToS4Converter signalProcS3ToS4Converter
         )
         {
             Validation.ArgumentGuard.
@@ -53,29 +53,29 @@ namespace Licensing
             // Type ids referenced from any array-type connection slot are gathered first. Entries
             // with those ids are left out of the result.
             List<string> referencedTypeIds = CollectReferencedTypeIds();
-            for (int i = 0; i < ((s3.ListBase<eaba.LibraryEntry>)genSystem.lwyp.yvoi).Count; i++)
+            for (int i = 0; i < genSystem.Content.LibraryEntries.Count; i++)
             {
-                eaba.LibraryEntry entry = ((s3.ListBase<eaba.LibraryEntry>)genSystem.lwyp.yvoi)[i];
+                eaba.LibraryEntry entry = genSystem.Content.LibraryEntries[i];
                 // The exclusion uses a linear list search, and duplicates in the list do no harm.
                 // For example, five ids referenced twice give a ten-item list with the same
                 // effect.
-                if (!referencedTypeIds.Contains(entry.ukwq))
+                if (!referencedTypeIds.Contains(entry.Name))
                 {
                     // The first argument becomes the set's display name.
                     FilterSet filterSet = new FilterSet(
-                        entry.laki,
-                        entry.ukwq
+                        entry.Title,
+                        entry.Name
                     );
                     // Each part of an entry becomes one filter, with its own transfer function
                     // computed eagerly.
-                    for (int j = 0; j < ((s3.ListBase<eaba.LibraryPart>)entry.laki).Count; j++)
+                    for (int j = 0; j < entry.Parameters.Count; j++)
                     {
-                        eaba.LibraryPart part = ((s3.ListBase<eaba.LibraryPart>)entry.laki)[j];
+                        eaba.LibraryPart part = entry.Parameters[j];
                         filterSet.AddFilter(
                             new Filter(
-                                part.mded,
-                                part.ukwq,
-                                this.GetTransferFunction(part.mded)
+                                part.Title,
+                                part.Name,
+                                this.GetTransferFunction(part.FilterBank)
                             )
                         );
                     }
@@ -92,10 +92,10 @@ namespace Licensing
         private List<string> CollectReferencedTypeIds()
         {
             List<string> typeIds = new List<string>();
-            for (int i = 0; i < ((s3.ListBase<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi).Count; i++)
+            for (int i = 0; i < genSystem.Content.ArrayTypes.Count; i++)
             {
                 typeIds.AddRange(
-                    CollectReferencedTypeIds(((s3.ListBase<eaba.ArrayTypeDefinition>)genSystem.lwyp.yvoi)[i])
+                    CollectReferencedTypeIds(genSystem.Content.ArrayTypes[i])
                 );
             }
 
@@ -105,20 +105,15 @@ namespace Licensing
         private static List<string> CollectReferencedTypeIds(eaba.ArrayTypeDefinition arrayType)
         {
             List<string> typeIds = new List<string>();
-            for (int i = 0; i < ((s3.ListBase<eaba.NodeConnection>)arrayType.jkcr).Count; i++)
+            for (int i = 0; i < arrayType.Connections.Count; i++)
             {
-                eaba.NodeConnection connection = ((s3.ListBase<eaba.NodeConnection>)arrayType.jkcr)[i];
-                for (int j = 0; j < ((s3.ListBase<eaba.ConnectionSlot>)connection.ocfy).Count; j++)
+                eaba.NodeConnection connection = arrayType.Connections[i];
+                for (int j = 0; j < connection.Slots.Count; j++)
                 {
-                    eaba.ConnectionSlot slot = ((s3.ListBase<eaba.ConnectionSlot>)connection.ocfy)[j];
-                    // Each slot key is resolved to the type id it refers to, and every resolved id
-                    // is added.
-                    foreach (string key in slot.tlaj())
-                    {
-                        string typeId;
-                        slot.tlaj(key, out typeId);
-                        typeIds.Add(typeId);
-                    }
+                    eaba.ConnectionSlot slot = connection.Slots[j];
+                    // The slot's filter library entry is the type id it refers to.
+                    slot.GetParts(out string target, out string typeId);
+                    typeIds.Add(typeId);
                 }
             }
 
@@ -131,14 +126,14 @@ namespace Licensing
         /// </summary>
         private ITransferFunction GetTransferFunction(s3.MixerChannel filterBank)
         {
-            s4si.TransferFunction channelInfo = signalConverter.qrxe(transferFunctionExtractor.xtsr(filterBank));
+            s4si.TransferFunction channelInfo = signalConverter.Convert(transferFunctionExtractor.Extract(filterBank));
             List<double> frequencies = new List<double>();
             List<Complex> values = new List<Complex>();
             // The loop count is the frequency count, so the channel must hold at least that many
             // values.
-            for (int i = 0; i < ((IReadOnlyCollection<double>)channelInfo.llyf).Count; i++)
+            for (int i = 0; i < channelInfo.Context.Count; i++)
             {
-                frequencies.Add(channelInfo.llyf[i]);
+                frequencies.Add(channelInfo.Context[i]);
                 values.Add(channelInfo[i]);
             }
 

@@ -1,11 +1,11 @@
 namespace Licensing
 {
-  using LicenseModel;
+  using eaba;
 
   using BRASATRA.Plugin;
   using BRASATRA.Plugin.SystemDefinitionFilterData;
 
-  using GllSources;
+  using s4sogll;
 
   using System.ComponentModel.Composition;
 

@@ -35,7 +35,7 @@ namespace Licensing
         {
             var matrix = CreateConnector( model );
 
-            return GetSamplePoints( model.Boxes.lgee.wfcp, matrix );
+            return GetSamplePoints( model.GllProject.lgee.wfcp, matrix );
         }
 
         public static IEnumerable<Point3D> GetComponentPoints( LoudspeakerSource source )

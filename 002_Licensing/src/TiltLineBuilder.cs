@@ -377,7 +377,7 @@ namespace Licensing
                     // A new list of wrappers is built on every read.
                     List<IReceiverEntry> entries = new List<IReceiverEntry>();
 
-                    foreach (AreaComparer receiver in this.zone.Geometry.hofs)
+                    foreach (AreaComparer receiver in this.zone.Geometry.Areas)
                     {
                         entries.Add(new ReceiverEntry(receiver));
                     }

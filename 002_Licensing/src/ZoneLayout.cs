@@ -335,7 +335,7 @@ namespace Licensing
             var subPoints = new List<IShapeModel>();
             foreach (var zone in this.Strokes)
             {
-                for (var i = 0; i < zone.Geometry.hofs; i++)
+                for (var i = 0; i < zone.Geometry.AreaCount; i++)
                 {
                     subPoints.Add(zone.Geometry.lena(i));
                 }
@@ -475,11 +475,11 @@ namespace Licensing
 
             // Areas of the new zone are compared with areas of zones already in the list, but not
             // with one another.
-            for (var i = 0; i < zone.Geometry.hofs; i++)
+            for (var i = 0; i < zone.Geometry.AreaCount; i++)
             {
-                if (this.FindAreaById(zone.Geometry.hofs[i].Identifier) != null)
+                if (this.FindAreaById(zone.Geometry.Areas[i].Identifier) != null)
                 {
-                    zone.Geometry.hofs[i].Identifier = new Guid();
+                    zone.Geometry.Areas[i].Identifier = new Guid();
                 }
             }
 
@@ -504,11 +504,11 @@ namespace Licensing
         {
             foreach (var zone in this.zones)
             {
-                for (var i = 0; i < zone.Geometry.hofs; i++)
+                for (var i = 0; i < zone.Geometry.AreaCount; i++)
                 {
-                    if (zone.Geometry.hofs[i].Identifier.Equals(id))
+                    if (zone.Geometry.Areas[i].Identifier.Equals(id))
                     {
-                        return zone.Geometry.hofs[i];
+                        return zone.Geometry.Areas[i];
                     }
                 }
             }

@@ -650,7 +650,7 @@ namespace Licensing
         int SegmentCount { get; }
         System.Collections.Generic.IList<double> Heights { get; }
         System.Collections.Generic.IList<SpeakerFilters> Groups { get; }
-        EventRunner.Optional<eaba.usme> Selection { get; }
+        EventRunner.Optional<eaba.Preset> Selection { get; }
         SoundSourceNetworkModel Settings { get; }
         ISettingsSource2 Layout { get; }
     }
@@ -687,7 +687,7 @@ namespace Licensing
         /// </summary>
         void ReplaceSettings(SoundSourceNetworkModel settings);
         void CopySettings(SoundSourceNetworkModel settings);
-        void SetSelection(eaba.usme selection);
+        void SetSelection(eaba.Preset selection);
     }
 
     interface IBoundsValues
@@ -1146,14 +1146,15 @@ namespace Licensing
     {
         // Events
         event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-        event System.Action<object, ProjectChangeNotice> Changed;
+        event System.Action<object, ProjectChangeNotice> Changed3;
 
         // Properties
-        global::Geometry.Vector2 Position { get; set; }
+        global::Geometry.Point3D End { get; set; }
+        System.Collections.Generic.List<EventRunner.Point3D> Positions { get; set; }
         IStyleInfo Owner { get; }
         double VirtualEqDelay { get; }
         double ProjectDelay { get; set; }
-        global::Geometry.Transform Transform { get; }
+        global::Geometry.HorVerRotation Start { get; }
         double Height { get; }
 
         // Methods
@@ -1245,17 +1246,34 @@ namespace Licensing
     {
         // Properties
         EventRunner.ObjectId Store { get; }
-        System.Guid Identifier { get; }
-        double Area { get; }
+        System.Guid Identifier { get; set; }
         string Label { get; set; }
-        bool IsEnabled { get; set; }
-        double X { get; set; }
-        double Y { get; set; }
-        double Width { get; set; }
-        double Height { get; set; }
-        System.Drawing.PointF TopLeft { get; }
-        System.Drawing.PointF BottomRight { get; }
-        Anchor AnchorPosition { get; set; }
+        /// <summary>
+        /// The profile, along the zone's depth: the floor height at the start and end distance.
+        /// </summary>
+        double StartDistance { get; set; }
+        double EndDistance { get; set; }
+        double StartHeight { get; set; }
+        double EndHeight { get; set; }
+        /// <summary>
+        /// The middle of the profile; setting it moves the whole profile.
+        /// </summary>
+        double ControlX { get; set; }
+        double ControlY { get; set; }
+        double Length { get; }
+        global::Geometry.Angle2 Metrics { get; set; }
+        /// <summary>
+        /// The ear height above the floor that EarAnchor chooses (sitting, standing or custom).
+        /// </summary>
+        double Area { get; }
+        Anchor EarAnchor { get; set; }
+        bool FollowsZoneScale { get; }
+        bool IsValid { get; set; }
+        bool CanDelete { get; set; }
+        /// <summary>
+        /// The corners in the plan, as the zone places them: front left (Angle2, Opacity), front right
+        /// (Margin, Padding), back left (Stroke, Tilt), back right (Depth, Weight).
+        /// </summary>
         double Angle2 { get; }
         double Opacity { get; }
         double Margin { get; }
@@ -1264,41 +1282,37 @@ namespace Licensing
         double Tilt { get; }
         double Depth { get; }
         double Weight { get; }
-        double MinX { get; }
-        double MinY { get; }
-        double MaxX { get; }
-        double MaxY { get; }
-        double Thickness { get; set; }
-        global::Geometry.Angle2 Metrics { get; set; }
-        bool IsSelected { get; set; }
+        System.Drawing.PointF LineStart { get; }
+        System.Drawing.PointF LineEnd { get; }
         System.Collections.Generic.List<NumberedPoint> Receivers { get; }
-        double Elevation { get; set; }
-        bool IsValid { get; }
-        double Spacing { get; set; }
 
         // Events
-        event ItemSelectedHandler Selected;
-        event ItemFilterHandler Filtering;
-        event System.Action<LayerKey.ChangeFlags> Changed;
+        event ItemSelectedHandler Changed;
+        event ItemFilterHandler Removing;
+        event System.Action<AreaComparer.ChangeFlags> FlagsChanged;
 
         // Methods
-        bool BelongsTo(IDocumentState document);
-        void RaiseChanged(object sender, BRASATRA.Focus.Model.AudienceAreaChangedTypes changeType, BRASATRA.Focus.Model.ProjectChangedStage stage);
+        void NotifyChanged(object sender, BRASATRA.Focus.Model.AudienceAreaChangedTypes changeType, BRASATRA.Focus.Model.ProjectChangedStage stage);
 
         /// <summary>
         /// Returns whether the area was moved into the given zone; the stage tells listeners which
         /// phase of the change this is.
         /// </summary>
-        bool AssignZone(AudienceZone zone, BRASATRA.Focus.Model.ProjectChangedStage stage);
+        bool ApplyChange(AudienceZone zone, BRASATRA.Focus.Model.ProjectChangedStage stage);
+        void ApplyAdjustment(Anchor anchor, double value);
+        bool Remove(IDocumentState document);
 
-        System.Collections.Generic.IEnumerable<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double scale, double offset, global::Geometry.Angle2 angle, AudienceZone zone,bool highlighted);
+        System.Collections.Generic.IEnumerable<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double x, double y, global::Geometry.Angle2 direction, AudienceZone zone, bool earHeight);
 
         bool Contains(double x, double y);
+        bool IsHit(double x, double y, double tolerance);
 
         /// <summary>
-        /// The projected flag chooses between projected and full-space distance.
+        /// The height of the profile at a point of the plan, with or without the ear height.
         /// </summary>
-        double GetDistance(double x, double y, bool projected);
+        double GetHeight(double x, double y, bool earHeight);
+        double GetMaxEdge();
+        double GetMinEdge();
         /// <summary>
         /// Makes a copy of the area that belongs to the given zone.
         /// </summary>
@@ -1307,30 +1321,20 @@ namespace Licensing
         /// <summary>
         /// Yields the sample frames inside the given rectangle at the given resolution.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Sample> GetFrames(double left, double top, double right, double bottom, ViewFlags2 flags, double resolution);
-
-        void Rebuild();
-        void Invalidate();
-
-        void SetImage(System.Drawing.Bitmap image);
+        System.Collections.Generic.IEnumerable<Sample> BuildItemsFor(double minX, double maxX, double minY, double maxY, ViewFlags2 flags, double resolution);
 
         /// <summary>
         /// Runs on a BackgroundWorker so long computations can report progress or be cancelled;
         /// includeEdges also samples the boundary.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Sample> ComputeSamples(
+        System.Collections.Generic.IEnumerable<Sample> BuildItems(
             ViewFlags2 flags, double resolution, bool includeEdges, System.ComponentModel.BackgroundWorker worker);
 
-        System.Drawing.Drawing2D.GraphicsPath BuildPath();
+        void Update();
+        void Reset();
+        void Invalidate();
         void AddReceiver(NumberedPoint receiver);
         void RemoveReceiver(NumberedPoint receiver);
-        double GetLength();
-        double GetWidth();
-        /// <summary>
-        /// Three-dimensional containment test; Contains tests only x and y.
-        /// </summary>
-        bool ContainsPoint(double x, double y, double z);
-        void ApplyTransform(Anchor anchor, double value);
     }
 
     interface IShapeFactory

@@ -356,7 +356,7 @@ namespace Licensing
             IShapeModel shape = area.Tag as IShapeModel;
             if (!levelSpectra.Items.Any())
             {
-                shape.urxi();
+                shape.Invalidate();
             }
         }
 

@@ -58,6 +58,15 @@ namespace s4dti
 			themeLoader = loader;
 		}
 
+		/// <summary>
+		/// Drops the program's theme manager (StaticState.ResetAll); the next CurrentTheme loads the
+		/// themes again through the loader.
+		/// </summary>
+		public static void ReinitializeState()
+		{
+			currentTheme = null;
+		}
+
 		public event Action ThemeChanged;
 
 		public event Action<List<long>> ThemeIdsChanged;

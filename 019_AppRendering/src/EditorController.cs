@@ -1,10 +1,10 @@
-namespace App.Rendering
+namespace s4dtd
 {
     #region Using Directives
 
-    using Math2;
-    using S4.Core.Data.Objects;
-    using Model;
+    using Agents;
+    using S4.Core;
+    using s4dtg;
     using System;
     using System.Collections.Generic;
 
@@ -12,9 +12,9 @@ namespace App.Rendering
 
     /// <summary>
     /// Routes pointer input to whichever edit state is current; the graph, selection state and view
-    /// scale are shared by all three states.
+    /// scale are shared by all three states. A view's session hands it the view's input (PointerInfo).
     /// </summary>
-    public class EditorController : EditorBase, IEditorController
+    public class VisualCollection : PointerInfo, IVisualCollection
     {
         #region Declarations
 
@@ -23,19 +23,19 @@ namespace App.Rendering
         private readonly SelectionSet tools;
         private readonly CellState state;
         private readonly ScaleFactors viewScale;
-        private readonly Handle rootId;
+        private readonly ObjectId rootId;
 
         #endregion
 
         #region Constructors
 
-        public EditorController()
+        public VisualCollection()
         {
             this.graph = new EditGraph();
             this.tools = new SelectionSet();
             this.state = new CellState();
             this.viewScale = new ScaleFactors();
-            this.rootId = new Handle();
+            this.rootId = new ObjectId();
 
             // The states reference each other through links, so all three are stored there before
             // the machine starts in MoveState.
@@ -56,70 +56,70 @@ namespace App.Rendering
 
         #region Private Methods
 
-        private void OnObjectChanged(Handle id)
+        private void OnObjectChanged(ObjectId id)
         {
-            this.stateMachine.Current.OnObjectChanged(id);
+            this.stateMachine.CurrentState.OnObjectChanged(id);
         }
 
         #endregion
 
         #region Public Methods
 
-        public void SendPointerDown(InputAction input)
+        public void OnPressed(EventClickMouseButton input)
         {
-            this.stateMachine.Current.OnPointerDown(input);
+            this.stateMachine.CurrentState.OnPointerDown(input);
         }
 
-        public void SendPointerUp(InputAction input)
+        public void OnReleased(EventClickMouseButton input)
         {
-            this.stateMachine.Current.OnPointerUp(input);
+            this.stateMachine.CurrentState.OnPointerUp(input);
         }
 
-        public void SendPointerClick(InputAction input)
+        public void OnWheel(EventClickMouseButton input)
         {
-            this.stateMachine.Current.OnPointerClick(input);
+            this.stateMachine.CurrentState.OnPointerClick(input);
         }
 
-        public void SendCancel()
+        public void OnDoubleClicked()
         {
-            this.stateMachine.Current.OnCancel();
+            this.stateMachine.CurrentState.OnCancel();
         }
 
-        public void SendDrag(Vector position, Vector screenPosition)
+        public void OnMoved(Point2D position, Point2D screenPosition)
         {
-            this.stateMachine.Current.OnDrag(position, screenPosition);
+            this.stateMachine.CurrentState.OnDrag(position, screenPosition);
         }
 
-        public void SendEscape()
+        public void OnLeft()
         {
-            this.stateMachine.Current.OnEscape();
+            this.stateMachine.CurrentState.OnEscape();
         }
 
-        public void AddTool(ToolInfo tool)
+        public void OnKeyDown(KeyCode tool)
         {
             this.tools.Add(tool);
         }
 
-        public void RemoveTool(ToolInfo tool)
+        public void OnKeyUp(KeyCode tool)
         {
             this.tools.Remove(tool);
         }
 
-        public void SendObjectRemoved(Handle id)
+        public void OnItemClicked(ObjectId id)
         {
-            this.stateMachine.Current.OnObjectRemoved(id);
+            this.stateMachine.CurrentState.OnObjectRemoved(id);
         }
 
-        public Boolean TryGetSelection(out SelectionInfo selection)
+        public Boolean TryGetMenu(out ChangeLogBase selection)
         {
-            return this.stateMachine.Current.TryGetSelection(out selection);
+            return this.stateMachine.CurrentState.TryGetSelection(out selection);
         }
 
         /// <summary>
         /// The view scale object and the graph keep separate copies of the factors, so both must be
         /// set together.
         /// </summary>
-        public void SetViewScale(Double scaleX, Double scaleY)
+        public void OnResized(Double scaleX, Double scaleY)
         {
             this.viewScale.ScaleX = scaleX;
             this.viewScale.ScaleY = scaleY;
@@ -149,9 +149,9 @@ namespace App.Rendering
             }
         }
 
-        public void AddNodes(IEnumerable<IEditNode> nodes)
+        public void AddNodes(IEnumerable<IGridNode> nodes)
         {
-            foreach (IEditNode node in nodes)
+            foreach (IGridNode node in nodes)
             {
                 this.graph.AddTree(node);
             }
@@ -160,9 +160,9 @@ namespace App.Rendering
         /// <summary>
         /// Each Id must be registered, otherwise the graph lookup throws.
         /// </summary>
-        public void RemoveNodeIds(IEnumerable<Handle> ids)
+        public void RemoveNodes(IEnumerable<ObjectId> ids)
         {
-            foreach (Handle id in ids)
+            foreach (ObjectId id in ids)
             {
                 this.graph.RemoveTree(id);
             }
@@ -171,14 +171,14 @@ namespace App.Rendering
 
         #region Public Properties
 
-        public Handle RootId => this.rootId;
-        public Boolean SnapEnabled
+        ObjectId PointerInfo.Context => this.rootId;
+        public Boolean IsEnabled
         {
             get => this.state.SnapEnabled;
             set => this.state.SnapEnabled = value;
         }
-        public SortedSet<Int32> SelectedIds => this.state.SelectedIds;
-        public ITool Tools => this.tools;
+        public SortedSet<Int32> SelectedIndices => this.state.SelectedIds;
+        public IGridContext Context => this.tools;
 
         #endregion
     }

@@ -94,23 +94,23 @@ namespace s4dtd
 
         public override void OnPointerClick(EventClickMouseButton input)
         {
-            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
+            DefaultingDictionary<EventClickMouseButton, Action> map = new DefaultingDictionary<EventClickMouseButton, Action>();
 
-            map.Add(EventClickMouseButton.WheelUp, this.AttachExtra1);
-            map.Add(EventClickMouseButton.WheelDown, AttachExtra2);
+            map.AddEntry(EventClickMouseButton.WheelUp, this.AttachExtra1);
+            map.AddEntry(EventClickMouseButton.WheelDown, AttachExtra2);
 
             // Extra buttons other than Extra1 and Extra2 are ignored here, unlike releases, which
             // throw on unknown buttons.
-            map.WithDefault(ActionKeys.Ignore)[input].Invoke();
+            map.WithDefault(Discard.Ignore)[input].Invoke();
         }
 
         public override void OnPointerUp(EventClickMouseButton input)
         {
-            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
+            DefaultingDictionary<EventClickMouseButton, Action> map = new DefaultingDictionary<EventClickMouseButton, Action>();
 
-            map.Add(EventClickMouseButton.Left, AttachLeft);
-            map.Add(EventClickMouseButton.Middle, AttachMiddle);
-            map.Add(EventClickMouseButton.Right, AttachRight);
+            map.AddEntry(EventClickMouseButton.Left, AttachLeft);
+            map.AddEntry(EventClickMouseButton.Middle, AttachMiddle);
+            map.AddEntry(EventClickMouseButton.Right, AttachRight);
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
         }
@@ -209,11 +209,11 @@ namespace s4dtd
         {
             HashSet<ActionKind> pressed = new HashSet<ActionKind>();
 
-            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
+            DefaultingDictionary<EventClickMouseButton, Action> map = new DefaultingDictionary<EventClickMouseButton, Action>();
 
-            map.Add(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftUp, ActionKind.LeftClick));
-            map.Add(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightClick));
-            map.Add(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleDown, ActionKind.RightButtonMenu));
+            map.AddEntry(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftUp, ActionKind.LeftClick));
+            map.AddEntry(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightClick));
+            map.AddEntry(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleDown, ActionKind.RightButtonMenu));
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
 
@@ -235,11 +235,11 @@ namespace s4dtd
         {
             HashSet<ActionKind> pressed = new HashSet<ActionKind>();
 
-            ActionMap<EventClickMouseButton, Action> map = new ActionMap<EventClickMouseButton, Action>();
+            DefaultingDictionary<EventClickMouseButton, Action> map = new DefaultingDictionary<EventClickMouseButton, Action>();
 
-            map.Add(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftDrag));
-            map.Add(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightHandle));
-            map.Add(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleHandle));
+            map.AddEntry(EventClickMouseButton.Left, () => AddActions(pressed, ActionKind.LeftDrag));
+            map.AddEntry(EventClickMouseButton.Right, () => AddActions(pressed, ActionKind.RightHandle));
+            map.AddEntry(EventClickMouseButton.Middle, () => AddActions(pressed, ActionKind.MiddleHandle));
 
             map.WithDefault(() => throw new Exception("Unknown MouseButton."))[input].Invoke();
 

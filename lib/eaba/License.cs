@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using S3;
@@ -12,8 +13,9 @@ namespace eaba
     /// content read by Read from further keys of the same document (the plain layout of S3.SystemDocument; fields
     /// separated by ';', list items by ','):
     ///   Name, Group, Category (texts; Name falls back to the model name),
-    ///   BoxType=key;title, Connection=box type key;name;target:filter entry,... (an input configuration of a box type),
-    ///   Filter=name;filter,... (a filter library entry and the filters it offers),
+    ///   Frame=key;title;default box type,... (a line-array frame), BoxType=key;title, Connection=box type key;name;target:filter entry,... (an input configuration of a box type),
+    ///   Filter=key;title;filter key:title:gain in dB,... (a filter library entry and the filters it offers, each
+    ///   a filter bank of that gain; title and gain may be left off),
     ///   Plugin=file name;base64 bytes (a plug-in file the system carries),
     ///   Licence=level,... (the licence levels the system holds; no Licence line, no licence data),
     ///   Component=name;version;level,... (a licensed component), Authorized=true|false (the licence flag).
@@ -41,6 +43,11 @@ namespace eaba
         public SystemContent Content { get; }
 
         /// <summary>
+        /// The file of this system, as the document's layout writes it; a project built from the system reads it.
+        /// </summary>
+        public byte[] Data { get; private set; }
+
+        /// <summary>
         /// Null when the file carries no licence data.
         /// </summary>
         public LicenseData LicenseData { get; }
@@ -60,10 +67,11 @@ namespace eaba
                 throw new InvalidDataException("Connection of an unknown box type: " + connection[0]);
             var arrayTypes = boxTypes.Select(box => new ArrayTypeDefinition(box[0], box[1], new ReadOnlyItemList<NodeConnection>(
                 connections.Where(connection => connection[0] == box[0]).Select(connection => new NodeConnection(connection[1], Items(connection, 2).Select(ReadSlot).ToList())))));
-            var entries = document.GetValues("Filter").Select(line => Fields(line, 1))
-                .Select(entry => new LibraryEntry(entry[0], new ParameterList(Items(entry, 1).Select(part => new LibraryPart(part)))));
+            var entries = document.GetValues("Filter").Select(line => Fields(line, 2))
+                .Select(entry => new LibraryEntry(entry[0], entry[1], new ParameterList(Items(entry, 2).Select(ReadPart))));
             var plugins = document.GetValues("Plugin").Select(line => Fields(line, 2)).Select(plugin => new PluginFile(plugin[0], Convert.FromBase64String(plugin[1])));
-            var content = new SystemContent(new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList());
+            var frames = document.GetValues("Frame").Select(line => Fields(line, 2)).Select(frame => new ItemEntry(frame[0], frame[1], Items(frame, 2).ToList()));
+            var content = new SystemContent(new ReadOnlyItemList<ItemEntry>(frames), new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList());
 
             LicenseData licenseData = null;
             IList<string> levels = document.GetValues("Licence");
@@ -75,7 +83,10 @@ namespace eaba
             }
             bool.TryParse(document.GetValue("Authorized"), out bool authorized);
 
-            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, authorized);
+            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, authorized)
+            {
+                Data = document.ToArray()
+            };
         }
 
         private static string[] Fields(string line, int count)
@@ -95,6 +106,15 @@ namespace eaba
         {
             int separator = slot.IndexOf(':');
             return separator < 0 ? new ConnectionSlot(slot, "") : new ConnectionSlot(slot.Substring(0, separator), slot.Substring(separator + 1));
+        }
+
+        private static LibraryPart ReadPart(string part)
+        {
+            string[] fields = part.Split(':');
+            double gain = 0;
+            if (fields.Length > 2 && !double.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out gain))
+                throw new InvalidDataException("Not a gain: " + part);
+            return new LibraryPart(fields[0], fields.Length > 1 ? fields[1] : fields[0], new s3.MixerChannel { Gain = gain });
         }
 
         private static LicenseFlags.LicenseLevel ReadLevel(string level)

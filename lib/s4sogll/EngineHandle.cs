@@ -13,6 +13,17 @@ namespace s4sogll
             this.data = data;
         }
 
+        public EngineHandle(eaba.License definition)
+            : this(definition.Data)
+        {
+            Definition = definition;
+        }
+
+        /// <summary>
+        /// The system definition it was built from; null when built from bare file bytes.
+        /// </summary>
+        public eaba.License Definition { get; }
+
         public LoudspeakerSource CreateSource()
         {
             return new LoudspeakerSource((byte[])data.Clone());

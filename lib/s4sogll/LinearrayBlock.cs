@@ -13,6 +13,17 @@ namespace s4sogll
             this.data = data;
         }
 
+        public LinearrayBlock(eaba.License definition)
+            : this(definition.Data)
+        {
+            Definition = definition;
+        }
+
+        /// <summary>
+        /// The system definition it was built from; null when built from bare file bytes.
+        /// </summary>
+        public eaba.License Definition { get; }
+
         public LinearraySource CreateSource()
         {
             return new LinearraySource((byte[])data.Clone());

@@ -1,6 +1,6 @@
 // Stands in for S3.SystemDocument, the document of the vendor's GLL library that holds a loudspeaker system file
 // (the real one decodes the binary GLL format through the vendor's native library, which no registry serves).
-// This one reads a plain layout of its own: UTF-8 text, one "Key=Value" a line; blank lines and lines that start
+// This one reads a plain layout of its own: UTF-8 text, one "Key=Value" a line (Add and ToArray write it); blank lines and lines that start
 // with '#' are skipped; a key may stand more than once (Logo). The keys that GeneralSystemReader reads:
 //   Manufacturer, Model, Version (a decimal number, '.' as separator), Description,
 //   Kind (Cluster, LineArray or Loudspeaker), SubArrays (true or false), Background (ARGB as 8 hex digits),
@@ -20,9 +20,36 @@ namespace S3
         private readonly bool strict;
         private readonly Dictionary<string, List<string>> values = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 
+        public SystemDocument()
+            : this(false)
+        {
+        }
+
         public SystemDocument(bool strict)
         {
             this.strict = strict;
+        }
+
+        /// <summary>
+        /// Adds a value under the key, after the ones it already holds (a document written to be loaded again).
+        /// </summary>
+        public void Add(string key, string value)
+        {
+            if (!values.TryGetValue(key, out List<string> list))
+                values.Add(key, list = new List<string>());
+            list.Add(value);
+        }
+
+        /// <summary>
+        /// The document in its layout, UTF-8 "Key=Value" lines, keys in the order they were first added.
+        /// </summary>
+        public byte[] ToArray()
+        {
+            var text = new StringBuilder();
+            foreach (KeyValuePair<string, List<string>> pair in values)
+                foreach (string value in pair.Value)
+                    text.Append(pair.Key).Append('=').Append(value).Append('\n');
+            return new UTF8Encoding(false).GetBytes(text.ToString());
         }
 
         public void Load(byte[] content)
@@ -41,10 +68,7 @@ namespace S3
                         throw new InvalidDataException("Not a Key=Value line: " + line);
                     continue;
                 }
-                string key = line.Substring(0, separator).Trim();
-                if (!values.TryGetValue(key, out List<string> list))
-                    values.Add(key, list = new List<string>());
-                list.Add(line.Substring(separator + 1).Trim());
+                Add(line.Substring(0, separator).Trim(), line.Substring(separator + 1).Trim());
             }
         }
 
