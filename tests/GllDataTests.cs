@@ -69,13 +69,14 @@ namespace Tests
         [Fact]
         public void DefinitionReadsBoxTypesFiltersFramesAndLicence()
         {
-            eaba.License system = ReadDefinition("BoxType=top;Top\nBoxType=sub;Sub\nConnection=top;bi;hf:hfEq,lf:lfEq\nConnection=top;full;hf:hfEq\nConnection=sub;single;noinput\n"
+            eaba.License system = ReadDefinition("BoxType=top;Top;hf,lf\nBoxType=sub;Sub;in\nConnection=top;bi;hf:hfEq,lf:lfEq\nConnection=top;full;hf+lf:hfEq\nConnection=sub;single;noinput\n"
                 + "Filter=hfEq;HF;flat:Flat,cut:Cut:-6\nFrame=fly;Fly bar;top,top,sub\nLicence=Full,Trial\nComponent=Core;1.0;Full\n");
 
             Assert.Equal("L1", system.Name);
             ArrayTypeDefinition top = system.Content.ArrayTypes.Find("top");
             top.Connections.Find("bi").Slots[1].GetParts(out string target, out string entry);
             Assert.Equal(new[] { "lf", "lfEq" }, new[] { target, entry });
+            Assert.Equal(new[] { "hf", "lf" }, top.Connections.Find("full").Slots[0].GetInputNames());
             Assert.Equal(-1, system.Content.ArrayTypes.IndexOf("mid"));
             Assert.Equal(new[] { "flat", "cut" }, system.Content.LibraryEntries.Find("hfEq").Parameters.Select(part => part.Name));
             Assert.Equal(-6, system.Content.LibraryEntries[0].Parameters[1].FilterBank.Gain);
@@ -104,7 +105,9 @@ namespace Tests
         [Fact]
         public void DefinitionWithoutLicenceOrWithBrokenLinesIsRefused()
         {
+            // A plain definition carries no vendor verdict: whatever it says, it is not authorized.
             eaba.License system = ReadDefinition("Authorized=true\n");
+            Assert.False(system.IsAuthorized);
             Assert.Null(system.LicenseData);
             Assert.False(system.HasLevel(LicenseFlags.LicenseLevel.Trial));
             Assert.Throws<InvalidDataException>(() => ReadDefinition("Connection=top;bi;hf:hfEq\n"));

@@ -227,7 +227,7 @@ namespace Licensing
                 return;
 
             // only update this box if beamsteering or angles have changed
-            if (!engineState.ChangeType.HasFlag(Option.ajjg))
+            if (!engineState.ChangeType.HasFlag(Option.ConfigurationChanged))
                 return;
 
             // if we have just sent a packet which removes a box, do nothing
@@ -248,7 +248,7 @@ namespace Licensing
 
             // Passing this as the source lets OnSoundSourceChanged ignore the change it causes
             // itself.
-            _legacySoundSource.OnProjectChanged(this, Option.ajjg, ProjectChangedStage.FromGUI);
+            _legacySoundSource.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.FromGUI);
         }
 
         private static double GetSelectedAngle(ComboBox ivert)

@@ -46,7 +46,7 @@ namespace Licensing
             soundProject = new SoundSourceNetworkModel(processor, metrics.MinimumPoint);
             // Both timeline and network delay changes feed VirtualEqDelay; Dispose removes these
             // same two handlers.
-            Network.Timeline.PropertyChanged += OnDelayPropertyChanged;
+            Session.Timeline.PropertyChanged += OnDelayPropertyChanged;
             network.Network.PropertyChanged += OnDelayPropertyChanged;
             SetOrigin(metrics.MinimumPoint);
             this.settings = settings;
@@ -137,7 +137,7 @@ namespace Licensing
                     {
                         // Project coordinates are turned a quarter counter-clockwise into editor
                         // coordinates; the setter applies the opposite turn.
-                        var point = GeometryExtensions.RotateQuarterCcw(GllProject.lgee.wfcp[i].bola);
+                        var point = GeometryExtensions.RotateQuarterCcw(GllProject.lgee.wfcp[i].Position);
                         positions.Add(new EventRunner.Point3D(point.get_rsgs(0), point.get_rsgs(1), point.get_rsgs(2)));
                     }
 
@@ -189,7 +189,7 @@ namespace Licensing
 
                 // Raised outside the lock so handlers that read Positions do not run while the lock is
                 // held.
-                OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+                OnProjectChanged(null, Option.MaskA, ProjectChangedStage.Drag);
             }
         }
 
@@ -215,7 +215,7 @@ namespace Licensing
         public override void Dispose()
         {
             network.Network.PropertyChanged -= OnDelayPropertyChanged;
-            Network.Timeline.PropertyChanged -= OnDelayPropertyChanged;
+            Session.Timeline.PropertyChanged -= OnDelayPropertyChanged;
             base.Dispose();
         }
 
@@ -257,7 +257,7 @@ namespace Licensing
         {
             // Position and orientation flags are tested separately because one change can carry
             // both.
-            if ((option & Option.ajjd) == Option.ajjd)
+            if ((option & Option.PositionChanged) == Option.PositionChanged)
             {
                 lock (sourceLock)
                 {
@@ -267,7 +267,7 @@ namespace Licensing
                 }
             }
 
-            if ((option & Option.ajjk) == Option.ajjk)
+            if ((option & Option.AzimuthChanged) == Option.AzimuthChanged)
             {
                 lock (sourceLock)
                 {
@@ -313,11 +313,11 @@ namespace Licensing
                 {
                     var arrayDesc = GllProject.lgee.wfcp[i];
                     var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(arrayDesc.bolf.wmwc);
-                    var arrayPosition = arrayDesc.bola;
+                    var arrayPosition = arrayDesc.Position;
                     // Aiming angles are stored in radians and converted to degrees; for example
                     // π/2 gives 90.
-                    var angleHor = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(0) / 2 / Math.PI * 360);
-                    var angleVer = new global::Geometry.Angle2(arrayDesc.bolb.get_yxio(1) / 2 / Math.PI * 360);
+                    var angleHor = new global::Geometry.Angle2(arrayDesc.Orientation[0] / 2 / Math.PI * 360);
+                    var angleVer = new global::Geometry.Angle2(arrayDesc.Orientation[1] / 2 / Math.PI * 360);
                     var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, End, Start.grdi,
                         Start.grdk, width, height, angle);
                     foreach (var boxPath in boxPaths)
@@ -417,7 +417,7 @@ namespace Licensing
             }
 
             // Always raised, even when no listed property changed.
-            OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+            OnProjectChanged(null, Option.MaskA, ProjectChangedStage.Drag);
         }
 
         private void OnSamplesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)
@@ -437,14 +437,14 @@ namespace Licensing
                 OnPropertyChanged("BoxPositions");
             }
 
-            OnProjectChanged(null, Option.ajjo, ProjectChangedStage.Drag);
+            OnProjectChanged(null, Option.MaskA, ProjectChangedStage.Drag);
         }
 
         private void UpdateVirtualEqDelay()
         {
             var patydelay1 = 0.0;
             patydelay1 += network.Network.Delay;
-            patydelay1 += Network.Timeline.Delay;
+            patydelay1 += Session.Timeline.Delay;
             // Notifies only when the summed delay actually changes.
             if (VirtualEqDelay == patydelay1) return;
             VirtualEqDelay = patydelay1;

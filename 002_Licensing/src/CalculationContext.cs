@@ -53,7 +53,7 @@ namespace Licensing
         private readonly IRecordOpener _calculationScheduler;
         private readonly AutoSplayViewFactory _cellMapper;
         private readonly IObservableSeries<IGroupNode2> _valueSources;
-        private readonly NameResolutionService _nameResolver;
+        private readonly LevelsViewDock _nameResolver;
         private readonly IBatchWriter2 _lifetimeTracker;
         private readonly IPairTracker _changeNotifier;
         private readonly IFadeController _errorHandler;
@@ -131,7 +131,7 @@ namespace Licensing
         /// Every dependency comes from the container. None is checked for null here, so a missing
         /// one only shows up later, when it is used or disposed.
         /// </summary>
-        public CalculationContext(ContextSettings cacheConfiguration, NameResolutionService nameResolver, IRecordOpener calculationScheduler, AutoSplayViewFactory cellMapper,
+        public CalculationContext(ContextSettings cacheConfiguration, LevelsViewDock nameResolver, IRecordOpener calculationScheduler, AutoSplayViewFactory cellMapper,
             System.Collections.Generic.ICollection<IChartElement> gridVisualizers,
             IToggleSource rangeLocks, IResolverFactory recalcPolicy, DialogService sheetIndex,
             IObservableSeries<IGroupNode2> valueSources, IObservableSeries<IVoiceHandle> formulaParsers,
@@ -282,7 +282,7 @@ namespace Licensing
         public IRecordOpener CalculationScheduler => _calculationScheduler;
         public AutoSplayViewFactory CellMapper => _cellMapper;
         public IObservableSeries<IGroupNode2> ValueSources => _valueSources;
-        public NameResolutionService NameResolver => _nameResolver;
+        public LevelsViewDock NameResolver => _nameResolver;
         public IBatchWriter2 LifetimeTracker => _lifetimeTracker;
         public IPairTracker ChangeNotifier => _changeNotifier;
         public IFadeController ErrorHandler=> _errorHandler;

@@ -64,7 +64,7 @@ namespace Licensing
         /// </summary>
         public void Rebuild()
         {
-            soundSource.OnProjectChanged(this, Option.ajjd | Option.ajje, focus.ProjectChangedStage.FromGUI);
+            soundSource.OnProjectChanged(this, Option.PositionChanged | Option.HeightChanged, focus.ProjectChangedStage.FromGUI);
             soundSource.Commit();
         }
 
@@ -153,7 +153,7 @@ namespace Licensing
         /// </summary>
         private void OnSourceChanged(object sender, ProjectChangeNotice notice)
         {
-            if (notice.ChangeType != Option.ajjh || soundSource.Label == lastName)
+            if (notice.ChangeType != Option.LabelChanged || soundSource.Label == lastName)
             {
                 return;
             }
@@ -280,11 +280,11 @@ namespace Licensing
             }
             if (pendingStage == Stage.Middle)
             {
-                soundSource.OnProjectChanged(null, Option.ajjd, focus.ProjectChangedStage.Drag);
+                soundSource.OnProjectChanged(null, Option.PositionChanged, focus.ProjectChangedStage.Drag);
             }
             if (pendingStage == Stage.Final)
             {
-                soundSource.OnProjectChanged(null, Option.ajjk | Option.ajjl, focus.ProjectChangedStage.Drag);
+                soundSource.OnProjectChanged(null, Option.AzimuthChanged | Option.TiltChanged, focus.ProjectChangedStage.Drag);
             }
             pendingStage = Stage.Initial;
         }

@@ -304,7 +304,7 @@ namespace Licensing {
         }
         public s4sogll.LoudspeakerSource Loudspeaker { get { return loudspeaker; } }
         public ClusterSource Cluster { get { return cluster; } }
-        public virtual ArraySourceBase Linearray { get { return linearray; } }
+        public virtual LinearraySource Linearray { get { return linearray; } }
         /// <summary>
         /// Throws for any system type other than the three supported ones.
         /// </summary>

@@ -40,7 +40,7 @@ namespace Licensing {
                 if ( boxType == null ) {
                     throw new ArgumentException( "A box type with key '" + boxKey + "' does not exist in the given system ('" + license.Name + "')" );
                 }
-                int count = boxType.Connections.Count;
+                int count = boxType.Inputs.Count;
                 filter.Elements[ i ].SetType( boxKey, count );
                 filter.Elements[ i ].SplayAngle = track.Segments[ i ].ragh.ltpp;
             }

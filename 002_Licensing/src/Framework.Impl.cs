@@ -266,7 +266,7 @@ namespace Licensing
             this.reader = reader;
 
             // Add to event handlers.
-            this.document.SoundSourcesManager.Changed += OnSourcesChanged;
+            this.document.SoundSourcesManager.ItemAdded += OnSourcesChanged;
 
             // Trigger event handler manually for update. 
             AddAllSources();
@@ -382,7 +382,7 @@ namespace Licensing
         /// </summary>
         private void AddAllSources()
         {
-            foreach (var nfe in this.document.SoundSourcesManager.Sources) this.AddSource(nfe);
+            foreach (var nfe in this.document.SoundSourcesManager.Items) this.AddSource(nfe);
         }
 
         /// <summary>
@@ -395,7 +395,7 @@ namespace Licensing
             // Order matters: BoxArrayModel is checked first, so a source that is both
             // BoxArrayModel and IEditableDocument gets its editor from the manager, not from the
             // reader.
-            if (source is BoxArrayModel) ele = this.document.SoundSourcesManager.CreateEditor(source);
+            if (source is BoxArrayModel) ele = this.document.SoundSourcesManager.GetTarget(source);
             else if (source is IEditableDocument) ele = this.reader.Read(source as IEditableDocument);
             else ele = this.resolver.Resolve(source);
 

@@ -8,16 +8,16 @@ namespace Licensing
     /// </summary>
     public class GeometryBatch
     {
-        private readonly IList<ChannelInfo> channels;
+        private readonly IList<TransferFunction> channels;
         private readonly IList<double> values;
         private bool isValid;
-        public GeometryBatch(IList<ChannelInfo> channels, IList<double> values, bool isValid)
+        public GeometryBatch(IList<TransferFunction> channels, IList<double> values, bool isValid)
         {
             this.channels = channels;
             this.IsValid = isValid;
             this.values = values;
         }
-        public IList<ChannelInfo> Channels
+        public IList<TransferFunction> Channels
         {
             get
             {
@@ -57,7 +57,7 @@ namespace Licensing
             {
                 this.values.Add(current);
             }
-            foreach (ChannelInfo current in other.channels)
+            foreach (TransferFunction current in other.channels)
             {
                 this.channels.Add(current);
             }

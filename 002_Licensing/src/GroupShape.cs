@@ -7,20 +7,20 @@ namespace Licensing {
     /// </summary>
     internal class GroupShape : IPatchSegment
     {
-        private readonly Meshes.ShapeKind kind;
-        private readonly global::Geometry.Vector2 start;
+        private readonly eaba.Mesh kind;
+        private readonly global::Geometry.Point3D start;
         private readonly bool isVisible;
         private readonly string name;
         private readonly string label;
-        private readonly List<global::Geometry.Vector2> points;
-        private readonly global::Geometry.Vector2 end;
+        private readonly List<global::Geometry.Point3D> points;
+        private readonly global::Geometry.Point3D end;
         private readonly double length;
         private List<GraphicsPath> outlines;
-        private List<global::Geometry.Vector2> anchors;
+        private List<global::Geometry.Point3D> anchors;
         private int index;
         private int count;
 
-        private GroupShape(string name, string label, bool isVisible, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double length, List<global::Geometry.Vector2> points)
+        private GroupShape(string name, string label, bool isVisible, global::Geometry.Point3D end, global::Geometry.Point3D start, double length, List<global::Geometry.Point3D> points)
         {
             // The value -1 marks Index and Count as not set, so their getters return the defaults
             // of 30 and 1.
@@ -35,14 +35,14 @@ namespace Licensing {
             this.points = points;
         }
 
-        public GroupShape(string name, string label, bool isVisible, global::Geometry.Vector2 end, global::Geometry.Vector2 start, double length, List<global::Geometry.Vector2> points,
-            Meshes.ShapeKind kind) : this(name, label, isVisible, end, start, length, points)
+        public GroupShape(string name, string label, bool isVisible, global::Geometry.Point3D end, global::Geometry.Point3D start, double length, List<global::Geometry.Point3D> points,
+            eaba.Mesh kind) : this(name, label, isVisible, end, start, length, points)
         {
             this.kind = kind;
             this.outlines = null;
         }
 
-        public Meshes.ShapeKind Kind
+        public eaba.Mesh Kind
         {
             get { return this.kind; }
         }
@@ -70,7 +70,7 @@ namespace Licensing {
             }
             set { this.count = value; }
         }
-        public global::Geometry.Vector2 Start
+        public global::Geometry.Point3D Start
         {
             get { return this.start; }
         }
@@ -86,11 +86,11 @@ namespace Licensing {
         {
             get { return this.label; }
         }
-        public List<global::Geometry.Vector2> Points
+        public List<global::Geometry.Point3D> Points
         {
             get { return this.points; }
         }
-        public global::Geometry.Vector2 End
+        public global::Geometry.Point3D End
         {
             get { return this.end; }
         }
@@ -107,7 +107,7 @@ namespace Licensing {
                 return this.outlines;
             }
         }
-        public List<global::Geometry.Vector2> Anchors
+        public List<global::Geometry.Point3D> Anchors
         {
             get
             {

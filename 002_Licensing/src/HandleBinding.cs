@@ -63,12 +63,12 @@ namespace Licensing
         /// <summary>
         /// A non-looping source negates every value, e.g. an entry of 0.2 is reported as -0.2.
         /// </summary>
-        public IEnumerable<Tuple<string, double>> Samples { get { var factor = _source.IsLooping ? 1.0 : -1.0; return _sample.bold.Select(entry => new Tuple<string, double>(entry.Item1, factor*entry.Item2)); } }
+        public IEnumerable<Tuple<string, double>> Samples { get { var factor = _source.IsLooping ? 1.0 : -1.0; return _sample.SplayAngles.Select(entry => new Tuple<string, double>(entry.Item1, factor*entry.Item2)); } }
         /// <summary>
         /// Setting the current index is a no-op, which prevents a redundant store write and project
-        /// notification; otherwise value must be a valid index into bold.
+        /// notification; otherwise value must be a valid index into SplayAngles.
         /// </summary>
-        public int Index { get { return _sample.bold.ToList().IndexOf(_sample.bolc); } set { if (Index == value) { return; } _store.xejb(_sample.tslj(_sample.bold.ToList()[value])); _source.Reset(); _source.OnProjectChanged(this, Option.ajjg, ProjectChangedStage.MouseMove); } }
+        public int Index { get { return _sample.SplayAngles.ToList().IndexOf(_sample.SelectedSplayAngle); } set { if (Index == value) { return; } _store.xejb(_sample.tslj(_sample.SplayAngles.ToList()[value])); _source.Reset(); _source.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.MouseMove); } }
         /// <summary>
         /// Index is -1 when the current sample is not in the list, so both guards return 0 or an
         /// empty caption instead of throwing.
@@ -76,7 +76,7 @@ namespace Licensing
         public double Scale { get { if (Index < 0 || Index >= Samples.Count()) { return 0; } return Samples.ToArray()[Index].Item2; } }
         public string Caption { get { if (Index < 0 || Index >= Samples.Count()) { return ""; } return Samples.ToArray()[Index].Item1; } }
         public IFrameSource Parent => _parent;
-        public void Reset() { _source.OnProjectChanged(this, Option.ajjg, ProjectChangedStage.FromGUI); }
+        public void Reset() { _source.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.FromGUI); }
 
         #endregion
 
@@ -90,8 +90,8 @@ namespace Licensing
         /// the same batch are ignored.
         /// </summary>
         private bool IsSplayAngleChange(Tuple<s4sogll.TimedSample, PropertyChangedEventArgs> change) { return change.Item2.PropertyName == "SplayAngleRad" && change.Item1 == _sample; }
-        private void UpdatePosition() { _center.jtlt.vxqh(new Paths.PositionConstraint(_sample.bola.ToRotatedVector())); }
-        private void UpdateOrientation() { _center.jtlu.vxqh(_sample.bolb.ToFrame().RotateFrameCcw()); }
+        private void UpdatePosition() { _center.jtlt.vxqh(new Paths.PositionConstraint(_sample.Position.ToRotatedVector())); }
+        private void UpdateOrientation() { _center.jtlu.vxqh(_sample.Orientation.ToFrame().RotateFrameCcw()); }
         private void RaiseChanged() { _changed?.Invoke(); }
 
         private void OnPropertiesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)

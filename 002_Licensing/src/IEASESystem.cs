@@ -512,8 +512,8 @@ namespace Licensing
 
     internal interface ISoundSourceFactory
     {
-        ISoundSourceItem CreateSoundSource(IMediaInfo info, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network, IValueHolder3 value);
-        ISoundSourceItem CreateSoundSourceWithoutStyle(IMediaInfo info, IMetrics metrics, s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network);
+        ISoundSourceItem CreateSoundSource(IMediaInfo info, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network, IValueHolder3 value);
+        ISoundSourceItem CreateSoundSourceWithoutStyle(IMediaInfo info, IMetrics metrics, s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network);
     }
 
     internal interface ISoundSourceCreator
@@ -542,6 +542,7 @@ namespace Licensing
     {
         bool IsDirty { get; set; }
         List<ISoundSourceItem> Items { get; }
+        int Count { get; }
         List<GuidGroup> Layers { get; }
         bool IsLoaded { get; }
         ScaleLimits Mode { get; }
@@ -561,7 +562,7 @@ namespace Licensing
         ISoundSourceItem FindItem(Guid id);
         void Move(double dx, double dy, double dz);
         void Commit();
-        void ApplyStyle(s4sin.ISoundSourceSettings settings, s4sin.ISoundSourceSettings defaults, GlobalNetwork network);
+        void ApplyStyle(s4sin.SignalBuffer settings, s4sin.SignalBuffer defaults, GlobalNetwork network);
         /// <summary>
         /// Three FindItem overloads and FindItemOrCreate report through the out flag whether the
         /// returned item was newly created.
@@ -575,7 +576,7 @@ namespace Licensing
         void SetScope(IMetrics metrics);
         double GetZoom();
         void Configure(ISoundSourceCreator creator);
-        void Configure(s4gi.DialogService dialogService);
+        void Configure(s4gi.MessageBoxFactoryBase dialogService);
         void Configure(IQueryFactory queryFactory);
         void Configure(IModelBuilder modelBuilder);
         void Configure(IRecordReader recordReader);

@@ -162,9 +162,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="ProfileFlowBase.OnReleased" />
+		/// <see cref="ProfileFlowBase.OnPressed" />
 		/// </summary>
-		public override void OnReleased(ObjectId pole, Point2D site)
+		public override void OnPressed(ObjectId pole, Point2D site)
 		{
 			currentSite = site;
 			// Only the select button inserts; any other cancel, such as the rotate button, just

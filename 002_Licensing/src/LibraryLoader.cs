@@ -194,7 +194,7 @@ namespace Licensing
             return bmp;
         }
 
-        public static IEnumerable<T> GetItems<T>(this ReadOnlyItemList<T> list) where T : uupg, new() {
+        public static IEnumerable<T> GetItems<T>(this ReadOnlyItemList<T> list) where T : uupg {
             // Walks the list by index from zero up to its count.
             return Enumerable.Range(0, list.Count).Select(index => list[index]);
         }

@@ -69,7 +69,7 @@ namespace Licensing
         /// Returns null unless this item was built as a loudspeaker; the other two builders work
         /// the same way.
         /// </summary>
-        public LoudspeakerSource BuildLoudspeaker()
+        public s4sogll.LoudspeakerSource BuildLoudspeaker()
         {
             return loudspeaker?.CreateSource();
         }

@@ -30,13 +30,14 @@ internal class  LicenseChecker : IShapeParser {
             r.Load(inData);
 
             TELVETIX.Base.GeneralSystem  model = null;
-            if (!TELVETIX.Base.GeneralSystemReader.TryRead(r, ref model)) {
+            License license = null;
+            if (!TELVETIX.Base.GeneralSystemReader.TryRead(r, ref model) || !(license = License.Read(model, r)).IsAuthorized) {
                 // Invalid and unauthorized data give the same message, so callers cannot tell them
                 // apart.
                 throw new System.Exception("GLL not valid or not authorized.");
             }
 
-            return License.Read(model, r);
+            return license;
         });
     }
 

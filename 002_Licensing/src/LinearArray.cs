@@ -371,7 +371,7 @@ namespace Licensing
 
             // Resets the gain grouping to one element per group after the import.
             Track.Count = 1;
-            OnProjectChanged(this, Option.Configuration, ProjectChangedStage.FromGUI);
+            OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.FromGUI);
             isApplyingConfiguration = false;
             ShowAdjustedGains(adjustedGains);
         }
@@ -382,8 +382,8 @@ namespace Licensing
         /// </summary>
         private void ApplyElementInputs(SystemView view, SpeakerElement speaker, ArrayElement element, int index)
         {
-            ArrayTypeDefinition definition = ((ReadOnlyItemList<ArrayTypeDefinition>)view.SystemData.Library.Entries).Find(speaker.Output.TypeName);
-            NodeConnection connection = ((ReadOnlyItemList<NodeConnection>)definition.Connections).Find(element.ConfigurationName);
+            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+            NodeConnection connection = definition.Connections.Find(element.ConfigurationName);
             int slotCount = connection.Slots.Count;
             List<string> inputs = new List<string>();
             for (int i = 0; i < slotCount; i++)
@@ -406,7 +406,7 @@ namespace Licensing
             IPlaybackState state = Track.Style.States.ToArray()[index];
             // Maps each input name to its position in the definition's input list, since the
             // element's filters are addressed by input index.
-            Dictionary<string, int> inputIndices = LibraryLoader.GetItems((ReadOnlyItemList<InputDefinition>)definition.Connections)
+            Dictionary<string, int> inputIndices = LibraryLoader.GetItems(definition.Inputs)
                                                        .Select((input, position) => new IndexKey<int, string>(position, input.Name))
                                                        .ToDictionary((entry) => entry.Key, (entry) => entry.Index);
             for (int i = 0; i < state.Clock.Filters.Count; i++)
@@ -517,8 +517,8 @@ namespace Licensing
                 {
                     ArrayElement element = importedConfiguration.Value.Elements[i];
                     SpeakerElement speaker = Track.Items[i];
-                    ArrayTypeDefinition definition = ((ReadOnlyItemList<ArrayTypeDefinition>)Kind.SystemData.Library.Entries).Find(speaker.Output.TypeName);
-                    NodeConnection connection = ((ReadOnlyItemList<NodeConnection>)definition.Connections).Find(element.ConfigurationName);
+                    ArrayTypeDefinition definition = Kind.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+                    NodeConnection connection = definition.Connections.Find(element.ConfigurationName);
                     // Imported filters are re-applied only to elements whose configuration name
                     // still matches the imported one.
                     if (!(speaker.Name != element.ConfigurationName))
@@ -528,7 +528,7 @@ namespace Licensing
                 }
             }
 
-            OnProjectChanged(null, Option.Configuration, ProjectChangedStage.FromGUI);
+            OnProjectChanged(null, Option.ConfigurationChanged, ProjectChangedStage.FromGUI);
         }
 
         /// <summary>
@@ -948,7 +948,7 @@ namespace Licensing
         public void Unlock()
         {
             ResetImport();
-            OnProjectChanged(this, Option.Configuration, ProjectChangedStage.FromGUI);
+            OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.FromGUI);
         }
 
         private static void ResetFilters(IPlaybackState state)
@@ -964,8 +964,8 @@ namespace Licensing
         private void UpdateInputNames(SpeakerElement speaker)
         {
             SystemView view = Kind;
-            ArrayTypeDefinition definition = ((ReadOnlyItemList<ArrayTypeDefinition>)view.SystemData.Library.Entries).Find(speaker.Output.TypeName);
-            NodeConnection connection = ((ReadOnlyItemList<NodeConnection>)definition.Connections).Find(speaker.Name) ?? ((ReadOnlyItemList<NodeConnection>)definition.Connections).Find("");
+            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+            NodeConnection connection = definition.Connections.Find(speaker.Name) ?? definition.Connections.Find("");
             int slotCount = connection == null ? 0 : connection.Slots.Count;
             speaker.Path = Enumerable.Range(0, slotCount).Select((slot) => GetDefaultInputName(slot, connection, view.SystemData)).ToList();
         }
@@ -976,8 +976,8 @@ namespace Licensing
         /// </summary>
         private static string GetDefaultInputName(int slot, NodeConnection connection, eaba.License data)
         {
-            connection.Slots[slot].GetTargets(out _, out string entryName);
-            LibraryEntry entry = ((ReadOnlyItemList<LibraryEntry>)data.Library.Entries).Find(entryName);
+            connection.Slots[slot].GetParts(out _, out string entryName);
+            LibraryEntry entry = data.Content.LibraryEntries.Find(entryName);
             if (entry != null)
             {
                 if (entry.Parts.Find("") == null)
@@ -1093,11 +1093,11 @@ namespace Licensing
             }
         }
 
-        private void ResolvePropertyPaths(Library library)
+        private void ResolvePropertyPaths(SystemContent library)
         {
             foreach (SpeakerElement speaker in Track.Items)
             {
-                new PropertyPathResolver(((ReadOnlyItemList<ArrayTypeDefinition>)library.Entries).Find(speaker.Output.TypeName), library.Entries, speaker).Resolve();
+                new PropertyPathResolver(library.ArrayTypes.Find(speaker.Output.TypeName), library.LibraryEntries, speaker).Resolve();
             }
         }
 
@@ -1111,15 +1111,15 @@ namespace Licensing
             ExportModel model = new ExportModel();
             model.Setup.BeginUpdate(view.SystemData);
             Preset configuration = model.Setup.Configuration;
-            Library library = view.SystemData.Library;
+            SystemContent library = view.SystemData.Content;
             ResolvePropertyPaths(library);
-            configuration.SetType(library, ((ReadOnlyItemList<ItemEntry>)library.Entries).Find(Track.Current.Key));
+            configuration.SetType(library, library.Frames.Find(Track.Current.Key));
             configuration.SetElementCount(library, Track.Index);
             for (int i = 0; i < Track.Index; i++)
             {
                 SpeakerElement speaker = Track.Items[i];
-                ArrayTypeDefinition definition = ((ReadOnlyItemList<ArrayTypeDefinition>)library.Entries).Find(speaker.Output.TypeName);
-                int inputCount = ((ListBase<InputDefinition>)definition.Connections).Count;
+                ArrayTypeDefinition definition = library.ArrayTypes.Find(speaker.Output.TypeName);
+                int inputCount = definition.Inputs.Count;
                 configuration.Elements[i].SetType(speaker.Output.TypeName, inputCount);
                 configuration.Elements[i].ConfigurationName = Track.Segments[i].Selected.Name;
                 if (importedConfiguration.HasValue)
@@ -1156,8 +1156,8 @@ namespace Licensing
                         {
                             string inputName;
                             string entryName;
-                            ((ReadOnlyItemList<NodeConnection>)definition.Connections).Find(speaker.Name).Slots[slot].GetTargets(out inputName, out entryName);
-                            int inputIndex = ((ReadOnlyItemList<InputDefinition>)definition.Connections).IndexOf(inputName);
+                            definition.Connections.Find(speaker.Name).Slots[slot].GetParts(out inputName, out entryName);
+                            int inputIndex = definition.Inputs.IndexOf(inputName);
                             configuration.Elements[i].SetInput(inputIndex, speaker.Path[slot]);
                         }
                     }

@@ -130,7 +130,7 @@ namespace Licensing
             // each offset from the array end point by its element position.
             if (item is BoxArrayModel boxArray)
             {
-                IDocumentModel model = document.SoundSourcesManager.Find(boxArray.Store).Model;
+                IDocumentModel model = document.SoundSourcesManager.GetState(boxArray.Store).SubArray;
                 // The Angles list is used as the per-element delay; positions must have at least
                 // as many items as this list, or indexing fails.
                 List<double> delays = model.Angles;

@@ -52,10 +52,10 @@ namespace Licensing
         {
             dialogService = dialogs;
             fileDialogFactory = fileDialogs;
-            ProjectRoot root = SystemItem.SystemData.lwyp;
+            SystemContent root = SystemItem.SystemData.Content;
             // The first box type is the default, so the box type list must not be empty or this
             // index throws.
-            boxTypeKey = ((ListBase<ArrayTypeDefinition>)root.yvoi)[0].ukwq;
+            boxTypeKey = root.ArrayTypes[0].Name;
             // Fixes inputConfigKey and sizes filterDefKeys for the default box before anything is
             // compiled.
             ValidateKeys();
@@ -142,14 +142,14 @@ namespace Licensing
             filterDefKeys[index] = key;
             compiledProject = CompileProject();
             SyncToEngine();
-            base.OnProjectChanged(null, Option.ajjg, BRASATRA.Focus.Model.ProjectChangedStage.Drag);
+            base.OnProjectChanged(null, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.Drag);
         }
 
         public override void ReadState(Persistence2.IValueStore store, string prefix)
         {
             base.ReadState(store, prefix);
 
-            string defaultBoxType = ((ListBase<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi)[0].ukwq;
+            string defaultBoxType = SystemItem.SystemData.Content.ArrayTypes[0].Name;
             boxTypeKey = store.svwy(string.Format("{0}.BoxTypeKey", prefix), defaultBoxType);
             inputConfigKey = store.svwy(string.Format("{0}.InputConfigKey", prefix), "");
             // Reads only as many keys as Tags holds now. ValidateKeys below pads with "" or trims
@@ -255,7 +255,7 @@ namespace Licensing
             original.SaveNetworkState(clipboard, "C");
             LoadFrom(clipboard, "C");
 
-            this.OnProjectChanged(null, Option.ajjm, BRASATRA.Focus.Model.ProjectChangedStage.None);
+            this.OnProjectChanged(null, Option.SourceCopied, BRASATRA.Focus.Model.ProjectChangedStage.None);
             this.Refresh();
             return true;
         }
@@ -273,7 +273,7 @@ namespace Licensing
         {
             base.BuildPaths(xscreen, yscreen, highlight);
 
-            Mesh bht = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkcr.faap();
+            Mesh bht = SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh.Clone();
             IOperation mat = GeometryHelper.gdko(0.0, Start.grdk.dvvl, Start.grdj.dvvl);
             // Replaces each mesh vertex with its transformed position before outlines are built.
             for (int i = 0; i < bht.otcl.oemd; ++i)
@@ -344,7 +344,7 @@ namespace Licensing
 
                 cachedPaths = base.BuildPaths(xscreen, yscreen, spinfo);
 
-                List<Vector32> planes = MeshPathBuilder.BuildWallNodes(((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkcr);
+                List<Vector32> planes = MeshPathBuilder.BuildWallNodes(SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh);
                 GraphicsPath resultGp = new GraphicsPath();
 
                 List<GraphicsPath> gps = MeshPathBuilder.BuildTransformedSegments(planes, End, Start.grdi.dvvl,
@@ -386,7 +386,7 @@ namespace Licensing
 
             int inside = -1;
             List<GraphicsPath> pnots = MeshPathBuilder.BuildOutlinePaths(
-                ((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(this.Title).jkcr);
+                this.SystemItem.SystemData.Content.ArrayTypes.Find(this.Title).Mesh);
 
             // inside only ever takes 0 (in some outline) or -1.
             for (int i = 0; i < pnots.Count; i++)
@@ -499,21 +499,21 @@ namespace Licensing
         /// </summary>
         private void ValidateKeys()
         {
-            ArrayTypeDefinition box = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey);
+            ArrayTypeDefinition box = SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey);
             bool keyFound = false;
-            for (int i = 0; i < ((ListBase<NodeConnection>)box.jkcr).Count; i++)
+            for (int i = 0; i < box.Connections.Count; i++)
             {
-                if (inputConfigKey == ((ListBase<NodeConnection>)box.jkcr)[i].ukwq)
+                if (inputConfigKey == box.Connections[i].Name)
                 {
                     keyFound = true;
                 }
             }
             if (!keyFound)
             {
-                inputConfigKey = (((ListBase<NodeConnection>)box.jkcr).Count == 0 ? "" : ((ListBase<NodeConnection>)box.jkcr)[0].ukwq);
+                inputConfigKey = (box.Connections.Count == 0 ? "" : box.Connections[0].Name);
             }
-            NodeConnection BiF = ((ReadOnlyItemList<NodeConnection>)box.jkcr).nsfm(inputConfigKey);
-            int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
+            NodeConnection BiF = box.Connections.Find(inputConfigKey);
+            int filterCount = (BiF == null ? 0 : BiF.Slots.Count);
 
             // Trims surplus keys from the end, then pads with "" up to filterCount.
             while (filterDefKeys.Count > filterCount)
@@ -528,15 +528,15 @@ namespace Licensing
             {
                 string alt;
                 string fdg;
-                BiF.ocfy[i].tlaj(out alt, out fdg);
-                LibraryEntry fd = ((ReadOnlyItemList<LibraryEntry>)SystemItem.SystemData.lwyp.yvoi).nsfm(fdg);
+                BiF.Slots[i].GetParts(out alt, out fdg);
+                LibraryEntry fd = SystemItem.SystemData.Content.LibraryEntries.Find(fdg);
                 // When no library entry matches, the key is left as it is.
                 if (fd != null)
                 {
                     bool found = false;
-                    for (int j = 0; j < fd.laki.oemd; j++)
+                    for (int j = 0; j < fd.Parameters.Count; j++)
                     {
-                        if (fd.laki[j].ukwq == filterDefKeys[i])
+                        if (fd.Parameters[j].Name == filterDefKeys[i])
                         {
                             found = true;
                         }
@@ -544,7 +544,7 @@ namespace Licensing
                     if (!found)
                     {
                         // Falls back to the entry's first key, or "" when the entry lists none.
-                        filterDefKeys[i] = (fd.laki.oemd > 0 ? fd.laki[0].ukwq : "");
+                        filterDefKeys[i] = (fd.Parameters.Count > 0 ? fd.Parameters[0].Name : "");
                     }
                 }
             }
@@ -570,8 +570,8 @@ namespace Licensing
             ValidateKeys();
             copy.ssvq.nwhl.yhcg[0].gbhj = inputConfigKey;
 
-            ArrayTypeDefinition box = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey);
-            NodeConnection BiF = ((ReadOnlyItemList<NodeConnection>)box.jkcr).nsfm(inputConfigKey);
+            ArrayTypeDefinition box = SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey);
+            NodeConnection BiF = box.Connections.Find(inputConfigKey);
             int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
             for (int i = 0; i < filterCount; i++)
             {

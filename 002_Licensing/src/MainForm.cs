@@ -54,7 +54,7 @@ namespace Licensing
         private DockContent _secondaryProperties;
         private FrequencyResponseView _frequencyResponse;
         private LevelsViewDock _levelsView;
-        private TimeOfArrivalDock _timeOfArrival;
+        private TimeOfArrivalPanel _timeOfArrival;
         private DockContent _sideView;
         private CalculationContext _context;
         private bool _secondaryPropertiesClosed;
@@ -1599,7 +1599,7 @@ namespace Licensing
 
         private void CreateTimeOfArrivalView()
         {
-            _timeOfArrival = new TimeOfArrivalDock(_scene, _context.ChangeNotifier, _context.SecondaryDependencies) { StatusSink = ShowStatusMessage, ImageCallback = SaveImage };
+            _timeOfArrival = new TimeOfArrivalPanel(_scene, _context.ChangeNotifier, _context.SecondaryDependencies, _optionsForwarder) { StatusCallback = ShowStatusMessage, imageExportCallback = SaveImage };
             _timeOfArrival.Show(_globalFilterContent.Pane, _globalFilterContent);
         }
 
@@ -1655,7 +1655,7 @@ namespace Licensing
                 Scene = _scene
             };
 
-            StaticState.ActiveDocument = _topView;
+            StaticState.ResultsPanel = _topView;
 
             _topView.ObjectPropertiesRequested += OnObjectPropertiesRequested;
 
@@ -1927,8 +1927,8 @@ namespace Licensing
 
             _frequencyResponse.ResetView();
             _frequencyResponse.RefreshVisibility();
-            _timeOfArrival.ResetView();
-            _timeOfArrival.RefreshVisibility();
+            _timeOfArrival.ResetChart();
+            _timeOfArrival.UpdateVisibility();
 
             RaiseRefreshRequested();
 

@@ -172,7 +172,7 @@ namespace Licensing
                 foreach (AudienceZone zone in project.AudienceZones)
                     listBoxAudienceZones.Items.Add(zone);
 
-                project.SoundSourcesManager.UpdateItems();
+                project.SoundSourcesManager.Clear();
                 // add all sound sources
                 foreach (ISoundSourceItem soundSource in project.SoundSourceItems)
                     listBoxSoundSources.Items.Add(soundSource);

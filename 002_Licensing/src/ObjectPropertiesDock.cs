@@ -207,7 +207,7 @@ namespace Licensing
 
                         // ActiveView then refers to the new view, and ShowControlType uses it to
                         // hide or show that view later.
-                        ActiveView = project.SoundSourcesManager.GetViewCreator (project.SelectedSoundSource.Store).Setup () as Control;
+                        ActiveView = project.SoundSourcesManager.GetState (project.SelectedSoundSource.Store).GetView () as Control;
                         ActiveView.Dock = DockStyle.Fill;
                         panelIndividualControls.Controls.Add (ActiveView);
                         ShowControlType (ActiveView);

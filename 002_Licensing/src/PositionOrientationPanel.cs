@@ -16,11 +16,11 @@ namespace Licensing
         /// </summary>
         private static readonly Option[] RelevantOptions =
         {
-            Option.Position,
-            Option.Height,
+            Option.PositionChanged,
+            Option.HeightChanged,
             Option.BoxType,
-            Option.HorizontalAngle,
-            Option.VerticalAngle,
+            Option.AzimuthChanged,
+            Option.TiltChanged,
             Option.Splay
         };
 
@@ -178,21 +178,21 @@ namespace Licensing
             // Reverses the display path: display unit to internal, then user origin to model X.
             _soundSource.End.X = OffsetTracker.AddOffsetX(Units.ToMetricLength(_textBoxPositionX.Value));
 
-            _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionYEntered(object sender, EventArgs e)
         {
             _soundSource.End.Y = OffsetTracker.AddOffsetY(Units.ToMetricLength(_textBoxPositionY.Value));
 
-            _soundSource.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
         }
 
         private void OnPositionZEntered(object sender, EventArgs e)
         {
             _soundSource.End.Z = Units.ToMetricLength(_textBoxPositionZ.Value);
 
-            _soundSource.OnProjectChanged(this, Option.Height, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.HeightChanged, ProjectChangedStage.FromGUI);
             // The entered height becomes the default for later sound sources.
             MainForm.Settings2.SoundSourceDefaultHeight = _soundSource.End.Z;
         }
@@ -201,7 +201,7 @@ namespace Licensing
         {
             _soundSource.Start.Horizontal.Value = _textBoxAngleHorizontal.Value;
 
-            _soundSource.OnProjectChanged(this, Option.HorizontalAngle, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.AzimuthChanged, ProjectChangedStage.FromGUI);
         }
 
         private void OnAngleVerticalEntered(object sender, EventArgs e)
@@ -222,7 +222,7 @@ namespace Licensing
                 _soundSource.Track.Mode = Direction.Manual;
             }
 
-            _soundSource.OnProjectChanged(this, Option.VerticalAngle, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.TiltChanged, ProjectChangedStage.FromGUI);
         }
 
         private void OnHeightLimitClick(object sender, EventArgs e) { _showHeightLimitView(); }

@@ -73,7 +73,7 @@ namespace Licensing
 
 		private void OnProjectChanged(object sender, ProjectChangeNotice notice)
 		{
-			if (notice.ChangeType == Option.ajjm)
+			if (notice.ChangeType == Option.SourceCopied)
 			{
 				s4gvm.FilterContext context = null;
 

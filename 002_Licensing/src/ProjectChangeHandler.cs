@@ -67,36 +67,36 @@ namespace Licensing
                 // selected source, so they must run before SetSelected replaces it.
                 CopyTransform(documentState.SelectedSoundSource, soundSource);
 
-                documentState.SoundSourcesManager.kdsd(documentState.SelectedSoundSource, soundSource);
+                documentState.SoundSourcesManager.Link(documentState.SelectedSoundSource, soundSource);
             }
 
             // The new source becomes the selection before the change is raised, so the
             // notification on the next line goes to the new source.
             documentState.SetSelected(this, soundSource);
-            documentState.SelectedSoundSource.OnProjectChanged(this, Option.ajjn, ProjectChangedStage.FromGUI);
+            documentState.SelectedSoundSource.OnProjectChanged(this, Option.Flag10, ProjectChangedStage.FromGUI);
 
             projectServices.ronn = false;
             documentState.RaiseOwnerChanged(this);
         }
 
         /// <summary>
-        /// The clone is added next to the current selection through the same kdsd call the
+        /// The clone is added next to the current selection through the same Link call the
         /// ungrouped path uses.
         /// </summary>
         private void AddToGroup(IProjectSession sourceClone)
         {
-            documentState.SoundSourcesManager.kdsd(documentState.SelectedSoundSource, sourceClone);
+            documentState.SoundSourcesManager.Link(documentState.SelectedSoundSource, sourceClone);
         }
 
         private IProjectSession CloneSoundSource(ISoundSourceItem soundSource)
         {
             // The as cast gives null when the source is not a BoxArrayModel.
-            return documentState.SoundSourcesManager.kdse(soundSource as BoxArrayModel);
+            return documentState.SoundSourcesManager.OpenSession(soundSource as BoxArrayModel);
         }
 
         private IDocumentModel CloneGroup()
         {
-            return (IDocumentModel)documentState.SoundSourcesManager.kdsl(documentState.SelectedSoundSource);
+            return (IDocumentModel)documentState.SoundSourcesManager.GetTarget(documentState.SelectedSoundSource);
         }
 
         private static void CopySettings(IDocumentModel source, IDocumentModel target)
@@ -128,7 +128,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// intoGroup picks kdsc instead of kdsb; only kdsb gets the scene value cast to IMetrics.
+        /// intoGroup picks FindItemOrCreate instead of FindItem; only FindItem gets the scene value cast to IMetrics.
         /// </summary>
         private ISoundSourceItem CreateSoundSource(s4sy.IQueryResult source, bool intoGroup, out bool created)
         {
@@ -136,10 +136,10 @@ namespace Licensing
 
             if (!intoGroup)
             {
-                return documentState.SoundSourcesManager.kdsb(media, (IMetrics)documentState.SceneHost.ubrf, out created);
+                return documentState.SoundSourcesManager.FindItem(media, (IMetrics)documentState.SceneHost.ubrf, out created);
             }
 
-            return documentState.SoundSourcesManager.kdsc(media, documentState.SceneHost.ubrf, out created);
+            return documentState.SoundSourcesManager.FindItemOrCreate(media, documentState.SceneHost.ubrf, out created);
         }
 
         private static void CopyPosition(ISoundSourceItem reference, ISoundSourceItem soundSource)

@@ -22,7 +22,7 @@ namespace Licensing
         {
             this.projectServices.ronn = true;
             target.Contains(source);
-            Option changes = Option.ajje | Option.ajjg | Option.ajji | Option.ajjl;
+            Option changes = Option.HeightChanged | Option.ConfigurationChanged | Option.Flag5 | Option.TiltChanged;
             this.projectServices.ronn = false;
             target.OnProjectChanged(value, changes, ProjectChangedStage.FromGUI);
         }

@@ -303,7 +303,7 @@ namespace Licensing
             form.HeightLimits = new ScaleLimits();
             // The dialog gets a copy of the limits, so the compare below can tell whether the user
             // changed them.
-            this.currentProject.SoundSourcesManager.HeightLimits.CopyTo(form.HeightLimits);
+            this.currentProject.SoundSourcesManager.Mode.CopyTo(form.HeightLimits);
 
             if (form.ShowDialog(this) != DialogResult.OK)
                 return;
@@ -313,16 +313,16 @@ namespace Licensing
             this.currentProject.EarHeightCustom = form.CustomHeight;
             // When the limits are unchanged the method returns here, after the ear heights are
             // saved, so recalculation and the settings invoke below are skipped.
-            if (this.currentProject.SoundSourcesManager.HeightLimits.IsEqualTo(form.HeightLimits)) {
+            if (this.currentProject.SoundSourcesManager.Mode.IsEqualTo(form.HeightLimits)) {
                 return;
             }
             else {
-                form.HeightLimits.CopyTo(this.currentProject.SoundSourcesManager.HeightLimits);
+                form.HeightLimits.CopyTo(this.currentProject.SoundSourcesManager.Mode);
                 MainForm.Settings2.LastLowerHeightLimit = form.HeightLimits.LowerLimit;
                 MainForm.Settings2.LastUpperHeightLimit = form.HeightLimits.IsActive;
                 // Recalculates the sources before notifying the selected one, so listeners see the
                 // results for the new limits.
-                this.currentProject.SoundSourcesManager.Recalculate();
+                this.currentProject.SoundSourcesManager.Commit();
                 this.currentProject.SelectedSoundSource?.OnProjectChanged(this, Option.HeightLimits, ProjectChangedStage.FromGUI);
             }
 

@@ -98,7 +98,7 @@ namespace Licensing
             {
                 // The box array's key must resolve in the sound sources manager; its document
                 // model feeds both the view and the report.
-                IDocumentModel ssProject = documentState.SoundSourcesManager.Find(((BoxArrayModel)ssource).Store).DocumentModel;
+                IDocumentModel ssProject = documentState.SoundSourcesManager.GetState(((BoxArrayModel)ssource).Store).SubArray;
                 SubArrayReport sagoniReportElement = new SubArrayReport(new SubArrayView(ssProject, new SoundSourceViewFactory()), ssProject, new ElementGroupValidator());
                 ssourceEles.Add(new ReportContentItem(sagoniReportElement));
             }

@@ -167,9 +167,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="ProfileFlowBase.OnCancel" />
+		/// <see cref="ProfileFlowBase.OnPressed" />
 		/// </summary>
-		public override void OnReleased(ObjectId pole, Point2D site)
+		public override void OnPressed(ObjectId pole, Point2D site)
 		{
 			EventRaiser.Raise(committed);
 		}

@@ -642,7 +642,7 @@ namespace Licensing
 			{
 				list.Add((ICanvasItem)AudienceZoneManager.Strokes[i]);
 			}
-			for (int j = 0; j < SoundSourcesManager.ItemCount; j++)
+			for (int j = 0; j < SoundSourcesManager.Count; j++)
 			{
 				list.Add((ICanvasItem)SoundSourcesManager.Items[j]);
 			}
@@ -1324,7 +1324,7 @@ namespace Licensing
 					return;
 				}
 			}
-			for (int j = 0; j < this.SoundSourcesManager.ItemCount; j++)
+			for (int j = 0; j < this.SoundSourcesManager.Count; j++)
 			{
 				if (this.SoundSourcesManager.Items[j].Identifier == id)
 				{

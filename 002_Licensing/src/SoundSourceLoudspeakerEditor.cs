@@ -336,7 +336,7 @@ namespace Licensing
                 // The label box has no key handlers. It commits only on Leave, and only while its
                 // Tag holds the label string that FillTextBoxes or ChangeSourceLabel put there.
                 ChangeSourceLabel(textBoxSourceLabel.Text);
-                _loudspeaker.OnProjectChanged(this, Option.PropertyChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.LabelChanged, ProjectChangedStage.FromGUI);
                 return;
             }
 
@@ -347,20 +347,20 @@ namespace Licensing
 				// display axis to model axis. Both chains must stay mirror images or a committed
 				// value drifts from what was shown.
 				_loudspeaker.End.X = Persistence2.OffsetTracker.FromDisplayX(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionX.Text, _loudspeaker.End.X)));
-                _loudspeaker.OnProjectChanged(this, Option.SoundSourcePositionChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionY.Equals(sender))
 			{
 				_loudspeaker.End.Y = Persistence2.OffsetTracker.FromDisplayY(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionY.Text, _loudspeaker.End.Y)));
-                _loudspeaker.OnProjectChanged(this, Option.SoundSourcePositionChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionZ.Equals(sender))
 			{
                 // Height has no display-axis transform, only the unit conversion.
                 _loudspeaker.End.Z = Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionZ.Text, _loudspeaker.End.Z));
-                _loudspeaker.OnProjectChanged(this, Option.SoundSourceHeightChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.HeightChanged, ProjectChangedStage.FromGUI);
 
                 // The last height entered becomes the stored default height setting.
                 MainForm.Settings2.SoundSourceDefaultHeight = _loudspeaker.End.Z;
@@ -372,7 +372,7 @@ namespace Licensing
 			{
 				// Angles are written as parsed, with no unit conversion.
 				_loudspeaker.Start.Horizontal.Value = Persistence2.Helpers.Parse(textBoxAngleHorizontal.Text, _loudspeaker.Start.Horizontal.Value);
-                _loudspeaker.OnProjectChanged(this, Option.RotationChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.AzimuthChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxAngleVertical.Equals(sender))
@@ -617,7 +617,7 @@ namespace Licensing
                 // Keeps the box marked so a later Leave still reaches this method, which raises no
                 // change when the text equals the current label.
                 textBoxSourceLabel.Tag = label;
-                _loudspeaker.OnProjectChanged(this, Option.PropertyChanged, ProjectChangedStage.FromGUI);
+                _loudspeaker.OnProjectChanged(this, Option.LabelChanged, ProjectChangedStage.FromGUI);
 
             }
 

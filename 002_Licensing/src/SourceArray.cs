@@ -255,11 +255,11 @@ internal class SourceArray
 
     private void OnSoundSourceChanged(object sender, ProjectChangeNotice e)
     {
-        if ((e.ChangeType & (Option.ajjd | Option.ajje)) != 0)
+        if ((e.ChangeType & (Option.PositionChanged | Option.HeightChanged)) != 0)
         {
             EventRaiser.Raise(Changed, nameof(Position));
         }
-        if ((e.ChangeType & Option.ajjk) != 0)
+        if ((e.ChangeType & Option.AzimuthChanged) != 0)
         {
             EventRaiser.Raise(Changed, nameof(HorAngle));
         }

@@ -17,10 +17,11 @@ namespace Licensing
         private static object activeDocument;
         private static MainForm mainWindow;
         private static OptionsForm optionsDialog;
-        private static ApplicationController controller;
-        private static DocumentManager documents;
+        // Nothing in the tree sets or reads Controller and Documents, so their types are not known.
+        private static object controller;
+        private static object documents;
         private static ProjectSettingsForm projectSettingsDialog;
-        private static ResultsView resultsPanel;
+        private static TopViewDock resultsPanel;
         private static FrequencyResponseView frequencyResponse;
         private static ObjectPropertiesDock propertiesDock;
         private static ProjectPropertiesPanel projectProperties;
@@ -58,12 +59,12 @@ namespace Licensing
             get => optionsDialog;
             set => optionsDialog = value;
         }
-        public static ApplicationController Controller
+        public static object Controller
         {
             get => controller;
             set => controller = value;
         }
-        public static DocumentManager Documents
+        public static object Documents
         {
             get => documents;
             set => documents = value;
@@ -73,7 +74,7 @@ namespace Licensing
             get => projectSettingsDialog;
             set => projectSettingsDialog = value;
         }
-        public static ResultsView ResultsPanel
+        public static TopViewDock ResultsPanel
         {
             get => resultsPanel;
             set => resultsPanel = value;
@@ -213,7 +214,7 @@ namespace Licensing
             ThemeManager.ReinitializeState();
             MainForm.ResetStaticState();
             // IsStarted is not reset here and keeps its last value.
-            FormHost.Entries = null;
+            FormHost.HostForm = null;
         }
     }
 }

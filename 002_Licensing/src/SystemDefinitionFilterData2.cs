@@ -111,9 +111,14 @@ namespace Licensing
                 for (int j = 0; j < connection.Slots.Count; j++)
                 {
                     eaba.ConnectionSlot slot = connection.Slots[j];
-                    // The slot's filter library entry is the type id it refers to.
-                    slot.GetParts(out string target, out string typeId);
-                    typeIds.Add(typeId);
+                    // Each slot key is resolved to the type id it refers to, and every resolved id
+                    // is added.
+                    foreach (string key in slot.GetInputNames())
+                    {
+                        string typeId;
+                        slot.GetParts(out _, out typeId);
+                        typeIds.Add(typeId);
+                    }
                 }
             }
 

@@ -42,7 +42,7 @@ namespace Licensing
         {
             var matrix = CreateConnector( source );
 
-            return TransformPoints( EnumerateItems( ((PlainSystemItem)source.Owner).SystemData.lwyp.yvoi.nsfm( source.Title ).jkcr.otcl )
+            return TransformPoints( EnumerateItems( ((PlainSystemItem)source.Owner).SystemData.Content.ArrayTypes.Find( source.Title ).Mesh.Points )
                                   , matrix );
         }
 
@@ -55,12 +55,12 @@ namespace Licensing
             switch ( source.Owner.SystemType )
             {
                 case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
-                    return TransformPoints( EnumerateItems( source.wabh.uqkj.pixh.bolf.wmwc.otcl ), matrix );
+                    return TransformPoints( EnumerateItems( source.Loudspeaker.uqkj.pixh.bolf.wmwc.otcl ), matrix );
                 case BRASATRA.Focus.Model.SystemDefinitionType.Cluster:
-                    return GetClusterPoints( source.wabh
+                    return GetClusterPoints( source.Cluster
                                            , matrix );
                 case BRASATRA.Focus.Model.SystemDefinitionType.Linearray:
-                    return GetLineArrayPoints( source.wabh
+                    return GetLineArrayPoints( source.Linearray
                                              , matrix );
                 default:
                     return GetPositionPoints( source );
@@ -228,7 +228,7 @@ namespace Licensing
         {
             foreach ( TimedSample sample in samples )
             {
-                Point3D         origin          = transform.ymyp( GeometryExtensions.ToVector( sample.bola ) );
+                Point3D         origin          = transform.ymyp( GeometryExtensions.ToVector( sample.Position ) );
                 ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
                                                                        new PositionConstraint( origin ) );
 

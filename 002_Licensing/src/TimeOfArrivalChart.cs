@@ -135,7 +135,7 @@ namespace Licensing
 				//release handler from previous scene..
 				if (scene != null)
 				{
-					scene.SoundSourcesManager.xphp -= Calculate;
+					scene.SoundSourcesManager.ItemChanged -= Calculate;
 				}
 
 				scene = value;
@@ -143,7 +143,7 @@ namespace Licensing
 				//add handler to new scene..
 				if (scene != null)
 				{
-					scene.SoundSourcesManager.xphp += Calculate;
+					scene.SoundSourcesManager.ItemChanged += Calculate;
 				}
 			}
 		} 
@@ -166,7 +166,7 @@ namespace Licensing
 		private void Calculate(object sender, ProjectChangeNotice notice)
 		{
 			// Only notices whose ChangeType carries the ajjh flag trigger a redraw.
-			if ((notice.ChangeType & Option.ajjh) != 0)
+			if ((notice.ChangeType & Option.LabelChanged) != 0)
 			{
 				Calculate();
 			}

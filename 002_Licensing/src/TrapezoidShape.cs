@@ -6,8 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Drawing;
 using BRASATRA.Focus.Model;
-using S4.Drawing.TwoD.GuiInterfaces;
-using S4.Drawing.TwoD;
 using TELVETIX.SB.Base;
 using System.CodeDom;
 

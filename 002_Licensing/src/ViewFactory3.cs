@@ -12,7 +12,7 @@ namespace Licensing
 			settings = projectSettings;
 		}
 
-		public IProjectController CreateView(IMetrics metrics, s4sin.ISoundSourceSettings primarySettings, s4sin.ISoundSourceSettings secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder, IDocumentStore documentStore)
+		public IProjectController CreateView(IMetrics metrics, s4sin.SignalBuffer primarySettings, s4sin.SignalBuffer secondarySettings, GlobalNetwork network, IValueHolder3 valueHolder, IDocumentStore documentStore)
 		{
 			return new SoundArray(metrics, primarySettings, secondarySettings, network, valueHolder, documentStore, settings);
 		}

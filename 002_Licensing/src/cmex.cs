@@ -1084,7 +1084,7 @@ namespace Licensing
 
     interface ISceneBuilder
     {
-        IProjectController CreateView(IMetrics metrics, s4sin.ISoundSourceSettings first, s4sin.ISoundSourceSettings second, GlobalNetwork network, IValueHolder3 holder, IDocumentStore store);
+        IProjectController CreateView(IMetrics metrics, s4sin.SignalBuffer first, s4sin.SignalBuffer second, GlobalNetwork network, IValueHolder3 holder, IDocumentStore store);
     }
 
     interface IStyleInfo
@@ -1586,30 +1586,30 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Flags enum of single-bit members Flag0 to Flag10 plus two predefined combinations.
+    /// Flags enum of single-bit change kinds plus two predefined combinations.
     /// </summary>
     [System.FlagsAttribute()]
     public enum Option
     {
         None = 0,
-        Flag0 = 1,
-        Flag1 = 2,
+        PositionChanged = 1,
+        HeightChanged = 2,
         Flag2 = 0x04,
-        Flag3 = 0x08,
-        Flag4 = 0x10,
+        ConfigurationChanged = 0x08,
+        LabelChanged = 0x10,
         Flag5 = 0x20,
         Flag6 = 0x40,
-        Flag7 = 0x80,
-        Flag8 = 0x100,
-        Flag9 = 0x200,
+        AzimuthChanged = 0x80,
+        TiltChanged = 0x100,
+        SourceCopied = 0x200,
         Flag10 = 0x400,
         /// <summary>
-        /// MaskA is 0xFF7E, which leaves out Flag0 (0x1) and Flag7 (0x80) but sets every other bit
+        /// MaskA is 0xFF7E, which leaves out PositionChanged (0x1) and AzimuthChanged (0x80) but sets every other bit
         /// up to 0x8000, including bits that have no named flag.
         /// </summary>
         MaskA = 0xFF_7E,
         /// <summary>
-        /// MaskB is 0x31E, which is Flag1 | Flag2 | Flag3 | Flag4 | Flag8 | Flag9
+        /// MaskB is 0x31E, which is HeightChanged | Flag2 | ConfigurationChanged | LabelChanged | TiltChanged | SourceCopied
         /// (0x2+0x4+0x8+0x10+0x100+0x200).
         /// </summary>
         MaskB = 0x0000_031E,

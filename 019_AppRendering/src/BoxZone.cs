@@ -6,7 +6,7 @@ using S4.Core;
 using s4dtg;
 
 /// <summary>
-/// Rectangular hit zone: Apply returns how far a point lies outside Bounds on each axis, and zero
+/// Rectangular hit zone: Transform returns how far a point lies outside Bounds on each axis, and zero
 /// on an axis where it lies within the range.
 /// </summary>
 public class CellLayout : Curve

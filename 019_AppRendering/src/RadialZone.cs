@@ -4,7 +4,7 @@ using S4.Core;
 using s4dtg;
 
 /// <summary>
-/// Circular hit zone: Apply returns the offset from the nearest point on the circle of the given
+/// Circular hit zone: Transform returns the offset from the nearest point on the circle of the given
 /// radius around Center, or zero when the point lies inside it.
 /// </summary>
 public class PointMarker : Curve

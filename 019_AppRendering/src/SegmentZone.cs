@@ -5,7 +5,7 @@ using S4.Core;
 using s4dtg;
 
 /// <summary>
-/// Hit zone for a line segment: Apply returns the perpendicular offset from the segment's line, but
+/// Hit zone for a line segment: Transform returns the perpendicular offset from the segment's line, but
 /// only for points whose projection falls between Start and End.
 /// </summary>
 public class SegmentMarker : Curve
@@ -113,7 +113,7 @@ public class SegmentMarker : Curve
     public Point2D Transform(Point2D point)
     {
         double minimum = 0;
-        // The product of two Vectors is used as a dot product here, so this is the segment length.
+        // The product of two points is used as a dot product here, so this is the segment length.
         double length = Math.Sqrt((end - start) * (end - start));
 
         double projection;

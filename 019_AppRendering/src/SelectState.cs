@@ -49,7 +49,7 @@ namespace s4dtd
 
         public override void Enter()
         {
-            // Only the first Click handle gets drag feedback; without one, activeTarget keeps its
+            // Only the first Hover handle gets drag feedback; without one, activeTarget keeps its
             // previous value and is not used.
             this.activeHandle = this.Handles.FirstOrDefault(handle => handle.Kind == ActionKind.Hover);
 
@@ -99,7 +99,7 @@ namespace s4dtd
             map.AddEntry(EventClickMouseButton.WheelUp, this.AttachExtra1);
             map.AddEntry(EventClickMouseButton.WheelDown, AttachExtra2);
 
-            // Extra buttons other than Extra1 and Extra2 are ignored here, unlike releases, which
+            // Buttons other than the wheel's are ignored here, unlike releases, which
             // throw on unknown buttons.
             map.WithDefault(Discard.Ignore)[input].Invoke();
         }
@@ -166,7 +166,7 @@ namespace s4dtd
 
         public override Boolean TryGetSelection(out ChangeLogBase selection)
         {
-            // A selection exists only while the target offers a MiddleUp handle.
+            // A selection exists only while the target offers a RightButtonMenu handle.
             if (this.Handles.Any(handle => handle.Kind == ActionKind.RightButtonMenu))
             {
                 selection = this.state.CurrentTarget.Session;
@@ -203,7 +203,7 @@ namespace s4dtd
         }
 
         /// <summary>
-        /// Left checks both LeftUp and LeftDown, Right only RightDown, Middle both Middle actions.
+        /// Left checks both LeftUp and LeftClick, Right only RightClick, Middle both MiddleDown and RightButtonMenu.
         /// </summary>
         private Boolean HasPressedAction(EventClickMouseButton input)
         {
@@ -229,7 +229,7 @@ namespace s4dtd
         }
 
         /// <summary>
-        /// Returns the first handle bound to the pressed button's Handle action, or null.
+        /// Returns the first handle bound to the pressed button's drag action, or null.
         /// </summary>
         private ActionButton FindHandleAction(EventClickMouseButton input)
         {

@@ -112,7 +112,7 @@ internal class ZoneNode
             // distortion depends on the frame angle.
             var local            = Reach.Unmap(point);
             var p0               = FromNative(target.Frame.Priority, Angle, scaleX, scaleY, local);
-            // The point is converted into the zone's own unit before Apply, and the resulting
+            // The point is converted into the zone's own unit before Transform, and the resulting
             // offset is then converted into the unit given by Kind and compared with Scale there.
             var closestPoint     = target.Frame.Transform(p0);
             Point2D p1;
@@ -133,7 +133,7 @@ internal class ZoneNode
             default:
                 throw new Exception("Unknown UnitOfLength.");
             }
-            // Scale acts as the hit tolerance, measured in the Kind unit.
+            // Angle acts as the hit tolerance, measured in the Kind unit.
             if (Math.Sqrt(p1.X * p1.X + p1.Y * p1.Y) <= target.Frame.Angle)
                 zones.Add(target.Context, target);
         }

@@ -1,20 +1,30 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace eaba
 {
     /// <summary>
-    /// One slot of a box type's input configuration: the output it feeds (Target, "noinput" for none) and the
-    /// filter library entry it is set from.
+    /// One slot of a box type's input configuration: the box inputs it feeds ("noinput" for none) and the filter
+    /// library entry they are set from.
     /// </summary>
     public class ConnectionSlot
     {
-        public ConnectionSlot(string target, string entryName)
+        private readonly IList<string> inputNames;
+
+        public ConnectionSlot(IList<string> inputNames, string entryName)
         {
-            Target = target;
+            this.inputNames = inputNames;
             EntryName = entryName;
         }
 
-        public string Target { get; }
+        /// <summary>
+        /// The first input the slot feeds.
+        /// </summary>
+        public string Target => inputNames.FirstOrDefault() ?? "";
 
         public string EntryName { get; }
+
+        public IEnumerable<string> GetInputNames() => inputNames;
 
         public void GetParts(out string target, out string entryName)
         {

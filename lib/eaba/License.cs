@@ -13,13 +13,20 @@ namespace eaba
     /// content read by Read from further keys of the same document (the plain layout of S3.SystemDocument; fields
     /// separated by ';', list items by ','):
     ///   Name, Group, Category (texts; Name falls back to the model name),
-    ///   Frame=key;title;default box type,... (a line-array frame), BoxType=key;title, Connection=box type key;name;target:filter entry,... (an input configuration of a box type),
+    ///   Frame=key;title;default box type,... (a line-array frame), BoxType=key;title;input,... (a box type and its inputs),
+    ///   Mesh=box type key;x y z,...;a b,... (its outline: points in metres, edges between signed 1-based point ids),
+    ///   Connection=box type key;name;input+input:filter entry,... (an input configuration of a box type: its slots,
+    ///   each the inputs it feeds, "noinput" for none, and the filter library entry they are set from),
     ///   Filter=key;title;filter key:title:gain in dB,... (a filter library entry and the filters it offers, each
     ///   a filter bank of that gain; title and gain may be left off),
     ///   Plugin=file name;base64 bytes (a plug-in file the system carries),
     ///   Licence=level,... (the licence levels the system holds; no Licence line, no licence data),
-    ///   Component=name;version;level,... (a licensed component), Authorized=true|false (the licence flag).
-    /// A line with too few fields, an unknown level or a connection of an unknown box type throws InvalidDataException.
+    ///   Component=name;version;level,... (a licensed component).
+    /// The licence flag is the vendor library's verdict on a signed file. This plain layout carries no such verdict and
+    /// nothing here can give one, so no definition read here is authorized (IsAuthorized is always false) and the
+    /// program's licence checks refuse it, as they refuse an unauthorized file.
+    /// A line with too few fields or a malformed number, an unknown level, an edge to a missing point or a connection
+    /// of an unknown box type throws InvalidDataException.
     /// </summary>
     public class License : GeneralSystem
     {
@@ -65,8 +72,10 @@ namespace eaba
             var connections = document.GetValues("Connection").Select(line => Fields(line, 2)).ToList();
             foreach (string[] connection in connections.Where(connection => !boxTypes.Any(box => box[0] == connection[0])))
                 throw new InvalidDataException("Connection of an unknown box type: " + connection[0]);
-            var arrayTypes = boxTypes.Select(box => new ArrayTypeDefinition(box[0], box[1], new ReadOnlyItemList<NodeConnection>(
-                connections.Where(connection => connection[0] == box[0]).Select(connection => new NodeConnection(connection[1], Items(connection, 2).Select(ReadSlot).ToList())))));
+            var arrayTypes = boxTypes.Select(box => new ArrayTypeDefinition(box[0], box[1], new ReadOnlyItemList<BoxInput>(Items(box, 2).Select(input => new BoxInput(input))),
+                new ReadOnlyItemList<NodeConnection>(
+                connections.Where(connection => connection[0] == box[0]).Select(connection => new NodeConnection(connection[1], Items(connection, 2).Select(ReadSlot).ToList()))),
+                ReadMesh(document.GetValues("Mesh").Select(line => Fields(line, 3)).FirstOrDefault(mesh => mesh[0] == box[0]))));
             var entries = document.GetValues("Filter").Select(line => Fields(line, 2))
                 .Select(entry => new LibraryEntry(entry[0], entry[1], new ParameterList(Items(entry, 2).Select(ReadPart))));
             var plugins = document.GetValues("Plugin").Select(line => Fields(line, 2)).Select(plugin => new PluginFile(plugin[0], Convert.FromBase64String(plugin[1])));
@@ -81,9 +90,8 @@ namespace eaba
                     .Select(component => new LicensedComponent(component[0], component[1], Items(component, 2).Select(ReadLevel).ToList()));
                 licenseData = new LicenseData(levels.SelectMany(line => line.Split(',')).Select(ReadLevel).ToList(), new ReadOnlyItemList<LicensedComponent>(components));
             }
-            bool.TryParse(document.GetValue("Authorized"), out bool authorized);
 
-            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, authorized)
+            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, false)
             {
                 Data = document.ToArray()
             };
@@ -102,10 +110,36 @@ namespace eaba
             return fields.Length <= index ? Enumerable.Empty<string>() : fields[index].Split(',').Select(item => item.Trim()).Where(item => item.Length > 0);
         }
 
+        private static Mesh ReadMesh(string[] fields)
+        {
+            var mesh = new Mesh();
+            if (fields == null)
+                return mesh;
+            foreach (double[] point in Items(fields, 1).Select(point => Numbers(point, 3)))
+                mesh.Points.Add(new ItemLayer("", point[0], point[1], point[2]));
+            foreach (double[] edge in Items(fields, 2).Select(edge => Numbers(edge, 2)))
+            {
+                if (edge[0] == 0 || edge[1] == 0 || Math.Abs(edge[0]) > mesh.Points.Count || Math.Abs(edge[1]) > mesh.Points.Count)
+                    throw new InvalidDataException("Not a point of the mesh: " + string.Join(";", fields));
+                mesh.Edges.Add(new Edge("", (int)edge[0], (int)edge[1]));
+            }
+            return mesh;
+        }
+
+        private static double[] Numbers(string text, int count)
+        {
+            string[] parts = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var numbers = new double[parts.Length];
+            if (parts.Length != count || parts.Where((part, index) => !double.TryParse(part, NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[index])).Any())
+                throw new InvalidDataException("Not " + count + " numbers: " + text);
+            return numbers;
+        }
+
         private static ConnectionSlot ReadSlot(string slot)
         {
             int separator = slot.IndexOf(':');
-            return separator < 0 ? new ConnectionSlot(slot, "") : new ConnectionSlot(slot.Substring(0, separator), slot.Substring(separator + 1));
+            string inputs = separator < 0 ? slot : slot.Substring(0, separator);
+            return new ConnectionSlot(inputs.Split('+').Select(input => input.Trim()).ToList(), separator < 0 ? "" : slot.Substring(separator + 1));
         }
 
         private static LibraryPart ReadPart(string part)

@@ -43,7 +43,7 @@ namespace eaba
         private static ArrayElement CreateElement(SystemContent library, string boxType)
         {
             var element = new ArrayElement();
-            element.SetType(boxType, library.ArrayTypes.Find(boxType)?.Connections.Count ?? 0);
+            element.SetType(boxType, library.ArrayTypes.Find(boxType)?.Inputs.Count ?? 0);
             return element;
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 
 namespace s4sogll
 {
@@ -10,10 +12,50 @@ namespace s4sogll
     public class TimedSample : INotifyPropertyChanged
     {
         private double splayAngleRad;
+        private s3.Point3D position = new s3.Point3D();
+        private s3.Point3D orientation = new s3.Point3D();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         public event Action<psbi> webb;
+
+        /// <summary>
+        /// Where the element hangs, in metres.
+        /// </summary>
+        public s3.Point3D Position
+        {
+            get { return position; }
+            set
+            {
+                position = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Position)));
+                webb?.Invoke(psbi.bolg);
+            }
+        }
+
+        /// <summary>
+        /// How the element is turned: horizontal, vertical and roll angle, in radians.
+        /// </summary>
+        public s3.Point3D Orientation
+        {
+            get { return orientation; }
+            set
+            {
+                orientation = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Orientation)));
+                webb?.Invoke(psbi.bolh);
+            }
+        }
+
+        /// <summary>
+        /// The splay angles the element can be hung at from the one above, by name, in radians.
+        /// </summary>
+        public IList<Tuple<string, double>> SplayAngles { get; } = new List<Tuple<string, double>>();
+
+        /// <summary>
+        /// The entry of SplayAngles that SplayAngleRad stands at, or null when it stands at none.
+        /// </summary>
+        public Tuple<string, double> SelectedSplayAngle => SplayAngles.FirstOrDefault(entry => entry.Item2 == splayAngleRad);
 
         /// <summary>
         /// The splay angle to the element above, in radians; setting it moves the element.

@@ -15,7 +15,7 @@ namespace AudioCoverage
         {
             // Throws NullReferenceException if the panel's Tag is not an ISoundSourceItem.
             layerLimits = (panel.Tag as ISoundSourceItem).Layer;
-            globalLimits = state.SoundSourcesManager.Limits;
+            globalLimits = state.SoundSourcesManager.Mode;
         }
 
         public bool IsLocked => layerLimits.IsActive || IsGlobalLimitActive();

@@ -314,6 +314,8 @@ namespace AudioCoverage
             // Bound to the ConfigurationKey worker so that it shares that queue with
             // CalculationContext and ReflectionGroups.
             container.Register(Component.For<LevelLineMappingController>().ImplementedBy<LevelLineMappingController>().DependsOn(Dependency.OnComponent(typeof(IJobQueue), ComponentKeys.ConfigurationKey)).LifestyleSingleton());
+            // The level view shows the results of that same queue.
+            container.Register(Component.For<LevelsViewDock>().DependsOn(Dependency.OnComponent(typeof(IJobQueue), ComponentKeys.ConfigurationKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<IValueSource, SoundPressureSummationSettings>(container);
             ContainerExtensions.RegisterSingleton<IRange, SoundPressureSummationDataObject>(container);
             ContainerExtensions.RegisterSingleton<ISourceGroupFactory, ArrayCaster>(container);

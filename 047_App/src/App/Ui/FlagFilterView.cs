@@ -1,0 +1,40 @@
+using S4.Core;
+using BRASATRA.Sync.UI.Interfaces;
+using System;
+using System.Windows.Forms;
+
+namespace App.Ui
+{
+  /// <summary>
+  /// The check box that limits the listed system definitions to those having the dialog's flags.
+  /// Every change of its state, by the user or from the filter, raises emxz.
+  /// </summary>
+  public class FlagFilterView : CheckBox, IFlagSelectionState
+  {
+    public FlagFilterView()
+    {
+      this.AutoSize = true;
+      this.Name = "FlagFilterView";
+      this.Text = "Only systems for linear sub-arrays";
+    }
+
+    public event Action emxz;
+
+    public object hrji
+    {
+      get { return this; }
+    }
+
+    public bool hrjj
+    {
+      get { return Checked; }
+      set { Checked = value; }
+    }
+
+    protected override void OnCheckedChanged(EventArgs e)
+    {
+      base.OnCheckedChanged(e);
+      EventRaiser.Raise(emxz);
+    }
+  }
+}

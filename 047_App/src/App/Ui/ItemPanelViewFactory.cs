@@ -1,0 +1,21 @@
+using BRASATRA.Sync.UI.Interfaces;
+
+namespace App.Ui
+{
+  /// <summary>
+  /// Creates the library items' panels and tells the list how high one is.
+  /// </summary>
+  public class ItemPanelViewFactory : ekae, IItemPanelPropertyProvider
+  {
+    public int euhp
+    {
+      get { return ItemPanelView.PanelHeight; }
+    }
+
+    public ekaj edkt()
+    {
+      // Each call returns a new, unshared view.
+      return new ItemPanelView();
+    }
+  }
+}
