@@ -14,7 +14,7 @@ internal class ArrayFactory : IModelBuilder
         storeFactory = soundSourceDllInterfaceFactory;
     }
 
-    public IProjectSession xjxv(BoxArrayModel soundSource)
+    public IProjectSession CreateSession(BoxArrayModel soundSource)
     {
         return new SoundSourceProxy(soundSource, resolver, storeFactory);
     }

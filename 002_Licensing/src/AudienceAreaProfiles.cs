@@ -56,7 +56,7 @@ namespace Licensing
         {
             foreach (var area in areas)
             {
-                var profile = profileFactory.ignp(area);
+                var profile = profileFactory.CreateHandle(area);
                 profile.Invalidated += (profile_Changed);
                 // Add throws on a duplicate area, so the same area must not be reported as added
                 // twice.

@@ -49,7 +49,7 @@ namespace Licensing
         {
             foreach (var area in areas)
             {
-                var profile = profileFactory.ignp(area);
+                var profile = profileFactory.CreateHandle(area);
                 profile.Invalidated += (profile_Changed);
                 profiles.Add(area, profile);
             }

@@ -115,7 +115,7 @@ namespace Licensing
             lock (segmentsLock)
             {
                 System.Collections.Generic.ICollection<Paths.CurveSegment> j = zone.Children;
-                Paths.DataCursor cursor = Paths.RayMath.dqwy((Paths.DataSource)zone.Body, viewModel.Location.ltty);
+                Paths.DataCursor cursor = Paths.RayMath.dqwy((Paths.IScene)zone.Body, viewModel.Location.ltty);
                 // Each child's hit is projected into view coordinates as an interval from entry to
                 // exit. Children without a hit are dropped, and the rest are sorted by the start
                 // coordinate read through uldv.X.

@@ -16,7 +16,7 @@ namespace Licensing
 
 		private readonly s4dtg.IGridVisualizerFactory chart;
 
-		private s4dtd.mdcw board;
+		private s4dtd.VisualCollection board;
 		
 		public AxisRangeController(ISoundProject project, s4fgi.grcr guiFactory, s4dti.ThemeManager themeManager)
 		{
@@ -46,11 +46,11 @@ namespace Licensing
 				         new MatrixEditShadow(highlight, themeManager)
 			         });
 
-			board = new s4dtd.mdcw ();
+			board = new s4dtd.VisualCollection ();
 
-			board.gwhv(new List<s4dtd.IGridNode>
+			board.AddNodes(new List<s4dtd.IGridNode>
 			{
-				new GridBoard(matrix, highlight, board.uydx)
+				new GridBoard(matrix, highlight, board.Context)
 			});
 
 			chart.skun(board);

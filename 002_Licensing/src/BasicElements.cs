@@ -139,10 +139,10 @@ namespace Licensing
 
 
     /// <summary>
-    /// Marker command with two buttons: Execute shows the overlapping-areas warning and Cancel
-    /// switches the view mode.
+    /// Marker command with two buttons: a click (OnPressed) shows the overlapping-areas warning and a
+    /// double click (OnReleased) switches the view mode.
     /// </summary>
-    internal class ErrorCommand : CommandBase
+    internal class ErrorCommand : EditToolBase
         {
         readonly IConnectionEntry entry;
         readonly IProfileHolder profile;
@@ -152,7 +152,7 @@ namespace Licensing
             IConnectionEntry entry,
             DialogService    dialogs,
             IProfileHolder    profile,
-            IBinderFactory    binders) : base(new List<ActionButton>() { new ActionButton("", ActionKind.ahte), new ActionButton("", ActionKind.ahtd), })
+            IBinderFactory    binders) : base(new List<ActionButton>() { new ActionButton("", ActionKind.LeftClick), new ActionButton("", ActionKind.LeftUp), })
             {
             this.entry    =   entry;
             this.dialogs    =   dialogs;
@@ -163,25 +163,25 @@ namespace Licensing
                 new Point2D(-12, 7),
                 new Point2D(12, 29));
 
-            jlsm    =   new CellLayout(bounds, Alignment2.epgl, 0, Alignment2.epgl);
+            Frame    =   new CellLayout(bounds, Alignment2.epgl, 0, Alignment2.epgl);
             }
 
 
-        public override void Execute(ObjectId id, Point2D point)
+        public override void OnPressed(ObjectId id, Point2D point)
             {
             // Labels for both ends of the connection fill the two placeholders of the warning
             // text.
             var source =   binders.Label(entry.SourceData).tuch;
             var target =   binders.Label(entry.TargetData).tuch;
-            var dialog =   dialogs.kqij();
+            var dialog =   dialogs.CreateMessageBox();
             var assembly =   Assembly.GetExecutingAssembly().GetName();
-            dialog.   ekpy =  assembly.Name+", "+ assembly.Version;
-            dialog.   ekpx =  string.Format(Strings.WarningIntersectingAreasSideView, source, target);
-            dialog.   ekpw =  MessageIcon.ebtb;
-            dialog.   ahvc();
+            dialog.   Caption =  assembly.Name+", "+ assembly.Version;
+            dialog.   Text =  string.Format(Strings.WarningIntersectingAreasSideView, source, target);
+            dialog.   Icon =  MessageIconKind.Warning;
+            dialog.   Show();
             }
 
-        public override void Cancel(ObjectId id, Point2D point)
+        public override void OnReleased(ObjectId id, Point2D point)
             {
             // Changes the shared profile, so the new view mode applies beyond this marker.
             profile.ViewMode    =   Status.epyu;

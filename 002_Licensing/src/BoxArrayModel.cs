@@ -355,6 +355,24 @@ namespace Licensing
         {
         }
 
+        public override void Activate()
+        {
+            renderer?.Show();
+        }
+
+        public override void Deactivate()
+        {
+            renderer?.Hide();
+        }
+
+        /// <summary>
+        /// A box array keeps no undo checkpoints of its own (only plugin instances do), so there is
+        /// nothing to commit.
+        /// </summary>
+        public override void Commit()
+        {
+        }
+
         private static s4sogll.Channel LoadProject(PlainSystemItem item)
         {
             var tassproject = item.Source;

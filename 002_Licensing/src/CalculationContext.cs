@@ -42,7 +42,7 @@ namespace Licensing
         private readonly IGridVisualizerFactory _gridVisualizerFactory;
         private readonly ISubscriber _valueResolver;
         private readonly IBoundsProvider _expressionCache;
-        private readonly ContextSettings _cacheConfiguration;
+        private readonly IJobQueue _cacheConfiguration;
         private readonly System.Collections.Generic.ICollection<IChartElement> _gridVisualizers;
         private readonly IObservableSeries<IPanelModel> _pageSources;
         private readonly IValueHolder3 _secondaryDependencies;
@@ -121,7 +121,7 @@ namespace Licensing
         private readonly IFlowFactory _eventBus;
         private readonly IFactory _settingsStore;
         private readonly IPairedProcessor<int> _retryCounts;
-        private readonly BundleHashFactory _clock;
+        private readonly IBundleHasher _clock;
         private readonly DataTypeDescriptor _loggerFactory;
         private readonly IMessageSink _metricsSink;
         private readonly IWorker _tracer;
@@ -131,7 +131,7 @@ namespace Licensing
         /// Every dependency comes from the container. None is checked for null here, so a missing
         /// one only shows up later, when it is used or disposed.
         /// </summary>
-        public CalculationContext(ContextSettings cacheConfiguration, LevelsViewDock nameResolver, IRecordOpener calculationScheduler, AutoSplayViewFactory cellMapper,
+        public CalculationContext(IJobQueue cacheConfiguration, LevelsViewDock nameResolver, IRecordOpener calculationScheduler, AutoSplayViewFactory cellMapper,
             System.Collections.Generic.ICollection<IChartElement> gridVisualizers,
             IToggleSource rangeLocks, IResolverFactory recalcPolicy, DialogService sheetIndex,
             IObservableSeries<IGroupNode2> valueSources, IObservableSeries<IVoiceHandle> formulaParsers,
@@ -153,7 +153,7 @@ namespace Licensing
             GroupViewFactory sharedStrings, PanelViewFactory stylesPart, IBuilderB calcChainPart, ICompletableFactory metadataPart,
             IValueProvider customXml, IEnableable externalCache,
             IFinisherFactory objectRegistry, IFlowFactory eventBus,
-            IFactory settingsStore, IPairedProcessor<int> retryCounts, BundleHashFactory clock,
+            IFactory settingsStore, IPairedProcessor<int> retryCounts, IBundleHasher clock,
             DataTypeDescriptor loggerFactory, IMessageSink metricsSink, IWorker tracer, IProjectSettings cancellation)
         {
             // Fields are set in no fixed order; no assignment depends on another, so the order can
@@ -271,7 +271,7 @@ namespace Licensing
         public IGridVisualizerFactory GridVisualizerFactory => _gridVisualizerFactory;
         public ISubscriber ValueResolver => _valueResolver;
         public IBoundsProvider ExpressionCache => _expressionCache;
-        public ContextSettings CacheConfiguration => _cacheConfiguration;
+        public IJobQueue CacheConfiguration => _cacheConfiguration;
         public ICollection<IChartElement> GridVisualizers => _gridVisualizers;
         public IObservableSeries<IPanelModel> PageSources => _pageSources;
         public IValueHolder3 SecondaryDependencies => _secondaryDependencies;
@@ -350,7 +350,7 @@ namespace Licensing
         public IFlowFactory EventBus => _eventBus;
         public IFactory SettingsStore => _settingsStore;
         public IPairedProcessor<int> RetryCounts => _retryCounts;
-        public BundleHashFactory Clock => _clock;
+        public IBundleHasher Clock => _clock;
         public DataTypeDescriptor LoggerFactory => _loggerFactory;
         public IMessageSink MetricsSink => _metricsSink;
         public IWorker Tracer => _tracer;

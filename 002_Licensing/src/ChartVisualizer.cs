@@ -128,14 +128,14 @@ namespace Licensing
             this.actualScreenRatioOutput.Scale = a / b;
         }
         private void Initialize(IEnumerable<IChartElement> visus,
-            IEnumerable<ILevelListener> editors)
+            IEnumerable<PointerInfo> editors)
         {
             // The element list is handed over only when it is not empty.
             if (visus.Any())
             {
                 this.visualizer.skuk(visus);
             }
-            foreach (ILevelListener b in editors)
+            foreach (PointerInfo b in editors)
             {
                 this.visualizer.skun(b);
             }

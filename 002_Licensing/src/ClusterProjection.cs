@@ -14,18 +14,18 @@ namespace Licensing
 	{
 		private readonly IEditableItem item;
 		private readonly IPositionable position;
-		private readonly Paths.DataSource source;
+		private readonly Paths.IScene source;
 		private List<PointPath> clusters;
 
 		public event Action Invalidated;
 
-		public ClusterProjection(IEditableItem editableItem, IPositionable positionable, Paths.DataSource dataSource)
+		public ClusterProjection(IEditableItem editableItem, IPositionable positionable, Paths.IScene dataSource)
 		{
 			item = editableItem;
 			position = positionable;
 			position.Moved += ClearCache;
 			source = dataSource;
-			((Paths.IDataSourceEvents)source).yhww += ClearCache;
+			((Paths.IScene)source).yhww += ClearCache;
 			item.StateChanged += OnStateChanged;
 		}
 
@@ -63,7 +63,7 @@ namespace Licensing
 			ICollection<Paths.CurveSegment> segments = item.Children;
 			Paths.Plane cursor = Paths.RayMath.dqwy
 			(source, position.Location.ltty);
-			Paths.IDataSourceEvents sourceEvents = source;
+			Paths.IScene sourceEvents = source;
 			List<Paths.Interval> intervals = (from segment in segments
 				let body = segment.tmno(cursor)
 				where body != null

@@ -58,7 +58,7 @@ namespace Licensing
             get { return m_layerInfo.Dimension3500; }
         }
 
-        public override s4dtg.Alignment2 Kind
+        public override s4dtg.Alignment2 leyy
         {
             get { return s4dtg.Alignment2.displayLengthUnit; }
         }

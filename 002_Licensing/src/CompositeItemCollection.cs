@@ -5,7 +5,7 @@ namespace Licensing
 	/// Groups child chart elements under one visual, keeps their position synchronised, and
 	/// disposes the background children it holds.
 	/// </summary>
-	internal class CompositeItemCollection : global::s4dtd.VisualBase, global::Licensing.ISharedHandle, global::IBackground, global::s4dtg.IChartElement, global::System.IDisposable
+	internal class CompositeItemCollection : global::s4dtd.VisualBase, global::Licensing.ISharedHandle, global::Licensing.IBackground, global::s4dtg.IChartElement, global::System.IDisposable
 	{
 		private readonly global::Licensing.PointSynchronizer pointSynchronizer;
 		/// <summary>
@@ -13,7 +13,7 @@ namespace Licensing
 		/// background so it can be disposed.
 		/// </summary>
 		private readonly global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement> children = new global::System.Collections.Generic.HashSet<global::s4dtg.IChartElement>();
-		private readonly global::System.Collections.Generic.HashSet<global::IBackground> backgrounds = new global::System.Collections.Generic.HashSet<global::IBackground>();
+		private readonly global::System.Collections.Generic.HashSet<global::Licensing.IBackground> backgrounds = new global::System.Collections.Generic.HashSet<global::Licensing.IBackground>();
 		public CompositeItemCollection(global::Geometry.PositionOrientation2 connectorSource, global::Licensing.IPositionable positionable)
 		{
 			this.pointSynchronizer = new global::Licensing.PointSynchronizer(connectorSource, positionable, base.leyx);
@@ -32,12 +32,12 @@ namespace Licensing
 		public void Dispose()
 		{
 			this.pointSynchronizer.Dispose();
-			foreach (global::IBackground background in this.backgrounds)
+			foreach (global::Licensing.IBackground background in this.backgrounds)
 			{
 				((global::System.IDisposable)background).Dispose();
 			}
 		}
-		public void AddChild(global::IBackground child)
+		public void AddChild(global::Licensing.IBackground child)
 		{
 			// child must also implement IChartElement; if it does not, the cast throws before
 			// anything is added.
@@ -47,7 +47,7 @@ namespace Licensing
 			// updated.
 			base.dnps(new global::System.Collections.Generic.List<global::s4dtg.IChartElement>(){(global::s4dtg.IChartElement)child});
 		}
-		public void RemoveChild(global::IBackground child)
+		public void RemoveChild(global::Licensing.IBackground child)
 		{
 			this.children.Remove((global::s4dtg.IChartElement)child);
 			this.backgrounds.Remove(child);

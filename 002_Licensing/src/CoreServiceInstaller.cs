@@ -3,7 +3,7 @@ using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using s4dtd;
 using s4dtg;
-using s4dtw;
+using App.Printing;
 namespace Licensing
 {
 	/// <summary>

@@ -24,7 +24,7 @@ namespace Licensing
           private IChartElement element;
           private IGridNode node;
           public CoverageAreaEditState( IModelSource modelSource, IHandleProvider handleProvider, IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, IVisualCollection visuals, s4fgi.IToolState toolState, VenueStateSet states, CoverageGroupManager coverageGroups, ToggleableItem toggleable ){ this.modelSource = modelSource; this.handleProvider = handleProvider; this.visualizerFactory = visualizerFactory; this.eventSource = eventSource; this.visuals = visuals; this.toolState = toolState; this.states = states; this.coverageGroups = coverageGroups; this.toggleable = toggleable;}
-          public override void Activate()
+          public override void Enter()
           {
                // Switched off for as long as editing runs; this state never turns it back on.
                toggleable.IsEnabled = false;
@@ -70,11 +70,11 @@ namespace Licensing
           }
           private void LeaveState( VenueState next)
           {
-               // Element and node are removed by id and bounds; both are only set by Activate, so
-               // leaving before Activate would fail.
+               // Element and node are removed by id and bounds; both are only set by Enter, so
+               // leaving before Enter would fail.
                visualizerFactory.RemoveElements( Enumerable.Repeat(element.Id,1));
                visuals.RemoveNodes( Enumerable.Repeat(node.Bounds,1));
-               ChangeState( next);
+               RaiseFinished( next);
           }
      }
 }

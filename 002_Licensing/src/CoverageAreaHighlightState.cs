@@ -19,7 +19,7 @@ namespace Licensing
           private ISession2 areaVisual;
           private ISession2 outlineVisual;
           public CoverageAreaHighlightState(IPanelSettings states, IRouteFactory routeFactory, IRouteProvider2 routeProvider, IObservableSeries<IPanelModel> panels, IValueHolder3 highlighted, IVisualCollection visuals, IVisibilityFlag visibilityFlag, IEnabledFlag enabledFlag){ this.states = states; this.routeFactory = routeFactory; this.routeProvider = routeProvider; this.panels = panels; this.highlighted = highlighted; this.visuals = visuals; this.visibilityFlag = visibilityFlag; this.enabledFlag = enabledFlag;}
-          public override void Activate()
+          public override void Enter()
           {
                var matches = panels.Items.Where( IsHighlighted);
                // With no match no visuals are created and the flags stay unchanged.
@@ -30,7 +30,7 @@ namespace Licensing
                // Only the first match is shown if several panels share the tag.
                var panel = matches.First();
                this.areaVisual = routeFactory.CreateVisual( panel);
-               this.outlineVisual = routeProvider.CreateOutline( panel);
+               this.outlineVisual = routeProvider.Create( panel);
                visuals.AddNodes( new [] { areaVisual, outlineVisual} );
                visibilityFlag.IsEnabled = true;
                enabledFlag.IsVisible = true;
@@ -44,7 +44,7 @@ namespace Licensing
                LeaveState( states.InsertReceiverState);
           }
           /// <summary>
-          /// Removes, disposes and clears both visuals before changing state; this expects Activate
+          /// Removes, disposes and clears both visuals before changing state; this expects Enter
           /// to have found a match, otherwise the null visuals throw here.
           /// </summary>
           private void LeaveState( VenueState next)
@@ -54,7 +54,7 @@ namespace Licensing
                outlineVisual.Dispose();
                this.areaVisual = null;
                this.outlineVisual = null;
-               ChangeState( next);
+               RaiseFinished( next);
           }
           private bool IsHighlighted( IPanelModel panel)
           {

@@ -47,7 +47,7 @@ namespace Licensing
 
 		private IDocumentSession CreateConnectorVisual(
 			IFrameEntry connector,
-			Paths.DataSource zone,
+			Paths.IScene zone,
 			Paths.LayoutEngine local,
 			int layer)
 		{

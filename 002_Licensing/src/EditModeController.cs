@@ -9,9 +9,9 @@ namespace Licensing
     class EditModeController : IRouteProvider, IObjectSource
     {
         private readonly IResourceProvider resources;
-        private readonly GuiState.IToolState toolState;
-        private readonly Objects.StateSwitch<VenueState> currentState;
-        public EditModeController(IResourceProvider resources, IObservableSeries<IExecutableNode> nodes, IObservableSeries<IPanelModel> panels, IObservableSeries<IGroupNode2> groups, IPathFactory pathFactory, IRouteFactory routeFactory, IRouteProvider2 routeProvider, IRowMapper rowMapper, IValueHolder3 selection, IStateHolder stateHolder, Canvas2D.IGridNode gridNode, GuiState.IToolState toolState, IHandleProvider handleProvider, IModelSource modelSource, CanvasTheme.IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, ISegmentFinder segmentFinder)
+        private readonly s4fgi.IToolState toolState;
+        private readonly Agents.StateMachine<VenueState> currentState;
+        public EditModeController(IResourceProvider resources, IObservableSeries<IExecutableNode> nodes, IObservableSeries<IPanelModel> panels, IObservableSeries<IGroupNode2> groups, IPathFactory pathFactory, IRouteFactory routeFactory, IRouteProvider2 routeProvider, IRowMapper rowMapper, IValueHolder3 selection, IStateHolder stateHolder, Canvas2D.IGridNode gridNode, s4fgi.IToolState toolState, IHandleProvider handleProvider, IModelSource modelSource, CanvasTheme.IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, ISegmentFinder segmentFinder)
         {
             this.resources = resources;
             this.toolState = toolState;
@@ -32,7 +32,7 @@ namespace Licensing
             states.SelectVenueState = new SelectVenueState(states, toolState, rowMapper, groups, resources.Source(), selection);
             states.AudienceInsertState = new InsertItemState(states, toggle, groupManager, toolState, segmentFinder, groups, resources.Source());
             // Editing always starts in the idle state.
-            currentState = new Objects.StateSwitch<VenueState>((VenueState)states.IdleVenueState);
+            currentState = new Agents.StateMachine<VenueState>((VenueState)states.IdleVenueState);
 
             selection.ValueChanged += OnSelectionChanged;
         }
@@ -52,25 +52,25 @@ namespace Licensing
         {
             if (toolState.IsInsertingReceiver)
             {
-                currentState.Current.StartInsertReceiver();
+                currentState.CurrentState.StartInsertReceiver();
                 return;
             }
 
-            currentState.Current.EndInsertReceiver();
+            currentState.CurrentState.EndInsertReceiver();
         }
         private void OnAudienceAreaInsertToggled()
         {
             if (toolState.IsInsertingAudienceArea)
             {
-                currentState.Current.StartInsertAudienceArea();
+                currentState.CurrentState.StartInsertAudienceArea();
                 return;
             }
 
-            currentState.Current.EndInsertAudienceArea();
+            currentState.CurrentState.EndInsertAudienceArea();
         }
         private void OnSelectionChanged(object value)
         {
-            currentState.Current.SelectedVenueItemChanged();
+            currentState.CurrentState.SelectedVenueItemChanged();
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Licensing
         private readonly NotifyingCollection<IFrameEntry, System.Collections.Generic.HashSet<IFrameEntry>> entries = new NotifyingCollection<IFrameEntry, System.Collections.Generic.HashSet<IFrameEntry>>();
         private readonly System.Collections.Generic.HashSet<IFrameSource> frames = new System.Collections.Generic.HashSet<IFrameSource>();
         private readonly ISourceList sourceList;
-        private readonly Paths.ConnectorSource layout = new Paths.ConnectorSource();
+        private readonly Paths.PositionOrientation2 layout = new Paths.PositionOrientation2();
         private readonly ISoundSourceItem soundSource;
         private System.Windows.Forms.Timer commitTimer;
         private string lastName;
@@ -34,7 +34,7 @@ namespace Licensing
         private System.Action<System.Collections.Generic.IEnumerable<IPlacement>> groupsAdded;
         private System.Action<System.Collections.Generic.IEnumerable<IPlacement>> groupsRemoved;
         private readonly System.Collections.Generic.HashSet<IPlacement> groups = new System.Collections.Generic.HashSet<IPlacement>();
-        public Paths.ConnectorSource Layout => layout;
+        public Paths.PositionOrientation2 Layout => layout;
         public System.Collections.Generic.IEnumerable<IFrameSource> Frames => frames;
         public object Tag => soundSource.Tag;
         public System.Collections.Generic.IEnumerable<IFrameEntry> Entries => entries;
@@ -68,7 +68,7 @@ namespace Licensing
             soundSource.Commit();
         }
 
-        public s4soas.Skin Theme => (s4soas.Skin)3;
+        public s4soas.SearchPhase Theme => (s4soas.SearchPhase)3;
 
         /// <summary>
         /// Subscription order matters. Samples are added before their change events are hooked.

@@ -517,7 +517,7 @@ namespace Licensing {
         /// Prefers the plugin's splayable system; a linearray without one falls back to its node
         /// collection. Returns null for other types.
         /// </summary>
-        private s4soas.ISystemSource SystemSource {
+        private s4soas.ISearchContext SystemSource {
             get {
                 if(splayableSystem != null) {
                     return new SystemAdapter(splayableSystem);

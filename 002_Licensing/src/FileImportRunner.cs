@@ -159,12 +159,12 @@ namespace Licensing
 		private void ShowNotLicensedMessage()
 		{
 			string header = (this.notLicensedFiles.Count > 1) ? global::BRASATRA.Focus.Strings.ErrorNotLicensedSystemDefinitions : global::BRASATRA.Focus.Strings.ErrorNotLicensedSystemDefinition;
-			this.ShowFileListMessage(this.notLicensedFiles, s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportLicenseMissingSolutionText);
+			this.ShowFileListMessage(this.notLicensedFiles, s4gi.MessageIconKind.Critical, header, global::BRASATRA.Focus.Strings.ImportLicenseMissingSolutionText);
 		}
 		private void ShowIncompatibleMessage()
 		{
 			string header = (this.incompatibleFiles.Count > 1) ? global::BRASATRA.Focus.Strings.ErrorIncompatibleSystemDefinitions : global::BRASATRA.Focus.Strings.ErrorIncompatibleSystemDefinition;
-			this.ShowFileListMessage(this.incompatibleFiles, s4gi.MessageIcon.Error, header, global::BRASATRA.Focus.Strings.ImportUpdateAndContactGllSuplier);
+			this.ShowFileListMessage(this.incompatibleFiles, s4gi.MessageIconKind.Critical, header, global::BRASATRA.Focus.Strings.ImportUpdateAndContactGllSuplier);
 		}
 		private void ShowDatabaseError()
 		{
@@ -173,9 +173,9 @@ namespace Licensing
 		private void ShowAlreadyImportedMessage()
 		{
 			string header = (this.alreadyImportedFiles.Count > 1) ? global::BRASATRA.Focus.Strings.SystemDefinitionsAlreadyImported : global::BRASATRA.Focus.Strings.SystemDefinitionAlreadyImported;
-			this.ShowFileListMessage(this.alreadyImportedFiles, s4gi.MessageIcon.Information, header);
+			this.ShowFileListMessage(this.alreadyImportedFiles, s4gi.MessageIconKind.Info, header);
 		}
-		private void ShowFileListMessage(global::System.Collections.Generic.IEnumerable<string> files, s4gi.MessageIcon icon, string header, string footer = "")
+		private void ShowFileListMessage(global::System.Collections.Generic.IEnumerable<string> files, s4gi.MessageIconKind icon, string header, string footer = "")
 		{
 			string countText = "";
 			string[] lines = global::System.Linq.Enumerable.ToArray(files);

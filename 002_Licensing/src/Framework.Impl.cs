@@ -448,7 +448,7 @@ namespace Licensing
     internal class ObjectViewModel : IExecutableNode, ITaggable
     {
         private readonly NumberedPoint point;
-        private readonly Paths.ConnectorSource connector;
+        private readonly Paths.PositionOrientation2 connector;
         private readonly EventRunner.Point3D alignment;
         private readonly int number;
         private bool isLocked;
@@ -495,7 +495,7 @@ namespace Licensing
         /// <param name="numberedPoint">Point that is represented in the GUI.</param>
         public ObjectViewModel(NumberedPoint numberedPoint)
         {
-            connector = new Paths.ConnectorSource();
+            connector = new Paths.PositionOrientation2();
             // Fixed unit vector along X; nothing in this class changes it after construction.
             alignment = new EventRunner.Point3D(1, 0, 0);
             point = numberedPoint;
@@ -511,7 +511,7 @@ namespace Licensing
         /// <summary>
         /// The connector source used to represent this point.
         /// </summary>
-        public Paths.ConnectorSource Body { get { return connector; } }
+        public Paths.PositionOrientation2 Body { get { return connector; } }
 
         /// <summary>
         /// The alignment vector of the element.

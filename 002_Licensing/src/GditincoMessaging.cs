@@ -14,7 +14,7 @@ namespace Licensing
     /// <summary>
     /// Wheel zoom anchored at the mouse point: wheel up zooms out and wheel down zooms in.
     /// </summary>
-    sealed class MouseWheelZoomBehavior : CanvasGui.CommandBase
+    sealed class MouseWheelZoomBehavior : ChartEditor.EditToolBase
     {
         private static readonly Canvas2D.ActionButton
                                 wheelDown =

@@ -13,7 +13,7 @@ namespace Licensing
     {
         #region Fields
 
-        private readonly Paths.fwow _center = new Paths.PositionOrientation2();
+        private readonly Paths.PositionOrientation2 _center = new Paths.PositionOrientation2();
         private readonly s4ob.ObjectExtent _store;
         private readonly s4sogll.TimedSample _sample;
         private readonly IFrameSource _parent;

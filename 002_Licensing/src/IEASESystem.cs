@@ -10,7 +10,7 @@ namespace Licensing
     /// Configure takes a single spectrum and an array of spectra together with a parallel weights
     /// array.
     /// </summary>
-    public interface IAudioProject : s4sin.IConnectionView, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.Input request, EventRunner.Point3D[] points, s4si.TransferFunction spectrum, s3.AirMedium interval, bool enabled, s4si.TransferFunction[] spectra, double[] weights); int GetStartIndex(s4sin.Input request); int GetEndIndex(s4sin.Input request); }
+    public interface IAudioProject : s4sin.IProcessor, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter { event System.Action ProjectChanged; void Attach(s4sogll.Channel channel); void Configure(s4sin.Input request, EventRunner.Point3D[] points, s4si.TransferFunction spectrum, s3.AirMedium interval, bool enabled, s4si.TransferFunction[] spectra, double[] weights); int GetStartIndex(s4sin.Input request); int GetEndIndex(s4sin.Input request); }
 
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
@@ -339,7 +339,7 @@ namespace Licensing
         int Index { get; }
         int Channel { get; }
         s4sin.Input Source { get; }
-        s4sogll.OutputSlot Destination { get; }
+        s4sogll.psbe Destination { get; }
     }
 
     internal interface IEditableDocument : ISoundSourceItem, IDisposable, ICanvasItem, IInteractiveItem, ISourceGroup, ITaggable, IPersistable
@@ -482,7 +482,7 @@ namespace Licensing
 
     public interface IDisplayInfo
     {
-        Paths.ViewInfo Info { get; }
+        Paths.BoundingBox3D Info { get; }
     }
 
     internal interface IDisplayInfoFactory
@@ -674,7 +674,7 @@ namespace Licensing
         /// </summary>
         ulong Version { get; set; }
         event Action<SoundSourceNetwork.ChangeKind> Changed;
-        s4sin.IConnectionView GetRoot();
+        s4sin.IProcessor GetRoot();
         void SetValues(IList<double> values);
         IList<double> GetValues();
         OptimizerSettings GetSettings();
@@ -899,7 +899,7 @@ namespace Licensing
 
     internal interface IMeasureFactory
     {
-        s4siso.ILevelMeasure CreateMeasure(s4sin.IConnectionView view, ISoundSourceItem item, IMetrics metrics);
+        s4siso.ILevelMeasure CreateMeasure(s4sin.IProcessor view, ISoundSourceItem item, IMetrics metrics);
     }
 
     internal interface ITemplateSource
@@ -914,7 +914,7 @@ namespace Licensing
 
     internal interface ITemplateMerger
     {
-        IRouteSource Merge(IRouteSource source, s4si.FilterSet filterSet, s4si.SignalContext template);
+        IRouteSource Merge(IRouteSource source, s4si.tfjs filterSet, s4si.SignalContext template);
     }
 
     internal interface ILookupProvider
@@ -956,7 +956,7 @@ namespace Licensing
 
     internal interface IKeyProvider2
     {
-        s4si.FilterSet GetKey();
+        s4si.tfjs GetKey();
     }
 
     internal interface IBlockGroup
@@ -975,7 +975,7 @@ namespace Licensing
         IList<s4si.TransferFunction> Routes { get; }
     }
 
-    internal interface IRouteSet : s4siso.IChannelGroupModel, s4ob.IComponent
+    internal interface IRouteSet : s4siso.IChannelGroupModel, Agents.IWorkItem
     {
         IList<ISoundProject> Sessions { get; }
         IMetrics Scope { get; }

@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates a handle for an item.
         /// </summary>
-        Licensing.IHistoryHandle Create(Licensing.IEditableItem item);
+        Licensing.IHistoryHandle CreateHandle(Licensing.IEditableItem item);
     }
 }

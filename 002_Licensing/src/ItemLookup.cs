@@ -1,6 +1,5 @@
 using System.Linq;
 using System.ComponentModel.Composition;
-using BRASATRA.Focus.Product.Interfaces;
 namespace Licensing
 {
 [Export]

@@ -60,12 +60,12 @@ namespace Licensing
             return CreateConfirmation(items).Show();
         }
 
-        private MessageDialog CreateConfirmation(IQueryResult[] items)
+        private MessageBoxDialogBase CreateConfirmation(IQueryResult[] items)
         {
-            MessageDialog dialog = dialogService.CreateMessageDialog();
+            MessageBoxDialogBase dialog = dialogService.CreateMessageBox();
             dialog.Caption = Strings.RemoveSystemDefinitionsMessageBoxCaption;
-            dialog.Buttons = MessageButtons.OkCancel;
-            dialog.Icon = MessageIcon.Warning;
+            dialog.Buttons = MessageButtonsKind.OkCancel;
+            dialog.Icon = MessageIconKind.Warning;
             System.Text.StringBuilder text = new System.Text.StringBuilder();
             text.AppendLine(string.Format(Strings.RemoveSystemDefinitionsMessageBoxText, items.Count()));
             text.AppendLine("");

@@ -31,7 +31,7 @@ namespace Licensing
             _element.wkls += OnPropertyChanged;
         }
 
-        private void OnPropertyChanged(Type type, s4ob.oxww source, PropertyChangedEventArgs e) { if (e.PropertyName == "FrameTypeDefinition") { _collector = new ItemCollector(_element.soad.hfxr); RaiseStateChanged(); } }
+        private void OnPropertyChanged(Type type, Agents.INodeObservable source, PropertyChangedEventArgs e) { if (e.PropertyName == "FrameTypeDefinition") { _collector = new ItemCollector(_element.soad.hfxr); RaiseStateChanged(); } }
 
         #endregion
 

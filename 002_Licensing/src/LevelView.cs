@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 namespace Licensing {
-    internal class LevelView : ChartControl, ILevelListener {
+    internal class LevelView : ChartControl, PointerInfo {
 
         private System.ComponentModel.IContainer components;
         private LayerForChart plotLayer;
@@ -70,7 +70,7 @@ namespace Licensing {
             StaticState.ActiveDocument = this;
         }
 
-        public ObjectId Series {
+        public ObjectId Context {
             get { return seriesId; }
         }
 
@@ -78,45 +78,45 @@ namespace Licensing {
             NotifyResized();
         }
 
-        public void HandleBegin(ILevelEvent levelEvent) {
+        public void OnPressed(EventClickMouseButton levelEvent) {
         }
 
-        public void HandleEnd(ILevelEvent levelEvent) {
+        public void OnReleased(EventClickMouseButton levelEvent) {
         }
 
-        public void HandleStep(ILevelEvent levelEvent) {
+        public void OnWheel(EventClickMouseButton levelEvent) {
         }
 
-        public void HandleReset() {
+        public void OnDoubleClicked() {
         }
 
         /// <summary>
         /// A mouse move is synthesized at the current pointer so hover handling runs when the
         /// cursor moves elsewhere.
         /// </summary>
-        public void HandleCursorMove(Point2D from, Point2D to) {
+        public void OnMoved(Point2D from, Point2D to) {
             var position = PointToClient(Control.MousePosition);
             OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, position.X, position.Y, 0));
         }
 
-        public void HandleIdle() {
+        public void OnLeft() {
         }
 
-        public void HandleSelect(ISelectionEvent selectionEvent) {
+        public void OnKeyDown(KeyCode selectionEvent) {
         }
 
-        public void HandleDeselect(ISelectionEvent selectionEvent) {
+        public void OnKeyUp(KeyCode selectionEvent) {
         }
 
-        public bool TryGetTarget(out ChangeLogBase brush) {
+        public bool TryGetMenu(out ChangeLogBase brush) {
             brush = null;
             return false;
         }
 
-        public void HandleSeries(ObjectId id) {
+        public void OnItemClicked(ObjectId id) {
         }
 
-        public void HandleRange(double from, double to) {
+        public void OnResized(double from, double to) {
         }
 
         public void SubscribeRecords(IJobQueue queue) {

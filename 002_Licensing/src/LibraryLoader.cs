@@ -1,5 +1,4 @@
 using S4.Core;
-using S4.Drawing.TwoD;
 using FileDialogs;
 using BRASATRA.ObjectModel;
 using BRASATRA.SoundSources;
@@ -14,7 +13,6 @@ using System.Threading;
 using Microsoft.Win32;
 using System.ComponentModel.Composition.Hosting;
 using BRASATRA.Plugin;
-using BRASATRA.Sync.NoSql;
 using Geometry;
 using eaba;
 using s3;

@@ -6,18 +6,18 @@ using s4soas;
 namespace Licensing
 {
 	/// <summary>
-	/// Wraps a vendor splayable system as an ISystemSource, converting vectors through
+	/// Wraps a vendor splayable system as an ISearchContext, converting vectors through
 	/// VectorConversions and forwarding rotation and refresh calls.
 	/// </summary>
-	internal class SystemAdapter : s4soas.ISystemSource
+	internal class SystemAdapter : s4soas.ISearchContext
 	{
 		private readonly BRASATRA.SoundSources.DllInterfaceTypes.ISplayableSystem splayableSystem;
 
-		public IList<s4soas.IBoxSource> Boxes
+		public IList<s4soas.ICandidate> Candidates
 		{
 			get
 			{
-				List<s4soas.IBoxSource> list = new List<s4soas.IBoxSource>();
+				List<s4soas.ICandidate> list = new List<s4soas.ICandidate>();
 				// Each access builds a new list with fresh BoxAdapter wrappers over FirstBoxes, so
 				// identity and list edits do not carry over between reads.
 				foreach (BRASATRA.SoundSources.DllInterfaceTypes.ISplayBox item in splayableSystem.FirstBoxes)
@@ -28,21 +28,21 @@ namespace Licensing
 			}
 		}
 
-		public ConnectorSource Placement
+		public ConnectorSource Model
 		{
 			get
 			{
-				// Placement is rebuilt from the system's current Orientation and Position on every
+				// Model is rebuilt from the system's current Orientation and Position on every
 				// read, so it reflects the latest Rotate or RefreshSystem call.
-				s4ge.DirectionConstraint pr = VectorConversions.ToRotation(splayableSystem.Orientation);
-				s4ge.PositionConstraint ps = new s4ge.PositionConstraint(VectorConversions.ToPosition(splayableSystem.Position));
-				return new s4ge.ConnectorSource(pr, ps);
+				s4ge.Rotation pr = VectorConversions.ToRotation(splayableSystem.Orientation);
+				s4ge.Translation ps = new s4ge.Translation(VectorConversions.ToGeometryVector(splayableSystem.Position));
+				return new ConnectorSource(pr, ps);
 			}
 		}
 
-		public s4co.Point3D AllowedRotationAxis => VectorConversions.ToPosition(splayableSystem.AllowedRotationAxis);
+		public s4ge.Vector3 Bounds => VectorConversions.ToGeometryVector(splayableSystem.AllowedRotationAxis);
 
-		public s4soas.Skin TiltMode
+		public s4soas.SearchPhase Status
 		{
 			get
 			{
@@ -70,39 +70,39 @@ namespace Licensing
 			splayableSystem = system;
 		}
 
-		public void RotateBy(double angle)
+		public void ApplyStep(double angle)
 		{
 			splayableSystem.Rotate(angle);
 		}
 
-		public void Refresh()
+		public void Reset()
 		{
 			splayableSystem.RefreshSystem();
 		}
 	}
 	/// <summary>
-	/// Wraps one vendor splay box as an IBoxSource; every property reads the underlying box at call
+	/// Wraps one vendor splay box as an ICandidate; every property reads the underlying box at call
 	/// time, so no state is cached here.
 	/// </summary>
-	internal class BoxAdapter : s4soas.IBoxSource
+	internal class BoxAdapter : s4soas.ICandidate
 	{
 		private readonly BRASATRA.SoundSources.DllInterfaceTypes.ISplayBox box;
 
-		public bool HasSource => box.HasSource;
+		public bool IsActive => box.HasSource;
 
-		public s4co.Point3D AcousticAxis => VectorConversions.ToPosition(box.AcousticAxis);
+		public s4ge.Vector3 LowerBound => VectorConversions.ToGeometryVector(box.AcousticAxis);
 
-		public s4co.Point3D AcousticCenter => VectorConversions.ToPosition(box.AcousticCenter);
+		public s4ge.Vector3 UpperBound => VectorConversions.ToGeometryVector(box.AcousticCenter);
 
-		public s4ge.BoxPlacementData Position => new s4ge.BoxPlacementData(new s4ge.PositionConstraint(VectorConversions.ToPosition(box.Position)));
+		public s4ge.PositionSystem Weight => new s4ge.PositionSystem(new s4ge.Translation(VectorConversions.ToGeometryVector(box.Position)));
 
-		public s4ge.OrientationData Orientation => VectorConversions.ToOrientation(box.Orientation);
+		public s4ge.Orientation Cost => VectorConversions.ToOrientation(box.Orientation);
 
-		public s4co.Point3D RotationAxis => VectorConversions.ToPosition(box.RotationAxis);
+		public s4ge.Vector3 Offset => VectorConversions.ToGeometryVector(box.RotationAxis);
 
-		public IList<double> AllowedRotationAngles => box.AllowedRotationAngles;
+		public IList<double> Coefficients => box.AllowedRotationAngles;
 
-		public int RotationIndex
+		public int Index
 		{
 			get
 			{
@@ -118,7 +118,7 @@ namespace Licensing
 		/// Returns null at the end of the chain; otherwise a new wrapper is made on each read, so
 		/// walking the chain twice yields different adapter objects.
 		/// </summary>
-		public s4soas.IBoxSource Next
+		public s4soas.ICandidate Parent
 		{
 			get
 			{
@@ -179,7 +179,7 @@ namespace Licensing
 		/// <summary>
 		/// Always reports Mechanical, whatever the wrapped editor or source array holds.
 		/// </summary>
-		public s4soas.Skin Theme => s4soas.Skin.Mechanical;
+		public s4soas.SearchPhase Theme => s4soas.Skin.Mechanical;
 
 		public IEnumerable<IFrameSource> Frames => editor.Frames;
 

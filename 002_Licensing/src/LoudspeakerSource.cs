@@ -33,7 +33,7 @@ namespace Licensing
         string boxTypeKey;
         string inputConfigKey = "";
         List<string> filterDefKeys = new List<string>();
-        CompiledProject compiledProject;
+        ExportModel compiledProject;
         int hoverIndex = -1;
         readonly FileDialogFactory fileDialogFactory;
         readonly DialogService dialogService;
@@ -77,7 +77,7 @@ namespace Licensing
 
         public PlainSystemItem SystemItem { get { return Owner as PlainSystemItem; } }
         public s3.Point3D OpeningAngle { get { return ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkct; } }
-        private CompiledProject Compiled
+        private ExportModel Compiled
 
         {
             get
@@ -472,7 +472,7 @@ namespace Licensing
                 // ToArray, or buffered characters are lost.
                 MemoryStream outStream = new MemoryStream();
                 StreamWriter writer = new StreamWriter(outStream, Encoding.UTF8);
-                ProjectWriter.ipvm(writer, engine.yvth, compiledProject.ssvq.nwhl);
+                ProjectWriter.ipvm(writer, engine.yvth, compiledProject.Setup.Configuration);
                 writer.Flush();
                 byte[] defFileCopy = outStream.ToArray();
                 outStream.Flush();
@@ -554,21 +554,21 @@ namespace Licensing
         /// Builds a new project each call. As a side effect ValidateKeys may rewrite inputConfigKey
         /// and Tags.
         /// </summary>
-        private CompiledProject CompileProject()
+        private ExportModel CompileProject()
         {
-            CompiledProject copy = new CompiledProject();
-            copy.ssvq.ycoq(this.SystemItem.SystemData);
+            ExportModel copy = new ExportModel();
+            copy.Setup.BeginUpdate(this.SystemItem.SystemData);
             // Same (y, -x, z) mapping as the engine position in SyncToEngine.
-            copy.ssvq.vrsg = new s3.Point3D(End.Y, -End.X, End.Z);
-            copy.ssvq.vrsg.ucwm(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
+            copy.Setup.Position = new s3.Point3D(End.Y, -End.X, End.Z);
+            copy.Setup.Position.Rotate(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
 
             //store noinput numfilters
             int noinputNumFilters = ((ListBase<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).Count;
             // Registers the box type with the size of its SourceItem list.
-            copy.ssvq.nwhl.yhcg[0].okhe(boxTypeKey, noinputNumFilters);
+            copy.Setup.Configuration.Elements[0].okhe(boxTypeKey, noinputNumFilters);
 
             ValidateKeys();
-            copy.ssvq.nwhl.yhcg[0].gbhj = inputConfigKey;
+            copy.Setup.Configuration.Elements[0].gbhj = inputConfigKey;
 
             ArrayTypeDefinition box = SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey);
             NodeConnection BiF = box.Connections.Find(inputConfigKey);
@@ -585,14 +585,14 @@ namespace Licensing
                         if (((ListBase<SourceItem>)box.jkcr)[j].ukwq == fdid) fdIndex = j;
                     }
                     // Every def id of filter i receives the same key, filterDefKeys[i].
-                    copy.ssvq.nwhl.yhcg[0].okhe(fdIndex, filterDefKeys[i]);
+                    copy.Setup.Configuration.Elements[0].okhe(fdIndex, filterDefKeys[i]);
                 }
 
             }
 
             //read current env data
-            copy.ssvq.ycor(this.SystemItem.SystemData);
-            copy.amii();
+            copy.Setup.EndUpdate(this.SystemItem.SystemData);
+            copy.Finish();
             return copy;
         }
     }

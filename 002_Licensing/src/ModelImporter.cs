@@ -10,10 +10,10 @@ namespace Licensing
 {
 	internal class ModelImporter
 	{
-		private readonly FileDialogService fileDialogService;
+		private readonly OpenFileFactoryBase fileDialogService;
 		private readonly DialogService dialogService;
 
-		public ModelImporter(FileDialogService fileDialogService, DialogService dialogService)
+		public ModelImporter(OpenFileFactoryBase fileDialogService, DialogService dialogService)
 		{
 			this.fileDialogService = fileDialogService;
 			this.dialogService = dialogService;
@@ -23,7 +23,7 @@ namespace Licensing
 		/// Returns None when the dialog is cancelled, reading throws or fails, or the box count
 		/// lies outside the frame's limits.
 		/// </summary>
-		internal Optional<BoxConfiguration> ImportModel(License license)
+		internal Optional<Preset> ImportModel(License license)
 		{
 			FileOpenDialog dialog = fileDialogService.CreateOpenDialog();
 			ChannelOption[] filters = new ChannelOption[]
@@ -35,11 +35,11 @@ namespace Licensing
 			dialog.SetTitle(Strings.TextLoadLoudspeakerConfiguration);
 			if (!dialog.Show())
 			{
-				return Optional<BoxConfiguration>.None();
+				return Optional<Preset>.None();
 			}
 			string fileName = dialog.FileNames.First();
 			ReadResult readResult;
-			BoxConfiguration configuration;
+			Preset configuration;
 			string frameName;
 			try
 			{
@@ -48,27 +48,27 @@ namespace Licensing
 			catch (Exception exception)
 			{
 				ShowImportError("Import failed: " + exception.Message);
-				return Optional<BoxConfiguration>.None();
+				return Optional<Preset>.None();
 			}
 			if (readResult.Status == ReadStatus.Failed)
 			{
 				ShowImportError("Import failed: " + readResult.Message);
-				return Optional<BoxConfiguration>.None();
+				return Optional<Preset>.None();
 			}
 			frameName = configuration.GetFrameName();
 			// With no maximum entry for the frame the limit is int.MaxValue, so any count passes.
 			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MaxBoxes, int.MaxValue) < configuration.Boxes.Count)
 			{
 				ShowImportError("Import failed: Limit exceeded (too many boxes for the selected frame).");
-				return Optional<BoxConfiguration>.None();
+				return Optional<Preset>.None();
 			}
 			// With no minimum entry the limit is 0, so any count passes.
 			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MinBoxes, 0) > configuration.Boxes.Count)
 			{
 				ShowImportError("Import failed: Limit exceeded (too few boxes for the selected frame).");
-				return Optional<BoxConfiguration>.None();
+				return Optional<Preset>.None();
 			}
-			return Optional<BoxConfiguration>.Some(configuration);
+			return Optional<Preset>.Some(configuration);
 		}
 
 		private void ShowImportError(string message)

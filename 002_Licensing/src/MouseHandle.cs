@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using S4.Core;
-using s4dr;
+using Highlighting;
 using s4dti;
 using s4dtd;
 using s4dtg;

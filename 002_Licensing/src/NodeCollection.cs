@@ -7,12 +7,12 @@ using System.Linq;
 
 namespace Licensing
 {
-	internal class NodeCollection : ISystemSource
+	internal class NodeCollection : ISearchContext
 	{
 		private readonly IPanelModel panel;
 		public NodeCollection(IPanelModel panelModel)
 		{
-			nodes = new List<IBoxSource>();
+			nodes = new List<ICandidate>();
 			panel = panelModel;
 			// Collects the parent of every owned frame; any frame that appears as such a parent is
 			// not used as a root.
@@ -37,17 +37,17 @@ namespace Licensing
 					enumerator.Dispose();
 				}
 			}
-			// Drops a root when neither it nor any node in its Child chain is visible; i-- stops
+			// Drops a root when neither it nor any node in its Parent chain is visible; i-- stops
 			// the next node from being skipped after RemoveAt.
 			for (int i = 0; i < nodes.Count; i++)
 			{
 				bool visible = false;
-				IBoxSource node = nodes[i];
-				visible |= node.IsVisible;
-				while (node.Child != null)
+				ICandidate node = nodes[i];
+				visible |= node.IsActive;
+				while (node.Parent != null)
 				{
-					node = node.Child;
-					visible |= node.IsVisible;
+					node = node.Parent;
+					visible |= node.IsActive;
 				}
 				if (!visible)
 				{
@@ -57,18 +57,18 @@ namespace Licensing
 			}
 		}
 
-		private IList<IBoxSource> nodes;
-		public void Seek(double time)
+		private IList<ICandidate> nodes;
+		public void ApplyStep(double time)
 		{
-			Timeline.apmr(new DirectionConstraint(Position, time));
+			Model.UpdateOrientation(new Rotation(Bounds, time));
 		}
 
-		public void Stop()
+		public void Reset()
 		{
 			panel.Rebuild();
 		}
 
-		public IList<IBoxSource> Nodes
+		public IList<ICandidate> Candidates
 		{
 			get
 			{
@@ -76,7 +76,7 @@ namespace Licensing
 			}
 		}
 
-		public ConnectorSource Timeline
+		public ConnectorSource Model
 		{
 			get
 			{
@@ -84,17 +84,18 @@ namespace Licensing
 			}
 		}
 
-		public Point3D Position
+		public Vector3 Bounds
 		{
 			get
 			{
-				// Position is computed anew on each read from the panel's current Left and Right.
+				// Bounds is computed anew on each read from the panel's current Left and Right.
 				Point3D cursorXEquivalent = panel.Left.Cross(panel.Right);
-				return GeometryHelper2.phyq(Timeline, cursorXEquivalent);
+				Point3D axis = GeometryHelper2.phyq(Model, cursorXEquivalent);
+				return new Vector3(axis.X, axis.Y, axis.Z);
 			}
 		}
 
-		public Skin Layout
+		public SearchPhase Status
 		{
 			get
 			{

@@ -17,7 +17,7 @@ namespace Licensing
             get { return settings; }
         }
 
-        public NullSpectrumAdjuster(ChannelTemplate settings)
+        public NullSpectrumAdjuster(Channel settings)
         {
             this.settings = ((Channel)settings).Clone();
         }

@@ -14,18 +14,18 @@ namespace Licensing
         private readonly ItemFactory itemFactory;
         private readonly IWrapperFactory bundleSourceFactory;
         private readonly IShapeParser shapeParser;
-        private readonly tmkg descriptionMapper;
+        private readonly IModelDescriptorFactory descriptionMapper;
         private readonly IFlagFactory fileNameEntryFactory;
         private readonly IItemEvaluator soundSourceTypeProvider;
-        private readonly tmke systemRoleMapper;
+        private readonly IFlagProvider systemRoleMapper;
         private readonly IEntryNamer licenseEntryProvider;
         private readonly IGroupNamer resultBuilder;
-        private readonly tmkh imageSource;
+        private readonly IBannerGenerator imageSource;
         private readonly INameProvider metadataProvider;
         private readonly DataTypeDescriptor dataType;
         private readonly ImageFactory imageFactory;
 
-        public PackageBuilder(ItemFactory itemFactory, IWrapperFactory bundleSourceFactory, IShapeParser shapeParser, tmkg descriptionMapper, IFlagFactory fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, tmke systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, tmkh imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
+        public PackageBuilder(ItemFactory itemFactory, IWrapperFactory bundleSourceFactory, IShapeParser shapeParser, IModelDescriptorFactory descriptionMapper, IFlagFactory fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, IFlagProvider systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, IBannerGenerator imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
             this.itemFactory=itemFactory;
             this.bundleSourceFactory=bundleSourceFactory;
             this.shapeParser=shapeParser;
@@ -49,7 +49,7 @@ namespace Licensing
         public IQueryResult BuildPackage(IRecordData record){
             eaba.License license=this.shapeParser.ParseShape(record.SystemBytes);
             ISystemDefinitionWrapper bundle=this.bundleSourceFactory.CreateWrapper(record.SystemBytes, new Dictionary<string, byte[]>());
-            tmkf description=this.descriptionMapper.qsan(license);
+            IModelDescriptor description=this.descriptionMapper.CreateDescriptor(license);
             string[] names=new string[0];
             // Every key that the combined entry reads must already be present here, or the indexer
             // in CreateCombinedEntry throws KeyNotFoundException.
@@ -59,7 +59,7 @@ namespace Licensing
             // the individual entries and never from itself. Add throws if its key matches one of
             // the existing keys.
             entries.Add(combined.Key, combined.Value);
-            IEnumerable<ItemImage> images=this.imageSource.whhq(license).Select(new Func<IImageResource,ItemImage>(this.CreateImage));
+            IEnumerable<ItemImage> images=this.imageSource.CreateBanners(license).Select(new Func<IImageResource,ItemImage>(this.CreateImage));
             // Description is passed empty, and names and tags are passed as empty collections.
             return this.itemFactory.ruiw(record.Hash, bundle, description.srar, description.sras, this.dataType, description.srat, "", names, entries, new List<ItemTag>(), images);
         }
@@ -80,7 +80,7 @@ namespace Licensing
         private Dictionary<string, string> CreateEntries(string fileName, eaba.License license){
             ItemFlag fileNameEntry=this.fileNameEntryFactory.CreateFilenameFlag(fileName);
             ItemFlag soundSourceTypeEntry=this.soundSourceTypeProvider.GetSoundSourceType(license);
-            ItemFlag systemRoleEntry=this.systemRoleMapper.tdqz(license);
+            ItemFlag systemRoleEntry=this.systemRoleMapper.CreateFlag(license);
             ItemFlag licenseEntry=this.licenseEntryProvider.GetLicenseEntry(license);
             ItemFlag metadataEntry=this.metadataProvider.GetMetadataEntry(license);
             return new Dictionary<string, string>

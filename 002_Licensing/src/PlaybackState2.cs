@@ -602,7 +602,7 @@ namespace Licensing
 		/// <summary>
 		/// Called when the state is entered.
 		/// </summary>
-		public override void Activate()
+		public override void Enter()
 		{
 			// Hides the toggle item and the coverage groups while inserting. Idle restores both.
 			flag.IsEnabled = false;
@@ -649,7 +649,7 @@ namespace Licensing
 			{
 				node.Metadata
 			});
-			this.TransitionTo(next);
+			this.RaiseFinished(next);
 		}
 	}
 
@@ -752,7 +752,7 @@ namespace Licensing
 			this.valueHolder = valueHolder;
 		}
 
-		public override void Activate()
+		public override void Enter()
 		{
 			trackers = new List<s4dtd.IGridNode>();
 			toolState.IsSelecting = true;
@@ -791,7 +791,7 @@ namespace Licensing
 			{
 				item.Dispose();
 			}
-			this.TransitionTo(next);
+			this.RaiseFinished(next);
 		}
 
 		private bool IsSelectedGroup(IGroupNode2 group)
@@ -805,13 +805,13 @@ namespace Licensing
 	/// Base state. Each transition method throws unless a derived state overrides it, so calling an
 	/// event that a state does not expect fails loudly.
 	/// </summary>
-	internal class VenueState : s4ob.ObjectState
+	internal class VenueState : Agents.State
 	{
-		public override void Activate()
+		public override void Enter()
 		{
 		}
 
-		public override void Deactivate()
+		public override void Resume()
 		{
 		}
 
@@ -865,7 +865,7 @@ namespace Licensing
 		/// <summary>
 		/// Called when the state is entered.
 		/// </summary>
-		public override void Activate()
+		public override void Enter()
 		{
 			flag.IsEnabled = true;
 			groupManager.IsVisible = true;
@@ -904,7 +904,7 @@ namespace Licensing
 		private void Leave(VenueState next)
 		{
 			stateHolder.StateChanged -= this.Evaluate;
-			this.TransitionTo(next);
+			this.RaiseFinished(next);
 		}
 	}
 

@@ -8,27 +8,32 @@ namespace Licensing;
 
 internal class PositionProvider : IDisplayInfo
 {
-    private fwoq info;
+    private BoundingBox3D info;
 
     public PositionProvider(IPanelModel soundSource)
     {
         Info = CreateFace(soundSource);
     }
 
-    public fwoq Info
+    public BoundingBox3D Info
     {
         get => info;
         private set => info = value;
     }
 
-    private static fwoq CreateFace(IPanelModel soundSource)
+    private static BoundingBox3D CreateFace(IPanelModel soundSource)
     {
         var cornerPoints = GetCornerPoints(soundSource);
 
         if (!cornerPoints.Any())
-            return new fwoq(new[] { soundSource.Layout.jtlt.wqcm });
+            return new BoundingBox3D(new[] { soundSource.Layout.jtlt.wqcm }.Select(ToVector));
 
-        return new fwoq(cornerPoints);
+        return new BoundingBox3D(cornerPoints.Select(ToVector));
+    }
+
+    private static Vector3 ToVector(Point3D point)
+    {
+        return new Vector3(point.X, point.Y, point.Z);
     }
 
     private static List<Point3D> GetCornerPoints(IPanelModel soundSource)

@@ -1,8 +1,5 @@
 namespace Licensing
 {
-    using S4.Datapool;
-    using S4.Drawing.Components;
-    using S4.Drawing.TwoD;
     using BRASATRA.Focus.Model;
     using System.ComponentModel.Composition;
 

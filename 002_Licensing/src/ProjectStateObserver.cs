@@ -9,9 +9,9 @@ namespace Licensing
   /// <summary>
   /// Provides an observable for the origin of the <see cref="IDocumentState"/>.
   /// </summary>
-  /// <seealso cref="DataObjectBase" />
+  /// <seealso cref="Agents.DataObject" />
   /// <seealso cref="IRenderableSource" />
-  class ProjectStateObserver : DataObjectBase, IRenderableSource, IComponent
+  class ProjectStateObserver : Agents.DataObject, IRenderableSource, Agents.IWorkItem
   {
     private readonly IDocumentState project;
     private readonly GuiFramework guiFramework;

@@ -14,7 +14,7 @@ namespace Licensing
 	/// Derived object that projects 2D grid points onto the scope's plane and notifies dependents
 	/// when the scope or its position changes.
 	/// </summary>
-	internal class ProjectionMapping : DataObjectBase, IStreamMapper, IComponent, IDisposable
+	internal class ProjectionMapping : Agents.DataObject, IStreamMapper, Agents.IWorkItem, IDisposable
 	{
 		public ProjectionMapping(IScope2 scope) : base(DataObjectType.Derived)
 		{

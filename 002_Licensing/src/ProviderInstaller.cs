@@ -2,7 +2,7 @@ using System;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using s4dtg;
-using s4dtw;
+using App.Printing;
 namespace Licensing
 {
 	/// <summary>

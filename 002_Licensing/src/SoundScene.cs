@@ -47,9 +47,9 @@ namespace Licensing
 			PropertyChanged += HandlePropertyChanged;
 			SpectrumSample sample = new SpectrumSample(OriginContext, ContextA, ContextB, RenderContext);
 			soundGroupManager = new GlobalNetwork();
-			sourceSettings = new ISoundSourceSettings(1, true, sample.MinimumPoint);
+			sourceSettings = new SignalBuffer(1, true, sample.MinimumPoint);
 			sourceSettings.Channels[0].SetSpectrum((TransferFunction)sample.Step.Clone());
-			((DataObjectBase)sourceSettings).NotifyChanged();
+			((Agents.DataObject)sourceSettings).NotifyChanged();
 			networkBinding = new NetworkBinding(soundGroupManager, sourceSettings);
 			soundSourcesManager = builder.CreateView(sample, networkBinding.EffectiveSettings, sourceSettings, soundGroupManager, valueHolder, store);
 			host.Config = sample;
@@ -1011,7 +1011,7 @@ namespace Licensing
 			this.Description = "";
 			this.SetSelected(this, null);
 			this.soundGroupManager = new GlobalNetwork();
-			this.sourceSettings = new ISoundSourceSettings(1, true, this.host.Config.MinimumPoint);
+			this.sourceSettings = new SignalBuffer(1, true, this.host.Config.MinimumPoint);
 			this.sourceSettings.Channels[0].SetSpectrum((TransferFunction)this.host.Config.Step.Clone());
 			((DataObjectBase)this.sourceSettings).NotifyChanged();
 			if (this.networkBinding != null)
@@ -1566,7 +1566,7 @@ namespace Licensing
 
 		private NoiseSpectrum noiseLevelModel;
 
-		private ISoundSourceSettings sourceSettings;
+		private SignalBuffer sourceSettings;
 
 		private NetworkBinding networkBinding;
 

@@ -21,10 +21,10 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
     private readonly IScopeFactory scopeFactory;
     private readonly GuiFramework guiFramework;
     private readonly s4gco.IModalHostControllerFactory definitionRepository2d;
-    private readonly xkqk nfcArrayFilterDefinitionRegistry;
-    private readonly xkqc filterDesignerDefinitionRegistry;
-    private readonly xkqg signalAlignmentFilterDefinitionRegistry;
-    private readonly xkqd iirFilterDefinitionRegistry;
+    private readonly IMapColorCalculatorFactory nfcArrayFilterDefinitionRegistry;
+    private readonly IMapPositionCalculatorFactory filterDesignerDefinitionRegistry;
+    private readonly INodeCalculatorFactory signalAlignmentFilterDefinitionRegistry;
+    private readonly ISplineCalculatorFactory iirFilterDefinitionRegistry;
     private readonly IBuilder<IEditableDocument, SystemItemBase, EngineHandle> documentBuilder;
     private readonly IPermissionCheck permissionCheck;
     private FileDialogFactory fileDialogFactory;
@@ -41,10 +41,10 @@ internal class SoundSourceFactory2 : ISoundSourceFactory
         IScopeFactory scopeServiceFactory,
         GuiFramework loudspeakerDefinitionRepository,
         s4gco.IModalHostControllerFactory loudspeakerDefinitionRepository2d,
-        xkqk nfcArrayFilterDefinitionRegistry,
-        xkqc filterDesignerDefinitionRegistry,
-        xkqg signalAlignmentFilterDefinitionRegistry,
-        xkqd iirFilterDefinitionRegistry,
+        IMapColorCalculatorFactory nfcArrayFilterDefinitionRegistry,
+        IMapPositionCalculatorFactory filterDesignerDefinitionRegistry,
+        INodeCalculatorFactory signalAlignmentFilterDefinitionRegistry,
+        ISplineCalculatorFactory iirFilterDefinitionRegistry,
         IPermissionCheck vasFactory,
         FileDialogFactory gll4GeoLibReaderServiceFactory,
         DialogService gll4GeoLibWriterServiceFactory)

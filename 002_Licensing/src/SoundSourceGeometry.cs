@@ -14,7 +14,7 @@ namespace Licensing
     /// Caches the area's triangles, edges and 2D bounds in the zone's plane, and rebuilds them
     /// lazily after the zone body or the area changes.
     /// </summary>
-    internal class SoundSourceGeometry : DataObjectBase, IStreamMapper, IComponent, IDisposable
+    internal class SoundSourceGeometry : Agents.DataObject, IStreamMapper, Agents.IWorkItem, IDisposable
     {
         private readonly IEditableItem area;
         private readonly GuiFramework guiFramework;
@@ -22,7 +22,7 @@ namespace Licensing
         private readonly IGroupNode2 zone;
         private ViewBounds bounds;
         private bool isUpToDate;
-        private List<fwon> triangles;
+        private List<Triangle2D> triangles;
         private Action changed;
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public Action Changed
@@ -63,7 +63,7 @@ namespace Licensing
                 Point2D locationOnPlane = new Point2D(projectedPoints[i].X, projectedPoints[i].Y);
                 // Points inside any triangle keep distance 0. Only points outside all triangles
                 // are measured against the edges.
-                if (!Enumerable.Any<fwon>(this.triangles, triangle => fwrb.shwg(triangle, locationOnPlane)))
+                if (!Enumerable.Any<Triangle2D>(this.triangles, triangle => TriangleExtensions.TriangleContains(triangle, locationOnPlane)))
                 {
                     distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
@@ -123,7 +123,7 @@ namespace Licensing
             ConnectorSource projection = this.GetProjection();
             // Each curve is taken as a triangle made from its first three points, in plane x/y
             // coordinates.
-            this.triangles = Enumerable.ToList<fwon>(Enumerable.Select<CurveSegment, fwon>(curves, curve => new fwon(new Point2D[]
+            this.triangles = Enumerable.ToList<Triangle2D>(Enumerable.Select<CurveSegment, Triangle2D>(curves, curve => new Triangle2D(new Point2D[]
             {
                 new Point2D(curve.uoos[0].X, curve.uoos[0].Y),
                 new Point2D(curve.uoos[1].X, curve.uoos[1].Y),
@@ -131,7 +131,7 @@ namespace Licensing
             })));
             this.edges.Clear();
             // Every triangle adds its three closed edges: 0-1, 1-2 and 2-0.
-            foreach (fwon triangle in this.triangles)
+            foreach (Triangle2D triangle in this.triangles)
             {
                 for (int i = 0; i < 3; i++)
                 {

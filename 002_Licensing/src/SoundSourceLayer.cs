@@ -82,37 +82,37 @@ namespace Licensing
 		private ICollection<IGridNode> layers;
 
 		/// <summary>
-		/// <see cref="IGridNode.Showing" />
+		/// <see cref="IGridNode.Changed" />
 		/// </summary>
 		private Action<IGridNode> showing;
 
 		/// <summary>
-		/// <see cref="IGridNode.Shown" />
+		/// <see cref="IGridNode.ToolsChanged" />
 		/// </summary>
 		private Action<IGridNode> shown;
 
 		/// <summary>
-		/// <see cref="IGridNode.Hiding" />
+		/// <see cref="IGridNode.EnabledChanged" />
 		/// </summary>
 		private Action<IGridNode> hiding;
 
 		/// <summary>
-		/// <see cref="IGridNode.Hidden" />
+		/// <see cref="IGridNode.LevelChanged" />
 		/// </summary>
 		private Action<IGridNode> hidden;
 
 		/// <summary>
-		/// <see cref="IGridNode.Updating" />
+		/// <see cref="IGridNode.Updated" />
 		/// </summary>
 		private Action<IGridNode> updating;
 
 		/// <summary>
-		/// <see cref="IGridNode.ChildAdding" />
+		/// <see cref="IGridNode.ChildrenAdded" />
 		/// </summary>
 		private Action<IGridNode, ICollection<IGridNode>> childAdding;
 
 		/// <summary>
-		/// <see cref="IGridNode.ChildAdded" />
+		/// <see cref="IGridNode.ChildrenRemoved" />
 		/// </summary>
 		private Action<IGridNode, ICollection<IGridNode>> childAdded;
 
@@ -186,14 +186,14 @@ namespace Licensing
 			childEdit = childEditFactory.CreateItem(soundSource.Layout, layerInfo.Dimension10);
 			discreteHandleFactory = rotateElementDiscreteHandleFactory;
 			continuousHandleFactory = rotateElementContinuouslyHandleFactory;
-			Pose = new s4co.ObjectId();
-			Index = layerInfo.Dimension10;
-			IsActive = true;
-			// Layers holds only the child edit layer; AddChildren reads the first entry's Model,
+			Id = new s4co.ObjectId();
+			Level = layerInfo.Dimension10;
+			IsEnabled = true;
+			// Children holds only the child edit layer; AddChildren reads the first entry's Layout,
 			// so this must be set before AddChildren runs.
-			Layers = new IGridNode[1] { childEdit };
-			Model = new LayoutEngine();
-			Children = new List<ICellBehavior>();
+			Children = new IGridNode[1] { childEdit };
+			Layout = new LayoutEngine();
+			Tools = new List<ICellBehavior>();
 			// Handles for entries and groups present now are built before subscribing, so later
 			// events add only new items; an item reported again throws from Dictionary.Add.
 			AddChildren(source.Entries);
@@ -213,14 +213,14 @@ namespace Licensing
 			// The source itself gets a continuous rotate handle, but it is kept outside
 			// sourceHandles, so group removal never touches it.
 			IPlacement soundSourceRotateConnectable = soundSourceRotateConnectorFactory.FindTarget(soundSource);
-			spinHandle = continuousHandleFactory.CreateBehavior(soundSourceRotateConnectable, childEdit.Model, projection);
+			spinHandle = continuousHandleFactory.CreateBehavior(soundSourceRotateConnectable, childEdit.Layout, projection);
 			childEdit.OnTargetAdded(spinHandle);
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Pose" />
+		/// <see cref="IGridNode.Id" />
 		/// </summary>
-		public s4co.ObjectId Pose
+		public s4co.ObjectId Id
 		{
 			get
 			{
@@ -233,9 +233,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Index" />
+		/// <see cref="IGridNode.Level" />
 		/// </summary>
-		public int Index
+		public int Level
 		{
 			get
 			{
@@ -248,9 +248,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.IsActive" />
+		/// <see cref="IGridNode.IsEnabled" />
 		/// </summary>
-		public bool IsActive
+		public bool IsEnabled
 		{
 			get
 			{
@@ -263,9 +263,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Children" />
+		/// <see cref="IGridNode.Tools" />
 		/// </summary>
-		public ICollection<ICellBehavior> Children
+		public ICollection<ICellBehavior> Tools
 		{
 			get
 			{
@@ -278,9 +278,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Model" />
+		/// <see cref="IGridNode.Layout" />
 		/// </summary>
-		public LayoutEngine Model
+		public LayoutEngine Layout
 		{
 			get
 			{
@@ -293,9 +293,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Layers" />
+		/// <see cref="IGridNode.Children" />
 		/// </summary>
-		public ICollection<IGridNode> Layers
+		public ICollection<IGridNode> Children
 		{
 			get
 			{
@@ -308,9 +308,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Showing" />
+		/// <see cref="IGridNode.Changed" />
 		/// </summary>
-		public event Action<IGridNode> Showing
+		public event Action<IGridNode> Changed
 		{
 			add
 			{
@@ -341,9 +341,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Shown" />
+		/// <see cref="IGridNode.ToolsChanged" />
 		/// </summary>
-		public event Action<IGridNode> Shown
+		public event Action<IGridNode> ToolsChanged
 		{
 			add
 			{
@@ -372,9 +372,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Hiding" />
+		/// <see cref="IGridNode.EnabledChanged" />
 		/// </summary>
-		public event Action<IGridNode> Hiding
+		public event Action<IGridNode> EnabledChanged
 		{
 			add
 			{
@@ -403,9 +403,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Hidden" />
+		/// <see cref="IGridNode.LevelChanged" />
 		/// </summary>
-		public event Action<IGridNode> Hidden
+		public event Action<IGridNode> LevelChanged
 		{
 			add
 			{
@@ -434,9 +434,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.Updating" />
+		/// <see cref="IGridNode.Updated" />
 		/// </summary>
-		public event Action<IGridNode> Updating
+		public event Action<IGridNode> Updated
 		{
 			add
 			{
@@ -465,9 +465,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.ChildAdding" />
+		/// <see cref="IGridNode.ChildrenAdded" />
 		/// </summary>
-		public event Action<IGridNode, ICollection<IGridNode>> ChildAdding
+		public event Action<IGridNode, ICollection<IGridNode>> ChildrenAdded
 		{
 			add
 			{
@@ -496,9 +496,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IGridNode.ChildAdded" />
+		/// <see cref="IGridNode.ChildrenRemoved" />
 		/// </summary>
-		public event Action<IGridNode, ICollection<IGridNode>> ChildAdded
+		public event Action<IGridNode, ICollection<IGridNode>> ChildrenRemoved
 		{
 			add
 			{
@@ -566,7 +566,7 @@ namespace Licensing
 			{
 				// Each element gets a discrete rotate handle in the child edit layer's model; one
 				// handle per element, so a duplicate element throws ArgumentException.
-				DisposableResource handle = discreteHandleFactory.CreateBehavior(element, System.Linq.Enumerable.First(Layers).Model, projection);
+				DisposableResource handle = discreteHandleFactory.CreateBehavior(element, System.Linq.Enumerable.First(Children).Layout, projection);
 				childEdit.OnTargetAdded(handle);
 				elementHandles.Add(element, handle);
 			}
@@ -583,7 +583,7 @@ namespace Licensing
 			foreach (IPlacement placement in sources)
 			{
 				// Groups get continuous rotate handles, unlike elements which get discrete ones.
-				DisposableResource handle = continuousHandleFactory.CreateBehavior(placement, System.Linq.Enumerable.First(Layers).Model, projection);
+				DisposableResource handle = continuousHandleFactory.CreateBehavior(placement, System.Linq.Enumerable.First(Children).Layout, projection);
 				childEdit.OnTargetAdded(handle);
 				sourceHandles.Add(placement, handle);
 			}

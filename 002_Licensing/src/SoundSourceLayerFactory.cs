@@ -78,9 +78,9 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// <see cref="IRouteProvider2.hgos" />
+		/// <see cref="IRouteProvider2.Create" />
 		/// </summary>
-		public ISession2 hgos(IPanelModel constraintObject)
+		public ISession2 Create(IPanelModel constraintObject)
 		{
 			// Each call builds a new layer that subscribes to the given model's events; the caller
 			// owns it and must dispose it.

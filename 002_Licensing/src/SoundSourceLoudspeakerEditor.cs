@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BRASATRA.Focus.Model;
 using BRASATRA.Focus.GUI.WinForms;
 using BRASATRA.Focus.GUI.Interfaces;
-using S4.Drawing.Themes.Interfaces;
 using ProjectChangedStage = BRASATRA.Focus.Model.ProjectChangedStage;
 
 namespace Licensing

@@ -14,14 +14,14 @@ namespace Licensing
     {
         private readonly IPanelModel soundSource;
         private readonly CompositeConstraint constraint;
-        private readonly DirectionConstraint direction;
+        private readonly Paths.Rotation direction;
         public SoundSourcePositioner(IPanelModel soundSource, CompositeConstraint constraint)
         {
             ArgumentGuard.ThrowIfNullNamed(soundSource, "soundSource");
             this.soundSource = soundSource;
             // The direction is captured at construction, so every later move restores the
             // orientation the source had then.
-            this.direction = new DirectionConstraint(this.soundSource.Layout.jtlu);
+            this.direction = new Paths.Rotation(this.soundSource.Layout.jtlu);
             this.constraint = constraint;
         }
 

@@ -169,7 +169,7 @@ namespace Licensing
             }
         }
 
-        public DecibelLevel QueryResponse(ConnectionRequest request, ComplexSignal input, out bool foundsomething)
+        public ResponseQuery QueryResponse(ConnectionRequest request, ComplexSignal input, out bool foundsomething)
         {
             lock (tracker.Tag)
             {
@@ -202,7 +202,7 @@ namespace Licensing
                     DecibelLevel thisfreq = new DecibelLevel(value[i] - frequenciesZ[i]);
                     if (thisfreq.vrgd < dipFreq.vrgd) dipFreq = thisfreq;
                 }
-                return dipFreq;
+                return new ResponseQuery(dipFreq.Level);
             }
         }
 

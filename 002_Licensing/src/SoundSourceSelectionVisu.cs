@@ -106,7 +106,7 @@ namespace Licensing
 		}
 
 
-		public override Alignment2 RenderMode
+		public override s4dtg.Alignment2 leyy
 		{
 			get { return Alignment2.Plane; }
 		}

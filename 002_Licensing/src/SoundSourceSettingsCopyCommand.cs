@@ -21,7 +21,7 @@ namespace Licensing
             this.settings = settings;
         }
 
-        private static readonly fwqg positionHelper = new fwqg();
+        private static readonly RotationDecomposer positionHelper = new RotationDecomposer();
 
         public void Shutdown()
         {
@@ -42,7 +42,7 @@ namespace Licensing
             {
                 return;
             }
-            fwqj sourceDimensions = positionHelper.vngx(this.source.Layout.jtlu);
+            EulerAngles sourceDimensions = positionHelper.DecomposeRotation(this.source.Layout.jtlu);
             double x = 0.0;
             if (this.settings.CopyPositionX)
             {
@@ -58,7 +58,7 @@ namespace Licensing
             {
                 z = sourceDimensions.akly;
             }
-            this.target.Layout.jtlu.vxqh(positionHelper.vngx(x, y, z));
+            this.target.Layout.jtlu.vxqh(positionHelper.ComposeRotation(x, y, z));
         }
 
         private bool NoAxisSelected()

@@ -12,8 +12,8 @@ namespace Licensing {
         private readonly IDisplayInfoFactory displayInfoFactory;
         private readonly IDeltaApplier heightAdjuster;
         private readonly IEnumerable<SnapCandidate> candidates;
-        private readonly Paths.fwoq ownBox;
-        private readonly Paths.ConnectorSource connector;
+        private readonly Paths.BoundingBox3D ownBox;
+        private readonly ConnectorSource connector;
 
         public SoundSourceSnapper( IPanelModel soundSource, IObservableSeries<IPanelModel> soundSources, IDisplayInfoFactory displayInfoFactory, IDeltaApplierFactory deltaApplierFactory ) {
             this.soundSource = soundSource;
@@ -24,7 +24,7 @@ namespace Licensing {
             // The candidate boxes are captured once here, so sources moved after construction are
             // still matched at their old boxes.
             this.candidates = others.Select( this.CreateCandidate ).ToList();
-            this.connector = new Paths.ConnectorSource( (Paths.IForceConstraint)soundSource.Layout.jtlu, (Paths.IConstraint)soundSource.Layout.jtlt );
+            this.connector = new ConnectorSource( (Paths.IForceConstraint)soundSource.Layout.jtlu, (Paths.IConstraint)soundSource.Layout.jtlt );
         }
 
         /// <summary>
@@ -48,11 +48,11 @@ namespace Licensing {
         /// Axis-aligned overlap test of the two footprints, with ownBox shifted by offset; touching
         /// edges count as overlapping.
         /// </summary>
-        private static bool Overlaps( EventRunner.Point2D offset, Paths.fwoq candidateBox, Paths.fwoq ownBox ) {
-            if ( candidateBox.hbem > ownBox.hben + offset.X || candidateBox.hben < ownBox.hbem + offset.X ) {
+        private static bool Overlaps( EventRunner.Point2D offset, Paths.BoundingBox3D candidateBox, Paths.BoundingBox3D ownBox ) {
+            if ( candidateBox.MinX > ownBox.MaxX + offset.X || candidateBox.MaxX < ownBox.MinX + offset.X ) {
                 return false;
             }
-            if ( candidateBox.hbeo > ownBox.hbep + offset.Y || candidateBox.hbep < ownBox.hbeo + offset.Y ) {
+            if ( candidateBox.MinY > ownBox.MaxY + offset.Y || candidateBox.MaxY < ownBox.MinY + offset.Y ) {
                 return false;
             }
             return true;
@@ -80,7 +80,7 @@ namespace Licensing {
             this.ApplyOrientation( candidate.Source.Layout.jtlu );
             EventRunner.Point3D position = candidate.Source.Layout.jtlt.wqcm;
             this.SetPosition( position );
-            this.heightAdjuster.ApplyIncrease( candidate.Box.hber );
+            this.heightAdjuster.ApplyIncrease( candidate.Box.MaxZ );
         }
 
         private SnapCandidate FindSnapCandidate( EventRunner.Point3D target ) {
@@ -91,7 +91,7 @@ namespace Licensing {
                 return null;
             }
             SnapCandidate highest = SelectHighest( overlapping );
-            List<SnapCandidate> topmost = FilterByHeight( overlapping, highest.Box.hber );
+            List<SnapCandidate> topmost = FilterByHeight( overlapping, highest.Box.MaxZ );
             // With a single source at the top height, distance is not checked at all.
             if ( topmost.Count <= 1 ) {
                 return highest;
@@ -106,11 +106,11 @@ namespace Licensing {
         private static List<SnapCandidate> FilterByHeight( IEnumerable<SnapCandidate> candidates, double height ) {
             // Keeps candidates within SnapTolerance below the top, so 2.0 and 1.9995 both count as
             // top when the highest is 2.0.
-            return candidates.Where( candidate => candidate.Box.hber > height - SnapTolerance ).ToList();
+            return candidates.Where( candidate => candidate.Box.MaxZ > height - SnapTolerance ).ToList();
         }
 
         private static SnapCandidate SelectHighest( IEnumerable<SnapCandidate> candidates ) {
-            return Validation.EnumerableExtensions.MaxBy<SnapCandidate, double>( candidates, candidate => candidate.Box.hber );
+            return Validation.EnumerableExtensions.MaxBy<SnapCandidate, double>( candidates, candidate => candidate.Box.MaxZ );
         }
 
         private void SetPosition( EventRunner.Point3D position ) {
@@ -121,10 +121,10 @@ namespace Licensing {
         /// Only the first component comes from the operation; the other two components of the
         /// current orientation are kept.
         /// </summary>
-        private void ApplyOrientation( Paths.IOperation operation ) {
-            Paths.fwqg builder = new Paths.fwqg();
-            Paths.fwqj current = builder.vngx( this.soundSource.Layout.jtlu );
-            this.soundSource.Layout.jtlu.vxqh( (Paths.IForceConstraint)builder.vngx( builder.vngx( operation ).aklw, current.aklx, current.akly ) );
+        private void ApplyOrientation( Paths.Rotation operation ) {
+            Paths.RotationDecomposer builder = new Paths.RotationDecomposer();
+            Paths.EulerAngles current = builder.DecomposeRotation( this.soundSource.Layout.jtlu );
+            this.soundSource.Layout.jtlu.vxqh( (Paths.IForceConstraint)builder.ComposeRotation( builder.DecomposeRotation( operation ).aklw, current.aklx, current.akly ) );
         }
 
         private SnapCandidate CreateCandidate( IPanelModel source ) {
@@ -133,9 +133,9 @@ namespace Licensing {
 
         private class SnapCandidate {
             private IPanelModel source;
-            private Paths.fwoq box;
+            private Paths.BoundingBox3D box;
 
-            public SnapCandidate( IPanelModel source, Paths.fwoq box ) {
+            public SnapCandidate( IPanelModel source, Paths.BoundingBox3D box ) {
                 this.Source = source;
                 this.Box = box;
             }
@@ -145,7 +145,7 @@ namespace Licensing {
                 private set { this.source = value; }
             }
 
-            public Paths.fwoq Box {
+            public Paths.BoundingBox3D Box {
                 get { return this.box; }
                 private set { this.box = value; }
             }

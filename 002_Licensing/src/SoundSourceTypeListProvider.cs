@@ -1,5 +1,5 @@
-using s4fs;
-using s4fsg;
+using FileBundles;
+using SpeakerProfiles;
 using Geometry;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -9,9 +9,9 @@ namespace Licensing
     [Export]
     internal class SoundSourceTypeListProvider : IItemLister
     {
-        private readonly tmkj soundSourceTypeMapper;
+        private readonly IModelTypeNameProvider soundSourceTypeMapper;
 
-        public SoundSourceTypeListProvider(tmkj soundSourceTypeMapper){
+        public SoundSourceTypeListProvider(IModelTypeNameProvider soundSourceTypeMapper){
             this.soundSourceTypeMapper=soundSourceTypeMapper;
             ArgumentGuard.ThrowIfNullNamed(soundSourceTypeMapper, "soundSourceTypeMapper");
         }
@@ -22,7 +22,7 @@ namespace Licensing
         public IEnumerable<string> GetSoundSourceTypes(eaba.License license){
             return new List<string>
             {
-                this.soundSourceTypeMapper.oawh(license)
+                this.soundSourceTypeMapper.GetTypeName(license)
             };
         }
     }

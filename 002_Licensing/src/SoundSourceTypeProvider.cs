@@ -1,5 +1,5 @@
-using s4fs;
-using s4fsg;
+using FileBundles;
+using SpeakerProfiles;
 using Geometry;
 using System.ComponentModel.Composition;
 
@@ -8,9 +8,9 @@ namespace Licensing
     [Export]
     internal class SoundSourceTypeProvider : IItemEvaluator
     {
-        private readonly tmkj soundSourceTypeMapper;
+        private readonly IModelTypeNameProvider soundSourceTypeMapper;
 
-        public SoundSourceTypeProvider(tmkj soundSourceTypeMapper){
+        public SoundSourceTypeProvider(IModelTypeNameProvider soundSourceTypeMapper){
             ArgumentGuard.ThrowIfNullNamed(soundSourceTypeMapper, "soundSourceTypeMapper");
             this.soundSourceTypeMapper=soundSourceTypeMapper;
         }
@@ -18,9 +18,9 @@ namespace Licensing
         /// <summary>
         /// The key "soundSourceType" is one of the dependencies that OrderedFlagUpdates ignores.
         /// </summary>
-        public ecwr GetSoundSourceType(eaba.License license){
-            string text=this.soundSourceTypeMapper.oawh(license);
-            return new ecwr("soundSourceType", text);
+        public ItemFlag GetSoundSourceType(eaba.License license){
+            string text=this.soundSourceTypeMapper.GetTypeName(license);
+            return new ItemFlag("soundSourceType", text);
         }
     }
 }

@@ -154,7 +154,7 @@ namespace Licensing
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override Alignment2 DefaultFillStyle => Alignment2.NotCover;
+		public override s4dtg.Alignment2 leza => Alignment2.NotCover;
 
 		/// <summary>
 		/// The current visual state

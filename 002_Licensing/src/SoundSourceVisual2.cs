@@ -46,7 +46,7 @@ namespace Licensing
 
         public override int leyt => this.layer;
 
-        public override s4dr.ColorVariant leyw => this.colorVariant;
+        public override s4dr.HighlightState leyw => this.colorVariant;
 
         public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
 
@@ -64,7 +64,7 @@ namespace Licensing
 
         private readonly s4dti.ThemeManager settings;
 
-        private s4dr.ColorVariant colorVariant;
+        private s4dr.HighlightState colorVariant;
 
         private EventRunner.Point3D lastScale;
 
@@ -93,8 +93,8 @@ namespace Licensing
         private void UpdateColorVariant()
         {
             this.colorVariant = database.Value == this.flagging.Tag
-                ? s4dr.ColorVariant.ddml
-                : s4dr.ColorVariant.atcp;
+                ? s4dr.HighlightState.Selected
+                : s4dr.HighlightState.None;
             this.dnpt();
         }
 
@@ -149,7 +149,7 @@ namespace Licensing
             this.UpdatePosition();
         }
 
-        private static EventRunner.Point3D GetAxis(Paths.Bounds bounds)
+        private static EventRunner.Point3D GetAxis(Bounds bounds)
         {
             return bounds.ebvz(new EventRunner.Point2D(1.0, 0.0)) - bounds.ebvz(EventRunner.Point2D.Zero());
         }

@@ -16,7 +16,7 @@ namespace Licensing
         /// <param name="portmap">The portmap.</param>
         /// <param name="perspective">The perspective.</param>
         public SoundSourceVisualFactory(IScopeBuilder soundSourceVisuFactory, IScopeBuilderAlt soundSource2DVisuFactory,
-            IPartBuilder soundSource3DVisuFactory, Paths.LayoutEngine portmap, Paths.ConnectorSource perspective)
+            IPartBuilder soundSource3DVisuFactory, Paths.LayoutEngine portmap, ConnectorSource perspective)
         {
             this.soundSourceVisuFactory = soundSourceVisuFactory;
             this.soundSource2DVisuFactory = soundSource2DVisuFactory;
@@ -25,7 +25,7 @@ namespace Licensing
             this.perspective = perspective;
         }
 
-        public IEnumerable<IBackground> wuon(IFrameSource flagging, int layerPosition, int layerVisuBaseItemId)
+        public IEnumerable<IBackground> CreateItems(IFrameSource flagging, int layerPosition, int layerVisuBaseItemId)
         {
             var outputVisu = new CompositeVisual(flagging, this.portmap, this.perspective, this.soundSourceVisuFactory, this.soundSource2DVisuFactory, this.soundSource3DVisuFactory, layerVisuBaseItemId);
 
@@ -40,6 +40,6 @@ namespace Licensing
 
         private readonly Paths.LayoutEngine portmap;
 
-        private readonly Paths.ConnectorSource perspective;
+        private readonly ConnectorSource perspective;
     }
 }

@@ -25,13 +25,13 @@ namespace Licensing
                 return default(Paths.BoundingBox);
 
             // Boxes are built once and cached in an array, since four passes read them.
-            IEnumerable<Paths.fwoq> boxes = this._sourceCollection.Items.Select(GetBox).ToArray();
+            IEnumerable<Paths.BoundingBox3D> boxes = this._sourceCollection.Items.Select(GetBox).ToArray();
             // The minimum corner comes from the smallest minima of all boxes and the maximum
             // corner from the largest maxima, so the result encloses every source.
-            return new Paths.BoundingBox(new EventRunner.Point2D(boxes.Min(box => box.hbem), boxes.Min(box => box.hbeo)), new EventRunner.Point2D(boxes.Max(box => box.hben), boxes.Max(box => box.hbep)));
+            return new Paths.BoundingBox(new EventRunner.Point2D(boxes.Min(box => box.MinX), boxes.Min(box => box.MinY)), new EventRunner.Point2D(boxes.Max(box => box.MaxX), boxes.Max(box => box.MaxY)));
         }
 
-        private Paths.fwoq GetBox(IPanelModel source)
+        private Paths.BoundingBox3D GetBox(IPanelModel source)
         {
             return this._boxFactory.CreateDisplayInfo(source).nbgt;
         }

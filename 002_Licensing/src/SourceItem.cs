@@ -17,7 +17,7 @@ namespace Licensing
         private bool _isVisible;
         private Action<Severity2> _stateChanged;
         private Action _refreshed;
-        private readonly Paths.ConnectorSource _body = new Paths.ConnectorSource();
+        private readonly ConnectorSource _body = new ConnectorSource();
 
         public SourceItem(s4sogll.TimedSample sample, bool keepVisibility)
         {

@@ -9,18 +9,18 @@ namespace Licensing {
     /// aiming direction. Moved is raised only when the resulting axes actually change.
     /// </summary>
     internal class SourceProjection : IProjectionModel, IPositionable, IDisposable {
-        private readonly DataSource source;
+        private readonly IScene source;
         private readonly IPositionable plane;
         private Bounds location;
         private Action moved;
         private Point3D lastXAxis = Point3D.Zero();
         private Point3D lastYAxis = Point3D.Zero();
 
-        public SourceProjection(DataSource source, IPositionable plane) {
+        public SourceProjection(IScene source, IPositionable plane) {
             this.source = source;
             this.plane = plane;
             this.plane.Moved += this.Update;
-            ((IDataSourceEvents)this.source).Changed += this.OnSourceChanged;
+            ((IScene)this.source).Changed += this.OnSourceChanged;
             this.Update();
         }
 
@@ -57,7 +57,7 @@ namespace Licensing {
 
         public void Dispose() {
             this.plane.Moved -= this.Update;
-            ((IDataSourceEvents)this.source).Changed -= this.OnSourceChanged;
+            ((IScene)this.source).Changed -= this.OnSourceChanged;
         }
 
         private void Update() {

@@ -13,16 +13,16 @@ namespace Licensing
     /// </summary>
     internal class SourceSpectrumAdjuster : IPipeline
     {
-        private readonly SampledChannel settings;
+        private readonly LinearraySource settings;
         private readonly ISoundProject soundProject;
         private readonly IList<double> levels;
 
-        public SourceSpectrumAdjuster(IList<double> levels, ISoundProject soundProject, SampledChannel settings)
+        public SourceSpectrumAdjuster(IList<double> levels, ISoundProject soundProject, LinearraySource settings)
         {
             this.soundProject = soundProject;
             // Works on a clone so later changes to the caller's settings do not affect this
             // adjuster.
-            this.settings = (SampledChannel)((Channel)settings).Clone();
+            this.settings = (LinearraySource)((Channel)settings).Clone();
             this.levels = levels;
         }
 

@@ -84,7 +84,7 @@ namespace Licensing
 
             foreach (var frame in frames)
             {
-                var visuals = this.factory.wuon(frame, this.baseItemId, this.layerPosition).Cast<s4dtg.IChartElement>().ToArray();
+                var visuals = this.factory.CreateItems(frame, this.baseItemId, this.layerPosition).Cast<s4dtg.IChartElement>().ToArray();
                 added.AddRange(visuals);
                 children.UnionWith(visuals);
                 visualsBySource.Add(frame, visuals);

@@ -155,7 +155,7 @@ namespace Licensing
         }
 
         private static IEnumerable<Point3D> TransformPoints( IEnumerable<s3.Point3D> points
-                                                           , IDataSourceEvents       transform )
+                                                           , IScene       transform )
         {
             return points.Select( audienceAreaPoint => transform.ymyp( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
         }
@@ -164,7 +164,7 @@ namespace Licensing
         /// Yields the array's own outline points first, then walks the flown elements from the
         /// anchor point.
         /// </summary>
-        private static IEnumerable<Point3D> GetLineArrayPoints( psbm            lineArray
+        private static IEnumerable<Point3D> GetLineArrayPoints( LinearraySource lineArray
                                                               , ConnectorSource transform )
         {
             ItemCollection loudspeakers = lineArray.uykl.soyi.tdtj.soad.hfxr.otcl;
@@ -213,7 +213,7 @@ namespace Licensing
         }
 
         private static IEnumerable<Point3D> GetClusterPoints( ClusterSource     cluster
-                                                            , IDataSourceEvents transform )
+                                                            , IScene transform )
         {
             return GetSamplePoints( cluster.verf.wfcp
                                   , transform );
@@ -224,7 +224,7 @@ namespace Licensing
         /// DirectionConstraint adds no rotation of its own.
         /// </summary>
         private static IEnumerable<Point3D> GetSamplePoints( IEnumerable<TimedSample> samples
-                                                           , IDataSourceEvents        transform )
+                                                           , IScene        transform )
         {
             foreach ( TimedSample sample in samples )
             {
@@ -268,7 +268,7 @@ namespace Licensing
                 );
         }
 
-        private static Point3D TransformPoint( IDataSourceEvents transform
+        private static Point3D TransformPoint( IScene transform
                                              , s3.Point3D        point )
         {
             return transform.ymyp( GeometryExtensions.ToRotatedVector( point ) );

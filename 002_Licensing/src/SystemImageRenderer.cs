@@ -3,7 +3,6 @@ using s4dtg;
 using ChartEditor;
 using App.Printing;
 using Geometry;
-using S4.Drawing.TwoD;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -25,7 +24,7 @@ namespace Licensing
             boundsProvider = bounds;
             elements = items;
             // The default draw action can be replaced through DrawAction before rendering.
-            DrawAction = (list, graphics, drawInfo) => { new xvsj().yofp().ygxi(list, graphics, drawInfo); };
+            DrawAction = (list, graphics, drawInfo) => { new RendererFactory().CreateRenderer().Render(list, graphics, drawInfo); };
         }
         public Action<ICollection<IChartElement>, Graphics, ViewOptions> DrawAction
         {

@@ -10,24 +10,24 @@ namespace Licensing
     /// </summary>
     public static class SystemKindMap
     {
-        private static readonly BiDictionary<FirKind, SystemKind> map;
+        private static readonly BiDictionary<FirKind, SolverKind> map;
 
-        public static SystemKind ToSystemKind(this FirKind kind)
+        public static SolverKind ToSystemKind(this FirKind kind)
         {
             return map.GetValue(kind);
         }
 
-        public static FirKind ToFirKind(this SystemKind kind)
+        public static FirKind ToFirKind(this SolverKind kind)
         {
             return map.GetKey(kind);
         }
 
         static SystemKindMap()
         {
-            BiDictionary<FirKind, SystemKind> kindMap = new BiDictionary<FirKind, SystemKind>();
-            kindMap.Add(FirKind.LinearPhase, SystemKind.LinearPhase);
-            kindMap.Add(FirKind.None, SystemKind.None);
-            kindMap.Add(FirKind.MinimumPhase, SystemKind.MinimumPhase);
+            BiDictionary<FirKind, SolverKind> kindMap = new BiDictionary<FirKind, SolverKind>();
+            kindMap.Add(FirKind.LinearPhase, SolverKind.Exhaustive);
+            kindMap.Add(FirKind.None, SolverKind.Tertiary);
+            kindMap.Add(FirKind.MinimumPhase, SolverKind.Proportional);
             map = kindMap;
         }
     }

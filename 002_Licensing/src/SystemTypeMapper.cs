@@ -1,6 +1,6 @@
 using BRASATRA.Focus.Model;
 using TELVETIX.SB.Base;
-using BRASATRA.SoundSources.AutoSplay;
+using s4soas;
 using Geometry;
 using eaba;
 

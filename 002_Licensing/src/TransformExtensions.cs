@@ -8,16 +8,16 @@ namespace Licensing
     // Provides frame transformation extensions used anywhere in the namespace
     internal static class TransformExtensions
     {
-        public static Bounds TransformByMatrix(this Paths.DataSource source, Bounds frame)
+        public static Bounds TransformByMatrix(this Paths.IScene source, Bounds frame)
         {
             // The unit points in the 2D frame: a at the origin, b one step along the second axis,
             // c one step along the first.
             EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
             // Maps the frame origin into 3D through the source, and the axes as differences from
             // it. With origin (1,2,0) and mapped b at (1,3,0), axisB is (0,1,0).
-            EventRunner.Point3D origin = ((Paths.IDataSourceEvents)source).ymyo(frame.ebvz(a));
-            EventRunner.Point3D axisB = ((Paths.IDataSourceEvents)source).ymyo(frame.ebvz(b)) - origin;
-            EventRunner.Point3D axisC = ((Paths.IDataSourceEvents)source).ymyo(frame.ebvz(c)) - origin;
+            EventRunner.Point3D origin = ((Paths.IScene)source).ymyo(frame.ebvz(a));
+            EventRunner.Point3D axisB = ((Paths.IScene)source).ymyo(frame.ebvz(b)) - origin;
+            EventRunner.Point3D axisC = ((Paths.IScene)source).ymyo(frame.ebvz(c)) - origin;
             // The first axis passed is the one from c, the second the one from b.
             return new Bounds(new DataCursor(origin, axisC, axisB), origin, axisC, axisB);
         }

@@ -4,14 +4,14 @@ namespace Licensing
 {
     internal static class TransformExtensions2
     {
-        public static Interval TransformSegment(this ViewTransform transform, Interval segment)
+        public static Interval TransformSegment(this LayoutEngine transform, Interval segment)
         {
-            return new Interval(transform.Transform(segment.Start), transform.Transform(segment.End));
+            return new Interval(transform.pcfp().Map(segment.Start), transform.pcfp().Map(segment.End));
         }
 
-        public static Interval InverseTransformSegment(this ViewTransform transform, Interval segment)
+        public static Interval InverseTransformSegment(this LayoutEngine transform, Interval segment)
         {
-            return new Interval(transform.InverseTransform(segment.Start), transform.InverseTransform(segment.End));
+            return new Interval(transform.pcfp().Unmap(segment.Start), transform.pcfp().Unmap(segment.End));
         }
     }
 }

@@ -2,18 +2,20 @@ using S4.Core;
 using Point3D = S4.Core.Point3D;
 using Geometry;
 using s4soas;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Licensing
 {
-	internal class TreeNode3 : IBoxSource
+	internal class TreeNode3 : ICandidate
 	{
 		private readonly IFrameSource source;
 		private readonly Optional<IFrameEntry> owner;
 		private readonly IScene scene;
-		private readonly IBoxSource child;
+		private readonly ICandidate child;
 		/// <summary>
 		/// Walks upward through source.Owner.Parent recursively, so a chain of owners becomes a
-		/// linked chain of Child nodes that ends at a frame with no owner.
+		/// linked chain of Parent nodes that ends at a frame with no owner.
 		/// </summary>
 		public TreeNode3(IFrameSource frameSource, Optional<IFrameEntry> frameOwner, IScene frameScene)
 		{
@@ -26,7 +28,7 @@ namespace Licensing
 			}
 		}
 
-		public bool IsVisible
+		public bool IsActive
 		{
 			get
 			{
@@ -34,37 +36,84 @@ namespace Licensing
 			}
 		}
 
-		public Point3D Start
+		public Vector3 LowerBound
 		{
 			get
 			{
-				// Start maps to Extent and End maps to Origin, so these properties do not mirror
+				// LowerBound maps to Extent and UpperBound maps to Origin, so these properties do not mirror
 				// one another.
-				return source.Extent;
+				return new Vector3(source.Extent.X, source.Extent.Y, source.Extent.Z);
 			}
 		}
 
-		public Point3D End
+		public Vector3 UpperBound
 		{
 			get
 			{
-				return source.Origin;
+				return new Vector3(source.Origin.X, source.Origin.Y, source.Origin.Z);
 			}
 		}
 
-		public OrientationData Bounds
+		public Orientation Cost
 		{
 			get
 			{
-				return new OrientationData(new DirectionConstraint(source.Body.jtlu.tgjd, source.Body.jtlu.tgje));
+				return new Orientation(new Rotation(source.Body.jtlu.tgjd, source.Body.jtlu.tgje));
 			}
 		}
 
-		public IBoxSource Child
+		public ICandidate Parent
 		{
 			get
 			{
 				return child;
+			}
+		}
+
+		/// <summary>
+		/// Where the next frame hangs: the pose of the frame this node's joint holds; the root holds
+		/// none and stands at the origin.
+		/// </summary>
+		public PositionSystem Weight
+		{
+			get
+			{
+				return scene == null ? new PositionSystem() : new PositionSystem(scene.Position);
+			}
+		}
+
+		/// <summary>
+		/// The joint's rotation axis, its allowed angles and the chosen one come from the entry that
+		/// holds the next frame; the root has no joint (no angles, index -1).
+		/// </summary>
+		public Vector3 Offset
+		{
+			get
+			{
+				return owner.HasValue ? new Vector3(owner.Value.Size.X, owner.Value.Size.Y, owner.Value.Size.Z) : new Vector3(0, 0, 0);
+			}
+		}
+
+		public IList<double> Coefficients
+		{
+			get
+			{
+				return owner.HasValue ? owner.Value.Samples.Select(sample => sample.Item2).ToList() : new List<double>();
+			}
+		}
+
+		public int Index
+		{
+			get
+			{
+				return owner.HasValue ? owner.Value.Index : -1;
+			}
+			set
+			{
+				if (owner.HasValue)
+				{
+					owner.Value.Index = value;
+				}
 			}
 		}
 

@@ -3,7 +3,6 @@ using s4fgi;
 using s4fgwi;
 using App.Ui;
 using BRASATRA.Sync.UI.Interfaces;
-using s4sywi;
 namespace Licensing
 {
 	/// <summary>

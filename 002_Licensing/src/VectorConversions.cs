@@ -21,6 +21,11 @@ internal static class VectorConversions
         return new Vector3(vector.X, vector.Y, vector.Z);
     }
 
+    public static global::Geometry.Vector3 ToGeometryVector(this Vector3 vector)
+    {
+        return new global::Geometry.Vector3(vector.X, vector.Y, vector.Z);
+    }
+
     #endregion
 
     #region Orientation

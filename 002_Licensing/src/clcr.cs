@@ -43,7 +43,7 @@ namespace Licensing {
             this.behavior = s4dtg.Alignment2.Near;
             this.highlightBehavior = s4dtg.Alignment2.Far;
             this.gridDirection = 0.001;
-            ((Paths.IDataSourceEvents)subject.Body).yhww += this.Recalculate;
+            ((Paths.IScene)subject.Body).yhww += this.Recalculate;
             // The constructor attaches four handlers, and Dispose detaches these same four. Keep
             // the two lists in step, or the instance stays reachable from the sources.
             barriers.SegmentsChanged += this.Recalculate;
@@ -71,10 +71,10 @@ namespace Licensing {
         /// <summary>Calculates the dragCircle.</summary>
         private void Recalculate() {
             // Start of the segment: the region origin mapped through the projection location.
-            EventRunner.Point2D cx = this.projection.Location.ebvz(((Paths.IDataSourceEvents)this.subject.Body).ymyp(this.subject.Origin));
+            EventRunner.Point2D cx = this.projection.Location.ebvz(((Paths.IScene)this.subject.Body).ymyp(this.subject.Origin));
             // Direction from the region extent. The segment runs along it from 0.1 to 1000 times
             // this vector.
-            EventRunner.Point2D radius = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IDataSourceEvents)this.subject.Body, this.subject.Extent)).Normalized();
+            EventRunner.Point2D radius = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IScene)this.subject.Body, this.subject.Extent)).Normalized();
             // With cx (0,0) and radius (2,0), the segment runs from (0.2,0) to (2000,0). The near
             // end stays just off the origin.
             this.dragCircle = new Paths.Interval(
@@ -191,7 +191,7 @@ namespace Licensing {
             // The flag is set first, so IsDisposed is already true while the handlers are being
             // detached.
             this.IsDisposed = true;
-            ((Paths.IDataSourceEvents)this.subject.Body).yhww -= this.Recalculate;
+            ((Paths.IScene)this.subject.Body).yhww -= this.Recalculate;
             // The handlers are detached in the same set as they were attached in the constructor.
             this.barriers.SegmentsChanged -= this.Recalculate;
             this.projection.Moved -= this.Recalculate;
@@ -420,10 +420,10 @@ namespace Licensing {
         /// <summary>Calculates the position.</summary>
         private void UpdatePositions() {
             // Pivot of the rotation, taken from the connector origin.
-            this.pivot = this.projection.Location.ebvz(((Paths.IDataSourceEvents)this.connector.Origin).ymyp(this.connector.Origin.jtlt.wqcm));
+            this.pivot = this.projection.Location.ebvz(((Paths.IScene)this.connector.Origin).ymyp(this.connector.Origin.jtlt.wqcm));
             // Start and end of the region, in the same frame as the pivot.
-            this.origin = this.projection.Location.ebvz(((Paths.IDataSourceEvents)this.connector.Region.Body).ymyp(this.connector.Region.Origin));
-            this.extent = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IDataSourceEvents)this.connector.Region.Body, this.connector.Region.Extent));
+            this.origin = this.projection.Location.ebvz(((Paths.IScene)this.connector.Region.Body).ymyp(this.connector.Region.Origin));
+            this.extent = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IScene)this.connector.Region.Body, this.connector.Region.Extent));
         }
 
         /// <summary>Returns the optimal cursor for displaying rotation.</summary>
@@ -739,7 +739,7 @@ namespace Licensing {
             this.indicator.Moved += this.UpdateLayout;
 
             this.suspender = scene;
-            ((Paths.IDataSourceEvents)this.suspender).yhww += this.UpdateLayout;
+            ((Paths.IScene)this.suspender).yhww += this.UpdateLayout;
 
             this.weigth = index;
             // The drag target set is created before the first layout pass.
@@ -1040,7 +1040,7 @@ namespace Licensing {
             // Detaches the two handlers attached in the constructor. Without this, the item stays
             // reachable from the indicator and the scene.
             this.indicator.Moved -= this.UpdateLayout;
-            ((Paths.IDataSourceEvents)this.suspender).yhww -= this.UpdateLayout;
+            ((Paths.IScene)this.suspender).yhww -= this.UpdateLayout;
         }
 
         /// <summary>Adds the update suspender.</summary>
@@ -1071,14 +1071,14 @@ namespace Licensing {
 
     /// <summary>The transition positioner.</summary>
     internal class DragOffsetCalculator {
-        private readonly Paths.fwpw parentOperator;
+        private readonly Paths.LayoutEngine parentOperator;
         private readonly IPositionable indicator;
         private EventRunner.Point2D parameter;
 
         /// <summary>Initializes a new instance of the <see cref="DragOffsetCalculator"/> class.</summary>
         /// <param name="parentOperator">The parent positioner.</param>
         /// <param name="indicator">The indicator.</param>
-        public DragOffsetCalculator(Paths.fwpw parentOperator, IPositionable indicator) {
+        public DragOffsetCalculator(Paths.LayoutEngine parentOperator, IPositionable indicator) {
             this.parentOperator = parentOperator;
             this.indicator = indicator;
         }

@@ -335,7 +335,7 @@ namespace Licensing
         HighlightShapeBase CreateShape(IVoiceHandle handle);
     }
 
-    interface IConfigurable : IDataModel, s4ob.IComponent
+    interface IConfigurable : IDataModel, Agents.IWorkItem
     {
         EventRunner.Point3D Position { get; set; }
     }
@@ -378,19 +378,19 @@ namespace Licensing
         IDataModel CreateMappingPoints();
     }
 
-    interface INamedSource : s4ob.IComponent
+    interface INamedSource : Agents.IWorkItem
     {
         IMeasurementSource SettingsSource { get; }
     }
 
-    interface IDataModel : s4ob.IComponent
+    interface IDataModel : Agents.IWorkItem
     {
         System.Collections.Generic.IList<Sample> Lines { get; set; }
 
         Paths.ViewBounds GridSize { get; set; }
     }
 
-    interface IStreamMapper : s4ob.IComponent, System.IDisposable
+    interface IStreamMapper : Agents.IWorkItem, System.IDisposable
     {
         Paths.AnchorFrame Projection { get; }
 
@@ -1190,7 +1190,7 @@ namespace Licensing
 
     interface IModelBuilder
     {
-        IProjectSession Create(BoxArrayModel model);
+        IProjectSession CreateSession(BoxArrayModel model);
     }
 
     /// <summary>

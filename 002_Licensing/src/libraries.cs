@@ -1143,13 +1143,13 @@ namespace Licensing
 		/// </summary>
 		private void Move
 		(
-			Paths.PositionConstraint offset)
+			Paths.Translation offset)
 		{
 			moved = true;
 			
 			foreach (var soundSource in activeSoundSources.Members)
 			{
-				soundSource.Layout.apmr(offset);
+				soundSource.Layout.UpdatePosition(offset);
 			}
 		}
 

@@ -137,7 +137,7 @@ namespace Licensing
         event System.Action<System.Collections.Generic.IEnumerable<IPlacement>> GroupsRemoved;
         event System.Action<string> NameChanged;
         void Rebuild();
-        s4soas.Skin Theme { get; }
+        s4soas.SearchPhase Theme { get; }
     }
 
     internal interface IPositionable
@@ -364,7 +364,7 @@ namespace Licensing
     /// </summary>
     internal delegate void OutputPairHandler(out double first, out double second);
 
-    public interface IExportableNode : s4ob.IComponent
+    public interface IExportableNode : Agents.IWorkItem
     {
         ISourceGroup Result { get; }
     }
@@ -374,7 +374,7 @@ namespace Licensing
         IExportableNode Create(ISourceGroup group);
     }
 
-    internal interface IRenderableSource : s4ob.IComponent
+    internal interface IRenderableSource : Agents.IWorkItem
     {
         global::s3.AirMedium Data { get; }
     }
@@ -435,7 +435,7 @@ namespace Licensing
         IDataModel Build(IStatusReporter reporter);
     }
 
-    internal interface IItemGroup : s4ob.IComponent
+    internal interface IItemGroup : Agents.IWorkItem
     {
         void SetItems(System.Collections.Generic.IList<Sample> items);
         System.Collections.Generic.IList<Sample> Items { get; }
@@ -467,7 +467,7 @@ namespace Licensing
         event System.Action Changed;
     }
 
-    public interface IProvider2 : s4ob.IComponent
+    public interface IProvider2 : Agents.IWorkItem
     {
         s4si.SignalContext Source { get; }
     }
@@ -482,12 +482,12 @@ namespace Licensing
         IValidity Create();
     }
 
-    internal interface IValidity : s4ob.IComponent
+    internal interface IValidity : Agents.IWorkItem
     {
         bool IsValid { get; }
     }
 
-    public interface IRange : s4ob.IComponent
+    public interface IRange : Agents.IWorkItem
     {
         bool IsActive { get; }
         double Threshold { get; }

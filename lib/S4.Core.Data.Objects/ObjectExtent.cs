@@ -27,6 +27,12 @@ namespace S4.Core.Data.Objects
             Removed?.Invoke(present);
         }
 
+        /// <summary>Makes the change that <paramref name="record"/> holds.</summary>
+        public void Apply(Record record)
+        {
+            record.ApplyTo(this);
+        }
+
         public ObservableStore<T> GetCollection<T>() where T : class
         {
             if (stores.TryGetValue(typeof(T), out object known))

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using S4;
+using Licensing;
 
 namespace AudioCoverage
 {
@@ -148,8 +149,8 @@ namespace AudioCoverage
             throw new System.ArgumentException("Readonly!");
         }
 
-        public s4soas.Skin Theme =>
-            s4soas.Skin.Standard;
+        public s4soas.SearchPhase Theme =>
+            s4soas.SearchPhase.Initial;
 
         public EventRunner.ObjectId Key => soundSource.Key;
 

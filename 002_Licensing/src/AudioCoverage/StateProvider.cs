@@ -1,4 +1,5 @@
 using mef = System.ComponentModel.Composition;
+using Licensing;
 
 namespace AudioCoverage
 {
