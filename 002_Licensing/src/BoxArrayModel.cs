@@ -224,11 +224,6 @@ namespace Licensing
             return GllProject.ooyl().Select(boxes => boxes.Count).ToList();
         }
 
-        public override void ApplyStyle(GlobalNetwork network)
-        {
-            throw new NotSupportedException();
-        }
-
         public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
@@ -350,28 +345,6 @@ namespace Licensing
         }
 
         public override s4ob.ObjectExtent Extent => gllProject.uqki;
-
-        public override void Reset()
-        {
-        }
-
-        public override void Activate()
-        {
-            renderer?.Show();
-        }
-
-        public override void Deactivate()
-        {
-            renderer?.Hide();
-        }
-
-        /// <summary>
-        /// A box array keeps no undo checkpoints of its own (only plugin instances do), so there is
-        /// nothing to commit.
-        /// </summary>
-        public override void Commit()
-        {
-        }
 
         private static s4sogll.Channel LoadProject(PlainSystemItem item)
         {

@@ -9,7 +9,7 @@ using Geometry;
 using S4.Core.Data.Objects;
 using s4sogll;
 using FileDialogs;
-using s4fap;
+using MouseHandlesAdapter = RemotingProxies.MouseHandlesConfigProxy;
 using S4.SignalNetwork.Objects.Interfaces;
 using s4sisigui;
 using BRASATRA.Focus.Model;
@@ -1122,16 +1122,6 @@ namespace Licensing {
                 selectionHolder.Clear();
             }
             selectedElement=foundArrEl;
-        }
-        public override void Activate() {
-            if(renderer!=null) {
-                renderer.Show();
-            }
-        }
-        public override void Deactivate() {
-            if(renderer!=null) {
-                renderer.Hide();
-            }
         }
         public override object Snapshot() {
             switch(Owner.SystemType) {

@@ -11,8 +11,8 @@ namespace Licensing
     {
         private readonly s4si.TransferFunction beamData;
         private readonly IEnvelopeParams parameters;
-        private TransferFunction spectrum;
-        private TransferFunction transferFunction;
+        private FrequencyResponse2 spectrum;
+        private SignalData transferFunction;
         private double[] coefficients;
         private FirDesigner(s4si.TransferFunction beamData, IEnvelopeParams parameters)
         {
@@ -44,29 +44,30 @@ namespace Licensing
 
         private void CreateBandLimitedSpectrum()
         {
-            var relativeComplexSpectrum = BandSpacing.ToBandSpec(beamData.Frequencies as s4si.IFrequencyAxis);
+            var relativeComplexSpectrum = BandSpacing.ToBandSpec(beamData.Context);
 
             // An 8th-order Butterworth low-pass at 18000 Hz tapers the response before FIR design,
             // so content near the top of the band does not dominate the filter.
-            new FilterSpecification(
-                    FilterType.LowPass, FilterCharacteristic.Butterworth, 8, 1.0, 0.0, FilterResponseType.Magnitude, 18000.0)
-                .Evaluate(relativeComplexSpectrum.GetFrequencies(), out ResponsePoint[] lowPassResponse);
+            new FilterDesign(
+                    FilterType.LowPass, FilterShape.Butterworth, 8, 1.0, 0.0, FilterAlignment.Minus3dB, 18000.0)
+                .ComputeFilter(relativeComplexSpectrum.GetCenterFrequencies(), out s3.Complex[] lowPassResponse);
 
-            spectrum = new TransferFunction(relativeComplexSpectrum);
+            spectrum = new SignalTransform(FilterSpec.PhaseMode.Shift, new Waveform.SampleFormat(Waveform.SampleType.Double),
+                new Waveform.SampleFormat(Waveform.SampleType.Double), relativeComplexSpectrum);
 
-            var re = new double[beamData.ValueCount];
-            var im = new double[beamData.ValueCount];
+            var re = new double[beamData.Length];
+            var im = new double[beamData.Length];
 
-            // Assumes the low-pass response has at least beamData.ValueCount points, one per
+            // Assumes the low-pass response has at least beamData.Length points, one per
             // measured frequency.
-            for (int i = 0; i < beamData.ValueCount; i++)
+            for (int i = 0; i < beamData.Length; i++)
             {
-                re[i] = beamData.Values[i].Real * lowPassResponse[i].Magnitude;
-                im[i] = beamData.Values[i].Imaginary * lowPassResponse[i].Magnitude;
+                re[i] = beamData[i].Real * lowPassResponse[i].Magnitude;
+                im[i] = beamData[i].Imaginary * lowPassResponse[i].Magnitude;
             }
 
             spectrum
-                .Assign(
+                .AssignCartesian(
                     relativeComplexSpectrum,
                     re, im, 0.0);
         }
@@ -79,9 +80,9 @@ namespace Licensing
                     spectrum,
                     false,
                     parameters.Steps,
-                    parameters.Shape.SampleRate,
+                    parameters.Shape.SampleRate.sjqz,
                     out transferFunction,
-                    out TimeFunction timeFunction) == DesignResult.Failed)
+                    out SignalData timeFunction) == DesignResult.Failed)
             {
                 throw new Exception("FIR Creation failed.");
             }
@@ -93,7 +94,7 @@ namespace Licensing
         private void ApplyGain()
         {
             transferFunction
-                .GetData(
+                .Extract(
                     out var first,
                     out var second,
                     out bool option);
@@ -101,25 +102,26 @@ namespace Licensing
             first[0] = first[0] * parameters.Attack;
             second[0] = second[0] * parameters.Attack;
 
+            // 015 marks a spectrum SignalDomain.Time (what InverseTransform takes).
             transferFunction
-                .SetData(
-                    TransferFunction.DataFormat.RealImaginary,
+                .Assign(
+                    SignalData.SignalDomain.Time,
                     true,
                     first,
                     second,
                     option,
-                    parameters.Shape.SampleRate);
+                    parameters.Shape.SampleRate.sjqz);
         }
 
         private void ExtractImpulseResponse()
         {
-            if (FirDesignTools.ConvertToImpulseResponse(ref transferFunction, out TimeFunction timeFunction) == DesignResult.Failed)
+            if (FirDesignTools.ConvertToImpulseResponse(ref transferFunction, out SignalData timeFunction) == DesignResult.Failed)
             {
                 throw new Exception("Failed to convert TF to IR");
             }
 
             transferFunction
-                .GetData(
+                .Extract(
                     out var first,
                     out var second,
                     out bool _);

@@ -303,16 +303,6 @@ namespace Licensing
             get { return block; }
         }
 
-        public override void Activate()
-        {
-            renderer?.Show();
-        }
-
-        public override void Deactivate()
-        {
-            renderer?.Hide();
-        }
-
         public virtual void Rename(string name)
         {
             SystemView view = Owner as SystemView;
@@ -1004,10 +994,6 @@ namespace Licensing
         public override ObjectExtent Extent
         {
             get { return source.Records; }
-        }
-
-        public override void Commit()
-        {
         }
 
         protected virtual void LoadBase(Persistence2.IValueStore store, string prefix)

@@ -432,10 +432,6 @@ namespace Licensing
 
         public override s4ob.ObjectExtent Extent { get { return source.Parameters; } }
 
-        public override void Commit()
-        {
-        }
-
         public bool Modified
         {
             get;

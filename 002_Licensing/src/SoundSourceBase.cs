@@ -43,6 +43,9 @@ namespace Licensing
         /// <summary>The source's scope in the project network (its delays, Route).</summary>
         protected IScope viewer;
 
+        /// <summary>The source's settings as its network shapes them (Canvas), followed while the source is shown.</summary>
+        protected SourceRenderer renderer;
+
         /// <summary>Guards the cached paths and the network against the calculation threads.</summary>
         protected readonly ReaderWriterLockSlim sourceLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
@@ -265,7 +268,10 @@ namespace Licensing
 
         public virtual int Count => Parent.InputPorts.Count;
 
-        public abstract void Reset();
+        /// <summary>Puts the source's elements back on their own configuration; a source without selectable configurations has none to put back.</summary>
+        public virtual void Reset()
+        {
+        }
 
         /// <summary>
         /// The side view paths of the source's own, before a subclass adds its elements and turns
@@ -311,8 +317,18 @@ namespace Licensing
         public abstract List<GraphicsPath> BuildOutline(double scale, double offset);
         public abstract List<GraphicsPath> BuildFill(double scale, double offset);
         public abstract object Snapshot();
-        public abstract void Activate();
-        public abstract void Deactivate();
+
+        /// <summary>Shows the source: its renderer follows its settings and network again.</summary>
+        public virtual void Activate()
+        {
+            renderer?.Show();
+        }
+
+        /// <summary>Hides the source: its renderer stops following, keeping its last values.</summary>
+        public virtual void Deactivate()
+        {
+            renderer?.Hide();
+        }
 
         /// <summary>
         /// Takes over the settings every source shares from item (its height limits) and checks
@@ -329,7 +345,12 @@ namespace Licensing
             return true;
         }
         public abstract void MoveTo(PointF location);
-        public abstract void ApplyStyle(GlobalNetwork network);
+
+        /// <summary>Exports the source's settings into network; only sources with a style to export override it.</summary>
+        public virtual void ApplyStyle(GlobalNetwork network)
+        {
+            throw new NotSupportedException();
+        }
 
         /// <summary>True where the point lies inside one of the source's top view outlines.</summary>
         public virtual bool HitTest(PointF point)
@@ -381,7 +402,11 @@ namespace Licensing
             OnMoved(args);
             SetSegments(args.position);
         }
-        public abstract void Commit();
+
+        /// <summary>Records an undo checkpoint of the source's project; a source that keeps none of its own has nothing to commit.</summary>
+        public virtual void Commit()
+        {
+        }
         public abstract IEnumerable<EventRunner.Point3D> GetKeys();
 
         /// <summary>
@@ -494,6 +519,12 @@ namespace Licensing
             return new GeometryBatch(spectra, delays, true);
         }
 
+        /// <summary>Builds the renderer from the source's network and settings; both must be set before.</summary>
+        protected void Initialize()
+        {
+            renderer = new SourceRenderer(soundProject, settings);
+        }
+
         /// <summary>
         /// Makes the source's network on the frequency grid template, once (under the lock), and
         /// tells the listeners of the new network.
@@ -552,6 +583,7 @@ namespace Licensing
         public virtual void Dispose()
         {
             Disposed?.Invoke();
+            renderer?.Hide();
             editor?.Dispose();
             viewer?.Dispose();
         }

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using BRASATRA.ObjectModel.Interfaces;
+using ProcessorArrays;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Runs a sound source's settings through the nodes of its own network (input matrix, filters,
+    /// matrix, delays, gains, output filters, in that order): Canvas holds what comes out, computed
+    /// again whenever the settings or a node change, while the source is shown.
+    /// </summary>
+    internal class SourceRenderer
+    {
+        private readonly ISoundProject project;
+
+        private readonly SignalBuffer settings;
+
+        private readonly List<ProcessorSink> sinks = new List<ProcessorSink>();
+
+        public SourceRenderer(ISoundProject project, SignalBuffer settings)
+        {
+            this.project = project;
+            this.settings = settings;
+            Canvas = new SignalBuffer(settings.Values.Count, true, settings.Values[0].Context);
+            Show();
+        }
+
+        public SignalBuffer Canvas { get; }
+
+        /// <summary>Follows the settings and the network again; nothing changes while shown.</summary>
+        public void Show()
+        {
+            if (sinks.Count > 0)
+            {
+                return;
+            }
+            IList<IChangeNotifier> nodes = project.Selected;
+            SignalBuffer input = settings;
+            for (int i = 0; i < nodes.Count; i++)
+            {
+                SignalBuffer output = i == nodes.Count - 1 ? Canvas : new SignalBuffer(0, true, settings.Values[0].Context);
+                sinks.Add(new ProcessorSink(new ProcessorConnector(nodes[i], DataObjectType.AsyncStream), input, output));
+                input = output;
+            }
+        }
+
+        /// <summary>Stops following the settings and the network; Canvas keeps its last values.</summary>
+        public void Hide()
+        {
+            foreach (ProcessorSink sink in sinks)
+            {
+                sink.Stop();
+            }
+            sinks.Clear();
+        }
+    }
+}
