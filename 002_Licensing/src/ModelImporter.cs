@@ -55,15 +55,15 @@ namespace Licensing
 				ShowImportError("Import failed: " + readResult.Message);
 				return Optional<Preset>.None();
 			}
-			frameName = configuration.GetFrameName();
+			frameName = configuration.GetTypeKey();
 			// With no maximum entry for the frame the limit is int.MaxValue, so any count passes.
-			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MaxBoxes, int.MaxValue) < configuration.Boxes.Count)
+			if (GetBoxLimit(license.Limits, frameName, ElementEntry.LimitKind.MaxBoxes, int.MaxValue) < configuration.Elements.Count)
 			{
 				ShowImportError("Import failed: Limit exceeded (too many boxes for the selected frame).");
 				return Optional<Preset>.None();
 			}
 			// With no minimum entry the limit is 0, so any count passes.
-			if (GetBoxLimit(license.Definition.Limits, frameName, ElementEntry.LimitKind.MinBoxes, 0) > configuration.Boxes.Count)
+			if (GetBoxLimit(license.Limits, frameName, ElementEntry.LimitKind.MinBoxes, 0) > configuration.Elements.Count)
 			{
 				ShowImportError("Import failed: Limit exceeded (too few boxes for the selected frame).");
 				return Optional<Preset>.None();

@@ -22,6 +22,7 @@ namespace eaba
     ///   Plugin=file name;base64 bytes (a plug-in file the system carries),
     ///   Licence=level,... (the licence levels the system holds; no Licence line, no licence data),
     ///   Component=name;version;level,... (a licensed component).
+    ///   Limit=frame key;MaxBoxes or MinBoxes;count (the most or fewest boxes the frame may carry; none, no limit).
     /// The licence flag is the vendor library's verdict on a signed file. This plain layout carries no such verdict and
     /// nothing here can give one, so no definition read here is authorized (IsAuthorized is always false) and the
     /// program's licence checks refuse it, as they refuse an unauthorized file.
@@ -30,13 +31,14 @@ namespace eaba
     /// </summary>
     public class License : GeneralSystem
     {
-        private License(GeneralSystem header, string name, string group, string category, SystemContent content, LicenseData licenseData, bool isAuthorized)
+        private License(GeneralSystem header, string name, string group, string category, SystemContent content, ElementEntryList limits, LicenseData licenseData, bool isAuthorized)
             : base(header)
         {
             Name = name;
             Group = group;
             Category = category;
             Content = content;
+            Limits = limits;
             LicenseData = licenseData;
             IsAuthorized = isAuthorized;
         }
@@ -48,6 +50,8 @@ namespace eaba
         public string Category { get; }
 
         public SystemContent Content { get; }
+
+        public ElementEntryList Limits { get; }
 
         /// <summary>
         /// The file of this system, as the document's layout writes it; a project built from the system reads it.
@@ -82,6 +86,8 @@ namespace eaba
             var frames = document.GetValues("Frame").Select(line => Fields(line, 2)).Select(frame => new ItemEntry(frame[0], frame[1], Items(frame, 2).ToList()));
             var content = new SystemContent(new ReadOnlyItemList<ItemEntry>(frames), new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList());
 
+            var limits = new ElementEntryList(document.GetValues("Limit").Select(line => Fields(line, 3)).Select(ReadLimit));
+
             LicenseData licenseData = null;
             IList<string> levels = document.GetValues("Licence");
             if (levels.Count > 0)
@@ -91,7 +97,7 @@ namespace eaba
                 licenseData = new LicenseData(levels.SelectMany(line => line.Split(',')).Select(ReadLevel).ToList(), new ReadOnlyItemList<LicensedComponent>(components));
             }
 
-            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, licenseData, false)
+            return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, limits, licenseData, false)
             {
                 Data = document.ToArray()
             };
@@ -149,6 +155,14 @@ namespace eaba
             if (fields.Length > 2 && !double.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out gain))
                 throw new InvalidDataException("Not a gain: " + part);
             return new LibraryPart(fields[0], fields.Length > 1 ? fields[1] : fields[0], new s3.MixerChannel { Gain = gain });
+        }
+
+        private static ElementEntry ReadLimit(string[] fields)
+        {
+            if (!Enum.TryParse(fields[1], true, out ElementEntry.LimitKind kind) || !Enum.IsDefined(typeof(ElementEntry.LimitKind), kind)
+                || !int.TryParse(fields[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out int count))
+                throw new InvalidDataException("Not a box limit: " + string.Join(";", fields));
+            return new ElementEntry(fields[0], kind, count);
         }
 
         private static LicenseFlags.LicenseLevel ReadLevel(string level)
