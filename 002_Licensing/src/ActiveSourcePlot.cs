@@ -38,7 +38,7 @@ namespace Licensing
 		private const double SegmentAngle = Turns * System.Math.PI / SegmentCount;
 
 		private const double LineWidth = 0.001;
-		private static readonly FillMode Fill = FillMode.Solid;
+		private static readonly FillMode Fill = FillMode.sold;
 		private static readonly LineEnd Ends = LineEnd.Round;
 
 		/// <summary>

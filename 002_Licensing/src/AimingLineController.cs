@@ -2,6 +2,7 @@ namespace Licensing
 {
     using System;
     using S4.Core;
+    using Point3D = S4.Core.Point3D;
     using global::Geometry;
 
     /// <summary>
@@ -69,8 +70,8 @@ namespace Licensing
             // The length of the vector from Primary to Secondary becomes the x size of the view
             // bounds, and the current scale factor becomes its y size.
             double a = (this.presetSource.Secondary - this.presetSource.Primary).qlvl();
-            this.viewBounds.xcsd = new Point2D(a,
-                this.scalable.Factor);
+            this.viewBounds.Set(this.viewBounds.Min, new Point2D(a,
+                this.scalable.Factor));
         }
         private void UpdateOrientation()
         {

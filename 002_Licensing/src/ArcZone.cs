@@ -138,27 +138,27 @@ namespace Licensing
         /// </summary>
         protected override double BaseX
         {
-            get => CenterX + Scale / 2 * Orientation.Cos;
-            set => CenterX = value - Scale / 2 * Orientation.Cos;
+            get => PositionX + Scale / 2 * Orientation.Cosine;
+            set => PositionX = value - Scale / 2 * Orientation.Cosine;
         }
 
         protected override double BaseY
         {
-            get => Anchor2 + Scale / 2 * Orientation.Sin;
-            set => Anchor2 = value - Scale / 2 * Orientation.Sin;
+            get => PositionY + Scale / 2 * Orientation.Sine;
+            set => PositionY = value - Scale / 2 * Orientation.Sine;
         }
 
         /// <summary>Gets or sets the x value of the end of side A.</summary>
         /// <return>A double floating-point number.</return>
         public virtual double StartPointX
         {
-            get => CenterX + Scale * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
+            get => PositionX + Scale * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
             set
             {
                 // Setting a corner point translates the whole zone by the difference. Depth, sweep
                 // and orientation are kept, so the getter returns exactly the value that was set.
                 double valueDiff = value - StartPointX;
-                CenterX += valueDiff;
+                PositionX += valueDiff;
             }
         }
 
@@ -166,11 +166,11 @@ namespace Licensing
         /// <return>A double floating-point number.</return>
         public virtual double StartPointY
         {
-            get => Anchor2 + Scale * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
+            get => PositionY + Scale * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
             set
             {
                 double valueDiff = value - StartPointY;
-                Anchor2 += valueDiff;
+                PositionY += valueDiff;
             }
         }
 
@@ -178,11 +178,11 @@ namespace Licensing
         /// <return>A double floating-point number.</return>
         public virtual double EndPointX
         {
-            get => CenterX + Scale * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
+            get => PositionX + Scale * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
             set
             {
                 double valueDiff = value - EndPointX;
-                CenterX += valueDiff;
+                PositionX += valueDiff;
             }
         }
 
@@ -190,11 +190,11 @@ namespace Licensing
         /// <return>A double floating-point number.</return>
         public virtual double EndPointY
         {
-            get => Anchor2 + Scale * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
+            get => PositionY + Scale * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
             set
             {
                 double valueDiff = value - EndPointY;
-                Anchor2 += valueDiff;
+                PositionY += valueDiff;
             }
         }
 
@@ -202,11 +202,11 @@ namespace Licensing
         /// <return>A double floating-point number.</return>
         public virtual double OrientationHandleX
         {
-            get => CenterX + Scale * Orientation.Cos;
+            get => PositionX + Scale * Orientation.Cosine;
             set
             {
                 double valueDiff = value - OrientationHandleX;
-                CenterX += valueDiff;
+                PositionX += valueDiff;
             }
         }
 
@@ -214,11 +214,11 @@ namespace Licensing
         /// <return>A double floating-point number.</return>
         public virtual double OrientationHandleY
         {
-            get => Anchor2 + Scale * Orientation.Sin;
+            get => PositionY + Scale * Orientation.Sine;
             set
             {
                 double valueDiff = value - OrientationHandleY;
-                Anchor2 += valueDiff;
+                PositionY += valueDiff;
             }
         }
 
@@ -262,16 +262,16 @@ namespace Licensing
         /// <return>A double floating-point value.</return>
         public override double Width
         {
-            get => CenterX;
-            set => CenterX = value;
+            get => PositionX;
+            set => PositionX = value;
         }
 
         /// <summary>Gets the y value of the start point in a cartesian coordinate system.</summary>
         /// <return>A double floating-point value.</return>
         public override double Height
         {
-            get => Anchor2;
-            set => Anchor2 = value;
+            get => PositionY;
+            set => PositionY = value;
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Licensing
         /// </summary>
         public override double Angle2
         {
-            get => CenterX; set => CenterX = value;
+            get => PositionX; set => PositionX = value;
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace Licensing
         /// </summary>
         public override double Opacity
         {
-            get => Anchor2; set => Anchor2 = value;
+            get => PositionY; set => PositionY = value;
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace Licensing
         /// </summary>
         public override double Margin
         {
-            get => CenterX; set => CenterX = value;
+            get => PositionX; set => PositionX = value;
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace Licensing
         /// </summary>
         public override double Padding
         {
-            get => Anchor2; set => Anchor2 = value;
+            get => PositionY; set => PositionY = value;
         }
 
         /// <summary>Gets x value of the the position of the A-Side handle in a cartesian coordinate system.</summary>
@@ -334,14 +334,14 @@ namespace Licensing
         public override double Width2
         {
             // This is the same point as OrientationHandleX: the middle of the arc at full depth.
-            get => CenterX + Scale * Orientation.Cos;
-            protected set => CenterX += value - Width2;
+            get => PositionX + Scale * Orientation.Cosine;
+            protected set => PositionX += value - Width2;
         }
 
         /// <summary>Gets y value of the the position of the sweepAngle / midpoint handle in a cartesian coordinate system.</summary>
         public override double Height2
         {
-            get => Anchor2 + Scale * Orientation.Sin; protected set => Anchor2 += value - Height2;
+            get => PositionY + Scale * Orientation.Sine; protected set => PositionY += value - Height2;
         }
 
         public virtual Persistence2.Segment StartAnchor => new Persistence2.Segment(OffsetPoint, StartPoint);
@@ -437,9 +437,9 @@ namespace Licensing
         {
             // The angles are cloned so that the saved copy does not share Angle2 instances with
             // this zone.
-            var zone = new ArcZone(BaseX, BaseY, Scale, Orientation.Clone(), SweepAngle.Clone());
+            var zone = new ArcZone(BaseX, BaseY, Scale, Orientation.Copy(), SweepAngle.Copy());
 
-            Geometry.CopyTo(zone);
+            Geometry.Transform2(zone);
 
             return zone;
         }
@@ -451,8 +451,8 @@ namespace Licensing
             properties.SetValue($"{group}.Depth", Scale);
             properties.SetValue($"{group}.SweepAngle", SweepAngle.Degrees);
             properties.SetValue($"{group}.Orientation", Orientation.Degrees);
-            properties.SetValue($"{group}.X", CenterX);
-            properties.SetValue($"{group}.Y", Anchor2);
+            properties.SetValue($"{group}.X", PositionX);
+            properties.SetValue($"{group}.Y", PositionY);
             properties.SetValue($"{group}.Label", Label);
 
             // Add a mapping from the property names onto their described counterparts.
@@ -494,7 +494,7 @@ namespace Licensing
             result.AddLine(OffsetPoint, new System.Drawing.PointF((float)Stroke, (float)Tilt));
             // AddArc takes the circle's bounding square, a start angle and a sweep, all in
             // degrees. The start angle is the side-A direction.
-            result.AddArc((float)(CenterX - base.Scale), (float)(Anchor2 - base.Scale), 2 * (float)base.Scale, 2 * (float)base.Scale,
+            result.AddArc((float)(PositionX - base.Scale), (float)(PositionY - base.Scale), 2 * (float)base.Scale, 2 * (float)base.Scale,
                 (float)Orientation.Degrees - (float)sweepAngle.Degrees / 2, (float)sweepAngle.Degrees);
             result.CloseFigure();
 
@@ -506,15 +506,15 @@ namespace Licensing
         {
             // The arc intersections are collected first, then the crossings with the two straight
             // sides are added.
-            var intersections = global::Licensing.Geometry.CircleLineIntersections(offsetX_p, offsetY_p, orientationOffset_p, CenterX, Anchor2, Scale, new global::Geometry.Angle2(Orientation.Degrees - SweepAngle.Degrees / 2), SweepAngle);
+            var intersections = global::Licensing.Geometry.CircleLineIntersections(offsetX_p, offsetY_p, orientationOffset_p, PositionX, PositionY, Scale, new global::Geometry.Angle2(Orientation.Degrees - SweepAngle.Degrees / 2), SweepAngle);
 
-            var tempA = global::Licensing.Geometry.IntersectSegmentLine(offsetX_p, offsetY_p, orientationOffset_p, CenterX, Anchor2, StartPointX, StartPointY);
+            var tempA = global::Licensing.Geometry.IntersectSegmentLine(offsetX_p, offsetY_p, orientationOffset_p, PositionX, PositionY, StartPointX, StartPointY);
             if (!float.IsNaN(tempA.X) && !float.IsNaN(tempA.Y))
             {
                 intersections.Add(tempA);
             }
 
-            var tempB = global::Licensing.Geometry.IntersectSegmentLine(offsetX_p, offsetY_p, orientationOffset_p, CenterX, Anchor2, EndPointX, EndPointY);
+            var tempB = global::Licensing.Geometry.IntersectSegmentLine(offsetX_p, offsetY_p, orientationOffset_p, PositionX, PositionY, EndPointX, EndPointY);
             if (!float.IsNaN(tempB.X) && !float.IsNaN(tempB.Y))
             {
                 // A side-B crossing within 0.001 of the side-A crossing is treated as the same
@@ -540,7 +540,7 @@ namespace Licensing
             }
 
             // Sort the points.
-            intersections.Sort(AngleCalculator.Compare);
+            intersections.Sort(global::Geometry.GeometryMath.ComparePoints);
 
             // Create GraphicsPaths from intersection point pairs
             for (int indxI = 0; indxI < intersections.Count; indxI += 2)
@@ -606,62 +606,62 @@ namespace Licensing
         {
             // The GetArea members return the x or y coordinate of the zone's corners at the
             // shape's inner or outer distance: side A, side B, or the midline.
-            return CenterX + shape.StartDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
+            return PositionX + shape.StartDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaWidth(IShapeModel shape)
         {
-            return Anchor2 + shape.StartDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
+            return PositionY + shape.StartDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaHeight(IShapeModel shape)
         {
-            return CenterX + shape.StartDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
+            return PositionX + shape.StartDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaRotation(IShapeModel shape)
         {
-            return Anchor2 + shape.StartDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
+            return PositionY + shape.StartDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaOffsetX(IShapeModel shape)
         {
-            return CenterX + shape.EndDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
+            return PositionX + shape.EndDistance * Math.Cos(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaOffsetY(IShapeModel shape)
         {
-            return Anchor2 + shape.EndDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
+            return PositionY + shape.EndDistance * Math.Sin(Orientation.Radians - SweepAngle.Radians / 2);
         }
 
         public override double GetAreaWeight(IShapeModel shape)
         {
-            return CenterX + shape.EndDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
+            return PositionX + shape.EndDistance * Math.Cos(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaDepth(IShapeModel shape)
         {
-            return Anchor2 + shape.EndDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
+            return PositionY + shape.EndDistance * Math.Sin(Orientation.Radians + SweepAngle.Radians / 2);
         }
 
         public override double GetAreaMargin(IShapeModel shape)
         {
-            return CenterX + shape.StartDistance * Orientation.Cos;
+            return PositionX + shape.StartDistance * Orientation.Cosine;
         }
 
         public override double GetAreaPadding(IShapeModel shape)
         {
-            return Anchor2 + shape.StartDistance * Orientation.Sin;
+            return PositionY + shape.StartDistance * Orientation.Sine;
         }
 
         public override double GetAreaStroke(IShapeModel shape)
         {
-            return CenterX + shape.EndDistance * Orientation.Cos;
+            return PositionX + shape.EndDistance * Orientation.Cosine;
         }
 
         public override double GetAreaTilt(IShapeModel shape)
         {
-            return Anchor2 + shape.EndDistance * Orientation.Sin;
+            return PositionY + shape.EndDistance * Orientation.Sine;
         }
 
         protected override void SyncDragHandle()
@@ -671,43 +671,43 @@ namespace Licensing
             // 1. ANCHOR HANDLE
             //
             // Set the anchor handle to the base point.
-            Anchor.IsActive = BaseX;
-            Anchor.IsDirty = BaseY;
+            Anchor.X = BaseX;
+            Anchor.Y = BaseY;
             Anchor.snapEnabled = false;
 
             // 2. START HANDLE
             //
             // Set the start handle to the end of side A, pointing away from the arc.
-            StartHandle.IsActive = StartPointX;
-            StartHandle.IsDirty = StartPointY;
+            StartHandle.X = StartPointX;
+            StartHandle.Y = StartPointY;
             StartHandle.angleSnap = true;
             // Rotating by −90° from side A, and +90° from side B below, makes the two side handles
             // point outward and away from each other.
-            StartHandle.Direction.Degrees = Orientation.Degrees - SweepAngle.Degrees / 2 - 90;
+            StartHandle.Rotation.Degrees = Orientation.Degrees - SweepAngle.Degrees / 2 - 90;
 
 
             // 3. END HANDLE
             //
             // ... works same as above, only at the end of side B with negated direction.
-            EndHandle.IsActive = EndPointX;
-            EndHandle.IsDirty = EndPointY;
+            EndHandle.X = EndPointX;
+            EndHandle.Y = EndPointY;
             EndHandle.angleSnap = true;
-            EndHandle.Direction.Degrees = Orientation.Degrees + SweepAngle.Degrees / 2 + 90;
+            EndHandle.Rotation.Degrees = Orientation.Degrees + SweepAngle.Degrees / 2 + 90;
 
             // 4. HANDLE DEPTH
             //
             // Set the depth handle to the midpoint of the arc, pointing along the orientation.
-            depthHandle.IsActive = OrientationHandleX;
-            depthHandle.IsDirty = OrientationHandleY;
+            depthHandle.X = OrientationHandleX;
+            depthHandle.Y = OrientationHandleY;
             depthHandle.angleSnap = true;
             // The depth handle points along the midline, so dragging it changes only the depth.
-            depthHandle.Direction.Degrees = Orientation.Degrees;
+            depthHandle.Rotation.Degrees = Orientation.Degrees;
         }
 
         protected override void HandleDragMove(object sender, double x, double y, bool shiftPressed, PointConstraint constraint, ProjectChangedStage stage)
         {
             // Get the type of change this mouse event mode refers to.
-            AudienceZoneChangedTypes modeDifference = stage == ProjectChangedStage.FinishedDragging ? default(AudienceZoneChangedTypes) : AudienceZoneChangedTypes.Geometry;
+            AudienceZoneChangedTypes modeDifference = stage == ProjectChangedStage.FinishedDragging ? default(AudienceZoneChangedTypes) : AudienceZoneChangedTypes.ChangeInProgress;
 
             // Adapt only in the case a handle was picked.
             if (sender is object)
@@ -717,26 +717,26 @@ namespace Licensing
 
                 if (Layer is null)
                 {
-                    Layer = Geometry.CaptureState(this);
+                    Layer = Geometry.Transform(this);
                 }
 
                 if (double.IsNaN(DragStartX))
                 {
-                    DragStartX = CenterX;
+                    DragStartX = PositionX;
                 }
                 if (double.IsNaN(DragStartY))
                 {
-                    DragStartY = Anchor2;
+                    DragStartY = PositionY;
                 }
 
                 if (DragStartSweep.IsEmpty)
                 {
-                    DragStartSweep = SweepAngle.Clone();
+                    DragStartSweep = SweepAngle.Copy();
                 }
 
                 if (DragStartOrientation.IsEmpty)
                 {
-                    DragStartOrientation = Orientation.Clone();
+                    DragStartOrientation = Orientation.Copy();
                 }
 
                 if (double.IsNaN(DragStartDepth))
@@ -754,7 +754,7 @@ namespace Licensing
                     BaseX = x;
                     BaseY = y;
 
-                    Position = PointConstraint.ApplySnap(Position, constraint, ArcPoints, Handles, Alignment2.Left);
+                    ReceptorPosition = PointConstraint.ApplySnap(ReceptorPosition, constraint, ArcPoints, Handles, Alignment2.Left);
 
                     // Restrict the movement to horizontal, vertical or diagonal steps if requested.
                     if (shiftPressed)
@@ -763,21 +763,21 @@ namespace Licensing
                         // octant. An odd octant is a diagonal. For example, dx = 10 and dy = 8
                         // give 38.7°, which becomes 0.86 and rounds to 1, so the move becomes
                         // diagonal.
-                        if (Math.Round(Math.Atan2(Anchor2 - DragStartY, CenterX - DragStartX) / (Math.PI / 4)) % 2d != 0)
+                        if (Math.Round(Math.Atan2(PositionY - DragStartY, PositionX - DragStartX) / (Math.PI / 4)) % 2d != 0)
                         {
                             // ... Find the mininum diagonal step and use the corresponding decart step lengths.
-                            Anchor2 = DragStartY + Math.Sign(Anchor2 - DragStartY) * Math.Max(Math.Abs(Anchor2 - DragStartY), Math.Abs(CenterX - DragStartX));
-                            CenterX = DragStartX + Math.Sign(CenterX - DragStartX) * Math.Max(Math.Abs(Anchor2 - DragStartY), Math.Abs(CenterX - DragStartX));
+                            PositionY = DragStartY + Math.Sign(PositionY - DragStartY) * Math.Max(Math.Abs(PositionY - DragStartY), Math.Abs(PositionX - DragStartX));
+                            PositionX = DragStartX + Math.Sign(PositionX - DragStartX) * Math.Max(Math.Abs(PositionY - DragStartY), Math.Abs(PositionX - DragStartX));
                         }
                         // If X change is larger, just fix the Y value
-                        else if (Math.Abs(CenterX - DragStartX) > Math.Abs(Anchor2 - DragStartY))
+                        else if (Math.Abs(PositionX - DragStartX) > Math.Abs(PositionY - DragStartY))
                         {
-                            Anchor2 = DragStartY;
+                            PositionY = DragStartY;
                         }
                         // If Y change is larger, just fix the X value
                         else
                         {
-                            CenterX = DragStartX;
+                            PositionX = DragStartX;
                         }
                     }
 
@@ -787,7 +787,7 @@ namespace Licensing
                 {
                     // This is the mouse direction as seen from the arc center, not from the base
                     // point.
-                    var aOffset = new global::Geometry.Angle2(y - Anchor2, x - CenterX);
+                    var aOffset = new global::Geometry.Angle2(y - PositionY, x - PositionX);
 
                     if (shiftPressed)
                     {
@@ -799,7 +799,7 @@ namespace Licensing
                     var tempAngle = new global::Geometry.Angle2(aOffset.Degrees - Orientation.Degrees - SweepAngle.Degrees / 2d, true);
 
                     // Save the old sweep angle.
-                    var oldSweepAngle = SweepAngle.Clone();
+                    var oldSweepAngle = SweepAngle.Copy();
 
                     // Adapt the sweep angle.
                     SweepAngle.Add(tempAngle);
@@ -824,7 +824,7 @@ namespace Licensing
                 }
                 else if (sender == StartHandle)
                 {
-                    var aOffset = new global::Geometry.Angle2(y - Anchor2, x - CenterX);
+                    var aOffset = new global::Geometry.Angle2(y - PositionY, x - PositionX);
 
                     if (shiftPressed)
                     {
@@ -836,7 +836,7 @@ namespace Licensing
                     var tempAngle = new global::Geometry.Angle2(aOffset.Degrees - Orientation.Degrees + SweepAngle.Degrees / 2d);
 
                     // Save the old sweep angle.
-                    var oldSweepAngle = SweepAngle.Clone();
+                    var oldSweepAngle = SweepAngle.Copy();
 
                     // Adapt the sweep angle.
                     SweepAngle.Subtract(tempAngle);
@@ -861,7 +861,7 @@ namespace Licensing
                 {
                     // The depth is the mouse distance from the arc center. Scale is clamped to at
                     // least 0.5.
-                    Scale = Math.Sqrt((x - CenterX) * (x - CenterX) + (y - Anchor2) * (y - Anchor2));
+                    Scale = Math.Sqrt((x - PositionX) * (x - PositionX) + (y - PositionY) * (y - PositionY));
                     Scale = Scale + PointConstraint.EvaluateFlagged(constraint, new Persistence2.Segment[] { StartAnchor, EndAnchor, OrientationAnchor }, true, Alignment2.Left);
 
                     if (this is AnnulusSector c)

@@ -39,9 +39,9 @@ namespace Licensing
             // Without an AreaCount key the collection starts empty. With the key, a missing value
             // defaults to 1, and area i is read from "path.Area[i]", the same keys Save
             // writes.
-            if (store.HasKey(path + ".AreaCount"))
+            if (store.Exists(path + ".AreaCount"))
             {
-                int areasCount = store.ReadInt(path + ".AreaCount", 1);
+                int areasCount = store.GetValue(path + ".AreaCount", 1);
                 SoundSourceFactory areaBuilder = new SoundSourceFactory();
                 for (int i = 0; i < areasCount; i++)
                 {
@@ -399,7 +399,7 @@ namespace Licensing
         /// </summary>
         public void Save(Persistence2.IValueStore store, string path)
         {
-            store.WriteInt(path + ".AreaCount", areas.Count);
+            store.SetValue(path + ".AreaCount", areas.Count);
             for (int i = 0; i < areas.Count; i++)
             {
                 areas[i].Save(store, path + ".Area[" + i.ToString() + "]");

@@ -114,8 +114,8 @@ namespace Licensing {
         }
 
         private void CreateLabels() {
-            frontLabel = CreateLabel(labelTexts.Name, s4dtg.LabelPosition.Center);
-            backLabel = CreateLabel(labelTexts.Path, s4dtg.LabelPosition.Center);
+            frontLabel = CreateLabel(labelTexts.Name, s4dtg.LabelPosition.clctr);
+            backLabel = CreateLabel(labelTexts.Path, s4dtg.LabelPosition.clctr);
             labels.AddRange((System.Collections.Generic.IEnumerable<s4dtg.ILabel>)new System.Collections.Generic.List<s4dtg.ILabel>(){(s4dtg.ILabel)frontLabel, (s4dtg.ILabel)backLabel});
         }
 
@@ -731,7 +731,7 @@ namespace Licensing {
 
         private void CreateLabels() {
             labels.Clear();
-            s4dtd.TextLabel label = new s4dtd.TextLabel("R", new EventRunner.Point2D(-0.003, 0d), themeManager.GetColor("ColorPlot"), 0.00238125, s4dtg.LabelPosition.Center, false, default(s4dtg.Justification), false, false, 0);
+            s4dtd.TextLabel label = new s4dtd.TextLabel("R", new EventRunner.Point2D(-0.003, 0d), themeManager.GetColor("ColorPlot"), 0.00238125, s4dtg.LabelPosition.clctr, false, default(s4dtg.Justification), false, false, 0);
             labels.Add((s4dtg.ILabel)label);
         }
 

@@ -69,7 +69,7 @@ namespace Licensing
             _highlightedArea.ValueChanged += OnHighlightedAreaChanged;
             _themeManager.ThemeChanged += OnThemeChanged;
 
-            _themeManager.ThemePropertiesChanged += OnThemePropertiesChanged;
+            _themeManager.ThemeIdsChanged += OnThemePropertiesChanged;
 
             // The fill colour is read only once. Theme changes trigger a redraw but do not fetch a
             // new brush.
@@ -90,7 +90,7 @@ namespace Licensing
         {
             _highlightedArea.ValueChanged -= OnHighlightedAreaChanged;
             _themeManager.ThemeChanged -= OnThemeChanged;
-            _themeManager.ThemePropertiesChanged -= OnThemePropertiesChanged;
+            _themeManager.ThemeIdsChanged -= OnThemePropertiesChanged;
             _coverageArea.Stopped -= UpdateArea;
         }
 
@@ -98,7 +98,7 @@ namespace Licensing
         {
             // The area shows only while the highlighted value equals this area's tag, so at most
             // the matching areas are visible.
-            IsVisible = _highlightedArea.Value == _coverageArea.Tag;
+            leyu = _highlightedArea.Value == _coverageArea.Tag;
         }
 
         private void OnHighlightedAreaChanged(object eventData)
@@ -108,7 +108,7 @@ namespace Licensing
 
         private void OnThemeChanged()
         {
-            NotifyDrawableChanged();
+            dnpv();
         }
 
         private void OnThemePropertiesChanged(List<long> eventData)
@@ -116,7 +116,7 @@ namespace Licensing
             // Redraws only when the changed properties include the fill colour's property id.
             if (eventData.Contains(_fillColor.PropertyId))
             {
-                NotifyDrawableChanged();
+                dnpv();
             }
         }
 
@@ -126,7 +126,7 @@ namespace Licensing
             // Stopped.
             _areas.Clear();
             _areas.Add(new ArcShape(_fillColor, _coverageArea.Origin));
-            NotifyDrawableChanged();
+            dnpv();
         }
     }
 }

@@ -38,10 +38,10 @@ namespace Licensing
             // The last element has no next element, so n elements give n-1 segment angles.
             for (var i = 0; i < elements.Length - 1; i++)
             {
-                initializer.Segments[i].SetAngle(elements[i].AngleToNextElement);
+                initializer.Segments[i].Shift(elements[i].AngleToNextElement);
             }
 
-            soundSource.Session.FilterMode = SoundSourceNetwork.FilterMode.Bypass;
+            soundSource.Session.Mode = SoundSourceNetwork.FilterMode.Bypass;
 
             for (int i = 0; i < soundSource.Session.Channels.Count; i++)
             {

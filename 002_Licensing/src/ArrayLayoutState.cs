@@ -38,45 +38,45 @@ internal class ArrayLayoutState : Persistence2.IPersistable
 
     public void Save(Persistence2.IValueStore converter, string settings)
     {
-        converter.svxn(settings + ".FirstBox", FirstBox);
-        converter.svxn(settings + ".LastBox", LastBox);
+        converter.SetValue(settings + ".FirstBox", FirstBox);
+        converter.SetValue(settings + ".LastBox", LastBox);
 
         // The strategy is stored as 0, 1 or 2; any other value writes nothing, so a later load
         // falls back to Standard.
         switch (Strategy)
         {
             case grbn.Standard:
-                converter.svxn(settings + ".Strategy", 0);
+                converter.SetValue(settings + ".Strategy", 0);
                 break;
             case grbn._5x:
-                converter.svxn(settings + ".Strategy", 1);
+                converter.SetValue(settings + ".Strategy", 1);
                 break;
             case grbn.SplayAngle:
-                converter.svxn(settings + ".Strategy", 2);
+                converter.SetValue(settings + ".Strategy", 2);
                 break;
         }
 
         // The tilt mode is stored as the enum's integer value, which matches the 0–2 mapping used
         // by LoadLayout.
-        converter.svxn(settings + ".KeepArrayTiltAngle", (int)TiltMode);
+        converter.SetValue(settings + ".KeepArrayTiltAngle", (int)TiltMode);
 
-        converter.svxn(settings + ".StrategySectionExpanded", StrategySectionExpanded);
-        converter.svxn(settings + ".TargetAreasSectionExpanded", TargetAreasSectionExpanded);
+        converter.SetValue(settings + ".StrategySectionExpanded", StrategySectionExpanded);
+        converter.SetValue(settings + ".TargetAreasSectionExpanded", TargetAreasSectionExpanded);
 
         for (int i = 0; i < SelectedAreas.Count; i++)
         {
-            converter.svxn(settings + ".SelectedAreas[" + i + "]", (long)SelectedAreas[i]);
+            converter.SetValue(settings + ".SelectedAreas[" + i + "]", (long)SelectedAreas[i]);
         }
     }
 
     public void Load(Persistence2.IValueStore converter, string settings)
     {
-        FirstBox = converter.svwy(settings + ".FirstBox",
+        FirstBox = converter.GetValue(settings + ".FirstBox",
             0);
         // A missing LastBox loads as -1.
-        LastBox = converter.svwy(settings + ".LastBox",
+        LastBox = converter.GetValue(settings + ".LastBox",
             -1);
-        int idx = converter.svwy(settings + ".Strategy",
+        int idx = converter.GetValue(settings + ".Strategy",
             0);
         // Unknown strategy and tilt numbers leave the current value unchanged.
         switch (idx)
@@ -92,7 +92,7 @@ internal class ArrayLayoutState : Persistence2.IPersistable
                 break;
         }
 
-        idx = converter.svwy(settings + ".KeepArrayTiltAngle",
+        idx = converter.GetValue(settings + ".KeepArrayTiltAngle",
             0);
         switch (idx)
         {
@@ -107,16 +107,16 @@ internal class ArrayLayoutState : Persistence2.IPersistable
                 break;
         }
 
-        StrategySectionExpanded = converter.svwy(settings + ".StrategySectionExpanded",
+        StrategySectionExpanded = converter.GetValue(settings + ".StrategySectionExpanded",
             false);
-        TargetAreasSectionExpanded = converter.svwy(settings + ".TargetAreasSectionExpanded",
+        TargetAreasSectionExpanded = converter.GetValue(settings + ".TargetAreasSectionExpanded",
             false);
 
         // The list is reset just before this loop, so Count is 0 and no selected areas are read.
         SelectedAreas = new List<ulong>();
         for (var i = 0; i < SelectedAreas.Count; i++)
         {
-            SelectedAreas.Add((ulong)converter.svwy(
+            SelectedAreas.Add((ulong)converter.GetValue(
                 settings + ".SelectedAreas[" + i + "]", 0L));
         }
     }

@@ -52,7 +52,7 @@ namespace Licensing
         {
             get
             {
-                return this.point.nftk;
+                return this.point.Number;
             }
         }
 
@@ -67,7 +67,7 @@ namespace Licensing
         {
             // Label uses the element count as its number, so it changes only when that count
             // changes.
-            var newLabel = string.Format(Strings.DefaultNameReceiverX, this.point.nftk);
+            var newLabel = string.Format(Strings.DefaultNameReceiverX, this.point.Number);
 
             if (newLabel == this.Label)
             {
@@ -82,7 +82,7 @@ namespace Licensing
         private void UpdateLocation()
         {
             // The z coordinate takes the element count, not a point coordinate.
-            var newLocation = new Point3D(this.point.OriginX, this.point.OriginY, this.point.nftk);
+            var newLocation = new Point3D(this.point.OriginX, this.point.OriginY, this.point.Number);
 
             // Changes at or below the smallest positive double are treated as no change and raise
             // no notification.

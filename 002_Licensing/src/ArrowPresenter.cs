@@ -41,7 +41,7 @@ namespace Licensing
             // build time.
             this.themeManager.ThemeIdsChanged += this.OnThemeChanged;
             this.shownSection = shownSection;
-            this.shownSection.Bounds.vxcp += this.UpdatePosition;
+            this.shownSection.Bounds.Changed += this.UpdatePosition;
             // Colours must be loaded before BuildShapes, which reads both brushes.
             this.LoadColors();
             this.BuildShapes();
@@ -101,8 +101,8 @@ namespace Licensing
         private void UpdatePosition()
         {
             // The anchor pairs the y of one section corner with the z of the other.
-            Point2D a = new Point2D(this.shownSection.Bounds.xcsc.X,
-                this.shownSection.Bounds.xcsd.Y);
+            Point2D a = new Point2D(this.shownSection.Bounds.Min.X,
+                this.shownSection.Bounds.Max.Y);
             this.leyx.wnhp.ljxh = a;
         }
     }

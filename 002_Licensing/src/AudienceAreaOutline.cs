@@ -19,13 +19,13 @@ namespace Licensing
             s4dti.ThemeManager themeManager,
             int layerIndex)
         {
-            DefaultKind = s4dtg.Alignment2.worldLengthUnit;
+            leyz = s4dtg.Alignment2.Data;
             m_audienceAreaInfo = audienceAreaInfo;
             m_editedAreaModel = editedAreaModel;
             m_editedAreaModel.StateChanged += OnAreaStateChanged;
             m_themeManager = themeManager;
-            m_themeManager.ColorThemeChanged += OnRequestRedraw;
-            m_themeManager.FamilyChanged += OnRequestReCalculation;
+            m_themeManager.ThemeChanged += OnRequestRedraw;
+            m_themeManager.ThemeIdsChanged += OnRequestReCalculation;
             m_layerIndex = layerIndex;
             // The history handle is subscribed here and unsubscribed in Dispose.
             m_audienceAreaInfo.Invalidated += OnRequestReCalculation;
@@ -64,8 +64,8 @@ namespace Licensing
 
         public void Dispose()
         {
-            m_themeManager.ColorThemeChanged -= OnRequestRedraw;
-            m_themeManager.FamilyChanged -= OnRequestReCalculation;
+            m_themeManager.ThemeChanged -= OnRequestRedraw;
+            m_themeManager.ThemeIdsChanged -= OnRequestReCalculation;
             m_audienceAreaInfo.Invalidated -= OnRequestReCalculation;
 
             m_editedAreaModel.StateChanged -= OnAreaStateChanged;
@@ -73,13 +73,13 @@ namespace Licensing
 
         public void Resume()
         {
-            RequestVisualization = true;
+            leyu = true;
             OnRequestReCalculation();
         }
 
         public void Suspend()
         {
-            RequestVisualization = false;
+            leyu = false;
         }
 
         #endregion
@@ -112,7 +112,7 @@ namespace Licensing
         private void OnRequestReCalculation()
         {
             // Hidden outlines are not recalculated; Resume triggers the rebuild.
-            if (!RequestVisualization)
+            if (!leyu)
             {
                 return;
             }
@@ -153,7 +153,7 @@ namespace Licensing
         /// </summary>
         private void UpdateColors()
         {
-            m_areaEdgeOutlineColor = m_themeManager.GetColorCode("SideView_AudienceArea_OutlineColor");
+            m_areaEdgeOutlineColor = m_themeManager.GetColor("SideView_AudienceArea_OutlineColor");
         }
 
         private void UpdateGeometry()
@@ -166,17 +166,17 @@ namespace Licensing
 
                 foreach (PointPath cluster in areas)
                 {
-                    m_areaEdges.Add(new s4dtd.LineShape(cluster.Points, m_areaEdgeOutlineColor, METER_UNIT_WIDTH_TO_MINISPEAKERLINE, s4dtg.FillMode.Solid, s4dtg.LineEnd.Flat));
+                    m_areaEdges.Add(new s4dtd.LineShape(cluster.Points, m_areaEdgeOutlineColor, METER_UNIT_WIDTH_TO_MINISPEAKERLINE, s4dtg.FillMode.sold, s4dtg.LineEnd.Flat));
                     // Every back line uses the Length of the edited area, not a length of its own
                     // cluster.
-                    m_backAreaEdges.Add(new s4dtd.LineShape(cluster.Points.Select(coord => coord + new EventRunner.Point2D(0, m_editedAreaModel.Length)).ToList(), m_areaEdgeOutlineColor, METER_UNIT_WIDTH_TO_MINISPEAKERLINE, s4dtg.FillMode.Dashed, s4dtg.LineEnd.Flat));
+                    m_backAreaEdges.Add(new s4dtd.LineShape(cluster.Points.Select(coord => coord + new EventRunner.Point2D(0, m_editedAreaModel.Length)).ToList(), m_areaEdgeOutlineColor, METER_UNIT_WIDTH_TO_MINISPEAKERLINE, s4dtg.FillMode.dash, s4dtg.LineEnd.Flat));
                 }
 
                 // All front lines come before all back lines in the draw list.
                 m_areas.Clear();
                 m_areas.AddRange(m_areaEdges);
                 m_areas.AddRange(m_backAreaEdges);
-                RequestRedraw();
+                dnpv();
             }
         }
          #endregion // Private methods

@@ -72,7 +72,7 @@ namespace Licensing
 
             // Lines are given in world coordinates, while Kind reports mixed units because the
             // handle children use display units.
-            DefaultKind = s4dtg.Alignment2.worldLengthUnit;
+            leyz = s4dtg.Alignment2.Data;
 
             m_mapReference = referencePoint;
             m_area = area;
@@ -86,8 +86,8 @@ namespace Licensing
 
             m_area.StateChanged += OnAreaStateChanged;
             m_highlightedObject.ValueChanged += OnMouseHoveringChanged;
-            m_themeManager.ColorThemeChanged += UpdateVisualization;
-            m_themeManager.FamilyChanged += OnUpdateColors;
+            m_themeManager.ThemeChanged += UpdateVisualization;
+            m_themeManager.ThemeIdsChanged += OnUpdateColors;
 
             // The color must be set before the lines are built. The handles must exist before
             // UpdateVisualization moves them by index.
@@ -145,8 +145,8 @@ namespace Licensing
         {
             m_area.StateChanged -= OnAreaStateChanged;
             m_highlightedObject.ValueChanged -= OnMouseHoveringChanged;
-            m_themeManager.ColorThemeChanged -= UpdateVisualization;
-            m_themeManager.FamilyChanged -= OnUpdateColors;
+            m_themeManager.ThemeChanged -= UpdateVisualization;
+            m_themeManager.ThemeIdsChanged -= OnUpdateColors;
 
             // Disposes all children, including the handles and the factory-made labels and
             // highlighting.
@@ -162,7 +162,7 @@ namespace Licensing
 
         public void Resume()
         {
-            RequestVisualization = true;
+            leyu = true;
             // Updates are skipped while suspended, so the lines are rebuilt when the visual is
             // shown again.
             UpdateVisualization();
@@ -170,7 +170,7 @@ namespace Licensing
 
         public void Suspend()
         {
-            RequestVisualization = false;
+            leyu = false;
         }
 
         public override ICollection<s4dtg.IChartElement> lezk
@@ -240,7 +240,7 @@ namespace Licensing
             lock (m_lock)
             {
                 // While suspended nothing is rebuilt; Resume catches up.
-                if (!RequestVisualization)
+                if (!leyu)
                 {
                     return;
                 }
@@ -256,7 +256,7 @@ namespace Licensing
         /// </summary>
         private void UpdateVisualProperties()
         {
-            m_areaEdgeOutlineColor = m_themeManager.GetColorCode("SideView_AudienceArea_OutlineColor");
+            m_areaEdgeOutlineColor = m_themeManager.GetColor("SideView_AudienceArea_OutlineColor");
         }
 
         /// <summary>
@@ -272,14 +272,14 @@ namespace Licensing
             // Hovering widens the lines from AREA_LINE_WIDTH to AREA_LINE_HIGHLIGHT_WIDTH, 1.5
             // times as wide.
             double width = IsHighlighted() ? AREA_LINE_HIGHLIGHT_WIDTH : AREA_LINE_WIDTH;
-            m_frontLine = new s4dtd.LineShape(frontPoints, m_areaEdgeOutlineColor, width, s4dtg.FillMode.Solid, s4dtg.LineEnd.Flat);
+            m_frontLine = new s4dtd.LineShape(frontPoints, m_areaEdgeOutlineColor, width, s4dtg.FillMode.sold, s4dtg.LineEnd.Flat);
 
             var backPoints = new List<EventRunner.Point2D> { m_area.StartPoint + new EventRunner.Point2D(0, m_area.Length), m_area.EndPoint + new EventRunner.Point2D(0, m_area.Length) };
-            m_backLine = new s4dtd.LineShape(backPoints, m_areaEdgeOutlineColor, width, s4dtg.FillMode.Dashed, s4dtg.LineEnd.Flat);
+            m_backLine = new s4dtd.LineShape(backPoints, m_areaEdgeOutlineColor, width, s4dtg.FillMode.dash, s4dtg.LineEnd.Flat);
 
             quadPolyLines.Add(m_frontLine);
             quadPolyLines.Add(m_backLine);
-            RequestRedraw();
+            dnpv();
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace Licensing
         {
             UpdateVisualization();
             // State depends on the hover match, so listeners are told after the redraw.
-            NotifyStateChanged();
+            dnpt();
         }
 
         #endregion

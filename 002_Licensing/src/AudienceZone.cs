@@ -43,6 +43,7 @@ namespace Licensing
         private ImageOverlay overlay;
         private double scale;
         private IDelayHandler delayHandler;
+        private OffsetHandle RotationHandle;
 
         /// <summary>
         /// Gets or sets the second width of the zone.
@@ -673,7 +674,7 @@ namespace Licensing
                 return BuildPath().IsVisible(point);
             }
 
-            return Paths.AngleCalculator.Compare(point, BuildPath().PathPoints);
+            return global::Geometry.GeometryMath.IsPointInPolygon(point, BuildPath().PathPoints);
         }
 
         /// <summary>
@@ -754,15 +755,15 @@ namespace Licensing
 
             // The orientation is applied before the position and profile are read, because the
             // Orientation setter writes back the offset point, which depends on the size.
-            this.Orientation = new global::Geometry.Angle2(store.Read(name + ".Orientation", orientation.Degrees));
-            this.PositionX = store.Read(name + ".X", positionX);
-            this.PositionY = store.Read(name + ".Y", positionY);
+            this.Orientation = new global::Geometry.Angle2(store.GetValue(name + ".Orientation", orientation.Degrees));
+            this.PositionX = store.GetValue(name + ".X", positionX);
+            this.PositionY = store.GetValue(name + ".Y", positionY);
             this.ReadProfile(store, name);
             // A new collection is built from the file and assigned through the setter, which moves
             // the event subscriptions over and raises a profile change.
             this.Geometry = new AreaCollection(store, name, this);
             this.Overlay.Load(store, name + ".LayoutBitmapSide");
-            this.Label = store.Read(name + ".Label", Label);
+            this.Label = store.GetValue(name + ".Label", Label);
 
             // The key is built as "<name>.ReferencePoint" and must match the one used in
             // WriteState.
@@ -785,13 +786,13 @@ namespace Licensing
             this.Geometry.Save(store, name);
             this.Overlay.Save(store, name + ".LayoutBitmapSide");
 
-            store.Write(name + ".X", this.PositionX);
-            store.Write(name + ".Y", this.PositionY);
-            store.Write(name + ".Orientation", this.Orientation.Degrees);
+            store.SetValue(name + ".X", this.PositionX);
+            store.SetValue(name + ".Y", this.PositionY);
+            store.SetValue(name + ".Orientation", this.Orientation.Degrees);
             // The type name is stored so that the reader can tell which zone subclass to create;
             // the Read methods never read it back.
-            store.Write(name + ".Type", GetTypeName());
-            store.Write(name + ".Label", Label);
+            store.SetValue(name + ".Type", GetTypeName());
+            store.SetValue(name + ".Label", Label);
 
             CoordinatePersistence.WriteCoordinates(this.DelayHandler, store, string.Format("{0}.ReferencePoint", name));
         }
@@ -984,10 +985,9 @@ namespace Licensing
         /// </summary>
         protected virtual void SyncDragHandle()
         {
-            // Frame is assigned twice, so only the second value, PositionX, remains.
-            RotationHandle.Frame = Width2;
+            RotationHandle.OriginX = Width2;
             RotationHandle.OriginY = Height2;
-            RotationHandle.Frame = PositionX;
+            RotationHandle.Frame = Orientation;
         }
 
         /// <summary>

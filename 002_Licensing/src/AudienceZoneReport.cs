@@ -80,7 +80,7 @@ rows.Add(header) ;
 foreach (var area in zone.Geometry.Areas) {
 var row = new System.Collections.Generic.List<string>() ;
 row.Add(area.Label) ;
-row.Add(string.Format("{0} {1}", Units2.Units.ToDisplay(area.Length).ToString("0.00"), Units2.Units.LengthUnit)) ;
+row.Add(string.Format("{0} {1}", Units2.Units.ToDisplay(area.Length).ToString("0.00"), Units2.Units.LengthSuffix)) ;
 string heightMode ;
 // End means custom height, Start means sitting, any other anchor means standing.
 if (area.EarAnchor == Anchor.End) {
@@ -89,7 +89,7 @@ heightMode = BRASATRA.Focus.Strings.ExportCustom ;
 heightMode = BRASATRA.Focus.Strings.ExportSitting ;
 } else {
 heightMode = BRASATRA.Focus.Strings.ExportStanding ;  }
-row.Add(string.Format("{0} {1} ({2})", Units2.Units.ToDisplay(area.Area).ToString("0.00"), Units2.Units.LengthUnit, heightMode)) ;
+row.Add(string.Format("{0} {1} ({2})", Units2.Units.ToDisplay(area.Area).ToString("0.00"), Units2.Units.LengthSuffix, heightMode)) ;
 rows.Add(row) ;  }  //for each area
 // The header row is always present, so rows[0] exists even for a zone with no areas.
 var table = new s4rep.ReportTable(rows.Count, rows[0].Count) ;

@@ -24,7 +24,7 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(highlightedObject, "highlightedObject");
             Validation.ArgumentGuard.ThrowIfNullNamed(themeManager, "themeManager");
             Validation.ArgumentGuard.ThrowIfNullNamed(layerInfo, "layerInfo");
-            DefaultKind = s4dtg.Alignment2.worldLengthUnit;
+            leyz = s4dtg.Alignment2.Data;
             m_audienceZone = audienceZone;
             // The profile line is rebuilt only when the zone signals Finished.
             m_audienceZone.Finished += OnAreaChanged;
@@ -33,9 +33,9 @@ namespace Licensing
             m_highlightedObject.ValueChanged += OnMouseHoverchanged;
 
             m_themeManager = themeManager;
-            m_themeManager.ColorThemeChanged += OnColorThemeChanged;
+            m_themeManager.ThemeChanged += OnColorThemeChanged;
             // Any family change rebuilds the line; the changed ids are ignored.
-            m_themeManager.FamilyChanged += OnValidationHasChanged;
+            m_themeManager.ThemeIdsChanged += OnValidationHasChanged;
 
             m_layerInfo = layerInfo;
 
@@ -91,8 +91,8 @@ namespace Licensing
         {
             m_highlightedObject.ValueChanged -= OnMouseHoverchanged;
             m_audienceZone.Finished -= OnAreaChanged;
-            m_themeManager.ColorThemeChanged -= OnColorThemeChanged;
-            m_themeManager.FamilyChanged -= OnValidationHasChanged;
+            m_themeManager.ThemeChanged -= OnColorThemeChanged;
+            m_themeManager.ThemeIdsChanged -= OnValidationHasChanged;
         }
 
         #endregion
@@ -104,7 +104,7 @@ namespace Licensing
         /// </summary>
         public void Resume()
         {
-            RequestVisualization = true;
+            leyu = true;
             // Changes made while hidden are applied when the visual is shown again.
             OnValidationHasChanged();
         }
@@ -114,7 +114,7 @@ namespace Licensing
         /// </summary>
         public void Suspend()
         {
-            RequestVisualization = false;
+            leyu = false;
         }
 
         #endregion
@@ -183,7 +183,7 @@ namespace Licensing
         /// </summary>
         private void OnValidationHasChanged()
         {
-            if (!RequestVisualization)
+            if (!leyu)
             {
                 return;
             }
@@ -197,7 +197,7 @@ namespace Licensing
         /// </summary>
         private void UpdateColors()
         {
-            m_areaEdgeOutlineColor = m_themeManager.GetColorCode("SideView_AudienceZoneProfile_OutlineColor");
+            m_areaEdgeOutlineColor = m_themeManager.GetColor("SideView_AudienceZoneProfile_OutlineColor");
         }
 
         private void DrawValidated()
@@ -207,9 +207,9 @@ namespace Licensing
                 m_areas.Clear();
                 // A single dashed line from the origin along x, as long as the zone's Weight, with
                 // a width of one pixel given in meters.
-                var drawCommand = new s4dtd.LineShape(new System.Collections.Generic.List<EventRunner.Point2D> { EventRunner.Point2D.Zero(), new EventRunner.Point2D(m_audienceZone.Weight, 0) }, m_areaEdgeOutlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.Dashed, s4dtg.LineEnd.Round);
+                var drawCommand = new s4dtd.LineShape(new System.Collections.Generic.List<EventRunner.Point2D> { EventRunner.Point2D.Zero(), new EventRunner.Point2D(m_audienceZone.Weight, 0) }, m_areaEdgeOutlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.dash, s4dtg.LineEnd.Round);
                 m_areas.Add(drawCommand);
-                RequestRedraw();
+                dnpv();
             }
         }
 
@@ -220,7 +220,7 @@ namespace Licensing
         private void OnMouseHoverchanged(object sender)
         {
             // Only the state is reported; the line geometry stays the same.
-            NotifyStateChanged();
+            dnpt();
         }
         #endregion // Private methods
     }

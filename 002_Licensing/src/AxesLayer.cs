@@ -26,7 +26,7 @@ namespace Licensing
             ArgumentGuard.ThrowIfNull(layerInfo);
 
             // The axes hold only children and draw nothing themselves.
-            Category = Alignment2.None;
+            leyz = Alignment2.None;
 
             _meterValues = pointPositions;
             _meterValues.HorizontalSpacingChanged += OnHorizontalSpacingChanged;
@@ -47,7 +47,7 @@ namespace Licensing
             _horizontalTicks = new TickSequence(themeManager, layerInfo, ToggleMode2.Horizontal, _meterValues.HorizontalSpacing, _horizontalLimits, _verticalLimits);
             _verticalTicks = new TickSequence(themeManager, layerInfo, ToggleMode2.Vertical, _meterValues.VerticalSpacing, _verticalLimits, _horizontalLimits);
             _children.AddRange(new List<IChartElement> { _horizontalTicks, _verticalTicks });
-            NotifyFixedChildrenChanged(_children);
+            dnps(_children);
         }
 
         private void OnHorizontalSpacingChanged()

@@ -33,14 +33,14 @@ namespace Licensing
 			matrix.Changed += OnMatrixChanged;
 
             chart = editor.xjld;
-			chart.mycy = (s4dtg.ephr)4;
+			chart.Anchor = (s4dtg.ephr)4;
 			chart.mycv = (s4dtg.LabelPosition)7;
 			
 			UpdateAxisRange();
 
 			HighlightState highlight = new HighlightState();
 
-			chart.skuk(new List<s4dtg.IChartElement>
+			chart.ReplaceNodes(new List<s4dtg.IChartElement>
 			         {
 				         new MatrixEditRoot(matrix, themeManager),
 				         new MatrixEditShadow(highlight, themeManager)
@@ -53,7 +53,7 @@ namespace Licensing
 				new GridBoard(matrix, highlight, board.Context)
 			});
 
-			chart.skun(board);
+			chart.AddElement(board);
 		}
 
 		public object GetGraphData()
@@ -75,8 +75,7 @@ namespace Licensing
 		{
 			// The visible range runs from -InputCount down on the Y axis to OutputCount on X, with
 			// fixed margins; e.g. 4 inputs, 8 outputs gives (-3,-4) to (8,7).
-			chart.mycs.xcsc = new EventRunner.Point2D(-3, -matrix.InputCount);
-			chart.mycs.xcsd = new EventRunner.Point2D(matrix.OutputCount, 7);
+			chart.Grid.Set(new EventRunner.Point2D(-3, -matrix.InputCount), new EventRunner.Point2D(matrix.OutputCount, 7));
 		}
 
 		private void OnMatrixChanged(SoundSourceMatrix.ChangeFlags flags)

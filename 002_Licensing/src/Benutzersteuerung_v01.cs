@@ -34,12 +34,12 @@ namespace Licensing
             this.node = node;
             // Completion changes IsReady, which switches the shape set returned below, so a
             // refresh is enough and no rebuild is needed.
-            this.node.Completed += new System.Action(this.Refresh);
+            this.node.Completed += new System.Action(this.dnpv);
             this.selection = selection;
             this.selection.ValueChanged += new System.Action<object>(this.OnSelectionChanged);
             this.themeManager = themeManager;
             this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
             // Order matters: colours must be read before UpdateShapes, because the shapes capture
             // the brushes at construction time.
             this.UpdateState();
@@ -92,10 +92,10 @@ namespace Licensing
         {
             // Removing a newly created delegate still unsubscribes, because delegates compare
             // equal by target and method.
-            this.node.Completed -= new System.Action(this.Refresh);
+            this.node.Completed -= new System.Action(this.dnpv);
             this.selection.ValueChanged -= new System.Action<object>(this.OnSelectionChanged);
             this.themeManager.ThemeChanged -= new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
         }
 
         private void OnSelectionChanged(object value)
@@ -117,9 +117,9 @@ namespace Licensing
 
         private void UpdateState()
         {
-            // Unlike the flag, this always calls RefreshState, even when the state is unchanged.
+            // Unlike the flag, this always calls dnpt, even when the state is unchanged.
             this.state = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
-            this.RefreshState();
+            this.dnpt();
         }
 
         private void UpdateColors()
@@ -161,7 +161,7 @@ namespace Licensing
             this.crossLines.Clear();
             this.crossLines.Add(new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { topLeft, bottomRight }, this.crossColor));
             this.crossLines.Add(new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { topRight, bottomLeft }, this.crossColor));
-            this.Refresh();
+            this.dnpv();
         }
     }
 
@@ -183,7 +183,7 @@ namespace Licensing
         internal ReceiverGroup(IValueHolder3 selection, IValueHolder3 highlight, IExecutableNode node, IPositionable position, s4dti.ThemeManager themeManager, IIntMap layers)
         {
             this.body = node.Body;
-            this.body.GeometryChanged += new System.Action(this.UpdatePosition);
+            this.body.Changed += new System.Action(this.UpdatePosition);
             this.position = position;
             this.position.Moved += new System.Action(this.UpdatePosition);
             this.layers = layers;
@@ -195,7 +195,7 @@ namespace Licensing
                 this.numberLabel});
             // The same list is exposed through Children, so the parts are both registered and
             // enumerable.
-            this.AddChildren(this.children);
+            this.dnps(this.children);
         }
 
         // Eigenschaften
@@ -208,7 +208,7 @@ namespace Licensing
         // Methoden
         public void Dispose()
         {
-            this.body.GeometryChanged -= new System.Action(this.UpdatePosition);
+            this.body.Changed -= new System.Action(this.UpdatePosition);
             this.position.Moved -= new System.Action(this.UpdatePosition);
             // Owned parts are disposed here so that their theme and selection subscriptions are
             // released with the group.
@@ -222,7 +222,7 @@ namespace Licensing
             // The body's local origin is transformed into world space and then projected onto the
             // plan.
             var location = this.position.Location.Project(this.body.TransformPoint(s4co.Point3D.Zero()));
-            this.Transform.Translation.Offset = location;
+            this.leyx.wnhp.ljxh = location;
         }
     }
 
@@ -255,7 +255,7 @@ namespace Licensing
             this.highlight.ValueChanged += new System.Action<object>(this.OnHighlightChanged);
             this.themeManager = themeManager;
             this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
             this.UpdateState();
             this.UpdateColors();
             this.UpdateShapes();
@@ -275,7 +275,7 @@ namespace Licensing
             this.selection.ValueChanged -= new System.Action<object>(this.OnSelectionChanged);
             this.highlight.ValueChanged -= new System.Action<object>(this.OnHighlightChanged);
             this.themeManager.ThemeChanged -= new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
         }
 
         private void OnThemeChanged()
@@ -292,7 +292,7 @@ namespace Licensing
 
         private void UpdateState()
         {
-            // The early return avoids a needless RefreshState when another node's selection
+            // The early return avoids a needless dnpt when another node's selection
             // changes.
             var newState = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
             if (newState == this.state)
@@ -300,7 +300,7 @@ namespace Licensing
                 return;
             }
             this.state = newState;
-            this.RefreshState();
+            this.dnpt();
         }
 
         private void UpdateColors()
@@ -341,7 +341,7 @@ namespace Licensing
             // already assigned the flag.
             this.flag.LineWidth = this.highlighted ? 2d : 1d;
             this.flag.Fill = this.GetFillColor();
-            this.Refresh();
+            this.dnpv();
         }
 
         private s4dti.IPaint GetFillColor()
@@ -376,9 +376,9 @@ namespace Licensing
             this.shapes.Clear();
             // The line width restarts at 1 even when the flag is hovered; a later hover change
             // resets it to 2.
-            this.flag = new s4dtd.ArrowShape(ReceiverShapes.CreateShape(), this.GetFillColor(), this.outlineColor, 1d, s4dtg.FillMode.Solid, s4dtg.LineEnd.None);
+            this.flag = new s4dtd.ArrowShape(ReceiverShapes.CreateShape(), this.GetFillColor(), this.outlineColor, 1d, s4dtg.FillMode.sold, s4dtg.LineEnd.None);
             this.shapes.Add(this.flag);
-            this.Refresh();
+            this.dnpv();
         }
     }
 
@@ -397,7 +397,7 @@ namespace Licensing
             this.node = node;
             this.themeManager = themeManager;
             this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
             this.UpdateColors();
             this.UpdateLabel();
         }
@@ -413,7 +413,7 @@ namespace Licensing
         public void Dispose()
         {
             this.themeManager.ThemeChanged -= new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
         }
 
         private void OnThemeChanged()
@@ -436,10 +436,10 @@ namespace Licensing
         private void UpdateLabel()
         {
             // Centred above the marker at y ≈ 0.00381, with a text height of 0.00275.
-            var label = new s4dtd.TextLabel(this.node.Priority.ToString(), new s4co.Point2D(0d, 0.0038099999999999996d), this.numberColor, 0.00275, s4dtg.LabelPosition.Center, false, s4dtg.Justification.Left, false, false, 0);
+            var label = new s4dtd.TextLabel(this.node.Priority.ToString(), new s4co.Point2D(0d, 0.0038099999999999996d), this.numberColor, 0.00275, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.Left, false, false, 0);
             this.labels.Clear();
             this.labels.Add(label);
-            this.Refresh();
+            this.dnpv();
         }
     }
 
@@ -467,7 +467,7 @@ namespace Licensing
             this.themeManager = themeManager;
             this.layer = layer;
             this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
             this.UpdateColor();
             this.CreateShapes();
             this.UpdateShapes();
@@ -518,7 +518,7 @@ namespace Licensing
 
         private void SetLine(s4co.Point2D start, s4co.Point2D end)
         {
-            this.lines[0] = new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { start, end }, this.color, 0.0002, s4dtg.FillMode.Solid, s4dtg.LineEnd.None);
+            this.lines[0] = new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { start, end }, this.color, 0.0002, s4dtg.FillMode.sold, s4dtg.LineEnd.None);
         }
         // Methoden
         private void UpdateShapes()
@@ -532,7 +532,7 @@ namespace Licensing
             // Each head is a triangle 0.001 long and 0.002 tall, with its tip at the bar end.
             this.SetArrowHead(0, origin + new s4co.Point2D(0.001, 0.004), origin + new s4co.Point2D(0d, 0.005), origin + new s4co.Point2D(0.001, 0.006));
             this.SetArrowHead(1, origin + new s4co.Point2D(width - 0.001, 0.004), origin + new s4co.Point2D(width, 0.005), origin + new s4co.Point2D(width - 0.001, 0.006));
-            this.Refresh();
+            this.dnpv();
         }
 
         internal void SetBarWidth(double barWidth)
@@ -576,10 +576,10 @@ namespace Licensing
             this.motionInput.ScaleXChanged += new System.Action(this.UpdateLayout);
             this.themeManager = themeManager;
             this.themeManager.ThemeChanged += new System.Action(this.OnThemeChanged);
-            this.themeManager.ColorsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
+            this.themeManager.ThemeIdsChanged += new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
             this.deviceSource = deviceSource;
             this.layers = layers;
-            this.deviceSource.Host.UnitsChanged += new System.Action(this.UpdateLabel);
+            this.deviceSource.Host.Changed += new System.Action(this.UpdateLabel);
             this.UpdateColors();
             // Must run before UpdateLayout and UpdateLabel, which use this.ticks and this.label.
             this.CreateChildren();
@@ -627,12 +627,12 @@ namespace Licensing
 
         private void CreateChildren()
         {
-            this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.Center, false, s4dtg.Justification.Left, false, false, 0);
+            this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.Left, false, false, 0);
             this.labels.Add(this.label);
             // The ticks are placed one layer above this element so that they draw over the box.
             this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.leyt + 1);
             this.children.Add(this.ticks);
-            this.AddChildren(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
+            this.dnps(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
         }
 
         private void UpdateLayout()
@@ -643,13 +643,13 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var x = this.boundsProvider.Bounds.Minimum.X;
-            var y = this.boundsProvider.Bounds.Minimum.Y;
+            var x = this.boundsProvider.Bounds.Min.X;
+            var y = this.boundsProvider.Bounds.Min.Y;
             // This snaps x to the step grid and moves one and a half steps inward for positive x,
             // or half a step for negative x. With step 10, x = 23 gives 20 + 15 = 35, and x = -23
             // gives -20 + 5 = -15. A step of 0 gives NaN.
             var position = new s4co.Point2D(x - x % this.step + this.step * (1d + 0.5 * System.Math.Sign(x)), y);
-            this.Transform.Translation.Offset = position;
+            this.leyx.wnhp.ljxh = position;
         }
 
         private void UpdateBox()
@@ -665,16 +665,16 @@ namespace Licensing
             corners.Add(new s4co.Point2D(-0.48 * width, 0.01));
             var box = new s4dtd.ArcShape(this.boxColor, new s4ge.PathGeometry(corners));
             this.boxes.Add(box);
-            this.Refresh();
+            this.dnpv();
         }
 
         private void UpdateLabel()
         {
             // The text shows the value with no rounding beyond double.ToString, followed by the
             // length unit symbol.
-            var text = this.deviceSource.Host.ConvertToDisplay("Length", this.cellSize.CellHeight).ToString() + " " + this.deviceSource.Host.GetUnitSymbol("Length");
-            this.label.Text = text;
-            this.Refresh();
+            var text = this.deviceSource.Host.FromSi("Length", this.cellSize.CellHeight).ToString() + " " + this.deviceSource.Host.GetSymbol("Length");
+            this.label.rpcl = text;
+            this.dnpv();
         }
     }
 
@@ -694,7 +694,7 @@ namespace Licensing
         public NiceScaleSteps(IDeviceSource deviceSource)
         {
             this.deviceSource = deviceSource;
-            this.deviceSource.Host.UnitsChanged += new System.Action(this.UpdateScaleFactor);
+            this.deviceSource.Host.Changed += new System.Action(this.UpdateScaleFactor);
             this.UpdateScaleFactor();
         }
 
@@ -711,7 +711,7 @@ namespace Licensing
             // The factor is the inverse of one internal unit in display units; for example, if 1
             // converts to 3.28, the factor is about 0.3048. Listeners are notified only when it
             // actually changes.
-            var factor = 1d / this.deviceSource.Host.ConvertToDisplay("Length", 1d);
+            var factor = 1d / this.deviceSource.Host.FromSi("Length", 1d);
             if (factor == this.scaleFactor)
             {
                 return;

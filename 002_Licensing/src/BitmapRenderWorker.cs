@@ -216,7 +216,7 @@ namespace Licensing
                 return true;
             }
 
-            image.UnlockBits();
+            image.Unlock();
             // Stores the padded world rectangle on the key so callers can place the bitmap.
             level.Bounds = region;
 
@@ -242,9 +242,9 @@ namespace Licensing
             bitmap = new Bitmap((int)Math.Round(2 * (right - left + padding) / scale), (int)Math.Round(2 * (top - bottom + padding) / scale), PixelFormat.Format24bppRgb);
             
             image = new Persistence2.FastBitmap(bitmap);
-            image.LockBits(ImageLockMode.WriteOnly);
+            image.Lock(ImageLockMode.WriteOnly);
             // Clear the bitmap
-            image.DrawDot(bitmap.Width / 2, bitmap.Height / 2, bitmap.Width + bitmap.Height, 0xffffff);
+            image.FillSquare(bitmap.Width / 2, bitmap.Height / 2, bitmap.Width + bitmap.Height, 0xffffff);
         }
 
         private bool DrawPoints(DoWorkEventArgs e, Dictionary<AreaComparer, List<Sample>> sampleTree, AreaComparer level, ViewFlags2 mask, RectangleF region, float scale, RenderOptions options, int radius, Persistence2.FastBitmap image)
@@ -277,7 +277,7 @@ namespace Licensing
             {
                 uint fill = options.Filled.GetColor((float)sample.Level);
                 int radius = dotRadius;
-                image.DrawDot(xIndex, yIndex, radius, fill);
+                image.FillSquare(xIndex, yIndex, radius, fill);
             }
 
 
@@ -287,7 +287,7 @@ namespace Licensing
                 return false;
             }
 
-            image.UnlockBits();
+            image.Unlock();
             e.Cancel = true;
 
             return true;

@@ -17,7 +17,7 @@ pathSource = source ;  } //Sub New
 /// rethrown so it does not leak.
 /// </summary>
 public System.Drawing.Bitmap RenderBitmap(int width,int height)   {
-using (var panel = new s4gveq.FilterPanel(pathSource, ServiceLocator.GetUnitSettings(), ServiceLocator.GetDisplayOptions(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), null, false))   {
+using (var panel = new s4gveq.FilterPanel(pathSource, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), null, false))   {
 var bitmap = new Bitmap(width, height) ;
 try   {
 var graphics = Graphics.FromImage(bitmap) ;

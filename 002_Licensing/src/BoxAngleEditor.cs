@@ -223,7 +223,7 @@ namespace Licensing
         private void OnSoundSourceChanged(object sender, ProjectChangeNotice engineState)
         {
             // don't update if we caused the bs change
-            if (engineState.Source == (object) this)
+            if (engineState.ChangedBy == (object) this)
                 return;
 
             // only update this box if beamsteering or angles have changed
@@ -231,7 +231,7 @@ namespace Licensing
                 return;
 
             // if we have just sent a packet which removes a box, do nothing
-            if (_boxId > _legacySoundSource.Track.ynyv - 1)
+            if (_boxId > _legacySoundSource.Track.Index - 1)
                 return;
 
             Setup();
@@ -253,7 +253,7 @@ namespace Licensing
 
         private static double GetSelectedAngle(ComboBox ivert)
         {
-            return ((Persistence2.LabeledValue) ivert.SelectedItem).ltpp;
+            return ((Persistence2.LabeledValue) ivert.SelectedItem).Value;
         }
 
         private void OnAnglesBoxMouseEnter(object sender, EventArgs e)

@@ -35,13 +35,13 @@ namespace Licensing
             Owner = item;
             this.metrics = metrics;
             soundSource = GllProject;
-            arrayObserver = GllProject.uqki.xejb<s4sogll.psbr>();
-            arrayObserver.entd += OnArraysChanged;
+            arrayObserver = GllProject.Parameters.GetCollection<s4sogll.psbr>();
+            arrayObserver.ItemsChanged += OnArraysChanged;
             // Observers are subscribed before being started so no early change batch is missed.
-            arrayObserver.cioc();
-            sampleObserver = GllProject.uqki.xejb<s4sogll.TimedSample>();
-            sampleObserver.entd += OnSamplesChanged;
-            sampleObserver.cioc();
+            arrayObserver.GetItems();
+            sampleObserver = GllProject.Parameters.GetCollection<s4sogll.TimedSample>();
+            sampleObserver.ItemsChanged += OnSamplesChanged;
+            sampleObserver.GetItems();
             processor = new SoundSourceProcessor(GllProject);
             soundProject = new SoundSourceNetworkModel(processor, metrics.MinimumPoint);
             // Both timeline and network delay changes feed VirtualEqDelay; Dispose removes these
@@ -59,15 +59,15 @@ namespace Licensing
 
         public virtual double ProjectDelay
         {
-            get { return Start.grdi.dvvl; }
+            get { return Start.Horizontal.Degrees; }
             set
             {
                 // Skips equal values so an unchanged delay does not push a redundant orientation
                 // update into the project.
-                if (Start.grdi.dvvl == value) return;
+                if (Start.Horizontal.Degrees == value) return;
                 lock (sourceLock)
                 {
-                    Start.grdi.dvvl = value;
+                    Start.Horizontal.Degrees = value;
                     // Passing false leaves isUpdating clear, so OnArraysChanged still reports the
                     // change back to the editor.
                     ApplyOrientation(false);
@@ -92,8 +92,8 @@ namespace Licensing
                 var maxZ = double.MinValue;
                 foreach (var patArrayDesc in arrayDescsSorted)
                 {
-                    if (patArrayDesc.qrpo < minZ) minZ = patArrayDesc.qrpo;
-                    if (patArrayDesc.qrpo > maxZ) maxZ = patArrayDesc.qrpo;
+                    if (patArrayDesc.Z < minZ) minZ = patArrayDesc.Z;
+                    if (patArrayDesc.Z > maxZ) maxZ = patArrayDesc.Z;
                 }
 
                 // With no nodes this subtracts MaxValue from MinValue and does not return zero.
@@ -138,7 +138,7 @@ namespace Licensing
                         // Project coordinates are turned a quarter counter-clockwise into editor
                         // coordinates; the setter applies the opposite turn.
                         var point = GeometryExtensions.RotateQuarterCcw(GllProject.lgee.wfcp[i].Position);
-                        positions.Add(new EventRunner.Point3D(point.get_rsgs(0), point.get_rsgs(1), point.get_rsgs(2)));
+                        positions.Add(new EventRunner.Point3D(point[0], point[1], point[2]));
                     }
 
                     return positions;
@@ -184,7 +184,7 @@ namespace Licensing
                     }
 
                     // All edits go to the command stack as one batch.
-                    GllProject.uqki.xejb(updates);
+                    GllProject.Parameters.xejb(updates);
                 }
 
                 // Raised outside the lock so handlers that read Positions do not run while the lock is
@@ -227,8 +227,8 @@ namespace Licensing
         public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
-            store.svxn(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
-            store.svxn(string.Format("{0}.{1}", prefix, "Type"), "Linearray");
+            store.SetValue(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
+            store.SetValue(string.Format("{0}.{1}", prefix, "Type"), "Linearray");
             tlwb(store, prefix);
         }
 
@@ -282,7 +282,7 @@ namespace Licensing
 
         public override List<GraphicsPath> BuildPaths(double width, double height, bool highlighted)
         {
-            return BuildPaths(width, height, Start.grdi);
+            return BuildPaths(width, height, Start.Horizontal);
         }
 
         public override List<GraphicsPath> BuildOutline(double width, double height)
@@ -313,8 +313,8 @@ namespace Licensing
                     // π/2 gives 90.
                     var angleHor = new global::Geometry.Angle2(arrayDesc.Orientation[0] / 2 / Math.PI * 360);
                     var angleVer = new global::Geometry.Angle2(arrayDesc.Orientation[1] / 2 / Math.PI * 360);
-                    var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, End, Start.grdi,
-                        Start.grdk, width, height, angle);
+                    var boxPaths = MeshPathBuilder.BuildOffsetPaths(arrayDescsSorted, arrayPosition, angleHor, angleVer, End, Start.Horizontal,
+                        Start.Vertical, width, height, angle);
                     foreach (var boxPath in boxPaths)
                     {
                         // Passing false keeps each box outline as its own figure instead of
@@ -344,7 +344,7 @@ namespace Licensing
             return SystemGeometry.GetSystemPoints(this);
         }
 
-        public override s4ob.ObjectExtent Extent => gllProject.uqki;
+        public override s4ob.ObjectExtent Extent => gllProject.Parameters;
 
         private static s4sogll.Channel LoadProject(PlainSystemItem item)
         {
@@ -363,9 +363,9 @@ namespace Licensing
             // isUpdating is cleared again after the update is pushed; if the push throws, it stays
             // set.
             isUpdating = suppress;
-            var point = GeometryExtensions.RotateQuarterCw(new VectorND(End.qrpm, End.qrpn, End.qrpo));
+            var point = GeometryExtensions.RotateQuarterCw(new VectorND(End.X, End.Y, End.Z));
             var update = GllProject.lgee.wnhf(point);
-            GllProject.uqki.xejb(update);
+            GllProject.Parameters.Apply(update);
             isUpdating = false;
         }
 
@@ -373,9 +373,9 @@ namespace Licensing
         {
             isUpdating = suppress;
             // The second angle is negated when passed to the project.
-            var orientation = new VectorSpherical(Start.grdi.dvvl, -Start.grdk.dvvl, Start.grdj.dvvl);
+            var orientation = new VectorSpherical(Start.Horizontal.Degrees, -Start.Vertical.Degrees, Start.Rotation.Degrees);
             var update = GllProject.lgee.wnhg(orientation);
-            GllProject.uqki.xejb(update);
+            GllProject.Parameters.Apply(update);
             isUpdating = false;
         }
 

@@ -120,13 +120,13 @@ namespace Licensing
         /// </summary>
         private void OnSoundSourceChanged(object sender, ProjectChangeNotice notice)
         {
-            if (notice.Sender == this) { return; }
+            if (notice.ChangedBy == this) { return; }
 
             if (!notice.ChangeType.HasFlag(Option.BoxType)) { return; }
 
             // A shorter array leaves this view stale until it is removed; indexing Boxes here
             // would fail.
-            if (_boxId > _soundSource.Track.BoxCount - 1) { return; }
+            if (_boxId > _soundSource.Track.Index - 1) { return; }
 
             if (IsSameTypeList() && IsSameSelection()) { return; }
 

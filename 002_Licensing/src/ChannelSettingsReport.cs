@@ -22,7 +22,7 @@ rows.Add(new string[] {BRASATRA.Focus.Strings.ExportGain + ":", pathSource.Gain.
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportDelay + ":", (pathSource.Delay * 1000).ToString("0.000") + " ms"}) ;
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportPolarity + ":", pathSource.IsPolarityInverted ? "Inverted" : "Normal"}) ;  }
 var table = new s4rep.ReportTable(rows.Count, rows[0].Length) ;
-for (var row = 0; row <= table.RowCount - 1; ++row) {
+for (var row = 0; row <= table.Rows - 1; ++row) {
 for (var col = 0; col <= rows[row].Length - 1; ++col) {
 // The first row and the first column are styled as titles.
 if (row == 0 || col == 0) {

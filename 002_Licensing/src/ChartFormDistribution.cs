@@ -37,13 +37,13 @@ namespace Licensing
         private System.Windows.Forms.ToolStripMenuItem copyPictureToClipboardToolStripMenuItem;
         public DistributionView()
         {
-            this.syncForeColor = ThemeManager.CurrentTheme.GetSyncColor("Charts_ForegroundColor");
-            this.syncBackgroundColor = ThemeManager.CurrentTheme.GetSyncColor("Charts_BackroundColor");
-            this.syncGridForecolor = ThemeManager.CurrentTheme.GetSyncColor("Charts_ForegroundColor");
-            this.syncAxesColor = ThemeManager.CurrentTheme.GetSyncColor("Charts_ForegroundColor");
-            this.syncAxesCaptionsColor = ThemeManager.CurrentTheme.GetSyncColor("Charts_ForegroundColor");
-            this.syncAxesLabelsColor = ThemeManager.CurrentTheme.GetSyncColor("Charts_ForegroundColor");
-            this.syncGridColor = ThemeManager.CurrentTheme.GetSyncColor("Grid_Color");
+            this.syncForeColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            this.syncBackgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
+            this.syncGridForecolor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            this.syncAxesColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            this.syncAxesCaptionsColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            this.syncAxesLabelsColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            this.syncGridColor = ThemeManager.CurrentTheme.GetColor("Grid_Color");
             this.InitializeComponent();
             this.copyPictureToClipboardToolStripMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard;
             this.exportPictureToolStripMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelExportPicture;
@@ -161,14 +161,14 @@ namespace Licensing
         }
         public System.Drawing.Bitmap CaptureImageSized(int width, int height)
         {
-            return chart2DDistributionGraph1.CreateBitmap(width, height);
+            return chart2DDistributionGraph1.RenderBitmap(width, height);
         }
         public void ResetDistribution()
         {
             rawDistribution = null;
             activeDistribution = null;
-            chart2DDistributionGraph1.Distribution = null;
-            panelDistributionInfo1.Distribution = null;
+            chart2DDistributionGraph1.Data = null;
+            panelDistributionInfo1.Histogram = null;
             this.RefreshDistributionData();
         }
         /// <summary>
@@ -179,8 +179,8 @@ namespace Licensing
         {
             rawDistribution = distribution;
             activeDistribution = mappingAreas;
-            chart2DDistributionGraph1.Distribution = this.CreateDistribution();
-            panelDistributionInfo1.Distribution = chart2DDistributionGraph1.Distribution;
+            chart2DDistributionGraph1.Data = this.CreateDistribution();
+            panelDistributionInfo1.Histogram = chart2DDistributionGraph1.Data;
             this.RefreshDistributionData();
         }
         protected override void OnDockStateChanged(EventArgs e)
@@ -194,13 +194,13 @@ namespace Licensing
         }
         void ChangeTheme()
         {
-            chart2DDistributionGraph1.GridColor = syncGridColor.BaseColor;
-            chart2DDistributionGraph1.ForeColor = syncForeColor.BaseColor;
-            chart2DDistributionGraph1.BackgroundColor = syncBackgroundColor.BaseColor;
-            chart2DDistributionGraph1.AxesColor = syncGridForecolor.BaseColor;
-            chart2DDistributionGraph1.AxesLabelColor = syncAxesColor.BaseColor;
-            chart2DDistributionGraph1.XAxis.CaptionColor = syncAxesCaptionsColor.BaseColor;
-            chart2DDistributionGraph1.YAxis.CaptionColor = syncAxesLabelsColor.BaseColor;
+            chart2DDistributionGraph1.GridColor = syncGridColor.Color;
+            chart2DDistributionGraph1.ForeColor = syncForeColor.Color;
+            chart2DDistributionGraph1.PlotBackColor = syncBackgroundColor.Color;
+            chart2DDistributionGraph1.AxisPenColor = syncGridForecolor.Color;
+            chart2DDistributionGraph1.AxisTextColor = syncAxesColor.Color;
+            chart2DDistributionGraph1.XAxis.CaptionColor = syncAxesCaptionsColor.Color;
+            chart2DDistributionGraph1.LeftYAxis.CaptionColor = syncAxesLabelsColor.Color;
             this.Invalidate();
         }
         void OnThemeChanged()
@@ -214,8 +214,8 @@ namespace Licensing
             // here.
             if (e.PropertyName != "DistributionClassWidth" && e.PropertyName != "DistributionMappingAreasOnly") return;
 
-            chart2DDistributionGraph1.Distribution = this.CreateDistribution();
-            panelDistributionInfo1.Distribution = chart2DDistributionGraph1.Distribution;
+            chart2DDistributionGraph1.Data = this.CreateDistribution();
+            panelDistributionInfo1.Histogram = chart2DDistributionGraph1.Data;
         }
         /// <summary>
         /// Maps a chart X in dB to the nearest class by rounding, e.g. x = 13.4 with width 1.0
@@ -227,8 +227,8 @@ namespace Licensing
         {
             try
             {
-                classIndex = (int)Math.Round(x / chart2DDistributionGraph1.Distribution.ClassWidth);
-                isValidClassIndex = chart2DDistributionGraph1.Distribution.Bins[classIndex] >= y;
+                classIndex = (int)Math.Round(x / chart2DDistributionGraph1.Data.ClassWidth);
+                isValidClassIndex = chart2DDistributionGraph1.Data.Bins[classIndex] >= y;
             }
             catch
             {
@@ -260,25 +260,25 @@ namespace Licensing
                 // Only a single left click on a bar toggles that class's marker. Markers are
                 // stored by their dB position rather than by index, so they are matched by float
                 // equality against index × width.
-                if (isValidClassIndex && e.MouseState == ChartMouseButtonState.Down && e.MouseArgs.Button == System.Windows.Forms.MouseButtons.Left && e.MouseArgs.Clicks == 1 && chart2DDistributionGraph1.ShowsValue != null)
+                if (isValidClassIndex && e.MouseState == ChartMouseButtonState.Down && e.MouseArgs.Button == System.Windows.Forms.MouseButtons.Left && e.MouseArgs.Clicks == 1 && chart2DDistributionGraph1.LabelPositions != null)
                 {
-                    float classAt = classIndex * chart2DDistributionGraph1.Distribution.ClassWidth;
-                    if (chart2DDistributionGraph1.ShowsValue.Contains(classAt))
+                    float classAt = classIndex * chart2DDistributionGraph1.Data.ClassWidth;
+                    if (chart2DDistributionGraph1.LabelPositions.Contains(classAt))
                     {
-                        chart2DDistributionGraph1.ShowsValue.Remove(classAt);
+                        chart2DDistributionGraph1.LabelPositions.Remove(classAt);
                     }
                     else
                     {
-                        chart2DDistributionGraph1.ShowsValue.Add(classAt);
+                        chart2DDistributionGraph1.LabelPositions.Add(classAt);
                     }
                     chart2DDistributionGraph1.Invalidate();
                 }
             }
 
             // classIndex stays int.MinValue outside the plot area, which clears the highlight.
-            if (chart2DDistributionGraph1.HighlightedClass != classIndex)
+            if (chart2DDistributionGraph1.MarkerIndex != classIndex)
             {
-                chart2DDistributionGraph1.HighlightedClass = classIndex;
+                chart2DDistributionGraph1.MarkerIndex = classIndex;
                 chart2DDistributionGraph1.Invalidate();
             }
             this.ShowMousePositionInfo(classIndex);
@@ -295,7 +295,7 @@ namespace Licensing
             {
                 if (classIndex > int.MinValue)
                 {
-                    string newInfo = string.Format(chart2DDistributionGraph1.Distribution.ClassWidth >= 1.0f ? "X={0:F0} dB  Y={1:F1}%" : "X={0:F1} dB  Y={1:F1}%", classIndex * chart2DDistributionGraph1.Distribution.ClassWidth, chart2DDistributionGraph1.Distribution.Bins[classIndex]);
+                    string newInfo = string.Format(chart2DDistributionGraph1.Data.ClassWidth >= 1.0f ? "X={0:F0} dB  Y={1:F1}%" : "X={0:F1} dB  Y={1:F1}%", classIndex * chart2DDistributionGraph1.Data.ClassWidth, chart2DDistributionGraph1.Data.Bins[classIndex]);
                     StatusSink(true, newInfo);
                 }
                 else
@@ -413,7 +413,7 @@ namespace Licensing
         }
         private void OnMouseLeave(object sender, EventArgs e)
         {
-            chart2DDistributionGraph1.HighlightedClass = int.MinValue;
+            chart2DDistributionGraph1.MarkerIndex = int.MinValue;
             chart2DDistributionGraph1.Invalidate();
         }
         /// <summary>
@@ -474,8 +474,8 @@ namespace Licensing
             // chart2DDistributionGraph1
             // 
             resources.ApplyResources(this.chart2DDistributionGraph1, "chart2DDistributionGraph1");
-            this.chart2DDistributionGraph1.AxesColor = System.Drawing.Color.Black;
-            this.chart2DDistributionGraph1.AxesLabelColor = System.Drawing.Color.Black;
+            this.chart2DDistributionGraph1.AxisPenColor = System.Drawing.Color.Black;
+            this.chart2DDistributionGraph1.AxisTextColor = System.Drawing.Color.Black;
             chartAxis1.Caption = "SPL [dB]";
             chartAxis1.CaptionColor = System.Drawing.Color.Black;
             chartAxis1.ShowGridLines = true;
@@ -483,25 +483,25 @@ namespace Licensing
             chartAxis2.Caption = "Distribution [%]";
             chartAxis2.CaptionColor = System.Drawing.Color.Black;
             chartAxis2.ShowGridLines = true;
-            this.chart2DDistributionGraph1.YAxis = chartAxis2;
-            this.chart2DDistributionGraph1.BackgroundColor = System.Drawing.Color.White;
+            this.chart2DDistributionGraph1.LeftYAxis = chartAxis2;
+            this.chart2DDistributionGraph1.PlotBackColor = System.Drawing.Color.White;
             this.chart2DDistributionGraph1.YAxisLabel = "Distribution [%]";
             this.chart2DDistributionGraph1.XAxisLabel = "SPL [dB]";
-            this.chart2DDistributionGraph1.PlotPadding = new System.Windows.Forms.Padding(5, 10, 10, 5);
+            this.chart2DDistributionGraph1.ChartMargin = new System.Windows.Forms.Padding(5, 10, 10, 5);
             this.chart2DDistributionGraph1.BarStyle = null;
             this.chart2DDistributionGraph1.ContextMenuStrip = this.contextMenuStrip1;
-            this.chart2DDistributionGraph1.Distribution = null;
-            this.chart2DDistributionGraph1.HighlightedClass = int.MinValue;
+            this.chart2DDistributionGraph1.Data = null;
+            this.chart2DDistributionGraph1.MarkerIndex = int.MinValue;
             this.chart2DDistributionGraph1.Name = "chart2DDistributionGraph1";
             this.chart2DDistributionGraph1.ScrollOffset = 0;
-            this.chart2DDistributionGraph1.ShowsValue = ((System.Collections.Generic.List<float>)(resources.GetObject("chart2DDistributionGraph1.ShowsValue")));
+            this.chart2DDistributionGraph1.LabelPositions = ((System.Collections.Generic.List<float>)(resources.GetObject("chart2DDistributionGraph1.ShowsValue")));
             this.chart2DDistributionGraph1.ChartMouseEvent += new ChartSelectionHandler(this.OnChartMouseDown);
             this.chart2DDistributionGraph1.MouseLeave += new System.EventHandler(this.OnMouseLeave);
             // 
             // panelDistributionInfo1
             // 
             resources.ApplyResources(this.panelDistributionInfo1, "panelDistributionInfo1");
-            this.panelDistributionInfo1.Distribution = null;
+            this.panelDistributionInfo1.Histogram = null;
             this.panelDistributionInfo1.ClassWidths = null;
             this.panelDistributionInfo1.Name = "panelDistributionInfo1";
             // 
@@ -640,7 +640,7 @@ namespace Licensing
 
         public System.Drawing.Bitmap CaptureImageSized(int width, int height)
         {
-            return frequencyView.CreateBitmap(width, height);
+            return frequencyView.RenderBitmap(width, height);
         }
 
         protected override string GetPersistString()
@@ -684,7 +684,7 @@ namespace Licensing
             {
                 foreach (NumberedPoint item in soundScene.Receivers)
                 {
-                    if (item.Store.Id == selectionTracker.CurrentId)
+                    if (item.Store.mnhe == selectionTracker.CurrentId)
                     {
                         iterator = item.Number;
                     }
@@ -801,8 +801,8 @@ namespace Licensing
             // 
             // frequencyView
             // 
-            this.frequencyView.AxesColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
-            this.frequencyView.AxesLabelColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+            this.frequencyView.AxisPenColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+            this.frequencyView.AxisTextColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             chartAxis1.Caption = "Frequency [Hz]";
             chartAxis1.CaptionColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             chartAxis1.ShowGridLines = true;
@@ -811,9 +811,9 @@ namespace Licensing
             chartAxis2.CaptionColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             chartAxis2.ShowGridLines = true;
             chartAxis2.MinLabelWidthText = "888";
-            this.frequencyView.YAxis = chartAxis2;
-            this.frequencyView.BackgroundColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(255)))), ((int)(((byte)(255)))));
-            this.frequencyView.PlotPadding = new System.Windows.Forms.Padding(0, 6, 6, 0);
+            this.frequencyView.LeftYAxis = chartAxis2;
+            this.frequencyView.PlotBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(255)))), ((int)(((byte)(255)))));
+            this.frequencyView.ChartMargin = new System.Windows.Forms.Padding(0, 6, 6, 0);
             this.frequencyView.ContextMenuStrip = this.contextMenuStrip1;
             this.frequencyView.Controls.Add(this.labelMessage);
             resources.ApplyResources(this.frequencyView, "frequencyView1");

@@ -132,7 +132,7 @@ namespace Licensing
           tvLabel.ColorSpectrum = GetTvRange();
         }
         // This is reapplied on every access, not only when the label is created.
-        tvLabel.TextColor = foregroundColor.xogm;
+        tvLabel.TextColor = foregroundColor.Color;
         return tvLabel;
       }
     }
@@ -154,7 +154,7 @@ namespace Licensing
           // Unlike the top-view label, this takes svStyle without running UpdateRanges first.
           svLabel.ColorSpectrum = svStyle;
         }
-        svLabel.TextColor = foregroundColor.xogm;
+        svLabel.TextColor = foregroundColor.Color;
         return svLabel;
       }
     }

@@ -88,7 +88,7 @@ namespace Licensing
             IGainHandle a = mappingCalculationProgressFactory.CreateGain();
             IBoxed b = mappingCalculationProgressBarControllerFactory.CreateProgressBar(a);
             this.mappingCalculationChain = mappingCalculationChainFactory.Begin(a);
-            gui.cqst(visualizer.skum());
+            gui.cqst(visualizer.GetViewModel());
             gui.cqsu(primaryToolbarController.Get());
             gui.cqsv(secondaryToolbarController.Get());
             gui.cqsw(b.ProgressView);
@@ -110,7 +110,7 @@ namespace Licensing
             // removed here.
             this.mappingCalculationChain.Dispose();
             this.themeManager.ThemeChanged -= this.UpdateBackgroundColor;
-            this.requestedVisibleSection.Bounds.vxcp -= this.OnRequestedSectionChanged;
+            this.requestedVisibleSection.Bounds.Changed -= this.OnRequestedSectionChanged;
             this.visualizer.mydb.vxcp -= this.OnShownSectionChanged;
             this.visualizer.girv -= this.OnScalingChanged;
         }
@@ -133,16 +133,16 @@ namespace Licensing
             // The element list is handed over only when it is not empty.
             if (visus.Any())
             {
-                this.visualizer.skuk(visus);
+                this.visualizer.ReplaceNodes(visus);
             }
             foreach (PointerInfo b in editors)
             {
-                this.visualizer.skun(b);
+                this.visualizer.AddElement(b);
             }
 
             this.visualizer.mycq = true;
             this.visualizer.mycv = LabelPosition.Outside;
-            this.visualizer.mycy = ephr.Auto;
+            this.visualizer.Anchor = ephr.Auto;
             // Each of the four margins is 0.01.
             this.visualizer.myct = new ephp(0.01,
                 0.01,
@@ -154,7 +154,7 @@ namespace Licensing
         private void Subscribe()
         {
             this.themeManager.ThemeChanged += this.UpdateBackgroundColor;
-            this.requestedVisibleSection.Bounds.vxcp += this.OnRequestedSectionChanged;
+            this.requestedVisibleSection.Bounds.Changed += this.OnRequestedSectionChanged;
             this.visualizer.mydb.vxcp += this.OnShownSectionChanged;
             this.visualizer.girv += this.OnScalingChanged;
         }
@@ -170,18 +170,18 @@ namespace Licensing
         {
             // The shown section is copied out to listeners, and the screen ratio is worked out
             // again because the section size changed.
-            this.actualShownModelSection.Bounds.rxuw(this.visualizer.mydb.xcsc,
+            this.actualShownModelSection.Bounds.Set(this.visualizer.mydb.xcsc,
                 this.visualizer.mydb.xcsd);
             this.UpdateScreenRatio();
         }
         private void OnRequestedSectionChanged()
         {
-            this.visualizer.mycs.rxuw(this.requestedVisibleSection.Bounds.xcsc,
-                this.requestedVisibleSection.Bounds.xcsd);
+            this.visualizer.Grid.Set(this.requestedVisibleSection.Bounds.Min,
+                this.requestedVisibleSection.Bounds.Max);
         }
         private void UpdateBackgroundColor()
         {
-            this.visualizer.mydc = this.themeManager.GetColor(ChartVisualizer.BackgroundColorKey);
+            this.visualizer.Palette = this.themeManager.GetColor(ChartVisualizer.BackgroundColorKey);
         }
         private void OnViewModeChanged()
         {

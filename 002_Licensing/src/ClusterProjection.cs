@@ -25,7 +25,7 @@ namespace Licensing
 			position = positionable;
 			position.Moved += ClearCache;
 			source = dataSource;
-			((Paths.IScene)source).yhww += ClearCache;
+			((Paths.IScene)source).Changed += ClearCache;
 			item.StateChanged += OnStateChanged;
 		}
 

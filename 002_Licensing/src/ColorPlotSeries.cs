@@ -29,10 +29,10 @@ namespace Licensing
             m_themeManager = themeManager;
             m_sectionChanger = drawingSectionChanger;
             m_layerInfo = layerInfo;
-            m_themeManager.ColorThemeChanged += OnUpdateColors;
+            m_themeManager.ThemeChanged += OnUpdateColors;
             // A family change passes the changed color ids, and lines are rebuilt only when the
             // plot color is among them.
-            m_themeManager.FamilyChanged += OnUpdateVisualization;
+            m_themeManager.ThemeIdsChanged += OnUpdateVisualization;
 
             m_sectionChanger.ShowLevelLinesChanged += OnSectionChanged;
 
@@ -86,13 +86,13 @@ namespace Licensing
         {
             // The color is read before the check, so m_color_AreaEdgeOutline must be set, which
             // the constructor does first.
-            if (list.Contains(m_color_AreaEdgeOutline.Id))
+            if (list.Contains(m_color_AreaEdgeOutline.Magnitude))
                 OnUpdateVisualization();
         }
 
         private void OnSetColor()
         {
-            m_color_AreaEdgeOutline = m_themeManager.GetColorCode("ColorPlot");
+            m_color_AreaEdgeOutline = m_themeManager.GetColor("ColorPlot");
         }
 
         private void OnUpdateVisualization()

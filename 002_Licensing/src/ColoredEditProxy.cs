@@ -86,7 +86,7 @@ namespace Licensing
 
                 // Dictionary.Add throws on an edit id that is already present, so each edit can be
                 // added only once until it is removed.
-                _nodeIds.Add(e.Id, ph.Id);
+                _nodeIds.Add(e.Id, ph.leys);
 
                 phs.Add(ph);
             }

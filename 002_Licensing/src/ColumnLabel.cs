@@ -16,7 +16,7 @@ namespace Licensing
 		public ColumnLabel(string label, int row, global::s4dti.ThemeManager theme)
 		{
 			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
 				new TextLabel(label, new global::S4.Core.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.RightCenter, false, Justification.Left, false, false, 0)
@@ -25,10 +25,10 @@ namespace Licensing
 
 		public override System.Collections.Generic.ICollection<ILabel> lezh => labels;
 
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 	}
 }

@@ -118,12 +118,12 @@ namespace Licensing
 				var second = GeometryExtensions2.Rotate(end, -angle) + center;
 				// Clipping happens in the local engine's space, so points are converted there and
 				// converted back afterwards.
-				first = this.local.xdwq(first);
-				second = this.local.xdwq(second);
+				first = this.local.pcfp().Unmap(first);
+				second = this.local.pcfp().Unmap(second);
 				var segment = new Paths.Interval(first, second);
 				segment = PointSnapExtensions.ClampToSegments(this.barriers, segment);
-				first = this.local.xdwp(segment.Start);
-				second = this.local.xdwp(segment.End);
+				first = this.local.pcfp().Map(segment.Start);
+				second = this.local.pcfp().Map(segment.End);
 				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { wvqr = 1d };
 				segments.Add(line);
 			}

@@ -1,4 +1,5 @@
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using s4dtd;
 using Geometry;
 using System;
@@ -67,8 +68,9 @@ namespace Licensing {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref childrenChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -76,8 +78,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref childrenChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -88,8 +91,9 @@ namespace Licensing {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -97,8 +101,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -109,8 +114,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = invalidated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -118,8 +124,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = invalidated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -130,8 +137,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = toolsUpdated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -139,8 +147,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = toolsUpdated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -151,8 +160,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = activated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -160,8 +170,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = activated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -172,8 +183,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = deactivated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -181,8 +193,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = deactivated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -193,8 +206,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref changed, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -202,8 +216,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref changed, newValue, comparand);
                 } while ((object)initialValue != comparand);

@@ -55,7 +55,7 @@ namespace Licensing
         /// </summary>
         public void Resume()
         {
-            RequestVisualization = true;
+            leyu = true;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Licensing
         /// </summary>
         public void Suspend()
         {
-            RequestVisualization = false;
+            leyu = false;
         }
 
         #endregion

@@ -15,15 +15,15 @@ namespace Licensing
                               IIntMap layerInfo,
                               IItemLookup2 warningVisualFactory)
         {
-            DefaultKind = s4dtg.Alignment2.displayLengthUnit;
+            leyz = s4dtg.Alignment2.Pixel;
 
             m_miniSpeakerLine = miniSpeakerLine;
             // Only the position follows the connection; the geometry is built once in the
             // constructor.
             m_miniSpeakerLine.Disconnected += updateVisualProperties;
             m_themeManager = themeManager;
-            m_themeManager.ColorThemeChanged += OnUpdateColors;
-            m_themeManager.FamilyChanged += OnUpdateColors;
+            m_themeManager.ThemeChanged += OnUpdateColors;
+            m_themeManager.ThemeIdsChanged += OnUpdateColors;
             m_layerInfo = layerInfo;
             m_warningVisualFactory = warningVisualFactory;
 
@@ -57,10 +57,10 @@ namespace Licensing
         private void applyThemeColors()
         {
             updateQuotientsForTheme();
-            circle.Color = m_circleFillingColor;
+            circle.wvqu = m_circleFillingColor;
             frame.OutlineColor = m_graphicsBorderlineColor;
             frame.FillColor = m_graphicsBackgroundColor;
-            RequestRedraw();
+            dnpv();
         }
 
         /// <summary>
@@ -68,9 +68,9 @@ namespace Licensing
         /// </summary>
         private void updateQuotientsForTheme()
         {
-            m_circleFillingColor = m_themeManager.GetColorCode("SideView_CrossingAreasWarning_CircleColor");
-            m_graphicsBackgroundColor = m_themeManager.GetColorCode("Charts_BackroundColor");
-            m_graphicsBorderlineColor = m_themeManager.GetColorCode("Charts_ForegroundColor");
+            m_circleFillingColor = m_themeManager.GetColor("SideView_CrossingAreasWarning_CircleColor");
+            m_graphicsBackgroundColor = m_themeManager.GetColor("Charts_BackroundColor");
+            m_graphicsBorderlineColor = m_themeManager.GetColor("Charts_ForegroundColor");
             s4dti.IImagePaint themeQuo = m_themeManager.ThemeQuotient("warning");
             m_symbolWidth = themeQuo.SymbolLocation.Width;
             m_symbolHeight = themeQuo.SymbolLocation.Height;
@@ -98,7 +98,7 @@ namespace Licensing
             {
                 vertices.Add(new EventRunner.Point2D(radius * System.Math.Cos(2 * System.Math.PI / resolution * i), radius * System.Math.Sin(2 * System.Math.PI / resolution * i)));
             }
-            circle = new s4dtd.LineShape(vertices, m_circleFillingColor, OUTLINE_WIDTH, s4dtg.FillMode.Solid, s4dtg.LineEnd.Flat);
+            circle = new s4dtd.LineShape(vertices, m_circleFillingColor, OUTLINE_WIDTH, s4dtg.FillMode.sold, s4dtg.LineEnd.Flat);
             quadPolyLines.Add(circle);
 
             // The list is reused for the frame; the circle is expected to have taken its own copy
@@ -113,7 +113,7 @@ namespace Licensing
 
             PathGeometry polygon = new PathGeometry(vertices);
 
-            frame = new s4dtd.ArrowShape(polygon, m_graphicsBackgroundColor, m_graphicsBorderlineColor, SQR_OUTLINE_WIDTH, s4dtg.FillMode.Solid, s4dtg.LineEnd.Flat);
+            frame = new s4dtd.ArrowShape(polygon, m_graphicsBackgroundColor, m_graphicsBorderlineColor, SQR_OUTLINE_WIDTH, s4dtg.FillMode.sold, s4dtg.LineEnd.Flat);
             polygons.Add(frame);
         }
 
@@ -132,8 +132,8 @@ namespace Licensing
         public void Dispose()
         {
             m_miniSpeakerLine.Disconnected -= updateVisualProperties;
-            m_themeManager.ColorThemeChanged -= OnUpdateColors;
-            m_themeManager.FamilyChanged -= OnUpdateColors;
+            m_themeManager.ThemeChanged -= OnUpdateColors;
+            m_themeManager.ThemeIdsChanged -= OnUpdateColors;
             // The warning child was created here, so it is disposed here as well.
             m_warningVisual.Dispose();
         }
@@ -161,7 +161,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leyy
         {
-            get { return s4dtg.Alignment2.displayLengthUnit; }
+            get { return s4dtg.Alignment2.Pixel; }
         }
 
         public override ICollection<s4dtg.IChartElement> lezk

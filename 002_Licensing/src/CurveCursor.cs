@@ -62,7 +62,7 @@ namespace Licensing {
         }
         public void Shift(double value)
         {
-            this.index = Units2.LabeledValue.FindIndex(value, this.resolver.Routes);
+            this.index = Units2.LabeledValue.FindNearestIndex(value, this.resolver.Routes);
         }
     }
 }

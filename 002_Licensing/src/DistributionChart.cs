@@ -359,7 +359,7 @@ namespace Licensing
                     if (this.labelPositions.Contains(x))
                     {
                         string lbl = string.Format("{0:F1}", this.distribution.Bins[j]);
-                        longestLabel = Math.Max(longestLabel, Static.GetTextWidth(lbl, this.Font));
+                        longestLabel = Math.Max(longestLabel, Static.GetStringWidth(lbl, this.Font));
                     }
                 }
 
@@ -380,9 +380,9 @@ namespace Licensing
                 {
                     if (drawVert)
                     {
-                        maxh = Static.GetTextHeight("X", this.Font) + 2;
+                        maxh = Static.GetStringHeight("X", this.Font) + 2;
                     }
-                    else if (Static.GetTextHeight("X", this.Font) < labelWidth - 2)
+                    else if (Static.GetStringHeight("X", this.Font) < labelWidth - 2)
                     {
                         // Rotated labels need a bin wider than one text line, and they take the
                         // widest label's length plus 2 pixels of height.
@@ -420,7 +420,7 @@ namespace Licensing
                             var rect = new Rectangle(p0.X, this.ChartArea.Bottom - 1, p1.X - p0.X, (int)Math.Round(size.Height));
                             e.Canvas.FillRectangle(Brushes.White, rect);
                             e.Canvas.DrawRectangle(Pens.Black, rect);
-                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0.5f * (p0.X + p1.X), this.ChartArea.Bottom, Static.FormatTopCenter);
+                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0.5f * (p0.X + p1.X), this.ChartArea.Bottom, Static.StringFormatCenterTop);
                         }
                         else
                         {
@@ -434,7 +434,7 @@ namespace Licensing
                             }
 
                             e.Canvas.RotateTransform(270);
-                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0, -1, Static.FormatMiddleRight);
+                            e.Canvas.DrawString(lbl, this.Font, Brushes.Black, 0, -1, Static.StringFormatRightCenter);
                             e.Canvas.EndContainer(oldstate);
                         }
                     }
@@ -492,7 +492,7 @@ namespace Licensing
                         GraphicsContainer oldstate = e.Canvas.BeginContainer();
                         // CoveredFraction is a fraction, so 0.8734 shows as "87.3%".
                         string s = string.Format("{0:F1}%", 100 * this.distribution.CoveredFraction);
-                        Size size = Static.GetTextSize(s, this.Font);
+                        Size size = Static.GetStringSize(s, this.Font);
                         // The origin moves to the band's centre, 3 pixels below the line. The
                         // backing box and the bottom-centred text both extend upward from there.
                         e.Canvas.TranslateTransform(0.5f * (xl + xr), y + 3);
@@ -501,7 +501,7 @@ namespace Licensing
                             e.Canvas.FillRectangle(mb, new RectangleF(-(size.Width + 1) / 2, -size.Height, size.Width, size.Height));
                         }
 
-                        e.Canvas.DrawString(s, this.Font, brush, 0, 0, Static.FormatBottomCenter);
+                        e.Canvas.DrawString(s, this.Font, brush, 0, 0, Static.StringFormatCenterBottom);
                         e.Canvas.EndContainer(oldstate);
                     }
                 }

@@ -441,7 +441,7 @@ namespace Licensing
             {
                 // Example: a value of 100 gives 100/45 ≈ 2.22, which rounds to 2 and selects
                 // SizeNS.
-                var num4 = Math.Round(this.Rotation.dvvk / 45.0);
+                var num4 = Math.Round(this.Rotation.Degrees / 45.0);
                 if (num4 == 0.0 || num4 == 4.0 || num4 == -4.0)
                 {
                     return System.Windows.Forms.Cursors.SizeWE;

@@ -34,7 +34,7 @@ namespace Licensing
 
         public EditNode(IGridNode edit, ColorBrush foregroundColor)
         {
-            Category = Alignment2.None;
+            leyz = Alignment2.None;
 
             if (edit == null)
             {
@@ -88,8 +88,8 @@ namespace Licensing
 
         private void OnEditChanged(IGridNode changedEdit)
         {
-            Placement.Local.Position = _edit.Placement.Local.Position;
-            Placement.Local.Rotation = _edit.Placement.Local.Rotation;
+            leyx.wnhp.ljxh = _edit.Layout.wnhp.ljxh;
+            leyx.wnhp.ocyl = _edit.Layout.wnhp.ocyl;
         }
 
         private void CreatePrimitives(IGridNode edit)
@@ -100,18 +100,18 @@ namespace Licensing
 
             var pixelPrimitive = new LineShape(new List<Point2D> { cellVertex, vertex1 }, _lineColour)
             {
-                Width = 1
+                wvqr = 1
             };
             var pixelPrimitive1 = new LineShape(new List<Point2D> { cellVertex, vertex2 }, _lineColour)
             {
-                Width = 1
+                wvqr = 1
             };
 
             // Draw the leader line to the label
             var linePrimitive1 = new LineShape(new List<Point2D> { cellVertex, _labelOffset }, _lineColour)
             {
-                Width = 1,
-                Style = FillMode.Dashed
+                wvqr = 1,
+                wvqs = FillMode.dash
             };
 
             _drawables.Add(pixelPrimitive);

@@ -24,8 +24,8 @@ namespace Licensing
 		{
 			// Sets the two corners one after the other, so the corners are not changed together as
 			// one step.
-			bounds.xcsc = new EventRunner.Point2D(x0, y0);
-			bounds.xcsd = new EventRunner.Point2D(x1, y1);
+			bounds.Set(new EventRunner.Point2D(x0, y0), bounds.Max);
+			bounds.Set(bounds.Min, new EventRunner.Point2D(x1, y1));
 		}
 	}
 }

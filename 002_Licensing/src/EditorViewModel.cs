@@ -163,22 +163,22 @@ namespace Licensing
 
         private void AttachPositionHandler()
         {
-            ((Paths.ITransformer)layout.jtlt).qfkx += OnPositionChanged;
+            ((Paths.ITransformer)layout.Position).qfkx += OnPositionChanged;
         }
 
         private void DetachPositionHandler()
         {
-            ((Paths.ITransformer)layout.jtlt).qfkx -= OnPositionChanged;
+            ((Paths.ITransformer)layout.Position).qfkx -= OnPositionChanged;
         }
 
         private void AttachRotationHandler()
         {
-            ((Paths.ITransformer)layout.jtlu).qfkx += OnRotationChanged;
+            ((Paths.ITransformer)layout.Orientation).qfkx += OnRotationChanged;
         }
 
         private void DetachRotationHandler()
         {
-            ((Paths.ITransformer)layout.jtlu).qfkx -= OnRotationChanged;
+            ((Paths.ITransformer)layout.Orientation).qfkx -= OnRotationChanged;
         }
 
         private void OnPositionChanged()
@@ -186,9 +186,9 @@ namespace Licensing
             // Each drag move copies the position handle into the source's end point, then only
             // marks the stage. The project notice is sent later by the timer, so a fast drag
             // produces at most one notice per 20 ms tick, not one per mouse event.
-            soundSource.End.X = layout.jtlt.wqcj;
-            soundSource.End.Y = layout.jtlt.wqck;
-            soundSource.End.Z = layout.jtlt.wqcl;
+            soundSource.End.X = layout.Position.MinX;
+            soundSource.End.Y = layout.Position.MaxX;
+            soundSource.End.Z = layout.Position.Tolerance;
             pendingStage = Stage.Middle;
         }
 
@@ -200,7 +200,7 @@ namespace Licensing
         private void OnRotationChanged()
         {
             var converter = new Paths.fwqg();
-            var angles = converter.vngx(layout.jtlu);
+            var angles = converter.vngx(layout.Orientation);
             Transform rotation;
             if (soundSource.IsMuted && soundSource.IsSolo)
             {
@@ -235,7 +235,7 @@ namespace Licensing
                 if (System.Math.Abs(roll - angles.akly) + System.Math.Abs(pitch - angles.aklx) + System.Math.Abs(yaw - angles.aklw) > 1e-5)
                 {
                     DetachRotationHandler();
-                    layout.jtlu.vxqh((Paths.IForceConstraint)converter.vngx(yaw, pitch, roll));
+                    layout.Orientation.Assign((Paths.IForceConstraint)converter.vngx(yaw, pitch, roll));
                     AttachRotationHandler();
                 }
             }
@@ -423,11 +423,11 @@ namespace Licensing
             DetachRotationHandler();
             if (updatePosition)
             {
-                layout.jtlt.vxqh((Paths.IConstraint)new Paths.PositionConstraint(sources.GetItems().First().Position.ToRotatedVector()));
+                layout.Position.CopyFrom(new PositionConstraint(sources.GetItems().First().Position.ToRotatedVector()));
             }
             if (updateOrientation)
             {
-                layout.jtlu.vxqh((Paths.IForceConstraint)sources.GetItems().First().Orientation.ToFrameFromPoints().RotateFrameCcw());
+                layout.Orientation.Assign((Paths.IForceConstraint)sources.GetItems().First().Orientation.ToFrameFromPoints().RotateFrameCcw());
             }
             AttachPositionHandler();
             AttachRotationHandler();

@@ -43,7 +43,7 @@ namespace Licensing
 
             // The layout change runs as a callback handed to the project services rather than
             // being called directly here.
-            projectServices.hulz(
+            projectServices.Schedule(
                 () => elementLayout.ApplyElementAngles(
                     elements,
                     soundSource

@@ -112,7 +112,7 @@ namespace Licensing
 					return;
 				// The copy is dispatched through the host rather than run inside the lock, so the
 				// Position setter and its events run outside the lock.
-				this.host.Dispatch(CopyLeaderPosition);
+				this.host.Execute(CopyLeaderPosition);
 			}
 		}
 		

@@ -80,7 +80,7 @@ namespace Licensing
 				this.groupSize = value;
 				UpdateGrouping();
 				OnStatusChanged(ViewFlags.Locked);
-				this.host.NotifyChanged();
+				this.host.Start();
 			}
 		}
 		public IEnumerable<IPlaybackState> Bindings

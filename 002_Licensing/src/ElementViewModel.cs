@@ -19,7 +19,7 @@ namespace Licensing
             // Subscribing before the config service exists is fine here because the handler only
             // runs on later element changes, by which time the constructor has finished.
             this.element.ElementChanged += this.OnElementChanged;
-            this.configService = ServiceLocator.etfk().Resolve(typeof(grew)) as grew;
+            this.configService = ServiceLocator.GetContainer().Resolve(typeof(grew)) as grew;
             // Pushes the element's name and input config into the service under this view model's
             // index so the panel starts in sync.
             this.ConfigService.cpvy(this.index, this.element.Name);
@@ -31,7 +31,7 @@ namespace Licensing
 
         private void OnConfigNameChanged(string name)
         {
-            this.undoRedoHandler.huma(
+            this.undoRedoHandler.Schedule(
                 () =>
                 {
                     this.element.Clock.SelectedName = name;

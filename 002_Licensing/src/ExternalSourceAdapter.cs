@@ -176,8 +176,8 @@ namespace Licensing {
             sourceProperties.OrientationChanged += new SourceOrientationChangedEvent(OnOrientationChanged);
             sourceProperties.PositionChanged += new SourcePositionChangedEvent(OnPositionChanged);
             Changed3 += new System.Action<object, ProjectChangeNotice>(OnHeightLimitsChanged);
-            Units2.Units.UnitsChanged += new Units2.BoolCallback(OnUnitsChanged);
-            Persistence2.OffsetTracker.OriginChanged += new System.Action(OnOriginChanged);
+            Units2.Units.UnitSystemChanged += new Units2.BoolCallback(OnUnitsChanged);
+            Persistence2.OffsetTracker.OffsetChanged += new System.Action(OnOriginChanged);
             #region copy uninjectable dependent data (model injectables)
             // Owner is assigned again here, after the plugin has been loaded from the same model.
             Owner = model;
@@ -493,7 +493,7 @@ namespace Licensing {
                 // source tilt is added. For example, a splay of π/12 with a tilt of 5° gives -15°
                 // + 5° = -10°.
                 Angle2 ret = new Angle2(-(linearray.Definition.GetSplayAngle(leftPinPoint)/System.Math.PI*180d));
-                ret.Add(Start.Tilt);
+                ret.Add(Start.Vertical);
                 return ret;
             }
         }
@@ -676,19 +676,19 @@ namespace Licensing {
         private void SyncSourceProperties() {
             // The origin goes first, then units, then position. The position is given in the unit
             // system just set.
-            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OriginX,Persistence2.OffsetTracker.OriginY, 0d);
+            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OffsetX,Persistence2.OffsetTracker.OffsetY, 0d);
             ApplyUnitOfLength();
             sourceProperties.SetPosition(End.X, End.Y, End.Z);
-            sourceProperties.SetOrientation(Start.Azimuth.Degrees, Start.Tilt.Degrees, 0d);
+            sourceProperties.SetOrientation(Start.Horizontal.Degrees, Start.Vertical.Degrees, 0d);
         }
         private void ApplyUnitOfLength()
         {
             if(configuration!=null) {
-                configuration.SetUnitOfLength(Units2.Units.Convert(1f),Units2.Units.UnitName);
+                configuration.SetUnitOfLength(Units2.Units.ToImperialLength(1f),Units2.Units.LengthSuffix);
             } else {
                 // A unit name of exactly "m" selects the first unit system; any other name selects
                 // the second.
-                unitConfiguration.ActiveUnitSystem = Units2.Units.UnitName == "m" ? (BRASATRA.SoundSources.UnitSystem)0 : (BRASATRA.SoundSources.UnitSystem)1;
+                unitConfiguration.ActiveUnitSystem = Units2.Units.LengthSuffix == "m" ? (BRASATRA.SoundSources.UnitSystem)0 : (BRASATRA.SoundSources.UnitSystem)1;
             }
         }
 
@@ -728,8 +728,8 @@ namespace Licensing {
                 pinPoints.PinPointModeChanged-=new PinPointModeChangedEvent(OnPinPointModeChanged);
                 pinPoints.PinPointsChanged-=new PinPointsChangedEvent(OnPinPointsChanged);
             }
-            Units2.Units.UnitsChanged-=new Units2.BoolCallback(OnUnitsChanged);
-            Persistence2.OffsetTracker.OriginChanged-=new System.Action(OnOriginChanged);
+            Units2.Units.UnitSystemChanged-=new Units2.BoolCallback(OnUnitsChanged);
+            Persistence2.OffsetTracker.OffsetChanged-=new System.Action(OnOriginChanged);
             soundProject.Changed-=new System.Action<SoundSourceNetwork.ChangeKind>(OnNetworkChanged);
             // The plugin instance is disposed last, after all its events have been detached.
             if(pluginInstance != null) {
@@ -769,8 +769,8 @@ namespace Licensing {
                         Angle2 rot3d = new Angle2(element.Rotation[1]/ 2d / System.Math.PI * 360d);
                         List<GraphicsPath> calcs=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                         End,
-                        Start.Azimuth,
-                        Start.Tilt,
+                        Start.Horizontal,
+                        Start.Vertical,
                         offsetX,
                         offsetY,
                         rotation);
@@ -788,8 +788,8 @@ namespace Licensing {
                             Angle2 rot3d = new Angle2(element2.Rotation[1]/ 2d / System.Math.PI * 360d);
                             List<GraphicsPath> calcs=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                             End,
-                            Start.Azimuth,
-                            Start.Tilt,
+                            Start.Horizontal,
+                            Start.Vertical,
                             offsetX,
                             offsetY,
                             rotation);
@@ -802,8 +802,8 @@ namespace Licensing {
                         // The linearray frame outline is drawn once, translated only. The elements
                         // below also get their own offset and rotation.
                         List<GraphicsPath> calcs2=MeshPathBuilder.BuildTranslatedPaths(MeshPathBuilder.BuildWallNodes(linearray.Definition.Layout.Rigging.Frame.Outline),End,
-                        Start.Azimuth,
-                        Start.Tilt,
+                        Start.Horizontal,
+                        Start.Vertical,
                         offsetX,
                         offsetY,
                         rotation);
@@ -818,8 +818,8 @@ namespace Licensing {
                             Angle2 rot3d = new Angle2(element2.Rotation[1]/ 2d / System.Math.PI * 360d);
                             List<GraphicsPath> calcs3=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                             End,
-                            Start.Azimuth,
-                            Start.Tilt,
+                            Start.Horizontal,
+                            Start.Vertical,
                             offsetX,
                             offsetY,
                             rotation);
@@ -853,11 +853,11 @@ namespace Licensing {
                         // Projects the horizontal offset onto the azimuth direction, giving a
                         // side-view x coordinate. With azimuth 0° this is End.X - offsetX; with
                         // 90° it is End.Y - offsetY.
-                        float tx=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+                        float tx=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
                         // The translation is applied before the rotation, so outlines turn by the
                         // tilt about the source point at height End.Z.
                         trL.Translate(tx,(float)End.Z);
-                        trL.Rotate((float)Start.Tilt.Value);
+                        trL.Rotate((float)Start.Vertical.Degrees);
                         foreach(GraphicsPath path in paths) {
                             path.Transform(trL);
                         }
@@ -888,9 +888,9 @@ namespace Licensing {
                 }
             }
             Matrix trL=new Matrix();
-            float tx=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+            float tx=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
             trL.Translate(tx,(float)End.Z);
-            trL.Rotate((float)Start.Tilt.Value);
+            trL.Rotate((float)Start.Vertical.Degrees);
             foreach(GraphicsPath path in paths) {
                 path.Transform(trL);
             }
@@ -910,9 +910,9 @@ namespace Licensing {
                     }
                 }
                 Matrix trL=new Matrix();
-                float tx=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+                float tx=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
                 trL.Translate(tx,(float)End.Z);
-                trL.Rotate((float)Start.Tilt.Value);
+                trL.Rotate((float)Start.Vertical.Degrees);
                 foreach(GraphicsPath path in paths) {
                     path.Transform(trL);
                 }
@@ -935,9 +935,9 @@ namespace Licensing {
                             island.Add((GraphicsPath)path.Clone());
                         }
                         Matrix k=new Matrix();
-                        float tx=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+                        float tx=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
                         k.Translate(tx,(float)End.Z);
-                        k.Rotate((float)Start.Tilt.Value);
+                        k.Rotate((float)Start.Vertical.Degrees);
                         foreach(GraphicsPath path in island) {
                             path.Transform(k);
                         }
@@ -958,9 +958,9 @@ namespace Licensing {
                         }
                     }
                     Matrix tr=new Matrix();
-                    float tx2=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+                    float tx2=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
                     tr.Translate(tx2,(float)End.Z);
-                    tr.Rotate((float)Start.Tilt.Value);
+                    tr.Rotate((float)Start.Vertical.Degrees);
                     foreach(GraphicsPath path in paths) {
                         path.Transform(tr);
                     }
@@ -984,9 +984,9 @@ namespace Licensing {
                         }
                     }
                     Matrix t2=new Matrix();
-                    float tx3=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+                    float tx3=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
                     t2.Translate(tx3,(float)End.Z);
-                    t2.Rotate((float)Start.Tilt.Value);
+                    t2.Rotate((float)Start.Vertical.Degrees);
                     foreach(GraphicsPath path in paths2) {
                         path.Transform(t2);
                     }
@@ -1034,9 +1034,9 @@ namespace Licensing {
                     break;
             }
             Matrix tr=new Matrix();
-            float tx=(float)((End.X-offsetX)*Start.Azimuth.Cos+(End.Y-offsetY)*Start.Azimuth.Sin);
+            float tx=(float)((End.X-offsetX)*Start.Horizontal.Cosine+(End.Y-offsetY)*Start.Horizontal.Sine);
             tr.Translate(tx,(float)End.Z);
-            tr.Rotate((float)Start.Tilt.Value);
+            tr.Rotate((float)Start.Vertical.Degrees);
             foreach(GraphicsPath path in paths) {
                 path.Transform(tr);
             }
@@ -1073,7 +1073,7 @@ namespace Licensing {
             Matrix T=new Matrix();
             // Maps the click into element space by undoing the tilt and the height in reverse
             // order of how the outlines were placed.
-            T.Rotate(-(float)Start.Tilt.Value);
+            T.Rotate(-(float)Start.Vertical.Degrees);
             T.Translate(0f,-(float)End.Z);
             PointF[] fn = new PointF[]{ location };
             T.TransformPoints(fn);
@@ -1156,7 +1156,7 @@ namespace Licensing {
         public override void WriteState(Persistence2.IValueStore store,string prefix) {
             base.WriteState(store,prefix);
             // The plugin's opaque state is stored under the ".DLLData" key next to the base state.
-            store.WriteBytes(prefix+".DLLData",GetDllData());
+            store.SetValue(prefix+".DLLData",GetDllData());
             Effects.WriteState(store,prefix+".AutosplaySettings");
             SaveNetworkState(store, prefix);
         }
@@ -1213,7 +1213,7 @@ namespace Licensing {
             // Height and tilt are taken over before base.Contains. Tilt is copied rather than
             // shared.
             End.Z=armOrig.End.Z;
-            Start.Tilt=armOrig.Start.Tilt.Copy();
+            Start.Vertical=armOrig.Start.Vertical.Copy();
             base.Contains(orig);
             Persistence2.PropertyStore temp=new Persistence2.PropertyStore();
             // The plugin state travels through a temporary bag under the prefix "C", the same key
@@ -1307,9 +1307,9 @@ namespace Licensing {
             } else if(change == (object)Envelope) {
                 // The azimuth points from the source position to the dragged handle; a constraint
                 // correction is then added.
-                Start.Azimuth.Degrees = Angle2.FromVector(posX - End.X, posY - End.Y);
+                Start.Horizontal.Degrees = Angle2.FromVector(posX - End.X, posY - End.Y);
                 UpdateDirection();
-                Start.Azimuth.Value += PointConstraint.MeasureVector(mode,new Persistence2.Segment[]{
+                Start.Horizontal.Degrees += PointConstraint.MeasureVector(mode,new Persistence2.Segment[]{
                     new Persistence2.Segment(new PointF((float)End.X, (float)End.Y),
                     new PointF((float)((DraggableHandle)Envelope).IsActive,(float)((DraggableHandle)Envelope).IsDirty))
                 }, Alignment2.Right).Value;
@@ -1436,19 +1436,19 @@ namespace Licensing {
             Record nvXGLC;
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
-                    nvXGLC = loudspeaker.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = loudspeaker.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees));
                     loudspeaker.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Cluster:
-                    nvXGLC = cluster.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = cluster.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees));
                     cluster.Parameters.Apply(nvXGLC);
                     break;
                 case SystemDefinitionType.Linearray:
-                    nvXGLC = linearray.Definition.WithOrientation(new s3.Vector3(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees));
+                    nvXGLC = linearray.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees));
                     ApplyLinearrayRecord(nvXGLC);
                     break;
             }
-            sourceProperties.SetOrientation(Start.Azimuth.Degrees, Start.Tilt.Degrees, Start.Roll.Degrees);
+            sourceProperties.SetOrientation(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees);
         }
         /// <summary>
         /// Takes the same lock as GetPathsAt, so drawing never reads a half-applied
@@ -1496,16 +1496,16 @@ namespace Licensing {
             Option dif=Option.None;
             // A 0.0001° tolerance keeps echoes of the adapter's own values from triggering another
             // update round.
-            if(System.Math.Abs(Start.Azimuth.Degrees-e.Hor)>0.0001) {
+            if(System.Math.Abs(Start.Horizontal.Degrees-e.Hor)>0.0001) {
                 dif|=Option.AzimuthChanged;
             }
-            if(System.Math.Abs(Start.Tilt.Degrees-e.Ver)>0.0001) {
+            if(System.Math.Abs(Start.Vertical.Degrees-e.Ver)>0.0001) {
                 dif|=Option.TiltChanged;
             }
             if(dif!=Option.None) {
                 // Both angles are taken from the event whenever either changed.
-                Start.Azimuth.Degrees=e.Hor;
-                Start.Tilt.Degrees=e.Ver;
+                Start.Horizontal.Degrees=e.Hor;
+                Start.Vertical.Degrees=e.Ver;
                 UpdateOrientation();
                 OnProjectChanged(sender,dif,js.FromGUI);
             }
@@ -1544,7 +1544,7 @@ namespace Licensing {
             OnProjectChanged(this, Option.HeightLimitChanged, js.None);
         }
         private void OnOriginChanged() {
-            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OriginX, Persistence2.OffsetTracker.OriginY, 0d);
+            sourceProperties.SetOrigin(Persistence2.OffsetTracker.OffsetX, Persistence2.OffsetTracker.OffsetY, 0d);
         }
         /// <summary>
         /// Any message type outside the three handled values throws.

@@ -20,7 +20,7 @@ namespace Licensing
 
             // The unique endpoints of the two edges become the three corners. When the edges share
             // a vertex, there are exactly three.
-            int[] idcs = new int[] { pl1.rdcl[0], pl1.rdcl[1], pl2.rdcl[0], pl2.rdcl[1] };
+            int[] idcs = new int[] { pl1.Points[0], pl1.Points[1], pl2.Points[0], pl2.Points[1] };
             foreach (int j in idcs)
             {
                 if (A != j && B != j && C != j)
@@ -43,9 +43,9 @@ namespace Licensing
             this.mesh = typh;
             // Vertex indexes are 1-based and signed. The sign flips the x coordinate and adds a
             // "-" prefix to the name.
-            this.cornerA = new eaba.ItemLayer((Math.Sign(A) < 0 ? "-" : "") + typh.otcl[Math.Abs(A) - 1].pjpr, Math.Sign(A) * typh.otcl[Math.Abs(A) - 1].pjpr[0], typh.otcl[Math.Abs(A) - 1].pjpr[1], typh.otcl[Math.Abs(A) - 1].pjpr[2]);
-            this.cornerB = new eaba.ItemLayer((Math.Sign(B) < 0 ? "-" : "") + typh.otcl[Math.Abs(B) - 1].pjpr, Math.Sign(B) * typh.otcl[Math.Abs(B) - 1].pjpr[0], typh.otcl[Math.Abs(B) - 1].pjpr[1], typh.otcl[Math.Abs(B) - 1].pjpr[2]);
-            this.cornerC = new eaba.ItemLayer((Math.Sign(C) < 0 ? "-" : "") + typh.otcl[Math.Abs(C) - 1].pjpr, Math.Sign(C) * typh.otcl[Math.Abs(C) - 1].pjpr[0], typh.otcl[Math.Abs(C) - 1].pjpr[1], typh.otcl[Math.Abs(C) - 1].pjpr[2]);
+            this.cornerA = new eaba.ItemLayer((Math.Sign(A) < 0 ? "-" : "") + typh.Points[Math.Abs(A) - 1].Name, Math.Sign(A) * typh.Points[Math.Abs(A) - 1][0], typh.Points[Math.Abs(A) - 1][1], typh.Points[Math.Abs(A) - 1][2]);
+            this.cornerB = new eaba.ItemLayer((Math.Sign(B) < 0 ? "-" : "") + typh.Points[Math.Abs(B) - 1].Name, Math.Sign(B) * typh.Points[Math.Abs(B) - 1][0], typh.Points[Math.Abs(B) - 1][1], typh.Points[Math.Abs(B) - 1][2]);
+            this.cornerC = new eaba.ItemLayer((Math.Sign(C) < 0 ? "-" : "") + typh.Points[Math.Abs(C) - 1].Name, Math.Sign(C) * typh.Points[Math.Abs(C) - 1][0], typh.Points[Math.Abs(C) - 1][1], typh.Points[Math.Abs(C) - 1][2]);
             this.edges = new List<eaba.Edge>();
             this.edges.Add(pl1);
             this.edges.Add(pl2);
@@ -65,11 +65,11 @@ namespace Licensing
         {
             // Cycles with the same length count as equal when every index of a appears in b. Order
             // and direction are ignored.
-            if (a.bkds.Length != b.bkds.Length)
+            if (a.Points.Length != b.Points.Length)
                 return false;
 
             return
-                a.bkds.Select(index => b.bkds.Any(ind => index == ind)).All(c => c);
+                a.Points.Select(index => b.Points.Any(ind => index == ind)).All(c => c);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Licensing
                 bool found = false;
                 for (int k = 0; k < first.PointCount; k++)
                 {
-                    if (Paths.AngleCalculator.Compare(first.PathPoints[j], second.PathPoints[k]) < threshold)
+                    if (global::Geometry.GeometryMath.PointDistance(first.PathPoints[j], second.PathPoints[k]) < threshold)
                     {
                         found = true;
                         break;
@@ -110,7 +110,7 @@ namespace Licensing
         {
             // Here 0 means unset, so index 0 is never a valid vertex.
             int A = 0, B = 0, C = 0;
-            int[] idcs = new int[] { pl1.rdcl[0], pl1.rdcl[1], pl2.rdcl[0], pl2.rdcl[1] };
+            int[] idcs = new int[] { pl1.Points[0], pl1.Points[1], pl2.Points[0], pl2.Points[1] };
             foreach (int j in idcs)
             {
                 if (A != j && B != j && C != j)
@@ -141,28 +141,28 @@ namespace Licensing
                 return false;
             }
 
-            var a = new eaba.ItemLayer((Math.Sign(A) < 0 ? "-" : "") + typh.otcl[Math.Abs(A) - 1].pjpr, Math.Sign(A) * typh.otcl[Math.Abs(A) - 1].pjpr[0], typh.otcl[Math.Abs(A) - 1].pjpr[1], typh.otcl[Math.Abs(A) - 1].pjpr[2]);
-            var b = new eaba.ItemLayer((Math.Sign(B) < 0 ? "-" : "") + typh.otcl[Math.Abs(B) - 1].pjpr, Math.Sign(B) * typh.otcl[Math.Abs(B) - 1].pjpr[0], typh.otcl[Math.Abs(B) - 1].pjpr[1], typh.otcl[Math.Abs(B) - 1].pjpr[2]);
-            var c = new eaba.ItemLayer((Math.Sign(C) < 0 ? "-" : "") + typh.otcl[Math.Abs(C) - 1].pjpr, Math.Sign(C) * typh.otcl[Math.Abs(C) - 1].pjpr[0], typh.otcl[Math.Abs(C) - 1].pjpr[1], typh.otcl[Math.Abs(C) - 1].pjpr[2]);
+            var a = new eaba.ItemLayer((Math.Sign(A) < 0 ? "-" : "") + typh.Points[Math.Abs(A) - 1].Name, Math.Sign(A) * typh.Points[Math.Abs(A) - 1][0], typh.Points[Math.Abs(A) - 1][1], typh.Points[Math.Abs(A) - 1][2]);
+            var b = new eaba.ItemLayer((Math.Sign(B) < 0 ? "-" : "") + typh.Points[Math.Abs(B) - 1].Name, Math.Sign(B) * typh.Points[Math.Abs(B) - 1][0], typh.Points[Math.Abs(B) - 1][1], typh.Points[Math.Abs(B) - 1][2]);
+            var c = new eaba.ItemLayer((Math.Sign(C) < 0 ? "-" : "") + typh.Points[Math.Abs(C) - 1].Name, Math.Sign(C) * typh.Points[Math.Abs(C) - 1][0], typh.Points[Math.Abs(C) - 1][1], typh.Points[Math.Abs(C) - 1][2]);
 
-            // The three corners are rejected when their Compare value is 0.0005 or less.
-            return Paths.AngleCalculator.Compare(a.pjpr[0], a.pjpr[1], a.pjpr[2], b.pjpr[0], b.pjpr[1], b.pjpr[2], c.pjpr[0], c.pjpr[1], c.pjpr[2]) > 0.0005;
+            // The three corners are rejected when the third lies within 0.0005 of the line through the other two.
+            return global::Geometry.GeometryMath.PointLineDistance3D(a[0], a[1], a[2], b[0], b[1], b[2], c[0], c[1], c[2]) > 0.0005;
         }
 
         /// <param name="pl1">the first plane segment to check</param>
         /// <param name="pl2">the second plane segment to check</param>
         internal bool AreOverlappingEdges(eaba.Edge pl1, eaba.Edge pl2, double threshold)
         {
-            var a = new eaba.ItemLayer((Math.Sign(pl1.rdcl[0]) < 0 ? "-" : "") + this.mesh.otcl[Math.Abs(pl1.rdcl[0]) - 1].pjpr, Math.Sign(pl1.rdcl[0]) * this.mesh.otcl[Math.Abs(pl1.rdcl[0]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(pl1.rdcl[0]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(pl1.rdcl[0]) - 1].pjpr[2]);
-            var b = new eaba.ItemLayer((Math.Sign(pl1.rdcl[1]) < 0 ? "-" : "") + this.mesh.otcl[Math.Abs(pl1.rdcl[1]) - 1].pjpr, Math.Sign(pl1.rdcl[1]) * this.mesh.otcl[Math.Abs(pl1.rdcl[1]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(pl1.rdcl[1]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(pl1.rdcl[1]) - 1].pjpr[2]);
-            var c = new eaba.ItemLayer((Math.Sign(pl2.rdcl[0]) < 0 ? "-" : "") + this.mesh.otcl[Math.Abs(pl2.rdcl[0]) - 1].pjpr, Math.Sign(pl2.rdcl[0]) * this.mesh.otcl[Math.Abs(pl2.rdcl[0]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(pl2.rdcl[0]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(pl2.rdcl[0]) - 1].pjpr[2]);
-            var d = new eaba.ItemLayer((Math.Sign(pl2.rdcl[1]) < 0 ? "-" : "") + this.mesh.otcl[Math.Abs(pl2.rdcl[1]) - 1].pjpr, Math.Sign(pl2.rdcl[1]) * this.mesh.otcl[Math.Abs(pl2.rdcl[1]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(pl2.rdcl[1]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(pl2.rdcl[1]) - 1].pjpr[2]);
+            var a = new eaba.ItemLayer((Math.Sign(pl1.Points[0]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl1.Points[0]) - 1].Name, Math.Sign(pl1.Points[0]) * this.mesh.Points[Math.Abs(pl1.Points[0]) - 1][0], this.mesh.Points[Math.Abs(pl1.Points[0]) - 1][1], this.mesh.Points[Math.Abs(pl1.Points[0]) - 1][2]);
+            var b = new eaba.ItemLayer((Math.Sign(pl1.Points[1]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl1.Points[1]) - 1].Name, Math.Sign(pl1.Points[1]) * this.mesh.Points[Math.Abs(pl1.Points[1]) - 1][0], this.mesh.Points[Math.Abs(pl1.Points[1]) - 1][1], this.mesh.Points[Math.Abs(pl1.Points[1]) - 1][2]);
+            var c = new eaba.ItemLayer((Math.Sign(pl2.Points[0]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl2.Points[0]) - 1].Name, Math.Sign(pl2.Points[0]) * this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][0], this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][1], this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][2]);
+            var d = new eaba.ItemLayer((Math.Sign(pl2.Points[1]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl2.Points[1]) - 1].Name, Math.Sign(pl2.Points[1]) * this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][0], this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][1], this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][2]);
             // All four edge endpoints must stay within the threshold of the plane through the
             // three corners.
-            return Paths.AngleCalculator.Compare(this.cornerA.pjpr[0], this.cornerA.pjpr[1], this.cornerA.pjpr[2], this.cornerB.pjpr[0], this.cornerB.pjpr[1], this.cornerB.pjpr[2], this.cornerC.pjpr[0], this.cornerC.pjpr[1], this.cornerC.pjpr[2], a.pjpr[0], a.pjpr[1], a.pjpr[2]) < threshold
-                && Paths.AngleCalculator.Compare(this.cornerA.pjpr[0], this.cornerA.pjpr[1], this.cornerA.pjpr[2], this.cornerB.pjpr[0], this.cornerB.pjpr[1], this.cornerB.pjpr[2], this.cornerC.pjpr[0], this.cornerC.pjpr[1], this.cornerC.pjpr[2], b.pjpr[0], b.pjpr[1], b.pjpr[2]) < threshold
-                && Paths.AngleCalculator.Compare(this.cornerA.pjpr[0], this.cornerA.pjpr[1], this.cornerA.pjpr[2], this.cornerB.pjpr[0], this.cornerB.pjpr[1], this.cornerB.pjpr[2], this.cornerC.pjpr[0], this.cornerC.pjpr[1], this.cornerC.pjpr[2], c.pjpr[0], c.pjpr[1], c.pjpr[2]) < threshold
-                && Paths.AngleCalculator.Compare(this.cornerA.pjpr[0], this.cornerA.pjpr[1], this.cornerA.pjpr[2], this.cornerB.pjpr[0], this.cornerB.pjpr[1], this.cornerB.pjpr[2], this.cornerC.pjpr[0], this.cornerC.pjpr[1], this.cornerC.pjpr[2], d.pjpr[0], d.pjpr[1], d.pjpr[2]) < threshold;
+            return global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], a[0], a[1], a[2]) < threshold
+                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], b[0], b[1], b[2]) < threshold
+                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], c[0], c[1], c[2]) < threshold
+                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], d[0], d[1], d[2]) < threshold;
         }
 
         // Collection Methods
@@ -187,12 +187,12 @@ namespace Licensing
             {
                 // An edge matches in either direction, so a reversed edge is treated as a
                 // duplicate.
-                if (plane.rdcl[0] == pl.rdcl[0] && plane.rdcl[1] == pl.rdcl[1])
+                if (plane.Points[0] == pl.Points[0] && plane.Points[1] == pl.Points[1])
                 {
                     return true;
                 }
 
-                if (plane.rdcl[1] == pl.rdcl[0] && plane.rdcl[0] == pl.rdcl[1])
+                if (plane.Points[1] == pl.Points[0] && plane.Points[0] == pl.Points[1])
                 {
                     return true;
                 }
@@ -212,7 +212,7 @@ namespace Licensing
             foreach (var pl in edges)
             {
                 // try the first and the seconds index as the first index of the next tree-line
-                foreach (var idcs in new[] { new List<int> { pl.rdcl[0], pl.rdcl[1] }, new List<int> { pl.rdcl[1], pl.rdcl[0] } })
+                foreach (var idcs in new[] { new List<int> { pl.Points[0], pl.Points[1] }, new List<int> { pl.Points[1], pl.Points[0] } })
                 {
                     var rejects = new List<int>();
                     eaba.Cycle cycle = null;
@@ -225,9 +225,9 @@ namespace Licensing
                         {
                             // An edge touching the current end vertex is a candidate only when
                             // neither of its ends has already been rejected.
-                            if (match.rdcl[0] == idcs[idcs.Count - 1] || match.rdcl[1] == idcs[idcs.Count - 1])
+                            if (match.Points[0] == idcs[idcs.Count - 1] || match.Points[1] == idcs[idcs.Count - 1])
                             {
-                                if (!rejects.Contains(match.rdcl[0]) && !rejects.Contains(match.rdcl[1]))
+                                if (!rejects.Contains(match.Points[0]) && !rejects.Contains(match.Points[1]))
                                 {
                                     matches.Add(match);
                                 }
@@ -249,8 +249,8 @@ namespace Licensing
                                 continue;
                             }
 
-                            var a = new eaba.ItemLayer(this.mesh.otcl[Math.Abs(idcs[idcs.Count - 2]) - 1].pjpr, Math.Sign(idcs[idcs.Count - 2]) * this.mesh.otcl[Math.Abs(idcs[idcs.Count - 2]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(idcs[idcs.Count - 2]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(idcs[idcs.Count - 2]) - 1].pjpr[2]);
-                            var b = new eaba.ItemLayer(this.mesh.otcl[Math.Abs(idcs[idcs.Count - 1]) - 1].pjpr, Math.Sign(idcs[idcs.Count - 1]) * this.mesh.otcl[Math.Abs(idcs[idcs.Count - 1]) - 1].pjpr[0], this.mesh.otcl[Math.Abs(idcs[idcs.Count - 1]) - 1].pjpr[1], this.mesh.otcl[Math.Abs(idcs[idcs.Count - 1]) - 1].pjpr[2]);
+                            var a = new eaba.ItemLayer(this.mesh.Points[Math.Abs(idcs[idcs.Count - 2]) - 1].Name, Math.Sign(idcs[idcs.Count - 2]) * this.mesh.Points[Math.Abs(idcs[idcs.Count - 2]) - 1][0], this.mesh.Points[Math.Abs(idcs[idcs.Count - 2]) - 1][1], this.mesh.Points[Math.Abs(idcs[idcs.Count - 2]) - 1][2]);
+                            var b = new eaba.ItemLayer(this.mesh.Points[Math.Abs(idcs[idcs.Count - 1]) - 1].Name, Math.Sign(idcs[idcs.Count - 1]) * this.mesh.Points[Math.Abs(idcs[idcs.Count - 1]) - 1][0], this.mesh.Points[Math.Abs(idcs[idcs.Count - 1]) - 1][1], this.mesh.Points[Math.Abs(idcs[idcs.Count - 1]) - 1][2]);
                             // -> identify all matches as possible third tree-line-indices
                             // -> iterate over all possible third points
                             int thirdIndex = 0;
@@ -259,28 +259,28 @@ namespace Licensing
                             double minAngle = 400;
                             foreach (eaba.Edge np in matches)
                             {
-                                int c = np.rdcl[0] != idcs[idcs.Count - 1] ? np.rdcl[0] : np.rdcl[1];
+                                int c = np.Points[0] != idcs[idcs.Count - 1] ? np.Points[0] : np.Points[1];
                                 // Every vertex not on the path gives -1 here and qualifies. A
                                 // vertex already on the path qualifies only if it lies more than
                                 // one step back, which would close a loop.
                                 if (idcs.IndexOf(c) < idcs.Count - 2)
                                 {
                                     // -> create a vector from the last to the third index
-                                    var cc = new eaba.ItemLayer(this.mesh.otcl[Math.Abs(c) - 1].pjpr, Math.Sign(c) *  this.mesh.otcl[Math.Abs(c) - 1].pjpr[0], this.mesh.otcl[Math.Abs(c) - 1].pjpr[1], this.mesh.otcl[Math.Abs(c) - 1].pjpr[2]);
+                                    var cc = new eaba.ItemLayer(this.mesh.Points[Math.Abs(c) - 1].Name, Math.Sign(c) *  this.mesh.Points[Math.Abs(c) - 1][0], this.mesh.Points[Math.Abs(c) - 1][1], this.mesh.Points[Math.Abs(c) - 1][2]);
                                     // -> calculate angles using distances
-                                    var d = b.pjpr[0] - a.pjpr[0];
-                                    var e = cc.pjpr[0] - b.pjpr[0];
-                                    var f = b.pjpr[1] - a.pjpr[1];
-                                    var g = cc.pjpr[1] - b.pjpr[1];
-                                    var h = b.pjpr[2] - a.pjpr[2];
-                                    var i = cc.pjpr[2] - b.pjpr[2];
+                                    var d = b[0] - a[0];
+                                    var e = cc[0] - b[0];
+                                    var f = b[1] - a[1];
+                                    var g = cc[1] - b[1];
+                                    var h = b[2] - a[2];
+                                    var i = cc[2] - b[2];
                                     // This is the sign of the turn, taken from one component of
                                     // the cross product. Planes where that component is zero fall
                                     // back to the next one.
                                     var j = (d * g) - (e * f);
                                     if (j == 0) j = (h * e) - (i * d);
                                     if (j == 0) j = (f * i) - (g * h);
-                                    var ang = Paths.AngleCalculator.gjfd(a.pjpr[0], a.pjpr[1], a.pjpr[2], b.pjpr[0], b.pjpr[1], b.pjpr[2], cc.pjpr[0], cc.pjpr[1], cc.pjpr[2]);
+                                    var ang = global::Geometry.GeometryMath.TriangleAngleDegrees(a[0], a[1], a[2], b[0], b[1], b[2], cc[0], cc[1], cc[2]);
                                     // A negative turn is measured the other way round, so the
                                     // smallest value always picks the tightest turn in one
                                     // rotational direction.

@@ -129,9 +129,9 @@ namespace Licensing
         {
             audioSettings = new AudioSettings();
 
-            SteeringModel targetFunctionExporter = (SteeringModel)ServiceLocator.etfk().Resolve(typeof(SteeringModel));
-            ChartModel firExporter = (ChartModel)ServiceLocator.etfk().Resolve(typeof(ChartModel));
-            RulerModel graphicalExporter = (RulerModel)ServiceLocator.etfk().Resolve(typeof(RulerModel));
+            SteeringModel targetFunctionExporter = (SteeringModel)ServiceLocator.GetContainer().Resolve(typeof(SteeringModel));
+            ChartModel firExporter = (ChartModel)ServiceLocator.GetContainer().Resolve(typeof(ChartModel));
+            RulerModel graphicalExporter = (RulerModel)ServiceLocator.GetContainer().Resolve(typeof(RulerModel));
 
             SyncedValueBinder bruExporter = new SyncedValueBinder(targetFunctionExporter, audioSettings);
             SyncedItemBinder gllExporter = new SyncedItemBinder(firExporter, audioSettings);
@@ -170,27 +170,27 @@ namespace Licensing
             // create the filter object
             FirmwareDialog saveFileDialog = CreateFirSaveDialog(exportTypes);
 
-            if (saveFileDialog.ysih())
+            if (saveFileDialog.Validate())
             {
                 // Write permission is checked only after a file is chosen; when it is missing, a
                 // message dialog is set up and nothing is written.
                 if (!permissionCheck.CanWrite(this.sourceItem))
                 {
-                    MessageDialog target = ServiceLocator.aak().rfrb<MessageDialog>();
-                    target.ekpx = "System Definition not licensed for FIRMaker.";
-                    target.ekpw = MessageIcon.Error;
+                    MessageDialog target = ServiceLocator.GetCurrent().Create<MessageDialog>();
+                    target.Text = "System Definition not licensed for FIRMaker.";
+                    target.Icon = MessageIcon.Critical;
                     return;
                 }
 
                 // get a file name and an exporter
-                int index = exportTypes.IndexOf(saveFileDialog.uqoh);
+                int index = exportTypes.IndexOf(saveFileDialog.SelectedFileType);
                 // If the chosen type is not found, IndexOf returns -1, which also passes this
                 // test, and transferWriters[-1] would throw; only indices of Count or more fall
                 // back to the first writer.
                 TransferWriterBase exporter = index < transferWriters.Count ? transferWriters[index] : transferWriters[0];
 
                 // Drops the extension so each writer adds its own per file.
-                string saveName = System.IO.Path.GetDirectoryName(saveFileDialog.uqoi) + "\\" + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog.uqoi);
+                string saveName = System.IO.Path.GetDirectoryName(saveFileDialog.SelectedFileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog.SelectedFileName);
 
                 //save fir filters
                 WriteFirFilters(saveName, exporter);
@@ -205,12 +205,12 @@ namespace Licensing
         private static FirmwareDialog CreateFirSaveDialog(IReadOnlyList<ChannelOption> exportTypes)
         {
             DialogFactory dialogFactory = new s4gwi.DialogFactory();
-            FirmwareDialog saveFileDialog = dialogFactory.rfrb<FirmwareDialog>();
-            saveFileDialog.ysib(exportTypes);
-            saveFileDialog.ysic(exportTypes[0]);
-            saveFileDialog.ysid(false);
-            saveFileDialog.ysie(Strings.TextSaveFirDataTo);
-            saveFileDialog.ysig("Basename_%Channel%.csv");
+            FirmwareDialog saveFileDialog = dialogFactory.Create<FirmwareDialog>();
+            saveFileDialog.SetFileTypes(exportTypes);
+            saveFileDialog.SelectFileType(exportTypes[0]);
+            saveFileDialog.SetAddExtension(false);
+            saveFileDialog.SetTitle(Strings.TextSaveFirDataTo);
+            saveFileDialog.SetFileName("Basename_%Channel%.csv");
 
             return saveFileDialog;
         }

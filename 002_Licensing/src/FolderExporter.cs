@@ -26,11 +26,11 @@ namespace Licensing
 
         public void ExportToFolders(IEnumerable<IQueryResult> items)
         {
-            IFolderDialog dialog = folderDialogFactory.CreateFolderDialog();
+            IFolderDialog dialog = folderDialogFactory.CreateSettings();
             dialog.SetRootFolder(Environment.SpecialFolder.Desktop);
             dialog.SetDescription(Strings.SoundSourceBrowserExportHeading);
             // Cancelling the folder dialog exports nothing.
-            if (!dialog.ShowDialog())
+            if (!dialog.ShowFolderDialog())
             {
                 return;
             }
@@ -39,7 +39,7 @@ namespace Licensing
             {
                 // Each item gets its own subfolder named "manufacturer.model.version" in lower
                 // case. An existing folder is reused, and its files are overwritten.
-                string name = item.Manufacturer.ToLower() + "." + item.Model.ToLower() + "." + item.Version;
+                string name = item.ebmi.ToLower() + "." + item.Name.ToLower() + "." + item.ebmk;
                 string folder = fileSystem.Path.Combine(rootFolder, name);
                 fileSystem.Directory.CreateDirectory(folder);
                 WriteMedia(folder, scopeHandle.Convert(item));

@@ -153,7 +153,7 @@ namespace Licensing
         {
             this.GridColor = this.gridColor.Color;
             this.ForeColor = this.foregroundColor.Color;
-            this.ChartBackColor = this.backgroundColor.Color;
+            this.PlotBackColor = this.backgroundColor.Color;
             this.PlotBackColor = this.plotAreaColor.Color;
             this.BorderColor = this.borderColor.Color;
             this.XAxis.CaptionColor = this.xAxisColor.Color;
@@ -203,7 +203,7 @@ namespace Licensing
 
                 foreach (var sample in this.samples) {
                     var point = (sample.Coefficients as IExecutableNode).Tag as NumberedPoint;
-                    if (null != point && !this.hiddenIds.Contains(point.Store.Id)) {
+                    if (null != point && !this.hiddenIds.Contains(point.Store.mnhe)) {
                         for (int band = 0; band < this.BandLevels[point].Length; band++) {
                             lowerLimit = Math.Min(lowerLimit, this.BandLevels[point][band] - (null == reference ? 0D : this.BandLevels[reference][band]));
                             upperLimit = Math.Max(upperLimit, this.BandLevels[point][band] - (null == reference ? 0D : this.BandLevels[reference][band]));
@@ -241,7 +241,7 @@ namespace Licensing
 
             this.BeginUpdate();
 
-            this.ChartTitle = string.Empty;
+            this.Title = string.Empty;
             // Band i is centred at x = i, so each bar spans i ± 0.5.
             this.XAxis.Minimum = -0.5f;
             this.XAxis.Maximum = bandCount - 0.5f;
@@ -269,7 +269,7 @@ namespace Licensing
                 ticks.Add(tick);
             }
 
-            this.SetXTicks(ticks);
+            this.SetXAxisTicks(ticks);
             this.EndUpdate();
 
             this.Refresh();
@@ -325,8 +325,8 @@ namespace Licensing
 
             for (int index = 0; index < this.samples.Count; index++) {
                 var receiver = (this.samples[index].Coefficients as IExecutableNode).Tag as NumberedPoint;
-                if (null != receiver && !this.hiddenIds.Contains(receiver.Store.Id)) {
-                    using (var pen = new Pen(SeriesPenFactory.GetColor(receiver.Number, true, false, false))) {
+                if (null != receiver && !this.hiddenIds.Contains(receiver.Store.mnhe)) {
+                    using (var pen = new Pen(SeriesPenFactory.GetReceiverColor(receiver.Number, true, false, false))) {
                             // Cancels the chart's world-to-pixel scale so lines stay one pixel
                             // wide.
                             pen.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1f / e.Canvas.Transform.Elements[3]);

@@ -48,7 +48,7 @@ namespace Licensing
             // Signed projection: |offset| times the cosine of the angle between the offset and the
             // axis. A point behind the origin along the axis gives a negative X. Z passes through
             // unchanged as the Y of the result.
-            return new PointF((float)(System.Math.Sqrt(x * x + y * y) * System.Math.Cos(direction.dvvl - axis.dvvl)), (float)pointZ);
+            return new PointF((float)(System.Math.Sqrt(x * x + y * y) * System.Math.Cos(direction.Degrees - axis.Degrees)), (float)pointZ);
         }
         /// <summary>
         /// Intersects a line through a point P1 with direction U with the segment P2-P3
@@ -91,41 +91,41 @@ namespace Licensing
             // This branch handles segments that the comparison reports as near parallel within
             // 0.1. Here a single crossing cannot be solved, so shared or overlapping endpoints are
             // tested instead.
-            if (Paths.AngleCalculator.Compare(start1, end1, start2, end2, 0.1) == true)
+            if (global::Geometry.GeometryMath.AreSegmentsParallel(start1, end1, start2, end2, 0.1) == true)
             {
                 // The comparison is called twice with the same arguments: once for the tolerance
                 // check and once to get the parameter. Strict bounds of 0 and 1 exclude points
                 // that sit exactly on an endpoint of the other segment.
-                if (Paths.AngleCalculator.Compare(start2, start1, end1) < 0.001)
+                if (global::Geometry.GeometryMath.PointSegmentDistance(start2, start1, end1) < 0.001)
                 {
-                    var parameter = Paths.AngleCalculator.Compare(start2, start1, end1);
+                    var parameter = global::Geometry.GeometryMath.ProjectionFactor(start2, start1, end1);
                     if (parameter > 0 && parameter < 1)
                     {
                         return start2;
                     }
                 }
 
-                if (Paths.AngleCalculator.Compare(end2, start1, end1) < 0.001)
+                if (global::Geometry.GeometryMath.PointSegmentDistance(end2, start1, end1) < 0.001)
                 {
-                    var parameter = Paths.AngleCalculator.Compare(end2, start1, end1);
+                    var parameter = global::Geometry.GeometryMath.ProjectionFactor(end2, start1, end1);
                     if (parameter > 0 && parameter < 1)
                     {
                         return end2;
                     }
                 }
 
-                if (Paths.AngleCalculator.Compare(start1, start2, end2) < 0.001)
+                if (global::Geometry.GeometryMath.PointSegmentDistance(start1, start2, end2) < 0.001)
                 {
-                    var parameter = Paths.AngleCalculator.Compare(start1, start2, end2);
+                    var parameter = global::Geometry.GeometryMath.ProjectionFactor(start1, start2, end2);
                     if (parameter > 0 && parameter < 1)
                     {
                         return start1;
                     }
                 }
 
-                if (Paths.AngleCalculator.Compare(end1, start2, end2) < 0.001)
+                if (global::Geometry.GeometryMath.PointSegmentDistance(end1, start2, end2) < 0.001)
                 {
-                    var parameter = Paths.AngleCalculator.Compare(end1, start2, end2);
+                    var parameter = global::Geometry.GeometryMath.ProjectionFactor(end1, start2, end2);
                     if (parameter > 0 && parameter < 1)
                     {
                         return end1;
@@ -179,7 +179,7 @@ namespace Licensing
             double y = endY - startY;
 
             // Cannot determine
-            double z = direction.dvvm * deltaX - direction.dvvj * y;
+            double z = direction.Sine * deltaX - direction.Cosine * y;
             // z is the 2D cross product of the unit direction and the segment vector. Below 0.001
             // the two are treated as parallel and no parameter is returned.
             if (System.Math.Abs(z) < 0.001)
@@ -189,7 +189,7 @@ namespace Licensing
 
             // The result is in units of the end minus start vector, so 0 is the start point and 1
             // is the end point.
-            double t1 = (direction.dvvj * (startY - pointY) + direction.dvvm * (pointX - startX)) / z;
+            double t1 = (direction.Cosine * (startY - pointY) + direction.Sine * (pointX - startX)) / z;
             return t1;
         }
 
@@ -199,8 +199,8 @@ namespace Licensing
         {
             // Both limits start from the same value derived from startAngle. The sign of
             // endAngle.dvvk decides which limit is combined with endAngle.
-            Angle2 leftEndUnit = startAngle.amwk();
-            Angle2 rightEndUnit = startAngle.amwk();
+            Angle2 leftEndUnit = startAngle.Copy();
+            Angle2 rightEndUnit = startAngle.Copy();
             if (!endAngle.dvvk && endAngle.dvvk < 0d)
             {
                 rightEndUnit.amwk(endAngle);
@@ -216,8 +216,8 @@ namespace Licensing
             //X = P1.X + A * v.X;  Y = P1.Y + A * v.Y;   Select the A for the lowest Y, must be > 0
             //(x − h)² + (y − k)² = r². Insert X and Y for
             //A² * (v.X² + v.Y²) + A * (2 * (P1.X − P3.X) * v.X + 2 * (P1.Y - P3.Y) * v.Y) + (P3.X² + P3.Y² + P1.X² + P1.Y² - 2(P3.X * P1.X + P3.Y * P1.Y) - r²) = 0
-            double directionX = direction.dvvj;
-            double directionY = direction.dvvm;
+            double directionX = direction.Cosine;
+            double directionY = direction.Sine;
             double secondX = pointX + directionX;
             double secondY = pointY + directionY;
             // The quadratic term is 1 because the direction is treated as a unit vector, so |v|² =
@@ -343,11 +343,11 @@ namespace Licensing
             // The back point sits two lengths behind the origin and the front point two lengths
             // ahead. The side points sit one length to either side, along the perpendicular (dvvm,
             // -dvvj).
-            float backX = (float)(origin.X - 2 * length * direction.dvvj), backY = (float)(origin.Y - 2 * length * direction.dvvm);
+            float backX = (float)(origin.X - 2 * length * direction.Cosine), backY = (float)(origin.Y - 2 * length * direction.Sine);
             float x = origin.X, y = origin.Y;
-            float frontX = (float)(x + 2 * length * direction.dvvj), frontY = (float)(y + 2 * length * direction.dvvm);
-            float rightX = (float)(x + length * direction.dvvm), rightY = (float)(y - length * direction.dvvj);
-            float leftX = (float)(x - length * direction.dvvm), leftY = (float)(y + length * direction.dvvj);
+            float frontX = (float)(x + 2 * length * direction.Cosine), frontY = (float)(y + 2 * length * direction.Sine);
+            float rightX = (float)(x + length * direction.Sine), rightY = (float)(y - length * direction.Cosine);
+            float leftX = (float)(x - length * direction.Sine), leftY = (float)(y + length * direction.Cosine);
 
             // The first four lines form the closed arrow outline. The fifth line continues from
             // the origin as a stem of two lengths ahead.
@@ -377,8 +377,8 @@ namespace Licensing
             // example, (1,0) rotated by 90° gives (0,1).
             return new double[]
             {
-                x * rotation.dvvj - y * rotation.dvvm,
-                x * rotation.dvvm + y * rotation.dvvj
+                x * rotation.Cosine - y * rotation.Sine,
+                x * rotation.Sine + y * rotation.Cosine
             };
         }
 
@@ -399,8 +399,8 @@ namespace Licensing
             double[] rotated = Geometry.RotateVector(projected.X, point.Z, rotation);
 
             return new Vector32(
-                rotated[0] * axis.dvvj + point.X - projected.X * axis.dvvj,
-                rotated[0] * axis.dvvm + point.Y - projected.X * axis.dvvm,
+                rotated[0] * axis.Cosine + point.X - projected.X * axis.Cosine,
+                rotated[0] * axis.Sine + point.Y - projected.X * axis.Sine,
                 rotated[1]);
         }
         /// <summary>
@@ -420,8 +420,8 @@ namespace Licensing
             PointF projected = Geometry.ProjectPointOnAxis(x, y, z, 0d, 0d, axis);
             double[] rotated = Geometry.RotateVector(projected.X, z, rotation);
 
-            rotatedPoint[0] = rotated[0] * axis.dvvj + x - projected.X * axis.dvvj;
-            rotatedPoint[1] = rotated[0] * axis.dvvm + y - projected.X * axis.dvvm;
+            rotatedPoint[0] = rotated[0] * axis.Cosine + x - projected.X * axis.Cosine;
+            rotatedPoint[1] = rotated[0] * axis.Sine + y - projected.X * axis.Sine;
             rotatedPoint[2] = rotated[1];
             return rotatedPoint;
         }

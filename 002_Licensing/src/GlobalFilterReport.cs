@@ -20,9 +20,9 @@ namespace Licensing
         {
             readyState = state;
             // All three builders take the same path source from the sound group manager.
-            channelSettingsReport = new ChannelSettingsReport(documentState.soundGroupManager.PathSource);
-            bitmapRenderer = new BitmapRenderer(documentState.soundGroupManager.PathSource);
-            filterSummaryBuilder = new FilterSummaryBuilder(documentState.soundGroupManager.PathSource);
+            channelSettingsReport = new ChannelSettingsReport(documentState.soundGroupManager.Network);
+            bitmapRenderer = new BitmapRenderer(documentState.soundGroupManager.Network);
+            filterSummaryBuilder = new FilterSummaryBuilder(documentState.soundGroupManager.Network);
         }
 
         protected override ICollection<ReportItem> ReportContent()

@@ -28,10 +28,10 @@ private void OnAutoSizeChanged(){ this.UpdateSpacingMode(); this.ApplyFixedSpaci
 private void ShowElement(s4dtg.IChartElement element){
 // The removal is raised before clearing so listeners still see the old items, then the single new
 // element is raised as added.
-this.RaiseItemsRemoved(this.items); this.items.Clear(); this.items.Add(element); this.RaiseItemsAdded(this.items);
+this.dnpt(this.items); this.items.Clear(); this.items.Add(element); this.dnps(this.items);
 }
 private void ClearElements(){
-this.RaiseItemsRemoved(this.items); this.items.Clear();
+this.dnpt(this.items); this.items.Clear();
 }
 private void ApplyFixedSpacing(){ this.ApplyDistance(); this.ApplySpacing(); }
 /// <summary>

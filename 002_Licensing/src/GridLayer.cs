@@ -31,23 +31,23 @@ namespace Licensing
 			_layer = layer;
 			_themeManager = themeManager;
 			_themeManager.ThemeChanged += Handle;
-			_themeManager.ThemePropertiesChanged += Handle;
+			_themeManager.ThemeIdsChanged += Handle;
 			_gridColor = _themeManager.GetColor("Grid_Color");
 
 			// The cross is built once. Theme changes recolour these same two shapes instead of
 			// creating new ones, so the drawables list never changes.
-			_horizontalLine = new LineShape(new List<Point2D> { new Point2D(-LineExtent, 0), new Point2D(LineExtent, 0) }, _gridColor, LineExtent, FillMode.Solid, LineEnd.None);
-			_verticalLine = new LineShape(new List<Point2D> { new Point2D(0, -LineExtent), new Point2D(0, LineExtent) }, _gridColor, LineExtent, FillMode.Solid, LineEnd.None);
+			_horizontalLine = new LineShape(new List<Point2D> { new Point2D(-LineExtent, 0), new Point2D(LineExtent, 0) }, _gridColor, LineExtent, FillMode.sold, LineEnd.None);
+			_verticalLine = new LineShape(new List<Point2D> { new Point2D(0, -LineExtent), new Point2D(0, LineExtent) }, _gridColor, LineExtent, FillMode.sold, LineEnd.None);
 			_drawables.Add(_horizontalLine);
 			_drawables.Add(_verticalLine);
 
 			// The cross is drawn at the layer's local position, so (minX, minY) is where the
 			// origin marker appears until MoveOrigin is called.
-			Placement.Local.Position = new Point2D(minX, minY);
+			leyx.wnhp.ljxh = new Point2D(minX, minY);
 
 			// Far alignment for both category and scale: the cross is placed and scaled with the
 			// scene rather than kept at a fixed screen size.
-			Category = Alignment2.Far;
+			leyz = Alignment2.Far;
 		}
 
 		public override int leyt => _layer;
@@ -60,7 +60,7 @@ namespace Licensing
 
 		public void MoveOrigin(double x, double y)
 		{
-			Placement.Local.Position = new Point2D(x, y);
+			leyx.wnhp.ljxh = new Point2D(x, y);
 		}
 
 		/// <summary>
@@ -82,12 +82,12 @@ namespace Licensing
 			// Re-read from the theme on every change, because ThemeChanged can replace the whole
 			// colour set.
 			_gridColor = _themeManager.GetColor("Grid_Color");
-			_horizontalLine.Color = _gridColor;
-			_verticalLine.Color = _gridColor;
+			_horizontalLine.wvqu = _gridColor;
+			_verticalLine.wvqu = _gridColor;
 
 			// Needed because the colour is changed on existing shapes; without it the view keeps
 			// the old colour.
-			NotifyDrawableChanged();
+			dnpv();
 		}
 	}
 }

@@ -86,7 +86,7 @@ namespace Licensing
 			}
 			if (this.selectedModel != null)
 			{
-				this.selectedModel.Layout.yhww -= this.Update;
+				this.selectedModel.Layout.Changed -= this.Update;
 			}
 			// A selection that matches no model's Tag deactivates the visual; Single below would
 			// otherwise throw.
@@ -98,7 +98,7 @@ namespace Licensing
 			// Single throws if two models share the same Tag, so tags must be unique within the
 			// series.
 			this.selectedModel = this.models.Items.Single(model => model.Tag == selectedObject);
-			this.selectedModel.Layout.yhww += this.Update;
+			this.selectedModel.Layout.Changed += this.Update;
 			this.heightLimits = this.heightLimitsFactory.Compute(this.selectedModel);
 			this.heightLimits.Ended += this.Update;
 			this.heightLimits.Started += this.Update;
@@ -179,7 +179,7 @@ namespace Licensing
 			var color = this.heightLimits.IsPaused || this.heightLimits.IsStopped ? this.violatedColor : this.satisfiedColor;
 			// Corners go in ring order: lower-left, two derived corners, then upper-right, giving
 			// a closed quad.
-			this.area = new s4dtd.ArcShape(color, new Paths.PathGeometry(new EventRunner.Point2D[] { range.xcsc, Paths.AnchorPoints.pccx(range), range.xcsd, Paths.AnchorPoints.pccy(range) }));
+			this.area = new s4dtd.ArcShape(color, new Paths.PathGeometry(new EventRunner.Point2D[] { range.Min, Paths.AnchorPoints.pccx(range), range.Max, Paths.AnchorPoints.pccy(range) }));
 			this.shapes = new s4dtg.IAreaShape[] {this.area};
 		}
 
@@ -188,18 +188,18 @@ namespace Licensing
 			// Only two opposite edges are outlined, not the whole rectangle.
 			this.outlines = new s4dtd.LineShape[]
 			{
-				new s4dtd.LineShape(new EventRunner.Point2D[] { Paths.AnchorPoints.pccx(range), range.xcsd }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0),
-				new s4dtd.LineShape(new EventRunner.Point2D[] { range.xcsc, Paths.AnchorPoints.pccy(range) }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0)
+				new s4dtd.LineShape(new EventRunner.Point2D[] { Paths.AnchorPoints.pccx(range), range.Max }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0),
+				new s4dtd.LineShape(new EventRunner.Point2D[] { range.Min, Paths.AnchorPoints.pccy(range) }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0)
 			};
 		}
 
 		private Paths.ViewBounds ComputeRange()
 		{
 			var bounds = BoundsCalculator.ComputeBounds(this.selectedModel, this.projection.Location);
-			double left = bounds.nwfn.X;
+			double left = bounds.Min.X;
 			// defines the lower limit of the local coordinate system.
 			double lower = double.IsNegativeInfinity(this.heightLimits.Duration) ? -1E3 : this.heightLimits.Duration;
-			var right = bounds.nwfo.X;
+			var right = bounds.Max.X;
 			// defines the upper limit of the local coordinate system.
 			double upper = double.IsPositiveInfinity(this.heightLimits.Position) ? 1E3 : this.heightLimits.Position;
 			return new Paths.ViewBounds(new EventRunner.Point2D(left, lower), new EventRunner.Point2D(right, upper));

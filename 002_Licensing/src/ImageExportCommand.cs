@@ -36,9 +36,9 @@ namespace Licensing
             // checked again below.
             var fileDialog = dialogFactory.Create<FirmwareDialog>();
             fileDialog.SetFileTypes(SupportedFormats);
-            if (fileDialog.Execute())
+            if (fileDialog.Validate())
             {
-                var fileName = fileDialog.FileName;
+                var fileName = fileDialog.SelectedFileName;
                 var image = imageProducer.CreateImage();
                 watermarkAdder.AddWatermark(image);
                 // The match is case-sensitive, so ".PNG" reaches the default branch and throws. A

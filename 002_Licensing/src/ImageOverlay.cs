@@ -52,7 +52,7 @@ namespace Licensing
                 // Map units per image pixel. Example: Distance 50 with Compare giving 100 for A
                 // and B yields a scale of 0.5. The result is only meaningful while IsEmpty is
                 // false, because A equal to B makes the divisor the measure of a single point.
-                float scale = m_Distance / Paths.AngleCalculator.Compare(m_PointA, m_PointB);
+                float scale = m_Distance / global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB);
                 float width = m_Image.Width * scale;
                 float height = m_Image.Height * scale;
 
@@ -229,7 +229,7 @@ namespace Licensing
                     m_PointA = new Point(0, 0);
                     m_RealPositionA = new PointF(0, 0);
                     m_PointB = new Point(m_Image.Width - 1, 0);
-                    m_Distance = Paths.AngleCalculator.Compare(m_PointA, m_PointB);
+                    m_Distance = global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB);
                     m_Opacity = 80;
                     RaiseChanged();
                     return true;
@@ -252,29 +252,29 @@ namespace Licensing
             // IsEmpty property.
             if (m_Image != null)
             {
-                stream.WriteValue(constPrefix + ".IsEmpty", 0);
-                stream.WriteValue(constPrefix + ".Opacity", m_Opacity);
-                stream.WriteValue(constPrefix + ".PointA.X", m_PointA.X);
-                stream.WriteValue(constPrefix + ".PointA.Y", m_PointA.Y);
-                stream.WriteValue(constPrefix + ".PointB.X", m_PointB.X);
-                stream.WriteValue(constPrefix + ".PointB.Y", m_PointB.Y);
-                stream.WriteValue(constPrefix + ".RealPositionPointA.X", m_RealPositionA.X);
-                stream.WriteValue(constPrefix + ".RealPositionPointA.Y", m_RealPositionA.Y);
-                stream.WriteValue(constPrefix + ".Distance", m_Distance);
+                stream.SetValue(constPrefix + ".IsEmpty", 0);
+                stream.SetValue(constPrefix + ".Opacity", m_Opacity);
+                stream.SetValue(constPrefix + ".PointA.X", m_PointA.X);
+                stream.SetValue(constPrefix + ".PointA.Y", m_PointA.Y);
+                stream.SetValue(constPrefix + ".PointB.X", m_PointB.X);
+                stream.SetValue(constPrefix + ".PointB.Y", m_PointB.Y);
+                stream.SetValue(constPrefix + ".RealPositionPointA.X", m_RealPositionA.X);
+                stream.SetValue(constPrefix + ".RealPositionPointA.Y", m_RealPositionA.Y);
+                stream.SetValue(constPrefix + ".Distance", m_Distance);
                 // Raw bytes take precedence; the encoded-string form is written only for images
                 // that did not come from a file.
                 if (m_RawData != null)
                 {
-                    stream.WriteData(constPrefix + ".RawImage", m_RawData);
+                    stream.SetValue(constPrefix + ".RawImage", m_RawData);
                 }
                 else
                 {
-                    stream.WriteData(constPrefix + ".Image", Persistence2.PropertyStore.ImageToString(m_Image));
+                    stream.SetValue(constPrefix + ".Image", Persistence2.PropertyStore.ImageToString(m_Image));
                 }
             }
             else
             {
-                stream.WriteValue(constPrefix + ".IsEmpty", 1);
+                stream.SetValue(constPrefix + ".IsEmpty", 1);
             }
         }
 
@@ -287,13 +287,13 @@ namespace Licensing
         {
             // When the key is missing, the current state decides whether the instance counts as
             // empty.
-            if (stream.ReadValue(constPrefix + ".IsEmpty", m_Image == null ? 1 : 0) == 1)
+            if (stream.GetValue(constPrefix + ".IsEmpty", m_Image == null ? 1 : 0) == 1)
             {
                 Clear();
             }
             else
             {
-                m_RawData = stream.ReadData(constPrefix + ".RawImage", (byte[])null);
+                m_RawData = stream.GetValue(constPrefix + ".RawImage", (byte[])null);
 
                 if (m_RawData != null)
                 {
@@ -307,7 +307,7 @@ namespace Licensing
                 }
                 else
                 {
-                    string imageText = stream.ReadData(constPrefix + ".Image", "");
+                    string imageText = stream.GetValue(constPrefix + ".Image", "");
                     if (imageText != "")
                     {
                         try
@@ -322,17 +322,17 @@ namespace Licensing
 
                 // Every missing value falls back to the current field, so a partial store keeps
                 // the existing settings.
-                m_Opacity = stream.ReadValue(constPrefix + ".Opacity", m_Opacity);
-                int x = stream.ReadValue(constPrefix + ".PointA.X", m_PointA.X);
-                int y = stream.ReadValue(constPrefix + ".PointA.Y", m_PointA.Y);
+                m_Opacity = stream.GetValue(constPrefix + ".Opacity", m_Opacity);
+                int x = stream.GetValue(constPrefix + ".PointA.X", m_PointA.X);
+                int y = stream.GetValue(constPrefix + ".PointA.Y", m_PointA.Y);
                 m_PointA = new Point(x, y); 
-                x = stream.ReadValue(constPrefix + ".PointB.X", m_PointB.X);
-                y = stream.ReadValue(constPrefix + ".PointB.Y", m_PointB.Y);
+                x = stream.GetValue(constPrefix + ".PointB.X", m_PointB.X);
+                y = stream.GetValue(constPrefix + ".PointB.Y", m_PointB.Y);
                 m_PointB = new Point(x, y);
-                float realX = stream.ReadValue(constPrefix + ".RealPositionPointA.X", m_RealPositionA.X);
-                float realY = stream.ReadValue(constPrefix + ".RealPositionPointA.Y", m_RealPositionA.Y);
+                float realX = stream.GetValue(constPrefix + ".RealPositionPointA.X", m_RealPositionA.X);
+                float realY = stream.GetValue(constPrefix + ".RealPositionPointA.Y", m_RealPositionA.Y);
                 m_RealPositionA = new PointF(realX, realY); 
-                m_Distance = stream.ReadValue(constPrefix + ".Distance", m_Distance);
+                m_Distance = stream.GetValue(constPrefix + ".Distance", m_Distance);
             }
             RaiseChanged();
         }
@@ -378,12 +378,12 @@ namespace Licensing
             if (x != m_PointA.X || y != m_PointA.Y)
             {
                 // The scale is captured before A moves so that it stays constant.
-                float scale = m_Distance / Paths.AngleCalculator.Compare(m_PointA, m_PointB);
+                float scale = m_Distance / global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB);
                 // This must run before m_PointA is updated: PixelToReal uses the old anchor, so
                 // the image stays still on the map while the handle moves.
                 m_RealPositionA = PixelToReal(new Point(x, y));
                 m_PointA = new Point(x, y);
-                m_Distance = Paths.AngleCalculator.Compare(m_PointA, m_PointB) * scale;
+                m_Distance = global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB) * scale;
                 RaiseChanged();
             }
         }
@@ -399,9 +399,9 @@ namespace Licensing
             {
                 // Moving B keeps both the scale and the anchor. Only the distance follows the new
                 // pixel measure between A and B.
-                float scale = m_Distance / Paths.AngleCalculator.Compare(m_PointA, m_PointB);
+                float scale = m_Distance / global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB);
                 m_PointB = new Point(x, y);
-                m_Distance = Paths.AngleCalculator.Compare(m_PointA, m_PointB) * scale;
+                m_Distance = global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB) * scale;
                 RaiseChanged();
             }
         }

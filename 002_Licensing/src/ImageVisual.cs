@@ -64,8 +64,8 @@ namespace Licensing
 
         private void OnImageChanged(object sender, ImageState state)
         {
-            var width = state.Min.xcsd.X - state.Min.xcsc.X;
-            var height = state.Min.xcsd.Y - state.Min.xcsc.Y;
+            var width = state.Min.Max.X - state.Min.Min.X;
+            var height = state.Min.Max.Y - state.Min.Min.Y;
 
             s4dtg.IImageItem image = new s4dtd.ImageShape(state.Min, width, height);
             if (this.images.Count == 0)
@@ -73,14 +73,14 @@ namespace Licensing
             else
                 this.images[0] = image;
 
-            this.leyx.wnhp.ljxh = state.Min.xcsc;
+            this.leyx.wnhp.ljxh = state.Min.Min;
 
             this.dnpv();
         }
 
         private void UpdateVisibility()
         {
-            this.leyu = visibilityFlag.Value;
+            this.visible = visibilityFlag.Value;
         }
     }
 }

@@ -112,7 +112,7 @@ namespace Licensing
         private void PanelDistributionData_Paint(object sender, PaintEventArgs e)
         {
             // One row is one text height. The first row starts half a row down as a top margin.
-            int fs = S3.GUI.Static.GetTextHeight("Xy", Font);
+            int fs = S3.GUI.Static.GetStringHeight("Xy", Font);
             int y = fs / 2;
             int x1 = 0;
             // Column at which value text ends (right-aligned) and extra text begins
@@ -124,47 +124,47 @@ namespace Licensing
                 // left as it is.
                 if (histogram == null)
                 {
-                    e.Graphics.DrawString(Strings.Calculating, Font, br, panelDistributionData.ClientSize.Width / 2, panelDistributionData.ClientSize.Height / 2, Static.CenterAlignment);
+                    e.Graphics.DrawString(Strings.Calculating, Font, br, panelDistributionData.ClientSize.Width / 2, panelDistributionData.ClientSize.Height / 2, Static.StringFormatCenterCenter);
                     
                     return;
                 }
-                e.Graphics.DrawString(Strings.CaptionAverage+":", Font, br, x1, y, Static.LeftAlignment);                
-                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset), Font, br, x2, y, Static.RightAlignment);
-                e.Graphics.DrawString(string.Format("\u00B1{0:F1}", histogram.Attenuation), Font, br, x2, y, Static.LeftAlignment);
+                e.Graphics.DrawString(Strings.CaptionAverage+":", Font, br, x1, y, Static.StringFormatLeftCenter);                
+                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset), Font, br, x2, y, Static.StringFormatRightCenter);
+                e.Graphics.DrawString(string.Format("\u00B1{0:F1}", histogram.Attenuation), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs;
 
-                e.Graphics.DrawString(Strings.CaptionAvgStdDev + ":", Font, br, x1, y, Static.LeftAlignment);
-                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset + histogram.Attenuation), Font, br, x2, y, Static.RightAlignment);
-                e.Graphics.DrawString(string.Format("("+Strings.CaptionMax+": {0:F1})", histogram.BinCount), Font, br, x2, y, Static.LeftAlignment);
+                e.Graphics.DrawString(Strings.CaptionAvgStdDev + ":", Font, br, x1, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset + histogram.Attenuation), Font, br, x2, y, Static.StringFormatRightCenter);
+                e.Graphics.DrawString(string.Format("("+Strings.CaptionMax+": {0:F1})", histogram.BinCount), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs;
 
-                e.Graphics.DrawString(Strings.CaptionAvgMinStdDev + ":", Font, br, x1, y, Static.LeftAlignment);
-                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset - histogram.Attenuation), Font, br, x2, y, Static.RightAlignment);
-                e.Graphics.DrawString(string.Format("(" + Strings.CaptionMin + ": {0:F1})", histogram.Length), Font, br, x2, y, Static.LeftAlignment);
+                e.Graphics.DrawString(Strings.CaptionAvgMinStdDev + ":", Font, br, x1, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset - histogram.Attenuation), Font, br, x2, y, Static.StringFormatRightCenter);
+                e.Graphics.DrawString(string.Format("(" + Strings.CaptionMin + ": {0:F1})", histogram.Length), Font, br, x2, y, Static.StringFormatLeftCenter);
                 // Each separator gets half a row plus one pixel above and below.
                 y += fs / 2 + 1;
 
                 e.Graphics.DrawLine(Pens.DarkGray, x1, y, panelDistributionData.Width, y);
                 y += fs / 2 + 1;
 
-                e.Graphics.DrawString(Strings.CaptionConsidered + ":", Font, br, x1, y, Static.LeftAlignment);                
+                e.Graphics.DrawString(Strings.CaptionConsidered + ":", Font, br, x1, y, Static.StringFormatLeftCenter);                
                 // Share between the two limits; e.g. 3 % overflow and 2 % underflow give 95.0 %.
-                e.Graphics.DrawString(string.Format("{0:F1} %", (100-histogram.OverflowEnergy-histogram.UnderflowEnergy)), Font, br, x2, y, Static.RightAlignment);
+                e.Graphics.DrawString(string.Format("{0:F1} %", (100-histogram.OverflowEnergy-histogram.UnderflowEnergy)), Font, br, x2, y, Static.StringFormatRightCenter);
                 y += fs;
 
-                e.Graphics.DrawString(string.Format("{0:F1} %", histogram.OverflowEnergy), Font, br, x2, y, Static.RightAlignment);
-                e.Graphics.DrawString(string.Format("> {0:F1} dB", (histogram.Length+0.5f)*histogram.Bins), Font, br, x2, y, Static.LeftAlignment);
+                e.Graphics.DrawString(string.Format("{0:F1} %", histogram.OverflowEnergy), Font, br, x2, y, Static.StringFormatRightCenter);
+                e.Graphics.DrawString(string.Format("> {0:F1} dB", (histogram.Length+0.5f)*histogram.Bins), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs;
 
-                e.Graphics.DrawString(string.Format("{0:F1} %", histogram.UnderflowEnergy), Font, br, x2, y, Static.RightAlignment);
-                e.Graphics.DrawString(string.Format("< {0:F1} dB", (histogram.Bins-0.5f)* histogram.Bins), Font, br, x2, y, Static.LeftAlignment);
+                e.Graphics.DrawString(string.Format("{0:F1} %", histogram.UnderflowEnergy), Font, br, x2, y, Static.StringFormatRightCenter);
+                e.Graphics.DrawString(string.Format("< {0:F1} dB", (histogram.Bins-0.5f)* histogram.Bins), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs / 2 + 1;
 
                 e.Graphics.DrawLine(Pens.DarkGray, x1, y, panelDistributionData.Width, y);
                 y += fs / 2 + 1;
 
-                e.Graphics.DrawString(Strings.CaptionDataPoints + ":", Font, br, x1, y, Static.LeftAlignment);                
-                e.Graphics.DrawString("" + histogram.BinCount, Font, br, x2, y, Static.RightAlignment);
+                e.Graphics.DrawString(Strings.CaptionDataPoints + ":", Font, br, x1, y, Static.StringFormatLeftCenter);                
+                e.Graphics.DrawString("" + histogram.BinCount, Font, br, x2, y, Static.StringFormatRightCenter);
 
                 // Makes the content height scrollable down to the last row; the width is kept.
                 AutoScrollMinSize = new Size(AutoScrollMinSize.Width, y+fs);                

@@ -41,9 +41,9 @@ namespace Licensing
 
         public string FormatPointWithValue(s4co.Point3D point, double value)
         {
-            var xString = deviceSource.Host.FormatValue("Length", point.X);
-            var yString = deviceSource.Host.FormatValue("Length", point.Y);
-            var zString = deviceSource.Host.FormatValue("Length", point.Z);
+            var xString = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var yString = deviceSource.Host.FormatWithSymbol("Length", point.Y);
+            var zString = deviceSource.Host.FormatWithSymbol("Length", point.Z);
             // The value is always shown with one decimal place, in the current culture, with the
             // unit "dB" passed as the last format argument.
             var dbString = value.ToString("0.0");
@@ -54,8 +54,8 @@ namespace Licensing
 
         public string FormatCoordinatesWithValue(s4co.Point2D point, double value)
         {
-            var xString = deviceSource.Host.FormatValue("Length", point.X);
-            var yString = deviceSource.Host.FormatValue("Length", point.Y);
+            var xString = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var yString = deviceSource.Host.FormatWithSymbol("Length", point.Y);
             var dbString = value.ToString("0.0");
 
             // Here the placeholders are {0} to {3}: x, y, value and "dB".
@@ -64,17 +64,17 @@ namespace Licensing
 
         public string FormatCoordinates(s4co.Point2D point)
         {
-            var a = deviceSource.Host.FormatValue("Length", point.X);
-            var b = deviceSource.Host.FormatValue("Length", point.Y);
+            var a = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var b = deviceSource.Host.FormatWithSymbol("Length", point.Y);
 
             return string.Format(xyPositionFormat, a, b);
         }
 
         public string FormatPoint(s4co.Point3D point)
         {
-            var a = deviceSource.Host.FormatValue("Length", point.X);
-            var b = deviceSource.Host.FormatValue("Length", point.Y);
-            var c = deviceSource.Host.FormatValue("Length", point.Z);
+            var a = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var b = deviceSource.Host.FormatWithSymbol("Length", point.Y);
+            var c = deviceSource.Host.FormatWithSymbol("Length", point.Z);
 
             return string.Format(positionFormat, a, b, c);
         }

@@ -216,7 +216,7 @@ namespace Licensing {
         }
 
         private void UpdateYAxisTitle() {
-            YAxis.Caption = BRASATRA.Focus.Strings.CaptionLevelDb;
+            LeftYAxis.Caption = BRASATRA.Focus.Strings.CaptionLevelDb;
         }
 
         private void UpdateRanges() {
@@ -269,7 +269,7 @@ namespace Licensing {
         /// </summary>
         private double GetDistanceStart() {
             if (statusReader.SoundSourceShowBehind || stateHolder.State == PlaybackState2.Playing) {
-                return handleSource.FittedBounds.Minimum.X * WidthScaling;
+                return handleSource.FittedBounds.Min.X * WidthScaling;
             }
             return 0d;
         }
@@ -284,10 +284,10 @@ namespace Licensing {
             var metersPerPixel = metricsSource.Left / (dpi * 39.37);
             // The range starts at the PlotArea left edge, shifted by Top and offset by Angle, so
             // PlotArea must already match the current size.
-            var start = metricsSource.Angle + (PlotArea.Left - metricsSource.Top) * metersPerPixel;
+            var start = metricsSource.Angle + (ChartArea.Left - metricsSource.Top) * metersPerPixel;
             // Both ends are multiplied by WidthScaling so the axis is in the host's length unit,
             // like the points from EvaluateData.
-            SetDistanceRange(start * WidthScaling, ((PlotArea.Right - PlotArea.Left) * metersPerPixel + start) * WidthScaling);
+            SetDistanceRange(start * WidthScaling, ((ChartArea.Right - ChartArea.Left) * metersPerPixel + start) * WidthScaling);
         }
 
         private void AutoLevelRange() {
@@ -328,13 +328,13 @@ namespace Licensing {
             // The order of the two assignments keeps the axis minimum below its maximum at every
             // step. If the new minimum is below the current maximum, the minimum is set first;
             // otherwise the maximum is raised first.
-            if (minimum < YAxis.Maximum) {
-                YAxis.Minimum = (float)minimum;
-                YAxis.Maximum = (float)maximum;
+            if (minimum < LeftYAxis.Maximum) {
+                LeftYAxis.Minimum = (float)minimum;
+                LeftYAxis.Maximum = (float)maximum;
                 return;
             }
-            YAxis.Maximum = (float)maximum;
-            YAxis.Minimum = (float)minimum;
+            LeftYAxis.Maximum = (float)maximum;
+            LeftYAxis.Minimum = (float)minimum;
         }
 
         /// <summary>
@@ -402,7 +402,7 @@ namespace Licensing {
                 for (int i = 0; i < line.Count - 1; i++) {
                     path.AddLine((float)line[i].X, (float)line[i].Y, (float)line[i + 1].X, (float)line[i + 1].Y);
                 }
-                using (var pen = new Pen(individualLinesProperty.Value, 1f)) {
+                using (var pen = new Pen(individualLinesProperty.Color, 1f)) {
                     pen.ScaleTransform(scaleX, scaleY);
                     e.Canvas.DrawPath(pen, path);
                 }
@@ -415,14 +415,14 @@ namespace Licensing {
         }
 
         protected void SetColors() {
-            base.ColumnHeaderColor = gridColor.Value;
-            ForeColor = individualLinesProperty.Value;
-            base.BackColor = background.Value;
-            base.BorderColor = minimumLineProperty.Value;
-            base.TickColor = maximumLineProperty.Value;
+            base.GridColor = gridColor.Color;
+            ForeColor = individualLinesProperty.Color;
+            base.BackColor = background.Color;
+            base.BorderColor = minimumLineProperty.Color;
+            base.TickColor = maximumLineProperty.Color;
 
-            base.XAxis.CaptionColor = averageLineProperty.Value;
-            base.LeftYAxis.CaptionColor = foreground.Value;
+            base.XAxis.CaptionColor = averageLineProperty.Color;
+            base.LeftYAxis.CaptionColor = foreground.Color;
             Invalidate();
         }
 
@@ -497,7 +497,7 @@ namespace Licensing {
             yAxis.ReverseOrder = true;
             this.LeftYAxis = yAxis;
             this.BackColor = System.Drawing.Color.White;
-            this.AdditionalPaintingArea = new System.Windows.Forms.Padding(0, 5, 5, 0);
+            this.ChartMargin = new System.Windows.Forms.Padding(0, 5, 5, 0);
             this.ActiveLayer = this.textLayer;
             this.Layers.Add(this.plotLayer);
             this.Layers.Add(this.textLayer);

@@ -1,5 +1,6 @@
 using TELVETIX.SB.Base;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using System;
 namespace Licensing {

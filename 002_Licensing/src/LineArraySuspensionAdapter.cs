@@ -48,8 +48,8 @@ namespace Licensing
             {
                 pinpoints.Add(
                     new Pinpoint(
-                        soundSource.Track.ynyw,
-                        soundSource.Track.ynyx
+                        soundSource.Track.Channel,
+                        soundSource.Track.Name
                     )
                 );
             }
@@ -59,8 +59,8 @@ namespace Licensing
             {
                 pinpoints.Add(
                     new Pinpoint(
-                        soundSource.Track.ynyy,
-                        soundSource.Track.ynyz
+                        soundSource.Track.Level,
+                        soundSource.Track.Label
                     )
                 );
             }
@@ -70,7 +70,7 @@ namespace Licensing
 
         private bool HasSuspensionMode(Direction suspensionMode)
         {
-            return soundSource.Track.ynza == suspensionMode;
+            return soundSource.Track.Direction == suspensionMode;
         }
 
         /// <summary>

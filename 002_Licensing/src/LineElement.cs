@@ -76,7 +76,7 @@ namespace Licensing
 					{
 						// Marks the cached direction stale; the Direction getter recomputes it
 						// from the deltas on next read.
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -98,7 +98,7 @@ namespace Licensing
 					endX = value;
 					if (direction != null)
 					{
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -120,7 +120,7 @@ namespace Licensing
 					startY = value;
 					if (direction != null)
 					{
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -142,7 +142,7 @@ namespace Licensing
 					endY = value;
 					if (direction != null)
 					{
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -190,7 +190,7 @@ namespace Licensing
 				endX += num;
 				if (direction != null)
 				{
-					direction.dvvj = true;
+					direction.IsEmpty = true;
 				}
 			}
 		}
@@ -208,7 +208,7 @@ namespace Licensing
 				endY += num;
 				if (direction != null)
 				{
-					direction.dvvj = true;
+					direction.IsEmpty = true;
 				}
 			}
 		}
@@ -244,9 +244,9 @@ namespace Licensing
 					// length while creating the Angle2 from the deltas.
 					Direction = new Angle2(DeltaY, DeltaX);
 				}
-				else if (direction.dvvj)
+				else if (direction.IsEmpty)
 				{
-					direction.dvvl = Paths.AngleCalculator.Compare(DeltaX, DeltaY);
+					direction.Radians = global::Geometry.GeometryMath.PositiveAngle(DeltaX, DeltaY);
 				}
 				return direction;
 			}
@@ -255,8 +255,8 @@ namespace Licensing
 				// Length is read before the deltas change, because DeltaX is updated first and
 				// would alter a later length reading.
 				double num = Length;
-				DeltaX = num * value.dvvj;
-				DeltaY = num * value.dvvm;
+				DeltaX = num * value.Cosine;
+				DeltaY = num * value.Sine;
 				if (direction == null)
 				{
 					direction = new Angle2(DeltaY, DeltaX);
@@ -283,7 +283,7 @@ namespace Licensing
 					startY = value.Y;
 					if (direction != null)
 					{
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -306,7 +306,7 @@ namespace Licensing
 					endY = value.Y;
 					if (direction != null)
 					{
-						direction.dvvj = true;
+						direction.IsEmpty = true;
 					}
 				}
 			}
@@ -432,8 +432,8 @@ namespace Licensing
 		{
 			// Unit vector perpendicular to the line (direction minus 90°), used to draw a tick of
 			// half-length size across each end.
-			double num = Math.Cos(Direction.dvvl - Math.PI / 2.0);
-			double num2 = Math.Sin(Direction.dvvl - Math.PI / 2.0);
+			double num = Math.Cos(Direction.Degrees - Math.PI / 2.0);
+			double num2 = Math.Sin(Direction.Degrees - Math.PI / 2.0);
 			var list = new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
 			var graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 			var graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
@@ -469,7 +469,7 @@ namespace Licensing
 			{
 				return new System.Drawing.Drawing2D.GraphicsPath();
 			}
-			return Geometry.BuildChevronPath(new System.Drawing.PointF((float)MidX, (float)MidY), new Angle2(rotationHandle.AnchorX.dvvk - 180.0), size);
+			return Geometry.BuildChevronPath(new System.Drawing.PointF((float)MidX, (float)MidY), new Angle2(rotationHandle.Direction.Degrees - 180.0), size);
 		}
 
 		public override System.Collections.Generic.List<DraggableHandle> GetHandles()
@@ -491,7 +491,7 @@ namespace Licensing
 				endHandle = new DraggableHandle(0.0, 0.0, RunState.Running, this, false);
 				endHandle.Moved += OnDragUpdate;
 				endHandle.DragEnded += ApplyResize;
-				rotationHandle = new RadialHandle(0.0, 0.0, 20.0, Direction.amwk(), 1.0, this, false);
+				rotationHandle = new RadialHandle(0.0, 0.0, 20.0, Direction.Copy(), 1.0, this, false);
 				rotationHandle.Moved += OnDragUpdate;
 				rotationHandle.DragEnded += ApplyResize;
 			}
@@ -505,7 +505,7 @@ namespace Licensing
 
 		public bool IsNear(System.Drawing.PointF point, double scale, double tolerance)
 		{
-			return Paths.AngleCalculator.Compare(point, Start, End) / scale < tolerance;
+			return global::Geometry.GeometryMath.PointSegmentDistance(point, Start, End) / scale < tolerance;
 		}
 
 		public override void ApplyDrag(System.Drawing.PointF from, System.Drawing.PointF to, PointConstraint constraint, bool snap)
@@ -523,8 +523,8 @@ namespace Licensing
 				Direction.amwk(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { new Persistence2.Segment(from, result) }, Alignment2.Top));
 				// Writes the fields directly, skipping the coincident-end guard and the staleness
 				// flag of the setters.
-				endX = startX + num * Direction.dvvj;
-				endY = startY + num * Direction.dvvm;
+				endX = startX + num * Direction.Cosine;
+				endY = startY + num * Direction.Sine;
 			}
 		}
 
@@ -545,13 +545,13 @@ namespace Licensing
 		{
 			base.ReadState(store, key);
 			// Defaults match the parameterless constructor: a line from (-5, 0) to (5, 0).
-			Label = store.svwy(key + ".Label", BRASATRA.Focus.Strings.DefaultNameSectionPlane);
+			Label = store.GetValue(key + ".Label", BRASATRA.Focus.Strings.DefaultNameSectionPlane);
 			// Because the setters run in this order, an X1 equal to the current X2 while the Y
 			// values are equal is discarded.
-			StartX = store.svwy(key + ".X1", -5.0);
-			StartY = store.svwy(key + ".Y1", 0.0);
-			EndX = store.svwy(key + ".X2", 5.0);
-			EndY = store.svwy(key + ".Y2", 0.0);
+			StartX = store.GetValue(key + ".X1", -5.0);
+			StartY = store.GetValue(key + ".Y1", 0.0);
+			EndX = store.GetValue(key + ".X2", 5.0);
+			EndY = store.GetValue(key + ".Y2", 0.0);
 			LayoutImage.Load(store, key + ".LayoutBitmapSide");
 		}
 
@@ -559,11 +559,11 @@ namespace Licensing
 		{
 			base.WriteState(store, key);
 			LayoutImage.Save(store, key + ".LayoutBitmapSide");
-			store.svxn(key + ".Label", Label);
-			store.svxn(key + ".X1", startX);
-			store.svxn(key + ".Y1", startY);
-			store.svxn(key + ".X2", endX);
-			store.svxn(key + ".Y2", endY);
+			store.SetValue(key + ".Label", Label);
+			store.SetValue(key + ".X1", startX);
+			store.SetValue(key + ".Y1", startY);
+			store.SetValue(key + ".X2", endX);
+			store.SetValue(key + ".Y2", endY);
 		}
 
 		public override System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> BuildPaths(double x, double y, Angle2 angle)
@@ -578,7 +578,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle2.dvvl.dvvl - Angle.dvvl;
+			double num4 = Angle2.Degrees.dvvl - Angle.Degrees;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -592,7 +592,7 @@ namespace Licensing
 			double num2 = OriginY;
 			double num3 = Length;
 			// Negating the angle mirrors the line across the horizontal axis through its centre.
-			double num4 = 0.0 - Angle.dvvl;
+			double num4 = 0.0 - Angle.Degrees;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -605,7 +605,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle.dvvl + Angle2.dvvk.dvvl;
+			double num4 = Angle.Degrees + Angle2.dvvk.dvvl;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -618,7 +618,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle.dvvl - Angle2.dvvk.dvvl;
+			double num4 = Angle.Degrees - Angle2.dvvk.dvvl;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -628,20 +628,20 @@ namespace Licensing
 
 		protected virtual void UpdateHandles()
 		{
-			Anchor.IsActive = MidX;
-			Anchor.IsDirty = MidY;
-			startHandle.IsActive = StartX;
-			startHandle.IsDirty = StartY;
-			endHandle.IsActive = EndX;
-			endHandle.IsDirty = EndY;
+			Anchor.X = MidX;
+			Anchor.Y = MidY;
+			startHandle.X = StartX;
+			startHandle.Y = StartY;
+			endHandle.X = EndX;
+			endHandle.Y = EndY;
 			rotationHandle.AnchorX = MidX;
 			rotationHandle.AnchorY = MidY;
 			rotationHandle.Distance = 15.0;
 			// The handle follows the line only when the flag is set, which ApplyResize does after
 			// a drag finishes. Otherwise it keeps the angle it was dragged to.
-			if (dragStartAngle.dvvj)
+			if (dragStartAngle.IsEmpty)
 			{
-				rotationHandle.AnchorX.dvvk = Direction.dvvk + 180.0;
+				rotationHandle.Direction.Degrees = Direction.Degrees + 180.0;
 			}
 		}
 
@@ -650,7 +650,7 @@ namespace Licensing
 			// The final position is applied as FinishedDragging before re-arming dragStartAngle
 			// for the next rotation.
 			OnDragUpdate(sender, x, y, snap, constraint, BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging);
-			dragStartAngle.dvvj = true;
+			dragStartAngle.IsEmpty = true;
 		}
 
 		protected virtual void OnDragUpdate(object sender, double x, double y, bool snap, PointConstraint constraint, BRASATRA.Focus.Model.ProjectChangedStage stage)
@@ -677,37 +677,37 @@ namespace Licensing
 		{
 			// Records the handle angle at the start of a rotation so the finish can tell whether
 			// anything changed.
-			if (dragStartAngle.dvvj)
+			if (dragStartAngle.IsEmpty)
 			{
-				dragStartAngle.dvvk = rotationHandle.AnchorX.dvvk;
+				dragStartAngle.Degrees = rotationHandle.Direction.Degrees;
 			}
 			double num = x - MidX;
 			var offset = new Angle2(y - MidY, num);
-			offset.amwl(Direction);
-			offset.amwl(Angle2.dvvl);
+			offset.Subtract(Direction);
+			offset.amwl(Angle2.Degrees);
 			// Rounds the pointer offset to the nearest multiple of 180°, so the handle can only
 			// flip end for end.
-			var snapped = new Angle2(Math.Round(offset.dvvk / 180.0) * 180.0);
-			Angle2 previous = rotationHandle.AnchorX.amwk();
-			rotationHandle.AnchorX.dvvk = Direction.dvvk + Angle2.dvvl.dvvk + snapped.dvvk;
+			var snapped = new Angle2(Math.Round(offset.Degrees / 180.0) * 180.0);
+			Angle2 previous = rotationHandle.Direction.Copy();
+			rotationHandle.Direction.Degrees = Direction.Degrees + Angle2.Degrees.Degrees + snapped.Degrees;
 			if (stage == BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging)
 			{
 				double midX = MidX;
 				double midY = MidY;
 				double num2 = Length;
-				Direction.dvvk = rotationHandle.AnchorX.dvvk + 180.0;
-				endX = startX + num2 * Direction.dvvj;
-				endY = startY + num2 * Direction.dvvm;
+				Direction.Degrees = rotationHandle.Direction.Degrees + 180.0;
+				endX = startX + num2 * Direction.Cosine;
+				endY = startY + num2 * Direction.Sine;
 				MidX = midX;
 				MidY = midY;
 				// Change is only reported when the angle moved more than 0.001°, so a click
 				// without rotation raises nothing.
-				if (Math.Abs(dragStartAngle.dvvk - rotationHandle.AnchorX.dvvk) > 0.001)
+				if (Math.Abs(dragStartAngle.Degrees - rotationHandle.Direction.Degrees) > 0.001)
 				{
 					OnChanged(sender, DisplayMode.All, stage);
 				}
 			}
-			else if (Math.Abs(previous.dvvk - rotationHandle.AnchorX.dvvk) > 0.001)
+			else if (Math.Abs(previous.Degrees - rotationHandle.Direction.Degrees) > 0.001)
 			{
 				// Mid-drag changes are raised as ClickOnly, and only when the snapped angle
 				// actually changed.
@@ -724,8 +724,8 @@ namespace Licensing
 			{
 				double num = Length;
 				Direction.amwk(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
-				endX = startX + num * Direction.dvvj;
-				endY = startY + num * Direction.dvvm;
+				endX = startX + num * Direction.Cosine;
+				endY = startY + num * Direction.Sine;
 			}
 			OnChanged(sender, DisplayMode.All, stage);
 		}

@@ -267,7 +267,7 @@ namespace Licensing
                 // 0.05.
                 if (Track.Direction == Direction.Nearest)
                 {
-                    lengthAngle.Value = Start.Vertical.Value - Track.GetLength();
+                    lengthAngle.Degrees = Start.Vertical.Degrees - Track.GetLength();
                 }
                 else
                 {
@@ -372,7 +372,7 @@ namespace Licensing
         /// </summary>
         private void ApplyElementInputs(SystemView view, SpeakerElement speaker, ArrayElement element, int index)
         {
-            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.Name);
             NodeConnection connection = definition.Connections.Find(element.ConfigurationName);
             int slotCount = connection.Slots.Count;
             List<string> inputs = new List<string>();
@@ -507,7 +507,7 @@ namespace Licensing
                 {
                     ArrayElement element = importedConfiguration.Value.Elements[i];
                     SpeakerElement speaker = Track.Items[i];
-                    ArrayTypeDefinition definition = Kind.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+                    ArrayTypeDefinition definition = Kind.SystemData.Content.ArrayTypes.Find(speaker.Output.Name);
                     NodeConnection connection = definition.Connections.Find(element.ConfigurationName);
                     // Imported filters are re-applied only to elements whose configuration name
                     // still matches the imported one.
@@ -569,8 +569,8 @@ namespace Licensing
 
             for (int i = 0; i < track.Index; i++)
             {
-                foreach (GraphicsPath path in MeshPathBuilder.BuildTransformedSegments(track.Items[i].Output.Segments, End, Start.Horizontal.Value, Start.Vertical.Value,
-                                                                                       Start.Roll.Value, x, y, angle))
+                foreach (GraphicsPath path in MeshPathBuilder.BuildTransformedSegments(track.Items[i].Output.Segments, End, Start.Horizontal.Degrees, Start.Vertical.Degrees,
+                                                                                       Start.Rotation.Degrees, x, y, angle))
                 {
                     combined.AddPath(path, false);
                 }
@@ -588,19 +588,19 @@ namespace Licensing
         public override List<GraphicsPath> BuildPaths(double x, double y, bool highlight)
         {
             List<GraphicsPath> paths = base.BuildPaths(x, y, highlight);
-            IEnumerable<GraphicsPath> outline = track.Current.Paths;
+            IEnumerable<GraphicsPath> outline = track.Current.Outlines;
             paths.AddRange(outline.Select(path => (GraphicsPath)path.Clone()));
             for (int i = 0; i < track.Index; i++)
             {
                 SpeakerElement speaker = track.Items[i];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Outline, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => path.Clone() as GraphicsPath));
             }
 
             Matrix transform = new Matrix();
             // Distance from (x, y) to the source position projected onto the horizontal aim. For
             // example, at 0 degrees a source at X=5 seen from x=2 gives an offset of 3.
-            float offset = (float)((End.X - x) * Start.Horizontal.Cos + (End.Y - y) * Start.Horizontal.Sin);
+            float offset = (float)((End.X - x) * Start.Horizontal.Cosine + (End.Y - y) * Start.Horizontal.Sine);
             transform.Translate(offset, (float)End.Z);
             transform.Rotate((float)Start.Vertical.Degrees);
             foreach (GraphicsPath path in paths)
@@ -617,19 +617,19 @@ namespace Licensing
         /// </summary>
         public override List<GraphicsPath> BuildFill(double x, double y)
         {
-            List<GraphicsPath> paths = track.Current.Paths.Select((path) => (GraphicsPath)path.Clone()).ToList();
+            List<GraphicsPath> paths = track.Current.Outlines.Select((path) => (GraphicsPath)path.Clone()).ToList();
             for (int i = 0; i < track.Index; i++)
             {
                 if (SourceModel.Model.Cabinets.Items[i] != selection.Value)
                 {
                     SpeakerElement speaker = track.Items[i];
-                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Outline, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
                     paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
                 }
             }
 
             Matrix transform = new Matrix();
-            float offset = (float)((End.X - x) * Start.Horizontal.Cos + (End.Y - y) * Start.Horizontal.Sin);
+            float offset = (float)((End.X - x) * Start.Horizontal.Cosine + (End.Y - y) * Start.Horizontal.Sine);
             transform.Translate(offset, (float)End.Z);
             transform.Rotate((float)Start.Vertical.Degrees);
             foreach (GraphicsPath path in paths)
@@ -651,12 +651,12 @@ namespace Licensing
             if (index >= 0 && index < track.Items.Count)
             {
                 SpeakerElement speaker = track.Items[index];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Outline, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
             }
 
             Matrix transform = new Matrix();
-            float offset = (float)((End.X - x) * Start.Horizontal.Cos + (End.Y - y) * Start.Horizontal.Sin);
+            float offset = (float)((End.X - x) * Start.Horizontal.Cosine + (End.Y - y) * Start.Horizontal.Sine);
             transform.Translate(offset, (float)End.Z);
             transform.Rotate((float)Start.Vertical.Degrees);
             foreach (GraphicsPath path in paths)
@@ -680,7 +680,7 @@ namespace Licensing
             }
 
             SpeakerElement last = track.Items[track.Index - 1];
-            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Outline, last.Pivot.Clone(), last.Start.Vertical))
+            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Kind, last.Pivot.Clone(), last.Start.Vertical))
             {
                 paths.Add((GraphicsPath)path.Clone());
             }
@@ -747,7 +747,7 @@ namespace Licensing
             {
                 Func<GraphicsPath, bool> containsPoint = path => AngleCalculator.Compare(local, path.PathPoints);
                 SpeakerElement speaker = track.Items[index];
-                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Outline, speaker.Pivot.Clone(), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Model.Cabinets.Items.Count))
+                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Model.Cabinets.Items.Count))
                 {
                     selection.Assign(SourceModel.Model.Cabinets.Items[index]);
                     return;
@@ -954,7 +954,7 @@ namespace Licensing
         private void UpdateInputNames(SpeakerElement speaker)
         {
             SystemView view = Kind;
-            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.TypeName);
+            ArrayTypeDefinition definition = view.SystemData.Content.ArrayTypes.Find(speaker.Output.Name);
             NodeConnection connection = definition.Connections.Find(speaker.Name) ?? definition.Connections.Find("");
             int slotCount = connection == null ? 0 : connection.Slots.Count;
             speaker.Path = Enumerable.Range(0, slotCount).Select((slot) => GetDefaultInputName(slot, connection, view.SystemData)).ToList();
@@ -993,7 +993,7 @@ namespace Licensing
 
         public override ObjectExtent Extent
         {
-            get { return source.Records; }
+            get { return source.Parameters; }
         }
 
         protected virtual void LoadBase(Persistence2.IValueStore store, string prefix)
@@ -1070,8 +1070,8 @@ namespace Licensing
                 // CreateExportModel uses.
                 List<Record> records = new List<Record> {source.Model.CreateConfigurationRecord(data),
                                                          source.Model.CreatePositionRecord(new s3.Point3D(End.Y, -End.X, End.Z)),
-                                                         source.Model.CreateOrientationRecord(new Orientation3D(Start.Horizontal.Value, Start.Vertical.Value, Start.Roll.Value)), };
-                source.Records.Replace(records);
+                                                         source.Model.CreateOrientationRecord(new Orientation3D(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)), };
+                source.Parameters.Replace(records);
             }
             finally
             {
@@ -1083,7 +1083,7 @@ namespace Licensing
         {
             foreach (SpeakerElement speaker in Track.Items)
             {
-                new PropertyPathResolver(library.ArrayTypes.Find(speaker.Output.TypeName), library.LibraryEntries, speaker).Resolve();
+                new PropertyPathResolver(library.ArrayTypes.Find(speaker.Output.Name), library.LibraryEntries, speaker).Resolve();
             }
         }
 
@@ -1099,14 +1099,14 @@ namespace Licensing
             Preset configuration = model.Setup.Configuration;
             SystemContent library = view.SystemData.Content;
             ResolvePropertyPaths(library);
-            configuration.SetType(library, library.Frames.Find(Track.Current.Key));
+            configuration.SetType(library, library.Frames.Find(Track.Current.Name));
             configuration.SetElementCount(library, Track.Index);
             for (int i = 0; i < Track.Index; i++)
             {
                 SpeakerElement speaker = Track.Items[i];
-                ArrayTypeDefinition definition = library.ArrayTypes.Find(speaker.Output.TypeName);
+                ArrayTypeDefinition definition = library.ArrayTypes.Find(speaker.Output.Name);
                 int inputCount = definition.Inputs.Count;
-                configuration.Elements[i].SetType(speaker.Output.TypeName, inputCount);
+                configuration.Elements[i].SetType(speaker.Output.Name, inputCount);
                 configuration.Elements[i].ConfigurationName = Track.Segments[i].Selected.Name;
                 if (importedConfiguration.HasValue)
                 {
@@ -1153,7 +1153,7 @@ namespace Licensing
             }
 
             model.Setup.Position = new s3.Point3D(End.Y, -End.X, End.Z);
-            model.Setup.Position.Rotate(Start.Horizontal.Value, Start.Vertical.Value, 0);
+            model.Setup.Position.Rotate(Start.Horizontal.Degrees, Start.Vertical.Degrees, 0);
             model.Setup.EndUpdate(view.SystemData);
             model.Finish();
             return model;
@@ -1175,7 +1175,7 @@ namespace Licensing
                 return;
             }
 
-            if (importedConfiguration.Value.GetTypeKey() != Track.Current.Key)
+            if (importedConfiguration.Value.GetTypeKey() != Track.Current.Name)
             {
                 ResetImport();
                 return;
@@ -1190,7 +1190,7 @@ namespace Licensing
             for (int i = 0; i < Track.Index; i++)
             {
                 ArrayElement element = importedConfiguration.Value.Elements[i];
-                if (Track.Items[i].Output.TypeName != element.GetTypeName())
+                if (Track.Items[i].Output.Name != element.GetTypeName())
                 {
                     ResetImport();
                     return;
@@ -1212,7 +1212,7 @@ namespace Licensing
         private Option UpdateDirection()
         {
             Track.Clear();
-            if (Track.Current.PickPoints.Count == 0)
+            if (Track.Current.Points.Count == 0)
             {
                 Track.Direction = Direction.None;
             }
@@ -1240,9 +1240,9 @@ namespace Licensing
         {
             double smallestDistance = double.MaxValue;
             int nearest = -1;
-            for (int i = 0; i < Track.Current.PickPoints.Count; i++)
+            for (int i = 0; i < Track.Current.Points.Count; i++)
             {
-                double distance = Math.Abs(Track.GetStart(i) - Start.Vertical.Value);
+                double distance = Math.Abs(Track.GetStart(i) - Start.Vertical.Degrees);
                 if (distance < smallestDistance)
                 {
                     smallestDistance = distance;
@@ -1267,9 +1267,9 @@ namespace Licensing
         private bool AlignToLength()
         {
             double length = Track.GetLength();
-            if (Math.Abs(Start.Vertical.Value - length) > 1E-05)
+            if (Math.Abs(Start.Vertical.Degrees - length) > 1E-05)
             {
-                Start.Vertical.Value = length;
+                Start.Vertical.Degrees = length;
                 return true;
             }
 

@@ -72,24 +72,24 @@ namespace Licensing {
         /// </summary>
         public int Index {
             get {
-                return boxes.Count;
+                return boxes.ElementCount;
             }
             set {
                 value = ClampBoxCount(value);
-                if (boxes.Count == value) {
+                if (boxes.ElementCount == value) {
                     return;
                 }
                 // Keeps each old box's gain, filters, input config and connector angle by
                 // position. Zip stops at the shorter of the two lists.
                 FilterConfiguration<string, double, string, System.Collections.Generic.List<string>, int, double>[] previous = System.Linq.Enumerable.ToArray(
                     System.Linq.Enumerable.Select(
-                        System.Linq.Enumerable.Zip(boxes.Items, Segments, (box, connector) => new BoxConnector<SpeakerElement, IPatchMarker>(box, connector)),
+                        System.Linq.Enumerable.Zip(boxes.Elements, Segments, (box, connector) => new BoxConnector<SpeakerElement, IPatchMarker>(box, connector)),
                         pair => new FilterConfiguration<string, double, string, System.Collections.Generic.List<string>, int, double>(pair.Box.Output.Name, pair.Box.Level, pair.Box.Name, pair.Box.Path, pair.Connector.Index, pair.Connector.Position.ltpp)));
                 eaba.Preset target = filterResolver.ResolveTarget(this, linearray.Kind.SystemData);
                 target.SetElementCount(linearray.Owner.SystemData.Content, value);
                 // Every box is removed and appended again, so connectors are rebuilt in chain
                 // order.
-                while (boxes.Count > 0) {
+                while (boxes.ElementCount > 0) {
                     RemoveLastBox();
                 }
                 for (int i = 0; i < target.Elements.Count; i++) {
@@ -124,7 +124,7 @@ namespace Licensing {
         public string Name {
             get {
                 try {
-                    return Current.Points[primaryPinpoint].qrpm;
+                    return Current.Points[primaryPinpoint].X;
                 } catch {
                     return primaryPinpoint.ToString();
                 }
@@ -143,7 +143,7 @@ namespace Licensing {
         public string Label {
             get {
                 try {
-                    return Current.Points[secondaryPinpoint].qrpm;
+                    return Current.Points[secondaryPinpoint].X;
                 } catch {
                     return secondaryPinpoint.ToString();
                 }
@@ -169,7 +169,7 @@ namespace Licensing {
         }
         public virtual System.Collections.Generic.IList<SpeakerElement> Items {
             get {
-                return boxes.Items;
+                return boxes.Elements;
             }
         }
         public System.Collections.Generic.List<IPatchMarker> Segments {
@@ -256,10 +256,10 @@ namespace Licensing {
                     center = new global::Geometry.Point3D();
                 } else {
                     double weight = frame.Length;
-                    center = frame.Start.kcst() * frame.Length;
+                    center = frame.Start.Clone() * frame.Length;
                     for (int i = 0; i < Index; i++) {
-                        center += boxes.Items[i].Anchor * boxes.Items[i].Output.Duration;
-                        weight += boxes.Items[i].Output.Duration;
+                        center += boxes.Elements[i].Anchor * boxes.Elements[i].Output.Duration;
+                        weight += boxes.Elements[i].Output.Duration;
                     }
                     center /= weight;
                 }
@@ -275,8 +275,8 @@ namespace Licensing {
                     return 0d;
                 }
                 double total = frame.Length;
-                for (int i = 0; i < boxes.Count; i++) {
-                    total += boxes.Items[i].Output.Duration;
+                for (int i = 0; i < boxes.ElementCount; i++) {
+                    total += boxes.Elements[i].Output.Duration;
                 }
                 return total;
             }
@@ -296,7 +296,7 @@ namespace Licensing {
         public double GetStart(int index) {
             global::Geometry.Point3D point = Current.Points[index];
             global::Geometry.Point3D centre = Start;
-            return global::Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.qrpm - centre.qrpm, point.qrpo - centre.qrpo);
+            return global::Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.X - centre.X, point.Z - centre.Z);
         }
         /// <summary>
         /// Index of the point whose angle is nearest to the given angle, or -1 when the frame has
@@ -306,7 +306,7 @@ namespace Licensing {
             double smallest = double.MaxValue;
             int best = -1;
             for (int i = 0; i < Current.Points.Count; i++) {
-                double distance = System.Math.Abs(GetStart(i) - angle.dvvl);
+                double distance = System.Math.Abs(GetStart(i) - angle.Degrees);
                 if (distance < smallest) {
                     smallest = distance;
                     best = i;
@@ -337,8 +337,8 @@ namespace Licensing {
             // Unlocked while boxes are added. The lock state is restored from this model
             // afterwards.
             copy.IsLocked = false;
-            for (int i = 0; i < boxes.Count; i++) {
-                copy.boxes.AddElement(boxes.Items[i].Snapshot());
+            for (int i = 0; i < boxes.ElementCount; i++) {
+                copy.boxes.AddElement(boxes.Elements[i].Snapshot());
             }
             copy.Segments = new System.Collections.Generic.List<IPatchMarker>();
             for (int i = 0; i < Segments.Count; i++) {
@@ -355,8 +355,8 @@ namespace Licensing {
         /// </summary>
         public int GetChannel(string key) {
             int count = 0;
-            for (int i = 0; i < boxes.Count; i++) {
-                if (boxes.Items[i].Output.Name == key) {
+            for (int i = 0; i < boxes.ElementCount; i++) {
+                if (boxes.Elements[i].Output.Name == key) {
                     count++;
                 }
             }
@@ -409,13 +409,13 @@ namespace Licensing {
         /// compatible, recursively until it joins. Always returns true.
         /// </summary>
         public bool Contains(int index, IPatchItem item) {
-            boxes.Items[index].Output = item;
+            boxes.Elements[index].Output = item;
             if (!UpdateConnectors()) {
                 string next, previous;
                 GetNeighbourKeys(index + 1, out next, out previous);
                 System.Collections.Generic.List<BoxShape> matches = Mode.CollectMatches(next, previous, Current.Name);
                 if (matches.Count > 0) {
-                    boxes.Items[index + 1].Output = matches[0];
+                    boxes.Elements[index + 1].Output = matches[0];
                     UpdateConnectors();
                 } else {
                     System.Collections.Generic.List<BoxShape> fallback = Mode.FindMatches(item.Name, Current);
@@ -447,26 +447,26 @@ namespace Licensing {
             if (frame.IsVisible) {
                 anchor = frame.End;
                 orientation = new global::Geometry.HorVerRotation();
-                for (int i = 0; i < boxes.Count; i++) {
+                for (int i = 0; i < boxes.ElementCount; i++) {
                     // The splay angle is relative to the previous box's orientation.
-                    boxes.Items[i].Move(anchor, orientation.grdk.dvvl - Segments[i].Position.ltpp);
-                    orientation = boxes.Items[i].Start;
-                    anchor = boxes.Items[i].End;
+                    boxes.Elements[i].Move(anchor, orientation.Vertical.Degrees - Segments[i].Position.Value);
+                    orientation = boxes.Elements[i].Start;
+                    anchor = boxes.Elements[i].End;
                 }
                 return;
             }
             anchor = frame.End;
             orientation = new global::Geometry.HorVerRotation();
-            for (int i = 0; i < boxes.Count; i++) {
-                SpeakerElement box = boxes.Items[i];
+            for (int i = 0; i < boxes.ElementCount; i++) {
+                SpeakerElement box = boxes.Elements[i];
                 // Angles add up, so each box's tilt is the sum of every connector angle above it.
-                orientation.grdk.dvvl = orientation.grdk.dvvl + Segments[i].Position.ltpp;
+                orientation.Vertical.Degrees = orientation.Vertical.Degrees + Segments[i].Position.Value;
                 global::Geometry.Point3D offset = new global::Geometry.Point3D();
-                offset.qrpm = box.Output.End.qrpm * orientation.grdk.dvvj - box.Output.End.qrpo * orientation.grdk.dvvm;
-                offset.qrpn = box.Output.End.qrpn;
-                offset.qrpo = box.Output.End.qrpm * orientation.grdk.dvvm + box.Output.End.qrpo * orientation.grdk.dvvj;
+                offset.X = box.Output.End.X * orientation.Vertical.Cosine - box.Output.End.Z * orientation.Vertical.Sine;
+                offset.Y = box.Output.End.Y;
+                offset.Z = box.Output.End.X * orientation.Vertical.Sine + box.Output.End.Z * orientation.Vertical.Cosine;
                 global::Geometry.Point3D position = anchor - offset;
-                box.Move(position, orientation.grdk.dvvl);
+                box.Move(position, orientation.Vertical.Degrees);
                 anchor = position;
             }
         }
@@ -523,53 +523,53 @@ namespace Licensing {
         /// </summary>
         public virtual void Load(Persistence2.IValueStore store, string prefix) {
             IsLocked = false;
-            string frameKey = store.svwy(prefix + ".FrameKey", Current.Name);
+            string frameKey = store.GetValue(prefix + ".FrameKey", Current.Name);
             if (system.Inputs.ContainsKey(frameKey)) {
                 Current = system.Inputs[frameKey];
             }
-            Index = store.svwy(prefix + ".BoxCount", Index);
+            Index = store.GetValue(prefix + ".BoxCount", Index);
             for (int i = 0; i < Index; i++) {
-                string key = store.svwy(prefix + ".Box[" + i + "].Key", Items[i].Output.Name);
+                string key = store.GetValue(prefix + ".Box[" + i + "].Key", Items[i].Output.Name);
                 // Assigns the output through Contains so connectors get relinked. The key must
                 // exist in system.Outputs.
                 Contains(i, system.Outputs[key]);
-                Items[i].Level = store.svwy(prefix + ".Box[" + i + "].Gain", Items[i].Level);
-                Items[i].Id = new System.Guid(store.svwy(prefix + ".Box[" + i + "].Guid", Items[i].Id.ToString()));
-                Segments[i].Shift(store.svwy(prefix + ".Connector[" + i + "].Angle", Segments[i].Position.ltpp));
+                Items[i].Level = store.GetValue(prefix + ".Box[" + i + "].Gain", Items[i].Level);
+                Items[i].Id = new System.Guid(store.GetValue(prefix + ".Box[" + i + "].Guid", Items[i].Id.ToString()));
+                Segments[i].Shift(store.GetValue(prefix + ".Connector[" + i + "].Angle", Segments[i].Position.Value));
                 // The order here matches Save. Changing key names breaks projects that were saved
                 // before.
-                Items[i].Name = store.svwy(prefix + ".Box[" + i + "].InputConfigKey", "");
-                int filterCount = store.svwy(prefix + ".Box[" + i + "].FilterDefKeys.Count", 0);
+                Items[i].Name = store.GetValue(prefix + ".Box[" + i + "].InputConfigKey", "");
+                int filterCount = store.GetValue(prefix + ".Box[" + i + "].FilterDefKeys.Count", 0);
                 Items[i].Path = new System.Collections.Generic.List<string>();
                 for (int j = 0; j < filterCount; j++) {
-                    Items[i].Path.Add(store.svwy(prefix + ".Box[" + i + "].FilterDef[" + j + "]", ""));
+                    Items[i].Path.Add(store.GetValue(prefix + ".Box[" + i + "].FilterDef[" + j + "]", ""));
                 }
             }
-            Channel = store.svwy(prefix + ".PrimaryPinpoint", Channel);
-            Level = store.svwy(prefix + ".SecondaryPinpoint", Level);
-            Direction = (Direction)store.svwy(prefix + ".PinpointMode", (int)Direction);
-            IsLocked = store.svwy(prefix + ".GainGroupEnable", false);
+            Channel = store.GetValue(prefix + ".PrimaryPinpoint", Channel);
+            Level = store.GetValue(prefix + ".SecondaryPinpoint", Level);
+            Direction = (Direction)store.GetValue(prefix + ".PinpointMode", (int)Direction);
+            IsLocked = store.GetValue(prefix + ".GainGroupEnable", false);
             // A missing group size falls back to the application setting.
-            Count = store.svwy(prefix + ".GainGroupSize", MainForm.Settings2.GroupCabinetGainsGroupSize);
+            Count = store.GetValue(prefix + ".GainGroupSize", MainForm.Settings2.GroupCabinetGainsGroupSize);
             Clear();
         }
         public virtual void Save(Persistence2.IValueStore store, string prefix) {
-            store.svxn(prefix + ".GainGroupEnable", IsLocked);
-            store.svxn(prefix + ".GainGroupSize", Count);
-            store.svxn(prefix + ".FrameKey", Current.Name);
-            store.svxn(prefix + ".BoxCount", Index);
-            store.svxn(prefix + ".PrimaryPinpoint", Channel);
-            store.svxn(prefix + ".SecondaryPinpoint", Level);
-            store.svxn(prefix + ".PinpointMode", (int)Direction);
+            store.SetValue(prefix + ".GainGroupEnable", IsLocked);
+            store.SetValue(prefix + ".GainGroupSize", Count);
+            store.SetValue(prefix + ".FrameKey", Current.Name);
+            store.SetValue(prefix + ".BoxCount", Index);
+            store.SetValue(prefix + ".PrimaryPinpoint", Channel);
+            store.SetValue(prefix + ".SecondaryPinpoint", Level);
+            store.SetValue(prefix + ".PinpointMode", (int)Direction);
             for (int i = 0; i < Index; i++) {
-                store.svxn(prefix + ".Box[" + i + "].Key", Items[i].Output.Name);
-                store.svxn(prefix + ".Box[" + i + "].Gain", Items[i].Level);
-                store.svxn(prefix + ".Box[" + i + "].Guid", Items[i].Id.ToString());
-                store.svxn(prefix + ".Connector[" + i + "].Angle", Segments[i].Position.ltpp);
-                store.svxn(prefix + ".Box[" + i + "].InputConfigKey", Items[i].Name);
-                store.svxn(prefix + ".Box[" + i + "].FilterDefKeys.Count", Items[i].Path.Count);
+                store.SetValue(prefix + ".Box[" + i + "].Key", Items[i].Output.Name);
+                store.SetValue(prefix + ".Box[" + i + "].Gain", Items[i].Level);
+                store.SetValue(prefix + ".Box[" + i + "].Guid", Items[i].Id.ToString());
+                store.SetValue(prefix + ".Connector[" + i + "].Angle", Segments[i].Position.Value);
+                store.SetValue(prefix + ".Box[" + i + "].InputConfigKey", Items[i].Name);
+                store.SetValue(prefix + ".Box[" + i + "].FilterDefKeys.Count", Items[i].Path.Count);
                 for (int j = 0; j < Items[i].Path.Count; j++) {
-                    store.svxn(prefix + ".Box[" + i + "].FilterDef[" + j + "]", Items[i].Path[j]);
+                    store.SetValue(prefix + ".Box[" + i + "].FilterDef[" + j + "]", Items[i].Path[j]);
                 }
             }
         }
@@ -577,7 +577,7 @@ namespace Licensing {
         /// Removes a box and its connector together so the two lists stay the same length.
         /// </summary>
         private void RemoveLastBox() {
-            boxes.RemoveElement(boxes.Count - 1);
+            boxes.RemoveElement(boxes.ElementCount - 1);
             Segments.RemoveAt(Segments.Count - 1);
         }
         private void RaiseChanged() {
@@ -590,7 +590,7 @@ namespace Licensing {
         /// way as in the Current setter.
         /// </summary>
         private void AppendBox(string key) {
-            string previous = System.Linq.Enumerable.Any(boxes.Items) ? System.Linq.Enumerable.Last(boxes.Items).Output.Name : frame.Name;
+            string previous = System.Linq.Enumerable.Any(boxes.Elements) ? System.Linq.Enumerable.Last(boxes.Elements).Output.Name : frame.Name;
             IPatchResolver route = frame.IsVisible ? Mode.Connect(key, previous, frame.Name) : Mode.Connect(previous, key, frame.Name);
             Segments.Add(new CurveCursor(route));
             boxes.AddElement(new SpeakerElement(Mode.Outputs[key]));
@@ -600,8 +600,8 @@ namespace Licensing {
         /// frame is not visible.
         /// </summary>
         private void GetNeighbourKeys(int index, out string next, out string previous) {
-            previous = index == 0 ? Current.Name : boxes.Items[index - 1].Output.Name;
-            next = index >= Index - 1 ? "" : boxes.Items[index + 1].Output.Name;
+            previous = index == 0 ? Current.Name : boxes.Elements[index - 1].Output.Name;
+            next = index >= Index - 1 ? "" : boxes.Elements[index + 1].Output.Name;
             if (!Current.IsVisible) {
                 string swap = previous;
                 previous = next;
@@ -622,7 +622,7 @@ namespace Licensing {
                     second = Items[i].Output.Name;
                     first = i == 0 ? frame.Name : Items[i - 1].Output.Name;
                 }
-                double angle = Segments[i].Position.ltpp;
+                double angle = Segments[i].Position.Value;
                 IPatchResolver route = Mode.Connect(first, second, Current.Name);
                 if (route == null) {
                     return false;

@@ -127,7 +127,7 @@ namespace Licensing
         private void OnUnlockRequested()
         {
             // Unlocking runs through the undo handler so it can be undone.
-            this.undoRedoHandler.huma(this.Unlock);
+            this.undoRedoHandler.Schedule(this.Unlock);
         }
 
         public void OnStartupRequested()

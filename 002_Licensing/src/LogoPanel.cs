@@ -119,7 +119,7 @@ namespace Licensing
                             // right edge, vertically centred.
                             using (Font fnt = new Font("Tahoma", 20))
                             {
-                                e.Graphics.DrawString(license.DisplayName + " - " + license.Caption, fnt, Brushes.Black, Width - 1, Height / 2, Static.RightAlignment);
+                                e.Graphics.DrawString(license.DisplayName + " - " + license.Caption, fnt, Brushes.Black, Width - 1, Height / 2, Static.StringFormatRightCenter);
                             }
                         }
 
@@ -130,11 +130,11 @@ namespace Licensing
                             { 
                                 // Four white copies offset one pixel diagonally, then black on
                                 // top, give an outlined label 130 px from the right edge.
-                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 - 1, Height / 2 - 1, Static.RightAlignment);
-                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 - 1, Height / 2 + 1, Static.RightAlignment);
-                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 + 1, Height / 2 - 1, Static.RightAlignment);
-                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 + 1, Height / 2 + 1, Static.RightAlignment);
-                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.Black, Width - 130, Height / 2, Static.RightAlignment);
+                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 - 1, Height / 2 - 1, Static.StringFormatRightCenter);
+                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 - 1, Height / 2 + 1, Static.StringFormatRightCenter);
+                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 + 1, Height / 2 - 1, Static.StringFormatRightCenter);
+                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.White, Width - 130 + 1, Height / 2 + 1, Static.StringFormatRightCenter);
+                                e.Graphics.DrawString(license.DisplayName, fnt, Brushes.Black, Width - 130, Height / 2, Static.StringFormatRightCenter);
                             }
                         }
                     }

@@ -50,7 +50,7 @@ namespace Licensing
             // user is warned and no file dialog opens.
             if (!document.SoundSourceItems.Any())
             {
-                MessageDialog dialog = dialogService.CreateMessageDialog();
+                MessageDialog dialog = dialogService.CreateMessageBox();
                 dialog.Caption = Strings.FileDialogXldSaveTitle;
                 dialog.Icon = MessageIcon.Warning;
                 dialog.Text = Strings.TextXldExportNoSoundSourcesWarning;
@@ -144,14 +144,14 @@ namespace Licensing
                         response.Copy(),
                         item.End.ToPoint3D() + positions[index],
                         item.Target.Layout.Orientation,
-                        item.Owner.Name,
+                        item.Owner.NameText,
                         delays[index]);
                 }
                 // Stops the single-source entry below from also being produced for an array.
                 yield break;
             }
 
-            yield return new ExportEntry(item.Label, response.Copy(), item.End.ToPoint3D(), item.Target.Layout.Orientation, item.Owner.Name, 0);
+            yield return new ExportEntry(item.Label, response.Copy(), item.End.ToPoint3D(), item.Target.Layout.Orientation, item.Owner.NameText, 0);
         }
 
         public static string FormatOrientation(Rotation orientation)
@@ -160,9 +160,9 @@ namespace Licensing
             // angles, so the angles are measured from the frame the converter was set up with.
             Rotation rotated = Rotation.Multiply(BaseRotation, orientation);
             EulerAngles angles = AngleConverter.DecomposeRotation(rotated);
-            double horizontal = AngleCalculator.ToDegrees(angles.Yaw);
-            double vertical = AngleCalculator.ToDegrees(angles.Pitch);
-            double rotation = AngleCalculator.ToDegrees(angles.Roll);
+            double horizontal = angles.Yaw * GeometryMath.RadiansToDegrees;
+            double vertical = angles.Pitch * GeometryMath.RadiansToDegrees;
+            double rotation = angles.Roll * GeometryMath.RadiansToDegrees;
             // The order written is vertical, horizontal, rotation, which matches the "Ver/Hor/Rot"
             // label rather than the yaw, pitch, roll order.
             return FormatNumber(vertical) + "," + FormatNumber(horizontal) + "," + FormatNumber(rotation);
@@ -234,15 +234,15 @@ namespace Licensing
 
         private void Save(IDocumentState document, IEnumerable<string> lines)
         {
-            FirmwareDialog dialog = fileDialogFactory.CreateSaveDialog();
+            FirmwareDialog dialog = fileDialogFactory.CreateSaveFileDialog();
             dialog.SetFileName(StringExtensions.ToSafeFileName(document.Title));
             dialog.SetTitle(Strings.FileDialogXldSaveTitle);
-            dialog.SetFilters(new[]
+            dialog.SetFileTypes(new[]
                 {
                     new ChannelOption("xld", Strings.FileDialogXldDescription),
                     new ChannelOption("*", Strings.FileDialogAllFilesDescription)
                 });
-            if (!dialog.ShowDialog())
+            if (!dialog.Validate())
             {
                 return;
             }
@@ -250,12 +250,12 @@ namespace Licensing
             {
                 // The file is written as ASCII, so any non-ASCII character in labels or names is
                 // replaced on output.
-                fileSystem.File.WriteAllLines(dialog.FileName, lines, Encoding.ASCII);
+                fileSystem.File.WriteAllLines(dialog.SelectedFileName, lines, Encoding.ASCII);
             }
             catch (System.Exception ex)
             {
-                MessageDialog errorDialog = dialogService.CreateMessageDialog();
-                errorDialog.Icon = MessageIcon.Error;
+                MessageDialog errorDialog = dialogService.CreateMessageBox();
+                errorDialog.Icon = MessageIcon.Critical;
                 errorDialog.Text = string.Format(Strings.FileDialogXldSaveErrorMessageFormat, ex.GetType(), ex.Message);
                 errorDialog.Show();
             }

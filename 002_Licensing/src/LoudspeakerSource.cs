@@ -150,13 +150,13 @@ namespace Licensing
             base.ReadState(store, prefix);
 
             string defaultBoxType = SystemItem.SystemData.Content.ArrayTypes[0].Name;
-            boxTypeKey = store.svwy(string.Format("{0}.BoxTypeKey", prefix), defaultBoxType);
-            inputConfigKey = store.svwy(string.Format("{0}.InputConfigKey", prefix), "");
+            boxTypeKey = store.GetValue(string.Format("{0}.BoxTypeKey", prefix), defaultBoxType);
+            inputConfigKey = store.GetValue(string.Format("{0}.InputConfigKey", prefix), "");
             // Reads only as many keys as Tags holds now. ValidateKeys below pads with "" or trims
             // to the filter count of the input config just read.
             for (int i = 0; i < Tags.Count; ++i)
             {
-                filterDefKeys[i] = store.svwy(string.Format("{0}.FilterDefKey_{1}", prefix, i), "");
+                filterDefKeys[i] = store.GetValue(string.Format("{0}.FilterDefKey_{1}", prefix, i), "");
             }
             // Validates before compiling so stored keys missing from the library fall back to
             // defaults.
@@ -172,13 +172,13 @@ namespace Licensing
         {
             base.WriteState(store, prefix);
 
-            store.svxn(string.Format("{0}.BoxTypeKey", prefix), Title);
-            store.svxn(string.Format("{0}.InputConfigKey", prefix), Description);
+            store.SetValue(string.Format("{0}.BoxTypeKey", prefix), Title);
+            store.SetValue(string.Format("{0}.InputConfigKey", prefix), Description);
             for (int i = 0; i < Tags.Count; ++i)
             {
-                store.svxn(string.Format("{0}.FilterDefKey_{1}", prefix, i), Tags[i]);
+                store.SetValue(string.Format("{0}.FilterDefKey_{1}", prefix, i), Tags[i]);
             }
-            store.svxn(string.Format("{0}.Type", prefix), "Loudspeaker");
+            store.SetValue(string.Format("{0}.Type", prefix), "Loudspeaker");
             SaveNetworkState(store, prefix);
 
             foreach (KeyValuePair<string, IPersistentData> pr in pluginData)
@@ -189,7 +189,7 @@ namespace Licensing
                 {
                     throw new ArgumentNullException("Plugin " + pr.Key + " provides invalid data (null.)");
                 }
-                store.svxn(prefix + ".PluginPersistentData." + pr.Key, pr.Value.Data);
+                store.SetValue(prefix + ".PluginPersistentData." + pr.Key, pr.Value.Data);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Licensing
                 network,
                 valueHolder);
 
-            copy.End = this.End.kcst();
+            copy.End = this.End.Clone();
             copy.Start = this.Start.xyvf();
             copy.Label = this.Label;
             this.Layer.bhqb(copy.Layer);
@@ -245,7 +245,7 @@ namespace Licensing
 
             base.Contains(other);
 
-            this.Start.grdj.dvvk = original.Start.grdj.dvvk;
+            this.Start.Rotation.dvvk = original.Start.Rotation.dvvk;
             this.Title = original.Title;
             this.Description = original.Description;
             this.Tags = original.Tags;
@@ -274,23 +274,23 @@ namespace Licensing
             base.BuildPaths(xscreen, yscreen, highlight);
 
             Mesh bht = SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh.Clone();
-            IOperation mat = GeometryHelper.gdko(0.0, Start.grdk.dvvl, Start.grdj.dvvl);
+            IOperation mat = GeometryHelper.gdko(0.0, Start.Vertical.Degrees, Start.Rotation.Degrees);
             // Replaces each mesh vertex with its transformed position before outlines are built.
-            for (int i = 0; i < bht.otcl.oemd; ++i)
+            for (int i = 0; i < bht.Points.Count; ++i)
             {
                 EventRunner.Point3D tmp = mat.utok(new EventRunner.Point3D(
-                    bht.otcl[i][0],
-                    bht.otcl[i][1],
-                    bht.otcl[i][2]
+                    bht.Points[i][0],
+                    bht.Points[i][1],
+                    bht.Points[i][2]
                 ));
-                bht.otcl[i] = new ItemLayer("", tmp.X, tmp.Y, tmp.Z);
+                bht.Points[i] = new ItemLayer("", tmp.X, tmp.Y, tmp.Z);
             }
 
             Matrix rotMat = new Matrix();
-            // Projects the offset from the screen origin onto (dvvj, dvvm). For example End (3,4),
+            // Projects the offset from the screen origin onto (Cosine, Sine). For example End (3,4),
             // screen (1,1) and factors (1,0) give x = 2, with height End.Z as y.
-            float x = (float)((this.End.X - xscreen) * this.Start.grdi.dvvj +
-                (this.End.Y - yscreen) * this.Start.grdi.dvvm);
+            float x = (float)((this.End.X - xscreen) * this.Start.Horizontal.Cosine +
+                (this.End.Y - yscreen) * this.Start.Horizontal.Sine);
             rotMat.Translate(x, (float)this.End.Z);
 
             List<GraphicsPath> result = new List<GraphicsPath>();
@@ -347,8 +347,8 @@ namespace Licensing
                 List<Vector32> planes = MeshPathBuilder.BuildWallNodes(SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh);
                 GraphicsPath resultGp = new GraphicsPath();
 
-                List<GraphicsPath> gps = MeshPathBuilder.BuildTransformedSegments(planes, End, Start.grdi.dvvl,
-                    Start.grdk.dvvl, Start.grdj.dvvl,
+                List<GraphicsPath> gps = MeshPathBuilder.BuildTransformedSegments(planes, End, Start.Horizontal.Degrees,
+                    Start.Vertical.Degrees, Start.Rotation.Degrees,
                     xscreen, yscreen, spinfo);
                 foreach (GraphicsPath gp in gps)
                 {
@@ -378,7 +378,7 @@ namespace Licensing
             // Maps the screen point into the speaker's frame: first shift y by -Z, then rotate
             // by -dvvk, inverting the placement used for drawing.
             Matrix mat = new Matrix();
-            mat.Rotate(-(float)Start.grdk.dvvk);
+            mat.Rotate(-(float)Start.Vertical.dvvk);
             mat.Translate(0, -(float)End.Z);
             PointF[] pts = new[] { sp };
             mat.TransformPoints(pts);
@@ -476,7 +476,7 @@ namespace Licensing
                 pvals.Add(source.uqkj.wnhh(defFileCopy));
                 // Engine coordinates are (y, -x, z) of the plan; End (2,5,1) becomes (5,-2,1).
                 pvals.Add(source.uqkj.wnhf(new s3.Point3D(End.Y, -End.X, End.Z)));
-                pvals.Add(source.uqkj.wnhg(new Rotation(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl)));
+                pvals.Add(source.uqkj.wnhg(new Rotation(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)));
                 // Def data, position and rotation are applied together in one call while the write
                 // lock is held.
                 source.uqki.xejb(pvals);
@@ -556,7 +556,7 @@ namespace Licensing
             copy.Setup.BeginUpdate(this.SystemItem.SystemData);
             // Same (y, -x, z) mapping as the engine position in SyncToEngine.
             copy.Setup.Position = new s3.Point3D(End.Y, -End.X, End.Z);
-            copy.Setup.Position.Rotate(Start.grdi.dvvl, Start.grdk.dvvl, Start.grdj.dvvl);
+            copy.Setup.Position.Rotate(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees);
 
             //store noinput numfilters
             int noinputNumFilters = ((ListBase<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).Count;

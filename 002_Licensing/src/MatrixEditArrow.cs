@@ -59,7 +59,7 @@ namespace Licensing
 		public MatrixEditArrow(int channelIndex, int soundSourceIndex, int layer, ColorBrush colorTheme, ArrowDirection arrowDirection)
 		{
 			color = colorTheme;
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			direction = arrowDirection;
 			row = channelIndex;
 			column = soundSourceIndex;
@@ -88,7 +88,7 @@ namespace Licensing
 			{
 				GetStart(),
 				GetEnd()
-			}, color, 0.1, FillMode.Solid, LineEnd.NoElement);
+			}, color, 0.1, FillMode.sold, LineEnd.NoElement);
 			paths = new System.Collections.Generic.List<IDrawable> { line };
 			dnpv();
 		}
@@ -132,17 +132,17 @@ namespace Licensing
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Directions of the line

@@ -24,7 +24,7 @@ namespace Licensing
 
 		public MatrixEditCell(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
 		{
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			layerIndex = layer;
 			children = new System.Collections.Generic.List<IChartElement>();
 			marker = new MatrixEditMarker(channelindex, soundsourceindex, layer, colortheme);
@@ -39,11 +39,11 @@ namespace Licensing
 
 		public override int leyt => layerIndex;
 
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Moving a cell updates its marker and both arrows together, so they stay aligned. Each

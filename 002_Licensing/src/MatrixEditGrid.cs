@@ -25,7 +25,7 @@ namespace Licensing
 
 		public MatrixEditGrid(global::s4dti.ThemeManager theme)
 		{
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			gridColor = theme.GetColor("MatrixEdit_Grid");
 			rowLines = new System.Collections.Generic.List<MatrixEditArrow>();
 			columnLines = new System.Collections.Generic.List<MatrixEditArrow>();
@@ -36,11 +36,11 @@ namespace Licensing
 
 		public override int leyt => 1;
 
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Removals are announced through dnpt before they leave the children set, and additions

@@ -31,7 +31,7 @@ namespace Licensing
 		/// </summary>
 		public MatrixEditMarker(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
 		{
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			layerIndex = layer;
 			row = channelindex;
 			column = soundsourceindex;
@@ -54,11 +54,11 @@ namespace Licensing
 
 		public override System.Collections.Generic.ICollection<IAreaShape> leze => shapes;
 
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		public void SetCell(int channelindex, int soundsourceindex)
 		{

@@ -17,7 +17,7 @@ namespace Licensing
 		/// <param name="theme">The theme to retrieve the colors from</param>
 		public MatrixEditRoot(SoundSourceMatrix model, global::s4dti.ThemeManager theme)
 		{
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			matrix = model;
 			themes = theme;
 			children = new System.Collections.Generic.HashSet<IChartElement>();
@@ -45,17 +45,17 @@ namespace Licensing
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		private void UpdateGrid()
 		{

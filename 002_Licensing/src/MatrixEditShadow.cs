@@ -43,7 +43,7 @@ namespace Licensing
 		{
 			lightColor = theme.GetColor("MatrixEdit_ShadowLight");
 			darkColor = theme.GetColor("MatrixEdit_ShadowDark");
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			state = model;
 			shapes = new System.Collections.Generic.List<epgw>
 			{
@@ -103,17 +103,17 @@ namespace Licensing
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Rows grow downward, so a row index becomes a negative y. Columns map directly to x.

@@ -31,7 +31,7 @@ namespace Licensing
 			if (editableModelSection == null)
 				throw new ArgumentNullException ("Parameter editableModelSection must not be null.");
 			maximumSection = maximumVisibleModelSection;
-			maximumSection.FittedBounds.vxcp += OnMaximumChanged;
+			maximumSection.FittedBounds.Changed += OnMaximumChanged;
 			editableSection = editableModelSection;
 
 			ResetToMaximum ();
@@ -69,10 +69,10 @@ namespace Licensing
 			Paths.AnchorFrame z = editableSection.Bounds;
 			// Each edge moves toward the anchor by dividing its distance. Example: with the anchor
 			// at 10 and the edge at 0, the new edge is 10 - 10 / 1.19, about 1.59.
-			var minX 	= point.X 			-(point.X			-z.xcsc.X)	/zoomStep;
-			var minY 	= point.Y 			-(point.Y			-z.xcsc.Y)	/zoomStep;
-			var maxX 	= point.X 			+(z.xcsd.X		-point.X)		/zoomStep;
-			var maxY 	= point.Y 			+(z.xcsd.Y		-point.Y)		/zoomStep;
+			var minX 	= point.X 			-(point.X			-z.Min.X)	/zoomStep;
+			var minY 	= point.Y 			-(point.Y			-z.Min.Y)	/zoomStep;
+			var maxX 	= point.X 			+(z.Max.X		-point.X)		/zoomStep;
+			var maxY 	= point.Y 			+(z.Max.Y		-point.Y)		/zoomStep;
 			Apply (minX, minY, maxX, maxY);
 		}
 
@@ -82,10 +82,10 @@ namespace Licensing
 			Paths.AnchorFrame z 	= editableSection.Bounds;
 			// Multiplying the distances widens the view about the anchor. If it becomes wider than
 			// the maximum, Apply resets to the full view.
-			var minX 	= point.X 			-(point.X			-z.xcsc.X)	*zoomStep;
-			var minY 	= point.Y 			-(point.Y			-z.xcsc.Y)	*zoomStep;
-			var maxX 	= point.X 			+(z.xcsd.X		-point.X)		*zoomStep;
-			var maxY 	= point.Y 			+(z.xcsd.Y		-point.Y)		*zoomStep;
+			var minX 	= point.X 			-(point.X			-z.Min.X)	*zoomStep;
+			var minY 	= point.Y 			-(point.Y			-z.Min.Y)	*zoomStep;
+			var maxX 	= point.X 			+(z.Max.X		-point.X)		*zoomStep;
+			var maxY 	= point.Y 			+(z.Max.Y		-point.Y)		*zoomStep;
 			Apply (minX, minY, maxX, maxY);
 		}
 
@@ -104,10 +104,10 @@ namespace Licensing
 
 			// The whole view moves by the opposite of the offset, so the content follows the
 			// pointer.
-			var z 		= dragStart.xcsc.X 		-offset.X;
-			var w 		= dragStart.xcsc.Y 		-offset.Y;
-			var v 		= dragStart.xcsd.X 		-offset.X;
-			var maxY 	= dragStart.xcsd.Y		-offset.Y;
+			var z 		= dragStart.Min.X 		-offset.X;
+			var w 		= dragStart.Min.Y 		-offset.Y;
+			var v 		= dragStart.Max.X 		-offset.X;
+			var maxY 	= dragStart.Max.Y		-offset.Y;
 			Apply (z, w, v, maxY);
 		}
 
@@ -126,15 +126,15 @@ namespace Licensing
 		private static double Diagonal(Paths.AnchorFrame area)
 		{
 			//Classic pythagoras
-			var width 	= area.xcsd.X 		-area.xcsc.X;
-			var height 	= area.xcsd.Y			-area.xcsc.Y;
+			var width 	= area.Max.X 		-area.Min.X;
+			var height 	= area.Max.Y			-area.Min.Y;
 			return Math.Sqrt(width * width + height * height);
 		}
 
 		private EventRunner.Point2D Center()
 		{
 			Paths.AnchorFrame zone 	= editableSection.Bounds;
-			return new EventRunner.Point2D(0.5 * (zone.xcsc.X +zone.xcsd.X), 0.5 * (zone.xcsc.Y +zone.xcsd.Y));
+			return new EventRunner.Point2D(0.5 * (zone.Min.X +zone.Max.X), 0.5 * (zone.Min.Y +zone.Max.Y));
 		}
 
 		private void Apply(double x0, double y0, double x1, double y1)
@@ -155,14 +155,14 @@ namespace Licensing
 		{
 			//	Clamp x
 			Paths.AnchorFrame z = editableSection.Bounds;
-			if(point.X < z.xcsc.X)
-				point = point.WithX(z.xcsc.X);
-			if(point.X > z.xcsd.X)
-				point = point.WithX(z.xcsd.X);
-			if(point.Y < z.xcsc.Y)
-				point = point.WithY(z.xcsc.Y);
-			if(point.Y > z.xcsd.Y)
-				point = point.WithY(z.xcsd.Y);
+			if(point.X < z.Min.X)
+				point = point.WithX(z.Min.X);
+			if(point.X > z.Max.X)
+				point = point.WithX(z.Max.X);
+			if(point.Y < z.Min.Y)
+				point = point.WithY(z.Min.Y);
+			if(point.Y > z.Max.Y)
+				point = point.WithY(z.Max.Y);
 			return point;
 		}
 
@@ -181,13 +181,13 @@ namespace Licensing
 		private void ResetToMaximum()
 		{
 			Paths.AnchorFrame maxZone 	= maximumSection.FittedBounds;
-			editableSection.SetBounds(maxZone.xcsc.X, 	maxZone.xcsc.Y, maxZone.xcsd.X, 	maxZone.xcsd.Y);
+			editableSection.SetBounds(maxZone.Min.X, 	maxZone.Min.Y, maxZone.Max.X, 	maxZone.Max.Y);
 			atMaximum 				= true;
 		}
 
 		private bool IsWiderThanMaximum(double x0, double x1)
 		{
-			return (x1-x0)	> (maximumSection.FittedBounds.xcsd.X	-maximumSection.FittedBounds.xcsc.X);
+			return (x1-x0)	> (maximumSection.FittedBounds.Max.X	-maximumSection.FittedBounds.Min.X);
 		}
 
 		/// <summary>
@@ -198,23 +198,23 @@ namespace Licensing
 		{
 			//	Keep crop area fully inside max-area.
 			Paths.AnchorFrame maxZone = maximumSection.FittedBounds;
-			var m_b = y1 	-maxZone.xcsd.Y;
+			var m_b = y1 	-maxZone.Max.Y;
 			if(m_b 		> 0) {
 				y0 = y0-m_b;
 				y1 = y1-m_b;
 			}
-			var m_d = maxZone.xcsc.Y 	-y0;
+			var m_d = maxZone.Min.Y 	-y0;
 			if(m_d > 0) {
 				y0 = y0+m_d;
 				y1 = y1+m_d;
 			}
-			var m_f = maxZone.xcsc.X 	-x0;
+			var m_f = maxZone.Min.X 	-x0;
 			if(m_f 		> 0) {
 				x0 = x0+m_f;
 				x1 = x1+m_f;
 			}
 
-			var m_h = x1 	-maxZone.xcsd.X;
+			var m_h = x1 	-maxZone.Max.X;
 			if(m_h	> 0) {
 				x0 = x0-m_h;
 				x1 = x1-m_h;

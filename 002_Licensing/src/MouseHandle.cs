@@ -31,8 +31,8 @@ namespace Licensing
 
             m_themeManager = themeManager;
             // A color theme change only rebuilds the shape; hover state does not change it.
-            m_themeManager.ColorThemeChanged += ReConstruct;
-            m_themeManager.FamilyChanged += OnUpdateColors;
+            m_themeManager.ThemeChanged += ReConstruct;
+            m_themeManager.ThemeIdsChanged += OnUpdateColors;
             m_layerIndex = layerIndex;
             m_lineArea = lineArea;
             m_hoveredElement = hoveredElement;
@@ -75,8 +75,8 @@ namespace Licensing
         public void Dispose()
         {
             m_hoveredElement.ValueChanged -= OnMouseHoveringChanged;
-            m_themeManager.ColorThemeChanged -= ReConstruct;
-            m_themeManager.FamilyChanged -= OnUpdateColors;
+            m_themeManager.ThemeChanged -= ReConstruct;
+            m_themeManager.ThemeIdsChanged -= OnUpdateColors;
         }
 
         private void OnUpdateColors(List<long> id)
@@ -96,7 +96,7 @@ namespace Licensing
             // The handle counts as hovered only when the holder's value equals this item's Tag.
             m_hoveredElement_Visible = m_hoveredElement.Value == m_lineArea.Tag;
             m_colorVariant = m_hoveredElement_Visible ? s4dr.HighlightState.Active : s4dr.HighlightState.Normal;
-            NotifyStateChanged();
+            dnpt();
         }
 
         /// <summary>
@@ -118,9 +118,9 @@ namespace Licensing
             for (int i = 0; i < resolution; ++i)
                 vertices.Add(new EventRunner.Point2D(radius * Math.Cos(2 * Math.PI / resolution * i), radius * Math.Sin(2 * Math.PI / resolution * i)));
 
-            s4dtg.Arrow areaHighlighting = new s4dtd.ArrowShape(new PathGeometry(vertices), m_highlightingColor, m_outlineHighlightingColor, 0.001, s4dtg.FillMode.Solid, s4dtg.LineEnd.Round);
+            s4dtg.Arrow areaHighlighting = new s4dtd.ArrowShape(new PathGeometry(vertices), m_highlightingColor, m_outlineHighlightingColor, 0.001, s4dtg.FillMode.sold, s4dtg.LineEnd.Round);
             m_areas.Add(areaHighlighting);
-            RequestRedraw();
+            dnpv();
         }
 
         private readonly s4dti.ThemeManager m_themeManager;

@@ -57,7 +57,7 @@ namespace Licensing
                         1.5875e-3,
                         635.0e-5));
 
-            Renderer = new Canvas2D.CellLayout(region,
+            Frame = new Canvas2D.CellLayout(region,
                           CanvasTheme.Alignment2.Center,
                           300.0e-6,
                           CanvasTheme.Alignment2.Center);

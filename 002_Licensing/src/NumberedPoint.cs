@@ -209,8 +209,8 @@ namespace Licensing {
         }
 
         if (zone is RectangleShape) {
-          min = -((RectangleShape)zone).Handles / 2.0;
-          max = ((RectangleShape)zone).Handles / 2.0;
+          min = -((RectangleShape)zone).RectWidth / 2.0;
+          max = ((RectangleShape)zone).RectWidth / 2.0;
         } else if (zone is RightTrapezoid) {
           RightTrapezoid trapezoid = (RightTrapezoid)zone;
           double dx = trapezoid.Width - trapezoid.CornerX;
@@ -219,7 +219,7 @@ namespace Licensing {
           // For a right trapezoid only one side widens with depth, so one bound is fixed at the
           // diagonal and the other moves with the interpolated edge; mirroring swaps which side
           // moves.
-          if (trapezoid.IsMirrored) {
+          if (trapezoid.RightAngleLeft) {
             min = -diagonal;
             max = trapezoid.FrontEdge + (distance * (trapezoid.BackEdge - trapezoid.FrontEdge)) / trapezoid.Thickness - diagonal;
           } else {
@@ -257,7 +257,7 @@ namespace Licensing {
         // either side, e.g. an opening of 60° keeps it within ±30°.
         if (arc != null) {
           var offset = new Angle2(value);
-          angularOffset.Degrees = Math.Max(-arc.OpeningAngle.Degrees / 2.0, Math.Min(arc.OpeningAngle.Degrees / 2.0, offset.Degrees));
+          angularOffset.Degrees = Math.Max(-arc.SweepAngle.Degrees / 2.0, Math.Min(arc.SweepAngle.Degrees / 2.0, offset.Degrees));
         }
       }
     }
@@ -288,29 +288,29 @@ namespace Licensing {
       if (angle == null) {
         angle = new Angle2(position.Y - direction.Y, position.X - direction.X);
       } else {
-        angle.Radians = AngleCalculator.Compare(position.X - direction.X, position.Y - direction.Y);
+        angle.Radians = global::Geometry.GeometryMath.PositiveAngle(position.X - direction.X, position.Y - direction.Y);
       }
     }
 
     public override void ReadState(Persistence2.IValueStore properties, string prefix) {
       base.ReadState(properties, prefix);
       // Missing keys fall back to number 1, the origin, and angle 0.
-      number  = properties.Read(prefix + ".Number", 1);
-      OriginX  = properties.Read(prefix + ".PositionX", 0.0);
-      OriginY  = properties.Read(prefix + ".PositionY", 0.0);
-      Z = properties.Read(prefix + ".PositionZ", 0.0);
-      Angle.Degrees = properties.Read(prefix + ".Angle", 0.0);
-      KeepFree      = properties.Read(prefix + ".KeepFree", false);
+      number  = properties.GetValue(prefix + ".Number", 1);
+      OriginX  = properties.GetValue(prefix + ".PositionX", 0.0);
+      OriginY  = properties.GetValue(prefix + ".PositionY", 0.0);
+      Z = properties.GetValue(prefix + ".PositionZ", 0.0);
+      Angle.Degrees = properties.GetValue(prefix + ".Angle", 0.0);
+      KeepFree      = properties.GetValue(prefix + ".KeepFree", false);
     }
 
     public override void WriteState(Persistence2.IValueStore properties, string prefix) {
       base.WriteState(properties, prefix);
-      properties.Write(prefix + ".Number", number);
-      properties.Write(prefix + ".PositionX", OriginX);
-      properties.Write(prefix + ".PositionY", OriginY);
-      properties.Write(prefix + ".PositionZ", Z);
-      properties.Write(prefix + ".Angle", Angle.Degrees);
-      properties.Write(prefix + ".KeepFree", KeepFree);
+      properties.SetValue(prefix + ".Number", number);
+      properties.SetValue(prefix + ".PositionX", OriginX);
+      properties.SetValue(prefix + ".PositionY", OriginY);
+      properties.SetValue(prefix + ".PositionZ", Z);
+      properties.SetValue(prefix + ".Angle", Angle.Degrees);
+      properties.SetValue(prefix + ".KeepFree", KeepFree);
     }
 
     public void RaiseChanged(object sender, Scope scope, ProjectChangedStage stage) {
@@ -331,13 +331,13 @@ namespace Licensing {
       bounds.Y -= bounds.Height * 0.1f;
       bounds.Height *= 1.2f;
       var graphicsPath = new GraphicsPath();
-      graphicsPath.AddLine((float)OriginX, (float)OriginY, (float)OriginX + 10000f * (float)Angle.Cos, (float)OriginY + 10000f * (float)Angle.Sin);
+      graphicsPath.AddLine((float)OriginX, (float)OriginY, (float)OriginX + 10000f * (float)Angle.Cosine, (float)OriginY + 10000f * (float)Angle.Sine);
       PointF lastPoint = Geometry.AdjustPathEndpoints(graphicsPath, bounds, false).GetLastPoint();
       double forwardX = lastPoint.X - OriginX;
       double forwardY = lastPoint.Y - OriginY;
       forwardReach = Math.Max(10.0, Math.Sqrt(forwardX * forwardX + forwardY * forwardY));
       var graphicsPath2 = new GraphicsPath();
-      graphicsPath2.AddLine((float)OriginX, (float)OriginY, (float)OriginX - 10000f * (float)Angle.Cos, (float)OriginY - 10000f * (float)Angle.Sin);
+      graphicsPath2.AddLine((float)OriginX, (float)OriginY, (float)OriginX - 10000f * (float)Angle.Cosine, (float)OriginY - 10000f * (float)Angle.Sine);
       PointF   lastPoint2 = Geometry.AdjustPathEndpoints(graphicsPath2, bounds, false).GetLastPoint();
       double backwardX = lastPoint2.X - OriginX;
       double backwardY = lastPoint2.Y - OriginY;
@@ -424,10 +424,10 @@ namespace Licensing {
       // The line runs opposite the aiming direction for the width plus the height of the bounds,
       // so it always reaches the bounds edge before clipping. Its clipped end becomes the endpoint
       // handle's position.
-      graphicsPath.AddLine(Position, new PointF((float)(OriginX - num * angle.Cos), (float)(OriginY - num * angle.Sin)));
+      graphicsPath.AddLine(Position, new PointF((float)(OriginX - num * angle.Cosine), (float)(OriginY - num * angle.Sine)));
       GraphicsPath graphicsPath2 = Geometry.AdjustPathEndpoints(graphicsPath, bounds, true);
-      endpoint.IsActive = graphicsPath2.GetLastPoint().X;
-      endpoint.IsDirty = graphicsPath2.GetLastPoint().Y;
+      endpoint.X = graphicsPath2.GetLastPoint().X;
+      endpoint.Y = graphicsPath2.GetLastPoint().Y;
       return graphicsPath2;
     }
 
@@ -478,16 +478,16 @@ namespace Licensing {
       // The endpoint handle sets the aim from the handle toward the point. The constraint's
       // correction, measured on the segment to the endpoint handle's stored position, is then
       // added.
-      angle.Radians = AngleCalculator.Compare(OriginX - x, OriginY - y);
+      angle.Radians = global::Geometry.GeometryMath.PositiveAngle(OriginX - x, OriginY - y);
       angle.Radians += PointConstraint.MeasureVector(constraint,
         new[] {
-          new Segment(Position, new PointF((float)((DraggableHandle)endpoint).IsActive, (float)((DraggableHandle)endpoint).IsDirty))
+          new Segment(Position, new PointF((float)((DraggableHandle)endpoint).X, (float)((DraggableHandle)endpoint).Y))
         }, Alignment2.Bottom).Radians;
     }
 
     protected virtual void SyncHandles() {
-      Anchor.IsActive = OriginX;
-      Anchor.IsDirty = OriginY;
+      Anchor.X = OriginX;
+      Anchor.Y = OriginY;
       endpoint.CenterX = OriginX;
       endpoint.CenterY = OriginY;
       endpoint.snapEnabled = false;
@@ -508,23 +508,23 @@ namespace Licensing {
       // zone direction and lateral runs perpendicular to it. Arc zones use a radius and a bearing
       // from the arc centre instead.
       if (!(zone is ArcZone)) {
-        return zone.Width + zone.Geometry.Cos * (start + Depth) - zone.Geometry.Sin * Lateral;
+        return zone.Width + zone.Orientation.Cosine * (start + Depth) - zone.Orientation.Sine * Lateral;
       }
 
       // An annulus sector adds its depth offset to the radius, so depth 0 lies on the inner arc.
       double radius = start + Depth + (zone is AnnulusSector ? ((AnnulusSector)zone).DepthOffset : 0.0);
-      var  direction = new Angle2(zone.Geometry.Degrees + AngularOffset);
-      return zone.Anchor1 + radius * direction.Cos;
+      var  direction = new Angle2(zone.Orientation.Degrees + AngularOffset);
+      return zone.PositionX + radius * direction.Cosine;
     }
 
     private double ComputeY(double start, AudienceZone zone) {
       if (!(zone is ArcZone)) {
-        return zone.Height + zone.Geometry.Sin * (start + Depth) + zone.Geometry.Cos * Lateral;
+        return zone.Height + zone.Orientation.Sine * (start + Depth) + zone.Orientation.Cosine * Lateral;
       }
 
       double radius = start + Depth + (zone is AnnulusSector ? ((AnnulusSector)zone).DepthOffset : 0.0);
-      var  direction = new Angle2(zone.Geometry.Degrees + AngularOffset);
-      return zone.Anchor2 + radius * direction.Sin;
+      var  direction = new Angle2(zone.Orientation.Degrees + AngularOffset);
+      return zone.PositionY + radius * direction.Sine;
     }
 
     /// <summary>
@@ -535,23 +535,23 @@ namespace Licensing {
       if (!(zone is ArcZone)) {
         double dx = x - zone.Width;
         double dy = y - zone.Height;
-        double heading = AngleCalculator.Compare(dx, dy);
+        double heading = global::Geometry.GeometryMath.PositiveAngle(dx, dy);
         double distance = Math.Sqrt(dx * dx + dy * dy);
         // The constant converts radians to degrees, so the heading can be taken relative to the
         // zone direction in degrees.
-        var  relative = new Angle2(heading * 57.29577951308232 - zone.Geometry.Degrees);
-        Depth = distance * relative.Cos - start;
-        Lateral  = distance * relative.Sin;
+        var  relative = new Angle2(heading * 57.29577951308232 - zone.Orientation.Degrees);
+        Depth = distance * relative.Cosine - start;
+        Lateral  = distance * relative.Sine;
         return;
       }
 
-      double arcX = x - zone.Anchor1;
-      double arcY = y - zone.Anchor2;
-      double bearing = 57.29577951308232 * AngleCalculator.Compare(arcX, arcY);
+      double arcX = x - zone.PositionX;
+      double arcY = y - zone.PositionY;
+      double bearing = 57.29577951308232 * global::Geometry.GeometryMath.PositiveAngle(arcX, arcY);
       double radius = Math.Sqrt(arcX * arcX + arcY * arcY);
       // The offset must be set before depth, because the depth setter reapplies lateral, and that
       // check depends on the zone type.
-      AngularOffset = bearing - zone.Geometry.Degrees;
+      AngularOffset = bearing - zone.Orientation.Degrees;
       Depth = radius - start - (zone is AnnulusSector ? ((AnnulusSector)zone).DepthOffset : 0.0);
     }
 

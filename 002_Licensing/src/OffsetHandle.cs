@@ -34,8 +34,8 @@ namespace Licensing
             ShapeBase level,
             bool showControlCross)
             : base(
-                cx + radius * center.dvvj,
-                cy + radius * center.dvvm,
+                cx + radius * center.Cosine,
+                cy + radius * center.Sine,
                 RunState.Stopped,
                 level,
                 showControlCross)
@@ -64,7 +64,7 @@ namespace Licensing
             set
             {
                 this.originX = value;
-                this.X = this.originX + this.spacing * this.scale * this.Frame.dvvj;
+                this.X = this.originX + this.spacing * this.scale * this.Frame.Cosine;
             }
         }
 
@@ -78,7 +78,7 @@ namespace Licensing
             set
             {
                 this.originY = value;
-                this.Y = this.originY + this.spacing * this.scale * this.Frame.dvvm;
+                this.Y = this.originY + this.spacing * this.scale * this.Frame.Sine;
             }
         }
 
@@ -92,8 +92,8 @@ namespace Licensing
             set
             {
                 this.scale = value;
-                this.X = this.originX + this.spacing * this.scale * this.Frame.dvvj;
-                this.Y = this.originY + this.spacing * this.scale * this.Frame.dvvm;
+                this.X = this.originX + this.spacing * this.scale * this.Frame.Cosine;
+                this.Y = this.originY + this.spacing * this.scale * this.Frame.Sine;
             }
         }
 
@@ -108,8 +108,8 @@ namespace Licensing
             set
             {
                 this.frame = value;
-                this.X = this.originX + this.spacing * this.scale * this.frame.dvvj;
-                this.Y = this.originY + this.spacing * this.scale * this.frame.dvvm;
+                this.X = this.originX + this.spacing * this.scale * this.frame.Cosine;
+                this.Y = this.originY + this.spacing * this.scale * this.frame.Sine;
             }
         }
 
@@ -123,8 +123,8 @@ namespace Licensing
             set
             {
                 this.spacing = value;
-                this.X = this.originX + this.spacing * this.scale * this.Frame.dvvj;
-                this.Y = this.originY + this.spacing * this.scale * this.Frame.dvvm;
+                this.X = this.originX + this.spacing * this.scale * this.Frame.Cosine;
+                this.Y = this.originY + this.spacing * this.scale * this.Frame.Sine;
             }
         }
     }

@@ -75,7 +75,7 @@ namespace Licensing
             // Without pinpoint mode no selection is set, keeping the combo boxes' current index.
             if (_soundSource.Track.Mode != Direction.None)
             {
-                _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.PrimaryPinpoint;
+                _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.Channel;
             }
 
             _comboBoxPrimaryPinpoint.EndUpdate();
@@ -90,7 +90,7 @@ namespace Licensing
             _comboBoxSecondaryPinpoint.Items.AddRange(new[] {Strings.NotAvailable}.Concat(boxNames).Cast<object>().ToArray());
             if (_soundSource.Track.Mode != Direction.None)
             {
-                _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.SecondaryPinpoint + 1;
+                _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.Level + 1;
             }
 
             _comboBoxSecondaryPinpoint.EndUpdate();
@@ -120,8 +120,8 @@ namespace Licensing
         {
             if (_soundSource.Track.Mode != Direction.None)
             {
-                _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.PrimaryPinpoint;
-                _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.SecondaryPinpoint + 1;
+                _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.Channel;
+                _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.Level + 1;
             }
         }
 
@@ -163,7 +163,7 @@ namespace Licensing
                 _textBoxRemainingAngle.Visible = true;
                 _labelDelta.Visible = true;
                 // Read-only display of the source's Length with two decimals.
-                _textBoxRemainingAngle.Text = $"{_soundSource.Length.Value:F2}";
+                _textBoxRemainingAngle.Text = $"{_soundSource.Length.Degrees:F2}";
             }
             else
             {

@@ -31,13 +31,13 @@ namespace Licensing
             var pinpoints = new List<Pinpoint>();
             // Any mode other than None exposes the first pinpoint; only Both adds the second, so
             // the list holds zero, one or two entries.
-            if (soundSource.Track.PinpointMode != Direction.None)
+            if (soundSource.Track.Direction != Direction.None)
             {
-                pinpoints.Add(new Pinpoint(soundSource.Track.FirstPinpointId, soundSource.Track.FirstPinpointLabel));
+                pinpoints.Add(new Pinpoint(soundSource.Track.Channel, soundSource.Track.Name));
             }
-            if (soundSource.Track.PinpointMode == Direction.Both)
+            if (soundSource.Track.Direction == Direction.Both)
             {
-                pinpoints.Add(new Pinpoint(soundSource.Track.SecondPinpointId, soundSource.Track.SecondPinpointLabel));
+                pinpoints.Add(new Pinpoint(soundSource.Track.Level, soundSource.Track.Label));
             }
             return pinpoints;
         }

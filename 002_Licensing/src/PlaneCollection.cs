@@ -230,10 +230,10 @@ namespace Licensing
         {
             // A store without the count key leaves the current planes untouched, so loading an
             // older or partial store does not wipe the collection.
-            if (!store.ContainsKey(prefix + ".Count"))
+            if (!store.Exists(prefix + ".Count"))
                 return;
 
-            int count = store.ReadInt(prefix + ".Count", 1);
+            int count = store.GetValue(prefix + ".Count", 1);
             // The list is cleared without detaching handlers or raising events. Only the Add calls
             // below notify listeners.
             planes.Clear();
@@ -253,7 +253,7 @@ namespace Licensing
         public void Save(Base.IValueStore store, string prefix)
         {
             // Unlike receivers, every plane is saved, in its current list order.
-            store.WriteInt(prefix + ".Count", planes.Count);
+            store.SetValue(prefix + ".Count", planes.Count);
             for (int i = 0; i < Count; i++)
             {
                 planes[i].WriteState(store, prefix + ".Plane[" + i.ToString() + "]");

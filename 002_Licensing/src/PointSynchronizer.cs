@@ -26,7 +26,7 @@ namespace Licensing
 			this.source = source;
 			this.target = target;
 			this.projection = projection;
-			this.source.yhww += this.SyncTarget;
+			this.source.Changed += this.SyncTarget;
 			this.projection.Moved += this.SyncTarget;
 			// Syncs once at construction so the target is correct before the first event.
 			this.SyncTarget();
@@ -34,7 +34,7 @@ namespace Licensing
 
 		public void Dispose()
 		{
-			this.source.yhww -= this.SyncTarget;
+			this.source.Changed -= this.SyncTarget;
 			this.projection.Moved -= this.SyncTarget;
 		}
 

@@ -15,8 +15,8 @@ namespace Licensing
         public PositionOrientationAdapter(IPanelModel panel)
         {
             this.panel = panel;
-            panel.Layout.PositionTransform.Changed += OnPositionChanged;
-            panel.Layout.OrientationTransform.Changed += OnOrientationChanged;
+            panel.Layout.Position.Changed += OnPositionChanged;
+            panel.Layout.Orientation.Changed += OnOrientationChanged;
             // Both handlers run once at construction so the cached position and orientation are
             // filled before any caller reads them; this also raises both events once.
             OnPositionChanged();
@@ -32,7 +32,7 @@ namespace Licensing
                 position = value;
                 // The cache is updated before the transform is written; the transform's Changed
                 // handler then re-reads the values and raises PositionChanged.
-                panel.Layout.PositionTransform.Point = new s4co.Point3D(value.X, value.Y, value.Z);
+                panel.Layout.Position.Point = new s4co.Point3D(value.X, value.Y, value.Z);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Licensing
                 orientation = value;
                 // The rotation is passed in W, X, Y, Z order, matching how OnOrientationChanged
                 // reads Scalar first and then the vector part.
-                panel.Layout.OrientationTransform.SetConstraint(new s4ge.DirectionConstraint(new s4co.Rotation(orientation.W, orientation.X, orientation.Y, orientation.Z)));
+                panel.Layout.Orientation.SetConstraint(new s4ge.DirectionConstraint(new s4co.Rotation(orientation.W, orientation.X, orientation.Y, orientation.Z)));
             }
         }
 
@@ -79,15 +79,15 @@ namespace Licensing
 
         private void OnOrientationChanged()
         {
-            var rotation = panel.Layout.OrientationTransform.Rotation;
+            var rotation = panel.Layout.Orientation.Rotation;
             orientation = new Quaternion(rotation.Scalar, rotation.Vector.X, rotation.Vector.Y, rotation.Vector.Z);
             s4co.EventRaiser.Raise(OrientationChanged);
         }
 
         private void OnPositionChanged()
         {
-            var transform = panel.Layout.PositionTransform;
-            position = new Vector(transform.X, transform.Y, transform.Z);
+            var transform = panel.Layout.Position;
+            position = new Vector(transform.MinX, transform.MaxX, transform.Tolerance);
             s4co.EventRaiser.Raise(PositionChanged);
         }
     }

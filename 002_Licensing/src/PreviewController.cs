@@ -23,7 +23,7 @@ namespace Licensing
 		public PreviewController(SoundScene scene)
 		{
 			this.scene = scene;
-			view = (s4fgi.grdh)ServiceLocator.etfk().Resolve(typeof(s4fgi.grdh));
+			view = (s4fgi.grdh)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.grdh));
 
             // Subscribed here and removed only in Detach; callers must call Detach or the scene
             // keeps this controller alive.
@@ -45,8 +45,8 @@ namespace Licensing
 			// A fresh panel per call, independent of the panel shown for the selection, so
 			// previews do not disturb the live view.
 			var panel = new s4gveq.FilterPanel(scene.SoundSourceItems[index].Session.Timeline, 
-			                               ServiceLocator.aaj(), 
-			                               ServiceLocator.aak(), 
+			                               ServiceLocator.GetUnitSettings(), 
+			                               ServiceLocator.GetCurrent(), 
 			                               ThemeManager.CurrentTheme, 
 										   new s4gveq.FilterDefaults(),
 										   null,
@@ -86,7 +86,7 @@ namespace Licensing
 					filterPanel.Dispose();
 				}
 
-				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
+				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
 
 				view.naiq(filterPanel.tlxw());
 			}
@@ -137,7 +137,7 @@ namespace Licensing
 					filterPanel.Dispose();
 				}
 
-				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.aaj(), ServiceLocator.aak(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
+				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
 
 				view.naiq(filterPanel.tlxw());
 			}

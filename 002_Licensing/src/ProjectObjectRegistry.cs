@@ -23,7 +23,7 @@ namespace Licensing
 		{
 			items = new System.Collections.Generic.Dictionary<Licensing.LineElement, Licensing.IPresetSource>();
 			this.project = project;
-			this.project.SectionPlaneManager.ElementsChanged += OnElementsChanged;
+			this.project.SectionPlaneManager.ListChanged += OnElementsChanged;
 			// Runs in the constructor, so nobody is subscribed yet and the initial items raise no
 			// ItemsAdded; read Items for the starting set.
 			AddAll();
@@ -91,21 +91,21 @@ namespace Licensing
 		}
 		private void OnElementsChanged(object sender, Licensing.ChangeState change)
 		{
-			if (change.IsAdded)
+			if (change.IsVisible)
 			{
-				Add(change.Element);
+				Add(change.Reason);
 				return;
 			}
 			// Removing an unknown element throws KeyNotFoundException here before anything
 			// changes.
-			Licensing.IPresetSource removed = items[change.Element];
-			items.Remove(change.Element);
+			Licensing.IPresetSource removed = items[change.Reason];
+			items.Remove(change.Reason);
 			// Listeners always get a one-element sequence.
 			RaiseItemsRemoved(System.Linq.Enumerable.Repeat(removed, 1));
 		}
 		private void AddAll()
 		{
-			foreach (Licensing.LineElement element in project.SectionPlaneManager.Elements)
+			foreach (Licensing.LineElement element in project.SectionPlaneManager.Planes)
 			{
 				Add(element);
 			}

@@ -45,7 +45,7 @@ namespace Licensing
         protected override ICollection<ReportItem> ReportContent()
         {
             // The page break keeps the project overview on its own page.
-            List<ReportItem> reportContent = new List<ReportItem>() { new ReportContentItem(projectOverviewReport), new ReportPageBreak(), new ReportContentItem(new SoundSourceOverviewReportContent(documentState.SoundSourceItems)), new ReportContentItem(distributionReport), new ReportContentItem(new GlobalFilterReport(documentState, readyState))};
+            List<ReportItem> reportContent = new List<ReportItem>() { new ReportContentItem(projectOverviewReport), new ReportPageBreak(), new ReportContentItem(new AudioCoverage.SoundSourceOverviewReportContent(documentState.SoundSourceItems)), new ReportContentItem(distributionReport), new ReportContentItem(new GlobalFilterReport(documentState, readyState))};
 
             // Source sections follow the order of SoundSourceItems; an unsupported source type
             // throws and no report is returned.
@@ -80,7 +80,7 @@ namespace Licensing
             // branches takes the earliest one.
             if (ssource is IEditableSoundSource)
             {
-                LineArrayReportContent soundSpotReportElement = new LineArrayReportContent((IEditableSoundSource)ssource, readyState, new SectionProvider(), builderF, distanceRulerSupplier, jobParameters, pluginRegistry, calculationContext.SettingsStore);
+                AudioCoverage.LineArrayReportContent soundSpotReportElement = new AudioCoverage.LineArrayReportContent((IEditableSoundSource)ssource, readyState, new SectionProvider(), builderF, distanceRulerSupplier, jobParameters, pluginRegistry, calculationContext.SettingsStore);
                 ssourceEles.Add(new ReportContentItem(soundSpotReportElement));
             }
             else if (ssource is ExternalSourceAdapter)
@@ -91,7 +91,7 @@ namespace Licensing
             else if (ssource is LoudspeakerSource)
             {
                 // Single throws unless exactly one page source carries this source's Tag.
-                LoudspeakerReportContent realtimeSoundSourceReportElement = new LoudspeakerReportContent((LoudspeakerSource)ssource, this.pageSources.Items.Single(rta => rta.Tag == ssource.Tag) as IProvider, new ItemViewFactory(), new ElementGroupValidator(), readyState, themeColors, distanceRulerSupplier, jobParameters);
+                AudioCoverage.LoudspeakerReportContent realtimeSoundSourceReportElement = new AudioCoverage.LoudspeakerReportContent((LoudspeakerSource)ssource, this.pageSources.Items.Single(rta => rta.Tag == ssource.Tag) as IProvider, new ItemViewFactory(), new ElementGroupValidator(), readyState, themeColors, distanceRulerSupplier, jobParameters);
                 ssourceEles.Add(new ReportContentItem(realtimeSoundSourceReportElement));
             }
             else if (ssource is BoxArrayModel)

@@ -97,13 +97,13 @@ namespace Licensing
 		// More methods
 		private void Unsubscribe()
 		{
-			source.Position.vxcp 	-= OnSourcePositionChanged;
+			source.Position.Changed 	-= OnSourcePositionChanged;
 			source.Changed 		-= RaiseChanged;
 		}
 
 		private void Subscribe()
 		{
-			source.Position.vxcp 	+= OnSourcePositionChanged;
+			source.Position.Changed 	+= OnSourcePositionChanged;
 			source.Changed 		+= RaiseChanged;
 		}
 
@@ -128,7 +128,7 @@ namespace Licensing
 		{
 			// Mirrors the source position into a field this host owns, so listeners on Position
 			// stay attached across source switches.
-			position.rxuw(source.Position.xcsc, source.Position.xcsd);
+			position.Set(source.Position.Min, source.Position.Max);
 		}
 	}
 }

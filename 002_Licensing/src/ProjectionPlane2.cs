@@ -1,5 +1,6 @@
 using System;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 
 namespace Licensing

@@ -170,9 +170,9 @@ namespace Licensing
         private static ReportTable GetReportModelTable(IReportTable rotulaTable)
         {
             ReportTable reportModelTable = new ReportTable(rotulaTable.Rows, rotulaTable.Columns);
-            for (int row = 0; row < reportModelTable.RowCount; row++)
+            for (int row = 0; row < reportModelTable.Rows; row++)
             {
-                for (int col = 0; col < reportModelTable.ColumnCount; col++)
+                for (int col = 0; col < reportModelTable.Columns; col++)
                 {
                     Cell cell = rotulaTable.Cells[row * rotulaTable.Columns + col];
                     ReportCellText content = new ReportCellText(cell.Content);

@@ -31,8 +31,8 @@ namespace Licensing
             ShapeBase level,
             bool showControlCross)
             : base(
-                cx + radius * center.dvvj, 
-                cy + radius * center.dvvm, 
+                cx + radius * center.Cosine, 
+                cy + radius * center.Sine, 
                 RunState.Stopped, 
                 level, 
                 showControlCross)
@@ -57,7 +57,7 @@ namespace Licensing
             set
             {
                 this.anchorX = value;
-                this.X = this.anchorX + this.factor * this.distance * this.direction.dvvj;
+                this.X = this.anchorX + this.factor * this.distance * this.direction.Cosine;
             }
         }
 
@@ -70,7 +70,7 @@ namespace Licensing
             set
             {
                 this.anchorY = value;
-                this.Y = this.anchorY + this.factor * this.distance * this.direction.dvvm;
+                this.Y = this.anchorY + this.factor * this.distance * this.direction.Sine;
             }
         }
 
@@ -83,8 +83,8 @@ namespace Licensing
             set
             {
                 this.distance = value;
-                this.X = this.anchorX + this.factor * this.distance * this.direction.dvvj;
-                this.Y = this.anchorY + this.factor * this.distance * this.direction.dvvm;
+                this.X = this.anchorX + this.factor * this.distance * this.direction.Cosine;
+                this.Y = this.anchorY + this.factor * this.distance * this.direction.Sine;
             }
         }
 
@@ -98,8 +98,8 @@ namespace Licensing
             set
             {
                 this.direction = value;
-                this.X = this.anchorX + this.factor * this.distance * this.direction.dvvj;
-                this.Y = this.anchorY + this.factor * this.distance * this.direction.dvvm;
+                this.X = this.anchorX + this.factor * this.distance * this.direction.Cosine;
+                this.Y = this.anchorY + this.factor * this.distance * this.direction.Sine;
             }
         }
 
@@ -113,8 +113,8 @@ namespace Licensing
             set
             {
                 this.factor = value;
-                this.X = this.anchorX + this.factor * this.distance * this.direction.dvvj;
-                this.Y = this.anchorY + this.factor * this.distance * this.direction.dvvm;
+                this.X = this.anchorX + this.factor * this.distance * this.direction.Cosine;
+                this.Y = this.anchorY + this.factor * this.distance * this.direction.Sine;
             }
         }
     }

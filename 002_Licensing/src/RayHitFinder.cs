@@ -63,9 +63,9 @@ namespace Licensing
                          from triangle in area.Children
                          let triangle2D = new Paths.fwon(new[]
                          {
-                             new EventRunner.Point2D(triangle.get_uoos(0).X, triangle.get_uoos(0).Y),
-                             new EventRunner.Point2D(triangle.get_uoos(1).X, triangle.get_uoos(1).Y),
-                             new EventRunner.Point2D(triangle.get_uoos(2).X, triangle.get_uoos(2).Y)
+                             new EventRunner.Point2D(triangle[0].X, triangle[0].Y),
+                             new EventRunner.Point2D(triangle[1].X, triangle[1].Y),
+                             new EventRunner.Point2D(triangle[2].X, triangle[2].Y)
                          })
 
                          // Filter non-intersecting objects.
@@ -134,9 +134,9 @@ namespace Licensing
             {
                 // Calculate the two vectors to form a plane.
                 var plane = new Paths.Plane(
-                    triangle.get_uoos(0),
-                    triangle.get_uoos(1) - triangle.get_uoos(0),
-                    triangle.get_uoos(2) - triangle.get_uoos(0));
+                    triangle[0],
+                    triangle[1] - triangle[0],
+                    triangle[2] - triangle[0]);
                 // The vertical segment runs only from z -999 to 999, so any hit is limited to that
                 // range. The returned z (sdyh) is the plane height under the point.
                 var ray = new Paths.Body(

@@ -105,7 +105,7 @@ return relativeTargetLevel;
 set
 {
 // Only the dB value is compared, so assigning an equal level raises no change event.
-if (relativeTargetLevel.vrgd != value.vrgd)
+if (relativeTargetLevel.Level != value.Level)
 {
 relativeTargetLevel = value;
 RaisePropertyChanged("RelativeTargetLevel");
@@ -121,7 +121,7 @@ return levelDecreasePerDoublingDistance;
 }
 set
 {
-if (levelDecreasePerDoublingDistance.vrgd != value.vrgd)
+if (levelDecreasePerDoublingDistance.Level != value.Level)
 {
 levelDecreasePerDoublingDistance = value;
 RaisePropertyChanged("LevelDecreasePerDoublingDistance");
@@ -137,7 +137,7 @@ return levelDecreaseFromFrontToBack;
 }
 set
 {
-if (levelDecreaseFromFrontToBack.vrgd != value.vrgd)
+if (levelDecreaseFromFrontToBack.Level != value.Level)
 {
 levelDecreaseFromFrontToBack = value;
 RaisePropertyChanged("LevelDecreaseFromFrontToBack");
@@ -300,8 +300,8 @@ data.xtou(key + ExcludedKey, areaType == AreaType.Excluded);
 data.xtou(key + WeightKey, weight);
 data.xtnb(key + RelativeTargetLevelDbKey, relativeTargetLevel);
 data.xtnb(key + LevelDecreasePerDoublingDistanceDbKey, levelDecreasePerDoublingDistance);
-data.xtou(key + RelativeTargetLevelKey, relativeTargetLevel.vrgd);
-data.xtou(key + LevelFallOffKey, levelDecreasePerDoublingDistance.vrgd);
+data.xtou(key + RelativeTargetLevelKey, relativeTargetLevel.Level);
+data.xtou(key + LevelFallOffKey, levelDecreasePerDoublingDistance.Level);
 data.xtnb(key + LevelDecreaseFromFrontToBackKey, levelDecreaseFromFrontToBack);
 data.xtou(key + LevelDecreaseModeKey, (int)levelDecreaseMode);
 data.xtou(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign);

@@ -99,26 +99,26 @@ namespace Licensing
 
 		private void UpdatePosition()
 		{
-			// Starts from a single point, assumed to be the origin, and each rxuw call then grows
+			// Starts from a single point, assumed to be the origin, and each Update call then grows
 			// the area to include the point it is given.
 			var area = new Paths.ViewBounds (Enumerable.Repeat (EventRunner.Point2D.Zero(), 1));
 
 			//	Artificial - patch mediabox in.
-			area.rxuw (new EventRunner.Point2D (0, maxHeight.Factor));
+			area.Update (new EventRunner.Point2D (0, maxHeight.Factor));
 
 			// Gives the horizontal extent of all model points along the frame, always including 0.
 			var values 	= ProjectionHelpers.CollectValues (frame.Frame, sources, zones, receivers, segments);
-			area.rxuw (new EventRunner.Point2D (values.Max(), 0));
-			area.rxuw (new EventRunner.Point2D (values.Min(), 0));
+			area.Update (new EventRunner.Point2D (values.Max(), 0));
+			area.Update (new EventRunner.Point2D (values.Min(), 0));
 
 			//if zone is small (less than 1 meter across) set the zone size to 1 meter.
-			if ((area.xcsc - area.xcsd).Length < 1) {
-                area.rxuw(new EventRunner.Point2D(1,1));
-                area.rxuw(new EventRunner.Point2D(0, 0));
+			if ((area.Min - area.Max).Length < 1) {
+                area.Update (new EventRunner.Point2D(1,1));
+                area.Update (new EventRunner.Point2D(0, 0));
             }
             // Copied into the field listeners hold, so existing handlers on Position stay
             // attached.
-            position.rxuw(area.xcsc, area.xcsd);
+            position.Set(area.Min, area.Max);
 		}
 	}
 }

@@ -63,8 +63,8 @@ namespace Licensing
             {
                 // Values use two decimals and the display length unit, e.g. "1.50 m" if the unit
                 // is metres. The Z column is built from the receiver Number.
-                var row = new List<string>() { string.Format(Strings.ExportReceiverX, rec.Number), Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertX(rec.OriginX)).ToString("0.00") + " " + Persistence2.Units.LengthUnit, Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertY(rec.OriginY)).ToString("0.00") + " " + Persistence2.Units.LengthUnit,
-                    Persistence2.Units.ToDisplayLength(rec.Number).ToString("0.00") + " " + Persistence2.Units.LengthUnit};
+                var row = new List<string>() { string.Format(Strings.ExportReceiverX, rec.Number), Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(rec.OriginX)).ToString("0.00") + " " + Persistence2.Units.LengthSuffix, Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(rec.OriginY)).ToString("0.00") + " " + Persistence2.Units.LengthSuffix,
+                    Persistence2.Units.ToImperialLength(rec.Number).ToString("0.00") + " " + Persistence2.Units.LengthSuffix};
                 cellsContent.Add(row);
             }
 
@@ -81,7 +81,7 @@ namespace Licensing
                     }
                     else if (j == 0) //label column
                     {
-                        ReportCell cellStyle = new ReportCell(Color.FromArgb(255,220,220,220), SeriesPenFactory.GetColor(documentState.Receivers[i - 1].Number, false, false, false), CellStyle.Italic);
+                        ReportCell cellStyle = new ReportCell(Color.FromArgb(255,220,220,220), SeriesPenFactory.GetReceiverColor(documentState.Receivers[i - 1].Number, false, false, false), CellStyle.Italic);
                         table.SetFormat(i, j, cellStyle);
                     }
 

@@ -11,9 +11,9 @@ using BRASATRA.Focus.Model;
 namespace Licensing
 {
     /// <summary>
-    /// Rectangular audience zone. CenterX/Anchor2 is the centre, Scale is the depth along Rotation
+    /// Rectangular audience zone. PositionX/PositionY is the centre, Scale is the depth along Orientation
     /// and RectWidth is the width across it. Every corner, edge and midpoint below is derived from
-    /// these four values and Rotation.
+    /// these four values and Orientation.
     /// </summary>
     internal class RectangleShape : AudienceZone
     {
@@ -53,9 +53,9 @@ namespace Licensing
             dragStartY = double.NaN;
             // The constructor writes widthValue directly, so the 2-unit minimum in RectWidth is
             // not applied here. Scale goes through its setter, so the 0.5 minimum is.
-            Rotation = rotation;
-            CenterX = x;
-            Anchor2 = y;
+            Orientation = rotation;
+            PositionX = x;
+            PositionY = y;
             Scale = depth;
             widthValue = width;
         }
@@ -94,14 +94,14 @@ namespace Licensing
             // 25 + 0 = 25.
             get
             {
-                return CenterX - Scale * Rotation.Cos / 2d + RectWidth * Rotation.Sin / 2d;
+                return PositionX - Scale * Orientation.Cosine / 2d + RectWidth * Orientation.Sine / 2d;
             }
             // Each corner and midpoint setter moves the whole shape by the difference and never
             // changes its size. The same pattern repeats in all the properties below.
             set
             {
                 double delta = value - Angle2;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -111,12 +111,12 @@ namespace Licensing
             // (25,-50).
             get
             {
-                return Anchor2 - RectWidth * Rotation.Cos / 2d - Scale * Rotation.Sin / 2d;
+                return PositionY - RectWidth * Orientation.Cosine / 2d - Scale * Orientation.Sine / 2d;
             }
             set
             {
                 double delta = value - Opacity;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
@@ -126,12 +126,12 @@ namespace Licensing
             // back-right is (25,50).
             get
             {
-                return CenterX - Scale * Rotation.Cos / 2d - RectWidth * Rotation.Sin / 2d;
+                return PositionX - Scale * Orientation.Cosine / 2d - RectWidth * Orientation.Sine / 2d;
             }
             set
             {
                 double delta = value - Margin;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -139,12 +139,12 @@ namespace Licensing
         {
             get
             {
-                return Anchor2 + RectWidth * Rotation.Cos / 2d - Scale * Rotation.Sin / 2d;
+                return PositionY + RectWidth * Orientation.Cosine / 2d - Scale * Orientation.Sine / 2d;
             }
             set
             {
                 double delta = value - Padding;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
@@ -159,7 +159,7 @@ namespace Licensing
             set
             {
                 double delta = value - Width;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -172,7 +172,7 @@ namespace Licensing
             set
             {
                 double delta = value - Height;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
@@ -182,12 +182,12 @@ namespace Licensing
             // front-left is (75,-50) and front-right is (75,50).
             get
             {
-                return Width2 + RectWidth * Rotation.Sin / 2d;
+                return Width2 + RectWidth * Orientation.Sine / 2d;
             }
             set
             {
                 double delta = value - Stroke;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -195,12 +195,12 @@ namespace Licensing
         {
             get
             {
-                return Height2 - RectWidth * Rotation.Cos / 2d;
+                return Height2 - RectWidth * Orientation.Cosine / 2d;
             }
             set
             {
                 double delta = value - Tilt;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
@@ -208,12 +208,12 @@ namespace Licensing
         {
             get
             {
-                return Width2 - RectWidth * Rotation.Sin / 2d;
+                return Width2 - RectWidth * Orientation.Sine / 2d;
             }
             set
             {
                 double delta = value - Depth;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -221,27 +221,27 @@ namespace Licensing
         {
             get
             {
-                return Height2 + RectWidth * Rotation.Cos / 2d;
+                return Height2 + RectWidth * Orientation.Cosine / 2d;
             }
             set
             {
                 double delta = value - Weight;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
         public override double Width2
         {
-            // Front midpoint: the centre moved half the depth along Rotation, 50 + 25 = 75 in the
+            // Front midpoint: the centre moved half the depth along Orientation, 50 + 25 = 75 in the
             // example.
             get
             {
-                return CenterX + Scale * Rotation.Cos / 2d;
+                return PositionX + Scale * Orientation.Cosine / 2d;
             }
             protected set
             {
                 double delta = value - Width2;
-                CenterX = CenterX + delta;
+                PositionX = PositionX + delta;
             }
         }
 
@@ -249,12 +249,12 @@ namespace Licensing
         {
             get
             {
-                return Anchor2 + Scale * Rotation.Sin / 2d;
+                return PositionY + Scale * Orientation.Sine / 2d;
             }
             protected set
             {
                 double delta = value - Height2;
-                Anchor2 = Anchor2 + delta;
+                PositionY = PositionY + delta;
             }
         }
 
@@ -373,10 +373,10 @@ namespace Licensing
 
         public override object SaveState()
         {
-            // Rotation is cloned so that later rotations of this shape do not change the saved
+            // Orientation is cloned so that later rotations of this shape do not change the saved
             // snapshot.
-            RectangleShape copy = new RectangleShape(CenterX, Anchor2, Scale, RectWidth, Rotation.Clone());
-            Geometry.CopyTo(copy);
+            RectangleShape copy = new RectangleShape(PositionX, PositionY, Scale, RectWidth, Orientation.Copy());
+            Geometry.Transform2(copy);
             return copy;
         }
 
@@ -419,9 +419,9 @@ namespace Licensing
                 bottomLeftCornerHandle = new DraggableHandle(0d, 0d, RunState.Idle, (ICanvasItem)this, false);
                 bottomLeftCornerHandle.Moved += new ObjectUpdatedHandler(HandleDragMove);
                 bottomLeftCornerHandle.DragEnded += new ObjectMovedHandler(ApplyResize);
-                // The rotation handle starts pointing half a turn from Rotation. DragRotation and
+                // The rotation handle starts pointing half a turn from Orientation. DragRotation and
                 // GetPath both rely on this 180-degree offset.
-                rotationHandle = new RadialHandle(0d, 0d, 20d, new Angle2(Rotation.Degrees + global::Geometry.Angle2.HalfTurn.Degrees), 1d, this, false);
+                rotationHandle = new RadialHandle(0d, 0d, 20d, new Angle2(Orientation.Degrees + global::Geometry.Angle2.StraightAngle.Degrees), 1d, this, false);
                 rotationHandle.Moved += new ObjectUpdatedHandler(HandleDragMove);
                 rotationHandle.DragEnded += new ObjectMovedHandler(ApplyResize);
             }
@@ -549,47 +549,47 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The GetArea methods offset the back corners along Rotation by the model's near distance
+        /// The GetArea methods offset the back corners along Orientation by the model's near distance
         /// (scale to rotation) or far distance (offset and depth methods).
         /// </summary>
         public override double GetAreaScale(IShapeModel model)
         {
-            return Angle2 + model.StartDistance * Rotation.Cos;
+            return Angle2 + model.StartDistance * Orientation.Cosine;
         }
 
         public override double GetAreaWidth(IShapeModel model)
         {
-            return Opacity + model.StartDistance * Rotation.Sin;
+            return Opacity + model.StartDistance * Orientation.Sine;
         }
 
         public override double GetAreaHeight(IShapeModel model)
         {
-            return Margin + model.StartDistance * Rotation.Cos;
+            return Margin + model.StartDistance * Orientation.Cosine;
         }
 
         public override double GetAreaRotation(IShapeModel model)
         {
-            return Padding + model.StartDistance * Rotation.Sin;
+            return Padding + model.StartDistance * Orientation.Sine;
         }
 
         public override double GetAreaOffsetX(IShapeModel model)
         {
-            return Angle2 + model.EndDistance * Rotation.Cos;
+            return Angle2 + model.EndDistance * Orientation.Cosine;
         }
 
         public override double GetAreaOffsetY(IShapeModel model)
         {
-            return Opacity + model.EndDistance * Rotation.Sin;
+            return Opacity + model.EndDistance * Orientation.Sine;
         }
 
         public override double GetAreaWeight(IShapeModel model)
         {
-            return Margin + model.EndDistance * Rotation.Cos;
+            return Margin + model.EndDistance * Orientation.Cosine;
         }
 
         public override double GetAreaDepth(IShapeModel model)
         {
-            return Padding + model.EndDistance * Rotation.Sin;
+            return Padding + model.EndDistance * Orientation.Sine;
         }
 
         /// <summary>
@@ -625,7 +625,7 @@ namespace Licensing
             }
 
             // Subtracting 180 undoes the half-turn offset kept on the rotation handle.
-            return BuildPath(new Angle2(rotationHandle.Heading.Degrees - 180d), value);
+            return BuildPath(new Angle2(rotationHandle.Direction.Degrees - 180d), value);
         }
 
         public override ICollection<CurveSegment> BuildRenderItems(IShapeModel model)
@@ -667,47 +667,47 @@ namespace Licensing
             base.SyncDragHandle();
             // IsActive and IsDirty take the handle's X and Y position. Edge handles sit at side
             // midpoints, and corner handles sit on the corners.
-            topEdgeHandle.IsActive = (Angle2 + Stroke) / 2d;
-            topEdgeHandle.IsDirty = (Opacity + Tilt) / 2d;
+            topEdgeHandle.X = (Angle2 + Stroke) / 2d;
+            topEdgeHandle.Y = (Opacity + Tilt) / 2d;
             topEdgeHandle.angleSnap = true;
-            topEdgeHandle.Direction.Degrees = Rotation.Degrees - 90d;
-            leftEdgeHandle.IsActive = Width2;
-            leftEdgeHandle.IsDirty = Height2;
+            topEdgeHandle.Rotation.Degrees = Orientation.Degrees - 90d;
+            leftEdgeHandle.X = Width2;
+            leftEdgeHandle.Y = Height2;
             leftEdgeHandle.angleSnap = true;
-            leftEdgeHandle.Direction.Degrees = Rotation.Degrees;
-            bottomEdgeHandle.IsActive = (Margin + Depth) / 2d;
-            bottomEdgeHandle.IsDirty = (Padding + Weight) / 2d;
+            leftEdgeHandle.Rotation.Degrees = Orientation.Degrees;
+            bottomEdgeHandle.X = (Margin + Depth) / 2d;
+            bottomEdgeHandle.Y = (Padding + Weight) / 2d;
             bottomEdgeHandle.angleSnap = true;
-            bottomEdgeHandle.Direction.Degrees = Rotation.Degrees + 90d;
-            cornerHandle.IsActive = Width;
-            cornerHandle.IsDirty = Height;
+            bottomEdgeHandle.Rotation.Degrees = Orientation.Degrees + 90d;
+            cornerHandle.X = Width;
+            cornerHandle.Y = Height;
             cornerHandle.angleSnap = true;
-            cornerHandle.Direction.Degrees = Rotation.Degrees + 180d;
-            topLeftCornerHandle.IsActive = Angle2;
-            topLeftCornerHandle.IsDirty = Opacity;
+            cornerHandle.Rotation.Degrees = Orientation.Degrees + 180d;
+            topLeftCornerHandle.X = Angle2;
+            topLeftCornerHandle.Y = Opacity;
             topLeftCornerHandle.angleSnap = true;
-            topLeftCornerHandle.Direction.Degrees = Rotation.Degrees - 135d;
-            topRightCornerHandle.IsActive = Margin;
-            topRightCornerHandle.IsDirty = Padding;
+            topLeftCornerHandle.Rotation.Degrees = Orientation.Degrees - 135d;
+            topRightCornerHandle.X = Margin;
+            topRightCornerHandle.Y = Padding;
             topRightCornerHandle.angleSnap = true;
-            topRightCornerHandle.Direction.Degrees = Rotation.Degrees + 135d;
-            bottomRightCornerHandle.IsActive = Stroke;
-            bottomRightCornerHandle.IsDirty = Tilt;
+            topRightCornerHandle.Rotation.Degrees = Orientation.Degrees + 135d;
+            bottomRightCornerHandle.X = Stroke;
+            bottomRightCornerHandle.Y = Tilt;
             bottomRightCornerHandle.angleSnap = true;
-            bottomRightCornerHandle.Direction.Degrees = Rotation.Degrees - 45d;
-            bottomLeftCornerHandle.IsActive = Depth;
-            bottomLeftCornerHandle.IsDirty = Weight;
+            bottomRightCornerHandle.Rotation.Degrees = Orientation.Degrees - 45d;
+            bottomLeftCornerHandle.X = Depth;
+            bottomLeftCornerHandle.Y = Weight;
             bottomLeftCornerHandle.angleSnap = true;
-            bottomLeftCornerHandle.Direction.Degrees = Rotation.Degrees + 45d;
-            bodyHandle.IsActive = CenterX;
-            bodyHandle.IsDirty = Anchor2;
+            bottomLeftCornerHandle.Rotation.Degrees = Orientation.Degrees + 45d;
+            bodyHandle.X = PositionX;
+            bodyHandle.Y = PositionY;
             rotationHandle.AnchorX = BaseX;
             rotationHandle.AnchorY = BaseY;
             // While a rotation drag is running (flipState set), the heading follows the pointer
             // and must not be reset here.
-            if (flipState.IsUndefined)
+            if (flipState.IsEmpty)
             {
-                rotationHandle.Heading.Degrees = Rotation.Degrees + 180d;
+                rotationHandle.Direction.Degrees = Orientation.Degrees + 180d;
             }
 
             rotationHandle.Distance = 15d;
@@ -738,7 +738,7 @@ namespace Licensing
         {
             // The final stage carries no Dragging flag, so listeners can tell a finished change
             // from a live one.
-            AudienceZoneChangedTypes changeType = stage == ProjectChangedStage.FinishedDragging ? AudienceZoneChangedTypes.None : AudienceZoneChangedTypes.Dragging;
+            AudienceZoneChangedTypes changeType = stage == ProjectChangedStage.FinishedDragging ? AudienceZoneChangedTypes.None : AudienceZoneChangedTypes.ChangeInProgress;
             if (sender == null)
             {
                 return;
@@ -746,7 +746,7 @@ namespace Licensing
 
             if (Layer == null)
             {
-                Layer = Geometry.GetLayer(this);
+                Layer = Geometry.Transform(this);
             }
 
             // Each start value is captured once per drag, on the first move. The corner and edge
@@ -754,12 +754,12 @@ namespace Licensing
             // dispatch.
             if (double.IsNaN(dragStartX))
             {
-                dragStartX = CenterX;
+                dragStartX = PositionX;
             }
 
             if (double.IsNaN(dragStartY))
             {
-                dragStartY = Anchor2;
+                dragStartY = PositionY;
             }
 
             if (double.IsNaN(initialWidth))
@@ -772,9 +772,9 @@ namespace Licensing
                 initialDepth = Scale;
             }
 
-            if (initialOrigin.IsUndefined)
+            if (initialOrigin.IsEmpty)
             {
-                initialOrigin = Rotation.Clone();
+                initialOrigin = Orientation.Copy();
             }
 
             if (sender.Equals(bodyHandle))
@@ -838,14 +838,14 @@ namespace Licensing
             }
 
             base.HandleDragMove(sender, x, y, flag, constraint, stage);
-            // Only the pivot handle, handled by the base class, also changes Rotation. The
+            // Only the pivot handle, handled by the base class, also changes Orientation. The
             // rotation handle is then realigned and the change reported.
             if (sender != (object)pivotHandle)
             {
                 return;
             }
 
-            rotationHandle.Heading.Degrees = Rotation.Degrees + 180d;
+            rotationHandle.Direction.Degrees = Orientation.Degrees + 180d;
             NotifyChanged(rotationHandle.ResolveTag(), AudienceZoneChangedTypes.All | changeType, ProjectChangedStage.ClickOnly);
         }
 
@@ -853,38 +853,38 @@ namespace Licensing
         {
             // The heading at the start of the drag is remembered. SyncDragHandle leaves the
             // heading alone while this is set.
-            if (flipState.IsUndefined)
+            if (flipState.IsEmpty)
             {
-                flipState = rotationHandle.Heading.Clone();
+                flipState = rotationHandle.Direction.Copy();
             }
 
             double dx = x - BaseX;
             Angle2 pointer = new Angle2(y - BaseY, dx);
-            pointer.Subtract(Rotation);
-            // The pointer angle relative to Rotation is snapped to a multiple of 90 degrees, so
+            pointer.Subtract(Orientation);
+            // The pointer angle relative to Orientation is snapped to a multiple of 90 degrees, so
             // the zone only turns by quarter turns.
             Angle2 snapped = new Angle2(Math.Round(pointer.Degrees / 90d) * 90d);
-            Angle2 previous = rotationHandle.Heading.Clone();
-            rotationHandle.Heading.Degrees = Rotation.Degrees + snapped.Degrees;
+            Angle2 previous = rotationHandle.Direction.Copy();
+            rotationHandle.Direction.Degrees = Orientation.Degrees + snapped.Degrees;
             if (stage == ProjectChangedStage.FinishedDragging)
             {
                 // A quarter turn swaps depth and width so the footprint keeps its extent on
                 // screen. Example: rotation 0 and heading 270 give |0-270+180| % 180 = 90 > 45, so
                 // the values swap.
-                if (Math.Abs(Rotation.Degrees - rotationHandle.Heading.Degrees + 180d) % 180d > 45d)
+                if (Math.Abs(Orientation.Degrees - rotationHandle.Direction.Degrees + 180d) % 180d > 45d)
                 {
                     double depth = Scale;
                     Scale = RectWidth;
                     RectWidth = depth;
                 }
 
-                Rotation.Degrees = rotationHandle.Heading.Degrees - 180d;
+                Orientation.Degrees = rotationHandle.Direction.Degrees - 180d;
                 NotifyChanged(rotationHandle.ResolveTag(), AudienceZoneChangedTypes.All, stage);
                 return;
             }
 
             // During the drag a change is reported only when the snapped heading actually moved.
-            if (Math.Abs(previous.Degrees - rotationHandle.Heading.Degrees) > 0.001)
+            if (Math.Abs(previous.Degrees - rotationHandle.Direction.Degrees) > 0.001)
             {
                 NotifyChanged(rotationHandle.ResolveTag(), AudienceZoneChangedTypes.All | changeType, ProjectChangedStage.ClickOnly);
             }
@@ -1080,10 +1080,10 @@ namespace Licensing
             // Width-edge drag: the centre moves half the width change across the zone, so the
             // opposite side stays put while this side follows the pointer.
             double widthDelta = local.Y - 0.5 * widthValue;
-            double shiftX = -widthDelta * Rotation.Sin;
-            double shiftY = widthDelta * Rotation.Cos;
-            CenterX = CenterX + 0.5 * shiftX;
-            Anchor2 = Anchor2 + 0.5 * shiftY;
+            double shiftX = -widthDelta * Orientation.Sine;
+            double shiftY = widthDelta * Orientation.Cosine;
+            PositionX = PositionX + 0.5 * shiftX;
+            PositionY = PositionY + 0.5 * shiftY;
             RectWidth += widthDelta;
             PointF snapped = BackLeft;
             RectWidth += PointConstraint.Evaluate(constraint, new Segment[] { RightSide }, Alignment2.Left);
@@ -1106,10 +1106,10 @@ namespace Licensing
             PointF anchor = BackRight;
             PointF local = ToLocal(x, y);
             double widthDelta = -(local.Y + 0.5 * widthValue);
-            double shiftX = widthDelta * Rotation.Sin;
-            double shiftY = -widthDelta * Rotation.Cos;
-            CenterX = CenterX + 0.5 * shiftX;
-            Anchor2 = Anchor2 + 0.5 * shiftY;
+            double shiftX = widthDelta * Orientation.Sine;
+            double shiftY = -widthDelta * Orientation.Cosine;
+            PositionX = PositionX + 0.5 * shiftX;
+            PositionY = PositionY + 0.5 * shiftY;
             RectWidth += widthDelta;
             PointF snapped = BackRight;
             RectWidth += PointConstraint.Evaluate(constraint, new Segment[] { LeftSide }, Alignment2.Left);
@@ -1129,30 +1129,30 @@ namespace Licensing
 
         private void DragBody(double x, double y, bool lockAxis, PointConstraint constraint, ProjectChangedStage stage, AudienceZoneChangedTypes changeType)
         {
-            CenterX = x;
-            Anchor2 = y;
+            PositionX = x;
+            PositionY = y;
             // The centre snaps against the corners and sides at their new position, before any
             // axis lock is applied.
-            Center = PointConstraint.ApplySnap(Center, constraint, new PointF[] { BackLeft, BackRight, FrontLeft, FrontRight }, new Segment[] { BackSide, RightSide, LeftSide, FrontSide }, Alignment2.Left);
+            ReceptorPosition = PointConstraint.ApplySnap(ReceptorPosition, constraint, new PointF[] { BackLeft, BackRight, FrontLeft, FrontRight }, new Segment[] { BackSide, RightSide, LeftSide, FrontSide }, Alignment2.Left);
             if (lockAxis)
             {
                 // The direction from the drag start is rounded to 45-degree steps. An odd step is
                 // a diagonal and forces equal X and Y travel. Otherwise movement is locked to the
                 // dominant axis.
-                if (Math.Round(Math.Atan2(Anchor2 - dragStartY, CenterX - dragStartX) / (Math.PI / 4d)) % 2d != 0d)
+                if (Math.Round(Math.Atan2(PositionY - dragStartY, PositionX - dragStartX) / (Math.PI / 4d)) % 2d != 0d)
                 {
-                    Anchor2 = dragStartY + Math.Sign(Anchor2 - dragStartY) * Math.Max(Math.Abs(Anchor2 - dragStartY), Math.Abs(CenterX - dragStartX));
+                    PositionY = dragStartY + Math.Sign(PositionY - dragStartY) * Math.Max(Math.Abs(PositionY - dragStartY), Math.Abs(PositionX - dragStartX));
                     // After the line above, |dy| already equals the larger of the two values, so
-                    // using the updated Anchor2 gives the same maximum.
-                    CenterX = dragStartX + Math.Sign(CenterX - dragStartX) * Math.Max(Math.Abs(Anchor2 - dragStartY), Math.Abs(CenterX - dragStartX));
+                    // using the updated PositionY gives the same maximum.
+                    PositionX = dragStartX + Math.Sign(PositionX - dragStartX) * Math.Max(Math.Abs(PositionY - dragStartY), Math.Abs(PositionX - dragStartX));
                 }
-                else if (Math.Abs(CenterX - dragStartX) > Math.Abs(Anchor2 - dragStartY))
+                else if (Math.Abs(PositionX - dragStartX) > Math.Abs(PositionY - dragStartY))
                 {
-                    Anchor2 = dragStartY;
+                    PositionY = dragStartY;
                 }
                 else
                 {
-                    CenterX = dragStartX;
+                    PositionX = dragStartX;
                 }
             }
 
@@ -1160,15 +1160,15 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Turns a world point into zone coordinates around the centre, X along Rotation and Y
+        /// Turns a world point into zone coordinates around the centre, X along Orientation and Y
         /// across it. At rotation 0 this is just the offset from the centre.
         /// </summary>
         private PointF ToLocal(double x, double y)
         {
-            double dx = x - CenterX;
-            double dy = y - Anchor2;
-            float along = (float)(dx * Rotation.Cos + dy * Rotation.Sin);
-            float across = (float)(-dx * Rotation.Sin + dy * Rotation.Cos);
+            double dx = x - PositionX;
+            double dy = y - PositionY;
+            float along = (float)(dx * Orientation.Cosine + dy * Orientation.Sine);
+            float across = (float)(-dx * Orientation.Sine + dy * Orientation.Cosine);
             return new PointF(along, across);
         }
     }

@@ -78,7 +78,7 @@ namespace Licensing
                 // The element outlines are placed through this transform, so aim lines, the
                 // reference point and pinpoints line up with them.
                 transform.Translate(0f, (float)source.End.Z);
-                transform.Rotate((float)source.Start.grdk.dvvk);
+                transform.Rotate((float)source.Start.Vertical.dvvk);
 
                 List<GraphicsPath> paths = source.BuildPaths(source.End.X, source.End.Y, false);
                 List<GraphicsPath> selectedPaths = null;
@@ -90,9 +90,9 @@ namespace Licensing
                 }
 
                 // A width of scale keeps the outline one pixel thick whatever the zoom.
-                using (Pen pen = new Pen(SoundSourceOutlineColor.xogo[s4dr.ColorVariant.Normal], scale))
+                using (Pen pen = new Pen(SoundSourceOutlineColor.Fill[s4dr.HighlightState.None], scale))
                 {
-                    using (SolidBrush brush = new SolidBrush(SoundSourceBackgroundColor.xogo[s4dr.ColorVariant.Normal]))
+                    using (SolidBrush brush = new SolidBrush(SoundSourceBackgroundColor.Fill[s4dr.HighlightState.None]))
                     {
                         // Aim lines are drawn first so the filled outlines paint over the part of
                         // each line inside the box.
@@ -102,15 +102,15 @@ namespace Licensing
 
                         // The reference point uses the primary pinpoint fill and is drawn before
                         // the pinpoints, so a pinpoint at the same spot stays on top.
-                        brush.Color = PrimaryPinpointBackgroundColor.xogo[s4dr.ColorVariant.Normal];
+                        brush.Color = PrimaryPinpointBackgroundColor.Fill[s4dr.HighlightState.None];
                         DrawReferencePoint(graphics, brush, source, transform, pinpointRadius);
 
-                        pen.Color = PinpointOutlineColor.xogo[s4dr.ColorVariant.Normal];
-                        brush.Color = PinpointBackgroundColor.xogo[s4dr.ColorVariant.Normal];
+                        pen.Color = PinpointOutlineColor.Fill[s4dr.HighlightState.None];
+                        brush.Color = PinpointBackgroundColor.Fill[s4dr.HighlightState.None];
                         // The outline and fill colours are passed separately because the pinpoint
                         // loop recolours the shared pen and brush for primary and secondary
                         // points, and must restore the plain colours for the other points.
-                        DrawPinpoints(new DrawingContext(graphics, pen, brush, transform, pinpointRadius, PinpointOutlineColor.xogo[s4dr.ColorVariant.Normal], PinpointBackgroundColor.xogo[s4dr.ColorVariant.Normal]), source);
+                        DrawPinpoints(new DrawingContext(graphics, pen, brush, transform, pinpointRadius, PinpointOutlineColor.Fill[s4dr.HighlightState.None], PinpointBackgroundColor.Fill[s4dr.HighlightState.None]), source);
 
                         DrawDimensions(graphics, pen, brush, scale, options, source, paths);
                     }
@@ -154,8 +154,8 @@ namespace Licensing
 
             // Dividing the configured width by the x scale keeps the limit lines a fixed number of
             // pixels thick.
-            using (Pen pen = new Pen(HeightLimitOutlineColor.xogm, MainForm.Settings2.HeightLimitPenWidth / Math.Abs(graphics.Transform.Elements[0])))
-            using (SolidBrush brush = new SolidBrush(violated ? HeightLimitViolatedColor.xogm : HeightLimitSatisfiedColor.xogm))
+            using (Pen pen = new Pen(HeightLimitOutlineColor.Color, MainForm.Settings2.HeightLimitPenWidth / Math.Abs(graphics.Transform.Elements[0])))
+            using (SolidBrush brush = new SolidBrush(violated ? HeightLimitViolatedColor.Color : HeightLimitSatisfiedColor.Color))
             {
                 // The band spans x from -100 to 200 units wide, so it covers the view horizontally
                 // regardless of where the system sits.
@@ -369,7 +369,7 @@ namespace Licensing
                 transform.TransformPoints(starts);
                 transform.TransformPoints(ends);
 
-                pen.Color = MouseHandleLineColor.xogm;
+                pen.Color = MouseHandleLineColor.Color;
                 graphics.DrawLine(pen, starts[0], ends[0]);
             }
             else if (source is IEditableSoundSource)
@@ -378,17 +378,17 @@ namespace Licensing
                 List<bool> flags = editable.Flags;
 
                 // A track with no elements draws no aim lines.
-                if (editable.Track.ynyv > 0)
+                if (editable.Track.Index > 0)
                 {
                     List<PointF> startList = new List<PointF>();
                     List<PointF> endList = new List<PointF>();
-                    for (int index = 0; index < editable.Track.ynyv; index++)
+                    for (int index = 0; index < editable.Track.Index; index++)
                     {
-                        PointF start = new PointF((float)editable.Track.ynzb[index].wjuq.X, (float)editable.Track.ynzb[index].wjuq.Z);
+                        PointF start = new PointF((float)editable.Track.Items[index].wjuq.X, (float)editable.Track.Items[index].wjuq.Z);
                         startList.Add(start);
 
                         // Each line is 100 units long along that element's direction components.
-                        PointF end = new PointF(start.X + (float)(100 * editable.Track.ynzb[index].wjuo.grdk.dvvj), start.Y + (float)(100 * editable.Track.ynzb[index].wjuo.grdk.dvvm));
+                        PointF end = new PointF(start.X + (float)(100 * editable.Track.Items[index].Start.Vertical.Cosine), start.Y + (float)(100 * editable.Track.Items[index].Start.Vertical.Sine));
                         endList.Add(end);
                     }
 
@@ -398,7 +398,7 @@ namespace Licensing
                     transform.TransformPoints(starts);
                     transform.TransformPoints(ends);
 
-                    Pen aimPen = new Pen(MouseHandleLineColor.xogm, pen.Width);
+                    Pen aimPen = new Pen(MouseHandleLineColor.Color, pen.Width);
                     for (int index = 0; index < starts.Length; index++)
                     {
                         // The flags list is indexed in parallel with the track elements, and only
@@ -459,7 +459,7 @@ namespace Licensing
             else
             {
                 // In alternate mode the other elements are drawn first in normal colours, then the
-                // selected outline goes on top in the MouseDown variant, so the selection is not
+                // selected outline goes on top in the Selected state, so the selection is not
                 // covered.
                 foreach (GraphicsPath path in otherPaths)
                 {
@@ -469,8 +469,8 @@ namespace Licensing
 
                 // The selected colours read the same theme keys as the normal source colours and
                 // differ only by the variant used.
-                brush.Color = SelectedBackgroundColor.xogo[s4dr.ColorVariant.MouseDown];
-                pen.Color = SelectedOutlineColor.xogo[s4dr.ColorVariant.MouseDown];
+                brush.Color = SelectedBackgroundColor.Fill[s4dr.HighlightState.Selected];
+                pen.Color = SelectedOutlineColor.Fill[s4dr.HighlightState.Selected];
 
                 foreach (GraphicsPath path in selectedPaths)
                 {
@@ -517,7 +517,7 @@ namespace Licensing
                 if (editable.IsReadOnly)
                 {
                     s4fm.Vector2 anchor = editable.Track.ynzf;
-                    DrawPinpoints(context, (from position in editable.Track.ynzd.tack select new s3.Point3D(position.X, position.Y, position.Z)).ToArray(), editable.Track.ynyw, editable.Track.ynyy, PinPointModeMapper.ToPinPointMode(editable.Track.ynza), new s3.Point3D(anchor.X, anchor.Y, anchor.Z));
+                    DrawPinpoints(context, (from position in editable.Track.ynzd.tack select new s3.Point3D(position.X, position.Y, position.Z)).ToArray(), editable.Track.Channel, editable.Track.Level, PinPointModeMapper.ToPinPointMode(editable.Track.Direction), new s3.Point3D(anchor.X, anchor.Y, anchor.Z));
                 }
             }
             else if (source is ExternalSourceAdapter)
@@ -549,13 +549,13 @@ namespace Licensing
                     // takes the primary colours.
                     if (index == primaryIndex)
                     {
-                        context.Pen.Color = PrimaryPinpointOutlineColor.xogm;
-                        context.Brush.Color = PrimaryPinpointBackgroundColor.xogm;
+                        context.Pen.Color = PrimaryPinpointOutlineColor.Color;
+                        context.Brush.Color = PrimaryPinpointBackgroundColor.Color;
                     }
                     else if (index == secondaryIndex)
                     {
-                        context.Pen.Color = SecondaryPinpointOutlineColor.xogm;
-                        context.Brush.Color = SecondaryPinpointBackgroundColor.xogm;
+                        context.Pen.Color = SecondaryPinpointOutlineColor.Color;
+                        context.Brush.Color = SecondaryPinpointBackgroundColor.Color;
                     }
                     else
                     {
@@ -575,7 +575,7 @@ namespace Licensing
                 // The line needs the primary point to exist in the transformed list.
                 if (positions.Length > primaryIndex)
                 {
-                    context.Pen.Color = PrimaryPinpointOutlineColor.xogm;
+                    context.Pen.Color = PrimaryPinpointOutlineColor.Color;
 
                     PointF[] reference = new PointF[1];
                     reference[0] = new PointF((float)referencePoint[0], (float)referencePoint[2]);
@@ -615,8 +615,8 @@ namespace Licensing
 
             bool hasTopEdge = TryGetTopEdge(source, out topAngle, out topEdge);
 
-            pen.Color = ForegroundColor.xogm;
-            brush.Color = ForegroundColor.xogm;
+            pen.Color = ForegroundColor.Color;
+            brush.Color = ForegroundColor.Color;
 
             // The dashed lines carry the box edges out 20 pixels past the left side and past the
             // low edge, to where the dimension lines sit.
@@ -626,9 +626,9 @@ namespace Licensing
             graphics.DrawLine(pen, topPoint, new PointF(bounds.Left - 20f * scale, topPoint.Y));
             graphics.DrawLine(pen, bottomPoint, new PointF(bounds.Left - 20f * scale, bottomPoint.Y));
 
-            string text = string.Format("{0:F2} {1}", Units2.Units.myjh(bounds.Width), Units2.Units.nofi);
+            string text = string.Format("{0:F2} {1}", Units2.Units.ToImperialLength(bounds.Width), Units2.Units.LengthSuffix);
 
-            SizeF widthLabelSize = (SizeF)S3.GUI.Static.geck(text, ApplicationInfo.nrkr().mfwh);
+            SizeF widthLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
 
             // Each label is drawn inside its own container, so the translate, flip and scale are
             // undone by EndContainer and do not affect the lines drawn later.
@@ -650,11 +650,11 @@ namespace Licensing
             graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrp);
             graphics.EndContainer(widthContainer);
 
-            text = string.Format("{0:F2} {1}", Units2.Units.myjh(bounds.Height), Units2.Units.nofi);
+            text = string.Format("{0:F2} {1}", Units2.Units.ToImperialLength(bounds.Height), Units2.Units.LengthSuffix);
 
             GraphicsContainer heightContainer = graphics.BeginContainer();
 
-            SizeF heightLabelSize = (SizeF)S3.GUI.Static.geck(text, ApplicationInfo.nrkr().mfwh);
+            SizeF heightLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
 
             graphics.TranslateTransform(bounds.Left - 20f * scale + heightLabelSize.Height * scale, ((bounds.Top + bounds.Bottom) / 2f));
 
@@ -671,7 +671,7 @@ namespace Licensing
 
             if (source.IsLooping)
             {
-                text = string.Format("{0:F2} {1} {2}", Units2.Units.myji(source.Pitch), Units2.Units.nofi, BRASATRA.Focus.Strings.TextAboveGroundLowerCase);
+                text = string.Format("{0:F2} {1} {2}", Units2.Units.ToImperialLength(source.Pitch), Units2.Units.LengthSuffix, BRASATRA.Focus.Strings.TextAboveGroundLowerCase);
                 GraphicsContainer groundContainer = graphics.BeginContainer();
 
                 // VisibleClipBounds.Y is the ground edge of the visible area, so the
@@ -685,7 +685,7 @@ namespace Licensing
 
                 graphics.EndContainer(groundContainer);
 
-                text = string.Format("{0}: {1:F2} {2}", BRASATRA.Focus.Strings.TextWeight, Units2.Units.myjg(source.Duration), Units2.Units.nofk);
+                text = string.Format("{0}: {1:F2} {2}", BRASATRA.Focus.Strings.TextWeight, Units2.Units.ToImperialWeight(source.Duration), Units2.Units.WeightUnit);
 
                 GraphicsContainer weightContainer = graphics.BeginContainer();
 
@@ -704,7 +704,7 @@ namespace Licensing
                     text = string.Format("{0}: {1:F1} °", BRASATRA.Focus.Strings.TextBottomAngle, Math.Abs(topAngle));
                     GraphicsContainer angleContainer = graphics.BeginContainer();
 
-                    SizeF angleLabelSize = (SizeF)S3.GUI.Static.geck(text, ApplicationInfo.nrkr().mfwh);
+                    SizeF angleLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
 
                     // The angle label sits one and a half label heights above the
                     // height-above-ground label, so the two do not overlap.
@@ -791,7 +791,7 @@ namespace Licensing
                 return;
             }
 
-            pen.Color = AngleColor.xogm;
+            pen.Color = AngleColor.Color;
             // The angle marker is drawn 1.5 times thicker in its own colour. It comes last, so no
             // later line uses these pen changes.
             pen.Width *= 1.5f;
@@ -859,7 +859,7 @@ namespace Licensing
                 IEditableSoundSource editable = source as IEditableSoundSource;
                 // Only the last element of the track is used. This requires the track to have at
                 // least one element.
-                paths = editable.Track.ynzb[editable.Track.ynyv - 1].wjuj.mesf;
+                paths = editable.Track.Items[editable.Track.Index - 1].wjuj.mesf;
             }
             else if (source is ExternalSourceAdapter)
             {

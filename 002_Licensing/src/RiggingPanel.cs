@@ -73,7 +73,7 @@ namespace Licensing {
 
             _boxesTypeStackPanel.SizeChanged += _onBoxesTypeStackPanelOnSizeChanged;
             // Static and global events keep this panel reachable until Dispose unsubscribes them.
-            Persistence2.Units.DisplayedUnitChanged += _onDisplayedUnitSystemChanged;
+            Persistence2.Units.UnitSystemChanged += _onDisplayedUnitSystemChanged;
             MainForm.Settings2.PropertyChanged += _onOptionsGroupCabinetGainsChanged;
             StaticState.ActiveDocument = this;
         }
@@ -140,8 +140,8 @@ namespace Licensing {
             if (this._displayLdspkrSetup == null) {
                 return;
             }
-            _groupRigging = this._displayLdspkrSetup.Track.Rigging;
-            _numberOfBoxes = this._displayLdspkrSetup.Track.BoxCount;
+            _groupRigging = this._displayLdspkrSetup.Track.Current;
+            _numberOfBoxes = this._displayLdspkrSetup.Track.Index;
             _refreshPanel();
             _addEventHandlers();
         }
@@ -325,7 +325,7 @@ namespace Licensing {
         }
 
         private double _getSizeForPlatform() {
-            return Persistence2.Units.ConvertWeight(_displayLdspkrSetup.Track.Weight);
+            return Persistence2.Units.ToImperialWeight(_displayLdspkrSetup.Track.Duration);
         }
 
         private bool _isWeightNewDifferent(double weightVal) {
@@ -339,11 +339,11 @@ namespace Licensing {
         private bool _isBoxTypeChanged() {
             // Compares by reference, so a different rigging object counts as a change even when it
             // holds equal values.
-            return !ReferenceEquals(_groupRigging, _displayLdspkrSetup.Track.Rigging);
+            return !ReferenceEquals(_groupRigging, _displayLdspkrSetup.Track.Current);
         }
 
         private bool _isBoxAmountChanged() {
-            return _numberOfBoxes != _displayLdspkrSetup.Track.BoxCount;
+            return _numberOfBoxes != _displayLdspkrSetup.Track.Index;
         }
 
         /// <summary>Adds event handlers.</summary>
@@ -363,7 +363,7 @@ namespace Licensing {
         private void _resetGroupSizeSelection() {
             // Expects the stored group size to be between 1 and 4. Setting the index raises
             // _onGroupSizeChanged, which runs _applyGroupSize through the undo handler.
-            _groupSizeComboBox.SelectedIndex = _displayLdspkrSetup.Track.GroupSize - 1;
+            _groupSizeComboBox.SelectedIndex = _displayLdspkrSetup.Track.Count - 1;
         }
 
         /// <summary>Enables/disables the copy setup button for practical use.</summary>
@@ -375,7 +375,7 @@ namespace Licensing {
                 IEditableSoundSource comparable = setup as IEditableSoundSource;
                 if (comparable == null)
                     continue;
-                if (comparable.Kind.Name.CompareTo(_displayLdspkrSetup.Kind.Name) != 0)
+                if (comparable.Kind.NameText.CompareTo(_displayLdspkrSetup.Kind.NameText) != 0)
                     continue;
                 if (ReferenceEquals(comparable, _displayLdspkrSetup))
                     continue;
@@ -414,8 +414,8 @@ namespace Licensing {
             _boxControlList.Clear();
             // The rigging and count are read again here, so the change checks in _onProjectChanged
             // compare against what is actually shown.
-            _groupRigging = this._displayLdspkrSetup.Track.Rigging;
-            _numberOfBoxes = this._displayLdspkrSetup.Track.BoxCount;
+            _groupRigging = this._displayLdspkrSetup.Track.Current;
+            _numberOfBoxes = this._displayLdspkrSetup.Track.Index;
             // Each row is 21 pixels high plus a bottom margin of 3, which gives a 24 pixel pitch
             // shared by all four columns.
             const int boxHeight = 21; // +3 Margin = 24
@@ -519,16 +519,16 @@ namespace Licensing {
             _boxCountComboBox.SelectedIndexChanged -= _onBoxesAmountChanged;
             _boxCountComboBox.BeginUpdate();
             _boxCountComboBox.Items.Clear();
-            // The range runs from Rigging.Count up to the smaller of Rigging.Index and the global
+            // The range runs from Current.Count up to the smaller of Current.Index and the global
             // maximum. For example, Count 2, Index 12 and a maximum of 8 give the items 2 to 8.
-            int maxBoxes = Math.Min(_displayLdspkrSetup.Track.Rigging.Index, MainForm.Settings2.LinearrayMaxBoxcount);
-            int minBoxes = _displayLdspkrSetup.Track.Rigging.Count;
+            int maxBoxes = Math.Min(_displayLdspkrSetup.Track.Current.Index, MainForm.Settings2.LinearrayMaxBoxcount);
+            int minBoxes = _displayLdspkrSetup.Track.Current.Count;
             int selectionIndex = 0;
             for (int i = minBoxes; i <= maxBoxes; i++) {
-                // Remembers the position of the current count. With 2 to 8 listed and BoxCount 5,
+                // Remembers the position of the current count. With 2 to 8 listed and Index 5,
                 // it selects index 3. If the count is outside the range, the first item stays
                 // selected.
-                if (i == _displayLdspkrSetup.Track.BoxCount) {
+                if (i == _displayLdspkrSetup.Track.Index) {
                     selectionIndex = _boxCountComboBox.Items.Count;
                 }
                 _boxCountComboBox.Items.Add(i);
@@ -600,8 +600,8 @@ namespace Licensing {
         /// <summary>A projectded method.</summary>
         private void _onBoxesAmountChanged(object sender ,EventArgs e) {
             // Reverses the fill above: the item at index 3 with a minimum of 2 means 5 boxes. This
-            // only holds while the items are consecutive integers starting at Rigging.Count.
-            _numberOfBoxes = _boxCountComboBox.SelectedIndex + this._displayLdspkrSetup.Track.Rigging.Count;
+            // only holds while the items are consecutive integers starting at Current.Count.
+            _numberOfBoxes = _boxCountComboBox.SelectedIndex + this._displayLdspkrSetup.Track.Current.Count;
             _onBoxesAmountChanged();
             _refreshPanel();
         }
@@ -612,7 +612,7 @@ namespace Licensing {
             int boxNo = _numberOfBoxes;
             if (_displayLdspkrSetup == null)
                 return;
-            _displayLdspkrSetup.Track.BoxCount = boxNo;
+            _displayLdspkrSetup.Track.Index = boxNo;
             _displayLdspkrSetup.OnProjectChanged(this, Option.Rigging, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
         }
 
@@ -620,7 +620,7 @@ namespace Licensing {
         private void _validateGroupSizeHasChanged() {
             // Auto splay needs more than one box and at least one audience zone whose area path,
             // taken relative to the setup's origin and angle, has a point with positive X.
-            bool isMultiBox = _displayLdspkrSetup.Track.BoxCount > 1;
+            bool isMultiBox = _displayLdspkrSetup.Track.Index > 1;
             if (isMultiBox) {
                 bool foundSelected = false;
                 foreach (AudienceZone coverageArea in _project.AudienceZones) {
@@ -683,7 +683,7 @@ namespace Licensing {
             if (_displayLdspkrSetup != null) {
                 // Syncs the selection with the setup before the elements become visible again, so
                 // the user never sees a stale size.
-                _groupSizeComboBox.SelectedIndex = _displayLdspkrSetup.Track.GroupSize - 1;
+                _groupSizeComboBox.SelectedIndex = _displayLdspkrSetup.Track.Count - 1;
             }
             _groupSizeLabel.Visible = true;
             _groupSizeComboBox.Visible = true;
@@ -698,13 +698,13 @@ namespace Licensing {
             if (_displayLdspkrSetup == null) {
                 return;
             }
-            _undoRedoHandler.RunUndoable(_applyGroupSize);
+            _undoRedoHandler.Schedule(_applyGroupSize);
         }
 
         /// <summary>Writes the selected group size to the setup.</summary>
         private void _applyGroupSize() {
             // Maps the 0-based index back to the 1-based group size that is stored.
-            _displayLdspkrSetup.Track.GroupSize = _groupSizeComboBox.SelectedIndex + 1;
+            _displayLdspkrSetup.Track.Count = _groupSizeComboBox.SelectedIndex + 1;
         }
 
         /// <summary>Subscribed event handler for option changes. Hides/shows the group size combo box depending if group cabinet gains are enabled.</summary>
@@ -738,7 +738,7 @@ namespace Licensing {
         protected override void Dispose(bool disposing) {
             // The static events are removed whether or not disposing is true, since they would
             // otherwise keep the panel alive.
-            Persistence2.Units.DisplayedUnitChanged -= _onDisplayedUnitSystemChanged;
+            Persistence2.Units.UnitSystemChanged -= _onDisplayedUnitSystemChanged;
             MainForm.Settings2.PropertyChanged -= _onOptionsGroupCabinetGainsChanged;
             if (disposing && (components != null)) {
                 components.Dispose();

@@ -23,13 +23,13 @@ namespace Licensing
 
         public RightTrapezoid(double x, double y, double scale, double frontEdge, double backEdge, bool rightAngleLeft, Angle2 orientation) : this()
 		{
-            Geometry = orientation;
+            Orientation = orientation;
             Scale = scale;
             FrontEdge = frontEdge;
             BackEdge = backEdge;
             this.rightAngleLeft = rightAngleLeft;
-            Geometry = x;
-            Anchor2 = y;
+            PositionX = x;
+            PositionY = y;
 		}
 
 		public bool RightAngleLeft
@@ -38,9 +38,9 @@ namespace Licensing
 			{ return rightAngleLeft; }
 			set
 			{
-				PointF position = Geometry;
+				PointF position = ReceptorPosition;
 				rightAngleLeft = value;
-				Geometry = position;
+				ReceptorPosition = position;
 			}
 		}
 
@@ -56,8 +56,8 @@ namespace Licensing
 				// The origin is shifted off the centre by the inset along the orientation axis;
 				// Math.Sign(FrontEdge) gives a negative front edge the opposite shift.
 				if (rightAngleLeft)
-					return CenterX - DirectionSign*Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
-				return BackCenterX - DirectionSign * Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
+					return CenterX - DirectionSign*Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
+				return BackCenterX - DirectionSign * Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -70,8 +70,8 @@ namespace Licensing
             get
             {
 				if (rightAngleLeft)
-					return CenterY + DirectionSign*Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
-				return BackCenterY + DirectionSign * Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
+					return CenterY + DirectionSign*Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
+				return BackCenterY + DirectionSign * Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -88,8 +88,8 @@ namespace Licensing
 				// LeftWall; otherwise it comes from Margin, which resolves to LeftWall too. Both
 				// go through the inset correction.
 				if (rightAngleLeft)
-					return Angle2 - DirectionSign * Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
-				return Margin - DirectionSign * Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
+					return Angle2 - DirectionSign * Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
+				return Margin - DirectionSign * Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -102,8 +102,8 @@ namespace Licensing
             get
             {
 				if (rightAngleLeft)
-					return Opacity + DirectionSign*Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
-				return Padding + DirectionSign * Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
+					return Opacity + DirectionSign*Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
+				return Padding + DirectionSign * Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -116,8 +116,8 @@ namespace Licensing
             get
             {
 				if (rightAngleLeft)
-					return Stroke - DirectionSign*Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
-				return Depth - DirectionSign * Geometry.dvvm * Math.Sign(FrontEdge) * GetInset();
+					return Stroke - DirectionSign*Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
+				return Depth - DirectionSign * Orientation.Sine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -130,8 +130,8 @@ namespace Licensing
             get
             {
 				if (rightAngleLeft)
-					return Tilt + DirectionSign*Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
-				return Weight + DirectionSign * Geometry.dvvj * Math.Sign(FrontEdge) * GetInset();
+					return Tilt + DirectionSign*Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
+				return Weight + DirectionSign * Orientation.Cosine * Math.Sign(FrontEdge) * GetInset();
             }
         }
 
@@ -148,7 +148,7 @@ namespace Licensing
 				// changes its size.
 				double delta = value - LeftWall;
 
-				Geometry += delta;
+				PositionX += delta;
             }
         }
 
@@ -165,7 +165,7 @@ namespace Licensing
             {
 				double delta = value - FrontWall;
 
-				Anchor2 += delta;
+				PositionY += delta;
             }
         }
 
@@ -182,7 +182,7 @@ namespace Licensing
             {
 				double delta = value - RightWall;
 
-				Geometry += delta;
+				PositionX += delta;
             }
         }
 
@@ -199,7 +199,7 @@ namespace Licensing
             {
 				double delta = value - BackWall;
 
-				Anchor2 += delta;
+				PositionY += delta;
             }
         }
 
@@ -213,13 +213,13 @@ namespace Licensing
 				// The front corner lies FrontEdge away from the left wall along the orientation
 				// axis; DirectionSign reverses that direction when the right angle is on the
 				// right.
-				return LeftWall - DirectionSign*Geometry.dvvm * FrontEdge;
+				return LeftWall - DirectionSign*Orientation.Sine * FrontEdge;
             }
             set
             {
 				double delta = value - CornerX;
 
-				Geometry += delta;
+				PositionX += delta;
             }
         }
 
@@ -230,13 +230,13 @@ namespace Licensing
         {
             get
             {
-				return FrontWall + DirectionSign*Geometry.dvvj * FrontEdge;
+				return FrontWall + DirectionSign*Orientation.Cosine * FrontEdge;
             }
             set
             {
 				double delta = value - CornerY;
 
-				Anchor2 += delta;
+				PositionY += delta;
             }
         }
 
@@ -247,13 +247,13 @@ namespace Licensing
         {
             get
             {
-				return RightWall - DirectionSign*Geometry.dvvm * BackEdge;
+				return RightWall - DirectionSign*Orientation.Sine * BackEdge;
             }
             set
             {
 				double delta = value - CornerX2;
 
-				Geometry += delta;
+				PositionX += delta;
             }
         }
 
@@ -264,13 +264,13 @@ namespace Licensing
         {
             get
             {
-				return BackWall + DirectionSign*Geometry.dvvj * BackEdge;
+				return BackWall + DirectionSign*Orientation.Cosine * BackEdge;
             }
             set
             {
 				double delta = value - CornerY2;
 
-				Anchor2 += delta;
+				PositionY += delta;
             }
         }
 
@@ -530,8 +530,8 @@ namespace Licensing
 		{
 			// Builds the copy from the current values, including orientation and which side has
 			// the right angle.
-			RightTrapezoid clone = new RightTrapezoid(Geometry, Anchor2, Scale, FrontEdge, BackEdge, RightAngleLeft, Geometry.amwk());
-			Geometry.lemy(clone);
+			RightTrapezoid clone = new RightTrapezoid(PositionX, PositionY, Scale, FrontEdge, BackEdge, RightAngleLeft, Orientation.Copy());
+			Geometry.Transform2(clone);
 			return clone;
 		}
 
@@ -542,8 +542,8 @@ namespace Licensing
 			double baseX = BaseX;
 			double baseY = BaseY;
 
-			Geometry.amwl(global::Geometry.Angle2.dvvl);
-			Geometry.amwk();
+			Orientation.amwl(global::Geometry.Angle2.Degrees);
+			Orientation.Copy();
 
 			// Flipping mirrors the orientation, so the right angle has to change sides as well to
 			// keep the same physical outline.
@@ -560,7 +560,7 @@ namespace Licensing
 			double baseX = BaseX;
 			double baseY = BaseY;
 
-			Geometry.amwk();
+			Orientation.Copy();
 			rightAngleLeft = !rightAngleLeft;
 
 			BaseX = baseX;
@@ -580,7 +580,7 @@ namespace Licensing
         {
 			// Drawing always starts from the default orientation 0, so every later assignment is
 			// made along the world axes.
-			Geometry = new Angle2( 0 ); // 0 - default value for Zone
+			Orientation = new Angle2( 0 ); // 0 - default value for Zone
 
         	Scale = Math.Abs( end.X - start.X ); // length of parallel walls along x world axis
 			double depth = Math.Abs( end.Y - start.Y ); // depth along world z axis
@@ -682,14 +682,14 @@ namespace Licensing
 		{
 			base.WriteState(store, prefix);
 			// Only the side flag is written here; every other value comes from the base state.
-			SettingsExtensions.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
+			SettingsExtensions.Write( store, prefix, "RightAngleLeft", RightAngleLeft );
 		}
 
 	    protected override void ReadProfile(Persistence2.IValueStore store, string prefix)
 		{
 			// The flag is read first so the base reads run with the right corner mapping; a
 			// missing entry falls back to the current value.
-			RightAngleLeft = SettingsExtensions.tcgn( store, prefix, "RightAngleLeft", RightAngleLeft );
+			RightAngleLeft = SettingsExtensions.Read( store, prefix, "RightAngleLeft", RightAngleLeft );
 			base.ReadProfile( store, prefix );
 		}
 
@@ -715,58 +715,58 @@ namespace Licensing
 
 		public override double GetAreaScale(IShapeModel model)
 		{
-			return BaseEdgePointAX( model ) + SlantFactor*Geometry.dvvm*GetFrontLeftEdgeAt( model );
+			return BaseEdgePointAX( model ) + SlantFactor*Orientation.Sine*GetFrontLeftEdgeAt( model );
 		}
 
 		public override double GetAreaWidth(IShapeModel model)
 		{
-			return BaseEdgePointAY( model ) - SlantFactor*Geometry.dvvj*GetFrontLeftEdgeAt( model );
+			return BaseEdgePointAY( model ) - SlantFactor*Orientation.Cosine*GetFrontLeftEdgeAt( model );
 		}
 		public override double GetAreaHeight(IShapeModel model)
 		{
-			return BaseEdgePointAX( model ) - RightAngleFactor*Geometry.dvvm*GetFrontLeftEdgeAt( model );
+			return BaseEdgePointAX( model ) - RightAngleFactor*Orientation.Sine*GetFrontLeftEdgeAt( model );
 		}
 		public override double GetAreaRotation(IShapeModel model)
 		{
-			return BaseEdgePointAY( model ) + RightAngleFactor*Geometry.dvvj*GetFrontLeftEdgeAt( model );
+			return BaseEdgePointAY( model ) + RightAngleFactor*Orientation.Cosine*GetFrontLeftEdgeAt( model );
 		}
 		public override double GetAreaOffsetX(IShapeModel model)
 		{
-			return BaseEdgePointBX( model ) + SlantFactor*Geometry.dvvm*GetFrontRightEdgeAt( model );
+			return BaseEdgePointBX( model ) + SlantFactor*Orientation.Sine*GetFrontRightEdgeAt( model );
 		}
 		public override double GetAreaOffsetY(IShapeModel model)
 		{
-			return BaseEdgePointBY( model ) - SlantFactor*Geometry.dvvj*GetFrontRightEdgeAt( model );
+			return BaseEdgePointBY( model ) - SlantFactor*Orientation.Cosine*GetFrontRightEdgeAt( model );
 		}
 		public override double GetAreaWeight(IShapeModel model)
 		{
-			return BaseEdgePointBX( model ) - RightAngleFactor*Geometry.dvvm*GetFrontRightEdgeAt( model );
+			return BaseEdgePointBX( model ) - RightAngleFactor*Orientation.Sine*GetFrontRightEdgeAt( model );
 		}
 		public override double GetAreaDepth(IShapeModel model)
 		{
-			return BaseEdgePointBY( model ) + RightAngleFactor*Geometry.dvvj*GetFrontRightEdgeAt( model );
+			return BaseEdgePointBY( model ) + RightAngleFactor*Orientation.Cosine*GetFrontRightEdgeAt( model );
 		}
 
 		public override double GetAreaMargin(IShapeModel model)
 		{
 			// Finds the edge point at position StartDistance measured from the zone centre across the depth
 			// Scale, with the half depth as the reference.
-			return Geometry - Geometry.dvvj*( Scale / 2 - model.StartDistance );
+			return PositionX - Orientation.Cosine*( Scale / 2 - model.StartDistance );
 		}
 
 		public override double GetAreaPadding(IShapeModel model)
 		{
-			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.StartDistance );
+			return PositionY - Orientation.Sine*( Scale / 2 - model.StartDistance );
 		}
 
 		public override double GetAreaStroke(IShapeModel model)
 		{
-			return Geometry - Geometry.dvvj*( Scale / 2 - model.EndDistance );
+			return PositionX - Orientation.Cosine*( Scale / 2 - model.EndDistance );
 		}
 
 		public override double GetAreaTilt(IShapeModel model)
 		{
-			return Anchor2 - Geometry.dvvm*( Scale / 2 - model.EndDistance );
+			return PositionY - Orientation.Sine*( Scale / 2 - model.EndDistance );
 		}
 
         public override ICollection<CurveSegment> BuildRenderItems(IShapeModel model)
@@ -796,10 +796,10 @@ namespace Licensing
 			MovableRightHandle.snapEnabled = true;
 
 			// The side handles sit at the midpoint of the two values that make up their edge.
-			LeftHandle.IsActive = (Angle2 + Margin) / 2;
-			LeftHandle.IsDirty = (Opacity + Padding) / 2;
-			RightHandle.IsActive = (Stroke + Depth) / 2;
-			RightHandle.IsDirty = (Tilt + Weight) / 2;
+			LeftHandle.X = (Angle2 + Margin) / 2;
+			LeftHandle.Y = (Opacity + Padding) / 2;
+			RightHandle.X = (Stroke + Depth) / 2;
+			RightHandle.Y = (Tilt + Weight) / 2;
 		}
 
 		protected override void HandleDragMove(object handle, double x, double y, bool snap, PointConstraint constraint, ProjectChangedStage stage)
@@ -824,10 +824,10 @@ namespace Licensing
 				SavedOriginYValue = BaseY;
 
 			if ( Layer == null)
-				Layer = Geometry.lemw(this);
+				Layer = Geometry.Transform(this);
 
-			if (OrientationVector.dvvj)
-				AngleHandle.dkww = new Angle2(Geometry.dvvk + 180.0);
+			if (OrientationVector.IsEmpty)
+				AngleHandle.Direction = new Angle2(Orientation.Degrees + 180.0);
 			// The drag vector is turned into the zone frame and rotated by 90°, mirrored by
 			// DirectionSign; its component times its length becomes the new front edge.
 			if ( handle == MovableLeftHandle ) // front edge handle
@@ -836,23 +836,23 @@ namespace Licensing
 			        double dx = x - LeftWall;
 			        Angle2 direction = new Angle2(dy, dx);
 
-			        direction.amwl(Geometry);
-			        direction.dvvk -= DirectionSign*90;
+			        direction.Subtract(Orientation);
+			        direction.Degrees -= DirectionSign*90;
 
-			        double delta = direction.dvvj * Math.Sqrt(dx*dx + dy*dy) - FrontEdge;
+			        double delta = direction.Cosine * Math.Sqrt(dx*dx + dy*dy) - FrontEdge;
 
 			        FrontEdge += delta;
 
 
 			        Angle2 snapAngle = PointConstraint.MeasureVector(constraint, new Segment[] { new Segment( new PointF((float)CornerX, (float)CornerY), new PointF((float)CornerX2, (float)CornerY2) ) }, Alignment2.Left);
-			        snapAngle.amwk( (double) DirectionSign );
+			        snapAngle.Scale( (double) DirectionSign );
 
 			        // The slant is taken from the axis angle plus the constraint angle. With snap
 			        // on, it is rounded to steps of 0.08726646259971647 rad, i.e. 5°; for example
 			        // 0.2 rad rounds to 0.1745.
-			        SetFrontEdgeFromAngle(Axis.dvvl + snapAngle.dvvl);
+			        SetFrontEdgeFromAngle(Axis.Degrees + snapAngle.Degrees);
 			        if ( snap )
-					    SetFrontEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.dvvl / 0.08726646259971647 ) );
+					    SetFrontEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Degrees / 0.08726646259971647 ) );
 
 					// The method returns after this, so the base handler never sees this handle.
 					NotifyChanged(MovableLeftHandle.ResolveTag(), AudienceZoneChangedTypes.Size | changeType, stage);
@@ -864,20 +864,20 @@ namespace Licensing
 				double dx = x - RightWall;
 				Angle2 direction = new Angle2( dy, dx );
 
-				direction.amwl( Geometry );
-				direction.dvvk -= DirectionSign*90;
+				direction.Subtract(Orientation);
+				direction.Degrees -= DirectionSign*90;
 
-				double delta = direction.dvvj * Math.Sqrt(dx*dx + dy*dy) - BackEdge;
+				double delta = direction.Cosine * Math.Sqrt(dx*dx + dy*dy) - BackEdge;
 
 				BackEdge += delta;
 
 
 				Angle2 snapAngle = PointConstraint.MeasureVector(constraint, new Segment[] { new Segment( new PointF((float)CornerX, (float)CornerY), new PointF((float)CornerX2, (float)CornerY2) ) }, Alignment2.Left);
-				snapAngle.amwk( (double) DirectionSign );
+				snapAngle.Scale( (double) DirectionSign );
 
-				SetBackEdgeFromAngle(Axis.dvvl + snapAngle.dvvl);
+				SetBackEdgeFromAngle(Axis.Degrees + snapAngle.Degrees);
 				if ( snap )
-					SetBackEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.dvvl / 0.08726646259971647 ) );
+					SetBackEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Degrees / 0.08726646259971647 ) );
 
 				NotifyChanged(MovableRightHandle.ResolveTag(), AudienceZoneChangedTypes.Size | changeType, stage);
 				return;

@@ -16,7 +16,7 @@ namespace Licensing
 		public RowLabel(string label, int column, global::s4dti.ThemeManager theme)
 		{
 			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
-			leyz = Alignment2.Top;
+			leyz = s4dtg.Alignment2.Data;
 			leyx.wnhp.ocyl = 1.5707963267948966;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
@@ -26,10 +26,10 @@ namespace Licensing
 
 		public override System.Collections.Generic.ICollection<ILabel> lezh => labels;
 
-		public override s4dtg.Alignment2 leyy => Alignment2.Top;
+		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Top;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => Alignment2.Top;
+		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 	}
 }

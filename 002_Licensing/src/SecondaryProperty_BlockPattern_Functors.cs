@@ -119,10 +119,10 @@ namespace Licensing
 			var angle = new Angle2();
 			// A rule whose result still has the flag set counts as no answer; if none answers, a
 			// zero angle is returned.
-			for (int i = 0; angle.dvvj && i < constraints.Count; angle = constraints[i].Vector(segments, alignment), i++)
+			for (int i = 0; angle.IsEmpty && i < constraints.Count; angle = constraints[i].Vector(segments, alignment), i++)
 			{
 			}
-			if (angle.dvvj)
+			if (angle.IsEmpty)
 			{
 				angle = new Angle2(0.0);
 			}

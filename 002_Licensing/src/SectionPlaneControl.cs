@@ -38,8 +38,8 @@ namespace Licensing
 
             RefreshValues();
 
-            Persistence2.Units.UnitsChanged += OnUnitsChanged;
-            Persistence2.OffsetTracker.FormatChanged += OnFormatChanged;
+            Persistence2.Units.UnitSystemChanged += OnUnitsChanged;
+            Persistence2.OffsetTracker.OffsetChanged += OnFormatChanged;
             this.project.OwnerChanged += OnOwnerChanged;
         }
 
@@ -58,17 +58,17 @@ namespace Licensing
 
             textBoxLabel.Text = sectionPlane.Label;
 
-            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToX(sectionPlane.Direction)));
-            labelLeftX.Text = string.Format(BRASATRA.Focus.Strings.LabelX, Persistence2.Units.UnitSymbol);
+            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.Direction)));
+            labelLeftX.Text = string.Format(BRASATRA.Focus.Strings.LabelX, Persistence2.Units.LengthSuffix);
             
-            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToY(sectionPlane.Center)));
-            labelLeftY.Text = string.Format(BRASATRA.Focus.Strings.LabelY, Persistence2.Units.UnitSymbol);
+            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(sectionPlane.Center)));
+            labelLeftY.Text = string.Format(BRASATRA.Focus.Strings.LabelY, Persistence2.Units.LengthSuffix);
             
-            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToX(sectionPlane.End)));
-            textBoxRightY.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(Persistence2.OffsetTracker.ToY(sectionPlane.EndY)));
+            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.End)));
+            textBoxRightY.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(sectionPlane.EndY)));
             
-            textBoxLength.Text = string.Format("{0:F2}", Persistence2.Units.ToDisplayUnit(sectionPlane.Length));
-            labelLength.Text = string.Format(BRASATRA.Focus.Strings.LabelLength, Persistence2.Units.UnitSymbol);
+            textBoxLength.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(sectionPlane.Length));
+            labelLength.Text = string.Format(BRASATRA.Focus.Strings.LabelLength, Persistence2.Units.LengthSuffix);
             
             textBoxAngle.Text = string.Format("{0:F2}", sectionPlane.Direction.Degrees);
         }
@@ -136,23 +136,23 @@ namespace Licensing
             }
             else if (txt.Equals(textBoxLeftX))
             {
-                sectionPlane.Direction = Persistence2.OffsetTracker.FromX(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction)));
+                sectionPlane.Direction = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Direction)));
             }
             else if (txt.Equals(textBoxLeftY))
             {
-                sectionPlane.Center = Persistence2.OffsetTracker.FromY(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Center)));
+                sectionPlane.Center = Persistence2.OffsetTracker.AddOffsetY(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Center)));
             }
             else if (txt.Equals(textBoxRightX))
             {
-                sectionPlane.End = Persistence2.OffsetTracker.FromX(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.End)));
+                sectionPlane.End = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.End)));
             }
             else if (txt.Equals(textBoxRightY))
             {
-                sectionPlane.EndY = Persistence2.OffsetTracker.FromY(Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.EndY)));
+                sectionPlane.EndY = Persistence2.OffsetTracker.AddOffsetY(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.EndY)));
             }
             else if (txt.Equals(textBoxLength))
             {
-                sectionPlane.Length = Persistence2.Units.FromDisplayUnit(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Length));
+                sectionPlane.Length = Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Length));
             }
             else if (txt.Equals(textBoxAngle))
             {
@@ -161,7 +161,7 @@ namespace Licensing
                 double midX = sectionPlane.MidX;
                 double midY = sectionPlane.MidY;
 
-                sectionPlane.Direction = new global::Geometry.Angle2(Persistence2.Helpers.Parse(txt.Text, sectionPlane.Direction.Degrees));
+                sectionPlane.Direction = new global::Geometry.Angle2(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Direction.Degrees));
 
                 sectionPlane.MidX = midX;
                 sectionPlane.MidY = midY;
@@ -250,8 +250,8 @@ namespace Licensing
         {
             // The static events hold a reference to this control until removed, so they are
             // removed whatever the value of disposing.
-            Persistence2.Units.UnitsChanged -= OnUnitsChanged;
-            Persistence2.OffsetTracker.FormatChanged -= OnFormatChanged;
+            Persistence2.Units.UnitSystemChanged -= OnUnitsChanged;
+            Persistence2.OffsetTracker.OffsetChanged -= OnFormatChanged;
             project.OwnerChanged -= OnOwnerChanged;
 
             if (disposing && (components != null))

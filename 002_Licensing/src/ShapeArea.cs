@@ -37,7 +37,7 @@ namespace Licensing
          // The name uses the same "zone geometry - shape label" form as the optimizer target
          // names.
          this.key = shape.Store.mnhe;
-         this.name = zone.Geometry + " - " + shape.Label;          
+         this.name = zone.PositionX + " - " + shape.Label;          
       }
 
       /// <summary>
@@ -75,8 +75,8 @@ namespace Licensing
          double angleStep = Math.PI / 180 * 5;
          double radiusStep = 1;
 
-         double sector = zone.afwz.dvvl;
-         var center = new s4co.Point2D(zone.Geometry, zone.Anchor2);
+         double sector = zone.SweepAngle.Radians;
+         var center = new s4co.Point2D(zone.PositionX, zone.PositionY);
          var inner = new s4co.Point2D(shape.StartDistance, shape.StartHeight);
          var outer = new s4co.Point2D(shape.EndDistance, shape.EndHeight);
 
@@ -103,20 +103,20 @@ namespace Licensing
 
                // The angle offset places the sector centred on the zone's direction, starting half
                // the sector width before it.
-               double x = zone.Geometry + radius * Math.Cos(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               double y = zone.Anchor2 + radius * Math.Sin(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
+               double x = zone.PositionX + radius * Math.Cos(angle + angleIncrement + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
+               double y = zone.PositionY + radius * Math.Sin(angle + angleIncrement + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
                s4co.Point3D first = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
-               x = zone.Geometry + radius * Math.Cos(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               y = zone.Anchor2 + radius * Math.Sin(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
+               x = zone.PositionX + radius * Math.Cos(angle + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
+               y = zone.PositionY + radius * Math.Sin(angle + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
                s4co.Point3D second = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
-               x = zone.Geometry + (radius + radiusIncrement) * Math.Cos(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               y = zone.Anchor2 + (radius + radiusIncrement) * Math.Sin(angle + angleIncrement + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
+               x = zone.PositionX + (radius + radiusIncrement) * Math.Cos(angle + angleIncrement + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
+               y = zone.PositionY + (radius + radiusIncrement) * Math.Sin(angle + angleIncrement + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
                s4co.Point3D third = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
-               x = zone.Geometry + (radius + radiusIncrement) * Math.Cos(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
-               y = zone.Anchor2 + (radius + radiusIncrement) * Math.Sin(angle + (zone.Geometry.dvvl - zone.afwz.dvvl / 2));
+               x = zone.PositionX + (radius + radiusIncrement) * Math.Cos(angle + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
+               y = zone.PositionY + (radius + radiusIncrement) * Math.Sin(angle + (zone.Orientation.Radians - zone.SweepAngle.Radians / 2));
                s4co.Point3D fourth = new s4co.Point3D(x, y, shape.GetHeight(x, y, true));
 
                // Each cell between two radii and two angles is split into two triangles sharing

@@ -151,11 +151,11 @@ namespace Licensing {
        }
 
        public virtual void ReadState(Persistence2.IValueStore source, string prefix) {
-           Identifier = new System.Guid(source.ReadBytes(prefix + ".Guid", System.Guid.Empty.ToByteArray()));
+           Identifier = new System.Guid(source.GetValue(prefix + ".Guid", System.Guid.Empty.ToByteArray()));
        }
 
        public virtual void WriteState(Persistence2.IValueStore target, string prefix) {
-           target.WriteBytes(prefix + ".Guid", Identifier.ToByteArray());
+           target.SetValue(prefix + ".Guid", Identifier.ToByteArray());
        }
 
        public void RaiseChanged(object
@@ -176,7 +176,7 @@ namespace Licensing {
            double originX = OriginX;
            double originY = OriginY;
            // Mirrors the angle across 180 degrees; for example, 30 becomes 150.
-           Angle.Degrees = Angle2.Half.Degrees - Angle.Degrees;
+           Angle.Degrees = Angle2.StraightAngle.Degrees - Angle.Degrees;
            OriginX = originX;
            OriginY = originY;
        }
@@ -192,7 +192,7 @@ namespace Licensing {
        public virtual void RotateBack() {
            double originX = OriginX;
            double originY = OriginY;
-           Angle.Degrees = Angle.Degrees - Angle2.Quarter.Degrees;
+           Angle.Degrees = Angle.Degrees - Angle2.RightAngle.Degrees;
            OriginX = originX;
            OriginY = originY;
        }
@@ -200,7 +200,7 @@ namespace Licensing {
        public virtual void RotateForward() {
            double originX = OriginX;
            double originY = OriginY;
-           Angle.Degrees = Angle.Degrees + Angle2.Quarter.Degrees;
+           Angle.Degrees = Angle.Degrees + Angle2.RightAngle.Degrees;
            OriginX = originX;
            OriginY = originY;
        }
@@ -458,7 +458,7 @@ namespace Licensing {
                     (start.X - lineRadius <= target.X && start.X + lineRadius >= target.X)) {
                    if (start.Y != line.End.Y ||
                        (start.Y - lineRadius <= target.Y && start.Y + lineRadius >= target.Y)) {
-                      var offset = AngleCalculator.Compare(target, start, line.End);
+                      var offset = global::Geometry.GeometryMath.ClosestOffsetToSegment(target, start, line.End);
                       var distanceSquared = offset.X * offset.X + offset.Y * offset.Y;
                       if (distanceSquared < lineRadiusSquared && distanceSquared < bestDistance) {
                          // Compare gives the offset from the line to the target, so it is
@@ -542,7 +542,7 @@ namespace Licensing {
                 // edges do not outweigh short ones. The shortest length comes from the first loop
                 // over all edges.
                 if (normalize) distance *= shortest / (float) Math.Sqrt((edge.End.X - edge.Start.X) * (edge.End.X - edge.Start.X) + (edge.End.Y - edge.Start.Y) * (edge.End.Y - edge.Start.Y));
-                if (AngleCalculator.Compare(crossing.X, crossing.Y, edge.Start.X, edge.Start.Y, edge.End.X, edge.End.Y) < 1) distance *= -1;
+                if (global::Geometry.GeometryMath.ProjectionParameter(crossing.X, crossing.Y, edge.Start.X, edge.Start.Y, edge.End.X, edge.End.Y) < 1) distance *= -1;
                 if (!(Math.Abs(distance) < inverseScale * snapRadius * AngleCalculator.SnapFactor)) continue;
                 if (float.IsNaN(result) || Math.Abs(distance) < Math.Abs(result)) result = distance;
              }
@@ -686,19 +686,19 @@ namespace Licensing {
        public void ReadState(Persistence2.IValueStore source, string prefix) {
           // The current value is passed in with each key, so values already in the object stand
           // when a key is absent.
-          upperLimit = SettingsExtensions.Exchange(source, prefix, "UpperLimit", upperLimit);
-          lowerLimit = SettingsExtensions.Exchange(source, prefix, "LowerLimit", lowerLimit);
-          upperLimitEnabled = SettingsExtensions.Exchange(source, prefix, "UpperLimitEnabled", upperLimitEnabled);
-          lowerLimitEnabled = SettingsExtensions.Exchange(source, prefix, "LowerLimitEnabled", lowerLimitEnabled);
-          isActive = SettingsExtensions.Exchange(source, prefix, "IsActive", isActive);
+          upperLimit = SettingsExtensions.Read(source, prefix, "UpperLimit", upperLimit);
+          lowerLimit = SettingsExtensions.Read(source, prefix, "LowerLimit", lowerLimit);
+          upperLimitEnabled = SettingsExtensions.Read(source, prefix, "UpperLimitEnabled", upperLimitEnabled);
+          lowerLimitEnabled = SettingsExtensions.Read(source, prefix, "LowerLimitEnabled", lowerLimitEnabled);
+          isActive = SettingsExtensions.Read(source, prefix, "IsActive", isActive);
        }
 
        public void WriteState(Persistence2.IValueStore target, string prefix) {
-          SettingsExtensions.Exchange(target, prefix, "UpperLimit", upperLimit);
-          SettingsExtensions.Exchange(target, prefix, "LowerLimit", lowerLimit);
-          SettingsExtensions.Exchange(target, prefix, "UpperLimitEnabled", upperLimitEnabled);
-          SettingsExtensions.Exchange(target, prefix, "LowerLimitEnabled", lowerLimitEnabled);
-          SettingsExtensions.Exchange(target, prefix, "IsActive", isActive);
+          SettingsExtensions.Write(target, prefix, "UpperLimit", upperLimit);
+          SettingsExtensions.Write(target, prefix, "LowerLimit", lowerLimit);
+          SettingsExtensions.Write(target, prefix, "UpperLimitEnabled", upperLimitEnabled);
+          SettingsExtensions.Write(target, prefix, "LowerLimitEnabled", lowerLimitEnabled);
+          SettingsExtensions.Write(target, prefix, "IsActive", isActive);
        }
 
        /// <summary>

@@ -55,7 +55,7 @@ namespace Licensing
                 // DPI against a default of 96 it is 75 px.
                 var width = (int)(50f * displayMetrics.CurrentDpi / displayMetrics.DefaultDpi);
                 var size = previewSource.RenderPreview(width, image.Height);
-                return imageCompositor.StitchImages(image, size, AlignmentMode.Right);
+                return imageCompositor.StitchImages(image, size, AlignmentMode.Horizontal);
             }
 
             return image;

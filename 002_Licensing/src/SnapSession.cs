@@ -1,4 +1,5 @@
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using s4dtd;
 using Geometry;
 using System;
@@ -48,7 +49,7 @@ namespace Licensing {
             // Only modules present now are hooked here; modules added or removed later are hooked
             // and unhooked in the frame handlers so each module keeps exactly one subscription.
             foreach (IFrameSource module in this.document.Frames) {
-                module.Body.Updated += UpdateTools;
+                module.Body.Changed += UpdateTools;
             }
         }
 
@@ -80,8 +81,9 @@ namespace Licensing {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref childrenChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -89,8 +91,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = childrenChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref childrenChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -101,8 +104,9 @@ namespace Licensing {
             add {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -110,8 +114,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode, ICollection<IGridNode>> initialValue = toolsChanged;
                 Action<IGridNode, ICollection<IGridNode>> newValue;
+                Action<IGridNode, ICollection<IGridNode>> comparand;
                 do {
-                    Action<IGridNode, ICollection<IGridNode>> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode, ICollection<IGridNode>>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsChanged, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -122,8 +127,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = invalidated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -131,8 +137,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = invalidated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref invalidated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -143,8 +150,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = toolsUpdated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -152,8 +160,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = toolsUpdated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref toolsUpdated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -164,8 +173,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = activated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -173,8 +183,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = activated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref activated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -185,8 +196,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = deactivated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -194,8 +206,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = deactivated;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref deactivated, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -206,8 +219,9 @@ namespace Licensing {
             add {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Combine(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref changed, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -215,8 +229,9 @@ namespace Licensing {
             remove {
                 Action<IGridNode> initialValue = changed;
                 Action<IGridNode> newValue;
+                Action<IGridNode> comparand;
                 do {
-                    Action<IGridNode> comparand = initialValue;
+                    comparand = initialValue;
                     newValue = (Action<IGridNode>)Delegate.Remove(comparand, value);
                     initialValue = Interlocked.CompareExchange(ref changed, newValue, comparand);
                 } while ((object)initialValue != comparand);
@@ -235,7 +250,7 @@ namespace Licensing {
             document.FramesRemoved -= OnFramesRemoved;
             document.Layout.Translation.Changed -= UpdateLocation;
             foreach (IFrameSource module in document.Frames) {
-                module.Body.Updated -= UpdateTools;
+                module.Body.Changed -= UpdateTools;
             }
         }
 
@@ -257,14 +272,14 @@ namespace Licensing {
         /// </summary>
         private void OnFramesRemoved(IEnumerable<IFrameSource> removedModules) {
             foreach (IFrameSource module in removedModules) {
-                module.Body.Updated -= UpdateTools;
+                module.Body.Changed -= UpdateTools;
             }
             UpdateTools();
         }
 
         private void OnFramesAdded(IEnumerable<IFrameSource> addedModules) {
             foreach (IFrameSource module in addedModules) {
-                module.Body.Updated += UpdateTools;
+                module.Body.Changed += UpdateTools;
             }
             UpdateTools();
         }

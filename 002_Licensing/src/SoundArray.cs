@@ -250,7 +250,7 @@ namespace Licensing {
             ISoundSourceItem item;
             // Source type 4 goes through TryCreateSource without box highlighting; every other
             // type, including a missing entry read as 0, goes through TryCreateSoundSource.
-            if(store.Read(prefix + ".SoundSourceType", 0) == 4)
+            if(store.GetValue(prefix + ".SoundSourceType", 0) == 4)
             {
                 item = soundSourceCreator.TryCreateSource(media, metrics, soundSourceInput, referenceInput, globalNetwork, out success);
             }
@@ -285,13 +285,13 @@ namespace Licensing {
             // Everything currently placed is removed and every adapter is disposed before reading,
             // so loading replaces the list rather than merging into it.
             ApplyStyle(soundSourceInput, referenceInput, globalNetwork);
-            var count = store.Read(string.Format("{0}.{1}", prefix, "Count"), 0);
+            var count = store.GetValue(string.Format("{0}.{1}", prefix, "Count"), 0);
             allSourcesLoaded = true;
             for(var i = 0; i < count; i ++)
             {
                 var sourcePrefix = string.Format("{0}.{1}[{2}]", prefix, "SoundSource", i);
                 var text = string.Format("{0}.{1}", sourcePrefix, "SystemDefinitionDatabaseId");
-                string databaseId = store.Read(text, "");
+                string databaseId = store.GetValue(text, "");
                 // When a system has no stored database id, the id is recovered from its embedded
                 // definition, matched through the MD5 saved with the system.
                 if(string.IsNullOrEmpty(databaseId))
@@ -326,7 +326,7 @@ namespace Licensing {
                 ShowNotLicensedMessage();
             }
 
-            count = store.Read(string.Format("{0}.{1}", prefix, "SoundSourceGroups.Count"), 0);
+            count = store.GetValue(string.Format("{0}.{1}", prefix, "SoundSourceGroups.Count"), 0);
             for(var j = 0; j < count; j ++)
             {
                 var group = new GuidGroup();
@@ -433,7 +433,7 @@ namespace Licensing {
             // under "SoundSource[i]" and its definition file is stored once per distinct checksum
             // under "Enclosures.SystemDefinition[n]", so two systems sharing a file share one
             // enclosure.
-            store.Write(prefix + ".Count", Count);
+            store.SetValue(prefix + ".Count", Count);
             var writtenChecksums = new List<string>();
             for(var i = 0; i < Count; i ++)
             {
@@ -444,18 +444,18 @@ namespace Licensing {
                     // Enclosure indices are dense and follow first appearance, e.g. checksums A,
                     // B, A give enclosures 0 and 1, and the third system reuses enclosure 0.
                     var enclosureIndex = writtenChecksums.Count;
-                    store.Write(string.Format("Enclosures.SystemDefinition[{0}].Filesize", enclosureIndex), media.Data.Length);
-                    store.Write($"Enclosures.SystemDefinition[{enclosureIndex}].Filename", Path.GetFileName(media.FilePath));
-                    store.Write($"Enclosures.SystemDefinition[{enclosureIndex}].DatabaseId", media.Checksum);
-                    store.WriteBytes($"Enclosures.SystemDefinition[{enclosureIndex}].Data", media.Data);
+                    store.SetValue(string.Format("Enclosures.SystemDefinition[{0}].Filesize", enclosureIndex), media.Data.Length);
+                    store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].Filename", Path.GetFileName(media.FilePath));
+                    store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].DatabaseId", media.Checksum);
+                    store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].Data", media.Data);
                     var librarySystem = Items[i].Owner as LibrarySystemItem;
                     // Installation data and extra library files are written only when the store
                     // already holds an "TELVETIXFocusVersion" entry and the system comes from a
                     // library.
-                    if(librarySystem != null && !string.IsNullOrEmpty(store.Read("TELVETIXFocusVersion", "")))
+                    if(librarySystem != null && !string.IsNullOrEmpty(store.GetValue("TELVETIXFocusVersion", "")))
                     {
                         var bytes = librarySystem.Library.GetInstallationData();
-                        store.WriteBytes($"Enclosures.SystemDefinition[{enclosureIndex}].InstallationData", bytes);
+                        store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].InstallationData", bytes);
                         var files = librarySystem.Library.GetFiles();
                         // The main definition file is already stored as the enclosure's Data, so
                         // it is dropped from the extra file list.
@@ -479,8 +479,8 @@ namespace Licensing {
                                         fileName = "__BASENAME__.dll";
                                     }
 
-                                    store.Write($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFile[{fileIndex}].Filename", fileName);
-                                    store.WriteBytes($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFile[{fileIndex}].Data", File.ReadAllBytes(String.Format("{0}{1}{2}", cachePath, Path.DirectorySeparatorChar, files[j])));
+                                    store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFile[{fileIndex}].Filename", fileName);
+                                    store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFile[{fileIndex}].Data", File.ReadAllBytes(String.Format("{0}{1}{2}", cachePath, Path.DirectorySeparatorChar, files[j])));
                                     // The counter moves only after both entries are written, so a
                                     // file that throws leaves no gap in the AdditionalFile
                                     // indices, and the count written afterwards matches the
@@ -492,7 +492,7 @@ namespace Licensing {
                                 }
                             }
 
-                            store.Write($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFileCount", fileIndex);
+                            store.SetValue($"Enclosures.SystemDefinition[{enclosureIndex}].AdditionalFileCount", fileIndex);
                         }
                     }
 
@@ -510,8 +510,8 @@ namespace Licensing {
 
             // Written only after the loop, because the number of enclosures is known only once
             // every checksum has been seen.
-            store.Write("Enclosures.SystemDefinitionCount", writtenChecksums.Count);
-            store.Write(prefix + ".SoundSourceGroups.Count", soundSourceGroups.Count);
+            store.SetValue("Enclosures.SystemDefinitionCount", writtenChecksums.Count);
+            store.SetValue(prefix + ".SoundSourceGroups.Count", soundSourceGroups.Count);
             for(var i = 0; i < soundSourceGroups.Count; i ++)
             {
                 soundSourceGroups[i].Save(store, prefix + ".SoundSourceGroups[" + i + "]");
@@ -668,7 +668,7 @@ namespace Licensing {
         {
             var text = string.Format("{0}.SoundSource[{1}]", prefix, index);
             var text2 = string.Format("{0}.SystemDefinitionInfoMD5", text);
-            var checksum = store.Read(text2, string.Empty);
+            var checksum = store.GetValue(text2, string.Empty);
             // An empty or unmatched checksum yields an empty id, which then finds no definition
             // and the system is reported as not loaded.
             var enclosureIndex = FindEnclosureIndex(store, checksum);
@@ -684,12 +684,12 @@ namespace Licensing {
 
         private static int? FindEnclosureIndex(Persistence2.IValueStore store, string checksum)
         {
-            var count = store.Read("Enclosures.SystemDefinitionCount", 0);
+            var count = store.GetValue("Enclosures.SystemDefinitionCount", 0);
             for(var i = 0; i < count; i ++)
             {
                 // The first enclosure whose stored MD5 equals the checksum wins; null means no
                 // enclosure matched.
-                var storedChecksum = store.Read(string.Format("Enclosures.SystemDefinition[{0}].MD5", i), "");
+                var storedChecksum = store.GetValue(string.Format("Enclosures.SystemDefinition[{0}].MD5", i), "");
                 if(checksum == storedChecksum)
                 {
                     return i;
@@ -864,18 +864,18 @@ namespace Licensing {
         {
             // Limits are checked against the item's bounds: a lowest point below the lower limit
             // or a top corner above the upper limit each adds a condition carrying that limit.
-            var limits = GetMode(args.Item);
+            var limits = GetMode(args.partOfLineArraySuspensionCoverageArea);
             if(limits.IsActive)
             {
-                var geometry = SystemGeometry.GetBounds(args.Item, 0.0, 0.0);
+                var geometry = SystemGeometry.GetBounds(args.partOfLineArraySuspensionCoverageArea, 0.0, 0.0);
                 if(limits.LowerLimitEnabled && geometry.Origin < limits.LowerLimit)
                 {
-                    args.Item.Add(new FilterCondition(Slot.BelowLowerLimit, "", "", limits.LowerLimit));
+                    args.position.Add(new FilterCondition(Slot.BelowLowerLimit, "", "", limits.LowerLimit));
                 }
 
                 if(limits.UpperLimitEnabled && geometry.TopCorner > limits.UpperLimit)
                 {
-                    args.Item.Add(new FilterCondition(Slot.AboveUpperLimit, "", "", limits.UpperLimit));
+                    args.position.Add(new FilterCondition(Slot.AboveUpperLimit, "", "", limits.UpperLimit));
                 }
             }
         }
@@ -884,7 +884,7 @@ namespace Licensing {
         {
             // Focus areas are checked only while the project is dirty.
             if (!IsDirty) return;
-            var focusArea = focusAreas.Items.FirstOrDefault(area => area.Tag == args.Item.Tag);
+            var focusArea = focusAreas.Items.FirstOrDefault(area => area.Tag == args.partOfLineArraySuspensionCoverageArea.Tag);
             if(focusArea != null)
             {
                 var handle = handleFactory.CreateForSlope(focusArea);
@@ -894,14 +894,14 @@ namespace Licensing {
                 handle.Dispose();
                 if(isAudible)
                 {
-                    args.Item.Add(new FilterCondition(Slot.Audible, "", 0.0, ""));
+                    args.position.Add(new FilterCondition(Slot.Audible, "", 0.0, ""));
                 }
             }
         }
 
         private static void CheckClientVersion(ZoneChangeEventArgs args)
         {
-            var librarySystem = args.Item.Owner as LibrarySystemItem;
+            var librarySystem = args.partOfLineArraySuspensionCoverageArea.Owner as LibrarySystemItem;
             if(librarySystem == null)
             {
                 return;
@@ -911,7 +911,7 @@ namespace Licensing {
             // assembly's version.
             if(librarySystem.Library.GetRecommendedClientVersion("Focus2").CompareTo(AssemblyVersion) > 0)
             {
-                args.Item.Add(new FilterCondition(Slot.NewerVersionRecommended, "", 0.0, ""));
+                args.position.Add(new FilterCondition(Slot.NewerVersionRecommended, "", 0.0, ""));
             }
         }
 

@@ -59,26 +59,26 @@ namespace Licensing
 
         private void SaveToFile(byte[] data, string fileName)
         {
-            s4gi.FirmwareDialog dialog = fileDialogFactory.ytpn();
-            s4gi.ChannelOption[] array = new s4gi.ChannelOption[2]
+            FirmwareDialog dialog = fileDialogFactory.CreateSaveFileDialog();
+            ChannelOption[] array = new ChannelOption[2]
             {
-                new s4gi.ChannelOption(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
-                new s4gi.ChannelOption(new string[1] { "*" }, "")
+                new ChannelOption(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
+                new ChannelOption(new string[1] { "*" }, "")
             };
-            dialog.ysib(array);
-            dialog.ysic(array.First());
-            dialog.ysid(false);
-            dialog.ysie(BRASATRA.Focus.Strings.TextSaveXglcConfigTo);
+            dialog.SetFileTypes(array);
+            dialog.SelectFileType(array.First());
+            dialog.SetAddExtension(false);
+            dialog.SetTitle(BRASATRA.Focus.Strings.TextSaveXglcConfigTo);
             // Strips every character that is not a word character or hyphen, so "Main L/R" becomes
             // "MainLR".
             string text = Regex.Replace(fileName, "[^\\w-]", "");
-            dialog.ysig(text + ".xglc");
-            if (!dialog.ysih())
+            dialog.SetFileName(text + ".xglc");
+            if (!dialog.Validate())
             {
                 return;
             }
             // FileMode.Create overwrites an existing file.
-            using (FileStream fileStream = new FileStream(dialog.uqoi, FileMode.Create))
+            using (FileStream fileStream = new FileStream(dialog.SelectedFileName, FileMode.Create))
             {
                 fileStream.Write(data, 0, data.Length);
                 fileStream.Flush();
@@ -169,12 +169,12 @@ namespace Licensing
 
         private void ShowGainWarning()
         {
-            s4gi.MessageDialog dialog = dialogService.kqij();
-            dialog.ekpy = BRASATRA.Focus.Strings.TextWarning;
-            dialog.ekpw = s4gi.MessageIcon.Warning;
-            dialog.ekpx = BRASATRA.Focus.Strings.TextXglcExportWithGainsGreaterZeroWarning;
-            dialog.ekpv = s4gi.MessageButtons.OK;
-            dialog.ahvc();
+            MessageDialog dialog = dialogService.CreateMessageBox();
+            dialog.Caption = BRASATRA.Focus.Strings.TextWarning;
+            dialog.Icon = MessageIcon.Warning;
+            dialog.Text = BRASATRA.Focus.Strings.TextXglcExportWithGainsGreaterZeroWarning;
+            dialog.Buttons = MessageButtons.Ok;
+            dialog.Show();
         }
     }
 }

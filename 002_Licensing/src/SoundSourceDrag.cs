@@ -24,11 +24,11 @@ namespace Licensing {
             this.soundSource = soundSource;
             // Stored as the source position minus the pointer offset, so later moves keep the grab
             // point under the pointer.
-            double x = this.soundSource.Layout.jtlt.wqcj - realWorldOffsetFromCursorPosition.X;
-            double y = this.soundSource.Layout.jtlt.wqck - realWorldOffsetFromCursorPosition.Y;
+            double x = this.soundSource.Layout.Position.MinX - realWorldOffsetFromCursorPosition.X;
+            double y = this.soundSource.Layout.Position.MaxX - realWorldOffsetFromCursorPosition.Y;
             this.cursorOffset = new EventRunner.Point2D( x, y );
             this.getModifierKeys = getModifierKeys;
-            this.startPosition = this.soundSource.Layout.jtlt.wqcm;
+            this.startPosition = this.soundSource.Layout.Position.Origin;
             // soundSourceTransformationsFactory is not checked and must be non-null here.
             this.snapper = soundSourceTransformationsFactory.Route( soundSource, soundSourcesCollection, new PositionFactory(), new SoundSourceAdjusterFactory( new PositionFactory() ) );
             this.positioner = new SoundSourcePositionerFactory().CreateMessageSink( soundSource, snapObjects );

@@ -53,7 +53,7 @@ namespace Licensing
         {
             this.EnsureUpToDate();
             ConnectorSource projection = this.GetProjection();
-            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.ymyo(new Point3D(point.X, point.Y, 0.0))));
+            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.Inverse(new Point3D(point.X, point.Y, 0.0))));
             // Heights are read from the zone and area, so they are worked out on the GUI thread.
             List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
             List<PlacementResult> list = new List<PlacementResult>();
@@ -67,7 +67,7 @@ namespace Licensing
                 {
                     distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
-                list.Add(new PlacementResult(projection.ymyp(projectedPoints[i].wijf(heights[i])), distance));
+                list.Add(new PlacementResult(projection.Forward(projectedPoints[i].wijf(heights[i])), distance));
             }
             return list;
         }
@@ -82,12 +82,12 @@ namespace Licensing
             this.zone = zone;
             this.guiFramework = guiFramework;
             this.Invalidate();
-            this.zone.Body.yhww += this.Invalidate;
+            this.zone.Body.Changed += this.Invalidate;
             this.area.StateChanged += this.OnAreaStateChanged;
         }
         public void Dispose()
         {
-            this.zone.Body.yhww -= this.Invalidate;
+            this.zone.Body.Changed -= this.Invalidate;
             this.area.StateChanged -= this.OnAreaStateChanged;
         }
         /// <summary>
@@ -138,7 +138,7 @@ namespace Licensing
                     this.edges.Add(new Interval(triangle[i], triangle[(i + 1) % 3]));
                 }
             }
-            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.ymyp(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
+            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.Forward(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
             this.isUpToDate = true;
         }
         private List<double> ComputeHeights(List<Point3D> projectedPoints)
@@ -181,7 +181,7 @@ namespace Licensing
         }
         private ConnectorSource CreateProjection()
         {
-            return new ConnectorSource(this.zone.Body.jtlu, this.zone.Body.jtlt);
+            return new ConnectorSource(this.zone.Body.Orientation, this.zone.Body.Position);
         }
     }
 }

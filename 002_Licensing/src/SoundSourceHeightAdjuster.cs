@@ -27,18 +27,18 @@ namespace Licensing {
         }
 
         private double GetBottomOffset() {
-            return soundSource.Layout.jtlt.wqcl - displayInfoFactory.CreateDisplayInfo( this.soundSource ).nbgt.hbeq;
+            return soundSource.Layout.Position.Tolerance - displayInfoFactory.CreateDisplayInfo( this.soundSource ).Info.MinZ;
         }
 
         private double GetTopOffset() {
-            return displayInfoFactory.CreateDisplayInfo( this.soundSource ).nbgt.hber - this.soundSource.Layout.jtlt.wqcl;
+            return displayInfoFactory.CreateDisplayInfo( this.soundSource ).Info.MaxZ - this.soundSource.Layout.Position.Tolerance;
         }
 
         /// <summary>
         /// Only the vertical component is replaced; x and y are kept.
         /// </summary>
         private void SetHeight( double value ) {
-            soundSource.Layout.jtlt.wqcm = this.soundSource.Layout.jtlt.wqcm.wijf( value );
+            soundSource.Layout.Position.Origin = this.soundSource.Layout.Position.Origin.wijf( value );
         }
     }
 }

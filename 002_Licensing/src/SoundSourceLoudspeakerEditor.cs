@@ -110,8 +110,8 @@ namespace Licensing
 
             // These are static events, so they keep this control reachable until Dispose removes
             // the handlers.
-            Units2.Units.UnitChanged += UnitStringChanged;
-            Persistence2.OffsetTracker.AngularUnitChanged += HandleAngularUnitChanged;
+            Units2.Units.UnitSystemChanged += UnitStringChanged;
+            Persistence2.OffsetTracker.OffsetChanged += HandleAngularUnitChanged;
             ThemeManager.ProjectEvents.LoudspeakersSelectedChanged += loudspeakersSelectedChanged;
 
             _project.OwnerChanged += SelectionChanged;
@@ -345,20 +345,20 @@ namespace Licensing
 				// This is the inverse of the chain in FillTextBoxes: display units to meters, then
 				// display axis to model axis. Both chains must stay mirror images or a committed
 				// value drifts from what was shown.
-				_loudspeaker.End.X = Persistence2.OffsetTracker.FromDisplayX(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionX.Text, _loudspeaker.End.X)));
+				_loudspeaker.End.X = Persistence2.OffsetTracker.AddOffsetX(Units2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxPositionX.Text, _loudspeaker.End.X)));
                 _loudspeaker.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionY.Equals(sender))
 			{
-				_loudspeaker.End.Y = Persistence2.OffsetTracker.FromDisplayY(Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionY.Text, _loudspeaker.End.Y)));
+				_loudspeaker.End.Y = Persistence2.OffsetTracker.AddOffsetY(Units2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxPositionY.Text, _loudspeaker.End.Y)));
                 _loudspeaker.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxPositionZ.Equals(sender))
 			{
                 // Height has no display-axis transform, only the unit conversion.
-                _loudspeaker.End.Z = Units2.Units.ToMeters(Persistence2.Helpers.Parse(textBoxPositionZ.Text, _loudspeaker.End.Z));
+                _loudspeaker.End.Z = Units2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxPositionZ.Text, _loudspeaker.End.Z));
                 _loudspeaker.OnProjectChanged(this, Option.HeightChanged, ProjectChangedStage.FromGUI);
 
                 // The last height entered becomes the stored default height setting.
@@ -370,22 +370,22 @@ namespace Licensing
 			if (textBoxAngleHorizontal.Equals(sender))
 			{
 				// Angles are written as parsed, with no unit conversion.
-				_loudspeaker.Start.Horizontal.Value = Persistence2.Helpers.Parse(textBoxAngleHorizontal.Text, _loudspeaker.Start.Horizontal.Value);
+				_loudspeaker.Start.Horizontal.Degrees = Persistence2.Helpers.ParseDoubleOr(textBoxAngleHorizontal.Text, _loudspeaker.Start.Horizontal.Degrees);
                 _loudspeaker.OnProjectChanged(this, Option.AzimuthChanged, ProjectChangedStage.FromGUI);
                 return;
 			}
 			else if (textBoxAngleVertical.Equals(sender))
 			{
-				double angleDegrees = Persistence2.Helpers.Parse(textBoxAngleVertical.Text, _loudspeaker.Start.Vertical.Value);
+				double angleDegrees = Persistence2.Helpers.ParseDoubleOr(textBoxAngleVertical.Text, _loudspeaker.Start.Vertical.Degrees);
 				// Tilt is limited to ±90; for example 120 is stored as 90 and -135 as -90.
 				angleDegrees = Clamp(angleDegrees, -90, 90);
 
-				_loudspeaker.Start.Vertical.Value = angleDegrees;
+				_loudspeaker.Start.Vertical.Degrees = angleDegrees;
 				// At exactly ±90 roll is forced to 0, so the stored rotation stays 0 while the
 				// source points straight up or down.
 				if (IsVertical(_loudspeaker))
 				{
-					_loudspeaker.Start.Rotation.Value = 0.0;
+					_loudspeaker.Start.Rotation.Degrees = 0.0;
 				}
                 _loudspeaker.OnProjectChanged(this, Option.TiltChanged, ProjectChangedStage.FromGUI);
                 return;
@@ -401,11 +401,11 @@ namespace Licensing
             // While vertical, the typed roll is discarded and 0 is stored instead.
             if (IsVertical(_loudspeaker))
             {
-                _loudspeaker.Start.Rotation.Value = 0.0;
+                _loudspeaker.Start.Rotation.Degrees = 0.0;
             }
             else
             {
-                _loudspeaker.Start.Rotation.Value = Persistence2.Helpers.Parse(textBoxAngleRot.Text, _loudspeaker.Start.Rotation.Value);
+                _loudspeaker.Start.Rotation.Degrees = Persistence2.Helpers.ParseDoubleOr(textBoxAngleRot.Text, _loudspeaker.Start.Rotation.Degrees);
             }
 
             _loudspeaker.OnProjectChanged(this, Option.TiltChanged, ProjectChangedStage.FromGUI);
@@ -415,7 +415,7 @@ namespace Licensing
         {
             // After Clamp only exactly ±90 meets this; the >= also covers stored values outside
             // that range.
-            return Math.Abs(loudspeaker.Start.Vertical.Value) >= 90.0;
+            return Math.Abs(loudspeaker.Start.Vertical.Degrees) >= 90.0;
         }
 
         private static double Clamp(double value, int minimum, int maximum)
@@ -535,16 +535,16 @@ namespace Licensing
 
             // F2 shows two decimals, so 1.236 appears as "1.24". If the box is marked edited and
             // left unchanged, 1.24 is written back.
-            textBoxAngleHorizontal.Text = string.Format("{0:F2}", _loudspeaker.Start.Horizontal.Value);
-            textBoxAngleVertical.Text = string.Format("{0:F2}", _loudspeaker.Start.Vertical.Value);
-            textBoxAngleRot.Text = string.Format("{0:F2}", _loudspeaker.Start.Rotation.Value);
+            textBoxAngleHorizontal.Text = string.Format("{0:F2}", _loudspeaker.Start.Horizontal.Degrees);
+            textBoxAngleVertical.Text = string.Format("{0:F2}", _loudspeaker.Start.Vertical.Degrees);
+            textBoxAngleRot.Text = string.Format("{0:F2}", _loudspeaker.Start.Rotation.Degrees);
 
-			textBoxPositionX.Text = string.Format("{0:F2}", Units2.Units.FromMeters(Persistence2.OffsetTracker.ToDisplayX(_loudspeaker.End.X)));
-			textBoxPositionY.Text = string.Format("{0:F2}", Units2.Units.FromMeters(Persistence2.OffsetTracker.ToDisplayY(_loudspeaker.End.Y)));
-			textBoxPositionZ.Text = string.Format("{0:F2}", Units2.Units.FromMeters(_loudspeaker.End.Z));
-			labelPositionX.Text = string.Format(BRASATRA.Focus.Strings.LabelPosX, Units2.Units.UnitString);
-			labelPositionY.Text = string.Format(BRASATRA.Focus.Strings.LabelPosY, Units2.Units.UnitString);
-			labelPositionZ.Text = string.Format(BRASATRA.Focus.Strings.LabelPosZ, Units2.Units.UnitString);
+			textBoxPositionX.Text = string.Format("{0:F2}", Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(_loudspeaker.End.X)));
+			textBoxPositionY.Text = string.Format("{0:F2}", Units2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(_loudspeaker.End.Y)));
+			textBoxPositionZ.Text = string.Format("{0:F2}", Units2.Units.ToImperialLength(_loudspeaker.End.Z));
+			labelPositionX.Text = string.Format(BRASATRA.Focus.Strings.LabelPosX, Units2.Units.LengthSuffix);
+			labelPositionY.Text = string.Format(BRASATRA.Focus.Strings.LabelPosY, Units2.Units.LengthSuffix);
+			labelPositionZ.Text = string.Format(BRASATRA.Focus.Strings.LabelPosZ, Units2.Units.LengthSuffix);
 
             textBoxSourceLabel.Text = _loudspeaker.Label;
             // A non-null Tag lets the next Leave on the label box commit it.
@@ -639,8 +639,8 @@ namespace Licensing
         {
             // Handlers are removed regardless of disposing, because the static events would
             // otherwise keep this control alive.
-            Units2.Units.UnitChanged -= UnitStringChanged;
-            Persistence2.OffsetTracker.AngularUnitChanged -= HandleAngularUnitChanged;
+            Units2.Units.UnitSystemChanged -= UnitStringChanged;
+            Persistence2.OffsetTracker.OffsetChanged -= HandleAngularUnitChanged;
             ThemeManager.ProjectEvents.LoudspeakersSelectedChanged -= loudspeakersSelectedChanged;
 
             _project.OwnerChanged -= SelectionChanged;

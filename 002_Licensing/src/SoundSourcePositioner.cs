@@ -21,7 +21,7 @@ namespace Licensing
             this.soundSource = soundSource;
             // The direction is captured at construction, so every later move restores the
             // orientation the source had then.
-            this.direction = new Paths.Rotation(this.soundSource.Layout.jtlu);
+            this.direction = new Paths.Rotation(this.soundSource.Layout.Orientation);
             this.constraint = constraint;
         }
 
@@ -34,16 +34,16 @@ namespace Licensing
                                                                      worldPoint
                                                                  }, new Segment[0], Alignment2.Right);
             position = new Point3D(pointF.X, pointF.Y, position.Z);
-            // The stored value is an offset relative to wqcm, not the absolute point.
-            Point3D value = position - this.soundSource.Layout.jtlt.wqcm;
+            // The stored value is an offset relative to Origin, not the absolute point.
+            Point3D value = position - this.soundSource.Layout.Position.Origin;
             this.ApplyPosition(value);
             // The captured direction is applied again after the move.
-            this.soundSource.Layout.jtlu.vxqh(this.direction);
+            this.soundSource.Layout.Orientation.Assign(this.direction);
         }
 
         private void ApplyPosition(Point3D offset)
         {
-            this.soundSource.Layout.apmr(new PositionConstraint(offset));
+            this.soundSource.Layout.UpdatePosition(new PositionConstraint(offset));
         }
     }
 }

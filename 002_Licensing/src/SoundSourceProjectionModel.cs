@@ -125,11 +125,11 @@ namespace Licensing {
             }
             // Bounds smaller than one unit are widened to include the unit square, so the view
             // never collapses to nothing.
-            if ((bounds.Upper-bounds.Lower).Length < 1) {
+            if ((bounds.Max-bounds.Min).Length < 1) {
                 bounds.Update(new Point2D(1,1));
                 bounds.Update(new Point2D(0,0));
             }
-            position.Update(bounds.Upper,bounds.Lower);
+            position.Set(bounds.Min,bounds.Max);
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace Licensing {
             var info = new PositionProvider(panel).Info;
             // The four corners of the axis-aligned XY footprint are projected and the smallest X
             // is taken.
-            var minX = Enumerable.Select(Enumerable.Select(new[] {new Point3D(info.MinX,info.MinY,0),new Point3D(info.MaxX,info.MinY,0),new Point3D(info.MinX,info.MaxY,0),new Point3D(info.MaxX,info.MaxY,0)},frame.Frame.Map),point => point.X).Min();
-            return frame.Frame.Map(panel.Layout.Pose.Position).X-minX;
+            var minX = Enumerable.Select(Enumerable.Select(new[] {new Point3D(info.MinX,info.MinY,0),new Point3D(info.MaxX,info.MinY,0),new Point3D(info.MinX,info.MaxY,0),new Point3D(info.MaxX,info.MaxY,0)},frame.Frame.ProjectToPlane),point => point.X).Min();
+            return frame.Frame.ProjectToPlane(panel.Layout.Pose.Position).X-minX;
         }
     }
 }

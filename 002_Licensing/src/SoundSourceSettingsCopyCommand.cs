@@ -42,7 +42,7 @@ namespace Licensing
             {
                 return;
             }
-            EulerAngles sourceDimensions = positionHelper.DecomposeRotation(this.source.Layout.jtlu);
+            EulerAngles sourceDimensions = positionHelper.DecomposeRotation(this.source.Layout.Orientation);
             double x = 0.0;
             if (this.settings.CopyPositionX)
             {
@@ -58,7 +58,7 @@ namespace Licensing
             {
                 z = sourceDimensions.akly;
             }
-            this.target.Layout.jtlu.vxqh(positionHelper.ComposeRotation(x, y, z));
+            this.target.Layout.Orientation.Assign(positionHelper.ComposeRotation(x, y, z));
         }
 
         private bool NoAxisSelected()
@@ -70,7 +70,7 @@ namespace Licensing
         {
             if (this.settings.CopyAttributeC)
             {
-                this.target.Layout.jtlt.wqcl = this.source.Layout.jtlt.wqcl;
+                this.target.Layout.Position.Tolerance = this.source.Layout.Position.Tolerance;
             }
         }
 
@@ -78,7 +78,7 @@ namespace Licensing
         {
             if (this.settings.CopyAttributeB)
             {
-                this.target.Layout.jtlt.wqck = this.source.Layout.jtlt.wqck;
+                this.target.Layout.Position.MaxX = this.source.Layout.Position.MaxX;
             }
         }
 
@@ -86,7 +86,7 @@ namespace Licensing
         {
             if (this.settings.IsVisible)
             {
-                this.target.Layout.jtlt.wqcj = this.source.Layout.jtlt.wqcj;
+                this.target.Layout.Position.MinX = this.source.Layout.Position.MinX;
             }
         }
 

@@ -19,12 +19,12 @@ namespace Licensing {
             this.soundSource = soundSource;
             this.displayInfoFactory = displayInfoFactory;
             this.heightAdjuster = deltaApplierFactory.CreateDeltaApplier( soundSource );
-            this.ownBox = this.displayInfoFactory.CreateDisplayInfo( soundSource ).nbgt;
+            this.ownBox = this.displayInfoFactory.CreateDisplayInfo( soundSource ).Info;
             IEnumerable<IPanelModel> others = soundSources.Items.Except( new IPanelModel[] { soundSource } );
             // The candidate boxes are captured once here, so sources moved after construction are
             // still matched at their old boxes.
             this.candidates = others.Select( this.CreateCandidate ).ToList();
-            this.connector = new ConnectorSource( (Paths.IForceConstraint)soundSource.Layout.jtlu, (Paths.IConstraint)soundSource.Layout.jtlt );
+            this.connector = new ConnectorSource( (Paths.IForceConstraint)soundSource.Layout.Orientation, (Paths.IConstraint)soundSource.Layout.Position );
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Licensing {
         }
 
         private static EventRunner.Point2D GetPosition( IPanelModel source ) {
-            return new EventRunner.Point2D( source.Layout.jtlt.wqcj, source.Layout.jtlt.wqck );
+            return new EventRunner.Point2D( source.Layout.Position.MinX, source.Layout.Position.MaxX );
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Licensing {
         /// on height zero.
         /// </summary>
         private void MoveFree( EventRunner.Point3D position ) {
-            this.ApplyOrientation( this.connector.jtlu );
+            this.ApplyOrientation( this.connector.Orientation );
             this.SetPosition( position );
             this.heightAdjuster.ApplyIncrease( 0d );
         }
@@ -77,8 +77,8 @@ namespace Licensing {
         /// sits on the candidate's top.
         /// </summary>
         private void SnapOnto( SnapCandidate candidate ) {
-            this.ApplyOrientation( candidate.Source.Layout.jtlu );
-            EventRunner.Point3D position = candidate.Source.Layout.jtlt.wqcm;
+            this.ApplyOrientation( candidate.Source.Layout.Orientation );
+            EventRunner.Point3D position = candidate.Source.Layout.Position.Origin;
             this.SetPosition( position );
             this.heightAdjuster.ApplyIncrease( candidate.Box.MaxZ );
         }
@@ -86,7 +86,7 @@ namespace Licensing {
         private SnapCandidate FindSnapCandidate( EventRunner.Point3D target ) {
             // The target is made relative to the connector position before the shifted own box is
             // compared with each candidate.
-            IEnumerable<SnapCandidate> overlapping = this.FindOverlapping( new EventRunner.Point2D( target.X, target.Y ) - new EventRunner.Point2D( this.connector.jtlt.wqcj, this.connector.jtlt.wqck ) ).ToArray();
+            IEnumerable<SnapCandidate> overlapping = this.FindOverlapping( new EventRunner.Point2D( target.X, target.Y ) - new EventRunner.Point2D( this.connector.Position.MinX, this.connector.Position.MaxX ) ).ToArray();
             if ( !overlapping.Any() ) {
                 return null;
             }
@@ -114,7 +114,7 @@ namespace Licensing {
         }
 
         private void SetPosition( EventRunner.Point3D position ) {
-            this.soundSource.Layout.jtlt.wqcm = position;
+            this.soundSource.Layout.Position.Origin = position;
         }
 
         /// <summary>
@@ -123,12 +123,12 @@ namespace Licensing {
         /// </summary>
         private void ApplyOrientation( Paths.Rotation operation ) {
             Paths.RotationDecomposer builder = new Paths.RotationDecomposer();
-            Paths.EulerAngles current = builder.DecomposeRotation( this.soundSource.Layout.jtlu );
-            this.soundSource.Layout.jtlu.vxqh( (Paths.IForceConstraint)builder.ComposeRotation( builder.DecomposeRotation( operation ).aklw, current.aklx, current.akly ) );
+            Paths.EulerAngles current = builder.DecomposeRotation( this.soundSource.Layout.Orientation );
+            this.soundSource.Layout.Orientation.Assign( (Paths.IForceConstraint)builder.ComposeRotation( builder.DecomposeRotation( operation ).aklw, current.aklx, current.akly ) );
         }
 
         private SnapCandidate CreateCandidate( IPanelModel source ) {
-            return new SnapCandidate( source, this.displayInfoFactory.CreateDisplayInfo( source ).nbgt );
+            return new SnapCandidate( source, this.displayInfoFactory.CreateDisplayInfo( source ).Info );
         }
 
         private class SnapCandidate {

@@ -37,7 +37,7 @@ namespace Licensing
 			// it.
 			visualState = GetVisualState();
 			Redraw();
-			((ITransformer)SoundSource.Layout.jtlu).qfkx += UpdateOrientation;
+			((ITransformer)SoundSource.Layout.Orientation).qfkx += UpdateOrientation;
 			// notify if selection or highlight changed
 			selectionHolder.ValueChanged += OnSelectionChanged;
 			// Selection and highlight share one handler, since both feed GetVisualState.
@@ -63,7 +63,7 @@ namespace Licensing
 		/// </summary>
 		public void Dispose()
 		{
-			((ITransformer)SoundSource.Layout.jtlu).qfkx -= UpdateOrientation;
+			((ITransformer)SoundSource.Layout.Orientation).qfkx -= UpdateOrientation;
 			selectionHolder.ValueChanged -= OnSelectionChanged;
 			highlightHolder.ValueChanged -= OnSelectionChanged;
 			themeManager.ThemeChanged -= Redraw;
@@ -138,7 +138,7 @@ namespace Licensing
 		/// </summary>
 		private void UpdateOrientation()
 		{
-			leyx.wnhp.ocyl = GeometryHelper.gdko(GeometryExtensions.RotateFrameCw(SoundSource.Layout.jtlu)).Item1;
+			leyx.wnhp.ocyl = GeometryHelper.gdko(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
 		}
 
 		/// <summary>

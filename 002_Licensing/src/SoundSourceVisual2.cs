@@ -33,9 +33,9 @@ namespace Licensing
             this.settings.ThemeIdsChanged += OnThemeItemsChanged;
 
             this.flagging = flagging;
-            this.flagging.Body.yhww += OnBodyChanged;
-            this.flagging.Body.jtlu.qfkx += this.OnFirstTransformChanged;
-            this.flagging.Body.jtlt.qfkx += this.OnSecondTransformChanged;
+            this.flagging.Body.Changed += OnBodyChanged;
+            this.flagging.Body.Orientation.Changed += this.OnFirstTransformChanged;
+            this.flagging.Body.Position.Changed += this.OnSecondTransformChanged;
             this.flagging.StateChanged += OnStateChanged;
 
             this.UpdateColorVariant();
@@ -74,9 +74,9 @@ namespace Licensing
 
         public void Dispose()
         {
-            this.flagging.Body.yhww -= OnBodyChanged;
-            this.flagging.Body.jtlu.qfkx -= this.OnFirstTransformChanged;
-            this.flagging.Body.jtlt.qfkx -= this.OnSecondTransformChanged;
+            this.flagging.Body.Changed -= OnBodyChanged;
+            this.flagging.Body.Orientation.Changed -= this.OnFirstTransformChanged;
+            this.flagging.Body.Position.Changed -= this.OnSecondTransformChanged;
             this.flagging.StateChanged -= OnStateChanged;
             this.projectionPlane.Moved -= this.OnProjectionMoved;
             this.database.ValueChanged -= OnSelectionChanged;
@@ -151,7 +151,7 @@ namespace Licensing
 
         private static EventRunner.Point3D GetAxis(Bounds bounds)
         {
-            return bounds.ebvz(new EventRunner.Point2D(1.0, 0.0)) - bounds.ebvz(EventRunner.Point2D.Zero());
+            return bounds.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0)) - bounds.ToWorldPoint(EventRunner.Point2D.Zero());
         }
 
         private void UpdateOutlineColor()
@@ -171,13 +171,13 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var toWorld = this.projectionPlane.Location.ebvz(this.flagging.Body.ymyp(EventRunner.Point3D.Zero()));
+            var toWorld = this.projectionPlane.Location.ProjectToPlane(this.flagging.Body.Forward(EventRunner.Point3D.Zero()));
             this.leyx.wnhp.ljxh = toWorld;
 
             var lhs = GetAxis(projectionPlane.Location);
             var rhs = this.lastDirection;
-            var offset = Paths.DirectionConstraint.utoj(lhs, rhs);
-            var offsetProj = new Paths.DirectionConstraint(flagging.Body.jtlu.tgjd, flagging.Body.jtlu.tgje);
+            var offset = DirectionConstraint.utoj(lhs, rhs);
+            var offsetProj = new DirectionConstraint(flagging.Body.Orientation.tgjd, flagging.Body.Orientation.tgje);
             offsetProj.vxqg(offset);
 
             var offsetZoom = offsetProj.tgjd;

@@ -155,7 +155,7 @@ internal class SourceArray
             // Moves the anchor by half the array length along the start direction so the boxes
             // stay in place when switching between centred and edge-anchored layouts. Example: 5
             // boxes at spacing 1 shift by 2.
-            double theta = soundSource.Start.grdi.dvvl;
+            double theta = soundSource.Start.Horizontal.Degrees;
             double delta = centered ? spacing * (boxCount - 1) * 0.5 : -spacing * (boxCount - 1) * 0.5;
             var offset = new Point3D(-delta * Math.Sin(theta), delta * Math.Cos(theta), 0);
 
@@ -366,12 +366,12 @@ internal class SourceArray
     public void LoadSettings(Persistence2.IValueStore converter, string settings)
     {
         // BoxCount is loaded before Spacing and OpeningAngle because both clamps depend on it.
-        BoxCount = SettingsExtensions.tcgn(converter, settings, nameof(BoxCount), boxCount);
-        Stack = SettingsExtensions.tcgn(converter, settings, nameof(Stack), 1);
+        BoxCount = SettingsExtensions.Read(converter, settings, nameof(BoxCount), boxCount);
+        Stack = SettingsExtensions.Read(converter, settings, nameof(Stack), 1);
 
-        Spacing = SettingsExtensions.tcgn(converter, settings, nameof(Spacing), spacing);
+        Spacing = SettingsExtensions.Read(converter, settings, nameof(Spacing), spacing);
 
-        bool loadedCentered = SettingsExtensions.tcgn(converter, settings, nameof(Centered), centered);
+        bool loadedCentered = SettingsExtensions.Read(converter, settings, nameof(Centered), centered);
         // Centered is restored directly, without the anchor shift that the property setter
         // applies.
         if (centered != loadedCentered)
@@ -380,7 +380,7 @@ internal class SourceArray
             EventRaiser.Raise(Changed, nameof(Centered));
         }
 
-        OpeningAngle = SettingsExtensions.tcgn(converter, settings, nameof(OpeningAngle), 2d);
+        OpeningAngle = SettingsExtensions.Read(converter, settings, nameof(OpeningAngle), 2d);
 
         LoadInputConfiguration(converter, settings);
         LoadFilters(converter, settings);
@@ -395,7 +395,7 @@ internal class SourceArray
         // instead.
         if (converter.svwz($"{settings}.IConf"))
         {
-            inputConfiguration = SettingsExtensions.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
+            inputConfiguration = SettingsExtensions.Read(converter, settings, InputConfigurationKey, inputConfiguration);
             return;
         }
         ReadInputConfiguration();
@@ -409,12 +409,12 @@ internal class SourceArray
         {
             // Filters are saved as numbered index/name pairs, with ICount giving how many pairs
             // there are.
-            int count = SettingsExtensions.tcgn(converter, settings, FilterCountKey, filters.Count);
+            int count = SettingsExtensions.Read(converter, settings, FilterCountKey, filters.Count);
 
             for (int i = 0; i < count; i++)
             {
-                int constraintIdx = SettingsExtensions.tcgn(converter, settings, FilterIndexKey + i, 0);
-                string constraint = SettingsExtensions.tcgn(converter, settings, FilterKey + i, "");
+                int constraintIdx = SettingsExtensions.Read(converter, settings, FilterIndexKey + i, 0);
+                string constraint = SettingsExtensions.Read(converter, settings, FilterKey + i, "");
                 filters[constraintIdx] = constraint;
             }
             return;
@@ -424,27 +424,27 @@ internal class SourceArray
 
     public void WriteSettings(Persistence2.IValueStore converter, string settings)
     {
-        SettingsExtensions.tcgn(converter, settings, nameof(BoxCount), boxCount);
-        SettingsExtensions.tcgn(converter, settings, nameof(Stack), stack);
-        SettingsExtensions.tcgn(converter, settings, nameof(Spacing), spacing);
-        SettingsExtensions.tcgn(converter, settings, nameof(Centered), centered);
-        SettingsExtensions.tcgn(converter, settings, nameof(OpeningAngle), openingAngle);
+        SettingsExtensions.Write(converter, settings, nameof(BoxCount), boxCount);
+        SettingsExtensions.Write(converter, settings, nameof(Stack), stack);
+        SettingsExtensions.Write(converter, settings, nameof(Spacing), spacing);
+        SettingsExtensions.Write(converter, settings, nameof(Centered), centered);
+        SettingsExtensions.Write(converter, settings, nameof(OpeningAngle), openingAngle);
 
-        SettingsExtensions.tcgn(converter, settings, InputConfigurationKey, inputConfiguration);
+        SettingsExtensions.Write(converter, settings, InputConfigurationKey, inputConfiguration);
 
         WriteFilters(converter, settings);
     }
 
     private void WriteFilters(Persistence2.IValueStore converter, string settings)
     {
-        SettingsExtensions.tcgn(converter, settings, FilterCountKey, filters.Count);
+        SettingsExtensions.Write(converter, settings, FilterCountKey, filters.Count);
         int count = 0;
         // The pair number is the enumeration position, not the constraint index; the index is
         // stored alongside it.
         foreach (var kvp in filters)
         {
-            SettingsExtensions.tcgn(converter, settings, FilterIndexKey + count, kvp.Key);
-            SettingsExtensions.tcgn(converter, settings, FilterKey + count, kvp.Value);
+            SettingsExtensions.Write(converter, settings, FilterIndexKey + count, kvp.Key);
+            SettingsExtensions.Write(converter, settings, FilterKey + count, kvp.Value);
             count++;
         }
     }

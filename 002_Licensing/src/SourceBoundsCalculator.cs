@@ -33,7 +33,7 @@ namespace Licensing
 
         private Paths.BoundingBox3D GetBox(IPanelModel source)
         {
-            return this._boxFactory.CreateDisplayInfo(source).nbgt;
+            return this._boxFactory.CreateDisplayInfo(source).Info;
         }
     }
 }

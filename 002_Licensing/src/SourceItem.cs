@@ -60,8 +60,8 @@ namespace Licensing
             if (_sample.bolf.wmwk != _isVisible) { _isVisible = _sample.bolf.wmwk; RaiseStateChanged(Severity2.High); }
         }
 
-        private void UpdatePosition() { _body.jtlt.vxqh(new Paths.PositionConstraint(_sample.Position.ToRotatedVector())); }
-        private void UpdateOrientation() { _body.jtlu.vxqh(_sample.Orientation.ToFrame().RotateFrameCcw()); }
+        private void UpdatePosition() { _body.Position.CopyFrom(new PositionConstraint(_sample.Position.ToRotatedVector())); }
+        private void UpdateOrientation() { _body.Orientation.Assign(_sample.Orientation.ToFrame().RotateFrameCcw()); }
         /// <summary>
         /// On bolj the collector is replaced before the events fire, so listeners already read the
         /// new cells; the events go Low then Medium.

@@ -37,9 +37,9 @@ namespace Licensing
 			{
 				// Maps the plane origin and the two unit axes to world space, then through the
 				// panel layout, so the normal reflects the layout's current rotation.
-				EventRunner.Point3D center = positionable.Location.ToWorld(EventRunner.Point2D.Zero());
-				EventRunner.Point3D unitX = positionable.Location.ToWorld(new EventRunner.Point2D(1.0, 0.0));
-				EventRunner.Point3D unitY = positionable.Location.ToWorld(new EventRunner.Point2D(0.0, 1.0));
+				EventRunner.Point3D center = positionable.Location.ToWorldPoint(EventRunner.Point2D.Zero());
+				EventRunner.Point3D unitX = positionable.Location.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0));
+				EventRunner.Point3D unitY = positionable.Location.ToWorldPoint(new EventRunner.Point2D(0.0, 1.0));
 				center = panel.Layout.Transform(center);
 				unitX = panel.Layout.Transform(unitX);
 				unitY = panel.Layout.Transform(unitY);

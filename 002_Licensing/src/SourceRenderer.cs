@@ -34,7 +34,7 @@ namespace Licensing
             {
                 return;
             }
-            IList<IChangeNotifier> nodes = project.Selected;
+            IList<ProcessorArrays.IChangeNotifier> nodes = project.Selected;
             SignalBuffer input = settings;
             for (int i = 0; i < nodes.Count; i++)
             {

@@ -95,10 +95,10 @@ namespace Licensing
 				if (this.end == null) {
 					this.end = this.Pivot.Clone();
 					// Rotates the box end offset by the tilt direction and adds it to the pivot,
-					// and caches the result. Example: with Right = (0,1) and an offset of (2,0)
+					// and caches the result. Example: with Vertical = (0,1) and an offset of (2,0)
 					// the point lies 2 units along Z from the pivot.
-					this.end.X += this.Output.End.X * this.Start.Right.X - this.Output.End.Z * this.Start.Right.Z;
-					this.end.Z += this.Output.End.Z * this.Start.Right.X + this.Output.End.X * this.Start.Right.Z;
+					this.end.X += this.Output.End.X * this.Start.Vertical.Cosine - this.Output.End.Z * this.Start.Vertical.Sine;
+					this.end.Z += this.Output.End.Z * this.Start.Vertical.Cosine + this.Output.End.X * this.Start.Vertical.Sine;
 				}
 				return this.end;
 			}
@@ -109,8 +109,8 @@ namespace Licensing
 			{
 				if (this.anchor == null) {
 					this.anchor = this.Pivot.Clone();
-					this.anchor.X += this.Output.Start.X * this.Start.Right.X - this.Output.Start.Z * this.Start.Right.Z;
-					this.anchor.Z += this.Output.Start.Z * this.Start.Right.X + this.Output.Start.X * this.Start.Right.Z;
+					this.anchor.X += this.Output.Start.X * this.Start.Vertical.Cosine - this.Output.Start.Z * this.Start.Vertical.Sine;
+					this.anchor.Z += this.Output.Start.Z * this.Start.Vertical.Cosine + this.Output.Start.X * this.Start.Vertical.Sine;
 				}
 				return this.anchor;
 			}
@@ -153,9 +153,9 @@ namespace Licensing
 			// Skips Commit when neither the position nor the angle changes, so the cached points
 			// stay in use.
 			if (this.pivot.X != position.X || this.pivot.Y != position.Y || this.pivot.Z != position.Z ||
-				this.start.Right.AngleFromZ != angle) {
-				this.pivot.Set(position);
-				this.start.Right.AngleFromZ = angle;
+				this.start.Vertical.Degrees != angle) {
+				this.pivot.CopyFrom(position);
+				this.start.Vertical.Degrees = angle;
 				Commit();
 			}
 		}

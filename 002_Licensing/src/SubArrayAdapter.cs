@@ -25,7 +25,7 @@ internal class SubArrayAdapter : IIndexedStore
         // Throws ArgumentException when the named filter definition is not available for that
         // constraint.
         var filterOperation = subarray.boli.mwxp[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
-        model.GllProject.uqki.xejb(filterOperation);
+        model.GllProject.Parameters.Apply(filterOperation);
     }
 
     public string GetLabel(int index, int bx)
@@ -42,7 +42,7 @@ internal class SubArrayAdapter : IIndexedStore
     {
         TimedSample subArray = GetSubArray(index);
         var inputConfiguration = subArray.boli.vdfc(GetInputConfiguration(inputConfName, subArray));
-        model.GllProject.uqki.xejb(inputConfiguration);
+        model.GllProject.Parameters.Apply(inputConfiguration);
     }
 
     public string GetName(int index)

@@ -51,8 +51,8 @@ namespace Licensing
 			this.subArray.StatusChanged += OnModelPropertyChanged;
 
 			// Static events: without Dispose the controller stays reachable from these globals.
-			Persistence2.Units.ptap += OnUnitsChanged;
-			Persistence2.OffsetTracker.mtqm += RefreshPosition;
+			Persistence2.Units.UnitSystemChanged += OnUnitsChanged;
+			Persistence2.OffsetTracker.OffsetChanged += RefreshPosition;
 
 			MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
 		}
@@ -62,8 +62,8 @@ namespace Licensing
 			view.abqt -= OnViewPropertyChanged;
 			subArray.StatusChanged -= OnModelPropertyChanged;
 
-			Persistence2.Units.ptap -= OnUnitsChanged;
-			Persistence2.OffsetTracker.mtqm -= RefreshPosition;
+			Persistence2.Units.UnitSystemChanged -= OnUnitsChanged;
+			Persistence2.OffsetTracker.OffsetChanged -= RefreshPosition;
 
 			MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
 
@@ -102,16 +102,16 @@ namespace Licensing
 		/// </summary>
 		private static EventRunner.Point3D ToDisplayUnits(EventRunner.Point3D position)
 		{
-			double x = Persistence2.OffsetTracker.likw(position.X);
-			double y = Persistence2.OffsetTracker.likx(position.Y);
+			double x = Persistence2.OffsetTracker.SubtractOffsetX(position.X);
+			double y = Persistence2.OffsetTracker.SubtractOffsetY(position.Y);
 
 			return new EventRunner.Point3D(x, y, position.Z);
 		}
 
 		private static EventRunner.Point3D FromDisplayUnits(EventRunner.Point3D position)
 		{
-			double x = Persistence2.OffsetTracker.liky(position.X);
-			double y = Persistence2.OffsetTracker.likz(position.Y);
+			double x = Persistence2.OffsetTracker.AddOffsetX(position.X);
+			double y = Persistence2.OffsetTracker.AddOffsetY(position.Y);
 
 			return new EventRunner.Point3D(x, y, position.Z);
 		}
@@ -204,7 +204,7 @@ namespace Licensing
 			handlers[propertyName]();
 
 			// Recorded after the model is updated so the undo step holds the new state.
-			undoRedoHandler.hulx();
+			undoRedoHandler.Start();
 		}
 
 		private void OnSettingsPropertyChanged(object sender, PropertyChangedEventArgs e)

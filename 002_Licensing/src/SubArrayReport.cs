@@ -114,11 +114,11 @@ namespace Licensing
             mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ExportSetup}:", this.linearsubarra.Enabled ? BRASATRA.Focus.Strings.ExportSymmetric : BRASATRA.Focus.Strings.ExportAsymmetric });
 
             // Highest element position
-            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ExportPosition}:", $"X={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertX(this.subarrayinfo.Origin.X)).ToString("0.00")} {Persistence2.Units.LengthUnit}" });
+            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ExportPosition}:", $"X={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(this.subarrayinfo.Origin.X)).ToString("0.00")} {Persistence2.Units.LengthSuffix}" });
             // X and Y go through the axis converters but Z is only scaled to the display unit, so
             // the three rows are not converted alike.
-            mainsubarrayinfo.Add(new[] { "", $"Y={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ConvertY(this.subarrayinfo.Origin.Y)).ToString("0.00")} {Persistence2.Units.LengthUnit}" });
-            mainsubarrayinfo.Add(new[] { "", $"Z={Persistence2.Units.ToDisplayLength(this.subarrayinfo.Origin.Z).ToString("0.00")} {Persistence2.Units.LengthUnit}" });
+            mainsubarrayinfo.Add(new[] { "", $"Y={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(this.subarrayinfo.Origin.Y)).ToString("0.00")} {Persistence2.Units.LengthSuffix}" });
+            mainsubarrayinfo.Add(new[] { "", $"Z={Persistence2.Units.ToImperialLength(this.subarrayinfo.Origin.Z).ToString("0.00")} {Persistence2.Units.LengthSuffix}" });
 
             // Subarray protarude angle
             mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ExportOrientation}:", string.Format(BRASATRA.Focus.Strings.ExportSourceAngleHor, (this.subarrayinfo.Spacing / Math.PI * 180d).ToString("0.00")) });
@@ -137,12 +137,12 @@ namespace Licensing
             }
 
             // Subarray length and inter element angle
-            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ArrayWidth}:", string.Format("{0} {1}", Persistence2.Units.ToDisplayLength(this.linearsubarra.Offset * (this.linearsubarra.Rank - 1)).ToString("0.00"), Persistence2.Units.LengthUnit) });
+            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ArrayWidth}:", string.Format("{0} {1}", Persistence2.Units.ToImperialLength(this.linearsubarra.Offset * (this.linearsubarra.Rank - 1)).ToString("0.00"), Persistence2.Units.LengthSuffix) });
             // Gain is stored in radians and shown in whole degrees, e.g. 0.5236 rad gives "30°".
             mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.CoverageAngle}:", (this.linearsubarra.Gain / Math.PI * 180d).ToString("0") + "°" });
             
             // Cabinet depth
-            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.Spacing}:", string.Format("{0} {1}", Persistence2.Units.ToDisplayLength(this.linearsubarra.Offset).ToString("0.00"), Persistence2.Units.LengthUnit) });
+            mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.Spacing}:", string.Format("{0} {1}", Persistence2.Units.ToImperialLength(this.linearsubarra.Offset).ToString("0.00"), Persistence2.Units.LengthSuffix) });
             
             // Electronic crossover frequency
             mainsubarrayinfo.Add(new[] { $"{BRASATRA.Focus.Strings.ApproxFreqLimit}:", (new ElementSpacingCalculator().ComputeElementSpacing(this.linearsubarra)).ToString("0") + " Hz" });
@@ -185,9 +185,9 @@ namespace Licensing
             // The empty first cell sits above the box-number column, so the header row lines up
             // with the data rows.
             headerRow.Add(string.Empty);
-            headerRow.Add($"X [{Persistence2.Units.LengthUnit}]");
-            headerRow.Add($"Y [{Persistence2.Units.LengthUnit}]");
-            headerRow.Add($"Z [{Persistence2.Units.LengthUnit}]");
+            headerRow.Add($"X [{Persistence2.Units.LengthSuffix}]");
+            headerRow.Add($"Y [{Persistence2.Units.LengthSuffix}]");
+            headerRow.Add($"Z [{Persistence2.Units.LengthSuffix}]");
             headerRow.Add($"{BRASATRA.Focus.Strings.ExportDelay} [ms]");
 
             // Expert mode adds a sixth column, and the same check below adds the matching value to
@@ -227,9 +227,9 @@ namespace Licensing
                 row.Add(string.Format(BRASATRA.Focus.Strings.ExportBoxNumberX, i + 1, 1));
 
                 // Add coordinates of elements.
-                row.Add(Persistence2.Units.ToDisplayLength(ep[i][0]).ToString("0.00"));
-                row.Add(Persistence2.Units.ToDisplayLength(ep[i][1]).ToString("0.00"));
-                row.Add(Persistence2.Units.ToDisplayLength(ep[i][2]).ToString("0.00"));
+                row.Add(Persistence2.Units.ToImperialLength(ep[i].X).ToString("0.00"));
+                row.Add(Persistence2.Units.ToImperialLength(ep[i].Y).ToString("0.00"));
+                row.Add(Persistence2.Units.ToImperialLength(ep[i].Z).ToString("0.00"));
 
                 // Add actual element delays.
                 row.Add((1000 * del[i]).ToString("0.0"));
@@ -344,7 +344,7 @@ namespace Licensing
             // The table size comes from the row count and the first row's width; a shorter row
             // leaves its trailing cells empty.
             var report = new ReportTable(data.Count, data[0].Count);
-            for (int i = 0; i < report.RowCount; ++i)
+            for (int i = 0; i < report.Rows; ++i)
             {
                 for (int j = 0; j < data[i].Count; ++j)
                 {

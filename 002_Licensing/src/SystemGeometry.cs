@@ -84,7 +84,7 @@ namespace Licensing
 
             // Center point
             s3.Point3D centerPoint = source.Track.ynzd.tacl.kcst();
-            Point3D    origin      = transformationMatrix.ymyp( GeometryExtensions.ToRotatedVector( centerPoint ) );
+            Point3D    origin      = transformationMatrix.Forward( GeometryExtensions.ToRotatedVector( centerPoint ) );
 
             // Elevation accumulates over the elements, so each one is tilted by the sum of all
             // angles up to and including its own. Example: angles 2 and 3 give 2 then 5.
@@ -104,7 +104,7 @@ namespace Licensing
                                              , currentElevation );
                 // Composes the element tilt with the system rotation, so the tilt is applied in
                 // the system frame rather than world axes.
-                matrix2.vxqg( transformationMatrix.jtlu );
+                matrix2.vxqg( transformationMatrix.Orientation );
 
                 ConnectorSource transformationMatrix2
                     = new ConnectorSource 
@@ -119,14 +119,14 @@ namespace Licensing
                 {
                     s3.Point3D pageAreaPoint = loudspeaker.Output.mery.otcl[ j ].pjpr;
 
-                    yield return transformationMatrix2.ymyp( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
+                    yield return transformationMatrix2.Forward( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
                 }
 
-                s3.Point3D endPoint = loudspeaker.End.kcst();
+                s3.Point3D endPoint = loudspeaker.End.Clone();
 
                 // The next element starts where this one ends, placed with the system transform
                 // alone, without this element's tilt.
-                origin = transformationMatrix.ymyp( GeometryExtensions.ToRotatedVector( endPoint ) );
+                origin = transformationMatrix.Forward( GeometryExtensions.ToRotatedVector( endPoint ) );
             }
         }
 
@@ -157,7 +157,7 @@ namespace Licensing
         private static IEnumerable<Point3D> TransformPoints( IEnumerable<s3.Point3D> points
                                                            , IScene       transform )
         {
-            return points.Select( audienceAreaPoint => transform.ymyp( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
+            return points.Select( audienceAreaPoint => transform.Forward( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
         }
 
         /// <summary>
@@ -173,11 +173,11 @@ namespace Licensing
             {
                 s3.Point3D point = loudspeakers[ i ].pjpr;
 
-                yield return transform.ymyp( GeometryExtensions.ToRotatedVector( point ) );
+                yield return transform.Forward( GeometryExtensions.ToRotatedVector( point ) );
             }
 
             s3.Point3D anchorPoint = lineArray.uykl.soyi.tdtj.soad.hfxx;
-            Point3D    origin      = transform.ymyp( GeometryExtensions.ToRotatedVector( anchorPoint ) );
+            Point3D    origin      = transform.Forward( GeometryExtensions.ToRotatedVector( anchorPoint ) );
 
             // Splay angles add up along the array, and the rotation uses the negated sum. Example:
             // splays 2 and 3 rotate the second element by -5.
@@ -190,7 +190,7 @@ namespace Licensing
                 verticalSplayAngles += lineArray.uykl.soyi.tdtk[ i ].bolc.Item2;
                 IOperation rotation  = GeometryHelper.gdko( 0.0, 0.0, -verticalSplayAngles );
 
-                rotation.vxqg( transform.jtlu );
+                rotation.vxqg( transform.Orientation );
 
                 ConnectorSource elementTransform = new ConnectorSource( rotation, 
                                                                         new PositionConstraint( origin ) );
@@ -201,14 +201,14 @@ namespace Licensing
                 {
                     s3.Point3D elementPoint = flownArray.bolf.wmwc.otcl[ j ].pjpr;
 
-                    yield return elementTransform.ymyp( GeometryExtensions.ToRotatedVector( elementPoint ) );
+                    yield return elementTransform.Forward( GeometryExtensions.ToRotatedVector( elementPoint ) );
                 }
 
                 s3.Point3D endPoint = flownArray.bolf.wmwi;
 
                 // The end point passes through the array transform, not the element transform, so
                 // the next element's origin carries no splay.
-                origin = transform.ymyp( GeometryExtensions.ToRotatedVector( endPoint ) );
+                origin = transform.Forward( GeometryExtensions.ToRotatedVector( endPoint ) );
             }
         }
 
@@ -228,7 +228,7 @@ namespace Licensing
         {
             foreach ( TimedSample sample in samples )
             {
-                Point3D         origin          = transform.ymyp( GeometryExtensions.ToVector( sample.Position ) );
+                Point3D         origin          = transform.Forward( GeometryExtensions.ToVector( sample.Position ) );
                 ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
                                                                        new PositionConstraint( origin ) );
 
@@ -236,7 +236,7 @@ namespace Licensing
                 {
                     ItemLayer layer = sample.bolf.wmwc.otcl[ i ];
 
-                    yield return sampleTransform.ymyp( GeometryExtensions.ToRotatedVector( layer.pjpr ) );
+                    yield return sampleTransform.Forward( GeometryExtensions.ToRotatedVector( layer.pjpr ) );
                 }
             }
         }
@@ -259,9 +259,9 @@ namespace Licensing
                                 (
                                  new global::Geometry.Transform
                                      (
-                                      offset.grdi.dvvk,
-                                      offset.grdk.dvvk,
-                                      offset.grdj.dvvk
+                                      offset.Horizontal.dvvk,
+                                      offset.Vertical.dvvk,
+                                      offset.Rotation.dvvk
                                      )
                                 ) )
                  , translationOfPoints
@@ -271,7 +271,7 @@ namespace Licensing
         private static Point3D TransformPoint( IScene transform
                                              , s3.Point3D        point )
         {
-            return transform.ymyp( GeometryExtensions.ToRotatedVector( point ) );
+            return transform.Forward( GeometryExtensions.ToRotatedVector( point ) );
         }
 
         #endregion

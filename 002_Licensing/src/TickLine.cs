@@ -30,11 +30,11 @@ namespace Licensing
         internal TickLine(ThemeManager themeManager, IIntMap layerInfo, ToggleMode2 direction,
             double position, IRangeReporter positionLimits)
         {
-            Category = Alignment2.None;
+            leyz = Alignment2.None;
 
             _themeManager = themeManager;
             _themeManager.ThemeChanged += OnThemeChanged;
-            _themeManager.ThemePropertiesChanged += OnThemeChanged;
+            _themeManager.ThemeIdsChanged += OnThemeChanged;
 
             _layer = layerInfo.Dimension200;
             if (direction == ToggleMode2.Horizontal)
@@ -69,7 +69,7 @@ namespace Licensing
         /// </summary>
         private void OnThemeChanged()
         {
-            _line.Color = GetGridColor();
+            _line.wvqu = GetGridColor();
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Licensing
         {
             // Sets the colour on the current shape. UpdateLine replaces _line, so this always
             // reaches the shape being drawn.
-            _line.Color = GetGridColor();
+            _line.wvqu = GetGridColor();
         }
 
         private ColorBrush GetGridColor()
@@ -98,10 +98,10 @@ namespace Licensing
             var end = _positionAxis * _position + _extentAxis * _positionLimits.OffsetY;
 
             // A new shape and list are built on every limit change instead of moving the old one.
-            _line = new LineShape(new List<Point2D> { start, end }, GetGridColor(), 1, FillMode.Solid, LineEnd.None);
+            _line = new LineShape(new List<Point2D> { start, end }, GetGridColor(), 1, FillMode.sold, LineEnd.None);
             _drawables = new List<IDrawable> { _line };
 
-            NotifyDrawableChanged();
+            dnpv();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Licensing
             _positionLimits.OffsetXChanged -= UpdateLine;
             _positionLimits.OffsetYChanged -= UpdateLine;
             _themeManager.ThemeChanged -= OnThemeChanged;
-            _themeManager.ThemePropertiesChanged -= OnThemeChanged;
+            _themeManager.ThemeIdsChanged -= OnThemeChanged;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Licensing
         internal TickSequence(ThemeManager theme, IIntMap layer, ToggleMode2 direction,
             double spacing, IRangeReporter positionLimit, IRangeReporter perpendicularPosLimit)
         {
-            Category = Alignment2.None;
+            leyz = Alignment2.None;
 
             _themeManager = theme;
             _layerInfo = layer;
@@ -82,7 +82,7 @@ namespace Licensing
         /// </summary>
         private void ClearLines()
         {
-            NotifyFixedChildrenRemoved(_lines);
+            dnpt(_lines);
 
             foreach (var line in (from line in _lines
                                   where line is IDisposable
@@ -99,7 +99,7 @@ namespace Licensing
             _maxPosition = _positionLimit.OffsetX;
             var firstLine = new TickLine(_themeManager, _layerInfo, _direction, _minPosition, _perpendicularLimit);
             _lines.AddLast(firstLine);
-            NotifyFixedChildrenChanged(new List<IChartElement> { firstLine });
+            dnps(new List<IChartElement> { firstLine });
             _lineCount = 1;
         }
 
@@ -170,7 +170,7 @@ namespace Licensing
             }
 
             // Only the newly created lines are reported, not the whole list.
-            NotifyFixedChildrenChanged(newEphs);
+            dnps(newEphs);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Licensing
                 pos -= _spacing;
             }
 
-            NotifyFixedChildrenChanged(newEphs);
+            dnps(newEphs);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Licensing
 
             // Listeners are told before disposal, and disposal unhooks each removed line from the
             // limit and theme events.
-            NotifyFixedChildrenRemoved(removedEphs);
+            dnpt(removedEphs);
             foreach (var toDispose in from eph in removedEphs
                                       where eph is IDisposable
                                       select (IDisposable)eph)
@@ -273,7 +273,7 @@ namespace Licensing
                 _minPosition = pos;
             }
 
-            NotifyFixedChildrenRemoved(removedEphs);
+            dnpt(removedEphs);
             foreach (var toDispose in from eph in removedEphs
                                       where eph is IDisposable
                                       select (IDisposable)eph)

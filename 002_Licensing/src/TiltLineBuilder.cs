@@ -46,7 +46,7 @@ namespace Licensing
 
             int selectedCabinet;
 
-            if (this.settings.gnsx)
+            if (this.settings.IsActive)
             {
                 // With this flag set, the last cabinet is selected, so the choice follows an array
                 // that grows or shrinks.
@@ -56,12 +56,12 @@ namespace Licensing
             {
                 // A stored index is clamped to the last cabinet in case the array now has fewer
                 // cabinets.
-                selectedCabinet = Math.Min(this.settings.gnsy, speakerCount - 1);
+                selectedCabinet = Math.Min(this.settings.LastBox, speakerCount - 1);
             }
 
             // The other index is held below the last cabinet and never above the selected one; an
             // array with one cabinet gives -1.
-            int selectedSpeaker = new[] { this.settings.gnsx, speakerCount - 2, selectedCabinet }.Min();
+            int selectedSpeaker = new[] { this.settings.FirstBox, speakerCount - 2, selectedCabinet }.Min();
 
             this.viewModel.eggv = selectedSpeaker;
 
@@ -77,7 +77,7 @@ namespace Licensing
             // the back list.
             foreach (IReceiverEntry receiver in receivingPosSets.SelectMany(site => site.Receivers))
             {
-                if (this.settings.gnsx.Contains(receiver.Id))
+                if (this.settings.SelectedAreas.Contains(receiver.Id))
                 {
                     frontSideReceivers.Add(receiver.Id);
                 }
@@ -88,13 +88,13 @@ namespace Licensing
             // When none of the stored receivers still exist, all receivers are selected.
             this.viewModel.eggy = frontSideReceivers.Count > 0 ? frontSideReceivers : backSideReceivers;
 
-            this.viewModel.eghb = this.settings.gnsx;
+            this.viewModel.eghb = this.settings.Strategy;
             this.viewModel.eghc = false;
 
             // Tilt handling is applied after the system kind has been set on the view model.
             ApplySkin();
 
-            this.viewModel.eghd = this.settings.gnsy;
+            this.viewModel.eghd = this.settings.StrategySectionExpanded;
             this.viewModel.eghe = this.settings.TargetAreasSectionExpanded;
 
             this.viewModel.omci += OnApply;
@@ -131,7 +131,7 @@ namespace Licensing
 
         private void ApplyTiltOption(bool show)
         {
-            switch (this.settings.gnsx)
+            switch (this.settings.TiltMode)
             {
                 case ArrayLayoutState.TiltOption.Relative:
                     this.viewModel.eggz = false;
@@ -175,13 +175,13 @@ namespace Licensing
             {
                 ICandidate loopCopy = next;
 
-                // Each entry starts a chain followed through rejc, so a chained cabinet counts on
+                // Each entry starts a chain followed through Parent, so a chained cabinet counts on
                 // its own; numbering runs from 1 across all chains.
                 do
                 {
-                    names.Add(string.Format("{0}: {1}", index + 1, loopCopy.rejd));
+                    names.Add(string.Format("{0}: {1}", index + 1, loopCopy.Label));
                     index++;
-                    loopCopy = loopCopy.rejc;
+                    loopCopy = loopCopy.Parent;
                 }
                 while (loopCopy != null);
             }
@@ -202,11 +202,11 @@ namespace Licensing
         {
             List<IReceiverSite> sites = new List<IReceiverSite>();
 
-            double x = this.lineArray.Model.jtlt.wqcj;
-            double y = this.lineArray.Model.jtlt.wqck;
+            double x = this.lineArray.Model.Position.MinX;
+            double y = this.lineArray.Model.Position.MaxX;
 
             // Item1 is taken as an angle in radians, as the conversion to degrees below shows.
-            double angle = GeometryHelper.gdko(this.lineArray.Model.jtlu).Item1;
+            double angle = GeometryHelper.gdko(this.lineArray.Model.Orientation).Item1;
 
             foreach (AudienceZone zone in this.project.AudienceZoneManager.wmpw)
             {
@@ -245,15 +245,15 @@ namespace Licensing
         /// <returns>The samples of the selected receivers</returns>
         private List<Sample> GetSelectedSamples()
         {
-            double x1 = this.lineArray.Model.jtlt.wqcj;
-            double y1 = this.lineArray.Model.jtlt.wqck;
+            double x1 = this.lineArray.Model.Position.MinX;
+            double y1 = this.lineArray.Model.Position.MaxX;
 
-            double angle = GeometryHelper.gdko(this.lineArray.Model.jtlu).Item1;
+            double angle = GeometryHelper.gdko(this.lineArray.Model.Orientation).Item1;
 
             // A point one million units along the array's axis stands in for an endless line from
             // the array.
-            double x2_02 = this.lineArray.Model.jtlt.wqcj + 1000000.0 * Math.Cos(angle);
-            double y2_02 = this.lineArray.Model.jtlt.wqck + 1000000.0 * Math.Sin(angle);
+            double x2_02 = this.lineArray.Model.Position.MinX + 1000000.0 * Math.Cos(angle);
+            double y2_02 = this.lineArray.Model.Position.MaxX + 1000000.0 * Math.Sin(angle);
 
             List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.baqu, MainForm.Settings2.HighestLevelInterval);
 
@@ -295,8 +295,8 @@ namespace Licensing
 
         private void SaveSettings()
         {
-            this.settings.gnsx = this.viewModel.eggv;
-            this.settings.gnsy = this.viewModel.eggw;
+            this.settings.FirstBox = this.viewModel.eggv;
+            this.settings.LastBox = this.viewModel.eggw;
 
             // count all cabinets
             int speakerCount = 0;
@@ -309,32 +309,32 @@ namespace Licensing
                 do
                 {
                     speakerCount++;
-                    loopCopy = loopCopy.rejc;
+                    loopCopy = loopCopy.Parent;
                 }
                 while (loopCopy != null);
             }
 
             // check if the selected cab is the last cab
-            this.settings.gnsx = this.viewModel.eggw == speakerCount - 1;
+            this.settings.IsActive = this.viewModel.eggw == speakerCount - 1;
 
-            this.settings.gnsx = this.viewModel.eghb;
+            this.settings.Strategy = this.viewModel.eghb;
 
             if (this.viewModel.eggz)
             {
                 // A chosen tilt is stored as Fixed, otherwise as Relative; None is never written
                 // back.
-                this.settings.gnsx = ArrayLayoutState.TiltOption.Fixed;
+                this.settings.TiltMode = ArrayLayoutState.TiltOption.Fixed;
             }
             else
             {
-                this.settings.gnsx = ArrayLayoutState.TiltOption.Relative;
+                this.settings.TiltMode = ArrayLayoutState.TiltOption.Relative;
             }
 
-            this.settings.gnsy = this.viewModel.eghd;
+            this.settings.StrategySectionExpanded = this.viewModel.eghd;
             this.settings.TargetAreasSectionExpanded = this.viewModel.eghe;
 
             // A copy is stored, so later edits in the view model do not reach the saved settings.
-            this.settings.gnsx = new List<ulong>(this.viewModel.eggy);
+            this.settings.SelectedAreas = new List<ulong>(this.viewModel.eggy);
         }
 
         /// <summary>

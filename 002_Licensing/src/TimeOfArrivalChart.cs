@@ -181,15 +181,15 @@ namespace Licensing
 
 		private void ResetStyle()
 		{
-			grvv = gridColor.xogm;
+			grvv = gridColor.Color;
 
-			ForeColor = foregroundColor.xogm;
-			grvu = backgroundColor.xogm;
-			grvw = outerBackgroundColor.xogm;
-			grvx = topAxisColor.xogm;
+			ForeColor = foregroundColor.Color;
+			grvu = backgroundColor.Color;
+			grvw = outerBackgroundColor.Color;
+			grvx = topAxisColor.Color;
 
-			grvu.dqcc = lineColor.xogm;
-			grvv.dqcc = numberColor.xogm;
+			grvu.dqcc = lineColor.Color;
+			grvv.dqcc = numberColor.Color;
 
 			Invalidate();
 		}
@@ -444,7 +444,7 @@ namespace Licensing
 		{
 			try
 			{
-				using (Pen peak = new Pen(peakColor.xogm), peakref = new Pen(referencePeakColor.xogm))
+				using (Pen peak = new Pen(peakColor.Color), peakref = new Pen(referencePeakColor.Color))
 				{
 					// The pen is scaled by the inverse of the chart transform, so lines keep a
 					// constant on-screen width instead of being stretched by the data scaling.
@@ -601,7 +601,7 @@ namespace Licensing
 				e.Canvas.SmoothingMode = SmoothingMode.HighQuality;
 
 				//to draw the background line..
-				using (Pen p = new Pen(foregroundColor.xogm))
+				using (Pen p = new Pen(foregroundColor.Color))
 				{
 					p.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1 / e.Canvas.Transform.Elements[3]);
 

@@ -127,7 +127,7 @@ namespace Licensing
 
 		public Bitmap CaptureImageSized(int width, int height)
 		{
-			return chart.RenderImage(width, height);
+			return chart.RenderBitmap(width, height);
 		}
 
 		public void ResetChart()
@@ -179,7 +179,7 @@ namespace Licensing
 			var targetPosition = scene.Receivers[0];
 			foreach (var pdPosition in scene.Receivers)
 			{
-				if (pdPosition.Store.Id == selectionTracker.CurrentId)
+				if (pdPosition.Store.mnhe == selectionTracker.CurrentId)
 				    targetPosition = pdPosition;
 			}
 			this.chart.Receiver = targetPosition;
@@ -275,18 +275,18 @@ namespace Licensing
             this.chart.MarkerColor = Color.FromArgb(0, 0, 0);
             axisX.CaptionColor = Color.FromArgb(0,0,0);
 			axisX.ShowGridLines = true;
-            this.chart.AxisX=axisX;
+            this.chart.XAxis=axisX;
             
             axisY.CaptionColor = Color.FromArgb(0, 0, 0);
             axisY.ShowGridLines = true;
             axisY.MinLabelWidthText = "888";
-            this.chart.AxisY =axisY;
+            this.chart.LeftYAxis =axisY;
             axisSecondary.CaptionColor = Color.Black;
             axisSecondary.ShowGridLines = true;
             axisSecondary.MinLabelWidthText = "888";
-            this.chart.AxisSecondary =axisSecondary;
+            this.chart.RightYAxis =axisSecondary;
 
-			this.chart.ChartBackColor =
+			this.chart.PlotBackColor =
 				Color.FromArgb(255, 255, 255);
 			this.chart.ContextMenuStrip =
 				this.contextMenu;

@@ -44,7 +44,7 @@ namespace Licensing
 			boundsProvider = topViewController.Channel;
 			// The view follows the bounds provider on every change to the visible area. The
 			// handler is never removed.
-			boundsProvider.Bounds.vxcp += OnBoundsChanged;
+			boundsProvider.Bounds.Changed += OnBoundsChanged;
 			visualizer = topViewVisualizer;
 			visualizer.mydd = true;
 			visualizer.myde = true;
@@ -78,7 +78,7 @@ namespace Licensing
 		{
 			// Both visible-area values of the bounds are passed to the visualizer on every change,
 			// to keep position and zoom in sync.
-			visualizer.mycs.rxuw(boundsProvider.Bounds.xcsc, boundsProvider.Bounds.xcsd);
+			visualizer.mycs.rxuw(boundsProvider.Bounds.Min, boundsProvider.Bounds.Max);
 		}
 	}
 }

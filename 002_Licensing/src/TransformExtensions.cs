@@ -91,7 +91,7 @@ namespace Licensing
         // Updates the selected index based on the current ElementProperty values.
         private void Refresh()
         {
-            _comboBox.SelectedIndex = Units2.LabeledValue.wbgw(_state.Position, Options);
+            _comboBox.SelectedIndex = Units2.LabeledValue.FindNearestIndex(_state.Position, Options);
             this.UpdateEnabled();
             this.RefreshAllProperties();
         }
@@ -117,7 +117,7 @@ namespace Licensing
                         // Recorded before setting the index, so the selection event that follows
                         // sees an equal value and does not write back.
                         this._lastValue = _state.Position;
-                        _comboBox.SelectedIndex = Units2.LabeledValue.wbgw(_state.Position, Options);
+                        _comboBox.SelectedIndex = Units2.LabeledValue.FindNearestIndex(_state.Position, Options);
                         return;
                     }
                 case ElementProperty.HasGain:
@@ -145,7 +145,7 @@ namespace Licensing
         // Forwards the selected index back to the ElementProperty value.
         private void OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            double value = ((Units2.LabeledValue)_comboBox.SelectedItem).ltpp;
+            double value = ((Units2.LabeledValue)_comboBox.SelectedItem).Value;
             // Skips the write when the chosen gain equals the value last synced from or to the
             // state, so updates cannot loop.
             if (Math.Abs(value - this._lastValue) < double.Epsilon)

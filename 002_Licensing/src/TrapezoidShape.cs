@@ -40,9 +40,9 @@ namespace Licensing
         public TrapezoidShape(double X, double Y, double Depth, double FrontEdge, double BackEdge, global::Geometry.Angle2 Rotation)
             : this()
         {
-            Geometry = Rotation;
-            Geometry = X;
-            Anchor2 = Y;
+            Orientation = Rotation;
+            PositionX = X;
+            PositionY = Y;
             Scale = Depth;
             this.FrontEdge = FrontEdge;
             this.BackEdge = BackEdge;
@@ -53,20 +53,20 @@ namespace Licensing
         #region Public Properties
         protected override double BaseX
         {
-            get { return Geometry; }
+            get { return PositionX; }
             set
             {
                 double D = value - BaseX;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         protected override double BaseY
         {
-            get { return Anchor2; }
+            get { return PositionY; }
             set
             {
                 double D = value - BaseY;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
         /// <summary>
@@ -78,7 +78,7 @@ namespace Licensing
             set
             {
                 double D = value - CenterX;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
 
@@ -91,7 +91,7 @@ namespace Licensing
             set
             {
                 double D = value - CenterY;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
 
@@ -101,7 +101,7 @@ namespace Licensing
             set
             {
                 double D = value - BackCenterX;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
 
@@ -111,7 +111,7 @@ namespace Licensing
             set
             {
                 double D = value - BackCenterY;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
 
@@ -183,11 +183,11 @@ namespace Licensing
         /// </summary>
         public override double Angle2
         {
-            get { return Width + Geometry.Sin * FrontEdge / 2; }
+            get { return Width + Orientation.Sine * FrontEdge / 2; }
             set
             {
                 double D = value - Angle2;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -195,11 +195,11 @@ namespace Licensing
         /// </summary>
         public override double Opacity
         {
-            get { return Height - Geometry.Cos * FrontEdge / 2; }
+            get { return Height - Orientation.Cosine * FrontEdge / 2; }
             set
             {
                 double D = value - Opacity;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
         /// <summary>
@@ -207,11 +207,11 @@ namespace Licensing
         /// </summary>
         public override double Margin
         {
-            get { return Width - Geometry.Sin * FrontEdge / 2; }
+            get { return Width - Orientation.Sine * FrontEdge / 2; }
             set
             {
                 double D = value - Margin;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -219,11 +219,11 @@ namespace Licensing
         /// </summary>
         public override double Padding
         {
-            get { return Height + Geometry.Cos * FrontEdge / 2; }
+            get { return Height + Orientation.Cosine * FrontEdge / 2; }
             set
             {
                 double D = value - Padding;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
         /// <summary>
@@ -231,11 +231,11 @@ namespace Licensing
         /// </summary>
         public override double Width
         {
-            get { return Geometry - Geometry.Cos * Scale / 2; }
+            get { return PositionX - Orientation.Cosine * Scale / 2; }
             set
             {
                 double D = value - Width;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -243,11 +243,11 @@ namespace Licensing
         /// </summary>
         public override double Height
         {
-            get { return Anchor2 - Geometry.Sin * Scale / 2; }
+            get { return PositionY - Orientation.Sine * Scale / 2; }
             set
             {
                 double D = value - Height;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
 
@@ -256,11 +256,11 @@ namespace Licensing
         /// </summary>
         public override double Width2
         {
-            get { return Geometry + Geometry.Cos * Scale / 2; }
+            get { return PositionX + Orientation.Cosine * Scale / 2; }
             protected set
             {
                 double D = value - Width2;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -268,11 +268,11 @@ namespace Licensing
         /// </summary>
         public override double Height2
         {
-            get { return Anchor2 + Geometry.Sin * Scale / 2; }
+            get { return PositionY + Orientation.Sine * Scale / 2; }
             protected set
             {
                 double D = value - Height2;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
 
@@ -282,11 +282,11 @@ namespace Licensing
         public override double Stroke
         {
             get
-            { return Width2 + Geometry.Sin * BackEdge / 2; }
+            { return Width2 + Orientation.Sine * BackEdge / 2; }
             set
             {
                 double D = value - Stroke;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -294,11 +294,11 @@ namespace Licensing
         /// </summary>
         public override double Tilt
         {
-            get { return Height2 - Geometry.Cos * BackEdge / 2; }
+            get { return Height2 - Orientation.Cosine * BackEdge / 2; }
             set
             {
                 double D = value - Tilt;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
         /// <summary>
@@ -306,11 +306,11 @@ namespace Licensing
         /// </summary>
         public override double Depth
         {
-            get { return Width2 - Geometry.Sin * BackEdge / 2; }
+            get { return Width2 - Orientation.Sine * BackEdge / 2; }
             set
             {
                 double D = value - Depth;
-                Geometry = Geometry + D;
+                PositionX = PositionX + D;
             }
         }
         /// <summary>
@@ -318,11 +318,11 @@ namespace Licensing
         /// </summary>
         public override double Weight
         {
-            get { return Height2 + Geometry.Cos * BackEdge / 2; }
+            get { return Height2 + Orientation.Cosine * BackEdge / 2; }
             set
             {
                 double D = value - Weight;
-                Anchor2 = Anchor2 + D;
+                PositionY = PositionY + D;
             }
         }
 
@@ -513,8 +513,8 @@ namespace Licensing
         {
             // The copy is built from the current position, depth, edges and a clone of the
             // rotation, and then takes the base properties.
-            TrapezoidShape cloneAEA = new TrapezoidShape(Geometry, Anchor2, Scale, FrontEdge, BackEdge, Geometry.Clone());
-            Geometry.CopyPropertiesTo(cloneAEA);
+            TrapezoidShape cloneAEA = new TrapezoidShape(PositionX, PositionY, Scale, FrontEdge, BackEdge, Orientation.Copy());
+            Geometry.Transform2(cloneAEA);
             return cloneAEA;
         }
         /// <summary>
@@ -569,7 +569,7 @@ namespace Licensing
 
                 // The rotation handle starts at the end opposite the rotation, hence the added
                 // 180.
-                AngleHandle = new RadialHandle(0, 0, 20, new global::Geometry.Angle2(Geometry.Degrees + 180), 1,
+                AngleHandle = new RadialHandle(0, 0, 20, new global::Geometry.Angle2(Orientation.Degrees + 180), 1,
                     this, false);
                 AngleHandle.Moved += HandleDragMove;
                 AngleHandle.DragEnded += ApplyResize;
@@ -615,7 +615,7 @@ namespace Licensing
 
             // The handle points opposite the shape, so the half-turn is subtracted to get the
             // shape's direction.
-            return BuildPath(new global::Geometry.Angle2(AngleHandle.AnchorX.Degrees - global::Geometry.Angle2.HalfTurn.Degrees), DirectionAngle);
+            return BuildPath(new global::Geometry.Angle2(AngleHandle.Direction.Degrees - global::Geometry.Angle2.StraightAngle.Degrees), DirectionAngle);
         }
 
         /// <summary>
@@ -666,7 +666,7 @@ namespace Licensing
             if ((IntersectionList.Count % 2) > 0) IntersectionList.Add(IntersectionList[IntersectionList.Count - 1]);
             // Hits are sorted along the line so that consecutive pairs mark where the line enters
             // and leaves the shape.
-            IntersectionList.Sort(Paths.AngleCalculator.Compare);
+            IntersectionList.Sort(global::Geometry.GeometryMath.ComparePoints);
 
 
             for (int i = 0; i < IntersectionList.Count; i = i + 2)
@@ -693,9 +693,9 @@ namespace Licensing
             Persistence2.SettingsExtensions.Write(Output, sLevel1, "Depth", Scale);
             Persistence2.SettingsExtensions.Write(Output, sLevel1, "FrontEdge", FrontEdge);
             Persistence2.SettingsExtensions.Write(Output, sLevel1, "BackEdge", BackEdge);
-            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Orientation", Geometry.Degrees);
-            Persistence2.SettingsExtensions.Write(Output, sLevel1, "X", Geometry);
-            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Y", Anchor2);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Orientation", Orientation.Degrees);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "X", PositionX);
+            Persistence2.SettingsExtensions.Write(Output, sLevel1, "Y", PositionY);
             Persistence2.SettingsExtensions.Write(Output, sLevel1, "Label", Label);
 
             sLevel1 = "Labels";
@@ -722,7 +722,7 @@ namespace Licensing
         {
             // Drag-creation always starts unrotated, and Scale is the horizontal extent of the
             // drag.
-            Geometry = new global::Geometry.Angle2(0);
+            Orientation = new global::Geometry.Angle2(0);
             Scale = Math.Abs(P2.X - P1.X);
 
             double A1 = Math.Abs(P2.Y - P1.Y);
@@ -826,64 +826,64 @@ namespace Licensing
         {
             // Missing keys keep the current values, and every value read still passes through the
             // clamping setters.
-            Scale = Input.ReadDouble(sSection + ".Depth", Scale);
-            FrontEdge = Input.ReadDouble(sSection + ".FrontEdge", FrontEdge);
-            BackEdge = Input.ReadDouble(sSection + ".BackEdge", BackEdge);
+            Scale = Input.GetValue(sSection + ".Depth", Scale);
+            FrontEdge = Input.GetValue(sSection + ".FrontEdge", FrontEdge);
+            BackEdge = Input.GetValue(sSection + ".BackEdge", BackEdge);
         }
         public override double GetAreaScale(IShapeModel Area)
         {
             return
-                GetAreaMargin(Area) + Geometry.Sin * GetFrontLeftEdgeAt(Area) / 2;
+                GetAreaMargin(Area) + Orientation.Sine * GetFrontLeftEdgeAt(Area) / 2;
         }
         public override double GetAreaWidth(IShapeModel Area)
         {
             return
-                GetAreaPadding(Area) - Geometry.Cos * GetFrontLeftEdgeAt(Area) / 2;
+                GetAreaPadding(Area) - Orientation.Cosine * GetFrontLeftEdgeAt(Area) / 2;
         }
 
         public override double GetAreaHeight(IShapeModel Area)
         {
             return
-                GetAreaMargin(Area) - Geometry.Sin * GetFrontLeftEdgeAt(Area) / 2;
+                GetAreaMargin(Area) - Orientation.Sine * GetFrontLeftEdgeAt(Area) / 2;
         }
         public override double GetAreaRotation(IShapeModel Area)
         {
             return
-                GetAreaPadding(Area) + Geometry.Cos * GetFrontLeftEdgeAt(Area) / 2;
+                GetAreaPadding(Area) + Orientation.Cosine * GetFrontLeftEdgeAt(Area) / 2;
         }
         public override double GetAreaOffsetX(IShapeModel Area)
         {
-            return GetAreaStroke(Area) + Geometry.Sin * GetFrontRightEdgeAt(Area) / 2;
+            return GetAreaStroke(Area) + Orientation.Sine * GetFrontRightEdgeAt(Area) / 2;
         }
         public override double GetAreaOffsetY(IShapeModel Area)
         {
-            return GetAreaTilt(Area) - Geometry.Cos * GetFrontRightEdgeAt(Area) / 2;
+            return GetAreaTilt(Area) - Orientation.Cosine * GetFrontRightEdgeAt(Area) / 2;
         }
         public override double GetAreaWeight(IShapeModel Area)
         {
-            return GetAreaStroke(Area) - Geometry.Sin * GetFrontRightEdgeAt(Area) / 2;
+            return GetAreaStroke(Area) - Orientation.Sine * GetFrontRightEdgeAt(Area) / 2;
         }
         public override double GetAreaDepth(IShapeModel Area)
         {
-            return GetAreaTilt(Area) + Geometry.Cos * GetFrontRightEdgeAt(Area) / 2;
+            return GetAreaTilt(Area) + Orientation.Cosine * GetFrontRightEdgeAt(Area) / 2;
         }
         public override double GetAreaMargin(IShapeModel Area)
         {
             // The start distance is measured from the front edge along the long axis, which is why
             // it is subtracted from half the depth.
-            return Geometry - Geometry.Cos * (Scale / 2 - Area.StartDistance);
+            return PositionX - Orientation.Cosine * (Scale / 2 - Area.StartDistance);
         }
         public override double GetAreaPadding(IShapeModel Area)
         {
-            return Anchor2 - Geometry.Sin * (Scale / 2 - Area.StartDistance);
+            return PositionY - Orientation.Sine * (Scale / 2 - Area.StartDistance);
         }
         public override double GetAreaStroke(IShapeModel Area)
         {
-            return Geometry - Geometry.Cos * (Scale / 2 - Area.EndDistance);
+            return PositionX - Orientation.Cosine * (Scale / 2 - Area.EndDistance);
         }
         public override double GetAreaTilt(IShapeModel Area)
         {
-            return Anchor2 - Geometry.Sin * (Scale / 2 - Area.EndDistance);
+            return PositionY - Orientation.Sine * (Scale / 2 - Area.EndDistance);
         }                             
         public override ICollection<Paths.CurveSegment> BuildRenderItems(IShapeModel Area)
         {
@@ -915,54 +915,54 @@ namespace Licensing
         {
             base.SyncDragHandle();
             //Control it with the center handle.
-            Anchor.IsActive = BaseX;
-            Anchor.IsDirty = BaseY;
-            LeftHandle.IsActive = Width;
-            LeftHandle.IsDirty = Height;
+            Anchor.X = BaseX;
+            Anchor.Y = BaseY;
+            LeftHandle.X = Width;
+            LeftHandle.Y = Height;
             LeftHandle.angleSnap = true;
-            LeftHandle.IsActive.Degrees = Geometry.Degrees;
+            LeftHandle.Rotation.Degrees = Orientation.Degrees;
 
-            RightHandle.IsActive = Width2;
-            RightHandle.IsDirty = Height2;
+            RightHandle.X = Width2;
+            RightHandle.Y = Height2;
             RightHandle.angleSnap = true;
-            RightHandle.IsActive.Degrees = Geometry.Degrees;
+            RightHandle.Rotation.Degrees = Orientation.Degrees;
 
-            FrontMidHandle.IsActive = (Angle2 + Stroke) / 2;
-            FrontMidHandle.IsDirty = (Opacity + Tilt) / 2;
+            FrontMidHandle.X = (Angle2 + Stroke) / 2;
+            FrontMidHandle.Y = (Opacity + Tilt) / 2;
             FrontMidHandle.angleSnap = true;
-            FrontMidHandle.IsActive.Degrees = Geometry.Degrees - 90;
+            FrontMidHandle.Rotation.Degrees = Orientation.Degrees - 90;
 
-            BackMidHandle.IsActive = (Margin + Depth) / 2;
-            BackMidHandle.IsDirty = (Padding + Weight) / 2;
+            BackMidHandle.X = (Margin + Depth) / 2;
+            BackMidHandle.Y = (Padding + Weight) / 2;
             BackMidHandle.angleSnap = true;
-            BackMidHandle.IsActive.Degrees = Geometry.Degrees + 90;
+            BackMidHandle.Rotation.Degrees = Orientation.Degrees + 90;
 
-            FrontLeftHandle.IsActive = Angle2;
-            FrontLeftHandle.IsDirty = Opacity;
+            FrontLeftHandle.X = Angle2;
+            FrontLeftHandle.Y = Opacity;
             FrontLeftHandle.angleSnap = true;
-            FrontLeftHandle.IsActive.Degrees = Geometry.Degrees - 90;
+            FrontLeftHandle.Rotation.Degrees = Orientation.Degrees - 90;
 
-            BackLeftHandle.IsActive = Margin;
-            BackLeftHandle.IsDirty = Padding;
+            BackLeftHandle.X = Margin;
+            BackLeftHandle.Y = Padding;
             BackLeftHandle.angleSnap = true;
-            BackLeftHandle.IsActive.Degrees = Geometry.Degrees + 90;
+            BackLeftHandle.Rotation.Degrees = Orientation.Degrees + 90;
 
-            FrontRightHandle.IsActive = Stroke;
-            FrontRightHandle.IsDirty = Tilt;
+            FrontRightHandle.X = Stroke;
+            FrontRightHandle.Y = Tilt;
             FrontRightHandle.angleSnap = true;
-            FrontRightHandle.IsActive.Degrees = Geometry.Degrees - 90;
+            FrontRightHandle.Rotation.Degrees = Orientation.Degrees - 90;
 
-            BackRightHandle.IsActive = Depth;
-            BackRightHandle.IsDirty = Weight;
+            BackRightHandle.X = Depth;
+            BackRightHandle.Y = Weight;
             BackRightHandle.angleSnap = true;
-            BackRightHandle.IsActive.Degrees = Geometry.Degrees + 90;
+            BackRightHandle.Rotation.Degrees = Orientation.Degrees + 90;
 
             AngleHandle.AnchorX = BaseX;
             AngleHandle.AnchorY = BaseY;
             // Before any rotation drag, the handle is kept opposite the current rotation.
-            if (OrientationVector.IsUndefined)
+            if (OrientationVector.IsEmpty)
             {
-                AngleHandle.AnchorX = new global::Geometry.Angle2(Geometry.Degrees + global::Geometry.Angle2.HalfTurn.Degrees);
+                AngleHandle.Direction = new global::Geometry.Angle2(Orientation.Degrees + global::Geometry.Angle2.StraightAngle.Degrees);
             }
 
             AngleHandle.Distance = 15;
@@ -974,7 +974,7 @@ namespace Licensing
                                                        BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging ?
                                                        BRASATRA.Focus.Model.AudienceZoneChangedTypes.None
                                                            :
-                                                               BRASATRA.Focus.Model.AudienceZoneChangedTypes.IntermediateChangesAllowed;
+                                                               BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress;
 
             // The first move of a drag records the starting depth, edges and position. Later moves
             // compute from these saved values instead of from the values they have just changed,
@@ -986,15 +986,15 @@ namespace Licensing
             if (Double.IsNaN(SavedOrientationValue)) SavedOrientationValue = BaseX;
             if (Double.IsNaN(SavedOriginYValue)) SavedOriginYValue = BaseY;
 
-            if (OrientationVector.IsUndefined)
+            if (OrientationVector.IsEmpty)
             {
-                AngleHandle.AnchorX = new global::Geometry.Angle2(Geometry.Degrees + 180);
+                AngleHandle.Direction = new global::Geometry.Angle2(Orientation.Degrees + 180);
             }
 
             // The layer is looked up lazily on the first drag.
             if (Layer == null)
             {
-                Layer = Geometry.GetLayer(this);
+                Layer = Geometry.Transform(this);
             }
 
             if (sender == Anchor)
@@ -1045,7 +1045,7 @@ namespace Licensing
                 // listeners are notified.
                 if (sender == OrientationHandle) 
                 {
-                    AngleHandle.AnchorX.Degrees = Geometry.Degrees + 180;
+                    AngleHandle.Direction.Degrees = Orientation.Degrees + 180;
                     NotifyChanged(AngleHandle.ResolveTag(), BRASATRA.Focus.Model.AudienceZoneChangedTypes.All | ProjectChange, BRASATRA.Focus.Model.ProjectChangedStage.ClickOnly);
                 }
             }
@@ -1055,11 +1055,11 @@ namespace Licensing
         {
             // On the first rotation move, remember where the handle started. The finishing step
             // compares against this to decide whether anything changed.
-            if (OrientationVector.IsUndefined)
+            if (OrientationVector.IsEmpty)
             {
                 //If this is the first movement of the rotation handle then  we should use the 
                 //initial value of the rotation handle for the dragging reference.
-                OrientationVector = AngleHandle.AnchorX.Clone();
+                OrientationVector = AngleHandle.Direction.Copy();
             }
 
             double ODX1 = X - BaseX;
@@ -1067,27 +1067,27 @@ namespace Licensing
 
             //The angle that is between this element's rotation and the angle to the current point.  This is the 
             //angle through which the AEA can be rotated so it points directly at the current point.
-            AngleFromCenter.Subtract(Geometry);
+            AngleFromCenter.Subtract(Orientation);
             // Round the pointer's angle, measured from this shape's rotation, to the nearest
             // multiple of 180. The rotation handle then sits only at one of the two ends of the
             // long axis. Example: 100° becomes 180 and 80° becomes 0.
             double LocationOnWhichToStickScale = Math.Round(AngleFromCenter.Degrees/180)*180;
-            global::Geometry.Angle2 OriginalRhrot = AngleHandle.AnchorX.Clone();
+            global::Geometry.Angle2 OriginalRhrot = AngleHandle.Direction.Copy();
             //We don't use a snap to controller, we use a snap to stick.
-            AngleHandle.AnchorX.Degrees = Geometry.Degrees + LocationOnWhichToStickScale;
+            AngleHandle.Direction.Degrees = Orientation.Degrees + LocationOnWhichToStickScale;
             if (ProcessStep == BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging)
             {
                 //Rotation should be relative to this element's total rotation.
-                PointF TempPosition = Geometry;
+                PointF TempPosition = ReceptorPosition;
                 // A handle more than 45 degrees away from its resting position opposite the
                 // rotation has moved to the other end. In that case the front and back edges swap,
-                // and a RightTrapezoid also toggles IsFlipped, so the outline keeps its place
+                // and a RightTrapezoid also toggles RightAngleLeft, so the outline keeps its place
                 // after the half-turn.
-                if (Math.Abs((((Geometry.Degrees - AngleHandle.AnchorX.Degrees + 180)%360))) > 45)                
+                if (Math.Abs((((Orientation.Degrees - AngleHandle.Direction.Degrees + 180)%360))) > 45)                
                 {
                     if (this is RightTrapezoid)
                     {
-                        ((RightTrapezoid)this).IsFlipped = !((RightTrapezoid)this).IsFlipped;
+                        ((RightTrapezoid)this).RightAngleLeft = !((RightTrapezoid)this).RightAngleLeft;
                     }
                     //Swap the dimensions
                     double A1 = FrontEdge;
@@ -1097,11 +1097,11 @@ namespace Licensing
                
                 // The new rotation is the handle direction minus 180. The position saved before
                 // this step is written back right after, so the rotation does not move the shape.
-                Geometry = new global::Geometry.Angle2(AngleHandle.AnchorX.Degrees - 180);
-                Geometry = TempPosition;
+                Orientation = new global::Geometry.Angle2(AngleHandle.Direction.Degrees - 180);
+                ReceptorPosition = TempPosition;
                 // Notify only when the handle really ended somewhere other than where the drag
                 // started. This avoids a full change event for a click that does not rotate.
-                if (Math.Abs(OrientationVector.Degrees - AngleHandle.AnchorX.Degrees) > 0.001)
+                if (Math.Abs(OrientationVector.Degrees - AngleHandle.Direction.Degrees) > 0.001)
                 {
                     NotifyChanged(AngleHandle.ResolveTag(), 
                         BRASATRA.Focus.Model.AudienceZoneChangedTypes.All,
@@ -1112,7 +1112,7 @@ namespace Licensing
             {
                 // While the drag is still moving, notify only when the handle jumped to the other
                 // end. Small pointer moves that snap back to the same end raise no events.
-                if (Math.Abs(OriginalRhrot.Degrees - AngleHandle.AnchorX.Degrees) > 0.001)
+                if (Math.Abs(OriginalRhrot.Degrees - AngleHandle.Direction.Degrees) > 0.001)
                 {
                     NotifyChanged(this.AngleHandle.ResolveTag(), BRASATRA.Focus.Model.AudienceZoneChangedTypes.All | ProjectChange,
                          BRASATRA.Focus.Model.ProjectChangedStage.ClickOnly);
@@ -1128,13 +1128,13 @@ namespace Licensing
             double DY = (double)ODX2 - Opacity;
             double DX = (double)ODX1 - Angle2;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Subtract(global::Geometry.Angle2.RightAngle);
 
             // Project the pointer offset from the opposite corner onto the edge direction, then
             // subtract the current front edge. The result is doubled because the edge grows about
             // its center, so a corner moves by half of any change in edge length.
-            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cos) - FrontEdge);
+            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cosine) - FrontEdge);
             FrontEdge = FrontEdge + 2 * AdjustmentInAngularSize;
 
             FrontEdge = FrontEdge + 2 * PointConstraint.EvaluateFlagged(LocalResolution, new Persistence2.Segment[] { new Persistence2.Segment(FrontLeftPoint, BackLeftPoint) },
@@ -1157,10 +1157,10 @@ namespace Licensing
             double DY = (double)ODX2 - Padding;
             double DX = (double)ODX1 - Margin;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Add(global::Geometry.Angle2.RightAngle);
 
-            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cos) -
+            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cosine) -
                                               FrontEdge);
             FrontEdge = FrontEdge + 2 * AdjustmentInAngularSize;
 
@@ -1183,10 +1183,10 @@ namespace Licensing
             double DY = (double)ODX2 - Tilt;
             double DX = (double)ODX1 - Stroke;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Subtract(global::Geometry.Angle2.RightAngle);
 
-            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cos) -
+            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cosine) -
                                               BackEdge);
             BackEdge = BackEdge + 2 * AdjustmentInAngularSize;
 
@@ -1209,10 +1209,10 @@ namespace Licensing
             double DY = (double)ODX2 - Weight;
             double DX = (double)ODX1 - Depth;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Add(global::Geometry.Angle2.RightAngle);
 
-            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cos) -
+            double AdjustmentInAngularSize = ((Math.Sqrt((DX * DX) + (DY * DY)) * ABS.Cosine) -
                                               BackEdge);
             BackEdge = BackEdge + 2 * AdjustmentInAngularSize;
 
@@ -1235,14 +1235,14 @@ namespace Licensing
             double DY = (double)ODX2 - CenterY;
             double DX = (double)ODX1 - CenterX;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Subtract(global::Geometry.Angle2.RightAngle);
 
             // Make sure we don't go off completely.  Angular extent will only work up to 180.
             if ((ABS.Degrees > -90) && (ABS.Degrees < 90))
             {
                 double distance = Math.Sqrt((DX * DX) + (DY * DY));
-                Length = (distance * ABS.Cos);
+                Length = (distance * ABS.Cosine);
 
                 // Changing Length grows both edges about the shape's center and shifts the front
                 // midpoint. Writing the saved front midpoint back keeps that edge fixed while the
@@ -1283,14 +1283,14 @@ namespace Licensing
             double DY = (double)ODX2 - BackCenterY;
             double DX = (double)ODX1 - BackCenterX;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             ABS.Add(global::Geometry.Angle2.RightAngle);
 
             // Make sure we don't go off completely.  Angular extent will only work up to 180.
             if ((ABS.Degrees > -90) && (ABS.Degrees < 90))
             {
                 double distance = Math.Sqrt((DX * DX) + (DY * DY));
-                Length = (distance * ABS.Cos);
+                Length = (distance * ABS.Cosine);
 
                 // The back midpoint is pinned here instead, so only the front side moves.
                 BackCenterPoint = FPT;
@@ -1325,11 +1325,11 @@ namespace Licensing
             double DY = (double)ODX2 - Height;
             double DX = (double)ODX1 - Width;
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(DY, DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             double distance = Math.Sqrt((DX * DX) + (DY * DY));
             // The new depth is the pointer offset from the front-edge center, projected on the
             // long axis.
-            Scale = (distance * ABS.Cos);
+            Scale = (distance * ABS.Cosine);
 
             // Changing Scale moves both edge centers. Restoring OffsetPoint keeps the opposite
             // side anchored before snapping is added.
@@ -1369,9 +1369,9 @@ namespace Licensing
             // The offset is negated so that the projection measures from the back-edge center
             // toward the front. Dragging the front handle outward then gives a positive depth.
             global::Geometry.Angle2 ABS = new global::Geometry.Angle2(-DY, -DX);
-            ABS.Subtract(Geometry);
+            ABS.Subtract(Orientation);
             double distance = Math.Sqrt((DX * DX) + (DY * DY));
-            Scale = (distance * ABS.Cos);
+            Scale = (distance * ABS.Cosine);
 
             Extent = FPT;
             Scale = Scale + PointConstraint.Evaluate(LocalResolution, new Persistence2.Segment[] { FrontSide },
@@ -1402,7 +1402,7 @@ namespace Licensing
             BaseX = ODX1;
             BaseY = ODX2;
 
-            Geometry = PointConstraint.ApplySnap(Geometry, LocalResolution, Corners, Handles,
+            ReceptorPosition = PointConstraint.ApplySnap(ReceptorPosition, LocalResolution, Corners, Handles,
                              Alignment2.Left);
             if (Constrain)
             {
@@ -1417,11 +1417,11 @@ namespace Licensing
                     // On a diagonal, both offsets take the larger absolute offset and keep their
                     // own signs. This holds the move at exactly 45 degrees. Example: (3, 2.5)
                     // becomes (3, 3).
-                    Anchor2 = (this.SavedOriginYValue +
+                    PositionY = (this.SavedOriginYValue +
                              (((double)System.Math.Sign((double)(BaseY - this.SavedOriginYValue)) *
                               (double)System.Math.Max((double)System.Math.Abs((double)(BaseY - SavedOriginYValue)),
                                                       (double)System.Math.Abs((double)(BaseX - SavedOrientationValue))))));
-                    Geometry = (this.SavedOrientationValue +
+                    PositionX = (this.SavedOrientationValue +
                              (((double)System.Math.Sign((double)(BaseX - this.SavedOrientationValue)) *
                               (double)System.Math.Max((double)System.Math.Abs((double)(BaseY - SavedOriginYValue)),
                                                       (double)System.Math.Abs((double)(BaseX - SavedOrientationValue))))));

@@ -32,7 +32,7 @@ namespace Licensing
 		/// </summary>
 		public void Show()
 		{
-			source.Bounds.vxcp -= CopyBounds;
+			source.Bounds.Changed -= CopyBounds;
 			detached = true;
 		}
 
@@ -40,7 +40,7 @@ namespace Licensing
 		{
 			// The detached flag keeps repeated Hide calls from adding the handler twice.
 			if (detached) {
-				source.Bounds.vxcp += CopyBounds;
+				source.Bounds.Changed += CopyBounds;
 				CopyBounds();
 
 				detached = false;
@@ -50,7 +50,7 @@ namespace Licensing
 		// More methods
 		private void CopyBounds()
 		{
-			bounds.rxuw(source.Bounds.xcsc, source.Bounds.xcsd);
+			bounds.Set(source.Bounds.Min, source.Bounds.Max);
 		}
 	}
 }

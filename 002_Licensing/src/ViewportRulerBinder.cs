@@ -26,7 +26,7 @@ namespace Licensing
             this.boundsProvider = boundsProvider;
             // Subscriptions are made before the initial updates below, so a change that arrives
             // during construction is still applied.
-            this.boundsProvider.Bounds.vxcp += UpdateBounds;
+            this.boundsProvider.Bounds.Changed += UpdateBounds;
             this.rendererView = rendererView;
             this.rendererView.spwq(this.handle.Content);
 
@@ -80,7 +80,7 @@ namespace Licensing
         private void UpdateBounds()
         {
             ViewBounds bounds = this.boundsProvider.Bounds;
-            this.rendererView.spwp(bounds.xcsc.X, bounds.xcsc.Y, bounds.xcsd.X, bounds.xcsd.Y);
+            this.rendererView.spwp(bounds.Min.X, bounds.Min.Y, bounds.Max.X, bounds.Max.Y);
         }
 
         private void UpdateLength()

@@ -48,7 +48,7 @@ namespace Licensing
 
             // Subscribed at construction; Show and Hide detach and reattach these same two
             // handlers.
-            this.source.Position.vxcp += this.OnPositionChanged;
+            this.source.Position.Changed += this.OnPositionChanged;
             this.source.Changed += this.OnSourceChanged;
         }
 
@@ -69,9 +69,9 @@ namespace Licensing
 
         private void OnPositionChanged()
         {
-            this.position.rxuw(
-                this.source.Position.xcsc,
-                this.source.Position.xcsd);
+            this.position.Set(
+                this.source.Position.Min,
+                this.source.Position.Max);
         }
 
         #region Implementation of IScope2
@@ -140,7 +140,7 @@ namespace Licensing
                 return;
             }
 
-            this.source.Position.vxcp -= this.OnPositionChanged;
+            this.source.Position.Changed -= this.OnPositionChanged;
             this.source.Changed -= this.OnSourceChanged;
             this.isSuspended = true;
         }
@@ -160,7 +160,7 @@ namespace Licensing
 
             // Enable the synchronization mechanism after we synchronized
             // whatever must be synchronized.
-            this.source.Position.vxcp += this.OnPositionChanged;
+            this.source.Position.Changed += this.OnPositionChanged;
             this.source.Changed += this.OnSourceChanged;
             this.isSuspended = false;
         }

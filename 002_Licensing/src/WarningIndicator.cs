@@ -15,10 +15,10 @@ namespace Licensing
         /// </summary>
         public WarningIndicator(s4dti.ThemeManager themeManager, IIntMap layerInfo, EventRunner.Point2D position, IMessageHandler pluginContext)
         {
-            DefaultKind = s4dtg.Alignment2.displayLengthUnit;
+            leyz = s4dtg.Alignment2.displayLengthUnit;
             m_themeManager = themeManager;
-            m_themeManager.ColorThemeChanged += OnUpdateColors;
-            m_themeManager.FamilyChanged += OnUpdateColors;
+            m_themeManager.ThemeChanged += OnUpdateColors;
+            m_themeManager.ThemeIdsChanged += OnUpdateColors;
             m_layerInfo = layerInfo;
             m_position = position;
             m_pluginContext = pluginContext;
@@ -88,7 +88,7 @@ namespace Licensing
         {
             updateQuotientForTheme();
             m_symbolQuotientForTheme.Location = m_themeQuotient.SymbolLocation;
-            RequestRedraw();
+            dnpv();
         }
 
         /// <summary>

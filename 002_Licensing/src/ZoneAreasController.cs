@@ -59,10 +59,10 @@ namespace Licensing {
             this.relativeAreaFactory = relativeAreaControllerFactory;
             this.copyAreasFactory = copyAreasBetweenZonesControllerFactory;
             this.view = viewFactory.CreateView();
-            this.view.SetOffset(this.zone.Options.Offset);
+            this.view.SetOffset(this.zone.Options.Amount);
             // Choosing the mode here fills the controllers; events are subscribed only afterwards,
             // so there is no double add during construction.
-            if (this.zone.Options.IsRelative) {
+            if (this.zone.Options.IsEnabled) {
                 this.SwitchToRelative();
             }
             else {
@@ -75,7 +75,7 @@ namespace Licensing {
             this.zones.ItemsRemoved += this.OnZonesChanged;
             this.zone.ItemsAdded += this.OnItemsAdded;
             this.zone.ItemsRemoved += this.OnItemsRemoved;
-            this.zone.Options.OffsetChanged += this.OnOffsetChanged;
+            this.zone.Options.AmountChanged += this.OnOffsetChanged;
             this.view.OperationsRequested += this.OnOperationsRequested;
             this.view.CopyRequested += this.OnCopyRequested;
             this.view.DefaultModeRequested += this.SwitchToDefault;
@@ -94,7 +94,7 @@ namespace Licensing {
             this.zones.ItemsRemoved -= this.OnZonesChanged;
             this.zone.ItemsAdded -= this.OnItemsAdded;
             this.zone.ItemsRemoved -= this.OnItemsRemoved;
-            this.zone.Options.OffsetChanged -= this.OnOffsetChanged;
+            this.zone.Options.AmountChanged -= this.OnOffsetChanged;
             this.view.OperationsRequested -= this.OnOperationsRequested;
             this.view.CopyRequested -= this.OnCopyRequested;
             this.view.DefaultModeRequested -= this.SwitchToDefault;
@@ -145,7 +145,7 @@ namespace Licensing {
         /// which only sets the same offset on the view again.
         /// </summary>
         private void OnViewOffsetChanged(double offset) {
-            this.zone.Options.Offset = offset;
+            this.zone.Options.Amount = offset;
             this.zone.Apply();
         }
 
@@ -159,8 +159,8 @@ namespace Licensing {
         private void SwitchToRelative() {
             // Apply is called only when the mode really changes. The controllers are rebuilt
             // either way, so a repeated request also recreates them with the current factory.
-            if (!this.zone.Options.IsRelative) {
-                this.zone.Options.IsRelative = true;
+            if (!this.zone.Options.IsEnabled) {
+                this.zone.Options.IsEnabled = true;
                 this.zone.Apply();
             }
             // The factory must be switched before the controllers are rebuilt, or new controllers
@@ -173,8 +173,8 @@ namespace Licensing {
         }
 
         private void SwitchToDefault() {
-            if (this.zone.Options.IsRelative) {
-                this.zone.Options.IsRelative = false;
+            if (this.zone.Options.IsEnabled) {
+                this.zone.Options.IsEnabled = false;
                 this.zone.Apply();
             }
             this.createController = this.defaultAreaFactory.CreateController;

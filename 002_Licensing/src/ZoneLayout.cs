@@ -315,13 +315,13 @@ namespace Licensing
             // area changes.
             this.layers = new List<GraphEdge>();
 
-            // Values of the default zone: Handles and Position 50, Scale 100, Anchor2 0 and
+            // Values of the default zone: RectWidth and PositionX 50, Scale 100, PositionY 0 and
             // rotation 0.
-            RectangleShape rectangleZone = new RectangleShape { Handles = 50d };
+            RectangleShape rectangleZone = new RectangleShape { RectWidth = 50d };
             ((AudienceZone)rectangleZone).Scale = 100d;
-            rectangleZone.Position = 50d;
-            rectangleZone.Anchor2 = 0d;
-            rectangleZone.Rotation = new global::Geometry.Angle2(0d);
+            rectangleZone.PositionX = 50d;
+            rectangleZone.PositionY = 0d;
+            rectangleZone.Orientation = new global::Geometry.Angle2(0d);
             this.AddZone(rectangleZone);
         }
 
@@ -400,13 +400,13 @@ namespace Licensing
         {
             // Without a Count key the layout is left unchanged, including the current zones and
             // groups.
-            if (!propertyList.svwz(baseName + ".Count"))
+            if (!propertyList.Exists(baseName + ".Count"))
             {
                 return;
             }
 
             // A missing count reads as 1 once the key exists.
-            var count = propertyList.svwy(baseName + ".Count", 1);
+            var count = propertyList.GetValue(baseName + ".Count", 1);
 
             // The old zones are removed only after the stored data has been found, and their
             // removal raises MembershipChanged with false.
@@ -417,7 +417,7 @@ namespace Licensing
                 var part = baseName + ".Zone[" + i + "]";
                 // A missing type reads as "Rectangle"; an unregistered name throws
                 // KeyNotFoundException from the dictionary.
-                var typeName = propertyList.svwy(part + ".Type", "Rectangle");
+                var typeName = propertyList.GetValue(part + ".Type", "Rectangle");
                 var zone = (AudienceZone)Activator.CreateInstance(zoneTypes[typeName]);
                 zone.ReadState(propertyList, part);
                 // AddZone may give the loaded zone and its areas new identifiers if they clash
@@ -429,7 +429,7 @@ namespace Licensing
             
             // The group count defaults to 0, so files without groups load with an empty group
             // list.
-            var amountOfAudAreGroups = propertyList.svwy(baseName + ".AudienceAreaGroups.Count", 0);
+            var amountOfAudAreGroups = propertyList.GetValue(baseName + ".AudienceAreaGroups.Count", 0);
             for (var areaIndex = 0; areaIndex < amountOfAudAreGroups; areaIndex++)
             {
                 var audAreaGroup = new AudienceAreaGroup();
@@ -447,13 +447,13 @@ namespace Licensing
         {
             // Keys follow the same pattern that Load reads: the base name with .Count, .Zone[i]
             // and .AudienceAreaGroups[j].
-            propertyList.svxn(baseName + ".Count", this.zones.Count);
+            propertyList.SetValue(baseName + ".Count", this.zones.Count);
             for (var i = 0; i < this.Count; i++)
             {
                 this.zones[i].WriteState(propertyList, baseName + ".Zone[" + i + "]");
             }
 
-            propertyList.svxn(baseName + ".AudienceAreaGroups.Count", this.audienceAreaGroups.Count);
+            propertyList.SetValue(baseName + ".AudienceAreaGroups.Count", this.audienceAreaGroups.Count);
             for (var j = 0; j < this.audienceAreaGroups.Count; j++)
             {
                 this.audienceAreaGroups[j].Save(propertyList, baseName + ".AudienceAreaGroups[" + j + "]");

@@ -30,7 +30,7 @@ namespace Licensing
             }
 
             controller = zoomControlling;
-            Renderer = new NoOpEditState();
+            Frame = new NoOpEditState();
         }
         public override void OnEntered(
             EventRunner.ObjectId id,
@@ -45,7 +45,7 @@ namespace Licensing
         {
             // The base call runs before the double-begin check, so the base class sees the event
             // even when this method then throws.
-            base.BeginDrag(id, point);
+            base.OnDragStarted(id, point);
             if (dragging)
             {
                 throw new System.Exception(
@@ -53,7 +53,7 @@ namespace Licensing
             }
             // Only the left-drag binding starts panning. For any other id, dragging stays false
             // and a later Drag call throws.
-            if (id != dragBinding.Key)
+            if (id != dragBinding.Id)
             {
                 return;
             }
@@ -73,7 +73,7 @@ namespace Licensing
                 throw new System.Exception(
                     "Drag must not be called without calling BeginDrag before.");
             }
-            if (id == dragBinding.Key)
+            if (id == dragBinding.Id)
             {
                 // The offset is always measured from the press point, not the previous move, so
                 // DragBy receives the cumulative displacement.
@@ -84,7 +84,7 @@ namespace Licensing
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
-            base.EndDrag(id, point);
+            base.OnDragEnded(id, point);
             if (!dragging)
             {
                 throw new System.Exception(
@@ -102,7 +102,7 @@ namespace Licensing
                     "LMB Drag",
                     Canvas2D.ActionKind.LeftDrag);
             {
-                binding.Key = true;
+                binding.IsEnabled = true;
             }
             dragBinding = binding;
             hoverBinding = new Canvas2D.ActionButton(

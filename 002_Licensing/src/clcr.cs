@@ -43,12 +43,12 @@ namespace Licensing {
             this.behavior = s4dtg.Alignment2.Near;
             this.highlightBehavior = s4dtg.Alignment2.Far;
             this.gridDirection = 0.001;
-            ((Paths.IScene)subject.Body).yhww += this.Recalculate;
+            ((Paths.IScene)subject.Body).Changed += this.Recalculate;
             // The constructor attaches four handlers, and Dispose detaches these same four. Keep
             // the two lists in step, or the instance stays reachable from the sources.
             barriers.SegmentsChanged += this.Recalculate;
             projection.Moved += this.Recalculate;
-            parentPosition.womv += this.Recalculate;
+            parentPosition.wnhp.Changed += this.Recalculate;
             // The segment is computed once here, so Transform has a segment before any source
             // raises an event.
             this.Recalculate();
@@ -191,11 +191,11 @@ namespace Licensing {
             // The flag is set first, so IsDisposed is already true while the handlers are being
             // detached.
             this.IsDisposed = true;
-            ((Paths.IScene)this.subject.Body).yhww -= this.Recalculate;
+            ((Paths.IScene)this.subject.Body).Changed -= this.Recalculate;
             // The handlers are detached in the same set as they were attached in the constructor.
             this.barriers.SegmentsChanged -= this.Recalculate;
             this.projection.Moved -= this.Recalculate;
-            this.parentPosition.womv -= this.Recalculate;
+            this.parentPosition.wnhp.Changed -= this.Recalculate;
         }
 
         /// <summary>Gets a value indicating whether this instance is disposed.</summary>
@@ -410,8 +410,8 @@ namespace Licensing {
         private void UpdateCursor(EventRunner.Point2D position) {
             // Pivot and pointer go through the same mapping, so the direction is measured in a
             // single frame.
-            EventRunner.Point2D unitVector = this.parentPosition.xdwq(this.pivot);
-            EventRunner.Point2D direction = this.parentPosition.xdwq(position) - unitVector;
+            EventRunner.Point2D unitVector = this.parentPosition.pcfp().Unmap(this.pivot);
+            EventRunner.Point2D direction = this.parentPosition.pcfp().Unmap(position) - unitVector;
             // Angle of the drag direction. GetCursor turns it into a cursor.
             double angle = global::Geometry.Angle2.amwk(direction.X, direction.Y);
             base.Presenter.ViewMode = ConnectorDragBehavior.GetCursor(angle);
@@ -739,7 +739,7 @@ namespace Licensing {
             this.indicator.Moved += this.UpdateLayout;
 
             this.suspender = scene;
-            ((Paths.IScene)this.suspender).yhww += this.UpdateLayout;
+            ((Paths.IScene)this.suspender).Changed += this.UpdateLayout;
 
             this.weigth = index;
             // The drag target set is created before the first layout pass.
@@ -1040,7 +1040,7 @@ namespace Licensing {
             // Detaches the two handlers attached in the constructor. Without this, the item stays
             // reachable from the indicator and the scene.
             this.indicator.Moved -= this.UpdateLayout;
-            ((Paths.IScene)this.suspender).yhww -= this.UpdateLayout;
+            ((Paths.IScene)this.suspender).Changed -= this.UpdateLayout;
         }
 
         /// <summary>Adds the update suspender.</summary>
@@ -1097,7 +1097,7 @@ namespace Licensing {
         public EventRunner.Point3D CalculateOffset(EventRunner.Point2D position) {
             // Both points go through the same two mappings, so the offset is a plain difference. A
             // start mapped to (1,2,0) and a position mapped to (4,6,0) give (3,4,0).
-            return this.indicator.Location.ebvz(this.parentOperator.xdwq(position)) - this.indicator.Location.ebvz(this.parentOperator.xdwq(this.parameter));
+            return this.indicator.Location.ebvz(this.parentOperator.pcfp().Unmap(position)) - this.indicator.Location.ebvz(this.parentOperator.pcfp().Unmap(this.parameter));
         }
     }
 }

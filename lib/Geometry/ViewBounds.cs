@@ -47,5 +47,12 @@ namespace Geometry
             Max = max;
             Changed?.Invoke();
         }
+
+        /// <summary>Widens the box, where needed, so that it holds the point.</summary>
+        public void Update(Point2D point)
+        {
+            Set(new Point2D(Math.Min(Min.X, point.X), Math.Min(Min.Y, point.Y)),
+                new Point2D(Math.Max(Max.X, point.X), Math.Max(Max.Y, point.Y)));
+        }
     }
 }

@@ -29,7 +29,7 @@ namespace s4dtd
 
         public virtual int leyt => 0;
 
-        public virtual bool leyu => true;
+        public virtual bool leyu { get; protected set; } = true;
 
         public virtual ephi leyv => ephi.prod;
 

@@ -8,16 +8,16 @@ namespace s4fgi
         event Action omcj;
         void yqqi();
         void yqqh();
-        object eggu { get; set; }
-        object eggv { get; set; }
-        object eggw { get; set; }
+        System.Collections.Generic.List<string> eggu { get; set; }
+        int eggv { get; set; }
+        int eggw { get; set; }
         object eggx { get; set; }
-        object eggy { get; set; }
-        object eghb { get; set; }
-        object eghc { get; set; }
-        object eghd { get; set; }
-        object eghe { get; set; }
-        object eggz { get; set; }
+        System.Collections.Generic.IList<ulong> eggy { get; set; }
+        grbn eghb { get; set; }
+        bool eghc { get; set; }
+        bool eghd { get; set; }
+        bool eghe { get; set; }
+        bool eggz { get; set; }
         bool egha { get; set; }
     }
 }

@@ -69,7 +69,7 @@ internal sealed class AnnulusSector : ArcZone
 			// Shifts the centre by the same amount, so every derived point moves with it while
 			// radii and angles stay the same.
 			double delta = value - BaseX;
-			CenterX = base.CenterX + delta;
+			PositionX = base.PositionX + delta;
 		}
 	}
 
@@ -82,7 +82,7 @@ internal sealed class AnnulusSector : ArcZone
 		set
 		{
 			double delta = value - BaseY;
-			Anchor2 = base.Anchor2 + delta;
+			PositionY = base.PositionY + delta;
 		}
 	}
 
@@ -90,14 +90,14 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			// The inner start lies at Rotation minus half the Span. With Rotation 90° and Span
+			// The inner start lies at Orientation minus half the SweepAngle. With Orientation 90° and SweepAngle
 			// 60°, that is 60° on the inner circle.
-			return base.CenterX + DepthOffset * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
+			return base.PositionX + DepthOffset * Math.Cos(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 		}
 		set
 		{
 			double delta = value - InnerStartX;
-			CenterX = base.CenterX + delta;
+			PositionX = base.PositionX + delta;
 		}
 	}
 
@@ -105,12 +105,12 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			return base.Anchor2 + DepthOffset * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
+			return base.PositionY + DepthOffset * Math.Sin(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 		}
 		set
 		{
 			double delta = value - InnerStartY;
-			Anchor2 = base.Anchor2 + delta;
+			PositionY = base.PositionY + delta;
 		}
 	}
 
@@ -118,12 +118,12 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			return base.CenterX + DepthOffset * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
+			return base.PositionX + DepthOffset * Math.Cos(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 		}
 		set
 		{
 			double delta = value - InnerEndX;
-			CenterX = base.CenterX + delta;
+			PositionX = base.PositionX + delta;
 		}
 	}
 
@@ -131,12 +131,12 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			return base.Anchor2 + DepthOffset * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
+			return base.PositionY + DepthOffset * Math.Sin(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 		}
 		set
 		{
 			double delta = value - InnerEndY;
-			Anchor2 = base.Anchor2 + delta;
+			PositionY = base.PositionY + delta;
 		}
 	}
 
@@ -144,12 +144,12 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			return base.CenterX + DepthOffset * base.Rotation.Cos;
+			return base.PositionX + DepthOffset * base.Orientation.Cosine;
 		}
 		set
 		{
 			double delta = value - RadialStartX;
-			CenterX = base.CenterX + delta;
+			PositionX = base.PositionX + delta;
 		}
 	}
 
@@ -157,12 +157,12 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		get
 		{
-			return base.Anchor2 + DepthOffset * base.Rotation.Sin;
+			return base.PositionY + DepthOffset * base.Orientation.Sine;
 		}
 		set
 		{
 			double delta = value - RadialStartY;
-			Anchor2 = base.Anchor2 + delta;
+			PositionY = base.PositionY + delta;
 		}
 	}
 
@@ -277,11 +277,11 @@ internal sealed class AnnulusSector : ArcZone
 		}
 	}
 
-	public override Persistence2.Segment StartAnchor => new Persistence2.Segment(InnerStartPoint, OuterStartPoint);
+	public override Persistence2.Segment StartAnchor => new Persistence2.Segment(InnerStartPoint, StartPoint);
 
-	public override Persistence2.Segment EndAnchor => new Persistence2.Segment(InnerEndPoint, OuterEndPoint);
+	public override Persistence2.Segment EndAnchor => new Persistence2.Segment(InnerEndPoint, EndPoint);
 
-	public override PointF[] ArcPoints => new PointF[4] { InnerStartPoint, OuterStartPoint, OuterEndPoint, OuterStartPoint };
+	public override PointF[] ArcPoints => new PointF[4] { InnerStartPoint, StartPoint, EndPoint, StartPoint };
 
 	internal DraggableHandle InnerRadiusHandle
 	{
@@ -320,11 +320,11 @@ internal sealed class AnnulusSector : ArcZone
 	public AnnulusSector(double x, double y, double scale, global::Geometry.Angle2 rotation, global::Geometry.Angle2 span, double depthOffset)
 		: this()
 	{
-		// Rotation, Scale and Span are set before DepthOffset because DepthOffset is clamped
+		// Orientation, Scale and SweepAngle are set before DepthOffset because DepthOffset is clamped
 		// against Scale. BaseX and BaseY come last because their getters read all four.
-		Rotation = rotation;
+		Orientation = rotation;
 		Scale = scale;
-		Span = span;
+		SweepAngle = span;
 		DepthOffset = depthOffset;
 		BaseX = x;
 		BaseY = y;
@@ -340,8 +340,8 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		// Builds a separate instance from the current values, then copies the shared attributes
 		// onto it.
-		AnnulusSector copy = new AnnulusSector(BaseX, BaseY, Scale, base.Rotation.Clone(), Span.Clone(), DepthOffset);
-		base.Geometry.CopyAttributesTo(copy);
+		AnnulusSector copy = new AnnulusSector(BaseX, BaseY, Scale, base.Orientation.Copy(), SweepAngle.Copy(), DepthOffset);
+		base.Geometry.Transform2(copy);
 		return copy;
 	}
 
@@ -351,9 +351,9 @@ internal sealed class AnnulusSector : ArcZone
 		// The inner arc starts at the end angle and sweeps backwards by the span. The line and
 		// outer arc then continue from where it stops, and CloseFigure joins the outer end back to
 		// the inner start.
-		graphicsPath.AddArc((float)(base.CenterX - innerRadius), (float)(base.Anchor2 - innerRadius), 2f * (float)innerRadius, 2f * (float)innerRadius, (float)(base.Rotation.Degrees + (float)Span.Degrees / 2f), -(float)Span.Degrees);
+		graphicsPath.AddArc((float)(base.PositionX - innerRadius), (float)(base.PositionY - innerRadius), 2f * (float)innerRadius, 2f * (float)innerRadius, (float)(base.Orientation.Degrees + (float)SweepAngle.Degrees / 2f), -(float)SweepAngle.Degrees);
 		graphicsPath.AddLine((float)Angle2, (float)Opacity, (float)Stroke, (float)Tilt);
-		graphicsPath.AddArc((float)(base.CenterX - base.Scale), (float)(base.Anchor2 - base.Scale), 2f * (float)base.Scale, 2f * (float)base.Scale, (float)base.Rotation.Degrees - (float)Span.Degrees / 2f, (float)Span.Degrees);
+		graphicsPath.AddArc((float)(base.PositionX - base.Scale), (float)(base.PositionY - base.Scale), 2f * (float)base.Scale, 2f * (float)base.Scale, (float)base.Orientation.Degrees - (float)SweepAngle.Degrees / 2f, (float)SweepAngle.Degrees);
 		graphicsPath.CloseFigure();
 		return graphicsPath;
 	}
@@ -361,18 +361,18 @@ internal sealed class AnnulusSector : ArcZone
 	public override List<GraphicsPath> BuildPaths(double x, double y, global::Geometry.Angle2 angle)
 	{
 		// Collects where the line crosses the outer arc, the inner arc and both radial edges. Each
-		// arc search starts at Rotation minus half the Span.
-		List<PointF> points = AudioCoverage.Geometry.CircleLineIntersections(x, y, angle, base.CenterX, base.Anchor2, Scale, new global::Geometry.Angle2(base.Rotation.Degrees - Span.Degrees / 2.0), Span);
-		foreach (PointF item in AudioCoverage.Geometry.CircleLineIntersections(x, y, angle, base.CenterX, base.Anchor2, DepthOffset, new global::Geometry.Angle2(base.Rotation.Degrees - Span.Degrees / 2.0), Span))
+		// arc search starts at Orientation minus half the SweepAngle.
+		List<PointF> points = global::Licensing.Geometry.CircleLineIntersections(x, y, angle, base.PositionX, base.PositionY, Scale, new global::Geometry.Angle2(base.Orientation.Degrees - SweepAngle.Degrees / 2.0), SweepAngle);
+		foreach (PointF item in global::Licensing.Geometry.CircleLineIntersections(x, y, angle, base.PositionX, base.PositionY, DepthOffset, new global::Geometry.Angle2(base.Orientation.Degrees - SweepAngle.Degrees / 2.0), SweepAngle))
 		{
 			points.Add(item);
 		}
-		PointF startCrossing = AudioCoverage.Geometry.IntersectSegmentLine(x, y, angle, InnerStartX, InnerStartY, StartPointX, StartPointY);
+		PointF startCrossing = global::Licensing.Geometry.IntersectSegmentLine(x, y, angle, InnerStartX, InnerStartY, StartPointX, StartPointY);
 		if (!float.IsNaN(startCrossing.X) && !float.IsNaN(startCrossing.Y))
 		{
 			points.Add(startCrossing);
 		}
-		PointF endCrossing = AudioCoverage.Geometry.IntersectSegmentLine(x, y, angle, InnerEndX, InnerEndY, EndPointX, EndPointY);
+		PointF endCrossing = global::Licensing.Geometry.IntersectSegmentLine(x, y, angle, InnerEndX, InnerEndY, EndPointX, EndPointY);
 		// When other crossings exist, an end crossing that equals the start crossing is skipped so
 		// the same point is not counted twice.
 		if (!float.IsNaN(endCrossing.X) && !float.IsNaN(endCrossing.Y) && (points.Count == 0 || startCrossing != endCrossing))
@@ -389,8 +389,8 @@ internal sealed class AnnulusSector : ArcZone
 		{
 			points.Add(points[points.Count - 1]);
 		}
-		// Sorts the crossings with Paths.AngleCalculator.Compare before neighbours are paired.
-		points.Sort(Paths.AngleCalculator.Compare);
+		// Sorts the crossings with GeometryMath.ComparePoints before neighbours are paired.
+		points.Sort(global::Geometry.GeometryMath.ComparePoints);
 		AddVisibleSegments(x, y, angle, points, paths);
 		return paths;
 	}
@@ -409,8 +409,8 @@ internal sealed class AnnulusSector : ArcZone
 			if (ContainsPoint((points[i].X + points[i - 1].X) / 2f, (points[i].Y + points[i - 1].Y) / 2f))
 			{
 				paths.Add(new GraphicsPath());
-				PointF from = AudioCoverage.Geometry.ProjectPointOnAxis(points[i - 1].X, points[i - 1].Y, 0.0, x, y, angle);
-				PointF to = AudioCoverage.Geometry.ProjectPointOnAxis(points[i].X, points[i].Y, 0.0, x, y, angle);
+				PointF from = global::Licensing.Geometry.ProjectPointOnAxis(points[i - 1].X, points[i - 1].Y, 0.0, x, y, angle);
+				PointF to = global::Licensing.Geometry.ProjectPointOnAxis(points[i].X, points[i].Y, 0.0, x, y, angle);
 				paths[paths.Count - 1].AddLine(from.X, from.Y, to.X, to.Y);
 				previousInside = true;
 				continue;
@@ -418,7 +418,7 @@ internal sealed class AnnulusSector : ArcZone
 			if (!previousInside)
 			{
 				paths.Add(new GraphicsPath());
-				PointF single = AudioCoverage.Geometry.ProjectPointOnAxis(points[i - 1].X, points[i - 1].Y, 0.0, x, y, angle);
+				PointF single = global::Licensing.Geometry.ProjectPointOnAxis(points[i - 1].X, points[i - 1].Y, 0.0, x, y, angle);
 				paths[paths.Count - 1].AddLine(single.X, single.Y, single.X, single.Y);
 			}
 			// The last point has no later partner, so it is emitted alone when its pair lies
@@ -426,7 +426,7 @@ internal sealed class AnnulusSector : ArcZone
 			if (i == points.Count - 1)
 			{
 				paths.Add(new GraphicsPath());
-				PointF last = AudioCoverage.Geometry.ProjectPointOnAxis(points[i].X, points[i].Y, 0.0, x, y, angle);
+				PointF last = global::Licensing.Geometry.ProjectPointOnAxis(points[i].X, points[i].Y, 0.0, x, y, angle);
 				paths[paths.Count - 1].AddLine(last.X, last.Y, last.X, last.Y);
 			}
 			previousInside = false;
@@ -437,14 +437,14 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		// Writes the field directly, so neither the clamp nor the layout flag applies. If the key
 		// is absent, the current value is kept. This runs before the base read.
-		innerRadius = store.ReadDouble(prefix + ".InnerRadius", DepthOffset);
+		innerRadius = store.GetValue(prefix + ".InnerRadius", DepthOffset);
 		base.ReadProfile(store, prefix);
 	}
 
 	public override void WriteState(Persistence2.IValueStore store, string prefix)
 	{
 		base.WriteState(store, prefix);
-		store.WriteDouble(prefix + ".InnerRadius", DepthOffset);
+		store.SetValue(prefix + ".InnerRadius", DepthOffset);
 	}
 
 	protected override void InitializeDefaults()
@@ -456,62 +456,62 @@ internal sealed class AnnulusSector : ArcZone
 
 	public override double GetAreaScale(IShapeModel model)
 	{
-		return InnerStartX + model.StartDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartX + model.StartDistance * Math.Cos(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaWidth(IShapeModel model)
 	{
-		return InnerStartY + model.StartDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartY + model.StartDistance * Math.Sin(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaHeight(IShapeModel model)
 	{
-		return InnerEndX + model.StartDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndX + model.StartDistance * Math.Cos(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaRotation(IShapeModel model)
 	{
-		return InnerEndY + model.StartDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndY + model.StartDistance * Math.Sin(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaOffsetX(IShapeModel model)
 	{
-		return InnerStartX + model.EndDistance * Math.Cos(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartX + model.EndDistance * Math.Cos(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaOffsetY(IShapeModel model)
 	{
-		return InnerStartY + model.EndDistance * Math.Sin(base.Rotation.Radians - Span.Radians / 2.0);
+		return InnerStartY + model.EndDistance * Math.Sin(base.Orientation.Radians - SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaWeight(IShapeModel model)
 	{
-		return InnerEndX + model.EndDistance * Math.Cos(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndX + model.EndDistance * Math.Cos(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaDepth(IShapeModel model)
 	{
-		return InnerEndY + model.EndDistance * Math.Sin(base.Rotation.Radians + Span.Radians / 2.0);
+		return InnerEndY + model.EndDistance * Math.Sin(base.Orientation.Radians + SweepAngle.Radians / 2.0);
 	}
 
 	public override double GetAreaMargin(IShapeModel model)
 	{
-		return base.CenterX + (model.StartDistance + DepthOffset) * base.Rotation.Cos;
+		return base.PositionX + (model.StartDistance + DepthOffset) * base.Orientation.Cosine;
 	}
 
 	public override double GetAreaPadding(IShapeModel model)
 	{
-		return base.Anchor2 + (model.StartDistance + DepthOffset) * base.Rotation.Sin;
+		return base.PositionY + (model.StartDistance + DepthOffset) * base.Orientation.Sine;
 	}
 
 	public override double GetAreaStroke(IShapeModel model)
 	{
-		return base.CenterX + (model.EndDistance + DepthOffset) * base.Rotation.Cos;
+		return base.PositionX + (model.EndDistance + DepthOffset) * base.Orientation.Cosine;
 	}
 
 	public override double GetAreaTilt(IShapeModel model)
 	{
-		return base.Anchor2 + (model.EndDistance + DepthOffset) * base.Rotation.Sin;
+		return base.PositionY + (model.EndDistance + DepthOffset) * base.Orientation.Sine;
 	}
 
 	protected override void SyncDragHandle()
@@ -520,7 +520,7 @@ internal sealed class AnnulusSector : ArcZone
 		InnerRadiusHandle.X = RadialStartX;
 		InnerRadiusHandle.Y = RadialStartY;
 		InnerRadiusHandle.angleSnap = true;
-		InnerRadiusHandle.Rotation.Degrees = base.Rotation.Degrees;
+		InnerRadiusHandle.Rotation.Degrees = base.Orientation.Degrees;
 	}
 
 	protected override void HandleDragMove(object sender, double x, double y, bool mirrored, PointConstraint constraint, ProjectChangedStage stage)
@@ -533,23 +533,23 @@ internal sealed class AnnulusSector : ArcZone
 		}
 		if (double.IsNaN(DragStartX))
 		{
-			DragStartX = base.CenterX;
+			DragStartX = base.PositionX;
 		}
 		if (double.IsNaN(DragStartY))
 		{
-			DragStartY = base.Anchor2;
+			DragStartY = base.PositionY;
 		}
-		if (DragStartSpan.IsUndefined)
+		if (DragStartSweep.IsEmpty)
 		{
-			DragStartSpan = Span.Clone();
+			DragStartSweep = SweepAngle.Copy();
 		}
-		if (DragStartRotation.IsUndefined)
+		if (DragStartOrientation.IsEmpty)
 		{
-			DragStartRotation = base.Rotation.Clone();
+			DragStartOrientation = base.Orientation.Copy();
 		}
-		if (double.IsNaN(DragStartScale))
+		if (double.IsNaN(DragStartDepth))
 		{
-			DragStartScale = Scale;
+			DragStartDepth = Scale;
 		}
 		if (sender == InnerRadiusHandle)
 		{
@@ -565,9 +565,9 @@ internal sealed class AnnulusSector : ArcZone
 	{
 		if (Layer == null)
 		{
-			Layer = base.Geometry.FindLayer(this);
+			Layer = base.Geometry.Transform(this);
 		}
-		double angleDifference = Math.Atan2(y - base.Anchor2, x - base.CenterX) - Math.Atan2(BaseY - base.Anchor2, BaseX - base.CenterX);
+		double angleDifference = Math.Atan2(y - base.PositionY, x - base.PositionX) - Math.Atan2(BaseY - base.PositionY, BaseX - base.PositionX);
 		// A pointer more than 90° away from the base direction, on either side, collapses the
 		// inner radius. The setter turns the 0 into 0.5.
 		if ((angleDifference > Math.PI / 2.0 && angleDifference < Math.PI * 3.0 / 2.0) || (angleDifference < -Math.PI / 2.0 && angleDifference > -Math.PI * 3.0 / 2.0))
@@ -577,23 +577,23 @@ internal sealed class AnnulusSector : ArcZone
 		else
 		{
 			// Uses the pointer's distance from the centre, capped at Scale - 0.5.
-			DepthOffset = Math.Min(Scale - 0.5, Math.Sqrt((x - base.CenterX) * (x - base.CenterX) + (y - base.Anchor2) * (y - base.Anchor2)));
+			DepthOffset = Math.Min(Scale - 0.5, Math.Sqrt((x - base.PositionX) * (x - base.PositionX) + (y - base.PositionY) * (y - base.PositionY)));
 		}
 		// Subtracts the constraint's result for the two radial edges and the middle segment from
 		// the radius.
 		DepthOffset -= PointConstraint.EvaluateFlagged(constraint, new Persistence2.Segment[3]
 		{
-			new Persistence2.Segment(OuterStartPoint, InnerStartPoint),
-			new Persistence2.Segment(OuterMidPoint, OffsetPoint),
-			new Persistence2.Segment(OuterEndPoint, InnerEndPoint)
+			new Persistence2.Segment(StartPoint, InnerStartPoint),
+			new Persistence2.Segment(OrientationPoint, OffsetPoint),
+			new Persistence2.Segment(EndPoint, InnerEndPoint)
 		}, true, Alignment2.Left);
 		if (base.Geometry != null)
 		{
-			base.Geometry.NotifyEdited(this, stage);
+			base.Geometry.ApplyChange(this, stage);
 		}
 		// When mirrored, the outer radius shrinks by as much as the inner radius grew.
-		// DragStartScale 50, BaseInnerRadius 20 and a new radius of 25 give Scale 45.
-		Scale = ((!mirrored) ? DragStartScale : (DragStartScale - (DepthOffset - BaseInnerRadius)));
+		// DragStartDepth 50, BaseInnerRadius 20 and a new radius of 25 give Scale 45.
+		Scale = ((!mirrored) ? DragStartDepth : (DragStartDepth - (DepthOffset - BaseInnerRadius)));
 		NotifyChanged(InnerRadiusHandle.ResolveTag(), AudienceZoneChangedTypes.Size, stage);
 		RaiseFlags(AudienceZone.ZoneChangeFlags.PositionXChanged | AudienceZone.ZoneChangeFlags.PositionYChanged | AudienceZone.ZoneChangeFlags.VisibilityChanged);
 	}
@@ -607,13 +607,13 @@ internal sealed class AnnulusSector : ArcZone
 
 	private bool ContainsPoint(double x, double y)
 	{
-		double dx = x - base.CenterX;
-		double dy = y - base.Anchor2;
+		double dx = x - base.PositionX;
+		double dy = y - base.PositionY;
 		double distance = Math.Sqrt(dx * dx + dy * dy);
 		double angle = Math.Atan2(dy, dx);
 		// A negative span swaps start and end, so the range test always runs from low to high.
-		double startAngle = ((!(Span.Radians >= 0.0)) ? (base.Rotation.Radians + Span.Radians / 2.0) : (base.Rotation.Radians - Span.Radians / 2.0));
-		double endAngle = ((!(Span.Radians >= 0.0)) ? (base.Rotation.Radians - Span.Radians / 2.0) : (base.Rotation.Radians + Span.Radians / 2.0));
+		double startAngle = ((!(SweepAngle.Radians >= 0.0)) ? (base.Orientation.Radians + SweepAngle.Radians / 2.0) : (base.Orientation.Radians - SweepAngle.Radians / 2.0));
+		double endAngle = ((!(SweepAngle.Radians >= 0.0)) ? (base.Orientation.Radians - SweepAngle.Radians / 2.0) : (base.Orientation.Radians + SweepAngle.Radians / 2.0));
 		bool inRange = angle >= startAngle && angle <= endAngle;
 		// Atan2 only returns values from -π to π, but the sector bounds can lie outside that
 		// range. Testing one turn up and one turn down covers bounds that wrap.

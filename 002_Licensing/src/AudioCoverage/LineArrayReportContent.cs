@@ -41,7 +41,7 @@ namespace AudioCoverage
          this.messagesBuilder = messagesBuilder;
          this.lineArray = lineArray;
          // Built once from the session's filter info and reused by every ReportContent call.
-         filterInfoSection = resultProvider.CreateSection(lineArray.Session.FilterInfo, readyState);
+         filterInfoSection = resultProvider.CreateSection(lineArray.Session.Timeline, readyState);
       }
 
       protected override ICollection<ReportItem> ReportContent()
@@ -131,7 +131,7 @@ namespace AudioCoverage
          List<string[]> rows = new List<string[]>();
          string[] systemRow = new string[2];
          systemRow[0] = $"{Strings.ExportSystem}:";
-         systemRow[1] = lineArray.Owner.SystemName;
+         systemRow[1] = lineArray.Owner.NameText;
          rows.Add(systemRow);
 
          string[] companyRow = new string[2];
@@ -148,17 +148,17 @@ namespace AudioCoverage
          xRow[0] = $"{Strings.ExportPosition}:";
          // X and Y go through ToUserX and ToUserY before display conversion, while Z only gets
          // display conversion. Position comes from End and orientation from Start.
-         xRow[1] = $"X={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserX(lineArray.End.X)).ToString("0.00")} {Persistence2.Units.LengthUnit}";
+         xRow[1] = $"X={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(lineArray.End.X)).ToString("0.00")} {Persistence2.Units.LengthSuffix}";
          rows.Add(xRow);
 
          string[] yRow = new string[2];
          yRow[0] = "";
-         yRow[1] = $"Y={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserY(lineArray.End.Y)).ToString("0.00")} {Persistence2.Units.LengthUnit}";
+         yRow[1] = $"Y={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(lineArray.End.Y)).ToString("0.00")} {Persistence2.Units.LengthSuffix}";
          rows.Add(yRow);
 
          string[] zRow = new string[2];
          zRow[0] = "";
-         zRow[1] = $"Z={Persistence2.Units.ToDisplayLength(lineArray.End.Z).ToString("0.00")} {Persistence2.Units.LengthUnit}";
+         zRow[1] = $"Z={Persistence2.Units.ToImperialLength(lineArray.End.Z).ToString("0.00")} {Persistence2.Units.LengthSuffix}";
          rows.Add(zRow);
 
          string[] horizontalRow = new string[2];
@@ -204,7 +204,7 @@ namespace AudioCoverage
 
          string[] weightRow = new string[2];
          weightRow[0] = $"{Strings.ExportWeight}:";
-         weightRow[1] = $"{Persistence2.Units.ToDisplayWeight(lineArray.Track.Weight).ToString("0.00")} {Persistence2.Units.WeightUnit}";
+         weightRow[1] = $"{Persistence2.Units.ToImperialWeight(lineArray.Track.Weight).ToString("0.00")} {Persistence2.Units.WeightUnit}";
          rows.Add(weightRow);
 
          string[] setupRow = new string[2];
@@ -262,7 +262,7 @@ namespace AudioCoverage
             string[] aboveGroundRow = new string[2];
             aboveGroundRow[0] = $"{Strings.TextAboveGround}:";
             // The above-ground value is taken from Pitch and converted as a length.
-            aboveGroundRow[1] = $"{Persistence2.Units.ToDisplayLength(lineArray.Pitch).ToString("0.00")} {Persistence2.Units.LengthUnit}";
+            aboveGroundRow[1] = $"{Persistence2.Units.ToImperialLength(lineArray.Pitch).ToString("0.00")} {Persistence2.Units.LengthSuffix}";
             rows.Add(aboveGroundRow);
          }
 
@@ -389,7 +389,7 @@ namespace AudioCoverage
       {
          ReportTable table = new ReportTable(rows.Count, rows[0].Count);
 
-         for (int row = 0; row < table.RowCount; row++)
+         for (int row = 0; row < table.Rows; row++)
          {
             for (int column = 0; column < rows[row].Count; column++)
             {
@@ -539,14 +539,14 @@ namespace AudioCoverage
       {
          List<string[]> rows = new List<string[]>();
 
-         if (lineArray.Session.FilterMode != SoundSourceNetwork.FilterMode.ActiveFilterSet)
+         if (lineArray.Session.Mode != SoundSourceNetwork.FilterMode.ActiveFilterSet)
          {
             return rows;
          }
 
          string[] filterRow = new string[2];
          var activeFilterSetId = lineArray.Session.ActiveFilterSetId;
-         string filterSetName = lineArray.Session.FilterSets.First(filterSet => filterSet.Item1 == activeFilterSetId).Item2;
+         string filterSetName = lineArray.Session.Names.First(filterSet => filterSet.Item1 == activeFilterSetId).Item2;
 
          filterRow[0] = Strings.ExportFirFilterSet + ":";
          filterRow[1] = filterSetName;

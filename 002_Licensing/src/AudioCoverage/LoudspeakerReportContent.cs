@@ -47,7 +47,7 @@ namespace AudioCoverage
            inputConfigurationsFactory = loudspeakerInputConfigurationsFactory;
            this.inputConfigurationsHasAnyChoices = inputConfigurationsHasAnyChoices;
 
-           filterReport = new FilterInfoReport(loudspeaker.Session.FilterInfo, readyState);
+           filterReport = new FilterInfoReport(loudspeaker.Session.Timeline, readyState);
         }
         /// <summary>
         /// Reads inputConfigurations, which is only assigned in ReportContent, so this is valid
@@ -57,7 +57,7 @@ namespace AudioCoverage
         {
             get
             {
-                return inputConfigurations.Selected.Groups.Select(group => group.Name).ToArray();
+                return inputConfigurations.Selected.Nodes.Select(group => group.Name).ToArray();
             }
         }
         private IEnumerable<string> InputFilterNames
@@ -66,7 +66,7 @@ namespace AudioCoverage
             {
                 // Not materialized, so it is re-evaluated on every access. A group without a
                 // parent yields an empty string at its position.
-                return inputConfigurations.Selected.Groups.Select(group => group.Parent == null ? "" : group.Parent.Label);
+                return inputConfigurations.Selected.Nodes.Select(group => group.Parent == null ? "" : group.Parent.Label);
             }
         }
 
@@ -124,7 +124,7 @@ namespace AudioCoverage
             new List<string>
             {
                string.Format("{0}:", Strings.ExportSystem),
-                    loudspeaker.Owner.SystemName
+                    loudspeaker.Owner.NameText
             },
             new List<string>
             {
@@ -139,17 +139,17 @@ namespace AudioCoverage
             new List<string>
             {
                string.Format("{0}:", Strings.ExportPosition),
-                    $"X={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserX(loudspeaker.End.X)).ToString("0.00")} {Persistence2.Units.LengthUnit}"
+                    $"X={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(loudspeaker.End.X)).ToString("0.00")} {Persistence2.Units.LengthSuffix}"
             },
             new List<string>
             {
                "",
-                    $"Y={Persistence2.Units.ToDisplayLength(Persistence2.OffsetTracker.ToUserY(loudspeaker.End.Y)).ToString("0.00")} {Persistence2.Units.LengthUnit}"
+                    $"Y={Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(loudspeaker.End.Y)).ToString("0.00")} {Persistence2.Units.LengthSuffix}"
             },
             new List<string>
             {
                "",
-                    $"Z={Persistence2.Units.ToDisplayLength(loudspeaker.End.Z).ToString("0.00")} {Persistence2.Units.LengthUnit}"
+                    $"Z={Persistence2.Units.ToImperialLength(loudspeaker.End.Z).ToString("0.00")} {Persistence2.Units.LengthSuffix}"
             },
             new List<string>
             {
@@ -168,7 +168,7 @@ namespace AudioCoverage
             }
          };
 
-            foreach (var filterSet in loudspeaker.Session.FilterSets)
+            foreach (var filterSet in loudspeaker.Session.Names)
             {
                 // Adds a row only for the active set, and not when its name equals the Bypass
                 // text.
@@ -270,7 +270,7 @@ namespace AudioCoverage
         {
             ReportTable table = new ReportTable(rows.Count, rows[0].Count);
 
-            for (int row = 0; row < table.RowCount; row++)
+            for (int row = 0; row < table.Rows; row++)
             {
                 for (int column = 0; column < rows[row].Count; column++)
                 {
@@ -293,7 +293,7 @@ namespace AudioCoverage
         /// </summary>
         private string GetFilterName(int index)
         {
-            return inputConfigurations.Selected.Groups.ElementAt(index).Children.Count() <= 0 ? Strings.LabelNoFilterAvailable : InputFilterNames.ElementAt(index);
+            return inputConfigurations.Selected.Nodes.ElementAt(index).Children.Count() <= 0 ? Strings.LabelNoFilterAvailable : InputFilterNames.ElementAt(index);
         }
     }
 }

@@ -26,31 +26,31 @@ namespace Licensing
                 return nodes;
             }
 
-            EdgeList edges = mesh.otcl;
-            for (int i = 0; i < edges.oemd; i++)
+            eaba.EdgeList edges = mesh.Edges;
+            for (int i = 0; i < edges.Count; i++)
             {
-                ItemLayer first = mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[0]) - 1];
-                ItemLayer second = mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[1]) - 1];
+                ItemLayer first = mesh.Points[System.Math.Abs (edges[i].Points[0]) - 1];
+                ItemLayer second = mesh.Points[System.Math.Abs (edges[i].Points[1]) - 1];
                 // The first loop emits every edge as a start/end pair with x = -y and z kept. The
                 // second coordinate is mirrored by the sign of each end's id, so a negative id
                 // flips it.
-                nodes.Add (new Vector32 (-first.pjpr.rsgs[1], (edges.oemd[System.Math.Abs (i)].rdcl[0] > 0 ? 1 : -1) * first.pjpr.rsgs[0], first.pjpr.rsgs[2]));
-                nodes.Add (new Vector32 (-second.pjpr.rsgs[1], (edges.oemd[System.Math.Abs (i)].rdcl[1] > 0 ? 1 : -1) * second.pjpr.rsgs[0], second.pjpr.rsgs[2]));
+                nodes.Add (new Vector32 (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? 1 : -1) * first.Position[0], first.Position[2]));
+                nodes.Add (new Vector32 (-second.Position[1], (edges[System.Math.Abs (i)].Points[1] > 0 ? 1 : -1) * second.Position[0], second.Position[2]));
             }
 
             // Flagged edges are emitted a second time with the opposite sign on the second
             // coordinate, which gives the mirrored copy. The nodes list stays in pairs, which the
             // Build*Paths methods rely on.
-            for (int i = 0; i < edges.oemd; i++)
+            for (int i = 0; i < edges.Count; i++)
             {
-                if (edges.oemd[i].rdcl)
+                if (edges[i].IsMirrored)
                 {
-                    ItemLayer first = mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[0]) - 1];
-                    ItemLayer second = mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[1]) - 1];
-                    nodes.Add (new Vector32 (-first.pjpr.rsgs[1], (edges.oemd[System.Math.Abs (i)].rdcl[0] > 0 ? -1 : 1) * first.pjpr.rsgs[0], first.pjpr.rsgs[2]));
+                    ItemLayer first = mesh.Points[System.Math.Abs (edges[i].Points[0]) - 1];
+                    ItemLayer second = mesh.Points[System.Math.Abs (edges[i].Points[1]) - 1];
+                    nodes.Add (new Vector32 (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * first.Position[0], first.Position[2]));
                     // Both ends take their mirror sign from end 0 here, unlike the first loop,
                     // which uses each end's own sign.
-                    nodes.Add (new Vector32 (-second.pjpr.rsgs[1], (edges.oemd[System.Math.Abs (i)].rdcl[0] > 0 ? -1 : 1) * second.pjpr.rsgs[0], second.pjpr.rsgs[2]));
+                    nodes.Add (new Vector32 (-second.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * second.Position[0], second.Position[2]));
                 }
             }
 
@@ -71,7 +71,7 @@ namespace Licensing
             }
 
             List<Cycle> cycles = null;
-            for (int i = 0; i < mesh.otcl.oemd; i++)
+            for (int i = 0; i < mesh.Cycles.Count; i++)
             {
                 // The list is created lazily, so it stays null when the mesh has no stored cycles.
                 // In that case the cycles are built from the edges with a 0.003 tolerance, which
@@ -81,7 +81,7 @@ namespace Licensing
                     cycles = new List<Cycle> ();
                 }
 
-                cycles.Add (mesh.otcl.oemd[i]);
+                cycles.Add (mesh.Cycles[i]);
             }
 
             if (cycles == null)
@@ -89,14 +89,14 @@ namespace Licensing
                 cycles = BuildCycles (mesh, 0.003);
             }
 
-            EdgeList remainingEdges = new EdgeList ();
-            for (int i = 0; i < mesh.otcl.oemd; i++)
+            eaba.EdgeList remainingEdges = new eaba.EdgeList ();
+            for (int i = 0; i < mesh.Edges.Count; i++)
             {
-                Edge edge = mesh.otcl.oemd[i];
+                Edge edge = mesh.Edges[i];
                 // Working copies of the edges are made with unsigned point ids and the edge index
                 // as the id, so the original edges are left as they are. These copies are matched
                 // against the cycle point ids.
-                remainingEdges.vonb (new Edge (i.ToString (), System.Math.Abs (edge.rdcl[0]), System.Math.Abs (edge.rdcl[1])));
+                remainingEdges.Add (new Edge (i.ToString (), System.Math.Abs (edge.Points[0]), System.Math.Abs (edge.Points[1])));
             }
 
             foreach (Cycle cycle in cycles)
@@ -109,7 +109,7 @@ namespace Licensing
                 // Length - 1 segments join consecutive cycle points. The segment from the last
                 // point back to the first comes from CloseFigure, and its edge is collected
                 // separately.
-                for (int k = 0; k < cycle.bkds.Length - 1; k++)
+                for (int k = 0; k < cycle.Points.Length - 1; k++)
                 {
                     AddSegment (mesh, cycle, k, path, ref isBent);
                     CollectSegmentEdges (remainingEdges, cycle, k, usedEdges);
@@ -137,10 +137,10 @@ namespace Licensing
         /// <param name="isBent">Set when the path turns by more than a straight line</param>
         private static void AddSegment (Mesh mesh, Cycle cycle, int index, GraphicsPath path, ref bool isBent)
         {
-            float x1 = (float)-mesh.otcl.oemd[System.Math.Abs (cycle.bkds[index]) - 1].pjpr.rsgs[1];
-            float y1 = (float)mesh.otcl.oemd[System.Math.Abs (cycle.bkds[index]) - 1].pjpr.rsgs[2];
-            float x2 = (float)-mesh.otcl.oemd[System.Math.Abs (cycle.bkds[index + 1]) - 1].pjpr.rsgs[1];
-            float y2 = (float)mesh.otcl.oemd[System.Math.Abs (cycle.bkds[index + 1]) - 1].pjpr.rsgs[2];
+            float x1 = (float)-mesh.Points[System.Math.Abs (cycle.Points[index]) - 1].Position[1];
+            float y1 = (float)mesh.Points[System.Math.Abs (cycle.Points[index]) - 1].Position[2];
+            float x2 = (float)-mesh.Points[System.Math.Abs (cycle.Points[index + 1]) - 1].Position[1];
+            float y2 = (float)mesh.Points[System.Math.Abs (cycle.Points[index + 1]) - 1].Position[2];
 
             /*Draw segment*/
             path.AddLine (x1, y1, x2, y2);
@@ -153,7 +153,7 @@ namespace Licensing
                 return;
             }
 
-            double angle = AngleCalculator.gjfd (
+            double angle = global::Geometry.GeometryMath.TriangleAngleDegrees (
                 path.PathPoints[count - 3].X, path.PathPoints[count - 3].Y, 0d,
                 path.PathPoints[count - 2].X, path.PathPoints[count - 2].Y, 0d,
                 path.PathPoints[count - 1].X, path.PathPoints[count - 1].Y, 0d);
@@ -173,14 +173,14 @@ namespace Licensing
         /// <param name="cycle">Cycle</param>
         /// <param name="index">Index of the point 1 of the point pair that draw the segment</param>
         /// <param name="usedEdges">Indices of the matching edges</param>
-        private static void CollectSegmentEdges (EdgeList edges, Cycle cycle, int index, List<int> usedEdges)
+        private static void CollectSegmentEdges (eaba.EdgeList edges, Cycle cycle, int index, List<int> usedEdges)
         {
-            for (int i = 0; i < edges.oemd; i++)
+            for (int i = 0; i < edges.Count; i++)
             {
                 // The match is on exact signed ids in either direction, so an edge stored with an
                 // opposite-sign id will not match.
-                if ((cycle.bkds[index] == edges.oemd[i].rdcl[0] && cycle.bkds[index + 1] == edges.oemd[i].rdcl[1]) ||
-                    (cycle.bkds[index] == edges.oemd[i].rdcl[1] && cycle.bkds[index + 1] == edges.oemd[i].rdcl[0]))
+                if ((cycle.Points[index] == edges[i].Points[0] && cycle.Points[index + 1] == edges[i].Points[1]) ||
+                    (cycle.Points[index] == edges[i].Points[1] && cycle.Points[index + 1] == edges[i].Points[0]))
                 {
                     if (!usedEdges.Contains (i))
                     {
@@ -196,12 +196,12 @@ namespace Licensing
         /// <param name="edges">Edges</param>
         /// <param name="cycle">Cycle</param>
         /// <param name="usedEdges">Indices of the matching edges</param>
-        private static void CollectClosingEdges (EdgeList edges, Cycle cycle, List<int> usedEdges)
+        private static void CollectClosingEdges (eaba.EdgeList edges, Cycle cycle, List<int> usedEdges)
         {
-            for (int i = 0; i < edges.oemd; i++)
+            for (int i = 0; i < edges.Count; i++)
             {
-                if ((cycle.bkds[0] == edges.oemd[i].rdcl[0] && cycle.bkds[cycle.bkds.Length - 1] == edges.oemd[i].rdcl[1]) ||
-                    (cycle.bkds[0] == edges.oemd[i].rdcl[1] && cycle.bkds[cycle.bkds.Length - 1] == edges.oemd[i].rdcl[0]))
+                if ((cycle.Points[0] == edges[i].Points[0] && cycle.Points[cycle.Points.Length - 1] == edges[i].Points[1]) ||
+                    (cycle.Points[0] == edges[i].Points[1] && cycle.Points[cycle.Points.Length - 1] == edges[i].Points[0]))
                 {
                     if (!usedEdges.Contains (i))
                     {
@@ -220,7 +220,7 @@ namespace Licensing
         /// <param name="tolerance">Maximum allowed distance for two graphics paths to match each other</param>
         /// <param name="usedEdges">Indices of the edges that are removed once the path is added</param>
         /// <param name="remainingEdges">Edges from which the used edges are removed</param>
-        private static void AddClosedPath (GraphicsPath path, bool isBent, List<GraphicsPath> paths, double tolerance, List<int> usedEdges, EdgeList remainingEdges)
+        private static void AddClosedPath (GraphicsPath path, bool isBent, List<GraphicsPath> paths, double tolerance, List<int> usedEdges, eaba.EdgeList remainingEdges)
         {
             path.CloseFigure ();
 
@@ -246,7 +246,7 @@ namespace Licensing
             usedEdges.Reverse ();
             foreach (int edgeIndex in usedEdges)
             {
-                remainingEdges.vonb (edgeIndex);
+                remainingEdges.RemoveAt (edgeIndex);
             }
         }
 
@@ -257,14 +257,14 @@ namespace Licensing
         /// <param name="edges">Edges that are not part of a closed path</param>
         /// <param name="tolerance">Maximum allowed distance for two graphics paths to match each other</param>
         /// <param name="paths">List to which the remaining graphic paths are added</param>
-        private static void AddRemainingEdges (Mesh mesh, EdgeList edges, double tolerance, List<GraphicsPath> paths)
+        private static void AddRemainingEdges (Mesh mesh, eaba.EdgeList edges, double tolerance, List<GraphicsPath> paths)
         {
-            for (int i = 0; i < edges.oemd; i++)
+            for (int i = 0; i < edges.Count; i++)
             {
-                float x1 = (float)-mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[0]) - 1].pjpr.rsgs[1];
-                float y1 = (float)mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[0]) - 1].pjpr.rsgs[2];
-                float x2 = (float)-mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[1]) - 1].pjpr.rsgs[1];
-                float y2 = (float)mesh.otcl.oemd[System.Math.Abs (edges.oemd[i].rdcl[1]) - 1].pjpr.rsgs[2];
+                float x1 = (float)-mesh.Points[System.Math.Abs (edges[i].Points[0]) - 1].Position[1];
+                float y1 = (float)mesh.Points[System.Math.Abs (edges[i].Points[0]) - 1].Position[2];
+                float x2 = (float)-mesh.Points[System.Math.Abs (edges[i].Points[1]) - 1].Position[1];
+                float y2 = (float)mesh.Points[System.Math.Abs (edges[i].Points[1]) - 1].Position[2];
 
                 /*If point 1 and point 2 of the current edge do not match, draw a line to connect these points*/
                 if (System.Math.Abs (x1 - x2) > tolerance || System.Math.Abs (y1 - y2) > tolerance)
@@ -294,25 +294,25 @@ namespace Licensing
             List<GraphicsPath> paths = new List<GraphicsPath> ();
             GraphicsPath combined = new GraphicsPath ();
 
-            DirectionConstraint xRotation = new DirectionConstraint (new Point3D (1, 0, 0), xAngle);
+            Paths.Rotation xRotation = new Paths.Rotation (new Paths.Vector3 (1, 0, 0), xAngle);
             // The y axis points along -Y, so a positive yAngle turns the opposite way to a
             // right-handed +Y rotation.
-            DirectionConstraint yRotation = new DirectionConstraint (new Point3D (0, -1, 0), yAngle);
-            DirectionConstraint zRotation = new DirectionConstraint (new Point3D (0, 0, 1), zAngle);
+            Paths.Rotation yRotation = new Paths.Rotation (new Paths.Vector3 (0, -1, 0), yAngle);
+            Paths.Rotation zRotation = new Paths.Rotation (new Paths.Vector3 (0, 0, 1), zAngle);
 
             // The x rotation is combined with y first and then with z. Because the order matters,
             // changing it changes the view.
-            IOperation rotation = DirectionConstraint.utoj ((IForceConstraint)DirectionConstraint.utoj (xRotation, yRotation), zRotation);
+            Paths.Rotation rotation = Paths.Rotation.Multiply (Paths.Rotation.Multiply (xRotation, yRotation), zRotation);
 
             // The points are read as consecutive start/end pairs. With an odd count, the last
             // point is ignored.
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Point3D start = new Point3D (points[i].X, points[i].Y, points[i].Z);
-                Point3D end = new Point3D (points[i + 1].X, points[i + 1].Y, points[i + 1].Z);
+                Paths.Vector3 start = new Paths.Vector3 (points[i].X, points[i].Y, points[i].Z);
+                Paths.Vector3 end = new Paths.Vector3 (points[i + 1].X, points[i + 1].Y, points[i + 1].Z);
 
-                Point3D rotatedStart = ((ITransformer)rotation).utok (start);
-                Point3D rotatedEnd = ((ITransformer)rotation).utok (end);
+                Paths.Vector3 rotatedStart = rotation.Offset (start);
+                Paths.Vector3 rotatedEnd = rotation.Offset (end);
 
                 PointF startPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedStart.X, origin.Y + rotatedStart.Y, origin.Z + rotatedStart.Z, projectionRight, projectionLeft, projectionAngle);
                 PointF endPoint = Geometry.ProjectPointOnAxis (origin.X + rotatedEnd.X, origin.Y + rotatedEnd.Y, origin.Z + rotatedEnd.Z, projectionRight, projectionLeft, projectionAngle);
@@ -354,8 +354,8 @@ namespace Licensing
 
                 // The origin is applied in the same swapped form as the outline: its second
                 // component is subtracted from x, and its first is added to y.
-                double[] movedStart = Geometry.TransformOffsetValues (start.X - origin.rsgs[1], start.Y + origin.rsgs[0], start.Z + origin.rsgs[2], Angle2.dvvj, viewAngle);
-                double[] movedEnd = Geometry.TransformOffsetValues (end.X - origin.rsgs[1], end.Y + origin.rsgs[0], end.Z + origin.rsgs[2], Angle2.dvvj, viewAngle);
+                double[] movedStart = Geometry.TransformOffsetValues (start.X - origin[1], start.Y + origin[0], start.Z + origin[2], Angle2.dvvj, viewAngle);
+                double[] movedEnd = Geometry.TransformOffsetValues (end.X - origin[1], end.Y + origin[0], end.Z + origin[2], Angle2.dvvj, viewAngle);
 
                 // Only x and y are rotated by the split angle. z is taken from the moved point
                 // without rotation.
@@ -425,8 +425,8 @@ namespace Licensing
             Matrix transform = new Matrix ();
             // The translation runs before the rotation, matching the x = -y, y = z projection used
             // by the outline paths.
-            transform.Translate (-(float)environment.rsgs[1], (float)environment.rsgs[2]);
-            transform.Rotate ((float)tilt.dvvk);
+            transform.Translate (-(float)environment[1], (float)environment[2]);
+            transform.Rotate ((float)tilt.Degrees);
 
             // The outline is built once per mesh instance and reused. If the mesh changes later,
             // the cached outline no longer matches it.
@@ -454,7 +454,7 @@ namespace Licensing
         private static List<Cycle> BuildCycles (Mesh mesh, double tolerance)
         {
             /*Merge close points first*/
-            int[] pointMap = new int[mesh.otcl.oemd];
+            int[] pointMap = new int[mesh.Points.Count];
             for (int i = 0; i < pointMap.Length; i++)
             {
                 pointMap[i] = i;
@@ -471,12 +471,12 @@ namespace Licensing
             {
                 // This changes the mesh itself. The mesh passed to BuildCycles keeps the merged
                 // point ids and loses its degenerate edges after the call.
-                mesh.otcl.vonb (edgeIndex);   /*Removes the segments that are started and ended by the same point*/
+                mesh.Edges.RemoveAt (edgeIndex);   /*Removes the segments that are started and ended by the same point*/
             }
 
             /*Group edges*/
             List<FaceLoopBuilder> builders = new List<FaceLoopBuilder> ();
-            for (int i = 0; i < mesh.otcl.oemd; i++)
+            for (int i = 0; i < mesh.Points.Count; i++)
             {
                 GroupEdgesAtPoint (mesh, tolerance, i, builders);
             }
@@ -502,27 +502,27 @@ namespace Licensing
         {
             // A point whose flag is set is handled under both its positive and its negated id, so
             // mirrored edges around it are grouped as well.
-            int[] pointIds = mesh.otcl.oemd[pointIndex].pjpr ? new int[] { pointIndex + 1, -pointIndex - 1 } : new int[] { pointIndex + 1 };
+            int[] pointIds = mesh.Points[pointIndex].IsMirrored ? new int[] { pointIndex + 1, -pointIndex - 1 } : new int[] { pointIndex + 1 };
 
             foreach (int pointId in pointIds)
             {
                 /*Find all edges containing the point*/
                 List<Edge> edges = new List<Edge> ();
-                for (int i = 0; i < mesh.otcl.oemd; i++)
+                for (int i = 0; i < mesh.Edges.Count; i++)
                 {
-                    if (mesh.otcl.oemd[i].rdcl[0] == pointId || mesh.otcl.oemd[i].rdcl[1] == pointId)
+                    if (mesh.Edges[i].Points[0] == pointId || mesh.Edges[i].Points[1] == pointId)
                     {
-                        edges.Add (new Edge (mesh.otcl.oemd[i].rdcl, mesh.otcl.oemd[i].rdcl[0], mesh.otcl.oemd[i].rdcl[1]));
+                        edges.Add (new Edge (mesh.Edges[i].Name, mesh.Edges[i].Points[0], mesh.Edges[i].Points[1]));
                     } else
                     {
-                        if (mesh.otcl.oemd[i].rdcl)
+                        if (mesh.Edges[i].IsMirrored)
                         {
-                            if (mesh.otcl.oemd[i].rdcl[0] == -pointId || mesh.otcl.oemd[i].rdcl[1] == -pointId)
+                            if (mesh.Edges[i].Points[0] == -pointId || mesh.Edges[i].Points[1] == -pointId)
                             {
                                 // The mirrored copy takes a "-" prefix on its id and has both ends
                                 // negated. This keeps it apart from the original edge when the
                                 // builders compare edges.
-                                edges.Add (new Edge ("-" + mesh.otcl.oemd[i].rdcl, -mesh.otcl.oemd[i].rdcl[0], -mesh.otcl.oemd[i].rdcl[1]));
+                                edges.Add (new Edge ("-" + mesh.Edges[i].Name, -mesh.Edges[i].Points[0], -mesh.Edges[i].Points[1]));
                             }
                         }
                     }
@@ -581,14 +581,14 @@ namespace Licensing
         {
             List<int> degenerateEdges = new List<int> ();
 
-            for (int i = 0; i < mesh.otcl.oemd; i++)
+            for (int i = 0; i < mesh.Edges.Count; i++)
             {
                 // Point ids are 1-based and signed: the sign is kept and only the magnitude is
                 // remapped, so -5 with pointMap[4] = 2 becomes -3. An edge whose two ends land on
                 // the same merged id is reported as degenerate.
-                mesh.otcl.oemd[i].rdcl[0] = System.Math.Sign (mesh.otcl.oemd[i].rdcl[0]) * (pointMap[System.Math.Abs (mesh.otcl.oemd[i].rdcl[0]) - 1] + 1);
-                mesh.otcl.oemd[i].rdcl[1] = System.Math.Sign (mesh.otcl.oemd[i].rdcl[1]) * (pointMap[System.Math.Abs (mesh.otcl.oemd[i].rdcl[1]) - 1] + 1);
-                if (mesh.otcl.oemd[i].rdcl[0] == mesh.otcl.oemd[i].rdcl[1])
+                mesh.Edges[i].Points[0] = System.Math.Sign (mesh.Edges[i].Points[0]) * (pointMap[System.Math.Abs (mesh.Edges[i].Points[0]) - 1] + 1);
+                mesh.Edges[i].Points[1] = System.Math.Sign (mesh.Edges[i].Points[1]) * (pointMap[System.Math.Abs (mesh.Edges[i].Points[1]) - 1] + 1);
+                if (mesh.Edges[i].Points[0] == mesh.Edges[i].Points[1])
                 {
                     degenerateEdges.Add (i);
                 }
@@ -605,16 +605,16 @@ namespace Licensing
         /// <param name="pointMap">Merged index of each point</param>
         private static void MergeClosePoints (Mesh mesh, double tolerance, int[] pointMap)
         {
-            for (int i = 0; i < mesh.otcl.oemd; i++)
+            for (int i = 0; i < mesh.Points.Count; i++)
             {
-                for (int j = i + 1; j < mesh.otcl.oemd; j++)
+                for (int j = i + 1; j < mesh.Points.Count; j++)
                 {
                     // Each later point is compared with the representative of point i, not with
                     // point i itself. A point can therefore be remapped more than once, and the
                     // last close representative wins. For example, with points 0, 1 and 2 all
                     // within tolerance, pointMap ends as {0, 0, 0}.
-                    if (Geometry.Distance (new Vector32 (mesh.otcl.oemd[pointMap[i]].pjpr.rsgs[0], mesh.otcl.oemd[pointMap[i]].pjpr.rsgs[1], mesh.otcl.oemd[pointMap[i]].pjpr.rsgs[2]),
-                        new Vector32 (mesh.otcl.oemd[j].pjpr.rsgs[0], mesh.otcl.oemd[j].pjpr.rsgs[1], mesh.otcl.oemd[j].pjpr.rsgs[2])) < tolerance)
+                    if (Geometry.Distance (new Vector32 (mesh.Points[pointMap[i]].Position[0], mesh.Points[pointMap[i]].Position[1], mesh.Points[pointMap[i]].Position[2]),
+                        new Vector32 (mesh.Points[j].Position[0], mesh.Points[j].Position[1], mesh.Points[j].Position[2])) < tolerance)
                     {
                         pointMap[j] = pointMap[i];
                     }

@@ -34,9 +34,9 @@ namespace AudioCoverage
                     number.ToString(),
                     source.Label,
                     GetTypeName(source),
-                    source.Owner.SystemName,
-                    FormatLength(Persistence2.OffsetTracker.ToUserX(source.End.X)),
-                    FormatLength(Persistence2.OffsetTracker.ToUserY(source.End.Y)),
+                    source.Owner.NameText,
+                    FormatLength(Persistence2.OffsetTracker.SubtractOffsetX(source.End.X)),
+                    FormatLength(Persistence2.OffsetTracker.SubtractOffsetY(source.End.Y)),
                     FormatLength(source.End.Z),
                     FormatAngle(source.Start.Horizontal),
                     FormatAngle(source.Start.Vertical),
@@ -89,7 +89,7 @@ namespace AudioCoverage
         {
             // No unit on the value; the unit is shown once in the header, such as "X [m]" when the
             // unit is "m".
-            return string.Format("{0}", Persistence2.Units.ToDisplayLength(length).ToString("0.00"));
+            return string.Format("{0}", Persistence2.Units.ToImperialLength(length).ToString("0.00"));
         }
 
         private static List<string> CreateHeader()
@@ -100,9 +100,9 @@ namespace AudioCoverage
                 Strings.ExportLabel,
                 Strings.ExportType,
                 Strings.ExportSystem,
-                FormatHeader("X", Persistence2.Units.LengthUnit),
-                FormatHeader("Y", Persistence2.Units.LengthUnit),
-                FormatHeader("Z", Persistence2.Units.LengthUnit),
+                FormatHeader("X", Persistence2.Units.LengthSuffix),
+                FormatHeader("Y", Persistence2.Units.LengthSuffix),
+                FormatHeader("Z", Persistence2.Units.LengthSuffix),
                 FormatHeader(Strings.ExportHor, "°"),
                 FormatHeader(Strings.ExportVer, "°"),
                 FormatHeader(Strings.ExportRot, "°")
@@ -121,7 +121,7 @@ namespace AudioCoverage
             // labels are literals rather than taken from Strings.
             string typeName;
 
-            if (source.Owner.DefinitionType == SystemDefinitionType.Linearray)
+            if (source.Owner.SystemType == SystemDefinitionType.Linearray)
             {
                 typeName = Strings.ExportLineArray;
             }
@@ -129,7 +129,7 @@ namespace AudioCoverage
             {
                 typeName = "Loudspeaker";
             }
-            else if (source is ExternalSourceAdapter && source.Owner.DefinitionType == SystemDefinitionType.Loudspeaker)
+            else if (source is ExternalSourceAdapter && source.Owner.SystemType == SystemDefinitionType.Loudspeaker)
             {
                 typeName = Strings.ExportColumn;
             }
