@@ -104,17 +104,17 @@ namespace Licensing
 				CreateLibraryInfo("System.IO.Abstractions", "0.0.0.1", "https://opensource.org/licenses/MS-PL", "Microsoft Public License (Ms-PL)"),
 			}.OrderBy(library => library.Name).ToArray();
 
-			var x	= ApplicationInfo.GetProjectSettings();
+			var x	= ActiveRendererProvider.GetRenderer();
 			this.InitializeComponent();
 			Text	= string.Format("{0} {1}", Strings.TextAbout, x.ProductName);
-			_labelVersion.Text	= MainForm.VersionText;
+			_labelVersion.Text	= MainForm.ProductTitleLong;
 			_companyLinkLabel.Text	= x.LicenseText;
 			// The link text doubles as the target passed to the shell when it is clicked.
 			_companyLinkLabel.Tag	= x.LicenseText;
 			_companyLinkLabel.LinkClicked	+= HandleLinkClicked;
 			_copyrightLabel.Text	= string.Format(x.SupportText, "2025");
 			_focusLogoBox.Image	= ThemeManager.CurrentTheme.GetImage("TopSplash1").Image;
-			_usesOpenSourceSoftwareLabel.Text	= string.Format("{0} {1}", ApplicationInfo.GetProjectSettings().ProductName, Strings.TextUseOpenSource);
+			_usesOpenSourceSoftwareLabel.Text	= string.Format("{0} {1}", ActiveRendererProvider.GetRenderer().ProductName, Strings.TextUseOpenSource);
 			_buttonOK.Text	= Strings.CommonLabelOk;
 			Font		= x.DefaultFont;
 			_tableOpenSourceSoftware.SuspendLayout();

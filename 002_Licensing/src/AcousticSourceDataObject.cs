@@ -17,7 +17,7 @@ namespace Licensing
 
     public ISourceGroup Result { get; private set; }
 
-    public AcousticSourceDataObject(ISourceGroup acousticSource) : base(DataObjectType.InputData)
+    public AcousticSourceDataObject(ISourceGroup acousticSource) : base(DataObjectType.StandardObject)
     {
       if (acousticSource == null) throw new ArgumentNullException("acousticSource");
 

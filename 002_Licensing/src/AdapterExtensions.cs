@@ -20,11 +20,11 @@ namespace Licensing
 			// action must undo exactly what the add action did.
 			return new ItemChangeTracker<IGroupNode2>(composition, (item, handler) =>
 				{
-					item.Body.yhww += handler;
+					item.Body.Changed += handler;
 					item.Started += handler;
 				}, (item, handler) =>
 				{
-					item.Body.yhww -= handler;
+					item.Body.Changed -= handler;
 					item.Started -= handler;
 				});
 		}
@@ -33,8 +33,8 @@ namespace Licensing
 		{
 			return new ItemChangeTracker<IExecutableNode>(
 				composition,
-				(item, handler) => { item.Body.yhww += handler; },
-				(item, handler) => { item.Body.yhww -= handler; });
+				(item, handler) => { item.Body.Changed += handler; },
+				(item, handler) => { item.Body.Changed -= handler; });
 		}
 
 		public static ItemChangeTracker<IPresetSource> ToAdapter(this IObservableSeries<IPresetSource> composition)
@@ -54,8 +54,8 @@ namespace Licensing
 		{
 			return new ItemChangeTracker<IPanelModel>(
 				composition,
-				(item, handler) => { item.Layout.yhww += handler; },
-				(item, handler) => { item.Layout.yhww -= handler; });
+				(item, handler) => { item.Layout.Changed += handler; },
+				(item, handler) => { item.Layout.Changed -= handler; });
 		}
 
 		/// <summary>

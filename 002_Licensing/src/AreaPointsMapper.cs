@@ -11,7 +11,7 @@ namespace Licensing
 	/// Recomputes the projected grid of mapping points whenever the projection or the resolution
 	/// settings change.
 	/// </summary>
-	internal class AreaPointsMapper : Agents.Agent
+	internal class AreaPointsMapper : Agents.Agent, IMappingSink
 	{
 		public AreaPointsMapper(IStreamMapper projection, INamedSource mappingResolutionSettings, IDataModel mappingPoints) : base((Agents.IWorkItem)mappingPoints)
 		{
@@ -25,7 +25,7 @@ namespace Licensing
 			this.AddSource((Agents.IWorkItem)mappingResolutionSettings);
 			// Updates are delayed by 100, so bursts of source changes can fold into a single
 			// recompute.
-			this.SetUpdateDelay(100);
+			this.SetPollInterval(100);
 			// A static switch shared by all instances; when set, the first compute waits for a
 			// source change.
 			bool updateNow = !AreaPointsMapper.SkipInitialUpdate;
@@ -49,9 +49,9 @@ namespace Licensing
 
 		protected override void UpdateSink(IList<Agents.IWorkItem> sources)
 		{
-			// The model is cleared under BeginUpdate and only notified at the end, once Lines
+			// The model is cleared under CanStart and only notified (Pause) at the end, once Lines
 			// holds the new set.
-			this.mappingPoints.BeginUpdate();
+			this.mappingPoints.CanStart();
 			this.mappingPoints.Clear();
 			// Materialized because the levels are enumerated once per cell and again in
 			// CreateGrid.
@@ -73,7 +73,7 @@ namespace Licensing
 			}
 			List<Sample> lines = this.CreateSamples(positions, cellFlags);
 			this.mappingPoints.Lines = lines;
-			this.mappingPoints.NotifyChanged();
+			this.mappingPoints.Pause();
 		}
 
 		private IEnumerable<ViewFlags2> GetLevels()
@@ -157,7 +157,7 @@ namespace Licensing
 				bool withinLimit = !(results[i].Distance > limit);
 				if (withinLimit)
 				{
-					samples.Add(new Sample(new Vector32(results[i].Position.X, results[i].Position.Y, results[i].Position.Z), cellFlags[i], null));
+					samples.Add(new Sample(new Vector32(results[i].Location.X, results[i].Location.Y, results[i].Location.Z), cellFlags[i], null));
 				}
 			}
 			return samples;

@@ -39,5 +39,13 @@ namespace Licensing
         {
             this.ApplyToModule(registration, (ISoundSourceItem)document);
         }
+
+        /// <summary>
+        /// Hands the plugin the audience areas.
+        /// </summary>
+        private void ApplyToModule(PluginRegistration registration, ISoundSourceItem soundSource)
+        {
+            registration.PluginInstance.InjectModel(this.audienceAreasProvider.CreateAudienceAreas());
+        }
     }
 }

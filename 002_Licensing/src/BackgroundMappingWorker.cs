@@ -46,9 +46,9 @@ namespace Licensing
         /// </summary>
         public void Enqueue(LayoutParams request)
         {
-            if (request.Anchor == null)
+            if (request.Samples == null)
             {
-                request = new LayoutParams(new List<Sample>(), request.Anchor, request.Anchor, request.Anchor);
+                request = new LayoutParams(new List<Sample>(), request.Flags, request.Anchor, request.Shapes);
             }
             if (worker.IsBusy)
             {
@@ -86,7 +86,7 @@ namespace Licensing
                 return null;
             }
             MappingLevelsData levels = new MappingLevelsData(request);
-            levels.Mode = request.Anchor;
+            levels.Mode = request.Flags;
             try
             {
                 ComputeStatistics(levels, request, backgroundWorker);
@@ -115,9 +115,9 @@ namespace Licensing
             double sumSquares = 0.0;
             double zoneSum = 0.0;
             double zoneSumSquares = 0.0;
-            foreach (Sample sample in request.Anchor)
+            foreach (Sample sample in request.Samples)
             {
-                if (((int)sample.Coefficients & (int)request.Anchor) > 0 && AccumulateSample(request, backgroundWorker, sample, ref sum, ref sumSquares, ref count, ref min, ref max, ref zoneSum, ref zoneSumSquares, ref zoneCount, ref zoneMin, ref zoneMax))
+                if (((int)sample.Resolution & (int)request.Flags) > 0 && AccumulateSample(request, backgroundWorker, sample, ref sum, ref sumSquares, ref count, ref min, ref max, ref zoneSum, ref zoneSumSquares, ref zoneCount, ref zoneMin, ref zoneMax))
                 {
                     return;
                 }
@@ -130,7 +130,7 @@ namespace Licensing
                 zoneCount = 0;
             }
             FinishPreviousRange(levels, zoneCount, zoneSum, min, max);
-            foreach (Sample sample in request.Anchor)
+            foreach (Sample sample in request.Samples)
             {
                 if (CountSample(levels, request, backgroundWorker, sample, zoneCount))
                 {
@@ -147,7 +147,7 @@ namespace Licensing
             AddToSums(sample, request, level, ref sum, ref sumSquares, ref count, ref min, ref max, ref zoneSum, ref zoneSumSquares, ref zoneCount, ref zoneMin, ref zoneMax);
             // The computed level replaces the sample's value here; the histogram pass reads it
             // back.
-            sample.Coefficients = level;
+            sample.Level = level;
             return backgroundWorker != null && backgroundWorker.CancellationPending;
         }
 
@@ -159,10 +159,10 @@ namespace Licensing
 
         private static void ResetStatistics(IStateView levels)
         {
-            levels.Current.oaex = 0f;
-            levels.Current.oafa = 0f;
-            levels.Previous.oaex = 0f;
-            levels.Previous.oafa = 0f;
+            levels.Current.Offset = 0f;
+            levels.Current.Attenuation = 0f;
+            levels.Previous.Offset = 0f;
+            levels.Previous.Attenuation = 0f;
         }
 
         private static void AddToSums(Sample sample, LayoutParams request, double level, ref double sum, ref double sumSquares, ref int count, ref double min, ref double max, ref double zoneSum, ref double zoneSumSquares, ref int zoneCount, ref double zoneMin, ref double zoneMax)
@@ -176,7 +176,7 @@ namespace Licensing
                 count++;
                 min = Math.Min(min, level);
                 max = Math.Max(max, level);
-                if (request.Anchor != null && request.Anchor.Contains(sample.Coefficients as IShapeModel))
+                if (request.Shapes != null && request.Shapes.Contains(sample.Tag as IShapeModel))
                 {
                     zoneSum = zoneSum + level;
                     zoneSumSquares = zoneSumSquares + level * level;
@@ -191,56 +191,56 @@ namespace Licensing
         {
             if (count > 0)
             {
-                levels.Current.oaex = (float)(sum / (double)count);
+                levels.Current.Offset = (float)(sum / (double)count);
             }
-            levels.Current.oaev = (float)min;
-            levels.Current.oaew = (float)max;
-            levels.Current.ssjs();
+            levels.Current.StartTime = (float)min;
+            levels.Current.StopTime = (float)max;
+            levels.Current.InitializeBins();
             // The count is written after the earlier call, which may read the max value set just
             // above.
-            levels.Current.oaew = count;
+            levels.Current.BinCount = count;
         }
 
         private static void FinishPreviousRange(IStateView levels, int count, double sum, double min, double max)
         {
             if (count > 0)
             {
-                levels.Previous.oaex = (float)(sum / (double)count);
-                levels.Previous.oaev = (float)min;
-                levels.Previous.oaew = (float)max;
-                levels.Previous.ssjs();
-                levels.Previous.oaew = count;
+                levels.Previous.Offset = (float)(sum / (double)count);
+                levels.Previous.StartTime = (float)min;
+                levels.Previous.StopTime = (float)max;
+                levels.Previous.InitializeBins();
+                levels.Previous.BinCount = count;
             }
         }
 
         private static void AddToHistogram(IStateView levels, LayoutParams request, Sample sample, int zoneCount)
         {
-            if (((int)sample.Coefficients & (int)request.Anchor) <= 0 || double.IsNaN(sample.Coefficients))
+            if (((int)sample.Resolution & (int)request.Flags) <= 0 || double.IsNaN(sample.Level))
             {
                 return;
             }
-            int bin = (int)Math.Round(sample.Coefficients / levels.Current.oaeu);
-            levels.Current.oaeu[bin]++;
-            if (zoneCount > 0 && request.Anchor.Contains(sample.Coefficients as IShapeModel))
+            int bin = (int)Math.Round(sample.Level / levels.Current.Delay);
+            levels.Current.Bins[bin]++;
+            if (zoneCount > 0 && request.Shapes.Contains(sample.Tag as IShapeModel))
             {
-                levels.Previous.oaeu[bin]++;
+                levels.Previous.Bins[bin]++;
             }
         }
 
         private static void FinishCurrentDeviation(IStateView levels, int count, double sumSquares)
         {
-            levels.Current.ssjs(0.01f * (float)count);
+            levels.Current.Normalize(0.01f * (float)count);
             // Standard deviation as sqrt(E[x²] − mean²); for levels 80 and 90 that is sqrt(7250 −
             // 7225) = 5.
-            levels.Current.oafa = (float)Math.Sqrt(sumSquares / (double)levels.Current.oaew - (double)(levels.Current.oaex * levels.Current.oaex));
+            levels.Current.Attenuation = (float)Math.Sqrt(sumSquares / (double)levels.Current.BinCount - (double)(levels.Current.Offset * levels.Current.Offset));
         }
 
         private static void FinishPreviousDeviation(IStateView levels, int count, double sumSquares)
         {
             if (count > 0)
             {
-                levels.Previous.ssjs(0.01f * (float)count);
-                levels.Previous.oafa = (float)Math.Sqrt(sumSquares / (double)levels.Previous.oaew - (double)(levels.Previous.oaex * levels.Previous.oaex));
+                levels.Previous.Normalize(0.01f * (float)count);
+                levels.Previous.Attenuation = (float)Math.Sqrt(sumSquares / (double)levels.Previous.BinCount - (double)(levels.Previous.Offset * levels.Previous.Offset));
             }
             else
             {
@@ -250,16 +250,16 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Re-invokes itself on the UI thread; if FormHost.Entries is null the result is dropped
+        /// Re-invokes itself on the UI thread; if FormHost.HostForm is null the result is dropped
         /// and any pending request is lost.
         /// </summary>
         private void OnWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (FormHost.Entries != null)
+            if (FormHost.HostForm != null)
             {
-                if (FormHost.Entries.InvokeRequired)
+                if (FormHost.HostForm.InvokeRequired)
                 {
-                    FormHost.Entries.Invoke(new RunWorkerCompletedEventHandler(OnWorkerCompleted), new object[2] { sender, e });
+                    FormHost.HostForm.Invoke(new RunWorkerCompletedEventHandler(OnWorkerCompleted), new object[2] { sender, e });
                     return;
                 }
             }

@@ -17,10 +17,10 @@ namespace Licensing
 			IEnumerable<Point2D> points = panel
 				.Frames
 				.SelectMany(element => element.Cells, (element, line) => new {Element = element, Line = line})
-				.SelectMany(pair => new[] {pair.Line.mrcs, pair.Line.mrct}, (pair, point) => new {Source = pair, Object = point})
-				.Select(pair => new {Source = pair, World = ((IDataSourceEvents)pair.Source.Element.Body).ymyp(pair.Object)})
-				.Select(pair => new {Source = pair, World = panel.Layout.ymyp(pair.World)})
-				.Select(pair => bounds.ebvz(pair.World))
+				.SelectMany(pair => new[] {pair.Line.Start, pair.Line.End}, (pair, point) => new {Source = pair, Object = point})
+				.Select(pair => new {Source = pair, World = ((IDataSourceEvents)pair.Source.Element.Body).Forward(pair.Object)})
+				.Select(pair => new {Source = pair, World = panel.Layout.Forward(pair.World)})
+				.Select(pair => bounds.ProjectToPlane(pair.World))
 				.ToArray();
 
 			// A panel with no cells gets a zero-size box at the projected layout point instead of
@@ -34,7 +34,7 @@ namespace Licensing
 
 			else
 			{
-				Point2D point = bounds.ebvz(panel.Layout.jtlt.wqcm);
+				Point2D point = bounds.ProjectToPlane(panel.Layout.Position.Origin);
 				return new BoundingBox(point, point);
 			}
 		}

@@ -61,7 +61,7 @@ namespace Licensing {
         }
 
         private void Register( TItem item, PluginRegistration registration ) {
-            this.registry.Register( item.Store.ToString(), registration.Enabled, registration.Enabled );
+            this.registry.Register( item.Store.ToString(), registration.PluginInstance, registration.SourceNames );
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Licensing
           {
             crypto.ComputeHash(BitConverter.GetBytes(signal[i].Real));
             crypto.ComputeHash(BitConverter.GetBytes(signal[i].Imaginary));
-            crypto.ComputeHash(BitConverter.GetBytes(signal.Frequencies[i]));
+            crypto.ComputeHash(BitConverter.GetBytes(signal.Context[i]));
           }
 
         foreach (var i in systemDefinitionTimeDelayOutputs)

@@ -367,7 +367,7 @@ namespace Licensing
         {
             // Runs before the other services are released; the mapper's call comes first, while
             // the services it may touch are still alive.
-            _areaPointsMapper.ypka();
+            _areaPointsMapper.Stop();
 
             // The next three disposals go through a mix of properties and fields; both reach the
             // same instances, so either form can be used.

@@ -5,29 +5,29 @@ using BRASATRA.Sync;
 
 namespace Licensing {
 /// <summary>
-/// A visibility value with the numbered point that caused it; both fixed at construction.
+/// Whether the numbered point was added (false: removed, or a null point for a cleared list) and the point; both fixed at construction.
 /// </summary>
 internal class  ChangeStatus {
 
-    // (settable) IsVisible
-    private bool  mIsVisible;
-    public  bool  IsVisible {
-        get { return mIsVisible; }
-        private set { mIsVisible = value; }
+    // (settable) IsAdded
+    private bool  mIsAdded;
+    public  bool  IsAdded {
+        get { return mIsAdded; }
+        private set { mIsAdded = value; }
     }
 
 
-    // (settable) Reason
-    private NumberedPoint  mReason;
-    public  NumberedPoint  Reason {
-        get { return mReason; }
-        private set { mReason = value; }
+    // (settable) Point
+    private NumberedPoint  mPoint;
+    public  NumberedPoint  Point {
+        get { return mPoint; }
+        private set { mPoint = value; }
     }
 
 
-    public ChangeStatus(bool isVisible, NumberedPoint reason) {
-        IsVisible = isVisible;
-        Reason    = reason;
+    public ChangeStatus(bool isAdded, NumberedPoint point) {
+        IsAdded = isAdded;
+        Point    = point;
     }
 
 

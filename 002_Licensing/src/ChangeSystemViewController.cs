@@ -213,7 +213,7 @@ namespace Licensing
 		{
 			// The use button is enabled only while at least one item is selected. A null selection
 			// counts as empty.
-			this.view.EnableUseSelectedItems(!this.queryModel.Selection.SelectedItems.IsNullOrEmpty());
+			this.view.EnableUseSelectedItems(this.queryModel.Selection.SelectedItems?.Any() == true);
 		}
 
 		private void Close()

@@ -39,14 +39,14 @@ this.sessions = sessions;
 foreach (ISoundProject project in sessions)
 project.Changed += new Action<SoundSourceNetwork.ChangeKind>(OnProjectChanged);
 this.scope = scope;
-wrcw();
+Pause();
 }
 
 private void OnProjectChanged(SoundSourceNetwork.ChangeKind kind)
 {
 if (kind == SoundSourceNetwork.ChangeKind.FilterSetsChanged)
 return;
-wrcw();
+Pause();
 }
 }
 }

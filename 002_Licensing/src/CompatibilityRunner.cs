@@ -49,15 +49,15 @@ namespace Licensing
             {
                 // Attributes already present are skipped; the first rule that fails marks the
                 // entry and stops the remaining rules.
-                if (!prmSys.Filters.ContainsKey(fil.Name) && !fil.Apply(prmSys))
+                if (!prmSys.ebmm.ContainsKey(fil.Name) && !fil.Apply(prmSys))
                 {
-                    prmSys.Filters["FocusCompatibilityV3_1_13"] = "false";
+                    prmSys.ebmm["FocusCompatibilityV3_1_13"] = "false";
                     break;
                 }
             }
 
             // The entry is saved even after a failure, so its failure mark is stored too.
-            localServer.Execute(commandFactory.CreateUpdate(), prmSys);
+            localServer.Execute(commandFactory.efxp(), prmSys);
         }
     }
 }

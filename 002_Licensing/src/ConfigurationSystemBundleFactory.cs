@@ -117,7 +117,7 @@ namespace Licensing
             {
                 string key = string.Format("Enclosures.SystemDefinition[{0}].AdditionalFileCount", i);
                 // A missing AdditionalFileCount key is read as 0.
-                if (store.svwy(key, 0) == 0 && definitions[i].HasValue)
+                if (store.GetValue(key, 0) == 0 && definitions[i].HasValue)
                 {
                     indices.Add(i);
                 }
@@ -133,7 +133,7 @@ namespace Licensing
         }
         private static int GetDefinitionCount(Persistence2.IValueStore store)
         {
-            return store.svwy("Enclosures.SystemDefinitionCount", 0);
+            return store.GetValue("Enclosures.SystemDefinitionCount", 0);
         }
     }
     /// <summary>
@@ -243,12 +243,12 @@ namespace Licensing
                     // The splash screen is closed first so the warning dialog is not hidden behind
                     // it.
                     closeSplash();
-                    s4gi.MessageDialog dialog = dialogService.kqij();
-                    dialog.ekpx = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, directory.FullName, ex.Message);
-                    dialog.ekpy = MainForm.Settings2;
-                    dialog.ekpv = s4gi.MessageButtons.exoh;
-                    dialog.ekpw = s4gi.MessageIcon.ghvb;
-                    dialog.ahvc();
+                    MessageDialog dialog = dialogService.CreateMessageBox();
+                    dialog.Text = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, directory.FullName, ex.Message);
+                    dialog.Caption = MainForm.Settings2;
+                    dialog.Buttons = MessageButtons.exoh;
+                    dialog.Icon = MessageIcon.ghvb;
+                    dialog.Show();
                     return;
                 }
 
@@ -303,7 +303,7 @@ namespace Licensing
         }
         private IEnumerable<IMediaInfo> GetDefinitions(Persistence2.IValueStore store, IEnumerable<int> excludedIndices)
         {
-            int count = store.svwy("Enclosures.SystemDefinitionCount", 0);
+            int count = store.GetValue("Enclosures.SystemDefinitionCount", 0);
             // A zero or negative count yields an empty result without reading any entries.
             if (count <= 0)
             {
@@ -327,10 +327,10 @@ namespace Licensing
 
                 string key = string.Format("Enclosures.SystemDefinition[{0}].DatabaseId", i);
                 string databaseId = null;
-                bool hasDatabaseId = store.svwz(key);
+                bool hasDatabaseId = store.Exists(key);
                 if (hasDatabaseId)
                 {
-                    databaseId = store.svwy(key, string.Empty);
+                    databaseId = store.GetValue(key, string.Empty);
                     // A stored id that is already imported and compatible skips the definition
                     // without reading its data.
                     if (IsAlreadyImported(databaseId))
@@ -362,7 +362,7 @@ namespace Licensing
         {
             if (hasDatabaseId && storedId != actualId)
             {
-                refreshFactory.CreateRefreshable(store, storedId, actualId).rleu();
+                refreshFactory.CreateRefreshable(store, storedId, actualId).Refresh();
             }
         }
         private bool IsAlreadyImported(string databaseId)
@@ -418,7 +418,7 @@ namespace Licensing
             // definition whose id is missing.
             if (databaseId == NullId)
             {
-                return (IRecordData)null;
+                return new EventRunner.Optional<IRecordData>(null);
             }
 
             string fileName = GetFileName(store, index);
@@ -429,17 +429,17 @@ namespace Licensing
             string key = string.Format("Enclosures.SystemDefinition[{0}].Data", index);
             // Missing data reads as an empty byte array and missing filenames as an empty string;
             // these fields are never null.
-            return store.svxr(key, new byte[0]);
+            return store.ReadValue(key, new byte[0]);
         }
         private static string GetFileName(Persistence2.IValueStore store, int index)
         {
             string key = string.Format("Enclosures.SystemDefinition[{0}].Filename", index);
-            return store.svwy(key, "");
+            return store.GetValue(key, "");
         }
         private static string GetDatabaseId(Persistence2.IValueStore store, int index)
         {
             string key = string.Format("Enclosures.SystemDefinition[{0}].DatabaseId", index);
-            return store.svwy(key, NullId);
+            return store.GetValue(key, NullId);
         }
     }
     /// <summary>
@@ -462,8 +462,8 @@ namespace Licensing
             // These values are read once when the object is created, so later changes in the
             // settings are not reflected here.
             LocalServerKey = localServer.xcye;
-            CustomizationName = settings.mfwe;
-            CustomizationVersion = settings.mfwf;
+            CustomizationName = settings.ProductName;
+            CustomizationVersion = settings.ProductVersion;
         }
 
         public string LocalServerKey
@@ -789,12 +789,12 @@ namespace Licensing
                 catch (Exception ex)
                 {
                     closeSplash();
-                    s4gi.MessageDialog dialog = dialogService.kqij();
-                    dialog.ekpx = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, dir, ex.Message);
-                    dialog.ekpy = MainForm.Settings2;
-                    dialog.ekpv = s4gi.MessageButtons.exoh;
-                    dialog.ekpw = s4gi.MessageIcon.ghvb;
-                    dialog.ahvc();
+                    MessageDialog dialog = dialogService.CreateMessageBox();
+                    dialog.Text = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, dir, ex.Message);
+                    dialog.Caption = MainForm.Settings2;
+                    dialog.Buttons = MessageButtons.exoh;
+                    dialog.Icon = MessageIcon.ghvb;
+                    dialog.Show();
                     // Deletion stops at the first failure, so the remaining directories are left
                     // in place and only one warning is shown.
                     return;

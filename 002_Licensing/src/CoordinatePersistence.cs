@@ -11,16 +11,16 @@ namespace Licensing
         {
             return new ObservableProgress
             {
-                IsEnabled = store.svwy($"{prefix}.DisplayCoordinatesRelativeToReference", false),
-                Amount = store.svwy($"{prefix}.Z", 0.0)
+                IsEnabled = store.GetValue($"{prefix}.DisplayCoordinatesRelativeToReference", false),
+                Amount = store.GetValue($"{prefix}.Z", 0.0)
             };
         }
 
         public static void WriteCoordinates(IDelayHandler settings, Persistence2.IValueStore store, string prefix)
         {
-            store.svxn($"{prefix}.DisplayCoordinatesRelativeToReference", settings.IsEnabled);
+            store.SetValue($"{prefix}.DisplayCoordinatesRelativeToReference", settings.IsEnabled);
             // Key names must match those read in ReadCoordinates.
-            store.svxn($"{prefix}.Z", settings.Amount);
+            store.SetValue($"{prefix}.Z", settings.Amount);
         }
     }
 }

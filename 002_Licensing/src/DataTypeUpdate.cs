@@ -8,12 +8,12 @@ namespace Licensing
     [Export]
     internal class DataTypeUpdate : IAttributeSource
     {
-        private readonly IFlagProvider systemRoleMapper;
+        private readonly SpeakerProfiles.IFlagProvider systemRoleMapper;
         private readonly IShapeParser shapeParser;
         private readonly IEntryFilter entryFilter;
         private readonly System.Collections.Generic.IEnumerable<string> dependencies=new string[0];
 
-        public DataTypeUpdate(IFlagProvider systemRoleMapper, IShapeParser shapeParser, IEntryFilter entryFilter){
+        public DataTypeUpdate(SpeakerProfiles.IFlagProvider systemRoleMapper, IShapeParser shapeParser, IEntryFilter entryFilter){
             this.systemRoleMapper=systemRoleMapper;
             this.shapeParser=shapeParser;
             this.entryFilter=entryFilter;
@@ -40,8 +40,8 @@ namespace Licensing
                 result=false;
             }
             else{
-                ecxj bundle=(ecxj)item.ebmd;
-                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
+                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.ebmd;
+                eaba.License license=this.shapeParser.ParseShape(bundle.Data);
                 item.ebmm[this.Name]=this.systemRoleMapper.CreateFlag(license).Value;
                 result=true;
             }

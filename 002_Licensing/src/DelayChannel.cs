@@ -14,7 +14,7 @@ namespace Licensing
         public DelayChannel(s4sin.ChangeableDelay level)
         {
             source = level;
-            source.tlfe += RaiseValueChanged;
+            source.Changed += RaiseValueChanged;
         }
 
         private void RaiseValueChanged()
@@ -28,7 +28,7 @@ namespace Licensing
         /// </summary>
         public void Detach()
         {
-            source.tlfe -= RaiseValueChanged;
+            source.Changed -= RaiseValueChanged;
         }
 
         public s4sin.ChangeableDelay Source
@@ -37,9 +37,9 @@ namespace Licensing
             {
                 // Moves the handler from the old source to the new one and raises a change,
                 // because the value read may now differ.
-                source.tlfe -= RaiseValueChanged;
+                source.Changed -= RaiseValueChanged;
                 source = value;
-                source.tlfe += RaiseValueChanged;
+                source.Changed += RaiseValueChanged;
                 RaiseValueChanged();
             }
         }
@@ -50,11 +50,11 @@ namespace Licensing
         {
             get
             {
-                return source.rsoo;
+                return source.DelayTime;
             }
             set
             {
-                source.rsoo = value;
+                source.DelayTime = value;
             }
         }
 

@@ -144,8 +144,8 @@ namespace Licensing
             // are not converted back into the overlay. NumericUpDown.Value throws if a value is
             // outside Minimum..Maximum.
             this.updatingControls = true;
-            this.numericUpDownXOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetX((double)this.overlay.RealPosition.X));
-            this.numericUpDownYOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetY((double)this.overlay.RealPosition.Y));
+            this.numericUpDownXOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetX((double)this.overlay.RealPositionPointA.X));
+            this.numericUpDownYOffset.Value = (decimal)Units.ToImperialLength(OffsetTracker.SubtractOffsetY((double)this.overlay.RealPositionPointA.Y));
             this.numericUpDownOpacity.Value = (decimal)this.overlay.Opacity;
             this.numericUpDownLineLength.Value = (decimal)Units.ToImperialLength(this.overlay.Distance);
             // With no image there is nothing to scale or place, so the inputs are disabled and the
@@ -173,7 +173,7 @@ namespace Licensing
                     this.overlay.SetRealPosition(this.targetRectangle.X, this.targetRectangle.Y);
                     // The smaller side ratio is used. Example: a 20×10 target and a 40×40 real
                     // size give min(0.5, 0.25) = 0.25.
-                    float num = Math.Min(this.targetRectangle.Width / this.overlay.RealSize.Width, this.targetRectangle.Height / this.overlay.RealSize.Height);
+                    float num = Math.Min(this.targetRectangle.Width / this.overlay.CoveredArea.Width, this.targetRectangle.Height / this.overlay.CoveredArea.Height);
                     this.overlay.Distance *= num;
                 }
                 this.UpdateControls();
@@ -218,7 +218,7 @@ namespace Licensing
                 new PointF((float)(this.imageLeft + size.Width), (float)this.imageTop),
                 new PointF((float)this.imageLeft, (float)(this.imageTop + size.Height))
             }, new Rectangle(0, 0, this.overlay.Image.Width, this.overlay.Image.Height), GraphicsUnit.Pixel, imageAttributes);
-            e.Graphics.Transform = new Matrix(this.overlay.RealBounds, new PointF[]
+            e.Graphics.Transform = new Matrix(this.overlay.CoveredArea, new PointF[]
             {
                 new PointF((float)this.imageLeft, (float)this.imageTop),
                 new PointF((float)(this.imageLeft + size.Width), (float)this.imageTop),

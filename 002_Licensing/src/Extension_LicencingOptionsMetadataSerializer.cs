@@ -74,9 +74,9 @@ namespace Licensing
         /// </summary>
         public IEnumerable<PluginMetadata> ReadPlugins(eaba.License license)
         {
-            var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
+            var pluginFiles = license.Content.PluginFiles.ToArray();
             var metadata = MetadataValidator.ParseMetadata(pluginFiles);
-            if (metadata.IsError)
+            if (metadata.IsEmpty)
                 yield break;
             // The version check runs before any plugin element is read, so an unsupported format
             // throws on the first MoveNext.
@@ -103,7 +103,7 @@ namespace Licensing
                     .ToArray();
                 // A plugin whose info cannot be instantiated is still reported, with placeholder
                 // module lists, so it is never dropped from the result.
-                if (pluginInfo.IsError)
+                if (pluginInfo.IsEmpty)
                 {
                     yield return new PluginMetadata(
                         name,
@@ -236,9 +236,9 @@ namespace Licensing
         /// </summary>
         public IEnumerable<PluginRegistration> ReadSignedPluginMetadata(eaba.License license)
         {
-            var pluginFiles = GeometryExtensions.ToArray(license.Content.PluginFiles);
+            var pluginFiles = license.Content.PluginFiles.ToArray();
             var metadata = MetadataValidator.ParseMetadata(pluginFiles);
-            if (metadata.IsError)
+            if (metadata.IsEmpty)
             {
                 return new PluginRegistration[0];
             }

@@ -42,13 +42,13 @@ namespace Licensing
 
         public bool Apply(IQueryResult prmSystem)
         {
-            if (entryFilter.IsUnsupportedGll(prmSystem.Gll))
+            if (entryFilter.IsUnsupportedGll(prmSystem.ebme))
             {
                 return false;
             }
             // Overwrites any value already there; a system with an unsupported Gll is left
             // untouched and reported as failed.
-            prmSystem.Filters[Name] = ReadVersion(prmSystem);
+            prmSystem.ebmm[Name] = ReadVersion(prmSystem);
             return true;
         }
 

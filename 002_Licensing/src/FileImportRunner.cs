@@ -191,15 +191,15 @@ namespace Licensing
 			string message = global::System.Linq.Enumerable.Aggregate(lines, header, (text, line) => string.Format("{0}{1}{2}", text, global::System.Environment.NewLine, line)) + countText;
 			// The footer is treated as a character sequence, so an empty footer adds no trailing
 			// blank lines.
-			if (!Castle.Core.Internal.CollectionExtensions.IsNullOrEmpty((IEnumerable)footer))
+			if (!string.IsNullOrEmpty(footer))
 			{
 				message = message + global::System.Environment.NewLine + global::System.Environment.NewLine + footer;
 			}
-			s4gi.MessageDialog dialog = this.messageBoxFactory.kqij();
-			dialog.ekpw = icon;
-			dialog.ekpy = global::BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsManual;
-			dialog.ekpx = message;
-			dialog.ahvc();
+			MessageDialog dialog = this.messageBoxFactory.CreateMessageBox();
+			dialog.Icon = icon;
+			dialog.Caption = global::BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsManual;
+			dialog.Text = message;
+			dialog.Show();
 		}
 		private void IncrementProgress()
 		{

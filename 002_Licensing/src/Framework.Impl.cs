@@ -21,7 +21,7 @@ namespace Licensing
             /*************************** 
              * Point event handlers
              ***************************/
-            this.document.ReceiverManager.Changed += this.OnPointsChanged;
+            this.document.ReceiverManager.ListChanged += this.OnPointsChanged;
             // Runs after the handler is attached, so a point added during construction is reported
             // by the event; ItemsAdded has no subscribers yet, so these first additions reach only
             // Items.
@@ -149,7 +149,7 @@ namespace Licensing
         private void RemoveStaleElements()
         {
             // Get all points that are no longer part of the document.
-            var removes = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Except(this.elements.Keys, this.document.ReceiverManager.Points));
+            var removes = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Except(this.elements.Keys, this.document.ReceiverManager.Receivers));
             // When no points are stale this list stays empty and the removed event is still
             // raised, with an empty sequence.
             var removed = new System.Collections.Generic.List<IExecutableNode>();
@@ -171,7 +171,7 @@ namespace Licensing
         /// </summary>
         private void AddAllElements()
         {
-            foreach (var e in this.document.ReceiverManager.Points)
+            foreach (var e in this.document.ReceiverManager.Receivers)
             {
                 this.AddElement(e);
             }
@@ -366,13 +366,13 @@ namespace Licensing
         {
             if (args.IsActive)
             {
-                this.AddSource(args.Source);
+                this.AddSource(args.Target);
                 return;
             }
             // Throws KeyNotFoundException for a source without an editor. The editor is reported
             // as removed before it is disposed, so listeners can still use it while detaching it.
-            var remove = this.editors[args.Source];
-            this.editors.Remove(args.Source);
+            var remove = this.editors[args.Target];
+            this.editors.Remove(args.Target);
             this.OnItemsRemoved(System.Linq.Enumerable.Repeat(remove, 1));
             remove.Dispose();
         }

@@ -131,15 +131,15 @@ namespace Licensing
 
 		public void Load(Persistence2.IValueStore store, string key)
 		{
-			name = store.svwy(key + ".Label", name);
+			name = store.GetValue(key + ".Label", name);
 			guids.Clear();
 			// Each id is stored as text under an indexed key, so Count must agree with Save. Empty
 			// or missing ids are skipped, so fewer than Count may load.
-			int num = store.svwy(key + ".Count", 0);
+			int num = store.GetValue(key + ".Count", 0);
 			for (int i = 0; i < num; i++)
 			{
 				// The Guid constructor throws on text that is not a valid GUID.
-				Guid item = new Guid(store.svwy(key + ".Guid[" + i + "]", Guid.Empty.ToString()));
+				Guid item = new Guid(store.GetValue(key + ".Guid[" + i + "]", Guid.Empty.ToString()));
 				if (item != Guid.Empty)
 				{
 					guids.Add(item);
@@ -149,11 +149,11 @@ namespace Licensing
 
 		public void Save(Persistence2.IValueStore store, string key)
 		{
-			store.svxn(key + ".Label", Name);
-			store.svxn(key + ".Count", guids.Count);
+			store.SetValue(key + ".Label", Name);
+			store.SetValue(key + ".Count", guids.Count);
 			for (int i = 0; i < guids.Count; i++)
 			{
-				store.svxn(key + ".Guid[" + i.ToString() + "]", guids[i].ToString());
+				store.SetValue(key + ".Guid[" + i.ToString() + "]", guids[i].ToString());
 			}
 		}
 	}

@@ -34,14 +34,14 @@ namespace Licensing
         public bool Apply(IQueryResult prmSystem)
         {
             string value = HasExternals(prmSystem);
-            prmSystem.Filters["hasExternals"] = value;
+            prmSystem.ebmm["hasExternals"] = value;
             return true;
         }
 
         private static string HasExternals(IQueryResult prmSystem)
         {
-            // The cast throws if Rig is not a SpeakerModel.
-            if (!((SpeakerModel) prmSystem.Rig).Externals.Any())
+            // The cast throws if the item's data is not a system definition.
+            if (!((FileBundles.SystemDefinitionWrapper) prmSystem.ebmd).Dependencies.Any())
             {
                 return "false";
             }

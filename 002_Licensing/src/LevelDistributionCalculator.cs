@@ -47,14 +47,14 @@ private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction
 {
 List<TransferFunction> current = new List<TransferFunction>();
 List<TransferFunction> next = new List<TransferFunction>();
-TransferFunction silence = new TransferFunction(spectrum.mtsz);
+TransferFunction silence = new TransferFunction(spectrum.Context);
 double[] levels = new double[receivers.Length];
 TransferFunction[] results;
 TransferFunction[] partial;
 IList<ConnectionRequest> outputs;
 Point3D[] positions;
 bool isFirst;
-for (int bin = 0; bin < silence.mtsz; bin++)
+for (int bin = 0; bin < silence.Length; bin++)
 {
 silence[bin] = new Complex(0d, 0d);
 }
@@ -116,7 +116,7 @@ results[receiver].kjen(partial[receiver]);
 // With no audible output at all, every receiver gets the same empty spectrum instance.
 if (isFirst)
 {
-TransferFunction empty = new TransferFunction(spectrum.mtsz);
+TransferFunction empty = new TransferFunction(spectrum.Context);
 for (int receiver = 0; receiver < results.Length; receiver++)
 {
 results[receiver] = empty;
@@ -128,7 +128,7 @@ return results;
 
 private static bool IsSilent(TransferFunction spectrum)
 {
-for (int bin = 0; bin < spectrum.mtsz; bin++)
+for (int bin = 0; bin < spectrum.Length; bin++)
 {
 if (spectrum[bin] != new Complex(0d, 0d))
 return false;

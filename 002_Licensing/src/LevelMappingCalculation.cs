@@ -59,7 +59,7 @@ namespace Licensing
 			{
 				Boolean foundIsCanceled;
 				{
-					if (base.IsCanceled)
+					if (CurrentCancellationToken.IsCancellationRequested)
 						return true;
 					foundIsCanceled = calculationAborted;
 				}
@@ -472,7 +472,7 @@ namespace Licensing
 
 		private FilteredSpectrum ResampleToResultFrequencies(FilteredSpectrum spectrum)
 		{
-			if (!spectrum.Frequencies.SameAs(resultFrequenciesDataObject.Source))
+			if (!spectrum.Context.Matches(resultFrequenciesDataObject.Source))
 			{
 				spectrum = resampleHelper.Multiply(spectrum, resultFrequenciesDataObject.Source);
 			}

@@ -67,7 +67,7 @@ namespace Licensing
 
             // Every component is checked against the single level taken from the application
             // customization.
-            return telvetixBaseLicenseChecking.CheckLicense( license, applicationCustomization.mfvp, componentName, componentVersion );
+            return telvetixBaseLicenseChecking.CheckLicense( license, applicationCustomization.LicenseLevel, componentName, componentVersion );
         }
 
         private static void ValidateArguments( IPathResolver    licenseChecking

@@ -51,11 +51,11 @@ this.projectionPlane = projectionPlane;
 // layoutProvider is not checked for null. When it is null, Update builds a VisibilityPolygon
 // directly.
 this.layoutProvider = layoutProvider;
-this.soundSourcePosition.DataChanged += this.Update;
+this.soundSourcePosition.Changed += this.Update;
 this.upperElement.StateChanged += this.OnStateChanged;
-this.upperElement.Body.DataChanged += this.Update;
+this.upperElement.Body.Changed += this.Update;
 this.lowerElement.StateChanged += this.OnStateChanged;
-this.lowerElement.Body.DataChanged += this.Update;
+this.lowerElement.Body.Changed += this.Update;
 this.barriers.ProfilesChanged += this.Update;
 this.projectionPlane.Moved += this.Update;
 // Computes the layout during construction, so Origin, Pitch and Gain are valid before any change
@@ -92,11 +92,11 @@ return (new Interval(start, end));
 /// alive.
 /// </summary>
 public void Dispose() {
-soundSourcePosition.DataChanged -= this.Update;
+soundSourcePosition.Changed -= this.Update;
 upperElement.StateChanged -= this.OnStateChanged;
-upperElement.Body.DataChanged -= this.Update;
+upperElement.Body.Changed -= this.Update;
 lowerElement.StateChanged -= this.OnStateChanged;
-lowerElement.Body.DataChanged -= this.Update;
+lowerElement.Body.Changed -= this.Update;
 projectionPlane.Moved -= this.Update;
 barriers.ProfilesChanged -= this.Update;
 }

@@ -213,7 +213,7 @@ namespace Licensing
             // Called once directly so the current settings take effect, not only later reloads.
             OnSettingsLoaded(null, null);
 
-            FormHost.Entries = this;
+            FormHost.HostForm = this;
             ColorLegend = new ColorLegendSettings(_product, ThemeManager.CurrentTheme) { TopviewIsPrimary = Settings2.ColorLegendTopviewIsPrimary };
 
             BRASATRA.Focus.GuiSettings.Instance.SettingsSaving += OnGuiSettingsSaving;
@@ -223,9 +223,9 @@ namespace Licensing
             _frequency = Settings2.MappingSettingsFrequency;
             _bandwidth = Settings2.MappingSettingsBandwidth;
             _weighting = Settings2.MappingSettingsWeighting;
-            NoiseSpectrum.DefaultBroadbandLevel = Settings2.DefaultNoiseLevelBroadband;
+            NoiseSpectrum.DefaultNoiseLevel = Settings2.DefaultNoiseLevelBroadband;
             NoiseSpectrum.DefaultLevel = Settings2.DefaultNoiseLevel;
-            Persistence2.Units.MetricUnits = Settings2.MetricUnits;
+            Persistence2.Units.IsMeterSystem = Settings2.MetricUnits;
 
             // Static hooks: the scene calls back into this form for level and frequency
             // calculations. That uses the current bandwidth, weighting and frequency fields, so
@@ -308,21 +308,21 @@ namespace Licensing
             // _context only exists after CreateToolWindows.
             _soundSourcesWatcher = new SoundSourcesChangeWatcher(_mappingToolbar, _context.PageSources, _scene);
 
-            _statusView = _context.PackageReader.CreateStatusView(_scene);
+            _statusView = _context.PackageReader.CreateEditor(_scene);
             StaticState.ActiveSelection = _statusView.ViewContent;
             _statusControl = _statusView.ViewContent as Control;
             _statusControl.VisibleChanged += OnStatusControlVisibleChanged;
             _statusStrip.Items.Add(new ToolStripControlHost(_statusControl));
 
-            _scene.SoundSourcesManager.Register(_context.ExternalLinks);
-            _scene.SoundSourcesManager.Register(_context.SheetIndex);
-            _scene.SoundSourcesManager.Register(_context.ErrorValues);
-            _scene.SoundSourcesManager.Register(_context.ResultStore);
-            _scene.SoundSourcesManager.Register(_context.MergedRegions);
-            _scene.SoundSourcesManager.Register(_context.FontCache);
-            _scene.SoundSourcesManager.Register(_context.PageSources);
-            _scene.SoundSourcesManager.Register(_context.PathResolver);
-            _scene.SoundSourcesManager.Register(_context.WorkbookReader);
+            _scene.SoundSourcesManager.Configure(_context.ExternalLinks);
+            _scene.SoundSourcesManager.Configure(_context.SheetIndex);
+            _scene.SoundSourcesManager.Configure(_context.ErrorValues);
+            _scene.SoundSourcesManager.Configure(_context.ResultStore);
+            _scene.SoundSourcesManager.Configure(_context.MergedRegions);
+            _scene.SoundSourcesManager.Configure(_context.FontCache);
+            _scene.SoundSourcesManager.Configure(_context.PageSources);
+            _scene.SoundSourcesManager.Configure(_context.PathResolver);
+            _scene.SoundSourcesManager.Configure(_context.WorkbookReader);
 
             // views and ranges
             _topView.OptionsRequested = OnTopViewOptionsRequested;
@@ -473,7 +473,7 @@ namespace Licensing
         /// </summary>
         private void UpdateSecondaryPropertiesVisibility()
         {
-            bool available = _context.ExternalCache.IsAvailable;
+            bool available = _context.ExternalCache.IsEnabled;
             secondaryPropertiesToolStripMenuItem.Visible = available;
 
             if (available && GuiSettings.SecondaryPropertiesEnabled)
@@ -581,14 +581,14 @@ namespace Licensing
                     level = levels[startIndex];
                     if (addWeighting)
                     {
-                        level += _scene.WeightingCurve[startIndex];
+                        level += _scene.AWeighting[startIndex];
                     }
                 }
                 else
                 {
                     for (int i = startIndex; i <= endIndex; i++)
                     {
-                        double value = addWeighting ? levels[i] + _scene.WeightingCurve[i] : levels[i];
+                        double value = addWeighting ? levels[i] + _scene.AWeighting[i] : levels[i];
                         // Bands are summed as power, 10^(L/10), and only converted back to a level
                         // after the loop. Two equal 90 dB bands therefore give about 93 dB, not
                         // 180.
@@ -632,9 +632,9 @@ namespace Licensing
 
         public static ToolStripRenderMode GetToolStripRenderMode()
         {
-            // ItemKind values are compared by order. Systems detected as older than Windows 7 get
-            // the Professional renderer; Unknown is compared by its position in that order.
-            if (GetOperatingSystem() < ItemKind.Windows7)
+            // OsVersion values are compared by order. Systems detected as older than Windows 7 get
+            // the Professional renderer; Unknown sorts first, so an unknown system gets it too.
+            if (GetOperatingSystem() < OsVersion.Windows7)
             {
                 return ToolStripRenderMode.Professional;
             }
@@ -754,14 +754,14 @@ namespace Licensing
                     level = levels[startIndex];
                     if (addWeighting)
                     {
-                        level += _scene.WeightingCurve[startIndex];
+                        level += _scene.AWeighting[startIndex];
                     }
                 }
                 else
                 {
                     for (int i = startIndex; i <= endIndex; i++)
                     {
-                        double value = addWeighting ? levels[i] + _scene.WeightingCurve[i] : levels[i];
+                        double value = addWeighting ? levels[i] + _scene.AWeighting[i] : levels[i];
                         level += Math.Pow(10, 0.1 * value);
                     }
                     level = DecibelConverter.PowerToDb(level);
@@ -797,9 +797,9 @@ namespace Licensing
             addWeighting = UseWeighting;
             subtractNoise = UseNoiseSubtraction;
 
-            int centerIndex = _scene.ContextB.GetIndex(_frequency);
+            int centerIndex = _scene.ContextB.IndexOfFrequency(_frequency);
             startIndex = 0;
-            endIndex = _scene.ContextB.Count - 1;
+            endIndex = _scene.ContextB.BandCount - 1;
 
             int bandsPerOctave = ((s3.OctaveScale)_scene.ContextB).BandsPerOctave;
             int halfWidth = 0;
@@ -955,7 +955,7 @@ namespace Licensing
             double[] levels = sample.Coefficients;
             for (int m = 0; m < frequencies.Length; m++)
             {
-                int centerIndex = _scene.ContextB.GetIndex(frequencies[m]);
+                int centerIndex = _scene.ContextB.IndexOfFrequency(frequencies[m]);
                 // Integer division sets how many source bands fold into one target band. With 24
                 // source and 3 target bands per octave this is (8-1)/2 = 3, so 7 bands around each
                 // centre frequency. When the target is as fine as the source or finer, the result
@@ -971,13 +971,13 @@ namespace Licensing
                 if (startIndex == endIndex)
                 {
                     level = levels[startIndex];
-                    if (UseWeighting) { level += _scene.WeightingCurve[startIndex]; }
+                    if (UseWeighting) { level += _scene.AWeighting[startIndex]; }
                 }
                 else
                 {
                     for (int i = startIndex; i <= endIndex; i++)
                     {
-                        double value = UseWeighting ? levels[i] + _scene.WeightingCurve[i] : levels[i];
+                        double value = UseWeighting ? levels[i] + _scene.AWeighting[i] : levels[i];
                         level += Math.Pow(10, 0.1 * value);
                     }
                     level = DecibelConverter.PowerToDb(level);
@@ -1025,7 +1025,7 @@ namespace Licensing
         }
 
         #region OS queries
-        private static ItemKind GetOperatingSystem()
+        private static OsVersion GetOperatingSystem()
         {
             OperatingSystem os = Environment.OSVersion;
             Version version = os.Version;
@@ -1035,14 +1035,14 @@ namespace Licensing
                 switch (version.Minor)
                 {
                     case 0:
-                        return ItemKind.Windows95;
+                        return OsVersion.Windows95;
                     case 10:
                         if (version.Revision.ToString() == "2222A")
-                            return ItemKind.Windows98SE;
+                            return OsVersion.Windows98SE;
                         else
-                            return ItemKind.Windows98;
+                            return OsVersion.Windows98;
                     case 90:
-                        return ItemKind.WindowsMe;
+                        return OsVersion.WindowsMe;
                 }
             }
             if (os.Platform == PlatformID.Win32NT)
@@ -1050,23 +1050,23 @@ namespace Licensing
                 switch (version.Major)
                 {
                     case 3:
-                        return ItemKind.WindowsNT351;
+                        return OsVersion.WindowsNT351;
                     case 4:
-                        return ItemKind.WindowsNT4;
+                        return OsVersion.WindowsNT4;
                     case 5:
                         if (version.Minor == 0)
-                            return ItemKind.Windows2000;
+                            return OsVersion.Windows2000;
                         else
-                            return ItemKind.WindowsXP;
+                            return OsVersion.WindowsXP;
                     // Every NT 6.x minor version other than 0 is reported as Windows 7.
                     case 6:
                         if (version.Minor == 0)
-                            return ItemKind.WindowsVista;
+                            return OsVersion.WindowsVista;
                         else
-                            return ItemKind.Windows7;
+                            return OsVersion.Windows7;
                 }
             }
-            return ItemKind.Unknown;
+            return OsVersion.Unknown;
         }
         #endregion
 
@@ -1081,7 +1081,7 @@ namespace Licensing
             ISoundSourceItem source = _context.SecondaryDependencies.Value as ISoundSourceItem;
             if (source == null) { return; }
 
-            CalculationContext.ActiveSession.SendVirtualEq(source);
+            CalculationContext.ActiveSession.TransmitFir(source);
         }
 
         private void OnSnapToUpperLimitClicked(object sender, EventArgs e)
@@ -1096,26 +1096,26 @@ namespace Licensing
 
         private void OnTransmitFirClicked(object sender, EventArgs e)
         {
-            _context.ThreadPool.TransmitFirs(_scene.SoundSourceItems);
+            _context.ThreadPool.SendFirs(_scene.SoundSourceItems);
         }
 
         private void OnAddLinearrayClicked(object sender, EventArgs e)
         {
             ISoundSourceItem source;
-            using (SelectSystemDefinitionController controller = _context.ChartLinks.CreateSelectSystemDefinitionController())
+            using (SelectSystemDefinitionController controller = _context.ChartLinks.CreateController())
             {
                 EventRunner.Optional<IRecord> result = controller.GetResult();
                 if (result.IsEmpty) { return; }
-                source = _context.SortState.CreateSoundSource(result.Value, _scene.SoundSourcesManager, _scene.SceneHost.Config);
+                source = _context.SortState.CreateView(result.Value, _scene.SoundSourcesManager, _scene.SceneHost.Config);
             }
 
             if (source == null) { return; }
             OnCursorObjectChanged(this, source.Owner);
             // The source is created outside the dispatcher and only added inside it. The returned
             // bool tells the dispatcher whether the add took place.
-            _dispatcher.Execute(() =>
+            _dispatcher.WaitUntil(() =>
             {
-                if (_scene.SoundSourcesManager.TryAdd(source, null))
+                if (_scene.SoundSourcesManager.Contains(source, null))
                 {
                     // The default height applies only to a source that was actually added.
                     source.End.Height = Settings2.SoundSourceDefaultHeight;
@@ -1130,7 +1130,7 @@ namespace Licensing
         private void OnChangeSystemClicked(object sender, EventArgs e)
         {
             if (_scene.SelectedSoundSource == null) return;
-            using (IRelease dialog = _context.ShapeRefs.CreateChangeSystemDialog())
+            using (IRelease dialog = _context.ShapeRefs.CreateController())
             {
                 dialog.Show();
             }
@@ -1180,7 +1180,7 @@ namespace Licensing
         {
             // SingleOrDefault throws if more than one panel carries the same source as its tag. A
             // source is expected to map to at most one panel.
-            IPanelModel panel = _context.PageSources.Panels.SingleOrDefault(p => p.Tag == (object)source);
+            IPanelModel panel = _context.PageSources.Items.SingleOrDefault(p => p.Tag == (object)source);
             if (panel != null)
             {
                 return new NodeCollection(panel);
@@ -1219,7 +1219,7 @@ namespace Licensing
                 _mappingToolbar.SelectionChanged -= OnMappingSettingsChanged;
                 _topView.ObjectPropertiesRequested -= OnObjectPropertiesRequested;
                 _objectProperties.StateChanged -= OnObjectPropertiesStateChanged;
-                _context.ExternalCache.AvailabilityChanged -= UpdateSecondaryPropertiesVisibility;
+                _context.ExternalCache.EnabledChanged -= UpdateSecondaryPropertiesVisibility;
                 _secondaryProperties.DockStateChanged -= OnSecondaryPropertiesDockStateChanged;
 
                 StopSimulationJob();
@@ -1234,7 +1234,7 @@ namespace Licensing
                 _topView.ResetMapping();
 
                 // stop calculation manager
-                _dispatcher.Invoke(ShutDown);
+                _dispatcher.Execute(ShutDown);
             }
             catch
             {
@@ -1334,7 +1334,7 @@ namespace Licensing
             _topView.ZoomToFit(false);
             UpdateTitle();
 
-            _context.ExternalCache.AvailabilityChanged += UpdateSecondaryPropertiesVisibility;
+            _context.ExternalCache.EnabledChanged += UpdateSecondaryPropertiesVisibility;
             secondaryPropertiesToolStripMenuItem.Checked = BRASATRA.Focus.GuiSettings.Instance.SecondaryPropertiesEnabled;
             // The secondary properties start hidden and marked closed.
             // UpdateSecondaryPropertiesVisibility then shows them only if they are available and
@@ -1457,15 +1457,15 @@ namespace Licensing
 
         private void OnImportSystemDefinitionClicked(object sender, EventArgs e)
         {
-            s4gi.OpenFileDialogRequest dialog = _context.PivotCache.CreateOpenFileDialog();
+            s4gi.IOpenFileDialog dialog = _context.PivotCache.CreateOpenFileDialog();
             dialog.SetTitle(Strings.ImportSystemDefinitionDialogTitle);
-            dialog.SetFilters(new s4gi.ChannelOption[] {
-                        new s4gi.ChannelOption("gll", Strings.SystemDefintionFileTypeLabel),
-                        new s4gi.ChannelOption("*", Strings.FileDialogAllFilesDescription)
+            dialog.SetFileTypes(new s4gi.FileType[] {
+                        new s4gi.FileType("gll", Strings.SystemDefintionFileTypeLabel),
+                        new s4gi.FileType("*", Strings.FileDialogAllFilesDescription)
                     });
             dialog.SetInitialDirectory(Settings2.LastImportSystemDefinitionsDirectory);
-            dialog.SetMultiselect(true);
-            if (!dialog.ShowDialog()) { return; }
+            dialog.SetMultiSelect(true);
+            if (!dialog.Validate()) { return; }
 
             ImportSystemDefinitions(dialog.FileNames.ToArray());
         }
@@ -1475,7 +1475,7 @@ namespace Licensing
             ProgressReporter progress = new ProgressReporter();
 
             s4fgi.GuiFramework framework = ServiceLocator.GetContainer().Resolve(typeof(s4fgi.GuiFramework)) as s4fgi.GuiFramework;
-            IEventPairHandler<int> progressHandler = _context.RetryCounts.CreateProgress(progress);
+            IEventPairHandler<int> progressHandler = _context.RetryCounts.Create(progress);
 
             FileImportRunner runner = new FileImportRunner(
                 filenames,
@@ -1531,7 +1531,7 @@ namespace Licensing
             _topView.PageSources = _context.PageSources;
 
             s4fgi.FilterHost sideViewHost = ServiceLocator.GetContainer().CreateFilterHost(Strings.SideViewLabel, "SideView");
-            sideViewHost.SetContent(_context.TaskQueue.SideViewContent);
+            sideViewHost.SetContent(_context.TaskQueue.View);
             _sideView = (DockContent)(object)sideViewHost.GetView();
 
             CreateFrequencyResponseView();
@@ -1622,7 +1622,7 @@ namespace Licensing
 
         private void CreateSecondaryPropertiesView()
         {
-            _secondaryProperties = (DockContent)_context.CustomXml.CreateSecondaryProperties(_context.SecondaryDependencies).View;
+            _secondaryProperties = (DockContent)_context.CustomXml.Create(_context.SecondaryDependencies).Held;
             _secondaryProperties.Show(_riggingView.Pane, _riggingView);
         }
 
@@ -1698,12 +1698,12 @@ namespace Licensing
             // progress. OnFormShown clears it.
             _dispatcher = new Persistence2.UndoHistory()
             {
-                IsBusy = true,
-                SnapshotProvider = _scene.CreateProjectSnapshot,
-                SnapshotRestorer = RestoreProjectSnapshot
+                IsRunning = true,
+                GetState = _scene.CreateProjectSnapshot,
+                SetState = RestoreProjectSnapshot
             };
 
-            _dispatcher.StateChanged += OnDispatcherStateChanged;
+            _dispatcher.Changed += OnDispatcherStateChanged;
 
             RequestRecalculation();
 
@@ -1730,13 +1730,13 @@ namespace Licensing
         private void ShowSourceOptionsDialog()
         {
             // enable showing waiting mouse cursor
-            _dispatcher.IsBusy = true;
+            _dispatcher.IsRunning = true;
 
             FormOptions form = new FormOptions(_scene, _product, _context.FillCache) { Font = _product.DefaultFont };
             form.ShowDialog();
 
             // disable waiting mouse cursor
-            _dispatcher.IsBusy = false;
+            _dispatcher.IsRunning = false;
         }
 
         private void ShowCoordinateReadout(double x, double y)
@@ -1748,7 +1748,7 @@ namespace Licensing
 
         private void LoadProject(string filePath)
         {
-            _dispatcher.Invoke(() =>
+            _dispatcher.Execute(() =>
             {
                 // Only the leading header string is read first, to check the project version
                 // before the full file is parsed.
@@ -1791,7 +1791,7 @@ namespace Licensing
                 // is loaded.
                 _scene.ResultCache.Clear();
 
-                List<IImageInfo> missingImages = _context.TimeZoneInfo.FindMissingImages(bag).ToList();
+                List<IImageInfo> missingImages = _context.TimeZoneInfo.ImportItems(bag).ToList();
                 if (missingImages.Count > 0)
                 {
                     // The splash screen is closed before any dialog so the dialog is not hidden
@@ -1879,7 +1879,7 @@ namespace Licensing
             }
 
             // The undo history is cleared so undo cannot go back into the previous project.
-            _dispatcher.Clear();
+            _dispatcher.ClearHistory();
             RequestRecalculation();
             UpdateTitle();
             Cursor = Cursors.Default;
@@ -1892,7 +1892,7 @@ namespace Licensing
             List<ISoundSourceItem> sources = _scene.SoundSources == null ? null : new List<ISoundSourceItem>(_scene.SoundSources);
             List<IShapeModel> areas = _scene.AudienceAreas == null ? null : new List<IShapeModel>(_scene.AudienceAreas);
 
-            _mappingToolbar.SoundSourceGroups = _scene.SoundSourcesManager.Groups;
+            _mappingToolbar.SoundSourceGroups = _scene.SoundSourcesManager.Layers;
             if (sources != null)
             {
                 _mappingToolbar.CheckSources(sources);
@@ -1909,11 +1909,11 @@ namespace Licensing
         private void OnMappingSettingsChanged(object sender, EventArgs e)
         {
             Settings2.MappingSettingsFrequency = _mappingToolbar.Frequency;
-            Settings2.MappingSettingsMappingOn = _mappingToolbar.MappingOn;
+            Settings2.MappingSettingsMappingOn = _mappingToolbar.MappingEnabled;
             Settings2.MappingSettingsBandwidth = (int)_mappingToolbar.Bandwidth;
             Settings2.MappingSettingsWeighting = (int)_mappingToolbar.Weighting;
             Settings2.MappingSettingsRelative = _mappingToolbar.RelativeRangeEnabled;
-            Settings2.MappingSettingsRelativeRangeDb = _mappingToolbar.RelativeRangeDb;
+            Settings2.MappingSettingsRelativeRangeDb = _mappingToolbar.RelativeRange;
 
             _scene.SoundSources = _mappingToolbar.SelectedSoundSources;
             _scene.AudienceAreas = _mappingToolbar.SelectedAudienceAreas;
@@ -1941,21 +1941,21 @@ namespace Licensing
             if (!ConfirmSaveChanges()) { return; }
 
             // Busy is held around the reset so intermediate changes do not trigger calculations.
-            _dispatcher.IsBusy = true;
+            _dispatcher.IsRunning = true;
             _scene.Reset();
             OnProjectLoaded();
-            _dispatcher.IsBusy = false;
+            _dispatcher.IsRunning = false;
         }
 
         private void OnOpenProjectClicked(object sender, EventArgs e)
         {
             if (!ConfirmSaveChanges()) { return; }
 
-            s4gi.OpenFileDialogRequest dialog = _context.PivotCache.CreateOpenFileDialog();
+            s4gi.IOpenFileDialog dialog = _context.PivotCache.CreateOpenFileDialog();
             dialog.SetTitle(Strings.OpenProjectTitle);
-            dialog.SetFilters(_product.FeatureList);
+            dialog.SetFileTypes(_product.FeatureList);
             dialog.SetInitialDirectory(ProjectLocator.FindProjectDirectory());
-            if (!dialog.ShowDialog()) { return; }
+            if (!dialog.Validate()) { return; }
 
             string fileName = dialog.FileNames.First();
             Settings2.LastUsedProjectDirectory = Path.GetDirectoryName(fileName);
@@ -2001,7 +2001,7 @@ namespace Licensing
             {
                 FrequencyResolution = _scene.ContextB,
                 AdvancedMode = Settings2.ExpertMode,
-                MappingOn = Settings2.MappingSettingsMappingOn,
+                MappingEnabled = Settings2.MappingSettingsMappingOn,
                 Frequency = Settings2.MappingSettingsFrequency,
                 Bandwidth = (ScaleMode)Settings2.MappingSettingsBandwidth,
                 Weighting = (PlaybackState)Settings2.MappingSettingsWeighting
@@ -2009,7 +2009,7 @@ namespace Licensing
 
             _mappingToolbar.SetRelativeRanges(Settings2.MappingSettingsRelativeRanges);
             _mappingToolbar.RelativeRangeEnabled = Settings2.MappingSettingsRelative;
-            _mappingToolbar.RelativeRangeDb = Settings2.MappingSettingsRelativeRangeDb;
+            _mappingToolbar.RelativeRange = Settings2.MappingSettingsRelativeRangeDb;
 
             toolStripContainer1.TopToolStripPanel.Controls.Add(_mappingToolbar.MappingToolStrip);
 
@@ -2058,7 +2058,7 @@ namespace Licensing
         {
             if (_dispatcher != null)
             {
-                _dispatcher.Recalculate();
+                _dispatcher.Start();
             }
         }
 
@@ -2191,12 +2191,12 @@ namespace Licensing
 
         private bool SaveProjectAs()
         {
-            s4gi.FirmwareDialog request = _context.NamedRanges.CreateSaveFileDialog();
+            s4gi.ISaveFileDialog request = _context.NamedRanges.CreateSaveFileDialog();
 
             request.SetInitialDirectory(ProjectLocator.FindProjectDirectory());
             request.SetFileName(_product.ProductIcon);
             request.SetTitle(Strings.WindowTitleSaveProjectAs);
-            request.SetFilters(_product.OpenFileExtensions);
+            request.SetFileTypes(_product.OpenFileExtensions);
 
             if (_scene != null && _scene.FilePath != "")
             {
@@ -2209,21 +2209,21 @@ namespace Licensing
                 request.SetFileName(Path.GetFileName(fileName));
             }
 
-            if (!request.ShowDialog()) { return false; }
+            if (!request.Validate()) { return false; }
 
             try
             {
-                SaveProject(request.FileName);
+                SaveProject(request.SelectedFileName);
                 UpdateTitle();
-                Settings2.LastUsedProjectDirectory = Path.GetDirectoryName(request.FileName);
-                _recentFiles.AddEntry(request.FileName);
+                Settings2.LastUsedProjectDirectory = Path.GetDirectoryName(request.SelectedFileName);
+                _recentFiles.AddEntry(request.SelectedFileName);
 
                 return true;
             }
             catch (Exception ex)
             {
                 s4gi.MessageBoxDialogBase dialog = CreateMessageDialog();
-                dialog.Text = string.Format(Strings.ErrorSaveProject, request.FileName, ex.Message);
+                dialog.Text = string.Format(Strings.ErrorSaveProject, request.SelectedFileName, ex.Message);
                 dialog.Caption = ProductTitle;
                 dialog.Icon = s4gi.MessageIconKind.Critical;
                 dialog.Show();
@@ -2294,7 +2294,7 @@ namespace Licensing
             {
                 case "MetricUnits":
                     {
-                        Persistence2.Units.MetricUnits = Settings2.MetricUnits;
+                        Persistence2.Units.IsMeterSystem = Settings2.MetricUnits;
                         break;
                     }
                 case "MappingSettingsResolution":
@@ -2526,7 +2526,7 @@ namespace Licensing
         {
             // BeginUpdate and EndUpdate bracket the step so the dock panel does not redraw while
             // the project is being replaced.
-            _windowOwner.BeginUpdate(dockPanel);
+            _windowOwner.SetOwner(dockPanel);
 
             Cursor previousCursor = Cursor;
             Cursor = Cursors.WaitCursor;
@@ -2542,7 +2542,7 @@ namespace Licensing
             _scene.SelectByGuid(selectedId);
 
             Cursor = previousCursor;
-            _windowOwner.EndUpdate();
+            _windowOwner.ReleaseOwner();
         }
 
         private void OnToggleToolWindowClicked(object sender, EventArgs e)
@@ -2789,7 +2789,7 @@ namespace Licensing
 
         private void OnLayoutClicked(object sender, EventArgs e)
         {
-            _windowOwner.BeginUpdate(dockPanel);
+            _windowOwner.SetOwner(dockPanel);
 
             Cursor previousCursor = Cursor;
             Cursor = Cursors.WaitCursor;
@@ -2812,7 +2812,7 @@ namespace Licensing
             // layout may have shown them.
             ApplyExpertMode(false);
 
-            _windowOwner.EndUpdate();
+            _windowOwner.ReleaseOwner();
             Cursor = previousCursor;
         }
 
@@ -3017,7 +3017,7 @@ namespace Licensing
 
         private void OnExportXldClicked(object sender, EventArgs e)
         {
-            _context.MetricsSink.ExportXld(_scene);
+            _context.MetricsSink.ExportSystem(_scene);
         }
 
         private void OnCreateReportClicked(object sender, EventArgs e)
@@ -3029,7 +3029,7 @@ namespace Licensing
 
             s4rep.ReportWriter report = new s4rep.ReportWriter();
 
-            s4gi.FirmwareDialog saveDialog = _context.NamedRanges.CreateSaveFileDialog();
+            s4gi.ISaveFileDialog saveDialog = _context.NamedRanges.CreateSaveFileDialog();
 
             saveDialog.SetTitle(Strings.WindowTitleSaveReportAs);
 
@@ -3049,21 +3049,21 @@ namespace Licensing
             string fileTitle = _scene.Title + dateSuffix;
             saveDialog.SetFileName(fileTitle);
 
-            List<s4gi.ChannelOption> formats = new List<s4gi.ChannelOption>();
+            List<s4gi.FileType> formats = new List<s4gi.FileType>();
             foreach (s4rep.ReportFormatInfo format in report.Formats)
             {
                 // HTML and DOCX are not offered as filters, although typing those extensions still
                 // selects the format below.
                 if (format.Format != s4rep.ReportFormat.Html && format.Format != s4rep.ReportFormat.Docx)
                 {
-                    formats.Add(new s4gi.ChannelOption(format.Extension, format.Description));
+                    formats.Add(new s4gi.FileType(format.Extension, format.Description));
                 }
             }
-            saveDialog.SetFilters(formats);
+            saveDialog.SetFileTypes(formats);
 
-            if (saveDialog.ShowDialog())
+            if (saveDialog.Validate())
             {
-                string fileName = saveDialog.FileName;
+                string fileName = saveDialog.SelectedFileName;
                 // PDF is the default for any extension that is not recognised.
                 s4rep.ReportFormatInfo reportFormat = new s4rep.ReportFormatInfo(s4rep.ReportFormat.Pdf);
                 if (System.IO.Path.GetExtension(fileName).ToLowerInvariant() == ".rtf")
@@ -3131,7 +3131,7 @@ namespace Licensing
 
         private void OnMoveOriginClicked(object sender, EventArgs e)
         {
-            ShowCoordinateReadout(Persistence2.OffsetTracker.OriginX, Persistence2.OffsetTracker.OriginY);
+            ShowCoordinateReadout(Persistence2.OffsetTracker.OffsetX, Persistence2.OffsetTracker.OffsetY);
         }
 
         private void OnShowPropertiesClicked(object sender, EventArgs e)
@@ -3165,7 +3165,7 @@ namespace Licensing
             // Command line files are opened only after the form is shown, so load dialogs have a
             // visible owner.
             OpenFileFromCommandLine();
-            _dispatcher.IsBusy = false;
+            _dispatcher.IsRunning = false;
             CloseSplashScreen();
             _product.OnStartup();
         }
@@ -3311,12 +3311,12 @@ namespace Licensing
 
         private void OnMoveActiveSourcesClicked(object sender, EventArgs e)
         {
-            _context.BlankCells.CreateMoveDialog().Show();
+            _context.BlankCells.Create().Show();
         }
 
         private void OnManageSystemDefinitionsClicked(object sender, EventArgs e)
         {
-            using (ITokenHandle dialog = _context.HiddenRows.CreateManageSystemDefinitionsDialog())
+            using (ITokenHandle dialog = _context.HiddenRows.CreateController())
             {
                 dialog.Show();
             }
@@ -3324,12 +3324,12 @@ namespace Licensing
 
         private void OnStartFilterOptimizerClicked(object sender, EventArgs e)
         {
-            _context.ObjectRegistry.CreateFilterOptimizer().Run();
+            _context.ObjectRegistry.CreatePresenter().Finish();
         }
 
         private void OnShowProjectStatusClicked(object sender, EventArgs e)
         {
-            _context.MetadataPart.CreateProjectStatus(_scene).Show();
+            _context.MetadataPart.Create(_scene).ShowDialog();
         }
 
         public LogoPanel GetLogoPanel()

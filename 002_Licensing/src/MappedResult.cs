@@ -32,7 +32,7 @@ namespace Licensing
 
             // The layout assumes one frequency set for every transfer function, so a mixed set is
             // rejected before anything is written.
-            if (inputResult.TransferFunctions.Any(spectrum => spectrum.Frequencies != inputResult.TransferFunctions.First().Frequencies))
+            if (inputResult.TransferFunctions.Any(spectrum => spectrum.Context != inputResult.TransferFunctions.First().Context))
             {
                 throw new InvalidOperationException("Not all tranfer function have the same FrequencySet.");
             }
@@ -41,7 +41,7 @@ namespace Licensing
             this.offset = offset;
 
             delays = inputResult.Delays;
-            frequencies = inputResult.TransferFunctions.First().Frequencies;
+            frequencies = inputResult.TransferFunctions.First().Context;
             frequencyCount = frequencies.Count;
             spectrumCount = inputResult.TransferFunctions.Count;
             // Takes the filtered frequency set from the first filtered spectrum; an empty

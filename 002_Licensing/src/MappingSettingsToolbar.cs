@@ -117,7 +117,7 @@ namespace Licensing
           return ScaleMode.Broadband;
         }
 
-        return (ScaleMode) ((ComboItem) toolStripComboBoxBandwidth.SelectedItem).Value;
+        return (ScaleMode) ((Annotation) toolStripComboBoxBandwidth.SelectedItem).Value;
       }
       // If no item carries the value, this falls back to the last item, which FillBandwidths
       // always adds as Broadband. Only the search runs under updating, so that fallback does raise
@@ -127,7 +127,7 @@ namespace Licensing
         updating = true;
         for (var i = 0; i < toolStripComboBoxBandwidth.Items.Count; i++)
         {
-          if ((ScaleMode) ((ComboItem) toolStripComboBoxBandwidth.Items[i]).Value == value)
+          if ((ScaleMode) ((Annotation) toolStripComboBoxBandwidth.Items[i]).Value == value)
           {
             toolStripComboBoxBandwidth.SelectedIndex = i;
             break;
@@ -220,7 +220,7 @@ namespace Licensing
           array[i] = toolStripComboBoxFrequency.Items[i] as LabeledValue;
         }
 
-        toolStripComboBoxFrequency.SelectedIndex = LabeledValue.FindClosestIndex(value, array);
+        toolStripComboBoxFrequency.SelectedIndex = LabeledValue.FindNearestIndex(value, array);
         updating = false;
       }
     }
@@ -254,7 +254,7 @@ namespace Licensing
 
     public int RelativeRange
     {
-      get => (int) ((ComboItem) toolStripComboBoxRelativeRange.SelectedItem).Value;
+      get => (int) ((Annotation) toolStripComboBoxRelativeRange.SelectedItem).Value;
       // An unknown value selects the first item. Because that changes the selection,
       // SelectionChanged is raised explicitly, even though updating is set.
       set
@@ -263,7 +263,7 @@ namespace Licensing
         var num = -1;
         for (var i = 0; i < toolStripComboBoxRelativeRange.Items.Count; i++)
         {
-          if ((int) (toolStripComboBoxRelativeRange.Items[i] as ComboItem).Value == value)
+          if ((int) (toolStripComboBoxRelativeRange.Items[i] as Annotation).Value == value)
           {
             num = i;
             break;
@@ -310,7 +310,7 @@ namespace Licensing
         updating = true;
         for (var i = 0; i < toolStripComboBoxWeighting.Items.Count; i++)
         {
-          if ((PlaybackState) ((ComboItem) toolStripComboBoxWeighting.Items[i]).Value == value)
+          if ((PlaybackState) ((Annotation) toolStripComboBoxWeighting.Items[i]).Value == value)
           {
             toolStripComboBoxWeighting.SelectedIndex = i;
             break;
@@ -377,7 +377,7 @@ namespace Licensing
         try
         {
           var num = int.Parse(array[i]);
-          var comboItem = new ComboItem(num, string.Format(Strings.LabelRelativeMappingRange, num));
+          var comboItem = new Annotation(num, string.Format(Strings.LabelRelativeMappingRange, num));
           toolStripComboBoxRelativeRange.Items.Add(comboItem);
         }
         catch
@@ -531,7 +531,7 @@ namespace Licensing
     /// </summary>
     private void DispatchSelectionChanged()
     {
-      actionDispatcher.Dispatch(new System.Action(OnSelectionChanged));
+      actionDispatcher.Schedule(new System.Action(OnSelectionChanged));
     }
 
     private void OnSelectionChanged()
@@ -588,7 +588,7 @@ namespace Licensing
     private void OnBandwidthChanged(object sender, EventArgs e)
     {
       // A frequency has no meaning for broadband, so the frequency combo is disabled for it.
-      toolStripComboBoxFrequency.Enabled = !((ComboItem) toolStripComboBoxBandwidth.SelectedItem).Value.Equals(ScaleMode.Broadband);
+      toolStripComboBoxFrequency.Enabled = !((Annotation) toolStripComboBoxBandwidth.SelectedItem).Value.Equals(ScaleMode.Broadband);
       if (!updating) {
         OnSelectionChanged();
       }
@@ -649,14 +649,14 @@ namespace Licensing
       toolStripComboBoxBandwidth.BeginUpdate();
       toolStripComboBoxBandwidth.Items.Clear();
       if (advancedMode) {
-        toolStripComboBoxBandwidth.Items.Add(new ComboItem(ScaleMode.ThirdOctave, Strings.ExportThirdOctave));
+        toolStripComboBoxBandwidth.Items.Add(new Annotation(ScaleMode.ThirdOctave, Strings.ExportThirdOctave));
       }
 
       toolStripComboBoxBandwidth.Items.AddRange(new object[]
       {
-        new ComboItem(ScaleMode.OneOctave, Strings.ExportOneOctave),
-        new ComboItem(ScaleMode.ThreeOctaves, Strings.ExportThreeOctaves),
-        new ComboItem(ScaleMode.Broadband, Strings.ExportBroadband)
+        new Annotation(ScaleMode.OneOctave, Strings.ExportOneOctave),
+        new Annotation(ScaleMode.ThreeOctaves, Strings.ExportThreeOctaves),
+        new Annotation(ScaleMode.Broadband, Strings.ExportBroadband)
       });
       if (bandwidth != ScaleMode.Undefined) {
         Bandwidth = bandwidth;
@@ -694,7 +694,7 @@ namespace Licensing
           Frequency = num;
         } else {
           toolStripComboBoxFrequency.SelectedIndex =
-            (frequencyResolution.GetBandIndex(1000.0) - (num2 - 1) / 2) / num2;
+            (frequencyResolution.IndexOfFrequency(1000.0) - (num2 - 1) / 2) / num2;
         }
 
         toolStripComboBoxFrequency.EndUpdate();
@@ -706,10 +706,10 @@ namespace Licensing
       var weighting = Weighting;
       toolStripComboBoxWeighting.BeginUpdate();
       toolStripComboBoxWeighting.Items.Clear();
-      toolStripComboBoxWeighting.Items.Add(new ComboItem(PlaybackState.DirectSplZ, Strings.MappingWeightingDirectSplZ));
-      toolStripComboBoxWeighting.Items.Add(new ComboItem(PlaybackState.DirectSplAWeighted, Strings.MappingWeightingDirectSplAWeight));
+      toolStripComboBoxWeighting.Items.Add(new Annotation(PlaybackState.DirectSplZ, Strings.MappingWeightingDirectSplZ));
+      toolStripComboBoxWeighting.Items.Add(new Annotation(PlaybackState.DirectSplAWeighted, Strings.MappingWeightingDirectSplAWeight));
       if (advancedMode) {
-        toolStripComboBoxWeighting.Items.Add(new ComboItem(PlaybackState.SnRatio, Strings.MappingWeightingSnRatio));
+        toolStripComboBoxWeighting.Items.Add(new Annotation(PlaybackState.SnRatio, Strings.MappingWeightingSnRatio));
       }
 
       Weighting = weighting;
@@ -1200,7 +1200,7 @@ namespace Licensing
             if (soundSourceGroups[i] != group && soundSourceGroups[i].Name == text)
             {
               ShowMessage(Strings.ErrorSoundSourceGroupNameInUse,
-                MainForm.Settings2, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
+                MainForm.ProductTitle, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
               flag = true;
             }
           }
@@ -1237,7 +1237,7 @@ namespace Licensing
 
     private static void ShowMessage(string message, string caption, s4gi.MessageIconKind icon, s4gi.MessageButtonsKind buttons)
     {
-      var dialog = ServiceLocator.GetInstance().Resolve<s4gi.MessageBoxDialogBase>();
+      var dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
       dialog.Text = message;
       dialog.Caption = caption;
       dialog.Icon = icon;
@@ -1380,7 +1380,7 @@ namespace Licensing
             if (audienceAreaGroups[i] != group && audienceAreaGroups[i].Name == text)
             {
               ShowMessage(Strings.ErrorAudienceAreaGroupNameInUse,
-                MainForm.Settings2, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
+                MainForm.ProductTitle, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
               flag = true;
             }
           }
@@ -1427,17 +1427,17 @@ namespace Licensing
 
     public void SelectWeighting(PlaybackState weighting)
     {
-      SelectComboItem<ComboItem, object>(weighting, toolStripComboBoxWeighting, item => item.Value);
+      SelectComboItem<Annotation, object>(weighting, toolStripComboBoxWeighting, item => item.Value);
     }
 
     public void SelectFrequencyLabel(string label)
     {
-      SelectComboItem<LabeledValue, string>(label, toolStripComboBoxFrequency, item => item.Text);
+      SelectComboItem<LabeledValue, string>(label, toolStripComboBoxFrequency, item => item.Label);
     }
 
     public void SelectBandwidth(ScaleMode bandwidth)
     {
-      SelectComboItem<ComboItem, object>(bandwidth, toolStripComboBoxBandwidth, item => item.Value);
+      SelectComboItem<Annotation, object>(bandwidth, toolStripComboBoxBandwidth, item => item.Value);
     }
 
     public void SetRelativeChecked(bool isChecked)
@@ -1447,7 +1447,7 @@ namespace Licensing
 
     public void SelectRelativeRange(int range)
     {
-      SelectComboItem<ComboItem, object>(range, toolStripComboBoxRelativeRange, item => item.Value);
+      SelectComboItem<Annotation, object>(range, toolStripComboBoxRelativeRange, item => item.Value);
     }
 
     /// <summary>

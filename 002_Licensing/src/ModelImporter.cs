@@ -73,10 +73,10 @@ namespace Licensing
 
 		private void ShowImportError(string message)
 		{
-			MessageDialog messageDialog = dialogService.CreateMessageDialog();
-			messageDialog.Title = Strings.TextLoadLoudspeakerConfiguration;
-			messageDialog.Icon = MessageIcon.Error;
-			messageDialog.Message = message;
+			MessageDialog messageDialog = dialogService.CreateMessageBox();
+			messageDialog.Caption = Strings.TextLoadLoudspeakerConfiguration;
+			messageDialog.Icon = MessageIcon.Critical;
+			messageDialog.Text = message;
 			messageDialog.Buttons = MessageButtons.Ok;
 			messageDialog.Show();
 		}

@@ -37,7 +37,7 @@ namespace Licensing
 
         public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
         {
-            mplf(
+            RegisterSecondaryProperties(
                 registration,
                 soundSource
             );
@@ -45,9 +45,18 @@ namespace Licensing
 
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.SecondaryProperties;
 
+        /// <summary>
+        /// Registers the plugin's secondary properties of the sound source or document with the query writer.
+        /// </summary>
+        private void RegisterSecondaryProperties(PluginRegistration registration, object target)
+        {
+            var controller = registration.PluginInstance.CreateController<BRASATRA.Plugin.SecondaryProperties.ISecondaryPropertiesController>();
+            queryWriter.Register(propertiesSetter.CreateModel(controller, target));
+        }
+
         public void ApplyConfiguration(PluginRegistration registration, IEditableDocument document)
         {
-            mplf(
+            RegisterSecondaryProperties(
                 registration,
                 document
             );

@@ -36,15 +36,15 @@ namespace Licensing
 
         public bool Apply(IQueryResult prmSystem)
         {
-            if (entryFilter.IsUnsupportedGll(prmSystem.Gll))
+            if (entryFilter.IsUnsupportedGll(prmSystem.ebme))
             {
                 return false;
             }
 
-            // The cast throws if Rig is not a SpeakerModel.
-            SpeakerModel rig = (SpeakerModel) prmSystem.Rig;
+            // The cast throws if the item's data is not a system definition.
+            FileBundles.SystemDefinitionWrapper rig = (FileBundles.SystemDefinitionWrapper) prmSystem.ebmd;
             License license = shapeParser.ParseShape(rig.Data);
-            prmSystem.Filters[Name] = entryNamer.GetLicenseEntry(license).Value;
+            prmSystem.ebmm[Name] = entryNamer.GetLicenseEntry(license).Value;
             return true;
         }
     }

@@ -35,6 +35,14 @@ namespace Licensing
     }
 
     /// <summary>
+    /// Hands the plugin the output filters of the sound source; the target is cast to ISoundSourceItem.
+    /// </summary>
+    private void ConfigureState(PluginRegistration registration, object target)
+    {
+      registration.PluginInstance.InjectModel(this.outputFilterProvider.CreateOutputFilterAccess((ISoundSourceItem)target));
+    }
+
+    /// <summary>
     /// Reports this handler as a business module.
     /// </summary>
     public PluginInstanceModuleType ModuleType

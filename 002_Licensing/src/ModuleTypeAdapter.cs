@@ -36,6 +36,14 @@ namespace Licensing
     }
 
     /// <summary>
+    /// Hands the plugin the output channels of the sound source; the target is cast to ISoundSourceItem.
+    /// </summary>
+    private void Configure(PluginRegistration registration, object target)
+    {
+      registration.PluginInstance.InjectModel(this.factory.CreateOutputChannelsAccess((ISoundSourceItem)target));
+    }
+
+    /// <summary>
     /// Reports this handler as a business module.
     /// </summary>
     public PluginInstanceModuleType ModuleType

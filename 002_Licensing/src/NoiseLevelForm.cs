@@ -99,17 +99,17 @@ namespace Licensing
             AlternatingRowView view = new AlternatingRowView(Color.White, Color.LemonChiffon) {
                 TextAlignment = DevAge.Drawing.ContentAlignment.MiddleRight
             };
-            foreach (TripleValue band in this.noiseSpectrum.Bands)
+            foreach (TripleValue band in this.noiseSpectrum.Levels)
             {
                 this.grid.Rows.Insert(rowIdx);
-                SourceGrid.Cells.Cell cell = new SourceGrid.Cells.Cell(band.Frequency, typeof(string)) {
+                SourceGrid.Cells.Cell cell = new SourceGrid.Cells.Cell(band.Name, typeof(string)) {
                     View = view
                 };
                 cell.AddController(new SourceGrid.Cells.Controllers.Unselectable());
                 this.grid[rowIdx, 0] = cell;
                 // The band object is kept in Tag so the edit controller can find its index; the
                 // level is shown as decimal because the shared editor is typed decimal.
-                cell = new SourceGrid.Cells.Cell(Convert.ToDecimal(band.Value), this.levelEditor) {
+                cell = new SourceGrid.Cells.Cell(Convert.ToDecimal(band.Gain), this.levelEditor) {
                     Tag = band,
                     View = view
                 };
@@ -136,21 +136,21 @@ namespace Licensing
             }
             catch (ErrorCodeException ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelFrequency, ex.Code), MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelFrequency, ex.Code), MainForm.ProductTitle, s4gi.MessageIconKind.Critical);
             }
             catch (SlotException ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelLevel, ex.Slot), MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + string.Format(Strings.ErrorImportNoiseLevelLevel, ex.Slot), MainForm.ProductTitle, s4gi.MessageIconKind.Critical);
             }
             catch (Exception ex)
             {
-                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + ex.Message, MainForm.ApplicationTitle, s4gi.MessageIconKind.Critical);
+                ShowMessage(Strings.ErrorImportNoiseLevel + Environment.NewLine + Environment.NewLine + ex.Message, MainForm.ProductTitle, s4gi.MessageIconKind.Critical);
             }
         }
 
         private static void ShowMessage(string text, string caption, s4gi.MessageIconKind icon)
         {
-            s4gi.MessageBoxDialogBase box = ServiceLocator.GetCurrent().Resolve<s4gi.MessageBoxDialogBase>();
+            s4gi.MessageBoxDialogBase box = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
             box.Text = text;
             box.Caption = caption;
             box.Icon = icon;

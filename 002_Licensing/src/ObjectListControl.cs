@@ -75,9 +75,9 @@ namespace Licensing
             InitializeComponent();
 
             project.OwnerChanged += OnOwnerChanged;
-            project.AudienceZoneManager.ValueChanged += OnContentChanged;
+            project.AudienceZoneManager.MembershipChanged += OnContentChanged;
             project.SelectionChanged += OnContentChanged;
-            project.SectionPlaneManager.StateChanged += OnContentChanged;
+            project.SectionPlaneManager.ListChanged += OnContentChanged;
             project.ZoneChanged += OnContentChanged;
         }
 
@@ -166,8 +166,8 @@ namespace Licensing
 
             if (project != null)
             {
-                // Each manager's UpdateItems runs before its collection is enumerated.
-                project.AudienceZoneManager.UpdateItems();
+                // Each manager is sorted before its collection is enumerated.
+                project.AudienceZoneManager.SortZones();
                 // add zones of all observers
                 foreach (AudienceZone zone in project.AudienceZones)
                     listBoxAudienceZones.Items.Add(zone);
@@ -177,12 +177,12 @@ namespace Licensing
                 foreach (ISoundSourceItem soundSource in project.SoundSourceItems)
                     listBoxSoundSources.Items.Add(soundSource);
 
-                project.SectionPlaneManager.UpdateItems();
+                project.SectionPlaneManager.Sort();
 
                 foreach (LineElement sectionPlane in project.SectionPlanes)
                     listBoxSectionPlanes.Items.Add(sectionPlane);
 
-                project.ReceiverManager.UpdateItems();
+                project.ReceiverManager.Sort();
 
                 foreach (NumberedPoint receiver in project.Receivers)
                     listBoxReceivers.Items.Add(receiver);

@@ -44,7 +44,7 @@ namespace Licensing
 			if (item.Mode == TransportState.Playing) {
 				optimizerModel = firModelFactory.vlth ();
 
-			} else if (item.Mode == TransportState.tina) {
+			} else if (item.Mode == TransportState.Paused) {
 				optimizerModel = drarovoModelFactory.fnac ();
 			} else {
 				throw new System.Exception ("Cannot start optimization without license");
@@ -64,7 +64,7 @@ namespace Licensing
 			// that this sets.
 			ApplyDimension (sourceItem, acceptRule);
 
-			if (item.Mode == TransportState.tina) {
+			if (item.Mode == TransportState.Paused) {
 				optimizationFactory = drarovoOptimizationFactory;
 				windowInfo = new s4gco.ModalHostSettings (
 					BRASATRA.Focus.Strings.DrarovoOptimizerTitle,

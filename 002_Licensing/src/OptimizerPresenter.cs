@@ -126,7 +126,7 @@ namespace Licensing
 					optimizer = value;
 
 					if (optimizer != null) {
-						if (optimizer.Mode == TransportState.tina || permissionCheck.CanRead (optimizer)) {
+						if (optimizer.Mode == TransportState.Paused || permissionCheck.CanRead (optimizer)) {
 							view.FilterExportEnabled = true;
 						} else {
 							view.FilterExportEnabled = false;

@@ -117,7 +117,7 @@ namespace Licensing
          reader.xtqq(key + ActiveIndexKey, out this.activeIndex);
 
          s4lo.KeyPath guidKey = key + GuidToTargetInfoKey;
-         if (s4lo.ColorServices.ymlk(reader, guidKey))
+         if (s4lo.ColorServices.Contains(reader, guidKey))
             this.targetInfoByGuid = s4lo.ColorServices.ymli<ReceiverAreaTargetInfo>(reader, guidKey, context);
       }
 
@@ -144,7 +144,7 @@ namespace Licensing
             // The name is built as "zone geometry - shape label"; MapTargetInfosByName and
             // ShapeArea use the same form, so changing one breaks the match.
             string prefix = zone.Geometry + " - ";
-            foreach (IShapeModel shape in zone.Geometry.hofs)
+            foreach (IShapeModel shape in zone.Geometry.Areas)
             {
                string name = prefix + shape.Label;
                ReceiverAreaTargetInfo existing;
@@ -177,7 +177,7 @@ namespace Licensing
          foreach (AudienceZone zone in model.AudienceZones)
          {
             prefix = zone.Geometry + " - ";
-            foreach (IShapeModel shape in zone.Geometry.hofs)
+            foreach (IShapeModel shape in zone.Geometry.Areas)
             {
                string name = prefix + shape.Label;
                // Only the first info with an equal name is mapped; shapes sharing a name get the

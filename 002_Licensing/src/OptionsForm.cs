@@ -489,7 +489,7 @@ namespace Licensing
 				
 				displayable.DisplayName = language;
 
-				if (ShowMessage(BRASATRA.Focus.Strings.TextRestartForNewLanguage, MainForm.ApplicationName, s4gi.MessageIconKind.Info, s4gi.MessageButtonsKind.YesNo) == s4gi.MessageResult.Yes)
+				if (ShowMessage(BRASATRA.Focus.Strings.TextRestartForNewLanguage, MainForm.ProductTitle, s4gi.MessageIconKind.Info, s4gi.MessageButtonsKind.YesNo) == s4gi.MessageResult.Yes)
 				{
 					var text = string.Empty;
 					var args = Environment.GetCommandLineArgs();
@@ -852,7 +852,7 @@ namespace Licensing
 
 		private static s4gi.MessageResult ShowMessage(string message, string caption, s4gi.MessageIconKind icon, s4gi.MessageButtonsKind buttons)
 		{
-			var dialog = ServiceLocator.Factory().Create<s4gi.MessageBoxDialogBase>();
+			var dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
 			dialog.Text = message;
 			dialog.Caption = caption;
 			dialog.Icon = icon;
@@ -1002,7 +1002,7 @@ namespace Licensing
 
 		private static void ShowError(string message)
 		{
-			ShowMessage(message, MainForm.ApplicationName, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
+			ShowMessage(message, MainForm.ProductTitle, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
 		}
 
 		private bool IsTimeOfArrivalInvalid()

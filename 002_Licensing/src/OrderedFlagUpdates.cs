@@ -84,7 +84,7 @@ namespace Licensing
 		/// updates list.
 		/// </summary>
 		private bool HasResolvedDependencies(IAttributeSource update){
-			return this.updates.Select(added => added.Name).ToArray<string>().ContainsAll(update.Dependencies.Except(OrderedFlagUpdates.IgnoredDependencies));
+			return !update.Dependencies.Except(OrderedFlagUpdates.IgnoredDependencies).Except(this.updates.Select(added => added.Name)).Any();
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Licensing
         private readonly IModelDescriptorFactory descriptionMapper;
         private readonly IFlagFactory fileNameEntryFactory;
         private readonly IItemEvaluator soundSourceTypeProvider;
-        private readonly IFlagProvider systemRoleMapper;
+        private readonly SpeakerProfiles.IFlagProvider systemRoleMapper;
         private readonly IEntryNamer licenseEntryProvider;
         private readonly IGroupNamer resultBuilder;
         private readonly IBannerGenerator imageSource;
@@ -25,7 +25,7 @@ namespace Licensing
         private readonly DataTypeDescriptor dataType;
         private readonly ImageFactory imageFactory;
 
-        public PackageBuilder(ItemFactory itemFactory, IWrapperFactory bundleSourceFactory, IShapeParser shapeParser, IModelDescriptorFactory descriptionMapper, IFlagFactory fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, IFlagProvider systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, IBannerGenerator imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
+        public PackageBuilder(ItemFactory itemFactory, IWrapperFactory bundleSourceFactory, IShapeParser shapeParser, IModelDescriptorFactory descriptionMapper, IFlagFactory fileNameEntryFactory, IItemEvaluator soundSourceTypeProvider, SpeakerProfiles.IFlagProvider systemRoleMapper, IEntryNamer licenseEntryProvider, IGroupNamer resultBuilder, IBannerGenerator imageSource, INameProvider metadataProvider, DataTypeDescriptor dataType, ImageFactory imageFactory){
             this.itemFactory=itemFactory;
             this.bundleSourceFactory=bundleSourceFactory;
             this.shapeParser=shapeParser;
@@ -61,7 +61,7 @@ namespace Licensing
             entries.Add(combined.Key, combined.Value);
             IEnumerable<ItemImage> images=this.imageSource.CreateBanners(license).Select(new Func<IImageResource,ItemImage>(this.CreateImage));
             // Description is passed empty, and names and tags are passed as empty collections.
-            return this.itemFactory.ruiw(record.Hash, bundle, description.srar, description.sras, this.dataType, description.srat, "", names, entries, new List<ItemTag>(), images);
+            return this.itemFactory.ruiw(record.Hash, bundle, description.Label, description.Text, this.dataType, description.Value, "", names, entries, new List<ItemTag>(), images);
         }
 
         /// <summary>

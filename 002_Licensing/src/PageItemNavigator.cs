@@ -74,11 +74,11 @@ namespace Licensing
 		private void SyncCurrentPageWithSelection()
 		{
 			this.selectedItem = global::System.Linq.Enumerable.First<global::s4sy.IQueryResult>(this.itemSelector.SelectedItems);
-			int page = this.queryPageOfItem.upkm(this.selectedItem);
+			int page = this.queryPageOfItem.LocatePage(this.selectedItem);
 			// Assigned only on a real change, so an unchanged page triggers no page reload.
-			if (this.currentPage.vpqy != page)
+			if (this.currentPage.CurrentPage != page)
 			{
-				this.currentPage.vpqy = page;
+				this.currentPage.CurrentPage = page;
 			}
 		}
 		private void FindSelectedIndex()
@@ -130,13 +130,13 @@ namespace Licensing
 		{
 			if (this.movePrevious)
 			{
-				// Page numbers are 1-based: page 1 has no previous page and vpqz is the last page
+				// Page numbers are 1-based: page 1 has no previous page and PageCount is the last page
 				// number.
-				return this.currentPage.vpqy > 1;
+				return this.currentPage.CurrentPage > 1;
 			}
 			else
 			{
-				return this.currentPage.vpqy < this.currentPage.vpqz;
+				return this.currentPage.CurrentPage < this.currentPage.PageCount;
 			}
 		}
 		private void MoveToOtherPage()
@@ -144,7 +144,7 @@ namespace Licensing
 			this.itemSelector.DeselectItem(this.selectedItem);
 			// Changing the page number must refill itemsOnCurrentPage before the target index is
 			// read on the next line.
-			this.currentPage.vpqy += this.step;
+			this.currentPage.CurrentPage += this.step;
 			this.itemSelector.SelectItem(global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, this.GetTargetIndexOnNewPage()));
 		}
 		private int GetTargetIndexOnNewPage()

@@ -27,7 +27,7 @@ namespace Licensing
             // Plugins without "Persistence" among their enabled modules are skipped and register
             // nothing.
             if (!Enumerable.Contains<string>(
-                    registration.Enabled,
+                    registration.SourceNames,
                     "Persistence"
                 ))
             {
@@ -36,12 +36,12 @@ namespace Licensing
 
             IPersistentData
                 persistentData =
-                    registration.Enabled.
+                    registration.PluginInstance.
                     GetModel<IPersistentData>(
 
                     );
             // A null value becomes an empty string key.
-            string pluginName = registration.Enabled ?? "";
+            string pluginName = registration.AssemblyPath ?? "";
             ((IPersistable)item).
                 AddPluginData(
                     pluginName,

@@ -10,10 +10,10 @@ namespace Licensing {
         internal void LoadPersistentData( Persistence2.IValueStore store, string prefix, string source ) {
             foreach ( var kvp in this ) {
                 string key = prefix + "." + "PluginPersistentData." + kvp.Key;
-                if ( !store.svwz( key ) ) {
+                if ( !store.Exists( key ) ) {
                     store.kynz.bnfi( new s4ob.oxwl( s4ob.oxwr.Warning, "PluginPersistentData", "Missing persistent data (" + kvp.Key + ").", source ) );
                 } else {
-                    kvp.Value.Data = store.svwy( prefix + "." + "PluginPersistentData." + kvp.Key, new byte[ 0 ] );
+                    kvp.Value.Data = store.GetValue( prefix + "." + "PluginPersistentData." + kvp.Key, new byte[ 0 ] );
                 }
             }
         }

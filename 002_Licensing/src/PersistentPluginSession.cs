@@ -121,7 +121,7 @@ namespace Licensing
                     );
                 }
 
-                store.svxn(
+                store.SetValue(
                     prefix +
                     ".PluginPersistentData." +
                     value.

@@ -37,9 +37,9 @@ namespace Licensing
             string result;
             try{
                 result=PersistedPluginMetadata.Serialize(from plugin in this.pluginReader.ReadPlugins(license)select new PersistedPluginMetadata{
-                        DefaultName = plugin.Dependencies,
-                        Version = plugin.Tags,
-                        NecessaryForGll = plugin.Dependencies,
+                        DefaultName = plugin.Name,
+                        Version = plugin.Version,
+                        NecessaryForGll = plugin.IsEnabled,
                         ExceptionsFromNecessityForGll = plugin.Requirements.ToArray<string>(),
                         MandatoryModules = plugin.Dependencies.ToArray<string>(),
                         OptionalModules = plugin.Tags.ToArray<string>()

@@ -43,9 +43,9 @@ namespace Licensing
                 result=false;
             }
             else{
-                ecxj bundle=(ecxj)item.ebmd;
-                eaba.License license=this.shapeParser.ParseShape(bundle.ucsn);
-                item.ebmm[this.Name]=this.metadataProvider.GetMetadataEntry(license).rmhn;
+                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.ebmd;
+                eaba.License license=this.shapeParser.ParseShape(bundle.Data);
+                item.ebmm[this.Name]=this.metadataProvider.GetMetadataEntry(license).Value;
                 result=true;
             }
             return result;

@@ -53,11 +53,11 @@ namespace Licensing
             UpdateUnitLabels();
             UpdateTiltWarning();
 
-            _textBoxPositionX.ValueEntered += OnPositionXEntered;
-            _textBoxPositionY.ValueEntered += OnPositionYEntered;
-            _textBoxPositionZ.ValueEntered += OnPositionZEntered;
-            _textBoxAngleVertical.ValueEntered += OnAngleVerticalEntered;
-            _textBoxAngleHorizontal.ValueEntered += OnAngleHorizontalEntered;
+            _textBoxPositionX.ValueCommitted += OnPositionXEntered;
+            _textBoxPositionY.ValueCommitted += OnPositionYEntered;
+            _textBoxPositionZ.ValueCommitted += OnPositionZEntered;
+            _textBoxAngleVertical.ValueCommitted += OnAngleVerticalEntered;
+            _textBoxAngleHorizontal.ValueCommitted += OnAngleHorizontalEntered;
             // Static events; unhooked in Dispose so these static publishers do not keep a disposed
             // panel alive.
             Units.UnitSystemChanged += OnUnitsChanged;
@@ -123,8 +123,8 @@ namespace Licensing
         {
             if (_soundSource == null) { return; }
 
-            _textBoxAngleHorizontal.Value = _soundSource.Start.Horizontal.Value;
-            _textBoxAngleVertical.Value = _soundSource.Start.Vertical.Value;
+            _textBoxAngleHorizontal.Value = _soundSource.Start.Horizontal.Degrees;
+            _textBoxAngleVertical.Value = _soundSource.Start.Vertical.Degrees;
 
             // X and Y go through the origin conversion and then the display unit; Z uses only the
             // unit conversion, so origin changes never alter the height shown.
@@ -149,7 +149,7 @@ namespace Licensing
 
             // The warning needs a positive length, more than one box, and the primary pinpoint on
             // the box with the largest angle.
-            var isDistance = _soundSource.Length.Value > 0d;
+            var isDistance = _soundSource.Length.Degrees > 0d;
             var isMultiBox = _soundSource.Track.Layout.Elements.Count > 1;
 
             // Sorts box ids by angle descending and takes the first; with no boxes FirstOrDefault
@@ -199,7 +199,7 @@ namespace Licensing
 
         private void OnAngleHorizontalEntered(object sender, EventArgs e)
         {
-            _soundSource.Start.Horizontal.Value = _textBoxAngleHorizontal.Value;
+            _soundSource.Start.Horizontal.Degrees = _textBoxAngleHorizontal.Value;
 
             _soundSource.OnProjectChanged(this, Option.AzimuthChanged, ProjectChangedStage.FromGUI);
         }
@@ -213,7 +213,7 @@ namespace Licensing
 
             n = Math.Min(90d, n);
 
-            _soundSource.Start.Vertical.Value = n;
+            _soundSource.Start.Vertical.Degrees = n;
 
             // A hand-set vertical angle overrides single-pinpoint aiming, so the mode drops to
             // manual; dual mode is left unchanged.

@@ -22,10 +22,10 @@ namespace Licensing
             heightSettings = heightSource;
             widthSettings = widthSource;
             sizedObject = target;
-            ypjs(observedObject);
-            ypjs(heightSettings);
-            ypjs(widthSettings);
-            ypjs();
+            AddSource(observedObject);
+            AddSource(heightSettings);
+            AddSource(widthSettings);
+            InitializeScheduler();
         }
 
         protected override void Terminate()
@@ -33,21 +33,21 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The wrct call opens the update; a successful update ends with Pause and any exception
-        /// ends with wrcv, and the exception is not rethrown.
+        /// The CanStart call opens the update; a successful update ends with Pause and any exception
+        /// ends with Reset, and the exception is not rethrown.
         /// </summary>
         protected override void UpdateSink(IList<Agents.IWorkItem> components)
         {
-            sizedObject.wrct();
+            sizedObject.CanStart();
             try
             {
-                sizedObject.Width = ComputeLevel(widthSettings.vdmw[0]);
-                sizedObject.Height = ComputeLevel(heightSettings.vdmw[0]);
+                sizedObject.Width = ComputeLevel(widthSettings.Values[0]);
+                sizedObject.Height = ComputeLevel(heightSettings.Values[0]);
                 sizedObject.Pause();
             }
             catch
             {
-                sizedObject.wrcv();
+                sizedObject.Reset();
             }
         }
 
@@ -55,10 +55,10 @@ namespace Licensing
         /// Throws InvalidCastException unless the spectrum is a FilteredSpectrum; UpdateSink then
         /// takes the failure path.
         /// </summary>
-        private static double ComputeLevel(s4si.TransferFunction spectrum)
+        private static double ComputeLevel(s4si.ComplexSignal spectrum)
         {
             s4si.FilteredSpectrum filtered = (s4si.FilteredSpectrum)spectrum;
-            double[] magnitudes = new double[filtered.gwuj.Count];
+            double[] magnitudes = new double[filtered.Length];
             for (int i = 0; i < magnitudes.Length; i++)
             {
                 magnitudes[i] = filtered.get_gwuj(i).ngeg;

@@ -24,7 +24,7 @@ namespace Licensing
             this.ui.snky(this.renderable.Image,
                 this.renderable.Width,
                 this.renderable.Height,
-                shownSection.Bounds.xcsd,
+                shownSection.Bounds.Max,
                 this.renderable.Foreground,
                 this.renderable.Background,
                 this.renderable.Border);

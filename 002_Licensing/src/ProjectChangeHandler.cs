@@ -41,9 +41,9 @@ namespace Licensing
             }
 
 
-            // ronn stays true only around the edits below and is reset at the end. An exception in
+            // IsRunning stays true only around the edits below and is reset at the end. An exception in
             // between leaves it set.
-            projectServices.ronn = true;
+            projectServices.IsRunning = true;
             // Handle grouping (copying twice).
             if (intoGroup && documentState.SelectedSoundSource is BoxArrayModel)
             {
@@ -75,7 +75,7 @@ namespace Licensing
             documentState.SetSelected(this, soundSource);
             documentState.SelectedSoundSource.OnProjectChanged(this, Option.Flag10, ProjectChangedStage.FromGUI);
 
-            projectServices.ronn = false;
+            projectServices.IsRunning = false;
             documentState.RaiseOwnerChanged(this);
         }
 
@@ -118,12 +118,12 @@ namespace Licensing
             selection.CopyAttributeThree = true;
             selection.CopyAttributeFour = true;
             selection.CopyAttributeOne = true;
-            selection.CopyAttributeOne.spin = true;
-            selection.CopyAttributeOne.spio = true;
-            selection.CopyAttributeOne.spip = true;
-            selection.CopyAttributeOne.spiq = true;
-            selection.CopyAttributeOne.spir = true;
-            selection.CopyAttributeOne.spis = true;
+            selection.PositionSettings.IsVisible = true;
+            selection.PositionSettings.CopyAttributeB = true;
+            selection.PositionSettings.CopyAttributeC = true;
+            selection.PositionSettings.CopyPositionX = true;
+            selection.PositionSettings.CopyPositionY = true;
+            selection.PositionSettings.CopyPositionZ = true;
             return selection;
         }
 
@@ -136,15 +136,15 @@ namespace Licensing
 
             if (!intoGroup)
             {
-                return documentState.SoundSourcesManager.FindItem(media, (IMetrics)documentState.SceneHost.ubrf, out created);
+                return documentState.SoundSourcesManager.FindItem(media, (IMetrics)documentState.SceneHost.Config, out created);
             }
 
-            return documentState.SoundSourcesManager.FindItemOrCreate(media, documentState.SceneHost.ubrf, out created);
+            return documentState.SoundSourcesManager.FindItemOrCreate(media, documentState.SceneHost.Config, out created);
         }
 
         private static void CopyPosition(ISoundSourceItem reference, ISoundSourceItem soundSource)
         {
-            reference.End.kcst(soundSource.End);
+            reference.End.CopyTo(soundSource.End);
         }
 
         /// <summary>
@@ -154,12 +154,12 @@ namespace Licensing
         /// <param name="target">Target cloned object.</param>
         public static void CopyTransform(ISoundSourceItem source, ISoundSourceItem target)
         {
-            // grdi is always copied. grdk is copied only for solo targets and grdj only for muted
+            // Horizontal is always copied. Vertical is copied only for solo targets and Rotation only for muted
             // ones; otherwise each is reset to a zero angle.
-            target.Start.grdi = source.Start.grdi;
+            target.Start.Horizontal = source.Start.Horizontal;
 
-            target.Start.grdk = target.IsSolo ? source.Start.grdk : new global::Geometry.Angle2(0.0);
-            target.Start.grdj = target.IsMuted ? source.Start.grdj : new global::Geometry.Angle2(0.0);
+            target.Start.Vertical = target.IsSolo ? source.Start.Vertical : new global::Geometry.Angle2(0.0);
+            target.Start.Rotation = target.IsMuted ? source.Start.Rotation : new global::Geometry.Angle2(0.0);
         }
     }
 }

@@ -15,15 +15,15 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Runs the containment step with ronn set, clears it, then signals the target as changed
+        /// Runs the containment step with IsRunning set, clears it, then signals the target as changed
         /// from the GUI.
         /// </summary>
         public void BindValue(ISoundSourceItem source, ISoundSourceItem target, object value)
         {
-            this.projectServices.ronn = true;
+            this.projectServices.IsRunning = true;
             target.Contains(source);
             Option changes = Option.HeightChanged | Option.ConfigurationChanged | Option.Flag5 | Option.TiltChanged;
-            this.projectServices.ronn = false;
+            this.projectServices.IsRunning = false;
             target.OnProjectChanged(value, changes, ProjectChangedStage.FromGUI);
         }
     }

@@ -10,7 +10,7 @@ namespace Licensing
     {
         #region PUBLIC PROPERTIES
 
-        public object by
+        public object Source
         {
             get
             {
@@ -37,7 +37,7 @@ namespace Licensing
             }
         }
 
-        public ProjectChangedStage trigger
+        public ProjectChangedStage Stage
         {
             get
             {
@@ -61,9 +61,9 @@ namespace Licensing
 
         public ProjectChangeRecord(object by, Scope type, ProjectChangedStage trigger)
         {
-            this.by = by;
+            this.Source = by;
             this.type = type;
-            this.trigger = trigger;
+            this.Stage = trigger;
         }
     }
 }

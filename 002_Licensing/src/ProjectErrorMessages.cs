@@ -23,14 +23,14 @@ namespace Licensing
             UpdateMessages();
             // The list is recomputed when a zone is removed or changed. There is no handler for
             // added zones.
-            _project.AudienceZoneManager.ItemRemoved += OnAudienceZonesChanged;
-            _project.AudienceZoneManager.ValueChanged += OnAudienceZonesChanged;
+            _project.AudienceZoneManager.AreaListChanged += OnAudienceZonesChanged;
+            _project.AudienceZoneManager.MembershipChanged += OnAudienceZonesChanged;
         }
 
         public void Dispose()
         {
-            _project.AudienceZoneManager.ItemRemoved -= OnAudienceZonesChanged;
-            _project.AudienceZoneManager.ValueChanged -= OnAudienceZonesChanged;
+            _project.AudienceZoneManager.AreaListChanged -= OnAudienceZonesChanged;
+            _project.AudienceZoneManager.MembershipChanged -= OnAudienceZonesChanged;
         }
 
         public IEnumerable<ValidationIssue> Items { get; private set; }

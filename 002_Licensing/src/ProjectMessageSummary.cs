@@ -44,10 +44,10 @@ namespace Licensing
 			// The items are materialised once so that all four counts come from the same snapshot.
 			global::Licensing.ValidationIssue[] issues = global::System.Linq.Enumerable.ToArray<global::Licensing.ValidationIssue>(this.projectMessages.Items);
 			// Issues with any severity other than these four are counted nowhere.
-			int errorCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Message == global::BRASATRA.Focus.DerivedModel.Severity.Error);
-			int warningCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Message == global::BRASATRA.Focus.DerivedModel.Severity.Warning);
-			int infoCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Message == global::BRASATRA.Focus.DerivedModel.Severity.Info);
-			int successCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Message == global::BRASATRA.Focus.DerivedModel.Severity.Success);
+			int errorCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Error);
+			int warningCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Warning);
+			int infoCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Info);
+			int successCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Success);
 			this.view.ooes(errorCount);
 			this.view.ooet(warningCount);
 			this.view.ooeu(infoCount);

@@ -117,8 +117,8 @@ namespace Licensing
             this.textBoxTemperature.Text = string.Format("{0:F1}", Units2.Units.ToFahrenheit(this.CurrentProject.Temperature));
             // The combo box index comes from the stored value's position in the preset list, so a
             // value not among the presets gives whatever index IndexOf returns for a missing item.
-            this.comboBoxHumidity.SelectedIndex = Units2.LabeledValue.IndexOf(this.CurrentProject.Humidity, (Units2.LabeledValue[])this.comboBoxHumidity.Tag);
-            this.comboBoxPressure.SelectedIndex = Units2.LabeledValue.IndexOf(this.CurrentProject.Pressure, (Units2.LabeledValue[])this.comboBoxPressure.Tag);
+            this.comboBoxHumidity.SelectedIndex = Units2.LabeledValue.FindNearestIndex(this.CurrentProject.Humidity, (Units2.LabeledValue[])this.comboBoxHumidity.Tag);
+            this.comboBoxPressure.SelectedIndex = Units2.LabeledValue.FindNearestIndex(this.CurrentProject.Pressure, (Units2.LabeledValue[])this.comboBoxPressure.Tag);
             this.updating = false;
         }
 
@@ -319,14 +319,14 @@ namespace Licensing
             else {
                 form.HeightLimits.CopyTo(this.currentProject.SoundSourcesManager.Mode);
                 MainForm.Settings2.LastLowerHeightLimit = form.HeightLimits.LowerLimit;
-                MainForm.Settings2.LastUpperHeightLimit = form.HeightLimits.IsActive;
+                MainForm.Settings2.LastUpperHeightLimit = form.HeightLimits.UpperLimit;
                 // Recalculates the sources before notifying the selected one, so listeners see the
                 // results for the new limits.
                 this.currentProject.SoundSourcesManager.Commit();
                 this.currentProject.SelectedSoundSource?.OnProjectChanged(this, Option.HeightLimits, ProjectChangedStage.FromGUI);
             }
 
-            MainForm.Settings2.Invoke();
+            MainForm.Settings2.Save();
         }
 
         private void OnNoiseLevelPanelResize(object sender, EventArgs e)

@@ -61,7 +61,7 @@ namespace Licensing
             // the whole flag; nothing here unsubscribes, so the sources keep this instance alive.
             this.documentState.SelectionChanged += Reevaluate;
             this.settingsSource.MappingOnChanged += Reevaluate;
-            this.viewPort.gbju += Reevaluate;
+            this.viewPort.Changed += Reevaluate;
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Licensing
         {
             // All three conditions must hold; the && stops early, so HasSoundSources is not
             // queried while mapping is off.
-            IsReady = settingsSource.MappingOn && documentState.HasSoundSources() && viewPort.wqxa;
+            IsReady = settingsSource.MappingOn && documentState.HasSoundSources() && viewPort.HasTvData;
 
             // The event is raised after every evaluation, even when the flag keeps its value, so
             // listeners must tolerate repeated notifications.

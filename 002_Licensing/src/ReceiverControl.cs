@@ -36,7 +36,7 @@ namespace Licensing
             // These are static events. Dispose removes the two handlers, otherwise the events
             // would keep this control referenced.
             Persistence2.Units.UnitSystemChanged += OnUnitChanged;
-            Persistence2.OffsetTracker.Changed += OnConversionChanged;
+            Persistence2.OffsetTracker.OffsetChanged += OnConversionChanged;
             document.OwnerChanged += OnOwnerChanged;
         }
 
@@ -167,7 +167,7 @@ namespace Licensing
             labelY.Text = string.Format("Y [{0}]:", Persistence2.Units.LengthSuffix);
             labelZ.Text = string.Format("Z [{0}]:", Persistence2.Units.LengthSuffix);
 
-            checkBoxAnchored.Checked = receiver.IsAnchored;
+            checkBoxAnchored.Checked = receiver.IsAttached;
             // Anchoring is offered only if some zone hit-tests the receiver's location at its
             // height.
             bool canAnchor = document.AudienceZones.Any(CanAnchorTo);
@@ -272,8 +272,8 @@ namespace Licensing
             // If the checkbox is unchecked, always just anchor at current location
             if (!checkBoxAnchored.Checked)
             {
-                receiver.Anchor = null;
-                receiver.IsHeightAbsolute = true;
+                receiver.Model = null;
+                receiver.KeepFree = true;
             }
             else
             {
@@ -281,11 +281,11 @@ namespace Licensing
                 var zone = document.AudienceZones.FirstOrDefault(ContainsReceiver);
 
                 // Update both coordinate and mapping 
-                IShapeModel anchor = zone == null ? null : zone.HitTestRadius(receiver.Location, receiver.Height);
-                receiver.Anchor = anchor;
+                IShapeModel anchor = zone == null ? null : zone.HitTestRadius(receiver.Position, receiver.Height);
+                receiver.Model = anchor;
                 // With an anchor the height becomes relative. If no shape was hit, the absolute
                 // flag keeps its previous value.
-                receiver.IsHeightAbsolute = receiver.IsHeightAbsolute && anchor == null;
+                receiver.KeepFree = receiver.KeepFree && anchor == null;
             }
 
             // Send project changed
@@ -318,7 +318,7 @@ namespace Licensing
         {
             // Unregister from unit events
             Persistence2.Units.UnitSystemChanged -= this.OnUnitChanged;
-            Persistence2.OffsetTracker.Changed -= this.OnConversionChanged;
+            Persistence2.OffsetTracker.OffsetChanged -= this.OnConversionChanged;
 
             if (disposing && components != null)
                 components.Dispose();
@@ -463,12 +463,12 @@ namespace Licensing
         /// </summary>
         private bool CanAnchorTo(AudienceZone zone)
         {
-            return zone.HitTestRadius(receiver.Location, receiver.Height) != null;
+            return zone.HitTestRadius(receiver.Position, receiver.Height) != null;
         }
 
         private bool ContainsReceiver(AudienceZone zone)
         {
-            return zone.ContainsPoint(receiver.Location);
+            return zone.ContainsPoint(receiver.Position);
         }
     }
 }

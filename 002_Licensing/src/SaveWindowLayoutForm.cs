@@ -67,7 +67,7 @@ namespace Licensing
         /// </summary>
         private void OkButtonClick(object sender, EventArgs e)
         {
-            MessageBoxDialogBase box = ServiceLocator.GetCurrent().Resolve<MessageBoxDialogBase>();
+            MessageBoxDialogBase box = ServiceLocator.GetCurrent().Create<MessageBoxDialogBase>();
             box.Text = string.Format(Strings.WindowLayoutsOverwrite, this.originalLayoutName);
             box.Buttons = MessageButtonsKind.YesNo;
             // Short-circuit: the Yes/No box is shown only for an existing layout. Answering No

@@ -177,7 +177,7 @@ namespace Licensing
 
         private void OnSelectionChanged()
         {
-            this.view.EnableUseSelectedItems(!this.queryModel.Selection.SelectedItems.IsNullOrEmpty());
+            this.view.EnableUseSelectedItems(this.queryModel.Selection.SelectedItems?.Any() == true);
         }
 
         private void Close()

@@ -107,7 +107,7 @@ namespace Licensing
             AddZones(zones.Items);
             // This handler and OnLevelsCompleted are never detached in Dispose, so the coordinator
             // stays reachable from the view port and the levels worker after disposal.
-            colorSpectrumHelper.gbju += OnViewChanged;
+            colorSpectrumHelper.Changed += OnViewChanged;
             levelsWorker.Completed += OnLevelsCompleted;
             zones.ItemsAdded += AddZones;
             zones.ItemsRemoved += RemoveZones;
@@ -167,7 +167,7 @@ namespace Licensing
         /// </summary>
         private void StartBitmaps()
         {
-            bitmapsWorker.Start(new RenderOptions(samples, resolutionSettings.HighestLevelInterval, highestFlags, viewPort.tsit(), true, MainForm.Settings2.MappingSettingsRelative, MainForm.Settings2.MappingSettingsRelativeRangeDb));
+            bitmapsWorker.Start(new RenderOptions(samples, resolutionSettings.HighestLevelInterval, highestFlags, viewPort.CloneTvRange(), true, MainForm.Settings2.MappingSettingsRelative, MainForm.Settings2.MappingSettingsRelativeRangeDb));
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace Licensing
         // Each transfer function must in fact be a FilteredSpectrum, or the cast throws
         // InvalidCastException.
         var filtered = new FilteredSpectrum((FilteredSpectrum)transferFunction);
-        if (!filtered.FrequencyScale.IsEqual(acousticSourceCalculationFrequencyScale))
+        if (!filtered.Context.Matches(acousticSourceCalculationFrequencyScale))
         {
           filtered = this.radiationCalculator.Multiply(filtered, acousticSourceCalculationFrequencyScale);
         }

@@ -144,14 +144,14 @@ namespace Licensing
 			{
 				// The cached curve is reused only while it has one entry per band of ContextB; a
 				// resolution change that alters the band count forces a rebuild.
-				if (this.aWeighting != null && ContextB.Count == this.aWeighting.Length)
+				if (this.aWeighting != null && ContextB.BandCount == this.aWeighting.Length)
 				{
 					return this.aWeighting;
 				}
-				this.aWeighting = new double[ContextB.Count];
-				for (int num = 0; num < ContextB.Count; num++)
+				this.aWeighting = new double[ContextB.BandCount];
+				for (int num = 0; num < ContextB.BandCount; num++)
 				{
-					double num2 = ((AxisLabeler)ContextB).GetFrequency(num);
+					double num2 = ContextB.FrequencyOfBand(num);
 					double num3 = num2 * num2;
 					double num4 = num3 * num3;
 					// Standard A-weighting magnitude: f^4 times 12194^2 over
@@ -638,7 +638,7 @@ namespace Licensing
 		public List<ICanvasItem> GetAllObjects()
 		{
 			List<ICanvasItem> list = new List<ICanvasItem>();
-			for (int i = 0; i < AudienceZoneManager.Count; i++)
+			for (int i = 0; i < AudienceZoneManager.Strokes.Count; i++)
 			{
 				list.Add((ICanvasItem)AudienceZoneManager.Strokes[i]);
 			}
@@ -787,7 +787,7 @@ namespace Licensing
 			// cleared and loaded, so they appear after the stand-alone receivers.
 			foreach (AudienceZone current in this.AudienceZones)
 			{
-				for (int j = 0; j < current.Geometry.Count; j++)
+				for (int j = 0; j < current.Geometry.AreaCount; j++)
 				{
 					foreach (NumberedPoint current2 in current.Geometry.GetArea(j).Receivers)
 					{
@@ -1177,7 +1177,7 @@ namespace Licensing
 				// Receivers of every area in the zone are removed from the receiver list before
 				// the zone itself is removed.
 				int i = 0;
-				while (i < this.SelectedZone.Geometry.Count)
+				while (i < this.SelectedZone.Geometry.AreaCount)
 				{
 					while (this.SelectedZone.Geometry.GetArea(i).Receivers.Count > 0)
 					{
@@ -1316,7 +1316,7 @@ namespace Licensing
 
 		public void SelectByGuid(Guid id)
 		{
-			for (int i = 0; i < this.AudienceZoneManager.Count; i++)
+			for (int i = 0; i < this.AudienceZoneManager.Strokes.Count; i++)
 			{
 				if (this.AudienceZoneManager.Strokes[i].Identifier == id)
 				{
@@ -1430,7 +1430,7 @@ namespace Licensing
 
 		private void HandleSoundSourceChanged(object sender, ProjectChangeNotice args)
 		{
-			if (args.ChangeType == ProjectChangedStage.FinishedDragging || args.ChangeType == ProjectChangedStage.FromGUI || args.ChangeType == ProjectChangedStage.FinishedDrawing)
+			if (args.ChangedStage == ProjectChangedStage.FinishedDragging || args.ChangedStage == ProjectChangedStage.FromGUI || args.ChangedStage == ProjectChangedStage.FinishedDrawing)
 			{
 				this.RaiseChanged();
 			}
@@ -1442,7 +1442,7 @@ namespace Licensing
 			{
 				this.StageChanged(sender, args);
 			}
-			if (args.ChangeTypes == ProjectChangedStage.FinishedDragging || args.ChangeTypes == ProjectChangedStage.FromGUI || args.ChangeTypes == ProjectChangedStage.FinishedDrawing)
+			if (args.Stage == ProjectChangedStage.FinishedDragging || args.Stage == ProjectChangedStage.FromGUI || args.Stage == ProjectChangedStage.FinishedDrawing)
 			{
 				this.RaiseChanged();
 			}

@@ -162,7 +162,7 @@ namespace Licensing
                     Yeppp.Core.Multiply_IV64fV64f_IV64f(yArg, 0, atten, 0, yArg.Length);
                     for (int j = 0; j < measured.Length; ++j)
                     {
-                        measured[j] = new Complex(xArg[j], yArg[j]);
+                        measured[j] = new System.Numerics.Complex(xArg[j], yArg[j]);
                     }
                     measuredsignals[i] = measured.jwur(spectrum);
                 }
@@ -181,7 +181,7 @@ namespace Licensing
                 FilteredSpectrum inputif = ((FilteredSpectrum)input);
                 double[] inputfreqs = new double[inputif.Length];
                 for (int i = 0; i < inputif.Length; ++i)
-                    inputfreqs[i] = new DecibelLevel(inputif[i]).vrgd;
+                    inputfreqs[i] = new DecibelLevel(inputif[i]).Level;
                 rez.eqij(dimension, inputfreqs);
                 SpectrumContext lnrt = new SpectrumContext(rez);
                 s3.Vector H, xfer;
@@ -200,7 +200,7 @@ namespace Licensing
                 for (int i = 0; i < value.Length; ++i)
                 {
                     DecibelLevel thisfreq = new DecibelLevel(value[i] - frequenciesZ[i]);
-                    if (thisfreq.vrgd < dipFreq.vrgd) dipFreq = thisfreq;
+                    if (thisfreq.Level < dipFreq.Level) dipFreq = thisfreq;
                 }
                 return new ResponseQuery(dipFreq.Level);
             }

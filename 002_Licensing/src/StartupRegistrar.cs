@@ -18,8 +18,8 @@ namespace Licensing
             SoundSourceMatrix.Register();
             FilterSet.RegisterFactory();
             GlobalNetwork.RegisterFactory();
-            ConnectionSnapshot.ConnectionEntry.Register();
-            ConnectionSnapshot.Register();
+            ConnectionSnapshot.ConnectionEntry.RegisterConnection();
+            ConnectionSnapshot.RegisterType();
             OptimizerSettings.RegisterSettings();
             ReceiverAreaTargetInfo.RegisterType();
             ReceiverAreaTargetInfos.RegisterType();

@@ -19,10 +19,10 @@ namespace Licensing
       this.levels = levels;
       this.summedLevels = summedLevels;
 
-      this.AddSource(new SinkDataObject(this.levels, DataObjectType.InputData));
+      this.AddSource(new SinkDataObject(this.levels, DataObjectType.StandardObject));
       foreach (var item in this.pathSources)
       {
-        this.AddSource(new SinkDataObject(item, DataObjectType.InputData));
+        this.AddSource(new SinkDataObject(item, DataObjectType.StandardObject));
       }
 
       this.InitializeScheduler();

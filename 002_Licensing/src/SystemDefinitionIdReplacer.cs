@@ -24,7 +24,7 @@ namespace Licensing
         public void Refresh()
         {
             // A missing count key reads as 0, so nothing is changed.
-            int count = this.projectSettings.svwy("Project.SoundSourcesManager.Count", 0);
+            int count = this.projectSettings.GetValue("Project.SoundSourcesManager.Count", 0);
             for (int i = 0; i < count; i++)
             {
                 // The key has the form
@@ -36,9 +36,9 @@ namespace Licensing
                     i,
                     "SystemDefinitionDatabaseId"
                 });
-                if (this.projectSettings.svwy(key, "") == this.idToBeReplaced)
+                if (this.projectSettings.GetValue(key, "") == this.idToBeReplaced)
                 {
-                    this.projectSettings.svxn(key, this.replacementId);
+                    this.projectSettings.SetValue(key, this.replacementId);
                 }
             }
         }

@@ -171,11 +171,11 @@ namespace Licensing
             {
                 // A lookup failure of this type is reported the same way as a missing result: an
                 // Optional wrapping null.
-                return (IMediaInfo)null;
+                return new Optional<IMediaInfo>(null);
             }
 
             return queryResult == null
-                ? (IMediaInfo)null
+                ? new Optional<IMediaInfo>(null)
                 : new Optional<IMediaInfo>(scopeHandle.Convert(queryResult));
         }
 
@@ -197,7 +197,7 @@ namespace Licensing
             }
             catch (s4syno.bbbk)
             {
-                return (IQueryResult)null;
+                return new Optional<IQueryResult>(null);
             }
 
             // Unlike ListDocuments, a null result is wrapped as is rather than mapped to null.
@@ -219,21 +219,21 @@ namespace Licensing
             string additionalFileCountKey = string.Format("Enclosures.SystemDefinition[{0}].AdditionalFileCount", index);
             string filenameKey = string.Format("Enclosures.SystemDefinition[{0}].Filename", index);
 
-            string filename = store.svwy(filenameKey, string.Empty);
-            byte[] data = store.svxr(dataKey, new byte[0]);
-            byte[] installationData = store.svwy(installationDataKey, new byte[0]);
+            string filename = store.GetValue(filenameKey, string.Empty);
+            byte[] data = store.ReadValue(dataKey, new byte[0]);
+            byte[] installationData = store.GetValue(installationDataKey, new byte[0]);
             IMediaInfo systemDefinition = this.LoadDocument(data, filename);
             // Loading must come first because the installation data is attached to the loaded
             // entity.
             systemDefinition.Preview = installationData;
 
-            int additionalFileCount = store.svwy(additionalFileCountKey, 0);
+            int additionalFileCount = store.GetValue(additionalFileCountKey, 0);
             for (int i = 0; i < additionalFileCount; i++)
             {
                 string additionalFileFilenameKey = string.Format("Enclosures.SystemDefinition[{0}].AdditionalFile[{1}].Filename", index, i);
                 string additionalFileDataKey = string.Format("Enclosures.SystemDefinition[{0}].AdditionalFile[{1}].Data", index, i);
 
-                string loadedFilename = store.svwy(additionalFileFilenameKey, string.Empty);
+                string loadedFilename = store.GetValue(additionalFileFilenameKey, string.Empty);
                 // This placeholder name is replaced by the definition's own path with a dll
                 // extension, so a stored library follows the file it belongs to.
                 if (loadedFilename == "__BASENAME__.dll")
@@ -241,7 +241,7 @@ namespace Licensing
                     loadedFilename = Path.ChangeExtension(systemDefinition.FilePath, "dll");
                 }
 
-                var loadedData = store.svxr(additionalFileDataKey, new byte[0]);
+                var loadedData = store.ReadValue(additionalFileDataKey, new byte[0]);
 
                 systemDefinition.Attributes.Add(loadedFilename, loadedData);
             }

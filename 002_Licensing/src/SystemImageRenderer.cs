@@ -35,23 +35,23 @@ namespace Licensing
         {
             // Aspect is width over height of the provider's bounds, so a 400-pixel width with
             // aspect 2 gives a 200-pixel tall image.
-            var aspect = boundsProvider.Bounds.xcsc / boundsProvider.Bounds.xcsd;
+            var aspect = boundsProvider.Bounds.Width / boundsProvider.Bounds.Height;
             // Truncates toward zero; a very wide aspect can yield height 0, which Bitmap rejects.
             int height = (int)(width / aspect);
             // Height comes from the provider's bounds, while the drawn view uses the factory's
             // bounds.
-            return Render(width, height, new ViewBounds(visualizerFactory.mydb.xcsc, visualizerFactory.mydb.xcsd), background);
+            return Render(width, height, new ViewBounds(visualizerFactory.Grid.Min, visualizerFactory.Grid.Max), background);
         }
         public Bitmap RenderByColor(Color background)
         {
             // Extent in meters divided by the pixel size gives pixels; for example 1 m at 0.001 m
             // per pixel gives 1000.
-            double width = (visualizerFactory.mydb.xcsd.X - visualizerFactory.mydb.xcsc.X) / DisplayUnits.PixelSizeMeters;
-            double height = (visualizerFactory.mydb.xcsd.Y - visualizerFactory.mydb.xcsc.Y) / DisplayUnits.PixelSizeMeters;
+            double width = (visualizerFactory.Grid.Max.X - visualizerFactory.Grid.Min.X) / DisplayUnits.PixelSizeMeters;
+            double height = (visualizerFactory.Grid.Max.Y - visualizerFactory.Grid.Min.Y) / DisplayUnits.PixelSizeMeters;
             // Scaled separately per axis, so the result need not keep the bounds' aspect.
             width *= visualizerFactory.mycz;
             height *= visualizerFactory.myda;
-            return Render((int)width, (int)height, new ViewBounds(visualizerFactory.mydb.xcsc, visualizerFactory.mydb.xcsd), background);
+            return Render((int)width, (int)height, new ViewBounds(visualizerFactory.Grid.Min, visualizerFactory.Grid.Max), background);
         }
         public Bitmap RenderSize(int width, int height, Color background)
         {
@@ -61,9 +61,9 @@ namespace Licensing
         {
             // Width and height must be positive or the Bitmap constructor throws.
             Bitmap ret = new Bitmap(width, height);
-            ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new BoundingBox(view.xcsc, view.xcsd), new RenderStyle(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
+            ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new BoundingBox(view.Min, view.Max), new RenderStyle(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
             using (Graphics g = Graphics.FromImage(ret))
-            using (Brush b = new SolidBrush(background))
+            using (System.Drawing.Brush b = new SolidBrush(background))
             {
                 // Background is filled first so the draw action paints over it.
                 g.FillRectangle(b, 0, 0, width, height);

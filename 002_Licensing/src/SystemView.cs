@@ -130,14 +130,14 @@ namespace Licensing
             for (int i = 0; i < count; i++)
             {
                 ItemEntry item = SystemData.Content.Items[i];
-                List<global::Geometry.Vector32> list = new List<global::Geometry.Vector32>();
+                List<Vector32> list = new List<Vector32>();
 
                 for (int j = 0; j < item.Params.Count; j++)
                 {
-                    list.Add(new global::Geometry.Vector32(item.Params[j].X, item.Params[j].Y));
+                    list.Add(new Vector32(item.Params[j].X, item.Params[j].Y));
                 }
 
-                GroupShape shape = new GroupShape(item.Name, item.Title, item.Description, new global::Geometry.Vector32(item.Origin), new global::Geometry.Vector32(item.Size), item.IsOutput, list, item.Order);
+                GroupShape shape = new GroupShape(item.Name, item.Title, item.Description, new Vector32(item.Origin), new Vector32(item.Size), item.IsOutput, list, item.Order);
                 ItemSourceInfo info = new ItemSourceInfo(SystemData.Content, item.Name);
 
                 shape.Index = info.GetIndex();
@@ -174,7 +174,7 @@ namespace Licensing
                     }
                 }
 
-                BoxShape shape = new BoxShape(definition.Name, definition.Title, new global::Geometry.Vector32(definition.Position), new global::Geometry.Vector32(definition.Size), definition.Kind, hasInput, definition.Outline.Copy(), definition.Order);
+                BoxShape shape = new BoxShape(definition.Name, definition.Title, new Vector32(definition.Position), new Vector32(definition.Size), definition.Kind, hasInput, definition.Outline.Copy(), definition.Order);
                 if (!Outputs.ContainsKey(shape.Name))
                 {
                     Outputs.Add(shape.Name, shape);

@@ -29,7 +29,7 @@ namespace Licensing
 		/// The opposite of the other edition, which also has trial turned off.
 		/// </summary>
 		public bool IsLicensed { get { return false; } }
-        public ToggleMode ProductKindValue { get { return ToggleMode.ihyw; } }
+        public ToggleMode ProductKindValue { get { return ToggleMode.Free; } }
         public bool HasNewsletter { get { return true; } }
         // Themes allowed in this instantiation
         public IEnumerable<string> AllowedThemes { get { return new List<string>() { "light", "dark" }; } }

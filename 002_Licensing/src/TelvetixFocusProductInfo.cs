@@ -36,7 +36,7 @@ namespace Licensing
         public string DefaultSaveExtension { get { return "fc3"; } }
         public eaba.LicenseFlags.LicenseLevel LicenseLevel { get { return eaba.LicenseFlags.LicenseLevel.Basic; } }
 		public bool IsLicensed { get { return true; } }
-        public ToggleMode ProductKindValue { get { return ToggleMode.ihyv; } }
+        public ToggleMode ProductKindValue { get { return ToggleMode.Basic; } }
         public bool HasNewsletter { get { return false; } }
         // Themes allowed in this instantiation
         public IEnumerable<string> AllowedThemes { get { return new List<string>() { "default" }; } }

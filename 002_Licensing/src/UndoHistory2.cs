@@ -22,7 +22,7 @@ namespace Licensing
         )
         {
             projectServices.
-                hulx(
+                Start(
                 );
         }
     }

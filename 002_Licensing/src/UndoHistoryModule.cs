@@ -29,17 +29,22 @@ namespace Licensing
 
         public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
         {
-            blyx(
+            InjectUndoHistory(
                 registration
             );
         }
 
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
 
+        private void InjectUndoHistory(PluginRegistration registration)
+        {
+            registration.PluginInstance.InjectModel(undoHistory);
+        }
+
 
         public void ApplyConfiguration(PluginRegistration registration, IEditableDocument document)
         {
-            blyx(
+            InjectUndoHistory(
                 registration
             );
         }

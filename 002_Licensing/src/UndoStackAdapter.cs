@@ -20,7 +20,7 @@ namespace Licensing
 
     public void CreateCheckpoint()
     {
-      this.projectServices.CreateCheckpoint();
+      this.projectServices.Start();
     }
   }
 }

@@ -18,11 +18,11 @@ namespace Licensing
         /// error icon are set before it is displayed.
         /// </summary>
         public void Show(){
-            MessageDialog dialog=this.dialogService.kqij();
-            dialog.ekpy=Strings.CaptionBelrerexDatabaseService;
-            dialog.ekpx=BuildMessage();
-            dialog.ekpw=MessageIcon.Error;
-            dialog.ahvc();
+            MessageDialog dialog=this.dialogService.CreateMessageBox();
+            dialog.Caption=Strings.CaptionBelrerexDatabaseService;
+            dialog.Text=BuildMessage();
+            dialog.Icon=MessageIcon.Critical;
+            dialog.Show();
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Licensing
         /// name is inserted into the solution text.
         /// </summary>
         private static string BuildMessage(){
-            return string.Format("{0}\r\n\r\n{1}", Strings.ErrorBelrerexDatabaseServiceNotWorkingPropertly, string.Format(Strings.ErrorBelrerexDatabaseServiceGenericSolution, ApplicationInfo.nrkr().ProductName));
+            return string.Format("{0}\r\n\r\n{1}", Strings.ErrorBelrerexDatabaseServiceNotWorkingPropertly, string.Format(Strings.ErrorBelrerexDatabaseServiceGenericSolution, ActiveRendererProvider.GetRenderer().ProductName));
         }
     }
 }

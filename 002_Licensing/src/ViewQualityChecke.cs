@@ -67,7 +67,7 @@ namespace Licensing
 			heightLimit.StoppedChanged -= OnRelevantChange;
 			heightLimit.PlayingChanged -= OnRelevantChange;
 
-			units.Host.UnitsChanged -= OnRelevantChange;
+			units.Host.Changed -= OnRelevantChange;
 		}
 
 		private void Subscribe()
@@ -80,7 +80,7 @@ namespace Licensing
 			heightLimit.StoppedChanged += OnRelevantChange;
 			heightLimit.PlayingChanged += OnRelevantChange;
 
-			units.Host.UnitsChanged += OnRelevantChange;
+			units.Host.Changed += OnRelevantChange;
 		}
 
 		private void OnRelevantChange()

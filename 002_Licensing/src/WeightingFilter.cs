@@ -25,7 +25,7 @@ namespace Licensing
          weights = new s4si.TransferFunction(inc);
 
          // Set all (model) inputs to one
-         for (int i = 0; i < weights.mtsz; i++)
+         for (int i = 0; i < weights.Length; i++)
          {
             weights.set_mtsz(i, 1);
          }

@@ -14,7 +14,7 @@ namespace Licensing
       private readonly IList<ISoundSourceItem> sources;
       private readonly IMetrics metrics;
 
-      public WeightingGroupObject(IList<ISoundSourceItem> sourceObjs, IMetrics prediction) : base(DataObjectType.Input)
+      public WeightingGroupObject(IList<ISoundSourceItem> sourceObjs, IMetrics prediction) : base(DataObjectType.StandardObject)
       {
          // The first source supplies the project, so an empty list or a null first entry fails at
          // construction.

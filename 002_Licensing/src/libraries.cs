@@ -236,6 +236,8 @@ namespace Licensing
 
 	internal partial class ImportSystemDefinitionsController : IStep
 	{
+		private readonly s4gco.IModalHostControllerFactory cjqu;
+		private s4gco.IModalHostController cjqx;
 		private readonly s4fgi.grbu viewFactory;
 		private readonly IList<IImageInfo> importers;
 		private s4fgi.grbt view;
@@ -362,6 +364,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ImportControllerFactory : IStepFactory
 	{
+		private readonly s4gco.IModalHostControllerFactory lxpg;
 		private readonly s4fgi.grbu viewFactory;
 
 		public ImportControllerFactory(s4gco.IModalHostControllerFactory modalHostControllerFactory, s4fgi.grbu viewFactory)
@@ -457,6 +460,7 @@ namespace Licensing
 
 	internal partial class ManageSystemDefinitionsController : ITokenHandle, IDisposable
 	{
+		private readonly s4gco.IModalHostController trib;
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
 		private readonly IResettable databaseErrorMessageBoxController;
@@ -612,6 +616,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ManageSystemDefinitionsControllerFactory : ITokenFactory
 	{
+		private readonly s4gco.IModalHostControllerFactory dtor;
 		private readonly IMultiSessionFactory queryModelFactory;
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
@@ -847,6 +852,7 @@ namespace Licensing
 
 	internal partial class ActiveSourceMoveWindowController
 	{
+		private s4gco.IModalHostController windowDialog;
 		private readonly ISubscription mover;
 		public const string WindowName = "ActiveSourceMoveWindow";
 
@@ -883,6 +889,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ActiveSourceMoveWindowControllerFactory : IOperationFactory
 	{
+		private readonly s4gco.IModalHostControllerFactory pict;
 		private readonly ISubscriptionFactory moverFactory;
 
 		public
@@ -1009,10 +1016,10 @@ namespace Licensing
 		{
 			// The rotation centre is the mean X and Y of the active sources, with Z set to 0;
 			// Average throws when there are no active sources.
-			var center = new EventRunner.Point3D
+			var center = new global::Geometry.Vector3
 			(
-				activeSoundSources.Members.Average(soundSource => soundSource.Layout.jtlt.wqcj),
-				activeSoundSources.Members.Average(soundSource => soundSource.Layout.jtlt.wqck),
+				activeSoundSources.Members.Average(soundSource => soundSource.Layout.Position.MinX),
+				activeSoundSources.Members.Average(soundSource => soundSource.Layout.Position.MaxX),
 				0
 			);
 			// The moved flag is set before any source changes, so Dispose rebuilds even when a
@@ -1023,19 +1030,19 @@ namespace Licensing
 			// step of 15, positive rotates by 15 and negative by -15.
 			var angle = positive ? moveDeltas.Height : -moveDeltas.Height;
 			var rotation =
-				new Paths.fwoo
+				new global::Geometry.RotationPlacement
 				(
-					new Paths.BoxPlacementData(new Paths.PositionConstraint(center)),
-					new Paths.DirectionConstraint
+					new global::Geometry.PositionSystem(new PositionConstraint(center)),
+					new DirectionConstraint
 					(
-						new EventRunner.Point3D(0, 0, -1),
+						new global::Geometry.Vector3(0, 0, -1),
 						angle
 					)
 				);
 
 			foreach (var soundSource in activeSoundSources.Members)
 			{
-				rotation.viag(soundSource.Layout);
+				rotation.ApplyTo(soundSource.Layout);
 			}
 		}
 
@@ -1045,9 +1052,9 @@ namespace Licensing
 			// shifts by (0, 0, 0.5) and MoveZNegative by (0, 0, -0.5).
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						0,
 						0,
@@ -1061,9 +1068,9 @@ namespace Licensing
 		{
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						0,
 						moveDeltas.Width,
@@ -1077,9 +1084,9 @@ namespace Licensing
 		{
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						moveDeltas.Width,
 						0,
@@ -1093,9 +1100,9 @@ namespace Licensing
 		{
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						0,
 						0,
@@ -1109,9 +1116,9 @@ namespace Licensing
 		{
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						0,
 						-moveDeltas.Width,
@@ -1125,9 +1132,9 @@ namespace Licensing
 		{
 			Move
 			(
-				new Paths.PositionConstraint
+				new PositionConstraint
 				(
-					new EventRunner.Point3D
+					new global::Geometry.Vector3
 					(
 						-moveDeltas.Width,
 						0,
@@ -1259,6 +1266,7 @@ namespace Licensing
 
 	internal partial class ProjectMessagesDialogController : ICompletable
 	{
+		private readonly s4gco.IModalHostControllerFactory cuxm;
 		private readonly IHasBinding messagesViewFactory;
 		private readonly IDocumentState project;
 		private IBuilderD soundSourceMessagesBuilder;
@@ -1322,6 +1330,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ProjectMessagesDialogControllerFactory : ICompletableFactory
 	{
+		private readonly s4gco.IModalHostControllerFactory mprl;
 		private readonly IHasBinding messagesViewFactory;
 		private IBuilderD soundSourceMessagesBuilder;
 		private ILookup itemLookup;

@@ -40,19 +40,19 @@ namespace Licensing
         }
 
         public LevelSpectraDataObject(GuiFramework framework)
-            : base(DataObjectType.Output)
+            : base(DataObjectType.DataObject)
         {
             guiFramework = framework;
-            pubo += OnStateChanged;
+            Ended += OnStateChanged;
         }
 
         /// <summary>
-        /// Any state other than oxwm.verk drops the stored spectra, and listeners are notified
+        /// Any state other than Ready drops the stored spectra, and listeners are notified
         /// through SetItems.
         /// </summary>
         private void OnStateChanged(object sender, EventArgs e)
         {
-            if (twnk != oxwm.verk)
+            if (Status != Agents.ObjectState.Ready)
             {
                 SetItems(new List<Sample>());
             }
@@ -187,7 +187,7 @@ namespace Licensing
         }
 
         public MappingPointsDataObject2()
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
             lines = new List<Sample>();
             // The default handler keeps PointsChanged non-null until a consumer replaces it.
@@ -279,7 +279,7 @@ namespace Licensing
             pairs = new List<Tuple<IExecutableNode, Sample>>();
             foreach (Sample sample in levelSpectra.Items)
             {
-                pairs.Add(new Tuple<IExecutableNode, Sample>(sample.Coefficients as IExecutableNode, sample));
+                pairs.Add(new Tuple<IExecutableNode, Sample>(sample.Tag as IExecutableNode, sample));
             }
             EventRaiser.Raise(Changed);
         }
@@ -292,7 +292,7 @@ namespace Licensing
         {
             foreach (IExecutableNode receiver in added)
             {
-                receiver.Body.yhww += OnReceiverChanged;
+                receiver.Body.Changed += OnReceiverChanged;
             }
             UpdateMappingPoints();
         }
@@ -304,7 +304,7 @@ namespace Licensing
         {
             foreach (IExecutableNode receiver in removed)
             {
-                receiver.Body.yhww -= OnReceiverChanged;
+                receiver.Body.Changed -= OnReceiverChanged;
             }
             UpdateMappingPoints();
         }
@@ -324,10 +324,10 @@ namespace Licensing
             List<Sample> points = new List<Sample>();
             foreach (IExecutableNode receiver in receivers.Items)
             {
-                Point3D position = receiver.Body.ymyp(Point3D.Zero());
+                global::Geometry.Vector3 position = receiver.Body.Forward(global::Geometry.Vector3.Zero());
                 Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), ViewFlags2.OptionE, receiver);
                 // Each point starts with an empty ValueStore.
-                sample.Coefficients = new ValueStore();
+                sample.ComparisonData = new ValueStore();
                 points.Add(sample);
             }
             mappingPoints.Lines = points;
@@ -379,7 +379,7 @@ namespace Licensing
         }
 
         public ProjectSettingsDataObject(IDocumentState documentState)
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
             if (documentState == null)
             {
@@ -430,7 +430,7 @@ namespace Licensing
             mappingPoints = mappingPointsDataObject;
             levelSpectra = levelSpectraDataObjectFactory.Create();
             calculationChain = directSoundCalculationChainFactory.Create(simulationSettingsDataObject, mappingPointsDataObject, levelSpectra, calculationProgress, directSoundCalculator, true, ThreadPriority.Normal);
-            colorSpectrumView.gbju += OnColorSpectrumChanged;
+            colorSpectrumView.Changed += OnColorSpectrumChanged;
             computeMappingLevelsWorkerQueue.Completed += OnLevelsComputed;
             levelSpectra.Changed += OnLevelSpectraChanged;
             mappingSettingsSource.FrequencyChanged += OnLevelSpectraChanged;
@@ -491,7 +491,7 @@ namespace Licensing
             {
                 return;
             }
-            float lowest = levels.Current.Length;
+            float lowest = levels.Current.StartTime;
             float highest = levels.Current.BinCount;
             // Widens a near-flat range so the colour scale keeps a usable span. With lowest 60.0
             // and highest 60.1, 60.2 > 60.1, so the range becomes 59.9 to 60.2.
@@ -507,8 +507,8 @@ namespace Licensing
                 lowest = float.NaN;
                 highest = float.NaN;
             }
-            colorSpectrum.tsix(lowest, highest);
-            colorSpectrum.tsis(this, false, true);
+            colorSpectrum.SetSvRange(lowest, highest);
+            colorSpectrum.RaiseChanged(this, false, true);
         }
 
         /// <summary>
@@ -525,8 +525,8 @@ namespace Licensing
 
         private void StoreLevels(IStateView levels)
         {
-            currentLevels = levels.Owner.Anchor;
-            currentMode = levels.Owner.Mode;
+            currentLevels = levels.Owner.Samples;
+            currentMode = levels.Owner.Flags;
             StartBitmaps();
         }
 
@@ -538,7 +538,7 @@ namespace Licensing
         {
             lock (syncRoot)
             {
-                createBitmapsWorker.Start(new ViewportSettings(currentLevels, resolutionSettings.HighestLevelInterval, currentMode, mappingPoints.GridSize.xcsc.X, mappingPoints.GridSize.xcsd.X, mappingPoints.GridSize.xcsc.Y, mappingPoints.GridSize.xcsd.Y));
+                createBitmapsWorker.Start(new ViewportSettings(currentLevels, resolutionSettings.HighestLevelInterval, currentMode, mappingPoints.GridSize.Min.X, mappingPoints.GridSize.Max.X, mappingPoints.GridSize.Min.Y, mappingPoints.GridSize.Max.Y));
                 bitmapsRunning = true;
             }
         }
@@ -613,7 +613,7 @@ namespace Licensing
     internal class AlwaysEnabledSimulationSettings : Agents.DataObject, IValidity, Agents.IWorkItem
     {
         public AlwaysEnabledSimulationSettings()
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
         }
 
@@ -666,7 +666,7 @@ namespace Licensing
         }
 
         public SimulationSettingsFromMapping(ISettingsSource settings)
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
             EnsureNotNull(settings);
             // Changed is set before subscribing, so a settings event can never meet a null
@@ -720,7 +720,7 @@ namespace Licensing
         }
 
         public SoundPressureSummationDataObject(IValueSource soundPressureSummationSettings)
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
             summationSettings = soundPressureSummationSettings;
             if (soundPressureSummationSettings == null)
@@ -771,7 +771,7 @@ namespace Licensing
         }
 
         public ProjectChangeNotifier2(ISoundSourceItem sourceItem)
-            : base(DataObjectType.Input)
+            : base(DataObjectType.StandardObject)
         {
             Changed = Pause;
             sourceItem.Changed2 += OnProjectChanged;
@@ -788,16 +788,16 @@ namespace Licensing
 
         private void OnProjectChanged(object sender, ProjectStageChangeArgs args)
         {
-            if (args.gahf == ProjectChangedStage.Undo && args.gahf == ProjectChangedStage.Redo)
+            if (args.Stage == ProjectChangedStage.Undo && args.Stage == ProjectChangedStage.Redo)
             {
                 return;
             }
-            if (args.gahf == ProjectChangedStage.MouseMove && args.gahf == ProjectChangedStage.MouseUp)
+            if (args.Stage == ProjectChangedStage.MouseMove && args.Stage == ProjectChangedStage.MouseUp)
             {
                 return;
             }
             // Drag stages do not raise Changed. Every other stage does.
-            if (args.gahf == ProjectChangedStage.Drag)
+            if (args.Stage == ProjectChangedStage.Drag)
             {
                 return;
             }

@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+
+namespace Licensing
+{
+    /// <summary>
+    /// Finds the folder that the project open and save dialogs start in.
+    /// </summary>
+    internal static class ProjectLocator
+    {
+        /// <summary>
+        /// The folder of the last opened or saved project while it still exists, else the user's documents folder.
+        /// </summary>
+        public static string FindProjectDirectory()
+        {
+            string directory = MainForm.Settings2.LastUsedProjectDirectory;
+            return !string.IsNullOrEmpty(directory) && Directory.Exists(directory)
+                ? directory
+                : Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        }
+    }
+}
