@@ -602,10 +602,5 @@ namespace Licensing
         {
             Moved?.Invoke(this, e);
         }
-
-        protected void OnClicked(SourcePartition e)
-        {
-            Clicked?.Invoke(this, e);
-        }
     }
 }

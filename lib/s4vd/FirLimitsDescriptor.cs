@@ -3,7 +3,7 @@ using Signals;
 namespace s4vd
 {
     /// <summary>
-    /// The tap counts a FIR block takes at one sample rate, and the range of its tap values.
+    /// The tap counts a FIR block takes at one sample rate (the service also sends the range of its tap values, which nothing reads).
     /// </summary>
     public class FirLimitsDescriptor
     {
@@ -12,7 +12,6 @@ namespace s4vd
             SampleRate = sampleRate;
             MinimumTaps = minimumTaps;
             MaximumTaps = maximumTaps;
-            MaximumTapValue = maximumTapValue;
         }
 
         public SampleRate SampleRate { get; }
@@ -20,7 +19,5 @@ namespace s4vd
         public int MinimumTaps { get; }
 
         public int MaximumTaps { get; }
-
-        public double MaximumTapValue { get; }
     }
 }
