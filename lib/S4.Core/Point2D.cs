@@ -123,5 +123,12 @@ namespace S4.Core
         {
             return new Point2D(a.X / divisor, a.Y / divisor);
         }
+
+        /// <summary>
+        /// The geometry library's vector type holds the same two coordinates; 002 hands one to the other.
+        /// </summary>
+        public static implicit operator Geometry.Vector2(Point2D p) => new Geometry.Vector2(p.X, p.Y);
+
+        public static implicit operator Point2D(Geometry.Vector2 v) => new Point2D(v.X, v.Y);
     }
 }

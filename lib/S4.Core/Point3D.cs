@@ -95,5 +95,12 @@ namespace S4.Core
         {
             return new Point3D(a.X / divisor, a.Y / divisor, a.Z / divisor);
         }
+
+        /// <summary>
+        /// The geometry library's vector type holds the same three coordinates; 002 hands one to the other.
+        /// </summary>
+        public static implicit operator Geometry.Vector3(Point3D p) => new Geometry.Vector3(p.X, p.Y, p.Z);
+
+        public static implicit operator Point3D(Geometry.Vector3 v) => new Point3D(v.X, v.Y, v.Z);
     }
 }
