@@ -49,5 +49,5 @@ global using IConnectionView = ProcessorArrays.IProcessor; // 002's name of a pr
 global using ISoundSourceOutput = ProcessorArrays.Output; // 002's name of a processor's output port
 global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
 global using Vector32 = Geometry.Point3D; // 002's name of 024's point (qrpm/qrpn/qrpo are X/Y/Z; issue 23)
-global using DataSource = Geometry.IScene; // 002's name of a body's pose (PositionOrientation2 implements it; ymyp/ymyo Forward/Inverse, yhww Changed)
+global using DataSource = Geometry.IScene; // 002's name of a body's pose (PositionOrientation2 implements it; ymyp/ymyo Inverse/Forward: a local point to the parent and back, yhww Changed)
 global using IDataSourceEvents = Geometry.IScene; // the same pose, cast to for its events and mapping

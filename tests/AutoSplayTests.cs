@@ -35,7 +35,7 @@ namespace Tests
             public IList<ICandidate> Candidates { get; }
             public PositionOrientation2 Model => new PositionOrientation2(new Rotation(Bounds, Tilt), new Translation(new Vector3(0, 0, 10)));
             public Vector3 Bounds => new Vector3(0, 1, 0);
-            public SearchPhase Status => SearchPhase.Initial;
+            public SearchPhase Status => SearchPhase.Fixed;
             public void ApplyStep(double step) { Tilt += step; }
             public void Reset() { Resets++; }
         }

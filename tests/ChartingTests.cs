@@ -47,11 +47,12 @@ namespace Tests
                 Rectangle area = chart.ChartArea;
                 ChartMouseEventArgs centre = chart.Probe(new Point((area.Left + area.Right) / 2, (area.Top + area.Bottom) / 2));
                 Assert.Equal(10f, chart.XAxis.Range);
-                Assert.Equal(PaletteColor.PlotArea, centre.ChartArea);
+                Assert.Equal(ChartMouseAction.PlotArea, centre.ChartArea);
+                Assert.Equal(ChartMouseButtonState.Move, centre.State);
                 Assert.Equal(5f, centre.Plot1.X, 0);
                 Assert.Equal(0f, centre.Plot1.Y, 1);
-                Assert.Equal(PaletteColor.XAxis, chart.Probe(new Point(area.Left + 5, area.Bottom + 3)).ChartArea);
-                Assert.Equal(PaletteColor.LeftYAxis, chart.Probe(new Point(area.Left - 3, area.Top + 5)).ChartArea);
+                Assert.Equal(ChartMouseAction.XAxis, chart.Probe(new Point(area.Left + 5, area.Bottom + 3)).ChartArea);
+                Assert.Equal(ChartMouseAction.LeftYAxis, chart.Probe(new Point(area.Left - 3, area.Top + 5)).ChartArea);
 
                 using (Bitmap bitmap = chart.RenderBitmap(chart.ClientSize.Width, chart.ClientSize.Height))
                 {

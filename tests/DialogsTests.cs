@@ -70,7 +70,7 @@ namespace Tests
 
             Assert.True(dialog.Validate());
             Assert.Contains("Text (*.txt)", shownTypes);
-            Assert.Equal(new[] { Path.Combine(folder, "txt") }, ((FileDialogBase)dialog).m_FileTypes);
+            Assert.Equal(new[] { Path.Combine(folder, "txt") }, ((FileDialogBase)dialog).FileNames);
             Assert.Throws<NotImplementedException>(() => factory.Create<FolderDialogBase>());
         }
 

@@ -116,6 +116,36 @@ namespace Tests
         }
 
         [Fact]
+        public void LineArrayIsHungFromItsSystemAndPlacedAndFed()
+        {
+            eaba.License system = ReadDefinition("BoxType=top;Top;hf,lf\nBoxType=sub;Sub;in\nMesh=top;0 0 0,0.5 0 0,0.5 0 -0.4;1 2,2 3,3 1\nMesh=sub;0 0 0,0 0 -0.6;1 2\n"
+                + "Coverage=top;90;10\nConnection=top;bi;hf:hfEq,lf+hf:lfEq\nFilter=hfEq;HF;flat:Flat,cut:Cut:-6\nFrame=fly;Fly bar;top,top,sub\n");
+            LinearraySource array = new LinearrayBlock(system).CreateSource();
+            IList<TimedSample> elements = array.Definition.Layout.Elements;
+            Assert.Equal(new[] { "top", "top", "sub" }, elements.Select(element => element.Definition.Name));
+            Assert.Equal(new[] { 0, -0.4, -0.8 }, elements.Select(element => Math.Round(element.Position[2], 9)));
+            Assert.Equal(1.4, array.Definition.Height, 9);
+            Assert.Equal(90, elements[0].Definition.HorizontalAngle);
+            Assert.Equal("fly", array.Definition.Layout.Rigging.Frame.Name);
+
+            array.Parameters.Apply(new[] { array.Definition.WithPosition(new s3.Point3D(1, 2, 3)), array.Definition.WithOrientation(new s3.Vector3(0.1, 0.2, 0)) });
+            SourcePlacement placement = array.Parameters.GetCollection<SourcePlacement>().GetItems().Single();
+            Assert.Equal(new[] { 2, 0.2 }, new[] { placement.Position[1], array.Definition.Layout.Orientation[1] });
+
+            SampleFilterBank inputs = elements[0].FilterBank;
+            Assert.Equal("bi", inputs.mwxo.Path);
+            Assert.Equal(new[] { 1, 2 }, inputs.Sets.Select(set => set.Routing.Targets.Count));
+            var changes = new List<psbi>();
+            elements[0].webb += changes.Add;
+            psbk cut = inputs.Sets[0].xaxv.Filters["cut"];
+            array.Parameters.Apply(inputs.Sets[0].xaxw.itkq(cut));
+            Assert.Same(cut, inputs.Sets[0].xaxw.wyta);
+            Assert.Equal(new[] { psbi.boli }, changes.ToArray());
+            // The second input's library entry is missing: it offers no filter to set.
+            Assert.Throws<ArgumentException>(() => inputs.Sets[1].xaxw.itkq(cut));
+        }
+
+        [Fact]
         public void FilterBankGainBecomesTransferFunction()
         {
             eaba.License system = ReadDefinition("Filter=eq;EQ;boost:Boost:6\n");

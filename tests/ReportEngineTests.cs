@@ -34,6 +34,7 @@ namespace Tests
             table.SetFormat(0, 0, new ReportCell(CellType.Header) { ColumnSpan = 1 });
             table.SetContent(1, 0, new ReportCellText("Receiver 1"));
             table.SetContent(1, 1, new ReportCellText(receiverValue));
+            table.RepeatHeader = true;
             var receivers = new Section("Receiver", new ReportHeading("Receivers", new ReportItem[] { table }));
             var zones = new Section("AudienceZones", new ReportHeading("Zone A", new ReportItem[0]));
             return new Section("project", new ReportContentItem(receivers), new ReportPageBreak(), new ReportContentItem(zones),
@@ -60,6 +61,7 @@ namespace Tests
             Assert.StartsWith("{\\rtf1", rtf);
             Assert.Contains("Zone A", rtf);
             Assert.Contains("\\page", rtf);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(rtf, "trhdr").Cast<System.Text.RegularExpressions.Match>()); // only the header row repeats
 
             string pdf = System.Text.Encoding.ASCII.GetString(Write(ReportFormat.Pdf, "Receiver"));
             Assert.StartsWith("%PDF-1.4", pdf);

@@ -27,7 +27,7 @@ namespace Licensing
 
         public bool CanRead(ISoundSourceItem item)
         {
-            return tokenMatcher.HasFeature(item.Label2, FeatureFlags.vktv);
+            return tokenMatcher.HasFeature(item.Label2, FeatureFlags.Bit0);
         }
 
         /// <summary>

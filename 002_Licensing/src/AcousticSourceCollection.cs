@@ -5,6 +5,7 @@ namespace Licensing
     using System.Linq;
     using Castle.Core.Internal;
     using S4.Core;
+    using global::Geometry;
 
     /// <summary>
     /// Mirrors the panels that are sound sources of the project as source groups, kept in sync with

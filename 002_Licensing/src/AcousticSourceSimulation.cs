@@ -63,7 +63,7 @@ namespace Licensing
     /// </summary>
     public void Dispose()
     {
-      jobRunner.Shutdown();
+      jobRunner.Stop();
 
       acousticSources.ItemsAdded -= this.OnSourcesAdded;
       acousticSources.ItemsRemoved -= this.OnSourcesRemoved;

@@ -55,7 +55,7 @@ namespace Licensing
 
 		/// <summary>
 		/// The circle is built once here and never rebuilt. Later membership changes in
-		/// activeSources only toggle IsHidden.
+		/// activeSources only toggle its visibility.
 		/// </summary>
 		public ActiveSourcePlot(IPanelModel soundSource, IGroupState activeSources, ThemeManager theme, int layer)
 		{
@@ -102,7 +102,7 @@ namespace Licensing
 
 		public override s4dtg.Alignment2 leyy
 		{
-			get { return Alignment2.Plane; }
+			get { return s4dtg.Alignment2.Physical; }
 		}
 
 
@@ -134,7 +134,7 @@ namespace Licensing
 		{
 			// The plot shows only while its sound source belongs to the active group. It is hidden
 			// otherwise.
-			this.IsHidden = !activeSources.Members.Contains(SoundSource);
+			this.leyu = activeSources.Members.Contains(SoundSource);
 		}
 		/// <summary>
 		/// Builds two parts from the "ColorPlot" theme color. The first is the outline of the
@@ -154,7 +154,7 @@ namespace Licensing
 			}
 			this.primitives = new List<Arrow>
 			{
-				new ArrowShape(new PathGeometry(points), new ArrowFill(System.Drawing.Color.Transparent), color , LineWidth, Fill, Ends),
+				new ArrowShape(new PathGeometry(points), new SolidColorPaint(System.Drawing.Color.Transparent), color , LineWidth, Fill, Ends),
 			};
 
 			List<IDrawable> lines = new List<IDrawable>();
@@ -166,7 +166,7 @@ namespace Licensing
 			this.markers = lines;
 			// Primitives and markers are replaced wholesale, so invalidation is needed for the
 			// renderer to pick up the new collections.
-			base.Invalidate();
+			this.dnpv();
 		}
 
 

@@ -69,7 +69,7 @@ namespace Licensing
         {
             // The length of the vector from Primary to Secondary becomes the x size of the view
             // bounds, and the current scale factor becomes its y size.
-            double a = (this.presetSource.Secondary - this.presetSource.Primary).qlvl();
+            double a = (this.presetSource.Secondary - this.presetSource.Primary).Length;
             this.viewBounds.Set(this.viewBounds.Min, new Point2D(a,
                 this.scalable.Factor));
         }
@@ -83,11 +83,11 @@ namespace Licensing
                 a);
             // The rotation is about the z axis, and the anchor sits at the Secondary point's y and
             // z, placed in the plane where z is 0.
-            this.connector.jtlu.vxqh(new DirectionConstraint(new Point3D(0.0d,
+            this.connector.Orientation.Assign(new DirectionConstraint(new Point3D(0.0d,
                 0.0d,
                 1.0d),
                 b));
-            this.connector.jtlt.wqcm = new Point3D(this.presetSource.Secondary.X,
+            this.connector.Position.Origin = new Point3D(this.presetSource.Secondary.X,
                 this.presetSource.Secondary.Y,
                 0.0d);
         }

@@ -1,4 +1,5 @@
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using BRASATRA.Focus.Model;
 using System;
@@ -122,10 +123,10 @@ namespace Licensing
 
             set
             {
-                value.Signed = true;
+                value.Clamped = true;
                 // The result always lies between 5° and DefaultAngle, whatever value is passed in.
                 sweepAngle = new global::Geometry.Angle2(Math.Max(Math.Min(DefaultAngle, value.Degrees), 5.0));
-                sweepAngle.Signed = true;
+                sweepAngle.Clamped = true;
             }
         }
 
@@ -579,7 +580,7 @@ namespace Licensing
             base.InitializeDefaults();
 
             // SweepAngle is set before Scale. Neither setter depends on the other.
-            SweepAngle = global::Geometry.Angle2.Default;
+            SweepAngle = new global::Geometry.Angle2(DefaultAngle);
             Scale = 50.0;
         }
 
@@ -820,7 +821,7 @@ namespace Licensing
                     Orientation.Degrees -= (oldSweepAngle.Degrees - SweepAngle.Degrees) / 2;
 
                     NotifyChanged(EndHandle.ResolveTag(), AudienceZoneChangedTypes.Size | modeDifference, stage);
-                    RaiseFlags(AudienceZone.ZoneChangeFlags.Shape);
+                    RaiseFlags(AudienceZone.ZoneChangeFlags.WidthChanged);
                 }
                 else if (sender == StartHandle)
                 {
@@ -855,7 +856,7 @@ namespace Licensing
                     Orientation.Degrees += (oldSweepAngle.Degrees - SweepAngle.Degrees) / 2;
 
                     NotifyChanged(StartHandle.ResolveTag(), AudienceZoneChangedTypes.Size | modeDifference, stage);
-                    RaiseFlags(AudienceZone.ZoneChangeFlags.Shape);
+                    RaiseFlags(AudienceZone.ZoneChangeFlags.WidthChanged);
                 }
                 else if (sender == depthHandle)
                 {
@@ -908,7 +909,7 @@ namespace Licensing
                     // sent again as the finished stage, so that listeners see the last geometry
                     // before the end notification.
                     HandleDragMove(sender, x, y, shiftPressed, constraint, ProjectChangedStage.Drag);
-                    Geometry.Commit(this, false);
+                    Geometry.UpdateVisibility(this, false);
                     HandleDragMove(sender, x, y, shiftPressed, constraint, ProjectChangedStage.FinishedDragging);
                 }
             }

@@ -11,7 +11,7 @@ namespace Licensing
       private List<ShapeArea> areas = new List<ShapeArea>();
       private readonly object syncRoot = new object();
 
-      public AreaCollection2() : base(DataObjectType.Input) { }
+      public AreaCollection2() : base(DataObjectType.AsyncStream) { }
 
       public void Rebuild(
          IList<AudienceZone> zones)
@@ -27,7 +27,7 @@ namespace Licensing
             }
          }
          // Notification is raised outside the lock so handlers can read Items without blocking.
-         wrcw();
+         Pause();
       }
 
       public IList<s4siso.hfao> Items
@@ -54,8 +54,8 @@ namespace Licensing
             areas = newAreas;
          }
 
-         wrcw();
-         iehr("Areas");
+         Pause();
+         RaisePropertyChanged("Areas");
       }
 
       /// <summary>

@@ -163,6 +163,11 @@ namespace Licensing
         }
 
         /// <summary>
+        /// The world rectangle that this profile's rendered level bitmap covers.
+        /// </summary>
+        public RectangleF Bounds { get; set; }
+
+        /// <summary>
         /// The length of the profile from its start to its end point.
         /// </summary>
         public double Length

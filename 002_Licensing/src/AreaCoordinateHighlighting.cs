@@ -423,7 +423,7 @@ namespace Licensing {
             // The length arrow is pushed sideways, at right angles to the area, by 0.006 times
             // ScaleX. With ScaleX 1 and a level area, the offset is (0, -0.006), so the arrow lies
             // below the area. The literal matches LengthIndicatorOffset.
-            EventRunner.Point2D offset = new Paths.Rotation2D(areaAngle).tntc(new EventRunner.Point2D(0d, -0.006 * scalingFactors.ScaleX));
+            EventRunner.Point2D offset = new Paths.Rotation2D(areaAngle).Apply(new EventRunner.Point2D(0d, -0.006 * scalingFactors.ScaleX));
             areaLengthIndicator.StartPoint = area.StartPoint + offset;
             areaLengthIndicator.EndPoint = area.EndPoint + offset;
             // The area angle symbol sits at the start point, so its angle is measured from the
@@ -610,19 +610,19 @@ namespace Licensing {
             public ArrowTransform() {
             }
 
-            internal EventRunner.Point2D RotateBase(EventRunner.Point2D point) => rotation.tntc(point);
+            internal EventRunner.Point2D RotateBase(EventRunner.Point2D point) => rotation.Apply(point);
 
             internal EventRunner.Point2D OffsetByStart(EventRunner.Point2D point) => point + arrow.startPoint;
 
-            internal EventRunner.Point2D RotateTail(EventRunner.Point2D point) => rotation.tntc(point);
+            internal EventRunner.Point2D RotateTail(EventRunner.Point2D point) => rotation.Apply(point);
 
             internal EventRunner.Point2D OffsetByEnd(EventRunner.Point2D point) => point + arrow.endPoint;
 
-            internal EventRunner.Point2D RotateHeadA(EventRunner.Point2D point) => rotation.tntc(point);
+            internal EventRunner.Point2D RotateHeadA(EventRunner.Point2D point) => rotation.Apply(point);
 
             internal EventRunner.Point2D OffsetHeadA(EventRunner.Point2D point) => point + arrow.startPoint;
 
-            internal EventRunner.Point2D RotateHeadB(EventRunner.Point2D point) => rotation.tntc(point);
+            internal EventRunner.Point2D RotateHeadB(EventRunner.Point2D point) => rotation.Apply(point);
 
             internal EventRunner.Point2D OffsetHeadB(EventRunner.Point2D point) => point + arrow.endPoint;
         }

@@ -38,7 +38,7 @@ namespace Licensing
         public AreaLayer(IVoiceHandle coverageArea, IValueHolder3 highlightedArea,
             ThemeManager themeManager, IIntMap layerInfo)
         {
-            Category = Alignment2.None;
+            Category = s4dtg.Alignment2.Data;
 
             if (coverageArea == null)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 
 namespace Licensing
@@ -64,7 +65,7 @@ namespace Licensing
 			// The flags enumerator advances once per level, so the i-th sample on a path gets the
 			// i-th grid flags.
 			IEnumerator<ViewFlags2> flags = AreaLines.GetGridFlags().GetEnumerator();
-			List<Point2D> points = path.LastPoint.ToList<Point2D>();
+			List<Point2D> points = path.Points.ToList<Point2D>();
 			// Points are sorted by X because the walk below assumes X only increases along a
 			// segment chain.
 			points.Sort((Point2D first, Point2D second) => first.X.CompareTo(second.X));
@@ -158,7 +159,7 @@ namespace Licensing
 
 		private void AddSample(Point2D point, ViewFlags2 flags, object tag)
 		{
-			Point3D position = this.projectionPlane.Location.Transform(point);
+			Point3D position = this.projectionPlane.Location.ToWorldPoint(point);
 			// The sample is raised by the area's Length along world Z after the plane transform.
 			position += new Point3D(0.0, 0.0, this.audienceArea.Length);
 			Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), flags, tag);

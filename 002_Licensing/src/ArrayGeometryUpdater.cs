@@ -52,7 +52,7 @@ namespace Licensing
             }
 
             // Make sure any subarray filter is deactivated (with no LS).
-            foreach (var subarray in soundSource.Track.Style.Items)
+            foreach (var subarray in soundSource.Track.Style.States)
             {
                 subarray.Position = 0;
 
@@ -61,15 +61,15 @@ namespace Licensing
 
                 // This throws if a filter definition has no filters; an empty filter set falls
                 // back to an empty key.
-                tmpFilterDef.SelectedFilter = tmpFilterDef.Filters.First().Id;
-                foreach (var tmpFilterSetDef in tmpFilterDef.FilterSets)
+                tmpFilterDef.SelectedName = tmpFilterDef.Channels.First().Key;
+                foreach (var tmpFilterSetDef in tmpFilterDef.Parameters)
                 {
-                    tmpFilterSetDef.SelectedKey = tmpFilterSetDef.Options.FirstOrDefault()?.Key ?? string.Empty;
+                    tmpFilterSetDef.Value = tmpFilterSetDef.Filters.FirstOrDefault()?.Key ?? string.Empty;
                 }
             }
 
             // The change is reported once, after all updates, as a geometry change from the GUI.
-            soundSource.OnProjectChanged(this, Option.Geometry, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            soundSource.OnProjectChanged(this, Option.HeightLimitChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Licensing
             ThemeManager themeManager,
             IIntMap dimensions)
         {
-            this.leyz = Alignment2.Center;
+            this.leyz = s4dtg.Alignment2.Physical;
             this.themeManager = themeManager;
             this.dimensions = dimensions;
             this.themeManager.ThemeChanged += this.OnThemeChanged;
@@ -50,9 +50,9 @@ namespace Licensing
         public override int leyt => this.dimensions.Dimension4500B;
         public override ICollection<IDrawable> lezg => this.segments;
         public override ICollection<Arrow> lezd => this.arrows;
-        public override s4dtg.Alignment2 leyy => Alignment2.Near;
-        public override s4dtg.Alignment2 leza => Alignment2.Far;
-        public override s4dtg.Alignment2 lezb => Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
         private void OnThemeChanged()
         {
             this.LoadColors();
@@ -83,7 +83,7 @@ namespace Licensing
                     new Point2D(ArrowPresenter.ArrowLength,
                         0.0015d) + this.offset
                 }),
-                new ArrowFill(this.backgroundColor.xogo[ColorVariant.Primary]),
+                new SolidColorPaint(this.backgroundColor.Fill[s4dr.HighlightState.None]),
                 this.outlineColor);
             this.arrows.Add(a);
             LineShape b =

@@ -15,12 +15,20 @@ namespace Licensing
 		/// </summary>
 		public static AudienceAreaGroup FindMatching(List<AudienceAreaGroup> groups, List<IShapeModel> areas)
 		{
-			return groups?.FirstOrDefault(group => group.Guids.Count == areas.Count && areas.All(group.ContainsItem));
+			return groups?.FirstOrDefault(group => group.MatchesExactly(areas));
 		}
 
 		public bool ContainsItem(IShapeModel area)
 		{
 			return area != null && Guids.Contains(area.Identifier);
+		}
+
+		/// <summary>
+		/// Whether the group holds exactly the given areas, in any order; a null list never matches.
+		/// </summary>
+		public bool MatchesExactly(List<IShapeModel> areas)
+		{
+			return areas != null && areas.Count == Guids.Count && areas.All(ContainsItem);
 		}
 
 		/// <summary>

@@ -89,7 +89,7 @@ namespace Licensing
         static PointPath ShiftVertically(PointPath path, double offset)
         {
             PointPath result = new PointPath();
-            foreach (var point in path.LastPoint)
+            foreach (var point in path.Points)
             {
                 result.AddPoint(point + new Point2D(0, offset));
             }

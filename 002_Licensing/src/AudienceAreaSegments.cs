@@ -65,9 +65,9 @@ namespace Licensing
             {
                 // A path of n points gives n-1 segments; paths with zero or one point add none,
                 // e.g. 4 points yield 3 segments.
-                for (int i = 0; i < path.LastPoint.Count - 1; i++)
+                for (int i = 0; i < path.Points.Count - 1; i++)
                 {
-                    segments.Add(new Interval(path.LastPoint[i], path.LastPoint[i + 1]));
+                    segments.Add(new Interval(path.Points[i], path.Points[i + 1]));
                 }
             }
             EventRaiser.Raise(SegmentsChanged);

@@ -115,7 +115,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leyy
         {
-            get { return s4dtg.Alignment2.mixedLengthUnit; }
+            get { return s4dtg.Alignment2.Physical; }
         }
 
         public override int leyt

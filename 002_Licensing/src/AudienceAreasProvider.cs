@@ -172,10 +172,10 @@ namespace Licensing
 
             private static Vector3 Project(EventRunner.Point3D point, Paths.PositionOrientation2 source, IEditableItem area)
             {
-                point = source.Transform(point);
+                point = source.Inverse(point);
                 // Points are moved by the group transform and then raised by the ear height, e.g.
                 // Z 1.0 with ear height 1.2 gives 2.2.
-                return new Vector3(point[0], point[1], point[2] + area.Length);
+                return new Vector3(point.X, point.Y, point.Z + area.Length);
             }
         }
 

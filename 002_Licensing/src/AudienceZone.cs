@@ -43,7 +43,7 @@ namespace Licensing
         private ImageOverlay overlay;
         private double scale;
         private IDelayHandler delayHandler;
-        private OffsetHandle RotationHandle;
+        protected OffsetHandle RotationHandle;
 
         /// <summary>
         /// Gets or sets the second width of the zone.
@@ -840,7 +840,7 @@ namespace Licensing
         public System.Collections.Generic.ICollection<Paths.CurveSegment> BuildSampleItems()
         {
             var args = new SoundSourceFactory();
-            return this.BuildRenderItems(args.Create(this, "foo", 0.0, Thickness, 0.0, 0.0, Anchor.Start, false));
+            return this.BuildRenderItems(args.Create(this, "foo", 0.0, Thickness, 0.0, 0.0, global::Licensing.Anchor.Start, false));
         }
 
         /// <summary>
@@ -1010,7 +1010,7 @@ namespace Licensing
                 // point, with the vertical difference first. For example, a drag to (13, 4) with
                 // Width 10 and Height 4 gives the vector (3, 0).
                 Orientation = new global::Geometry.Angle2(y - Height, x - Width);
-                Orientation.Snap(PointConstraint.MeasureVector(constraint, Handles, Alignment2.Left));
+                Orientation.Add(PointConstraint.MeasureVector(constraint, Handles, Alignment2.Left));
 
                 OffsetPoint = axisHandleCenterPoint;
 

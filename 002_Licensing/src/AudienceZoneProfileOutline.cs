@@ -29,7 +29,7 @@ namespace Licensing
             zoneIndex = visualizationParameters.Dimension3000;
             this.viewModel.Moved += new System.Action(this.OnViewModelMoved);
             this.zone.Started += new System.Action(this.OnZoneStarted);
-            this.zone.Body.yhww += new System.Action(this.OnBodyChanged);
+            this.zone.Body.Changed += new System.Action(this.OnBodyChanged);
             Refresh();
         }
         public override int leyt
@@ -55,7 +55,7 @@ namespace Licensing
         {
             get
             {
-                return s4dtg.Alignment2.qrav;
+                return s4dtg.Alignment2.Physical;
             }
         }
         public void Dispose()
@@ -66,7 +66,7 @@ namespace Licensing
             themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnThemeColorsChanged);
             this.viewModel.Moved -= new System.Action(this.OnViewModelMoved);
             this.zone.Started -= new System.Action(this.OnZoneStarted);
-            this.zone.Body.yhww -= new System.Action(this.OnBodyChanged);
+            this.zone.Body.Changed -= new System.Action(this.OnBodyChanged);
         }
         public void Resume()
         {
@@ -115,16 +115,16 @@ namespace Licensing
             lock (segmentsLock)
             {
                 System.Collections.Generic.ICollection<Paths.CurveSegment> j = zone.Children;
-                Paths.DataCursor cursor = Paths.RayMath.dqwy((Paths.IScene)zone.Body, viewModel.Location.ltty);
+                Paths.Plane cursor = Paths.TransformExtensions.ApplyForward(zone.Body, viewModel.Location.PlaneDefinition);
                 // Each child's hit is projected into view coordinates as an interval from entry to
                 // exit. Children without a hit are dropped, and the rest are sorted by the start
                 // coordinate read through uldv.X.
                 Paths.Interval[] d = j
-                    .Select(s => new TypeLabelPair<Paths.CurveSegment, Paths.Body>(s, s.tmno(cursor)))
+                    .Select(s => new { Segment = s, Labels = s.IntersectWithPlane(cursor) })
                     .Where(p => p.Labels != null)
-                    .Select(p => new SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Labels.mrcs)))
-                    .Select(p => new EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>(p, zone.Body.ymyp(p.Span.Labels.mrct)))
-                    .Select(p => new LabelDeepPair<EntryPair<SpanPair<TypeLabelPair<Paths.CurveSegment, Paths.Body>, EventRunner.Point3D>, EventRunner.Point3D>, Paths.Interval>(p, new Paths.Interval(viewModel.Location.ebvz(p.Entry.Projection), viewModel.Location.ebvz(p.Projection))))
+                    .Select(p => new { Span = p, Projection = zone.Body.Inverse(p.Labels.Start) })
+                    .Select(p => new { Entry = p, Projection = zone.Body.Inverse(p.Span.Labels.End) })
+                    .Select(p => new { Source = p, Labels = new Paths.Interval(viewModel.Location.ProjectToPlane(p.Entry.Projection), viewModel.Location.ProjectToPlane(p.Projection)) })
                     .OrderBy(p => p.Labels.Start.X)
                     .Select(p => p.Labels)
                     .ToArray();
@@ -150,14 +150,14 @@ namespace Licensing
                     {
                         // The list e is passed on and then cleared straight after, so this works
                         // only if LineShape copies the points it is given.
-                        segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.fokf, s4dtg.LineEnd.faoe));
+                        segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.sold, s4dtg.LineEnd.None));
                         e.Clear();
                         e.Add(h.Start);
                         e.Add(h.End);
                     }
                 }
                 // Flushes the last run of points, which the loop never emits.
-                segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.fokf, s4dtg.LineEnd.faoe));
+                segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.sold, s4dtg.LineEnd.None));
                 base.dnpv();
             }
         }

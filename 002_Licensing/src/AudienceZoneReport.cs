@@ -80,7 +80,7 @@ rows.Add(header) ;
 foreach (var area in zone.Geometry.Areas) {
 var row = new System.Collections.Generic.List<string>() ;
 row.Add(area.Label) ;
-row.Add(string.Format("{0} {1}", Units2.Units.ToDisplay(area.Length).ToString("0.00"), Units2.Units.LengthSuffix)) ;
+row.Add(string.Format("{0} {1}", Units2.Units.ToImperialLength(area.Length).ToString("0.00"), Units2.Units.LengthSuffix)) ;
 string heightMode ;
 // End means custom height, Start means sitting, any other anchor means standing.
 if (area.EarAnchor == Anchor.End) {
@@ -89,7 +89,7 @@ heightMode = BRASATRA.Focus.Strings.ExportCustom ;
 heightMode = BRASATRA.Focus.Strings.ExportSitting ;
 } else {
 heightMode = BRASATRA.Focus.Strings.ExportStanding ;  }
-row.Add(string.Format("{0} {1} ({2})", Units2.Units.ToDisplay(area.Area).ToString("0.00"), Units2.Units.LengthSuffix, heightMode)) ;
+row.Add(string.Format("{0} {1} ({2})", Units2.Units.ToImperialLength(area.Area).ToString("0.00"), Units2.Units.LengthSuffix, heightMode)) ;
 rows.Add(row) ;  }  //for each area
 // The header row is always present, so rows[0] exists even for a zone with no areas.
 var table = new s4rep.ReportTable(rows.Count, rows[0].Count) ;
@@ -106,9 +106,9 @@ return table ;  }  //function
 /// </summary>
 private System.Drawing.Bitmap DrawZone(AudienceZone zone)   {
 //draw profiles
-var outlines = zone.BuildPaths(zone.Width, zone.Height, zone.Geometry) ;
-System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> profiles = zone.GetAreaPaths(zone.Width, zone.Height, zone.Geometry, false) ;
-System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> dashedProfiles = zone.GetAreaPaths(zone.Width, zone.Height, zone.Geometry, true) ;
+var outlines = zone.BuildPaths(zone.Width, zone.Height, zone.Orientation) ;
+System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> profiles = zone.GetAreaPaths(zone.Width, zone.Height, zone.Orientation, false) ;
+System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath> dashedProfiles = zone.GetAreaPaths(zone.Width, zone.Height, zone.Orientation, true) ;
 // Starts empty, so the union also includes the origin.
 var bounds = new RectangleF() ;
 foreach (var p in outlines) {
@@ -168,7 +168,7 @@ graphics.DrawPath(pen, p)  ;  }
 pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid  ;
 // profiles and dashedProfiles are indexed together and must have the same count.
 for (var i=0; i<=profiles.Count - 1; ++i) {
-pen.Color = profileOutlineColor.Variants[s4dr.ColorVariant.Selected]  ;
+pen.Color = profileOutlineColor.Fill[s4dr.HighlightState.Selected]  ;
 pen.Width = (float)MainForm.Settings2.TopView_AudienceProfile_OutlineWidth_SelectedHover * (float)pixelSize  ;
 graphics.DrawPath(pen, profiles[i])  ;
 pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash  ;

@@ -68,7 +68,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leyy
         {
-            get { return s4dtg.Alignment2.mixedLengthUnit; }
+            get { return s4dtg.Alignment2.Physical; }
         }
 
         public override s4dr.HighlightState leyw

@@ -26,7 +26,7 @@ namespace Licensing
             ArgumentGuard.ThrowIfNull(layerInfo);
 
             // The axes hold only children and draw nothing themselves.
-            leyz = Alignment2.None;
+            leyz = s4dtg.Alignment2.Data;
 
             _meterValues = pointPositions;
             _meterValues.HorizontalSpacingChanged += OnHorizontalSpacingChanged;
@@ -111,10 +111,10 @@ namespace Licensing
 
         public override ICollection<IChartElement> lezk => _children;
 
-        public override s4dtg.Alignment2 leyy => Alignment2.Near;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leza => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
 
-        public override s4dtg.Alignment2 lezb => Alignment2.Near;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
     }
 }

@@ -33,8 +33,8 @@ namespace Licensing
 			matrix.Changed += OnMatrixChanged;
 
             chart = editor.xjld;
-			chart.Anchor = (s4dtg.ephr)4;
-			chart.mycv = (s4dtg.LabelPosition)7;
+			chart.Anchor = (s4dtg.AlignmentKind)4;
+			chart.Background = (s4dtg.Brush)7;
 			
 			UpdateAxisRange();
 

@@ -140,7 +140,7 @@ namespace Licensing
 
     /// <summary>
     /// Marker command with two buttons: a click (OnPressed) shows the overlapping-areas warning and a
-    /// double click (OnReleased) switches the view mode.
+    /// double click (OnReleased) sets the default pointer.
     /// </summary>
     internal class ErrorCommand : EditToolBase
         {
@@ -163,7 +163,7 @@ namespace Licensing
                 new Point2D(-12, 7),
                 new Point2D(12, 29));
 
-            Frame    =   new CellLayout(bounds, Alignment2.epgl, 0, Alignment2.epgl);
+            Frame    =   new CellLayout(bounds, s4dtg.Alignment2.Data, 0, s4dtg.Alignment2.Data);
             }
 
 
@@ -171,8 +171,8 @@ namespace Licensing
             {
             // Labels for both ends of the connection fill the two placeholders of the warning
             // text.
-            var source =   binders.Label(entry.SourceData).tuch;
-            var target =   binders.Label(entry.TargetData).tuch;
+            var source =   binders.Label(entry.SourceData).Text;
+            var target =   binders.Label(entry.TargetData).Text;
             var dialog =   dialogs.CreateMessageBox();
             var assembly =   Assembly.GetExecutingAssembly().GetName();
             dialog.   Caption =  assembly.Name+", "+ assembly.Version;
@@ -184,7 +184,7 @@ namespace Licensing
         public override void OnReleased(ObjectId id, Point2D point)
             {
             // Changes the shared profile, so the new view mode applies beyond this marker.
-            profile.ViewMode    =   Status.epyu;
+            profile.ViewMode    =   Status.Default;
             }
         }
 
@@ -271,7 +271,7 @@ namespace Licensing
                 return layout;
                 }
             }
-        readonly LayoutEngine layout = new LayoutEngine(new Rotation2D(), new AlignRule());
+        readonly LayoutEngine layout = new LayoutEngine();
 
         /// <summary>
         /// Associated command.

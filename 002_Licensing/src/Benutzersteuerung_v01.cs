@@ -83,9 +83,9 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -201,9 +201,9 @@ namespace Licensing
         // Eigenschaften
         public override int leyt => this.layers.Dimension4000;
         public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -221,7 +221,7 @@ namespace Licensing
         {
             // The body's local origin is transformed into world space and then projected onto the
             // plan.
-            var location = this.position.Location.Project(this.body.TransformPoint(s4co.Point3D.Zero()));
+            var location = this.position.Location.ProjectToPlane(this.body.Inverse(s4co.Point3D.Zero()));
             this.leyx.wnhp.ljxh = location;
         }
     }
@@ -265,9 +265,9 @@ namespace Licensing
         public override s4dr.HighlightState leyw => this.state;
         public override int leyt => this.layer;
         public override System.Collections.Generic.ICollection<s4dtg.Arrow> lezd => this.shapes;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -405,9 +405,9 @@ namespace Licensing
         // Eigenschaften
         public override int leyt => this.layer + 1;
         public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -436,7 +436,7 @@ namespace Licensing
         private void UpdateLabel()
         {
             // Centred above the marker at y ≈ 0.00381, with a text height of 0.00275.
-            var label = new s4dtd.TextLabel(this.node.Priority.ToString(), new s4co.Point2D(0d, 0.0038099999999999996d), this.numberColor, 0.00275, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.Left, false, false, 0);
+            var label = new s4dtd.TextLabel(this.node.Priority.ToString(), new s4co.Point2D(0d, 0.0038099999999999996d), this.numberColor, 0.00275, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.SansSerif, false, false, 0);
             this.labels.Clear();
             this.labels.Add(label);
             this.dnpv();
@@ -477,9 +477,9 @@ namespace Licensing
         public override int leyt => this.layer;
         public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg => this.lines;
         public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.arrowHeads;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Start;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Center;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
 
         // Methoden
         private void UpdateColor()
@@ -592,9 +592,9 @@ namespace Licensing
         public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
         public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.boxes;
         public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Center;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.End;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Center;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
         public override bool leyu => true;
 
         // Methoden
@@ -627,7 +627,7 @@ namespace Licensing
 
         private void CreateChildren()
         {
-            this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.Left, false, false, 0);
+            this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.SansSerif, false, false, 0);
             this.labels.Add(this.label);
             // The ticks are placed one layer above this element so that they draw over the box.
             this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.leyt + 1);

@@ -87,7 +87,7 @@ namespace Licensing
             {
                 // A true result means the run was cancelled and e.Cancel is already set, so no
                 // result is stored.
-                if (e.Argument is RenderOptions options && options.Filled != null && RenderLayers(e, options, cache))
+                if (e.Argument is RenderOptions options && options.Samples != null && RenderLayers(e, options, cache))
                 {
                     return;
                 }
@@ -135,7 +135,7 @@ namespace Licensing
         /// </summary>
         private bool BuildTree(DoWorkEventArgs e, RenderOptions options, Dictionary<AreaComparer, List<Sample>> sampleTree)
         {
-            foreach (var point in options.Filled)
+            foreach (var point in options.Samples)
             {
                 var tag = point.Tag as AreaComparer;
                 // Samples without a AreaComparer tag belong to no layer and are skipped.
@@ -203,7 +203,7 @@ namespace Licensing
             // ends as cancelled.
             var dynrange = points.Select(point => SpectrumExtensions.FindLowest(point.Resolution)).Max();
             var nLayers  = SpectrumExtensions.GetStepCount(dynrange);
-            float scale = (float)options.Filled;
+            float scale = (float)options.Threshold;
 
             RectangleF region;
 
@@ -275,7 +275,7 @@ namespace Licensing
 
             if (!double.IsNaN(sample.Level))
             {
-                uint fill = options.Filled.GetColor((float)sample.Level);
+                uint fill = options.Style.GetRgb((float)sample.Level);
                 int radius = dotRadius;
                 image.FillSquare(xIndex, yIndex, radius, fill);
             }
@@ -317,12 +317,12 @@ namespace Licensing
         private void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // With no host form the result is dropped: no restart and no Changed event.
-            if (FormHost.Entries != null)
+            if (FormHost.HostForm != null)
             {
-                if (FormHost.Entries.InvokeRequired)
+                if (FormHost.HostForm.InvokeRequired)
                 {
                     // Marshals back onto the UI thread so Start and Changed run there.
-                    FormHost.Entries.Invoke(new RunWorkerCompletedEventHandler(OnRunWorkerCompleted), sender, e);
+                    FormHost.HostForm.Invoke(new RunWorkerCompletedEventHandler(OnRunWorkerCompleted), sender, e);
                     return;
                 }
             }

@@ -192,7 +192,7 @@ namespace Licensing
         {
             // Angles are reloaded from the track on every call, so an external change rebuilds the
             // choices.
-            _angles = _legacySoundSource.Track.qmwd(_boxId);
+            _angles = _legacySoundSource.Track.GetPoints(_boxId);
             var SetupOneAngle = _angles.Length == 1;
 
             if (SetupOneAngle)
@@ -210,7 +210,7 @@ namespace Licensing
                 _anglesBox.Items.Clear();
                 _anglesBox.Items.AddRange(_angles);
                 // The stored index must fit the new item list, or assigning SelectedIndex throws.
-                _anglesBox.SelectedIndex = _legacySoundSource.Track.ynzc[_boxId].ragi;
+                _anglesBox.SelectedIndex = _legacySoundSource.Track.Segments[_boxId].Index;
                 _anglesBox.EndUpdate();
 
                 _anglesBox.SelectedIndexChanged += OnAnglesBoxSelectedIndexChanged;
@@ -242,9 +242,9 @@ namespace Licensing
             var angle = GetSelectedAngle((ComboBox) sender);
             // Selecting the angle that is already stored is a no-op, which avoids a needless
             // project change.
-            if (Math.Abs(angle - _legacySoundSource.Track.ynzc[_boxId].ragh.ltpp) < double.Epsilon)
+            if (Math.Abs(angle - _legacySoundSource.Track.Segments[_boxId].Position.Value) < double.Epsilon)
                 return;
-            _legacySoundSource.Track.ynzc[_boxId].xvgj(angle);
+            _legacySoundSource.Track.Segments[_boxId].Shift(angle);
 
             // Passing this as the source lets OnSoundSourceChanged ignore the change it causes
             // itself.

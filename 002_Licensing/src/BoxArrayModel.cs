@@ -59,15 +59,15 @@ namespace Licensing
 
         public virtual double ProjectDelay
         {
-            get { return Start.Horizontal.Degrees; }
+            get { return Start.Horizontal.Radians; }
             set
             {
                 // Skips equal values so an unchanged delay does not push a redundant orientation
                 // update into the project.
-                if (Start.Horizontal.Degrees == value) return;
+                if (Start.Horizontal.Radians == value) return;
                 lock (sourceLock)
                 {
-                    Start.Horizontal.Degrees = value;
+                    Start.Horizontal.Radians = value;
                     // Passing false leaves isUpdating clear, so OnArraysChanged still reports the
                     // change back to the editor.
                     ApplyOrientation(false);
@@ -87,7 +87,7 @@ namespace Licensing
             {
                 // Reads only the first array's nodes and throws if the project holds no arrays.
                 // With node Z values 1.5, 4.0 and 2.5 the result is 2.5.
-                var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(GllProject.lgee.wfcp[0].bolf.wmwc);
+                var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(GllProject.Definition.Elements[0].Definition.Outline);
                 var minZ = double.MaxValue;
                 var maxZ = double.MinValue;
                 foreach (var patArrayDesc in arrayDescsSorted)
@@ -105,7 +105,7 @@ namespace Licensing
 
         public override bool IsSolo => false;
 
-        internal virtual int BoxCount => GllProject.lgee.wfcr;
+        internal virtual int BoxCount => GllProject.Definition.ElementCount;
 
         public override IAudioProject Parent => null;
 
@@ -131,13 +131,13 @@ namespace Licensing
                 lock (sourceLock)
                 {
                     var positions = new List<EventRunner.Point3D>();
-                    var number = GllProject.lgee.wfcr;
+                    var number = GllProject.Definition.ElementCount;
 
                     for (var i = 0; i < number; i++)
                     {
                         // Project coordinates are turned a quarter counter-clockwise into editor
                         // coordinates; the setter applies the opposite turn.
-                        var point = GeometryExtensions.RotateQuarterCcw(GllProject.lgee.wfcp[i].Position);
+                        var point = GeometryExtensions.RotateQuarterCcw(GllProject.Definition.Elements[i].Position);
                         positions.Add(new EventRunner.Point3D(point[0], point[1], point[2]));
                     }
 
@@ -148,7 +148,7 @@ namespace Licensing
             {
                 lock (sourceLock)
                 {
-                    var existingnCount = GllProject.lgee.wfcr;
+                    var existingnCount = GllProject.Definition.ElementCount;
                     // Example: 5 existing boxes and 7 given gives 5 updates, 2 new and 0 removed;
                     // 7 existing and 5 given gives 5 updates, 0 new and 2 removed.
                     var updateCount = Math.Min(existingnCount, value.Count);
@@ -161,7 +161,7 @@ namespace Licensing
                     {
                         var position =
                             GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
-                        updates.Add(GllProject.lgee.wfcp[boxIndex].tslh(position));
+                        updates.Add(GllProject.Definition.Elements[boxIndex].tslh(position));
                         boxIndex++;
                     }
 
@@ -171,7 +171,7 @@ namespace Licensing
                             GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
                         // New boxes get a generated name, zero aiming and zero for the two
                         // trailing values.
-                        updates.Add(GllProject.lgee.tynl($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
+                        updates.Add(GllProject.Definition.tynl($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
                         boxIndex++;
                     }
 
@@ -179,7 +179,7 @@ namespace Licensing
                     // while the list shrinks.
                     for (var i = 0; i < removeCount; i++)
                     {
-                        updates.Add(GllProject.lgee.tynk(existingnCount - 1 - i));
+                        updates.Add(GllProject.Definition.tynk(existingnCount - 1 - i));
                         boxIndex++;
                     }
 
@@ -229,13 +229,13 @@ namespace Licensing
             base.WriteState(store, prefix);
             store.SetValue(string.Format("{0}.{1}", prefix, "SoundSourceType"), 4);
             store.SetValue(string.Format("{0}.{1}", prefix, "Type"), "Linearray");
-            tlwb(store, prefix);
+            SaveNetworkState(store, prefix);
         }
 
         public override void ReadState(Persistence2.IValueStore store, string prefix)
         {
             base.ReadState(store, prefix);
-            tlwt(store, prefix);
+            LoadFrom(store, prefix);
         }
 
         public override object SaveState()
@@ -278,7 +278,7 @@ namespace Licensing
             soundProject.SetValues(values);
         }
 
-        public string SourceName => GllProject.lgee.wfcp[0].bolf.wmwh;
+        public string SourceName => GllProject.Definition.Elements[0].Definition.Name;
 
         public override List<GraphicsPath> BuildPaths(double width, double height, bool highlighted)
         {
@@ -298,16 +298,16 @@ namespace Licensing
         public override List<GraphicsPath> BuildPaths(double width, double height, global::Geometry.Angle2 angle)
         {
             // Paths are cached and rebuilt only when size or angle differ from the cached values.
-            if (cachedPaths == null || cachedX != width || cachedY != height || cachedAngle.dvvk != angle.dvvk)
+            if (cachedPaths == null || cachedX != width || cachedY != height || cachedAngle.Degrees != angle.Degrees)
             {
                 cachedPaths = base.BuildPaths(width, height, angle);
 
                 var multiPath = new GraphicsPath();
 
-                for (var i = 0; i < GllProject.lgee.wfcp.Count; i++)
+                for (var i = 0; i < GllProject.Definition.Elements.Count; i++)
                 {
-                    var arrayDesc = GllProject.lgee.wfcp[i];
-                    var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(arrayDesc.bolf.wmwc);
+                    var arrayDesc = GllProject.Definition.Elements[i];
+                    var arrayDescsSorted = MeshPathBuilder.BuildWallNodes(arrayDesc.Definition.Outline);
                     var arrayPosition = arrayDesc.Position;
                     // Aiming angles are stored in radians and converted to degrees; for example
                     // π/2 gives 90.
@@ -364,7 +364,7 @@ namespace Licensing
             // set.
             isUpdating = suppress;
             var point = GeometryExtensions.RotateQuarterCw(new VectorND(End.X, End.Y, End.Z));
-            var update = GllProject.lgee.wnhf(point);
+            var update = GllProject.Definition.WithPosition(point);
             GllProject.Parameters.Apply(update);
             isUpdating = false;
         }
@@ -373,8 +373,8 @@ namespace Licensing
         {
             isUpdating = suppress;
             // The second angle is negated when passed to the project.
-            var orientation = new VectorSpherical(Start.Horizontal.Degrees, -Start.Vertical.Degrees, Start.Rotation.Degrees);
-            var update = GllProject.lgee.wnhg(orientation);
+            var orientation = new VectorSpherical(Start.Horizontal.Radians, -Start.Vertical.Radians, Start.Rotation.Radians);
+            var update = GllProject.Definition.WithOrientation(orientation);
             GllProject.Parameters.Apply(update);
             isUpdating = false;
         }

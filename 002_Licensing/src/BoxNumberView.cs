@@ -58,7 +58,7 @@ namespace Licensing
         {
             // Compared by reference, so an equal but distinct element does not count as selected;
             // -1 means no match and no box is bold.
-            var n = IndexOf(_soundSource.SourceModel.Definition.Elements.Items, _selectedElement.Value);
+            var n = IndexOf(_soundSource.SourceModel.Definition.Elements, _selectedElement.Value);
             var b = _boxId == n;
             // The font is replaced only when the selection state flips, avoiding a new Font on
             // every change.

@@ -86,7 +86,7 @@ namespace Licensing
         private void UpdateTypes()
         {
             // Reloaded on each call so the list follows the current track and box position.
-            _types = _soundSource.Track.GetAvailableShapes(_boxId, true).ToArray();
+            _types = _soundSource.Track.GetSegments(_boxId, true).ToArray();
 
             var isSingle = _types.Length == 1;
             if (isSingle)
@@ -103,7 +103,7 @@ namespace Licensing
                 _typesBox.BeginUpdate();
                 _typesBox.Items.Clear();
                 _typesBox.Items.AddRange(_types);
-                _selectedType = _soundSource.Track.Boxes[_boxId].Shape;
+                _selectedType = _soundSource.Track.Items[_boxId].Output;
                 _typesBox.SelectedItem = _selectedType;
                 _typesBox.EndUpdate();
 
@@ -122,7 +122,7 @@ namespace Licensing
         {
             if (notice.ChangedBy == this) { return; }
 
-            if (!notice.ChangeType.HasFlag(Option.BoxType)) { return; }
+            if (!notice.ChangeType.HasFlag(Option.ConfigurationChanged)) { return; }
 
             // A shorter array leaves this view stale until it is removed; indexing Boxes here
             // would fail.
@@ -133,11 +133,11 @@ namespace Licensing
             UpdateTypes();
         }
 
-        private bool IsSameSelection() => _soundSource.Track.Boxes[_boxId].Shape == _selectedType;
+        private bool IsSameSelection() => _soundSource.Track.Items[_boxId].Output == _selectedType;
 
         private bool IsSameTypeList()
         {
-            var items = _soundSource.Track.GetAvailableShapes(_boxId, true).ToArray();
+            var items = _soundSource.Track.GetSegments(_boxId, true).ToArray();
 
             // Array.Equals compares references, so a freshly built array never matches and this
             // returns false; the rebuild is then skipped only if the selection test also passes.
@@ -150,9 +150,9 @@ namespace Licensing
             if (_typesBox.SelectedItem == null) { throw new InvalidOperationException(); }
             var item = _typesBox.SelectedItem as BoxShape;
             if (item == null) { throw new InvalidOperationException(); }
-            _soundSource.Track.SetShape(_boxId, item);
+            _soundSource.Track.Contains(_boxId, item);
             // Passing this as sender lets OnSoundSourceChanged skip the notice it raised itself.
-            _soundSource.OnProjectChanged(this, Option.BoxType, ProjectChangedStage.FromGUI);
+            _soundSource.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.FromGUI);
         }
 
         protected override void Dispose(bool disposing)

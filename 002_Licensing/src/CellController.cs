@@ -15,9 +15,9 @@ namespace Licensing {
 			this.mover=mover;
 			this.row=row;
 			this.column=column;
-			ActionButton connect=new ActionButton("Connect", ActionKind.xihx);
-			ActionButton highlightOrConnect=new ActionButton("Highlight or Connect", ActionKind.xiip);
-			ActionButton disconnect=new ActionButton("Disconnect", ActionKind.xihy);
+			ActionButton connect=new ActionButton("Connect", ActionKind.LeftClick);
+			ActionButton highlightOrConnect=new ActionButton("Highlight or Connect", ActionKind.Hover);
+			ActionButton disconnect=new ActionButton("Disconnect", ActionKind.RightClick);
 			// Only these two ids are kept, so any other button id counts as Connect in the
 			// handlers.
 			highlightButtonId=highlightOrConnect.Id.mnhe;
@@ -25,7 +25,7 @@ namespace Licensing {
 			// The cell spans 0.8 units centred on (column, -row), so rows run downward with a 0.2
 			// gap. For example, row 2, column 3 spans x 2.6..3.4 and y -2.4..-1.6.
 			Paths.BoundingBox bounds=new Paths.BoundingBox(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
-			layout=new CellLayout(bounds, s4dtg.Alignment2.cgul, 0, s4dtg.Alignment2.cgun);
+			layout=new CellLayout(bounds, s4dtg.Alignment2.Data, 0, s4dtg.Alignment2.Pixel);
 			buttons=new List<ActionButton> { 
 				connect,
 				highlightOrConnect,
@@ -55,7 +55,7 @@ namespace Licensing {
 		public void OnEntered(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// When the context reports this selection event, a key press connects. Otherwise it
 			// highlights.
-			if(context.TryActivate(s4dtg.ISelectionEvent.dmbq))
+			if(context.TryActivate(s4dtg.KeyCode.Control))
 				mover.MoveUp(row, column);
 			else
 				positionSetter.Highlight(row, column);

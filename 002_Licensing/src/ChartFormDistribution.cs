@@ -96,11 +96,11 @@ namespace Licensing
         {
             get
             {
-                return chart2DDistributionGraph1.BarStyle;
+                return chart2DDistributionGraph1.ColorMapping;
             }
             set
             {
-                chart2DDistributionGraph1.BarStyle = value;
+                chart2DDistributionGraph1.ColorMapping = value;
             }
         }
         public EnergyHistogram ActiveDistribution
@@ -227,7 +227,7 @@ namespace Licensing
         {
             try
             {
-                classIndex = (int)Math.Round(x / chart2DDistributionGraph1.Data.ClassWidth);
+                classIndex = (int)Math.Round(x / chart2DDistributionGraph1.Data.Delay);
                 isValidClassIndex = chart2DDistributionGraph1.Data.Bins[classIndex] >= y;
             }
             catch
@@ -247,22 +247,22 @@ namespace Licensing
 
             int classIndex = int.MinValue;
 
-            if (e.MouseAction == ChartMouseAction.PlotArea)
+            if (e.ChartArea == ChartMouseAction.PlotArea)
             {
-                if (e.MouseState == ChartMouseButtonState.Wheel)
+                if (e.State == ChartMouseButtonState.Wheel)
                 {
                     this.OnChangeClassWidth(e);
                 }
                 bool isValidClassIndex;
-                this.GetClassAtPoint(e.ChartLocation.X, e.ChartLocation.Y, out classIndex, out isValidClassIndex);
+                this.GetClassAtPoint(e.Plot1.X, e.Plot1.Y, out classIndex, out isValidClassIndex);
 
                 chart2DDistributionGraph1.Cursor = isValidClassIndex ? System.Windows.Forms.Cursors.Hand : System.Windows.Forms.Cursors.Cross;
                 // Only a single left click on a bar toggles that class's marker. Markers are
                 // stored by their dB position rather than by index, so they are matched by float
                 // equality against index × width.
-                if (isValidClassIndex && e.MouseState == ChartMouseButtonState.Down && e.MouseArgs.Button == System.Windows.Forms.MouseButtons.Left && e.MouseArgs.Clicks == 1 && chart2DDistributionGraph1.LabelPositions != null)
+                if (isValidClassIndex && e.State == ChartMouseButtonState.Down && e.MouseArgs.Button == System.Windows.Forms.MouseButtons.Left && e.MouseArgs.Clicks == 1 && chart2DDistributionGraph1.LabelPositions != null)
                 {
-                    float classAt = classIndex * chart2DDistributionGraph1.Data.ClassWidth;
+                    float classAt = classIndex * chart2DDistributionGraph1.Data.Delay;
                     if (chart2DDistributionGraph1.LabelPositions.Contains(classAt))
                     {
                         chart2DDistributionGraph1.LabelPositions.Remove(classAt);
@@ -295,7 +295,7 @@ namespace Licensing
             {
                 if (classIndex > int.MinValue)
                 {
-                    string newInfo = string.Format(chart2DDistributionGraph1.Data.ClassWidth >= 1.0f ? "X={0:F0} dB  Y={1:F1}%" : "X={0:F1} dB  Y={1:F1}%", classIndex * chart2DDistributionGraph1.Data.ClassWidth, chart2DDistributionGraph1.Data.Bins[classIndex]);
+                    string newInfo = string.Format(chart2DDistributionGraph1.Data.Delay >= 1.0f ? "X={0:F0} dB  Y={1:F1}%" : "X={0:F1} dB  Y={1:F1}%", classIndex * chart2DDistributionGraph1.Data.Delay, chart2DDistributionGraph1.Data.Bins[classIndex]);
                     StatusSink(true, newInfo);
                 }
                 else
@@ -324,7 +324,7 @@ namespace Licensing
         }
         void OnChartMouseMove(ChartMouseEventArgs e)
         {
-            chart2DDistributionGraph1.Cursor = e.MouseAction == ChartMouseAction.PlotArea
+            chart2DDistributionGraph1.Cursor = e.ChartArea == ChartMouseAction.PlotArea
                 ? System.Windows.Forms.Cursors.Cross
                 : System.Windows.Forms.Cursors.Default;
         }
@@ -368,7 +368,7 @@ namespace Licensing
         {
             // The info panel docks to the right only when the view is more than twice the panel's
             // preferred width, and to the bottom otherwise.
-            this.DistributionInfoOnRight = this.Width > 2 * panelDistributionInfo1.PreferredWidth;
+            this.DistributionInfoOnRight = this.Width > 2 * panelDistributionInfo1.DefaultWidth;
         }
         void RefreshDistributionData()
         {
@@ -488,14 +488,14 @@ namespace Licensing
             this.chart2DDistributionGraph1.YAxisLabel = "Distribution [%]";
             this.chart2DDistributionGraph1.XAxisLabel = "SPL [dB]";
             this.chart2DDistributionGraph1.ChartMargin = new System.Windows.Forms.Padding(5, 10, 10, 5);
-            this.chart2DDistributionGraph1.BarStyle = null;
+            this.chart2DDistributionGraph1.ColorMapping = null;
             this.chart2DDistributionGraph1.ContextMenuStrip = this.contextMenuStrip1;
             this.chart2DDistributionGraph1.Data = null;
             this.chart2DDistributionGraph1.MarkerIndex = int.MinValue;
             this.chart2DDistributionGraph1.Name = "chart2DDistributionGraph1";
-            this.chart2DDistributionGraph1.ScrollOffset = 0;
+            this.chart2DDistributionGraph1.BandOffset = 0;
             this.chart2DDistributionGraph1.LabelPositions = ((System.Collections.Generic.List<float>)(resources.GetObject("chart2DDistributionGraph1.ShowsValue")));
-            this.chart2DDistributionGraph1.ChartMouseEvent += new ChartSelectionHandler(this.OnChartMouseDown);
+            this.chart2DDistributionGraph1.MouseAction += new LayerMovedHandler(this.OnChartMouseDown);
             this.chart2DDistributionGraph1.MouseLeave += new System.EventHandler(this.OnMouseLeave);
             // 
             // panelDistributionInfo1
@@ -570,8 +570,8 @@ namespace Licensing
             this.copyPictureToClipboardToolStripMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard;
             this.exportPictureToolStripMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelExportPicture;
 
-            frequencyView.StatusHandler = new ValueValidatedHandler(this.SetStatus);
-            frequencyView.BandLabels = 25f;
+            frequencyView.HoverInfoHandler = new ValueValidatedHandler(this.SetStatus);
+            frequencyView.TopMarginPixels = 25f;
             this.soundScene = soundScene;
             this.soundScene.SelectionChanged += new ItemEventHandler(this.OnChangedSettings);
             this.soundScene.ZoneChanged += new Action<object, ChangeStatus>(this.OnChangedSettings);
@@ -676,7 +676,7 @@ namespace Licensing
         void OnChanged()
         {
             int iterator = -1;
-            if (selectionTracker.AllSelected)
+            if (selectionTracker.IsSelected)
             {
                 iterator = 0;
             }
@@ -691,7 +691,7 @@ namespace Licensing
                 }
             }
 
-            frequencyView.SelectedReceiver = iterator;
+            frequencyView.ReferenceNumber = iterator;
         }
 
         /// <summary>
@@ -699,7 +699,7 @@ namespace Licensing
         /// </summary>
         void OnSelectionCleared()
         {
-            frequencyView.SelectedReceiver = selectionTracker.CurrentId;
+            frequencyView.ReferenceNumber = (int)selectionTracker.CurrentId;
         }
 
         void OnChangedSettings(object sender, ChangeStatus e)
@@ -822,7 +822,7 @@ namespace Licensing
             this.frequencyView.GridColor = System.Drawing.Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(192)))), ((int)(((byte)(192)))));
             this.frequencyView.Name = "frequencyView1";
             this.frequencyView.Scene = null;
-            this.frequencyView.SelectedReceiver = 0;
+            this.frequencyView.ReferenceNumber = 0;
             // 
             // labelMessage
             // 

@@ -13,7 +13,7 @@ namespace Licensing
   /// <summary>
   /// Manages the value ranges and color spectra of the top-view and side-view charts.
   /// </summary>
-  internal class ChartRangeManager : IViewPort
+  internal class ChartRangeManager : IViewPort, IViewPortOwner
   {
     #region Fields
 

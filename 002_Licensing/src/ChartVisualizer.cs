@@ -111,8 +111,8 @@ namespace Licensing
             this.mappingCalculationChain.Dispose();
             this.themeManager.ThemeChanged -= this.UpdateBackgroundColor;
             this.requestedVisibleSection.Bounds.Changed -= this.OnRequestedSectionChanged;
-            this.visualizer.mydb.vxcp -= this.OnShownSectionChanged;
-            this.visualizer.girv -= this.OnScalingChanged;
+            this.visualizer.Viewport.Changed -= this.OnShownSectionChanged;
+            this.visualizer.Refreshed -= this.OnScalingChanged;
         }
         public object Content => this.gui.cqsx();
         private void UpdateScreenRatio()
@@ -121,10 +121,10 @@ namespace Licensing
             // aspect ratio is their quotient. With a 10 by 5 section and scales of 2 and 1 the
             // ratio is 20/5 = 4. A zero height gives infinity or NaN, because this is double
             // division.
-            double a = this.visualizer.mydb.xcsd.X - this.visualizer.mydb.xcsc.X;
-            double b = this.visualizer.mydb.xcsd.Y - this.visualizer.mydb.xcsc.Y;
-            a *= this.visualizer.mycz;
-            b *= this.visualizer.myda;
+            double a = this.visualizer.Viewport.Max.X - this.visualizer.Viewport.Min.X;
+            double b = this.visualizer.Viewport.Max.Y - this.visualizer.Viewport.Min.Y;
+            a *= this.visualizer.Right;
+            b *= this.visualizer.Bottom;
             this.actualScreenRatioOutput.Scale = a / b;
         }
         private void Initialize(IEnumerable<IChartElement> visus,
@@ -140,38 +140,38 @@ namespace Licensing
                 this.visualizer.AddElement(b);
             }
 
-            this.visualizer.mycq = true;
-            this.visualizer.mycv = LabelPosition.Outside;
-            this.visualizer.Anchor = ephr.Auto;
+            this.visualizer.AutoRefresh = true;
+            this.visualizer.Background = s4dtg.Brush.Center;
+            this.visualizer.Anchor = AlignmentKind.Stretch;
             // Each of the four margins is 0.01.
-            this.visualizer.myct = new ephp(0.01,
+            this.visualizer.Margins = new RenderStyle(0.01,
                 0.01,
                 0.01,
                 0.01);
-            this.visualizer.skuj(this.currentCursor.ViewMode);
+            this.visualizer.ApplyChange(this.currentCursor.ViewMode);
             this.currentCursor.ViewModeChanged += this.OnViewModeChanged;
         }
         private void Subscribe()
         {
             this.themeManager.ThemeChanged += this.UpdateBackgroundColor;
             this.requestedVisibleSection.Bounds.Changed += this.OnRequestedSectionChanged;
-            this.visualizer.mydb.vxcp += this.OnShownSectionChanged;
-            this.visualizer.girv += this.OnScalingChanged;
+            this.visualizer.Viewport.Changed += this.OnShownSectionChanged;
+            this.visualizer.Refreshed += this.OnScalingChanged;
         }
         private void OnScalingChanged()
         {
             // The published factors are the reciprocals of the grid scales, so a grid scale of 0.5
             // becomes 2. ChartScale rejects values of zero or less.
-            this.actualScreenScalingFactors.ScaleX = 1.0d / this.visualizer.mycz;
-            this.actualScreenScalingFactors.ScaleY = 1.0d / this.visualizer.myda;
+            this.actualScreenScalingFactors.ScaleX = 1.0d / this.visualizer.Right;
+            this.actualScreenScalingFactors.ScaleY = 1.0d / this.visualizer.Bottom;
             this.UpdateScreenRatio();
         }
         private void OnShownSectionChanged()
         {
             // The shown section is copied out to listeners, and the screen ratio is worked out
             // again because the section size changed.
-            this.actualShownModelSection.Bounds.Set(this.visualizer.mydb.xcsc,
-                this.visualizer.mydb.xcsd);
+            this.actualShownModelSection.Bounds.Set(this.visualizer.Viewport.Min,
+                this.visualizer.Viewport.Max);
             this.UpdateScreenRatio();
         }
         private void OnRequestedSectionChanged()
@@ -185,7 +185,7 @@ namespace Licensing
         }
         private void OnViewModeChanged()
         {
-            this.visualizer.skuj(this.currentCursor.ViewMode);
+            this.visualizer.ApplyChange(this.currentCursor.ViewMode);
         }
     }
 }

@@ -61,16 +61,16 @@ namespace Licensing
 			}
 
 			ICollection<Paths.CurveSegment> segments = item.Children;
-			Paths.Plane cursor = Paths.RayMath.dqwy
-			(source, position.Location.ltty);
+			Paths.Plane cursor = Paths.TransformExtensions.ApplyForward
+			(source, position.Location.PlaneDefinition);
 			Paths.IScene sourceEvents = source;
 			List<Paths.Interval> intervals = (from segment in segments
-				let body = segment.tmno(cursor)
+				let body = segment.IntersectWithPlane(cursor)
 				where body != null
-				let startPoint = sourceEvents.ymyp(body.mrcs)
-				let endPoint = sourceEvents.ymyp(body.mrct)
-				let start = position.Location.ebvz(startPoint)
-				let end = position.Location.ebvz(endPoint)
+				let startPoint = sourceEvents.Inverse(body.Start)
+				let endPoint = sourceEvents.Inverse(body.End)
+				let start = position.Location.ProjectToPlane(startPoint)
+				let end = position.Location.ProjectToPlane(endPoint)
 				let lower = start.X < end.X ? start : end
 				let upper = start.X < end.X ? end : start
 				let interval = new Paths.Interval(lower, upper)

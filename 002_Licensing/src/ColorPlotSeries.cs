@@ -21,7 +21,7 @@ namespace Licensing
                               IIntMap layerInfo)
         {
             // Cell outlines use world units, although Kind reports display units.
-            DefaultKind = s4dtg.Alignment2.worldLengthUnit;
+            leyz = s4dtg.Alignment2.Data;
 
             m_tapeLengthReference = tapeLengthReferenceModel;
             m_tapeLengthReference.Changed += OnUpdateVisualization;
@@ -60,7 +60,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leyy
         {
-            get { return s4dtg.Alignment2.displayLengthUnit; }
+            get { return s4dtg.Alignment2.Pixel; }
         }
         #endregion
 
@@ -71,7 +71,7 @@ namespace Licensing
         /// </summary>
         private void OnSectionChanged()
         {
-            RequestVisualization = m_sectionChanger.ShowLevelLines;
+            leyu = m_sectionChanger.ShowLevelLines;
         }
 
         private void OnUpdateColors()
@@ -110,7 +110,7 @@ namespace Licensing
                 m_quotientDrawingCommands.Add(line);
             }
 
-            RequestRedraw();
+            dnpv();
         }
 
         #endregion

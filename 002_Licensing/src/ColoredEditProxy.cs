@@ -46,7 +46,7 @@ namespace Licensing
             _sceneManager = sceneManager;
             _visualizer = scene2D;
             // Orange is fixed as the highlight colour and is not taken from the theme.
-            _visualizer.HighlightColor = new SolidColorPaint(Color.Orange);
+            _visualizer.Palette = new SolidColorPaint(Color.Orange);
         }
 
         public bool IsEnabled
@@ -91,7 +91,7 @@ namespace Licensing
                 phs.Add(ph);
             }
 
-            _visualizer.AddChildren(phs);
+            _visualizer.ReplaceNodes(phs);
         }
 
         public void RemoveNodes(IEnumerable<ObjectId> elementUids)
@@ -101,7 +101,7 @@ namespace Licensing
 
             // Marker ids are looked up before the map entries are removed. GetNodeId throws for an
             // id that was never added.
-            _visualizer.RemoveChildren(eUids.Select(GetNodeId));
+            _visualizer.ReplaceSelection(eUids.Select(GetNodeId));
 
             foreach (var eUid in eUids)
             {

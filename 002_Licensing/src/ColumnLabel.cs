@@ -19,7 +19,7 @@ namespace Licensing
 			leyz = s4dtg.Alignment2.Data;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
-				new TextLabel(label, new global::S4.Core.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.RightCenter, false, Justification.Left, false, false, 0)
+				new TextLabel(label, new global::S4.Core.Point2D(-0.6, -row), fontTheme, 0.5, LabelPosition.cenrt, false, Justification.SansSerif, false, false, 0)
 			};
 		}
 

@@ -245,9 +245,9 @@ namespace Licensing
                     closeSplash();
                     MessageDialog dialog = dialogService.CreateMessageBox();
                     dialog.Text = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, directory.FullName, ex.Message);
-                    dialog.Caption = MainForm.Settings2;
-                    dialog.Buttons = MessageButtons.exoh;
-                    dialog.Icon = MessageIcon.ghvb;
+                    dialog.Caption = MainForm.ProductTitle;
+                    dialog.Buttons = MessageButtons.Ok;
+                    dialog.Icon = MessageIcon.Warning;
                     dialog.Show();
                     return;
                 }
@@ -791,9 +791,9 @@ namespace Licensing
                     closeSplash();
                     MessageDialog dialog = dialogService.CreateMessageBox();
                     dialog.Text = string.Format(BRASATRA.Focus.Strings.WarningCleanInitialSearchDirectory, dir, ex.Message);
-                    dialog.Caption = MainForm.Settings2;
-                    dialog.Buttons = MessageButtons.exoh;
-                    dialog.Icon = MessageIcon.ghvb;
+                    dialog.Caption = MainForm.ProductTitle;
+                    dialog.Buttons = MessageButtons.Ok;
+                    dialog.Icon = MessageIcon.Warning;
                     dialog.Show();
                     // Deletion stops at the first failure, so the remaining directories are left
                     // in place and only one warning is shown.

@@ -99,11 +99,11 @@ namespace Licensing
 		{
 			this.segments.Clear();
 			var source = this.Connector.Parent;
-			var origin = this.projectionPlane.Location.ebvz(source.Body.ymyp(source.Origin));
+			var origin = this.projectionPlane.Location.ProjectToPlane(source.Body.Inverse(source.Origin));
 			// The projected extent is multiplied by 100 so that each line reaches far beyond the
 			// view before clipping.
-			var extent = this.projectionPlane.Location.ebvz(Paths.GeometryHelper2.phyq(source.Body, source.Extent)) * 100;
-			var center = this.projectionPlane.Location.ebvz(this.Connector.Center.jtlt.wqcm);
+			var extent = this.projectionPlane.Location.ProjectToPlane(Paths.ShapeExtensions.GetDirectionFromOrigin(source.Body, source.Extent)) * 100;
+			var center = this.projectionPlane.Location.ProjectToPlane(this.Connector.Center.Position.Origin);
 			// Endpoints are made relative to center so that rotation turns them about the
 			// connector's center.
 			var start = origin - center;

@@ -40,7 +40,7 @@ namespace Licensing {
             // The first location is set before subscribing so the anchor is valid before any event
             // can fire.
             UpdateLocation();
-            this.ground.Body.Updated += UpdateLocation;
+            this.ground.Body.Changed += UpdateLocation;
             this.teamData.Moved += UpdateLocation;
         }
 
@@ -230,9 +230,9 @@ namespace Licensing {
         /// requested; this runs on body updates and on team moves.
         /// </summary>
         private void UpdateLocation() {
-            Point3D location = ground.Body.TransformPoint(Point3D.Zero());
-            Point2D locationGround = teamData.Location.ToGround(location);
-            bounds.Anchor.Position = locationGround;
+            Point3D location = ground.Body.Inverse(Point3D.Zero());
+            Point2D locationGround = teamData.Location.ProjectToPlane(location);
+            bounds.wnhp.ljxh = locationGround;
             EventRaiser.Raise<IGridNode>(invalidated, this);
         }
     }

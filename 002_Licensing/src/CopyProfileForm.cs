@@ -54,10 +54,10 @@ namespace Licensing
 			var matchingGroups = new System.Collections.Generic.List<AudienceAreaGroup>();
 			// A group is offered for extension when it holds at least one shape of the source
 			// zone; the break keeps a group from being added twice.
-			foreach (var group in soundScene.AudienceZoneManager.Groups)
-				for (int j = 0; j < sourceZone.Geometry.ShapeCount; j++)
+			foreach (var group in soundScene.AudienceZoneManager.Shapes)
+				for (int j = 0; j < sourceZone.Geometry.AreaCount; j++)
 				{
-					if (group.ContainsShape(sourceZone.Geometry.GetShape(j)) == false) continue;
+					if (group.ContainsItem(sourceZone.Geometry.GetArea(j)) == false) continue;
 					matchingGroups.Add(group); break;
 				}
 			hasGroups		= matchingGroups.Count > 0;
@@ -104,13 +104,13 @@ namespace Licensing
 			// one new group per source shape, named after the shape, and registers them before any
 			// copy so the copies can join them.
 			if (checkBoxCreateGroupsAcrossZones.Checked) {
-				for (int i = 0; i < sourceZone.Geometry.ShapeCount; i++) {
+				for (int i = 0; i < sourceZone.Geometry.AreaCount; i++) {
 					var g	= new AudienceAreaGroup();
-					g.Name	= sourceZone.Geometry.GetShape(i).Label;
-					g.ShapeIdentifiers.Add(sourceZone.Geometry.GetShape(i).Identifier);
+					g.Name	= sourceZone.Geometry.GetArea(i).Label;
+					g.Guids.Add(sourceZone.Geometry.GetArea(i).Identifier);
 					t.Add(g);
 				}
-				scene.AudienceZoneManager.Groups.AddRange(t);
+				scene.AudienceZoneManager.Shapes.AddRange(t);
 			} else if (checkBoxExtendAreaGroups.Checked) {
 				foreach (object item in checkedListBoxGroups.CheckedItems) t.Add(item as AudienceAreaGroup);
 			}
@@ -119,11 +119,11 @@ namespace Licensing
 				// Same mapping as in HandleAfterSelect: tree children skip the source zone, so
 				// indices from sourceIndex onward are shifted up by one.
 				int k	= i >= sourceIndex ? i + 1 : i;
-				if (scene.AudienceZones[k].Thickness >= sourceZone.Geometry.ShapeCount) {
-					sourceZone.Geometry.CopyTo(scene.AudienceZones[k], t);
+				if (scene.AudienceZones[k].Thickness >= sourceZone.Geometry.AreaCount) {
+					sourceZone.Geometry.TransformAndLink(scene.AudienceZones[k], t);
 				} else {
-					sourceZone.Geometry.CopyTo(scene.AudienceZones[k], t);
-					scene.AudienceZones[k].Geometry.AdjustThickness(scene.AudienceZones[k], false);
+					sourceZone.Geometry.TransformAndLink(scene.AudienceZones[k], t);
+					scene.AudienceZones[k].Geometry.UpdateVisibility(scene.AudienceZones[k], false);
 				}
 			}
 			Close();

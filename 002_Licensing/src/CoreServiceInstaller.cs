@@ -33,7 +33,7 @@ namespace Licensing
             // override must stay in step.
             container.Register(Component.For(typeof(IResolver2<IVoiceHandle>)).ImplementedBy(typeof(SoundSourceBackgroundFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).Named(ComponentKeys.GenericStoreKey));
             container.Register(Component.For(typeof(VisuCollection<IVoiceHandle>)).ImplementedBy(typeof(VisuCollection<IVoiceHandle>)).DependsOn(Dependency.OnComponent(typeof(IResolver2<IVoiceHandle>), ComponentKeys.GenericStoreKey)).LifestyleSingleton().Named(ComponentKeys.StoreKey));
-			closure.CachedService = new GridVisualizerProvider().CreateVisualizerFactory();
+			closure.CachedService = new App.Printing.SessionFactory().CreateSession();
 			// UsingFactoryMethod hands back the prebuilt instance instead of letting Windsor
 			// construct one.
 			container.Register(Component.For(typeof(IGridVisualizerFactory)).UsingFactoryMethod(new Func<IGridVisualizerFactory>(closure.GetCachedService)).Named(ComponentKeys.FactoryKey));

@@ -32,7 +32,7 @@ namespace Licensing
                IEditable model = modelSource.GetModel();
                element = handleProvider.CreateItem( model);
                elements.Add( element);
-               visualizerFactory.AddElements( elements);
+               visualizerFactory.ReplaceNodes( elements);
                System.Collections.Generic.List<IGridNode> nodes = new System.Collections.Generic.List<IGridNode>();
                // The segment comes from the same model as the element, so both edit one object.
                segment = eventSource.CreateMode( model, visuals.Context);
@@ -52,7 +52,7 @@ namespace Licensing
           /// </summary>
           private void FinishEditing()
           {
-               toolState.IsActive = false;
+               toolState.IsInsertingReceiver = false;
                EndInsertReceiver();
           }
           public override void EndInsertReceiver()
@@ -65,14 +65,14 @@ namespace Licensing
           }
           public override void StartInsertAudienceArea()
           {
-               toolState.IsActive = false;
+               toolState.IsInsertingReceiver = false;
                LeaveState( states.AudienceInsertState);
           }
           private void LeaveState( VenueState next)
           {
                // Element and node are removed by id and bounds; both are only set by Enter, so
                // leaving before Enter would fail.
-               visualizerFactory.RemoveElements( Enumerable.Repeat(element.Id,1));
+               visualizerFactory.ReplaceSelection( Enumerable.Repeat(element.Id,1));
                visuals.RemoveNodes( Enumerable.Repeat(node.Bounds,1));
                RaiseFinished( next);
           }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using S4.Core;
 using Geometry;
 using s4dtd;
@@ -6,7 +7,7 @@ using s4dtg;
 namespace Licensing
 {
      /// <summary>
-     /// Hit test by distance to the area's origin, raising Changed when the area reports Stopped.
+     /// Hit test against the area's outline, raising Changed when the area reports Stopped.
      /// </summary>
      internal class CoverageAreaHitTestShape : HighlightShapeBase, Curve, IDisposable
      {
@@ -27,7 +28,8 @@ namespace Licensing
           public Point2D Transform( Point2D point)
           {
                // A zero point means a hit; a miss returns (2, 0).
-               if( GeometryHelper3.IsNear( this.coverageArea.Origin, point))
+               Paths.PathGeometry outline = this.coverageArea.Origin;
+               if( Paths.GeometryMath.IsPointInPolygon( new System.Drawing.PointF( (float)point.X, (float)point.Y), Enumerable.Range( 0, outline.oiaf).Select( i => new System.Drawing.PointF( (float)outline[i].X, (float)outline[i].Y)).ToArray()))
                     return Point2D.Zero();
                return new Point2D( 2.0, 0.0);
           }

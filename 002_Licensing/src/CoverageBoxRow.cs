@@ -14,7 +14,7 @@ namespace Licensing
         {
             CoverageSelector = new BoxNumberView(cuontedBoxes, legacySoundSource, coverageAreaSelection);
             SoundSourceSelector = new BoxTypeView(cuontedBoxes, legacySoundSource);
-            IPlaybackState[] theme = legacySoundSource.Track.ynyu.mfqn.ToArray();
+            IPlaybackState[] theme = legacySoundSource.Track.Style.States.ToArray();
             // The gain selector uses the playback state at the same index as the box, so the count
             // must lie within that array.
             _gainSelector = new GainSelector(theme[cuontedBoxes]);

@@ -16,7 +16,7 @@ namespace Licensing
      {
           private readonly ViewFlags2 flags;
           private System.Collections.Generic.IList<Sample> lines;
-          public CoveragePointDataObject( ViewFlags2 flags = ViewFlags2.OptionA) : base( BRASATRA.ObjectModel.Interfaces.DataObjectType.CoverageArea)
+          public CoveragePointDataObject( ViewFlags2 flags = ViewFlags2.OptionA) : base( BRASATRA.ObjectModel.Interfaces.DataObjectType.AsyncStream)
           {
                this.flags = flags;
                // Starts empty, so Position throws until a position has been set once.
@@ -37,7 +37,7 @@ namespace Licensing
                          throw new System.ArgumentException( "Accepts only lists with exactly one point.");
                     this.lines = value;
                     // Changed is raised on every set, even when the value is the same.
-                    RaiseChanged();
+                    Pause();
                }
           }
           public ViewBounds GridSize
@@ -56,7 +56,8 @@ namespace Licensing
                get
                {
                     EnsureInitialized( "Position");
-                    return this.lines.Single().Coefficients.ToPoint3D();
+                    Vector32 position = this.lines.Single().Position;
+                    return new Point3D( position.X, position.Y, position.Z);
                }
                set
                {

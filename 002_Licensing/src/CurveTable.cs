@@ -39,8 +39,8 @@ namespace Licensing {
         {
             // Returns the position of the entry whose angle is nearest the value, so 2.4 in a
             // table of 0,2,4 gives 1.
-            return Validation.EnumerableExtensions.MinBy<IndexAngle<int, Units2.LabeledValue>, double>(
-                this.Routes.Select((item, position) => new IndexAngle<int, Units2.LabeledValue>(position, item)),
+            return Validation.EnumerableExtensions.MinBy<IndexAnglePair<int, Units2.LabeledValue>, double>(
+                this.Routes.Select((item, position) => new IndexAnglePair<int, Units2.LabeledValue>(position, item)),
                 pair => Math.Abs(pair.Angle.Value - value)).Index;
         }
     }

@@ -4,7 +4,7 @@ using s4gco;
 namespace Licensing
 {
 	/// <summary>
-	/// Registers the data model service and the selected source commands.
+	/// Registers the modal host controller factory and the selected source commands.
 	/// </summary>
 	internal class DataInstaller
 	{
@@ -22,7 +22,7 @@ namespace Licensing
 
 		private void Install()
 		{
-			ContainerExtensions.RegisterSingleton<IDataModelService, DataModelService>(container);
+			ContainerExtensions.RegisterSingleton<IModalHostControllerFactory, ModalHostControllerFactory>(container);
 			// The command's IValueHolder3 dependency comes from the component named
 			// ServiceLocatorKey, not from whichever IValueHolder3 the container would pick by
 			// default.

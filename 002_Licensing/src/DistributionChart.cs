@@ -142,52 +142,52 @@ namespace Licensing
                     float maxval = float.MinValue;
                     // Length is used as the last bin index, not as a count. The loop includes it,
                     // so Bins must hold an entry at every index from Start through Length.
-                    for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                    for (int i = this.distribution.Start; i <= this.distribution.Stop; i++)
                     {
                         maxval = Math.Max(maxval, this.distribution.Bins[i]);
                     }
 
                     // update the char.axis
-                    this.ClearXLabels();
-                    var labels = new List<ChartPoint>();
-                    for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                    this.SetXAxisTicks(null);
+                    var labels = new List<AxisTickLabel>();
+                    for (int i = this.distribution.Start; i <= this.distribution.Stop; i++)
                     {
-                        ChartColor labeltype = ChartColor.DisplayLine;
+                        TickPriorities labeltype = TickPriorities.Lowest;
                         // Flags accumulate. Every bin gets a tick line, even bins a short line,
                         // multiples of 4 a text label and multiples of 10 a thick line, so bin 20
                         // gets all four.
                         if (i % 2 == 0)
                         {
-                            labeltype |= ChartColor.DisplayShortLine;
+                            labeltype |= TickPriorities.Low;
                         }
                         if (i % 4 == 0)
                         {
-                            labeltype |= ChartColor.DisplayLabel;
+                            labeltype |= TickPriorities.Medium;
                         }
                         if (i % 10 == 0)
                         {
-                            labeltype |= ChartColor.DisplayThickLine;
+                            labeltype |= TickPriorities.High;
                         }
 
-                        var l = new ChartPoint(i * this.distribution.BinWidth, string.Format("{0}", i * this.distribution.BinWidth), labeltype);
+                        var l = new AxisTickLabel(i * this.distribution.Delay, string.Format("{0}", i * this.distribution.Delay), labeltype);
                         labels.Add(l);
                     }
 
-                    this.SetXLabels(labels);
+                    this.SetXAxisTicks(labels);
 
                     // update the axis ranges
-                    this.XAxis.Minimum = this.distribution.BinWidth * (this.distribution.Start - 0.5f);
+                    this.XAxis.Minimum = this.distribution.Delay * (this.distribution.Start - 0.5f);
                     // Each bar is centred on i * BinWidth and spans half a bin either side, so
                     // with the minimum above the range reaches half a bin past both end bars. With
                     // BinWidth 2, Start 0 and Length 10 the x axis runs from -1 to 21.
-                    this.XAxis.Maximum = this.distribution.BinWidth * (this.distribution.Length + 0.5f);
+                    this.XAxis.Maximum = this.distribution.Delay * (this.distribution.Stop + 0.5f);
                     this.LeftYAxis.Minimum = 0;
                     // Rounds the tallest bin plus about 3% headroom up to a multiple of 10. A peak
                     // of 42 gives ceil(4.326) = 5, so 50, and a peak of 97 gives 100, but a peak
                     // of exactly 100 gives 110.
                     this.LeftYAxis.Maximum = (float)(10 * Math.Ceiling(0.103f * maxval));
 
-                    this.UpdateChartRectangle(); // update the chart rect
+                    this.Invalidate(); // the chart rect is laid out again on paint
                 }
                 else
                 {
@@ -268,22 +268,22 @@ namespace Licensing
                 {
                     using (b = new SolidBrush(Color.White))
                     {
-                        for (int i = this.distribution.Start; i <= this.distribution.Length; i++)
+                        for (int i = this.distribution.Start; i <= this.distribution.Stop; i++)
                         {
                             // A bar spans from half a bin left to half a bin right of i *
                             // BinWidth, and from zero up to the bin's value.
-                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((i - 0.5f) * this.distribution.BinWidth, 0));
-                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((i + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[i]));
+                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((i - 0.5f) * this.distribution.Delay, 0));
+                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((i + 0.5f) * this.distribution.Delay, this.distribution.Bins[i]));
 
                             // In relative mode the colour is looked up at the bin's value shifted
                             // by the map's Offset.
                             if (MainForm.Settings2.MappingSettingsRelative)
                             {
-                                b.Color = this.colorMapping.GetColor(i * this.distribution.BinWidth + this.colorMapping.Offset);
+                                b.Color = this.colorMapping.GetColor(i * this.distribution.Delay + this.colorMapping.Offset);
                             }
                             else
                             {
-                                b.Color = this.colorMapping.GetColor(i * this.distribution.BinWidth);
+                                b.Color = this.colorMapping.GetColor(i * this.distribution.Delay);
                             }
 
                             // The transform may flip the y direction, so the corner is the minimum
@@ -293,12 +293,12 @@ namespace Licensing
                         }
 
                         // draw a marker at the position
-                        if (this.markerIndex >= this.distribution.Start && this.markerIndex <= this.distribution.Length)
+                        if (this.markerIndex >= this.distribution.Start && this.markerIndex <= this.distribution.Stop)
                         {
                             // Reached only when markerIndex lies in Start..Length. The initial
                             // int.MinValue marks no bin.
-                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((this.markerIndex - 0.5f) * this.distribution.BinWidth, 0));
-                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((this.markerIndex + 0.5f) * this.distribution.BinWidth, this.distribution.Bins[this.markerIndex]));
+                            System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF((this.markerIndex - 0.5f) * this.distribution.Delay, 0));
+                            System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF((this.markerIndex + 0.5f) * this.distribution.Delay, this.distribution.Bins[this.markerIndex]));
 
                             // Widens the box by one pixel on each side and lifts its top by one
                             // pixel, so the white outline sits just outside the bar's own black
@@ -351,9 +351,9 @@ namespace Licensing
 
                 // Check if any marks should have the x label drawn
                 int longestLabel = int.MinValue;
-                for (int j = this.distribution.Start; j <= this.distribution.Length; j++)
+                for (int j = this.distribution.Start; j <= this.distribution.Stop; j++)
                 {
-                    float x = j * this.distribution.BinWidth;
+                    float x = j * this.distribution.Delay;
                     // List.Contains compares floats exactly, so a position is labelled only when
                     // it equals j * BinWidth as computed here in float arithmetic.
                     if (this.labelPositions.Contains(x))
@@ -365,7 +365,7 @@ namespace Licensing
 
                 // determine the maximum size of the labels
                 System.Drawing.Point p0 = e.Transform.TransformPoint(new PointF(0, 0));
-                System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF(this.distribution.BinWidth, 0));
+                System.Drawing.Point p1 = e.Transform.TransformPoint(new PointF(this.distribution.Delay, 0));
 
                 int labelWidth = p1.X - p0.X;
                 // True when the widest label plus 2 pixels fits within one bin's pixel width. The
@@ -399,9 +399,9 @@ namespace Licensing
                 }
 
                 // Draw the labels for all marks that fit
-                for (int j = this.distribution.Start; j <= this.distribution.Length; j++)
+                for (int j = this.distribution.Start; j <= this.distribution.Stop; j++)
                 {
-                    float x = j * this.distribution.BinWidth;
+                    float x = j * this.distribution.Delay;
 
                     if (this.labelPositions.Contains(x))
                     {
@@ -409,8 +409,8 @@ namespace Licensing
                         string lbl = string.Format("{0:F1}", this.distribution.Bins[j]);
 
                         var size = e.Canvas.MeasureString(lbl, this.Font);
-                        p0 = e.Transform.TransformPoint(new PointF(x - 0.5f * this.distribution.BinWidth, 0));
-                        p1 = e.Transform.TransformPoint(new PointF(x + 0.5f * this.distribution.BinWidth, 0));
+                        p0 = e.Transform.TransformPoint(new PointF(x - 0.5f * this.distribution.Delay, 0));
+                        p1 = e.Transform.TransformPoint(new PointF(x + 0.5f * this.distribution.Delay, 0));
 
                         if (drawVert)
                         {
@@ -564,7 +564,7 @@ namespace Licensing
 
             this.BackColor = Color.White;
             this.Padding = new Padding(5, 10, 10, 5);
-            this.MainLayer = this.mainLayer;
+            this.GridLayer = this.mainLayer;
             this.Layers.Add(this.mainLayer);
             this.Layers.Add(this.barLayer);
             this.Layers.Add(this.labelLayer);

@@ -106,7 +106,7 @@ namespace Licensing
         {
             highlightingSelection.Assign(connector.Parent.Tag);
             IFrameSource parent = connector.Parent;
-            EventRunner.Point2D origin = projection.Location.Project(parent.Body.ToWorld(parent.Origin));
+            EventRunner.Point2D origin = projection.Location.ProjectToPlane(parent.Body.Inverse(parent.Origin));
             UpdateCursor(point,
                  origin);
         }
@@ -139,9 +139,9 @@ namespace Licensing
                 System.Linq.Enumerable.Select(
                     directions,
                     v => v.Item2 - selected.Item2);
-            var origin = projection.Location.Project(
-                parent.Body.ToWorld(parent.Origin));
-            var selection = Paths.GeometryHelper2.ToWorldDirection(
+            var origin = projection.Location.ProjectToPlane(
+                parent.Body.Inverse(parent.Origin));
+            var selection = Paths.ShapeExtensions.GetDirectionFromOrigin(
                 parent.Body,
                 parent.Extent);
             var outermost =
@@ -149,14 +149,14 @@ namespace Licensing
                     System.Linq.Enumerable.Select(
                         System.Linq.Enumerable.Select(
                             angles,
-                            a => new AngleRadius<double, Paths.DirectionConstraint>(
-                                a,
-                                new Paths.DirectionConstraint(connector.Size,
-                                                              a))),
-                        av => new AxisPair<AngleRadius<double, Paths.DirectionConstraint>, EventRunner.Point3D>(
+                            a => new {
+                                Angle = a,
+                                Radius = new DirectionConstraint(connector.Size,
+                                                              a) }),
+                        av => new {
                             av,
-                            av.Radius.Rotate(selection))),
-                    a => projection.Location.Project(a.Axis.Normalize()));
+                            Axis = av.Radius.Offset(selection) }),
+                    a => projection.Location.ProjectToPlane(a.Axis.Normalized()));
             // Each ray runs from 0.1 to 1000 times the projected unit direction, starting just off
             // the origin so that near-origin clicks do not all tie.
             segments = System.Linq.Enumerable.ToList(
@@ -195,11 +195,11 @@ namespace Licensing
                 throw new Exception("irregular drag sequence");
             }
             // Releases the selections and the update suspension in the reverse order of BeginDrag,
-            // then refreshes the host once the final index is set.
+            // then records the finished drag in the undo history.
             draggedSelection.Accept(connector);
             highlightingSelection.Accept(connector.Parent.Tag);
             updateSuspender.Hide();
-            host.Refresh();
+            host.Start();
             dragging = false;
         }
         public void Dispose()
@@ -209,11 +209,10 @@ namespace Licensing
         private void UpdateCursor(EventRunner.Point2D mouse, EventRunner.Point2D anchor)
         {
             var point =
-                layout.ToScreen(anchor);
+                layout.pcfp().Map(anchor);
             var difference =
-                layout.ToScreen(mouse) - point;
-            // Arguments are passed as (X, Y), not (Y, X), so the angle is measured from the Y
-            // axis.
+                layout.pcfp().Map(mouse) - point;
+            // The angle of the drag vector from the X axis, in [0, 2π).
             var angle =
                 global::Geometry.Angle2.Atan2(difference.X,
                                       difference.Y);

@@ -20,7 +20,7 @@ namespace Licensing {
             this.state = state;
             // The guide is the bounding box fixed when the tool was built; the owning session
             // replaces the tool whenever that box would change.
-            Frame = new CellLayout(boundingBox, Alignment2.Near, 1.0E-3, Alignment2.Center);
+            Frame = new CellLayout(boundingBox, s4dtg.Alignment2.Data, 1.0E-3, s4dtg.Alignment2.Physical);
             this.document = document;
             dragOffset = new DragOffsetCalculator(hotSpot, teamData);
         }
@@ -39,7 +39,7 @@ namespace Licensing {
             CheckDragMode();
             // The offset is added to the current translation, so the calculator must return the
             // step since the previous drag event, not the total movement since the press.
-            document.Layout.Translation.Value += dragOffset.CalculateOffset(referencePickPoint);
+            document.Layout.Position.Origin += dragOffset.CalculateOffset(referencePickPoint);
         }
 
         public override void OnDragEnded(ObjectId pick, Point2D referencePickPoint) {

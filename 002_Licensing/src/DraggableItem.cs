@@ -25,7 +25,7 @@ namespace Licensing
         public DraggableItem()
         {
             // Places the body's point far from the origin at start, before anything reads it.
-            body.jtlt.wqcm = new Point3D(-10000, -10000, -10000);
+            body.Position.Origin = new Point3D(-10000, -10000, -10000);
         }
 
         public event Action Completed;

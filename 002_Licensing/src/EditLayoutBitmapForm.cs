@@ -263,7 +263,7 @@ namespace Licensing
                     e.Graphics.TranslateTransform(this.Overlay.PointA.X, (float)this.Overlay.PointA.Y);
                     e.Graphics.ScaleTransform(num, num);
                     e.Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
-                    e.Graphics.DrawString("A", this.Font, Brushes.White, 0f, 0f, Static.ktro);
+                    e.Graphics.DrawString("A", this.Font, Brushes.White, 0f, 0f, Static.StringFormatCenterBottom);
                     e.Graphics.EndContainer(gcon);
                     e.Graphics.FillRectangle(solidBrush, this.Overlay.PointB.X - num2, this.Overlay.PointB.Y - num2, 2f * num2, 2f * num2);
                     e.Graphics.DrawRectangle(pen, this.Overlay.PointB.X - num2, this.Overlay.PointB.Y - num2, 2f * num2, 2f * num2);
@@ -271,7 +271,7 @@ namespace Licensing
                     e.Graphics.TranslateTransform(this.Overlay.PointB.X, (float)this.Overlay.PointB.Y);
                     e.Graphics.ScaleTransform(num, num);
                     e.Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
-                    e.Graphics.DrawString("B", this.Font, Brushes.White, 0f, 0f, Static.ktro);
+                    e.Graphics.DrawString("B", this.Font, Brushes.White, 0f, 0f, Static.StringFormatCenterBottom);
                     e.Graphics.EndContainer(gcon2);
                 }
             }

@@ -112,14 +112,14 @@ namespace Licensing
         {
             // Both selection handlers write the same projected point; the region variant does not
             // gather an area.
-            EventRunner.Point3D worldPoint = projection.Location.Project(point);
+            EventRunner.Point3D worldPoint = projection.Location.ToWorldPoint(point);
             writer.Write(worldPoint);
         }
         public void OnMoved(
             EventRunner.ObjectId id,
             EventRunner.Point2D point)
         {
-            EventRunner.Point3D worldPoint = projection.Location.Project(point);
+            EventRunner.Point3D worldPoint = projection.Location.ToWorldPoint(point);
             writer.Write(worldPoint);
         }
         public void OnLeft(

@@ -34,7 +34,7 @@ namespace Licensing
 
         public EditNode(IGridNode edit, ColorBrush foregroundColor)
         {
-            leyz = Alignment2.None;
+            leyz = s4dtg.Alignment2.Data;
 
             if (edit == null)
             {
@@ -78,9 +78,9 @@ namespace Licensing
 
         public override int leyt => _layer;
 
-        public override s4dtg.Alignment2 leza => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
 
-        public override s4dtg.Alignment2 lezb => Alignment2.Far;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Pixel;
 
         public override ICollection<IDrawable> lezg => _drawables;
 
@@ -119,7 +119,7 @@ namespace Licensing
             _drawables.Add(linePrimitive1);
 
             // The label text is the runtime type name of the edit, not any value held by it.
-            _labels.Add(new TextLabel(edit.GetType().Name, _labelOffset, _lineColour, 8, LabelPosition.TopRight, true));
+            _labels.Add(new TextLabel(edit.GetType().Name, _labelOffset, _lineColour, 8, LabelPosition.csewt, true, Justification.SansSerif, false, false, 0));
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Licensing
         public EventRunner.Point3D Right => new EventRunner.Point3D(0, 0, 1);
         public string Name { get => soundSource.Label; set => soundSource.Label = value; }
         public System.Collections.Generic.IEnumerable<IPlacement> Groups => groups;
-        public string Title => soundSource.Owner.hwej;
+        public string Title => soundSource.Owner.DisplayName;
         public IFrameSource Focus => focusFrame;
 
         public event System.Action<System.Collections.Generic.IEnumerable<IFrameSource>> FramesAdded { add { framesAdded += value; } remove { framesAdded -= value; } }
@@ -108,7 +108,7 @@ namespace Licensing
             {
                 sourceList = listProvider.GetList(mouseHandles);
                 frames.UnionWith(sourceList.Items.Select<PairedItem, IFrameSource>(paired => paired.Source));
-                groups.UnionWith(sourceList.Items.Select<PairedItem, IToggleable>(paired => paired.Source));
+                groups.UnionWith(sourceList.Items.Select<PairedItem, IToggleable>(paired => paired.Toggle));
                 sourceList.ItemsAdded += OnSourceItemsAdded;
                 sourceList.ItemsRemoved += OnSourceItemsRemoved;
             }
@@ -163,22 +163,22 @@ namespace Licensing
 
         private void AttachPositionHandler()
         {
-            ((Paths.ITransformer)layout.Position).qfkx += OnPositionChanged;
+            ((Paths.IPointTransform)layout.Position).Changed += OnPositionChanged;
         }
 
         private void DetachPositionHandler()
         {
-            ((Paths.ITransformer)layout.Position).qfkx -= OnPositionChanged;
+            ((Paths.IPointTransform)layout.Position).Changed -= OnPositionChanged;
         }
 
         private void AttachRotationHandler()
         {
-            ((Paths.ITransformer)layout.Orientation).qfkx += OnRotationChanged;
+            ((Paths.IPointTransform)layout.Orientation).Changed += OnRotationChanged;
         }
 
         private void DetachRotationHandler()
         {
-            ((Paths.ITransformer)layout.Orientation).qfkx -= OnRotationChanged;
+            ((Paths.IPointTransform)layout.Orientation).Changed -= OnRotationChanged;
         }
 
         private void OnPositionChanged()
@@ -199,18 +199,18 @@ namespace Licensing
         /// </summary>
         private void OnRotationChanged()
         {
-            var converter = new Paths.fwqg();
-            var angles = converter.vngx(layout.Orientation);
-            Transform rotation;
+            var converter = new Paths.RotationDecomposer();
+            var angles = converter.DecomposeRotation(layout.Orientation);
+            HorVerRotation rotation;
             if (soundSource.IsMuted && soundSource.IsSolo)
             {
-                rotation = new Transform(ToDegrees(angles.aklw), ToDegrees(angles.aklx), ToDegrees(angles.akly));
+                rotation = new HorVerRotation(ToDegrees(angles.Roll), ToDegrees(angles.Pitch), ToDegrees(angles.Yaw));
             }
             else
             {
-                double pitch = angles.aklx;
-                double yaw = angles.aklw;
-                double roll = angles.akly;
+                double pitch = angles.Pitch;
+                double yaw = angles.Roll;
+                double roll = angles.Yaw;
                 if (!soundSource.IsMuted)
                 {
                     // Roll beyond ±90° means the handle flipped over. Pitch is pinned to ±90° by
@@ -228,26 +228,26 @@ namespace Licensing
                 {
                     pitch = 0;
                 }
-                rotation = new Transform(ToDegrees(yaw), ToDegrees(pitch), ToDegrees(roll));
+                rotation = new HorVerRotation(ToDegrees(yaw), ToDegrees(pitch), ToDegrees(roll));
                 // The handle is reset only when the constrained angles differ from the dragged
                 // ones by more than 1e-5 in total. The handler is detached around the reset,
                 // because writing the handle would otherwise re-enter this method.
-                if (System.Math.Abs(roll - angles.akly) + System.Math.Abs(pitch - angles.aklx) + System.Math.Abs(yaw - angles.aklw) > 1e-5)
+                if (System.Math.Abs(roll - angles.Yaw) + System.Math.Abs(pitch - angles.Pitch) + System.Math.Abs(yaw - angles.Roll) > 1e-5)
                 {
                     DetachRotationHandler();
-                    layout.Orientation.Assign((Paths.IForceConstraint)converter.vngx(yaw, pitch, roll));
+                    layout.Orientation.Assign(converter.ComposeRotation(yaw, pitch, roll));
                     AttachRotationHandler();
                 }
             }
             UpdateTrackDirection();
-            soundSource.Start.xyvg(rotation);
+            soundSource.Start.CopyFrom(rotation);
             // Final outranks Middle. A tick after a rotation sends the rotation notice even if a
             // position change was also pending, because both set the same single field.
             pendingStage = Stage.Final;
         }
 
         /// <summary>
-        /// For editable sources, a track direction of apex is switched to apez whenever the
+        /// For editable sources, a track direction of Single is switched to Nearest whenever the
         /// rotation changes. Other directions are left as they are.
         /// </summary>
         private void UpdateTrackDirection()
@@ -256,8 +256,8 @@ namespace Licensing
                 return;
 
             var editable = (IEditableSoundSource)soundSource;
-            if (editable.Track.ynza == Direction.apex)
-                editable.Track.ynza = Direction.apez;
+            if (editable.Track.Direction == Direction.Single)
+                editable.Track.Direction = Direction.Nearest;
         }
 
         /// <summary>
@@ -296,17 +296,17 @@ namespace Licensing
         private void OnSourceItemsRemoved(System.Collections.Generic.IEnumerable<PairedItem> removed)
         {
             frames.ExceptWith(removed.Select<PairedItem, IFrameSource>(paired => paired.Source));
-            groups.ExceptWith(removed.Select<PairedItem, IToggleable>(paired => paired.Source));
+            groups.ExceptWith(removed.Select<PairedItem, IToggleable>(paired => paired.Toggle));
             EventRaiser.Raise(framesRemoved, removed.Select<PairedItem, IFrameSource>(paired => paired.Source));
-            EventRaiser.Raise(groupsRemoved, removed.Select<PairedItem, IToggleable>(paired => paired.Source));
+            EventRaiser.Raise(groupsRemoved, removed.Select<PairedItem, IToggleable>(paired => paired.Toggle));
         }
 
         private void OnSourceItemsAdded(System.Collections.Generic.IEnumerable<PairedItem> added)
         {
             frames.UnionWith(added.Select<PairedItem, IFrameSource>(paired => paired.Source));
-            groups.UnionWith(added.Select<PairedItem, IToggleable>(paired => paired.Source));
+            groups.UnionWith(added.Select<PairedItem, IToggleable>(paired => paired.Toggle));
             EventRaiser.Raise(framesAdded, added.Select<PairedItem, IFrameSource>(paired => paired.Source));
-            EventRaiser.Raise(groupsAdded, added.Select<PairedItem, IToggleable>(paired => paired.Source));
+            EventRaiser.Raise(groupsAdded, added.Select<PairedItem, IToggleable>(paired => paired.Toggle));
         }
 
         private void OnSamplesRemoved(System.Collections.Generic.IEnumerable<s4sogll.TimedSample> removed)
@@ -427,7 +427,7 @@ namespace Licensing
             }
             if (updateOrientation)
             {
-                layout.Orientation.Assign((Paths.IForceConstraint)sources.GetItems().First().Orientation.ToFrameFromPoints().RotateFrameCcw());
+                layout.Orientation.Assign(sources.GetItems().First().Orientation.ToFrame().RotateFrameCcw());
             }
             AttachPositionHandler();
             AttachRotationHandler();

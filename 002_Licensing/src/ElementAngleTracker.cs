@@ -46,7 +46,7 @@ namespace Licensing
                 var index = angles.IndexOf(match);
                 // The selected index on the owner is the position of the match in the marker's
                 // route list, so route order must stay stable between listing and selection.
-                source.Owner.SelectedIndex = index;
+                source.Owner.Index = index;
                 return;
             }
             // An angle with no match is rejected with a dialog and the selection stays unchanged.
@@ -56,7 +56,7 @@ namespace Licensing
         /// <inheritdoc />
         public IEnumerable<Angle> GetAnglesFor(IElement element)
         {
-            var markers = SoundSource.Track.Markers.ToList();
+            var markers = SoundSource.Track.Segments.ToList();
             var index = elements.IndexOf2(element);
             // An element beyond the last marker has no allowed angles and gets an empty sequence
             // rather than an out-of-range error.
@@ -87,11 +87,11 @@ namespace Licensing
         private void ShowValidationError()
         {
             var message = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorIntro + "\r\n\r\n" + BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorSetSplayAngle + "\r\n\r\n" + BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorOutroRejection;
-            var dialog = dialogService.CreateMessageDialog();
-            dialog.Buttons = s4gi.MessageButtons.Ok;
+            var dialog = dialogService.CreateMessageBox();
+            dialog.Buttons = MessageButtons.Ok;
             dialog.Caption = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorTitle;
-            dialog.Message = message;
-            dialog.Icon = s4gi.MessageIcon.Error;
+            dialog.Text = message;
+            dialog.Icon = MessageIcon.Critical;
             dialog.Show();
         }
     }

@@ -57,14 +57,14 @@ namespace Licensing
         /// </summary>
         private void ShowValidationError()
         {
-            s4gi.MessageDialog dialog = dialogService.kqij();
-            dialog.ekpy = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorTitle;
-            dialog.ekpw = s4gi.MessageIcon.Error;
-            dialog.ekpv = s4gi.MessageButtons.Ok;
-            dialog.ekpx = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorIntro + Environment.NewLine + Environment.NewLine +
+            MessageDialog dialog = dialogService.CreateMessageBox();
+            dialog.Caption = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorTitle;
+            dialog.Icon = MessageIcon.Critical;
+            dialog.Buttons = MessageButtons.Ok;
+            dialog.Text = BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorIntro + Environment.NewLine + Environment.NewLine +
                      BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorSetElements + Environment.NewLine + Environment.NewLine +
                      BRASATRA.Focus.Strings.PluginApiConfigurationChangeValidationErrorOutroRejection;
-            dialog.ahvc();
+            dialog.Show();
         }
     }
 }

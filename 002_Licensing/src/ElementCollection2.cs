@@ -83,7 +83,7 @@ namespace Licensing
 				this.host.Start();
 			}
 		}
-		public IEnumerable<IPlaybackState> Bindings
+		public IEnumerable<IPlaybackState> States
 		{
 			get { return this.bindings; }
 		}

@@ -24,7 +24,7 @@ namespace Licensing
 
         public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
         {
-            gcjc(
+            ApplyToModule(
                 registration,
                 soundSource
             );
@@ -35,10 +35,18 @@ namespace Licensing
         public void ApplyConfiguration(PluginRegistration registration, IEditableDocument document)
         {
             // Both item kinds share one handler, so a change in it affects both.
-            gcjc(
+            ApplyToModule(
                 registration,
                 document
             );
+        }
+
+        /// <summary>
+        /// Hands the plugin the position and orientation access of the item's panel model.
+        /// </summary>
+        private void ApplyToModule(PluginRegistration registration, ISoundSourceItem item)
+        {
+            registration.PluginInstance.InjectModel(positionProvider.CreatePositionOrientation(panelFactory.Create(item)));
         }
     }
 }

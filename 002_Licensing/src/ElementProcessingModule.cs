@@ -23,7 +23,7 @@ namespace Licensing
 
         public void ApplyConfiguration(PluginRegistration registration, IEditableSoundSource soundSource)
         {
-            tanp(
+            ApplyToModule(
                 registration,
                 soundSource
             );
@@ -35,12 +35,20 @@ namespace Licensing
         )
         {
             // Both item kinds go through the same private handler.
-            tanp(
+            ApplyToModule(
                 registration,
                 document
             );
         }
 
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
+
+        /// <summary>
+        /// Hands the plugin a processing module bound to the device source's host.
+        /// </summary>
+        private void ApplyToModule(PluginRegistration registration, ISoundSourceItem item)
+        {
+            registration.PluginInstance.InjectModel(projectLoader.CreateProcessingModule(deviceSource.Host));
+        }
     }
 }

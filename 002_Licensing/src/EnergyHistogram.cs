@@ -125,6 +125,19 @@ namespace Licensing
     public object Lock { get; private set; }
 
     /// <summary>
+    /// Gets the share of the whole energy that lies in the bins, between the under- and overflow.
+    /// </summary>
+    public float CoveredFraction
+    {
+      get
+      {
+        float inside = Bins.Values.Sum();
+        float total = inside + UnderflowEnergy + OverflowEnergy;
+        return total > 0 ? inside / total : 0;
+      }
+    }
+
+    /// <summary>
     /// Rebuilds the bins from StartTime and StopTime; floor and ceiling widen the range, so with
     /// Delay 0.1, 0.25..0.71 gives bins 2..8, all set to zero.
     /// </summary>

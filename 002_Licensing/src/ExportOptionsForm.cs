@@ -11,10 +11,10 @@ namespace Licensing
         System.Windows.Forms.Form
     {
         /// <summary>
-        /// Starts null and must be assigned by the caller before OK is clicked.
+        /// Filled in when OK is clicked.
         /// </summary>
         public FlagSet
-            exportSettings = null;
+            exportSettings;
 
         private System.ComponentModel.IContainer components = null;
         private Button buttonOK;
@@ -24,6 +24,7 @@ namespace Licensing
         private Label labelIncludeData;
         private Panel panelOKButton;
         private CheckBox checkBoxSideView;
+        private CheckBox checkBoxAppendDate;
 
         public ExportOptionsForm(bool sideViewAvailable)
         {
@@ -71,6 +72,7 @@ namespace Licensing
             exportSettings.IncludeExpertData = MainForm.Settings2.ExpertMode;
             exportSettings.IncludeLegend = true;
             exportSettings.IncludeReceivers = checkBoxReceivers.Checked;
+            exportSettings.AppendDate = checkBoxAppendDate.Checked;
 
             // Cancel closes through the button's DialogResult; OK sets it here after saving.
             DialogResult = System.Windows.Forms.DialogResult.OK;
@@ -98,6 +100,7 @@ namespace Licensing
             this.labelIncludeData = new System.Windows.Forms.Label();
             this.panelOKButton = new System.Windows.Forms.Panel();
             this.checkBoxSideView = new System.Windows.Forms.CheckBox();
+            this.checkBoxAppendDate = new System.Windows.Forms.CheckBox();
             this.panelOKButton.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -149,12 +152,19 @@ namespace Licensing
             this.checkBoxSideView.Name = "checkBoxSideView";
             this.checkBoxSideView.UseVisualStyleBackColor = true;
             // 
+            // checkBoxAppendDate
+            // 
+            resources.ApplyResources(this.checkBoxAppendDate, "checkBoxAppendDate");
+            this.checkBoxAppendDate.Name = "checkBoxAppendDate";
+            this.checkBoxAppendDate.UseVisualStyleBackColor = true;
+            // 
             // FormExportOptions
             // 
             this.AcceptButton = this.buttonOK;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.CancelButton = this.buttonCancel;
             resources.ApplyResources(this, "$this");
+            this.Controls.Add(this.checkBoxAppendDate);
             this.Controls.Add(this.checkBoxSideView);
             this.Controls.Add(this.panelOKButton);
             this.Controls.Add(this.labelIncludeData);

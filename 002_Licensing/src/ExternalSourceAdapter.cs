@@ -428,18 +428,18 @@ namespace Licensing {
                 List<double> angles=new List<double>();
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
-                        angles.Add(loudspeaker.Definition.Sample.Rotation[1]);
+                        angles.Add(loudspeaker.Definition.Sample.Orientation[1]);
                         break;
                     }
                     case SystemDefinitionType.Cluster: {
                         for(int i=0;i<cluster.Definition.Elements.Count;i++) {
-                            angles.Add(cluster.Definition.Elements[i].Rotation[1]);
+                            angles.Add(cluster.Definition.Elements[i].Orientation[1]);
                         }
                         break;
                     }
                     case SystemDefinitionType.Linearray: {
                         for(int i=0;i<linearray.Definition.Layout.Elements.Count;i++) {
-                            angles.Add(linearray.Definition.Layout.Elements[i].Rotation[1]);
+                            angles.Add(linearray.Definition.Layout.Elements[i].Orientation[1]);
                         }
                         break;
                     }
@@ -535,7 +535,7 @@ namespace Licensing {
         /// </summary>
         private void OnElementsChanged(IEnumerable<Tuple<TimedSample, PropertyChangedEventArgs>> args) {
             if(!suppressGllSync && externalGll != null) {
-                externalGll.SetAsciiXglc(linearray.AsciiXglc);
+                externalGll.SetAsciiXglc(linearray.Data);
             }
         }
         /// <summary>
@@ -761,12 +761,12 @@ namespace Licensing {
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
                         TimedSample element = loudspeaker.Definition.Sample;
-                        List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element.Shape.Outline);
-                        s3.Point3D ori = element.Offset;
+                        List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element.Definition.Outline);
+                        s3.Point3D ori = element.Position;
                         // Rotation values are radians. Dividing by 2π and multiplying by 360 gives
                         // degrees; for example π/2 becomes 90°.
-                        Angle2 rot2d = new Angle2(element.Rotation[0]/ 2d / System.Math.PI * 360d);
-                        Angle2 rot3d = new Angle2(element.Rotation[1]/ 2d / System.Math.PI * 360d);
+                        Angle2 rot2d = new Angle2(element.Orientation[0]/ 2d / System.Math.PI * 360d);
+                        Angle2 rot3d = new Angle2(element.Orientation[1]/ 2d / System.Math.PI * 360d);
                         List<GraphicsPath> calcs=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                         End,
                         Start.Horizontal,
@@ -782,10 +782,10 @@ namespace Licensing {
                     case SystemDefinitionType.Cluster:
                         for(int i=0;i<cluster.Definition.Elements.Count;i++) {
                             TimedSample element2 = cluster.Definition.Elements[i];
-                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Shape.Outline);
-                            s3.Point3D ori = element2.Offset;
-                            Angle2 rot2d = new Angle2(element2.Rotation[0]/ 2d / System.Math.PI * 360d);
-                            Angle2 rot3d = new Angle2(element2.Rotation[1]/ 2d / System.Math.PI * 360d);
+                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
+                            s3.Point3D ori = element2.Position;
+                            Angle2 rot2d = new Angle2(element2.Orientation[0]/ 2d / System.Math.PI * 360d);
+                            Angle2 rot3d = new Angle2(element2.Orientation[1]/ 2d / System.Math.PI * 360d);
                             List<GraphicsPath> calcs=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                             End,
                             Start.Horizontal,
@@ -812,10 +812,10 @@ namespace Licensing {
                         }
                         for(int i=0;i<linearray.Definition.Layout.Elements.Count;i++) {
                             TimedSample element2 = linearray.Definition.Layout.Elements[i];
-                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Shape.Outline);
-                            s3.Point3D ori = element2.Offset;
-                            Angle2 rot2d = new Angle2(element2.Rotation[0]/ 2d / System.Math.PI * 360d);
-                            Angle2 rot3d = new Angle2(element2.Rotation[1]/ 2d / System.Math.PI * 360d);
+                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
+                            s3.Point3D ori = element2.Position;
+                            Angle2 rot2d = new Angle2(element2.Orientation[0]/ 2d / System.Math.PI * 360d);
+                            Angle2 rot3d = new Angle2(element2.Orientation[1]/ 2d / System.Math.PI * 360d);
                             List<GraphicsPath> calcs3=MeshPathBuilder.BuildOffsetPaths(degcoords,ori,rot2d,rot3d,
                             End,
                             Start.Horizontal,
@@ -845,8 +845,8 @@ namespace Licensing {
                     if(selectedElement>=0) {
                         List<GraphicsPath> paths = new List<GraphicsPath>();
                         TimedSample seldiarr = loudspeaker.Definition.Sample;
-                        Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                        Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                             paths.Add((GraphicsPath)path.Clone());
                         }
                         Matrix trL=new Matrix();
@@ -882,8 +882,8 @@ namespace Licensing {
             // An index out of range yields an empty list rather than an exception.
             if(selectedElement>-1&&selectedElement<elements.Count) {
                 TimedSample seldiarr = elements[selectedElement];
-                Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                     paths.Add((GraphicsPath)path.Clone());
                 }
             }
@@ -904,8 +904,8 @@ namespace Licensing {
             if(Owner.SystemType==SystemDefinitionType.Linearray) {
                 if(linearray.Definition.Layout.ElementCount>0) {
                     TimedSample seldiarr = linearray.Definition.Layout.Elements[linearray.Definition.Layout.ElementCount-1];
-                    Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                    foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                    Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                    foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                         paths.Add((GraphicsPath)path.Clone());
                     }
                 }
@@ -930,8 +930,8 @@ namespace Licensing {
                     if(selectedElement<0) {
                         List<GraphicsPath> island=new List<GraphicsPath>();
                         TimedSample seldiarr = loudspeaker.Definition.Sample;
-                        Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                        Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                             island.Add((GraphicsPath)path.Clone());
                         }
                         Matrix k=new Matrix();
@@ -951,8 +951,8 @@ namespace Licensing {
                     for(int i=0;i<list.Count;i++) {
                         if(i!=selectedElement) {
                             TimedSample seldiarr = list[i];
-                            Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                            foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                            Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                            foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                                 paths.Add((GraphicsPath)path.Clone());
                             }
                         }
@@ -977,8 +977,8 @@ namespace Licensing {
                     for(int i=0;i<list2.Count;i++) {
                         if(i!=selectedElement) {
                             TimedSample seldiarr = list2[i];
-                            Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                            foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                            Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                            foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                                 paths2.Add((GraphicsPath)path.Clone());
                             }
                         }
@@ -1006,16 +1006,16 @@ namespace Licensing {
             switch(Owner.SystemType) {
                 case SystemDefinitionType.Loudspeaker:
                     TimedSample seldiarr = loudspeaker.Definition.Sample;
-                    Angle2 rot3d = new Angle2(seldiarr.Rotation[1]/ 2d / System.Math.PI * 360d);
-                    foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Shape.Outline,seldiarr.Offset,rot3d)) {
+                    Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
+                    foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                         paths.Add((GraphicsPath)path.Clone());
                     }
                     break;
                 case SystemDefinitionType.Cluster:
                     for(int i=0;i<cluster.Definition.Elements.Count;i++) {
                         TimedSample seldiarr2 = cluster.Definition.Elements[i];
-                        Angle2 rot3d2 = new Angle2(seldiarr2.Rotation[1]/ 2d / System.Math.PI * 360d);
-                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr2.Shape.Outline,seldiarr2.Offset,rot3d2)) {
+                        Angle2 rot3d2 = new Angle2(seldiarr2.Orientation[1]/ 2d / System.Math.PI * 360d);
+                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr2.Definition.Outline,seldiarr2.Position,rot3d2)) {
                             paths.Add((GraphicsPath)path.Clone());
                         }
                     }
@@ -1026,8 +1026,8 @@ namespace Licensing {
                     }
                     for(int i=0;i<linearray.Definition.Layout.Elements.Count;i++) {
                         TimedSample seldiarr2 = linearray.Definition.Layout.Elements[i];
-                        Angle2 rot3d2 = new Angle2(seldiarr2.Rotation[1]/ 2d / System.Math.PI * 360d);
-                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr2.Shape.Outline,seldiarr2.Offset,rot3d2)) {
+                        Angle2 rot3d2 = new Angle2(seldiarr2.Orientation[1]/ 2d / System.Math.PI * 360d);
+                        foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr2.Definition.Outline,seldiarr2.Position,rot3d2)) {
                             paths.Add((GraphicsPath)path.Clone());
                         }
                     }
@@ -1052,7 +1052,7 @@ namespace Licensing {
                 double humd = 0d;
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker:
-                        humd = loudspeaker.Definition.Sample.Shape.HorizontalAngle;
+                        humd = loudspeaker.Definition.Sample.Definition.HorizontalAngle;
                         break;
                     case SystemDefinitionType.Cluster:
                         humd = 0d;
@@ -1104,11 +1104,11 @@ namespace Licensing {
                         selDia = linearray.Definition.Layout.Elements[selElHelp];
                     break;
                 }
-                Angle2 rot3d = new Angle2(selDia.Rotation[1]/ 2d / System.Math.PI * 360d);
-                foreach(GraphicsPath gp in MeshPathBuilder.GetTransformedOutline(selDia.Shape.Outline,selDia.Offset,rot3d)) {
+                Angle2 rot3d = new Angle2(selDia.Orientation[1]/ 2d / System.Math.PI * 360d);
+                foreach(GraphicsPath gp in MeshPathBuilder.GetTransformedOutline(selDia.Definition.Outline,selDia.Position,rot3d)) {
                     // Later elements overwrite earlier hits, and each hit assigns the selection.
                     // With overlapping outlines the last element hit ends up selected.
-                    if(Paths.AngleCalculator.Compare(location, gp.PathPoints)) {
+                    if(Paths.GeometryMath.IsPointInPolygon(location, gp.PathPoints)) {
                         foundArrEl=selElHelp;
                     }
                 }
@@ -1157,7 +1157,7 @@ namespace Licensing {
             base.WriteState(store,prefix);
             // The plugin's opaque state is stored under the ".DLLData" key next to the base state.
             store.SetValue(prefix+".DLLData",GetDllData());
-            Effects.WriteState(store,prefix+".AutosplaySettings");
+            Effects.Save(store,prefix+".AutosplaySettings");
             SaveNetworkState(store, prefix);
         }
         private byte[] GetDllData() {
@@ -1173,9 +1173,9 @@ namespace Licensing {
             // plugin's stored orientation does not overwrite the Start just loaded.
             // UpdateOrientation then pushes the loaded values back to the plugin.
             sourceProperties.OrientationChanged-=new SourceOrientationChangedEvent(OnOrientationChanged);
-            SetDllData(store.ReadBytes(prefix+".DLLData",new byte[]{}));
+            SetDllData(store.GetValue(prefix+".DLLData",new byte[]{}));
             sourceProperties.OrientationChanged+=new SourceOrientationChangedEvent(OnOrientationChanged);
-            Effects.ReadState(store,prefix+".AutosplaySettings");
+            Effects.Load(store,prefix+".AutosplaySettings");
             UpdatePosition();
             UpdateOrientation();
             LoadFrom(store, prefix);
@@ -1219,7 +1219,7 @@ namespace Licensing {
             // The plugin state travels through a temporary bag under the prefix "C", the same key
             // layout WriteState writes.
             armOrig.WriteState(temp,"C");
-            SetDllData(temp.ReadBytes("C.DLLData",new byte[]{}));
+            SetDllData(temp.GetValue("C.DLLData",new byte[]{}));
             LoadFrom(temp, "C");
             OnProjectChanged(null, Option.SourceCopied, js.None);
             if(signalNetworkController != null) {
@@ -1249,7 +1249,7 @@ namespace Licensing {
             // Saving into a temporary bag and loading it into the clone keeps the clone's plugin
             // state independent of this one.
             WriteState(temp,"C");
-            ret.SetDllData(temp.ReadBytes("C.DLLData",new byte[]{}));
+            ret.SetDllData(temp.GetValue("C.DLLData",new byte[]{}));
             ret.LoadFrom(temp, "C");
             if(ret.signalNetworkController!=null) {
                 ret.signalNetwork = new SignalNetwork(ret.soundProject);
@@ -1287,7 +1287,7 @@ namespace Licensing {
                     break;
             }
             foreach(TimedSample element in allElements) {
-                if(element.Shape.Outputs.Count>1) {
+                if(element.Definition.Outputs.Count>1) {
                     return true;
                 }
                 if(element.FilterBank.Sets.Any(set => set.Routing.Targets.Count>1)) {
@@ -1307,12 +1307,12 @@ namespace Licensing {
             } else if(change == (object)Envelope) {
                 // The azimuth points from the source position to the dragged handle; a constraint
                 // correction is then added.
-                Start.Horizontal.Degrees = Angle2.FromVector(posX - End.X, posY - End.Y);
+                Start.Horizontal.Radians = Angle2.Atan2(posX - End.X, posY - End.Y);
                 UpdateDirection();
                 Start.Horizontal.Degrees += PointConstraint.MeasureVector(mode,new Persistence2.Segment[]{
                     new Persistence2.Segment(new PointF((float)End.X, (float)End.Y),
-                    new PointF((float)((DraggableHandle)Envelope).IsActive,(float)((DraggableHandle)Envelope).IsDirty))
-                }, Alignment2.Right).Value;
+                    new PointF((float)((DraggableHandle)Envelope).X,(float)((DraggableHandle)Envelope).Y))
+                }, Alignment2.Right).Degrees;
                 UpdateOrientation();
                 OnProjectChanged(Envelope.ResolveTag(),Option.AzimuthChanged | changeType, stage);
             }
@@ -1327,19 +1327,19 @@ namespace Licensing {
             }
         }
         private void ShowHeightLimitEditor() {
-            HeightLimitsDialog w;
-            w = new HeightLimitsDialog();
+            HeightLimitsBySourceForm w;
+            w = new HeightLimitsBySourceForm();
             w.Text = String.Format(mr.TitleFormHeightLimitsBySource, Label);
             // The dialog edits a copy. Layer changes only when the user confirms and the limits
             // actually differ.
             ScaleLimits limitsBuffer = new ScaleLimits();
             Layer.CopyTo(limitsBuffer);
-            w.Limits = limitsBuffer;
-            if(w.ShowDialog() == System.Windows.Forms.DialogResult.OK && !w.Limits.IsEqualTo(Layer)) {
-                w.Limits.CopyTo(Layer);
+            w.HeightLimits = limitsBuffer;
+            if(w.ShowDialog() == System.Windows.Forms.DialogResult.OK && !w.HeightLimits.IsEqualTo(Layer)) {
+                w.HeightLimits.CopyTo(Layer);
                 // The confirmed limits are remembered as defaults for the next source.
-                MainForm.Settings2.LastUpperHeightLimit = w.Limits.IsActive;
-                MainForm.Settings2.LastLowerHeightLimit = w.Limits.LowerLimit;
+                MainForm.Settings2.LastUpperHeightLimit = w.HeightLimits.UpperLimit;
+                MainForm.Settings2.LastLowerHeightLimit = w.HeightLimits.LowerLimit;
                 Validate();
                 OnProjectChanged(this, Option.HeightLimitChanged, js.FromGUI);
             }
@@ -1361,7 +1361,7 @@ namespace Licensing {
                 Message message = new Message() {
                     Category="HeightLimit",
                     Type=(MessageType)2,
-                    Text=SortItem.Describe(vio,this)
+                    Text=FocusNote.BuildMessage(vio,this)
                 };
                 externalMessages.Add(message);
             }
@@ -1370,7 +1370,7 @@ namespace Licensing {
             messages.ExternalMessages=externalMessages;
         }
         private void OnAutoSplayRequested() {
-            new TiltLineBuilder(SoundScene.Current, SystemSource, Effects, new s4fgwi.SplayDialogHost()).Show();
+            new TiltLineBuilder(SoundScene.Current, SystemSource, Effects, new s4fgwi.WinFormsAutoSplayViewFactory()).Show();
         }
         /// <summary>
         /// The session is created only once under the lock. Repeated calls just raise the property
@@ -1553,7 +1553,7 @@ namespace Licensing {
             switch(injected) {
                     case (MessageType)2: return TextAlignment.End;
                     case (MessageType)0: return TextAlignment.Start;
-                    case (MessageType)1: return TextAlignment.Center;
+                    case (MessageType)1: return TextAlignment.Middle;
                     default: throw new Exception(string.Format("Unknown message type: {0}", injected));
                 }
         }

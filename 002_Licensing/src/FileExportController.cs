@@ -42,7 +42,7 @@ namespace Licensing
         {
             // Sources in this mode always take the QFlex path and skip both the permission check
             // and the FIR calculation.
-            if (sourceItem.Mode == TransportState.tina)
+            if (sourceItem.Mode == TransportState.External)
             {
                 ExportQFlex();
                 return;
@@ -119,7 +119,7 @@ namespace Licensing
                 cabinets.Add(new ChannelEntry("", "", (ChannelInfo)sourceItem.Session.woby[i], null));
             }
 
-            return new WriterSettings(sourceItem.Owner.hwej, "", "", "", cabinets);
+            return new WriterSettings(sourceItem.Owner.NameText, "", "", "", cabinets);
         }
 
         /// <summary>
@@ -137,16 +137,16 @@ namespace Licensing
             SyncedItemBinder gllExporter = new SyncedItemBinder(firExporter, audioSettings);
             // A factor differing from 1.0 by more than 1e-8 counts as needing an offset, which
             // avoids false positives from rounding.
-            double maxGroupDelay = Normalizer.GetNormalizationFactor(this.sourceItem.Session.woby);
+            double maxGroupDelay = Normalizer.GetNormalizationFactor(this.sourceItem.Session.Items);
 
             bool needOffset = Math.Abs(maxGroupDelay - 1.0) > 1e-8;
             ModeBinder exportFirCombiner = new ModeBinder(graphicalExporter, bruExporter, gllExporter, audioSettings, needOffset);
 
-            // Reset decides Mode; only the piql outcome leads to saving, and any other leaves the
+            // Reset decides Mode; only the Primary outcome leads to saving, and any other leaves the
             // export without files.
             exportFirCombiner.Reset();
 
-            if (exportFirCombiner.Mode == ModeBinder.ModeState.piql)
+            if (exportFirCombiner.Mode == ModeBinder.ModeState.Primary)
             {
                 // With Loop set, Release takes the normalization factor; otherwise it stays at 1.
                 if (audioSettings.Loop)
@@ -222,7 +222,7 @@ namespace Licensing
         /// <param name="selectedType">the exporter to use to create the FIR files</param>
         private void WriteFirFilters(string selectedPath, TransferWriterBase selectedType)
         {
-            List<ChannelData> firFilters = SelectionConverter.ToSelectionList(sourceItem.Session.woby, audioSettings);
+            List<ChannelData> firFilters = SelectionConverter.ToSelectionList(sourceItem.Session.Items, audioSettings);
 
             // A null list means there is nothing to export, and no file is created.
             if (firFilters == null)

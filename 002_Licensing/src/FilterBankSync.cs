@@ -138,7 +138,7 @@ namespace Licensing
 
         private void MarkProjectChanged()
         {
-            this.project.RaiseProperty(new ProjectChangedEventArgs2(Access.bawm));
+            this.project.RaiseProperty(new ProjectChangedEventArgs2(Access.GlobalFilter));
         }
     }
 }

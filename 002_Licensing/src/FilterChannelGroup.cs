@@ -23,7 +23,7 @@ namespace Licensing
         private IList<hezm> channels;
 
         public FilterChannelGroup(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
-            : base(DataObjectType.FilterChannelGroup)
+            : base(DataObjectType.DataObject)
         {
             ValidateArguments(signalProcessor, legacySoundSource, calculationSettings, filterChannelFactory, filterChannelGroupFactory);
 

@@ -71,7 +71,7 @@ namespace Licensing
             }
         }
 
-        public EventRunner.Optional<string> Options
+        public EventRunner.Optional<string> ImportedKey
         {
             get
             {
@@ -104,9 +104,9 @@ namespace Licensing
 
         private void RaiseValueChanged()
         {
-            // Cached options are cleared on each change because they may no longer fit the new
+            // The imported key is cleared on each change because it may no longer fit the new
             // value.
-            Options = default(EventRunner.Optional<string>);
+            ImportedKey = default(EventRunner.Optional<string>);
             var action = this.valueChangedHandlers;
             if (action != null)
             {

@@ -100,7 +100,7 @@ internal class FocusNote
                   // text.
                   SystemView systemView = source.Owner as SystemView;
                   if (systemView != null)
-                      return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxBoxCountByType, systemView.Outputs[condition.TextValue].mesc, condition.ChannelName);
+                      return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxBoxCountByType, systemView.Outputs[condition.TextValue].Label, condition.ChannelName);
                   break;
 
               case Slot.javh:

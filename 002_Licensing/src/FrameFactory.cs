@@ -24,7 +24,7 @@ namespace Licensing {
         public Preset ResolveTarget( IPatchTrack track, License license ) {
             SystemContent system = license.Content;
             Preset filter = new Preset();
-            string frameKey = track.Current.taci;
+            string frameKey = track.Current.Name;
             int frameIndex = system.Frames.IndexOf( frameKey );
             if ( frameIndex == -1 ) {
                 throw new ArgumentException( "A frame with key '" + frameKey + "' does not exist in the given system ('"
@@ -35,14 +35,14 @@ namespace Licensing {
             // key must resolve to a box type.
             filter.SetElementCount( system, track.Index );
             for ( int i = 0; i < track.Index; i++ ) {
-                string boxKey = track.Items[ i ].wjuj.mesb;
+                string boxKey = track.Items[ i ].Output.Name;
                 ArrayTypeDefinition boxType = system.ArrayTypes.Find( boxKey );
                 if ( boxType == null ) {
                     throw new ArgumentException( "A box type with key '" + boxKey + "' does not exist in the given system ('" + license.Name + "')" );
                 }
                 int count = boxType.Inputs.Count;
                 filter.Elements[ i ].SetType( boxKey, count );
-                filter.Elements[ i ].SplayAngle = track.Segments[ i ].ragh.ltpp;
+                filter.Elements[ i ].SplayAngle = track.Segments[ i ].Position.Value;
             }
             return filter;
         }

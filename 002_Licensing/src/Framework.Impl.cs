@@ -561,13 +561,13 @@ namespace Licensing
             // again at the end, so an exception in between would leave it detached.
             connector.Changed -= OnConnectorChanged;
 
-            connector.Position.X = point.OriginX;
-            connector.Position.Y = point.OriginY;
-            connector.Position.Z = point.Height;
+            connector.Position.MinX = point.OriginX;
+            connector.Position.MaxX = point.OriginY;
+            connector.Position.Tolerance = point.Height;
             // Rotation is always about the vertical Z axis; only the angle comes from the point,
             // so any other axis set on the connector is overwritten on each sync.
-            connector.Rotation.Axis = new EventRunner.Point3D(0, 0, 1);
-            connector.Rotation.Angle = point.Angle.Value;
+            connector.Orientation.Position = new EventRunner.Point3D(0, 0, 1);
+            connector.Orientation.Weight = point.Angle.Radians;
 
             connector.Changed += OnConnectorChanged;
         }
@@ -589,9 +589,9 @@ namespace Licensing
         /// </summary>
         private void OnConnectorChanged()
         {
-            var x = connector.Position.X;
-            var y = connector.Position.Y;
-            var z = connector.Position.Z;
+            var x = connector.Position.MinX;
+            var y = connector.Position.MaxX;
+            var z = connector.Position.Tolerance;
             // X and Y are compared exactly and written together as one Primary change, so a drag
             // that moves only the height raises no Primary event.
             if (x != this.point.OriginX || y != this.point.OriginY)
@@ -687,13 +687,13 @@ namespace Licensing
         /// <summary>
         /// The start, end and control points of the shape.
         /// </summary>
-        public EventRunner.Point2D StartPoint { get { return this.startPoint; } set { shape.StartDistance = value.X; shape.StartHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
-        public EventRunner.Point2D EndPoint { get { return this.endPoint; } set { shape.EndDistance = value.X; shape.EndHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
+        public EventRunner.Point2D StartPoint { get { return this.startPoint; } set { shape.StartDistance = value.X; shape.StartHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.RebuildConnections(); } }
+        public EventRunner.Point2D EndPoint { get { return this.endPoint; } set { shape.EndDistance = value.X; shape.EndHeight = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.RebuildConnections(); } }
         /// <summary>
         /// Unlike the start and end points, the control point has no cache and is always read live
         /// from the shape.
         /// </summary>
-        public EventRunner.Point2D ControlPoint { get { return new EventRunner.Point2D(shape.ControlX, shape.ControlY); } set { shape.ControlX = value.X; shape.ControlY = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.Invalidate(); } }
+        public EventRunner.Point2D ControlPoint { get { return new EventRunner.Point2D(shape.ControlX, shape.ControlY); } set { shape.ControlX = value.X; shape.ControlY = value.Y; audienceZone.NotifyChanged(this, BRASATRA.Focus.Model.AudienceZoneChangedTypes.ChangeInProgress | BRASATRA.Focus.Model.AudienceZoneChangedTypes.Profile, BRASATRA.Focus.Model.ProjectChangedStage.DrawingObject); audienceZone.Geometry.RebuildConnections(); } }
 
         /// <summary>
         /// The area value of the shape as last seen by this element.

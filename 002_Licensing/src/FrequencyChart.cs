@@ -155,7 +155,7 @@ namespace Licensing
             this.ForeColor = this.foregroundColor.Color;
             this.PlotBackColor = this.backgroundColor.Color;
             this.PlotBackColor = this.plotAreaColor.Color;
-            this.BorderColor = this.borderColor.Color;
+            this.AxisPenColor = this.borderColor.Color;
             this.XAxis.CaptionColor = this.xAxisColor.Color;
             this.LeftYAxis.CaptionColor = this.yAxisColor.Color;
             this.Invalidate();
@@ -183,7 +183,7 @@ namespace Licensing
             int bandCount = resolution.BandCount;
             this.bandLabels = new string[bandCount];
             for (int band = 0; band < bandCount; band++) {
-                this.BandLabels[band] = resolution.GetBandLabel(band, false, true);
+                this.BandLabels[band] = resolution.FormatFrequencyShort(band, false, true);
             }
 
             // If any sample has no levels yet, the axes and previous band levels are kept
@@ -202,7 +202,7 @@ namespace Licensing
                 NumberedPoint reference = this.BandLevels.Keys.FirstOrDefault(point => point.Number == this.ReferenceNumber);
 
                 foreach (var sample in this.samples) {
-                    var point = (sample.Coefficients as IExecutableNode).Tag as NumberedPoint;
+                    var point = (sample.Tag as IExecutableNode).Tag as NumberedPoint;
                     if (null != point && !this.hiddenIds.Contains(point.Store.mnhe)) {
                         for (int band = 0; band < this.BandLevels[point].Length; band++) {
                             lowerLimit = Math.Min(lowerLimit, this.BandLevels[point][band] - (null == reference ? 0D : this.BandLevels[reference][band]));
@@ -251,18 +251,18 @@ namespace Licensing
             this.LeftYAxis.Maximum = (float)upperLimit;
             this.LeftYAxis.Caption = Strings.CaptionLevelDb;
 
-            var ticks = new List<ChartPoint>();
+            var ticks = new List<AxisTickLabel>();
             for (int band = 0; band < bandCount; band++) {
-                var tick = new ChartPoint(band, this.BandLabels[band], PointStyle.Visible);
+                var tick = new AxisTickLabel(band, this.BandLabels[band], TickPriorities.Lowest);
                 // Bands 1, 4, 7 and so on get a tick and a grid line, and every ninth of those,
                 // starting at band 1, also gets a label grid line.
                 if (band % 3 == 1) {
-                    tick.LabelFlags |= PointStyle.Tick;
+                    tick.Priority |= TickPriorities.Low;
 
-                    tick.MarkFlags |= PointStyle.GridLine;
+                    tick.GridPriority |= TickPriorities.Medium;
 
                     if (band % 9 == 1) {
-                        tick.LabelFlags |= PointStyle.GridLine;
+                        tick.Priority |= TickPriorities.Medium;
                     }
                 }
 
@@ -284,11 +284,11 @@ namespace Licensing
             var complete = true;
             var levels = new Dictionary<NumberedPoint, double[]>();
             foreach (var sample in this.samples) {
-                var values = SoundScene.ComputeBandLevels(sample, (LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
+                var values = SoundScene.BandLevelsFunc(sample, (LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
                 if (0 == values.Length)
                     complete = false;
                 // Throws if two samples map to the same point.
-                levels.Add((sample.Coefficients as IExecutableNode).Tag as NumberedPoint, values);
+                levels.Add((sample.Tag as IExecutableNode).Tag as NumberedPoint, values);
             }
 
             if (complete) {
@@ -303,15 +303,15 @@ namespace Licensing
             if (this.samples == null || this.BandLevels == null)
                 return;
 
-            SoundScene.GetRatedBandwidth(out double lowerFrequency, out double upperFrequency);
+            SoundScene.FrequencyRangeFunc(out double lowerFrequency, out double upperFrequency);
 
             var resolution = LogScaleFactory.Create((LogScaleFactory.LogResolution)MainForm.Settings2.FrequencyView_BandResolution);
             {
                 using (var brush = new SolidBrush(this.ratedBandwidthColor.Color)) {
                     // Shades the regions outside the rated bandwidth, from the left axis edge up
                     // to the lower frequency and from the upper frequency to the right edge.
-                    e.Canvas.FillRectangle(brush, this.XAxis.Minimum, this.LeftYAxis.Minimum, (float)(resolution.GetBandPosition(lowerFrequency) - this.XAxis.Minimum), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
-                    e.Canvas.FillRectangle(brush, (float)resolution.GetBandPosition(upperFrequency), this.LeftYAxis.Minimum, (float)(this.XAxis.Maximum - resolution.GetBandPosition(upperFrequency)), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
+                    e.Canvas.FillRectangle(brush, this.XAxis.Minimum, this.LeftYAxis.Minimum, (float)(resolution.PositionOfFrequency(lowerFrequency) - this.XAxis.Minimum), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
+                    e.Canvas.FillRectangle(brush, (float)resolution.PositionOfFrequency(upperFrequency), this.LeftYAxis.Minimum, (float)(this.XAxis.Maximum - resolution.PositionOfFrequency(upperFrequency)), this.LeftYAxis.Maximum - this.LeftYAxis.Minimum);
                 }
             }
 
@@ -324,7 +324,7 @@ namespace Licensing
             }
 
             for (int index = 0; index < this.samples.Count; index++) {
-                var receiver = (this.samples[index].Coefficients as IExecutableNode).Tag as NumberedPoint;
+                var receiver = (this.samples[index].Tag as IExecutableNode).Tag as NumberedPoint;
                 if (null != receiver && !this.hiddenIds.Contains(receiver.Store.mnhe)) {
                     using (var pen = new Pen(SeriesPenFactory.GetReceiverColor(receiver.Number, true, false, false))) {
                             // Cancels the chart's world-to-pixel scale so lines stay one pixel
@@ -374,17 +374,17 @@ namespace Licensing
         private void OnChartMouse(object sender, ChartMouseEventArgs e)
         {
             try {
-            if (e.Kind == MouseEventKind.Down && e.MouseArgs.Button == MouseButtons.Left && e.Region == ClickKind.Item) {
+            if (e.State == ChartMouseButtonState.Down && e.MouseArgs.Button == MouseButtons.Left && e.ChartArea == ChartMouseAction.Title) {
                 changeNotifier.NotifyChange(ChangeKind.Shown);
             }
 
-            if (e.Kind == MouseEventKind.Move) {
+            if (e.State == ChartMouseButtonState.Move) {
                 this.Cursor = Cursors.Default;
 
-                if (e.Region == ClickKind.PlotArea && null != this.BandLabels) {
+                if (e.ChartArea == ChartMouseAction.PlotArea && null != this.BandLabels) {
                     // The X position is rounded to the nearest band centre and clamped to the
                     // valid label range.
-                    int band = (int)Math.Max(0d, Math.Min(Math.Round(e.Position.X), this.BandLabels.Count - 1));
+                    int band = (int)Math.Max(0d, Math.Min(Math.Round(e.Plot1.X), this.BandLabels.Count - 1));
                     var info = "F=" + this.BandLabels[band] + "Hz";
                     NumberedPoint reference = null;
                     foreach (NumberedPoint point in this.BandLevels.Keys) {
@@ -395,14 +395,14 @@ namespace Licensing
                     }
                     // The plus sign is shown only for relative values, so a positive level above
                     // the reference reads as a gain.
-                    string sign = null == reference || e.Position.Y < 0 ? string.Empty : "+";
-                    info += $" | {sign}{e.Position.Y.ToString("0.0")}dB";
+                    string sign = null == reference || e.Plot1.Y < 0 ? string.Empty : "+";
+                    info += $" | {sign}{e.Plot1.Y.ToString("0.0")}dB";
                     this?.HoverInfoHandler?.Invoke(true, info);
                 }
                 else {
                     this?.HoverInfoHandler?.Invoke(false, string.Empty);
 
-                    if (e.Region == ClickKind.Item) {
+                    if (e.ChartArea == ChartMouseAction.Title) {
                         this.Cursor = Cursors.Hand;
                     }
                 }
@@ -445,10 +445,10 @@ namespace Licensing
 
             resources.ApplyResources(this, "$this");
             this.PlotBackColor = Color.FromArgb(0, 0, 0, 0);
-            this.BorderColor = Color.FromArgb(0, 0, 0, 0);
-            this.GridVisible = true;
+            this.AxisPenColor = Color.FromArgb(0, 0, 0, 0);
+            this.ShowGrid = true;
             this.GridColor = SystemColors.ControlText;
-            this.ActiveLayer = this.dataLayer;
+            this.GridLayer = this.dataLayer;
             this.Layers.Add(this.dataLayer);
             this.Layers.Add(this.overlayLayer);
             this.Name = "FrequencyView";

@@ -35,8 +35,8 @@ namespace Licensing
 		private void Subscribe()
 		{
 			// The sequence is captured here so Unsubscribe detaches from exactly the states that
-			// were subscribed, even if mfqn later yields different ones.
-			states = statusSource.mfqn;
+			// were subscribed, even if States later yields different ones.
+			states = statusSource.States;
 			foreach (IPlaybackState state in states)
 			{
 				state.ElementChanged += new Action<ElementProperty>(OnElementChanged);
@@ -72,13 +72,13 @@ namespace Licensing
 
 		private void ApplyGains()
 		{
-			// Count and ElementAt enumerate mfqn again on every step, so the work grows
+			// Count and ElementAt enumerate States again on every step, so the work grows
 			// quadratically with the number of states.
-			for (int index = 0; index < statusSource.mfqn.Count<IPlaybackState>(); index++)
+			for (int index = 0; index < statusSource.States.Count<IPlaybackState>(); index++)
 			{
 				foreach (int entryIndex in GetEntryIndices(index))
 				{
-					project.SetValue(entryIndex, statusSource.mfqn.ElementAt(index).Position);
+					project.SetValue(entryIndex, statusSource.States.ElementAt(index).Position);
 				}
 			}
 		}

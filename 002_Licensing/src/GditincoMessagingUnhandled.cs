@@ -12,7 +12,7 @@ namespace Licensing
             System.Collections.Generic.IEnumerable<Canvas2D.IGridNode> nodes)
         {
             this.resources = resources;
-            this.resources.Source().AddRange(nodes);
+            this.resources.Source().AddNodes(nodes);
         }
         public CanvasTheme.PointerInfo Mode()
         {
@@ -54,11 +54,11 @@ namespace Licensing
         }
         CanvasTheme.Alignment2 Canvas2D.Curve.Priority
         {
-            get { return CanvasTheme.Alignment2.None; }
+            get { return s4dtg.Alignment2.Data; }
         }
         CanvasTheme.Alignment2 Canvas2D.Curve.Kind
         {
-            get { return CanvasTheme.Alignment2.None; }
+            get { return s4dtg.Alignment2.Data; }
         }
         EventRunner.Point2D Canvas2D.Curve.Transform(EventRunner.Point2D point)
         {

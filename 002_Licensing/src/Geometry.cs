@@ -41,14 +41,14 @@ namespace Licensing
         {
             double x = pointX - originX; /* Distance in x */
             double y = pointY - originY; /* Distance in y */
-            // The direction of the offset is built from (y, x), so dvvl is compared as the same
+            // The direction of the offset is built from (y, x), so Radians is compared as the same
             // kind of angle as the axis.
             Angle2 direction = new Angle2(y, x);
 
             // Signed projection: |offset| times the cosine of the angle between the offset and the
             // axis. A point behind the origin along the axis gives a negative X. Z passes through
             // unchanged as the Y of the result.
-            return new PointF((float)(System.Math.Sqrt(x * x + y * y) * System.Math.Cos(direction.Degrees - axis.Degrees)), (float)pointZ);
+            return new PointF((float)(System.Math.Sqrt(x * x + y * y) * System.Math.Cos(direction.Radians - axis.Radians)), (float)pointZ);
         }
         /// <summary>
         /// Intersects a line through a point P1 with direction U with the segment P2-P3
@@ -198,21 +198,21 @@ namespace Licensing
         public static List<PointF> CircleLineIntersections(double pointX, double pointY, Angle2 direction, double centerX, double centerY, double radius, Angle2 startAngle, Angle2 endAngle)
         {
             // Both limits start from the same value derived from startAngle. The sign of
-            // endAngle.dvvk decides which limit is combined with endAngle.
+            // endAngle.Degrees decides which limit is combined with endAngle.
             Angle2 leftEndUnit = startAngle.Copy();
             Angle2 rightEndUnit = startAngle.Copy();
-            if (!endAngle.dvvk && endAngle.dvvk < 0d)
+            if (!endAngle.Clamped && endAngle.Degrees < 0d)
             {
-                rightEndUnit.amwk(endAngle);
+                rightEndUnit.Add(endAngle);
             }
             else
             {
-                leftEndUnit.amwk(endAngle);
+                leftEndUnit.Add(endAngle);
             }
 
             // This flag is set on the local copy of the argument after the arc limits have been
             // derived from it.
-            endAngle.dvvk = true;
+            endAngle.Clamped = true;
             //X = P1.X + A * v.X;  Y = P1.Y + A * v.Y;   Select the A for the lowest Y, must be > 0
             //(x − h)² + (y − k)² = r². Insert X and Y for
             //A² * (v.X² + v.Y²) + A * (2 * (P1.X − P3.X) * v.X + 2 * (P1.Y - P3.Y) * v.Y) + (P3.X² + P3.Y² + P1.X² + P1.Y² - 2(P3.X * P1.X + P3.Y * P1.Y) - r²) = 0
@@ -341,8 +341,8 @@ namespace Licensing
             GraphicsPath path = new GraphicsPath();
 
             // The back point sits two lengths behind the origin and the front point two lengths
-            // ahead. The side points sit one length to either side, along the perpendicular (dvvm,
-            // -dvvj).
+            // ahead. The side points sit one length to either side, along the perpendicular (Sine,
+            // -Cosine).
             float backX = (float)(origin.X - 2 * length * direction.Cosine), backY = (float)(origin.Y - 2 * length * direction.Sine);
             float x = origin.X, y = origin.Y;
             float frontX = (float)(x + 2 * length * direction.Cosine), frontY = (float)(y + 2 * length * direction.Sine);
@@ -373,7 +373,7 @@ namespace Licensing
         /// <returns>The rotated point</returns>
         public static double[] RotateVector(double x, double y, Angle2 rotation)
         {
-            // This is a standard 2D rotation with dvvj as the cosine and dvvm as the sine. For
+            // This is a standard 2D rotation with Cosine and Sine. For
             // example, (1,0) rotated by 90° gives (0,1).
             return new double[]
             {

@@ -45,9 +45,8 @@ namespace Licensing
 			// origin marker appears until MoveOrigin is called.
 			leyx.wnhp.ljxh = new Point2D(minX, minY);
 
-			// Far alignment for both category and scale: the cross is placed and scaled with the
-			// scene rather than kept at a fixed screen size.
-			leyz = Alignment2.Far;
+			// Pixel units for the points and the image sizes: the cross keeps its screen size.
+			leyz = s4dtg.Alignment2.Pixel;
 		}
 
 		public override int leyt => _layer;
@@ -56,7 +55,7 @@ namespace Licensing
 
 		public override ICollection<IDrawable> lezg => _drawables;
 
-		public override s4dtg.Alignment2 leza => Alignment2.Far;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
 
 		public void MoveOrigin(double x, double y)
 		{

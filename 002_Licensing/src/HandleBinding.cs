@@ -68,7 +68,7 @@ namespace Licensing
         /// Setting the current index is a no-op, which prevents a redundant store write and project
         /// notification; otherwise value must be a valid index into SplayAngles.
         /// </summary>
-        public int Index { get { return _sample.SplayAngles.ToList().IndexOf(_sample.SelectedSplayAngle); } set { if (Index == value) { return; } _store.xejb(_sample.tslj(_sample.SplayAngles.ToList()[value])); _source.Reset(); _source.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.MouseMove); } }
+        public int Index { get { return _sample.SplayAngles.ToList().IndexOf(_sample.SelectedSplayAngle); } set { if (Index == value) { return; } _store.Apply(_sample.WithSplayAngle(_sample.SplayAngles.ToList()[value])); _source.Reset(); _source.OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.MouseMove); } }
         /// <summary>
         /// Index is -1 when the current sample is not in the list, so both guards return 0 or an
         /// empty caption instead of throwing.
@@ -90,8 +90,8 @@ namespace Licensing
         /// the same batch are ignored.
         /// </summary>
         private bool IsSplayAngleChange(Tuple<s4sogll.TimedSample, PropertyChangedEventArgs> change) { return change.Item2.PropertyName == "SplayAngleRad" && change.Item1 == _sample; }
-        private void UpdatePosition() { _center.jtlt.vxqh(new Paths.PositionConstraint(_sample.Position.ToRotatedVector())); }
-        private void UpdateOrientation() { _center.jtlu.vxqh(_sample.Orientation.ToFrame().RotateFrameCcw()); }
+        private void UpdatePosition() { _center.Position.CopyFrom(new Paths.Translation(_sample.Position.ToRotatedVector())); }
+        private void UpdateOrientation() { _center.Orientation.Assign(_sample.Orientation.ToFrame().RotateFrameCcw()); }
         private void RaiseChanged() { _changed?.Invoke(); }
 
         private void OnPropertiesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)

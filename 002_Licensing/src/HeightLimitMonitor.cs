@@ -255,7 +255,7 @@ namespace Licensing
 		{
 			// Only geometry changes can move the limits or the segments, so other kinds of change
 			// are ignored.
-			if (notice.ChangeType != Option.Geometry)
+			if (notice.ChangeType != Option.HeightLimitChanged)
 			{
 				return;
 			}
@@ -268,8 +268,8 @@ namespace Licensing
 			IsPlaying = heightLimit.IsLocked;
 			UpdateValue(GetPosition, GetUpperLimit, SetPosition, started);
 			UpdateValue(GetDuration, GetLowerLimit, SetDuration, ended);
-			IsPaused = soundSourceItem.Segments.Any(segment => segment.ChannelName == Slot.Primary);
-			IsStopped = soundSourceItem.Segments.Any(segment => segment.ChannelName == Slot.Secondary);
+			IsPaused = soundSourceItem.Segments.Any(segment => segment.Criterium == Slot.AboveUpperLimit);
+			IsStopped = soundSourceItem.Segments.Any(segment => segment.Criterium == Slot.BelowLowerLimit);
 		}
 		/// <summary>
 		/// Stores the target and raises changed only when it differs from the current value by more

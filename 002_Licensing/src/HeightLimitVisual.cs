@@ -179,7 +179,7 @@ namespace Licensing
 			var color = this.heightLimits.IsPaused || this.heightLimits.IsStopped ? this.violatedColor : this.satisfiedColor;
 			// Corners go in ring order: lower-left, two derived corners, then upper-right, giving
 			// a closed quad.
-			this.area = new s4dtd.ArcShape(color, new Paths.PathGeometry(new EventRunner.Point2D[] { range.Min, Paths.AnchorPoints.pccx(range), range.Max, Paths.AnchorPoints.pccy(range) }));
+			this.area = new s4dtd.ArcShape(color, new Paths.PathGeometry(new EventRunner.Point2D[] { range.Min, new EventRunner.Point2D(range.Max.X, range.Min.Y), range.Max, new EventRunner.Point2D(range.Min.X, range.Max.Y) }));
 			this.shapes = new s4dtg.IAreaShape[] {this.area};
 		}
 
@@ -188,8 +188,8 @@ namespace Licensing
 			// Only two opposite edges are outlined, not the whole rectangle.
 			this.outlines = new s4dtd.LineShape[]
 			{
-				new s4dtd.LineShape(new EventRunner.Point2D[] { Paths.AnchorPoints.pccx(range), range.Max }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0),
-				new s4dtd.LineShape(new EventRunner.Point2D[] { range.Min, Paths.AnchorPoints.pccy(range) }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0)
+				new s4dtd.LineShape(new EventRunner.Point2D[] { new EventRunner.Point2D(range.Max.X, range.Min.Y), range.Max }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0),
+				new s4dtd.LineShape(new EventRunner.Point2D[] { range.Min, new EventRunner.Point2D(range.Min.X, range.Max.Y) }, this.outlineColor, 1, (s4dtg.FillMode)0, (s4dtg.LineEnd)0)
 			};
 		}
 

@@ -1,7 +1,8 @@
 namespace Licensing
 {
     /// <summary>
-    /// An object whose display name can be read and set.
+    /// The user interface language: the culture whose name can be read and set, and the cultures
+    /// on offer.
     /// </summary>
     public interface IDisplayable
     {
@@ -9,6 +10,11 @@ namespace Licensing
         {
             get;
             set;
+        }
+
+        System.Collections.Generic.IEnumerable<CultureOption> AvailableCultures
+        {
+            get;
         }
     }
 

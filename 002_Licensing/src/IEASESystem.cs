@@ -15,10 +15,11 @@ namespace Licensing
     internal delegate void ValueChangedHandler(object sender, FlagAndTarget e); internal delegate void ItemSelectedHandler(object sender, AudienceAreaChangedEventArgs2 e); internal delegate bool ItemFilterHandler(object sender, ItemWrapper item); internal delegate void ItemAddedHandler(object sender, AudienceZoneChangedEventArgs2 e); internal delegate void ItemRemovedHandler(object sender, EdgeList e);
 
     /// <summary>
-    /// Values run from 0 to 4, so code that treats the mode as a zero-based index stays within five
-    /// entries.
+    /// Grid appearance of a view, as stored in ShowGridTop/ShowGridSide (0, 1 or 4): Center shows
+    /// no grid, Left2 both line sets, Top only horizontal and Bottom only vertical lines, Right2
+    /// the lines and the grid points. Values run from 0 to 4.
     /// </summary>
-    public enum ChannelMode : int { First = 0, Second = 1, Third = 2, Fourth = 3, Fifth = 4, }
+    public enum ChannelMode : int { Center = 0, Left2 = 1, Top = 2, Bottom = 3, Right2 = 4, }
 
     internal delegate void ItemChangedHandler(object sender, ProjectChangedEventArgs e);
 
@@ -704,10 +705,11 @@ namespace Licensing
     public enum ViewFlags : int { None = 0, Hidden = 1, Locked = 2, }
 
     /// <summary>
-    /// Direction is passed to ChangeRange and stored on a patch track; the numeric values 0 to 3
-    /// are what any int conversion depends on.
+    /// Pinpoint mode of a line array, passed to ChangeRange and stored on a patch track: no
+    /// pinpoint, aimed at one pinpoint, aimed between two, or manual aiming that shows the nearest
+    /// pinpoint. The numeric values 0 to 3 are what any int conversion depends on.
     /// </summary>
-    public enum Direction : int { Up = 0, Down = 1, Left = 2, Right = 3, }
+    public enum Direction : int { None = 0, Single = 1, Dual = 2, Nearest = 3, }
 
     internal interface IAsyncRunner
     {
@@ -869,6 +871,7 @@ namespace Licensing
 
     internal interface IStatusSource3
     {
+        IEnumerable<IPlaybackState> States { get; }
         bool IsActive { get; }
         int Code { get; }
         event Action<ViewFlags> StatusChanged;
@@ -984,7 +987,7 @@ namespace Licensing
     /// <summary>
     /// Stopped is 0, so a default TransportState reads as Stopped.
     /// </summary>
-    public enum TransportState : int { Stopped = 0, Playing = 1, Paused = 2, }
+    public enum TransportState : int { Stopped = 0, Playing = 1, Paused = 2, External = 3, }
 
     internal interface IEnableable
     {

@@ -7,11 +7,19 @@ namespace Licensing
         /// </summary>
         bool HasTvData { get; }
         bool HasSvData { get; }
+        /// <summary>
+        /// The colour legend of the side view.
+        /// </summary>
+        Charting.ColorSpectrumLegend SideViewLabel { get; }
         event Licensing.ViewEventHandler Changed;
         /// <summary>
         /// The top-view range; its clone and the side-view clone are separate calls.
         /// </summary>
         Charting.ColorSpectrum GetTvRange();
+        /// <summary>
+        /// The top view's colour legend.
+        /// </summary>
+        Charting.ColorSpectrumLegend TopViewLabel { get; }
         void ResetLimits();
         void RaiseChanged(object sender, bool topViewChanged, bool sideViewChanged);
         /// <summary>

@@ -34,13 +34,13 @@ namespace Licensing
         bool m_CacheValid;                                  // Indicates if the cached bitmap is still valid
 
         /// <summary>
-        /// Gets the matrix to transform a point in the background image to a map coordinate
+        /// Gets the identity of this overlay
         /// </summary>
-        public EventRunner.ObjectId Transform
+        public EventRunner.ObjectId Id
         {
-            get { return m_Transform; }
+            get { return m_Id; }
         }
-        EventRunner.ObjectId m_Transform = new EventRunner.ObjectId();
+        EventRunner.ObjectId m_Id = new EventRunner.ObjectId();
 
         /// <summary>
         /// Gets the map coordinates covered by the image

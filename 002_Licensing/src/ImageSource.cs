@@ -31,12 +31,12 @@ namespace Licensing
 		}
 		public double Width
 		{
-			// This returns the scale factor (150 percent gives 1.5), not a width in meters.
-			get { return overlay.ScalePercent / 100.0; }
+			// This returns the opacity as a fraction (50 percent gives 0.5), not a width in meters.
+			get { return overlay.Opacity / 100.0; }
 		}
 		public Point2D Foreground
 		{
-			get { return new Point2D( overlay.RealPosition.X, overlay.RealPosition.Y ); }
+			get { return new Point2D( overlay.RealPositionPointA.X, overlay.RealPositionPointA.Y ); }
 		}
 		public Point2D Background
 		{
@@ -56,7 +56,7 @@ namespace Licensing
 			overlay.Image = image;
 			// Scale and points are truncated to integers, so precision is lost and a round trip
 			// may differ.
-			overlay.ScalePercent = ( int ) ( scale * 100 );
+			overlay.Opacity = ( int ) ( scale * 100 );
 			overlay.SetRealPosition( ( float ) position.X, ( float ) position.Y );
 			overlay.PointA = new Point( ( int )pointA.X, ( int )pointA.Y );
 			overlay.PointB = new Point( ( int )pointB.X, ( int )pointB.Y );

@@ -17,7 +17,7 @@ namespace Licensing
         /// </summary>
         public ImageVisual(IInputSource imageSource, ChangeNotifyingFlag visibilityFlag, IIntMap layerInfo)
         {
-            this.leyz = s4dtg.Alignment2.atcp;
+            this.leyz = s4dtg.Alignment2.Data;
 
             imageSource.Changed += this.OnImageChanged;
             imageSource.Ended += this.OnImageEnded;
@@ -34,13 +34,13 @@ namespace Licensing
 
         public override ICollection<s4dtg.IImageItem> lezi => this.images;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.atcp;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.atcp;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.atcp;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
-        public override s4dtg.ephi leyv => s4dtg.ephi.dgkw;
+        public override s4dtg.ephi leyv => s4dtg.ephi.dbg;
 
         private readonly ChangeNotifyingFlag visibilityFlag;
 
@@ -64,16 +64,16 @@ namespace Licensing
 
         private void OnImageChanged(object sender, ImageState state)
         {
-            var width = state.Min.Max.X - state.Min.Min.X;
-            var height = state.Min.Max.Y - state.Min.Min.Y;
+            var width = state.Bounds.Max.X - state.Bounds.Min.X;
+            var height = state.Bounds.Max.Y - state.Bounds.Min.Y;
 
-            s4dtg.IImageItem image = new s4dtd.ImageShape(state.Min, width, height);
+            s4dtg.IImageItem image = new s4dtd.ImageShape(state.Image, width, height, EventRunner.Point2D.Zero(), s4dtg.LabelPosition.ncora, 1.0);
             if (this.images.Count == 0)
                 this.images.Add(image);
             else
                 this.images[0] = image;
 
-            this.leyx.wnhp.ljxh = state.Min.Min;
+            this.leyx.wnhp.ljxh = state.Bounds.Min;
 
             this.dnpv();
         }

@@ -65,7 +65,7 @@ namespace Licensing
                 {
                     // Class widths are kept as whole tenths, so Bins 0.5 maps to the entry 5. A
                     // width not in the list gives -1, which leaves nothing selected.
-                    int a = (comboBoxClassWidth.Tag as List<int>).IndexOf((int)Math.Round(histogram.Bins * 10));
+                    int a = (comboBoxClassWidth.Tag as List<int>).IndexOf((int)Math.Round(histogram.Delay * 10));
 
                     if (comboBoxClassWidth.SelectedIndex != a)
                     {
@@ -135,12 +135,12 @@ namespace Licensing
 
                 e.Graphics.DrawString(Strings.CaptionAvgStdDev + ":", Font, br, x1, y, Static.StringFormatLeftCenter);
                 e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset + histogram.Attenuation), Font, br, x2, y, Static.StringFormatRightCenter);
-                e.Graphics.DrawString(string.Format("("+Strings.CaptionMax+": {0:F1})", histogram.BinCount), Font, br, x2, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("("+Strings.CaptionMax+": {0:F1})", histogram.StopTime), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs;
 
                 e.Graphics.DrawString(Strings.CaptionAvgMinStdDev + ":", Font, br, x1, y, Static.StringFormatLeftCenter);
                 e.Graphics.DrawString(string.Format("{0:F1} dB", histogram.Offset - histogram.Attenuation), Font, br, x2, y, Static.StringFormatRightCenter);
-                e.Graphics.DrawString(string.Format("(" + Strings.CaptionMin + ": {0:F1})", histogram.Length), Font, br, x2, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("(" + Strings.CaptionMin + ": {0:F1})", histogram.StartTime), Font, br, x2, y, Static.StringFormatLeftCenter);
                 // Each separator gets half a row plus one pixel above and below.
                 y += fs / 2 + 1;
 
@@ -153,11 +153,11 @@ namespace Licensing
                 y += fs;
 
                 e.Graphics.DrawString(string.Format("{0:F1} %", histogram.OverflowEnergy), Font, br, x2, y, Static.StringFormatRightCenter);
-                e.Graphics.DrawString(string.Format("> {0:F1} dB", (histogram.Length+0.5f)*histogram.Bins), Font, br, x2, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("> {0:F1} dB", (histogram.Stop+0.5f)*histogram.Delay), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs;
 
                 e.Graphics.DrawString(string.Format("{0:F1} %", histogram.UnderflowEnergy), Font, br, x2, y, Static.StringFormatRightCenter);
-                e.Graphics.DrawString(string.Format("< {0:F1} dB", (histogram.Bins-0.5f)* histogram.Bins), Font, br, x2, y, Static.StringFormatLeftCenter);
+                e.Graphics.DrawString(string.Format("< {0:F1} dB", (histogram.Start-0.5f)* histogram.Delay), Font, br, x2, y, Static.StringFormatLeftCenter);
                 y += fs / 2 + 1;
 
                 e.Graphics.DrawLine(Pens.DarkGray, x1, y, panelDistributionData.Width, y);

@@ -15,17 +15,17 @@ namespace Licensing
 		/// <summary>
 		/// <see cref="s4dtd.ActionButton" /> select
 		/// </summary>
-		private static readonly ActionButton selectButton = new ActionButton("LMB Click", ActionKind.LmbClick);
+		private static readonly ActionButton selectButton = new ActionButton("LMB Click", ActionKind.LeftClick);
 
 		/// <summary>
 		/// <see cref="s4dtd.ActionButton" /> rotate
 		/// </summary>
-		private static readonly ActionButton rotateButton = new ActionButton("RMB Click", ActionKind.RmbClick);
+		private static readonly ActionButton rotateButton = new ActionButton("RMB Click", ActionKind.RightClick);
 
 		/// <summary>
 		/// <see cref="s4dtd.ActionButton" /> update
 		/// </summary>
-		private static readonly ActionButton updateButton = new ActionButton("Hover", ActionKind.Move);
+		private static readonly ActionButton updateButton = new ActionButton("Hover", ActionKind.Hover);
 
 		/// <summary>
 		/// sound source receiver
@@ -100,7 +100,7 @@ namespace Licensing
 			: base(new ActionButton[3] { selectButton, rotateButton, updateButton }, undoHistory)
 		{
 			Validate(receiver, projectionPlane, insertReceiverOperation);
-			jlsm = new NoOpEditState();
+			Frame = new NoOpEditState();
 			receiverNode = receiver;
 			plane = projectionPlane;
 			insertOperation = insertReceiverOperation;
@@ -205,7 +205,7 @@ namespace Licensing
 		/// </param>
 		private void SetPosition(Point3D site)
 		{
-			receiverNode.Body.jtlt.wqcm = site;
+			receiverNode.Body.Position.Origin = site;
 		}
 
 		/// <summary>
@@ -225,9 +225,9 @@ namespace Licensing
 			}
 			if (TryFindNearest(site, out var result))
 			{
-				// Snapping moves the point by the nearest plane's offset plus its length, rather
-				// than keeping the cursor point.
-				return site.wijf(result.Distance + result.Distance.Length);
+				// Snapping puts the point at the nearest plane's height plus the area's listening
+				// height.
+				return site.wijf(result.Distance + result.Area.Length);
 			}
 			return site;
 		}
@@ -240,8 +240,8 @@ namespace Licensing
 		/// </returns>
 		private bool IsSnapping()
 		{
-			// Snapping is on by default and turned off while the SnapD key is held.
-			return !keys.TryActivate(ISelectionEvent.SnapD);
+			// Snapping is on by default and turned off while the Alt key is held.
+			return !keys.TryActivate(s4dtg.KeyCode.Alt);
 		}
 
 		/// <summary>
@@ -252,7 +252,7 @@ namespace Licensing
 		/// </returns>
 		private Point3D GetTransientPosition()
 		{
-			return plane.Location.ebvz(currentSite);
+			return plane.Location.ToWorldPoint(currentSite);
 		}
 
 		/// <summary>
@@ -299,7 +299,7 @@ namespace Licensing
 			// the deposit instead of moving the point.
 			if (IsSnapping() && TryFindNearest(site, out var result))
 			{
-				deposit = result.Distance;
+				deposit = result.Area;
 			}
 			insertOperation.AddShape(site, GetDirection(), deposit);
 		}
@@ -314,7 +314,7 @@ namespace Licensing
 		{
 			// Direction is the difference between the plane points for plot (0,0) and (1,0), so it
 			// points along the plane's negative x axis, with height dropped.
-			Point3D delta = plane.Location.ebvz(Point2D.Zero()) - plane.Location.ebvz(new Point2D(1.0, 0.0));
+			Point3D delta = plane.Location.ToWorldPoint(Point2D.Zero()) - plane.Location.ToWorldPoint(new Point2D(1.0, 0.0));
 			return new Point2D(delta.X, delta.Y);
 		}
 

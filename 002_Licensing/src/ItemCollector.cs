@@ -15,7 +15,7 @@ namespace Licensing
             items = new List<Body>();
             // Each loop index always adds one body and, when the checked lookup finds one, a
             // second, so the count ranges from n to 2n.
-            for (int loudspeaker = 0; loudspeaker < mesh.otcl.oemd; loudspeaker++)
+            for (int loudspeaker = 0; loudspeaker < mesh.Points.Count; loudspeaker++)
             {
                 items.Add(GeometryExtensions.GetPath(mesh, loudspeaker));
 

@@ -27,34 +27,32 @@ namespace Licensing
         /// <param name="area">The area to attach the point to (optional).</param>
         public void AddShape(EventRunner.Point3D position, EventRunner.Point2D offset, IEditableItem area)
         {
-            // nftk is assigned several values of different kinds in turn: a point, a height, a
-            // shape and a number. Each assignment goes through that member, so the order matters.
             var point = new NumberedPoint();
-            point.nftk = null;
+            point.Model = null;
 
             // The drag end is the clicked x/y shifted by the offset, for example (1,2) with offset
             // (0.5,-1) gives (1.5,1).
             var dragEnd = new PointF((float)position.X + (float)offset.X, (float)position.Y + (float)offset.Y);
 
-            point.nftk = new PointF((float)position.X, (float)position.Y);
+            point.Position = new PointF((float)position.X, (float)position.Y);
             point.ApplyDrag(new PointF((float)position.X, (float)position.Y),
                        dragEnd,
                           null,
                           false);
 
             // Set the plane.
-            point.nftk = position.Z;
+            point.Z = position.Z;
 
             if (area != null)
             {
                 // First throws when no audience area header matches, so a non-null area has to
                 // exist in the manager.
-                var shape = documentState.AudienceZoneManager.GetAreas().First(candidate => candidate.xqyy == area.Header);
-                point.nftk = shape;
+                var shape = documentState.AudienceZoneManager.GetAreas().First(candidate => candidate.Store == area.Header);
+                point.Model = shape;
             }
 
             // Set the number.
-            point.nftk = documentState.Receivers.Count + 1;
+            point.Number = documentState.Receivers.Count + 1;
             documentState.ResolveNoiseLevels(point);
 
             point.RaiseChanged(this, Scope.Primary, ProjectChangedStage.FromGUI);

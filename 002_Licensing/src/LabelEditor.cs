@@ -25,7 +25,7 @@ namespace Licensing
         public void ClearLabel(IExecutableNode node)
         {
             // First throws when no receiver matches the node's mnhe.
-            documentState.ReceiverManager.nqvq.First(point => node.Header.mnhe == point.Store.mnhe).nftk = null;
+            documentState.ReceiverManager.Receivers.First(point => node.Header.mnhe == point.Store.mnhe).Model = null;
         }
 
         /// <summary>
@@ -33,10 +33,10 @@ namespace Licensing
         /// </summary>
         public void SetLabel(IExecutableNode node, IEditableItem target)
         {
-            var point = documentState.ReceiverManager.nqvq.First(candidate => node.Header.mnhe == candidate.Store.mnhe);
+            var point = documentState.ReceiverManager.Receivers.First(candidate => node.Header.mnhe == candidate.Store.mnhe);
             // The lookup goes across all zones' areas by mnhe; First throws when no area matches.
-            var shape = documentState.AudienceZoneManager.Strokes.SelectMany(zone => zone.Geometry.hofs, (zone, area) => new { zone, area }).Where(entry => entry.area.xqyy.mnhe == target.Header.mnhe).Select(entry => entry.area).First();
-            point.nftk = shape;
+            var shape = documentState.AudienceZoneManager.Strokes.SelectMany(zone => zone.Geometry.Areas, (zone, area) => new { zone, area }).Where(entry => entry.area.Store.mnhe == target.Header.mnhe).Select(entry => entry.area).First();
+            point.Model = shape;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Licensing
 			{
 				// Combines all points' result classes and queues the highest one set.
 				var resultClass = levelSpectraDataObject.Items
-					.Select(point => point.ResultClass)
+					.Select(point => point.Resolution)
 					.Aggregate(ViewFlags2.None, (first, second) => first | second);
 				resultClass = SpectrumExtensions.FindHighest(resultClass);
 				myHWorker.Enqueue(new LayoutParams(levelSpectraDataObject.Items, resultClass, 1f, null));

@@ -242,7 +242,7 @@ namespace Licensing
 			inputProgress = 0f;
 			// Only points whose lowest result class matches this group are calculated in this
 			// pass.
-			var relevantTargetPoints = allTargetPoints.Where(targetPoint => SpectrumExtensions.FindLowest(targetPoint.ResultClass) == precedenceInput).ToList();
+			var relevantTargetPoints = allTargetPoints.Where(targetPoint => SpectrumExtensions.FindLowest(targetPoint.Resolution) == precedenceInput).ToList();
 			var numberOfRelevantTargetPoints = relevantTargetPoints.Count;
 			// Batch size is a quarter of the relevant points, at least 1 and at most 100; e.g.
 			// 1000 points give batches of 100, 20 points give batches of 5.
@@ -422,7 +422,7 @@ namespace Licensing
 		{
 			// Distinct lowest result classes of all points, sorted ascending so lower classes are
 			// calculated and published first.
-			var totalContributions = new List<ViewFlags2>(mappingPointsDataObject.Lines.Select(targetPoint => targetPoint.ResultClass).Distinct().ToList().Select(input => SpectrumExtensions.FindLowest(input)).Distinct());
+			var totalContributions = new List<ViewFlags2>(mappingPointsDataObject.Lines.Select(targetPoint => targetPoint.Resolution).Distinct().ToList().Select(input => SpectrumExtensions.FindLowest(input)).Distinct());
 			totalContributions.Sort((first, second) => first - second);
 			return totalContributions;
 		}

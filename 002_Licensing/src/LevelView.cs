@@ -208,11 +208,11 @@ namespace Licensing {
         /// Until a document is attached, WidthScaling stays at 1.
         /// </summary>
         private void UpdateWidthScaling() {
-            WidthScaling = deviceSource.Host.GetScaling("Length", 1d);
+            WidthScaling = deviceSource.Host.FromSi("Length", 1d);
         }
 
         private void UpdateXAxisTitle() {
-            XAxis.Caption = "D [" + deviceSource.Host.GetUnit("Length") + "]";
+            XAxis.Caption = "D [" + deviceSource.Host.GetSymbol("Length") + "]";
         }
 
         private void UpdateYAxisTitle() {
@@ -368,14 +368,14 @@ namespace Licensing {
             if (HasInvalidSamples()) {
                 return;
             }
-            // There is one polyline per LineId. Samples keep their incoming order within a group
-            // until the sort below.
-            foreach (var group in Samples.GroupBy(x => x.LineId)) {
+            // There is one polyline per Tag (the line a sample was taken on). Samples keep their
+            // incoming order within a group until the sort below.
+            foreach (var group in Samples.GroupBy(x => x.Tag)) {
                 var pointData = new List<Point2D>();
                 foreach (var sample in group) {
                     // Only the projected X is kept as distance. The Y of the plot is the sample
                     // level.
-                    var projected = mapper.Location.Project(new Point3D(sample.Coefficients.X, sample.Coefficients.Y, sample.Coefficients.Z));
+                    var projected = mapper.Location.ProjectToPlane(new Point3D(sample.Position.X, sample.Position.Y, sample.Position.Z));
                     var point = new Point2D(projected.X, sample.Level);
                     var scaled = new Point2D(point.X * WidthScaling, point.Y);
                     pointData.Add(scaled);
@@ -418,8 +418,8 @@ namespace Licensing {
             base.GridColor = gridColor.Color;
             ForeColor = individualLinesProperty.Color;
             base.BackColor = background.Color;
-            base.BorderColor = minimumLineProperty.Color;
-            base.TickColor = maximumLineProperty.Color;
+            base.AxisPenColor = minimumLineProperty.Color;
+            base.AxisTextColor = maximumLineProperty.Color;
 
             base.XAxis.CaptionColor = averageLineProperty.Color;
             base.LeftYAxis.CaptionColor = foreground.Color;
@@ -428,11 +428,11 @@ namespace Licensing {
 
         private void onChartMouse(object sender, ChartMouseEventArgs e) {
             if (e.State == ChartMouseButtonState.Move) {
-                UpdateCursor(e.Action);
+                UpdateCursor(e.ChartArea);
                 return;
             }
             // A left-button select press is reported as a resize to the change notifier.
-            if (e.State == ChartMouseButtonState.Down && e.MouseArgs.Button == MouseButtons.Left && e.Action == ChartMouseAction.Select) {
+            if (e.State == ChartMouseButtonState.Down && e.MouseArgs.Button == MouseButtons.Left && e.ChartArea == ChartMouseAction.Title) {
                 NotifyResized();
             }
         }
@@ -452,8 +452,8 @@ namespace Licensing {
             OnPaint(new PaintEventArgs(Graphics.FromImage(bitmap), default(Rectangle)));
         }
 
-        private void UpdateCursor(PaletteColor action) {
-            Cursor = action == ChartMouseAction.Select ? Cursors.Hand : Cursors.Default;
+        private void UpdateCursor(ChartMouseAction action) {
+            Cursor = action == ChartMouseAction.Title ? Cursors.Hand : Cursors.Default;
         }
 
         private void NotifyResized() {
@@ -490,15 +490,15 @@ namespace Licensing {
             resources.ApplyResources(this, "$this");
             xAxis.Caption = "D [m]";
             xAxis.CaptionColor = System.Drawing.Color.Black;
-            xAxis.ReverseOrder = true;
+            xAxis.ShowGridLines = true;
             this.XAxis = xAxis;
             yAxis.Caption = "Level [dB]";
             yAxis.CaptionColor = System.Drawing.Color.Black;
-            yAxis.ReverseOrder = true;
+            yAxis.ShowGridLines = true;
             this.LeftYAxis = yAxis;
             this.BackColor = System.Drawing.Color.White;
             this.ChartMargin = new System.Windows.Forms.Padding(0, 5, 5, 0);
-            this.ActiveLayer = this.textLayer;
+            this.GridLayer = this.textLayer;
             this.Layers.Add(this.plotLayer);
             this.Layers.Add(this.textLayer);
             this.Name = "LevelView";

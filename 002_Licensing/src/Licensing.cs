@@ -50,13 +50,13 @@ namespace Licensing
 				switch (tiltHandling)
 				{
 					case BRASATRA.SoundSources.DllInterfaceTypes.TiltAngleHandling.Fixed:
-						return s4soas.Skin.Fixed;
+						return s4soas.SearchPhase.Fixed;
 					case BRASATRA.SoundSources.DllInterfaceTypes.TiltAngleHandling.Mechanical:
-						return s4soas.Skin.Mechanical;
+						return s4soas.SearchPhase.Mechanical;
 					case BRASATRA.SoundSources.DllInterfaceTypes.TiltAngleHandling.GroundShared:
-						return s4soas.Skin.GroundShared;
+						return s4soas.SearchPhase.GroundShared;
 					case BRASATRA.SoundSources.DllInterfaceTypes.TiltAngleHandling.ControlCableLength:
-						return s4soas.Skin.ControlCableLength;
+						return s4soas.SearchPhase.ControlCableLength;
 					default:
 						// Any vendor tilt handling without a matching Skin value makes this getter
 						// throw instead of falling back to a default.
@@ -156,19 +156,22 @@ namespace Licensing
 
 		public SystemItemBase SystemItem => systemItem;
 
-		public int Handle
+		/// <summary>
+		/// The number of stacked rows of boxes.
+		/// </summary>
+		public int StackCount
 		{
 			get
 			{
-				return sourceArray.Handle;
+				return sourceArray.Stack;
 			}
 			set
 			{
-				sourceArray.Handle = value;
+				sourceArray.Stack = value;
 			}
 		}
 
-		public string Title => sourceArray.Title;
+		public string Title => sourceArray.Name;
 
 		public string OwnerId => ownerId;
 
@@ -179,7 +182,7 @@ namespace Licensing
 		/// <summary>
 		/// Always reports Mechanical, whatever the wrapped editor or source array holds.
 		/// </summary>
-		public s4soas.SearchPhase Theme => s4soas.Skin.Mechanical;
+		public s4soas.SearchPhase Theme => s4soas.SearchPhase.Mechanical;
 
 		public IEnumerable<IFrameSource> Frames => editor.Frames;
 
@@ -193,9 +196,9 @@ namespace Licensing
 
 		public List<s4co.Point3D> Positions => sourceArray.Positions;
 
-		public List<double> Angles => sourceArray.Angles;
+		public List<double> Angles => sourceArray.Delays;
 
-		public double Angle => sourceArray.Angle;
+		public double Angle => sourceArray.GlobalDelay;
 
 		public string Name
 		{
@@ -215,11 +218,11 @@ namespace Licensing
 		{
 			set
 			{
-				sourceArray.Value2 = value;
+				sourceArray.Position = value;
 			}
 			get
 			{
-				return sourceArray.Value2;
+				return sourceArray.Position;
 			}
 		}
 
@@ -227,11 +230,11 @@ namespace Licensing
 		{
 			set
 			{
-				sourceArray.Weight = value;
+				sourceArray.HorAngle = value;
 			}
 			get
 			{
-				return sourceArray.Weight;
+				return sourceArray.HorAngle;
 			}
 		}
 
@@ -239,11 +242,11 @@ namespace Licensing
 		{
 			set
 			{
-				sourceArray.Rank = value;
+				sourceArray.BoxCount = value;
 			}
 			get
 			{
-				return sourceArray.Rank;
+				return sourceArray.BoxCount;
 			}
 		}
 
@@ -266,11 +269,11 @@ namespace Licensing
 		{
 			set
 			{
-				sourceArray.Enabled = value;
+				sourceArray.Centered = value;
 			}
 			get
 			{
-				return sourceArray.Enabled;
+				return sourceArray.Centered;
 			}
 		}
 
@@ -289,17 +292,17 @@ namespace Licensing
 			}
 		}
 
-		public object Tag => sourceArray.Tag;
+		public object Tag => sourceArray.SoundSource;
 
 		public string Value
 		{
 			get
 			{
-				return sourceArray.Value;
+				return sourceArray.InputConfiguration;
 			}
 			set
 			{
-				sourceArray.Value = value;
+				sourceArray.InputConfiguration = value;
 			}
 		}
 

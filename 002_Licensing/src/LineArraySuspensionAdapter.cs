@@ -41,9 +41,9 @@ namespace Licensing
         private List<Pinpoint> CollectPinpoints()
         {
             List<Pinpoint> pinpoints = new List<Pinpoint>();
-            // Both suspension modes produce the first pinpoint. The apey mode adds a second one,
+            // Both suspension modes produce the first pinpoint. The Dual mode adds a second one,
             // so the list holds zero, one or two entries.
-            if (this.HasSuspensionMode(Direction.apex) || this.HasSuspensionMode(Direction.apey)
+            if (this.HasSuspensionMode(Direction.Single) || this.HasSuspensionMode(Direction.Dual)
             )
             {
                 pinpoints.Add(
@@ -55,7 +55,7 @@ namespace Licensing
             }
 
             // A mode other than these two yields an empty list.
-            if (this.HasSuspensionMode(Direction.apey))
+            if (this.HasSuspensionMode(Direction.Dual))
             {
                 pinpoints.Add(
                     new Pinpoint(

@@ -432,8 +432,8 @@ namespace Licensing
 		{
 			// Unit vector perpendicular to the line (direction minus 90°), used to draw a tick of
 			// half-length size across each end.
-			double num = Math.Cos(Direction.Degrees - Math.PI / 2.0);
-			double num2 = Math.Sin(Direction.Degrees - Math.PI / 2.0);
+			double num = Math.Cos(Direction.Radians - Math.PI / 2.0);
+			double num2 = Math.Sin(Direction.Radians - Math.PI / 2.0);
 			var list = new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
 			var graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 			var graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
@@ -520,7 +520,7 @@ namespace Licensing
 			if (result == to)
 			{
 				double num = Length;
-				Direction.amwk(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { new Persistence2.Segment(from, result) }, Alignment2.Top));
+				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { new Persistence2.Segment(from, result) }, Alignment2.Top));
 				// Writes the fields directly, skipping the coincident-end guard and the staleness
 				// flag of the setters.
 				endX = startX + num * Direction.Cosine;
@@ -578,7 +578,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle2.Degrees.dvvl - Angle.Degrees;
+			double num4 = Angle2.StraightAngle.Radians - Angle.Radians;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -592,7 +592,7 @@ namespace Licensing
 			double num2 = OriginY;
 			double num3 = Length;
 			// Negating the angle mirrors the line across the horizontal axis through its centre.
-			double num4 = 0.0 - Angle.Degrees;
+			double num4 = 0.0 - Angle.Radians;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -605,7 +605,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle.Degrees + Angle2.dvvk.dvvl;
+			double num4 = Angle.Radians + Angle2.RightAngle.Radians;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -618,7 +618,7 @@ namespace Licensing
 			double num = OriginX;
 			double num2 = OriginY;
 			double num3 = Length;
-			double num4 = Angle.Degrees - Angle2.dvvk.dvvl;
+			double num4 = Angle.Radians - Angle2.RightAngle.Radians;
 			endX = startX + num3 * Math.Cos(num4);
 			endY = startY + num3 * Math.Sin(num4);
 			OriginX = num;
@@ -684,12 +684,12 @@ namespace Licensing
 			double num = x - MidX;
 			var offset = new Angle2(y - MidY, num);
 			offset.Subtract(Direction);
-			offset.amwl(Angle2.Degrees);
+			offset.Subtract(Angle2.StraightAngle);
 			// Rounds the pointer offset to the nearest multiple of 180°, so the handle can only
 			// flip end for end.
 			var snapped = new Angle2(Math.Round(offset.Degrees / 180.0) * 180.0);
 			Angle2 previous = rotationHandle.Direction.Copy();
-			rotationHandle.Direction.Degrees = Direction.Degrees + Angle2.Degrees.Degrees + snapped.Degrees;
+			rotationHandle.Direction.Degrees = Direction.Degrees + Angle2.StraightAngle.Degrees + snapped.Degrees;
 			if (stage == BRASATRA.Focus.Model.ProjectChangedStage.FinishedDragging)
 			{
 				double midX = MidX;
@@ -723,7 +723,7 @@ namespace Licensing
 			if (result == pointF)
 			{
 				double num = Length;
-				Direction.amwk(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
+				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
 				endX = startX + num * Direction.Cosine;
 				endY = startY + num * Direction.Sine;
 			}
@@ -738,7 +738,7 @@ namespace Licensing
 			Start = result;
 			if (result == pointF)
 			{
-				Direction.amwk(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
+				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
 				// Once rotated about the start, the line is moved so the end goes back to where it
 				// was before; this is the same as rotating about the end.
 				double num = previousEnd.X - EndX;

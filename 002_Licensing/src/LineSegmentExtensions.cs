@@ -36,7 +36,7 @@ namespace Licensing
             var relativeDifferenceXInMetres = item.EndPoint.X - item.StartPoint.X;
             var relativeDifferenceYInMetres = item.EndPoint.Y - item.StartPoint.Y;
 
-            return ProjectLocator.Difference(relativeDifferenceXInMetres, relativeDifferenceYInMetres);
+            return Paths.GeometryMath.PositiveAngle(relativeDifferenceXInMetres, relativeDifferenceYInMetres);
         }
 
         /// <summary>

@@ -118,11 +118,11 @@ namespace Licensing
             source = this.block.CreateSource();
             soundSource = source;
             track = this.itemResolver.ResolveItem(this.systemView, this);
-            // An empty OrderedItems means no library entry to load, so the default configuration
+            // An empty DefaultKey means no library entry to load, so the default configuration
             // is kept.
-            if (this.systemView.OrderedItems != "")
+            if (this.systemView.DefaultKey != "")
             {
-                Rename(this.systemView.OrderedItems);
+                Rename(this.systemView.DefaultKey);
             }
 
             // The processor must exist before Initialize, and the editor and viewer use
@@ -173,7 +173,7 @@ namespace Licensing
                     return true;
                 }
 
-                return track.Current.IsFixed;
+                return track.Current.IsVisible;
             }
         }
 
@@ -280,7 +280,7 @@ namespace Licensing
 
         public override bool IsLooping
         {
-            get { return track.Current.IsFixed; }
+            get { return track.Current.IsVisible; }
         }
 
         public override IAudioProject Parent
@@ -344,7 +344,7 @@ namespace Licensing
             {
                 ArrayElement element = configuration.Elements[i];
                 Track.Contains(i, view.Outputs[element.GetTypeName()]);
-                Track.Segments[i].SelectConfiguration(element.ConfigurationName);
+                Track.Items[i].Name = element.ConfigurationName;
                 SpeakerElement speaker = Track.Items[i];
                 // The gain is snapped to a value from the table, so the stored level can differ
                 // from what the file asked for.
@@ -397,11 +397,11 @@ namespace Licensing
             // Maps each input name to its position in the definition's input list, since the
             // element's filters are addressed by input index.
             Dictionary<string, int> inputIndices = LibraryLoader.GetItems(definition.Inputs)
-                                                       .Select((input, position) => new IndexKey<int, string>(position, input.Name))
+                                                       .Select((input, position) => new { Index = position, Key = input.Name })
                                                        .ToDictionary((entry) => entry.Key, (entry) => entry.Index);
-            for (int i = 0; i < state.Clock.Filters.Count; i++)
+            for (int i = 0; i < state.Clock.Parameters.Count; i++)
             {
-                FilterSlot filter = state.Clock.Filters[i];
+                grex filter = state.Clock.Parameters[i];
                 // Assumes the connection has at least as many slots as the state has filters; a
                 // missing input name throws from the dictionary lookup.
                 string imported = connection.Slots[i].GetInputNames()
@@ -422,11 +422,11 @@ namespace Licensing
                 return;
             }
 
-            MessageDialog dialog = dialogService.CreateMessageDialog();
-            dialog.Title = Strings.TextLoadLoudspeakerConfiguration;
+            MessageDialog dialog = dialogService.CreateMessageBox();
+            dialog.Caption = Strings.TextLoadLoudspeakerConfiguration;
             dialog.Icon = MessageIcon.Warning;
             dialog.Text = string.Format(Strings.TextGainWasAdjustedToAvailableValueFromPresetFormat, Label, projectSettings.ProductName) + Environment.NewLine + details;
-            dialog.Buttons = MessageButtons.OK;
+            dialog.Buttons = MessageButtons.Ok;
             dialog.Show();
         }
 
@@ -490,7 +490,7 @@ namespace Licensing
 
             LoadRigging(store, prefix);
             // An empty array stands for no saved import, leaving importedConfiguration as it was.
-            byte[] data = store.Read(prefix + "." + ImportedXglcKey, Array.Empty<byte>());
+            byte[] data = store.GetValue(prefix + "." + ImportedXglcKey, Array.Empty<byte>());
             if (data.Length != 0)
             {
                 importedConfiguration = new Preset();
@@ -528,13 +528,13 @@ namespace Licensing
         public override void WriteState(Persistence2.IValueStore store, string prefix)
         {
             base.WriteState(store, prefix);
-            store.Write(prefix + ".Type", "Linearray");
+            store.SetValue(prefix + ".Type", "Linearray");
             Track.Save(store, prefix + ".Rigging");
             if (importedConfiguration.HasValue)
             {
                 S3.SystemDocument writer = new S3.SystemDocument();
                 importedConfiguration.Value.Write(writer);
-                store.Write(prefix + "." + ImportedXglcKey, writer.ToArray());
+                store.SetValue(prefix + "." + ImportedXglcKey, writer.ToArray());
             }
 
             SaveNetworkState(store, prefix);
@@ -562,14 +562,14 @@ namespace Licensing
             // early return would give back an incomplete list.
             cachedPaths = base.BuildPaths(x, y, angle);
             GraphicsPath combined = new GraphicsPath();
-            foreach (GraphicsPath path in MeshPathBuilder.BuildTranslatedPaths(track.Current.Segments, End, Start.Horizontal, Start.Vertical, x, y, angle))
+            foreach (GraphicsPath path in MeshPathBuilder.BuildTranslatedPaths(track.Current.Anchors, End, Start.Horizontal, Start.Vertical, x, y, angle))
             {
                 combined.AddPath(path, false);
             }
 
             for (int i = 0; i < track.Index; i++)
             {
-                foreach (GraphicsPath path in MeshPathBuilder.BuildTransformedSegments(track.Items[i].Output.Segments, End, Start.Horizontal.Degrees, Start.Vertical.Degrees,
+                foreach (GraphicsPath path in MeshPathBuilder.BuildTransformedSegments(track.Items[i].Output.Points, End, Start.Horizontal.Degrees, Start.Vertical.Degrees,
                                                                                        Start.Rotation.Degrees, x, y, angle))
                 {
                     combined.AddPath(path, false);
@@ -593,7 +593,7 @@ namespace Licensing
             for (int i = 0; i < track.Index; i++)
             {
                 SpeakerElement speaker = track.Items[i];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => path.Clone() as GraphicsPath));
             }
 
@@ -623,7 +623,7 @@ namespace Licensing
                 if (SourceModel.Model.Cabinets.Items[i] != selection.Value)
                 {
                     SpeakerElement speaker = track.Items[i];
-                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
                     paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
                 }
             }
@@ -651,7 +651,7 @@ namespace Licensing
             if (index >= 0 && index < track.Items.Count)
             {
                 SpeakerElement speaker = track.Items[index];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
             }
 
@@ -680,7 +680,7 @@ namespace Licensing
             }
 
             SpeakerElement last = track.Items[track.Index - 1];
-            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Kind, last.Pivot.Clone(), last.Start.Vertical))
+            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Kind, new s3.Point3D(last.Pivot.X, last.Pivot.Y, last.Pivot.Z), last.Start.Vertical))
             {
                 paths.Add((GraphicsPath)path.Clone());
             }
@@ -745,9 +745,9 @@ namespace Licensing
             int index = 0;
             while (index < track.Items.Count)
             {
-                Func<GraphicsPath, bool> containsPoint = path => AngleCalculator.Compare(local, path.PathPoints);
+                Func<GraphicsPath, bool> containsPoint = path => GeometryMath.IsPointInPolygon(local, path.PathPoints);
                 SpeakerElement speaker = track.Items[index];
-                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, speaker.Pivot.Clone(), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Model.Cabinets.Items.Count))
+                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Model.Cabinets.Items.Count))
                 {
                     selection.Assign(SourceModel.Model.Cabinets.Items[index]);
                     return;
@@ -771,11 +771,11 @@ namespace Licensing
         {
             foreach (IPlaybackState state in Track.Style.States)
             {
-                foreach (FilterSlot filter in state.Clock.Filters)
+                foreach (grex filter in state.Clock.Parameters)
                 {
-                    if (filter.Options.Any())
+                    if (filter.Filters.Any())
                     {
-                        bool changed = filter.SelectedKey != filter.Options.First().Key;
+                        bool changed = filter.Value != filter.Filters.First().Key;
                         if (changed)
                         {
                             return false;
@@ -798,7 +798,7 @@ namespace Licensing
         /// </summary>
         public override List<GraphicsPath> GetPathsAt(double time)
         {
-            double openingAngle = track.Items[0].Output.OpeningAngle;
+            double openingAngle = track.Items[0].Output.Volume;
             if (!(openingAngle > 0))
             {
                 return new List<GraphicsPath>();
@@ -808,7 +808,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Choosing the same channel and level means no range: the level becomes -1 and Range falls
+        /// Choosing the same channel and level means no range: the level becomes -1 and Dual falls
         /// back to Single. Any change raises a rigging change.
         /// </summary>
         public void ChangeRange(Direction direction, int channel, int level)
@@ -817,7 +817,7 @@ namespace Licensing
             if (level == channel)
             {
                 level = -1;
-                if (direction == Direction.Range)
+                if (direction == Direction.Dual)
                 {
                     direction = Direction.Single;
                 }
@@ -855,7 +855,7 @@ namespace Licensing
         {
             for (int count = source.Model.Cabinets.Count, i = 0; i < count; i++)
             {
-                Track.Segments[i].SelectConfiguration(source.Model.Cabinets.Items[i].Configuration.Item2);
+                Track.Items[i].Name = source.Model.Cabinets.Items[i].Configuration.Item2;
             }
         }
 
@@ -901,7 +901,7 @@ namespace Licensing
 
         private bool HasImportedFilters
         {
-            get { return Track.Style.States.Any(state => state.Clock.Filters.Any(filter => filter.ImportedKey.HasValue)); }
+            get { return Track.Style.States.Any(state => state.Clock.Parameters.Any(filter => filter.ImportedKey.HasValue)); }
         }
 
         /// <summary>
@@ -943,10 +943,10 @@ namespace Licensing
 
         private static void ResetFilters(IPlaybackState state)
         {
-            foreach (FilterSlot filter in state.Clock.Filters)
+            foreach (grex filter in state.Clock.Parameters)
             {
-                IFilterDef first = filter.Options.FirstOrDefault();
-                filter.SelectedKey = first == null ? "" : first.Key;
+                IFilterDef first = filter.Filters.FirstOrDefault();
+                filter.Value = first == null ? "" : first.Key;
                 filter.ImportedKey = (string)null;
             }
         }
@@ -970,11 +970,11 @@ namespace Licensing
             LibraryEntry entry = data.Content.LibraryEntries.Find(entryName);
             if (entry != null)
             {
-                if (entry.Parts.Find("") == null)
+                if (entry.Parameters.Find("") == null)
                 {
-                    if (entry.Parts.Count > 0)
+                    if (entry.Parameters.Count > 0)
                     {
-                        return entry.Parts[0].Name;
+                        return entry.Parameters[0].Name;
                     }
 
                     return "";
@@ -1107,7 +1107,7 @@ namespace Licensing
                 ArrayTypeDefinition definition = library.ArrayTypes.Find(speaker.Output.Name);
                 int inputCount = definition.Inputs.Count;
                 configuration.Elements[i].SetType(speaker.Output.Name, inputCount);
-                configuration.Elements[i].ConfigurationName = Track.Segments[i].Selected.Name;
+                configuration.Elements[i].ConfigurationName = Track.Items[i].Name;
                 if (importedConfiguration.HasValue)
                 {
                     ArrayElement imported = importedConfiguration.Value.Elements[i];
@@ -1153,7 +1153,7 @@ namespace Licensing
             }
 
             model.Setup.Position = new s3.Point3D(End.Y, -End.X, End.Z);
-            model.Setup.Position.Rotate(Start.Horizontal.Degrees, Start.Vertical.Degrees, 0);
+            model.Setup.Position.Rotate(Start.Horizontal.Radians, Start.Vertical.Radians, 0);
             model.Setup.EndUpdate(view.SystemData);
             model.Finish();
             return model;
@@ -1221,7 +1221,7 @@ namespace Licensing
             {
                 if (AlignToLength())
                 {
-                    return Option.Orientation;
+                    return Option.TiltChanged;
                 }
             }
             else if (Track.Direction == Direction.Nearest && SelectNearestPosition())

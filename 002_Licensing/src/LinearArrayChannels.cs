@@ -15,7 +15,7 @@ namespace Licensing
 
             // Flattens the inputs of all states into one list, so block order follows state order
             // and then input order within each state.
-            this.Blocks = linearrayProperties.mfqn.SelectMany(state => state.Clock.levg).Select(input => filterSelectionFactory.CreateBlock(input)).ToList();
+            this.Blocks = linearrayProperties.States.SelectMany(state => state.Clock.Parameters).Select(input => filterSelectionFactory.CreateBlock(input)).ToList();
         }
 
         public IList<IBlockGroup> Blocks

@@ -34,7 +34,7 @@ namespace Licensing {
             primaryPinpoint = 0;
             // A secondary pinpoint of -1 means no secondary point has been chosen yet.
             secondaryPinpoint = -1;
-            pinpointMode = Direction.Primary;
+            pinpointMode = Direction.Single;
         }
         public LinearArrayModel(SystemView view, IEditableSoundSource source, IAsyncRunnerFactory factory, IFilterResolver resolver) : this(source, source.Clock, factory, resolver) {
             boxes.SetSpeakerDef(linearray.Clock);
@@ -47,10 +47,10 @@ namespace Licensing {
         }
         public bool IsLocked {
             get {
-                return boxes.Callback;
+                return boxes.GroupCabinetGainsEnabled;
             }
             set {
-                boxes.Callback = value;
+                boxes.GroupCabinetGainsEnabled = value;
             }
         }
         public int Count {
@@ -81,10 +81,10 @@ namespace Licensing {
                 }
                 // Keeps each old box's gain, filters, input config and connector angle by
                 // position. Zip stops at the shorter of the two lists.
-                FilterConfiguration<string, double, string, System.Collections.Generic.List<string>, int, double>[] previous = System.Linq.Enumerable.ToArray(
+                var previous = System.Linq.Enumerable.ToArray(
                     System.Linq.Enumerable.Select(
-                        System.Linq.Enumerable.Zip(boxes.Elements, Segments, (box, connector) => new BoxConnector<SpeakerElement, IPatchMarker>(box, connector)),
-                        pair => new FilterConfiguration<string, double, string, System.Collections.Generic.List<string>, int, double>(pair.Box.Output.Name, pair.Box.Level, pair.Box.Name, pair.Box.Path, pair.Connector.Index, pair.Connector.Position.ltpp)));
+                        System.Linq.Enumerable.Zip(boxes.Elements, Segments, (box, connector) => new { Box = box, Connector = connector }),
+                        pair => new { Key = pair.Box.Output.Name, Gain = pair.Box.Level, InputConfigKey = pair.Box.Name, FilterDefKeys = pair.Box.Path, Index = pair.Connector.Index, Angle = pair.Connector.Position.Value }));
                 eaba.Preset target = filterResolver.ResolveTarget(this, linearray.Kind.SystemData);
                 target.SetElementCount(linearray.Owner.SystemData.Content, value);
                 // Every box is removed and appended again, so connectors are rebuilt in chain
@@ -124,7 +124,9 @@ namespace Licensing {
         public string Name {
             get {
                 try {
-                    return Current.Points[primaryPinpoint].X;
+                    // Pick points carry no names, so a point of the frame is named by its
+                    // one-based number.
+                    return primaryPinpoint >= 0 && primaryPinpoint < Current.Points.Count ? (primaryPinpoint + 1).ToString() : primaryPinpoint.ToString();
                 } catch {
                     return primaryPinpoint.ToString();
                 }
@@ -143,7 +145,9 @@ namespace Licensing {
         public string Label {
             get {
                 try {
-                    return Current.Points[secondaryPinpoint].X;
+                    // Pick points carry no names, so a point of the frame is named by its
+                    // one-based number.
+                    return secondaryPinpoint >= 0 && secondaryPinpoint < Current.Points.Count ? (secondaryPinpoint + 1).ToString() : secondaryPinpoint.ToString();
                 } catch {
                     return secondaryPinpoint.ToString();
                 }
@@ -151,7 +155,7 @@ namespace Licensing {
         }
         /// <summary>
         /// Reports None when the frame is hidden or has no points. A default-valued mode is turned
-        /// into Primary when read.
+        /// into Single when read.
         /// </summary>
         public Direction Direction {
             get {
@@ -159,7 +163,7 @@ namespace Licensing {
                     return Direction.None;
                 }
                 if (pinpointMode == default(Direction)) {
-                    pinpointMode = Direction.Primary;
+                    pinpointMode = Direction.Single;
                 }
                 return pinpointMode;
             }
@@ -296,7 +300,7 @@ namespace Licensing {
         public double GetStart(int index) {
             global::Geometry.Point3D point = Current.Points[index];
             global::Geometry.Point3D centre = Start;
-            return global::Geometry.Angle2.dvvk.dvvl - Paths.AngleCalculator.Compare(point.X - centre.X, point.Z - centre.Z);
+            return global::Geometry.Angle2.RightAngle.Radians - Paths.GeometryMath.PositiveAngle(point.X - centre.X, point.Z - centre.Z);
         }
         /// <summary>
         /// Index of the point whose angle is nearest to the given angle, or -1 when the frame has
@@ -306,7 +310,7 @@ namespace Licensing {
             double smallest = double.MaxValue;
             int best = -1;
             for (int i = 0; i < Current.Points.Count; i++) {
-                double distance = System.Math.Abs(GetStart(i) - angle.Degrees);
+                double distance = System.Math.Abs(GetStart(i) - angle.Radians);
                 if (distance < smallest) {
                     smallest = distance;
                     best = i;
@@ -449,7 +453,7 @@ namespace Licensing {
                 orientation = new global::Geometry.HorVerRotation();
                 for (int i = 0; i < boxes.ElementCount; i++) {
                     // The splay angle is relative to the previous box's orientation.
-                    boxes.Elements[i].Move(anchor, orientation.Vertical.Degrees - Segments[i].Position.Value);
+                    boxes.Elements[i].Move(anchor, orientation.Vertical.Radians - Segments[i].Position.Value);
                     orientation = boxes.Elements[i].Start;
                     anchor = boxes.Elements[i].End;
                 }
@@ -460,26 +464,26 @@ namespace Licensing {
             for (int i = 0; i < boxes.ElementCount; i++) {
                 SpeakerElement box = boxes.Elements[i];
                 // Angles add up, so each box's tilt is the sum of every connector angle above it.
-                orientation.Vertical.Degrees = orientation.Vertical.Degrees + Segments[i].Position.Value;
+                orientation.Vertical.Radians = orientation.Vertical.Radians + Segments[i].Position.Value;
                 global::Geometry.Point3D offset = new global::Geometry.Point3D();
                 offset.X = box.Output.End.X * orientation.Vertical.Cosine - box.Output.End.Z * orientation.Vertical.Sine;
                 offset.Y = box.Output.End.Y;
                 offset.Z = box.Output.End.X * orientation.Vertical.Sine + box.Output.End.Z * orientation.Vertical.Cosine;
                 global::Geometry.Point3D position = anchor - offset;
-                box.Move(position, orientation.Vertical.Degrees);
+                box.Move(position, orientation.Vertical.Radians);
                 anchor = position;
             }
         }
         /// <summary>
-        /// Label made from the frame key and each box key joined with "|", then passed through
-        /// NumberParser.
+        /// Label made from the frame key and each box key joined with "|", then hashed by
+        /// StringMd5.
         /// </summary>
         public string GetLabel() {
             string key = Current.Name;
             for (int i = 0; i < Index; i++) {
                 key = key + "|" + Items[i].Output.Name;
             }
-            return Persistence2.Helpers.aigh(key);
+            return Persistence2.Helpers.StringMd5(key);
         }
         /// <summary>
         /// True only when every adjacent pair, including frame to first box, has a route.
@@ -582,7 +586,7 @@ namespace Licensing {
         }
         private void RaiseChanged() {
             if (linearray != null) {
-                linearray.OnProjectChanged(this, Option.Linearray, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                linearray.OnProjectChanged(this, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
             }
         }
         /// <summary>

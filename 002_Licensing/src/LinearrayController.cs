@@ -83,7 +83,7 @@ namespace Licensing
             // Existing view models are reused by position and rebound; extra elements get new view
             // models.
             var i = 0;
-            foreach (var element in this.linearray.Track.ynyu.mfqn)
+            foreach (var element in this.linearray.Track.Style.States)
             {
                 if (i < this.elements.Count)
                 {
@@ -107,7 +107,7 @@ namespace Licensing
                 this.elements.RemoveAt(j);
             }
 
-            if (this.linearray.Track.ynyu.mfqp)
+            if (this.linearray.Track.Style.IsActive)
             {
                 this.view.uvxz();
             }
@@ -132,17 +132,17 @@ namespace Licensing
 
         public void OnStartupRequested()
         {
-            this.startupControllerFactory.CreatePresenter().lygd();
+            this.startupControllerFactory.CreatePresenter().Finish();
         }
 
         private void Subscribe()
         {
-            this.linearray.Track.ynyu.lnfm += OnViewFlagsChanged;
+            this.linearray.Track.Style.StatusChanged += OnViewFlagsChanged;
         }
 
         private void Unsubscribe()
         {
-            this.linearray.Track.ynyu.lnfm -= OnViewFlagsChanged;
+            this.linearray.Track.Style.StatusChanged -= OnViewFlagsChanged;
         }
 
         private void OnViewFlagsChanged(ViewFlags flags)

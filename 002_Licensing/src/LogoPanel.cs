@@ -72,7 +72,7 @@ namespace Licensing
         /// </summary>
         public Image GetLogoImage()
         {
-            switch (ActiveRendererProvider.GetRenderer().Mode)
+            switch (ActiveRendererProvider.GetRenderer().ProductKindValue)
             {
                 case ToggleMode.Basic:
                     if (license == null)
@@ -91,7 +91,7 @@ namespace Licensing
 
         private void TransparentPanel_Paint(object sender, PaintEventArgs e)
         { 
-            switch (ActiveRendererProvider.GetRenderer().Mode)
+            switch (ActiveRendererProvider.GetRenderer().ProductKindValue)
             {
                 case ToggleMode.Basic:
                     if (license == null)

@@ -68,7 +68,7 @@ namespace Licensing
         {
             // The master response is resampled to the shared resolution once, so that every source
             // response can be multiplied by it band for band.
-            s3.FrequencyResponse layout = document.soundGroupManager.MasterResponse.ToTransferFunction().Resample(Resolution);
+            s3.FrequencyResponse layout = document.soundGroupManager.Network.ToTransferFunction().Resample(Resolution);
             var entries = document.SoundSourceItems.SelectMany((item) => GetEntries(item, document, layout)).ToArray();
             var maxLevel = GetMaxLevel(entries);
             foreach (ExportEntry entry in entries)
@@ -123,7 +123,7 @@ namespace Licensing
         {
             // Each source response is resampled to the same resolution before it is multiplied by
             // the layout; otherwise the two would not line up.
-            s3.FrequencyResponse response = item.Session.Response.ToTransferFunction().Resample(Resolution);
+            s3.FrequencyResponse response = item.Session.Timeline.ToTransferFunction().Resample(Resolution);
             response.Add(layout);
 
             // A box array gives one entry per element, labelled "Label #1", "Label #2" and so on,
@@ -141,8 +141,8 @@ namespace Licensing
                     // one entry cannot change another.
                     yield return new ExportEntry(
                         string.Format("{0} #{1}", item.Label, index + 1),
-                        response.Copy(),
-                        item.End.ToPoint3D() + positions[index],
+                        response.Clone(),
+                        new Point3D(item.End.X, item.End.Y, item.End.Z) + positions[index],
                         item.Target.Layout.Orientation,
                         item.Owner.NameText,
                         delays[index]);
@@ -151,7 +151,7 @@ namespace Licensing
                 yield break;
             }
 
-            yield return new ExportEntry(item.Label, response.Copy(), item.End.ToPoint3D(), item.Target.Layout.Orientation, item.Owner.NameText, 0);
+            yield return new ExportEntry(item.Label, response.Clone(), new Point3D(item.End.X, item.End.Y, item.End.Z), item.Target.Layout.Orientation, item.Owner.NameText, 0);
         }
 
         public static string FormatOrientation(Rotation orientation)

@@ -76,7 +76,7 @@ namespace Licensing
         }
 
         public PlainSystemItem SystemItem { get { return Owner as PlainSystemItem; } }
-        public s3.Point3D OpeningAngle { get { return ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkct; } }
+        public s3.Point3D OpeningAngle { get { return SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey).Coverage; } }
         private ExportModel Compiled
 
         {
@@ -128,9 +128,9 @@ namespace Licensing
             set { filterDefKeys = value; }
         }
 
-        public override double Duration { get { return ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr; } }
+        public override double Duration { get { return SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey).Weight; } }
         public override bool IsMuted { get { return true; } }
-        public override TimedSample Origin { get { return source.uoul(0); } }
+        public override TimedSample Origin { get { return source.Definition.Elements[0]; } }
         public override bool IsLooping { get { return false; } }
         public override IAudioProject Parent { get { return processor; } }
         public override ISoundProject Session { get { return soundProject; } }
@@ -204,7 +204,7 @@ namespace Licensing
 
         public override object SaveState()
         {
-            License nib = SystemDefinitionService.GetOrParseDefinition(SystemItem.Source.ojmq);
+            License nib = SystemDefinitionService.GetOrParseDefinition(SystemItem.Source.Data);
 
             IEditableDocument copy = builder.Build(SystemItem, new SourceBuilder().CreateLoudspeaker(nib),
                 metrics, settings, displaySettings,
@@ -212,9 +212,9 @@ namespace Licensing
                 valueHolder);
 
             copy.End = this.End.Clone();
-            copy.Start = this.Start.xyvf();
+            copy.Start = this.Start.Clone();
             copy.Label = this.Label;
-            this.Layer.bhqb(copy.Layer);
+            this.Layer.CopyTo(copy.Layer);
 
             copy.Title = this.Title;
             copy.Description = this.Description;
@@ -245,7 +245,7 @@ namespace Licensing
 
             base.Contains(other);
 
-            this.Start.Rotation.dvvk = original.Start.Rotation.dvvk;
+            this.Start.Rotation.Degrees = original.Start.Rotation.Degrees;
             this.Title = original.Title;
             this.Description = original.Description;
             this.Tags = original.Tags;
@@ -274,7 +274,7 @@ namespace Licensing
             base.BuildPaths(xscreen, yscreen, highlight);
 
             Mesh bht = SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh.Clone();
-            IOperation mat = GeometryHelper.gdko(0.0, Start.Vertical.Degrees, Start.Rotation.Degrees);
+            IOperation mat = Paths.OrientationMath.FromEulerAngles(0.0, Start.Vertical.Radians, Start.Rotation.Radians);
             // Replaces each mesh vertex with its transformed position before outlines are built.
             for (int i = 0; i < bht.Points.Count; ++i)
             {
@@ -337,7 +337,7 @@ namespace Licensing
                 if (cachedPaths != null &&
                     cachedX == xscreen &&
                     cachedY == yscreen &&
-                    cachedAngle.dvvk == spinfo.dvvk)
+                    cachedAngle.Degrees == spinfo.Degrees)
                 {
                     return cachedPaths;
                 }
@@ -347,9 +347,9 @@ namespace Licensing
                 List<Vector32> planes = MeshPathBuilder.BuildWallNodes(SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh);
                 GraphicsPath resultGp = new GraphicsPath();
 
-                List<GraphicsPath> gps = MeshPathBuilder.BuildTransformedSegments(planes, End, Start.Horizontal.Degrees,
-                    Start.Vertical.Degrees, Start.Rotation.Degrees,
-                    xscreen, yscreen, spinfo);
+                List<GraphicsPath> gps = new List<GraphicsPath>(MeshPathBuilder.BuildTransformedSegments(planes, End, Start.Horizontal.Radians,
+                    Start.Vertical.Radians, Start.Rotation.Radians,
+                    xscreen, yscreen, spinfo));
                 foreach (GraphicsPath gp in gps)
                 {
                     resultGp.AddPath(gp, false);
@@ -363,7 +363,7 @@ namespace Licensing
 
         public override List<GraphicsPath> GetPathsAt(double sphereSize)
         {
-            double eopeningAngle = ((ReadOnlyItemList<ArrayTypeDefinition>)SystemItem.SystemData.lwyp.yvoi).nsfm(Title).jkct;
+            double eopeningAngle = SystemItem.SystemData.Content.ArrayTypes.Find(Title).Coverage[0];
             // Only angles in (0, 360] degrees are drawn, converted to radians; for example 90
             // gives π/2 ≈ 1.571.
             if (eopeningAngle > 0 && eopeningAngle <= 360)
@@ -378,7 +378,7 @@ namespace Licensing
             // Maps the screen point into the speaker's frame: first shift y by -Z, then rotate
             // by -dvvk, inverting the placement used for drawing.
             Matrix mat = new Matrix();
-            mat.Rotate(-(float)Start.Vertical.dvvk);
+            mat.Rotate(-(float)Start.Vertical.Degrees);
             mat.Translate(0, -(float)End.Z);
             PointF[] pts = new[] { sp };
             mat.TransformPoints(pts);
@@ -391,17 +391,17 @@ namespace Licensing
             // inside only ever takes 0 (in some outline) or -1.
             for (int i = 0; i < pnots.Count; i++)
             {
-                if (AngleCalculator.Compare(sp, pnots[i].PathPoints))
+                if (GeometryMath.IsPointInPolygon(sp, pnots[i].PathPoints))
                 {
                     inside = 0;
                 }
             }
-            // On any change, including leaving, the holder gets source.uqkj.pixh. It is cleared
+            // On any change, including leaving, the holder gets source.Definition.Sample. It is cleared
             // only on a further move that stays outside.
             if (inside != hoverIndex)
             {
                 hoverIndex = inside;
-                valueHolder.Assign((source.uqkj.pixh));
+                valueHolder.Assign((source.Definition.Sample));
             }
             else if (inside < 0)
             {
@@ -415,8 +415,8 @@ namespace Licensing
             SoundMapExporter exporter = new SoundMapExporter(
                 network,
                 soundProject,
-                engine.yvth,
-                Optional<EmptyList>.None(),
+                engine.Definition,
+                Optional<Preset>.None(),
                 metrics.Minimum,
                 Label,
                 new NullSpectrumAdjuster(this.source),
@@ -468,18 +468,18 @@ namespace Licensing
                 // ToArray, or buffered characters are lost.
                 MemoryStream outStream = new MemoryStream();
                 StreamWriter writer = new StreamWriter(outStream, Encoding.UTF8);
-                ProjectWriter.ipvm(writer, engine.yvth, compiledProject.Setup.Configuration);
+                ConfigurationWriter.Write(writer, engine.Definition, compiledProject.Setup.Configuration);
                 writer.Flush();
                 byte[] defFileCopy = outStream.ToArray();
                 outStream.Flush();
                 List<Record> pvals = new List<Record>();
-                pvals.Add(source.uqkj.wnhh(defFileCopy));
+                pvals.Add(source.Definition.WithConfiguration(defFileCopy));
                 // Engine coordinates are (y, -x, z) of the plan; End (2,5,1) becomes (5,-2,1).
-                pvals.Add(source.uqkj.wnhf(new s3.Point3D(End.Y, -End.X, End.Z)));
-                pvals.Add(source.uqkj.wnhg(new Rotation(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)));
+                pvals.Add(source.Definition.WithPosition(new s3.Point3D(End.Y, -End.X, End.Z)));
+                pvals.Add(source.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Radians, Start.Vertical.Radians, Start.Rotation.Radians)));
                 // Def data, position and rotation are applied together in one call while the write
                 // lock is held.
-                source.uqki.xejb(pvals);
+                source.Parameters.Apply(pvals);
             }
             finally
             {
@@ -556,32 +556,32 @@ namespace Licensing
             copy.Setup.BeginUpdate(this.SystemItem.SystemData);
             // Same (y, -x, z) mapping as the engine position in SyncToEngine.
             copy.Setup.Position = new s3.Point3D(End.Y, -End.X, End.Z);
-            copy.Setup.Position.Rotate(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees);
+            copy.Setup.Position.Rotate(Start.Horizontal.Radians, Start.Vertical.Radians, Start.Rotation.Radians);
 
             //store noinput numfilters
-            int noinputNumFilters = ((ListBase<SourceItem>)((ReadOnlyItemList<ArrayTypeDefinition>)this.SystemItem.SystemData.lwyp.yvoi).nsfm(boxTypeKey).jkcr).Count;
+            int noinputNumFilters = this.SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey).Inputs.Count;
             // Registers the box type with the size of its SourceItem list.
-            copy.Setup.Configuration.Elements[0].okhe(boxTypeKey, noinputNumFilters);
+            copy.Setup.Configuration.Elements[0].SetType(boxTypeKey, noinputNumFilters);
 
             ValidateKeys();
-            copy.Setup.Configuration.Elements[0].gbhj = inputConfigKey;
+            copy.Setup.Configuration.Elements[0].ConfigurationName = inputConfigKey;
 
             ArrayTypeDefinition box = SystemItem.SystemData.Content.ArrayTypes.Find(boxTypeKey);
             NodeConnection BiF = box.Connections.Find(inputConfigKey);
-            int filterCount = (BiF == null ? 0 : BiF.ocfy.oemd);
+            int filterCount = (BiF == null ? 0 : BiF.Slots.Count);
             for (int i = 0; i < filterCount; i++)
             {
-                foreach (string fdid in BiF.ocfy[i].tlaj())
+                foreach (string fdid in BiF.Slots[i].GetInputNames())
                 {
                     int fdIndex = -1;
                     // fdIndex stays -1 when no item matches fdid, and a later duplicate overrides
                     // an earlier one.
-                    for (int j = 0; j < ((ListBase<SourceItem>)box.jkcr).Count; j++)
+                    for (int j = 0; j < box.Inputs.Count; j++)
                     {
-                        if (((ListBase<SourceItem>)box.jkcr)[j].ukwq == fdid) fdIndex = j;
+                        if (box.Inputs[j].Name == fdid) fdIndex = j;
                     }
                     // Every def id of filter i receives the same key, filterDefKeys[i].
-                    copy.Setup.Configuration.Elements[0].okhe(fdIndex, filterDefKeys[i]);
+                    copy.Setup.Configuration.Elements[0].SetFilter(fdIndex, filterDefKeys[i]);
                 }
 
             }

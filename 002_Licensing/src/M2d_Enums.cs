@@ -30,10 +30,10 @@ namespace Licensing
 		}
 		private static readonly System.Collections.Generic.IDictionary<Direction , BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode> pinPointModes = new System.Collections.Generic.Dictionary<Direction , BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode>()
 		{
-			{ Direction.None, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.BeamSteerNone },
-			{ Direction.Individual, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_IndividualCenterToRotateCenter },
-			{ Direction.Rotate, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_RotateCenterToCenter },
-			{ Direction.IndividualCenter, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.CtrlDelayLevJitter_IndividualCenterToCenter }
+			{ Direction.None, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.None },
+			{ Direction.Single, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.UseSinglePinpoint },
+			{ Direction.Dual, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.UseTwoPinpoints },
+			{ Direction.Nearest, BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.ShowBestPinpoint }
 		};
 	}
 }

@@ -76,7 +76,7 @@ namespace Licensing
 
         private static SplashForm _splash;
         private static RefreshCallback _updateCallback;
-        private ColorLegendSettings _colorLegend;
+        private ChartRangeManager _colorLegend;
 
         private IContainer components;
         private ToolStripContainer toolStripContainer1;
@@ -214,7 +214,7 @@ namespace Licensing
             OnSettingsLoaded(null, null);
 
             FormHost.HostForm = this;
-            ColorLegend = new ColorLegendSettings(_product, ThemeManager.CurrentTheme) { TopviewIsPrimary = Settings2.ColorLegendTopviewIsPrimary };
+            ColorLegend = new ChartRangeManager(_product, ThemeManager.CurrentTheme) { TopViewPrimary = Settings2.ColorLegendTopviewIsPrimary };
 
             BRASATRA.Focus.GuiSettings.Instance.SettingsSaving += OnGuiSettingsSaving;
             BRASATRA.Focus.Properties.Settings.Default.PropertyChanged += OnSettingsPropertyChanged;
@@ -224,7 +224,7 @@ namespace Licensing
             _bandwidth = Settings2.MappingSettingsBandwidth;
             _weighting = Settings2.MappingSettingsWeighting;
             NoiseSpectrum.DefaultNoiseLevel = Settings2.DefaultNoiseLevelBroadband;
-            NoiseSpectrum.DefaultLevel = Settings2.DefaultNoiseLevel;
+            NoiseSpectrum.DefaultFile = Settings2.DefaultNoiseLevel;
             Persistence2.Units.IsMeterSystem = Settings2.MetricUnits;
 
             // Static hooks: the scene calls back into this form for level and frequency
@@ -253,7 +253,7 @@ namespace Licensing
             _scene.PropertyChanged += OnScenePropertyChanged;
             _scene.OwnerChanged += OnSceneOwnerChanged;
             _scene.Saved += OnSceneSaved;
-            _scene.Distribution.StateChanged += OnDistributionStateChanged;
+            _scene.MappingWorker.Completed += OnDistributionStateChanged;
             _scene.SoundSourcesManager.RiggingAvailabilityChanged += OnRiggingAvailabilityChanged;
             _scene.SoundSourcesManager.InputChanged += OnSoundSourceInputChanged;
             _scene.AudienceZoneManager.MembershipChanged += OnZoneMembershipChanged;
@@ -374,6 +374,17 @@ namespace Licensing
         }
 
         /// <summary>
+        /// Gets the callback that redraws the mapping, which a moved origin needs.
+        /// </summary>
+        public static RefreshCallback OriginChanged
+        {
+            get
+            {
+                return _refreshCallback;
+            }
+        }
+
+        /// <summary>
         /// Gets a callback that requests a recalculation.
         /// </summary>
         public static RefreshCallback UpdateCallback
@@ -443,7 +454,7 @@ namespace Licensing
             get { return _weighting == 2; }
         }
 
-        public ColorLegendSettings ColorLegend
+        public ChartRangeManager ColorLegend
         {
             get { return _colorLegend; }
             private set
@@ -1086,12 +1097,12 @@ namespace Licensing
 
         private void OnSnapToUpperLimitClicked(object sender, EventArgs e)
         {
-            _context.StringPool.SnapToUpperLimit();
+            _context.StringPool.Play();
         }
 
         private void OnSnapToLowerLimitClicked(object sender, EventArgs e)
         {
-            _context.StringPool.SnapToLowerLimit();
+            _context.StringPool.Stop();
         }
 
         private void OnTransmitFirClicked(object sender, EventArgs e)
@@ -1118,8 +1129,8 @@ namespace Licensing
                 if (_scene.SoundSourcesManager.Contains(source, null))
                 {
                     // The default height applies only to a source that was actually added.
-                    source.End.Height = Settings2.SoundSourceDefaultHeight;
-                    source.OnProjectChanged(this, Option.Position, ProjectChangedStage.FromGUI);
+                    source.End.Z = Settings2.SoundSourceDefaultHeight;
+                    source.OnProjectChanged(this, Option.PositionChanged, ProjectChangedStage.FromGUI);
                     _scene.SetSelected(this, source);
                     return true;
                 }
@@ -1502,13 +1513,13 @@ namespace Licensing
             // so that all tool windows will see our custom implementation of dock pane strip.
             dockPanel.Extender.DockPaneStripFactory = new PaneStripFactory();
 
-            _container = new AudioCoverage.WindsorAppContainer(ServiceLocator.GetContainer(), ThemeManager.CurrentTheme, _scene, _dispatcher, _mappingOnFlag, _primaryValue, _secondaryValue, _tertiaryValue, ColorLegend, _scene.AudienceZoneManager, toolStripStatusLabelMouseSPL, ShowCopyProfileDialog, _scene.Distribution, _scene.ResultCache, _product, _localServer, _panelLogo, _server, _systemDefinitionConverter, _systemDefinitionService, _optionsForwarder);
+            _container = new AudioCoverage.WindsorAppContainer(ServiceLocator.GetContainer(), ThemeManager.CurrentTheme, _scene, _dispatcher, _mappingOnFlag, _primaryValue, _secondaryValue, _tertiaryValue, ColorLegend, _scene.AudienceZoneManager, toolStripStatusLabelMouseSPL, ShowCopyProfileDialog, _scene.RenderWorker, _scene.MappingWorker, _product, _localServer, _panelLogo, _server, _systemDefinitionConverter, _systemDefinitionService, _optionsForwarder);
             _context = _container.ResolveRoot();
-            _context.SpillRanges.ActiveSourcesChanged += OnActiveSourcesChanged;
+            _context.SpillRanges.MembersChanged += OnActiveSourcesChanged;
 
             new SystemDataTypePublisher(_context.ConditionalFormats, _context.DataValidation, _context.ArrayFormulas, _context.CommentStore, _context.HyperlinkStore, _context.Clock, _context.LoggerFactory).PublishAll();
 
-            _context.DiagnosticsLog.Initialize();
+            _context.DiagnosticsLog.RunAll();
             _windowOwner = _context.ReferenceIndex;
             _scene.SetSelectionRect(_context.FilterState);
             CreateTopView();
@@ -1559,7 +1570,7 @@ namespace Licensing
 
         private void OnActiveSourcesChanged(IEnumerable<IPanelModel> panels)
         {
-            moveActiveSourcesToolStripMenuItem.Enabled = _context.SpillRanges.HasActiveSources;
+            moveActiveSourcesToolStripMenuItem.Enabled = _context.SpillRanges.IsComplete;
         }
 
         private void AssignExportMenuTags() // right side
@@ -1593,7 +1604,7 @@ namespace Licensing
 
         private void CreateFrequencyResponseView()
         {
-            _frequencyResponse = new FrequencyResponseView(_scene, _context.ChangeNotifier, _optionsForwarder) { StatusSink = ShowStatusMessage, ImageCallback = SaveImage };
+            _frequencyResponse = new FrequencyResponseView(_scene, _context.ChangeNotifier, _optionsForwarder) { StatusSink = ShowStatusMessage, ExportPictureCallback = SaveImage };
             _frequencyResponse.Show(_globalFilterContent.Pane, _globalFilterContent);
         }
 
@@ -1605,7 +1616,7 @@ namespace Licensing
 
         private void CreateDistributionView()
         {
-            _distributionView = new DistributionView { ActiveDistribution = ColorLegend.CreateDistributionLegend(), ImageCallback = SaveImage };
+            _distributionView = new DistributionView { BarStyle = ColorLegend.CloneTvRange(), ExportPictureCallback = SaveImage };
 
             _distributionView.Show(_globalFilterContent.Pane, _globalFilterContent);
 
@@ -1801,7 +1812,7 @@ namespace Licensing
                     new ImportControllerFactory(
                         _context.SerializerHost,
                         _context.StylesPart
-                    ).CreateController(missingImages).Run();
+                    ).CreateController(missingImages).Open();
                 }
 
                 _scene.Load(bag, "Project");
@@ -1971,7 +1982,7 @@ namespace Licensing
                 LoadProject(fileName);
                 _recentFiles.AddEntry(fileName);
             }
-            catch (s4syno.VersionMismatchException)
+            catch (s4syno.bbbk)
             {
                 new VersionInfoDialogPresenter(_context.SheetIndex).Show();
             }
@@ -2037,15 +2048,15 @@ namespace Licensing
 
         private void OnScenePropertyChanged(object sender, ProjectChangedEventArgs2 e)
         {
-            if (e.Payload == ProjectChangedStage.ExplicitShowObjectProperties)
+            if (e.trigger == ProjectChangedStage.ExplicitShowObjectProperties)
             {
                 ShowObjectProperties();
             }
 
             // redraw always, when position was applied
-            if (e.Payload == ProjectChangedStage.FinishedDragging ||
-                e.Payload == ProjectChangedStage.FromGUI ||
-                e.Payload == ProjectChangedStage.FinishedDrawing)
+            if (e.trigger == ProjectChangedStage.FinishedDragging ||
+                e.trigger == ProjectChangedStage.FromGUI ||
+                e.trigger == ProjectChangedStage.FinishedDrawing)
             {
                 RequestRecalculation();
             }
@@ -2935,7 +2946,7 @@ namespace Licensing
                 }
                 else if (item.Tag == (object)_sideView)
                 {
-                    _context.WorkbookMonitor.ExportSideView();
+                    _context.WorkbookMonitor.SaveToFile();
                 }
             }
         }
@@ -3022,7 +3033,7 @@ namespace Licensing
 
         private void OnCreateReportClicked(object sender, EventArgs e)
         {
-            FormReportWizard wizard = new FormReportWizard(_context.DependencyGraph.Value != null);
+            ExportOptionsForm wizard = new ExportOptionsForm(_context.DependencyGraph.Value != null);
             wizard.Font = _product.DefaultFont;
             if (wizard.ShowDialog(this) != DialogResult.OK)
                 return;
@@ -3038,7 +3049,7 @@ namespace Licensing
 
             // The suffix uses year-month-day hour-minute with zero padding. Hyphens stand in for
             // colons, which are not allowed in Windows file names.
-            if (wizard.Options.AppendDate)
+            if (wizard.exportSettings.AppendDate)
             {
                 dateSuffix = string.Format(" {0}-{1}-{2} {3}-{4}", now.Year.ToString("0000"), now.Month.ToString("00"), now.Day.ToString("00"), now.Hour.ToString("00"), now.Minute.ToString("00"));
             }
@@ -3080,17 +3091,17 @@ namespace Licensing
                 }
 
                 List<string> excludedSections = new List<string>();
-                if (!wizard.Options.IncludeReceivers)
+                if (!wizard.exportSettings.IncludeReceivers)
                 {
                     excludedSections.Add("Receiver");
                 }
                 // The audience zone section is dropped only when both the overview and the details
                 // are deselected.
-                if (!wizard.Options.IncludeAudienceZones && !wizard.Options.IncludeAudienceZoneDetails)
+                if (!wizard.exportSettings.IncludeAudienceZones && !wizard.exportSettings.IncludeAudienceZoneData)
                 {
                     excludedSections.Add("AudienceZones");
                 }
-                if (!wizard.Options.IncludeSideView)
+                if (!wizard.exportSettings.IncludeSideView)
                 {
                     excludedSections.Add("SideView");
                 }
@@ -3191,9 +3202,9 @@ namespace Licensing
             if (system != null)
             {
                 // The separator is shown only when the system offers at least one named preset.
-                toolStripMenuItemSeparatorGLLPresets.Visible = system.OrderedItems.Count > 0;
+                toolStripMenuItemSeparatorGLLPresets.Visible = system.KeyValues.Count > 0;
 
-                foreach (KeyValuePair<string, string> preset in system.OrderedItems)
+                foreach (KeyValuePair<string, string> preset in system.KeyValues)
                 {
                     ToolStripMenuItem item = new ToolStripMenuItem();
                     item.Click += OnArrayPresetItemClicked;
@@ -4223,7 +4234,7 @@ namespace Licensing
             resources.ApplyResources(_panelLogo, "_panelLogo");
             _panelLogo.Name = "_panelLogo";
             _panelLogo.CurrentSystem = null;
-            _panelLogo.LogoClicked += OnAboutSystemClicked;
+            _panelLogo.Clicked += OnAboutSystemClicked;
             // 
             // TELVETIXFocus2
             // 
@@ -4276,7 +4287,7 @@ namespace Licensing
             _scene.Dispose();
 
             _scene = null;
-            _context.TableRefs.Shutdown();
+            _context.TableRefs.Initialize();
             _context.Dispose();
             _container.Dispose();
 

@@ -16,12 +16,12 @@ namespace Licensing
 		private Action pointsChanged;
 
 		public MappingPointsDataObject(IStatusReporter levelLinePointsDataObject, GuiFramework guiFramework) :
-			base(DataObjectType.TargetPoints)
+			base(DataObjectType.StandardObject)
 		{
 			this.levelLinePointsDataObject = levelLinePointsDataObject;
 			this.guiFramework = guiFramework;
 			levelLinePointsDataObject.Changed += ResetOutputPoints;
-			PointsChanged = OnCollectionChanged;
+			PointsChanged = Pause;
 		}
 
 		/// <summary>

@@ -7,16 +7,16 @@ namespace Licensing
 {
 	/// <summary>
 	/// Wraps the resolution settings as a derived data object, so level changes reach dependents
-	/// through NotifyChanged.
+	/// through Pause.
 	/// </summary>
 	internal class MappingResolutionSource : Agents.DataObject, INamedSource, Agents.IWorkItem
 	{
-		public MappingResolutionSource(IMeasurementSource settings) : base(DataObjectType.Derived)
+		public MappingResolutionSource(IMeasurementSource settings) : base(DataObjectType.StandardObject)
 		{
 			// Invalidated is settable, so this default notification can be replaced from outside.
 			this.Invalidated = new System.Action(delegate()
 			{
-				this.NotifyChanged();
+				this.Pause();
 			});
 			this.settings = settings;
 			this.settings.LevelsChanged += this.OnLevelsChanged;

@@ -361,6 +361,20 @@ namespace Licensing
     }
 
     /// <summary>
+    /// Any area not in the given sequence is unchecked; the zones follow their areas.
+    /// </summary>
+    public void CheckAudienceAreas(IEnumerable<IShapeModel> areas)
+    {
+      foreach (var item in areaMenuItems) {
+        item.Checked = areas.Contains(item.Tag as IShapeModel);
+      }
+
+      UpdateZoneCheckStates();
+      UpdateAreasText();
+      OnSelectionChanged();
+    }
+
+    /// <summary>
     /// Entries are separated by ';'. An entry that does not parse as an int is dropped, so "6;x;12"
     /// gives two items. The current selection is lost with the Clear.
     /// </summary>
@@ -681,11 +695,11 @@ namespace Licensing
         }
 
         toolStripComboBoxFrequency.Items.Clear();
-        var num2 = advancedMode ? 1 : ((AxisLabeler) frequencyResolution).BandsPerOctave;
+        var num2 = advancedMode ? 1 : frequencyResolution.BandsPerOctave;
         for (var i = (num2 - 1) / 2; i < frequencyResolution.BandCount; i += num2)
         {
           toolStripComboBoxFrequency.Items.Insert(0,
-            new LabeledValue(((AxisLabeler) frequencyResolution).GetBand(i), ((AxisLabeler) frequencyResolution).GetBand(i, true)));
+            new LabeledValue(frequencyResolution.NominalFrequencyOfBand(i), frequencyResolution.FormatFrequency(i, true)));
         }
 
         // A previous frequency above zero is restored as the nearest band. Otherwise the selection
@@ -827,7 +841,7 @@ namespace Licensing
     /// </summary>
     private ToolStripMenuItem CreateSourceGroupMenuItem(GuidGroup group)
     {
-      var toolStripMenuItem = new GroupMenuItem
+      var toolStripMenuItem = new ToolStripMenuItem
       {
         Text = group.Name,
         CheckOnClick = false,
@@ -840,7 +854,7 @@ namespace Licensing
 
     private ToolStripMenuItem CreateAreaGroupMenuItem(AudienceAreaGroup group)
     {
-      var toolStripMenuItem = new GroupMenuItem
+      var toolStripMenuItem = new ToolStripMenuItem
       {
         Text = group.Name,
         CheckOnClick = false,
@@ -935,6 +949,14 @@ namespace Licensing
         toolStripMenuItem.Checked = group.ContainsItem(toolStripMenuItem.Tag as IShapeModel);
       }
 
+      UpdateZoneCheckStates();
+    }
+
+    /// <summary>
+    /// Each zone shows Checked, Unchecked or Indeterminate after the check states of its areas.
+    /// </summary>
+    private void UpdateZoneCheckStates()
+    {
       foreach (var toolStripMenuItem2 in zoneMenuItems)
       {
         var num = 0;
@@ -1368,7 +1390,7 @@ namespace Licensing
       DialogResult dialogResult;
       do
       {
-        var dialog = new AudienceAreaGroupNameDialog();
+        var dialog = new SaveSoundSourceGroupForm();
         dialog.GroupName = text;
         dialogResult = dialog.ShowDialog(this);
         if (dialogResult == DialogResult.OK)

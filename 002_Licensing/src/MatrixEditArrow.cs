@@ -88,7 +88,7 @@ namespace Licensing
 			{
 				GetStart(),
 				GetEnd()
-			}, color, 0.1, FillMode.sold, LineEnd.NoElement);
+			}, color, 0.1, FillMode.sold, LineEnd.None);
 			paths = new System.Collections.Generic.List<IDrawable> { line };
 			dnpv();
 		}

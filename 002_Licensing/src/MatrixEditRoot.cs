@@ -99,7 +99,7 @@ namespace Licensing
 					// a missing name.
 					try
 					{
-						label = matrix.Matrix.xdwa[outputLabels.Count].vgkm;
+						label = matrix.Matrix.OutputPorts[outputLabels.Count].Label;
 					}
 					catch
 					{

@@ -92,7 +92,7 @@ namespace Licensing
 		/// </summary>
 		private void UpdateRowOffset()
 		{
-			leyu = state.wkjq;
+			leyu = state.IsHighlighted;
 		}
 
 		/// <summary>
@@ -118,12 +118,12 @@ namespace Licensing
 		/// <summary>
 		/// Rows grow downward, so a row index becomes a negative y. Columns map directly to x.
 		/// </summary>
-		private global::S4.Core.Point2D CornerPoint => new(state.Column, -state.wkjq);
+		private global::S4.Core.Point2D CornerPoint => new(state.Column, -state.Row);
 
 		/// <summary>
 		/// -0.5 is half a cell left of column 0, which is the left edge of the grid.
 		/// </summary>
-		private global::S4.Core.Point2D RowStart => new(-0.5, -state.wkjq);
+		private global::S4.Core.Point2D RowStart => new(-0.5, -state.Row);
 
 		/// <summary>
 		/// 0.5 is half a cell above row 0, which is the top edge of the grid.

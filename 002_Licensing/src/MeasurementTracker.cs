@@ -22,7 +22,7 @@ namespace Licensing
             documentState.SelectionChanged += this.OnDocumentChanged;
             // Four overloads share one name so each event, whatever its argument type, triggers
             // the same recomputation.
-            documentState.AudienceZoneManager.wccf += this.OnDocumentChanged;
+            documentState.AudienceZoneManager.MembershipChanged += this.OnDocumentChanged;
         }
 
         private double factor;

@@ -13,8 +13,8 @@ namespace Licensing
 		public static void RegisterMiscServices(WindsorContainer container)
 		{
 			ContainerExtensions.RegisterSingleton<ICommandObjectFactory, CommandObjectFactory>(container);
-			ContainerExtensions.RegisterSingleton<ISyncSelection, SyncSelection>(container);
-			DataTypeDescriptor descriptor = DataTypeRegistry.Default;
+			ContainerExtensions.RegisterSingleton<ISelectionPair, ItemSetCreator>(container);
+			DataTypeDescriptor descriptor = KnownDataTypes.Gll;
 			// The default descriptor is registered as an instance, so every consumer gets that
 			// same object rather than one built by the container.
 			ContainerExtensions.RegisterInstance<DataTypeDescriptor>(container, descriptor);

@@ -127,7 +127,7 @@ namespace Licensing
 		{
 			// A new shape object is built from the ruler value rather than mutating the current
 			// one.
-			envelope.Shape = new s4si.tfiu(ruler.qfpf);
+			envelope.Shape = new s4si.SampleRate(System.Convert.ToDouble(ruler.qfpf));
 		}
 
 		private void OnStepsEdited()

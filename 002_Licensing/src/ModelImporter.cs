@@ -25,15 +25,15 @@ namespace Licensing
 		/// </summary>
 		internal Optional<Preset> ImportModel(License license)
 		{
-			FileOpenDialog dialog = fileDialogService.CreateOpenDialog();
+			IOpenFileDialog dialog = fileDialogService.CreateOpenFileDialog();
 			ChannelOption[] filters = new ChannelOption[]
 			{
 				new ChannelOption(new string[] { "xglc" }, Strings.TextGllConfigurationFiles),
 				new ChannelOption(new string[] { "*" }, "")
 			};
-			dialog.SetFilters(filters);
+			dialog.SetFileTypes(filters);
 			dialog.SetTitle(Strings.TextLoadLoudspeakerConfiguration);
-			if (!dialog.Show())
+			if (!dialog.Validate())
 			{
 				return Optional<Preset>.None();
 			}

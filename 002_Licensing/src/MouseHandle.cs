@@ -61,7 +61,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leyy
         {
-            get { return s4dtg.Alignment2.displayLengthUnit; }
+            get { return s4dtg.Alignment2.Pixel; }
         }
 
         public override s4dr.HighlightState leyw
@@ -95,7 +95,7 @@ namespace Licensing
         {
             // The handle counts as hovered only when the holder's value equals this item's Tag.
             m_hoveredElement_Visible = m_hoveredElement.Value == m_lineArea.Tag;
-            m_colorVariant = m_hoveredElement_Visible ? s4dr.HighlightState.Active : s4dr.HighlightState.Normal;
+            m_colorVariant = m_hoveredElement_Visible ? s4dr.HighlightState.Highlighted : s4dr.HighlightState.None;
             dnpt();
         }
 
@@ -106,8 +106,8 @@ namespace Licensing
         private void ReConstruct()
         {
             m_areas.Clear();
-            m_highlightingColor = m_themeManager.GetColorCode("MouseHandleBackground");
-            m_outlineHighlightingColor = m_themeManager.GetColorCode("MouseHandleOutline");
+            m_highlightingColor = m_themeManager.GetColor("MouseHandleBackground");
+            m_outlineHighlightingColor = m_themeManager.GetColor("MouseHandleOutline");
 
             // calculate highlighting radius depending on hovering
             double radius = m_hoveredElement_Visible ? 0.0013 : 0.0008;

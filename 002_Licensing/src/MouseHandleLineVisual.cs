@@ -61,8 +61,8 @@ namespace Licensing
 
 		public override ICollection<s4dtg.IDrawable> lezg => this.lines;
 
-		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)0;
-		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)1;
+		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)1;
+		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)0;
 		public override s4dtg.Alignment2 lezb => (s4dtg.Alignment2)0;
 		public override s4dr.HighlightState leyw => this.handleState;
 
@@ -98,12 +98,12 @@ namespace Licensing
 				return;
 			// local coordinates.
 			// The point of interest.
-			var pointOfInterest = this.plane.Location.ebvz( this.pointOfInterest.Body.ymyp(this.pointOfInterest.Origin));
+			var pointOfInterest = this.plane.Location.ProjectToPlane( this.pointOfInterest.Body.Inverse(this.pointOfInterest.Origin));
 			// The view indicate a viewpoint.
-			var p1 = this.plane.Location.ebvz(this.pointOfInterest.Body.ymyp(EventRunner.Point3D.Zero()));
+			var p1 = this.plane.Location.ProjectToPlane(this.pointOfInterest.Body.Inverse(EventRunner.Point3D.Zero()));
 			// The direction is the projected extent relative to the projected body origin, not to
 			// the point of interest.
-			var direction = this.plane.Location.ebvz(this.pointOfInterest.Body.ymyp(this.pointOfInterest.Extent)) - p1;
+			var direction = this.plane.Location.ProjectToPlane(this.pointOfInterest.Body.Inverse(this.pointOfInterest.Extent)) - p1;
 			// normalize it.
 			direction = direction.Normalized();
 			// Extending the indcator to the end of the plane.

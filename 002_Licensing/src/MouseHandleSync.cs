@@ -243,7 +243,7 @@ namespace Licensing
 
         /// <summary>
         /// The index must be below items.Count, otherwise the list indexer throws. Both the angle
-        /// and the start point are copied before Toggle, so the element sees consistent values.
+        /// and the start point are copied before Update, so the element sees consistent values.
         /// </summary>
         private void UpdateHandle(int index)
         {
@@ -254,7 +254,7 @@ namespace Licensing
             points[index].Unit =
                 new Point2D(muhandle.StartX, muhandle.StartY);
 
-            items[index].Source.Toggle();
+            items[index].Source.Update();
         }
 
         #endregion

@@ -58,9 +58,9 @@ namespace Licensing
                         635.0e-5));
 
             Frame = new Canvas2D.CellLayout(region,
-                          CanvasTheme.Alignment2.Center,
+                          s4dtg.Alignment2.Physical,
                           300.0e-6,
-                          CanvasTheme.Alignment2.Center);
+                          s4dtg.Alignment2.Physical);
 
             offsetCalculator = new DragOffsetCalculator(layout,
                             projection);
@@ -91,8 +91,8 @@ namespace Licensing
             // The offset is added to the node's current position on every move, so CalculateOffset
             // must return the step since the last call, not the total.
             var od =
-                node.Body.Frame.Position + offsetCalculator.CalculateOffset(point);
-            node.Body.Frame.Position = od;
+                node.Body.Position.Origin + offsetCalculator.CalculateOffset(point);
+            node.Body.Position.Origin = od;
             UpdateLabel(od);
         }
         public override void OnDragEnded(
@@ -111,8 +111,8 @@ namespace Licensing
             highlightingSelection.Accept(node.Tag);
         }
         /// <summary>
-        /// A distance label is shown only when a closest group is found and the HideDistance option
-        /// is inactive; otherwise any old label is cleared.
+        /// The node is assigned to the closest area when one is found and Alt is not held;
+        /// otherwise any old assignment is cleared.
         /// </summary>
         private void UpdateLabel(EventRunner.Point3D position)
         {
@@ -124,11 +124,11 @@ namespace Licensing
                         position.Y),
                     position.Z,
                     out hit) &&
-                !context.IsActive(
-                    CanvasTheme.ISelectionEvent.HideDistance))
+                !context.TryActivate(
+                    CanvasTheme.KeyCode.Alt))
             {
                 relations.SetLabel(node,
-                          hit.Distance);
+                          hit.Area);
             }
             else
             {

@@ -90,7 +90,7 @@ namespace Licensing
 			{
 				// Bounds is computed anew on each read from the panel's current Left and Right.
 				Point3D cursorXEquivalent = panel.Left.Cross(panel.Right);
-				Point3D axis = GeometryHelper2.phyq(Model, cursorXEquivalent);
+				Point3D axis = Paths.ShapeExtensions.GetDirectionFromOrigin(Model, cursorXEquivalent);
 				return new Vector3(axis.X, axis.Y, axis.Z);
 			}
 		}

@@ -15,11 +15,11 @@ namespace Licensing
         #region Fields
 
         /// <summary>
-        /// Any of these flags means the body transform must be recomputed; dhse appears in both
+        /// Any of these flags means the body transform must be recomputed; WidthChanged appears in both
         /// lists, so it triggers both a transform update and a child refresh.
         /// </summary>
-        private static readonly AudienceZone.ZoneChangeFlags[] TransformFlags = new[] {AudienceZone.ZoneChangeFlags.PositionXChanged, AudienceZone.ZoneChangeFlags.PositionYChanged, AudienceZone.ZoneChangeFlags.OrientationChanged, AudienceZone.ZoneChangeFlags.LayoutChanged, AudienceZone.ZoneChangeFlags.dhse};
-        private static readonly AudienceZone.ZoneChangeFlags[] ContentFlags = new[] {AudienceZone.ZoneChangeFlags.dhse, AudienceZone.ZoneChangeFlags.VisibilityChanged, AudienceZone.ZoneChangeFlags.ScaleChanged, AudienceZone.ZoneChangeFlags.SelectionChanged};
+        private static readonly AudienceZone.ZoneChangeFlags[] TransformFlags = new[] {AudienceZone.ZoneChangeFlags.PositionXChanged, AudienceZone.ZoneChangeFlags.PositionYChanged, AudienceZone.ZoneChangeFlags.OrientationChanged, AudienceZone.ZoneChangeFlags.LayoutChanged, AudienceZone.ZoneChangeFlags.WidthChanged};
+        private static readonly AudienceZone.ZoneChangeFlags[] ContentFlags = new[] {AudienceZone.ZoneChangeFlags.WidthChanged, AudienceZone.ZoneChangeFlags.VisibilityChanged, AudienceZone.ZoneChangeFlags.ScaleChanged, AudienceZone.ZoneChangeFlags.SelectionChanged};
         private readonly Dictionary<AudienceZoneViewModel, IShapeModel> _viewModels;
         private readonly Paths.PlaneWithCoordinateSystem _bounds;
         private readonly AudienceZone _zone;
@@ -47,7 +47,7 @@ namespace Licensing
             // dictionary must be filled before RebuildMembers, which looks each shape up in it.
             _viewModels = _zone.Geometry.Areas.ToDictionary(shape => new AudienceZoneViewModel(shape, _zone));
             RebuildMembers();
-            _zone.Geometry.vkfp += OnGeometryChanged;
+            _zone.Geometry.Changed += OnGeometryChanged;
             var cursor = new Paths.Plane(new EventRunner.Point3D(0, 1, 0), 0);
             _bounds = new Paths.PlaneWithCoordinateSystem(cursor, EventRunner.Point3D.Zero(), new EventRunner.Point3D(1, 0, 0));
             // The transform is computed once here because flag events only update it on later
@@ -127,7 +127,7 @@ namespace Licensing
         /// </summary>
         public double ComputeWeight(IEditableItem item, double x, double y)
         {
-            var local = _body.ymyp(new EventRunner.Point3D(x, y, 0));
+            var local = _body.Inverse(new EventRunner.Point3D(x, y, 0));
             return _viewModels[item as AudienceZoneViewModel].GetHeight(local.X, local.Y, false);
         }
 
@@ -135,7 +135,7 @@ namespace Licensing
 
         #region Properties
 
-        public IDelayHandler Options => _zone.Geometry;
+        public IDelayHandler Options => _zone.DelayHandler;
 
         #endregion
 
@@ -212,8 +212,8 @@ namespace Licensing
             if (e.ChangeTypes.HasFlag(AudienceZoneChangedTypes.Metadata) && _name != _zone.Label) { _name = _zone.Label; EventRunner.EventRaiser.Raise(_nameChanged, _name); }
             if (e.ChangeTypes.HasFlag(AudienceZoneChangedTypes.Orientation)) { UpdateTransform(); }
             // Geometry shapes are resynced and the geometry handler is subscribed again; each such
-            // pass adds one more subscription to vkfp.
-            if (e.ChangeTypes.HasFlag(AudienceZoneChangedTypes.Profile) && (int) e.ChangeTypes == (int) ProjectChangedStage.FromGUI) { SyncViewModels(); _zone.Geometry.vkfp += OnGeometryChanged; }
+            // pass adds one more subscription to Changed.
+            if (e.ChangeTypes.HasFlag(AudienceZoneChangedTypes.Profile) && (int) e.ChangeTypes == (int) ProjectChangedStage.FromGUI) { SyncViewModels(); _zone.Geometry.Changed += OnGeometryChanged; }
         }
 
         private void RefreshChildren()
@@ -229,9 +229,9 @@ namespace Licensing
         {
             // The zone's width and height become the body's extent; depth stays 0 because a zone
             // is flat.
-            _body.jtlt.wqcm = new EventRunner.Point3D(_zone.Width, _zone.Height, 0);
-            _body.jtlu.tgjd = new EventRunner.Point3D(0, 0, 1);
-            _body.jtlu.tgje = _zone.Geometry.dvvl;
+            _body.Position.Origin = new EventRunner.Point3D(_zone.Width, _zone.Height, 0);
+            _body.Orientation.Position = new EventRunner.Point3D(0, 0, 1);
+            _body.Orientation.Weight = _zone.Orientation.Radians;
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace Licensing
             document = documentState;
             // Subscribing before the initial fill means zones present now and zones added later go
             // through the same path.
-            document.AudienceZoneManager.ZonesChanged += Children_Added_handler;
+            document.AudienceZoneManager.MembershipChanged += Children_Added_handler;
             Children_Added_handler();
         }
 
@@ -74,7 +74,7 @@ namespace Licensing
 
         private void Children_Added_handler()
         {
-            foreach (AudienceZone zone in document.AudienceZoneManager.Zones)
+            foreach (AudienceZone zone in document.AudienceZoneManager.Strokes)
             {
                 Children_Added_handler(zone);
             }

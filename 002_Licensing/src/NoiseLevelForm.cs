@@ -64,9 +64,9 @@ namespace Licensing
                 // handlers from resetting the spectrum's resolution while it is being loaded.
                 this.updating = true;
                 this.noiseSpectrum = value;
-                switch (value.Resolution)
+                switch (value.LevelType)
                 {
-                    case Level.Octave:
+                    case Level.PerOctave:
                         this.radioButtonOktaves.Checked = true;
                         break;
 
@@ -74,7 +74,7 @@ namespace Licensing
                         this.radioButtonBroadband.Checked = true;
                         break;
 
-                    case Level.ThirdOctave:
+                    case Level.PerBand:
                         this.radioButtonThirds.Checked = true;
                         break;
                 }
@@ -167,7 +167,7 @@ namespace Licensing
             {
                 return;
             }
-            this.noiseSpectrum.Resolution = Level.Octave;
+            this.noiseSpectrum.LevelType = Level.PerOctave;
             this.FillGrid();
         }
 
@@ -177,7 +177,7 @@ namespace Licensing
             {
                 return;
             }
-            this.noiseSpectrum.Resolution = Level.ThirdOctave;
+            this.noiseSpectrum.LevelType = Level.PerBand;
             this.FillGrid();
         }
 
@@ -187,7 +187,7 @@ namespace Licensing
             {
                 return;
             }
-            this.noiseSpectrum.Resolution = Level.Broadband;
+            this.noiseSpectrum.LevelType = Level.Broadband;
             this.FillGrid();
         }
 

@@ -170,8 +170,8 @@ namespace Licensing
             // two formats must stay in step.
             string text = "TELVETIX 4.0 User Defined Noise Vs 1.0" + Environment.NewLine
                 + Environment.NewLine;
-            int first = m_Context.GetBandIndex(100d);
-            for (int last = m_Context.GetBandIndex(10000d), band = first; band <= last; band++)
+            int first = m_Context.IndexOfFrequency(100d);
+            for (int last = m_Context.IndexOfFrequency(10000d), band = first; band <= last; band++)
             {
                 text += string.Format("{0}Hz\tNoise = {1:F2}" + Environment.NewLine, ((s3.OctaveScale)m_Context).FormatFrequency(band, false),
                     this.Values[band]);
@@ -192,8 +192,8 @@ namespace Licensing
             NoiseSpectrum imported = Clone();
             string[] lines = File.ReadAllLines(path);
             // Start at frequency 100
-            int first = m_Context.GetBandIndex(100d);
-            int last = m_Context.GetBandIndex(10000d);
+            int first = m_Context.IndexOfFrequency(100d);
+            int last = m_Context.IndexOfFrequency(10000d);
             for (int band = first; band <= last; band++)
             {
                 // Increment by two so we ignore text and title
@@ -244,9 +244,9 @@ namespace Licensing
             // Only values present in the store replace bands; missing keys keep their current
             // level.
             m_CachedTotal = double.NaN;
-            this.LevelType = (Level)reader.ReadValue(prefix + ".Bandwidth", (int)this.LevelType);
+            this.LevelType = (Level)reader.GetValue(prefix + ".Bandwidth", (int)this.LevelType);
             for (int band = 0; band < this.Values.Count; band++)
-                this.Values[band] = reader.ReadValue(prefix + ".N[" + band.ToString() + "]", this.Values[band]);
+                this.Values[band] = reader.GetValue(prefix + ".N[" + band.ToString() + "]", this.Values[band]);
         }
 
         /// <summary>
@@ -256,9 +256,9 @@ namespace Licensing
         /// <param name="prefix">The prefix of all properties</param>
         public void Save(Persistence2.IValueStore writer, string prefix)
         {
-            writer.WriteValue(prefix + ".Bandwidth", (int)this.LevelType);
+            writer.SetValue(prefix + ".Bandwidth", (int)this.LevelType);
             for (int band = 0; band < this.Values.Count; band++)
-                writer.WriteValue(prefix + ".N[" + band.ToString() + "]", this.Values[band]);
+                writer.SetValue(prefix + ".N[" + band.ToString() + "]", this.Values[band]);
         }
 
         /// <summary>
@@ -365,10 +365,11 @@ namespace Licensing
                 return;
             try
             {
-                Persistence2.PropertyStore bag = new Persistence2.PropertyStore();
                 // A missing or unreadable default file is ignored and leaves the broadband default
                 // in place.
-                bag.LoadFile(path);
+                Persistence2.PropertyStore bag;
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+                    bag = Persistence2.PropertyStore.ReadFrom(reader);
                 Load(bag, "NL");
             }
             catch

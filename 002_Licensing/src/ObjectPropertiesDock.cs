@@ -276,7 +276,7 @@ namespace Licensing
             // The source is validated with the new limits before listeners are told the geometry
             // changed.
             project.SelectedSoundSource.Validate();
-            project.SelectedSoundSource.OnProjectChanged (this, Option.ProjectSettingsAndGeometry, ProjectChangedStage.FromGUI);
+            project.SelectedSoundSource.OnProjectChanged (this, Option.HeightLimitChanged, ProjectChangedStage.FromGUI);
         }
 
         private void ControlIsUpdatingAndProcessed ()

@@ -11,7 +11,7 @@ internal class ObservedDataObject : Agents.DataObject
     private readonly IAudioProject project;
 
     public ObservedDataObject(IAudioProject speakerMatrix)
-        : base(DataObjectType.MatrixColumn)
+        : base(DataObjectType.StandardObject)
     {
         project = speakerMatrix;
 

@@ -202,13 +202,13 @@ namespace Licensing
 		{
 			// The summation view is resolved from the service locator and shown inside the
 			// calculation parameters panel.
-			SummationView view = (SummationView)ServiceLocator.Current().Resolve(typeof(SummationView));
+			s4fgi.SummationView view = (s4fgi.SummationView)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.SummationView));
 			summationPresenter = new SummationOptionsPresenter(view, valueSource, new SummationOptionsCache
 			{
 				SummationValue = valueSource.SoundPressureSummationLimitFrequency,
 				SummationEnabled = valueSource.SoundPressureSummationComplexEnabled
 			});
-			panelSoundPressureSummation.Controls.Add(view);
+			panelSoundPressureSummation.Controls.Add((Control)view);
 		}
 
 
@@ -364,12 +364,12 @@ namespace Licensing
 
 		public void SetModelEnabled(bool value)
 		{
-			(summationPresenter.GetView() as SoundFieldModel).SetEnabled(value);
+			(summationPresenter.GetView() as s4fgi.SummationView).kpep(value);
 		}
 
 		public void SetModelValue(double value)
 		{
-			(summationPresenter.GetView() as SoundFieldModel).SetValue(value);
+			(summationPresenter.GetView() as s4fgi.SummationView).kpeo(value);
 		}
 
 		public void SetSideOriginVisible(bool value)
@@ -767,7 +767,7 @@ namespace Licensing
 
 			// The list is materialized once so it can be indexed; an empty culture list would make
 			// the cultures[selectedIndex] access below throw.
-			var cultures = displayable.Cultures.ToArray();
+			var cultures = displayable.AvailableCultures.ToArray();
 			comboBoxLanguage.BeginUpdate();
 			comboBoxLanguage.Items.Clear();
 			// If no culture matches the stored language, the first one is selected and written

@@ -60,8 +60,9 @@ namespace Licensing
 
 		private void UpdateVisibility()
 		{
-			// Both conditions are required; either one turning false hides the marker.
-			if (this.selectedObjectType.State == cncv.rdbi && this.sideViewSettings.ShowOriginIndicator)
+			// Shown while a sound source is selected (its registry's Starting) and the setting is on;
+			// either one turning false hides the marker.
+			if (this.selectedObjectType.State == PlaybackState2.Starting && this.sideViewSettings.ShowOriginIndicator)
 			{
 				this.originVisual.Show();
 				return;

@@ -87,7 +87,7 @@ namespace Licensing
 		{
 			// Skips the rebuild when the colour is unchanged, since theme events may fire
 			// repeatedly.
-			if (this.axisColor.xogn == color.xogn) return;
+			if (this.axisColor.Magnitude == color.Magnitude) return;
 			this.axisColor = color;
 			this.Rebuild();
 		}

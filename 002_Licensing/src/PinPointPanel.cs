@@ -57,7 +57,7 @@ namespace Licensing
         {
             // Unnamed boxes fall back to their one-based position, so box 0 appears as "1".
             var boxNames =
-                _soundSource.Track.Layout.Elements
+                _soundSource.Track.Items
                     .Select((box,boxId) => 
                         string.IsNullOrEmpty(box.Name) ? Convert.ToString(boxId+1) : box.Name)
                     .ToArray();
@@ -73,7 +73,7 @@ namespace Licensing
             _comboBoxPrimaryPinpoint.Items.Clear();
             _comboBoxPrimaryPinpoint.Items.AddRange(n);
             // Without pinpoint mode no selection is set, keeping the combo boxes' current index.
-            if (_soundSource.Track.Mode != Direction.None)
+            if (_soundSource.Track.Direction != Direction.None)
             {
                 _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.Channel;
             }
@@ -88,7 +88,7 @@ namespace Licensing
             // Entry 0 means no secondary pinpoint, so list index = secondary pinpoint + 1; a
             // pinpoint of -1 selects that entry.
             _comboBoxSecondaryPinpoint.Items.AddRange(new[] {Strings.NotAvailable}.Concat(boxNames).Cast<object>().ToArray());
-            if (_soundSource.Track.Mode != Direction.None)
+            if (_soundSource.Track.Direction != Direction.None)
             {
                 _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.Level + 1;
             }
@@ -118,7 +118,7 @@ namespace Licensing
 
         private void UpdateSelection()
         {
-            if (_soundSource.Track.Mode != Direction.None)
+            if (_soundSource.Track.Direction != Direction.None)
             {
                 _comboBoxPrimaryPinpoint.SelectedIndex = _soundSource.Track.Channel;
                 _comboBoxSecondaryPinpoint.SelectedIndex = _soundSource.Track.Level + 1;
@@ -128,7 +128,7 @@ namespace Licensing
         private void UpdateCheckBox()
         {
             // Non-short-circuit OR; both sides are cheap reads, so the result equals ||.
-            _checkBoxPinpoint.Checked = (_soundSource.Track.Mode == Direction.SinglePinpoint) | (_soundSource.Track.Mode == Direction.DualPinpoint);
+            _checkBoxPinpoint.Checked = (_soundSource.Track.Direction == Direction.Single) | (_soundSource.Track.Direction == Direction.Dual);
         }
 
         private void AttachControlHandlers()
@@ -147,7 +147,7 @@ namespace Licensing
 
         private void UpdateVisibility()
         {
-            if ((_soundSource.Track.Mode == Direction.SinglePinpoint) || (_soundSource.Track.Mode == Direction.DualPinpoint))
+            if ((_soundSource.Track.Direction == Direction.Single) || (_soundSource.Track.Direction == Direction.Dual))
             {
                 Visible = true;
                 _comboBoxPrimaryPinpoint.Enabled = true;
@@ -155,7 +155,7 @@ namespace Licensing
                 _labelDelta.Visible = false;
                 _textBoxRemainingAngle.Visible = false;
             }
-            else if (_soundSource.Track.Mode == Direction.Manual)
+            else if (_soundSource.Track.Direction == Direction.Nearest)
             {
                 Visible = true;
                 _comboBoxPrimaryPinpoint.Enabled = false;
@@ -178,8 +178,8 @@ namespace Licensing
             // Unchecked means manual; checked becomes dual only when a real box, not the first
             // entry, is chosen as secondary.
             type = _checkBoxPinpoint.Checked
-                ? _comboBoxSecondaryPinpoint.SelectedIndex > 0 ? Direction.DualPinpoint : Direction.SinglePinpoint
-                : Direction.Manual;
+                ? _comboBoxSecondaryPinpoint.SelectedIndex > 0 ? Direction.Dual : Direction.Single
+                : Direction.Nearest;
 
             // Subtracting one undoes the leading entry, so "not available" is sent as -1.
             _soundSource.ChangeRange(type, _comboBoxPrimaryPinpoint.SelectedIndex, _comboBoxSecondaryPinpoint.SelectedIndex - 1);

@@ -29,13 +29,13 @@ namespace Licensing
         private List<Pinpoint> CreatePinpoints()
         {
             var pinpoints = new List<Pinpoint>();
-            // Any mode other than None exposes the first pinpoint; only Both adds the second, so
+            // Any mode other than None exposes the first pinpoint; only Dual adds the second, so
             // the list holds zero, one or two entries.
             if (soundSource.Track.Direction != Direction.None)
             {
                 pinpoints.Add(new Pinpoint(soundSource.Track.Channel, soundSource.Track.Name));
             }
-            if (soundSource.Track.Direction == Direction.Both)
+            if (soundSource.Track.Direction == Direction.Dual)
             {
                 pinpoints.Add(new Pinpoint(soundSource.Track.Level, soundSource.Track.Label));
             }

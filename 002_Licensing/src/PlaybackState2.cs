@@ -22,7 +22,7 @@ namespace Licensing
 
 		private readonly IValueHolder3 selectionHolder;
 
-		private readonly s4dtd.PointMarker guide = new s4dtd.PointMarker(default(EventRunner.Point2D), 0.0, s4dtg.Alignment2.Near, 0.0012, s4dtg.Alignment2.Center);
+		private readonly s4dtd.PointMarker guide = new s4dtd.PointMarker(default(EventRunner.Point2D), 0.0, s4dtg.Alignment2.Data, 0.0012, s4dtg.Alignment2.Physical);
 
 		public override s4dtd.Curve Frame
 		{
@@ -138,7 +138,7 @@ namespace Licensing
 
 		private EventRunner.Point2D dragOffset;
 
-		private readonly s4dtd.SegmentMarker guide = new s4dtd.SegmentMarker(EventRunner.Point2D.Undefined(), EventRunner.Point2D.Undefined(), s4dtg.Alignment2.Near, 0.0012, s4dtg.Alignment2.Center);
+		private readonly s4dtd.SegmentMarker guide = new s4dtd.SegmentMarker(EventRunner.Point2D.Undefined(), EventRunner.Point2D.Undefined(), s4dtg.Alignment2.Data, 0.0012, s4dtg.Alignment2.Physical);
 
 		public override s4dtd.Curve Frame
 		{
@@ -204,7 +204,7 @@ namespace Licensing
 		private void OnStateChanged(ItemState2 state)
 		{
 			// Both start and end feed the guide segment, so it is refreshed on either state.
-			if (state == ItemState2.Modified || state == ItemState2.Pending)
+			if (state == ItemState2.Unset || state == ItemState2.Pending)
 			{
 				UpdateGuide();
 			}
@@ -310,7 +310,7 @@ namespace Licensing
 			this.transform = transform;
 			this.selectionHolder = selectionHolder;
 			this.item.StateChanged += this.OnStateChanged;
-			guide = new s4dtd.PointMarker(default(EventRunner.Point2D), 0.0, s4dtg.Alignment2.Near, 0.0012, s4dtg.Alignment2.Center);
+			guide = new s4dtd.PointMarker(default(EventRunner.Point2D), 0.0, s4dtg.Alignment2.Data, 0.0012, s4dtg.Alignment2.Physical);
 			this.UpdateGuide();
 		}
 
@@ -362,7 +362,7 @@ namespace Licensing
 
 		private void OnStateChanged(ItemState2 state)
 		{
-			if (state == ItemState2.Modified)
+			if (state == ItemState2.Unset)
 			{
 				UpdateGuide();
 			}
@@ -644,10 +644,10 @@ namespace Licensing
 		/// </summary>
 		private void Finish(VenueState next)
 		{
-			toolState.IsLocked = false;
+			toolState.IsInsertingAudienceArea = false;
 			visuals.RemoveNodes(new EventRunner.ObjectId[1]
 			{
-				node.Metadata
+				node.Id
 			});
 			this.RaiseFinished(next);
 		}
@@ -888,14 +888,14 @@ namespace Licensing
 
 		private void Evaluate()
 		{
-			// Playback states other than Starting and Idle keep this state active until the next
+			// Playback states other than Starting and Stopped keep this state active until the next
 			// change.
 			switch (stateHolder.State)
 			{
 				case PlaybackState2.Starting:
 					Leave(states.ConfirmState);
 					break;
-				case PlaybackState2.Idle:
+				case PlaybackState2.Stopped:
 					Leave(states.SelectVenueState);
 					break;
 			}

@@ -19,6 +19,25 @@ namespace Licensing
         private IEnumerable<ValidationIssue> _notifiedMessages;
 
         /// <summary>
+        /// Follows the notifications of every plugin instance registered for the identifier with
+        /// the "Notifications" module, and reads them once at the start.
+        /// </summary>
+        public PluginNotificationMessages(string identifier, IPluginRegistry pluginRegistry)
+        {
+            _identifier = identifier;
+            _notifications = pluginRegistry.GetInstancesForScope(identifier, "Notifications")
+                .Select(instance => instance.GetModel<INotifications>())
+                .Where(notifications => notifications != null)
+                .ToArray();
+            _notifiedMessages = new ValidationIssue[0];
+            foreach (INotifications notification in _notifications)
+            {
+                notification.ItemsChanged += Notifications_ItemsChanged;
+            }
+            Notifications_ItemsChanged();
+        }
+
+        /// <summary>
         /// Only detaches from the events. The notification sources are not disposed.
         /// </summary>
         public void Dispose()

@@ -40,8 +40,8 @@ namespace Licensing
 
 		public void SyncTarget()
 		{
-			EventRunner.Point3D point = this.source.ymyp(EventRunner.Point3D.Zero());
-			EventRunner.Point2D screenPoint = this.projection.Location.ebvz(point);
+			EventRunner.Point3D point = this.source.Inverse(EventRunner.Point3D.Zero());
+			EventRunner.Point2D screenPoint = this.projection.Location.ProjectToPlane(point);
 			this.target.wnhp.ljxh = screenPoint;
 		}
 	}

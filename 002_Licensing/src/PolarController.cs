@@ -90,7 +90,7 @@ namespace Licensing
             areaPointLabel.Released += new System.Action(RefreshLabel);
             // A change of the zone's Y origin changes every polar value, so it triggers a full
             // refresh.
-            this.parentZone.Options.OriginYChanged += new System.Action<double>(OnOriginYChanged);
+            this.parentZone.Options.AmountChanged += new System.Action<double>(OnOriginYChanged);
         }
 
         public s4fgi.IAudienceView View
@@ -136,7 +136,7 @@ namespace Licensing
             area.StateChanged -= new System.Action<ItemState2>(OnAreaStateChanged);
             highlightedObject.ValueChanged -= new System.Action<object>(OnHighlightedObjectChanged);
             areaPointLabel.Released -= new System.Action(RefreshLabel);
-            parentZone.Options.OriginYChanged -= new System.Action<double>(OnOriginYChanged);
+            parentZone.Options.AmountChanged -= new System.Action<double>(OnOriginYChanged);
             areaPointLabel.Dispose();
             ((System.IDisposable)view).Dispose();
         }
@@ -183,7 +183,7 @@ namespace Licensing
             double offsetY = StartOffsetY();
             double radius = Math.Sqrt(x * x + offsetY * offsetY);
             // OriginY is added back so the stored point stays in absolute zone coordinates.
-            area.StartPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.OriginY);
+            area.StartPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.Amount);
             // Apply commits the change. The view is not updated here; it updates through
             // StateChanged.
             area.Apply();
@@ -197,7 +197,7 @@ namespace Licensing
             double x = area.EndPoint.X;
             double offsetY = EndOffsetY();
             double radius = Math.Sqrt(x * x + offsetY * offsetY);
-            area.EndPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.OriginY);
+            area.EndPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.Amount);
             area.Apply();
         }
 
@@ -208,7 +208,7 @@ namespace Licensing
         private void OnStartRadiusEdited(double radius)
         {
             double angle = Math.Atan2(StartOffsetY(), area.StartPoint.X);
-            area.StartPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.OriginY);
+            area.StartPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.Amount);
             area.Apply();
         }
 
@@ -218,7 +218,7 @@ namespace Licensing
         private void OnEndRadiusEdited(double radius)
         {
             double angle = Math.Atan2(EndOffsetY(), area.EndPoint.X);
-            area.EndPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.OriginY);
+            area.EndPoint = new EventRunner.Point2D(radius * Math.Cos(angle), radius * Math.Sin(angle) + parentZone.Options.Amount);
             area.Apply();
         }
 
@@ -227,12 +227,12 @@ namespace Licensing
         /// </summary>
         private double StartOffsetY()
         {
-            return area.StartPoint.Y - parentZone.Options.OriginY;
+            return area.StartPoint.Y - parentZone.Options.Amount;
         }
 
         private double EndOffsetY()
         {
-            return area.EndPoint.Y - parentZone.Options.OriginY;
+            return area.EndPoint.Y - parentZone.Options.Amount;
         }
 
         private void OnModeEdited(s4fgi.ViewMode mode)
@@ -318,7 +318,7 @@ namespace Licensing
             // Angle and radius are derived from the X and origin-relative Y, so they always agree
             // with the polar edit handlers.
             view.ShowEndAngle(Math.Atan2(offsetY, end.X));
-            view.ShowEndRadius(new EventRunner.Point2D(end.X, offsetY).Magnitude());
+            view.ShowEndRadius(new EventRunner.Point2D(end.X, offsetY).Length);
         }
 
         private void RefreshStartPoint()
@@ -328,7 +328,7 @@ namespace Licensing
             view.ShowStartX(start.X);
             view.ShowStartY(start.Y);
             view.ShowStartAngle(Math.Atan2(offsetY, start.X));
-            view.ShowStartRadius(new EventRunner.Point2D(start.X, offsetY).Magnitude());
+            view.ShowStartRadius(new EventRunner.Point2D(start.X, offsetY).Length);
         }
 
         private void RefreshLabel()

@@ -32,7 +32,7 @@ namespace Licensing
                 position = value;
                 // The cache is updated before the transform is written; the transform's Changed
                 // handler then re-reads the values and raises PositionChanged.
-                panel.Layout.Position.Point = new s4co.Point3D(value.X, value.Y, value.Z);
+                panel.Layout.Position.Origin = new s4co.Point3D(value.X, value.Y, value.Z);
             }
         }
 
@@ -45,7 +45,7 @@ namespace Licensing
                 orientation = value;
                 // The rotation is passed in W, X, Y, Z order, matching how OnOrientationChanged
                 // reads Scalar first and then the vector part.
-                panel.Layout.Orientation.SetConstraint(new s4ge.DirectionConstraint(new s4co.Rotation(orientation.W, orientation.X, orientation.Y, orientation.Z)));
+                panel.Layout.Orientation.Assign(new s4ge.Rotation(new s4ge.DualNumber(orientation.W, orientation.X, orientation.Y, orientation.Z)));
             }
         }
 
@@ -79,8 +79,8 @@ namespace Licensing
 
         private void OnOrientationChanged()
         {
-            var rotation = panel.Layout.Orientation.Rotation;
-            orientation = new Quaternion(rotation.Scalar, rotation.Vector.X, rotation.Vector.Y, rotation.Vector.Z);
+            var rotation = panel.Layout.Orientation.Quaternion;
+            orientation = new Quaternion(rotation.Real, rotation.Vector.X, rotation.Vector.Y, rotation.Vector.Z);
             s4co.EventRaiser.Raise(OrientationChanged);
         }
 

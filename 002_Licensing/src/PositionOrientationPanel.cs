@@ -18,10 +18,10 @@ namespace Licensing
         {
             Option.PositionChanged,
             Option.HeightChanged,
-            Option.BoxType,
+            Option.ConfigurationChanged,
             Option.AzimuthChanged,
             Option.TiltChanged,
-            Option.Splay
+            Option.ConfigurationChanged
         };
 
         private IEditableSoundSource _soundSource;
@@ -150,19 +150,19 @@ namespace Licensing
             // The warning needs a positive length, more than one box, and the primary pinpoint on
             // the box with the largest angle.
             var isDistance = _soundSource.Length.Degrees > 0d;
-            var isMultiBox = _soundSource.Track.Layout.Elements.Count > 1;
+            var isMultiBox = _soundSource.Track.Items.Count > 1;
 
             // Sorts box ids by angle descending and takes the first; with no boxes FirstOrDefault
             // gives 0, but isMultiBox already keeps the warning hidden then.
             var highestNumberedBoxId =
                 Enumerable
-                    .Range(0, _soundSource.Track.Layout.Elements.Count)
+                    .Range(0, _soundSource.Track.Items.Count)
                     .Select(CreatePair)
                     .OrderByDescending(iVal => iVal.Angle)
                     .Select(i => i.Index)
                     .FirstOrDefault();
 
-            var activeBox = _soundSource.Track.PrimaryPinpoint;
+            var activeBox = _soundSource.Track.Channel;
             var isHighestNumberedBox = activeBox == highestNumberedBoxId;
 
             _tiltWarning.Visible = isDistance & isMultiBox & isHighestNumberedBox;
@@ -170,7 +170,7 @@ namespace Licensing
 
         private IndexAnglePair<int, double> CreatePair(int boxId)
         {
-            return new IndexAnglePair<int, double>(boxId, _soundSource.Track.GetBoxAngle(boxId));
+            return new IndexAnglePair<int, double>(boxId, _soundSource.Track.GetStart(boxId));
         }
 
         private void OnPositionXEntered(object sender, EventArgs e)
@@ -217,9 +217,9 @@ namespace Licensing
 
             // A hand-set vertical angle overrides single-pinpoint aiming, so the mode drops to
             // manual; dual mode is left unchanged.
-            if (_soundSource.Track.Mode == Direction.SinglePinpoint)
+            if (_soundSource.Track.Direction == Direction.Single)
             {
-                _soundSource.Track.Mode = Direction.Manual;
+                _soundSource.Track.Direction = Direction.Nearest;
             }
 
             _soundSource.OnProjectChanged(this, Option.TiltChanged, ProjectChangedStage.FromGUI);

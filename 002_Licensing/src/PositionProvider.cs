@@ -26,7 +26,7 @@ internal class PositionProvider : IDisplayInfo
         var cornerPoints = GetCornerPoints(soundSource);
 
         if (!cornerPoints.Any())
-            return new BoundingBox3D(new[] { soundSource.Layout.jtlt.wqcm }.Select(ToVector));
+            return new BoundingBox3D(new[] { soundSource.Layout.Position.Origin });
 
         return new BoundingBox3D(cornerPoints.Select(ToVector));
     }
@@ -53,8 +53,8 @@ internal class PositionProvider : IDisplayInfo
         return frame.Cells
             .SelectMany(cell => new[]
             {
-                soundSource.Layout.ymyp(frame.Body.ymyp(cell.mrcs)),
-                soundSource.Layout.ymyp(frame.Body.ymyp(cell.mrct))
+                (Point3D)soundSource.Layout.Inverse(frame.Body.Inverse(cell.Start)),
+                (Point3D)soundSource.Layout.Inverse(frame.Body.Inverse(cell.End))
             });
     }
 }

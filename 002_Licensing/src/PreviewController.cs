@@ -55,17 +55,17 @@ namespace Licensing
 			var graphics = Graphics.FromImage(bitmap);
 			graphics.Clear(Color.FromArgb(255, 255, 255));
 
-			var themeSource = new s4dth.srst();
-			themeSource.fwgt(ThemeManager.GetFirstTheme());
+			var themeSource = new ThemeManager();
+			themeSource.AddTheme(ThemeManager.GetFirstTheme());
 
-			var enumerator = themeSource.fwgt()
+			var enumerator = themeSource.GetThemeNames()
 			                   .GetEnumerator();
 			// Only the first theme name from the enumeration is applied; the result of MoveNext is
 			// not checked.
 			enumerator.MoveNext();
 
 			var themeName = enumerator.Current;
-			themeSource.fwgu(themeName);
+			themeSource.ActivateTheme(themeName);
 			panel.Draw(graphics, width, height, themeSource);
 
 			return bitmap;

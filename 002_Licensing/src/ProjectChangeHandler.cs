@@ -73,7 +73,7 @@ namespace Licensing
             // The new source becomes the selection before the change is raised, so the
             // notification on the next line goes to the new source.
             documentState.SetSelected(this, soundSource);
-            documentState.SelectedSoundSource.OnProjectChanged(this, Option.Flag10, ProjectChangedStage.FromGUI);
+            documentState.SelectedSoundSource.OnProjectChanged(this, Option.PinPointsChanged, ProjectChangedStage.FromGUI);
 
             projectServices.IsRunning = false;
             documentState.RaiseOwnerChanged(this);

@@ -22,7 +22,7 @@ namespace Licensing
         {
             this.projectServices.IsRunning = true;
             target.Contains(source);
-            Option changes = Option.HeightChanged | Option.ConfigurationChanged | Option.Flag5 | Option.TiltChanged;
+            Option changes = Option.HeightChanged | Option.ConfigurationChanged | Option.Rigging | Option.TiltChanged;
             this.projectServices.IsRunning = false;
             target.OnProjectChanged(value, changes, ProjectChangedStage.FromGUI);
         }

@@ -35,15 +35,15 @@ namespace Licensing
             {
                 if (measurement == hovered)
                 {
-                    Highlight(renderable, measurement.Geometry);
+                    Highlight(renderable, measurement.Overlay);
                 }
             }
 
-            foreach (LineElement line in documentState.SectionPlaneManager.xxnl)
+            foreach (LineElement line in documentState.SectionPlaneManager.Planes)
             {
                 if (line == hovered)
                 {
-                    Highlight(renderable, line.Direction);
+                    Highlight(renderable, line.LayoutImage);
                 }
             }
         }
@@ -60,15 +60,15 @@ namespace Licensing
             {
                 if (measurement == hovered)
                 {
-                    ClearHighlight(measurement.Geometry);
+                    ClearHighlight(measurement.Overlay);
                 }
             }
 
-            foreach (LineElement line in documentState.SectionPlaneManager.xxnl)
+            foreach (LineElement line in documentState.SectionPlaneManager.Planes)
             {
                 if (line == hovered)
                 {
-                    ClearHighlight(line.Direction);
+                    ClearHighlight(line.LayoutImage);
                 }
             }
         }
@@ -90,7 +90,7 @@ namespace Licensing
         public void RequestRefresh()
         {
             // Raising the property change lets listeners redraw without the highlight.
-            documentState.RaiseProperty(new ProjectChangedEventArgs2(Access.bawl));
+            documentState.RaiseProperty(new ProjectChangedEventArgs2(Access.Highlight));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Microsoft.Win32;
 
 namespace Licensing
 {
@@ -17,6 +18,17 @@ namespace Licensing
             return !string.IsNullOrEmpty(directory) && Directory.Exists(directory)
                 ? directory
                 : Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        }
+
+        /// <summary>
+        /// A value of the product's registry key under the given root, empty when the key or the value is missing.
+        /// </summary>
+        public static string ReadProjectPath(RegistryKey root, string name)
+        {
+            using (RegistryKey key = root.OpenSubKey(ActiveRendererProvider.GetRenderer().RegistryKeyPath))
+            {
+                return key?.GetValue(name) as string ?? "";
+            }
         }
     }
 }

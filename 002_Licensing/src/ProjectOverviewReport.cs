@@ -53,7 +53,7 @@ namespace Licensing
 
         private static string FormatLength(double meters)
         {
-            return Persistence2.Units.ToDisplayLength(meters).ToString("0.00") + " " + Persistence2.Units.LengthUnit;
+            return Persistence2.Units.ToImperialLength(meters).ToString("0.00") + " " + Persistence2.Units.LengthSuffix;
         }
     }
 }

@@ -62,10 +62,10 @@ namespace Licensing
         }
 
         /// <summary>
-        /// The getter reports Enabled, not Visible, so it still answers correctly while the panel
-        /// itself is hidden.
+        /// Expert mode shows the noise level panel in place of the standard one. The getter reports
+        /// Enabled, not Visible, so it still answers correctly while the panel itself is hidden.
         /// </summary>
-        public bool ShowNoiseLevelPanel {
+        public bool ExpertMode {
             get {
                 return this.panelNoiseLevel.Enabled;
             }
@@ -323,7 +323,7 @@ namespace Licensing
                 // Recalculates the sources before notifying the selected one, so listeners see the
                 // results for the new limits.
                 this.currentProject.SoundSourcesManager.Commit();
-                this.currentProject.SelectedSoundSource?.OnProjectChanged(this, Option.HeightLimits, ProjectChangedStage.FromGUI);
+                this.currentProject.SelectedSoundSource?.OnProjectChanged(this, Option.HeightLimitChanged, ProjectChangedStage.FromGUI);
             }
 
             MainForm.Settings2.Save();

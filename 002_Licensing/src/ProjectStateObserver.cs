@@ -22,7 +22,7 @@ namespace Licensing
     /// listeners read the origin again.
     /// </summary>
     public ProjectStateObserver(IDocumentState project, GuiFramework guiFramework)
-      : base(DataObjectType.InputData)
+      : base(DataObjectType.StandardObject)
     {
       ProjectStateObserver.Validate(project, guiFramework);
 
@@ -30,14 +30,14 @@ namespace Licensing
       this.guiFramework = guiFramework;
 
       this.project.PropertyChanged += OnProjectChanged;
-      this.HeightChanged = () => InvokeDataChanged();
+      this.HeightChanged = () => Pause();
     }
 
     private void OnProjectChanged(object sender, ProjectChangedEventArgs2 e)
     {
       // Every other payload is ignored, so origin changes that arrive without a results-cleared
       // payload are not passed on.
-      if (e.Payload == Access.ResultsCleared)
+      if (e.type == Access.ResultsCleared)
       {
         this.HeightChanged();
       }

@@ -93,14 +93,14 @@ namespace Licensing {
 
         private void UpdatePosition() {
             var bounds = ComputePosition();
-            position.Update(bounds.Upper,bounds.Lower);
+            position.Set(bounds.Min,bounds.Max);
         }
 
         private ViewBounds ComputePosition() {
             var points = new List<Point3D>();
-            var origin = zone.Body.TransformPoint(Point3D.Zero());
+            var origin = zone.Body.Inverse(Point3D.Zero());
             points.Add(origin);
-            points.Add(zone.Body.TransformPoint(zone.Anchor.Normalize()*zone.Weight));
+            points.Add(zone.Body.Inverse(zone.Anchor.Normalize()*zone.Weight));
             // Uses the height factor as an absolute Z value, so the extent always reaches the
             // global maximum height whatever the zone's own elevation.
             points.Add(origin.WithZ(maxHeight.Factor));
@@ -115,7 +115,7 @@ namespace Licensing {
         }
 
         private Point2D Project(Point3D point) {
-            return frame.Frame.Map(point);
+            return frame.Frame.ProjectToPlane(point);
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Licensing {
         /// </summary>
         public double Angle {
             get {
-                return this.boundsProvider.Bounds.Upper.X;
+                return this.boundsProvider.Bounds.Max.X;
             }
         }
     }

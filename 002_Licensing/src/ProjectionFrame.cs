@@ -82,14 +82,14 @@ namespace Licensing {
             // Only the first angle, the rotation about Z, is used; pitch and roll are discarded so
             // the plane stays vertical.
             var orientation = GeometryExtensions.RotateFrameCw(this.source.Orientation);
-            var angles = GeometryHelper.ToAngles(orientation);
+            var angles = Paths.OrientationMath.ToEulerAngles(orientation);
             var rotationAngle = angles.Item1;
             var rotation = new DirectionConstraint(new Point3D(0,0,1),rotationAngle);
-            var origin = this.source.TransformPoint(Point3D.Zero()).WithZ(0);
-            var rotated = rotation.Rotate(this.anchor).WithZ(0);
+            var origin = this.source.Inverse(Point3D.Zero()).WithZ(0);
+            var rotated = rotation.Offset(this.anchor).WithZ(0);
             // If the rotated anchor has no horizontal component, normalizing it has no defined
             // direction.
-            var xAxis = rotated.Normalize();
+            var xAxis = rotated.Normalized();
             var normal = new Point3D(-xAxis.Y,xAxis.X,0);
             var zAxis = new Point3D(0,0,1);
             var distance = normal*origin;

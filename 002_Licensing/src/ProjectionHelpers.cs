@@ -14,7 +14,7 @@ namespace Licensing
 				.Concat (GetZoneIntersections (frame, zones))
 				.Concat (GetReceiverPoints (receivers))
 				.Concat (GetSegmentPoints (segments))
-				.Select (point => frame.ebvz (point))
+				.Select (point => frame.ProjectToPlane (point))
 				.Select (projected => projected.X)
 				.Concat (Enumerable.Repeat (0.0, 1));
 		}
@@ -23,28 +23,28 @@ namespace Licensing
 		{
 			return receivers.Items
 				.Select (receiver => receiver.Body)
-				.Select (body => body.ymyp(EventRunner.Point3D.Zero()));
+				.Select (body => (EventRunner.Point3D)body.Inverse(EventRunner.Point3D.Zero()));
 		}
 
 		private static IEnumerable<EventRunner.Point3D> GetZoneIntersections(Paths.PlaneWithCoordinateSystem frame, IObservableSeries<IGroupNode2> zones)
 		{
 			// The normal is flipped when it faces away, so the cutting line is always built with a
 			// non-negative offset.
-			bool positive 		= (frame.lttz.wijd (frame.ltty) > 0);
-			Paths.Plane line = new Paths.Plane (frame.ltty * ((positive) ? 1.0 : -1.0), Math.Abs (frame.lttz.wijd (frame.ltty)));
+			bool positive 		= (frame.Origin.Dot (frame.Normal) > 0);
+			Paths.Plane line = new Paths.Plane (frame.Normal * ((positive) ? 1.0 : -1.0), Math.Abs (frame.Origin.Dot (frame.Normal)));
 			foreach (var sheet in zones.Items) {
-				var cut = Paths.RayMath.dqwy (sheet.Body, line);
+				var cut = Paths.TransformExtensions.ApplyForward (sheet.Body, line);
 				foreach (var segment in sheet.Children) {
 					// A segment the cut misses returns null and adds no points.
-					var intersections = segment.tmno (cut);
+					var intersections = segment.IntersectWithPlane (cut);
 					if (intersections == null)
 						continue;
 					// Each hit yields two points, the one in the sheet and the one on the opposite
 					// side, both mapped into model space.
-					var intersection_in_sheet = sheet.Body.ymyp (intersections.mrcs);
+					var intersection_in_sheet = sheet.Body.Inverse (intersections.Start);
 					yield return intersection_in_sheet;
-					var opposite_point = intersections.mrct;
-					var intersection_on_opposite_sheet = sheet.Body.ymyp (opposite_point);
+					var opposite_point = intersections.End;
+					var intersection_on_opposite_sheet = sheet.Body.Inverse (opposite_point);
 					yield return intersection_on_opposite_sheet;
 				}
 			}
@@ -62,7 +62,7 @@ namespace Licensing
 		{
 			return sources.Items
 				.Select (source => source.Layout)
-				.Select (layout => layout.ymyp(EventRunner.Point3D.Zero()));
+				.Select (layout => (EventRunner.Point3D)layout.Inverse(EventRunner.Point3D.Zero()));
 		}
 	}
 }

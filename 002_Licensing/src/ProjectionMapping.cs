@@ -16,11 +16,11 @@ namespace Licensing
 	/// </summary>
 	internal class ProjectionMapping : Agents.DataObject, IStreamMapper, Agents.IWorkItem, IDisposable
 	{
-		public ProjectionMapping(IScope2 scope) : base(DataObjectType.Derived)
+		public ProjectionMapping(IScope2 scope) : base(DataObjectType.AsyncStream)
 		{
 			this.Invalidated = new System.Action(delegate()
 			{
-				this.NotifyChanged();
+				this.Pause();
 			});
 			this.scope = scope;
 			// Computed before subscribing, so Plane and Projection are set as soon as construction
@@ -76,7 +76,7 @@ namespace Licensing
 
 		private Point3D ToWorld(Point2D point)
 		{
-			return this.Plane.Transform(point);
+			return this.Plane.ToWorldPoint(point);
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace Licensing
 		{
 			DataCursor cursor = new DataCursor(Point3D.Zero(), panel.Left, panel.Right);
 			// Location is built once here; later panel changes do not reach it.
-			this.location = new Bounds(cursor, Point3D.Zero(), new Point3D(panel.Left), new Point3D(panel.Right));
+			this.location = new Bounds(cursor, Point3D.Zero(), panel.Left, panel.Right);
 		}
 
 		public Bounds Location

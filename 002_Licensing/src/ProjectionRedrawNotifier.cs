@@ -62,7 +62,7 @@ namespace Licensing
 		public EventRunner.Point2D Project(EventRunner.Point3D point)
 		{
 			// Maps a 3D model point to 2D through the projection's current line geometry.
-			return source.LineGeometry.ebvz(point);
+			return source.LineGeometry.ProjectToPlane(point);
 		}
 	}
 }

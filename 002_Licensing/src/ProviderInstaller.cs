@@ -29,7 +29,7 @@ namespace Licensing
 		private void Install()
 		{
 			this.RegisterCoordinator();
-			this.RegisterSingleton<IGridVisualizerProvider, GridVisualizerProvider>();
+			this.RegisterSingleton<epgu, App.Printing.SessionFactory>();
 			this.RegisterSelectionState();
 			this.RegisterSingleton<ISharedScopeFactory, SelectionVisualFactory>();
 			// Several implementations share ISharedScopeFactory; Windsor returns the first
@@ -58,7 +58,7 @@ namespace Licensing
 			ProviderInstaller.FactoryHolder holder = new ProviderInstaller.FactoryHolder();
 			// This is a separate instance from the one CoreServiceInstaller registers under
 			// FactoryKey.
-			holder.CachedService = new GridVisualizerProvider().CreateVisualizerFactory();
+			holder.CachedService = new App.Printing.SessionFactory().CreateSession();
             container.Register(Component.For(typeof(IGridVisualizerFactory)).UsingFactoryMethod((Func<IGridVisualizerFactory>)delegate
 			{
 				return holder.CachedService;

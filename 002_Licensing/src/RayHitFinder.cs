@@ -57,11 +57,11 @@ namespace Licensing
             // point can land in different triangles per zone; the z of 0.0 is dropped again right
             // after.
             var array = (from zone in groups.Items
-                         let locationInAudienceZoneCoordinatesXyz = zone.Body.ymyo(new EventRunner.Point3D(point.X, point.Y, 0.0))
+                         let locationInAudienceZoneCoordinatesXyz = zone.Body.Forward(new EventRunner.Point3D(point.X, point.Y, 0.0))
                          let locationInAudienceZoneCoordinatesXY = new EventRunner.Point2D(locationInAudienceZoneCoordinatesXyz.X, locationInAudienceZoneCoordinatesXyz.Y)
                          from area in zone.Members
                          from triangle in area.Children
-                         let triangle2D = new Paths.fwon(new[]
+                         let triangle2D = new Paths.Triangle2D(new Paths.Vector2[]
                          {
                              new EventRunner.Point2D(triangle[0].X, triangle[0].Y),
                              new EventRunner.Point2D(triangle[1].X, triangle[1].Y),
@@ -69,7 +69,7 @@ namespace Licensing
                          })
 
                          // Filter non-intersecting objects.
-                         where Paths.fwrb.shwg(triangle2D, locationInAudienceZoneCoordinatesXY)
+                         where Paths.TriangleExtensions.TriangleContains(triangle2D, locationInAudienceZoneCoordinatesXY)
 
                          // Create the output.
                          select new RayHit(area, triangle, locationInAudienceZoneCoordinatesXY)).ToArray();
@@ -138,12 +138,12 @@ namespace Licensing
                     triangle[1] - triangle[0],
                     triangle[2] - triangle[0]);
                 // The vertical segment runs only from z -999 to 999, so any hit is limited to that
-                // range. The returned z (sdyh) is the plane height under the point.
-                var ray = new Paths.Body(
+                // range. The returned z is the plane height under the point.
+                var ray = new Paths.LineSegment(
                     new EventRunner.Point3D(point.X, point.Y, -999d),
                     new EventRunner.Point3D(point.X, point.Y, 999d));
-                var intersection = default(Paths.fwqu);
-                return Paths.fwqv.vank(ray, plane, out intersection).Z;
+                var intersection = default(Paths.PriorityLevel);
+                return Paths.SegmentPlaneExtensions.IntersectSegment(ray, plane, out intersection).Z;
             }
         }
 

@@ -241,7 +241,7 @@ public void Load(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.LoadState context)
 {
 int storedAreaType;
 int storedMode;
-if (data.xtqr(key + RelativeTargetLevelDbKey))
+if (s4lo.ColorServices.Contains(data, key + RelativeTargetLevelDbKey))
 {
 data.xtqq(key + AreaTypeKey, out storedAreaType, 0);
 areaType = (AreaType)storedAreaType;
@@ -262,7 +262,7 @@ areaType = AreaType.Audience;
 }
 
 data.xtqq(key + WeightKey, out weight, 1d);
-if (data.xtqr(key + RelativeTargetLevelDbKey))
+if (s4lo.ColorServices.Contains(data, key + RelativeTargetLevelDbKey))
 {
 data.xtox(key + RelativeTargetLevelDbKey, out relativeTargetLevel, new DecibelLevel(0d));
 data.xtox(key + LevelDecreasePerDoublingDistanceDbKey, out levelDecreasePerDoublingDistance, new DecibelLevel(0d));

@@ -67,8 +67,8 @@ lock (syncRoot)
 targetInfos = infos;
 foreach (ReceiverAreaTargetInfo info in targetInfos)
 info.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnTargetInfoPropertyChanged);
-iehr("TargetInfos");
-wrcw();
+RaisePropertyChanged("TargetInfos");
+Pause();
 }
 
 public List<ReceiverAreaTargetInfo> GetTargetInfos()
@@ -102,7 +102,7 @@ return new ReceiverAreaTargetInfos();
 
 private void OnTargetInfoPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 {
-wrcw();
+Pause();
 }
 }
 }

@@ -204,9 +204,9 @@ namespace Licensing
 		{
 			if (items.Remove(receiver))
 			{
-				// Slide is cleared only after the item has left the list, so a receiver that is
+				// Model is cleared only after the item has left the list, so a receiver that is
 				// removed and later saved elsewhere counts as free again.
-				receiver.Slide = null;
+				receiver.Model = null;
 				receiver.Changed -= this.OnReceiverChanged;
 				receiver.Changed2 -= this.OnReceiverPropertyChanged;
 				receiver.Dragged -= this.OnReceiverDragged;
@@ -223,19 +223,19 @@ namespace Licensing
 		/// <param name="prefix">Prefix to be used for the keys in the store.</param>
 		public void Load(Base.IValueStore store, string prefix)
 		{
-			if (!store.ContainsKey($"{prefix}.{FreeReceiversCountKey}"))
+			if (!store.Exists($"{prefix}.{FreeReceiversCountKey}"))
 				return;
 
 			// The key is known to exist here, so the default of 0 applies only if the stored value
 			// cannot be read as an int. A count of 0 leaves the collection empty.
-			int count = store.ReadInt($"{prefix}.{FreeReceiversCountKey}", 0);
+			int count = store.GetValue($"{prefix}.{FreeReceiversCountKey}", 0);
 			// The list is cleared directly, so no ListChanged is raised for the old items. Each
 			// loaded receiver is then raised once through Add.
 			items.Clear();
 			for (int i = 0; i < count; i++)
 			{
 				// Loading goes through Add, so duplicate identifiers are reset, handlers are
-				// attached and the list is re-sorted by Slide after every item.
+				// attached and the list is re-sorted by Number after every item.
 				this.Add(new NumberedPoint(store, $"{prefix}.{FreeReceiverKey}[{i}]"));
 			}
 		}
@@ -247,11 +247,11 @@ namespace Licensing
 		/// <param name="prefix">Prefix to be used for the keys in the store.</param>
 		public void Save(Base.IValueStore store, string prefix)
 		{
-			// Only receivers whose Slide is null are written, so the saved count and the indices
-			// 0..n-1 cover just those receivers and stay contiguous. Receivers with a Slide set
+			// Only receivers whose Model is null are written, so the saved count and the indices
+			// 0..n-1 cover just those receivers and stay contiguous. Receivers with a Model set
 			// are not part of the saved state.
-			List<NumberedPoint> receivers = Receivers.Where(x => x.Slide == null).ToList();
-			store.WriteInt($"{prefix}.{FreeReceiversCountKey}", receivers.Count);
+			List<NumberedPoint> receivers = Receivers.Where(x => x.Model == null).ToList();
+			store.SetValue($"{prefix}.{FreeReceiversCountKey}", receivers.Count);
 			for (int i = 0; i < receivers.Count; i++)
 			{
 				receivers[i].WriteState(store, $"{prefix}.{FreeReceiverKey}[{i}]");
@@ -279,7 +279,7 @@ namespace Licensing
 				item.Identifier = Guid.Empty;
 
 			items.Add(item);
-			// Re-sorting after every insert keeps the list in ascending Slide order. A load of n
+			// Re-sorting after every insert keeps the list in ascending Number order. A load of n
 			// items therefore sorts n times.
 			items.Sort(CompareBySlide);
 
@@ -298,7 +298,7 @@ namespace Licensing
 		public double GetMaximum()
 		{
 			// DefaultIfEmpty makes an empty list return 0 instead of throwing.
-			return Receivers.Select(x => (double)x.Slide).DefaultIfEmpty().Max();
+			return Receivers.Select(x => (double)x.Number).DefaultIfEmpty().Max();
 		}
 
 		/// <summary>
@@ -306,9 +306,9 @@ namespace Licensing
 		/// </summary>
 		private static int CompareBySlide(NumberedPoint first, NumberedPoint second)
 		{
-			if (first.Slide > second.Slide)
+			if (first.Number > second.Number)
 				return 1;
-			if (first.Slide < second.Slide)
+			if (first.Number < second.Number)
 				return -1;
 			return 0;
 		}
@@ -355,7 +355,7 @@ namespace Licensing
 		/// </summary>
 		public double GetMinimum()
 		{
-			return Receivers.Select(x => (double)x.Slide).DefaultIfEmpty().Min();
+			return Receivers.Select(x => (double)x.Number).DefaultIfEmpty().Min();
 		}
 	}
 }

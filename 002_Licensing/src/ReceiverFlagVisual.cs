@@ -35,7 +35,7 @@ namespace Licensing
             this.children.Add(inner);
 
             var outline = new s4dtd.LineShape(ReceiverShapes.OutlinePoints(), implSettings.GetColor("Receiver_FlagOutlineColor"),
-                OutlineWidth);
+                OutlineWidth, s4dtg.FillMode.sold, s4dtg.LineEnd.None);
 
             this.outlines.Add(outline);
         }

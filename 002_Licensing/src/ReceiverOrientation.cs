@@ -21,7 +21,7 @@ forward = new Point3D(1d, 0d, 0d);
 position =
 new Point3D(item.End.X, item.End.Y, item.End.Z);
 orientation =
-new Orientation((IForceConstraint)RotationFactory.ComposeZThenY(item.Start.Horizontal.Degrees, item.Start.Vertical.Degrees));
+new Orientation(new RotationDecomposer().ComposeRotation(item.Start.Horizontal.Radians, item.Start.Vertical.Radians, 0d));
 }
 
 public Point3D Position

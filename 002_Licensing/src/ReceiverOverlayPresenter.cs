@@ -139,14 +139,14 @@ namespace Licensing
                 return;
             }
 
-            if (selection.CurrentId || selection.CurrentId != receiverId)
+            if (selection.IsSelected || selection.CurrentId != receiverId)
             {
-                selection.CurrentId = false;
+                selection.IsSelected = false;
                 selection.CurrentId = receiverId;
 
                 // A receiver that becomes current is removed from the extra selection so it is not
                 // held twice.
-                if (selection.CurrentId.Contains(receiverId))
+                if (selection.SelectedIds.Contains(receiverId))
                 {
                     selection.Deselect(receiverId);
                 }
@@ -154,9 +154,9 @@ namespace Licensing
                 return;
             }
 
-            if (!selection.CurrentId && selection.CurrentId == receiverId)
+            if (!selection.IsSelected && selection.CurrentId == receiverId)
             {
-                selection.CurrentId = true;
+                selection.IsSelected = true;
             }
         }
 
@@ -172,7 +172,7 @@ namespace Licensing
                 return;
             }
 
-            if (selection.CurrentId.Contains(receiverId))
+            if (selection.SelectedIds.Contains(receiverId))
             {
                 selection.Deselect(receiverId);
                 return;
@@ -180,13 +180,13 @@ namespace Licensing
 
             // The toggle selects only while the selection count is below the receiver count minus
             // one, which always leaves at least one receiver unselected.
-            if (selection.CurrentId.Count < scene.Receivers.Count - 1)
+            if (selection.SelectedIds.Count < scene.Receivers.Count - 1)
             {
                 selection.Select(receiverId);
 
                 if (selection.CurrentId == receiverId)
                 {
-                    selection.CurrentId = true;
+                    selection.IsSelected = true;
                 }
             }
         }
@@ -219,18 +219,18 @@ namespace Licensing
         {
             // Three cases: a visible receiver's flag is drawn or updated, a hidden one's flag is
             // removed, and a null receiver clears all flags.
-            if (args.oilv)
+            if (args.IsAdded)
             {
-                System.Drawing.Color color = SeriesPenFactory.jgkp(args.oilv.nftk, false, false, false);
-                bool visible = args.oilv.nftk;
+                System.Drawing.Color color = SeriesPenFactory.jgkp(args.Point.nftk, false, false, false);
+                bool visible = args.Point.nftk;
 
-                FlagStyle flag = new FlagStyle(args.oilv.xqyy.mnhe, args.oilv.nftk, new Tuple<int, int, int>(color.R, color.G, color.B));
+                FlagStyle flag = new FlagStyle(args.Point.xqyy.mnhe, args.Point.nftk, new Tuple<int, int, int>(color.R, color.G, color.B));
 
                 view.gceo(flag, visible);
             }
-            else if (args.oilv != null)
+            else if (args.Point != null)
             {
-                view.gcep(args.oilv.xqyy.mnhe);
+                view.gcep(args.Point.xqyy.mnhe);
             }
             else
             {
@@ -271,7 +271,7 @@ namespace Licensing
         /// </summary>
         private void OnSelectionCleared()
         {
-            view.gcer((IEnumerable<ulong>)selection.CurrentId);
+            view.gcer(selection.SelectedIds);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using Persistence2;
 using BRASATRA.Focus.Model;
@@ -720,7 +721,7 @@ namespace Licensing
             if (!double.IsNaN(initialWidth))
             {
                 HandleDragMove(sender, x, y, flag, constraint, ProjectChangedStage.Drag);
-                Geometry.Commit(this, false);
+                Geometry.UpdateVisibility(this, false);
                 HandleDragMove(sender, x, y, flag, constraint, ProjectChangedStage.FinishedDragging);
             }
 
@@ -840,7 +841,7 @@ namespace Licensing
             base.HandleDragMove(sender, x, y, flag, constraint, stage);
             // Only the pivot handle, handled by the base class, also changes Orientation. The
             // rotation handle is then realigned and the change reported.
-            if (sender != (object)pivotHandle)
+            if (sender != (object)RotationHandle)
             {
                 return;
             }

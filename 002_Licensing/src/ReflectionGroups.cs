@@ -41,8 +41,8 @@ namespace Licensing
 		}
 		private void OnJobCompleted( object sender, IStateView state )
 		{
-			minLevel = state.Current.Minimum;
-			maxLevel = state.Current.Maximum;
+			minLevel = state.Current.StartTime;
+			maxLevel = state.Current.StopTime;
 			// Samples are kept so that scale and visibility changes can rebuild cells without a
 			// new job.
 			samples = state.Owner.Samples.Where( sample => sample.Enabled ).ToList();
@@ -83,7 +83,7 @@ namespace Licensing
 				List<Point2D> points = new List<Point2D>();
 				foreach( Sample sample in group )
 				{
-					Point2D point = view.Location.ToScreen( new Point3D( sample.Position.X, sample.Position.Y, sample.Position.Z ) );
+					Point2D point = view.Location.ProjectToPlane( new Point3D( sample.Position.X, sample.Position.Y, sample.Position.Z ) );
 					// A sample at minLevel sits offset above its screen point and one at maxLevel
 					// sits offset plus range above it.
 					point += new Point2D( 0d, offset + range * ( sample.Level - minLevel ) / levelRange );

@@ -3,6 +3,7 @@ namespace Licensing
 {
 using System.ComponentModel.Composition;
 using S4.Core;
+using AudioCoverage;
 [Export]
 internal class ResultCache : IOpener
 {

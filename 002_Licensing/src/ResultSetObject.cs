@@ -15,7 +15,7 @@ namespace Licensing
       private Dictionary<s4co.ObjectId, s4siso.hfal> results;
       private readonly s4co.ObjectId sourceId = new s4co.ObjectId();
 
-      public ResultSetObject() : base(DataObjectType.None)
+      public ResultSetObject() : base(DataObjectType.DataObject)
       {
       }
 

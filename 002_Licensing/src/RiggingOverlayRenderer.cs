@@ -78,7 +78,7 @@ namespace Licensing
                 // The element outlines are placed through this transform, so aim lines, the
                 // reference point and pinpoints line up with them.
                 transform.Translate(0f, (float)source.End.Z);
-                transform.Rotate((float)source.Start.Vertical.dvvk);
+                transform.Rotate((float)source.Start.Vertical.Degrees);
 
                 List<GraphicsPath> paths = source.BuildPaths(source.End.X, source.End.Y, false);
                 List<GraphicsPath> selectedPaths = null;
@@ -143,13 +143,13 @@ namespace Licensing
                 // The limit counts as broken when the system's lowest point is below the lower
                 // bound or its top corner is above the upper bound. Either one turns the band to
                 // the violated colour.
-                violated = bounds.Origin < limits.LowerLimit;
+                violated = bounds.Bottom < limits.LowerLimit;
             }
 
             if (limits.UpperLimitEnabled)
             {
                 upper = (float)limits.UpperLimit;
-                violated = violated || bounds.TopCorner > limits.UpperLimit;
+                violated = violated || bounds.Top > limits.UpperLimit;
             }
 
             // Dividing the configured width by the x scale keeps the limit lines a fixed number of
@@ -384,7 +384,7 @@ namespace Licensing
                     List<PointF> endList = new List<PointF>();
                     for (int index = 0; index < editable.Track.Index; index++)
                     {
-                        PointF start = new PointF((float)editable.Track.Items[index].wjuq.X, (float)editable.Track.Items[index].wjuq.Z);
+                        PointF start = new PointF((float)editable.Track.Items[index].Anchor.X, (float)editable.Track.Items[index].Anchor.Z);
                         startList.Add(start);
 
                         // Each line is 100 units long along that element's direction components.
@@ -486,11 +486,11 @@ namespace Licensing
 
             if (source is IEditableSoundSource)
             {
-                referencePoint = new PointF((float)(source as IEditableSoundSource).Track.ynzf.X, (float)(source as IEditableSoundSource).Track.ynzf.Z);
+                referencePoint = new PointF((float)(source as IEditableSoundSource).Track.Start.X, (float)(source as IEditableSoundSource).Track.Start.Z);
             }
             // A reference point is drawn for external sources only when their owner is a line
             // array.
-            if (source is ExternalSourceAdapter && (source as ExternalSourceAdapter).Owner.hwem == SystemDefinitionType.Linearray)
+            if (source is ExternalSourceAdapter && (source as ExternalSourceAdapter).Owner.SystemType == SystemDefinitionType.Linearray)
             {
                 referencePoint = new PointF((float)((source as ExternalSourceAdapter).ReferencePoint[0]), (float)((source as ExternalSourceAdapter).ReferencePoint[2]));
             }
@@ -516,8 +516,8 @@ namespace Licensing
                 // Pinpoints are drawn for editable sources only when the source is read-only.
                 if (editable.IsReadOnly)
                 {
-                    s4fm.Vector2 anchor = editable.Track.ynzf;
-                    DrawPinpoints(context, (from position in editable.Track.ynzd.tack select new s3.Point3D(position.X, position.Y, position.Z)).ToArray(), editable.Track.Channel, editable.Track.Level, PinPointModeMapper.ToPinPointMode(editable.Track.Direction), new s3.Point3D(anchor.X, anchor.Y, anchor.Z));
+                    global::Geometry.Point3D anchor = editable.Track.Start;
+                    DrawPinpoints(context, (from position in editable.Track.Current.Points select new s3.Point3D(position.X, position.Y, position.Z)).ToArray(), editable.Track.Channel, editable.Track.Level, PinPointModeMapper.ToPinPointMode(editable.Track.Direction), new s3.Point3D(anchor.X, anchor.Y, anchor.Z));
                 }
             }
             else if (source is ExternalSourceAdapter)
@@ -628,7 +628,7 @@ namespace Licensing
 
             string text = string.Format("{0:F2} {1}", Units2.Units.ToImperialLength(bounds.Width), Units2.Units.LengthSuffix);
 
-            SizeF widthLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
+            SizeF widthLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ActiveRendererProvider.GetRenderer().DefaultFont);
 
             // Each label is drawn inside its own container, so the translate, flip and scale are
             // undone by EndContainer and do not affect the lines drawn later.
@@ -647,14 +647,14 @@ namespace Licensing
             // lets the font be sized in pixels.
             graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, 0));
             graphics.ScaleTransform(scale, scale);
-            graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrp);
+            graphics.DrawString(text, ActiveRendererProvider.GetRenderer().DefaultFont, brush, 0f, 0f, S3.GUI.Static.StringFormatRightBottom);
             graphics.EndContainer(widthContainer);
 
             text = string.Format("{0:F2} {1}", Units2.Units.ToImperialLength(bounds.Height), Units2.Units.LengthSuffix);
 
             GraphicsContainer heightContainer = graphics.BeginContainer();
 
-            SizeF heightLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
+            SizeF heightLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ActiveRendererProvider.GetRenderer().DefaultFont);
 
             graphics.TranslateTransform(bounds.Left - 20f * scale + heightLabelSize.Height * scale, ((bounds.Top + bounds.Bottom) / 2f));
 
@@ -665,7 +665,7 @@ namespace Licensing
             // line.
             graphics.RotateTransform(-90);
 
-            graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrn);
+            graphics.DrawString(text, ActiveRendererProvider.GetRenderer().DefaultFont, brush, 0f, 0f, S3.GUI.Static.StringFormatCenterTop);
 
             graphics.EndContainer(heightContainer);
 
@@ -681,7 +681,7 @@ namespace Licensing
                 graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, 0));
                 graphics.ScaleTransform(scale, scale);
 
-                graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrj);
+                graphics.DrawString(text, ActiveRendererProvider.GetRenderer().DefaultFont, brush, 0f, 0f, S3.GUI.Static.StringFormatLeftCenter);
 
                 graphics.EndContainer(groundContainer);
 
@@ -695,7 +695,7 @@ namespace Licensing
                 graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, 0));
                 graphics.ScaleTransform(scale, scale);
 
-                graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrn);
+                graphics.DrawString(text, ActiveRendererProvider.GetRenderer().DefaultFont, brush, 0f, 0f, S3.GUI.Static.StringFormatCenterTop);
 
                 graphics.EndContainer(weightContainer);
 
@@ -704,7 +704,7 @@ namespace Licensing
                     text = string.Format("{0}: {1:F1} °", BRASATRA.Focus.Strings.TextBottomAngle, Math.Abs(topAngle));
                     GraphicsContainer angleContainer = graphics.BeginContainer();
 
-                    SizeF angleLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ApplicationInfo.nrkr().mfwh);
+                    SizeF angleLabelSize = (SizeF)S3.GUI.Static.GetStringSize(text, ActiveRendererProvider.GetRenderer().DefaultFont);
 
                     // The angle label sits one and a half label heights above the
                     // height-above-ground label, so the two do not overlap.
@@ -713,7 +713,7 @@ namespace Licensing
                     graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, 0));
                     graphics.ScaleTransform(scale, scale);
 
-                    graphics.DrawString(text, ApplicationInfo.nrkr().mfwh, brush, 0f, 0f, S3.GUI.Static.ktrj);
+                    graphics.DrawString(text, ActiveRendererProvider.GetRenderer().DefaultFont, brush, 0f, 0f, S3.GUI.Static.StringFormatLeftCenter);
 
                     graphics.EndContainer(angleContainer);
                 }
@@ -859,12 +859,12 @@ namespace Licensing
                 IEditableSoundSource editable = source as IEditableSoundSource;
                 // Only the last element of the track is used. This requires the track to have at
                 // least one element.
-                paths = editable.Track.Items[editable.Track.Index - 1].wjuj.mesf;
+                paths = editable.Track.Items[editable.Track.Index - 1].Output.Outlines;
             }
             else if (source is ExternalSourceAdapter)
             {
                 ExternalSourceAdapter adapter = source as ExternalSourceAdapter;
-                paths = MeshPathBuilder.BuildOutlinePaths(adapter.Linearray.uykl.soyi.tdtk[adapter.Linearray.uykl.soyi.tdti - 1].bolf.wmwc);
+                paths = MeshPathBuilder.BuildOutlinePaths(adapter.Linearray.Definition.Layout.Elements[adapter.Linearray.Definition.Layout.ElementCount - 1].Definition.Outline);
             }
             else
             {

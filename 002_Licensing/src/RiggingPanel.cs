@@ -556,7 +556,7 @@ namespace Licensing {
             // Determine the correct soundSource
             IPanelModel asource = _source.Items.SingleOrDefault(_isSourceOfSetup);
             if (asource != null) {
-                s4soas.ISystemSource source = new NodeCollection(asource);
+                s4soas.ISearchContext source = new NodeCollection(asource);
                 new TiltLineBuilder(SoundScene.Current, source, _displayLdspkrSetup.Effects, _autoSplayViewFactory).Show();
             }
         }

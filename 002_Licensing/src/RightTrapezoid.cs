@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Persistence2;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using BRASATRA.Focus.Model;
 
@@ -542,7 +543,7 @@ namespace Licensing
 			double baseX = BaseX;
 			double baseY = BaseY;
 
-			Orientation.amwl(global::Geometry.Angle2.Degrees);
+			Orientation.Subtract(global::Geometry.Angle2.StraightAngle);
 			Orientation.Copy();
 
 			// Flipping mirrors the orientation, so the right angle has to change sides as well to
@@ -850,9 +851,9 @@ namespace Licensing
 			        // The slant is taken from the axis angle plus the constraint angle. With snap
 			        // on, it is rounded to steps of 0.08726646259971647 rad, i.e. 5°; for example
 			        // 0.2 rad rounds to 0.1745.
-			        SetFrontEdgeFromAngle(Axis.Degrees + snapAngle.Degrees);
+			        SetFrontEdgeFromAngle(Axis.Radians + snapAngle.Radians);
 			        if ( snap )
-					    SetFrontEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Degrees / 0.08726646259971647 ) );
+					    SetFrontEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Radians / 0.08726646259971647 ) );
 
 					// The method returns after this, so the base handler never sees this handle.
 					NotifyChanged(MovableLeftHandle.ResolveTag(), AudienceZoneChangedTypes.Size | changeType, stage);
@@ -875,9 +876,9 @@ namespace Licensing
 				Angle2 snapAngle = PointConstraint.MeasureVector(constraint, new Segment[] { new Segment( new PointF((float)CornerX, (float)CornerY), new PointF((float)CornerX2, (float)CornerY2) ) }, Alignment2.Left);
 				snapAngle.Scale( (double) DirectionSign );
 
-				SetBackEdgeFromAngle(Axis.Degrees + snapAngle.Degrees);
+				SetBackEdgeFromAngle(Axis.Radians + snapAngle.Radians);
 				if ( snap )
-					SetBackEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Degrees / 0.08726646259971647 ) );
+					SetBackEdgeFromAngle( 0.08726646259971647 * Math.Round( Axis.Radians / 0.08726646259971647 ) );
 
 				NotifyChanged(MovableRightHandle.ResolveTag(), AudienceZoneChangedTypes.Size | changeType, stage);
 				return;

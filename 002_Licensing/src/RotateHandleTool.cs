@@ -82,16 +82,16 @@ namespace Licensing
 		public RotateHandleTool(IGroupNode2 tiltedPlane, IPointResolver tiltedPlaneFactory, IRefreshable2 rotateHandleDragCommandFactory, IValueTransform rotateMasterplaneHandleTrackerFactory, IProfileHolder undoHistory)
 			: base(new ActionButton[3]
 			{
-				new ActionButton("Hover", ActionKind.Move),
-				new ActionButton("LMB Drag", ActionKind.LmbDrag),
-				new ActionButton("RMB Click", ActionKind.RmbClick)
+				new ActionButton("Hover", ActionKind.Hover),
+				new ActionButton("LMB Drag", ActionKind.LeftDrag),
+				new ActionButton("RMB Click", ActionKind.RightClick)
 			}, undoHistory)
 		{
 			this.tiltedPlane = tiltedPlane;
 			segmentFactory = tiltedPlaneFactory;
 			dragCommand = rotateHandleDragCommandFactory;
 			handleTracker = rotateMasterplaneHandleTrackerFactory;
-			jlsm = new NoOpEditState();
+			Frame = new NoOpEditState();
 		}
 
 		/// <summary>

@@ -20,7 +20,7 @@ namespace Licensing
 			leyx.wnhp.ocyl = 1.5707963267948966;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
-				new TextLabel(label, new global::S4.Core.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.LeftBottom, true, Justification.Left, false, false, 0)
+				new TextLabel(label, new global::S4.Core.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.ncora, true, Justification.SansSerif, false, false, 0)
 			};
 		}
 

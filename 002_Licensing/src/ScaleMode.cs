@@ -1,15 +1,18 @@
 namespace Licensing
 {
+    /// <summary>
+    /// The mapping bandwidth; the numbers are the stored setting MappingSettingsBandwidth, which
+    /// MainForm's band range reads by number.
+    /// </summary>
     public enum ScaleMode
     {
-        Broadband,
-        Octave,
         ThirdOctave,
-        SixthOctave,
-        TwelfthOctave,
+        OneOctave,
+        ThreeOctaves,
+        Broadband,
         /// <summary>
-        /// Members before Custom auto-number 0 to 4, so Custom at 256 leaves a gap.
+        /// No bandwidth chosen yet.
         /// </summary>
-        Custom = 256
+        Undefined
     }
 }

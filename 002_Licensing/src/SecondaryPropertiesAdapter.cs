@@ -24,7 +24,7 @@ namespace Licensing
             {
                 return new s4co.Optional<IKeyValue>(adapter);
             }
-            return null as IKeyValue;
+            return s4co.Optional<IKeyValue>.None();
         }
     }
 }

@@ -58,13 +58,13 @@ namespace Licensing
 
             textBoxLabel.Text = sectionPlane.Label;
 
-            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.Direction)));
+            textBoxLeftX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.StartX)));
             labelLeftX.Text = string.Format(BRASATRA.Focus.Strings.LabelX, Persistence2.Units.LengthSuffix);
             
-            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(sectionPlane.Center)));
+            textBoxLeftY.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(sectionPlane.StartY)));
             labelLeftY.Text = string.Format(BRASATRA.Focus.Strings.LabelY, Persistence2.Units.LengthSuffix);
             
-            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.End)));
+            textBoxRightX.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(sectionPlane.EndX)));
             textBoxRightY.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(sectionPlane.EndY)));
             
             textBoxLength.Text = string.Format("{0:F2}", Persistence2.Units.ToImperialLength(sectionPlane.Length));
@@ -136,15 +136,15 @@ namespace Licensing
             }
             else if (txt.Equals(textBoxLeftX))
             {
-                sectionPlane.Direction = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Direction)));
+                sectionPlane.StartX = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.StartX)));
             }
             else if (txt.Equals(textBoxLeftY))
             {
-                sectionPlane.Center = Persistence2.OffsetTracker.AddOffsetY(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.Center)));
+                sectionPlane.StartY = Persistence2.OffsetTracker.AddOffsetY(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.StartY)));
             }
             else if (txt.Equals(textBoxRightX))
             {
-                sectionPlane.End = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.End)));
+                sectionPlane.EndX = Persistence2.OffsetTracker.AddOffsetX(Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(txt.Text, sectionPlane.EndX)));
             }
             else if (txt.Equals(textBoxRightY))
             {

@@ -19,7 +19,7 @@ namespace Licensing
         /// subscribes to events.
         /// </summary>
         public SelectionSyncController(IPauseable lockableSelection,
-            ViewFactory viewFactory,
+            s4fgi.ViewFactory viewFactory,
             IBinderFactory labelService)
         {
             ArgumentGuard.ThrowIfNullNamed(lockableSelection, nameof(lockableSelection));
@@ -32,7 +32,7 @@ namespace Licensing
             // on later changes.
             this.selectionView.tvre = this.lockableSelection.IsPaused;
             // Value and paused changes both refresh the same view flag.
-            this.lockableSelection.ValueChanged += this.UpdateView;
+            this.lockableSelection.ValueChanged += value => this.UpdateView();
             this.lockableSelection.PausedChanged += this.UpdateView;
             this.selectionView.hsru += this.UpdateSelection;
         }

@@ -213,20 +213,20 @@ namespace Licensing
                 otherChanged = this.selectedIds.Count > 0;                
                 this.selectedIds.Clear();
             }
-            else if (!eventArgs.oilv)
+            else if (!eventArgs.IsAdded)
             {
                 // If the current zone is the changed one, the tracker falls back to the selected
                 // state.
-                if (this.currentId == eventArgs.oilv.Store.mnhe)
+                if (this.currentId == eventArgs.Point.Store.mnhe)
                 {
                     isSelectedChanged = this.isSelected == false;
                     this.isSelected = true;   
                 }
 
-                if (this.selectedIds.Contains(eventArgs.oilv.Store.mnhe))
+                if (this.selectedIds.Contains(eventArgs.Point.Store.mnhe))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(eventArgs.oilv.Store.mnhe);
+                    this.selectedIds.Remove(eventArgs.Point.Store.mnhe);
                 }
 
                 var notAllRemoved = false;
@@ -280,7 +280,7 @@ namespace Licensing
                 otherChanged = this.selectedIds.Count > 0;
                 this.selectedIds.Clear();
             }
-            else if (eventArgs.oilv)
+            else if (eventArgs.IsAdded)
             {
                 // The first receiver becomes current and isSelected is cleared; if isSelected is
                 // already false, the current id is kept.
@@ -299,7 +299,7 @@ namespace Licensing
             {
                 // The current zone was the changed one, so the current id moves to the first
                 // receiver.
-                if (this.currentId == eventArgs.oilv.Store.mnhe)
+                if (this.currentId == eventArgs.Point.Store.mnhe)
                 {
                     // Always true here, because the empty case was handled above; the else branch
                     // does not run.
@@ -318,10 +318,10 @@ namespace Licensing
                     }
                 }
 
-                if (this.selectedIds.Contains(eventArgs.oilv.Store.mnhe))
+                if (this.selectedIds.Contains(eventArgs.Point.Store.mnhe))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(eventArgs.oilv.Store.mnhe);
+                    this.selectedIds.Remove(eventArgs.Point.Store.mnhe);
                 }
 
                 var notAllRemoved = false;

@@ -422,7 +422,7 @@ namespace Licensing {
           var bestDistance = float.MaxValue;
           // snapRadius is in screen units, so dividing by the scale turns it into plan units.
           // Points get a larger catch radius than lines through SnapFactor.
-          float pointRadius = (float) (inverseScale * snapRadius * AngleCalculator.SnapFactor);
+          float pointRadius = (float) (inverseScale * snapRadius * GeometryMath.Sqrt2);
           var pointRadiusSquared = pointRadius * pointRadius;
           var bothLines = snapStyle[side] == ChannelMode.Left2;
           var withPoints = snapStyle[side] == ChannelMode.Right2;
@@ -475,7 +475,7 @@ namespace Licensing {
           if (bestDistance != float.MaxValue) return result;
           foreach (var targetLine in targetLines) {
              foreach (var line in lines) {
-                var offset = AngleCalculator.Compare(targetLine.Start, targetLine.End, line.Start, line.End);
+                var offset = GeometryMath.SegmentIntersection(targetLine.Start, targetLine.End, line.Start, line.End);
                 if (float.IsNaN(offset.X) || float.IsNaN(offset.X)) continue;
                 var distanceSquared = offset.X * offset.X + offset.Y * offset.Y;
                 if (distanceSquared >= lineRadiusSquared || distanceSquared >= bestDistance) continue;
@@ -500,7 +500,7 @@ namespace Licensing {
           if (snapStyle[side] == ChannelMode.Bottom || snapStyle[side] == ChannelMode.Left2 || snapStyle[side] == ChannelMode.Right2) lines.AddRange(verticalLines);
           foreach (var edge in edges) {
              foreach (var line in lines) {
-                var offset = AngleCalculator.Compare(edge.Start, edge.End, line.Start, line.End);
+                var offset = GeometryMath.SegmentIntersection(edge.Start, edge.End, line.Start, line.End);
                 if (float.IsNaN(offset.X) ||
                     float.IsNaN(offset.X)) continue;
                 var signedDistance = (float) Math.Sqrt(offset.X * offset.X + offset.Y * offset.Y) * Math.Sign((edge.End.X - edge.Start.X) * offset.Y - (edge.End.Y - edge.Start.Y) * offset.X);
@@ -543,7 +543,7 @@ namespace Licensing {
                 // over all edges.
                 if (normalize) distance *= shortest / (float) Math.Sqrt((edge.End.X - edge.Start.X) * (edge.End.X - edge.Start.X) + (edge.End.Y - edge.Start.Y) * (edge.End.Y - edge.Start.Y));
                 if (global::Geometry.GeometryMath.ProjectionParameter(crossing.X, crossing.Y, edge.Start.X, edge.Start.Y, edge.End.X, edge.End.Y) < 1) distance *= -1;
-                if (!(Math.Abs(distance) < inverseScale * snapRadius * AngleCalculator.SnapFactor)) continue;
+                if (!(Math.Abs(distance) < inverseScale * snapRadius * GeometryMath.Sqrt2)) continue;
                 if (float.IsNaN(result) || Math.Abs(distance) < Math.Abs(result)) result = distance;
              }
           }

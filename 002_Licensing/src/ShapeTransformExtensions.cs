@@ -11,13 +11,13 @@ namespace Licensing
         public static Bounds GetBoundingParallelogram(this Rotation constraint, Bounds bounds)
         {
             var origin = bounds.Origin;
-            var xEnd = bounds.GetPoint(new s4co.Point2D(1, 0));
-            var yEnd = bounds.GetPoint(new s4co.Point2D(0, 1));
+            var xEnd = bounds.ToWorldPoint(new s4co.Point2D(1, 0));
+            var yEnd = bounds.ToWorldPoint(new s4co.Point2D(0, 1));
 
             // Calculate plane coordinates.
-            origin = constraint.Apply(origin);
-            xEnd = constraint.Apply(xEnd);
-            yEnd = constraint.Apply(yEnd);
+            origin = constraint.Offset(origin);
+            xEnd = constraint.Offset(xEnd);
+            yEnd = constraint.Offset(yEnd);
 
             var cursor = new DataCursor(origin, xEnd - origin, yEnd - origin);
 

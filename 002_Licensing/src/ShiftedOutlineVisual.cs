@@ -21,7 +21,7 @@ namespace Licensing
         /// <param name="layerVisuBaseItemId">The id the visual reports as its layer.</param>
         public ShiftedOutlineVisual(IFrameSource flagging, IProjectionModel projectionPlane, s4dti.ThemeManager implSettings, int layerVisuBaseItemId)
         {
-            leyz = s4dtg.Alignment2.atcp;
+            leyz = s4dtg.Alignment2.Data;
 
             source = flagging;
             projection = projectionPlane;
@@ -31,11 +31,11 @@ namespace Licensing
             settings.ThemeChanged += OnThemeChanged;
             settings.ThemeIdsChanged += OnThemeItemsChanged;
 
-            source.Body.jtlu.qfkx += OnFirstTransformChanged;
-            source.Body.jtlt.qfkx += OnSecondTransformChanged;
+            source.Body.Orientation.Changed += OnFirstTransformChanged;
+            source.Body.Position.Changed += OnSecondTransformChanged;
             source.StateChanged += OnStateChanged;
-            lastScale = projection.Location.ltty;
-            lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
+            lastScale = projection.Location.Normal;
+            lastDirection = projection.Location.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ToWorldPoint(EventRunner.Point2D.Zero());
             projection.Moved += OnProjectionMoved;
             UpdateOutlineColor();
             UpdatePosition();
@@ -46,11 +46,11 @@ namespace Licensing
 
         public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.atcp;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.ntdd;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.atcp;
+        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
 
         private readonly IFrameSource source;
 
@@ -73,8 +73,8 @@ namespace Licensing
         /// </summary>
         public void Dispose()
         {
-            source.Body.jtlu.qfkx -= OnFirstTransformChanged;
-            source.Body.jtlt.qfkx -= OnSecondTransformChanged;
+            source.Body.Orientation.Changed -= OnFirstTransformChanged;
+            source.Body.Position.Changed -= OnSecondTransformChanged;
             source.StateChanged -= OnStateChanged;
             projection.Moved -= OnProjectionMoved;
 
@@ -106,7 +106,7 @@ namespace Licensing
         {
             switch (state)
             {
-                case Severity2.acmh:
+                case Severity2.Low:
                     RebuildOutlines();
                     dnpv();
                     break;
@@ -126,11 +126,11 @@ namespace Licensing
 
         private void OnProjectionMoved()
         {
-            var yf = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
-            if ((lastScale - projection.Location.ltty).Length > 0.0001 || (lastDirection - yf).Length > 0.0001)
+            var yf = projection.Location.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ToWorldPoint(EventRunner.Point2D.Zero());
+            if ((lastScale - projection.Location.Normal).Length > 0.0001 || (lastDirection - yf).Length > 0.0001)
             {
-                lastScale = projection.Location.ltty;
-                lastDirection = projection.Location.ebvz(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ebvz(EventRunner.Point2D.Zero());
+                lastScale = projection.Location.Normal;
+                lastDirection = projection.Location.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0)) - projection.Location.ToWorldPoint(EventRunner.Point2D.Zero());
                 RebuildOutlines();
             }
             UpdatePosition();
@@ -138,7 +138,7 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var toWorld = projection.Location.ebvz(source.Body.ymyp(EventRunner.Point3D.Zero()));
+            var toWorld = projection.Location.ProjectToPlane(source.Body.Inverse(EventRunner.Point3D.Zero()));
             leyx.wnhp.ljxh = toWorld;
         }
 
@@ -148,8 +148,8 @@ namespace Licensing
 
             foreach (var cell in source.Cells)
             {
-                var beginAbs = projection.Location.ebvz(source.Body.jtlu.utok(cell.mrcs));
-                var endAbs = projection.Location.ebvz(source.Body.jtlu.utok(cell.mrct));
+                EventRunner.Point2D beginAbs = projection.Location.ProjectToPlane(source.Body.Orientation.Offset(cell.Start));
+                EventRunner.Point2D endAbs = projection.Location.ProjectToPlane(source.Body.Orientation.Offset(cell.End));
                 var outlineItem = new s4dtd.LineShape(new[] { beginAbs, endAbs }, outlineColor){wvqr = DisplayUnits.PixelSizeMeters};
                 outlines.Add(outlineItem);
             }

@@ -62,7 +62,7 @@ namespace Licensing
         {
             // Bounds are copied into fields before the busy check, so a running worker reads the
             // newer values mid-run.
-            flags = settings.Origin;
+            flags = settings.Flags;
             minX = settings.Left;
             maxX = settings.Top;
             minY = settings.Right;
@@ -113,7 +113,7 @@ namespace Licensing
                 {
                     if (e.Argument is ViewportSettings settings)
                     {
-                        var nLayers = SpectrumExtensions.GetStepCount(settings.Origin);
+                        var nLayers = SpectrumExtensions.GetStepCount(settings.Flags);
                         var scale = (double)settings.Origin;
 
                         //Calulate image boundaries.
@@ -125,38 +125,38 @@ namespace Licensing
                         // padding 2 at scale 0.5 gives round(12 / 0.5) = 24 pixels.
                         var imgBitmap = new Bitmap((int)Math.Round((bounds.Width + padding) / scale), (int)Math.Round((bounds.Height+padding) / scale), PixelFormat.Format24bppRgb);
                         var bitmapImage = new Persistence2.FastBitmap(imgBitmap);
-                        bitmapImage.LockBits(System.Drawing.Imaging.ImageLockMode.WriteOnly);
+                        bitmapImage.Lock(System.Drawing.Imaging.ImageLockMode.WriteOnly);
                         // Clear the bitmap
-                        bitmapImage.DrawDot(imgBitmap.Width / 2, imgBitmap.Height / 2, imgBitmap.Width + imgBitmap.Height, 0xffffff);
+                        bitmapImage.FillSquare(imgBitmap.Width / 2, imgBitmap.Height / 2, imgBitmap.Width + imgBitmap.Height, 0xffffff);
 
-                        if (settings.Origin == null)
+                        if (settings.Samples == null)
                         {
-                            bitmapImage.UnlockBits();
+                            bitmapImage.Unlock();
                             e.Cancel = true;
                             return;
                         }
                         int i = 0;
-                        foreach (var p in settings.Origin)
+                        foreach (var p in settings.Samples)
                         {
                             // Counting only drawn samples, cancellation is polled once every 100
                             // of them to keep the loop cheap.
                             if (i % 100 == 0 && worker.CancellationPending)
                             {
-                                bitmapImage.UnlockBits();
+                                bitmapImage.Unlock();
                                 e.Cancel = true;
                                 return;
                             }
-                            if ((p.Resolution & settings.Origin) > 0)
+                            if ((p.Resolution & settings.Flags) > 0)
                             {
                                 DrawPoint(p, bounds, scale, nLayers, bitmapImage, imgBitmap);
                                 i++;
                             }
                         }
-                        bitmapImage.UnlockBits();
+                        bitmapImage.Unlock();
 
-                        imageState.Min = imgBitmap;
+                        imageState.Image = imgBitmap;
                         var viewBounds = new Paths.ViewBounds(new EventRunner.Point2D(minX - padding/2, minY - padding / 2), new EventRunner.Point2D(maxX + padding / 2, maxY + padding / 2));
-                        imageState.Min = viewBounds;
+                        imageState.Bounds = viewBounds;
                     }
                     if (worker.CancellationPending)
                     {
@@ -175,7 +175,7 @@ namespace Licensing
 
         private void DrawPoint(Sample sample, RectangleF bounds, double scale, int layerCount, Persistence2.FastBitmap image, Bitmap bitmap)
         {
-            var p = projection.Location.Project(new EventRunner.Point3D(sample.Position.X, sample.Position.Y, sample.Position.Z));
+            var p = projection.Location.ProjectToPlane(new EventRunner.Point3D(sample.Position.X, sample.Position.Y, sample.Position.Z));
 
             var p2 = new PointF((float)p.X, (float)p.Y);
             // Bitmap rows grow downward, so the Y index is flipped against the height when drawn.
@@ -184,11 +184,11 @@ namespace Licensing
 
             if (!double.IsNaN(sample.Level))
             {
-                uint fill = viewPort.GetColorMap().GetColor((float)sample.Level);
+                uint fill = viewPort.CloneSvRange().GetRgb((float)sample.Level);
                 int radius = layerCount/2;
                 // Offsetting by the radius keeps dots at the lower-left edge fully inside the
                 // padded image.
-                image.DrawDot(radius + xIndex, bitmap.Height - yIndex - radius, radius, fill);
+                image.FillSquare(radius + xIndex, bitmap.Height - yIndex - radius, radius, fill);
             }
         }
 

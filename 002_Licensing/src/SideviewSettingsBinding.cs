@@ -20,7 +20,7 @@ namespace Licensing
 			notifier = changeNotifier;
 			// The legend state is copied into the view before the toggle handler is attached, so
 			// the first setting is not written back.
-			view.vnfm(viewPort.wqwy);
+			view.vnfm(viewPort.SideViewLabel);
 			view.ddct = legendState.ColorLegendOpen;
 			view.odfk += OnMoved;
 			// The ready flag is set once here and then follows StateChanged.

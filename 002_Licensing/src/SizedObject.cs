@@ -23,7 +23,7 @@ namespace Licensing
         /// constructor
         /// </summary>
 		public SizedObject()
-            : base(DataObjectType.Base)
+            : base(DataObjectType.StandardObject)
         { }
 
         #endregion

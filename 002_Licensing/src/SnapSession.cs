@@ -42,8 +42,8 @@ namespace Licensing {
             UpdateLocation();
             UpdateTools();
             this.teamData.Moved += UpdateLocation;
-            this.document.Layout.Rotation.Changed += UpdateTools;
-            this.document.Layout.Translation.Changed += UpdateLocation;
+            this.document.Layout.Orientation.Changed += UpdateTools;
+            this.document.Layout.Position.Changed += UpdateLocation;
             this.document.FramesAdded += OnFramesAdded;
             this.document.FramesRemoved += OnFramesRemoved;
             // Only modules present now are hooked here; modules added or removed later are hooked
@@ -244,11 +244,11 @@ namespace Licensing {
         /// it.
         /// </summary>
         public void Dispose() {
-            document.Layout.Rotation.Changed -= UpdateTools;
+            document.Layout.Orientation.Changed -= UpdateTools;
             teamData.Moved -= UpdateLocation;
             document.FramesAdded -= OnFramesAdded;
             document.FramesRemoved -= OnFramesRemoved;
-            document.Layout.Translation.Changed -= UpdateLocation;
+            document.Layout.Position.Changed -= UpdateLocation;
             foreach (IFrameSource module in document.Frames) {
                 module.Body.Changed -= UpdateTools;
             }
@@ -260,9 +260,9 @@ namespace Licensing {
         /// redraw.
         /// </summary>
         private void UpdateLocation() {
-            Point3D location = document.Layout.TransformPoint(Point3D.Zero());
-            Point2D locationGround = teamData.Location.ToGround(location);
-            bounds.Anchor.Position = locationGround;
+            Point3D location = document.Layout.Inverse(Point3D.Zero());
+            Point2D locationGround = teamData.Location.ProjectToPlane(location);
+            bounds.wnhp.ljxh = locationGround;
             EventRaiser.Raise<IGridNode>(invalidated, this);
         }
 
@@ -304,19 +304,19 @@ namespace Licensing {
                 foreach (Body auralizationModuleSource in module.Cells) {
                     // Both the start and the end of each source are used, so long sources widen
                     // the box at both of their ends.
-                    auralizationLocationLocal.Add(module.Body.TransformPoint(auralizationModuleSource.Start));
-                    auralizationLocationLocal.Add(module.Body.TransformPoint(auralizationModuleSource.End));
+                    auralizationLocationLocal.Add(module.Body.Inverse(auralizationModuleSource.Start));
+                    auralizationLocationLocal.Add(module.Body.Inverse(auralizationModuleSource.End));
                 }
             }
 
             List<Point2D> auralizationLocationGround = new List<Point2D>();
             foreach (Point3D location in auralizationLocationLocal) {
-                Point3D location1 = document.Layout.TransformPoint(location);
-                Point2D location1Ground = teamData.Location.ToGround(location1);
+                Point3D location1 = document.Layout.Inverse(location);
+                Point2D location1Ground = teamData.Location.ProjectToPlane(location1);
                 // The same origin is projected again for every point; the subtraction makes each
                 // point relative, for example a point at ground (5, 7) with the origin at (3, 4)
                 // is stored as (2, 3).
-                Point2D location2Ground = teamData.Location.ToGround(document.Layout.TransformPoint(Point3D.Zero()));
+                Point2D location2Ground = teamData.Location.ProjectToPlane(document.Layout.Inverse(Point3D.Zero()));
                 auralizationLocationGround.Add(location1Ground - location2Ground);
             }
 
@@ -330,7 +330,7 @@ namespace Licensing {
             // unless a source lies there.
             ViewBounds bbx = new ViewBounds(auralizationLocationGround.First(), auralizationLocationGround.First());
             foreach (Point2D element in auralizationLocationGround) {
-                bbx.Include(element);
+                bbx.Update(element);
             }
             return new BoundingBox(bbx.Min, bbx.Max);
         }

@@ -307,7 +307,7 @@ namespace Licensing {
                     // A system is placed only if its definition marks it as compatible and as
                     // licensed under the licence file name of this product; anything else counts
                     // as not loaded.
-                    if(result.Properties["FocusCompatibilityV3_1_13"] == "true" && result.Properties[applicationCustomization.LicenseFileName] == "true")
+                    if(result.ebmm["FocusCompatibilityV3_1_13"] == "true" && result.ebmm[applicationCustomization.LicenseFileName] == "true")
                     {
                         loaded = LoadSoundSource(store, prefix, databaseId, i);
                     }
@@ -679,7 +679,7 @@ namespace Licensing {
 
             var media = documentStore.ReadSystemDefinition(store, enclosureIndex.Value);
             var record = recordReader.CreateItem(media);
-            return record.DatabaseId;
+            return record.ebmh;
         }
 
         private static int? FindEnclosureIndex(Persistence2.IValueStore store, string checksum)
@@ -759,9 +759,9 @@ namespace Licensing {
 
         private void ShowNotLicensedMessage()
         {
-            var dialog = dialogService.CreateMessageDialog();
-            dialog.Buttons = s4gi.MessageButtons.OK;
-            dialog.Icon = s4gi.MessageIcon.Error;
+            var dialog = dialogService.CreateMessageBox();
+            dialog.Buttons = MessageButtons.Ok;
+            dialog.Icon = MessageIcon.Critical;
             dialog.Caption = BRASATRA.Focus.Strings.SoundSourcesNotLicensedMessageBoxCaption;
             dialog.Text = string.Format(BRASATRA.Focus.Strings.SoundSourcesNotLicensedMessageBoxText, applicationCustomization.ProductName);
             dialog.Show();
@@ -868,12 +868,12 @@ namespace Licensing {
             if(limits.IsActive)
             {
                 var geometry = SystemGeometry.GetBounds(args.partOfLineArraySuspensionCoverageArea, 0.0, 0.0);
-                if(limits.LowerLimitEnabled && geometry.Origin < limits.LowerLimit)
+                if(limits.LowerLimitEnabled && geometry.Origin.Y < limits.LowerLimit)
                 {
                     args.position.Add(new FilterCondition(Slot.BelowLowerLimit, "", "", limits.LowerLimit));
                 }
 
-                if(limits.UpperLimitEnabled && geometry.TopCorner > limits.UpperLimit)
+                if(limits.UpperLimitEnabled && geometry.TopCorner.Y > limits.UpperLimit)
                 {
                     args.position.Add(new FilterCondition(Slot.AboveUpperLimit, "", "", limits.UpperLimit));
                 }

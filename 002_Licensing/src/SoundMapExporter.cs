@@ -87,19 +87,41 @@ namespace Licensing
         }
 
         /// <summary>
+        /// The GLL configuration file: the system's name, the box configuration when one was
+        /// imported, and one filter a spectrum (its binary filter data in base64), in the
+        /// "Key=Value" layout that the configuration import reads.
+        /// </summary>
+        private byte[] CreateXglcData(List<s4si.TransferFunction> spectra)
+        {
+            S3.SystemDocument document = new S3.SystemDocument();
+            document.Add("System", license.Name);
+            if (licenseOption.HasValue)
+            {
+                licenseOption.Value.Write(document);
+            }
+            foreach (s4si.TransferFunction spectrum in spectra)
+            {
+                s3.BufferWriter writer = new s3.BufferWriter();
+                ToFilterData(spectrum).Write(writer);
+                document.Add("Filter", System.Convert.ToBase64String(writer.ToBytes()));
+            }
+            return document.ToArray();
+        }
+
+        /// <summary>
         /// Drives the network with a flat unit excitation (1+0i in every band), so each result is
         /// the transfer function itself.
         /// </summary>
         private List<s4si.TransferFunction> ComputeSpectra()
         {
-            s4sin.ISoundSourceSettings excitation = new s4sin.ISoundSourceSettings(1, true, BandSpacing.ToFrequencyArray(bandResolution));
-            int count = excitation.vdmw[0].mtsz.Count;
+            s4sin.SignalBuffer excitation = new s4sin.SignalBuffer(1, true, s3.BandSpacing.ToFrequencyArray(bandResolution));
+            int count = excitation.Values[0].Length;
             for (int i = 0; i < count; i++)
             {
-                excitation.vdmw[0].mtsz[i] = new System.Numerics.Complex(1.0, 0.0);
+                excitation.Values[0][i] = new System.Numerics.Complex(1.0, 0.0);
             }
-            cldh chain = new cldh(network, excitation);
-            cldj calculation = new cldj(project, chain.jidf, excitation, cldj.esvo.xgrs, false, null, new s4sin.ISoundSourceSettings(1, false, chain.jidf.vdmw[0].mtsz));
+            NetworkBinding chain = new NetworkBinding(network, excitation);
+            cldj calculation = new cldj(project, chain.EffectiveSettings, excitation, cldj.esvo.xgrs, false, null, new s4sin.SignalBuffer(1, false, chain.EffectiveSettings.Values[0].Context));
             // Busy-waits with a 1 ms sleep until the calculation finishes; there is no timeout,
             // and this blocks the calling thread.
             while (calculation.xrui.twnk != s4ob.oxwm.Finished)
@@ -111,7 +133,7 @@ namespace Licensing
             // references first.
             pipeline.Bind(results);
             calculation.Dispose();
-            chain.kiee();
+            chain.Detach();
             return new List<s4si.TransferFunction>(results);
         }
 
@@ -122,16 +144,15 @@ namespace Licensing
         private static s3.MixerChannel ToFilterData(s4si.TransferFunction spectrum)
         {
             s3.MixerChannel filter = new s3.MixerChannel();
-            int count = spectrum.mtsz.Count;
-            s4si.tfig spectrumData = (s4si.tfig)spectrum;
+            int count = spectrum.Length;
             filter.IsEnabled = false;
             double[] magnitudes = new double[count];
             double[] phases = new double[count];
             bool isFlat = true;
             for (int i = 0; i < count; i++)
             {
-                magnitudes[i] = spectrumData.get_phlc(i).ctsn.ngeg;
-                phases[i] = spectrumData.get_phlc(i).ctsn.qsvo;
+                magnitudes[i] = 20.0 * System.Math.Log10(spectrum[i].Magnitude);
+                phases[i] = spectrum[i].Phase;
                 if (System.Math.Abs(WrapPhase(phases[i])) > Tolerance || (i > 0 && System.Math.Abs(magnitudes[i] - magnitudes[0]) > Tolerance))
                 {
                     isFlat = false;
@@ -139,7 +160,7 @@ namespace Licensing
             }
             if (isFlat)
             {
-                filter.Gain = new s4si.DecibelLevel(spectrumData.get_phlc(0).ctsn).vrgd;
+                filter.Gain = magnitudes[0];
             }
             else
             {

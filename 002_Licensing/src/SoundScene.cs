@@ -27,7 +27,7 @@ namespace Licensing
 		{
 			defaultTitle = projectName;
 			// The unit origin is static; it is reset here and overwritten by every project load.
-			UnitConverter.SetOrigin(0.0, 0.0);
+			OffsetTracker.SetOffset(0.0, 0.0);
 			audienceZoneManager = zoneManager;
 			sectionPlaneManager = planes;
 			receiverManager = receivers;
@@ -48,8 +48,8 @@ namespace Licensing
 			SpectrumSample sample = new SpectrumSample(OriginContext, ContextA, ContextB, RenderContext);
 			soundGroupManager = new GlobalNetwork();
 			sourceSettings = new SignalBuffer(1, true, sample.MinimumPoint);
-			sourceSettings.Channels[0].SetSpectrum((TransferFunction)sample.Step.Clone());
-			((Agents.DataObject)sourceSettings).NotifyChanged();
+			sourceSettings.Values[0].CopyFrom(sample.Step);
+			sourceSettings.Pause();
 			networkBinding = new NetworkBinding(soundGroupManager, sourceSettings);
 			soundSourcesManager = builder.CreateView(sample, networkBinding.EffectiveSettings, sourceSettings, soundGroupManager, valueHolder, store);
 			host.Config = sample;
@@ -66,25 +66,25 @@ namespace Licensing
 			set;
 		}
 
-		public static PairFunc PairFunction
+		public static PairFunc SourceLevelFunc
 		{
 			get;
 			set;
 		}
 
-		public static ValueFunc ValueFunction
+		public static ValueFunc OverallLevelFunc
 		{
 			get;
 			set;
 		}
 
-		public static ArrayFunc ArrayFunction
+		public static ArrayFunc BandLevelsFunc
 		{
 			get;
 			set;
 		}
 
-		public static OutputPairHandler OutputHandler
+		public static OutputPairHandler FrequencyRangeFunc
 		{
 			get;
 			set;
@@ -108,7 +108,7 @@ namespace Licensing
 			get;
 			private set;
 		}
-		public string Description { get; set; }
+		public string FilePath { get; set; }
 		public bool IsModified
 		{
 			get
@@ -120,7 +120,7 @@ namespace Licensing
 			}
 		}
 
-		public SpectrumContext.InputSignalType InputSignal
+		public SpectrumContext.InputSignalType InputSignalType
 		{
 			get
 			{
@@ -177,7 +177,7 @@ namespace Licensing
 				}
 				this.renderWorker = new BitmapRenderWorker
 				{
-					Calculator = MappingWorker
+					Calculator = OverallLevelFunc
 				};
 				return this.renderWorker;
 			}
@@ -190,15 +190,15 @@ namespace Licensing
 				if (this.mappingWorker == null)
 				{
 					this.mappingWorker = new BackgroundMappingWorker();
-					// The shared settings point at Current, not this instance, so Current must be
-					// set before the mapping worker is first created.
-					BackgroundMappingWorker.SharedSettings = Current;
+					// The shared level function is static, so it must be set before the mapping
+					// worker is first created.
+					BackgroundMappingWorker.SharedSettings = OverallLevelFunc;
 				}
 				return this.mappingWorker;
 			}
 		}
 
-		public LogScaleFactory.LogResolution Resolution
+		public LogScaleFactory.LogResolution CalculationAccuracy
 		{
 			private get
 			{
@@ -284,7 +284,7 @@ namespace Licensing
 		{
 			get
 			{
-				if (noiseLevelModel != null && noiseLevelModel.Resolution == ContextB)
+				if (noiseLevelModel != null && noiseLevelModel.MeasurementContext == ContextB)
 				{
 					return noiseLevelModel;
 				}
@@ -545,7 +545,7 @@ namespace Licensing
 			{
 				if (contextA == null)
 				{
-					contextA = LogScaleFactory.Create(Resolution);
+					contextA = LogScaleFactory.Create(CalculationAccuracy);
 				}
 				return contextA;
 			}
@@ -722,19 +722,19 @@ namespace Licensing
 			this.company = SettingsExtensions.Read(store, key, "Company", this.Company);
 			this.title = SettingsExtensions.Read(store, key, "Title", this.Title);
 			this.notes = SettingsExtensions.Read(store, key, "Notes", this.Notes);
-			UnitConverter.SetOrigin(SettingsExtensions.Read(store, key, "Origin.X", 0.0), SettingsExtensions.Read(store, key, "Origin.Y", 0.0));
+			OffsetTracker.SetOffset(SettingsExtensions.Read(store, key, "Origin.X", 0.0), SettingsExtensions.Read(store, key, "Origin.Y", 0.0));
 			this.earHeightSitting = SettingsExtensions.Read(store, key, "EarHeightSitting", this.earHeightSitting);
 			this.earHeightStanding = SettingsExtensions.Read(store, key, "EarHeightStanding", this.earHeightStanding);
 			this.earHeightCustom = SettingsExtensions.Read(store, key, "EarHeightCustom", this.earHeightCustom);
 			this.NoiseLevelModel.Load(store, string.Format("{0}.{1}", key, "NoiseLevel"));
 			this.LayoutBitmap.Load(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
-			IDataKey dataKey = new IDataKey(key);
+			KeyPath dataKey = new KeyPath(key);
 			// If the stored network cannot be read, the filter is taken from the separately saved
 			// GlobalFilter entry and applied to the network already in place; Save writes both
 			// forms so either path can restore it.
 			try
 			{
-				this.soundGroupManager = (GlobalNetwork)ModelStore.Load(store.Bundle, dataKey + GlobalKey, store.Reader);
+				this.soundGroupManager = (GlobalNetwork)ColorServices.ymli(store.PrimaryStore, dataKey + GlobalKey, store.SecondaryStore);
 			}
 			catch (Exception)
 			{
@@ -817,13 +817,13 @@ namespace Licensing
 				}
 			}
 			EventRaiser.Raise(this.SoundSourcesUpdated);
-			((DataObjectBase)this.sourceSettings).NotifyChanged();
+			this.sourceSettings.Pause();
 			this.RaiseRenderRequested();
 		}
 
 		private void ApplyGroupGainSetting()
 		{
-			if (Enumerable.Any<IEditableSoundSource>(Enumerable.OfType<IEditableSoundSource>(this.SoundSourceItems), (IEditableSoundSource m) => m.Track.HasGroupGain))
+			if (Enumerable.Any<IEditableSoundSource>(Enumerable.OfType<IEditableSoundSource>(this.SoundSourceItems), (IEditableSoundSource m) => m.Track.IsLocked))
 			{
 				MainForm.Settings2.GroupCabinetGainsEnabled = true;
 			}
@@ -833,7 +833,7 @@ namespace Licensing
 		{
 			// A change that touches the spectrum rebuilds the spectrum sample before listeners are
 			// told.
-			if ((args.Payload & Access.Spectrum) == Access.Spectrum)
+			if ((args.type & Access.Spectrum) == Access.Spectrum)
 			{
 				this.UpdateSpectrumContext();
 			}
@@ -860,15 +860,15 @@ namespace Licensing
 			SettingsExtensions.Write(store, key, "Company", this.Company);
 			SettingsExtensions.Write(store, key, "Notes", this.Notes);
 			SettingsExtensions.Write(store, key, "Title", this.Title);
-			SettingsExtensions.Write(store, key, "Origin.X", UnitConverter.OriginX);
-			SettingsExtensions.Write(store, key, "Origin.Y", UnitConverter.OriginY);
+			SettingsExtensions.Write(store, key, "Origin.X", OffsetTracker.OffsetX);
+			SettingsExtensions.Write(store, key, "Origin.Y", OffsetTracker.OffsetY);
 			SettingsExtensions.Write(store, key, "EarHeightSitting", this.EarHeightSitting);
 			SettingsExtensions.Write(store, key, "EarHeightStanding", this.EarHeightStanding);
 			SettingsExtensions.Write(store, key, "EarHeightCustom", this.EarHeightCustom);
 			this.NoiseLevelModel.Save(store, string.Format("{0}.{1}", key, "NoiseLevel"));
 			this.LayoutBitmap.Save(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
-			IDataKey dataKey = new IDataKey(key);
-			ModelStore.Save((IDataNotifier)this.soundGroupManager, store.Bundle, dataKey + GlobalKey, store.Writer);
+			KeyPath dataKey = new KeyPath(key);
+			ColorServices.ymli(this.soundGroupManager, store.PrimaryStore, dataKey + GlobalKey, store.Archive);
 			this.audienceZoneManager.Save(store, string.Format("{0}.{1}", key, "AudienceZoneManager"));
 			this.soundSourcesManager.Save(store, string.Format("{0}.{1}", key, "SoundSourcesManager"));
 			this.sectionPlaneManager.Save(store, string.Format("{0}.{1}", key, "SectionPlaneManager"));
@@ -987,7 +987,7 @@ namespace Licensing
 		{
 			get
 			{
-				return ValueFunction;
+				return OverallLevelFunc;
 			}
 		}
 
@@ -1008,12 +1008,12 @@ namespace Licensing
 			this.company = "";
 			this.notes = "";
 			this.title = this.defaultTitle;
-			this.Description = "";
+			this.FilePath = "";
 			this.SetSelected(this, null);
 			this.soundGroupManager = new GlobalNetwork();
 			this.sourceSettings = new SignalBuffer(1, true, this.host.Config.MinimumPoint);
-			this.sourceSettings.Channels[0].SetSpectrum((TransferFunction)this.host.Config.Step.Clone());
-			((DataObjectBase)this.sourceSettings).NotifyChanged();
+			this.sourceSettings.Values[0].CopyFrom(this.host.Config.Step);
+			this.sourceSettings.Pause();
 			if (this.networkBinding != null)
 			{
 				this.networkBinding.Detach();
@@ -1038,8 +1038,8 @@ namespace Licensing
 			RectangleF empty = RectangleF.Empty;
 			if (this.geometryHolder != null)
 			{
-				BoundingBox bounds = this.geometryHolder.CreateBoundsCalculator().Calculate();
-				empty = new RectangleF(Convert.ToSingle(bounds.Origin.X), Convert.ToSingle(bounds.Origin.Y), Convert.ToSingle(bounds.Width), Convert.ToSingle(bounds.Height));
+				global::Geometry.BoundingBox bounds = this.geometryHolder.CreateBoundsCalculator().CalculateBounds();
+				empty = new RectangleF(Convert.ToSingle(bounds.Min.X), Convert.ToSingle(bounds.Min.Y), Convert.ToSingle(bounds.Max.X - bounds.Min.X), Convert.ToSingle(bounds.Max.Y - bounds.Min.Y));
 			}
 			return empty;
 		}
@@ -1380,7 +1380,7 @@ namespace Licensing
 
 		private void HandlePlaneListChanged(object sender, ChangeState args)
 		{
-			if (!args.IsIntermediate)
+			if (!args.IsVisible)
 			{
 				this.RaiseChanged();
 			}
@@ -1400,7 +1400,7 @@ namespace Licensing
 			{
 				this.ZoneChanged(sender, args);
 			}
-			if (!args.IsIntermediate)
+			if (!args.IsAdded)
 			{
 				this.RaiseChanged();
 			}
@@ -1499,8 +1499,8 @@ namespace Licensing
 			SpectrumSample sample = new SpectrumSample(this.OriginContext, this.ContextA, this.ContextB, this.RenderContext);
 			this.host.Config = sample;
 			this.soundSourcesManager.SetScope(sample);
-			this.sourceSettings.Channels[0].SetSpectrum((TransferFunction)sample.Step.Clone());
-			((DataObjectBase)this.sourceSettings).NotifyChanged();
+			this.sourceSettings.Values[0].CopyFrom(sample.Step);
+			this.sourceSettings.Pause();
 		}
 
 		private void ApplyEarHeight(Anchor anchor, double height)
@@ -1511,10 +1511,10 @@ namespace Licensing
 		public static void ClearStatics()
 		{
 			Current = null;
-			PairFunction = null;
-			ValueFunction = null;
-			ArrayFunction = null;
-			OutputHandler = null;
+			SourceLevelFunc = null;
+			OverallLevelFunc = null;
+			BandLevelsFunc = null;
+			FrequencyRangeFunc = null;
 		}
 
 		public void SetSelectionRect(IGeometryHolder holder)

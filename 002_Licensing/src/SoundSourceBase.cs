@@ -233,6 +233,12 @@ namespace Licensing
         /// <summary>Playing while the system it was made from is active (its filters may be optimized and written), else Stopped.</summary>
         public virtual TransportState Mode => Owner != null && Owner.IsActive ? TransportState.Playing : TransportState.Stopped;
 
+        /// <summary>Orders sound sources by their labels.</summary>
+        public static int Compare(ISoundSourceItem first, ISoundSourceItem second)
+        {
+            return string.Compare(first.Label, second.Label, StringComparison.CurrentCulture);
+        }
+
         /// <summary>
         /// The input voltage the source's settings need, from its calculation session's result
         /// (width); NaN while the source has no session (the status bar hides it then).

@@ -53,7 +53,7 @@ namespace Licensing
         {
             this.EnsureUpToDate();
             ConnectorSource projection = this.GetProjection();
-            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.Inverse(new Point3D(point.X, point.Y, 0.0))));
+            List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.Forward(new Point3D(point.X, point.Y, 0.0))));
             // Heights are read from the zone and area, so they are worked out on the GUI thread.
             List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
             List<PlacementResult> list = new List<PlacementResult>();
@@ -67,17 +67,17 @@ namespace Licensing
                 {
                     distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
-                list.Add(new PlacementResult(projection.Forward(projectedPoints[i].wijf(heights[i])), distance));
+                list.Add(new PlacementResult(projection.Inverse(projectedPoints[i].wijf(heights[i])), distance));
             }
             return list;
         }
-        public SoundSourceGeometry(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework) : base(DataObjectType.Geometry)
+        public SoundSourceGeometry(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework) : base(DataObjectType.AsyncStream)
         {
             this.edges = new List<Interval>();
             SoundSourceGeometry.ValidateArguments(area, zone, guiFramework);
             // Changed is set before Invalidate is first called, because Invalidate invokes it
             // without a null check.
-            this.Changed = new Action(this.wrcw);
+            this.Changed = new Action(this.Pause);
             this.area = area;
             this.zone = zone;
             this.guiFramework = guiFramework;
@@ -123,11 +123,11 @@ namespace Licensing
             ConnectorSource projection = this.GetProjection();
             // Each curve is taken as a triangle made from its first three points, in plane x/y
             // coordinates.
-            this.triangles = Enumerable.ToList<Triangle2D>(Enumerable.Select<CurveSegment, Triangle2D>(curves, curve => new Triangle2D(new Point2D[]
+            this.triangles = Enumerable.ToList<Triangle2D>(Enumerable.Select<CurveSegment, Triangle2D>(curves, curve => new Triangle2D(new Vector2[]
             {
-                new Point2D(curve.uoos[0].X, curve.uoos[0].Y),
-                new Point2D(curve.uoos[1].X, curve.uoos[1].Y),
-                new Point2D(curve.uoos[2].X, curve.uoos[2].Y)
+                new Vector2(curve.uoos[0].X, curve.uoos[0].Y),
+                new Vector2(curve.uoos[1].X, curve.uoos[1].Y),
+                new Vector2(curve.uoos[2].X, curve.uoos[2].Y)
             })));
             this.edges.Clear();
             // Every triangle adds its three closed edges: 0-1, 1-2 and 2-0.
@@ -138,7 +138,7 @@ namespace Licensing
                     this.edges.Add(new Interval(triangle[i], triangle[(i + 1) % 3]));
                 }
             }
-            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.Forward(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
+            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.Inverse(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
             this.isUpToDate = true;
         }
         private List<double> ComputeHeights(List<Point3D> projectedPoints)

@@ -38,7 +38,7 @@ namespace Licensing {
         /// Only the vertical component is replaced; x and y are kept.
         /// </summary>
         private void SetHeight( double value ) {
-            soundSource.Layout.Position.Origin = this.soundSource.Layout.Position.Origin.wijf( value );
+            soundSource.Layout.Position.Origin = this.soundSource.Layout.Position.Origin.WithZ( value );
         }
     }
 }

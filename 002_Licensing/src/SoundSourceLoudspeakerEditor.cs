@@ -14,7 +14,7 @@ namespace Licensing
     /// User control for setting loudspeaker properties.
     /// Changes are only applied when the enter key is pressed, or when focus or selection changes.
     /// </summary>
-    internal class SoundSourceLoudspeakerEditor : UserControl, s4fgi.IPolarityEditorView
+    internal class SoundSourceLoudspeakerEditor : UserControl, s4fgi.IPolarityEditorView, s4fgi.grbx
     {
         #region Fields
 
@@ -517,7 +517,7 @@ namespace Licensing
             }
             // Built per loudspeaker over its own filter data. When none is selected the panel
             // stays empty.
-            _filterBankSync = new FilterBankSync(_loudspeaker.Session.FilterData, _gainDelayPolarityEditorViewFactory.CreateView(), _project);
+            _filterBankSync = new FilterBankSync(_loudspeaker.Session.Timeline, _gainDelayPolarityEditorViewFactory.CreateView(), _project);
             _virtualEqControl = (UserControl)_filterBankSync.GetView();
             _virtualEqControl.Dock = DockStyle.Top;
             _panelVirtualEq.Controls.Add(_virtualEqControl);

@@ -141,8 +141,8 @@ namespace Licensing {
             var info = new PositionProvider(panel).Info;
             // The four corners of the axis-aligned XY footprint are projected and the smallest X
             // is taken.
-            var minX = Enumerable.Select(Enumerable.Select(new[] {new Point3D(info.MinX,info.MinY,0),new Point3D(info.MaxX,info.MinY,0),new Point3D(info.MinX,info.MaxY,0),new Point3D(info.MaxX,info.MaxY,0)},frame.Frame.ProjectToPlane),point => point.X).Min();
-            return frame.Frame.ProjectToPlane(panel.Layout.Pose.Position).X-minX;
+            var minX = Enumerable.Select(Enumerable.Select(new[] {new Vector3(info.MinX,info.MinY,0),new Vector3(info.MaxX,info.MinY,0),new Vector3(info.MinX,info.MaxY,0),new Vector3(info.MaxX,info.MaxY,0)},frame.Frame.ProjectToPlane),point => point.X).Min();
+            return frame.Frame.ProjectToPlane(panel.Layout.Position.Origin).X-minX;
         }
     }
 }

@@ -75,11 +75,11 @@ namespace Licensing
 			// There are five subscriptions: frame movement, selection, highlighting, theme switch
 			// and color edits. Dispose must remove every one, or the source and theme keep this
 			// visual alive.
-			this.SoundSource.Layout.Frame.Changed += this.UpdatePosition;
+			this.SoundSource.Layout.Changed += this.UpdatePosition;
 			this.selection.ValueChanged += this.OnSelectionChanged;
 			this.highlighting.ValueChanged += this.OnSelectionChanged;
 			this.theme.ThemeChanged += this.UpdatePrimitives;
-			this.theme.ColorsChanged += this.OnColorsChanged;
+			this.theme.ThemeIdsChanged += this.OnColorsChanged;
 		}
 		#endregion
 
@@ -108,7 +108,7 @@ namespace Licensing
 
 		public override s4dtg.Alignment2 leyy
 		{
-			get { return Alignment2.Plane; }
+			get { return s4dtg.Alignment2.Physical; }
 		}
 		#endregion
 
@@ -116,11 +116,11 @@ namespace Licensing
 		#region Methods
 		public void Dispose()
 		{
-			this.SoundSource.Layout.Frame.Changed -= this.UpdatePosition;
+			this.SoundSource.Layout.Changed -= this.UpdatePosition;
 			this.selection.ValueChanged -= this.OnSelectionChanged;
 			this.highlighting.ValueChanged -= this.OnSelectionChanged;
 			this.theme.ThemeChanged -= this.UpdatePrimitives;
-			this.theme.ColorsChanged -= this.OnColorsChanged;
+			this.theme.ThemeIdsChanged -= this.OnColorsChanged;
 		}
 
 		#region Update On Changes
@@ -150,9 +150,9 @@ namespace Licensing
 		{
 			this.selectionState = this.GetSelectionState();
 			this.UpdatePrimitives();
-			// RaiseChanged is fired only on selection changes. Theme and color changes only
+			// dnpt (appearance) is raised only on selection changes. Theme and color changes only
 			// rebuild and invalidate.
-			this.RaiseChanged();
+			this.dnpt();
 		}
 
 		private void OnColorsChanged(List<long> colorIds)
@@ -174,20 +174,20 @@ namespace Licensing
 			{
 				new ArrowShape(new PathGeometry(squareCorners.ToList()),  soundsourceBG,
 						 soundsource, width,
-						 FillMode.Solid, LineEnd.Flat),
+						 FillMode.sold, LineEnd.Flat),
 			};
 
 			// Rebuilding the primitives also reapplies the placement, so a rebuilt square always
 			// appears at the source's current frame.
 			this.UpdatePosition();
-			this.Invalidate();
+			this.dnpv();
 		}
 
 		private void UpdatePosition()
 		{
 			// The frame is rotated clockwise before being turned into a transform. Only the matrix
 			// part of the result is used.
-			this.Placement.Transform.Matrix = GeometryHelper.ToTransform(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Frame)).Item1;
+			this.leyx.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Orientation)).Item1;
 		}
 
 		#endregion

@@ -82,7 +82,7 @@ namespace Licensing
         {
             if (this.settings.CopyAttributeOne)
             {
-                this.target.kvcj = this.source.kvcj;
+                this.target.StackCount = this.source.StackCount;
             }
         }
 

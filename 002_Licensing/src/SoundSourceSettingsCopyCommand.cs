@@ -46,17 +46,17 @@ namespace Licensing
             double x = 0.0;
             if (this.settings.CopyPositionX)
             {
-                x = sourceDimensions.aklw;
+                x = sourceDimensions.Roll;
             }
             double y = 0.0;
             if (this.settings.CopyPositionY)
             {
-                y = sourceDimensions.aklx;
+                y = sourceDimensions.Pitch;
             }
             double z = 0.0;
             if (this.settings.CopyPositionZ)
             {
-                z = sourceDimensions.akly;
+                z = sourceDimensions.Yaw;
             }
             this.target.Layout.Orientation.Assign(positionHelper.ComposeRotation(x, y, z));
         }

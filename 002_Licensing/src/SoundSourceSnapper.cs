@@ -124,7 +124,7 @@ namespace Licensing {
         private void ApplyOrientation( Paths.Rotation operation ) {
             Paths.RotationDecomposer builder = new Paths.RotationDecomposer();
             Paths.EulerAngles current = builder.DecomposeRotation( this.soundSource.Layout.Orientation );
-            this.soundSource.Layout.Orientation.Assign( (Paths.IForceConstraint)builder.ComposeRotation( builder.DecomposeRotation( operation ).aklw, current.aklx, current.akly ) );
+            this.soundSource.Layout.Orientation.Assign( builder.ComposeRotation( builder.DecomposeRotation( operation ).Roll, current.Pitch, current.Yaw ) );
         }
 
         private SnapCandidate CreateCandidate( IPanelModel source ) {

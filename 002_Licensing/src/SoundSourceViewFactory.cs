@@ -11,7 +11,7 @@ namespace Licensing
         /// </summary>
         public ISelectionTracker GetConfig(IDocumentModel soundSource)
         {
-            return new InputSelector(((BoxArrayModel)soundSource.Tag).GllProject.lgee.wfcp.First(), (IStringStore)soundSource);
+            return new InputSelector(((BoxArrayModel)soundSource.Tag).GllProject.Definition.Elements.First(), (IStringStore)soundSource);
         }
     }
 }

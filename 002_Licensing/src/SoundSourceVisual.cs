@@ -37,7 +37,7 @@ namespace Licensing
 			// it.
 			visualState = GetVisualState();
 			Redraw();
-			((ITransformer)SoundSource.Layout.Orientation).qfkx += UpdateOrientation;
+			((Paths.IPointTransform)SoundSource.Layout.Orientation).Changed += UpdateOrientation;
 			// notify if selection or highlight changed
 			selectionHolder.ValueChanged += OnSelectionChanged;
 			// Selection and highlight share one handler, since both feed GetVisualState.
@@ -63,7 +63,7 @@ namespace Licensing
 		/// </summary>
 		public void Dispose()
 		{
-			((ITransformer)SoundSource.Layout.Orientation).qfkx -= UpdateOrientation;
+			((Paths.IPointTransform)SoundSource.Layout.Orientation).Changed -= UpdateOrientation;
 			selectionHolder.ValueChanged -= OnSelectionChanged;
 			highlightHolder.ValueChanged -= OnSelectionChanged;
 			themeManager.ThemeChanged -= Redraw;
@@ -93,7 +93,7 @@ namespace Licensing
 			{
 				global::S4.Core.Point2D.Zero(),
 				position
-			}, outlineColor, lineWidth, FillMode.Solid, LineEnd.Flat));
+			}, outlineColor, lineWidth, FillMode.sold, LineEnd.Flat));
 
 			currentShapes = shapes;
 			dnpv();
@@ -138,7 +138,7 @@ namespace Licensing
 		/// </summary>
 		private void UpdateOrientation()
 		{
-			leyx.wnhp.ocyl = GeometryHelper.gdko(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
+			leyx.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
 		}
 
 		/// <summary>
@@ -154,7 +154,7 @@ namespace Licensing
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => Alignment2.NotCover;
+		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Physical;
 
 		/// <summary>
 		/// The current visual state

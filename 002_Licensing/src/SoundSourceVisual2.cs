@@ -19,7 +19,7 @@ namespace Licensing
         /// <param name="impl_settings">The settings.</param>
         public SoundSourceVisual2(IFrameSource flagging, IPositionable projectionPlane, IIntMap layerInfo, IValueHolder3 database, s4dti.ThemeManager impl_settings)
         {
-            this.leyz = s4dtg.Alignment2.atcp;
+            this.leyz = s4dtg.Alignment2.Data;
 
             this.layer = layerInfo.Dimension2250;
             this.projectionPlane = projectionPlane;
@@ -50,7 +50,7 @@ namespace Licensing
 
         public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.ntdd;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
 
         private readonly int layer;
 
@@ -86,7 +86,7 @@ namespace Licensing
 
         private void OnStateChanged(Severity2 state)
         {
-            if (state == Severity2.acmh)
+            if (state == Severity2.Low)
                 Refresh();
         }
 
@@ -141,7 +141,7 @@ namespace Licensing
 
         private void OnProjectionMoved()
         {
-            if ((this.projectionPlane.Location.ltty - this.lastScale).Length > 0.0001)
+            if ((this.projectionPlane.Location.Normal - this.lastScale).Length > 0.0001)
             {
                 this.RebuildOutlines();
                 this.dnpv();
@@ -161,7 +161,7 @@ namespace Licensing
 
         private void RebuildOutlines()
         {
-            this.lastScale = this.projectionPlane.Location.ltty;
+            this.lastScale = this.projectionPlane.Location.Normal;
             this.lastDirection = GetAxis(projectionPlane.Location);
             this.outlines.Clear();
             List<s4dtd.LineShape> list = flagging.Cells.Select(ProjectCell).ToArray().Select(CreateLine).ToList();
@@ -171,19 +171,19 @@ namespace Licensing
 
         private void UpdatePosition()
         {
-            var toWorld = this.projectionPlane.Location.ProjectToPlane(this.flagging.Body.Forward(EventRunner.Point3D.Zero()));
+            var toWorld = this.projectionPlane.Location.ProjectToPlane(this.flagging.Body.Inverse(EventRunner.Point3D.Zero()));
             this.leyx.wnhp.ljxh = toWorld;
 
             var lhs = GetAxis(projectionPlane.Location);
             var rhs = this.lastDirection;
-            var offset = DirectionConstraint.utoj(lhs, rhs);
-            var offsetProj = new DirectionConstraint(flagging.Body.Orientation.tgjd, flagging.Body.Orientation.tgje);
-            offsetProj.vxqg(offset);
+            var offset = DirectionConstraint.FromVectors(lhs, rhs);
+            var offsetProj = new DirectionConstraint(flagging.Body.Orientation.Position, flagging.Body.Orientation.Weight);
+            offsetProj.Compose(offset);
 
-            var offsetZoom = offsetProj.tgjd;
-            var l = offsetProj.tgje;
+            var offsetZoom = offsetProj.Position;
+            var l = offsetProj.Weight;
             if (l > 1E-4)
-                l *= projectionPlane.Location.ltty * offsetZoom;
+                l *= projectionPlane.Location.Normal * offsetZoom;
 
             this.leyx.wnhp.ocyl = l;
         }
@@ -195,7 +195,7 @@ namespace Licensing
 
         private s4dtd.LineShape CreateLine(Paths.Interval interval)
         {
-            return new s4dtd.LineShape(new[] { interval.Start, interval.End }, this.outlineColor, 1.8 * DisplayUnits.PixelSizeMeters);
+            return new s4dtd.LineShape(new[] { interval.Start, interval.End }, this.outlineColor, 1.8 * DisplayUnits.PixelSizeMeters, s4dtg.FillMode.sold, s4dtg.LineEnd.None);
         }
     }
 }

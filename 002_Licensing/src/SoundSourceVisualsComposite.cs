@@ -35,7 +35,7 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(soundSource2DVisuFactory, "soundSource2DVisuFactory");
             Validation.ArgumentGuard.ThrowIfNullNamed(soundSource3DVisuFactory, "soundSource3DVisuFactory");
 
-            this.leyz = s4dtg.Alignment2.atcp;
+            this.leyz = s4dtg.Alignment2.Data;
 
             this.layerInfo = layerInfo;
             this.soundSource = soundSource;

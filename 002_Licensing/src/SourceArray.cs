@@ -155,11 +155,11 @@ internal class SourceArray
             // Moves the anchor by half the array length along the start direction so the boxes
             // stay in place when switching between centred and edge-anchored layouts. Example: 5
             // boxes at spacing 1 shift by 2.
-            double theta = soundSource.Start.Horizontal.Degrees;
+            double theta = soundSource.Start.Horizontal.Radians;
             double delta = centered ? spacing * (boxCount - 1) * 0.5 : -spacing * (boxCount - 1) * 0.5;
             var offset = new Point3D(-delta * Math.Sin(theta), delta * Math.Cos(theta), 0);
 
-            soundSource.End = new Vector32(soundSource.End.X + offset[0], soundSource.End.Y + offset[1], soundSource.End.Z);
+            soundSource.End = new Vector32(soundSource.End.X + offset.X, soundSource.End.Y + offset.Y, soundSource.End.Z);
 
             UpdatePositions();
 
@@ -393,7 +393,7 @@ internal class SourceArray
     {
         // When the settings have no saved configuration, the value is taken from the store
         // instead.
-        if (converter.svwz($"{settings}.IConf"))
+        if (converter.Exists($"{settings}.IConf"))
         {
             inputConfiguration = SettingsExtensions.Read(converter, settings, InputConfigurationKey, inputConfiguration);
             return;
@@ -405,7 +405,7 @@ internal class SourceArray
     {
         filters.Clear();
 
-        if (converter.svwz($"{settings}.ICount"))
+        if (converter.Exists($"{settings}.ICount"))
         {
             // Filters are saved as numbered index/name pairs, with ICount giving how many pairs
             // there are.

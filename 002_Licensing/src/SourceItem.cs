@@ -24,7 +24,7 @@ namespace Licensing
             _keepVisibility = keepVisibility;
             _sample = sample;
             // Cells are built once from the sample and rebuilt whole when the sample reports bolj.
-            _collector = new ItemCollector(_sample.bolf.wmwc);
+            _collector = new ItemCollector(_sample.Definition.Outline);
             UpdateOrientation();
             UpdatePosition();
             UpdateVisibility();
@@ -33,7 +33,7 @@ namespace Licensing
 
         public Paths.IScene Body => _body;
         public ICollection<Paths.Body> Cells => _collector.Items;
-        public EventRunner.Point3D Origin => _sample.bolf.wmwe.ToRotatedVector();
+        public EventRunner.Point3D Origin => _sample.Definition.Origin.ToRotatedVector();
         public EventRunner.Point3D Extent => new EventRunner.Point3D(1, 0, 0);
         public bool IsVisible => _isVisible;
 
@@ -44,8 +44,8 @@ namespace Licensing
         }
 
         public IFrameEntry Owner { get { return _owner; } set { _owner = value; EventRunner.EventRaiser.Raise(_refreshed); } }
-        public string Name => _sample.bolf.wmwh;
-        public string Description => _sample.bolf.wmwb;
+        public string Name => _sample.Definition.Name;
+        public string Description => _sample.Definition.Description;
 
         public event Action Refreshed
         {
@@ -57,7 +57,7 @@ namespace Licensing
         {
             if (_keepVisibility) { return; }
             // StateChanged(High) is raised only when the visibility flag actually flips.
-            if (_sample.bolf.wmwk != _isVisible) { _isVisible = _sample.bolf.wmwk; RaiseStateChanged(Severity2.High); }
+            if (_sample.Definition.IsVisible != _isVisible) { _isVisible = _sample.Definition.IsVisible; RaiseStateChanged(Severity2.High); }
         }
 
         private void UpdatePosition() { _body.Position.CopyFrom(new PositionConstraint(_sample.Position.ToRotatedVector())); }
@@ -66,7 +66,7 @@ namespace Licensing
         /// On bolj the collector is replaced before the events fire, so listeners already read the
         /// new cells; the events go Low then Medium.
         /// </summary>
-        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { default: return; case s4sogll.psbi.bolj: _collector = new ItemCollector(_sample.bolf.wmwc); UpdateVisibility(); RaiseStateChanged(Severity2.Low); RaiseStateChanged(Severity2.Medium); return; case s4sogll.psbi.bolg: UpdatePosition(); return; case s4sogll.psbi.bolh: UpdateOrientation(); break; case s4sogll.psbi.boli: break; } }
+        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { default: return; case s4sogll.psbi.bolj: _collector = new ItemCollector(_sample.Definition.Outline); UpdateVisibility(); RaiseStateChanged(Severity2.Low); RaiseStateChanged(Severity2.Medium); return; case s4sogll.psbi.bolg: UpdatePosition(); return; case s4sogll.psbi.bolh: UpdateOrientation(); break; case s4sogll.psbi.boli: break; } }
         public object Tag => _sample;
 
         private void RaiseStateChanged(Severity2 severity)

@@ -18,7 +18,7 @@ namespace Licensing
             // A null list throws here; null entries throw on the flag check.
             foreach (FilterCondition item in conditions)
             {
-                if (item.ChannelName)
+                if (item.IsSpl)
                 {
                     FlaggedItems.Add(item);
                     continue;

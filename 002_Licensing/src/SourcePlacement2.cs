@@ -40,9 +40,9 @@ namespace Licensing
 				EventRunner.Point3D center = positionable.Location.ToWorldPoint(EventRunner.Point2D.Zero());
 				EventRunner.Point3D unitX = positionable.Location.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0));
 				EventRunner.Point3D unitY = positionable.Location.ToWorldPoint(new EventRunner.Point2D(0.0, 1.0));
-				center = panel.Layout.Transform(center);
-				unitX = panel.Layout.Transform(unitX);
-				unitY = panel.Layout.Transform(unitY);
+				center = panel.Layout.Inverse(center);
+				unitX = panel.Layout.Inverse(unitX);
+				unitY = panel.Layout.Inverse(unitY);
 				EventRunner.Point3D normal = unitX - center;
 				// Cross product of the transformed X and Y axes; for an untransformed XY plane
 				// this gives (0, 0, 1) after normalising.
@@ -68,7 +68,7 @@ namespace Licensing
 				// Angle between vertical and the projected left direction, using its horizontal
 				// length against its Z; a left vector of (3, 4, 0) gives direction (5, 0).
 				EventRunner.Point2D up = new EventRunner.Point2D(0.0, 1.0);
-				EventRunner.Point3D local = Paths.GeometryHelper2.Project(panel.Layout, panel.Left);
+				EventRunner.Point3D local = Paths.ShapeExtensions.GetOffsetFromOrigin(panel.Layout, panel.Left);
 				EventRunner.Point2D direction = new EventRunner.Point2D(Math.Sqrt((local.X * local.X) + (local.Y * local.Y)), local.Z);
 				double angle = AngleMath.Between(up, direction).Value;
 				return angle;
@@ -88,8 +88,8 @@ namespace Licensing
 		private void Rotate(double angle)
 		{
 			// Rotates about the plane normal as projected into layout space.
-			DirectionConstraint constraint = new DirectionConstraint(Paths.GeometryHelper2.Project(panel.Layout, Offset), angle);
-			panel.Layout.Execute(constraint);
+			DirectionConstraint constraint = new DirectionConstraint(Paths.ShapeExtensions.GetOffsetFromOrigin(panel.Layout, Offset), angle);
+			panel.Layout.UpdateOrientation(constraint);
 		}
 		public event System.Action Moved
 		{

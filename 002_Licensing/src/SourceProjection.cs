@@ -62,25 +62,25 @@ namespace Licensing {
 
         private void Update() {
             // In-plane normal: the plane's axis rotated by 90° in XY, from (x, y) to (-y, x).
-            var normal = new Point3D(-GeometryHelper2.Transform(this.plane.Location,Point3D.Zero()).Axis.Y,GeometryHelper2.Transform(this.plane.Location,Point3D.Zero()).Axis.X,0);
+            var normal = new Point3D(-ShapeExtensions.TranslateTriangle(this.plane.Location,Point3D.Zero()).ToWorldPoint(new Point2D(1,0)).Y,ShapeExtensions.TranslateTriangle(this.plane.Location,Point3D.Zero()).ToWorldPoint(new Point2D(1,0)).X,0);
             // The source's forward axis with Z dropped. A source aimed straight up or down gives a
             // near-zero vector, and the default constraint is then kept.
-            var direction = GeometryHelper2.TransformVector(this.source,new Point3D(1,0,0)).WithZ(0);
+            var direction = ShapeExtensions.GetDirectionFromOrigin(this.source,new Point3D(1,0,0)).WithZ(0);
             var constraint = new DirectionConstraint();
             if (direction.Length > 1e-10) {
-                constraint = DirectionConstraint.Between(normal,direction);
+                constraint = DirectionConstraint.FromVectors(normal,direction);
                 // Brings the angle into [0, 2π); for example, -0.5 becomes 5.78.
-                var angle = constraint.Angle+6.283185307179586;
+                var angle = constraint.Weight+6.283185307179586;
                 angle%=6.283185307179586;
                 // If the angle lies strictly between π/2 and 3π/2, the source faces away from the
                 // normal, so the opposite normal is used. This keeps the rotation within ±90°.
                 if (angle > 1.5707963267948966 && angle < 4.71238898038469) {
-                    constraint = DirectionConstraint.Between(-normal,direction);
+                    constraint = DirectionConstraint.FromVectors(-normal,direction);
                 }
             }
-            var frame = GeometryHelper2.Transform(GeometryHelper2.Transform(this.source,ShapeTransformExtensions.GetBoundingParallelogram(constraint,this.plane.Location)),Point3D.Zero());
-            var xAxis = frame.Map(new Point2D(1,0));
-            var yAxis = frame.Map(new Point2D(0,1));
+            var frame = ShapeExtensions.TranslateTriangle(ShapeExtensions.MapTriangle(this.source,ShapeTransformExtensions.GetBoundingParallelogram(constraint,this.plane.Location)),Point3D.Zero());
+            var xAxis = frame.ToWorldPoint(new Point2D(1,0));
+            var yAxis = frame.ToWorldPoint(new Point2D(0,1));
             // Suppresses Moved when the axes are unchanged within 1e-9, so repeated source changes
             // that leave the projection the same do not redraw listeners.
             if ((xAxis - this.lastXAxis).Length > 1e-9 || (yAxis - this.lastYAxis).Length > 1e-9) {

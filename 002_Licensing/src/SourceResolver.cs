@@ -16,7 +16,7 @@ namespace Licensing
 		/// </summary>
 		public AudienceZone Analyze( IGroupNode2 node )
 		{
-			foreach( AudienceZone zone in project.AudienceZoneManager.Zones )
+			foreach( AudienceZone zone in project.AudienceZoneManager.Strokes )
 			{
 				if( node.Tag == ( object )zone )
 				{

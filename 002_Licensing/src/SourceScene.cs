@@ -56,7 +56,7 @@ namespace Licensing
         {
             // The point's 2D unit is placed in the plane whose second coordinate is zero. Unit (x,
             // y) becomes (x, 0, y).
-            scene.jtlt.vxqh(
+            scene.Position.CopyFrom(
                 new PositionConstraint(
                     new Point3D(point.Unit.X, 0d, point.Unit.Y)));
         }
@@ -64,7 +64,7 @@ namespace Licensing
         {
             // The direction axis is fixed at (0, -1, 0), and the point's X is passed as the angle
             // in radians.
-            scene.jtlu.vxqh(
+            scene.Orientation.Assign(
                 new DirectionConstraint(new Point3D(0d, -1d, 0d), point.X));
         }
 

@@ -90,7 +90,7 @@ namespace Licensing
         private void NotifyChanged()
         {
             // Reports the change as a description change at the Drag stage.
-            document.OnProjectChanged(this, Option.Description, ProjectChangedStage.Drag);
+            document.OnProjectChanged(this, Option.LabelChanged, ProjectChangedStage.Drag);
         }
     }
 }

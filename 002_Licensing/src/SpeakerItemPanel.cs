@@ -22,10 +22,10 @@ namespace Licensing
 
         public SpeakerItemPanel(IQueryResult item, s4syui.ekae itemPanelViewFactory, s4synui.ISelection model, IEntryProvider pluginInfoGenerator)
         {
-            model.hmdn("model");
-            item.hmdn("item");
-            itemPanelViewFactory.hmdn("itemPanelViewFactory");
-            pluginInfoGenerator.hmdn("pluginInfoGenerator");
+            Validation.ArgumentGuard.ThrowIfNullNamed(model, "model");
+            Validation.ArgumentGuard.ThrowIfNullNamed(item, "item");
+            Validation.ArgumentGuard.ThrowIfNullNamed(itemPanelViewFactory, "itemPanelViewFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(pluginInfoGenerator, "pluginInfoGenerator");
 
             this.Item = item;
             this.Model = model;

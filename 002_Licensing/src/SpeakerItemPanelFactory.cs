@@ -68,8 +68,8 @@ namespace Licensing
 
         public ProgressBarViewFactory(s4fgi.grcl progressBarFactory, s4fgi.GuiFramework guiFramework)
         {
-            progressBarFactory.hmdn("progressBarFactory");
-            guiFramework.hmdn("guiFramework");
+            Validation.ArgumentGuard.ThrowIfNullNamed(progressBarFactory, "progressBarFactory");
+            Validation.ArgumentGuard.ThrowIfNullNamed(guiFramework, "guiFramework");
 
             this.progressBarFactory = progressBarFactory;
             this.guiFramework = guiFramework;

@@ -39,7 +39,7 @@ namespace Licensing
             {
                 // Lists the channels available for the editor's current output, as key and display
                 // text pairs; a list is built on each read.
-                return this.speakerDefinition.xmpj[this.editor.Output.mesb].wmwp.Select(entry => new LabelledItem(entry.Key, entry.Value.ektz)).Cast<grez>().ToList();
+                return this.speakerDefinition.BoxTypes[this.editor.Output.Name].InputConfigurations.Select(entry => new LabelledItem(entry.Key, entry.Value.Name)).Cast<grez>().ToList();
             }
         }
 
@@ -96,7 +96,7 @@ namespace Licensing
         {
             // Without an output, output key or channel name the channel cannot be looked up, so
             // the old parameters are kept unchanged.
-            if (this.editor.Output == null || this.editor.Output.mesb == null || this.editor.Name == null)
+            if (this.editor.Output == null || this.editor.Output.Name == null || this.editor.Name == null)
             {
                 return;
             }
@@ -107,13 +107,13 @@ namespace Licensing
                 ((IDisposable)parameter).Dispose();
             }
             this.parameters.Clear();
-            psbf channel;
-            channel = this.speakerDefinition.xmpj[this.editor.Output.mesb].wmwp[this.editor.Name];
+            InputConfiguration channel;
+            channel = this.speakerDefinition.BoxTypes[this.editor.Output.Name].InputConfigurations[this.editor.Name];
 
             // The running index ties each parameter to its position in the editor's path, matching
             // the order of the channel's definitions.
             var i = 0;
-            foreach (var parameterDefinition in channel.ekua)
+            foreach (var parameterDefinition in channel.Inputs)
             {
                 this.parameters.Add(new FilterParameter(this.editor, i++, parameterDefinition, this.onChanged));
             }

@@ -23,7 +23,7 @@ namespace Licensing
             OptimizerSettings.RegisterSettings();
             ReceiverAreaTargetInfo.RegisterType();
             ReceiverAreaTargetInfos.RegisterType();
-            s4fs.FileBundle.Register();
+            s4fs.SystemDefinitionWrapper.RegisterType();
         }
     }
 }

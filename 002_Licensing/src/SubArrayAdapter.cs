@@ -24,44 +24,44 @@ internal class SubArrayAdapter : IIndexedStore
         var subarray = GetSubArray(index);
         // Throws ArgumentException when the named filter definition is not available for that
         // constraint.
-        var filterOperation = subarray.boli.mwxp[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
+        var filterOperation = subarray.FilterBank.Sets[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
         model.GllProject.Parameters.Apply(filterOperation);
     }
 
     public string GetLabel(int index, int bx)
     {
-        return GetSubArray(index).boli.mwxp[bx].xaxw.wyta.mobi;
+        return GetSubArray(index).FilterBank.Sets[bx].xaxw.wyta.mobi;
     }
 
     public int GetCount(int index)
     {
-        return GetSubArray(index).boli.mwxp.Count();
+        return GetSubArray(index).FilterBank.Sets.Count();
     }
 
     public void SetName(int index, string inputConfName)
     {
         TimedSample subArray = GetSubArray(index);
-        var inputConfiguration = subArray.boli.vdfc(GetInputConfiguration(inputConfName, subArray));
+        var inputConfiguration = subArray.FilterBank.vdfc(GetInputConfiguration(inputConfName, subArray));
         model.GllProject.Parameters.Apply(inputConfiguration);
     }
 
     public string GetName(int index)
     {
-        return GetSubArray(index).boli.mwxo.ekty;
+        return GetSubArray(index).FilterBank.mwxo.Path;
     }
 
     public int GetIndex(int index, int bx)
     {
         // Used as the number of filter definitions available for a constraint.
         return GetSubArray(index)
-            .boli.mwxp[bx].xaxv.tovg.Count;
+            .FilterBank.Sets[bx].xaxv.Filters.Count;
     }
 
     private psbk GetFilterDefinition(int index, int bx, string filterDefinitionName)
     {
         psbk filterDefinition;
         if (!GetSubArray(index)
-                .boli.mwxp[bx].xaxv.tovg.TryGetValue(filterDefinitionName, out filterDefinition))
+                .FilterBank.Sets[bx].xaxv.Filters.TryGetValue(filterDefinitionName, out filterDefinition))
             throw new ArgumentException(
                 "A filter definition with the key " + filterDefinitionName + " does not exist.");
 
@@ -70,13 +70,13 @@ internal class SubArrayAdapter : IIndexedStore
 
     private TimedSample GetSubArray(int index)
     {
-        return model.GllProject.lgee.wfcp[index];
+        return model.GllProject.Definition.Elements[index];
     }
 
     private static InputConfiguration GetInputConfiguration(string key, TimedSample subArray)
     {
         InputConfiguration inputConfiguration;
-        if (!subArray.bolf.wmwp.TryGetValue(key, out inputConfiguration))
+        if (!subArray.Definition.InputConfigurations.TryGetValue(key, out inputConfiguration))
             throw new ArgumentException("An input configuration with the key " + key + " does not exist.");
 
         return inputConfiguration;

@@ -140,7 +140,7 @@ namespace Licensing
 			// 1.2.
 			view.wpay = subArray.Offset * (subArray.Rank - 1);
 
-			view.wpar = subArray.kvcj;
+			view.wpar = subArray.StackCount;
 
 			UpdatePoints();
 
@@ -280,7 +280,7 @@ namespace Licensing
 
 		private void ShowStack()
 		{
-			view.wpar = subArray.kvcj;
+			view.wpar = subArray.StackCount;
 
 			UpdatePoints();
 		}
@@ -337,7 +337,7 @@ namespace Licensing
 
 		private void ApplyStack()
 		{
-			subArray.kvcj = view.wpar;
+			subArray.StackCount = view.wpar;
 		}
 	}
 }

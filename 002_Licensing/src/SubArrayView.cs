@@ -62,24 +62,24 @@ return subArray.DisplayName ;  }  }
 
 public string Layout {
 get   {
-return configuration.Selected.Layout ;  }  }
+return configuration.Selected.Path ;  }  }
 
 
 public System.Collections.Generic.IEnumerable<string> ElementNames {
 get   {
 // Materialized with ToArray, so names are read at call time, while ElementLabels and ElementCounts
 // stay lazy and re-read the groups on each enumeration.
-return configuration.Selected.Groups.Select(group => group.Name).ToArray() ;  }  }
+return configuration.Selected.Nodes.Select(group => group.Name).ToArray() ;  }  }
 
 
 public System.Collections.Generic.IEnumerable<string> ElementLabels {
 get   {
 // A group without a parent gets an empty label so the sequence stays aligned with ElementNames.
-return configuration.Selected.Groups.Select(group => (group.Parent == null)?("") : (group.Parent.Label));  }  }  //array channel names
+return configuration.Selected.Nodes.Select(group => (group.Parent == null)?("") : (group.Parent.Label));  }  }  //array channel names
 
 public System.Collections.Generic.IEnumerable<int> ElementCounts {
 get   {
-return configuration.Selected.Groups.Select(group => group.Children.Count());  }  }
+return configuration.Selected.Nodes.Select(group => group.Children.Count());  }  }
 
 
 public ISelectionTracker Configuration {

@@ -35,7 +35,7 @@ namespace Licensing
         {
             var matrix = CreateConnector( model );
 
-            return GetSamplePoints( model.GllProject.lgee.wfcp, matrix );
+            return GetSamplePoints( model.GllProject.Definition.Elements, matrix );
         }
 
         public static IEnumerable<Point3D> GetComponentPoints( LoudspeakerSource source )
@@ -55,7 +55,7 @@ namespace Licensing
             switch ( source.Owner.SystemType )
             {
                 case BRASATRA.Focus.Model.SystemDefinitionType.Loudspeaker:
-                    return TransformPoints( EnumerateItems( source.Loudspeaker.uqkj.pixh.bolf.wmwc.otcl ), matrix );
+                    return TransformPoints( EnumerateItems( source.Loudspeaker.Definition.Sample.Definition.Outline.Points ), matrix );
                 case BRASATRA.Focus.Model.SystemDefinitionType.Cluster:
                     return GetClusterPoints( source.Cluster
                                            , matrix );
@@ -75,7 +75,7 @@ namespace Licensing
         {
             ConnectorSource transformationMatrix = CreateConnector( source );
 
-            foreach ( Point3D point in source.Track.ynzd.tacn
+            foreach ( Point3D point in source.Track.Current.Anchors
                                              .Select( vector => vector.kcst() )
                                              .Select( modelPoint => TransformPoint( transformationMatrix, modelPoint ) ) )
             {
@@ -83,28 +83,28 @@ namespace Licensing
             }
 
             // Center point
-            s3.Point3D centerPoint = source.Track.ynzd.tacl.kcst();
-            Point3D    origin      = transformationMatrix.Forward( GeometryExtensions.ToRotatedVector( centerPoint ) );
+            s3.Point3D centerPoint = source.Track.Current.End.kcst();
+            Point3D    origin      = transformationMatrix.Inverse( GeometryExtensions.ToRotatedVector( centerPoint ) );
 
             // Elevation accumulates over the elements, so each one is tilted by the sum of all
             // angles up to and including its own. Example: angles 2 and 3 give 2 then 5.
             double currentElevation = 0.0;
 
-            for ( int i = 0; i < source.Track.ynyv; ++i )
+            for ( int i = 0; i < source.Track.Index; ++i )
             {
-                SpeakerElement loudspeaker = source.Track.ynzb[ i ];
+                SpeakerElement loudspeaker = source.Track.Items[ i ];
 
-                IPatchMarker cartesianLoudspeaker = source.Track.ynzc[ i ];
+                IPatchMarker cartesianLoudspeaker = source.Track.Segments[ i ];
                 var          sizeOfTheLys         = cartesianLoudspeaker.Position;
 
-                currentElevation += sizeOfTheLys.ltpp;
+                currentElevation += sizeOfTheLys.Value;
 
                 DirectionConstraint matrix2
                     = new DirectionConstraint( new Point3D( 0.0, 1.0, 0.0 )
                                              , currentElevation );
                 // Composes the element tilt with the system rotation, so the tilt is applied in
                 // the system frame rather than world axes.
-                matrix2.vxqg( transformationMatrix.Orientation );
+                matrix2.Compose( transformationMatrix.Orientation );
 
                 ConnectorSource transformationMatrix2
                     = new ConnectorSource 
@@ -113,20 +113,20 @@ namespace Licensing
                        new PositionConstraint( origin )
                       );
 
-                int pointCount = loudspeaker.Output.mery.otcl.oemd;
+                int pointCount = loudspeaker.Output.Kind.Points.Count;
 
                 for ( int j = 0; j < pointCount; ++j )
                 {
-                    s3.Point3D pageAreaPoint = loudspeaker.Output.mery.otcl[ j ].pjpr;
+                    s3.Point3D pageAreaPoint = loudspeaker.Output.Kind.Points[ j ].Position;
 
-                    yield return transformationMatrix2.Forward( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
+                    yield return transformationMatrix2.Inverse( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
                 }
 
                 s3.Point3D endPoint = loudspeaker.End.Clone();
 
                 // The next element starts where this one ends, placed with the system transform
                 // alone, without this element's tilt.
-                origin = transformationMatrix.Forward( GeometryExtensions.ToRotatedVector( endPoint ) );
+                origin = transformationMatrix.Inverse( GeometryExtensions.ToRotatedVector( endPoint ) );
             }
         }
 
@@ -135,9 +135,9 @@ namespace Licensing
         /// </summary>
         public static IEnumerable<s3.Point3D> EnumerateItems( this ItemCollection items )
         {
-            for ( int i = 0; i < items.oemd; ++i )
+            for ( int i = 0; i < items.Count; ++i )
             {
-                yield return items[ i ].pjpr;
+                yield return items[ i ].Position;
             }
         }
        
@@ -157,7 +157,7 @@ namespace Licensing
         private static IEnumerable<Point3D> TransformPoints( IEnumerable<s3.Point3D> points
                                                            , IScene       transform )
         {
-            return points.Select( audienceAreaPoint => transform.Forward( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
+            return points.Select( audienceAreaPoint => (Point3D)transform.Inverse( GeometryExtensions.ToRotatedVector( audienceAreaPoint ) ) );
         }
 
         /// <summary>
@@ -167,55 +167,55 @@ namespace Licensing
         private static IEnumerable<Point3D> GetLineArrayPoints( LinearraySource lineArray
                                                               , ConnectorSource transform )
         {
-            ItemCollection loudspeakers = lineArray.uykl.soyi.tdtj.soad.hfxr.otcl;
+            ItemCollection loudspeakers = lineArray.Definition.Layout.Rigging.Frame.Outline.Points;
 
-            for ( int i = 0; i < loudspeakers.oemd; ++i )
+            for ( int i = 0; i < loudspeakers.Count; ++i )
             {
-                s3.Point3D point = loudspeakers[ i ].pjpr;
+                s3.Point3D point = loudspeakers[ i ].Position;
 
-                yield return transform.Forward( GeometryExtensions.ToRotatedVector( point ) );
+                yield return transform.Inverse( GeometryExtensions.ToRotatedVector( point ) );
             }
 
-            s3.Point3D anchorPoint = lineArray.uykl.soyi.tdtj.soad.hfxx;
-            Point3D    origin      = transform.Forward( GeometryExtensions.ToRotatedVector( anchorPoint ) );
+            s3.Point3D anchorPoint = lineArray.Definition.Layout.Rigging.Frame.Anchor;
+            Point3D    origin      = transform.Inverse( GeometryExtensions.ToRotatedVector( anchorPoint ) );
 
             // Splay angles add up along the array, and the rotation uses the negated sum. Example:
             // splays 2 and 3 rotate the second element by -5.
             double verticalSplayAngles = 0.0;
 
-            for ( int i = 0; i < lineArray.uykl.soyi.tdtk.Count; ++i )
+            for ( int i = 0; i < lineArray.Definition.Layout.Elements.Count; ++i )
             {
-                var flownArray = lineArray.uykl.soyi.tdtk[ i ];
+                var flownArray = lineArray.Definition.Layout.Elements[ i ];
                 
-                verticalSplayAngles += lineArray.uykl.soyi.tdtk[ i ].bolc.Item2;
-                IOperation rotation  = GeometryHelper.gdko( 0.0, 0.0, -verticalSplayAngles );
+                verticalSplayAngles += lineArray.Definition.Layout.Elements[ i ].SplayAngleRad;
+                IOperation rotation  = Paths.OrientationMath.FromEulerAngles( 0.0, 0.0, -verticalSplayAngles );
 
                 rotation.vxqg( transform.Orientation );
 
                 ConnectorSource elementTransform = new ConnectorSource( rotation, 
                                                                         new PositionConstraint( origin ) );
 
-                int pointCount = flownArray.bolf.wmwc.otcl.oemd;
+                int pointCount = flownArray.Definition.Outline.Points.Count;
 
                 for ( int j = 0; j < pointCount; ++j )
                 {
-                    s3.Point3D elementPoint = flownArray.bolf.wmwc.otcl[ j ].pjpr;
+                    s3.Point3D elementPoint = flownArray.Definition.Outline.Points[ j ].Position;
 
-                    yield return elementTransform.Forward( GeometryExtensions.ToRotatedVector( elementPoint ) );
+                    yield return elementTransform.Inverse( GeometryExtensions.ToRotatedVector( elementPoint ) );
                 }
 
-                s3.Point3D endPoint = flownArray.bolf.wmwi;
+                s3.Point3D endPoint = flownArray.Definition.EndPoint;
 
                 // The end point passes through the array transform, not the element transform, so
                 // the next element's origin carries no splay.
-                origin = transform.Forward( GeometryExtensions.ToRotatedVector( endPoint ) );
+                origin = transform.Inverse( GeometryExtensions.ToRotatedVector( endPoint ) );
             }
         }
 
         private static IEnumerable<Point3D> GetClusterPoints( ClusterSource     cluster
                                                             , IScene transform )
         {
-            return GetSamplePoints( cluster.verf.wfcp
+            return GetSamplePoints( cluster.Definition.Elements
                                   , transform );
         }
 
@@ -228,15 +228,15 @@ namespace Licensing
         {
             foreach ( TimedSample sample in samples )
             {
-                Point3D         origin          = transform.Forward( GeometryExtensions.ToVector( sample.Position ) );
+                Point3D         origin          = transform.Inverse( GeometryExtensions.ToVector( sample.Position ) );
                 ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
                                                                        new PositionConstraint( origin ) );
 
-                for ( int i = 0; i < sample.bolf.wmwc.otcl.oemd; ++i )
+                for ( int i = 0; i < sample.Definition.Outline.Points.Count; ++i )
                 {
-                    ItemLayer layer = sample.bolf.wmwc.otcl[ i ];
+                    ItemLayer layer = sample.Definition.Outline.Points[ i ];
 
-                    yield return sampleTransform.Forward( GeometryExtensions.ToRotatedVector( layer.pjpr ) );
+                    yield return sampleTransform.Inverse( GeometryExtensions.ToRotatedVector( layer.Position ) );
                 }
             }
         }
@@ -255,13 +255,13 @@ namespace Licensing
 
             return new ConnectorSource
                 (
-                 GeometryExtensions.RotateFrameCcw( GeometryExtensions.ToFrameFromPoints
+                 GeometryExtensions.RotateFrameCcw( GeometryExtensions.ToFrame
                                 (
-                                 new global::Geometry.Transform
+                                 new global::Geometry.HorVerRotation
                                      (
-                                      offset.Horizontal.dvvk,
-                                      offset.Vertical.dvvk,
-                                      offset.Rotation.dvvk
+                                      offset.Horizontal.Degrees,
+                                      offset.Vertical.Degrees,
+                                      offset.Rotation.Degrees
                                      )
                                 ) )
                  , translationOfPoints
@@ -271,7 +271,7 @@ namespace Licensing
         private static Point3D TransformPoint( IScene transform
                                              , s3.Point3D        point )
         {
-            return transform.Forward( GeometryExtensions.ToRotatedVector( point ) );
+            return transform.Inverse( GeometryExtensions.ToRotatedVector( point ) );
         }
 
         #endregion

@@ -49,8 +49,8 @@ namespace Licensing
             double width = (visualizerFactory.Grid.Max.X - visualizerFactory.Grid.Min.X) / DisplayUnits.PixelSizeMeters;
             double height = (visualizerFactory.Grid.Max.Y - visualizerFactory.Grid.Min.Y) / DisplayUnits.PixelSizeMeters;
             // Scaled separately per axis, so the result need not keep the bounds' aspect.
-            width *= visualizerFactory.mycz;
-            height *= visualizerFactory.myda;
+            width *= visualizerFactory.Right;
+            height *= visualizerFactory.Bottom;
             return Render((int)width, (int)height, new ViewBounds(visualizerFactory.Grid.Min, visualizerFactory.Grid.Max), background);
         }
         public Bitmap RenderSize(int width, int height, Color background)
@@ -61,7 +61,7 @@ namespace Licensing
         {
             // Width and height must be positive or the Bitmap constructor throws.
             Bitmap ret = new Bitmap(width, height);
-            ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.mycq, visualizerFactory.mycr, new BoundingBox(view.Min, view.Max), new RenderStyle(0, 0, 0, 0), visualizerFactory.mycv, visualizerFactory.mycz, visualizerFactory.myda, ephr.mmgi, visualizerFactory.mydc, LabelPosition.pdzq);
+            ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.AutoRefresh, visualizerFactory.SelectedIds, new BoundingBox(view.Min, view.Max), new RenderStyle(0, 0, 0, 0), visualizerFactory.Background, visualizerFactory.Right, visualizerFactory.Bottom, AlignmentKind.Uniform, visualizerFactory.Palette, s4dtg.Brush.BottomLeft);
             using (Graphics g = Graphics.FromImage(ret))
             using (System.Drawing.Brush b = new SolidBrush(background))
             {

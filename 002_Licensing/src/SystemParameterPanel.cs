@@ -103,7 +103,7 @@ namespace Licensing
             {
                 // Matches on the frame key, not the display text. If no item matches, the previous
                 // selection is left unchanged.
-                if (((NamedChoice)item).Key == _model.Track.ynzd.Name) // Layout and setup must be equal.
+                if (((NamedChoice)item).Key == _model.Track.Current.Name) // Layout and setup must be equal.
                 {
                     _comboBoxFrame.SelectedItem = item;
                     return;
@@ -192,10 +192,10 @@ namespace Licensing
         {
             IPatchSegment frame = this.GetSelectedFrame();
             // Reference comparison, so reselecting the current frame sends no change notice.
-            if (_model.Track.ynzd == frame) return;
-            _model.Track.ynzd = frame;
+            if (_model.Track.Current == frame) return;
+            _model.Track.Current = frame;
             // The model itself is passed as sender here, whereas a label change passes the panel.
-            NotifyChanged(_model, cmpt.ajjg);
+            NotifyChanged(_model, Option.ConfigurationChanged);
         }
 
         // Gets the updated frame from the panel's combobox.
@@ -214,7 +214,7 @@ namespace Licensing
             // triggers no notice.
             if (_model == null || _model.Label == label) return;
             _model.Label = label;
-            NotifyChanged(this, cmpt.ajjh);
+            NotifyChanged(this, Option.LabelChanged);
         }
 
         // Updates a model propery through a custom setter.
@@ -234,7 +234,7 @@ namespace Licensing
         // Gets the source frames of the current system.
         private List<IPatchSegment> GetFrames()
         {
-            return _model.Kind.ouup;
+            return _model.Kind.OrderedItems;
         }
 
         protected override void Dispose(bool disposing)

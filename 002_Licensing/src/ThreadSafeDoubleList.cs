@@ -14,7 +14,7 @@ internal class ThreadSafeDoubleList : Agents.DataObject
     private readonly object _lock = new();
 
     public ThreadSafeDoubleList() 
-        : base(DataObjectType.MatrixRow)
+        : base(DataObjectType.DataObject)
     {
         _delays = new();
     }

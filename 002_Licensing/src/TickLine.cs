@@ -30,7 +30,7 @@ namespace Licensing
         internal TickLine(ThemeManager themeManager, IIntMap layerInfo, ToggleMode2 direction,
             double position, IRangeReporter positionLimits)
         {
-            leyz = Alignment2.None;
+            leyz = s4dtg.Alignment2.Data;
 
             _themeManager = themeManager;
             _themeManager.ThemeChanged += OnThemeChanged;
@@ -62,7 +62,7 @@ namespace Licensing
 
         public override ICollection<IDrawable> lezg => _drawables;
 
-        public override s4dtg.Alignment2 leza => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
 
         /// <summary>
         ///     Invoked when the theme is changed.

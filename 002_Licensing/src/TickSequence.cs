@@ -43,7 +43,7 @@ namespace Licensing
         internal TickSequence(ThemeManager theme, IIntMap layer, ToggleMode2 direction,
             double spacing, IRangeReporter positionLimit, IRangeReporter perpendicularPosLimit)
         {
-            leyz = Alignment2.None;
+            leyz = s4dtg.Alignment2.Data;
 
             _themeManager = theme;
             _layerInfo = layer;
@@ -57,7 +57,7 @@ namespace Licensing
             UpdateLines();
         }
 
-        public override s4dtg.Alignment2 leza => Alignment2.Far;
+        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
 
         public override ICollection<IChartElement> lezk => _lines;
 

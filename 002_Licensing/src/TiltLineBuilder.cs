@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using S4.Core;
+using Point3D = S4.Core.Point3D;
 using Geometry;
 using s4fgi;
 using s4soas;
@@ -110,16 +111,16 @@ namespace Licensing
         {
             switch (this.lineArray.Status)
             {
-                case Skin.TiltAlways:
+                case SearchPhase.Fixed:
                     EnableTilt();
                     break;
-                case Skin.TiltNever:
+                case SearchPhase.Mechanical:
                     DisableTilt();
                     break;
-                case Skin.TiltOptionalOff:
+                case SearchPhase.GroundShared:
                     ApplyTiltOption(false);
                     break;
-                case Skin.TiltOptionalOn:
+                case SearchPhase.ControlCableLength:
                     ApplyTiltOption(true);
                     break;
                 default:
@@ -206,11 +207,11 @@ namespace Licensing
             double y = this.lineArray.Model.Position.MaxX;
 
             // Item1 is taken as an angle in radians, as the conversion to degrees below shows.
-            double angle = GeometryHelper.gdko(this.lineArray.Model.Orientation).Item1;
+            double angle = Paths.OrientationMath.ToEulerAngles(this.lineArray.Model.Orientation).Item1;
 
-            foreach (AudienceZone zone in this.project.AudienceZoneManager.wmpw)
+            foreach (AudienceZone zone in this.project.AudienceZoneManager.Strokes)
             {
-                List<System.Drawing.Drawing2D.GraphicsPath> paths = zone.Geometry.lenb(x, y, new Angle2(angle / Math.PI * 180.0), zone, false);
+                List<System.Drawing.Drawing2D.GraphicsPath> paths = zone.Geometry.CollectPaths(x, y, new Angle2(angle / Math.PI * 180.0), zone, false);
 
                 if (paths.Count > 0)
                 {
@@ -248,7 +249,7 @@ namespace Licensing
             double x1 = this.lineArray.Model.Position.MinX;
             double y1 = this.lineArray.Model.Position.MaxX;
 
-            double angle = GeometryHelper.gdko(this.lineArray.Model.Orientation).Item1;
+            double angle = Paths.OrientationMath.ToEulerAngles(this.lineArray.Model.Orientation).Item1;
 
             // A point one million units along the array's axis stands in for an endless line from
             // the array.
@@ -267,7 +268,7 @@ namespace Licensing
                 // are not an AreaComparer throws here.
                 foreach (ulong id in intersected)
                 {
-                    if (id == (sample.Coefficients as AreaComparer).Store.mnhe)
+                    if (id == (sample.Tag as AreaComparer).Store.mnhe)
                     {
                         selectedPoints.Add(sample);
                     }
@@ -283,11 +284,11 @@ namespace Licensing
             SaveSettings();
             List<Sample> points = GetSelectedSamples();
 
-            ExportJob job = new ExportJob(new ExportInput(this.lineArray, points.ConvertAll(sample => new Point3D(sample.Coefficients.X, sample.Coefficients.Y, sample.Coefficients.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
+            PathResampler job = new PathResampler(new ResampleOptions(this.lineArray, points.ConvertAll(sample => new global::Geometry.Vector3(sample.Position.X, sample.Position.Y, sample.Position.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
 
-            // The wait cursor is not reset if yexm throws.
+            // The wait cursor is not reset if Resample throws.
             Cursor.Current = Cursors.WaitCursor;
-            job.yexm();
+            job.Resample();
             Cursor.Current = Cursors.Default;
 
             this.viewModel.yqqi();

@@ -65,15 +65,15 @@ namespace Licensing
 			StaticState.ActiveDocument = this;
 
 			Layout = 0f;
-			qwpc();
+			BeginUpdate();
 			InitializeComponent();
 
-			((AxisStyle)grvv).okfk = "888";
-			((AxisStyle)grvw).okfk = "888";
+			RightYAxis.MinLabelWidthText = "888";
+			LeftYAxis.MinLabelWidthText = "888";
 
 			MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
 
-			qwpd();
+			EndUpdate();
 
 			ThemeManager.CurrentTheme.ThemeChanged += ResetStyle;
 			ResetStyle();
@@ -181,15 +181,15 @@ namespace Licensing
 
 		private void ResetStyle()
 		{
-			grvv = gridColor.Color;
+			GridColor = gridColor.Color;
 
 			ForeColor = foregroundColor.Color;
-			grvu = backgroundColor.Color;
-			grvw = outerBackgroundColor.Color;
-			grvx = topAxisColor.Color;
+			PlotBackColor = backgroundColor.Color;
+			BackColor = outerBackgroundColor.Color;
+			AxisPenColor = topAxisColor.Color;
 
-			grvu.dqcc = lineColor.Color;
-			grvv.dqcc = numberColor.Color;
+			XAxis.CaptionColor = lineColor.Color;
+			LeftYAxis.CaptionColor = numberColor.Color;
 
 			Invalidate();
 		}
@@ -266,13 +266,13 @@ namespace Licensing
 			Dictionary<ISoundSourceItem, double> peaks = new Dictionary<ISoundSourceItem, double>();
 			// Works on a copy of the coefficients, because only sources in the scene are taken
 			// over into times and peaks.
-			var coefficients = new Dictionary<ISoundSourceItem, double>(sample.Coefficients);
+			var coefficients = new Dictionary<ISoundSourceItem, double>(sample.ChannelValues);
 
 			bool toaIsempty = true;
 
 			double offset, maxTime, lowerlimit, upperlimit, extspace, minTime;
 
-			List<ChartPoint> newticks;
+			List<AxisTickLabel> newticks;
 
 			foreach (var source in coefficients.Keys)
 			{
@@ -282,10 +282,10 @@ namespace Licensing
 					continue;
 				}
 
-				peaks.Add(source, SoundScene.kqvg(sample, source));
+				peaks.Add(source, SoundScene.SourceLevelFunc(sample, source));
 
 				//time in ms
-				times.Add(source, sample.Coefficients[source] * 1000);
+				times.Add(source, sample.ChannelValues[source] * 1000);
 				toaIsempty = false;
 			}
 
@@ -312,7 +312,7 @@ namespace Licensing
 
 			extspace = 0; //required additional space for toa values around zero
 
-			newticks = new List<ChartPoint>();
+			newticks = new List<AxisTickLabel>();
 
 			//auto scale
 			if (MainForm.Settings2.TimeOfArrivalAutoScale)
@@ -350,7 +350,7 @@ namespace Licensing
 					// Ticks are numbered from 1 in arrival order, so row n of the value axis
 					// belongs to the n-th entry of sortedSources; the background lines use the
 					// same numbering.
-					newticks.Add(new ChartPoint(count, label, (ChartColor)255));
+					newticks.Add(new AxisTickLabel(count, label, TickPriorities.All));
 				}
 				// Pads the level axis below the lowest peak by 10% of the peak range, and keeps at
 				// least 30 dB of span. Example: peaks from -20 to -10 give min(-40, -21) = -40.
@@ -389,7 +389,7 @@ namespace Licensing
 					minTime = Math.Min(minTime, arrivalTimes[s]);
 
 					string label = s.Label.Length > 25 ? s.Label.Substring(0, 20) + "..." : s.Label;
-					newticks.Add(new ChartPoint(counting, label, (ChartColor)255));
+					newticks.Add(new AxisTickLabel(counting, label, TickPriorities.All));
 				}
 				lowerlimit = MainForm.Settings2.TimeOfArrivalLowerLimit;
 				upperlimit = MainForm.Settings2.TimeOfArrivalUpperLimit;
@@ -401,9 +401,9 @@ namespace Licensing
 				extspace = 0.1 * Math.Max(10, maxTime - minTime);
 			}
 
-			// qwpc and qwpd bracket the axis changes below, in the same way the constructor
+			// BeginUpdate and EndUpdate bracket the axis changes below, in the same way the constructor
 			// brackets InitializeComponent.
-			qwpc();
+			BeginUpdate();
 
 			//the selected sound source is the reference, if it has a toa
 			if (Scene.SelectedSoundSource != null && arrivalTimes.TryGetValue(Scene.SelectedSoundSource, out offset))
@@ -420,23 +420,23 @@ namespace Licensing
 			// axis settings stay in effect.
 			if (!double.IsNaN(timeOffset) && !double.IsNaN(minTime) && !double.IsNaN(maxTime) && !double.IsNaN(lowerlimit) && !double.IsNaN(upperlimit))
 			{
-				grvu.dqcc = (float)(minTime - timeOffset - extspace);
-				grvu.dqcf = (float)(maxTime - timeOffset + (MainForm.Settings2.TimeOfArrivalAutoScale ? extspace : 0));
+				XAxis.Minimum = (float)(minTime - timeOffset - extspace);
+				XAxis.Maximum = (float)(maxTime - timeOffset + (MainForm.Settings2.TimeOfArrivalAutoScale ? extspace : 0));
 
-				grvu.dqcc = string.Format(BRASATRA.Focus.Strings.LabelDelayAfterXms, timeOffset.ToString("0.0"));
-				grvw.dqcc = (float)lowerlimit;
-				grvw.dqcf = (float)upperlimit;
-				grvw.dqcc = BRASATRA.Focus.Strings.CaptionLevelDb;
+				XAxis.Caption = string.Format(BRASATRA.Focus.Strings.LabelDelayAfterXms, timeOffset.ToString("0.0"));
+				LeftYAxis.Minimum = (float)lowerlimit;
+				LeftYAxis.Maximum = (float)upperlimit;
+				LeftYAxis.Caption = BRASATRA.Focus.Strings.CaptionLevelDb;
 
-				grvv.dqcc = 0;
+				RightYAxis.Minimum = 0;
 				// Row axis holds one row per source plus headroom scaled by Layout, the same
 				// proportion used for the level axis, and is at least Height / 20 rows tall.
-				grvv.dqcf = Math.Max(peakValues.Count + (float)peakValues.Count / (Height - Layout) * Layout, Height / 20);
-				grvv.ttjj(newticks);
-				((AxisStyle)grvv).okfj = false;
+				RightYAxis.Maximum = Math.Max(peakValues.Count + (float)peakValues.Count / (Height - Layout) * Layout, Height / 20);
+				RightYAxis.SetDataPoints(newticks);
+				RightYAxis.ShowGridLines = false;
 			}
 
-			qwpd();
+			EndUpdate();
 			Refresh();
 		}
 
@@ -534,10 +534,10 @@ namespace Licensing
 		{
 			try
 			{
-				if (e.ivta == ChartMouseButtonState.Down &&
-					(e.ivsu.Button == MouseButtons.Left))
+				if (e.State == ChartMouseButtonState.Down &&
+					(e.MouseArgs.Button == MouseButtons.Left))
 				{
-					if ((e.ivst == ChartMouseAction.YAxis) || (e.ivst == ChartMouseAction.XAxis))
+					if ((e.ChartArea == ChartMouseAction.LeftYAxis) || (e.ChartArea == ChartMouseAction.XAxis))
 					{
 						// A left click on either axis sends a Hidden change notification and
 						// nothing else.
@@ -545,15 +545,15 @@ namespace Licensing
 					}
 				}
 
-				switch (e.ivta)
+				switch (e.State)
 				{
 					case ChartMouseButtonState.Move:
 						Cursor = Cursors.Default;
 
 						//show the values at the mouse position..
-						if (e.ivst == ChartMouseAction.Plot)
+						if (e.ChartArea == ChartMouseAction.PlotArea)
 						{
-							string message = string.Format(BRASATRA.Focus.Strings.ReadOutTimeResponse, e.ivsw.X.ToString("0.000"), e.ivsw.Y.ToString("0.0"));
+							string message = string.Format(BRASATRA.Focus.Strings.ReadOutTimeResponse, e.Plot1.X.ToString("0.000"), e.Plot1.Y.ToString("0.0"));
 
 							if (StatusHandler != null)
 							{
@@ -568,7 +568,7 @@ namespace Licensing
 								StatusHandler.Invoke(false, "");
 							}
 
-							if (e.ivst == ChartMouseAction.YAxis || e.ivst == ChartMouseAction.XAxis)
+							if (e.ChartArea == ChartMouseAction.LeftYAxis || e.ChartArea == ChartMouseAction.XAxis)
 							{
 								this.Cursor = Cursors.Hand;
 							}
@@ -612,7 +612,7 @@ namespace Licensing
 						num++;
 						// Draws a guide line on row num from the left edge of the time axis to the
 						// source's arrival.
-						e.Canvas.DrawLine(p, this.grvu.dqcd, num, (float)(arrivalTimes[s] - timeOffset), num);
+						e.Canvas.DrawLine(p, this.XAxis.LayoutMinimumValue, num, (float)(arrivalTimes[s] - timeOffset), num);
 					}
 				}
 			}
@@ -654,20 +654,20 @@ namespace Licensing
 			// 
 			// backgroundLayer
 			// 
-			backgroundLayer.LayerType = LayerType.Plot1;
+			backgroundLayer.LayerType = LayerType.Plot2;
 			backgroundLayer.LayerPaint += DrawBackgroundLines;
 			// 
 			// TimeOfArrivalChart
 			// 
 			resources.ApplyResources(this, "$this");
-			grvu = System.Drawing.Color.White;
-			grvv = true;
+			PlotBackColor = System.Drawing.Color.White;
+			ShowRightYAxis = true;
 			// Layer
-			grvu = dataLayer;
-			grvu.Add(dataLayer);
-			grvu.Add(backgroundLayer);
+			GridLayer = dataLayer;
+			Layers.Add(dataLayer);
+			Layers.Add(backgroundLayer);
 			Name = "TimeOfArrival";
-			grvu = true;
+			ShowGrid = true;
 			MouseLeave += Diagram_Leave;
 			MouseAction += Chart_MouseAction;
 			Resize += Chart_Resize;
@@ -677,7 +677,7 @@ namespace Licensing
 
 		private bool IsForSelectedPoint(Sample sample)
 		{
-			return (sample.Coefficients as IExecutableNode).Tag as NumberedPoint == SelectedPoint;
+			return (sample.Tag as IExecutableNode).Tag as NumberedPoint == SelectedPoint;
 		}
 		#endregion
 	}

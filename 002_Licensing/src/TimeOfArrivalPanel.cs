@@ -42,7 +42,7 @@ namespace Licensing
 			this.copyPictureMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard;
             this.exportPictureMenuItem.Text = BRASATRA.Focus.Strings.CommonLabelExportPicture;
 
-			this.chart.StatusCallback = new ValueValidatedHandler(this.RaiseStatus);
+			this.chart.StatusHandler = new ValueValidatedHandler(this.RaiseStatus);
 
 			this.scene = scene;
 			this.scene.SelectionChanged += this.OnSceneSelectionChanged;
@@ -182,7 +182,7 @@ namespace Licensing
 				if (pdPosition.Store.mnhe == selectionTracker.CurrentId)
 				    targetPosition = pdPosition;
 			}
-			this.chart.Receiver = targetPosition;
+			this.chart.SelectedPoint = targetPosition;
 		}
 
 		private void PositionOverlay()
@@ -271,8 +271,8 @@ namespace Licensing
 			resources.ApplyResources(this.messageLabel, "labelMessage");
 			this.messageLabel.Name = "labelMessage";
 
-            this.chart.CaptionColor = Color.FromArgb(0, 0, 0);
-            this.chart.MarkerColor = Color.FromArgb(0, 0, 0);
+            this.chart.AxisPenColor = Color.FromArgb(0, 0, 0);
+            this.chart.AxisTextColor = Color.FromArgb(0, 0, 0);
             axisX.CaptionColor = Color.FromArgb(0,0,0);
 			axisX.ShowGridLines = true;
             this.chart.XAxis=axisX;
@@ -300,8 +300,8 @@ namespace Licensing
             this.chart.Name =
 				"timeOfArrival1";
 			this.chart.Scene = null;
-			this.chart.Receiver = null;
-            this.chart.AutoScaleAxes =
+			this.chart.SelectedPoint = null;
+            this.chart.ShowRightYAxis =
 				true;
 
 			// DockContentTimeOfArrival

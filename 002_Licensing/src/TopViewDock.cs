@@ -26,7 +26,7 @@ namespace Licensing
         private Point contextPoint;
 
         public TopViewDock(IValueHolder3 selection, Persistence2.UndoHistory dispatcher, s4dti.ThemeManager theme, ISubscriber mappingCoordinator, IResolverFactory progressBars,
-            IChannelSource visibleArea, IValueLink presenter, ColorLegendSettings colorLegend, IProjectSettings product, s4fgi.PresetViewFactory presets,
+            IChannelSource visibleArea, IValueLink presenter, ChartRangeManager colorLegend, IProjectSettings product, s4fgi.PresetViewFactory presets,
             ISnapshotFactory copyFlags, IResolver3 editors, IModelBuilder arrays, ISourceFactory systemSelection, IRouteBuilder systemHandler,
             IDocumentStore systemDefinitions, IValueBinder changeTracker, IBatchWriter filterApplier)
         {

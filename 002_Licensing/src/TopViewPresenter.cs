@@ -46,20 +46,20 @@ namespace Licensing
 			// handler is never removed.
 			boundsProvider.Bounds.Changed += OnBoundsChanged;
 			visualizer = topViewVisualizer;
-			visualizer.mydd = true;
-			visualizer.myde = true;
-			visualizer.mycy = ephr.Top;
+			visualizer.ShowGuides = true;
+			visualizer.IsTransparent = true;
+			visualizer.Anchor = AlignmentKind.Uniform;
 
 			soundSourceVisual = allSoundSourcesVisuFactory.CreateVisu(soundSources, projectionPlaneFactory.ProjectionPlane);
 
 			// The single sound-source visual is the only element handed to the visualizer.
-			visualizer.skuk(new List<IChartElement> { soundSourceVisual });
+			visualizer.ReplaceNodes(new List<IChartElement> { soundSourceVisual });
 		}
 
 		/// <summary>
 		/// Gets the graphics object to modify
 		/// </summary>
-		public object TopViewState => visualizer.skum();
+		public object TopViewState => visualizer.GetViewModel();
 
 		/// <summary>
 		/// Gets the visualizer object.
@@ -78,7 +78,7 @@ namespace Licensing
 		{
 			// Both visible-area values of the bounds are passed to the visualizer on every change,
 			// to keep position and zoom in sync.
-			visualizer.mycs.rxuw(boundsProvider.Bounds.Min, boundsProvider.Bounds.Max);
+			visualizer.Grid.Set(boundsProvider.Bounds.Min, boundsProvider.Bounds.Max);
 		}
 	}
 }

@@ -15,9 +15,9 @@ namespace Licensing
             EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
             // Maps the frame origin into 3D through the source, and the axes as differences from
             // it. With origin (1,2,0) and mapped b at (1,3,0), axisB is (0,1,0).
-            EventRunner.Point3D origin = ((Paths.IScene)source).ymyo(frame.ebvz(a));
-            EventRunner.Point3D axisB = ((Paths.IScene)source).ymyo(frame.ebvz(b)) - origin;
-            EventRunner.Point3D axisC = ((Paths.IScene)source).ymyo(frame.ebvz(c)) - origin;
+            EventRunner.Point3D origin = ((Paths.IScene)source).Forward(frame.ToWorldPoint(a));
+            EventRunner.Point3D axisB = ((Paths.IScene)source).Forward(frame.ToWorldPoint(b)) - origin;
+            EventRunner.Point3D axisC = ((Paths.IScene)source).Forward(frame.ToWorldPoint(c)) - origin;
             // The first axis passed is the one from c, the second the one from b.
             return new Bounds(new DataCursor(origin, axisC, axisB), origin, axisC, axisB);
         }
@@ -28,9 +28,9 @@ namespace Licensing
         public static Bounds TranslateFrame(this Bounds frame, EventRunner.Point3D origin)
         {
             EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
-            EventRunner.Point3D start = frame.ebvz(a);
-            EventRunner.Point3D axisB = frame.ebvz(b) - start;
-            EventRunner.Point3D axisC = frame.ebvz(c) - start;
+            EventRunner.Point3D start = frame.ToWorldPoint(a);
+            EventRunner.Point3D axisB = frame.ToWorldPoint(b) - start;
+            EventRunner.Point3D axisC = frame.ToWorldPoint(c) - start;
             return new Bounds(new DataCursor(origin, axisC, axisB), origin, axisC, axisB);
         }
 
@@ -39,7 +39,7 @@ namespace Licensing
         /// </summary>
         public static Paths.Interval MapFramePoints(this Bounds frame, Paths.Body body)
         {
-            return new Paths.Interval(frame.ebvz(body.mrcs), frame.ebvz(body.mrct));
+            return new Paths.Interval(frame.ProjectToPlane(body.Start), frame.ProjectToPlane(body.End));
         }
     }
 

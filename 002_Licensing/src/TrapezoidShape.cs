@@ -1043,7 +1043,7 @@ namespace Licensing
 
                 // After a base-class orientation change, the rotation handle is moved to match and
                 // listeners are notified.
-                if (sender == OrientationHandle) 
+                if (sender == RotationHandle) 
                 {
                     AngleHandle.Direction.Degrees = Orientation.Degrees + 180;
                     NotifyChanged(AngleHandle.ResolveTag(), BRASATRA.Focus.Model.AudienceZoneChangedTypes.All | ProjectChange, BRASATRA.Focus.Model.ProjectChangedStage.ClickOnly);

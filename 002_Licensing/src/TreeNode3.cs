@@ -58,7 +58,7 @@ namespace Licensing
 		{
 			get
 			{
-				return new Orientation(new Rotation(source.Body.jtlu.tgjd, source.Body.jtlu.tgje));
+				return new Orientation(new Rotation(source.Body.Orientation.Position, source.Body.Orientation.Weight));
 			}
 		}
 

@@ -1,8 +1,10 @@
+using Castle.MicroKernel.Registration;
 using Castle.Windsor;
 using s4fgi;
 using s4fgwi;
 using App.Ui;
 using BRASATRA.Sync.UI.Interfaces;
+using BRASATRA.Focus.GUI.Interfaces;
 namespace Licensing
 {
 	/// <summary>
@@ -16,28 +18,30 @@ namespace Licensing
 		/// </summary>
 		public static void RegisterUiServices(WindsorContainer container)
 		{
-			ContainerExtensions.RegisterSingleton<ISyncPanel1, SyncPanel1>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel2, SyncPanel2>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel3, SyncPanel3>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel4, SyncPanel4>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel5, SyncPanel5>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel6, SyncPanel6>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel7, SyncPanel7>(container);
-			ContainerExtensions.RegisterSingleton<ISystemView1, SystemView1>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel8, SyncPanel8>(container);
-			ContainerExtensions.RegisterSingleton<ISystemView2, SystemView2>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel9, SyncPanel9>(container);
-			ContainerExtensions.RegisterSingleton<ISystemView3, SystemView3>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel10, SyncPanel10>(container);
-			ContainerExtensions.RegisterSingleton<ISystemView4, SystemView4>(container);
-			ContainerExtensions.RegisterSingleton<IFigureView, FigureView>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel11, SyncPanel11>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel12, SyncPanel12>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel13, SyncPanel13>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel14, SyncPanel14>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel15, SyncPanel15>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel16, SyncPanel16>(container);
-			ContainerExtensions.RegisterSingleton<ISyncPanel17, SyncPanel17>(container);
+			ContainerExtensions.RegisterSingleton<IFilteredCountFactory, ItemCountFactory>(container);
+			ContainerExtensions.RegisterSingleton<IFilteredListBindingFactory, App.Ui.BindingFactory>(container);
+			ContainerExtensions.RegisterSingleton<IFlagFilterFactory, FlagFilterFactory>(container);
+			ContainerExtensions.RegisterSingleton<IFlagFilterPresenterFactory, SearchFactory>(container);
+			ContainerExtensions.RegisterSingleton<IItemListControllerFactory, App.Ui.ItemViewFactory>(container);
+			ContainerExtensions.RegisterSingleton<IItemPageLocatorFactory, QueryFactory>(container);
+			ContainerExtensions.RegisterSingleton<IItemPropertySearchFactory, PropertyFilterFactory>(container);
+			ContainerExtensions.RegisterSingleton<IListViewFactory, ListViewFactory>(container);
+			ContainerExtensions.RegisterSingleton<IItemSelectionSyncFactory, ItemListFactory>(container);
+			ContainerExtensions.RegisterSingleton<IPaginationViewFactory, PaginationViewFactory>(container);
+			ContainerExtensions.RegisterSingleton<ILocalServerStateFactory, ServerStateFactory>(container);
+			ContainerExtensions.RegisterSingleton<ISearchTermBoxViewFactory, SearchTermBoxViewFactory>(container);
+			ContainerExtensions.RegisterSingleton<IModelViewBindingFactory, SearchStateFactory>(container);
+			ContainerExtensions.RegisterSingleton<ISubViewFactory, SubViewFactory>(container);
+			container.Register(Component.For<ekae, IItemPanelPropertyProvider>().ImplementedBy<ItemPanelViewFactory>().LifestyleSingleton());
+			ContainerExtensions.RegisterSingleton<IFlagFilterViewFactory, FlagFilterViewFactory>(container);
+			container.Register(Component.For<ISelectSystemDefinitionViewFactory, IChangeSystemViewFactory>().ImplementedBy<SystemDefinitionSelectorViewFactory>().LifestyleSingleton());
+			ContainerExtensions.RegisterSingleton<IPageItemsFactory, SearchResultsFactory>(container);
+			ContainerExtensions.RegisterSingleton<IPageUpdaterFactory, SubscriptionFactory>(container);
+			ContainerExtensions.RegisterSingleton<IPaginationFactory, PaginationFactory>(container);
+			ContainerExtensions.RegisterSingleton<IPaginationViewBinderFactory, PagerFactory>(container);
+			ContainerExtensions.RegisterSingleton<IQueryForFilteredItemsFactory, App.Ui.ViewFactory>(container);
+			ContainerExtensions.RegisterSingleton<ISearchSettingsFactory, SearchQueryFactory>(container);
+			ContainerExtensions.RegisterSingleton<ISelectionStateSyncFactory, SynchronizerFactory>(container);
 		}
 	}
 }

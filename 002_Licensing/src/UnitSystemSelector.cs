@@ -36,27 +36,27 @@ namespace Licensing
             _FeetBasedUnits = new UnitSystem(UsSystemName);
             _MeterBasedUnits = new UnitSystem(MksSystemName);
 
-            _MeterBasedUnits.Add("Angle", new AngleUnit());
-            _MeterBasedUnits.Add(LengthKey, new LengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.Add(VenueAreaKey, new VenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.Add(VenueVolumeKey, new VenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _MeterBasedUnits.Add(SystemMassKey, new MassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            // Air pressure is registered with Factor 100 and no decimals in both sets, so it is
+            _MeterBasedUnits.Add("Angle", new Degree());
+            _MeterBasedUnits.Add(LengthKey, new Metre { Mode = PrefixMode.None, Decimals = 2 });
+            _MeterBasedUnits.Add(VenueAreaKey, new SquareMetre { Mode = PrefixMode.None, Decimals = 2 });
+            _MeterBasedUnits.Add(VenueVolumeKey, new CubicMetre { Mode = PrefixMode.None, Decimals = 2 });
+            _MeterBasedUnits.Add(SystemMassKey, new Kilogram { Mode = PrefixMode.None, Decimals = 2 });
+            // Air pressure is registered in hectopascal with no decimals in both sets, so it is
             // identical under MKS and US.
-            _MeterBasedUnits.Add(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
-            _MeterBasedUnits.Add(TemperatureKey, new TemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _MeterBasedUnits.Add(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<LengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _MeterBasedUnits.Add(ForceKey, new ForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _MeterBasedUnits.Add(AirPressureKey, new Hectopascal { Mode = PrefixMode.None, Decimals = 0 });
+            _MeterBasedUnits.Add(TemperatureKey, new Celsius { Mode = PrefixMode.None, Decimals = 1 });
+            _MeterBasedUnits.Add(SpeedOfSoundKey, new MetresPerSecond { Mode = PrefixMode.None, Decimals = 1 });
+            _MeterBasedUnits.Add(ForceKey, new Newton { Mode = PrefixMode.None, Decimals = 1 });
 
-            _FeetBasedUnits.Add("Angle", new AngleUnit());
-            _FeetBasedUnits.Add(LengthKey, new UsLengthUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.Add(VenueAreaKey, new UsVenueAreaUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.Add(VenueVolumeKey, new UsVenueVolumeUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.Add(SystemMassKey, new UsMassUnit { Kind = UnitKind.Default, Decimals = 2, Factor = 1d });
-            _FeetBasedUnits.Add(AirPressureKey, new PressureUnit { Kind = UnitKind.Default, Decimals = 0, Factor = 100d });
-            _FeetBasedUnits.Add(TemperatureKey, new UsTemperatureUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _FeetBasedUnits.Add(SpeedOfSoundKey, new SpeedOfSoundUnit<Quantity<UsLengthUnit>, Quantity<Scale>> { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
-            _FeetBasedUnits.Add(ForceKey, new UsForceUnit { Kind = UnitKind.Default, Decimals = 1, Factor = 1d });
+            _FeetBasedUnits.Add("Angle", new Degree());
+            _FeetBasedUnits.Add(LengthKey, new Foot { Mode = PrefixMode.None, Decimals = 2 });
+            _FeetBasedUnits.Add(VenueAreaKey, new SquareFoot { Mode = PrefixMode.None, Decimals = 2 });
+            _FeetBasedUnits.Add(VenueVolumeKey, new CubicFoot { Mode = PrefixMode.None, Decimals = 2 });
+            _FeetBasedUnits.Add(SystemMassKey, new Pound { Mode = PrefixMode.None, Decimals = 2 });
+            _FeetBasedUnits.Add(AirPressureKey, new Hectopascal { Mode = PrefixMode.None, Decimals = 0 });
+            _FeetBasedUnits.Add(TemperatureKey, new Fahrenheit { Mode = PrefixMode.None, Decimals = 1 });
+            _FeetBasedUnits.Add(SpeedOfSoundKey, new FeetPerSecond { Mode = PrefixMode.None, Decimals = 1 });
+            _FeetBasedUnits.Add(ForceKey, new PoundForce { Mode = PrefixMode.None, Decimals = 1 });
 
             // Reacts to every settings change, whatever its name. The ReferenceEquals check in
             // HandleUnitsChanged keeps the host from being called again while MetricUnits is

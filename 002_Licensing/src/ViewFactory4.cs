@@ -9,7 +9,7 @@ internal class ViewFactory4 : IPanelFactory
 /// </summary>
 public IPanelModel Create(ISoundSourceItem item)
 {
-return new SourceTracker(item);
+return new AudioCoverage.SourceTracker(item);
 }
 }
 }

@@ -14,7 +14,7 @@ namespace Licensing
 		/// </summary>
 		public ViewModeSettings()
 		{
-			ViewMode = s4dtg.Status.fwem;
+			ViewMode = s4dtg.Status.Default;
 		}
 
 		public s4dtg.Status ViewMode

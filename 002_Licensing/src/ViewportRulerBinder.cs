@@ -31,7 +31,7 @@ namespace Licensing
             this.rendererView.spwq(this.handle.Content);
 
             this.deviceSource = deviceSource;
-            this.deviceSource.Host.yiax += UpdateLength;
+            this.deviceSource.Host.Changed += UpdateLength;
             // This handler is the only subscription removed in Dispose; the bounds and device
             // subscriptions stay for the object's lifetime.
             MainForm.Settings2.PropertyChanged += OnSettingsPropertyChanged;
@@ -85,8 +85,8 @@ namespace Licensing
 
         private void UpdateLength()
         {
-            // Falls back to 1.0 when the host has no "Length" value.
-            double length = this.deviceSource.Host.sdxb("Length", 1.0);
+            // One metre in the current length unit.
+            double length = this.deviceSource.Host.FromSi("Length", 1.0);
 
             this.rendererView.spwo(length);
         }

@@ -16,17 +16,17 @@ namespace Licensing
 
             document = documentState;
 
-            document.AudienceZoneManager.ZonesChanged += OnZonesChanged;
-            document.SectionPlaneManager.ElementsChanged += OnElementsChanged;
+            document.AudienceZoneManager.MembershipChanged += OnZonesChanged;
+            document.SectionPlaneManager.ListChanged += OnElementsChanged;
 
-            foreach (AudienceZone isolatedpoint in document.AudienceZoneManager.Zones)
+            foreach (AudienceZone isolatedpoint in document.AudienceZoneManager.Strokes)
             {
-                AddOverlay(isolatedpoint.Geometry);
+                AddOverlay(isolatedpoint.Overlay);
             }
 
-            foreach (LineElement rayitem in document.SectionPlaneManager.Elements)
+            foreach (LineElement rayitem in document.SectionPlaneManager.Planes)
             {
-                AddOverlay(rayitem.Direction);
+                AddOverlay(rayitem.LayoutImage);
             }
         }
 
@@ -64,8 +64,8 @@ namespace Licensing
         {
             // Matches by reference; a zone takes precedence over an element when both lists hold
             // the target.
-            List<AudienceZone> matchingZones = document.AudienceZoneManager.Zones.FindAll(zone => zone == target);
-            List<LineElement> matchingElements = document.SectionPlaneManager.Elements.FindAll(element => element == target);
+            List<AudienceZone> matchingZones = document.AudienceZoneManager.Strokes.FindAll(zone => zone == target);
+            List<LineElement> matchingElements = document.SectionPlaneManager.Planes.FindAll(element => element == target);
 
             if (matchingZones.Count == 0 && matchingElements.Count == 0)
             {
@@ -75,11 +75,11 @@ namespace Licensing
 
             if (matchingZones.Count > 0)
             {
-                overlay = matchingZones.First().Geometry;
+                overlay = matchingZones.First().Overlay;
             }
             else
             {
-                overlay = matchingElements.First().Direction;
+                overlay = matchingElements.First().LayoutImage;
             }
 
             return true;
@@ -89,22 +89,22 @@ namespace Licensing
         {
             if (args.IsEnabled)
             {
-                AddOverlay(args.Target.Geometry);
+                AddOverlay(args.Target.Overlay);
                 return;
             }
 
-            RemoveOverlay(args.Target.Geometry);
+            RemoveOverlay(args.Target.Overlay);
         }
 
         private void OnElementsChanged(object sender, ChangeState args)
         {
-            if (args.IsAdded)
+            if (args.IsVisible)
             {
-                AddOverlay(args.Element.Direction);
+                AddOverlay(args.Reason.LayoutImage);
                 return;
             }
 
-            RemoveOverlay(args.Element.Direction);
+            RemoveOverlay(args.Reason.LayoutImage);
         }
 
         private void AddOverlay(ImageOverlay overlay)
@@ -114,9 +114,9 @@ namespace Licensing
             // key space and Add throws on a repeat.
             overlays.Add(overlay.Id, overlay);
 
-            hiddenStates.Add(overlay.Id, overlay.IsHidden);
+            hiddenStates.Add(overlay.Id, overlay.IsEmpty);
             sources.Add(overlay.Id, new ImageSource(overlay));
-            if (!overlay.IsHidden)
+            if (!overlay.IsEmpty)
             {
                 // Adding a hidden overlay changes nothing hit-testable, so no event is raised.
                 OnMissed();
@@ -132,7 +132,7 @@ namespace Licensing
 
             hiddenStates.Remove(overlay.Id);
             sources.Remove(overlay.Id);
-            if (!overlay.IsHidden)
+            if (!overlay.IsEmpty)
             {
                 OnMissed();
             }
@@ -142,9 +142,9 @@ namespace Licensing
         {
             var overlay = sender as ImageOverlay;
             // Only a change of the hidden flag matters; other overlay changes raise nothing.
-            if (overlay.IsHidden != hiddenStates[overlay.Id])
+            if (overlay.IsEmpty != hiddenStates[overlay.Id])
             {
-                hiddenStates[overlay.Id] = overlay.IsHidden;
+                hiddenStates[overlay.Id] = overlay.IsEmpty;
                 OnMissed();
             }
         }

@@ -15,7 +15,7 @@ namespace Licensing
         /// </summary>
         public WarningIndicator(s4dti.ThemeManager themeManager, IIntMap layerInfo, EventRunner.Point2D position, IMessageHandler pluginContext)
         {
-            leyz = s4dtg.Alignment2.displayLengthUnit;
+            leyz = s4dtg.Alignment2.Pixel;
             m_themeManager = themeManager;
             m_themeManager.ThemeChanged += OnUpdateColors;
             m_themeManager.ThemeIdsChanged += OnUpdateColors;
@@ -56,7 +56,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 leza
         {
-            get { return s4dtg.Alignment2.displayLengthUnit; }
+            get { return s4dtg.Alignment2.Pixel; }
         }
 
         public override ICollection<s4dtg.IImageItem> lezi
@@ -87,7 +87,7 @@ namespace Licensing
         private void OnUpdateColors(List<long> obj)
         {
             updateQuotientForTheme();
-            m_symbolQuotientForTheme.Location = m_themeQuotient.SymbolLocation;
+            m_symbolQuotientForTheme.urgd = m_themeQuotient.Image;
             dnpv();
         }
 
@@ -96,16 +96,16 @@ namespace Licensing
         /// </summary>
         private void updateQuotientForTheme()
         {
-            m_themeQuotient = m_themeManager.ThemeQuotient("warning");
+            m_themeQuotient = m_themeManager.GetImage("warning");
         }
 
         private void updateSymbol()
         {
-            double w = m_themeQuotient.SymbolLocation.Width;
-            double h = m_themeQuotient.SymbolLocation.Height;
+            double w = m_themeQuotient.Image.Width;
+            double h = m_themeQuotient.Image.Height;
             // The shape is sized to the theme image and centered on the fixed position given to
             // the constructor.
-            m_symbolQuotientForTheme = new s4dtd.ImageShape(m_themeQuotient.SymbolLocation, w, h, m_position, s4dtg.LabelPosition.Center, 1);
+            m_symbolQuotientForTheme = new s4dtd.ImageShape(m_themeQuotient.Image, w, h, m_position, s4dtg.LabelPosition.clctr, 1);
 
             // Shapes returns this list, so the symbol is drawn only after it has been added here.
             m_commands.Add(m_symbolQuotientForTheme);

@@ -149,7 +149,7 @@ namespace Licensing
                 var positions = new List<GraphEdge>();
                 foreach (var zone in this.Strokes)
                 {
-                    positions.AddRange(zone.Geometry.lenj());
+                    positions.AddRange(zone.Geometry.GetConnections());
                 }
 
                 // Stores the new list and returns it in one step.
@@ -337,7 +337,7 @@ namespace Licensing
             {
                 for (var i = 0; i < zone.Geometry.AreaCount; i++)
                 {
-                    subPoints.Add(zone.Geometry.lena(i));
+                    subPoints.Add(zone.Geometry.GetArea(i));
                 }
             }
 

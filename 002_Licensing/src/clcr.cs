@@ -40,8 +40,8 @@ namespace Licensing {
             this.projection = projection;
             this.barriers = barriers;
             this.parentPosition = parentPosition;
-            this.behavior = s4dtg.Alignment2.Near;
-            this.highlightBehavior = s4dtg.Alignment2.Far;
+            this.behavior = s4dtg.Alignment2.Data;
+            this.highlightBehavior = s4dtg.Alignment2.Pixel;
             this.gridDirection = 0.001;
             ((Paths.IScene)subject.Body).Changed += this.Recalculate;
             // The constructor attaches four handlers, and Dispose detaches these same four. Keep
@@ -71,10 +71,10 @@ namespace Licensing {
         /// <summary>Calculates the dragCircle.</summary>
         private void Recalculate() {
             // Start of the segment: the region origin mapped through the projection location.
-            EventRunner.Point2D cx = this.projection.Location.ebvz(((Paths.IScene)this.subject.Body).ymyp(this.subject.Origin));
+            EventRunner.Point2D cx = this.projection.Location.ProjectToPlane(((Paths.IScene)this.subject.Body).Inverse(this.subject.Origin));
             // Direction from the region extent. The segment runs along it from 0.1 to 1000 times
             // this vector.
-            EventRunner.Point2D radius = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IScene)this.subject.Body, this.subject.Extent)).Normalized();
+            EventRunner.Point2D radius = this.projection.Location.ProjectToPlane(Paths.ShapeExtensions.GetDirectionFromOrigin((Paths.IScene)this.subject.Body, this.subject.Extent)).Normalized();
             // With cx (0,0) and radius (2,0), the segment runs from (0.2,0) to (2000,0). The near
             // end stays just off the origin.
             this.dragCircle = new Paths.Interval(
@@ -287,7 +287,7 @@ namespace Licensing {
         public ConnectorDragBehavior(IPlacement connector, IPositionable projection, IRefreshable2 updateSuspender, IValueHolder3 highlightingSelection, IValueHolder3 draggedSelection,
                     IEventSource barriers, Paths.LayoutEngine parentPosition, IProfileHolder mandatoryService) : base(
             new[] {
-                new s4dtd.ActionButton("LMB Drag", s4dtd.ActionKind.LeftButtonDrag),
+                new s4dtd.ActionButton("LMB Drag", s4dtd.ActionKind.LeftDrag),
                 new s4dtd.ActionButton("Hover", s4dtd.ActionKind.Hover),
             }, mandatoryService) {
             // All arguments are checked before the renderer is built. The renderer attaches
@@ -301,7 +301,7 @@ namespace Licensing {
             this.draggedSelection = draggedSelection;
             this.parentPosition = parentPosition;
             // The renderer is owned by this behaviour and is released through Dispose.
-            base.Renderer = new ConnectorProjector(connector.Region, projection, barriers, parentPosition);
+            base.Frame = new ConnectorProjector(connector.Region, projection, barriers, parentPosition);
         }
 
         /// <summary>Provides acknowledge from pointer.</summary>
@@ -383,7 +383,7 @@ namespace Licensing {
 
         /// <summary>Releases all unmanaged and optionally managed resources.</summary>
         public void Dispose() {
-            ((System.IDisposable)this.Renderer).Dispose();
+            ((System.IDisposable)this.Frame).Dispose();
         }
 
         /// <summary>Rotates the connector towards the given position.</summary>
@@ -392,7 +392,7 @@ namespace Licensing {
             // Positions are read again on every move, since the connector and the projection can
             // change during a drag.
             this.UpdatePositions();
-            double addend = Paths.fwra.oovo(this.pivot, this.origin, this.extent, position);
+            double addend = Paths.AngleCalculator.Compute(this.pivot, this.origin, this.extent, position);
             // NaN means no angle could be computed. The cursor shows NotAllowed and the scale is
             // left unchanged.
             if (double.IsNaN(addend)) {
@@ -413,17 +413,17 @@ namespace Licensing {
             EventRunner.Point2D unitVector = this.parentPosition.pcfp().Unmap(this.pivot);
             EventRunner.Point2D direction = this.parentPosition.pcfp().Unmap(position) - unitVector;
             // Angle of the drag direction. GetCursor turns it into a cursor.
-            double angle = global::Geometry.Angle2.amwk(direction.X, direction.Y);
+            double angle = global::Geometry.Angle2.Atan2(direction.X, direction.Y);
             base.Presenter.ViewMode = ConnectorDragBehavior.GetCursor(angle);
         }
 
         /// <summary>Calculates the position.</summary>
         private void UpdatePositions() {
             // Pivot of the rotation, taken from the connector origin.
-            this.pivot = this.projection.Location.ebvz(((Paths.IScene)this.connector.Origin).ymyp(this.connector.Origin.jtlt.wqcm));
+            this.pivot = this.projection.Location.ProjectToPlane(((Paths.IScene)this.connector.Origin).Inverse(this.connector.Origin.Position.Origin));
             // Start and end of the region, in the same frame as the pivot.
-            this.origin = this.projection.Location.ebvz(((Paths.IScene)this.connector.Region.Body).ymyp(this.connector.Region.Origin));
-            this.extent = this.projection.Location.ebvz(Paths.GeometryHelper2.phyq((Paths.IScene)this.connector.Region.Body, this.connector.Region.Extent));
+            this.origin = this.projection.Location.ProjectToPlane(((Paths.IScene)this.connector.Region.Body).Inverse(this.connector.Region.Origin));
+            this.extent = this.projection.Location.ProjectToPlane(Paths.ShapeExtensions.GetDirectionFromOrigin((Paths.IScene)this.connector.Region.Body, this.connector.Region.Extent));
         }
 
         /// <summary>Returns the optimal cursor for displaying rotation.</summary>
@@ -1064,7 +1064,7 @@ namespace Licensing {
         private void UpdateLayout() {
             // The layout origin is the scene point mapped through the indicator location.
             // Listeners are notified after it is set.
-            this.Layout.wnhp.ljxh = this.indicator.Location.ebvz(this.suspender.jtlt.wqcm);
+            this.Layout.wnhp.ljxh = this.indicator.Location.ProjectToPlane(this.suspender.Position.Origin);
             EventRunner.EventRaiser.Raise<s4dtd.IGridNode>(this.setParentPositionToNotifier, this);
         }
     }
@@ -1097,7 +1097,7 @@ namespace Licensing {
         public EventRunner.Point3D CalculateOffset(EventRunner.Point2D position) {
             // Both points go through the same two mappings, so the offset is a plain difference. A
             // start mapped to (1,2,0) and a position mapped to (4,6,0) give (3,4,0).
-            return this.indicator.Location.ebvz(this.parentOperator.pcfp().Unmap(position)) - this.indicator.Location.ebvz(this.parentOperator.pcfp().Unmap(this.parameter));
+            return this.indicator.Location.ToWorldPoint(this.parentOperator.pcfp().Unmap(position)) - this.indicator.Location.ToWorldPoint(this.parentOperator.pcfp().Unmap(this.parameter));
         }
     }
 }

@@ -120,12 +120,12 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Off comes first, so it is the default value (0) of an uninitialized field.
+    /// The direction of a tick sequence's lines; Horizontal is the default value (0).
     /// </summary>
     enum ToggleMode2
     {
-        Off,
-        On,
+        Horizontal,
+        Vertical,
     }
 
     interface IModeProvider
@@ -1142,7 +1142,7 @@ namespace Licensing
     /// <summary>
     /// View of a placed sound source with position, delays and transform.
     /// </summary>
-    interface IDocumentView : System.IDisposable
+    interface IDocumentView : ISoundSourceItem, System.IDisposable
     {
         // Events
         event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -1183,6 +1183,7 @@ namespace Licensing
         EventRunner.Point3D Value2 { get; set; }
         double Weight { get; set; }
         int Rank { get; set; }
+        int StackCount { get; set; }
         double Gain { get; set; }
         bool Enabled { get; set; }
         double Offset { get; set; }
@@ -1539,32 +1540,31 @@ namespace Licensing
     }
 
     /// <summary>
-    /// Ordered so that a higher number means a higher level.
+    /// How finely a noise spectrum is given (NoiseSpectrum.LevelType), ordered so that a higher
+    /// number means a finer resolution: one broadband level, one per octave, one per third-octave band.
     /// </summary>
     public enum Level
     {
-        Low = 0,
-        Medium = 1,
-        High = 2,
+        Broadband = 0,
+        PerOctave = 1,
+        PerBand = 2,
     }
 
     /// <summary>
-    /// Flags enum: each member is a distinct power of two, so a value can carry any mix of rights.
+    /// What a project property change touched (ProjectChangedEventArgs2); an acoustics change
+    /// also touches the spectrum, since the air medium is built from it.
     /// </summary>
     [System.FlagsAttribute()]
     public enum Access
     {
-        Read = 1,
-        Write = 2,
-        Append = 4,
-        Delete = 8,
-        Create = 0x10,
-        /// <summary>
-        /// All is the OR of every single access flag (1|2|4|8|0x10 = 0x1F), so adding a new flag
-        /// means widening this mask too or All will no longer grant it.
-        /// </summary>
-        All = (Read | (Write
-                    | (Append | (Delete | Create)))),
+        Description = 1,
+        Spectrum = 2,
+        Acoustics = 4 | Spectrum,
+        Loaded = 8,
+        ResultsCleared = 0x10,
+        Highlight = 0x20,
+        GlobalFilter = 0x40,
+        All = Description | Acoustics | Loaded | ResultsCleared | Highlight | GlobalFilter,
     }
 
     /// <summary>
@@ -1594,22 +1594,22 @@ namespace Licensing
         None = 0,
         PositionChanged = 1,
         HeightChanged = 2,
-        Flag2 = 0x04,
+        HeightLimitChanged = 0x04,
         ConfigurationChanged = 0x08,
         LabelChanged = 0x10,
-        Flag5 = 0x20,
-        Flag6 = 0x40,
+        Rigging = 0x20,
+        Intermediate = 0x40,
         AzimuthChanged = 0x80,
         TiltChanged = 0x100,
         SourceCopied = 0x200,
-        Flag10 = 0x400,
+        PinPointsChanged = 0x400,
         /// <summary>
         /// MaskA is 0xFF7E, which leaves out PositionChanged (0x1) and AzimuthChanged (0x80) but sets every other bit
         /// up to 0x8000, including bits that have no named flag.
         /// </summary>
         MaskA = 0xFF_7E,
         /// <summary>
-        /// MaskB is 0x31E, which is HeightChanged | Flag2 | ConfigurationChanged | LabelChanged | TiltChanged | SourceCopied
+        /// MaskB is 0x31E, which is HeightChanged | HeightLimitChanged | ConfigurationChanged | LabelChanged | TiltChanged | SourceCopied
         /// (0x2+0x4+0x8+0x10+0x100+0x200).
         /// </summary>
         MaskB = 0x0000_031E,

@@ -36,14 +36,14 @@ namespace Licensing
 					graphics.FillRectangle(brush, -2, -2, width + 4, height + 4);
 				}
 
-				// The mapping layer is drawn only when mapping is on, the project has at least one
-				// sound source and the viewport flag is set; otherwise the preview stays plain
-				// white.
+				// The top view's colour legend is drawn only when mapping is on, the project has at
+				// least one sound source and the top view has levels; otherwise the preview stays
+				// plain white.
 				if (settings.MappingOn
 					&& project.SoundSources.Count > 0
-					&& viewPort.wqxa)
+					&& viewPort.HasTvData)
 				{
-					viewPort.wqwy.wxlb
+					viewPort.TopViewLabel.DrawLegend
 					(
 						graphics,
 						width,
@@ -426,11 +426,11 @@ namespace Licensing
 			this.statusView = statusView;
 			// The status view is configured before the messages source exists, and the source is
 			// created before its view model, which reads from it.
-			this.statusView.kapx(item.kvcq);
+			this.statusView.SetModelName(item.Title);
 
 			messagesSource = messagesSourceFactory.Create(item);
 
-			this.statusView.kapy(messagesViewModelFactory.CreateMessagesViewModel(messagesSource).ViewData);
+			this.statusView.SetWarningControl(messagesViewModelFactory.CreateMessagesViewModel(messagesSource).ViewData);
 
 			// The status is set once now because Changed fires only on later changes.
 			UpdateStatus();
@@ -443,10 +443,10 @@ namespace Licensing
 			// list selects the other.
 			if (messagesSource.Items.Any())
 			{
-				statusView.kapz();
+				statusView.ShowWarnings();
 				return;
 			}
-			statusView.kaqa();
+			statusView.HideWarnings();
 		}
 
 		public void Dispose()

@@ -324,7 +324,7 @@ namespace Licensing
             List<Sample> points = new List<Sample>();
             foreach (IExecutableNode receiver in receivers.Items)
             {
-                global::Geometry.Vector3 position = receiver.Body.Forward(global::Geometry.Vector3.Zero());
+                global::Geometry.Vector3 position = receiver.Body.Inverse(global::Geometry.Vector3.Zero());
                 Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), ViewFlags2.OptionE, receiver);
                 // Each point starts with an empty ValueStore.
                 sample.ComparisonData = new ValueStore();
@@ -374,7 +374,7 @@ namespace Licensing
         {
             get
             {
-                return project.SceneHost.ubrf.rdvk;
+                return project.SceneHost.Config.MinimumPoint;
             }
         }
 
@@ -558,7 +558,7 @@ namespace Licensing
             }
             // The largest point value among all samples is passed on with the samples to the level
             // computation.
-            ViewFlags2 highestLevel = levelSpectra.Items.Select(sample => SpectrumExtensions.ToPoints(sample.Coefficients)).Max();
+            ViewFlags2 highestLevel = levelSpectra.Items.Select(sample => SpectrumExtensions.FindLowest(sample.Resolution)).Max();
             computeMappingLevelsWorker.Enqueue(new LayoutParams(levelSpectra.Items, highestLevel, MainForm.Settings2.DistributionInternalInterval, null));
         }
     }
@@ -754,8 +754,8 @@ namespace Licensing
 
     internal class ProjectChangeNotifier2 : Agents.DataObject
     {
-        private s4ob.ObservableStore<s4sogll.psbt> firstItems;
-        private s4ob.ObservableStore<s4sogll.psbg> secondItems;
+        private s4ob.ObservableStore<s4sogll.SourcePlacement> firstItems;
+        private s4ob.ObservableStore<s4sogll.TimedSample> secondItems;
         private Action changed;
 
         public Action Changed
@@ -775,15 +775,15 @@ namespace Licensing
         {
             Changed = Pause;
             sourceItem.Changed2 += OnProjectChanged;
-            firstItems = sourceItem.Extent.GetCollection<s4sogll.psbt>();
-            // cioc is called after each handler is attached, in the same order for both
+            firstItems = sourceItem.Extent.GetCollection<s4sogll.SourcePlacement>();
+            // GetItems is called after each handler is attached, in the same order for both
             // collections.
-            firstItems.entc += OnItemsChanged;
-            firstItems.cioc();
-            secondItems = sourceItem.Extent.GetCollection<s4sogll.psbg>();
-            secondItems.entc += OnItemsChanged;
-            secondItems.ensz += OnItemsChanged;
-            secondItems.cioc();
+            firstItems.ItemsChanged += changes => OnItemsChanged();
+            firstItems.GetItems();
+            secondItems = sourceItem.Extent.GetCollection<s4sogll.TimedSample>();
+            secondItems.ItemsChanged += changes => OnItemsChanged();
+            secondItems.ItemsAdded += OnItemsChanged;
+            secondItems.GetItems();
         }
 
         private void OnProjectChanged(object sender, ProjectStageChangeArgs args)
@@ -792,7 +792,7 @@ namespace Licensing
             {
                 return;
             }
-            if (args.Stage == ProjectChangedStage.MouseMove && args.Stage == ProjectChangedStage.MouseUp)
+            if (args.Stage == ProjectChangedStage.MouseMove && args.Stage == ProjectChangedStage.FinishedDragging)
             {
                 return;
             }
@@ -813,7 +813,7 @@ namespace Licensing
         /// This overload adapts the collection event that passes the items. The items themselves
         /// are ignored.
         /// </summary>
-        private void OnItemsChanged(IEnumerable<s4sogll.psbg> items)
+        private void OnItemsChanged(IEnumerable<s4sogll.TimedSample> items)
         {
             OnItemsChanged();
         }

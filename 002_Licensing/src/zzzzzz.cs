@@ -415,6 +415,7 @@ namespace Licensing
     {
         void Run(IExportableNode node, SoundSourceData data);
         void Cancel(IExportableNode node);
+        System.Threading.ThreadPriority Priority { get; }
     }
 
     internal interface IJobRunnerFactory

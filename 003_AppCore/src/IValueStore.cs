@@ -10,8 +10,8 @@ namespace Persistence2
     public interface IValueStore
     {
         IBinaryStore PrimaryStore {get;}
-        SessionState SecondaryStore {get;}
-        JournalState Archive {get;}
+        LoadState SecondaryStore {get;}
+        SaveState Archive {get;}
 
         void Reset();
         double GetValue(string name, double defaultValue);

@@ -30,8 +30,8 @@ namespace Persistence2
 			m_hashTable = new Hashtable();
 			m_EnclosureMD5List = new Hashtable();
 			m_S4FileSupport = new BinaryStore();
-			SecondaryStore = new SessionState();
-			Archive = new JournalState();
+			SecondaryStore = new LoadState();
+			Archive = new SaveState();
 			Metadata = new Options();
 		}
 
@@ -63,13 +63,13 @@ namespace Persistence2
 		readonly Hashtable m_EnclosureMD5List;
 
         //Zustandsobjekte
-        public SessionState SecondaryStore
+        public LoadState SecondaryStore
         {
             get;
             private set;
         }
 
-        public JournalState Archive
+        public SaveState Archive
         {
             get;
             private set;
@@ -377,8 +377,8 @@ namespace Persistence2
 
 		private void SoapSerializedToS4_load()
 		{
-			SecondaryStore = new SessionState();
-			Archive = new JournalState();
+			SecondaryStore = new LoadState();
+			Archive = new SaveState();
 
             if (!Exists(cpIDSerializedByteData))
 			{
@@ -396,8 +396,8 @@ namespace Persistence2
 		{
 			var objS4Data = m_S4FileSupport.S4FileSaveToByteArray(true);
 
-			SecondaryStore = new SessionState();
-			Archive = new JournalState();
+			SecondaryStore = new LoadState();
+			Archive = new SaveState();
 
             if (objS4Data.Length != 0)
             {

@@ -1,8 +1,8 @@
 using System; using System.Collections.Generic; using System.Text; namespace Charting {
 	/// <summary>
-	/// Values start at one, so zero names no shape.
+	/// Values start at one, so zero names no mouse event.
 	/// </summary>
-	public enum MarkerShape: int { Circle = 1, Square = 2, Triangle = 3, Diamond = 4, Cross = 5, Star = 6 }
+	public enum ChartMouseButtonState: int { Click = 1, DoubleClick = 2, Move = 3, Up = 4, Down = 5, Wheel = 6 }
 	public enum SeriesMode: int { Default = 0, Alternate = 1, Extended = 2 }
 	/// <summary>
 	/// Zero is Primary, the value of an unset field.

@@ -99,6 +99,14 @@ namespace Geometry {
 	/// </summary>
 	public static class EnumerableExtensions {
 
+		/// <summary> Calls the action for each element of the sequence, in order.
+		/// </summary>
+		public static void ForEach < TSource > ( this IEnumerable<TSource> source, Action<TSource> action ) {
+			foreach (TSource item in source) {
+				action(item);
+			}
+		}
+
 		/// <summary> Returns the minimal element of a given sequence, according to the default comparer of the selected key.
 		/// </summary>
 		public static TSource MinBy < TSource, TKey > ( this IEnumerable<TSource> source, Func<TSource, TKey> selector ) {

@@ -7,5 +7,8 @@ namespace Geometry
         /// the other geometry objects.
         /// </summary>
         Vector3 Offset(Vector3 point);
+
+        /// <summary>Raised when the transform changes (002 listens to a pose's shift and turn through it).</summary>
+        event System.Action Changed;
     }
 }

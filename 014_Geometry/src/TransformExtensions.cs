@@ -27,7 +27,7 @@ namespace Geometry
         /// <summary>
         /// Same construction as ApplyInverse, using Forward instead.
         /// </summary>
-        public static Geometry.Plane ApplyForward(this global::ICoordinateSystem coordinateSystem, Geometry.Plane plane)
+        public static Geometry.Plane ApplyForward(this Geometry.ITransformable coordinateSystem, Geometry.Plane plane)
         {
             var origin = coordinateSystem.Forward(Geometry.Vector3.Zero());
             var normalEnd = coordinateSystem.Forward(plane.Normal);

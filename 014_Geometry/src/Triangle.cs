@@ -116,6 +116,24 @@ namespace Geometry
         }
 
         /// <summary>
+        /// The segment along which the plane cuts the triangle: an edge that lies in the plane, or
+        /// the line between the points where the plane crosses the edges; null where the plane
+        /// misses the triangle or only touches one corner.
+        /// </summary>
+        public LineSegment IntersectWithPlane(Plane plane)
+        {
+            if (!IsCutByPlane(plane)) return null;
+            var corners = GetCorners(plane, Edges);
+            var edgesInPlane = GetIntersectionsWithPlane(corners);
+            if (edgesInPlane.Count > 0) return edgesInPlane[0];
+            var crossings = GetNodesInside(corners);
+            // A corner on the plane is met by both of its edges, so it comes twice.
+            if (crossings.Count == 3) return EvaluateTriangleOneNodeInside(crossings);
+            if (crossings.Count == 2) return EvaluateTriangleNoNodeInside(crossings);
+            return null;
+        }
+
+        /// <summary>
         /// Gets the points of the corners that lie on the second side.
         /// </summary>
         private static List<Vector3> GetNodesInside(List<TriangleCorner> corners)

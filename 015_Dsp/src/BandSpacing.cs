@@ -22,5 +22,19 @@ namespace s3
             }
             return new SampledScale(frequencies[0], bandsPerOctave, count);
         }
+
+        /// <summary>
+        /// The frequencies of a band scale's bands, band 0 first: the list that ToBandSpec turns back
+        /// into the scale.
+        /// </summary>
+        public static Signals.SignalContext ToFrequencyArray(SampledScale scale)
+        {
+            double[] frequencies = new double[scale.BandCount];
+            for (int band = 0; band < frequencies.Length; band++)
+            {
+                frequencies[band] = scale.FrequencyOfBand(band);
+            }
+            return new Signals.SignalContext(frequencies);
+        }
     }
 }

@@ -89,6 +89,14 @@ namespace s3
             this.components[2] = z;
         }
 
+        /// <summary>
+        /// Turns the point in place by the three Euler angles in radians, as EulerRotation does.
+        /// </summary>
+        public void Rotate(double alpha, double beta, double gamma)
+        {
+            new EulerRotation(alpha, beta, gamma).Rotate(this.components, false);
+        }
+
         public double[] ToArray()
         {
             return new[] {components[0], components[1], components[2]};

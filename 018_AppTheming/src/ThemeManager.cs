@@ -53,6 +53,14 @@ namespace s4dti
 			}
 		}
 
+		/// <summary>
+		/// The first shipped theme (the default one), loaded afresh through the loader.
+		/// </summary>
+		public static ThemeLoader GetFirstTheme()
+		{
+			return themeLoader.LoadTheme(ShippedThemes[0]);
+		}
+
 		public static void SetThemeLoader(Licensing.ISymbolResolver loader)
 		{
 			themeLoader = loader;
@@ -150,6 +158,19 @@ namespace s4dti
 					return val2;
 				}
 				throw new Exception("Color not found in theme: " + activeTheme.Name + " : " + name);
+			}
+		}
+
+		/// <summary>
+		/// The paint of segment (input channel) index, counted from 0: the theme's colours Segment_1 ...
+		/// Segment_n in turn, from Segment_1 again after the last.
+		/// </summary>
+		public static IPaint GetOrCreateSegment(int index, ThemeManager theme)
+		{
+			lock (theme.syncRoot)
+			{
+				int count = theme.activeTheme.Colors.Keys.Count(name => name.StartsWith("Segment_"));
+				return theme.GetColor("Segment_" + (index % count + 1));
 			}
 		}
 

@@ -57,11 +57,29 @@ namespace s4dtg
     }
 
     /// <summary>
-    /// Only one member exists, so every descriptor Status currently reads as None.
+    /// The pointer shape a tool asks for (IProfileHolder.ViewMode); None is a descriptor's plain state.
     /// </summary>
     public enum Status
     {
         None,
+        Default,
+        Active,
+        Hovered,
+        Hand,
+        OpenHand,
+        ClosedHand,
+        SizeAll,
+        SizeNS,
+        SizeWE,
+        SizeNWSE,
+        SizeNESW,
+        Direction0,
+        Direction45,
+        Direction90,
+        Direction135,
+        Crystal,
+        Snapping,
+        NotAllowed,
     }
 
     public enum ItemKind

@@ -22,11 +22,33 @@ namespace s4dtg
 
         void RemoveElement(ObjectId navs);
 
+        /// <summary>Sets the view's mouse cursor.</summary>
+        void ApplyChange(CursorType component);
+
         /// <summary>The view control.</summary>
         object GetViewModel();
 
+        /// <summary>Whether only the nodes of the SelectedIds layers are drawn.</summary>
+        bool AutoRefresh { get; set; }
+
+        IEnumerable<int> SelectedIds { get; }
+
         /// <summary>The world bounds the view fits.</summary>
         ViewBounds Grid { get; }
+
+        /// <summary>The world section the view shows now.</summary>
+        ViewBounds Viewport { get; }
+
+        /// <summary>The view's scale, pixels per world unit, along x and along y.</summary>
+        double Right { get; }
+
+        double Bottom { get; }
+
+        /// <summary>Redraws on a timer instead of at each change.</summary>
+        bool ShowGuides { get; set; }
+
+        /// <summary>Draws on a transparent background.</summary>
+        bool IsTransparent { get; set; }
 
         AlignmentKind Anchor { get; set; }
 

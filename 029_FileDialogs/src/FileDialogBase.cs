@@ -34,9 +34,9 @@ namespace FileDialogs
         /// </summary>
         protected string FileName { get; private set; } = "";
         /// <summary>
-        /// The list of supported file types.
+        /// The files the user chose.
         /// </summary>
-        public IEnumerable<string> m_FileTypes { get; protected set; }
+        public IEnumerable<string> FileNames { get; protected set; }
         /// <summary>
         ///  Whether the dialog should be able to support
         ///  multi-file Open and/or Save operations.

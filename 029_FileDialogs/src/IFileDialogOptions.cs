@@ -24,5 +24,10 @@ namespace FileDialogs
         /// Shows the dialog; true when the user confirmed.
         /// </summary>
         bool Validate();
+
+        /// <summary>
+        /// The files the user chose.
+        /// </summary>
+        IEnumerable<string> FileNames { get; }
     }
 }

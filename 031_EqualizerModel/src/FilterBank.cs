@@ -59,6 +59,27 @@ namespace Equalizer.Model
             }
         }
 
+        /// <summary>
+        /// The bank's response (filters, gain, delay and polarity together) at the band centres of
+        /// the default third-octave scale.
+        /// </summary>
+        public s3.FrequencyResponse ToTransferFunction()
+        {
+            s3.SampledScale axis = s3.LogScaleFactory.CreateDefault();
+            double[] frequencies = axis.GetCenterFrequencies();
+            double[] magnitudes = new double[frequencies.Length];
+            double[] phases = new double[frequencies.Length];
+            for (int i = 0; i < frequencies.Length; i++)
+            {
+                s3.Complex response = processor.vjlp(frequencies[i]);
+                magnitudes[i] = 20.0 * Math.Log10(response.Magnitude);
+                phases[i] = response.Phase;
+            }
+            s3.FrequencyResponse result = new s3.FrequencyResponse(axis);
+            result.Set(axis, magnitudes, phases, 0.0);
+            return result;
+        }
+
         public double MagnitudeDb(double frequency)
         {
             return 20.0 * Math.Log10(processor.vjlp(frequency).Magnitude);

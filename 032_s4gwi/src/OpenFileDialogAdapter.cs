@@ -26,7 +26,7 @@ namespace s4gwi
             }
 
             // FileNames is used even for a single pick, so callers always get an array.
-            m_FileTypes = dialog.FileNames;
+            FileNames = dialog.FileNames;
             return true;
         }
     }

@@ -1,13 +1,14 @@
 namespace s4soas
 {
     /// <summary>
-    /// Phase of a search, reported by ISearchContext.Status.
+    /// How the tilt of a searched system is handled (fixed, mechanical, ground-shared or by control-cable
+    /// length), reported by ISearchContext.Status.
     /// </summary>
     public enum SearchPhase
     {
-        Initial = 0,
-        Sampling = 1,
-        Refining = 2,
-        Final = 3
+        Fixed = 0,
+        Mechanical = 1,
+        GroundShared = 2,
+        ControlCableLength = 3
     }
 }

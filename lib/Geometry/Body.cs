@@ -8,14 +8,14 @@ namespace Geometry
     /// </summary>
     public class Body
     {
-        public Body(Point3D start, Point3D end)
+        public Body(S4.Core.Point3D start, S4.Core.Point3D end)
         {
             Start = start;
             End = end;
         }
 
-        public Point3D Start { get; }
+        public S4.Core.Point3D Start { get; }
 
-        public Point3D End { get; }
+        public S4.Core.Point3D End { get; }
     }
 }

@@ -24,5 +24,15 @@ namespace Geometry
         public IList<S4.Core.Point3D> uoos { get; }
 
         public S4.Core.Point3D this[int index] => uoos[index];
+
+        /// <summary>
+        /// Where the plane cuts this triangle (its first three corners), from one crossing to the
+        /// other; null where the plane misses it.
+        /// </summary>
+        public Body IntersectWithPlane(Plane plane)
+        {
+            LineSegment cut = new Triangle(uoos.Select(p => (Vector3)p)).IntersectWithPlane(plane);
+            return cut == null ? null : new Body(cut.StartPoint, cut.EndPoint);
+        }
     }
 }

@@ -33,6 +33,13 @@ namespace S4.Core.Data.Objects
             record.ApplyTo(this);
         }
 
+        /// <summary>Makes the changes of a batch, in order.</summary>
+        public void Apply(IEnumerable<Record> records)
+        {
+            foreach (Record record in records)
+                record.ApplyTo(this);
+        }
+
         public ObservableStore<T> GetCollection<T>() where T : class
         {
             if (stores.TryGetValue(typeof(T), out object known))

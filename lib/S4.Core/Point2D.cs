@@ -130,5 +130,13 @@ namespace S4.Core
         public static implicit operator Geometry.Vector2(Point2D p) => new Geometry.Vector2(p.X, p.Y);
 
         public static implicit operator Point2D(Geometry.Vector2 v) => new Point2D(v.X, v.Y);
+
+        // One of each with the vector, so that mixing the two in a sum, difference or dot product calls no operator twice.
+        public static Point2D operator +(Point2D a, Geometry.Vector2 b) => a + (Point2D)b;
+        public static Point2D operator +(Geometry.Vector2 a, Point2D b) => (Point2D)a + b;
+        public static Point2D operator -(Point2D a, Geometry.Vector2 b) => a - (Point2D)b;
+        public static Point2D operator -(Geometry.Vector2 a, Point2D b) => (Point2D)a - b;
+        public static double operator *(Point2D a, Geometry.Vector2 b) => a * (Point2D)b;
+        public static double operator *(Geometry.Vector2 a, Point2D b) => (Point2D)a * b;
     }
 }

@@ -102,5 +102,13 @@ namespace S4.Core
         public static implicit operator Geometry.Vector3(Point3D p) => new Geometry.Vector3(p.X, p.Y, p.Z);
 
         public static implicit operator Point3D(Geometry.Vector3 v) => new Point3D(v.X, v.Y, v.Z);
+
+        // One of each with the vector, so that mixing the two in a sum, difference or dot product calls no operator twice.
+        public static Point3D operator +(Point3D a, Geometry.Vector3 b) => a + (Point3D)b;
+        public static Point3D operator +(Geometry.Vector3 a, Point3D b) => (Point3D)a + b;
+        public static Point3D operator -(Point3D a, Geometry.Vector3 b) => a - (Point3D)b;
+        public static Point3D operator -(Geometry.Vector3 a, Point3D b) => (Point3D)a - b;
+        public static double operator *(Point3D a, Geometry.Vector3 b) => a * (Point3D)b;
+        public static double operator *(Geometry.Vector3 a, Point3D b) => (Point3D)a * b;
     }
 }

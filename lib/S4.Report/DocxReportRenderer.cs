@@ -73,7 +73,7 @@ namespace S4.Report
             body.Append("</w:tblBorders></w:tblPr>");
             for (int row = 0; row < table.Rows; row++)
             {
-                body.Append("<w:tr>").Append(row == 0 && table.RepeatHeader ? "<w:trPr><w:tblHeader/></w:trPr>" : "");
+                body.Append("<w:tr>").Append(row < table.HeaderSize && table.RepeatHeader ? "<w:trPr><w:tblHeader/></w:trPr>" : "");
                 for (int column = 0; column < table.Columns; column++)
                 {
                     if (covered[row, column])

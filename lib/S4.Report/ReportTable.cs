@@ -21,6 +21,7 @@ namespace S4.Report
             contents = new ReportCellText[rows, columns];
             formats = new ReportCell[rows, columns];
             IsBordered = true;
+            HeaderSize = 1;
         }
 
         public int Rows
@@ -57,9 +58,14 @@ namespace S4.Report
         public bool IsBordered { get; set; }
 
         /// <summary>
-        /// Repeats the first row on each page the table runs over.
+        /// Repeats the first HeaderSize rows on each page the table runs over.
         /// </summary>
         public bool RepeatHeader { get; set; }
+
+        /// <summary>
+        /// The number of rows at the top of the table that form its header.
+        /// </summary>
+        public int HeaderSize { get; set; }
 
         public void SetContent(int row, int column, ReportCellText content)
         {

@@ -59,7 +59,7 @@ namespace S4.Report
             string border = table.IsBordered && Layout.Style.ShowGrid ? "\\clbrdrt\\brdrs\\clbrdrl\\brdrs\\clbrdrb\\brdrs\\clbrdrr\\brdrs" : "";
             for (int row = 0; row < table.Rows; row++)
             {
-                body.AppendFormat("\\trowd\\trgaph{0}{1}{2}", padding, table.Alignment == TableAlignment.Center ? "\\trqc" : table.Alignment == TableAlignment.Right ? "\\trqr" : "", row == 0 && table.RepeatHeader ? "\\trhdr" : "");
+                body.AppendFormat("\\trowd\\trgaph{0}{1}{2}", padding, table.Alignment == TableAlignment.Center ? "\\trqc" : table.Alignment == TableAlignment.Right ? "\\trqr" : "", row < table.HeaderSize && table.RepeatHeader ? "\\trhdr" : "");
                 var cells = new StringBuilder();
                 int right = 0;
                 for (int column = 0; column < table.Columns; column++)

@@ -22,6 +22,16 @@ namespace eaba
 
         public string Title { get; }
 
+        /// <summary>
+        /// The box's opening (coverage) angles in degrees: horizontal, vertical; 0 where the system gives none.
+        /// </summary>
+        public s3.Point3D Coverage { get; set; } = new s3.Point3D();
+
+        /// <summary>
+        /// The box's weight in kilograms; 0 when the system gives none.
+        /// </summary>
+        public double Weight { get; set; }
+
         public ReadOnlyItemList<BoxInput> Inputs { get; }
 
         public ReadOnlyItemList<NodeConnection> Connections { get; }

@@ -15,6 +15,7 @@ namespace eaba
     ///   Name, Group, Category (texts; Name falls back to the model name),
     ///   Frame=key;title;default box type,... (a line-array frame), BoxType=key;title;input,... (a box type and its inputs),
     ///   Mesh=box type key;x y z,...;a b,... (its outline: points in metres, edges between signed 1-based point ids),
+    ///   Coverage=box type key;horizontal;vertical (its opening angles in degrees; none, 0), Weight=box type key;kg (none, 0),
     ///   Connection=box type key;name;input+input:filter entry,... (an input configuration of a box type: its slots,
     ///   each the inputs it feeds, "noinput" for none, and the filter library entry they are set from),
     ///   Filter=key;title;filter key:title:gain in dB,... (a filter library entry and the filters it offers, each
@@ -79,7 +80,11 @@ namespace eaba
             var arrayTypes = boxTypes.Select(box => new ArrayTypeDefinition(box[0], box[1], new ReadOnlyItemList<BoxInput>(Items(box, 2).Select(input => new BoxInput(input))),
                 new ReadOnlyItemList<NodeConnection>(
                 connections.Where(connection => connection[0] == box[0]).Select(connection => new NodeConnection(connection[1], Items(connection, 2).Select(ReadSlot).ToList()))),
-                ReadMesh(document.GetValues("Mesh").Select(line => Fields(line, 3)).FirstOrDefault(mesh => mesh[0] == box[0]))));
+                ReadMesh(document.GetValues("Mesh").Select(line => Fields(line, 3)).FirstOrDefault(mesh => mesh[0] == box[0])))
+            {
+                Coverage = ReadCoverage(document.GetValues("Coverage").Select(line => Fields(line, 3)).FirstOrDefault(coverage => coverage[0] == box[0])),
+                Weight = document.GetValues("Weight").Select(line => Fields(line, 2)).Where(weight => weight[0] == box[0]).Select(weight => Numbers(weight[1], 1)[0]).FirstOrDefault()
+            });
             var entries = document.GetValues("Filter").Select(line => Fields(line, 2))
                 .Select(entry => new LibraryEntry(entry[0], entry[1], new ParameterList(Items(entry, 2).Select(ReadPart))));
             var plugins = document.GetValues("Plugin").Select(line => Fields(line, 2)).Select(plugin => new PluginFile(plugin[0], Convert.FromBase64String(plugin[1])));
@@ -130,6 +135,11 @@ namespace eaba
                 mesh.Edges.Add(new Edge("", (int)edge[0], (int)edge[1]));
             }
             return mesh;
+        }
+
+        private static s3.Point3D ReadCoverage(string[] fields)
+        {
+            return fields == null ? new s3.Point3D() : new s3.Point3D(Numbers(fields[1], 1)[0], Numbers(fields[2], 1)[0], 0);
         }
 
         private static double[] Numbers(string text, int count)

@@ -17,7 +17,7 @@ namespace s4dtd
 
         public PathGeometry tbuo { get; }
 
-        public IPaint tbup { get; }
+        public IPaint tbup { get; set; }
 
         public IAreaShape cxkq()
         {

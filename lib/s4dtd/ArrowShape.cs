@@ -19,6 +19,11 @@ namespace s4dtd
             egpp = ends;
         }
 
+        public ArrowShape(PathGeometry corners, IPaint fill, IPaint outline)
+            : this(corners, fill, outline, 1.0, FillMode.sold, LineEnd.None)
+        {
+        }
+
         public PathGeometry egpm { get; }
 
         public double egpn { get; }

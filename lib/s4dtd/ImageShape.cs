@@ -21,7 +21,7 @@ namespace s4dtd
             urgi = opacity;
         }
 
-        public Image urgd { get; }
+        public Image urgd { get; set; }
 
         public double urge { get; }
 

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface SelectionView
     {
         event Action hsru;
-        object sdoc();
+        System.Collections.Generic.IEnumerable<object> sdoc();
         bool tvre { get; set; }
     }
 }

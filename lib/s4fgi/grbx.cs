@@ -2,11 +2,14 @@ using System;
 
 namespace s4fgi
 {
+    /// <summary>
+    /// A source editor's status part: the model's name and the source's messages, shown while there are any.
+    /// </summary>
     public interface grbx
     {
-        void kapx(object value);
-        void kapy(object value);
-        void kapz();
-        void kaqa();
+        void SetModelName(string name);
+        void SetWarningControl(object warningControl);
+        void ShowWarnings();
+        void HideWarnings();
     }
 }

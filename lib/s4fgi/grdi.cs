@@ -7,7 +7,7 @@ namespace s4fgi
         event Action<int> peps;
         event Action pept;
         object eobs();
-        object xjld { get; }
+        s4dtg.IGridVisualizerFactory xjld { get; }
         System.Collections.Generic.IEnumerable<string> xjlb { get; set; }
         int xjlc { get; set; }
     }

@@ -19,6 +19,6 @@ namespace s4fgi
         double wpaw { get; set; }
         double wpax { get; set; }
         double wpay { get; set; }
-        object wpar { get; set; }
+        int wpar { get; set; }
     }
 }

@@ -10,5 +10,8 @@ namespace s4fgi
     {
         System.Collections.Generic.IList<BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel.IFilterDef> Filters { get; }
         string Value { get; set; }
+
+        /// <summary>The key an imported array configuration set for this block; empty when none was imported.</summary>
+        S4.Core.Optional<string> ImportedKey { get; set; }
     }
 }

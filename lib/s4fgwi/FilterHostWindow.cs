@@ -27,6 +27,12 @@ namespace s4fgwi
             Controls.Add(control);
         }
 
+        /// <summary>Titles the window after the view it shows.</summary>
+        public void SetTitle(string title)
+        {
+            Text = title;
+        }
+
         public object GetView()
         {
             return this;

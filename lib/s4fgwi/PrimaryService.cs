@@ -17,6 +17,7 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.GuiFramework), () => framework ?? (framework = new WinFormsGuiFramework()));
             creators.Add(typeof(s4fgi.grcm), () => new EventSequence());
             creators.Add(typeof(s4fgi.IToolState), () => new ToolState());
+            creators.Add(typeof(s4fgi.SummationView), () => new SummationOptionsView());
         }
 
         public override object Resolve(Type type)

@@ -4,7 +4,6 @@ namespace s4gco
     /// Makes modal host controllers on the dialog factory's host windows, with positions kept in
     /// the position settings.
     /// </summary>
-    [System.ComponentModel.Composition.Export]
     public class ModalHostControllerFactory : IModalHostControllerFactory
     {
         private readonly s4gi.ModalHostFactoryBase hostFactory;

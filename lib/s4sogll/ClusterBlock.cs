@@ -1,8 +1,10 @@
+using System.Linq;
+
 namespace s4sogll
 {
     /// <summary>
     /// The GLL definition of a cluster, as the system definition holds it; each source built from it is a
-    /// project of its own on the system's file bytes.
+    /// project of its own on the system's file bytes, holding one element of each of the system's box types.
     /// </summary>
     public class ClusterBlock
     {
@@ -18,7 +20,9 @@ namespace s4sogll
 
         public ClusterSource CreateSource()
         {
-            return new ClusterSource((byte[])data.Clone());
+            var source = new ClusterSource((byte[])data.Clone());
+            ProjectDefinition.Fill(source, Definition, Definition.Content.ArrayTypes.Select(boxType => boxType.Name));
+            return source;
         }
     }
 }

@@ -5,14 +5,17 @@ namespace s4sogll
 {
     /// <summary>
     /// The loudspeaker project of a cluster of loudspeakers, read from its GLL file (Data): its elements, placements
-    /// and definitions stand in Parameters.
+    /// and definitions stand in Parameters, what it is made of in Definition.
     /// </summary>
     public class ClusterSource : Channel
     {
         public ClusterSource(byte[] data)
         {
             Data = data;
+            Definition = new ProjectDefinition(this);
         }
+
+        public ProjectDefinition Definition { get; }
 
         public ObjectExtent Parameters { get; } = new ObjectExtent();
 

@@ -1,8 +1,10 @@
+using System.Linq;
+
 namespace s4sogll
 {
     /// <summary>
     /// The GLL definition of a single loudspeaker, as the system definition holds it; each source built from it is a
-    /// project of its own on the same file bytes.
+    /// project of its own on the same file bytes, holding one element of the system's first box type.
     /// </summary>
     public class EngineHandle
     {
@@ -26,7 +28,10 @@ namespace s4sogll
 
         public LoudspeakerSource CreateSource()
         {
-            return new LoudspeakerSource((byte[])data.Clone());
+            var source = new LoudspeakerSource((byte[])data.Clone());
+            if (Definition != null)
+                ProjectDefinition.Fill(source, Definition, Definition.Content.ArrayTypes.Select(boxType => boxType.Name).Take(1));
+            return source;
         }
     }
 }

@@ -8,13 +8,24 @@ namespace s4sogll
     public class InputDefinition
     {
         public InputDefinition(string name, IDictionary<string, psbk> filters)
+            : this(name, filters, new List<psbe>())
+        {
+        }
+
+        public InputDefinition(string name, IDictionary<string, psbk> filters, IList<psbe> targets)
         {
             Name = name;
             Filters = filters;
+            Targets = targets;
         }
 
         public string Name { get; }
 
         public IDictionary<string, psbk> Filters { get; }
+
+        /// <summary>
+        /// The outputs of the element that this input feeds.
+        /// </summary>
+        public IList<psbe> Targets { get; }
     }
 }

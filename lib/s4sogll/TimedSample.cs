@@ -6,8 +6,8 @@ using System.Linq;
 namespace s4sogll
 {
     /// <summary>
-    /// One element (box) of a loudspeaker project: where it hangs and how it is splayed against the
-    /// element above it. Views follow it through webb (what changed) and PropertyChanged.
+    /// One element (box) of a loudspeaker project: what it is (Definition), how it is fed (FilterBank), where it
+    /// hangs and how it is splayed against the element above it. Views follow it through webb (what changed) and PropertyChanged.
     /// </summary>
     public class TimedSample : INotifyPropertyChanged
     {
@@ -18,6 +18,27 @@ namespace s4sogll
         public event PropertyChangedEventHandler PropertyChanged;
 
         public event Action<psbi> webb;
+
+        public TimedSample()
+        {
+        }
+
+        public TimedSample(ElementDefinition definition)
+        {
+            Definition = definition;
+            FilterBank = new SampleFilterBank(definition.InputConfigurations.Values.FirstOrDefault(), () =>
+            {
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(FilterBank)));
+                webb?.Invoke(psbi.boli);
+            });
+        }
+
+        /// <summary>
+        /// The box type the element is made of; null for an element built without one.
+        /// </summary>
+        public ElementDefinition Definition { get; }
+
+        public SampleFilterBank FilterBank { get; }
 
         /// <summary>
         /// Where the element hangs, in metres.
@@ -71,6 +92,14 @@ namespace s4sogll
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SplayAngleRad)));
                 webb?.Invoke(psbi.bolh);
             }
+        }
+
+        /// <summary>
+        /// The change that splays the element at one of its SplayAngles (applied to the project's ObjectExtent).
+        /// </summary>
+        public S4.Core.Data.Objects.Record WithSplayAngle(Tuple<string, double> splayAngle)
+        {
+            return new S4.Core.Data.Objects.Record(extent => SplayAngleRad = splayAngle.Item2);
         }
     }
 }

@@ -1,13 +1,14 @@
 namespace s4sogll
 {
     /// <summary>
-    /// What changed on a TimedSample: its position (bolg), its orientation (bolh) or its element
-    /// definition (bolj).
+    /// What changed on a TimedSample: its position (bolg), its orientation (bolh), its element
+    /// definition (bolj) or its filter bank (boli: input configuration or filter).
     /// </summary>
     public enum psbi
     {
         bolg,
         bolh,
-        bolj
+        bolj,
+        boli
     }
 }

@@ -136,7 +136,7 @@ namespace AudioCoverage
 
          string[] companyRow = new string[2];
          companyRow[0] = $"{Strings.ExportCompany}:";
-         companyRow[1] = lineArray.Owner.Company;
+         companyRow[1] = lineArray.Owner.Caption;
          rows.Add(companyRow);
 
          string[] labelRow = new string[2];
@@ -204,41 +204,41 @@ namespace AudioCoverage
 
          string[] weightRow = new string[2];
          weightRow[0] = $"{Strings.ExportWeight}:";
-         weightRow[1] = $"{Persistence2.Units.ToImperialWeight(lineArray.Track.Weight).ToString("0.00")} {Persistence2.Units.WeightUnit}";
+         weightRow[1] = $"{Persistence2.Units.ToImperialWeight(lineArray.Track.Duration).ToString("0.00")} {Persistence2.Units.WeightUnit}";
          rows.Add(weightRow);
 
          string[] setupRow = new string[2];
          setupRow[0] = $"{Strings.ExportSetup}:";
-         setupRow[1] = lineArray.Track.Setup.Name;
+         setupRow[1] = lineArray.Track.Current.Name;
          rows.Add(setupRow);
 
          string[] boxCountRow = new string[2];
          boxCountRow[0] = $"{Strings.ExportBoxCount}:";
-         boxCountRow[1] = lineArray.Track.BoxCount.ToString();
+         boxCountRow[1] = lineArray.Track.Index.ToString();
          rows.Add(boxCountRow);
 
          string[] pinpointModeRow = new string[2];
          pinpointModeRow[0] = $"{Strings.ExportPinpointMode}:";
          // Any mode other than None, Single or Dual is shown with the best-pinpoint text.
-         pinpointModeRow[1] = lineArray.Track.PinpointMode == Direction.None ? Strings.ExportNoPinpoint :
-            lineArray.Track.PinpointMode == Direction.Single ? Strings.ExportSinglePinpoint :
-            lineArray.Track.PinpointMode == Direction.Dual ? Strings.ExportTwoPinpoints : Strings.ExportBestPinpoint;
+         pinpointModeRow[1] = lineArray.Track.Direction == Direction.None ? Strings.ExportNoPinpoint :
+            lineArray.Track.Direction == Direction.Single ? Strings.ExportSinglePinpoint :
+            lineArray.Track.Direction == Direction.Dual ? Strings.ExportTwoPinpoints : Strings.ExportBestPinpoint;
          rows.Add(pinpointModeRow);
 
-         var hasPinpoint = lineArray.Track.PinpointMode != Direction.None;
+         var hasPinpoint = lineArray.Track.Direction != Direction.None;
 
          if (hasPinpoint)
          {
             string[] pinpointRow = new string[2];
             pinpointRow[0] = $"{Strings.ExportPinpointNumber}:";
-            pinpointRow[1] = lineArray.Track.PinpointName;
+            pinpointRow[1] = lineArray.Track.Name;
             rows.Add(pinpointRow);
 
-            if (lineArray.Track.PinpointMode == Direction.Dual)
+            if (lineArray.Track.Direction == Direction.Dual)
             {
                string[] secondaryRow = new string[2];
                secondaryRow[0] = $"{Strings.ExportSecondaryPinpointNumber}:";
-               secondaryRow[1] = lineArray.Track.SecondaryPinpointName;
+               secondaryRow[1] = lineArray.Track.Label;
                rows.Add(secondaryRow);
             }
 
@@ -343,17 +343,17 @@ namespace AudioCoverage
             CreateBoxHeader()
          };
 
-         if (lineArray.Track.Setup.FrameOnTop)
+         if (lineArray.Track.Current.IsVisible)
          {
             rows.Add(CreateFrameRow());
          }
 
-         for (int box = 0; box < lineArray.Track.BoxCount; box++)
+         for (int box = 0; box < lineArray.Track.Index; box++)
          {
             rows.Add(CreateBoxRow(box));
          }
 
-         if (!lineArray.Track.Setup.FrameOnTop)
+         if (!lineArray.Track.Current.IsVisible)
          {
             rows.Add(CreateFrameRow());
          }
@@ -366,18 +366,18 @@ namespace AudioCoverage
          // With the frame at the bottom, boxes are listed in reverse so the table follows the rig
          // from top to bottom. For example, with 4 boxes, positions 0..3 map to indices 3, 2, 1,
          // 0.
-         int index = lineArray.Track.Setup.FrameOnTop ? position : lineArray.Track.BoxCount - position - 1;
+         int index = lineArray.Track.Current.IsVisible ? position : lineArray.Track.Index - position - 1;
 
          row.Add(string.Format(Strings.ExportBoxNumberX, index + 1));
-         row.Add(lineArray.Track.Boxes[index].BoxType.Name);
-         row.Add(lineArray.Track.Boxes[index].Gain.ToString("0.0") + " dB");
+         row.Add(lineArray.Track.Items[index].BoxType.Name);
+         row.Add(lineArray.Track.Items[index].Gain.ToString("0.0") + " dB");
 
-         var riggingAngle = lineArray.Track.RiggingAngles[index].Angle;
+         var riggingAngle = lineArray.Track.Segments[index].Position.Value;
          row.Add(riggingAngle.Text);
 
          // Aiming angle = array start vertical + the box's own vertical orientation. For example,
          // -5.0 + -2.5 gives "-7.5°".
-         row.Add((lineArray.Start.Vertical.Degrees + lineArray.Track.Boxes[index].Orientation.Vertical.Degrees).ToString("0.0") + "°");
+         row.Add((lineArray.Start.Vertical.Degrees + lineArray.Track.Items[index].Orientation.Vertical.Degrees).ToString("0.0") + "°");
 
          return row;
       }
@@ -439,17 +439,17 @@ namespace AudioCoverage
             CreateInputHeader()
          };
 
-         if (lineArray.Track.Setup.FrameOnTop)
+         if (lineArray.Track.Current.IsVisible)
          {
             rows.Add(CreateInputFrameRow());
          }
 
-         for (int box = 0; box < lineArray.Track.BoxCount; box++)
+         for (int box = 0; box < lineArray.Track.Index; box++)
          {
             rows.Add(CreateInputRow(box));
          }
 
-         if (!lineArray.Track.Setup.FrameOnTop)
+         if (!lineArray.Track.Current.IsVisible)
          {
             rows.Add(CreateInputFrameRow());
          }
@@ -459,18 +459,18 @@ namespace AudioCoverage
       private List<string> CreateInputRow(int position)
       {
          // Same reverse mapping as in CreateBoxRow, so both tables list boxes in the same order.
-         int index = lineArray.Track.Setup.FrameOnTop ? position : lineArray.Track.BoxCount - position - 1;
+         int index = lineArray.Track.Current.IsVisible ? position : lineArray.Track.Index - position - 1;
 
          List<string> row = new List<string>
          {
             string.Format(Strings.ExportBoxNumberX, index + 1),
-            lineArray.Track.Boxes[index].BoxType.Name
+            lineArray.Track.Items[index].BoxType.Name
          };
 
          // The configuration is matched by id among the connections of the box type. When none
          // matches, the row ends after the "no configuration" text and the input types cell stays
          // empty.
-         var configuration = (lineArray.Owner as SystemView).GetNodeConnections(lineArray.Track.Boxes[index].BoxType.Key).FirstOrDefault(connection => connection.Id == lineArray.Track.Boxes[index].InputConfigurationId);
+         var configuration = (lineArray.Owner as SystemView).GetNodeConnections(lineArray.Track.Items[index].BoxType.Key).FirstOrDefault(connection => connection.Id == lineArray.Track.Items[index].InputConfigurationId);
          row.Add(configuration == null ? Strings.LabelNoInputConfigurationAvailable : configuration.Name);
 
          if (configuration == null)
@@ -485,12 +485,12 @@ namespace AudioCoverage
          // by newlines.
          for (int slot = 0; slot < configuration.Slots.Count; slot++)
          {
-            var parts = (lineArray.Owner as SystemView).ResolveSettings(lineArray.Track.Boxes[index].BoxType.Key, configuration.Id, slot);
+            var parts = (lineArray.Owner as SystemView).ResolveSettings(lineArray.Track.Items[index].BoxType.Key, configuration.Id, slot);
             SystemLibrary.LibraryPart part = null;
 
             for (int candidate = 0; candidate < parts.Count; candidate++)
             {
-               if (parts[candidate].Id == lineArray.Track.Boxes[index].InputTypeIds[slot])
+               if (parts[candidate].Id == lineArray.Track.Items[index].InputTypeIds[slot])
                {
                   part = parts[candidate];
 
@@ -545,7 +545,7 @@ namespace AudioCoverage
          }
 
          string[] filterRow = new string[2];
-         var activeFilterSetId = lineArray.Session.ActiveFilterSetId;
+         var activeFilterSetId = lineArray.Session.Version;
          string filterSetName = lineArray.Session.Names.First(filterSet => filterSet.Item1 == activeFilterSetId).Item2;
 
          filterRow[0] = Strings.ExportFirFilterSet + ":";

@@ -129,7 +129,7 @@ namespace AudioCoverage
             new List<string>
             {
                $"{Strings.ExportCompany}:",
-                    loudspeaker.Owner.Company
+                    loudspeaker.Owner.Caption
             },
             new List<string>
             {
@@ -172,7 +172,7 @@ namespace AudioCoverage
             {
                 // Adds a row only for the active set, and not when its name equals the Bypass
                 // text.
-                if (filterSet.Item1 == loudspeaker.Session.ActiveFilterSetId && filterSet.Item2 != Strings.Bypass)
+                if (filterSet.Item1 == loudspeaker.Session.Version && filterSet.Item2 != Strings.Bypass)
                 {
                     rows.Add(new List<string>
                {
@@ -218,9 +218,9 @@ namespace AudioCoverage
 
             rows.Add(header);
 
-            var arrayType = (loudspeaker.Owner as PlainSystemItem).SystemData.Library.ArrayTypes.FindByName(loudspeaker.Title);
+            var arrayType = (loudspeaker.Owner as PlainSystemItem).SystemData.Content.ArrayTypes.Find(loudspeaker.Title);
 
-            string typeName = arrayType.DisplayName;
+            string typeName = arrayType.Title;
             string configurationName = inputConfigurations.Selected.Name;
 
             List<string> row = new List<string>

@@ -349,13 +349,13 @@ namespace Licensing
 
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Vector32 start = Geometry.TransformOffset (points[i], Angle2.dvvj, yawAngle);
-                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.dvvj, yawAngle);
+                Vector32 start = Geometry.TransformOffset (points[i], Angle2.Zero, yawAngle);
+                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, yawAngle);
 
                 // The origin is applied in the same swapped form as the outline: its second
                 // component is subtracted from x, and its first is added to y.
-                double[] movedStart = Geometry.TransformOffsetValues (start.X - origin[1], start.Y + origin[0], start.Z + origin[2], Angle2.dvvj, viewAngle);
-                double[] movedEnd = Geometry.TransformOffsetValues (end.X - origin[1], end.Y + origin[0], end.Z + origin[2], Angle2.dvvj, viewAngle);
+                double[] movedStart = Geometry.TransformOffsetValues (start.X - origin[1], start.Y + origin[0], start.Z + origin[2], Angle2.Zero, viewAngle);
+                double[] movedEnd = Geometry.TransformOffsetValues (end.X - origin[1], end.Y + origin[0], end.Z + origin[2], Angle2.Zero, viewAngle);
 
                 // Only x and y are rotated by the split angle. z is taken from the moved point
                 // without rotation.
@@ -391,8 +391,8 @@ namespace Licensing
 
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Vector32 start = Geometry.TransformOffset (points[i], Angle2.dvvj, offsetAngle);
-                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.dvvj, offsetAngle);
+                Vector32 start = Geometry.TransformOffset (points[i], Angle2.Zero, offsetAngle);
+                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, offsetAngle);
 
                 double[] rotatedStart = Geometry.RotateVector (start.X, start.Y, rotation);
                 double[] rotatedEnd = Geometry.RotateVector (end.X, end.Y, rotation);

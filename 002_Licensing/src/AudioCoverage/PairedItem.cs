@@ -14,7 +14,7 @@ namespace Licensing
             Toggle = toggle;
         }
 
-        public IFrameSource Source => source;
+        public IRefreshable4 Source => source;
 
         public IToggleable Toggle
         {

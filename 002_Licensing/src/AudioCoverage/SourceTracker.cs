@@ -26,7 +26,7 @@ namespace AudioCoverage
             entries.ItemsAdded += OnEntriesAdded;
             entries.ItemsRemoved += OnEntriesRemoved;
             this.soundSource = soundSource;
-            lastName = soundSource.Name;
+            lastName = soundSource.Label;
 
             var nglSources = this.soundSource.Project.Parameters.GetCollection<s4sogll.SourceDefinition>().GetItems();
             // A lead entry exists only when the project holds exactly one source definition; with
@@ -57,22 +57,22 @@ namespace AudioCoverage
 
         private void SubscribePosition()
         {
-            ((Paths.ITransformer)layout.Position).Changed += PushPosition;
+            ((Paths.IPointTransform)layout.Position).Changed += PushPosition;
         }
 
         private void UnsubscribePosition()
         {
-            ((Paths.ITransformer)layout.Position).Changed -= PushPosition;
+            ((Paths.IPointTransform)layout.Position).Changed -= PushPosition;
         }
 
         private void SubscribeOrientation()
         {
-            ((Paths.ITransformer)layout.Orientation).Changed += PushOrientation;
+            ((Paths.IPointTransform)layout.Orientation).Changed += PushOrientation;
         }
 
         private void UnsubscribeOrientation()
         {
-            ((Paths.ITransformer)layout.Orientation).Changed -= PushOrientation;
+            ((Paths.IPointTransform)layout.Orientation).Changed -= PushOrientation;
         }
 
         private void PushPosition()
@@ -83,7 +83,7 @@ namespace AudioCoverage
 
         private void PushOrientation()
         {
-            soundSource.Target?.Layout.Orientation.CopyFrom(layout.Orientation);
+            soundSource.Target?.Layout.Orientation.Assign(layout.Orientation);
         }
 
         private readonly Dictionary<s4sogll.TimedSample, IFrameSource> framesBySample =
@@ -114,13 +114,13 @@ namespace AudioCoverage
 
         public string Name
         {
-            get => soundSource.Name;
+            get => soundSource.Label;
             set => throw new System.ArgumentException("Readonly!");
         }
 
         public IEnumerable<IPlacement> Groups => groups;
 
-        public string Title => soundSource.Owner.Name;
+        public string Title => soundSource.Owner.DisplayName;
 
         private IFrameSource focus;
         public IFrameSource Focus
@@ -150,9 +150,9 @@ namespace AudioCoverage
         }
 
         public s4soas.SearchPhase Theme =>
-            s4soas.SearchPhase.Initial;
+            s4soas.SearchPhase.Fixed;
 
-        public EventRunner.ObjectId Key => soundSource.Key;
+        public EventRunner.ObjectId Key => soundSource.Store;
 
         private void SubscribeNameChanges()
         {
@@ -165,10 +165,10 @@ namespace AudioCoverage
         /// </summary>
         private void OnSourceChanged(object sender, ProjectChangeNotice notice)
         {
-            if (notice.ChangeType != Option.Name || soundSource.Name == lastName)
+            if (notice.ChangeType != Option.LabelChanged || soundSource.Label == lastName)
                 return;
 
-            lastName = soundSource.Name;
+            lastName = soundSource.Label;
             EventRunner.EventRaiser.Raise(NameChanged, lastName);
         }
 
@@ -271,7 +271,7 @@ namespace AudioCoverage
                 // Unsubscribes while copying, so the incoming value is not pushed straight back to
                 // the target through PushPosition.
                 UnsubscribePosition();
-                layout.Position.CopyFrom(new Paths.PositionConstraint(GeometryExtensions.ToRotatedVector(placements.GetItems().First().Position)));
+                layout.Position.CopyFrom(new PositionConstraint(GeometryExtensions.ToRotatedVector(placements.GetItems().First().Position)));
                 SubscribePosition();
             }
 
@@ -280,7 +280,7 @@ namespace AudioCoverage
                 // Same guard as for position, so the copy does not echo back through
                 // PushOrientation.
                 UnsubscribeOrientation();
-                layout.Orientation.CopyFrom((Paths.IForceConstraint)GeometryExtensions.RotateFrameCcw(GeometryExtensions.ToFrame(placements.GetItems().First().Orientation)));
+                layout.Orientation.Assign(GeometryExtensions.RotateFrameCcw(GeometryExtensions.ToFrame(placements.GetItems().First().Orientation)));
                 SubscribeOrientation();
             }
         }

@@ -22,13 +22,13 @@ namespace AudioCoverage
 
         public bool IsHidden => GetActiveLimits() != null && GetActiveLimits().UpperLimitEnabled;
 
-        public bool IsSelected => GetActiveLimits() != null && GetActiveLimits().LowerLimit;
+        public bool IsSelected => GetActiveLimits() != null && GetActiveLimits().LowerLimitEnabled;
 
         /// <summary>
         /// Width and Height assume some limit is active, and throw when GetActiveLimits returns
         /// null.
         /// </summary>
-        public double Width => GetActiveLimits().IsActive;
+        public double Width => GetActiveLimits().UpperLimit;
 
         public double Height => GetActiveLimits().LowerLimit;
 
@@ -45,7 +45,7 @@ namespace AudioCoverage
         {
             // A global limit counts only if it is active and at least one of its bounds is
             // enabled.
-            return globalLimits.IsActive && (globalLimits.LowerLimit || globalLimits.UpperLimitEnabled);
+            return globalLimits.IsActive && (globalLimits.LowerLimitEnabled || globalLimits.UpperLimitEnabled);
         }
     }
 }

@@ -154,13 +154,9 @@ namespace AudioCoverage
             // itself is not used. A class carrying both PluginExportAttribute and ExportAttribute
             // is picked up twice, and Windsor rejects the second registration of the same type.
             container.Register(Classes.FromThisAssembly().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            // Unlike the neighbouring scans, this one omits IncludeNonPublicTypes, so only public
-            // exported types of this assembly are registered.
-            container.Register(Classes.FromAssemblyContaining<s4gwi.MessageBoxDialog>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4siso.SourceModel>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4sisiguwi.SourceEditorView>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4fs.FormatSpec>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4fsg.GllFormatSpec>().IncludeNonPublicTypes().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
+            // The libraries whose exported classes were scanned here (messages, sources, file formats,
+            // GUI modules) build into this one assembly, so the scan above registers them all; a second
+            // scan of the same assembly would register the same components twice.
             ContainerExtensions.RegisterSingleton<s4vda.IDspDriver, s4vda.DspDriver>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.InputViewFactory, s4fgwi.WinFormsInputViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IResultViewFactory, s4fgwi.WinFormsResultViewFactory>(container);
@@ -188,10 +184,6 @@ namespace AudioCoverage
             RegisterGllServices();
             RegisterBuilders();
             DataInstaller.Install(container);
-            // These two scans also omit IncludeNonPublicTypes, so internal exported classes in
-            // those assemblies are skipped.
-            container.Register(Classes.FromAssemblyContaining<s4siso.SourceReport>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
-            container.Register(Classes.FromAssemblyContaining<s4fgwi.WinFormsGuiModule>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<s4sisigui.ISourceEditor, s4sisiguwi.SourceEditor>(container);
             RegisterSelectionLock();
             // Two IDrawingFactory implementations registered under separate names;
@@ -220,7 +212,7 @@ namespace AudioCoverage
             container.Register(Component.For<IPickable>().ImplementedBy<SelectedSourceFinder>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ServiceLocatorKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<ISelectable, SourceTypeFilter>(container);
             ContainerExtensions.RegisterSingleton<IRefreshable, LogoPanelUpdater>(container);
-            ContainerExtensions.RegisterSingleton<s4cr.ICryptoProvider, s4cr.CryptoProvider>(container);
+            ContainerExtensions.RegisterSingleton<BRASATRA.Cryptography.IDeprecatedDigitalSigning, BRASATRA.Cryptography.DeprecatedDigitalSigning>(container);
             // GetConstructorParameterName is called with the target type, constructor index and
             // occurrence index; here it yields the first IObservableSeries<IGroupNode2> parameter
             // of the first constructor, which is bound to the NodeRegistry registered under
@@ -249,9 +241,9 @@ namespace AudioCoverage
         }
         private void RegisterCryptoServices()
         {
-            ContainerExtensions.RegisterSingleton<s4sig.IHashFunction, s4sig.HashFunction>(container);
-            ContainerExtensions.RegisterSingleton<s4sig.IHashDataAggregator, s4sig.HashDataAggregator>(container);
-            ContainerExtensions.RegisterSingleton<s4cr.IDigitalSigner, s4cr.DigitalSigner>(container);
+            ContainerExtensions.RegisterSingleton<Signing.IHasher, Signing.Sha512Hasher>(container);
+            ContainerExtensions.RegisterSingleton<Signing.IPayloadComposer, Signing.PayloadComposer>(container);
+            ContainerExtensions.RegisterSingleton<BRASATRA.Cryptography.IDigitalSigning, BRASATRA.Cryptography.DigitalSigningNg>(container);
         }
         private void RegisterReportServices()
         {
@@ -423,7 +415,7 @@ namespace AudioCoverage
         }
         private void RegisterUnits()
         {
-            ContainerExtensions.RegisterSingleton<s4un.IUnitSource, s4un.UnitSource>(container);
+            ContainerExtensions.RegisterSingleton<Measurement.IUnitSystemFactory, Measurement.UnitSystemFactory>(container);
             ContainerExtensions.RegisterSingleton<Measurement.IUnitManager, Measurement.UnitManager>(container);
             ContainerExtensions.RegisterSingleton<RefreshTrigger, RefreshTrigger>(container);
         }
@@ -457,7 +449,6 @@ namespace AudioCoverage
         }
         private void RegisterGuiFramework()
         {
-            container.Register(Classes.FromAssemblyContaining<s4fgwi.WinFormsChartModule>().Where(type => type.GetCustomAttributes(false).Any(attribute => attribute is ExportAttribute)).WithServiceAllInterfaces().LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<s4gi.DialogFactoryBase, s4gwi.DialogFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.GuiFramework, s4fgwi.WinFormsGuiFramework>(container);
             // Transient GUI parts: each resolution creates a new object, so every host or chart
@@ -475,7 +466,7 @@ namespace AudioCoverage
             // Built once, eagerly, while registering; the factory method returns that same object
             // on every resolution. The false argument means the container does not manage its
             // disposal.
-            s4dtg.IGridVisualizerFactory gridVisualizerFactory = new s4dtw.GridVisualizerFactoryBuilder().Build();
+            s4dtg.IGridVisualizerFactory gridVisualizerFactory = new s4dtw.SessionFactory().CreateSession();
             container.Register(Component.For<s4dtg.IGridVisualizerFactory>().UsingFactoryMethod(() => gridVisualizerFactory, false).Named(ComponentKeys.NotifierKey));
         }
         private void RegisterRepositories()

@@ -78,12 +78,12 @@ namespace Charting
     }
 
     /// <summary>
-    /// Bundles the mouse event with the chart area, shape, pixel location and both plot coordinates
+    /// Bundles the mouse event with the chart area, mouse event kind, pixel location and both plot coordinates
     /// and their transformers.
     /// </summary>
     public class ChartMouseEventArgs : EventArgs
     {
-        public PaletteColor ChartArea;
+        public ChartMouseAction ChartArea;
 
         public MouseEventArgs MouseArgs;
 
@@ -97,11 +97,11 @@ namespace Charting
 
         public MatrixTransformer Transform2;
 
-        public MarkerShape Shape;
+        public ChartMouseButtonState State;
 
-        public ChartMouseEventArgs(MarkerShape shape, MouseEventArgs mouseArgs, PaletteColor chartArea, Point location, PointF plot1, PointF plot2, MatrixTransformer transform1, MatrixTransformer transform2)
+        public ChartMouseEventArgs(ChartMouseButtonState state, MouseEventArgs mouseArgs, ChartMouseAction chartArea, Point location, PointF plot1, PointF plot2, MatrixTransformer transform1, MatrixTransformer transform2)
         {
-            this.Shape = shape;
+            this.State = state;
             this.MouseArgs = mouseArgs;
             this.ChartArea = chartArea;
             this.Location = location;
@@ -113,7 +113,7 @@ namespace Charting
 
         public override string ToString()
         {
-            // Only the area and plot points are printed; the shape, location and transformers are
+            // Only the area and plot points are printed; the state, location and transformers are
             // left out.
             return string.Format("ChartArea = {0}; Plot1 = {1}; Plot2= {2}", this.ChartArea, this.Plot1, this.Plot2);
         }

@@ -410,12 +410,12 @@ namespace Charting
 		public float Angle;
 		public float Radius;
 		public System.Drawing.Point Location;
-		public MarkerShape Element;
+		public ChartMouseButtonState Element;
 		public GraphicsPath Path;
 		public System.Drawing.Rectangle Bounds;
 		bool isHit;
 
-		public PolarHitEventArgs(MarkerShape element, MouseEventArgs mouse, System.Drawing.Point location, GraphicsPath path, System.Drawing.Rectangle bounds, float angle, float radius)
+		public PolarHitEventArgs(ChartMouseButtonState element, MouseEventArgs mouse, System.Drawing.Point location, GraphicsPath path, System.Drawing.Rectangle bounds, float angle, float radius)
 		{
 			this.Element = element;
 			this.Mouse = mouse;

@@ -484,6 +484,24 @@ namespace Charting
             }
         }
 
+        /// <summary>
+        /// Grid lines of the X axis and the left Y axis together.
+        /// </summary>
+        [Category("Chart2D"), Description("Shows the grid lines of the X axis and the left Y axis."), DefaultValue(true)]
+        public bool ShowGrid
+        {
+            get
+            {
+                return this.xAxis.ShowGridLines && this.leftYAxis.ShowGridLines;
+            }
+            set
+            {
+                this.xAxis.ShowGridLines = value;
+                this.leftYAxis.ShowGridLines = value;
+                base.Invalidate();
+            }
+        }
+
         [Category("Chart2D"), Description("Margin around the MainChart. Should have sufficient space for overlapping Tick-Labels.")]
         public Padding ChartMargin
         {
@@ -613,7 +631,7 @@ namespace Charting
             base.Invalidate();
         }
 
-        private void RaiseMouseAction(MarkerShape action, MouseEventArgs e)
+        private void RaiseMouseAction(ChartMouseButtonState action, MouseEventArgs e)
         {
             LayerMovedHandler handler = this.mouseAction;
             if (handler != null)
@@ -627,7 +645,7 @@ namespace Charting
             }
         }
 
-        private ChartMouseEventArgs CreateMouseEventArgs(MarkerShape action, MouseEventArgs e)
+        private ChartMouseEventArgs CreateMouseEventArgs(ChartMouseButtonState action, MouseEventArgs e)
         {
             // The scroll offset is subtracted so that the point is in content coordinates, the
             // same space as chartArea and the transformers.
@@ -635,12 +653,12 @@ namespace Charting
             int x = e.X - autoScrollPosition.X;
             autoScrollPosition = base.AutoScrollPosition;
             Point point = new Point(x, e.Y - autoScrollPosition.Y);
-            PaletteColor area = this.HitTest(point.X, point.Y);
+            ChartMouseAction area = this.HitTest(point.X, point.Y);
             PointF leftValue = PointF.Empty;
             PointF rightValue = PointF.Empty;
             // Data values are computed only inside the plot area. Elsewhere both values stay
             // PointF.Empty, and the right value is also empty while the right axis is hidden.
-            if (area == PaletteColor.PlotArea)
+            if (area == ChartMouseAction.PlotArea)
             {
                 leftValue = this.leftTransformer.InverseTransformPoint(point);
                 if (this.ShowRightYAxis)
@@ -655,30 +673,30 @@ namespace Charting
         /// Regions are tested in order: plot area, X band, left band, right band (only when shown),
         /// and title strip (only when a title is set). The plot area wins wherever regions touch.
         /// </summary>
-        private PaletteColor HitTest(int x, int y)
+        private ChartMouseAction HitTest(int x, int y)
         {
             if (this.chartArea.Contains(x, y))
             {
-                return PaletteColor.PlotArea;
+                return ChartMouseAction.PlotArea;
             }
             // The X band runs from the plot bottom to the bottom margin and is as wide as the
             // plot, so the corners beside it are not part of the X axis.
             if (new Rectangle(this.chartArea.Left, this.chartArea.Bottom, this.chartArea.Width,
                               base.ClientSize.Height - this.chartArea.Bottom - this.ChartMargin.Bottom).Contains(x, y))
             {
-                return PaletteColor.XAxis;
+                return ChartMouseAction.XAxis;
             }
             if (new Rectangle(this.ChartMargin.Left, this.chartArea.Top, this.chartArea.Left - this.ChartMargin.Left, this.chartArea.Height).
                     Contains(x, y))
             {
-                return PaletteColor.LeftYAxis;
+                return ChartMouseAction.LeftYAxis;
             }
             if (this.ShowRightYAxis)
             {
                 if (new Rectangle(this.chartArea.Right, this.chartArea.Top, base.ClientSize.Width - this.chartArea.Right - this.ChartMargin.Right,
                                   this.chartArea.Height).Contains(x, y))
                 {
-                    return PaletteColor.RightYAxis;
+                    return ChartMouseAction.RightYAxis;
                 }
             }
             if (this.Title != "")
@@ -686,10 +704,10 @@ namespace Charting
                 if (new Rectangle(this.chartArea.Left, this.ChartMargin.Top, this.chartArea.Width, this.chartArea.Top - this.ChartMargin.Top).
                         Contains(x, y))
                 {
-                    return PaletteColor.Title;
+                    return ChartMouseAction.Title;
                 }
             }
-            return PaletteColor.None;
+            return ChartMouseAction.None;
         }
 
         private void Draw(Graphics graphics, Rectangle area, Axis axisX, Axis axisLeft, Axis axisRight, MatrixTransformer transformLeft, MatrixTransformer transformRight)
@@ -1511,39 +1529,39 @@ namespace Charting
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
-            // Each mouse event type is reported with its own MarkerShape value. Handlers tell
+            // Each mouse event type is reported with its own ChartMouseButtonState value. Handlers tell
             // click, double click, move, down, up and wheel apart by that value.
-            this.RaiseMouseAction(MarkerShape.Circle, e);
+            this.RaiseMouseAction(ChartMouseButtonState.Click, e);
             base.OnMouseClick(e);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
-            this.RaiseMouseAction(MarkerShape.Square, e);
+            this.RaiseMouseAction(ChartMouseButtonState.DoubleClick, e);
             base.OnMouseDoubleClick(e);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            this.RaiseMouseAction(MarkerShape.Triangle, e);
+            this.RaiseMouseAction(ChartMouseButtonState.Move, e);
             base.OnMouseMove(e);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            this.RaiseMouseAction(MarkerShape.Cross, e);
+            this.RaiseMouseAction(ChartMouseButtonState.Down, e);
             base.OnMouseDown(e);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            this.RaiseMouseAction(MarkerShape.Diamond, e);
+            this.RaiseMouseAction(ChartMouseButtonState.Up, e);
             base.OnMouseUp(e);
         }
 
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            this.RaiseMouseAction(MarkerShape.Star, e);
+            this.RaiseMouseAction(ChartMouseButtonState.Wheel, e);
             base.OnMouseWheel(e);
         }
     }

@@ -139,6 +139,7 @@ namespace Charting
             target.UserData = this.UserData;
             target.Offset = this._Offset;
             target._ColorsInverted = ColorsInverted;
+            target._ExtendMinimum = this._ExtendMinimum;
             // The arrays are assigned by reference into the target's existing blend, so both
             // spectra then share the same Colors and Positions arrays.
             target._ColorBlend.Colors = this._ColorBlend.Colors;
@@ -154,6 +155,16 @@ namespace Charting
             get { return _MinValue; }
             set { if (_MinValue != value) { _MinValue = value; RaisePropertyChanged("MinValue"); } }
         }
+        /// <summary>
+        /// Whether the spectrum's range was extended below MinValue. CopyTo passes it on.
+        /// </summary>
+        [Description("Whether the spectrum's range was extended below MinValue."), DefaultValue(false), Category("ColorSpectrum")]
+        public bool ExtendMinimum
+        {
+            get { return _ExtendMinimum; }
+            set { if (_ExtendMinimum != value) { _ExtendMinimum = value; RaisePropertyChanged("ExtendMinimum"); } }
+        }
+        private bool _ExtendMinimum;
         /// <summary>
         /// Offset, that is substracted from the values when showing a ColorLegend. Internally not used in ColorSpectrum.
         /// </summary>

@@ -869,7 +869,7 @@ namespace Charting
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			if (RaiseMouseEvent(MarkerShape.Cross, e))
+			if (RaiseMouseEvent(ChartMouseButtonState.Down, e))
 			{
 				return;
 			}
@@ -927,7 +927,7 @@ namespace Charting
 						break;
 				}
 			}
-			else if (!RaiseMouseEvent(MarkerShape.Diamond, e))
+			else if (!RaiseMouseEvent(ChartMouseButtonState.Up, e))
 			{
 				base.OnMouseUp(e);
 			}
@@ -969,7 +969,7 @@ namespace Charting
 						break;
 				}
 			}
-			else if (!RaiseMouseEvent(MarkerShape.Triangle, e))
+			else if (!RaiseMouseEvent(ChartMouseButtonState.Move, e))
 			{
 				base.OnMouseMove(e);
 			}
@@ -1024,7 +1024,7 @@ namespace Charting
 						return;
 				}
 			}
-			if (!RaiseMouseEvent(MarkerShape.Circle, e))
+			if (!RaiseMouseEvent(ChartMouseButtonState.Click, e))
 			{
 				base.OnMouseClick(e);
 			}
@@ -1040,7 +1040,7 @@ namespace Charting
 				AnimateTo(ToWorld(new Point(e.X, e.Y), GetOverviewTransform()), Zoom, true);
 				return;
 			}
-			if (!RaiseMouseEvent(MarkerShape.Square, e))
+			if (!RaiseMouseEvent(ChartMouseButtonState.DoubleClick, e))
 			{
 				base.OnMouseDoubleClick(e);
 			}
@@ -1052,7 +1052,7 @@ namespace Charting
 		/// </summary>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			if (RaiseMouseEvent(MarkerShape.Star, e))
+			if (RaiseMouseEvent(ChartMouseButtonState.Wheel, e))
 			{
 				return;
 			}
@@ -1840,7 +1840,7 @@ namespace Charting
 		/// Gives the main view priority over the user-control box. The returned flag tells the
 		/// caller the handler took the event and default handling must be skipped.
 		/// </summary>
-		private bool RaiseMouseEvent(MarkerShape kind, MouseEventArgs e)
+		private bool RaiseMouseEvent(ChartMouseButtonState kind, MouseEventArgs e)
 		{
 			if (MainMouse != null && IsInMainView(e.X, e.Y))
 			{

@@ -14,7 +14,7 @@ namespace Charting
     {
         /// <summary>Clicked DrawObject, can be set, event is not canceled when set</summary>
 
-        public MarkerShape Host;            
+        public ChartMouseButtonState Host;            
 
         /// <summary>Mouse Information a.k.a MouseArgs</summary>
 
@@ -31,7 +31,7 @@ namespace Charting
         /// <param name="host">currently selected Draw Object</param>
         /// <param name="mouseArgs">Mouse movement, Position and Buttons clicked</param>
 
-        public MouseStartState(MarkerShape host, MouseEventArgs mouseArgs)
+        public MouseStartState(ChartMouseButtonState host, MouseEventArgs mouseArgs)
         {
             Host = host;
             MouseArgs = mouseArgs;
@@ -54,7 +54,7 @@ namespace Charting
 
         #region Felddefinitionen
         /// <summary>Field for DrawObject the mousecursor touches</summary>
-        public MarkerShape Host;
+        public ChartMouseButtonState Host;
         /// <summary>Field for Mouse Information</summary>
         public MouseEventArgs MouseArgs;
         /// <summary>Field for Transformationmatrix</summary>
@@ -74,7 +74,7 @@ namespace Charting
         /// <param name="host">DrawObject the cursor touches or null for no DrawObject</param>
         /// <param name="mouseArgs">Mouse movement, Position and Buttons clicked</param>
         /// <param name="transform">Transformation Matrix</param>
-        public TransformedMouseState(MarkerShape host, MouseEventArgs mouseArgs, Matrix transform)
+        public TransformedMouseState(ChartMouseButtonState host, MouseEventArgs mouseArgs, Matrix transform)
         {
             Host = host;
             MouseArgs = mouseArgs;

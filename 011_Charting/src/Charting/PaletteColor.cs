@@ -3,5 +3,5 @@ namespace Charting {
 	/// <summary>
 	/// The part of the chart that a point lies in (ChartControl's hit test).
 	/// </summary>
-	public enum PaletteColor :int { None = 0, PlotArea = 1, XAxis = 2, LeftYAxis = 3, RightYAxis = 4, Title = 5 }
+	public enum ChartMouseAction :int { None = 0, PlotArea = 1, XAxis = 2, LeftYAxis = 3, RightYAxis = 4, Title = 5 }
 }

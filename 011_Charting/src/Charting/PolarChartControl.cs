@@ -126,32 +126,32 @@ namespace Charting
         }
         protected override void OnMouseClick(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Circle, e);
+            OnChartMouseEvent(ChartMouseButtonState.Click, e);
             base.OnMouseClick(e);
         }
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Triangle, e);
+            OnChartMouseEvent(ChartMouseButtonState.Move, e);
             base.OnMouseMove(e);
         }
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Square, e);
+            OnChartMouseEvent(ChartMouseButtonState.DoubleClick, e);
             base.OnMouseDoubleClick(e);
         }
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Cross, e);
+            OnChartMouseEvent(ChartMouseButtonState.Down, e);
             base.OnMouseDown(e);
         }
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Diamond, e);
+            OnChartMouseEvent(ChartMouseButtonState.Up, e);
             base.OnMouseUp(e);
         }
         protected override void OnMouseWheel(MouseEventArgs e)
         {
-            OnChartMouseEvent(MarkerShape.Star, e);
+            OnChartMouseEvent(ChartMouseButtonState.Wheel, e);
             base.OnMouseWheel(e);
         }
         /// <summary>
@@ -572,7 +572,7 @@ namespace Charting
         /// </summary>
         /// <param name="mt"></param>
         /// <param name="mea"></param>
-        private void OnChartMouseEvent(MarkerShape mt, MouseEventArgs mea)
+        private void OnChartMouseEvent(ChartMouseButtonState mt, MouseEventArgs mea)
         {
             if (ChartMouseEvent != null)
             {

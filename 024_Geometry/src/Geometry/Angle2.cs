@@ -81,7 +81,7 @@ namespace Geometry
             IsEmpty = true;
             // The arguments are passed as sin, then cos, the reverse of this constructor's
             // parameter order.
-            Radians = Math.Atan2(sin, cos);
+            Radians = GeometryMath.PositiveAngle(sin, cos);
         }
 
         public bool IsEmpty { get { return isEmpty; } set { isEmpty = value; } }
@@ -381,9 +381,12 @@ namespace Geometry
             if (Degrees < 0) Degrees = -Degrees;
         }
 
-        public static Double Remainder(Double x, Double y)
+        /// <summary>
+        /// The angle in radians of the vector (x, y), in [0, 2π): (0, 1) gives π/2.
+        /// </summary>
+        public static Double Atan2(Double x, Double y)
         {
-            return Math.IEEERemainder(x, y);
+            return GeometryMath.PositiveAngle(x, y);
         }
 
         /// <summary>

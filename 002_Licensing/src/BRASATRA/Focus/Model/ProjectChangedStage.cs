@@ -30,6 +30,10 @@ namespace BRASATRA.Focus.Model
         /// <summary>
         /// Requests that the property view open for the selected objects.
         /// </summary>
-        ExplicitShowObjectProperties
+        ExplicitShowObjectProperties,
+        /// <summary> Changes made by undoing an earlier step </summary>
+        Undo,
+        /// <summary> Changes made by redoing an undone step </summary>
+        Redo
     }
 }

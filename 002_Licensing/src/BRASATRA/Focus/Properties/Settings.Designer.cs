@@ -103,10 +103,10 @@ namespace BRASATRA.Focus.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("50")]
-        public double DefaultNoiseLevel {
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string DefaultNoiseLevel {
             get {
-                return ((double)(this["DefaultNoiseLevel"]));
+                return ((string)(this["DefaultNoiseLevel"]));
             }
             set {
                 this["DefaultNoiseLevel"] = value;

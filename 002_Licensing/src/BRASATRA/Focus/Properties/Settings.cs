@@ -1,0 +1,21 @@
+namespace BRASATRA.Focus.Properties {
+    
+    internal sealed partial class Settings {
+        
+        private global::Geometry.EventHub2<object, global::System.ComponentModel.PropertyChangedEventArgs> changes;
+        
+        /// <summary>
+        /// Setting changes for listeners that keep their subscription in a SubscriptionTable: the
+        /// hub holds the table weakly, so a listener is dropped together with its owner.
+        /// </summary>
+        public global::Geometry.EventHub2<object, global::System.ComponentModel.PropertyChangedEventArgs> Changes {
+            get {
+                if (this.changes == null) {
+                    this.changes = new global::Geometry.EventHub2<object, global::System.ComponentModel.PropertyChangedEventArgs>();
+                    this.PropertyChanged += (sender, e) => this.changes.Raise(sender, e);
+                }
+                return this.changes;
+            }
+        }
+    }
+}

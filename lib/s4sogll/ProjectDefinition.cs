@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using S4.Core.Data.Objects;
+
+namespace s4sogll
+{
+    /// <summary>
+    /// What a loudspeaker project (a loudspeaker, a cluster or a line array) is made of, read from its objects:
+    /// its elements in hanging order (Sample, the first; Elements), its height and, for an array, its layout.
+    /// Changes to it are handed out as Records for the project's ObjectExtent to apply (With...).
+    /// </summary>
+    public class ProjectDefinition
+    {
+        private readonly Channel project;
+
+        public ProjectDefinition(Channel project)
+        {
+            this.project = project;
+            Layout = new ArrayLayout(this, new Rigging());
+        }
+
+        /// <summary>
+        /// Puts a placement and one element per box type named in <paramref name="boxTypes"/> into the project,
+        /// each hung at the end point of the one before; names the system does not hold are left out.
+        /// </summary>
+        public static void Fill(Channel project, eaba.License system, IEnumerable<string> boxTypes)
+        {
+            var objects = new List<object> { new SourcePlacement() };
+            var position = new s3.Point3D();
+            foreach (eaba.ArrayTypeDefinition boxType in boxTypes.Select(system.Content.ArrayTypes.Find).Where(boxType => boxType != null))
+            {
+                var element = new TimedSample(ElementDefinition.FromBoxType(boxType, system.Content)) { Position = position };
+                position = position + element.Definition.EndPoint;
+                objects.Add(element);
+            }
+            project.Parameters.Add(objects.ToArray());
+        }
+
+        public IList<TimedSample> Elements => project.Parameters.GetCollection<TimedSample>().GetItems();
+
+        public int ElementCount => Elements.Count;
+
+        /// <summary>
+        /// The first (for a loudspeaker the only) element; null when the project holds none.
+        /// </summary>
+        public TimedSample Sample => Elements.FirstOrDefault();
+
+        /// <summary>
+        /// From the lowest to the highest point of the elements' outlines, where they hang, in metres.
+        /// </summary>
+        public double Height
+        {
+            get
+            {
+                var heights = Elements.Where(element => element.Definition != null)
+                    .SelectMany(element => element.Definition.Outline.Points.Select(point => element.Position[2] + point.Position[2])).ToList();
+                return heights.Count == 0 ? 0d : heights.Max() - heights.Min();
+            }
+        }
+
+        public ArrayLayout Layout { get; }
+
+        /// <summary>
+        /// The splay angle of the element at <paramref name="index"/> to the one above, in radians.
+        /// </summary>
+        public double GetSplayAngle(int index)
+        {
+            return Elements[index].SplayAngleRad;
+        }
+
+        internal SourcePlacement Placement => project.Parameters.GetCollection<SourcePlacement>().GetItems().FirstOrDefault();
+
+        public Record WithPosition(s3.Point3D position)
+        {
+            return new Record(extent => Place(extent).Position = position);
+        }
+
+        public Record WithOrientation(s3.Vector3 orientation)
+        {
+            return new Record(extent => Place(extent).Orientation = new s3.Point3D(orientation[0], orientation[1], orientation[2]));
+        }
+
+        /// <summary>
+        /// The change that makes <paramref name="configuration"/> (a GLL configuration file) the project's file.
+        /// </summary>
+        public Record WithConfiguration(byte[] configuration)
+        {
+            return new Record(extent => project.Data = configuration);
+        }
+
+        private static SourcePlacement Place(ObjectExtent extent)
+        {
+            SourcePlacement placement = extent.GetCollection<SourcePlacement>().GetItems().FirstOrDefault();
+            if (placement == null)
+            {
+                placement = new SourcePlacement();
+                extent.Add(placement);
+            }
+            return placement;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using S4.Core.Data.Objects;
+
+namespace s4sogll
+{
+    /// <summary>
+    /// How an element (TimedSample) is fed: the input configuration chosen of its definition's (mwxo) and one
+    /// filter set per input of it (Sets), each set to one of the filters that input offers. Changes are
+    /// handed out as Records for the project's ObjectExtent to apply.
+    /// </summary>
+    public class SampleFilterBank
+    {
+        private readonly Action changed;
+
+        public SampleFilterBank(InputConfiguration configuration, Action changed)
+        {
+            this.changed = changed;
+            Select(configuration);
+        }
+
+        public InputConfiguration mwxo { get; private set; }
+
+        public IList<SampleFilterSet> Sets { get; private set; }
+
+        /// <summary>
+        /// The change that feeds the element through <paramref name="configuration"/>; its inputs start at their first filters.
+        /// </summary>
+        public Record vdfc(InputConfiguration configuration)
+        {
+            Validation.ArgumentGuard.ThrowIfNullNamed(configuration, nameof(configuration));
+            return new Record(extent =>
+            {
+                Select(configuration);
+                changed();
+            });
+        }
+
+        private void Select(InputConfiguration configuration)
+        {
+            mwxo = configuration;
+            Sets = configuration == null ? new List<SampleFilterSet>() : configuration.Inputs.Select(input => new SampleFilterSet(input, changed)).ToList();
+        }
+    }
+}

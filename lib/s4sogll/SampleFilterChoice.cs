@@ -1,0 +1,38 @@
+using System;
+using System.Linq;
+using S4.Core.Data.Objects;
+
+namespace s4sogll
+{
+    /// <summary>
+    /// The filter an input of an element is set to (wyta), one of those the input offers; null when it offers none.
+    /// </summary>
+    public class SampleFilterChoice
+    {
+        private readonly InputDefinition input;
+        private readonly Action changed;
+
+        public SampleFilterChoice(InputDefinition input, Action changed)
+        {
+            this.input = input;
+            this.changed = changed;
+            wyta = input.Filters.Values.FirstOrDefault();
+        }
+
+        public psbk wyta { get; private set; }
+
+        /// <summary>
+        /// The change that sets the input to <paramref name="filter"/>, which must be one the input offers.
+        /// </summary>
+        public Record itkq(psbk filter)
+        {
+            if (filter == null || !input.Filters.Values.Contains(filter))
+                throw new ArgumentException("The input " + input.Name + " offers no such filter.", nameof(filter));
+            return new Record(extent =>
+            {
+                wyta = filter;
+                changed();
+            });
+        }
+    }
+}
