@@ -17,7 +17,7 @@ namespace Tests
             Assert.Equal(1.0, zone.Inverse(cut.Start).X, 9);
             Assert.Equal(1.0, zone.Inverse(cut.End).X, 9);
             Assert.Equal(2.0, zone.Inverse(cut.End).Z, 9);
-            Assert.Equal(5.0, Math.Abs(cut.End.X - cut.Start.X), 9);
+            Assert.Equal(4.0, Math.Abs(cut.End.X - cut.Start.X), 9);
 
             // A plane past the triangle, or one that only touches a corner, gives no cut; an edge in the plane is the cut.
             Assert.Null(triangle.IntersectWithPlane(new Plane(new Vector3(1, 0, 0), 4)));

@@ -143,6 +143,13 @@ namespace Tests
             Assert.Equal(new[] { psbi.boli }, changes.ToArray());
             // The second input's library entry is missing: it offers no filter to set.
             Assert.Throws<ArgumentException>(() => inputs.Sets[1].xaxw.itkq(cut));
+
+            var copy = (LinearraySource)array.Clone();
+            array.Parameters.Apply(new[] { elements[0].WithPosition(new s3.Point3D(0, 0, 5)), array.Definition.WithoutElement(0) });
+            Assert.Equal(new[] { 2, 1 }, array.Definition.GetOutputs().Select(outputs => outputs.Count));
+            Assert.Equal(new[] { 2, 2, 1 }, copy.Definition.GetOutputs().Select(outputs => outputs.Count));
+            Assert.Equal(new[] { 0d, 2 }, new[] { copy.Definition.Elements[0].Position[2], copy.Parameters.GetCollection<SourcePlacement>().GetItems().Single().Position[1] });
+            Assert.Same(cut, copy.Definition.Elements[0].FilterBank.Sets[0].xaxw.wyta);
         }
 
         [Fact]

@@ -363,7 +363,7 @@ namespace Licensing
             {
                 // Reference comparison: the area held by the holder, or the one the point belongs
                 // to, goes into ownArea. If both match different areas, the last one found wins.
-                if ((holder.Value != (object)aa) && ((point == null) || (point.Area != (object)aa)))
+                if ((holder.Value != (object)aa) && ((point == null) || (point.Model != (object)aa)))
                     result.Add(aa);
                 else
                     ownArea = aa;
@@ -616,11 +616,11 @@ namespace Licensing
                 IShapeModel aa = sender as IShapeModel;
                 if (RemoveArea(aa) == true)
                 {
-                    // Each RemovePoint call must take the point out of AttachedPoints, or this
+                    // Each RemoveReceiver call must take the point out of AttachedPoints, or this
                     // loop never ends.
                     while (aa.Receivers.Count > 0)
                     {
-                        wrapper.Item.RemovePoint(aa.Receivers[0]);
+                        wrapper.Item.RemoveReceiver(aa.Receivers[0]);
                     }
                     RaiseChanged();
                     return true;

@@ -38,7 +38,7 @@ namespace Licensing
         public AreaLayer(IVoiceHandle coverageArea, IValueHolder3 highlightedArea,
             ThemeManager themeManager, IIntMap layerInfo)
         {
-            Category = s4dtg.Alignment2.Data;
+            leyz = s4dtg.Alignment2.Data;
 
             if (coverageArea == null)
             {
@@ -114,7 +114,7 @@ namespace Licensing
         private void OnThemePropertiesChanged(List<long> eventData)
         {
             // Redraws only when the changed properties include the fill colour's property id.
-            if (eventData.Contains(_fillColor.PropertyId))
+            if (eventData.Contains(_fillColor.Magnitude))
             {
                 dnpv();
             }

@@ -97,7 +97,7 @@ namespace Licensing
             }
             if (item is IEditableSoundSource)
             {
-                return ((IEditableSoundSource)item).SourceModel.GetItem(0).Definition.Name;
+                return ((IEditableSoundSource)item).SourceModel.Definition.Elements[0].Definition.Name;
             }
             throw new System.InvalidOperationException("The selected system can not be used to transmit FIRs to Armonia.");
         }

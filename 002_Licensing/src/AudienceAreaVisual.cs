@@ -218,7 +218,7 @@ namespace Licensing
         private void OnAreaStateChanged(ItemState2 state)
         {
             // Rebuilds only in the idle, pending and paused states, and ignores the others.
-            if (state == ItemState2.Idle || state == ItemState2.Pending || state == ItemState2.Paused)
+            if (state == ItemState2.Unset || state == ItemState2.Pending || state == ItemState2.Paused)
             {
                 UpdateVisualization();
             }
@@ -288,8 +288,8 @@ namespace Licensing
         private void UpdateHandlePositions()
         {
             // Depends on the order in which CreateSubVisualizations added the children.
-            m_subVisualizations[0].ReferencePointLocation.Anchor.Position = m_area.StartPoint;
-            m_subVisualizations[1].ReferencePointLocation.Anchor.Position = m_area.EndPoint;
+            m_subVisualizations[0].leyx.wnhp.ljxh = m_area.StartPoint;
+            m_subVisualizations[1].leyx.wnhp.ljxh = m_area.EndPoint;
         }
 
         private bool IsHighlighted()

@@ -339,8 +339,8 @@ namespace Licensing
             this.highlighted = isHighlighted;
             // Hover only edits the existing flag in place; this relies on UpdateShapes having
             // already assigned the flag.
-            this.flag.LineWidth = this.highlighted ? 2d : 1d;
-            this.flag.Fill = this.GetFillColor();
+            this.flag.egpn = this.highlighted ? 2d : 1d;
+            this.flag.egpq = this.GetFillColor();
             this.dnpv();
         }
 
@@ -368,7 +368,7 @@ namespace Licensing
             {
                 alpha = 255;
             }
-            return new s4dth.ArrowFill(System.Drawing.Color.FromArgb(alpha, baseColor.Color));
+            return new s4dth.SolidColorPaint(System.Drawing.Color.FromArgb(alpha, baseColor.Color));
         }
 
         private void UpdateShapes()

@@ -161,7 +161,7 @@ namespace Licensing
                     {
                         var position =
                             GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
-                        updates.Add(GllProject.Definition.Elements[boxIndex].tslh(position));
+                        updates.Add(GllProject.Definition.Elements[boxIndex].WithPosition(position));
                         boxIndex++;
                     }
 
@@ -179,12 +179,12 @@ namespace Licensing
                     // while the list shrinks.
                     for (var i = 0; i < removeCount; i++)
                     {
-                        updates.Add(GllProject.Definition.tynk(existingnCount - 1 - i));
+                        updates.Add(GllProject.Definition.WithoutElement(existingnCount - 1 - i));
                         boxIndex++;
                     }
 
                     // All edits go to the command stack as one batch.
-                    GllProject.Parameters.xejb(updates);
+                    GllProject.Parameters.Apply(updates);
                 }
 
                 // Raised outside the lock so handlers that read Positions do not run while the lock is
@@ -221,7 +221,7 @@ namespace Licensing
 
         public List<int> GetBoxCounts()
         {
-            return GllProject.ooyl().Select(boxes => boxes.Count).ToList();
+            return GllProject.Definition.GetOutputs().Select(boxes => boxes.Count).ToList();
         }
 
         public override void WriteState(Persistence2.IValueStore store, string prefix)

@@ -70,10 +70,10 @@ namespace Licensing
           }
           private void LeaveState( VenueState next)
           {
-               // Element and node are removed by id and bounds; both are only set by Enter, so
+               // Element and node are removed by id; both are only set by Enter, so
                // leaving before Enter would fail.
-               visualizerFactory.ReplaceSelection( Enumerable.Repeat(element.Id,1));
-               visuals.RemoveNodes( Enumerable.Repeat(node.Bounds,1));
+               visualizerFactory.ReplaceSelection( Enumerable.Repeat(element.leys,1));
+               visuals.RemoveNodes( Enumerable.Repeat(node.Id,1));
                RaiseFinished( next);
           }
      }

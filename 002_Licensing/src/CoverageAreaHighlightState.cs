@@ -29,7 +29,7 @@ namespace Licensing
                }
                // Only the first match is shown if several panels share the tag.
                var panel = matches.First();
-               this.areaVisual = routeFactory.CreateVisual( panel);
+               this.areaVisual = routeFactory.Create( panel);
                this.outlineVisual = routeProvider.Create( panel);
                visuals.AddNodes( new [] { areaVisual, outlineVisual} );
                visibilityFlag.IsEnabled = true;
@@ -49,7 +49,7 @@ namespace Licensing
           /// </summary>
           private void LeaveState( VenueState next)
           {
-               visuals.RemoveNodes( new [] { areaVisual.Bounds, outlineVisual.Bounds} );
+               visuals.RemoveNodes( new [] { areaVisual.Id, outlineVisual.Id} );
                areaVisual.Dispose();
                outlineVisual.Dispose();
                this.areaVisual = null;

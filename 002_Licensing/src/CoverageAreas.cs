@@ -210,7 +210,7 @@ namespace Licensing
             {
                 if ( element.Owner != null )
                 {
-                    element = element.Owner.Frame;
+                    element = element.Owner.Parent;
                     if ( element.IsVisible )
                     {
                         result = element;
@@ -260,7 +260,7 @@ namespace Licensing
                 ret.Add( currentEle );
                 if ( currentEle.Owner != null )
                 {
-                    currentEle = currentEle.Owner.Frame;
+                    currentEle = currentEle.Owner.Parent;
                     continue;
                 }
 

@@ -23,7 +23,7 @@ namespace Licensing
                // Nodes are looked up before the dictionary entries are dropped; reversing the
                // order would throw on the lookup.
                List<IGridNode> removedNodes = removedItems.Select(GetNode).ToList();
-               visuals.RemoveNodes( removedNodes.Select(node=>node.Bounds));
+               visuals.RemoveNodes( removedNodes.Select(node=>node.Id));
                foreach( var item in removedItems)
                {
                     nodes.Remove( item);
@@ -66,7 +66,7 @@ namespace Licensing
                     }
                     else
                     {
-                         visuals.RemoveNodes( nodes.Values.Select( node => node.Bounds));
+                         visuals.RemoveNodes( nodes.Values.Select( node => node.Id));
                     }
                }
           }

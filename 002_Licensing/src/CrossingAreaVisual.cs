@@ -58,8 +58,8 @@ namespace Licensing
         {
             updateQuotientsForTheme();
             circle.wvqu = m_circleFillingColor;
-            frame.OutlineColor = m_graphicsBorderlineColor;
-            frame.FillColor = m_graphicsBackgroundColor;
+            frame.egpr = m_graphicsBorderlineColor;
+            frame.egpq = m_graphicsBackgroundColor;
             dnpv();
         }
 
@@ -71,9 +71,9 @@ namespace Licensing
             m_circleFillingColor = m_themeManager.GetColor("SideView_CrossingAreasWarning_CircleColor");
             m_graphicsBackgroundColor = m_themeManager.GetColor("Charts_BackroundColor");
             m_graphicsBorderlineColor = m_themeManager.GetColor("Charts_ForegroundColor");
-            s4dti.IImagePaint themeQuo = m_themeManager.ThemeQuotient("warning");
-            m_symbolWidth = themeQuo.SymbolLocation.Width;
-            m_symbolHeight = themeQuo.SymbolLocation.Height;
+            s4dti.IImagePaint themeQuo = m_themeManager.GetImage("warning");
+            m_symbolWidth = themeQuo.Image.Width;
+            m_symbolHeight = themeQuo.Image.Height;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Licensing
         /// </summary>
         private void updateReferencePosition()
         {
-            base.ReferencePointLocation.Anchor.Position = m_miniSpeakerLine.Target;
+            base.leyx.wnhp.ljxh = m_miniSpeakerLine.Target;
         }
 
         /// <summary>

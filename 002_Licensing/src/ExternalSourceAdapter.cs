@@ -264,7 +264,7 @@ namespace Licensing {
         public override TransportState Mode {
             get {
                 if(usesExternalOptimizer) {
-                    return TransportState.External;
+                    return TransportState.Paused;
                 } else {
                     return base.Mode;
                 }

@@ -42,7 +42,7 @@ namespace Licensing
         {
             // Sources in this mode always take the QFlex path and skip both the permission check
             // and the FIR calculation.
-            if (sourceItem.Mode == TransportState.External)
+            if (sourceItem.Mode == TransportState.Paused)
             {
                 ExportQFlex();
                 return;

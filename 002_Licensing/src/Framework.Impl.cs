@@ -608,16 +608,16 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Observe change in the locked status of the point.
+        /// Observe change in the locked status of the point: locked while it is attached to an audience zone.
         /// </summary>
         private void UpdateLockState()
         {
             // The completed event fires only when the lock flag actually flips; the constructor
             // starts from false, so an element for a locked point fires once during construction,
             // before any handler can be attached.
-            if (this.isLocked == this.point.IsLocked)
+            if (this.isLocked == this.point.IsAttached)
                 return; // no change
-            this.isLocked = this.point.IsLocked;
+            this.isLocked = this.point.IsAttached;
             this.OnCompleted();
         }
 

@@ -987,7 +987,7 @@ namespace Licensing
     /// <summary>
     /// Stopped is 0, so a default TransportState reads as Stopped.
     /// </summary>
-    public enum TransportState : int { Stopped = 0, Playing = 1, Paused = 2, External = 3, }
+    public enum TransportState : int { Stopped = 0, Playing = 1, Paused = 2, }
 
     internal interface IEnableable
     {

@@ -154,7 +154,7 @@ namespace Licensing
 
         public override TimedSample Origin
         {
-            get { return source.GetSample(0); }
+            get { return source.Definition.Elements[0]; }
         }
 
         public LinearraySource SourceModel

@@ -274,11 +274,11 @@ namespace Licensing
             base.BuildPaths(xscreen, yscreen, highlight);
 
             Mesh bht = SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh.Clone();
-            IOperation mat = Paths.OrientationMath.FromEulerAngles(0.0, Start.Vertical.Radians, Start.Rotation.Radians);
+            Paths.Rotation mat = Paths.OrientationMath.FromEulerAngles(0.0, Start.Vertical.Radians, Start.Rotation.Radians);
             // Replaces each mesh vertex with its transformed position before outlines are built.
             for (int i = 0; i < bht.Points.Count; ++i)
             {
-                EventRunner.Point3D tmp = mat.utok(new EventRunner.Point3D(
+                EventRunner.Point3D tmp = mat.Offset(new EventRunner.Point3D(
                     bht.Points[i][0],
                     bht.Points[i][1],
                     bht.Points[i][2]

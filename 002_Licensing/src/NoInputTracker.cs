@@ -21,7 +21,7 @@ namespace Licensing {
             this.Tag = new object();
             this.Entries = new List<IRoutingEntry>();
             this.signalNetwork = signalNetwork;
-            this.signalNetwork.vwrn += this.Refresh;
+            this.signalNetwork.Definition.OutputsChanged += this.Refresh;
             this.Refresh();
         }
 
@@ -39,7 +39,7 @@ namespace Licensing {
 
         private void Refresh() {
             lock ( this.Tag ) {
-                IList<IList<psbe>> outputs = this.signalNetwork.ooyl();
+                IList<IList<psbe>> outputs = this.signalNetwork.Definition.GetOutputs();
                 // The list is rebuilt and Finished is raised only when the flat sequence of
                 // outputs differs from the stored destinations.
                 if ( !this.HasChanged( outputs ) ) {

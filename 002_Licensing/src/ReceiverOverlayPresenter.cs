@@ -221,16 +221,16 @@ namespace Licensing
             // removed, and a null receiver clears all flags.
             if (args.IsAdded)
             {
-                System.Drawing.Color color = SeriesPenFactory.jgkp(args.Point.nftk, false, false, false);
+                System.Drawing.Color color = SeriesPenFactory.GetReceiverColor(args.Point.Number, false, false, false);
                 bool visible = args.Point.nftk;
 
-                FlagStyle flag = new FlagStyle(args.Point.xqyy.mnhe, args.Point.nftk, new Tuple<int, int, int>(color.R, color.G, color.B));
+                FlagStyle flag = new FlagStyle(args.Point.Store.mnhe, args.Point.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
 
                 view.gceo(flag, visible);
             }
             else if (args.Point != null)
             {
-                view.gcep(args.Point.xqyy.mnhe);
+                view.gcep(args.Point.Store.mnhe);
             }
             else
             {

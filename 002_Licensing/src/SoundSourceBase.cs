@@ -233,6 +233,30 @@ namespace Licensing
         /// <summary>Playing while the system it was made from is active (its filters may be optimized and written), else Stopped.</summary>
         public virtual TransportState Mode => Owner != null && Owner.IsActive ? TransportState.Playing : TransportState.Stopped;
 
+        /// <summary>The global filter as a project file keeps it: its binary block in base64.</summary>
+        public static string FormatFilter(s3.FilterSpec filter)
+        {
+            var writer = new s3.BufferWriter();
+            filter.Write(writer);
+            return Convert.ToBase64String(writer.ToBytes());
+        }
+
+        /// <summary>
+        /// The global filter that FormatFilter wrote; a project without one (empty text) gets a filter of no samples.
+        /// </summary>
+        public static s3.FilterSpec ParseFilter(string text)
+        {
+            var format = new s3.Waveform.SampleFormat(s3.Waveform.SampleType.Double);
+            var filter = new s3.FilterSpec(s3.FilterSpec.PhaseMode.None, format, format, 0);
+            if (text.Length > 0)
+            {
+                var reader = new s3.BufferWriter();
+                reader.SetBuffer(Convert.FromBase64String(text));
+                filter.Read(reader);
+            }
+            return filter;
+        }
+
         /// <summary>Orders sound sources by their labels.</summary>
         public static int Compare(ISoundSourceItem first, ISoundSourceItem second)
         {

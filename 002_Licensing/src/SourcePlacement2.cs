@@ -10,7 +10,7 @@ namespace Licensing
 	/// </summary>
 	internal class SourcePlacement2 : Licensing.IPlacement
 	{
-		private readonly Paths.IScene origin = new Paths.ConnectorSource();
+		private readonly Paths.IScene origin = new Paths.PositionOrientation2();
 		private readonly Licensing.IPanelModel panel;
 		private readonly Licensing.IPositionable positionable;
 		private Licensing.IFrameSource region;
@@ -70,7 +70,7 @@ namespace Licensing
 				EventRunner.Point2D up = new EventRunner.Point2D(0.0, 1.0);
 				EventRunner.Point3D local = Paths.ShapeExtensions.GetOffsetFromOrigin(panel.Layout, panel.Left);
 				EventRunner.Point2D direction = new EventRunner.Point2D(Math.Sqrt((local.X * local.X) + (local.Y * local.Y)), local.Z);
-				double angle = AngleMath.Between(up, direction).Value;
+				double angle = EventRunner.Point2D.AngleBetween(up, direction);
 				return angle;
 			}
 			set

@@ -63,8 +63,8 @@ namespace Licensing
         {
             for (var index = 0; index < levels.Count; index++)
             {
-                TimedSample sample = settings.GetSample(index);
-                records.Add(sample.ToRecord(levels[index]));
+                TimedSample sample = settings.Definition.Elements[index];
+                records.Add(sample.WithLevel(levels[index]));
             }
         }
     }

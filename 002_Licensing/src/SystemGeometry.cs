@@ -188,9 +188,9 @@ namespace Licensing
                 var flownArray = lineArray.Definition.Layout.Elements[ i ];
                 
                 verticalSplayAngles += lineArray.Definition.Layout.Elements[ i ].SplayAngleRad;
-                IOperation rotation  = Paths.OrientationMath.FromEulerAngles( 0.0, 0.0, -verticalSplayAngles );
+                Paths.Rotation rotation  = Paths.OrientationMath.FromEulerAngles( 0.0, 0.0, -verticalSplayAngles );
 
-                rotation.vxqg( transform.Orientation );
+                rotation.Compose( transform.Orientation );
 
                 ConnectorSource elementTransform = new ConnectorSource( rotation, 
                                                                         new PositionConstraint( origin ) );

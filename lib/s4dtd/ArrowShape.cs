@@ -5,7 +5,8 @@ using s4dti;
 namespace s4dtd
 {
     /// <summary>
-    /// A closed polygon of a scene node, filled and outlined (002's arrow heads, flags and frames).
+    /// A closed polygon of a scene node, filled and outlined (002's arrow heads, flags and frames);
+    /// 002 changes the width and paints of a shown one (a flag's hover, a theme change).
     /// </summary>
     public class ArrowShape : Arrow
     {
@@ -26,15 +27,15 @@ namespace s4dtd
 
         public PathGeometry egpm { get; }
 
-        public double egpn { get; }
+        public double egpn { get; set; }
 
         public FillMode egpo { get; }
 
         public LineEnd egpp { get; }
 
-        public IPaint egpq { get; }
+        public IPaint egpq { get; set; }
 
-        public IPaint egpr { get; }
+        public IPaint egpr { get; set; }
 
         public Arrow okuc()
         {

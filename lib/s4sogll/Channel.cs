@@ -15,6 +15,8 @@ namespace s4sogll
 
         ProjectDefinition Definition { get; }
 
+        Channel Clone();
+
         event Action Finished;
     }
 }

@@ -17,6 +17,14 @@ namespace s4sogll
 
         public ProjectDefinition Definition { get; }
 
+        /// <summary>
+        /// A project of its own on a copy of the file, with copies of the placement and elements.
+        /// </summary>
+        public Channel Clone()
+        {
+            return Definition.CopyTo(new LoudspeakerSource((byte[])Data.Clone()));
+        }
+
         public ObjectExtent Parameters { get; } = new ObjectExtent();
 
         public byte[] Data { get; set; }

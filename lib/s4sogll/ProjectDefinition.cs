@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using S4.Core;
 using S4.Core.Data.Objects;
 
 namespace s4sogll
@@ -17,6 +18,36 @@ namespace s4sogll
         {
             this.project = project;
             Layout = new ArrayLayout(this, new Rigging());
+            ObservableStore<TimedSample> elements = project.Parameters.GetCollection<TimedSample>();
+            elements.ItemsAdded += added => EventRaiser.Raise(OutputsChanged);
+            elements.ItemsRemoved += removed => EventRaiser.Raise(OutputsChanged);
+        }
+
+        /// <summary>
+        /// Raised when elements come or go, and so the outputs GetOutputs lists.
+        /// </summary>
+        public event System.Action OutputsChanged;
+
+        /// <summary>
+        /// The outputs of each element, in hanging order (none for an element without a definition).
+        /// </summary>
+        public IList<IList<psbe>> GetOutputs()
+        {
+            return Elements.Select(element => element.Definition == null ? new List<psbe>() : element.Definition.Outputs).ToList();
+        }
+
+        /// <summary>
+        /// Puts copies of this project's placement and elements into <paramref name="copy"/>, a project on a copy of its file.
+        /// </summary>
+        internal Channel CopyTo(Channel copy)
+        {
+            SourcePlacement placement = Placement;
+            var objects = new List<object>();
+            if (placement != null)
+                objects.Add(new SourcePlacement { Position = placement.Position.Clone(), Orientation = placement.Orientation.Clone() });
+            objects.AddRange(Elements.Select(element => element.Copy()));
+            copy.Parameters.Add(objects.ToArray());
+            return copy;
         }
 
         /// <summary>
@@ -78,6 +109,15 @@ namespace s4sogll
         public Record WithOrientation(s3.Vector3 orientation)
         {
             return new Record(extent => Place(extent).Orientation = new s3.Point3D(orientation[0], orientation[1], orientation[2]));
+        }
+
+        /// <summary>
+        /// The change that takes the element now at <paramref name="index"/> out of the project.
+        /// </summary>
+        public Record WithoutElement(int index)
+        {
+            TimedSample element = Elements[index];
+            return new Record(extent => extent.Remove(element));
         }
 
         /// <summary>

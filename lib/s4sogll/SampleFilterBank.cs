@@ -37,6 +37,16 @@ namespace s4sogll
             });
         }
 
+        /// <summary>
+        /// Takes the input configuration and the filters chosen of <paramref name="other"/>, a bank of the same definition.
+        /// </summary>
+        internal void CopyFrom(SampleFilterBank other)
+        {
+            Select(other.mwxo);
+            for (int index = 0; index < Sets.Count; index++)
+                Sets[index].xaxw.CopyFrom(other.Sets[index].xaxw);
+        }
+
         private void Select(InputConfiguration configuration)
         {
             mwxo = configuration;

@@ -21,6 +21,11 @@ namespace s4sogll
 
         public psbk wyta { get; private set; }
 
+        internal void CopyFrom(SampleFilterChoice other)
+        {
+            wyta = other.wyta;
+        }
+
         /// <summary>
         /// The change that sets the input to <paramref name="filter"/>, which must be one the input offers.
         /// </summary>

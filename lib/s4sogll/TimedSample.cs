@@ -7,7 +7,7 @@ namespace s4sogll
 {
     /// <summary>
     /// One element (box) of a loudspeaker project: what it is (Definition), how it is fed (FilterBank), where it
-    /// hangs and how it is splayed against the element above it. Views follow it through webb (what changed) and PropertyChanged.
+    /// hangs, how it is splayed against the element above it and its level. Views follow it through webb (what changed) and PropertyChanged.
     /// </summary>
     public class TimedSample : INotifyPropertyChanged
     {
@@ -19,11 +19,16 @@ namespace s4sogll
 
         public event Action<psbi> webb;
 
+        private static long lastTime;
+        private double level;
+
         public TimedSample()
         {
+            Time = System.Threading.Interlocked.Increment(ref lastTime);
         }
 
         public TimedSample(ElementDefinition definition)
+            : this()
         {
             Definition = definition;
             FilterBank = new SampleFilterBank(definition.InputConfigurations.Values.FirstOrDefault(), () =>
@@ -92,6 +97,56 @@ namespace s4sogll
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SplayAngleRad)));
                 webb?.Invoke(psbi.bolh);
             }
+        }
+
+        /// <summary>
+        /// When the element was made, as a count that rises with each one: elements made in hanging order sort in it.
+        /// </summary>
+        public long Time { get; }
+
+        /// <summary>
+        /// The element's level, in dB.
+        /// </summary>
+        public double Level
+        {
+            get { return level; }
+            set
+            {
+                level = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Level)));
+            }
+        }
+
+        /// <summary>
+        /// A new element like this one: same definition, input configuration and filters, place, splay and level.
+        /// </summary>
+        public TimedSample Copy()
+        {
+            var copy = Definition == null ? new TimedSample() : new TimedSample(Definition);
+            copy.position = position.Clone();
+            copy.orientation = orientation.Clone();
+            foreach (Tuple<string, double> splayAngle in SplayAngles)
+                copy.SplayAngles.Add(splayAngle);
+            copy.splayAngleRad = splayAngleRad;
+            copy.level = level;
+            copy.FilterBank?.CopyFrom(FilterBank);
+            return copy;
+        }
+
+        /// <summary>
+        /// The change that moves the element to <paramref name="position"/> (applied to the project's ObjectExtent).
+        /// </summary>
+        public S4.Core.Data.Objects.Record WithPosition(s3.Point3D position)
+        {
+            return new S4.Core.Data.Objects.Record(extent => Position = position);
+        }
+
+        /// <summary>
+        /// The change that sets the element's level, in dB (applied to the project's ObjectExtent).
+        /// </summary>
+        public S4.Core.Data.Objects.Record WithLevel(double level)
+        {
+            return new S4.Core.Data.Objects.Record(extent => Level = level);
         }
 
         /// <summary>

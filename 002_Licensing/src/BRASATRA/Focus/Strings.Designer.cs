@@ -1935,6 +1935,24 @@ namespace BRASATRA.Focus {
             }
         }
         
+        internal static string FormNewsletterRegistrationCaption {
+            get {
+                return ResourceManager.GetString("FormNewsletterRegistrationCaption", resourceCulture);
+            }
+        }
+        
+        internal static string FormNewsletterRegistrationSignUp {
+            get {
+                return ResourceManager.GetString("FormNewsletterRegistrationSignUp", resourceCulture);
+            }
+        }
+        
+        internal static string FormNewsletterRegistrationText {
+            get {
+                return ResourceManager.GetString("FormNewsletterRegistrationText", resourceCulture);
+            }
+        }
+        
         internal static string WebsiteBelrerexNewsletter {
             get {
                 return ResourceManager.GetString("WebsiteBelrerexNewsletter", resourceCulture);

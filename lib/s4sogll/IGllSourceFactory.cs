@@ -1,0 +1,9 @@
+namespace s4sogll
+{
+    /// <summary>
+    /// The GLL source factory service that the container registers (WindsorAppContainer.RegisterGllServices); nothing resolves it or calls a member on it.
+    /// </summary>
+    public interface IGllSourceFactory
+    {
+    }
+}
