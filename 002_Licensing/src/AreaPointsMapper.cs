@@ -31,7 +31,7 @@ namespace Licensing
 			bool updateNow = !AreaPointsMapper.SkipInitialUpdate;
 			if (updateNow)
 			{
-				this.RequestUpdate();
+				this.InitializeScheduler();
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace Licensing
 			// The model is cleared under CanStart and only notified (Pause) at the end, once Lines
 			// holds the new set.
 			this.mappingPoints.CanStart();
-			this.mappingPoints.Clear();
+			this.mappingPoints.Lines = new List<Sample>();
 			// Materialized because the levels are enumerated once per cell and again in
 			// CreateGrid.
 			IEnumerable<ViewFlags2> levels = this.GetLevels().ToList<ViewFlags2>();

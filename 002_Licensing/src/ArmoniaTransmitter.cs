@@ -13,12 +13,12 @@ namespace Licensing
         :
             IItemSink
     {
-        private readonly FirSettingsEditorFactory editorFactory;
-        private readonly IExportWriter driver;
+        private readonly gree editorFactory;
+        private readonly ArmoniaDriver driver;
         private readonly DialogService dialogService;
         private readonly IPermissionCheck licenseChecker;
 
-        public ArmoniaTransmitter(FirSettingsEditorFactory editorFactory, IExportWriter driver, DialogService dialogService, IPermissionCheck licenseChecker)
+        public ArmoniaTransmitter(gree editorFactory, ArmoniaDriver driver, DialogService dialogService, IPermissionCheck licenseChecker)
         {
             ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
             ArgumentGuard.ThrowIfNullNamed(driver, "driver");
@@ -48,7 +48,7 @@ namespace Licensing
                 AudioSettings settings = new AudioSettings();
                 // The normalisation factor is needed before editing, because the editor shows
                 // whether normalisation applies.
-                double factor = Normalizer.GetNormalizationFactor(item.Session.Beams);
+                double factor = Normalizer.GetNormalizationFactor(item.Session.Items);
                 if (!EditSettings(settings, factor))
                 {
                     return;
@@ -56,17 +56,17 @@ namespace Licensing
                 // The factor is applied only when Loop is set; otherwise Release stays neutral at
                 // 1.
                 settings.Release = settings.Loop ? factor : 1;
-                ShapeData shape = driver.GetShape(driverName);
+                SampleRate shape = driver.GetShape(driverName);
                 settings.Shape = shape;
                 settings.Steps = driver.GetSteps(driverName, shape);
-                List<ChannelData> firs = SelectionConverter.ToSelectionList(item.Session.Beams, settings);
+                List<ChannelData> firs = SelectionConverter.ToSelectionList(item.Session.Items, settings);
                 // A null list is turned into an exception, so it is reported through the generic
                 // failure message below.
                 if (firs == null)
                 {
                     throw new Exception();
                 }
-                driver.Transmit(firs, item.Session.GetOutputs(), driverName, item.Label);
+                driver.Transmit(firs, item.Session.Settings.Snapshot(), driverName, item.Label);
                 ShowMessage(Strings.FirFilterToArmoniaTransmitterTransferSuccessful, MessageIconKind.Info);
             }
             catch (System.ServiceModel.EndpointNotFoundException)
@@ -93,7 +93,7 @@ namespace Licensing
             // item at index 0. Any other source kind cannot be transmitted.
             if (item is ExternalSourceAdapter)
             {
-                return ((ExternalSourceAdapter)item).Drivers.GetItem(1).Definition.Name;
+                return ((ExternalSourceAdapter)item).Project.Definition.Elements[1].Definition.Name;
             }
             if (item is IEditableSoundSource)
             {

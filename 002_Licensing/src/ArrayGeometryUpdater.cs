@@ -43,12 +43,12 @@ namespace Licensing
 
             soundSource.Session.Mode = SoundSourceNetwork.FilterMode.Bypass;
 
-            for (int i = 0; i < soundSource.Session.Channels.Count; i++)
+            for (int i = 0; i < soundSource.Session.OutputFilterProcessors.Count; i++)
             {
-                var supp = soundSource.Session.Channels[i].Response.Beam;
+                var supp = soundSource.Session.OutputFilterProcessors[i].Filter.TransferFunction;
                 // Each beam response is replaced with unity gain, 1+0i, at every frequency while
                 // the frequency grid is kept.
-                soundSource.Session.Channels[i].Response.Beam = new s4si.TransferFunction(supp.Frequencies, Enumerable.Repeat(new System.Numerics.Complex(1, 0), supp.FrequencyCount).ToList());
+                soundSource.Session.OutputFilterProcessors[i].Filter.TransferFunction = new s4si.TransferFunction(supp.Context, Enumerable.Repeat(new System.Numerics.Complex(1, 0), supp.Length).ToList());
             }
 
             // Make sure any subarray filter is deactivated (with no LS).

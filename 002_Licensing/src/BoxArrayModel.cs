@@ -169,9 +169,8 @@ namespace Licensing
                     {
                         var position =
                             GeometryExtensions.RotateQuarterCw(new VectorND(value[boxIndex].X, value[boxIndex].Y, value[boxIndex].Z));
-                        // New boxes get a generated name, zero aiming and zero for the two
-                        // trailing values.
-                        updates.Add(GllProject.Definition.tynl($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
+                        // New boxes get a generated name, zero aiming, no splay and a level of 0 dB.
+                        updates.Add(GllProject.Definition.WithElement($"Box {boxIndex}", position, new VectorSpherical(0, 0, 0), 0, 0));
                         boxIndex++;
                     }
 

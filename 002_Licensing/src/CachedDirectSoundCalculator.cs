@@ -82,9 +82,9 @@ namespace Licensing
 
         foreach (var mappingPoint in mappingPoints)
         {
-          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Coefficients.X));
-          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Coefficients.Y));
-          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Coefficients.Z));
+          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Position.X));
+          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Position.Y));
+          crypto.ComputeHash(BitConverter.GetBytes(mappingPoint.Position.Z));
         }
 
         foreach (var i in Enumerable.Range(0, systemDefinitionFrequencyScale.Count))
@@ -110,10 +110,10 @@ namespace Licensing
           crypto.ComputeHash(BitConverter.GetBytes(i));
         }
         
-        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Value));
-        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.X));
-        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Y));
-        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Z));
+        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.SoundSpeed));
+        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Temperature));
+        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Humidity));
+        crypto.ComputeHash(BitConverter.GetBytes(environmentOrigin.Pressure));
 
 
         var hash = BitConverter.ToInt64(crypto.Hash, 0);

@@ -86,7 +86,7 @@ namespace Licensing
       foreach (ConnectionRequest s in ((IConnectionView)soundSource.Parent).InputPorts)
       {
         // One entry per connection, in the order the parent lists its connections.
-        channels.Add(new ChannelInfo(soundSource.Parent.GetBoxIndex(s), soundSource.Parent.GetInputIndex(s)));
+        channels.Add(new ChannelInfo(soundSource.Parent.GetStartIndex(s), soundSource.Parent.GetEndIndex(s)));
       }
       // Raised after the list is replaced, so handlers read the new channels.
       EventRunner.EventRaiser.Raise(channelInfosChanged);

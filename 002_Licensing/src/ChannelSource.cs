@@ -17,11 +17,11 @@ namespace Licensing
 		}
 		public Point2D Primary
 		{
-			get { return new Point2D( line.End, line.EndY ); }
+			get { return new Point2D( line.EndX, line.EndY ); }
 		}
 		public Point2D Secondary
 		{
-			get { return new Point2D( line.Direction, line.Center ); }
+			get { return new Point2D( line.StartX, line.StartY ); }
 		}
 		public object Tag
 		{

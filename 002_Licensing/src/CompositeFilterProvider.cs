@@ -49,7 +49,7 @@ namespace Licensing
         {
             // The settings are read from the currently active sound group at the moment the
             // sequence is enumerated, since this is an iterator.
-            var soundSource = documentState.soundGroupManager.ActiveSettings;
+            var soundSource = documentState.soundGroupManager.Network;
             var monitor = commonControlsFactory.CreateFilterBankMonitor(soundSource);
             yield return monitor;
 

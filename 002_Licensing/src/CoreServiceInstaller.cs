@@ -31,13 +31,13 @@ namespace Licensing
 			FactoryClosure closure = new FactoryClosure();
             // The store below resolves its resolver by GenericStoreKey, so this name and that
             // override must stay in step.
-            container.Register(Component.For(typeof(IResolver2<IVoiceHandle>)).ImplementedBy(typeof(SoundSourceBackgroundFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).Named(ComponentKeys.GenericStoreKey));
+            container.Register(Component.For(typeof(IResolver2<IVoiceHandle>)).ImplementedBy(typeof(AreaLayerFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).Named(ComponentKeys.GenericStoreKey));
             container.Register(Component.For(typeof(VisuCollection<IVoiceHandle>)).ImplementedBy(typeof(VisuCollection<IVoiceHandle>)).DependsOn(Dependency.OnComponent(typeof(IResolver2<IVoiceHandle>), ComponentKeys.GenericStoreKey)).LifestyleSingleton().Named(ComponentKeys.StoreKey));
 			closure.CachedService = new App.Printing.SessionFactory().CreateSession();
 			// UsingFactoryMethod hands back the prebuilt instance instead of letting Windsor
 			// construct one.
 			container.Register(Component.For(typeof(IGridVisualizerFactory)).UsingFactoryMethod(new Func<IGridVisualizerFactory>(closure.GetCachedService)).Named(ComponentKeys.FactoryKey));
-			container.Register(Component.For(typeof(IPageMapper<IVoiceHandle>)).ImplementedBy(typeof(DragHandleFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).LifestyleSingleton().Named(ComponentKeys.RepositoryKey));
+			container.Register(Component.For(typeof(IPageMapper<IVoiceHandle>)).ImplementedBy(typeof(CoverageAreaViewModelFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).LifestyleSingleton().Named(ComponentKeys.RepositoryKey));
             container.Register(Component.For(typeof(IGridNode)).ImplementedBy(typeof(ItemVisualMap<IVoiceHandle>)).Named(ComponentKeys.PageCacheKey).LifestyleSingleton().DependsOn(Dependency.OnComponent(typeof(IPageMapper<IVoiceHandle>), ComponentKeys.RepositoryKey)));
             container.Register(Component.For(typeof(IRegionBuilder)).ImplementedBy(typeof(StatusBarDragHandleFactory)).Named(ComponentKeys.ComposerKey).LifestyleSingleton());
             container.Register(Component.For(typeof(IBoundsFactory)).ImplementedBy(typeof(AxisRangeViewFactory)).Named(ComponentKeys.ResolverKey).LifestyleSingleton());

@@ -71,16 +71,16 @@ namespace Licensing
 				return;
 			}
 			Licensing.Sample sample = levelSpectra.Items.Single();
-			double level = project.LevelCalculator(sample);
-			statusBar.ShowPointWithValue(ToDisplayCoordinates(sample.Coefficients.ToPoint()), level);
+			double level = project.ValueFunction(sample);
+			statusBar.ShowPointWithValue(ToDisplayCoordinates(new EventRunner.Point3D(sample.Position.X, sample.Position.Y, sample.Position.Z)), level);
 		}
 		/// <summary>
 		/// Only X and Y pass through the unit converter; Z is shown unchanged.
 		/// </summary>
 		private static EventRunner.Point3D ToDisplayCoordinates(EventRunner.Point3D point)
 		{
-			double x = Persistence2.OffsetTracker.ToDisplayX(point.X);
-			double y = Persistence2.OffsetTracker.ToDisplayY(point.Y);
+			double x = Persistence2.OffsetTracker.SubtractOffsetX(point.X);
+			double y = Persistence2.OffsetTracker.SubtractOffsetY(point.Y);
 			return new EventRunner.Point3D(x, y, point.Z);
 		}
 	}

@@ -118,29 +118,29 @@ namespace Licensing
 		{
 			bool result = false;
 			// An empty channel name applies the condition to every channel.
-			if (m_ChannelName == "" || m_ChannelName == source.Track.Channel.Name)
+			if (m_ChannelName == "" || m_ChannelName == source.Track.Current.Name)
 			{
 				// Comparisons are strict, so a value exactly at the threshold never matches. Slots
 				// not listed here never match.
 				switch (m_Criterium)
 				{
-				case Slot.SplAbove:
-					result = source.Track.Spl > Value;
+				case Slot.MaxTiltAngle:
+					result = source.Track.GetLength() > Value;
 					break;
-				case Slot.SplBelow:
-					result = source.Track.Spl < Value;
+				case Slot.MinTiltAngle:
+					result = source.Track.GetLength() < Value;
 					break;
-				case Slot.CustomAbove:
-					result = source.Track.GetCustomValue(m_TextValue) > Value;
+				case Slot.MaxBoxCountByType:
+					result = source.Track.GetChannel(m_TextValue) > Value;
 					break;
-				case Slot.SpreadAbove:
-					result = source.Track.Spread > Value;
+				case Slot.MaxWeight:
+					result = source.Track.Duration > Value;
 					break;
-				case Slot.HeightAbove:
-					result = source.Start.Position.Z > Value;
+				case Slot.AboveUpperLimit:
+					result = source.End.Z > Value;
 					break;
-				case Slot.HeightBelow:
-					result = source.Start.Position.Z < Value;
+				case Slot.BelowLowerLimit:
+					result = source.End.Z < Value;
 					break;
 				}
 			}

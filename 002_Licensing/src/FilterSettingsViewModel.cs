@@ -64,7 +64,7 @@ namespace Licensing
             {
                 this.inputFilterSettings.Parent = selected;
                 // Undo is only recorded when the parent actually changes.
-                this.undoRedoHandler.hulx();
+                this.undoRedoHandler.Start();
             }
         }
 

@@ -108,9 +108,9 @@ namespace Licensing
             // Row 0 and column 0 are headers, and the table size comes from the header row, so
             // each row must have five entries.
             table = new s4rep.ReportTable(rows.Count, rows[0].Count);
-            for (var r = 0; r < table.RowCount; r++)
+            for (var r = 0; r < table.Rows; r++)
             {
-                for (var c = 0; c < table.ColumnCount; c++)
+                for (var c = 0; c < table.Columns; c++)
                 {
                     if (c == 0 || r == 0)
                     {
@@ -129,9 +129,9 @@ namespace Licensing
             // The empty case keeps the five header columns and adds a single message row beneath
             // them.
             table = new s4rep.ReportTable(2, 5);
-            for (var r = 0; r < table.RowCount; r++)
+            for (var r = 0; r < table.Rows; r++)
             {
-                for (var c = 0; c < table.ColumnCount; c++)
+                for (var c = 0; c < table.Columns; c++)
                 {
                     if (r == 0)
                     {

@@ -16,11 +16,11 @@ namespace Licensing
         :
             IItemCollectionSink
     {
-        private readonly FirSettingsEditorFactory editorFactory;
+        private readonly gree editorFactory;
         private readonly DialogService dialogService;
         private readonly IPermissionCheck licenseChecker;
 
-        public FirBatchSender(FirSettingsEditorFactory editorFactory, DialogService dialogService, IPermissionCheck licenseChecker)
+        public FirBatchSender(gree editorFactory, DialogService dialogService, IPermissionCheck licenseChecker)
         {
             ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
             ArgumentGuard.ThrowIfNullNamed(dialogService, "messageBoxFactory");
@@ -90,7 +90,7 @@ namespace Licensing
                 SyncedItemBinder itemBinder = new SyncedItemBinder(chartModel, settings);
                 // One factor is computed over the beams of all the items, so every filter in the
                 // batch shares the same normalisation.
-                double factor = Normalizer.GetNormalizationFactor(items.SelectMany((item) => item.Session.Beams));
+                double factor = Normalizer.GetNormalizationFactor(items.SelectMany((item) => item.Session.Items));
                 bool isNormalized = Math.Abs(factor - 1) > 1E-08;
                 StateBinder stateBinder = new StateBinder(editorFactory, valueBinder, itemBinder, settings, isNormalized);
                 stateBinder.Reset();
@@ -123,7 +123,7 @@ namespace Licensing
             }
             // The first detected server is used, and it is reached on localhost at the port that
             // server reports.
-            DriverApplication server = new s4vd.ServerDetector(driversPath, null).AvailableServers.FirstOrDefault();
+            DriverApplication server = new DspConfiguration.DriverDiscovery(driversPath, null).Applications.FirstOrDefault();
             if (server == null)
             {
                 throw new InvalidOperationException(Strings.DspCommNoServer + Environment.NewLine + Environment.NewLine + Strings.DspCommNoServerSolution);

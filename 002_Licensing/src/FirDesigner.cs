@@ -80,7 +80,7 @@ namespace Licensing
                     spectrum,
                     false,
                     parameters.Steps,
-                    parameters.Shape.SampleRate.sjqz,
+                    parameters.Shape.sjqz,
                     out transferFunction,
                     out SignalData timeFunction) == DesignResult.Failed)
             {
@@ -110,7 +110,7 @@ namespace Licensing
                     first,
                     second,
                     option,
-                    parameters.Shape.SampleRate.sjqz);
+                    parameters.Shape.sjqz);
         }
 
         private void ExtractImpulseResponse()

@@ -80,22 +80,22 @@ internal class FocusNote
           )
       {
           // These checks run before the switch, so a match here wins over any case below.
-          if (condition.ChannelName == Slot.javo)
+          if (condition.Criterium == Slot.NewerVersionRecommended)
               return string.Format
                   (
                       BRASATRA.Focus.Strings.LimitsWarningSoundSourceRecommendsNewerProgramVersion, ActiveRendererProvider.GetRenderer().ProductName);
-          if (condition.ChannelName == Slot.javm)
+          if (condition.Criterium == Slot.FilterInStandardMode)
               return BRASATRA.Focus.Strings.LimitsWarningFilterInStandardMode;
 
-          if (condition.ChannelName == Slot.javn)
+          if (condition.Criterium == Slot.PositiveHeadroom)
               return string.Format(BRASATRA.Focus.Strings.LimitsPositiveHeadroom, condition.ChannelName);
 
           if (condition.ChannelName)
               return condition.Label;
 
-          switch (condition.ChannelName)
+          switch (condition.Criterium)
           {
-              case Slot.javg:
+              case Slot.MaxBoxCountByType:
                   // If the owner is not a SystemView, control falls through to the unknown-error
                   // text.
                   SystemView systemView = source.Owner as SystemView;
@@ -103,22 +103,22 @@ internal class FocusNote
                       return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxBoxCountByType, systemView.Outputs[condition.TextValue].Label, condition.ChannelName);
                   break;
 
-              case Slot.javh:
+              case Slot.MaxWeight:
                   return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxWeight, Units2.Units.myjg(condition.ChannelName), Units2.Units.nofk);
 
-              case Slot.javi:
+              case Slot.MaxTiltAngle:
                   return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxTiltAngle, condition.ChannelName);
 
-              case Slot.javj:
+              case Slot.MinTiltAngle:
                   return string.Format(BRASATRA.Focus.Strings.LimitsErrorMinTiltAngle, condition.ChannelName);
 
-              case Slot.javd:
-              case Slot.jave:
-              case Slot.javf:
-              case Slot.javl:
+              case Slot.Slot0:
+              case Slot.Slot1:
+              case Slot.Slot2:
+              case Slot.BelowLowerLimit:
                   return string.Format(BRASATRA.Focus.Strings.LimitsLowerHeightLimit, FormatHeight(condition));
 
-              case Slot.javk:
+              case Slot.AboveUpperLimit:
                   return string.Format(BRASATRA.Focus.Strings.LimitsUpperHeightLimit, FormatHeight(condition));
           }
 

@@ -84,7 +84,7 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// Returns every entry whose wegl equals the element index, so one element can drive
+		/// Returns every entry whose Index equals the element index, so one element can drive
 		/// several entries, or none if nothing matches.
 		/// </summary>
 		private IEnumerable<int> GetEntryIndices(int elementIndex)
@@ -92,7 +92,7 @@ namespace Licensing
 			List<int> indices = new List<int>();
 			for (int i = 0; i < playbackHandle.Entries.Count; i++)
 			{
-				if (playbackHandle.Entries[i].wegl == elementIndex)
+				if (playbackHandle.Entries[i].Index == elementIndex)
 				{
 					indices.Add(i);
 				}

@@ -19,7 +19,7 @@ namespace Licensing
         {
             this.scene = scene;
             this.filterHost = ServiceLocator.GetContainer().CreateFilterHost(Strings.GlobalFilterLabel, "GlobalFilter");
-            this.filterPanel = new FilterPanel(scene.soundGroupManager.ukwp, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
+            this.filterPanel = new FilterPanel(scene.soundGroupManager.Network, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
             this.filterHost.SetContent(this.filterPanel.tlxw());
             // Each render request replaces the panel with a new one built from the current filter
             // data.
@@ -36,7 +36,7 @@ namespace Licensing
             // The old panel is disposed before the new one is handed to the host, so the host
             // never holds two live panels.
             this.filterPanel.Dispose();
-            this.filterPanel = new FilterPanel(this.scene.soundGroupManager.ukwp, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
+            this.filterPanel = new FilterPanel(this.scene.soundGroupManager.Network, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new FilterDefaults(), null, false);
             this.filterHost.SetContent(this.filterPanel.tlxw());
         }
     }

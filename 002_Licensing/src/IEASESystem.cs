@@ -660,6 +660,7 @@ namespace Licensing
     {
         IList<s4si.TransferFunction> Items { get; }
         s4sin.IProcessorList<s4sin.ChangeableDelay> Layers { get; }
+        s4sin.IProcessorList<s4sin.ChangeableFilter> OutputFilterProcessors { get; }
         s4gvm.FilterBank Timeline { get; }
         SoundSourceNetwork.FilterMode Mode { get; set; }
         IList<s4sin.IChangeNotifier> Sources { get; }

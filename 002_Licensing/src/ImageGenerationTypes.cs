@@ -134,6 +134,17 @@ namespace Licensing
         }
 
         /// <summary>
+        /// Whether the point was taken on something (its Tag: a line, an area, a receiver), not on the background.
+        /// </summary>
+        public bool IsSelected
+        {
+            get
+            {
+                return this.tag != null;
+            }
+        }
+
+        /// <summary>
         /// Level before dynamic range transform
         /// </summary>
         public double Level
@@ -257,9 +268,9 @@ namespace Licensing
         public SpectrumSample(s3.AirMedium baseline, s3.SampledScale timeResolution, s3.SampledScale responseLength, eaba.SpectrumContext context)
         {
             Minimum = timeResolution;
-            MinimumPoint = BandSpacing.ToFrequencyArray(timeResolution);
+            MinimumPoint = s3.BandSpacing.ToFrequencyArray(timeResolution);
             Maximum = responseLength;
-            s4si.SignalContext frequencies = BandSpacing.ToFrequencyArray(responseLength);
+            s4si.SignalContext frequencies = s3.BandSpacing.ToFrequencyArray(responseLength);
             // If the response-length grid covers the time-resolution grid, the smaller grid is
             // reused for both.
             if (frequencies.Covers(MinimumPoint))
@@ -282,7 +293,7 @@ namespace Licensing
                 {
                     // Each sample becomes a real value with zero imaginary part; values must hold
                     // at least Step.Count entries or indexing throws.
-                    for (int n = 0; n < Step.Count; n++)
+                    for (int n = 0; n < Step.Length; n++)
                     {
                         Step[n] = new System.Numerics.Complex(values[n], 0);
                     }

@@ -60,7 +60,9 @@ namespace Licensing
         {
             // The inverted route is applied to the input spectrum, cancelling the channel's own
             // filter from the input.
-            return new TransferFunction(this.invertedInputFilters.Routes[index]).jwur(input.Item2);
+            var filter = new TransferFunction(this.invertedInputFilters.Routes[index]);
+            filter.Multiply(input.Item2);
+            return filter;
         }
 
         private static int GetConnectionIndex(IAudioProject project, ConnectionRequest connection)

@@ -27,11 +27,11 @@ namespace Licensing
             _element = element;
             // Cells are rebuilt only when FrameTypeDefinition changes, and listeners then get
             // StateChanged(Low).
-            _collector = new ItemCollector(_element.soad.hfxr);
-            _element.wkls += OnPropertyChanged;
+            _collector = new ItemCollector(_element.FrameTypeDefinition.Outline);
+            _element.PropertyChanged += OnPropertyChanged;
         }
 
-        private void OnPropertyChanged(Type type, Agents.INodeObservable source, PropertyChangedEventArgs e) { if (e.PropertyName == "FrameTypeDefinition") { _collector = new ItemCollector(_element.soad.hfxr); RaiseStateChanged(); } }
+        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e) { if (e.PropertyName == "FrameTypeDefinition") { _collector = new ItemCollector(_element.FrameTypeDefinition.Outline); RaiseStateChanged(); } }
 
         #endregion
 
@@ -65,8 +65,8 @@ namespace Licensing
         /// Assigning an owner raises Refreshed every time, even when the same owner is set again.
         /// </summary>
         public IFrameEntry Owner { get { return _owner; } set { _owner = value; EventRunner.EventRaiser.Raise(_refreshed); } }
-        public string Name => _element.soad.hfxu;
-        public string Description => _element.soad.hfxt;
+        public string Name => _element.FrameTypeDefinition.Name;
+        public string Description => _element.FrameTypeDefinition.Description;
 
         public event Action Refreshed
         {

@@ -23,10 +23,10 @@ TransferFunction spectrum = input.Item2;
 ChannelGroupModel channelGroups = model as ChannelGroupModel;
 foreach (ISoundProject project in channelGroups.Sessions)
 {
-IList<IChangeNotifier> sources = project.Groups;
+IList<ProcessorArrays.IChangeNotifier> sources = project.Groups;
 IList<ObjectId> keys = project.Keys;
 // The channel count comes from the first group, so every project needs at least one group.
-IList<ConnectionRequest> inputs = sources[0].yokf.xdvz;
+IList<ConnectionRequest> inputs = sources[0].UnderlyingProcessor.InputPorts;
 for (int index = 0; index < keys.Count; index++)
 {
 if (keys[index].mnhe == input.Item1.mnhe)
@@ -43,7 +43,7 @@ throw new System.Exception("Specified input not found!");
 /// Fills the chosen input channel with the spectrum and every other channel with silence. Each
 /// group then maps the channel list in order.
 /// </summary>
-private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction spectrum, int inputIndex, IList<IChangeNotifier> sources, hfaw[] receivers, IAudioProject project, Interval interval)
+private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction spectrum, int inputIndex, IList<ProcessorArrays.IChangeNotifier> sources, hfaw[] receivers, IAudioProject project, s3.AirMedium interval)
 {
 List<TransferFunction> current = new List<TransferFunction>();
 List<TransferFunction> next = new List<TransferFunction>();
@@ -52,7 +52,7 @@ double[] levels = new double[receivers.Length];
 TransferFunction[] results;
 TransferFunction[] partial;
 IList<ConnectionRequest> outputs;
-Point3D[] positions;
+S4.Core.Point3D[] positions;
 bool isFirst;
 for (int bin = 0; bin < silence.Length; bin++)
 {
@@ -71,9 +71,9 @@ current.Add(new TransferFunction(silence));
 }
 }
 
-foreach (IChangeNotifier source in sources)
+foreach (ProcessorArrays.IChangeNotifier source in sources)
 {
-source.yokf.udia(current, next);
+source.UnderlyingProcessor.udia(current, next);
 // The two buffers are swapped, so after the loop current holds the last group's output and next is
 // scratch.
 List<TransferFunction> swap = current;
@@ -83,8 +83,8 @@ next = swap;
 
 results = new TransferFunction[receivers.Length];
 partial = new TransferFunction[receivers.Length];
-outputs = ((IConnectionView)project).xdvz;
-positions = new Point3D[receivers.Length];
+outputs = ((IConnectionView)project).InputPorts;
+positions = new S4.Core.Point3D[receivers.Length];
 for (int receiver = 0; receiver < receivers.Length; receiver++)
 {
 positions[receiver] = receivers[receiver].gnao;
@@ -108,7 +108,7 @@ else
 project.Configure(outputs[output], positions, current[output], interval, true, partial, levels);
 for (int receiver = 0; receiver < results.Length; receiver++)
 {
-results[receiver].kjen(partial[receiver]);
+results[receiver].Add(partial[receiver]);
 }
 }
 }

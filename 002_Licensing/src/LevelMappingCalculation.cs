@@ -117,13 +117,13 @@ namespace Licensing
 			// after 300 ms.
 			if (runCalculationsInitially)
 			{
-				TriggerDelayed(ChangedInputTriggeredCalculationFinalizeTimeout);
+				SetPollInterval(ChangedInputTriggeredCalculationFinalizeTimeout);
 			}
 
 			// When thread start is deferred, the first run waits for a later trigger instead of
 			// being forced here.
 			if (!ThreadStartDeferred)
-				TriggerForced();
+				InitializeScheduler();
 		}
 
 		public void Run(IExportableNode directSoundCalculationInput,
@@ -197,7 +197,7 @@ namespace Licensing
 				if (!inputs.Any() || ShouldHandleDataChange(inputs) || !simulationSettingsDataObject.IsValid)
 					return;
 				RaiseCalculationStartedEvent();
-				levelSpectraDataObject.BeginCollectionUpdate();
+				levelSpectraDataObject.CanStart();
 				// Must run before any batch so BlendAroundOnAxisFrequency uses the index for the
 				// current threshold.
 				SplitCalculationFrequencies();
@@ -218,7 +218,7 @@ namespace Licensing
 					// Publishes a copy after each precedence group so earlier groups become
 					// visible before later ones finish.
 					levelSpectraDataObject.SetItems(calculatedPoints.ToList());
-					levelSpectraDataObject.OnCollectionChanged();
+					levelSpectraDataObject.Pause();
 				}
 				DestroyCalculationContext();
 				RaiseCalculationEndedEvent();
@@ -233,7 +233,7 @@ namespace Licensing
 
 		private void OnAbortCalculation()
 		{
-			levelSpectraDataObject.CancelCollectionUpdate();
+			levelSpectraDataObject.Reset();
 		}
 
 		private bool CalculateInputContributions(IList<Sample> allTargetPoints, ViewFlags2 precedenceInput,
@@ -333,7 +333,7 @@ namespace Licensing
 			var inputSpectra = soundSourceData.SoundSourceInputDelays.Spectra;
 			var inputFrequencies = inputSpectra.First().Frequencies;
 			var result = directSoundCalculator.Solve(input.Result, targetPoints, inputFrequencies, inputSpectra,
-				soundSourceData.SoundSourceInputDelays.GetDelays(), airPropertiesDataObject.Data, resultFrequenciesDataObject.Source);
+				soundSourceData.SoundSourceInputDelays.Snapshot(), airPropertiesDataObject.Data, resultFrequenciesDataObject.Source);
 			SumUpSoundPressureLevels(input, targetPoints, result);
 			// Always returns false; cancellation is detected only by the caller's check.
 			return false;
@@ -344,7 +344,7 @@ namespace Licensing
 			for (var i = 0; i < targetPoints.Count; i++)
 			{
 				var targetPoint = targetPoints[i];
-				var spectrumData = data.Delays[i];
+				var spectrumData = data.TransferFunctions[i];
 
 				if (soundPressureSummationSettingsDataObject.IsActive)
 				{
@@ -354,7 +354,7 @@ namespace Licensing
 				}
 				targetPoint.SourceSpectra[(ISoundSourceItem)directSoundCalculationInput.Result.Tag] = data.Delays[i];
 				targetPoint.IsDirectSoundLevelDefined = true;
-				AddValuesToSPLResult(targetPoint, directSoundCalculationInput.Result, data.Delays[i]);
+				AddValuesToSPLResult(targetPoint, directSoundCalculationInput.Result, data.FilteredTransferFunctions[i]);
 			}
 		}
 

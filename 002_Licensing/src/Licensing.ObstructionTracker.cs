@@ -22,14 +22,14 @@ public event Action<IEnumerable<IConnectionEntry>> ConnectionsAdded { add { Acti
 public event Action<IEnumerable<IConnectionEntry>> ConnectionsRemoved { add { Action<IEnumerable<IConnectionEntry>> o_, oldValue, newValue; o_ = connectionsRemoved; do { oldValue = o_; newValue = (Action<IEnumerable<IConnectionEntry>>)Delegate.Combine(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref connectionsRemoved, newValue, oldValue); } while(o_ != oldValue); } remove { Action<IEnumerable<IConnectionEntry>> o_, oldValue, newValue; o_ = connectionsRemoved; do { oldValue = o_; newValue = (Action<IEnumerable<IConnectionEntry>>)Delegate.Remove(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref connectionsRemoved, newValue, oldValue); } while(o_ != oldValue); } }
 public ObstructionTracker(IGroupNode2 group, IAnalyzer analyzer) {
 this.zone = analyzer.Analyze(group);
-(zone).Geometry.EdgesChanged += this.OnGeometryChanged;
+(zone).Geometry.LayoutChanged += this.OnGeometryChanged;
 // Fills the list before any handler can attach, so the entries that exist at construction never
 // raise ConnectionsAdded.
 this.Rebuild();
 }
 private void Rebuild() {
 this.connections = new List<PolylineVertex>();
-foreach (GraphEdge edge in (zone).Geometry.GetEdges()) {
+foreach (GraphEdge edge in (zone).Geometry.GetConnections()) {
 this.AddConnection(edge);
 }
 }
@@ -51,7 +51,7 @@ this.AddMissing((zone).Geometry.Edges);
 /// Each property setter on the vertex raises Disconnected, so one Apply raises it five times.
 /// </summary>
 private static void Apply(PolylineVertex vertex, GraphEdge edge) {
-(vertex).Target = new Point2D((edge).Start.X, (edge).Start.Y);
+(vertex).Target = new Point2D((edge).Start.ControlX, (edge).Start.ControlY);
 (vertex).StartValue = (edge).Start.Store;
 (vertex).EndValue = (edge).End.Store;
 (vertex).SourceData = (edge).Start;
@@ -100,7 +100,7 @@ this.connectionsAdded(entries);
 /// Detaches from the zone geometry. Without it the geometry keeps a reference to this tracker.
 /// </summary>
 public void Dispose() {
-(zone).Geometry.EdgesChanged -= this.OnGeometryChanged;
+(zone).Geometry.LayoutChanged -= this.OnGeometryChanged;
 }
 }
 }

@@ -79,10 +79,10 @@ layout = ((layoutProvider == null)? new VisibilityPolygon(upperRay, lowerRay, ba
 EventRaiser.Raise(stopped);
 }
 private Interval GetRay(IFrameSource element) {
-Point3D near = soundSourcePosition.Inverse(element.Body.Inverse(element.Origin));
+S4.Core.Point3D near = soundSourcePosition.Inverse(element.Body.Inverse(element.Origin));
 // Extends the element direction by a factor of 100000 to stand in for an unbounded ray before
 // projecting it onto the plane.
-Point3D far = soundSourcePosition.Inverse(element.Body.Inverse((element.Origin + (element.Extent * 100000))));
+S4.Core.Point3D far = soundSourcePosition.Inverse(element.Body.Inverse((element.Origin + (element.Extent * 100000))));
 Point2D start = projectionPlane.Location.ProjectToPlane(near);
 Point2D end = projectionPlane.Location.ProjectToPlane(far);
 return (new Interval(start, end));

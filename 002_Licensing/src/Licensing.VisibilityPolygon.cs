@@ -147,7 +147,7 @@ int stop = ((step == 1)? (end.Index + 1): end.Index);
 List<Point2D> points = new List<Point2D>();
 int index = first;
 while ((index != stop)) {
-points.Add(path.LastPoint[index]);
+points.Add(path.Points[index]);
 index = (index + step);
 }
 return (points);
@@ -234,8 +234,8 @@ private static BoundaryPoint PathEnd(BoundaryPoint boundary, Interval ray, int d
 PointPath path = boundary.Path;
 // Reads LastPoint[boundary.Index + 1]. This relies on a hit segment always having a following
 // vertex.
-return (new BoundaryPoint(((VisibilityPolygon.NormalizeAngle(Point2D.AngleBetween((ray.End - ray.Start), (path.LastPoint[(boundary.Index + 1)] - ray.Start))) * direction) 
-            < (Math.PI * direction))? (path.LastPoint.Count - 1): -1, Point2D.Zero(), path));
+return (new BoundaryPoint(((VisibilityPolygon.NormalizeAngle(Point2D.AngleBetween((ray.End - ray.Start), (path.Points[(boundary.Index + 1)] - ray.Start))) * direction) 
+            < (Math.PI * direction))? (path.Points.Count - 1): -1, Point2D.Zero(), path));
 }
 /// <summary>
 /// Adds a small 1e-05 offset before wrapping, so an angle just under 2pi from rounding becomes near
@@ -282,8 +282,8 @@ return (hit);
 /// </summary>
 private static List<Interval> ToSegments(PointPath path) {
 List<Interval> segments = new List<Interval>();
-for (int index = 0; (index < (path.LastPoint.Count - 1)); index++) {
-Interval segment = new Interval(path.LastPoint[index], path.LastPoint[(index + 1)]);
+for (int index = 0; (index < (path.Points.Count - 1)); index++) {
+Interval segment = new Interval(path.Points[index], path.Points[(index + 1)]);
 segments.Add(segment);
 }
 return (segments);

@@ -240,9 +240,9 @@ namespace Licensing
             get
             {
                 List<bool> flags = new List<bool>();
-                for (int i = 0; i < source.Model.Cabinets.Count; i++)
+                for (int i = 0; i < source.Definition.ElementCount; i++)
                 {
-                    flags.Add(source.Model.Cabinets.Items[i].Processing.Filters.Count > 0);
+                    flags.Add(source.Definition.Elements[i].FilterBank.Sets.Count > 0);
                 }
 
                 return flags;
@@ -438,7 +438,7 @@ namespace Licensing
         public override object SaveState()
         {
             eaba.License definition = SystemDefinitionService.GetOrParseDefinition(Kind.Source.Data);
-            IEditableSoundSource copy = builder.Build(Kind, new SourceBuilder().Create(definition), metrics, settings, displaySettings, network, selection);
+            IEditableSoundSource copy = builder.Build(Kind, new SourceBuilder().CreateLinearray(definition), metrics, settings, displaySettings, network, selection);
             // The track is created for the copy before the geometry and import are set, because
             // Insert writes into the copy's track.
             copy.Track = Track.CreateItem(copy);
@@ -620,7 +620,7 @@ namespace Licensing
             List<GraphicsPath> paths = track.Current.Outlines.Select((path) => (GraphicsPath)path.Clone()).ToList();
             for (int i = 0; i < track.Index; i++)
             {
-                if (SourceModel.Model.Cabinets.Items[i] != selection.Value)
+                if (SourceModel.Definition.Elements[i] != selection.Value)
                 {
                     SpeakerElement speaker = track.Items[i];
                     List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
@@ -647,7 +647,7 @@ namespace Licensing
         public override List<GraphicsPath> BuildOutline(double x, double y)
         {
             List<GraphicsPath> paths = new List<GraphicsPath>();
-            int index = IndexOfElement(SourceModel.Model.Cabinets.Items, selection.Value);
+            int index = IndexOfElement(SourceModel.Definition.Elements, selection.Value);
             if (index >= 0 && index < track.Items.Count)
             {
                 SpeakerElement speaker = track.Items[index];
@@ -747,9 +747,9 @@ namespace Licensing
             {
                 Func<GraphicsPath, bool> containsPoint = path => GeometryMath.IsPointInPolygon(local, path.PathPoints);
                 SpeakerElement speaker = track.Items[index];
-                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Model.Cabinets.Items.Count))
+                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Definition.ElementCount))
                 {
-                    selection.Assign(SourceModel.Model.Cabinets.Items[index]);
+                    selection.Assign(SourceModel.Definition.Elements[index]);
                     return;
                 }
 
@@ -853,9 +853,9 @@ namespace Licensing
         /// </summary>
         public override void Reset()
         {
-            for (int count = source.Model.Cabinets.Count, i = 0; i < count; i++)
+            for (int count = source.Definition.ElementCount, i = 0; i < count; i++)
             {
-                Track.Items[i].Name = source.Model.Cabinets.Items[i].Configuration.Item2;
+                Track.Items[i].Name = source.Definition.Elements[i].FilterBank.mwxo.Name;
             }
         }
 
@@ -1068,10 +1068,10 @@ namespace Licensing
                 stream.Flush();
                 // Positions go to the records as (Y, -X, Z), the same axis mapping
                 // CreateExportModel uses.
-                List<Record> records = new List<Record> {source.Model.CreateConfigurationRecord(data),
-                                                         source.Model.CreatePositionRecord(new s3.Point3D(End.Y, -End.X, End.Z)),
-                                                         source.Model.CreateOrientationRecord(new Orientation3D(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)), };
-                source.Parameters.Replace(records);
+                List<Record> records = new List<Record> {source.Definition.WithConfiguration(data),
+                                                         source.Definition.WithPosition(new s3.Point3D(End.Y, -End.X, End.Z)),
+                                                         source.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)), };
+                source.Parameters.Apply(records);
             }
             finally
             {

@@ -254,12 +254,12 @@ namespace Licensing
             _scene.OwnerChanged += OnSceneOwnerChanged;
             _scene.Saved += OnSceneSaved;
             _scene.MappingWorker.Completed += OnDistributionStateChanged;
-            _scene.SoundSourcesManager.RiggingAvailabilityChanged += OnRiggingAvailabilityChanged;
-            _scene.SoundSourcesManager.InputChanged += OnSoundSourceInputChanged;
+            _scene.SoundSourcesManager.Refreshed += OnRiggingAvailabilityChanged;
+            _scene.SoundSourcesManager.Closed += OnSoundSourceInputChanged;
             _scene.AudienceZoneManager.MembershipChanged += OnZoneMembershipChanged;
             _scene.StageChanged += OnStageChanged;
             _scene.Changed += OnSceneChanged;
-            _scene.SoundSourcesManager.LimitReached += OnSoundSourceLimitReached;
+            _scene.SoundSourcesManager.ItemRemoved += OnSoundSourceLimitReached;
             _scene.InputSignalType = (eaba.SpectrumContext.InputSignalType)Settings2.CalculationInputSignalType;
             _scene.CalculationAccuracy = (s3.LogScaleFactory.LogResolution)Settings2.CalculationAccuracy;
 
@@ -1364,7 +1364,7 @@ namespace Licensing
             // Showing or hiding the rigging view resizes the top view. Its offset is saved and
             // restored so the visible area does not jump.
             PointF offset = _topView.ViewOffset;
-            if (BRASATRA.Focus.GuiSettings.Instance.RiggingEnabled && _scene != null && _scene.SoundSourcesManager.HasRigging)
+            if (BRASATRA.Focus.GuiSettings.Instance.RiggingEnabled && _scene != null && _scene.SoundSourcesManager.IsLoaded)
             {
                 // A null DockPanel means the view has never been docked. It is then opened as a
                 // document; otherwise it is reshown where it was.
@@ -1879,7 +1879,7 @@ namespace Licensing
             }
 
             _topView.ZoomToFit(false);
-            _scene.SoundSourcesManager.RefreshAll();
+            _scene.SoundSourcesManager.Commit();
             _scene.RaiseOwnerChanged(this);
 
             // An upgraded project is snapshotted at once, so the upgrade itself does not count as
@@ -2398,7 +2398,7 @@ namespace Licensing
         {
             _mappingToolbar.AdvancedMode = Settings2.ExpertMode;
             _projectProperties.ExpertMode = Settings2.ExpertMode;
-            _scene.SoundSourcesManager.SimpleMode = !Settings2.ExpertMode;
+            _scene.SoundSourcesManager.IsDirty = !Settings2.ExpertMode;
 
             if (!Settings2.ExpertMode)
             {
@@ -2548,7 +2548,7 @@ namespace Licensing
             Guid selectedId = _scene.Selected == null ? Guid.Empty : _scene.Selected.Identifier;
             _scene.SetSelected(this, null);
             step();
-            _scene.SoundSourcesManager.RefreshAll();
+            _scene.SoundSourcesManager.Commit();
             _scene.RaiseOwnerChanged(this);
             _scene.SelectByGuid(selectedId);
 
@@ -2632,7 +2632,7 @@ namespace Licensing
                     // mark shows the stored setting instead of the actual window state.
                     if (((object)_riggingView).Equals(item.Tag))
                     {
-                        item.Enabled = _scene != null && _scene.SoundSourcesManager.HasRigging;
+                        item.Enabled = _scene != null && _scene.SoundSourcesManager.IsLoaded;
                         if (item.Enabled)
                             item.Checked = GuiSettings.RiggingEnabled && !_riggingView.IsHidden && _riggingView.DockPanel != null;
                         else

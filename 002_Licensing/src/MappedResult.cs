@@ -46,7 +46,7 @@ namespace Licensing
             spectrumCount = inputResult.TransferFunctions.Count;
             // Takes the filtered frequency set from the first filtered spectrum; an empty
             // FilteredSpectra list throws here.
-            filterFrequencies = inputResult.FilteredSpectra.First().Frequencies;
+            filterFrequencies = inputResult.FilteredTransferFunctions.First().Frequencies;
             filterFrequencyCount = filterFrequencies.Count;
 
             // Each complex value takes two doubles, real then imaginary; e.g. 3 spectra with 100
@@ -59,7 +59,7 @@ namespace Licensing
             complexByteCount = complexValueCount * 8;
             Write(magnitudes, 0);
 
-            var phases = Flatten(inputResult.FilteredSpectra);
+            var phases = Flatten(inputResult.FilteredTransferFunctions);
             count = phases.Length;
             realByteCount = count * 8;
             Write(phases, complexByteCount);
@@ -71,7 +71,7 @@ namespace Licensing
             result.TransferFunctions = ToComplexSpectra(Read(0, complexByteCount));
             // Delays are kept by reference in memory, not written to the file.
             result.Delays = delays;
-            result.FilteredSpectra = ToFilteredSpectra(Read(complexByteCount, realByteCount));
+            result.FilteredTransferFunctions = ToFilteredSpectra(Read(complexByteCount, realByteCount));
             return result;
         }
 

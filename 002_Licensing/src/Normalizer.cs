@@ -54,9 +54,9 @@ namespace Licensing
         {
             double d = 0;
 
-            for (int i = 0; i < transferFunction.ValueCount; i++)
+            for (int i = 0; i < transferFunction.Length; i++)
             {
-                double c = transferFunction.Values[i].Magnitude;
+                double c = transferFunction[i].Magnitude;
 
                 if (c > d)
                 {

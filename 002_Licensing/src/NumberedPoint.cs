@@ -67,6 +67,10 @@ namespace Licensing {
     }
 
     public bool IsAttached => Model != null;
+    /// <summary>
+    /// A free receiver, or one on an area that is still valid (areas beyond their zone's depth are not), is shown.
+    /// </summary>
+    public bool IsVisible => Model == null || Model.IsValid;
     public AudienceZone Zone => Model != null ? ((IInteractiveItem)Model).Display as AudienceZone : null;
 
     public IShapeModel Model {

@@ -19,6 +19,9 @@ namespace Licensing
 		private SoundSourceNetwork.FilterMode resultMode;
 		private ulong resultSet;
 		private System.Action finished;
+		private readonly IModalHostControllerFactory windowService;
+		private readonly ModalHostSettings windowInfo;
+		private IModalHostController optimizerWindow;
 
 		public OptimizationRunner (
 			IDocumentState document,

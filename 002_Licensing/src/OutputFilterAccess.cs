@@ -20,7 +20,7 @@ namespace Licensing
       this.soundSource = soundSource;
     }
 
-    private ProcessorArray<ChangeableFilter> OutputFilters
+    private IProcessorList<ChangeableFilter> OutputFilters
     {
       get
       {

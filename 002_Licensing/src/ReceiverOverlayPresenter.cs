@@ -222,7 +222,7 @@ namespace Licensing
             if (args.IsAdded)
             {
                 System.Drawing.Color color = SeriesPenFactory.GetReceiverColor(args.Point.Number, false, false, false);
-                bool visible = args.Point.nftk;
+                bool visible = args.Point.IsVisible;
 
                 FlagStyle flag = new FlagStyle(args.Point.Store.mnhe, args.Point.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
 
@@ -253,7 +253,7 @@ namespace Licensing
             // Pushes the visibility of every receiver, whichever object changed.
             foreach (NumberedPoint receiver in scene.Receivers)
             {
-                view.gces(receiver.Store.mnhe, receiver.nftk);
+                view.gces(receiver.Store.mnhe, receiver.IsVisible);
             }
         }
 

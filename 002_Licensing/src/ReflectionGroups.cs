@@ -45,7 +45,7 @@ namespace Licensing
 			maxLevel = state.Current.StopTime;
 			// Samples are kept so that scale and visibility changes can rebuild cells without a
 			// new job.
-			samples = state.Owner.Samples.Where( sample => sample.Enabled ).ToList();
+			samples = state.Owner.Samples.Where( sample => sample.IsSelected ).ToList();
 			UpdateCells();
 		}
 		private void OnShowLevelLinesChanged()
@@ -68,7 +68,7 @@ namespace Licensing
 		}
 		private void UpdateCells()
 		{
-			IEnumerable<IGrouping<object, Sample>> groups = samples.GroupBy( sample => sample.Group );
+			IEnumerable<IGrouping<object, Sample>> groups = samples.GroupBy( sample => sample.Tag );
 			List<ICollection<Point2D>> newCells = new List<ICollection<Point2D>>();
 			// Offset and range convert the pixel distances into meters at the current Y scale.
 			// Example: ScaleY 2, min 5 px, max 25 px and pixel size 0.001 give offset 0.01 and

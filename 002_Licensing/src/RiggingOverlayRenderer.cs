@@ -358,7 +358,7 @@ namespace Licensing
 
                 // The aim line starts at the source's own axis point with the X sign flipped, and
                 // runs 100 units straight along local X before the transform tilts it.
-                PointF start = new PointF((-(float)loudspeaker.rvqy[1]), ((float)loudspeaker.rvqy[2]));
+                PointF start = new PointF((-(float)loudspeaker.Origin.Definition.Origin[1]), ((float)loudspeaker.Origin.Definition.Origin[2]));
 
                 starts[0] = start;
 

@@ -894,7 +894,7 @@ namespace Licensing {
                 handle.Dispose();
                 if(isAudible)
                 {
-                    args.position.Add(new FilterCondition(Slot.Audible, "", 0.0, ""));
+                    args.position.Add(new FilterCondition(Slot.FilterInStandardMode, "", 0.0, ""));
                 }
             }
         }

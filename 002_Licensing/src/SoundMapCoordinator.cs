@@ -183,7 +183,7 @@ namespace Licensing
             {
                 foreach (var sample in entry.Value.Items)
                 {
-                    sample.Coefficients = entry.Key.Tag;
+                    sample.Tag = entry.Key.Tag;
                 }
             }
             samples = new List<Sample>(levelGroups.Values.SelectMany((IItemGroup group) => group.Items)).ToList();
@@ -191,7 +191,7 @@ namespace Licensing
             {
                 // highestFlags becomes the largest per-sample result, or None when there are no
                 // samples.
-                highestFlags = samples.Select((Sample sample) => SpectrumExtensions.FindLowest(sample.Coefficients)).Max();
+                highestFlags = samples.Select((Sample sample) => SpectrumExtensions.FindLowest(sample.Resolution)).Max();
             }
             else
             {

@@ -77,7 +77,7 @@ namespace Licensing
     /// </summary>
     private static TransferFunction SumTransferFunction(SignalContext systemDefinitionFrequencyScale, IList<TransferFunction> systemDefinitionTransferFunctions, List<GeometryBatch> angles, int mappingPointIndex)
     {
-      var tfresult = TransferFunction.CreateZero(systemDefinitionFrequencyScale);
+      var tfresult = new TransferFunction(systemDefinitionFrequencyScale);
       // Indexes the drivers by transfer function; angles needs at least as many entries, and they
       // must be in the same order as acousticSource.Sources.
       for (int driverIndex = 0; driverIndex < systemDefinitionTransferFunctions.Count; driverIndex++)
@@ -85,7 +85,7 @@ namespace Licensing
         TransferFunction tfPerDriver = new TransferFunction(systemDefinitionTransferFunctions[driverIndex]);
         var spec = angles[driverIndex];
 
-        tfPerDriver.ApplyBeam(spec.Beams[mappingPointIndex]);
+        tfPerDriver.Multiply(spec.Channels[mappingPointIndex]);
         tfresult.Add(tfPerDriver);
       }
 
@@ -99,7 +99,7 @@ namespace Licensing
       for (int driverIndex = 0; driverIndex < systemDefinitionTransferFunctions.Count; driverIndex++)
       {
         var angularLevel = angles[driverIndex];
-        var t = angularLevel.Delays[mappingPointIndex] + systemDefinitionTimeDelayOutputs[driverIndex];
+        var t = angularLevel.Values[mappingPointIndex] + systemDefinitionTimeDelayOutputs[driverIndex];
         if (t < time_delay)
         {
           time_delay = t;
@@ -123,8 +123,8 @@ namespace Licensing
 
     private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, SignalContext systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
-      Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
-      GeometryBatch spec = new GeometryBatch(new List<ChannelInfo>(), new List<double>(), isAngularSpectrum: true);
+      S4.Core.Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
+      GeometryBatch spec = new GeometryBatch(new List<TransferFunction>(), new List<double>(), isValid: true);
       spec.Merge(acousticSource.AddSource(driver, mappingPositions, systemDefinitionFrequencyScale, environmentOrigin));
       return spec;
     }

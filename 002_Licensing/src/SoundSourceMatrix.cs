@@ -104,7 +104,7 @@ namespace Licensing
         {
             // The evaluation runs under the lock so that it never sees a resize in progress.
             lock (syncRoot)
-                return matrix.udhz(ss, groups, out unconnected);
+                return new s4si.DecibelLevel(matrix.QueryResponse(ss, groups, out unconnected).Cost);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Licensing
         public ICollection<int> GetConnections(int outputIndex)
         {
             // This read does not take the lock.
-            return matrix.DisconnectOutput(outputIndex);
+            return matrix.GetConnections(outputIndex);
         }
 
         /// <summary>
@@ -258,23 +258,23 @@ namespace Licensing
             bool matrixchanged = false;
             // A different row count counts as a change without comparing cells. The comparison
             // that follows runs without taking the lock.
-            if (pairs.ubde != matrix.InputPorts.Count) matrixchanged = true;
+            if (pairs.InputCount != matrix.InputPorts.Count) matrixchanged = true;
             else
             {
                 Dictionary<int, int> outputs = new Dictionary<int, int>();
-                foreach (var i in pairs.ogoo())
+                foreach (var i in pairs.GetConnections())
                 {
                     // Each key keeps only the last row seen for it, so a key listed twice compares
                     // only its final row.
-                    outputs[i.xfkm] = i.xfkl;
-                    if (i.xfkm < matrix.OutputPorts.Count)
+                    outputs[i.OutputIndex] = i.InputIndex;
+                    if (i.OutputIndex < matrix.OutputPorts.Count)
                     {
-                        if (!matrix.GetConnections(i.xfkl).Contains(i.xfkm))
+                        if (!matrix.GetConnections(i.InputIndex).Contains(i.OutputIndex))
                         {
                             matrixchanged = true;
                             break;
                         }
-                        matrix.Connect(i.xfkl, i.xfkm);
+                        matrix.Connect(i.InputIndex, i.OutputIndex);
                     }
                 }
                 // Any assigned cell whose key is missing from the snapshot, or maps to a different
@@ -310,14 +310,14 @@ namespace Licensing
                     matrix.DisconnectOutput(i);
                 // Rows are resized only after clearing and before the pairs are re-added, so that
                 // indexes beyond the old size are valid.
-                if (pairs.ubde != matrix.InputPorts.Count)
+                if (pairs.InputCount != matrix.InputPorts.Count)
                 {
-                    matrix.ResizeInputs(pairs.ubde);
+                    matrix.ResizeInputs(pairs.InputCount);
                     changed |= ChangeFlags.RowCount;
                 }
-                foreach (var i in pairs.ogoo())
-                    if (i.xfkm < matrix.OutputPorts.Count)
-                        matrix.Connect(i.xfkl, i.xfkm);
+                foreach (var i in pairs.GetConnections())
+                    if (i.OutputIndex < matrix.OutputPorts.Count)
+                        matrix.Connect(i.InputIndex, i.OutputIndex);
             }
             NotifyChangeEvents(changed); // sent only once.
 
@@ -358,7 +358,7 @@ namespace Licensing
             for (int inputIndex = 0; inputIndex < outputCount - (devider + 1) * cnt; ++inputIndex)
             {
                 var outputIndex = cnt + inputIndex / devider;
-                matrix.GetConnections(outputIndex, inputIndex + (devider + 1) * cnt);
+                matrix.Connect(outputIndex, inputIndex + (devider + 1) * cnt);
             }
         }
 

@@ -321,7 +321,7 @@ namespace Licensing
             {
                 lock (syncRoot)
                 {
-                    return filterSets.Cast<FilterSet>().Select(filterSet => new Tuple<ulong, string>(filterSet.Key, filterSet.Name));
+                    return filterSets.Cast<FilterSet>().Select(filterSet => new Tuple<ulong, string>(filterSet.Key, filterSet.DisplayName));
                 }
             }
         }
@@ -535,7 +535,7 @@ namespace Licensing
                     break;
 
                 case FilterMode.ActiveFilterSet:
-                    optSettings.ApplyModel(activeFilterSet.Criteria);
+                    optSettings.CopyFrom(activeFilterSet.Settings);
                     ApplyFilterSet(activeFilterSet);
                     break;
 
@@ -589,7 +589,7 @@ namespace Licensing
                 {
                     if (mode == FilterMode.ActiveFilterSet)
                     {
-                        if (activeFilterSet.Filters.Count != matrix.InputCount)
+                        if (activeFilterSet.Criteria.Count != matrix.InputCount)
                         {
                             SetMode(FilterMode.Bypass);
                         }
@@ -719,7 +719,7 @@ namespace Licensing
 
             if (mode == FilterMode.ActiveFilterSet)
             {
-                optSettings.ApplyModel(activeFilterSet.Criteria);
+                optSettings.CopyFrom(activeFilterSet.Settings);
                 ApplyFilterSet(activeFilterSet);
             }
 
@@ -802,7 +802,7 @@ namespace Licensing
         {
             if (mode == FilterMode.ActiveFilterSet)
             {
-                matrix.Apply(activeFilterSet.Routing);
+                matrix.Apply(activeFilterSet.Snapshot);
             }
         }
 
@@ -813,11 +813,11 @@ namespace Licensing
         /// </summary>
         private void ApplyFilterSet(FilterSet filterSet)
         {
-            matrix.Apply(filterSet.Routing);
+            matrix.Apply(filterSet.Snapshot);
             UpdateFilters();
-            for (int i = 0; i < filters.Count && i < filterSet.Filters.Count; i++)
+            for (int i = 0; i < filters.Count && i < filterSet.Criteria.Count; i++)
             {
-                filters[i].Filter.TransferFunction = filterSet.Filters[i];
+                filters[i].Filter.TransferFunction = filterSet.Criteria[i];
             }
         }
 

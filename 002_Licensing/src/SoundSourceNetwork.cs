@@ -347,7 +347,7 @@ namespace Licensing
             s4sin.ProcessorArray<s4sin.ChangeableDelay>.RegisterType(new s4sin.ChangeableDelay().SerializationName);
             s4sin.ProcessorArray<s4sin.ChangeableGain>.RegisterType(new s4sin.ChangeableGain().SerializationName);
             // The filter node built here is used only to read its DisplayName.
-            s4sin.ProcessorArray<s4sin.ChangeableFilter>.RegisterType(new s4sin.ChangeableFilter(new s4sin.FilterProcessor(new s4si.TransferFunction(new s4si.RangeTemplate(1, 1, 2)))).SerializationName);
+            s4sin.ProcessorArray<s4sin.ChangeableFilter>.RegisterType(new s4sin.ChangeableFilter(new s4sin.FilterProcessor(new s4si.TransferFunction(new s4si.SignalContext(new[] { 1.0 })))).SerializationName);
         }
 
         /// <summary>

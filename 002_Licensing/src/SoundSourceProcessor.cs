@@ -116,7 +116,7 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == input);
                 int row = forrow.Index;
                 int column = forrow.Channel;
-                SampledScale dimension = BandSpacing.ToBandSpec(spectrum.Context as SpectrumFormat);
+                SampledScale dimension = BandSpacing.ToBandSpec(spectrum.Context);
                 // Work arrays are sized to the band count once and reused for every point.
                 double[] atten = new double[spectrum.Context.Count];
                 double[] phaser = new double[spectrum.Context.Count];
@@ -132,10 +132,10 @@ namespace Licensing
                 {
                     // Listener points use the same (y, -x, z) mapping as the loudspeaker position.
                     s3.Point3D position = new s3.Point3D(points[i].Y, -points[i].X, points[i].Z);
-                    SoundField incEvalVec;
+                    FrequencyResponse incEvalVec;
                     double incEvalDelayS;
-                    channel.ooys(row, column, position, interval, passive, dimension, out incEvalVec, out incEvalDelayS);
-                    incEvalVec.kmfh(origin, temp0, temp1, ref curSPL);
+                    channel.Radiate(row, column, position, interval, passive, dimension, out incEvalVec, out incEvalDelayS);
+                    incEvalVec.Get(out origin, out temp0, out temp1, out curSPL);
 
                     double delayS = (curSPL + incEvalDelayS);
                     losses[i] = delayS;
@@ -164,7 +164,8 @@ namespace Licensing
                     {
                         measured[j] = new System.Numerics.Complex(xArg[j], yArg[j]);
                     }
-                    measuredsignals[i] = measured.jwur(spectrum);
+                    measured.Multiply(spectrum);
+                    measuredsignals[i] = measured;
                 }
             }
         }
@@ -176,24 +177,24 @@ namespace Licensing
                 IRoutingEntry forrow = tracker.Entries.First(entry => entry.Source == request);
                 int row = forrow.Index;
                 int[] column = new int[] { forrow.Channel };
-                SampledScale dimension = BandSpacing.ToBandSpec(input.Context as SpectrumFormat);
-                s3.Vector rez = new s3.Vector(dimension);
+                SampledScale dimension = BandSpacing.ToBandSpec(input.Context);
+                AdditivePeakFilter rez = new AdditivePeakFilter(dimension);
                 FilteredSpectrum inputif = ((FilteredSpectrum)input);
                 double[] inputfreqs = new double[inputif.Length];
                 for (int i = 0; i < inputif.Length; ++i)
-                    inputfreqs[i] = new DecibelLevel(inputif[i]).Level;
-                rez.eqij(dimension, inputfreqs);
+                    inputfreqs[i] = new DecibelLevel(inputif[i], new GainValue(1.0)).Level;
+                rez.SetDecibel(dimension, inputfreqs);
                 SpectrumContext lnrt = new SpectrumContext(rez);
-                s3.Vector H, xfer;
+                AdditivePeakFilter H, xfer;
                 double delayS, apex;
-                channel.ooyu(row, column, false, dimension, lnrt, out H, out xfer, out delayS, out apex);
+                channel.Transfer(row, column, false, dimension, lnrt, out H, out xfer, out delayS, out apex);
                 // Always reports true.
                 foundsomething = true;
                 SampledScale slot;
                 double[] value;
                 double[] frequenciesZ;
-                xfer.eqij(out slot, out value);
-                rez.eqij(out slot, out frequenciesZ);
+                xfer.GetDecibel(out slot, out value);
+                rez.GetDecibel(out slot, out frequenciesZ);
                 // Starting at double.MaxValue keeps any difference as the minimum. An empty
                 // spectrum returns that start value.
                 var dipFreq = new DecibelLevel(double.MaxValue);

@@ -24,7 +24,7 @@ namespace Licensing {
             // The candidate boxes are captured once here, so sources moved after construction are
             // still matched at their old boxes.
             this.candidates = others.Select( this.CreateCandidate ).ToList();
-            this.connector = new ConnectorSource( (Paths.IForceConstraint)soundSource.Layout.Orientation, (Paths.IConstraint)soundSource.Layout.Position );
+            this.connector = new ConnectorSource( soundSource.Layout.Orientation, soundSource.Layout.Position );
         }
 
         /// <summary>

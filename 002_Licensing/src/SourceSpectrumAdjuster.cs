@@ -52,7 +52,7 @@ namespace Licensing
                 // Converts the dB value to an amplitude factor; e.g. 6 dB gives about 1.995 and
                 // halves each line.
                 var factor = Math.Pow(10d, soundProject.GetValue(index) / 20d);
-                for (var line = 0; line < spectrum.Count; line++)
+                for (var line = 0; line < spectrum.Length; line++)
                 {
                     spectrum[line] = spectrum[line] / (Complex)factor;
                 }

@@ -138,7 +138,7 @@ namespace Licensing
 
         internal static IEnumerable<Point3D> ToPoints(this IEnumerable<Sample> samples)
         {
-            return samples.Select(sample => ToPoint(sample.Coefficients));
+            return samples.Select(sample => ToPoint(sample.Position));
         }
 
         private static Point3D ToPoint(Vector32 vector)

@@ -76,14 +76,14 @@ namespace Licensing
             ConnectorSource transformationMatrix = CreateConnector( source );
 
             foreach ( Point3D point in source.Track.Current.Anchors
-                                             .Select( vector => vector.kcst() )
+                                             .Select( vector => new s3.Point3D( vector.X, vector.Y, vector.Z ) )
                                              .Select( modelPoint => TransformPoint( transformationMatrix, modelPoint ) ) )
             {
                 yield return point;
             }
 
             // Center point
-            s3.Point3D centerPoint = source.Track.Current.End.kcst();
+            s3.Point3D centerPoint = new s3.Point3D( source.Track.Current.End.X, source.Track.Current.End.Y, source.Track.Current.End.Z );
             Point3D    origin      = transformationMatrix.Inverse( GeometryExtensions.ToRotatedVector( centerPoint ) );
 
             // Elevation accumulates over the elements, so each one is tilted by the sum of all
@@ -122,7 +122,7 @@ namespace Licensing
                     yield return transformationMatrix2.Inverse( GeometryExtensions.ToRotatedVector( pageAreaPoint ) );
                 }
 
-                s3.Point3D endPoint = loudspeaker.End.Clone();
+                s3.Point3D endPoint = new s3.Point3D( loudspeaker.End.X, loudspeaker.End.Y, loudspeaker.End.Z );
 
                 // The next element starts where this one ends, placed with the system transform
                 // alone, without this element's tilt.

@@ -10,24 +10,24 @@ namespace Licensing
     /// </summary>
     public static class SystemKindMap
     {
-        private static readonly BiDictionary<FirKind, SolverKind> map;
+        private static readonly BiDictionary<grbn, SolverKind> map;
 
-        public static SolverKind ToSystemKind(this FirKind kind)
+        public static SolverKind ToSystemKind(this grbn kind)
         {
             return map.GetValue(kind);
         }
 
-        public static FirKind ToFirKind(this SolverKind kind)
+        public static grbn Togrbn(this SolverKind kind)
         {
             return map.GetKey(kind);
         }
 
         static SystemKindMap()
         {
-            BiDictionary<FirKind, SolverKind> kindMap = new BiDictionary<FirKind, SolverKind>();
-            kindMap.Add(FirKind.LinearPhase, SolverKind.Exhaustive);
-            kindMap.Add(FirKind.None, SolverKind.Tertiary);
-            kindMap.Add(FirKind.MinimumPhase, SolverKind.Proportional);
+            BiDictionary<grbn, SolverKind> kindMap = new BiDictionary<grbn, SolverKind>();
+            kindMap.Add(grbn.Standard, SolverKind.Exhaustive);
+            kindMap.Add(grbn._5x, SolverKind.Tertiary);
+            kindMap.Add(grbn.SplayAngle, SolverKind.Proportional);
             map = kindMap;
         }
     }

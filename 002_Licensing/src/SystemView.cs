@@ -97,17 +97,17 @@ namespace Licensing
         private void BuildPatchTable()
         {
             patchTable = new Dictionary<string, IPatchResolver>();
-            int count = SystemData.Content.SystemItems.Count;
+            int count = SystemData.Content.SplayTables.Count;
 
             for (int i = 0; i < count; i++)
             {
-                SystemItemEntry entry = SystemData.Content.SystemItems[i];
+                SplayTable entry = SystemData.Content.SplayTables[i];
 
-                Persistence2.LabeledValue[] array = new Persistence2.LabeledValue[entry.Parameters.Count];
+                Persistence2.LabeledValue[] array = new Persistence2.LabeledValue[entry.Angles.Count];
 
                 for (int j = 0; j < array.Length; j++)
                 {
-                    array[j] = new Persistence2.LabeledValue(entry.Parameters[j].Angle, entry.Parameters[j].Value);
+                    array[j] = new Persistence2.LabeledValue(entry.Angles[j].Angle, entry.Angles[j].Label);
                 }
 
                 CurveTable table = new CurveTable(entry.Source, entry.Target, array, entry.Name);
@@ -126,28 +126,34 @@ namespace Licensing
         private void BuildInputs()
         {
             Inputs = new Dictionary<string, IPatchSegment>();
-            int count = SystemData.Content.Items.Count;
+            int count = SystemData.Content.Frames.Count;
             for (int i = 0; i < count; i++)
             {
-                ItemEntry item = SystemData.Content.Items[i];
-                List<Vector32> list = new List<Vector32>();
+                ItemEntry item = SystemData.Content.Frames[i];
+                List<Vector32> list = item.PinPoints.Select(ToPoint).ToList();
 
-                for (int j = 0; j < item.Params.Count; j++)
-                {
-                    list.Add(new Vector32(item.Params[j].X, item.Params[j].Y));
-                }
+                GroupShape shape = new GroupShape(item.Name, item.Title, item.IsFlown, ToPoint(item.End), ToPoint(item.Start), item.Length, list, item.Mesh);
 
-                GroupShape shape = new GroupShape(item.Name, item.Title, item.Description, new Vector32(item.Origin), new Vector32(item.Size), item.IsOutput, list, item.Order);
-                ItemSourceInfo info = new ItemSourceInfo(SystemData.Content, item.Name);
-
-                shape.Index = info.GetIndex();
-                shape.Count = info.GetCount();
+                // The frame's box-count limits; a frame without one keeps the shape's defaults.
+                shape.Index = GetLimit(item.Name, ElementEntry.LimitKind.MaxBoxes);
+                shape.Count = GetLimit(item.Name, ElementEntry.LimitKind.MinBoxes);
 
                 if (!Inputs.ContainsKey(shape.Name))
                 {
                     Inputs.Add(shape.Name, shape);
                 }
             }
+        }
+
+        private int GetLimit(string frameName, ElementEntry.LimitKind kind)
+        {
+            int index = SystemData.Limits.IndexOf(frameName, kind);
+            return index < 0 ? -1 : SystemData.Limits[index].Value;
+        }
+
+        private static Vector32 ToPoint(s3.Point3D point)
+        {
+            return new Vector32(point[0], point[1], point[2]);
         }
 
         private void BuildOutputs()
@@ -174,7 +180,8 @@ namespace Licensing
                     }
                 }
 
-                BoxShape shape = new BoxShape(definition.Name, definition.Title, new Vector32(definition.Position), new Vector32(definition.Size), definition.Kind, hasInput, definition.Outline.Copy(), definition.Order);
+                // Duration is the box's weight and Volume its vertical opening angle.
+                BoxShape shape = new BoxShape(definition.Name, definition.Title, ToPoint(definition.RiggingEnd), ToPoint(definition.RiggingStart), definition.Weight, hasInput, definition.Mesh, definition.Coverage[1]);
                 if (!Outputs.ContainsKey(shape.Name))
                 {
                     Outputs.Add(shape.Name, shape);
@@ -200,7 +207,7 @@ namespace Licensing
 
         private void BuildDefaultKey()
         {
-            DefaultKey = ((SystemData.Content.KeyValues.Count > 0) ? SystemData.Content.KeyValues[0].Key : "");
+            DefaultKey = ((SystemData.Library.Entries.Count > 0) ? SystemData.Library.Entries[0].Name : "");
         }
 
         private void BuildOrderedItems()
@@ -215,10 +222,10 @@ namespace Licensing
         private void BuildKeyValues()
         {
             KeyValues = new Dictionary<string, string>();
-            int count = SystemData.Content.KeyValues.Count;
+            int count = SystemData.Library.Entries.Count;
             for (int i = 0; i < count; i++)
             {
-                KeyValues.Add(SystemData.Content.KeyValues[i].Key, SystemData.Content.KeyValues[i].Value);
+                KeyValues.Add(SystemData.Library.Entries[i].Name, SystemData.Library.Entries[i].Title);
             }
         }
 
@@ -319,24 +326,24 @@ namespace Licensing
         private void AddConnectorFilter(int index)
         {
             FilterCondition condition = null;
-            ConnectorEntry connector = SystemData.Content.Connectors[index];
+            ConditionEntry connector = SystemData.Content.Connectors[index];
 
             switch (connector.Kind)
             {
-                case ConnectorEntry.ConnectorKind.Input:
-                    condition = new FilterCondition(Slot.Input, connector.Name, connector.Target, connector.Condition);
+                case ConditionEntry.ConditionKind.MaxWeight:
+                    condition = new FilterCondition(Slot.MaxWeight, connector.Name, connector.Target, connector.Condition);
                     break;
-                case ConnectorEntry.ConnectorKind.Gain:
-                    condition = new FilterCondition(Slot.Gain, connector.Name, connector.Target, connector.Condition);
+                case ConditionEntry.ConditionKind.MaxTiltAngle:
+                    condition = new FilterCondition(Slot.MaxTiltAngle, connector.Name, connector.Target, connector.Condition);
                     break;
-                case ConnectorEntry.ConnectorKind.Delay:
-                    condition = new FilterCondition(Slot.Delay, connector.Name, connector.Target, connector.Condition);
+                case ConditionEntry.ConditionKind.MinTiltAngle:
+                    condition = new FilterCondition(Slot.MinTiltAngle, connector.Name, connector.Target, connector.Condition);
                     break;
-                case ConnectorEntry.ConnectorKind.Output:
-                    condition = new FilterCondition(Slot.Output, connector.Name, connector.Target, connector.Condition);
+                case ConditionEntry.ConditionKind.AboveUpperLimit:
+                    condition = new FilterCondition(Slot.AboveUpperLimit, connector.Name, connector.Target, connector.Condition);
                     break;
-                case ConnectorEntry.ConnectorKind.Equalizer:
-                    condition = new FilterCondition(Slot.Equalizer, connector.Name, connector.Target, connector.Condition);
+                case ConditionEntry.ConditionKind.BelowLowerLimit:
+                    condition = new FilterCondition(Slot.BelowLowerLimit, connector.Name, connector.Target, connector.Condition);
                     break;
             }
 
@@ -349,21 +356,21 @@ namespace Licensing
         private void AddElementFilter(int index)
         {
             FilterCondition condition = null;
-            ElementEntry element = SystemData.Content.Elements[index];
+            ConditionEntry element = SystemData.Content.Elements[index];
 
             switch (element.Kind)
             {
-                case ElementEntry.ElementKind.Link:
-                    condition = new FilterCondition(Slot.Link, element.Name, element.Target, element.Condition);
+                case ConditionEntry.ConditionKind.MaxBoxCountByType:
+                    condition = new FilterCondition(Slot.MaxBoxCountByType, element.Name, element.Target, element.Condition);
                     break;
-                case ElementEntry.ElementKind.Gain:
-                    condition = new FilterCondition(Slot.Gain, element.Name, "", element.Condition);
+                case ConditionEntry.ConditionKind.MaxTiltAngle:
+                    condition = new FilterCondition(Slot.MaxTiltAngle, element.Name, "", element.Condition);
                     break;
-                case ElementEntry.ElementKind.Delay:
-                    condition = new FilterCondition(Slot.Delay, element.Name, "", element.Condition);
+                case ConditionEntry.ConditionKind.MinTiltAngle:
+                    condition = new FilterCondition(Slot.MinTiltAngle, element.Name, "", element.Condition);
                     break;
-                case ElementEntry.ElementKind.Equalizer:
-                    condition = new FilterCondition(Slot.Equalizer, element.Name, "", element.Condition);
+                case ConditionEntry.ConditionKind.BelowLowerLimit:
+                    condition = new FilterCondition(Slot.BelowLowerLimit, element.Name, "", element.Condition);
                     break;
             }
 

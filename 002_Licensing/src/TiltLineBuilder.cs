@@ -256,7 +256,7 @@ namespace Licensing
             double x2_02 = this.lineArray.Model.Position.MinX + 1000000.0 * Math.Cos(angle);
             double y2_02 = this.lineArray.Model.Position.MaxX + 1000000.0 * Math.Sin(angle);
 
-            List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.baqu, MainForm.Settings2.HighestLevelInterval);
+            List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.OptionE, MainForm.Settings2.HighestLevelInterval);
 
             IList<ulong> intersected = this.viewModel.eggy;
 
@@ -284,7 +284,7 @@ namespace Licensing
             SaveSettings();
             List<Sample> points = GetSelectedSamples();
 
-            PathResampler job = new PathResampler(new ResampleOptions(this.lineArray, points.ConvertAll(sample => new global::Geometry.Vector3(sample.Position.X, sample.Position.Y, sample.Position.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.baqu)));
+            PathResampler job = new PathResampler(new ResampleOptions(this.lineArray, points.ConvertAll(sample => new global::Geometry.Vector3(sample.Position.X, sample.Position.Y, sample.Position.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.OptionE)));
 
             // The wait cursor is not reset if Resample throws.
             Cursor.Current = Cursors.WaitCursor;

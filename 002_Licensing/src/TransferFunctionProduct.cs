@@ -10,16 +10,16 @@ namespace Licensing
     {
         public s4si.FilteredSpectrum Multiply(s4si.FilteredSpectrum spectrum, s4si.SignalContext template)
         {
-            var sourceBands = BandSpacing.ToBandSpec((s4si.IFrequencyAxis)spectrum.Values);
-            var targetBands = BandSpacing.ToBandSpec((s4si.IFrequencyAxis)template);
+            var sourceBands = BandSpacing.ToBandSpec(spectrum.Frequencies);
+            var targetBands = BandSpacing.ToBandSpec(template);
 
             // Only the real part of each value is carried across; any phase information in the
             // input is dropped.
             var interpolator = new SpectrumInterpolator(sourceBands);
-            var values = new double[spectrum.Values.Count];
-            for (int i = 0; i < spectrum.Values.Count; i++)
+            var values = new double[spectrum.Length];
+            for (int i = 0; i < spectrum.Length; i++)
             {
-                values[i] = spectrum.Values[i].Value;
+                values[i] = spectrum[i].Value;
             }
 
             interpolator.SetValues(sourceBands, values);
@@ -34,9 +34,9 @@ namespace Licensing
                 out double[] resultValues);
 
             // Relies on the resampled array being at least as long as the template's value count.
-            for (int i = 0; i < result.Values.Count; i++)
+            for (int i = 0; i < result.Length; i++)
             {
-                result.Values[i] = new s4si.GainValue(resultValues[i]);
+                result[i] = new s4si.GainValue(resultValues[i]);
             }
 
             return result;

@@ -27,7 +27,7 @@ namespace Licensing
          // Set all (model) inputs to one
          for (int i = 0; i < weights.Length; i++)
          {
-            weights.set_mtsz(i, 1);
+            weights[i] = 1;
          }
 
          // Throws on an empty list; a null first entry throws NotImplementedException.

@@ -117,7 +117,7 @@ namespace Licensing
             {
                 return configuration.Name == name;
             });
-            undoRedoHandler.RecordChange();
+            undoRedoHandler.Start();
         }
 
         private void DisposeFilterControllers()

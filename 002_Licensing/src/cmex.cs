@@ -1521,22 +1521,23 @@ namespace Licensing
     }
 
     /// <summary>
-    /// The slot numbers are explicit and run contiguously from 0 to 11.
+    /// The kind of a FilterCondition: a limit a sound source breaks or a warning about it (FocusNote words each).
+    /// The slot numbers are explicit and run contiguously from 0 to 11. Slot0 to Slot2 read like BelowLowerLimit.
     /// </summary>
     public enum Slot
     {
         Slot0 = 0,
         Slot1 = 1,
         Slot2 = 2,
-        Slot3 = 3,
-        Slot4 = 4,
-        Slot5 = 5,
-        Slot6 = 6,
-        Slot7 = 7,
-        Slot8 = 8,
-        Slot9 = 9,
-        Slot10 = 10,
-        Slot11 = 11,
+        MaxBoxCountByType = 3,
+        MaxWeight = 4,
+        MaxTiltAngle = 5,
+        MinTiltAngle = 6,
+        AboveUpperLimit = 7,
+        BelowLowerLimit = 8,
+        FilterInStandardMode = 9,
+        PositiveHeadroom = 10,
+        NewerVersionRecommended = 11,
     }
 
     /// <summary>

@@ -17,8 +17,8 @@ namespace AreaSettingsUi
         private Dictionary<string, AreaKind> _targetTypeOption;
         private Dictionary<AreaKind, string> _targetTypeCaption;
         private AreaKind _areaType;
-        private DecibelLevel _relativeLevel;
-        private DecibelLevel _splDecay;
+        private DecibelLevel _relativeLevel = new DecibelLevel(0d);
+        private DecibelLevel _splDecay = new DecibelLevel(0d);
         private string _areaName;
         private Label _labelArea;
         private NumericUpDown _spinnerSplDecay;

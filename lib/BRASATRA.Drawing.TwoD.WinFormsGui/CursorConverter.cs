@@ -4,26 +4,37 @@ using s4dtg;
 namespace BRASATRA.Drawing.TwoD.WinFormsGui
 {
     /// <summary>
-    /// The Windows Forms cursor for a 2-D view's cursor type (022's Visualizer2DControl).
+    /// The Windows Forms cursor for the pointer shape a 2-D view shows (022's Visualizer2DControl).
     /// </summary>
     public static class CursorConverter
     {
-        public static Cursor KnownConvertToSystemCursor(CursorType cursorType)
+        public static Cursor KnownConvertToSystemCursor(Status cursorType)
         {
             switch (cursorType)
             {
-                case CursorType.Hand:
+                case Status.Hand:
+                case Status.OpenHand:
+                case Status.ClosedHand:
                     return Cursors.Hand;
-                case CursorType.Cross:
+                case Status.Crystal:
+                case Status.Snapping:
                     return Cursors.Cross;
-                case CursorType.Move:
+                case Status.SizeAll:
                     return Cursors.SizeAll;
-                case CursorType.SizeWE:
+                case Status.SizeWE:
+                case Status.Direction0:
                     return Cursors.SizeWE;
-                case CursorType.SizeNS:
+                case Status.SizeNS:
+                case Status.Direction90:
                     return Cursors.SizeNS;
-                case CursorType.Wait:
-                    return Cursors.WaitCursor;
+                case Status.SizeNWSE:
+                case Status.Direction135:
+                    return Cursors.SizeNWSE;
+                case Status.SizeNESW:
+                case Status.Direction45:
+                    return Cursors.SizeNESW;
+                case Status.NotAllowed:
+                    return Cursors.No;
                 default:
                     return Cursors.Default;
             }

@@ -40,6 +40,17 @@ namespace Signals
         }
 
         /// <summary>
+        /// Adds value by value a signal on the same grid (a complex, coherent sum).
+        /// </summary>
+        public void Add(ComplexSignal other)
+        {
+            for (var i = 0; i < values.Length; i++)
+            {
+                values[i] += other.values[i];
+            }
+        }
+
+        /// <summary>
         /// Multiplies value by value with a transfer function on the same grid.
         /// </summary>
         public void Multiply(TransferFunction transferFunction)

@@ -1,15 +1,25 @@
 using System;
+using S4.Core;
+using s4lo;
 
 namespace Signals
 {
     /// <summary>
-    /// A level in dB (040 calls it LevelValue; 002 reads Level also as vrgd, 040 as dxpo).
+    /// A level in dB (040 calls it LevelValue; 002 reads Level also as vrgd, 040 as dxpo). Stored through the
+    /// type registry like GainValue.
     /// </summary>
-    public struct DecibelLevel
+    public class DecibelLevel : IColorWriter
     {
+        private const string LevelKey = "L";
+        private double level;
+
+        private DecibelLevel()
+        {
+        }
+
         public DecibelLevel(double level)
         {
-            Level = level;
+            this.level = level;
         }
 
         /// <summary>
@@ -18,9 +28,27 @@ namespace Signals
         /// </summary>
         public DecibelLevel(GainValue value, GainValue reference)
         {
-            Level = 10d * Math.Log10(value.Value / reference.Value);
+            level = 10d * Math.Log10(value.Value / reference.Value);
         }
 
-        public double Level { get; }
+        public double Level => level;
+
+        public ObjectId Id { get; } = new ObjectId();
+
+        public string SerializationName => SignalTypes.DecibelLevelName;
+
+        public FormatVersion Descriptor => SignalTypes.Version;
+
+        public void Load(IDataStore store, KeyPath path, LoadState state)
+        {
+            store.xtqq(path + LevelKey, out level, 0d);
+        }
+
+        public void Save(IDataStore store, KeyPath path, SaveState state)
+        {
+            store.xtou(path + LevelKey, level);
+        }
+
+        internal static IPersistable Create() => new DecibelLevel();
     }
 }

@@ -20,6 +20,14 @@ namespace Signals
         public double this[int index] => frequencies[index];
 
         /// <summary>
+        /// True when every frequency of the other grid is also on this one.
+        /// </summary>
+        public bool Covers(SignalContext other)
+        {
+            return other != null && other.frequencies.All(frequency => frequencies.Contains(frequency));
+        }
+
+        /// <summary>
         /// True when the other grid has the same frequencies in the same order.
         /// </summary>
         public bool Matches(SignalContext other)

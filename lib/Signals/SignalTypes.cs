@@ -13,6 +13,7 @@ namespace Signals
         internal const string FilterTransferFunctionName = "BRASATRA.SignalProc.FilterTransferFunction";
         internal const string ExtrapolatorName = "BRASATRA.SignalProc.Extrapolator";
         internal const string SampleRateName = "BRASATRA.SignalProc.SampleRate";
+        internal const string DecibelLevelName = "BRASATRA.SignalProc.DecibelLevel";
         internal static readonly FormatVersion Version = new FormatVersion(1, 0);
 
         public static void Register()
@@ -23,6 +24,7 @@ namespace Signals
             ColorServices.ymli(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
             ColorServices.ymli(ExtrapolatorName, Version, kflk.Create);
             ColorServices.ymli(SampleRateName, Version, SampleRate.Create);
+            ColorServices.ymli(DecibelLevelName, Version, DecibelLevel.Create);
             ColorServices.ymli(tfmd.Name, Version, tfmd.Create);
         }
     }

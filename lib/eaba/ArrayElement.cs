@@ -7,17 +7,21 @@ namespace eaba
 {
     /// <summary>
     /// One box of a line-array configuration (Preset): its box type, the input configuration it is fed by, its
-    /// splay angle to the box above (degrees) and, per input slot, the input and the filter it is set to.
+    /// splay angle to the box above (degrees), its gain (dB) and, per input slot, the input, the filter it is set to
+    /// and that filter's settings.
     /// </summary>
     public class ArrayElement
     {
         private readonly List<string> inputs = new List<string>();
         private readonly List<string> filters = new List<string>();
+        private readonly List<FilterSettings> filterSettings = new List<FilterSettings>();
         private string typeName = "";
 
         public string ConfigurationName { get; set; } = "";
 
         public double SplayAngle { get; set; }
+
+        public double Gain { get; set; }
 
         public string GetTypeName() => typeName;
 
@@ -29,8 +33,10 @@ namespace eaba
             typeName = name;
             inputs.Clear();
             filters.Clear();
+            filterSettings.Clear();
             inputs.AddRange(Enumerable.Repeat("", inputCount));
             filters.AddRange(Enumerable.Repeat("", inputCount));
+            filterSettings.AddRange(Enumerable.Range(0, inputCount).Select(slot => new FilterSettings()));
         }
 
         public int GetInputCount() => inputs.Count;
@@ -44,12 +50,32 @@ namespace eaba
         public void SetFilter(int slot, string filter) => filters[slot] = filter;
 
         /// <summary>
-        /// The element as a configuration file's Element line: type;configuration;angle;input:filter,...
+        /// A copy of the slot's filter settings; changing it leaves the element as it is until SetFilterSettings.
+        /// </summary>
+        public FilterSettings GetFilterSettings(int slot) => filterSettings[slot].Clone();
+
+        public void SetFilterSettings(int slot, FilterSettings settings) => filterSettings[slot] = settings.Clone();
+
+        /// <summary>
+        /// Puts the slots without a filter back on plain settings, so the element carries settings only for filters it is set to.
+        /// </summary>
+        public void Update()
+        {
+            for (int slot = 0; slot < filters.Count; slot++)
+            {
+                if (filters[slot] == "")
+                    filterSettings[slot] = new FilterSettings();
+            }
+        }
+
+        /// <summary>
+        /// The element as a configuration file's Element line: type;configuration;angle;input:filter,...;gain;settings,...
         /// </summary>
         internal string Format()
         {
             return string.Join(";", typeName, ConfigurationName, SplayAngle.ToString("R", CultureInfo.InvariantCulture),
-                string.Join(",", inputs.Select((input, slot) => input + ":" + filters[slot])));
+                string.Join(",", inputs.Select((input, slot) => input + ":" + filters[slot])), Gain.ToString("R", CultureInfo.InvariantCulture),
+                string.Join(",", filterSettings.Select(settings => settings.Format())));
         }
 
         internal static ArrayElement Parse(string line)
@@ -66,6 +92,12 @@ namespace eaba
                 element.SetInput(slot, separator < 0 ? slots[slot] : slots[slot].Substring(0, separator));
                 element.SetFilter(slot, separator < 0 ? "" : slots[slot].Substring(separator + 1));
             }
+            // Lines written before the gain and the filter settings were kept end after the inputs.
+            if (fields.Length > 4 && fields[4].Length > 0)
+                element.Gain = double.Parse(fields[4], NumberStyles.Float, CultureInfo.InvariantCulture);
+            string[] settings = fields.Length > 5 && fields[5].Length > 0 ? fields[5].Split(',') : new string[0];
+            for (int slot = 0; slot < settings.Length && slot < slots.Length; slot++)
+                element.filterSettings[slot] = FilterSettings.Parse(settings[slot]);
             return element;
         }
     }

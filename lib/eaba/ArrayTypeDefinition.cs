@@ -32,6 +32,14 @@ namespace eaba
         /// </summary>
         public double Weight { get; set; }
 
+        /// <summary>
+        /// The box's top rigging point (where it hangs from the frame or the box above) and bottom one (where the box
+        /// below attaches), in metres in the box's own coordinates; zero where the system gives none.
+        /// </summary>
+        public s3.Point3D RiggingStart { get; set; } = new s3.Point3D();
+
+        public s3.Point3D RiggingEnd { get; set; } = new s3.Point3D();
+
         public ReadOnlyItemList<BoxInput> Inputs { get; }
 
         public ReadOnlyItemList<NodeConnection> Connections { get; }

@@ -24,6 +24,14 @@ namespace eaba
     ///   Licence=level,... (the licence levels the system holds; no Licence line, no licence data),
     ///   Component=name;version;level,... (a licensed component).
     ///   Limit=frame key;MaxBoxes or MinBoxes;count (the most or fewest boxes the frame may carry; none, no limit).
+    ///   FrameGeometry=frame key;flown (true or false);start x y z;end x y z;length;pin point x y z,... (a frame's
+    ///   geometry in metres; a Mesh line under the frame key gives its outline), Rigging=box type key;top x y z;bottom x y z
+    ///   (a box type's rigging points in metres; none, 0),
+    ///   Splay=frame key;upper box type;lower box type;angle[:label],... (the splay angles in degrees allowed between
+    ///   the two box types in that frame), Preset=key;title;frame key (a named configuration) with its boxes top down
+    ///   as PresetElement=preset key;box line (the box line as a configuration file's Element line, see ArrayElement),
+    ///   ElementCondition= and ConnectorCondition=frame key (empty for every frame);kind (a ConditionEntry.ConditionKind);
+    ///   value[;box type key] (a limit on the array's boxes or on its rigging).
     /// The licence flag is the vendor library's verdict on a signed file. This plain layout carries no such verdict and
     /// nothing here can give one, so no definition read here is authorized (IsAuthorized is always false) and the
     /// program's licence checks refuse it, as they refuse an unauthorized file.
@@ -55,6 +63,11 @@ namespace eaba
         public ElementEntryList Limits { get; }
 
         /// <summary>
+        /// The named line-array configurations (presets) the system carries.
+        /// </summary>
+        public PresetLibrary Library { get; private set; } = new PresetLibrary(new ReadOnlyItemList<KeyValueEntry>());
+
+        /// <summary>
         /// The file of this system, as the document's layout writes it; a project built from the system reads it.
         /// </summary>
         public byte[] Data { get; private set; }
@@ -83,13 +96,22 @@ namespace eaba
                 ReadMesh(document.GetValues("Mesh").Select(line => Fields(line, 3)).FirstOrDefault(mesh => mesh[0] == box[0])))
             {
                 Coverage = ReadCoverage(document.GetValues("Coverage").Select(line => Fields(line, 3)).FirstOrDefault(coverage => coverage[0] == box[0])),
-                Weight = document.GetValues("Weight").Select(line => Fields(line, 2)).Where(weight => weight[0] == box[0]).Select(weight => Numbers(weight[1], 1)[0]).FirstOrDefault()
+                Weight = document.GetValues("Weight").Select(line => Fields(line, 2)).Where(weight => weight[0] == box[0]).Select(weight => Numbers(weight[1], 1)[0]).FirstOrDefault(),
+                RiggingStart = ReadPoint(document.GetValues("Rigging").Select(line => Fields(line, 3)).FirstOrDefault(rigging => rigging[0] == box[0]), 1),
+                RiggingEnd = ReadPoint(document.GetValues("Rigging").Select(line => Fields(line, 3)).FirstOrDefault(rigging => rigging[0] == box[0]), 2)
             });
             var entries = document.GetValues("Filter").Select(line => Fields(line, 2))
                 .Select(entry => new LibraryEntry(entry[0], entry[1], new ParameterList(Items(entry, 2).Select(ReadPart))));
             var plugins = document.GetValues("Plugin").Select(line => Fields(line, 2)).Select(plugin => new PluginFile(plugin[0], Convert.FromBase64String(plugin[1])));
-            var frames = document.GetValues("Frame").Select(line => Fields(line, 2)).Select(frame => new ItemEntry(frame[0], frame[1], Items(frame, 2).ToList()));
-            var content = new SystemContent(new ReadOnlyItemList<ItemEntry>(frames), new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList());
+            var frames = document.GetValues("Frame").Select(line => Fields(line, 2)).Select(frame => ReadFrame(frame, document));
+            var content = new SystemContent(new ReadOnlyItemList<ItemEntry>(frames), new ReadOnlyItemList<ArrayTypeDefinition>(arrayTypes), new ReadOnlyItemList<LibraryEntry>(entries), plugins.ToList())
+            {
+                SplayTables = new ReadOnlyItemList<SplayTable>(document.GetValues("Splay").Select(line => Fields(line, 4))
+                    .Select(table => new SplayTable(table[0], table[1], table[2], Items(table, 3).Select(ReadSplayAngle).ToList()))),
+                Elements = document.GetValues("ElementCondition").Select(line => Fields(line, 3)).Select(ReadCondition).ToList(),
+                Connectors = document.GetValues("ConnectorCondition").Select(line => Fields(line, 3)).Select(ReadCondition).ToList()
+            };
+            var presets = document.GetValues("Preset").Select(line => Fields(line, 3)).Select(preset => new KeyValueEntry(preset[0], preset[1], ReadPreset(preset, document)));
 
             var limits = new ElementEntryList(document.GetValues("Limit").Select(line => Fields(line, 3)).Select(ReadLimit));
 
@@ -104,7 +126,8 @@ namespace eaba
 
             return new License(header, document.GetValue("Name") ?? header.ModelName, document.GetValue("Group") ?? "", document.GetValue("Category") ?? "", content, limits, licenseData, false)
             {
-                Data = document.ToArray()
+                Data = document.ToArray(),
+                Library = new PresetLibrary(new ReadOnlyItemList<KeyValueEntry>(presets))
             };
         }
 
@@ -135,6 +158,58 @@ namespace eaba
                 mesh.Edges.Add(new Edge("", (int)edge[0], (int)edge[1]));
             }
             return mesh;
+        }
+
+        private static ItemEntry ReadFrame(string[] frame, SystemDocument document)
+        {
+            var entry = new ItemEntry(frame[0], frame[1], Items(frame, 2).ToList())
+            {
+                Mesh = ReadMesh(document.GetValues("Mesh").Select(line => Fields(line, 3)).FirstOrDefault(mesh => mesh[0] == frame[0]))
+            };
+            string[] geometry = document.GetValues("FrameGeometry").Select(line => Fields(line, 5)).FirstOrDefault(fields => fields[0] == frame[0]);
+            if (geometry == null)
+                return entry;
+            if (!bool.TryParse(geometry[1], out bool flown))
+                throw new InvalidDataException("Not true or false: " + geometry[1]);
+            entry.IsFlown = flown;
+            entry.Start = ReadPoint(geometry, 2);
+            entry.End = ReadPoint(geometry, 3);
+            entry.Length = Numbers(geometry[4], 1)[0];
+            entry.PinPoints = Items(geometry, 5).Select(point => new s3.Point3D(Numbers(point, 3))).ToList();
+            return entry;
+        }
+
+        private static ConditionEntry ReadCondition(string[] fields)
+        {
+            if (!Enum.TryParse(fields[1], true, out ConditionEntry.ConditionKind kind) || !Enum.IsDefined(typeof(ConditionEntry.ConditionKind), kind))
+                throw new InvalidDataException("Unknown condition: " + string.Join(";", fields));
+            return new ConditionEntry(fields[0], kind, fields.Length > 3 ? fields[3] : "", Numbers(fields[2], 1)[0]);
+        }
+
+        private static SplayAngle ReadSplayAngle(string item)
+        {
+            int separator = item.IndexOf(':');
+            string angle = separator < 0 ? item : item.Substring(0, separator);
+            return new SplayAngle(Numbers(angle, 1)[0], separator < 0 ? angle : item.Substring(separator + 1));
+        }
+
+        /// <summary>
+        /// A preset's frame and its boxes, each given by a PresetElement line under the preset's key.
+        /// </summary>
+        private static Preset ReadPreset(string[] preset, SystemDocument document)
+        {
+            var configuration = new SystemDocument();
+            configuration.Add("Type", preset[2]);
+            foreach (string line in document.GetValues("PresetElement").Where(line => line.Split(';')[0].Trim() == preset[0]))
+                configuration.Add("Element", line.Substring(line.IndexOf(';') + 1).Trim());
+            var value = new Preset();
+            value.Read(configuration);
+            return value;
+        }
+
+        private static s3.Point3D ReadPoint(string[] fields, int index)
+        {
+            return fields == null ? new s3.Point3D() : new s3.Point3D(Numbers(fields[index], 3));
         }
 
         private static s3.Point3D ReadCoverage(string[] fields)

@@ -20,5 +20,15 @@ namespace eaba
         }
 
         public InputSignalType SignalType { get; }
+
+        /// <summary>
+        /// A context for a given input spectrum (band levels in dB), as a sound source's response query hands it on.
+        /// </summary>
+        public SpectrumContext(s3.AdditivePeakFilter spectrum)
+        {
+            Spectrum = spectrum;
+        }
+
+        public s3.AdditivePeakFilter Spectrum { get; }
     }
 }

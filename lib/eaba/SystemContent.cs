@@ -22,5 +22,17 @@ namespace eaba
         public ReadOnlyItemList<LibraryEntry> LibraryEntries { get; }
 
         public IList<PluginFile> PluginFiles { get; }
+
+        /// <summary>
+        /// The splay angles allowed between box types, per frame; empty where the system gives none.
+        /// </summary>
+        public ReadOnlyItemList<SplayTable> SplayTables { get; set; } = new ReadOnlyItemList<SplayTable>();
+
+        /// <summary>
+        /// The limits on the array's boxes (Elements) and on its rigging (Connectors); empty where the system gives none.
+        /// </summary>
+        public IList<ConditionEntry> Elements { get; set; } = new List<ConditionEntry>();
+
+        public IList<ConditionEntry> Connectors { get; set; } = new List<ConditionEntry>();
     }
 }

@@ -6,15 +6,15 @@ namespace s4fgi
     {
         event Action gvml;
         event Action gvmk;
-        void snky(object value0, object value1, object value2, object value3, object value4, object value5, object value6);
+        void snky(System.Drawing.Bitmap image, double width, double height, S4.Core.Point2D sectionMax, S4.Core.Point2D foreground, S4.Core.Point2D background, S4.Core.Point2D border);
         void snkz();
         void snla();
         bool qsod { get; }
-        object qsoe { get; }
-        object qsof { get; }
-        object qsog { get; }
-        object qsoh { get; }
-        object qsob { get; }
-        object qsoc { get; }
+        System.Drawing.Bitmap qsoe { get; }
+        double qsof { get; }
+        double qsog { get; }
+        S4.Core.Point2D qsoh { get; }
+        S4.Core.Point2D qsob { get; }
+        S4.Core.Point2D qsoc { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface grbv
     {
         event Action pgee;
-        object wltp();
+        System.Collections.Generic.IEnumerable<object> wltp();
         void wltn();
         void wlto();
     }

@@ -10,7 +10,7 @@ namespace s4fgi
         void lppv();
         void lppw();
         double ydkk { get; set; }
-        object ydkl { get; set; }
-        object ydkm { get; set; }
+        double ydkl { get; set; }
+        bool ydkm { get; set; }
     }
 }

@@ -112,6 +112,23 @@ namespace s4sogll
         }
 
         /// <summary>
+        /// The change that hangs a new element named <paramref name="name"/> (a box of no system type: no outline, outputs
+        /// or inputs) at <paramref name="position"/>, turned by <paramref name="orientation"/> (radians), with its splay
+        /// angle (radians) and level (dB).
+        /// </summary>
+        public Record WithElement(string name, s3.Point3D position, s3.Vector3 orientation, double splayAngleRad, double level)
+        {
+            var element = new TimedSample(new ElementDefinition(name, "", new eaba.Mesh(), new List<psbe>(), new Dictionary<string, InputConfiguration>()))
+            {
+                Position = position,
+                Orientation = new s3.Point3D(orientation[0], orientation[1], orientation[2]),
+                SplayAngleRad = splayAngleRad,
+                Level = level,
+            };
+            return new Record(extent => extent.Add(element));
+        }
+
+        /// <summary>
         /// The change that takes the element now at <paramref name="index"/> out of the project.
         /// </summary>
         public Record WithoutElement(int index)

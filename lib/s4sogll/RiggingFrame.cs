@@ -18,6 +18,11 @@ namespace s4sogll
 
         public string Name { get; }
 
+        /// <summary>
+        /// The frame's title in the system definition.
+        /// </summary>
+        public string Description { get; set; } = "";
+
         public eaba.Mesh Outline { get; }
 
         public IList<RiggingPoint> Points { get; }

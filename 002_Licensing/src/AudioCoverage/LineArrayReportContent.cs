@@ -369,15 +369,15 @@ namespace AudioCoverage
          int index = lineArray.Track.Current.IsVisible ? position : lineArray.Track.Index - position - 1;
 
          row.Add(string.Format(Strings.ExportBoxNumberX, index + 1));
-         row.Add(lineArray.Track.Items[index].BoxType.Name);
-         row.Add(lineArray.Track.Items[index].Gain.ToString("0.0") + " dB");
+         row.Add(lineArray.Track.Items[index].Output.Name);
+         row.Add(lineArray.Track.Items[index].Level.ToString("0.0") + " dB");
 
-         var riggingAngle = lineArray.Track.Segments[index].Position.Value;
-         row.Add(riggingAngle.Text);
+         var riggingAngle = lineArray.Track.Segments[index].Position;
+         row.Add(riggingAngle.Label);
 
          // Aiming angle = array start vertical + the box's own vertical orientation. For example,
          // -5.0 + -2.5 gives "-7.5°".
-         row.Add((lineArray.Start.Vertical.Degrees + lineArray.Track.Items[index].Orientation.Vertical.Degrees).ToString("0.0") + "°");
+         row.Add((lineArray.Start.Vertical.Degrees + lineArray.Track.Items[index].Start.Vertical.Degrees).ToString("0.0") + "°");
 
          return row;
       }
@@ -464,13 +464,13 @@ namespace AudioCoverage
          List<string> row = new List<string>
          {
             string.Format(Strings.ExportBoxNumberX, index + 1),
-            lineArray.Track.Items[index].BoxType.Name
+            lineArray.Track.Items[index].Output.Name
          };
 
-         // The configuration is matched by id among the connections of the box type. When none
+         // The configuration is matched by name among the connections of the box type. When none
          // matches, the row ends after the "no configuration" text and the input types cell stays
          // empty.
-         var configuration = (lineArray.Owner as SystemView).GetNodeConnections(lineArray.Track.Items[index].BoxType.Key).FirstOrDefault(connection => connection.Id == lineArray.Track.Items[index].InputConfigurationId);
+         var configuration = (lineArray.Owner as SystemView).GetNodeConnections(lineArray.Track.Items[index].Output.Name).FirstOrDefault(connection => connection.Name == lineArray.Track.Items[index].Name);
          row.Add(configuration == null ? Strings.LabelNoInputConfigurationAvailable : configuration.Name);
 
          if (configuration == null)
@@ -480,17 +480,17 @@ namespace AudioCoverage
 
          string inputTypes = "";
 
-         // For each slot, the part whose id equals the box's input type id for that slot is shown
+         // For each slot, the part whose name equals the box's input for that slot is shown
          // as "label: part". Slots with no matching part are left out, and entries are separated
          // by newlines.
          for (int slot = 0; slot < configuration.Slots.Count; slot++)
          {
-            var parts = (lineArray.Owner as SystemView).ResolveSettings(lineArray.Track.Items[index].BoxType.Key, configuration.Id, slot);
-            SystemLibrary.LibraryPart part = null;
+            var parts = (lineArray.Owner as SystemView).ResolveSettings(lineArray.Track.Items[index].Output.Name, configuration.Name, slot);
+            eaba.LibraryPart part = null;
 
             for (int candidate = 0; candidate < parts.Count; candidate++)
             {
-               if (parts[candidate].Id == lineArray.Track.Items[index].InputTypeIds[slot])
+               if (parts[candidate].Name == lineArray.Track.Items[index].Path[slot])
                {
                   part = parts[candidate];
 
@@ -505,7 +505,7 @@ namespace AudioCoverage
                   inputTypes += "\n";
                }
 
-               inputTypes += configuration.Slots[slot].Label + ": " + part.Name;
+               inputTypes += configuration.Slots[slot].Target + ": " + part.Name;
             }
          }
 

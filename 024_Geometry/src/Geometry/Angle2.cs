@@ -58,17 +58,15 @@ namespace Geometry
         public Angle2(bool clamped) : this() { Clamped = clamped; }
 
         /// <summary>
-        ///     Create an instance of Angle by providing the angle as a sin and cosine.
-        ///        clamped will be set to false. The resulting angle is not clamped.
+        ///     Create an instance of Angle from a direction given as its y part, then its x part
+        ///        (callers pass (dy, dx)). The resulting angle is not clamped.
         /// </summary>
-        /// <param name="cos"> The angle as Math.Cos(angle). </param>
-        /// <param name="sin"> The angle as Math.Sin(angle). </param>
+        /// <param name="cos"> The y part of the direction. </param>
+        /// <param name="sin"> The x part of the direction. </param>
         /// <example>
         /// <code>
         /// double s = Math.Sqrt(3.0);
-        /// // Sets angle with a =  1/2
-        /// //               b = sqrt(3)/2
-        /// var a = new Angle2(1.0/2.0, s/2);
+        /// var a = new Angle2(s/2, 1.0/2.0);
         /// double angle = a.Degrees;  // angle is approximately 60 degrees
         /// double cos   = a.Cosine;  // cos is approximately 1.0/2.0
         /// double sin   = a.Sine;  // sin is approximately sqrt(3.0)/2.0
@@ -79,8 +77,7 @@ namespace Geometry
             // IsEmpty is set first so the Radians setter takes its full path even when the result
             // equals the default 0 field. That path fills degrees and resets the caches.
             IsEmpty = true;
-            // The arguments are passed as sin, then cos, the reverse of this constructor's
-            // parameter order.
+            // PositiveAngle takes the x part first.
             Radians = GeometryMath.PositiveAngle(sin, cos);
         }
 

@@ -1935,6 +1935,12 @@ namespace BRASATRA.Focus {
             }
         }
         
+        internal static string FormCopySetupCaption {
+            get {
+                return ResourceManager.GetString("FormCopySetupCaption", resourceCulture);
+            }
+        }
+        
         internal static string FormNewsletterRegistrationCaption {
             get {
                 return ResourceManager.GetString("FormNewsletterRegistrationCaption", resourceCulture);

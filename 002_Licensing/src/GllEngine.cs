@@ -1,0 +1,59 @@
+// Stands in for the acoustic engine of the vendor's GLL library, which computes what a loudspeaker
+// element radiates from the measured data a GLL file carries (no registry serves it, and the GLL
+// stand-in in stubs/GllReader carries no such data). Each element is taken as an omnidirectional point
+// source at its place, at its level at 1 m: spreading loss 20·log10(r), the air's absorption over the
+// path, and the run time r / c.
+using System;
+using s3;
+using s4sogll;
+
+namespace Licensing
+{
+    internal static class GllEngine
+    {
+        /// <summary>
+        /// The response of element <paramref name="element"/> at <paramref name="point"/> (in the engine's axes,
+        /// which map a project point (x, y, z) to (y, -x, z)), on the bands of <paramref name="scale"/>.
+        /// </summary>
+        public static void Radiate(this Channel channel, int element, int input, Point3D point, AirMedium air, bool passive, SampledScale scale, out FrequencyResponse response, out double delay)
+        {
+            TimedSample sample = channel.Definition.Elements[element];
+            Point3D place = sample.Position;
+            double distance = Math.Max((point - new Point3D(place[1], -place[0], place[2])).Length, 0.01);
+            double[] magnitudes = new double[scale.BandCount];
+            double[] phases = new double[scale.BandCount];
+            for (int band = 0; band < magnitudes.Length; band++)
+            {
+                double absorption = AtmosphereState.ComputeAbsorption(1d, air.Temperature, air.Pressure, air.Humidity, scale.FrequencyOfBand(band));
+                magnitudes[band] = sample.Level - 20d * Math.Log10(distance) - absorption * distance;
+            }
+            response = new FrequencyResponse(scale);
+            response.Set(scale, magnitudes, phases, 0d);
+            delay = distance / air.SoundSpeed;
+        }
+
+        /// <summary>
+        /// What element <paramref name="element"/> makes of the input spectrum: its transfer (its level in every
+        /// band) and the output levels; no delay, and the apex is the highest output level.
+        /// </summary>
+        public static void Transfer(this Channel channel, int element, int[] inputs, bool passive, SampledScale scale, eaba.SpectrumContext input, out AdditivePeakFilter transfer, out AdditivePeakFilter output, out double delay, out double apex)
+        {
+            double level = channel.Definition.Elements[element].Level;
+            input.Spectrum.GetDecibel(out SampledScale inputScale, out double[] inputLevels);
+            double[] gains = new double[scale.BandCount];
+            double[] levels = new double[scale.BandCount];
+            apex = double.MinValue;
+            for (int band = 0; band < gains.Length; band++)
+            {
+                gains[band] = level;
+                levels[band] = inputLevels[inputScale.IndexOfFrequency(scale.FrequencyOfBand(band))] + level;
+                apex = Math.Max(apex, levels[band]);
+            }
+            transfer = new AdditivePeakFilter(scale);
+            transfer.SetDecibel(scale, gains);
+            output = new AdditivePeakFilter(scale);
+            output.SetDecibel(scale, levels);
+            delay = 0d;
+        }
+    }
+}

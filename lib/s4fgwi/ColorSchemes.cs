@@ -1,0 +1,15 @@
+namespace s4fgwi
+{
+    /// <summary>
+    /// Makes the view of the Paused mode's optimisation window (OptimizationRunner's other model).
+    /// </summary>
+    public class ColorSchemes : s4fgi.grcj
+    {
+        public static readonly ColorSchemes Default = new ColorSchemes();
+
+        public s4fgi.grci fnac()
+        {
+            return new OptimizerView();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace s4fgwi
+{
+    /// <summary>
+    /// Makes the view of the FIRmaker optimisation window (OptimizationRunner's FIR model).
+    /// </summary>
+    public class GuiDefaults : s4fgi.grcd
+    {
+        public static readonly GuiDefaults Instance = new GuiDefaults();
+
+        public s4fgi.grci vlth()
+        {
+            return new OptimizerView();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace s4fgwi
+{
+    /// <summary>
+    /// Makes the input/output matrix editor of an optimisation, drawn on a chart of its own.
+    /// </summary>
+    public class ServerViewHost : s4fgi.grcr
+    {
+        public s4fgi.grdi disn()
+        {
+            return new MatrixEditorView(new App.Printing.SessionFactory().CreateSession());
+        }
+    }
+}

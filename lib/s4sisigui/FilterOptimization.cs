@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using S4.Core;
+using S4.SignalNetwork.Objects.Interfaces;
+using Signals;
+
+namespace s4sisigui
+{
+    /// <summary>
+    /// One optimisation run, in the background: for each route of each channel it works out the
+    /// responses at the receivers and gives the route a filter that flattens their mean magnitude
+    /// to its mean over frequency. The filters are left in the results once all routes are done;
+    /// <see cref="nfdz"/> stops the run and leaves no results.
+    /// </summary>
+    public class FilterOptimization : hezr
+    {
+        private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
+
+        public FilterOptimization(hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results)
+        {
+            hfaw[] points = receivers.Receivers.Select(receiver => (hfaw)new ReceiverPoint(receiver.Location)).ToArray();
+            CancellationToken token = cancellation.Token;
+            Task.Run(() => Run(points, channels, model, calculator, results, token), token);
+        }
+
+        public void nfdz()
+        {
+            cancellation.Cancel();
+        }
+
+        private static void Run(hfaw[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, CancellationToken token)
+        {
+            Dictionary<ObjectId, hfal> filters = new Dictionary<ObjectId, hfal>();
+            foreach (hezm channel in channels.Channels)
+            {
+                foreach (ILevelRoute route in channel.Routes)
+                {
+                    if (token.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
+                    TransferFunction[] responses = calculator.CalculateLevels(model, points, Tuple.Create(route.Identifier, route.Weights));
+                    filters[route.Identifier] = new OptimizedFilter(Flatten(route.Weights, responses));
+                }
+            }
+
+            if (!token.IsCancellationRequested)
+            {
+                results.Results = filters;
+            }
+        }
+
+        /// <summary>
+        /// Scales each frequency of the weights by the mean magnitude over all frequencies divided by
+        /// that frequency's mean magnitude at the receivers; a frequency that reaches no receiver
+        /// keeps its weight.
+        /// </summary>
+        internal static TransferFunction Flatten(TransferFunction weights, TransferFunction[] responses)
+        {
+            double[] magnitudes = new double[weights.Length];
+            for (int index = 0; index < magnitudes.Length; index++)
+            {
+                magnitudes[index] = responses.Length == 0 ? 0 : responses.Average(response => response[index].Magnitude);
+            }
+
+            double[] reached = magnitudes.Where(magnitude => magnitude > 0).ToArray();
+            double target = reached.Length == 0 ? 0 : reached.Average();
+            TransferFunction filter = new TransferFunction(weights);
+            for (int index = 0; index < magnitudes.Length; index++)
+            {
+                if (magnitudes[index] > 0)
+                {
+                    filter[index] = weights[index] * (target / magnitudes[index]);
+                }
+            }
+
+            return filter;
+        }
+    }
+}

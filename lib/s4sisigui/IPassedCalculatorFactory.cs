@@ -1,0 +1,10 @@
+namespace s4sisigui
+{
+    /// <summary>
+    /// The passed calculator factory a sound source hands on to its optimiser's calculator sets
+    /// (ExternalSourceAdapter). No member is called on it.
+    /// </summary>
+    public interface IPassedCalculatorFactory
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using S4.Core;
+using S4.SignalNetwork.Objects.Interfaces;
+
+namespace s4sisigui
+{
+    /// <summary>
+    /// A receiver of an optimisation run at the position of a selected receiver.
+    /// </summary>
+    public class ReceiverPoint : hfaw
+    {
+        public ReceiverPoint(Point3D position)
+        {
+            gnao = position;
+        }
+
+        public Point3D gnao { get; }
+    }
+}
