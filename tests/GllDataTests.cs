@@ -57,7 +57,7 @@ namespace Tests
             Assert.Equal(7, block.CreateSource().Data[0]);
         }
 
-        private static eaba.License ReadDefinition(string content)
+        internal static eaba.License ReadDefinition(string content)
         {
             var document = new S3.SystemDocument(true);
             document.Load(Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=L1\nVersion=2\nKind=LineArray\n" + content));

@@ -27,7 +27,7 @@ namespace Licensing {
             var registrations = this.workItemSource.ReadSignedPluginMetadata( source.SystemData );
             var result = this.inner.Build( source, engine, metrics, settings, otherSettings, network, selection );
             if ( registrations.Any( x => !x.Enabled ) ) {
-                result.Owner.Source.ojmt = Resources.ffrv;
+                result.Owner.Source.Thumbnail = Resources.ffrv;
             }
             var fmts = new System.Collections.Generic.List<IModuleHandler<TItem>>();
             fmts.AddRange( this.moduleHandlers );

@@ -4,16 +4,16 @@ using Signals;
 namespace Licensing
 {
     /// <summary>
-    /// One cabinet of a QFlex export: its name, description, steering settings and, where given,
+    /// One cabinet of a QFlex export: its name, description, filter response and, where given,
     /// its FIR filters (null for none).
     /// </summary>
     internal class ChannelEntry
     {
-        public ChannelEntry(string name, string description, ChannelInfo settings, IEnumerable<ChannelData> filters)
+        public ChannelEntry(string name, string description, TransferFunction response, IEnumerable<ChannelData> filters)
         {
             Name = name;
             Description = description;
-            Settings = settings;
+            Response = response;
             Filters = filters;
         }
 
@@ -21,7 +21,7 @@ namespace Licensing
 
         public string Description { get; }
 
-        public ChannelInfo Settings { get; }
+        public TransferFunction Response { get; }
 
         public IEnumerable<ChannelData> Filters { get; }
     }

@@ -257,10 +257,10 @@ namespace Licensing
                 if (signature != null)
                 {
                     var hash = hashFunction.Hash(content);
-                    // The signed data combines the plugin hash with the licence id and content. A
+                    // The signed data combines the plugin hash with the system's maker and name. A
                     // signature is therefore only valid for this exact plugin file inside this
-                    // exact licence.
-                    var signedData = hashDataAggregator.Compose(hash, license.Id, license.Content);
+                    // system.
+                    var signedData = hashDataAggregator.Compose(hash, license.Manufacturer, license.Name);
                     try
                     {
                         isSignatureValid = digitalSigning.VerifySignedHash(signedData, signature.Value, new BRASATRA.Cryptography.PublicKey(SignatureVerificationKey));
@@ -284,6 +284,28 @@ namespace Licensing
             }
 
             return registrations;
+        }
+
+        /// <summary>
+        /// Loads the plugin instance from the file's bytes and registers it for the host modules of the system's
+        /// mode (the default modules where the mode has none of its own); only a plugin with a valid signature is
+        /// enabled. A file that holds no plugin instance gives no registration.
+        /// </summary>
+        private s4co.Optional<PluginRegistration> ReadSignedPluginMetadata(byte[] content, LoopMode mode, string assemblyPath, bool isSignatureValid)
+        {
+            var pluginInstance = pluginTypeInstantiator.LoadPlugin<IPluginInstance>(content);
+            if (pluginInstance.IsEmpty)
+            {
+                return s4co.Optional<PluginRegistration>.None();
+            }
+
+            IEnumerable<string> modules;
+            if (!pluginModules.ChannelScopes.TryGetValue(mode, out modules))
+            {
+                modules = pluginModules.DefaultScopes;
+            }
+
+            return new PluginRegistration(assemblyPath, pluginInstance.Value, modules, isSignatureValid);
         }
     }
 

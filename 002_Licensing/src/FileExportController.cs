@@ -113,10 +113,10 @@ namespace Licensing
         {
             List<ChannelEntry> cabinets = new List<ChannelEntry>();
 
-            // One entry per item of woby, in session order, with empty names and no extra data.
-            for (int i = 0; i < sourceItem.Session.woby.Count; i++)
+            // One entry per filter response of the session, in session order, with empty names and no extra data.
+            for (int i = 0; i < sourceItem.Session.Items.Count; i++)
             {
-                cabinets.Add(new ChannelEntry("", "", (ChannelInfo)sourceItem.Session.woby[i], null));
+                cabinets.Add(new ChannelEntry("", "", sourceItem.Session.Items[i], null));
             }
 
             return new WriterSettings(sourceItem.Owner.NameText, "", "", "", cabinets);

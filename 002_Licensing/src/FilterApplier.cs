@@ -43,12 +43,12 @@ namespace Licensing
 
             if (flags.CopyPositionX)
             {
-                target.RangeMin = source.RangeMin;
+                target.Horizontal = source.Horizontal;
             }
 
             if (flags.CopyPositionY)
             {
-                target.RangeMax = source.RangeMax;
+                target.Tilt = source.Tilt;
             }
         }
 
@@ -56,7 +56,7 @@ namespace Licensing
         {
             if (flags.IsSelected)
             {
-                target.Rigging = source.Rigging;
+                target.HeightLimits = source.HeightLimits;
             }
         }
 
@@ -64,22 +64,22 @@ namespace Licensing
         {
             if (flags.TloEnabled)
             {
-                target.AssignSoundSources(source.Profile, source.LevelCount, source.SoundSourceIds);
+                target.AssignBoxes(source.Frame, source.BoxCount, source.Boxes);
             }
 
             if (flags.TltpEnabled)
             {
-                target.ApplyWidths(source.Widths, source.IsAutoSized, source.SegmentCount);
+                target.ApplyGains(source.Gains, source.GainGroupEnabled, source.GainGroupSize);
             }
 
             if (flags.TltqEnabled)
             {
-                target.Heights = source.Heights;
+                target.SplayAngles = source.SplayAngles;
             }
 
             if (flags.TltrEnabled)
             {
-                target.Groups = source.Groups;
+                target.Filters = source.Filters;
                 // The selection is copied only when the source says it has one; otherwise the
                 // target keeps its own.
                 if (source.Selection.HasValue)

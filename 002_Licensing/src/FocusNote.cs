@@ -13,7 +13,7 @@ internal class FocusNote
 
       public FocusNote(ISoundSourceItem source, FilterCondition condition)
       {
-          this.isWarning = condition.ChannelName;
+          this.isWarning = condition.IsSpl;
           this.item = source;
           this.message = BuildMessage(condition, source);
       }
@@ -88,9 +88,9 @@ internal class FocusNote
               return BRASATRA.Focus.Strings.LimitsWarningFilterInStandardMode;
 
           if (condition.Criterium == Slot.PositiveHeadroom)
-              return string.Format(BRASATRA.Focus.Strings.LimitsPositiveHeadroom, condition.ChannelName);
+              return string.Format(BRASATRA.Focus.Strings.LimitsPositiveHeadroom, condition.Value);
 
-          if (condition.ChannelName)
+          if (condition.IsSpl)
               return condition.Label;
 
           switch (condition.Criterium)
@@ -100,17 +100,17 @@ internal class FocusNote
                   // text.
                   SystemView systemView = source.Owner as SystemView;
                   if (systemView != null)
-                      return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxBoxCountByType, systemView.Outputs[condition.TextValue].Label, condition.ChannelName);
+                      return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxBoxCountByType, systemView.Outputs[condition.TextValue].Label, condition.Value);
                   break;
 
               case Slot.MaxWeight:
-                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxWeight, Units2.Units.myjg(condition.ChannelName), Units2.Units.nofk);
+                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxWeight, Units2.Units.ToImperialWeight(condition.Value), Units2.Units.WeightUnit);
 
               case Slot.MaxTiltAngle:
-                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxTiltAngle, condition.ChannelName);
+                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMaxTiltAngle, condition.Value);
 
               case Slot.MinTiltAngle:
-                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMinTiltAngle, condition.ChannelName);
+                  return string.Format(BRASATRA.Focus.Strings.LimitsErrorMinTiltAngle, condition.Value);
 
               case Slot.Slot0:
               case Slot.Slot1:
@@ -132,11 +132,11 @@ internal class FocusNote
       [Obsolete("This is so we don't need two format strings for height limits. Later all this should be done by the UnitSystemManager.")]
       private static string FormatHeight(FilterCondition condition)
       {
-          // Two decimals followed by the unit text. For example, 3.5 after myji conversion gives
+          // Two decimals followed by the unit text. For example, 3.5 after ToImperialLength gives
           // "3.50" and then the unit.
           return string.Format
             (
-                "{0:F2} {1}", Units2.Units.myji(condition.ChannelName), Units2.Units.nofi
+                "{0:F2} {1}", Units2.Units.ToImperialLength(condition.Value), Units2.Units.LengthSuffix
             );
       }
   }

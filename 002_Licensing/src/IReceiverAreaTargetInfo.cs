@@ -8,5 +8,6 @@ namespace Licensing
     /// </summary>
     internal interface IReceiverAreaTargetInfo : INotifyPropertyChanged
     {
+        string Name { get; }
     }
 }

@@ -98,6 +98,16 @@ namespace Licensing
         }
 
         /// <summary>
+        /// Whether a direct-sound calculation has given the point its levels.
+        /// </summary>
+        public bool IsDirectSoundLevelDefined { get; set; }
+
+        /// <summary>
+        /// The point's levels in dB per result frequency, per source that reaches it.
+        /// </summary>
+        public Dictionary<ISourceGroup, IList<double>> SourceLevels { get; } = new Dictionary<ISourceGroup, IList<double>>();
+
+        /// <summary>
         /// The position of the point
         /// </summary>
         public Vector32 Position
@@ -288,7 +298,8 @@ namespace Licensing
                 s3.SampledScale axis;
                 double[] values;
 
-                ((s3.SpectrumTransform)context.Evaluate(0.0, timeResolution)).GetSamples(out axis, out values);
+                // GetDecibel hands the band levels back as amplitudes.
+                context.Evaluate(timeResolution).GetDecibel(out axis, out values);
 
                 {
                     // Each sample becomes a real value with zero imaginary part; values must hold

@@ -40,6 +40,20 @@ throw new System.Exception("Specified input not found!");
 }
 
 /// <summary>
+/// Runs one group's processor over the channel list: outputs gets one signal per output port of the processor,
+/// written by the processor in place.
+/// </summary>
+private static void Process(IProcessor processor, List<TransferFunction> inputs, List<TransferFunction> outputs)
+{
+outputs.Clear();
+for (int port = 0; port < processor.OutputPorts.Count; port++)
+{
+outputs.Add(new TransferFunction(inputs[0].Context));
+}
+processor.ProcessComplex(inputs.ConvertAll(signal => (ComplexSignal)signal), outputs.ConvertAll(signal => (ComplexSignal)signal));
+}
+
+/// <summary>
 /// Fills the chosen input channel with the spectrum and every other channel with silence. Each
 /// group then maps the channel list in order.
 /// </summary>
@@ -73,7 +87,7 @@ current.Add(new TransferFunction(silence));
 
 foreach (ProcessorArrays.IChangeNotifier source in sources)
 {
-source.UnderlyingProcessor.udia(current, next);
+Process(source.UnderlyingProcessor, current, next);
 // The two buffers are swapped, so after the loop current holds the last group's output and next is
 // scratch.
 List<TransferFunction> swap = current;

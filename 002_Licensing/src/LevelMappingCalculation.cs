@@ -308,7 +308,7 @@ namespace Licensing
 			{
 				// Every accumulator uses the first source's frequency grid; UpdateSink already
 				// rejected sources with differing grids.
-				simulationPointSpectra[targetPoint] = new TransferFunction(inputs.Values.First().SoundSourceInputDelays.Spectra.First().Frequencies);
+				simulationPointSpectra[targetPoint] = new TransferFunction(inputs.Values.First().Spectra.Values.First().Context);
 				simulationPointSplSums[targetPoint] = new double[resultFrequenciesDataObject.Source.Count];
 			}
 		}
@@ -330,8 +330,10 @@ namespace Licensing
 		private bool TriggerDirectSoundInputCalculation(IExportableNode input, SoundSourceData algorithmInput, IList<Sample> targetPoints)
 		{
 			var soundSourceData = algorithmInput;
-			var inputSpectra = soundSourceData.SoundSourceInputDelays.Spectra;
-			var inputFrequencies = inputSpectra.First().Frequencies;
+			var inputSpectra = soundSourceData.Spectra.Values
+				.Select(spectrum => new TransferFunction(spectrum.Context, Enumerable.Range(0, spectrum.Length).Select(k => spectrum[k])))
+				.ToList<TransferFunction>();
+			var inputFrequencies = inputSpectra.First().Context;
 			var result = directSoundCalculator.Solve(input.Result, targetPoints, inputFrequencies, inputSpectra,
 				soundSourceData.SoundSourceInputDelays.Snapshot(), airPropertiesDataObject.Data, resultFrequenciesDataObject.Source);
 			SumUpSoundPressureLevels(input, targetPoints, result);
@@ -352,7 +354,7 @@ namespace Licensing
 					// coherent reference level used when blending.
 					SetObserverReferenceFrequency(spectrumData, targetPoint);
 				}
-				targetPoint.SourceSpectra[(ISoundSourceItem)directSoundCalculationInput.Result.Tag] = data.Delays[i];
+				targetPoint.ChannelValues[(ISoundSourceItem)directSoundCalculationInput.Result.Tag] = data.Delays[i];
 				targetPoint.IsDirectSoundLevelDefined = true;
 				AddValuesToSPLResult(targetPoint, directSoundCalculationInput.Result, data.FilteredTransferFunctions[i]);
 			}
@@ -467,7 +469,7 @@ namespace Licensing
 				finalResult.Add(DecibelConverter.PowerToDb(direction));
 				sPLResult[i] += direction;
 			}
-			targetPoint.SourceLevels.SetLevels(source, finalResult);
+			targetPoint.SourceLevels[source] = finalResult;
 		}
 
 		private FilteredSpectrum ResampleToResultFrequencies(FilteredSpectrum spectrum)
@@ -485,11 +487,11 @@ namespace Licensing
 		/// </summary>
 		private static bool ShouldHandleDataChange(Dictionary<IExportableNode, SoundSourceData> inputs)
 		{
-			var referenceFrequencies = inputs.Values.First().SoundSourceInputDelays.Spectra.First().Frequencies;
+			var referenceFrequencies = inputs.Values.First().Spectra.Values.First().Context;
 			return inputs.Values
-				.SelectMany(input => input.SoundSourceInputDelays.Spectra)
-				.Select(spectrum => spectrum.Frequencies)
-				.Any(frequencies => !frequencies.SameAs(referenceFrequencies));
+				.SelectMany(input => input.Spectra.Values)
+				.Select(spectrum => spectrum.Context)
+				.Any(frequencies => !frequencies.Matches(referenceFrequencies));
 		}
 	}
 }

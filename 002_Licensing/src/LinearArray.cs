@@ -472,6 +472,8 @@ namespace Licensing
             }
 
             batchWriter.WriteBatch(new ProjectViewModel(other), new[] { new ProjectEditor(this) }, snapshotFactory.CreateDefault(), true);
+            OnProjectChanged(this, Option.SourceCopied, ProjectChangedStage.None);
+            Refresh();
             return true;
         }
 

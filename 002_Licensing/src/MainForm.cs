@@ -584,7 +584,7 @@ namespace Licensing
                 if (GetBandRange(sample, ref addWeighting, ref subtractNoise, ref startIndex, ref endIndex, ref earlyResult)) { return earlyResult; }
 
                 double level = 0.0;
-                IList<double> levels = sample.SourceContributions.GetLevels(source);
+                IList<double> levels = sample.ComparisonData.Load(source);
 
                 // get full band sum
                 if (startIndex == endIndex)
@@ -1822,7 +1822,7 @@ namespace Licensing
                     CloseSplashScreen();
 
                     string caption = "Open Project: Sound Sources Lack Additional Data";
-                    string names = Validation.JoinExtensions.JoinLines<string>(bag.Diagnostics.MissingComponents.Take(6).Select(c => c.Name ?? ""), null);
+                    string names = Validation.JoinExtensions.JoinLines<string>(bag.Diagnostics.MissingComponents.Take(6).Select(c => c.Subject ?? ""), null);
                     int count = bag.Diagnostics.MissingComponents.Count();
                     // At most six component names are listed. When there are more, an ellipsis and
                     // the overall count are appended, so 10 missing components show 6 names plus

@@ -251,11 +251,11 @@ namespace Licensing
 				return;
 			}
 
-			if (document.ContextA.lwgg < 241) {
+			if (document.ContextA.BandCount < 241) {
 				s4gi.MessageBoxDialogBase dialog = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
-				dialog.Icon = s4gi.MessageIcon.ekpz;
+				dialog.Icon = s4gi.MessageIconKind.Warning;
 				dialog.Text = BRASATRA.Focus.Strings.TextOptimizerLowInternalResolutionWarning;
-				dialog.ekpv = s4gi.MessageButtons.ekpy;
+				dialog.Buttons = s4gi.MessageButtonsKind.Ok;
 				dialog.Show();
 			}
 

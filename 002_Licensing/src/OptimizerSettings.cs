@@ -114,7 +114,7 @@ namespace Licensing
          this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.ymli(reader, key + TargetInfosKey, context);
          // A missing GuidToTI entry leaves the map empty, which makes ApplyModel fall back to
          // matching by name.
-         reader.xtqq(key + ActiveIndexKey, out this.activeIndex);
+         reader.xtqq(key + ActiveIndexKey, out this.activeIndex, 0);
 
          s4lo.KeyPath guidKey = key + GuidToTargetInfoKey;
          if (s4lo.ColorServices.Contains(reader, guidKey))

@@ -11,7 +11,7 @@ namespace Licensing {
             foreach ( var kvp in this ) {
                 string key = prefix + "." + "PluginPersistentData." + kvp.Key;
                 if ( !store.Exists( key ) ) {
-                    store.kynz.bnfi( new s4ob.oxwl( s4ob.oxwr.Warning, "PluginPersistentData", "Missing persistent data (" + kvp.Key + ").", source ) );
+                    store.Diagnostics.AddEntry( new BRASATRA.ObjectModel.Logging.LogEntry( BRASATRA.ObjectModel.Logging.LogEntryType.Warning, "PluginPersistentData", source, "Missing persistent data (" + kvp.Key + ")." ) );
                 } else {
                     kvp.Value.Data = store.GetValue( prefix + "." + "PluginPersistentData." + kvp.Key, new byte[ 0 ] );
                 }

@@ -15,5 +15,14 @@ namespace Licensing
         {
             this.opener = opener;
         }
+
+        /// <summary>
+        /// The plugin changed the number of outputs of the sound source it runs for: the source announces a change
+        /// of its configuration, so that what shows or routes its outputs reads them again.
+        /// </summary>
+        public void OnOutputsChanged(ISoundSourceItem item, BRASATRA.Plugin.VDSP.ChangeOutCountOp.IChangeOutputsOperation operation)
+        {
+            item.OnProjectChanged(this, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.None);
+        }
     }
 }

@@ -61,12 +61,12 @@ namespace Licensing
             double[] magnitudes = new double[filtered.Length];
             for (int i = 0; i < magnitudes.Length; i++)
             {
-                magnitudes[i] = filtered.get_gwuj(i).ngeg;
+                magnitudes[i] = filtered[i].Value;
             }
-            s3.SampledScale resolution = BandSpacing.ToBandSpec(filtered.gwuj as s4si.tfib);
-            s3.uumu transform = new s3.uumu(resolution);
-            transform.eqik(resolution, magnitudes);
-            return transform.geyy();
+            s3.SampledScale resolution = s3.BandSpacing.ToBandSpec(filtered.Frequencies);
+            s3.AdditivePeakFilter transform = new s3.AdditivePeakFilter(resolution);
+            transform.SetNormalized(resolution, magnitudes);
+            return transform.TotalPowerDb();
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Licensing
         {
             // Each intersection produces one error message. With no intersections the list is
             // empty.
-            ValidationIssue[] newMessages = _project.AudienceZoneManager.Intersections
+            ValidationIssue[] newMessages = _project.AudienceZoneManager.Layers
                 .Select(intersection => CreateErrorMessage(intersection))
                 .ToArray();
 

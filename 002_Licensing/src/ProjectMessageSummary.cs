@@ -37,7 +37,7 @@ namespace Licensing
 		}
 		private void OpenProjectMessages()
 		{
-			this.projectMessagesControllerFactory.Create(this.project).sjlr();
+			this.projectMessagesControllerFactory.Create(this.project).ShowDialog();
 		}
 		private void UpdateCounts()
 		{

@@ -10,7 +10,7 @@ namespace Licensing
     /// Writes one .bef text file per cabinet, named by the prefix with "%Boxnumber%" replaced by
     /// the cabinet's number from 1 (or "_box" and the number appended where the prefix has none).
     /// Each file holds "key=value" lines: Title, Author, Venue, Comment, Box, Name, Description,
-    /// Direction, Rows, Columns, then per FIR filter "SampleRate" and "Taps" (comma-separated,
+    /// Frequencies and Response (real;imaginary per frequency), then per FIR filter "SampleRate" and "Taps" (comma-separated,
     /// invariant culture).
     /// </summary>
     internal class QFlexWriter : FileWriter
@@ -36,9 +36,9 @@ namespace Licensing
                 text.AppendLine("Box=" + box.ToString());
                 text.AppendLine("Name=" + cabinet.Name);
                 text.AppendLine("Description=" + cabinet.Description);
-                text.AppendLine("Direction=" + cabinet.Settings.Settings.ToString());
-                text.AppendLine("Rows=" + cabinet.Settings.Rows.ToString());
-                text.AppendLine("Columns=" + cabinet.Settings.Columns.ToString());
+                int[] bins = Enumerable.Range(0, cabinet.Response.Length).ToArray();
+                text.AppendLine("Frequencies=" + string.Join(",", bins.Select(bin => cabinet.Response.Context[bin].ToString("R", CultureInfo.InvariantCulture))));
+                text.AppendLine("Response=" + string.Join(",", bins.Select(bin => cabinet.Response[bin].Real.ToString("R", CultureInfo.InvariantCulture) + ";" + cabinet.Response[bin].Imaginary.ToString("R", CultureInfo.InvariantCulture))));
 
                 if (cabinet.Filters != null)
                 {

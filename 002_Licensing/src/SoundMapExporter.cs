@@ -121,18 +121,18 @@ namespace Licensing
                 excitation.Values[0][i] = new System.Numerics.Complex(1.0, 0.0);
             }
             NetworkBinding chain = new NetworkBinding(network, excitation);
-            cldj calculation = new cldj(project, chain.EffectiveSettings, excitation, cldj.esvo.xgrs, false, null, new s4sin.SignalBuffer(1, false, chain.EffectiveSettings.Values[0].Context));
+            SourceRenderer calculation = new SourceRenderer(project, chain.EffectiveSettings);
             // Busy-waits with a 1 ms sleep until the calculation finishes; there is no timeout,
             // and this blocks the calling thread.
-            while (calculation.xrui.twnk != s4ob.oxwm.Finished)
+            while (calculation.Canvas.Status != Agents.ObjectState.Ready)
             {
                 Thread.Sleep(1);
             }
-            IList<s4si.TransferFunction> results = calculation.xrui.vdmw;
-            // Results are bound before the calculation is disposed; the returned list copies the
+            IList<s4si.TransferFunction> results = calculation.Canvas.Values.Select(signal => new s4si.TransferFunction(signal.Context, Enumerable.Range(0, signal.Length).Select(i => signal[i]))).ToList();
+            // Results are bound before the calculation stops; the returned list copies the
             // references first.
             pipeline.Bind(results);
-            calculation.Dispose();
+            calculation.Hide();
             chain.Detach();
             return new List<s4si.TransferFunction>(results);
         }

@@ -34,7 +34,7 @@ namespace Licensing
             var substOptimPreds = new List<s4siso.ILevelRoute>(project.Keys.Cast<s4co.ObjectId>().Select(key => new WeightingFilter(sources, metrics, key)));
             return new List<s4siso.hezm>
             {
-               new s4siso.hezg().qrdc(substOptimPreds, sources[0].Owner.hweo.ojmv)
+               new s4siso.hezg().qrdc(substOptimPreds, sources[0].Owner.Source.Name)
             };
          }
       }

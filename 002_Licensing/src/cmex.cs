@@ -639,48 +639,48 @@ namespace Licensing
         double X { get; }
         double Y { get; }
         double OriginZ { get; }
-        double RangeMin { get; }
-        double RangeMax { get; }
-        ScaleLimits Rigging { get; }
-        s4sogll.psbd Profile { get; }
-        int LevelCount { get; }
-        System.Collections.Generic.IList<s4sogll.psax> SoundSourceIds { get; }
-        System.Collections.Generic.IList<double> Widths { get; }
-        bool IsAutoSized { get; }
-        int SegmentCount { get; }
-        System.Collections.Generic.IList<double> Heights { get; }
-        System.Collections.Generic.IList<SpeakerFilters> Groups { get; }
+        double Horizontal { get; }
+        double Tilt { get; }
+        ScaleLimits HeightLimits { get; }
+        IPatchSegment Frame { get; }
+        int BoxCount { get; }
+        System.Collections.Generic.IList<IPatchItem> Boxes { get; }
+        System.Collections.Generic.IList<double> Gains { get; }
+        bool GainGroupEnabled { get; }
+        int GainGroupSize { get; }
+        System.Collections.Generic.IList<double> SplayAngles { get; }
+        System.Collections.Generic.IList<SpeakerElement> Filters { get; }
         EventRunner.Optional<eaba.Preset> Selection { get; }
         SoundSourceNetworkModel Settings { get; }
         ISettingsSource2 Layout { get; }
     }
 
     /// <summary>
-    /// Write side of a snapshot copy: position, range, rigging, heights, groups and layout are
-    /// plain setters, while sources, widths, settings and selection go through methods.
+    /// Write side of a snapshot copy: position, height limits, splay angles, filters and layout are
+    /// plain setters, while boxes, gains, settings and selection go through methods.
     /// </summary>
     interface ISnapshotWriter
     {
         double OriginX { set; }
         double OriginY { set; }
         double OriginZ { set; }
-        double RangeMin { set; }
-        double RangeMax { set; }
-        ScaleLimits Rigging { set; }
-        System.Collections.Generic.IList<double> Heights { set; }
-        System.Collections.Generic.IList<SpeakerFilters> Groups { set; }
+        double Horizontal { set; }
+        double Tilt { set; }
+        ScaleLimits HeightLimits { set; }
+        System.Collections.Generic.IList<double> SplayAngles { set; }
+        System.Collections.Generic.IList<SpeakerElement> Filters { set; }
         ISettingsSource2 Layout { set; }
 
         /// <summary>
-        /// The profile, count and source list are passed together so the target gets them as one
+        /// The frame, count and box list are passed together so the target gets them as one
         /// set.
         /// </summary>
-        void AssignSoundSources(s4sogll.psbd profile, int count, System.Collections.Generic.IList<s4sogll.psax> sources);
+        void AssignBoxes(IPatchSegment frame, int count, System.Collections.Generic.IList<IPatchItem> boxes);
         /// <summary>
-        /// Widths, the auto-size flag and the segment count are applied together because they
-        /// describe a single sizing choice.
+        /// Gains, the gain-group flag and the group size are applied together because they
+        /// describe a single gain choice.
         /// </summary>
-        void ApplyWidths(System.Collections.Generic.IList<double> widths, bool autoSized, int segmentCount);
+        void ApplyGains(System.Collections.Generic.IList<double> gains, bool grouped, int groupSize);
         /// <summary>
         /// ReplaceSettings and CopySettings both take the same model; they are two separate
         /// operations.

@@ -56,5 +56,10 @@ namespace Persistence2
         string ReadValue(string name, string defaultValue);
         IOptions Metadata { get; }
 
+        /// <summary>
+        /// What the readers of the store found missing while reading it.
+        /// </summary>
+        LoadDiagnostics Diagnostics { get; }
+
     }
 }

@@ -81,6 +81,8 @@ namespace Persistence2
             private set;
         }
 
+        public LoadDiagnostics Diagnostics { get; } = new LoadDiagnostics();
+
 
         #endregion Properties
 

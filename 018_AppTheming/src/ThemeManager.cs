@@ -13,6 +13,17 @@ namespace s4dti
 	/// </summary>
 	public class ThemeManager : IPaintFactory
 	{
+		/// <summary>
+		/// Project-wide notifications that the loudspeaker editor listens to (static, so a listener
+		/// unsubscribes when it is disposed).
+		/// </summary>
+		public static class ProjectEvents
+		{
+#pragma warning disable 67 // nothing in the tree raises it yet
+			public static event Action LoudspeakersSelectedChanged;
+#pragma warning restore 67
+		}
+
 		private readonly Dictionary<string, ThemeLoader> themes = new Dictionary<string, ThemeLoader>();
 		private readonly Dictionary<string, MutableSolidPaint> colorPaints = new Dictionary<string, MutableSolidPaint>();
 		private readonly Dictionary<string, FillPaint> fillPaints = new Dictionary<string, FillPaint>();

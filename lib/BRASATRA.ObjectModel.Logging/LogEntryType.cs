@@ -5,6 +5,7 @@ namespace BRASATRA.ObjectModel.Logging
     /// </summary>
     public enum LogEntryType
     {
-        Error
+        Error,
+        Warning
     }
 }

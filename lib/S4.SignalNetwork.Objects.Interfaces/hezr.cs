@@ -6,5 +6,10 @@ namespace S4.SignalNetwork.Objects.Interfaces
     public interface hezr
     {
         void nfdz();
+
+        /// <summary>
+        /// Raised, on the run's own thread, once the run has left its results; a stopped run never raises it.
+        /// </summary>
+        event System.Action Finished;
     }
 }

@@ -30,5 +30,15 @@ namespace eaba
         }
 
         public s3.AdditivePeakFilter Spectrum { get; }
+
+        /// <summary>
+        /// The input signal's band levels in dB on the given scale: the given spectrum resampled to it; a context
+        /// chosen by signal type carries no spectrum of its own, and gives the same level, 0 dB, in every band (equal
+        /// energy per band, as pink noise has on a constant-percentage band scale).
+        /// </summary>
+        public s3.AdditivePeakFilter Evaluate(s3.SampledScale scale)
+        {
+            return Spectrum != null ? Spectrum.Resample(scale) : new s3.AdditivePeakFilter(scale);
+        }
     }
 }

@@ -23,8 +23,17 @@ namespace s4sisigui
         {
             hfaw[] points = receivers.Receivers.Select(receiver => (hfaw)new ReceiverPoint(receiver.Location)).ToArray();
             CancellationToken token = cancellation.Token;
-            Task.Run(() => Run(points, channels, model, calculator, results, token), token);
+            Task.Run(() =>
+            {
+                Run(points, channels, model, calculator, results, token);
+                if (!token.IsCancellationRequested)
+                {
+                    Finished?.Invoke();
+                }
+            }, token);
         }
+
+        public event Action Finished;
 
         public void nfdz()
         {

@@ -157,7 +157,8 @@ namespace AudioCoverage
             // The libraries whose exported classes were scanned here (messages, sources, file formats,
             // GUI modules) build into this one assembly, so the scan above registers them all; a second
             // scan of the same assembly would register the same components twice.
-            ContainerExtensions.RegisterSingleton<s4vda.IDspDriver, s4vda.DspDriver>(container);
+            ContainerExtensions.RegisterSingleton<s4vd.ISchemaRepository, ArmoniaClient.SchemaRepository>(container);
+            ContainerExtensions.RegisterSingleton<ArmoniaClient.IHostProvider, ArmoniaClient.ArmoniaClientFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.InputViewFactory, s4fgwi.WinFormsInputViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IResultViewFactory, s4fgwi.WinFormsResultViewFactory>(container);
             MiscInstaller.RegisterMiscServices(container);
@@ -303,6 +304,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<IResolverFactory, ProgressBarViewFactory>(container);
             ContainerExtensions.RegisterSingleton<IGainFactory, ProgressFactory>(container);
             ContainerExtensions.RegisterSingleton<IScopeFactory2, SideviewMappingSessionFactory>(container);
+            ContainerExtensions.RegisterSingleton<IScopeFactory, SourceViewerFactory>(container);
             // Bound to the ConfigurationKey worker so that it shares that queue with
             // CalculationContext and ReflectionGroups.
             container.Register(Component.For<LevelLineMappingController>().ImplementedBy<LevelLineMappingController>().DependsOn(Dependency.OnComponent(typeof(IJobQueue), ComponentKeys.ConfigurationKey)).LifestyleSingleton());
