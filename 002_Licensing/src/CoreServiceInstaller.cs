@@ -7,8 +7,8 @@ using App.Printing;
 namespace Licensing
 {
 	/// <summary>
-	/// Registers the sound source views, the shared grid visualizer factory and the coordinator
-	/// that consumes them, each wired by key rather than by type.
+	/// Registers the sound source views and the shared grid visualizer factory, each wired by key
+	/// rather than by type.
 	/// </summary>
 	internal class CoreServiceInstaller
 	{
@@ -39,21 +39,9 @@ namespace Licensing
 			container.Register(Component.For(typeof(IGridVisualizerFactory)).UsingFactoryMethod(new Func<IGridVisualizerFactory>(closure.GetCachedService)).Named(ComponentKeys.FactoryKey));
 			container.Register(Component.For(typeof(IPageMapper<IVoiceHandle>)).ImplementedBy(typeof(CoverageAreaViewModelFactory)).DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.LoggerKey)).LifestyleSingleton().Named(ComponentKeys.RepositoryKey));
             container.Register(Component.For(typeof(IGridNode)).ImplementedBy(typeof(ItemVisualMap<IVoiceHandle>)).Named(ComponentKeys.PageCacheKey).LifestyleSingleton().DependsOn(Dependency.OnComponent(typeof(IPageMapper<IVoiceHandle>), ComponentKeys.RepositoryKey)));
-            container.Register(Component.For(typeof(IRegionBuilder)).ImplementedBy(typeof(StatusBarDragHandleFactory)).Named(ComponentKeys.ComposerKey).LifestyleSingleton());
             container.Register(Component.For(typeof(IBoundsFactory)).ImplementedBy(typeof(AxisRangeViewFactory)).Named(ComponentKeys.ResolverKey).LifestyleSingleton());
-            // The two IValueHolder3 constructor parameters share a type, so they are bound by
-            // parameter name and position rather than by type.
-            ServiceOverride[] overrides = new ServiceOverride[] {
-                Dependency.OnComponent(typeof(IJobQueue), ComponentKeys.ConfigurationKey),
-                Dependency.OnComponent(ContainerExtensions.GetConstructorParameterName<IValueHolder3>(typeof(SourceViewCoordinator), 0, 0), ComponentKeys.PrimaryLoggerKey),
-                Dependency.OnComponent(ContainerExtensions.GetConstructorParameterName<IValueHolder3>(typeof(SourceViewCoordinator), 0, 1), ComponentKeys.ParentLoggerKey),
-                Dependency.OnComponent(typeof(IGridVisualizerFactory), ComponentKeys.FactoryKey),
-                Dependency.OnComponent(typeof(IChartElement), ComponentKeys.StoreKey),
-                Dependency.OnComponent(typeof(IGridNode), ComponentKeys.PageCacheKey),
-                Dependency.OnComponent(typeof(IRegionBuilder), ComponentKeys.ComposerKey),
-                Dependency.OnComponent(typeof(IBoundsFactory), ComponentKeys.ResolverKey)
-            };
-            ContainerExtensions.RegisterSingletonWithOverrides<SourceViewCoordinator, SourceViewCoordinator>(container, overrides);
+            // The coordinator that consumed these registrations (SourceViewCoordinator, with its
+            // region builder StatusBarDragHandleFactory) is not in the tree and nothing resolves it.
         }
 
 		/// <summary>

@@ -548,6 +548,7 @@ namespace Licensing
         bool IsLoaded { get; }
         ScaleLimits Mode { get; }
         bool IsEditing { get; }
+        bool WasUpgraded { get; }
         event ItemEventHandler ItemAdded;
         event EventHandler Refreshed;
         event ItemDataHandler ItemRemoved;

@@ -187,6 +187,17 @@ namespace Licensing
         }
 
         /// <summary>
+        /// Whether the point's band levels (Coefficients) have been calculated.
+        /// </summary>
+        public bool IsValid
+        {
+            get
+            {
+                return this.coefficients != null;
+            }
+        }
+
+        /// <summary>
         /// Values for Visualisation of <see cref="HeatmapModel.CompDynRange"/>
         /// </summary>
         public IDataMapper ComparisonData

@@ -1798,10 +1798,6 @@ namespace Licensing
                     stream.Close();
                 }
 
-                // Cached results belong to the previous project and are cleared before the new one
-                // is loaded.
-                _scene.ResultCache.Clear();
-
                 List<IImageInfo> missingImages = _context.TimeZoneInfo.ImportItems(bag).ToList();
                 if (missingImages.Count > 0)
                 {

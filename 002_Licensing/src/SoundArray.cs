@@ -32,6 +32,8 @@ namespace Licensing {
         private GlobalNetwork globalNetwork;
         private bool isDirty;
         private bool allSourcesLoaded = true;
+
+        private bool wasUpgraded;
         private double temperature;
         private double humidity;
         private double pressure;
@@ -287,6 +289,7 @@ namespace Licensing {
             ApplyStyle(soundSourceInput, referenceInput, globalNetwork);
             var count = store.GetValue(string.Format("{0}.{1}", prefix, "Count"), 0);
             allSourcesLoaded = true;
+            wasUpgraded = false;
             for(var i = 0; i < count; i ++)
             {
                 var sourcePrefix = string.Format("{0}.{1}[{2}]", prefix, "SoundSource", i);
@@ -296,6 +299,7 @@ namespace Licensing {
                 // definition, matched through the MD5 saved with the system.
                 if(string.IsNullOrEmpty(databaseId))
                 {
+                    wasUpgraded = true;
                     databaseId = GetDatabaseIdFromEnclosure(store, prefix, i);
                 }
 
@@ -600,6 +604,15 @@ namespace Licensing {
         public void Configure(IWorkItemSource source)
         {
             workItemSource = source;
+        }
+
+        /// <summary>
+        /// True when the last Load read a project of the older layout, in which a system had no database id and it was
+        /// recovered from the system's embedded definition; saving writes the id.
+        /// </summary>
+        public bool WasUpgraded
+        {
+            get { return wasUpgraded; }
         }
 
         public bool IsEditing
