@@ -116,7 +116,7 @@ namespace Tests
         public void NetworkStateIsWrittenAndReadBack()
         {
             NetworkInitializer.Register();
-            ProcessorArray<ChangeableGain>.RegisterType("ChangeableGain");
+            ProcessorArray<ChangeableGain>.RegisterType(new ChangeableGain().SerializationName); // the name the program registers
             var gains = new ProcessorArrayFactory().GetProcessorList<ChangeableGain>();
             gains.AddProcessor(new ChangeableGain { GainValue = new GainValue(0.25) });
             gains.AddProcessor(new ChangeableGain());

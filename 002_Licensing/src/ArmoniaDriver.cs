@@ -46,7 +46,7 @@ namespace Licensing
             for (int output = 0; output < routing.OutputCount; output++)
             {
                 var connection = routing.GetConnections().FirstOrDefault(entry => entry.OutputIndex == output);
-                var fir = connection == null
+                var fir = connection is null
                     ? new FirSettings(new double[0], true)
                     : new FirSettings(firs[connection.InputIndex].Coefficients, false);
                 channels.Add(new ChannelParameters(fir, new DelaySettings(0)));

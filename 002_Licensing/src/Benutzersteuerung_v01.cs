@@ -196,6 +196,7 @@ namespace Licensing
             // The same list is exposed through Children, so the parts are both registered and
             // enumerable.
             this.dnps(this.children);
+            this.UpdatePosition();
         }
 
         // Eigenschaften

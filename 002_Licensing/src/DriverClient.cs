@@ -40,7 +40,7 @@ namespace Licensing
                     for (int output = 0; output < routing.OutputCount; output++)
                     {
                         var connection = routing.GetConnections().FirstOrDefault(entry => entry.OutputIndex == output);
-                        if (connection == null)
+                        if (connection is null)
                         {
                             client.SetFir(item.Label, output, settings.Shape.sjqz, new double[0], true);
                         }

@@ -25,7 +25,7 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(binder, "binder");
             this.binder = binder;
             source = scene.SelectedSoundSource;
-            targets = scene.SoundSources.Where(item => source != null && item != source && IsSameSystem(item, source)).ToList();
+            targets = scene.SoundSourceItems.Where(item => source != null && item != source && IsSameSystem(item, source)).ToList();
             Text = Strings.FormCopySetupCaption;
             Icon = settings.ProductIconFile;
             FormBorderStyle = FormBorderStyle.FixedDialog;

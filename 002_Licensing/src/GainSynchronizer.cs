@@ -9,7 +9,7 @@ namespace Licensing
 	/// Pushes each playback element's Position into the project entries mapped to that element, and
 	/// redoes it whenever an element's gain changes or playback finishes.
 	/// </summary>
-	internal class GainSynchronizer : IDisposable
+	internal class GainSynchronizer : IDisposable, IReleaser
 	{
 		private readonly ISoundProject project;
 		private readonly IPlaybackHandle playbackHandle;
@@ -24,6 +24,11 @@ namespace Licensing
 			playbackHandle.Finished += new Action(OnFinished);
 			Subscribe();
 			ApplyGains();
+		}
+
+		public void Release()
+		{
+			Dispose();
 		}
 
 		public void Dispose()

@@ -367,7 +367,7 @@ namespace Licensing
 				var levels = GetSoundPressureLevels(targetPoint);
 				if (soundPressureSummationSettingsDataObject.IsActive)
 				{
-					var spectrum = new FilteredSpectrum((FilteredSpectrum)simulationPointSpectra[targetPoint]);
+					var spectrum = new FilteredSpectrum(simulationPointSpectra[targetPoint]);
 					spectrum = ResampleToResultFrequencies(spectrum);
 					var referenceLevels = new double[spectrum.Frequencies.Count];
 					for (var i = 0; i < spectrum.Frequencies.Count; i++)

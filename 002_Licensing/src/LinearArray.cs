@@ -267,7 +267,7 @@ namespace Licensing
                 // 0.05.
                 if (Track.Direction == Direction.Nearest)
                 {
-                    lengthAngle.Degrees = Start.Vertical.Degrees - Track.GetLength();
+                    lengthAngle.Radians = Start.Vertical.Radians - Track.GetLength();
                 }
                 else
                 {
@@ -1244,7 +1244,7 @@ namespace Licensing
             int nearest = -1;
             for (int i = 0; i < Track.Current.Points.Count; i++)
             {
-                double distance = Math.Abs(Track.GetStart(i) - Start.Vertical.Degrees);
+                double distance = Math.Abs(Track.GetStart(i) - Start.Vertical.Radians);
                 if (distance < smallestDistance)
                 {
                     smallestDistance = distance;
@@ -1269,9 +1269,9 @@ namespace Licensing
         private bool AlignToLength()
         {
             double length = Track.GetLength();
-            if (Math.Abs(Start.Vertical.Degrees - length) > 1E-05)
+            if (Math.Abs(Start.Vertical.Radians - length) > 1E-05)
             {
-                Start.Vertical.Degrees = length;
+                Start.Vertical.Radians = length;
                 return true;
             }
 

@@ -1511,7 +1511,7 @@ namespace Licensing
         {
             // Assign our custom implementation of the dock pane strip factory,
             // so that all tool windows will see our custom implementation of dock pane strip.
-            dockPanel.Extender.DockPaneStripFactory = new PaneStripFactory();
+            dockPanel.Theme.Extender.DockPaneStripFactory = new PaneStripFactory();
 
             _container = new AudioCoverage.WindsorAppContainer(ServiceLocator.GetContainer(), ThemeManager.CurrentTheme, _scene, _dispatcher, _mappingOnFlag, _primaryValue, _secondaryValue, _tertiaryValue, ColorLegend, _scene.AudienceZoneManager, toolStripStatusLabelMouseSPL, ShowCopyProfileDialog, _scene.RenderWorker, _scene.MappingWorker, _product, _localServer, _panelLogo, _server, _systemDefinitionConverter, _systemDefinitionService, _optionsForwarder);
             _context = _container.ResolveRoot();

@@ -47,7 +47,9 @@ namespace Licensing
         {
             var name = Guid.NewGuid().ToString();
             // TempFolder must end with a path separator, as the folder name is appended directly.
-            var path = $"{tempFolderInformation.TempFolder}{CacheFolderName}\\\\{name}";
+            // Joined with the system's separator: MemoryMappedFile opens the path as given (Mono maps no
+            // backslashes there).
+            var path = Path.Combine(tempFolderInformation.TempFolder + CacheFolderName, name);
 
             using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {

@@ -174,8 +174,8 @@ namespace Licensing {
     }
 
     public override double Height {
-      get { return OriginY; }
-      set { OriginY = value; }
+      get { return Z; }
+      set { Z = value; }
     }
 
     public override Angle2 Angle => angle;

@@ -41,9 +41,8 @@ namespace Licensing
     {
       calculationResult.FilteredTransferFunctions = calculationResult.TransferFunctions.Select(transferFunction =>
       {
-        // Each transfer function must in fact be a FilteredSpectrum, or the cast throws
-        // InvalidCastException.
-        var filtered = new FilteredSpectrum((FilteredSpectrum)transferFunction);
+        // The level spectrum (magnitudes) of the point's complex sum.
+        var filtered = new FilteredSpectrum(transferFunction);
         if (!filtered.Context.Matches(acousticSourceCalculationFrequencyScale))
         {
           filtered = this.radiationCalculator.Multiply(filtered, acousticSourceCalculationFrequencyScale);

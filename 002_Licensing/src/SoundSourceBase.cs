@@ -538,14 +538,14 @@ namespace Licensing
 
         /// <summary>
         /// The spectra the driver request gives at points (on the template's frequencies, through
-        /// the air of interval) and their delays, from the source's processor.
+        /// the air of interval) and their delays, from the source's processor, for a flat input spectrum.
         /// </summary>
         public virtual GeometryBatch AddSource(s4sin.Input request, IEnumerable<EventRunner.Point3D> points, s4si.SignalContext template, s3.AirMedium interval)
         {
             EventRunner.Point3D[] targets = points.ToArray();
             s4si.TransferFunction[] spectra = new s4si.TransferFunction[targets.Length];
             double[] delays = new double[targets.Length];
-            Parent.Configure(request, targets, new s4si.TransferFunction(template), interval, false, spectra, delays);
+            Parent.Configure(request, targets, new s4si.TransferFunction(template, Enumerable.Repeat(System.Numerics.Complex.One, template.Count)), interval, false, spectra, delays);
             return new GeometryBatch(spectra, delays, true);
         }
 

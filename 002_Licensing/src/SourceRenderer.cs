@@ -7,9 +7,10 @@ namespace Licensing
     /// <summary>
     /// Runs a sound source's settings through the nodes of its own network (input matrix, filters,
     /// matrix, delays, gains, output filters, in that order): Canvas holds what comes out, computed
-    /// again whenever the settings or a node change, while the source is shown.
+    /// again whenever the settings or a node change, while the source is shown. As a transaction its
+    /// OriginalSettings are the settings and its ModifiedSettings the Canvas.
     /// </summary>
-    internal class SourceRenderer
+    internal class SourceRenderer : ITransaction
     {
         private readonly ISoundProject project;
 
@@ -26,6 +27,10 @@ namespace Licensing
         }
 
         public SignalBuffer Canvas { get; }
+
+        public SignalBuffer OriginalSettings => settings;
+
+        public SignalBuffer ModifiedSettings => Canvas;
 
         /// <summary>Follows the settings and the network again; nothing changes while shown.</summary>
         public void Show()
@@ -53,5 +58,22 @@ namespace Licensing
             }
             sinks.Clear();
         }
+
+        public void Apply() => Show();
+
+        /// <summary>Keeps what the network made of the settings: stops following them.</summary>
+        public void Commit() => Hide();
+
+        /// <summary>Stops following and sets the modified settings back to the original ones.</summary>
+        public void Revert()
+        {
+            Hide();
+            for (int i = 0; i < Canvas.Values.Count && i < settings.Values.Count; i++)
+            {
+                Canvas.Values[i].CopyFrom(settings.Values[i]);
+            }
+        }
+
+        public void Dispose() => Hide();
     }
 }

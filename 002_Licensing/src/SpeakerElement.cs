@@ -153,9 +153,9 @@ namespace Licensing
 			// Skips Commit when neither the position nor the angle changes, so the cached points
 			// stay in use.
 			if (this.pivot.X != position.X || this.pivot.Y != position.Y || this.pivot.Z != position.Z ||
-				this.start.Vertical.Degrees != angle) {
+				this.start.Vertical.Radians != angle) {
 				this.pivot.CopyFrom(position);
-				this.start.Vertical.Degrees = angle;
+				this.start.Vertical.Radians = angle;
 				Commit();
 			}
 		}

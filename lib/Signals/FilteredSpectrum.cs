@@ -2,8 +2,7 @@ namespace Signals
 {
     /// <summary>
     /// A transfer function that holds one real gain per band of a filter grid (a band-filtered level
-    /// spectrum, phases dropped). The calculation hands it on as a transfer function, and its
-    /// readers cast it back.
+    /// spectrum, phases dropped). The calculation makes it from a point's complex transfer function.
     /// </summary>
     public class FilteredSpectrum : TransferFunction
     {
@@ -13,6 +12,17 @@ namespace Signals
 
         public FilteredSpectrum(FilteredSpectrum source) : base(source)
         {
+        }
+
+        /// <summary>
+        /// The level spectrum of a complex transfer function: the magnitude of each of its values.
+        /// </summary>
+        public FilteredSpectrum(TransferFunction source) : base(source.Context)
+        {
+            for (var i = 0; i < Length; i++)
+            {
+                base[i] = source[i].Magnitude;
+            }
         }
 
         public SignalContext Frequencies => Context;

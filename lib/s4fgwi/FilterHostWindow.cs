@@ -4,10 +4,10 @@ using WeifenLuo.WinFormsUI.Docking;
 namespace s4fgwi
 {
     /// <summary>
-    /// A dock window that holds one view (the side view, the global filter): titled with its
-    /// label and kept in saved layouts under its key.
+    /// A dock window that holds one view (the side view, the global filter, the selected source's
+    /// filter): titled with its label and kept in saved layouts under its key.
     /// </summary>
-    public class FilterHostWindow : DockContent, s4fgi.FilterHost
+    public class FilterHostWindow : DockContent, s4fgi.FilterHost, s4fgi.grdh
     {
         private readonly string key;
 
@@ -36,6 +36,17 @@ namespace s4fgwi
         public object GetView()
         {
             return this;
+        }
+
+        public object nair() => GetView();
+
+        public void naiq(object view) => SetContent(view);
+
+        /// <summary>Whether the window shows no view (nothing selected): setting it empties the window.</summary>
+        public bool evui
+        {
+            get { return Controls.Count == 0; }
+            set { if (value) Controls.Clear(); }
         }
 
         protected override string GetPersistString()

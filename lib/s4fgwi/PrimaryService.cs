@@ -18,6 +18,9 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.grcm), () => new EventSequence());
             creators.Add(typeof(s4fgi.IToolState), () => new ToolState());
             creators.Add(typeof(s4fgi.SummationView), () => new SummationOptionsView());
+            creators.Add(typeof(s4fgi.grdh), () => new FilterHostWindow("Filter", "Filter"));
+            creators.Add(typeof(s4fgi.SteeringModel), () => new FirGainView());
+            creators.Add(typeof(s4fgi.ChartModel), () => new FirNormalizeView());
         }
 
         public override object Resolve(Type type)

@@ -75,7 +75,8 @@ namespace s4lo
 
         public void xtox<T>(KeyPath key, out T value, T defaultValue) where T : class, IPersistable
         {
-            value = (T)ColorServices.ymli(this, key, new LoadState()) ?? defaultValue;
+            // Nothing stored under the key (a file from before the key existed) gives the default.
+            value = values.ContainsKey((key + ColorServices.TypeKey).ToString()) ? (T)ColorServices.ymli(this, key, new LoadState()) ?? defaultValue : defaultValue;
         }
 
         public void xtnb<T>(KeyPath key, T value) where T : IColorWriter

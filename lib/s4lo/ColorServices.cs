@@ -11,7 +11,7 @@ namespace s4lo
     /// </summary>
     public static class ColorServices
     {
-        private const string TypeKey = "_type";
+        internal const string TypeKey = "_type";
         private const string VersionKey = "_version";
         private const string ReferenceKey = "_ref";
         private const string KeysKey = "Keys";
@@ -52,12 +52,16 @@ namespace s4lo
         }
 
         /// <summary>
-        /// Reads one object. An unregistered type name, or a version newer than the registered one,
-        /// throws InvalidDataException.
+        /// Reads one object. Nothing stored under the path throws KeyNotFoundException; an
+        /// unregistered type name, or a version newer than the registered one, throws InvalidDataException.
         /// </summary>
         public static IPersistable ymli(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + TypeKey, out string typeName, "");
+            store.xtqq(path + TypeKey, out string typeName, null);
+            if (typeName == null)
+            {
+                throw new KeyNotFoundException("Nothing stored under " + path);
+            }
             if (typeName == "")
             {
                 return null;

@@ -9,7 +9,7 @@ namespace s4syno
     {
         public LocalServerConfig(string directoryPath, string fileName, string appDataPath)
         {
-            ProgramPath = Path.Combine(directoryPath, fileName);
+            ProgramPath = Path.Combine(directoryPath ?? string.Empty, fileName);
             AppDataPath = appDataPath;
         }
 

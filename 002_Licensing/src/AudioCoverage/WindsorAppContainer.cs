@@ -161,6 +161,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<ArmoniaClient.IHostProvider, ArmoniaClient.ArmoniaClientFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.InputViewFactory, s4fgwi.WinFormsInputViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IResultViewFactory, s4fgwi.WinFormsResultViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcn, s4fgwi.WinFormsProgressViewFactory>(container);
             MiscInstaller.RegisterMiscServices(container);
             RegisterUnits();
             RegisterSelectionServices();
@@ -186,6 +187,17 @@ namespace AudioCoverage
             RegisterBuilders();
             DataInstaller.Install(container);
             ContainerExtensions.RegisterSingleton<s4sisigui.ISourceEditor, s4sisiguwi.SourceEditor>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IMapColorCalculatorFactory, s4sisigui.MapColorCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IMapPositionCalculatorFactory, s4sisigui.MapPositionCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.INodeCalculatorFactory, s4sisigui.NodeCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.ISplineCalculatorFactory, s4sisigui.SplineCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.ILoadCalculatorFactory, s4sisigui.LoadCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IIntersectionStateCalculatorFactory, s4sisigui.IntersectionStateCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IIntersectionCalculatorFactory, s4sisigui.IntersectionCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IMapCalculatorFactory, s4sisigui.MapCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.IPassedCalculatorFactory, s4sisigui.PassedCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.MarginCalculatorFactory, s4sisigui.MarginCalculatorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4sisigui.SplineSolverFactory, s4sisigui.SplineSolverFactory>(container);
             RegisterSelectionLock();
             // Two IDrawingFactory implementations registered under separate names;
             // ZoneAreasControllerFactory receives each one by key in RegisterRecordOpener, so
@@ -204,11 +216,14 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.AutoSplayViewFactory, s4fgwi.WinFormsAutoSplayViewFactory>(container);
             ContainerExtensions.RegisterSingleton<IReferenceResolver, DefinitionResolver>(container);
             ContainerExtensions.RegisterSingleton<ISoundSourceCreator, LicensedSoundSourceFactory>(container);
+            ContainerExtensions.RegisterSingleton<ITransactionFactory, SourceRendererFactory>(container);
+            ContainerExtensions.RegisterSingleton<ISessionFactory, SourceEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<IPathChecker, LicenseValidator>(container);
             ContainerExtensions.RegisterSingleton<IPathResolver, LicenseDataAccessor>(container);
             container.Register(Component.For<IScopeBuilderAlt>().ImplementedBy<Box2DCaseVisuFactory>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ParentLoggerKey)).LifestyleSingleton());
             container.Register(Component.For<IScopeBuilder>().ImplementedBy<BoxVisualFactory>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ParentLoggerKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<System.IO.Abstractions.IFileSystem, System.IO.Abstractions.FileSystem>(container);
+            ContainerExtensions.RegisterSingleton<Validation.wvpr, Validation.wvpr>(container);
             ContainerExtensions.RegisterSingleton<Validation.IValidator, Validation.Validator>(container);
             container.Register(Component.For<IPickable>().ImplementedBy<SelectedSourceFinder>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ServiceLocatorKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<ISelectable, SourceTypeFilter>(container);
@@ -465,6 +480,31 @@ namespace AudioCoverage
             ContainerExtensions.RegisterTransient<s4fgi.ChartGui, s4fgwi.WinFormsChartGui>(container);
             ContainerExtensions.RegisterTransient<s4fgi.RendererView, s4fgwi.WinFormsRendererView>(container);
             ContainerExtensions.RegisterTransient<s4fgi.IToolState, s4fgwi.ToolState>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.gree, s4fgwi.FirGenerationSettingsEditorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcl, s4fgwi.WinFormsProgressBarFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.greb, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grem, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.gren, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grer, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.gres, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcc, s4fgwi.WinFormsFilterSetsViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcd, s4fgwi.GuiDefaults>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcj, s4fgwi.ColorSchemes>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grcr, s4fgwi.ServerViewHost>(container);
+            // Each toolbar binding gets a toolbar of its own.
+            ContainerExtensions.RegisterTransient<s4fgi.grdl, s4fgwi.ToolbarView>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.DefaultViewFactory, s4fgwi.WinFormsDefaultViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.PolarViewFactory, s4fgwi.WinFormsPolarViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IZoneAreasViewFactory, s4fgwi.WinFormsZoneAreasViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.GroupViewFactory, s4fgwi.WinFormsGroupViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.PresetViewFactory, s4fgwi.WinFormsPresetViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.ViewFactory, s4fgwi.WinFormsViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.INullViewFactory, s4fgwi.WinFormsNullViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.GainDelayPolarityEditorViewFactory, s4fgwi.WinFormsGainDelayPolarityEditorViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.grbu, s4fgwi.WinFormsImportSystemDefinitionsViewFactory>(container);
+            ContainerExtensions.RegisterTransient<s4fgi.grbv, s4fgwi.ResultsView>(container);
+            ContainerExtensions.RegisterTransient<s4fgi.grbr, s4fgwi.SideViewSettingsView>(container);
             // Built once, eagerly, while registering; the factory method returns that same object
             // on every resolution. The false argument means the container does not manage its
             // disposal.

@@ -1198,6 +1198,12 @@ namespace Charting
                     }
                 }
                 this.UpdateLayout();
+                // Like the mouse events, drawing waits for the first layout: a chart painted while
+                // still hidden has no laid-out axes yet.
+                if (this.leftTransformer == null)
+                {
+                    return;
+                }
                 // AutoScrollPosition is zero or negative, so translating by it shifts the drawing
                 // to match the scrolled content.
                 e.Graphics.TranslateTransform(base.AutoScrollPosition.X,

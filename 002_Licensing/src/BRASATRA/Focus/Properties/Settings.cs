@@ -4,6 +4,25 @@ namespace BRASATRA.Focus.Properties {
         
         private global::Geometry.EventHub2<object, global::System.ComponentModel.PropertyChangedEventArgs> changes;
         
+        private bool raisingSettingsLoaded;
+        
+        /// <summary>
+        /// Raises SettingsLoaded once per load, as .NET does: Mono raises it again when a handler
+        /// sets a value that Upgrade cleared, which would run the handler (and Upgrade) endlessly.
+        /// </summary>
+        protected override void OnSettingsLoaded(object sender, global::System.Configuration.SettingsLoadedEventArgs e) {
+            if (this.raisingSettingsLoaded) {
+                return;
+            }
+            this.raisingSettingsLoaded = true;
+            try {
+                base.OnSettingsLoaded(sender, e);
+            }
+            finally {
+                this.raisingSettingsLoaded = false;
+            }
+        }
+        
         /// <summary>
         /// Setting changes for listeners that keep their subscription in a SubscriptionTable: the
         /// hub holds the table weakly, so a listener is dropped together with its owner.

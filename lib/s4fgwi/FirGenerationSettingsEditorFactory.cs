@@ -1,0 +1,14 @@
+namespace s4fgwi
+{
+    /// <summary>
+    /// The factory of the reduced FIR generation settings dialog that the container registers for s4fgi.gree
+    /// (WindsorAppContainer.RegisterGuiFramework); FirBatchSender and ArmoniaTransmitter take it.
+    /// </summary>
+    public class FirGenerationSettingsEditorFactory : s4fgi.gree
+    {
+        public s4fgi.greh dvbn()
+        {
+            return new FirGenerationSettingsEditor();
+        }
+    }
+}

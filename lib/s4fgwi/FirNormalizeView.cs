@@ -1,0 +1,27 @@
+using System;
+using System.Windows.Forms;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// The normalise box of the FIR generation settings dialog (s4fgi.ChartModel, which the GUI factory hands out):
+    /// dooj is whether it is checked, gxpn is raised when that changes.
+    /// </summary>
+    public class FirNormalizeView : CheckBox, s4fgi.ChartModel
+    {
+        public FirNormalizeView()
+        {
+            Text = "Normalize";
+            AutoSize = true;
+            CheckedChanged += (sender, e) => gxpn?.Invoke();
+        }
+
+        public event Action gxpn;
+
+        public bool dooj
+        {
+            get { return Checked; }
+            set { Checked = value; }
+        }
+    }
+}

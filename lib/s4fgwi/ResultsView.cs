@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// The toolbar button that recalculates the results of the selected object: a click raises pgee;
+    /// wltn shows it, wlto hides it.
+    /// </summary>
+    public class ResultsView : s4fgi.grbv
+    {
+        private readonly ToolStripButton button;
+
+        public ResultsView()
+        {
+            button = new ToolStripButton("Recalculate");
+            button.Click += (sender, e) => pgee?.Invoke();
+        }
+
+        public event Action pgee;
+
+        public IEnumerable<object> wltp()
+        {
+            return new object[] { button };
+        }
+
+        public void wltn()
+        {
+            button.Visible = true;
+        }
+
+        public void wlto()
+        {
+            button.Visible = false;
+        }
+    }
+}

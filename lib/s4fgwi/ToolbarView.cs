@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// A view's toolbar (s4fgi.grdl): kchw marks the item positions that start a new group (a separator goes
+    /// before each), kchv adds the items (ToolStripItems), kchx is the toolbar itself.
+    /// </summary>
+    public class ToolbarView : ToolStrip, s4fgi.grdl
+    {
+        private readonly HashSet<int> groupStarts = new HashSet<int>();
+
+        public void kchw(IEnumerable<int> indices)
+        {
+            groupStarts.UnionWith(indices);
+        }
+
+        public void kchv(IEnumerable<object> items)
+        {
+            int index = 0;
+            foreach (ToolStripItem item in items.Cast<ToolStripItem>())
+            {
+                if (groupStarts.Contains(index) && Items.Count > 0)
+                {
+                    Items.Add(new ToolStripSeparator());
+                }
+                Items.Add(item);
+                index++;
+            }
+        }
+
+        public object kchx()
+        {
+            return this;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace s4fgwi
+{
+    /// <summary>Makes the filter-set view of a sound source's optimization (s4fgi.grdd), a new one on every call.</summary>
+    public class WinFormsFilterSetsViewFactory : s4fgi.grcc
+    {
+        public s4fgi.grdd arnv()
+        {
+            return new FilterSetsView();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace s4fgwi
+{
+    /// <summary>Makes the Windows Forms views that list the system definitions a project brings for import.</summary>
+    public class WinFormsImportSystemDefinitionsViewFactory : s4fgi.grbu
+    {
+        public s4fgi.grbt pkji(IEnumerable<s4fgi.grcx> items)
+        {
+            return new ImportSystemDefinitionsView(items);
+        }
+    }
+}

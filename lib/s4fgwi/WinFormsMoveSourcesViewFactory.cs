@@ -1,0 +1,11 @@
+namespace s4fgwi
+{
+    /// <summary>Makes the contents of the window that moves the active sound sources (s4fgi.grcb), a new one on every call.</summary>
+    public class WinFormsMoveSourcesViewFactory : s4fgi.gres
+    {
+        public s4fgi.grcb usdo()
+        {
+            return new MoveSourcesView();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace s4fgwi
+{
+    /// <summary>Makes the progress bars below the views (s4fgi.grck), a new one on every call.</summary>
+    public class WinFormsProgressBarFactory : s4fgi.grcl
+    {
+        public s4fgi.grck tjwm()
+        {
+            return new ProgressBarView();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace s4fgwi
+{
+    /// <summary>Makes the project message lists (s4fgi.grbz), a new one on every call.</summary>
+    public class WinFormsProjectMessagesViewFactory : s4fgi.grem
+    {
+        public s4fgi.grbz ankt()
+        {
+            return new ProjectMessagesView();
+        }
+    }
+}

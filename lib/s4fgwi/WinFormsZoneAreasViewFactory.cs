@@ -1,0 +1,11 @@
+namespace s4fgwi
+{
+    /// <summary>Makes the Windows Forms areas view of each audience zone.</summary>
+    public class WinFormsZoneAreasViewFactory : s4fgi.IZoneAreasViewFactory
+    {
+        public s4fgi.grdu CreateView()
+        {
+            return new ZoneAreasView();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace s4sisigui
+{
+    /// <summary>
+    /// The spline calculator factory a sound source hands on to its optimiser's calculator set
+    /// (ExternalSourceAdapter, CalculatorSet). Nothing calls a member of it.
+    /// </summary>
+    public class SplineCalculatorFactory : ISplineCalculatorFactory
+    {
+    }
+}

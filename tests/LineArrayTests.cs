@@ -1,0 +1,203 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Licensing;
+using Xunit;
+
+namespace Tests
+{
+    public class LineArrayTests
+    {
+        // A fly bar with two pick points and a ground stack, both for up to six "top" boxes.
+        private const string Definition = "BoxType=top;Top;in\nConnection=top;full;in:eq\nFilter=eq;EQ;flat\nWeight=top;50\nRigging=top;0 0 0;0.1 0 -0.4\n"
+            + "Frame=fly;Fly bar;top,top,top\nFrameGeometry=fly;true;0 0 0;0 0 -0.1;1;-0.3 0 0,0.3 0 0\nFrame=stack;Stack;top,top\nFrameGeometry=stack;false;0 0 0;0 0 0.2;1\n"
+            + "Splay=fly;fly;top;0\nSplay=fly;top;top;0,0.05,0.1\nSplay=stack;top;stack;0\nSplay=stack;top;top;0,0.05,0.1\n"
+            + "Limit=fly;MaxBoxes;6\nLimit=fly;MinBoxes;2\n";
+
+        // The program reads a system only through the licence check, which refuses every file here, so the
+        // view is built over the definition as its constructor builds it after the check.
+        private static SystemView View(string definition)
+        {
+            var view = new SystemView();
+            typeof(SystemView).GetField("systemData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, GllDataTests.ReadDefinition(definition));
+            foreach (string step in new[] { "BuildInputs", "BuildOrderedItems", "BuildFilters", "BuildOutputs", "BuildPatchTable" })
+                typeof(SystemView).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+            return view;
+        }
+
+        // The line array as its model and the plugin adapters see it: its system, block, track and source.
+        private class Array : LinearArray
+        {
+            private readonly s4sogll.LinearrayBlock block;
+            public Array(SystemView view)
+            {
+                block = new s4sogll.SourceBuilder().CreateLinearray(view.SystemData);
+                Owner = view;
+                Track = new ResultFactory(new BoxCollectionFactory(new LinearArrayModelFactory(null), null, new GroupCabinetGainsSettings()), new FrameFactory()).ResolveItem(view, this);
+            }
+            public override s4sogll.LinearrayBlock Clock => block;
+            public override s4sogll.Channel Project => project ?? (project = block.CreateSource());
+            public override s4sogll.TimedSample Origin => ((s4sogll.LinearraySource)Project).Definition.Elements[0];
+            private s4sogll.Channel project;
+            // The array's own notice rewrites the source's records, which this one leaves out.
+            public override void OnProjectChanged(object sender, Option option, BRASATRA.Focus.Model.ProjectChangedStage stage) { }
+        }
+
+        [Fact]
+        public void AddingALineArrayStopsAtTheLicenceCheckOfItsSystem()
+        {
+            // "Add line array" builds the system's view from the file through this check, which refuses the file.
+            Assert.Null(SystemDefinitionService.GetOrParseDefinition(GllDataTests.ReadDefinition(Definition).Data));
+        }
+
+        [Fact]
+        public void FlownArrayHangsEachBoxFromTheOneAboveAtItsSplayAngle()
+        {
+            var array = new Array(View(Definition));
+            var model = (LinearArrayModel)array.Track;
+            Assert.True(array.IsReadOnly);
+            model.Index = 4;
+            double[] splay = { 0, 0.05, 0.1, 0.05 };
+            for (int i = 0; i < 4; i++)
+                model.Segments[i].Shift(splay[i]);
+            model.Clear();
+
+            double tilt = 0;
+            for (int i = 0; i < 4; i++)
+            {
+                tilt -= splay[i];
+                Assert.Equal(Math.Sin(tilt), model.Items[i].Start.Vertical.Sine, 9);
+                Assert.Equal((i == 0 ? model.Current.End : model.Items[i - 1].End).Z, model.Items[i].Pivot.Z, 9);
+            }
+            Assert.Equal(model.Current.Length + model.Items.Sum(box => box.Output.Duration), model.Duration, 9);
+            Assert.Equal(new[] { "0", "0.05", "0.1" }, model.GetPoints(1).Select(angle => angle.Label));
+            // The fly bar carries two to six boxes.
+            model.Index = 10;
+            Assert.Equal(6, model.Items.Count);
+            model.Index = 1;
+            Assert.Equal(2, model.Items.Count);
+        }
+
+        [Fact]
+        public void GroundStackBuildsUpwardAndHasNoPinPoints()
+        {
+            SystemView view = View(Definition);
+            var array = new Array(view);
+            var model = (LinearArrayModel)array.Track;
+            model.Current = view.Inputs["stack"];
+            model.Index = 3;
+            model.Clear();
+            Assert.False(array.IsReadOnly);
+            Assert.Equal(Direction.None, model.Direction);
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(model.Current.End.Z - (i + 1) * model.Items[i].Output.End.Z, model.Items[i].Pivot.Z, 9);
+        }
+
+        [Fact]
+        public void ArrayReportsTheLimitsOfItsSystemThatItBreaks()
+        {
+            var array = new Array(View(Definition + "ConnectorCondition=fly;MaxWeight;160\nConnectorCondition=;AboveUpperLimit;5\nElementCondition=fly;MaxBoxCountByType;3;top\n"));
+            Assert.Empty(array.Segments);
+            array.Track.Index = 4;
+            array.End.Z = 6;
+            Assert.Equal(string.Join(" ", Slot.MaxBoxCountByType, Slot.MaxWeight, Slot.AboveUpperLimit), string.Join(" ", array.Segments.Select(limit => limit.Criterium)));
+        }
+
+        [Fact]
+        public void PinPointsFollowTheModeAndAimTheArray()
+        {
+            SystemView view = View(Definition);
+            var array = new Array(view);
+            var model = (LinearArrayModel)array.Track;
+            var suspension = new LineArraySuspensionFactory();
+            Assert.Equal(new[] { "1" }, suspension.CreateSuspension(array).SelectedPinpoints.Select(point => point.Label));
+            model.Direction = Direction.Dual;
+            model.Level = 1;
+            Assert.Equal(new[] { 0, 1 }, suspension.CreateSuspension(array).SelectedPinpoints.Select(point => point.Id));
+            Assert.Equal(BRASATRA.SoundSources.DllInterfaceTypes.PinPointMode.UseTwoPinpoints, PinPointModeMapper.ToPinPointMode(model.Direction));
+
+            // The rear pick point aims the array down from the front one; Nearest shows how far the tilt is off the chosen one.
+            Assert.Equal(1, model.GetIndex(new Geometry.Angle2 { Radians = model.GetStart(1) }));
+            model.Direction = Direction.Nearest;
+            array.Start.Vertical.Radians = model.GetStart(0) + 0.02;
+            Assert.Equal(0.02, array.Length.Radians, 9);
+
+            // A frame without pick points drops both.
+            model.Current = view.Inputs["stack"];
+            Assert.Equal(new[] { -1, -1 }, new[] { model.Channel, model.Level });
+            Assert.Empty(suspension.CreateSuspension(array).SelectedPinpoints);
+        }
+
+        [Fact]
+        public void RiggingSavedWithTheProjectLoadsBack()
+        {
+            SystemView view = View(Definition);
+            var model = (LinearArrayModel)new Array(view).Track;
+            model.Index = 5;
+            model.Segments[3].Shift(0.1);
+            model.Direction = Direction.Dual;
+            model.Level = 1;
+            foreach (SpeakerElement box in model.Items)
+                box.Name = "full";
+            var store = new Persistence2.PropertyStore();
+            model.Save(store, "A");
+
+            var loaded = (LinearArrayModel)new Array(view).Track;
+            loaded.Load(store, "A");
+            Assert.Equal(new[] { 5, 1 }, new[] { loaded.Index, loaded.Level });
+            Assert.Equal(Direction.Dual, loaded.Direction);
+            Assert.Equal(model.Segments.Select(connector => connector.Position.Value), loaded.Segments.Select(connector => connector.Position.Value));
+            Assert.Equal(model.Items.Select(box => box.Id + box.Name), loaded.Items.Select(box => box.Id + box.Name));
+        }
+
+        private class Messages : FileDialogs.MessageBoxFactoryBase, FileDialogs.MessageBoxDialogBase
+        {
+            public int Shown;
+            public FileDialogs.MessageBoxDialogBase CreateMessageBox() => this;
+            public FileDialogs.MessageButtonsKind Buttons { get; set; }
+            public FileDialogs.MessageIconKind Icon { get; set; }
+            public string Caption { get; set; }
+            public string Text { get; set; }
+            public FileDialogs.MessageResult Show() { Shown++; return default(FileDialogs.MessageResult); }
+        }
+
+        [Fact]
+        public void SplayAngleOutsideTheBoxRangeIsRefused()
+        {
+            var array = new Array(View(Definition));
+            var messages = new Messages();
+            IMechanicsModel mechanics = new LineArrayFilterFactory(new LineArrayInputFactory(), messages).CreateFilter(new ViewFactory4().Create(array), array.Track.Style);
+            BRASATRA.Plugin.LineArrayMechanics.IElement box = mechanics.Elements.ElementAt(1);
+            Assert.Equal(new[] { 0, 0.05, 0.1 }, mechanics.GetAnglesFor(box).Select(angle => angle.Value));
+            mechanics.UpdateAngleIndex(box, new BRASATRA.Plugin.LineArrayMechanics.Angle("0.2", 0.2));
+            Assert.Equal(1, messages.Shown);
+        }
+
+        [Fact]
+        public void RiggingLoadsComeFromTheStaticsPluginOverTheArraysMechanics()
+        {
+            var array = new Array(View(Definition.Replace("top", "HDL50-A").Replace("Top", "HDL50-A")));
+            IPanelModel panel = new ViewFactory4().Create(array);
+            IMechanicsModel model = new LineArrayFilterFactory(new LineArrayInputFactory(), new Messages()).CreateFilter(panel, array.Track.Style);
+            BRASATRA.Plugin.LineArrayMechanics.ILineArrayMechanics mechanics = new LineArrayMechanicsFactory().CreateMechanics(model);
+            var plugin = new IXVALIN.Statics.StaticCalculationPluginComposer();
+            plugin.InjectModel<BRASATRA.Plugin.Units.IUnitSystem>(new UnitSystemAdapter(new Measurement.UnitManager()));
+            plugin.InjectModel<BRASATRA.Plugin.PositionOrientation.IPositionOrientation>(new PositionOrientationAdapter(panel));
+            plugin.InjectModel(mechanics);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
+            var done = new System.Threading.ManualResetEventSlim();
+            var notifications = plugin.GetModel<BRASATRA.Plugin.Notifications.INotifications>();
+            notifications.ItemsChanged += () => { if (notifications.Items.Last().Message == IXVALIN.Statics.Properties.Resources.Disclaimer) done.Set(); };
+            plugin.InjectModel(new LineArraySuspensionFactory().CreateSuspension(array));
+            Assert.True(done.Wait(10000));
+
+            Assert.True(mechanics.IsFlown);
+            // Each box but the last has an angle to the next one.
+            var boxes = mechanics.Elements.Take(mechanics.Elements.Count() - 1).ToList();
+            var expected = Geometry.SplayCalculator.Calculate(boxes.Select(box => box.TypeId), boxes.Select(box => box.AngleToNextElement.Value * 180 / Math.PI).ToList(),
+                Geometry.InterpolationMode.Default, 0, Geometry.ResolutionLevel.Low, Geometry.SmoothingMode.None);
+            // One pick point: the safety factor of the array's boxes and splays, then the disclaimer.
+            Assert.Contains(expected.X.ToString("0.00"), notifications.Items.First().Message);
+        }
+    }
+}

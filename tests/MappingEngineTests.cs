@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Licensing;
+using s3;
+using s4sogll;
+using Signals;
+using Xunit;
+
+namespace Tests
+{
+    public class MappingEngineTests
+    {
+        /// <summary>A source group over the program's processor, as SoundSourceBase.AddSource hands the driver requests on.</summary>
+        private sealed class Group : ISourceGroup
+        {
+            private readonly SoundSourceProcessor processor;
+            public Group(SoundSourceProcessor processor) { this.processor = processor; }
+            public event Action Changed { add { } remove { } }
+            public object Tag => this;
+            public IEnumerable<ProcessorArrays.Input> Sources => processor.InputPorts;
+            public int Count => processor.InputPorts.Count;
+            public GeometryBatch AddSource(ProcessorArrays.Input request, IEnumerable<S4.Core.Point3D> points, SignalContext template, AirMedium interval)
+            {
+                var targets = points.ToArray();
+                var spectra = new TransferFunction[targets.Length];
+                var delays = new double[targets.Length];
+                ((IAudioProject)processor).Configure(request, targets, new TransferFunction(template, Enumerable.Repeat(System.Numerics.Complex.One, template.Count)), interval, false, spectra, delays);
+                return new GeometryBatch(spectra, delays, true);
+            }
+        }
+
+        [Fact]
+        public void DirectSoundFollowsDistanceAndAirAndIsCachedUntilAPointMoves()
+        {
+            LinearraySource source = new LinearrayBlock(GllDataTests.ReadDefinition("BoxType=top;Top;hf\n")).CreateSource();
+            source.Definition.Elements[0].Level = 110;
+            var grid = new SignalContext(new[] { 250.0, 2000.0, 8000.0 });
+            var scale = BandSpacing.ToBandSpec(grid);
+            var air = new AirMedium(new AtmosphereState(), scale) { Temperature = 20, Humidity = 40, Pressure = 101325 };
+            var group = new Group(new SoundSourceProcessor(source));
+            var points = new List<Sample> { new Sample(new Geometry.Point3D(3, 4, 0), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(0, 30, 2), ViewFlags2.OptionA) };
+            var drivers = new List<TransferFunction> { new TransferFunction(grid, Enumerable.Repeat(new System.Numerics.Complex(1, 0), grid.Count)) };
+            ISolver solver = new CachedDirectSoundCalculator(new SoundPathCalculatorFactory(new TransferFunctionProduct()).Create(),
+                new LruCacheFactory().Wrap(new NullCacheFactory().CreateNullCache()));
+
+            SpectrumResult result = solver.Solve(group, points, grid, drivers, new[] { 0.0 }, air, grid);
+            for (int p = 0; p < points.Count; p++)
+            {
+                double r = Math.Sqrt(Math.Pow(points[p].Position.X, 2) + Math.Pow(points[p].Position.Y, 2) + Math.Pow(points[p].Position.Z, 2));
+                Assert.Equal(r / air.SoundSpeed, result.Delays[p], 9);
+                for (int band = 0; band < grid.Count; band++)
+                {
+                    double absorption = AtmosphereState.ComputeAbsorption(1, 20, 101325, 40, scale.FrequencyOfBand(band));
+                    // The engine keeps levels in steps of 0.01 dB.
+                    Assert.Equal(110 - 20 * Math.Log10(r) - absorption * r, 20 * Math.Log10(result.FilteredTransferFunctions[p][band].Value), 2);
+                }
+            }
+            Assert.Same(result, solver.Solve(group, points, grid, drivers, new[] { 0.0 }, air, grid));
+            // A change in the first point (hashed before everything else) must not hit the cached result.
+            var moved = new List<Sample> { new Sample(new Geometry.Point3D(6, 8, 0), ViewFlags2.OptionA), points[1] };
+            SpectrumResult again = solver.Solve(group, moved, grid, drivers, new[] { 0.0 }, air, grid);
+            Assert.NotSame(result, again);
+            Assert.Equal(20 * Math.Log10(2), 20 * Math.Log10(result.FilteredTransferFunctions[0][0].Value / again.FilteredTransferFunctions[0][0].Value), 1);
+        }
+
+        [Fact]
+        public void ResultCacheEvictsTheLeastRecentlyUsedByTransferFunctionCount()
+        {
+            IBlockStore cache = new LruCacheFactory().Wrap(new NullCacheFactory().CreateNullCache());
+            Func<int, SpectrumResult> result = count => new SpectrumResult { TransferFunctions = new TransferFunction[count] };
+            SpectrumResult first = result(LruCache.MaxCapacity / 2), second = result(LruCache.MaxCapacity / 4);
+            cache.Set(1, first);
+            cache.Set(2, second);
+            Assert.Same(first, cache.Get(1).Value);
+            // The third passes the capacity: the second, now the least recently read, goes.
+            cache.Set(3, result(LruCache.MaxCapacity / 3));
+            Assert.False(cache.Get(2).HasValue);
+            Assert.Same(first, cache.Get(1).Value);
+        }
+    }
+}

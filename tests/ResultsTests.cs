@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using System.Reflection;
+using System.Windows.Forms;
+using Licensing;
+using Signals;
+using Xunit;
+
+namespace Tests
+{
+    public class ResultsTests
+    {
+        private static void Mouse(Control chart, string method, MouseButtons button, int clicks, int delta, float x, float y)
+        {
+            var axes = (Charting.ChartControl)chart;
+            var area = axes.ChartArea;
+            int px = area.Left + (int)Math.Round((x - axes.XAxis.Minimum) / (axes.XAxis.Maximum - axes.XAxis.Minimum) * area.Width);
+            int py = area.Bottom - (int)Math.Round((y - axes.LeftYAxis.Minimum) / (axes.LeftYAxis.Maximum - axes.LeftYAxis.Minimum) * area.Height);
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart, new object[] { new MouseEventArgs(button, clicks, px, py, delta) });
+        }
+
+        private sealed class Tracker : IPairTracker
+        {
+            public IEnumerable<Tuple<IExecutableNode, Sample>> Pairs { get; set; }
+            public event Action Changed;
+            public void Raise() { Changed(); }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void FrequencyChartLabelsBandsAndReadsTheLevelUnderTheMouse()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var form = new Form { ClientSize = new System.Drawing.Size(600, 400) })
+            {
+                int resolution = MainForm.Settings2.FrequencyView_BandResolution;
+                MainForm.Settings2.FrequencyView_BandResolution = (int)s3.LogScaleFactory.LogResolution.Metric;
+                MainForm.Settings2.FrequencyView_AutoScale = true;
+                var scale = s3.LogScaleFactory.Create(s3.LogScaleFactory.LogResolution.Metric);
+                var receivers = Enumerable.Range(1, 2).Select(n => new NumberedPoint(n, 0, 1) { Number = n }).ToList();
+                receivers.ForEach(((ReceiverCollection)shell.Scene.ReceiverManager).Add);
+                var samples = receivers.Select(point => new Sample(new Geometry.Point3D(0, 0, 0), ViewFlags2.OptionE, new ObjectViewModel(point))
+                    { Coefficients = Enumerable.Range(0, scale.BandCount).Select(band => 60.0 + point.Number * 10 + band % 5).ToArray() }).ToList();
+                var tracker = new Tracker { Pairs = samples.Select(sample => Tuple.Create((IExecutableNode)sample.Tag, sample)).ToList() };
+                SoundScene.BandLevelsFunc = (sample, kind) => sample.Coefficients;
+                var hover = new List<string>();
+                var chart = new FrequencyChart(tracker, new ActionForwarder(kind => { })) { Scene = shell.Scene, Dock = DockStyle.Fill, TopMarginPixels = 25f, HoverInfoHandler = (valid, text) => hover.Add(valid + text) };
+                form.Controls.Add(chart);
+                form.Show();
+                tracker.Raise();
+
+                Assert.Equal(Enumerable.Range(0, scale.BandCount).Select(band => scale.FormatFrequencyShort(band, false, true)), chart.BandLabels);
+                Assert.Equal(-0.5f, chart.XAxis.Minimum);
+                Assert.True(chart.LeftYAxis.Minimum < 70f && chart.LeftYAxis.Maximum > 84f);
+                Mouse(chart, "OnMouseMove", MouseButtons.None, 0, 0, 7f, 75f);
+                Assert.StartsWith("TrueF=" + chart.BandLabels[7] + "Hz | 7", hover.Last());
+
+                chart.ReferenceNumber = 1; // levels relative to receiver 1: receiver 2 lies 10 dB above
+                Assert.True(chart.LeftYAxis.Minimum <= 0f && chart.LeftYAxis.Maximum > 10f);
+                Mouse(chart, "OnMouseMove", MouseButtons.None, 0, 0, 3f, 5f);
+                Assert.StartsWith("TrueF=" + chart.BandLabels[3] + "Hz | +", hover.Last());
+                Mouse(chart, "OnMouseMove", MouseButtons.None, 0, 0, 3f, chart.LeftYAxis.Maximum * 2);
+                Assert.Equal("False", hover.Last());
+                chart.Dispose();
+                SoundScene.BandLevelsFunc = null;
+                MainForm.Settings2.FrequencyView_BandResolution = resolution;
+            }
+        }
+
+        [Fact]
+        public void TimeOfArrivalChartScalesToTheArrivalsOfTheSelectedReceiver()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var form = new Form { ClientSize = new System.Drawing.Size(600, 400) })
+            {
+                MainForm.Settings2.TimeOfArrivalAutoScale = true;
+                var sources = new[] { new LinearArray { Label = "A" }, new LinearArray { Label = "B" } };
+                shell.Scene.SoundSources = sources;
+                var point = new NumberedPoint(3, 0, 1) { Number = 1 };
+                var sample = new Sample(new Geometry.Point3D(0, 0, 0), ViewFlags2.OptionE, new ObjectViewModel(point));
+                sample.ChannelValues[sources[0]] = 0.010;
+                sample.ChannelValues[sources[1]] = 0.0125;
+                SoundScene.SourceLevelFunc = (candidate, source) => source == sources[0] ? -10 : -20;
+                var tracker = new Tracker { Pairs = new[] { Tuple.Create((IExecutableNode)sample.Tag, sample) } };
+                var chart = new TimeOfArrivalChart(tracker, new ObservableValue(), new ActionForwarder(kind => { })) { Scene = shell.Scene, Dock = DockStyle.Fill };
+                form.Controls.Add(chart);
+                form.Show();
+                chart.SelectedPoint = point;
+                tracker.Raise();
+
+                Assert.Equal(12.5 - 10.0, chart.GetRelativeTime("B"), 6);
+                Assert.Equal(-1f, chart.XAxis.Minimum, 4); // 10% of the spread, at least 1 ms, either side of the earliest (A)
+                Assert.Equal(3.5f, chart.XAxis.Maximum, 4);
+                Assert.Equal(-40f, chart.LeftYAxis.Minimum, 4); // at least 30 dB below the highest peak
+                Exception unknown = Assert.Throws<Exception>(() => chart.GetRelativeTime("C"));
+                Assert.EndsWith("Available are:\r\nA\r\nB\r\n", unknown.Message);
+                SoundScene.SourceLevelFunc = null;
+                chart.Dispose();
+            }
+        }
+
+        private sealed class Producer : IImageProducer
+        {
+            public DistributionView View;
+            public System.Drawing.Bitmap CreateImage() { return View.CaptureImageSized(200, 100); }
+        }
+
+        private static void SaveThroughDialog(Action save, string file)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name == "DialogForm");
+                if (dialog == null) return;
+                timer.Dispose();
+                dialog.Controls.OfType<ComboBox>().Last(box => box.GetType() == typeof(ComboBox)).Text = file;
+                dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").PerformClick();
+            };
+            timer.Start();
+            save();
+        }
+
+        [Fact]
+        public void PictureIsExportedInEachFormat()
+        {
+            using (var view = Distribution(90f))
+            {
+                var command = new ImageExportCommand(new Producer { View = view }, new s4gwi.DialogFactory(), new WatermarkAdder(ActiveRendererProvider.GetRenderer()));
+                foreach (var format in new[] { System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Gif, System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Png, System.Drawing.Imaging.ImageFormat.Tiff })
+                {
+                    string extension = format == System.Drawing.Imaging.ImageFormat.Jpeg ? "jpg" : format == System.Drawing.Imaging.ImageFormat.Tiff ? "tif" : format.ToString().ToLowerInvariant();
+                    string file = Path.Combine(Path.GetTempPath(), "picture." + extension);
+                    File.Delete(file);
+                    SaveThroughDialog(command.SaveToFile, file);
+                    using (var image = System.Drawing.Image.FromFile(file))
+                    {
+                        Assert.Equal(format.Guid, image.RawFormat.Guid);
+                        Assert.Equal(new System.Drawing.Size(200, 100), image.Size);
+                    }
+                }
+                Assert.Throws<ArgumentException>(() => SaveThroughDialog(command.SaveToFile, Path.Combine(Path.GetTempPath(), "picture.PNG")));
+            }
+        }
+
+        [Fact]
+        public void LevelViewTakesItsRangesFromTheLevelSettings()
+        {
+            var settings = MainForm.Settings2;
+            bool synchronize = settings.LevelView_SynchronizeWithLevelView;
+            using (var shell = new ShellTests.Shell())
+            {
+                var container = shell.Container.GetContainer();
+                var dock = container.Resolve<LevelsViewDock>();
+                var view = dock.Controls.OfType<LevelView>().Single();
+                double lower = settings.LevelViewLowerLimit, upper = settings.LevelViewUpperLimit;
+                dock.Show();
+                settings.LevelViewScaleAuto = false;
+                Assert.Equal(new[] { (float)lower, (float)upper }, new[] { view.LeftYAxis.Minimum, view.LeftYAxis.Maximum });
+                settings.LevelViewUpperLimit = upper + 7;
+                Assert.Equal((float)(upper + 7), view.LeftYAxis.Maximum);
+                settings.LevelViewLowerLimit = upper + 8; // above the upper limit: the range stays
+                Assert.Equal((float)lower, view.LeftYAxis.Minimum);
+                settings.LevelViewLowerLimit = lower;
+                settings.LevelViewUpperLimit = upper;
+                settings.LevelViewScaleAuto = true;
+                // The container's unit selector outlives it on the shared settings; the disposed view then keeps off its handle.
+                settings.LevelView_SynchronizeWithLevelView = false;
+            }
+            settings.LevelView_SynchronizeWithLevelView = synchronize;
+        }
+
+        private static DistributionView Distribution(float mean)
+        {
+            s4dti.ThemeManager.SetThemeLoader(new ThemeLoader());
+            MainForm.Settings2.DistributionClassWidth = 10;
+            MainForm.Settings2.MappingSettingsRelative = false;
+            var raw = new EnergyHistogram(0.1f) { StartTime = 0f, StopTime = 4f, BinCount = 41, Offset = mean, Attenuation = 2.5f };
+            raw.InitializeBins();
+            for (int i = 0; i <= 40; i++)
+                raw.Bins[i] = 100f / 41;
+            var view = new DistributionView { Size = new System.Drawing.Size(600, 400) };
+            view.SetDistribution(raw, null);
+            return view;
+        }
+
+        [Fact]
+        public void DistributionSectionIsWrittenInEachReportFormat()
+        {
+            var report = new S4.Report.ReportWriter();
+            using (var view = Distribution(91.5f))
+            {
+                foreach (var format in report.Formats)
+                {
+                    string file = Path.Combine(Path.GetTempPath(), "distribution" + format.Extension);
+                    report.Create(file, format, new List<string>(), new DistributionReport(view, view.GetDistribution()), S4.Report.ReportLayout.CreateDefault(), null);
+                    string text = format.Format == S4.Report.ReportFormat.Docx
+                        ? new StreamReader(new System.IO.Compression.ZipArchive(File.OpenRead(file)).GetEntry("word/document.xml").Open()).ReadToEnd()
+                        : File.ReadAllText(file);
+                    Assert.Contains((91.5f - 2.5f).ToString("0.0") + " dB", text);
+                    Assert.Contains((91.5f + 2.5f).ToString("0.0") + " dB", text);
+                }
+            }
+        }
+
+        [Fact]
+        public void DistributionWheelChangesClassWidthAndClickTogglesAMarker()
+        {
+            var settings = MainForm.Settings2;
+            using (var view = Distribution(0f))
+            {
+                view.Show();
+                var chart = view.Controls.OfType<DistributionChart>().Single();
+                chart.Refresh();
+                Assert.Equal(1f, chart.Data.Delay);
+                float bar = chart.Data.Bins[2];
+
+                Mouse(chart, "OnMouseDown", MouseButtons.Left, 1, 0, 2f, bar / 2);
+                Assert.Equal(new List<float> { 2f }, chart.LabelPositions);
+                Assert.Equal(2, chart.MarkerIndex);
+                Mouse(chart, "OnMouseDown", MouseButtons.Left, 1, 0, 2f, bar * 1.1f); // above the bar: no toggle
+                Assert.Single(chart.LabelPositions);
+                Mouse(chart, "OnMouseDown", MouseButtons.Left, 1, 0, 2f, bar / 2);
+                Assert.Empty(chart.LabelPositions);
+
+                Mouse(chart, "OnMouseWheel", MouseButtons.None, 0, -120, 2f, bar / 2);
+                Assert.Equal(20, settings.DistributionClassWidth);
+                Assert.Equal(2f, chart.Data.Delay);
+                Assert.Equal(100f, chart.Data.Bins.Values.Sum() + chart.Data.UnderflowEnergy + chart.Data.OverflowEnergy, 2);
+                Mouse(chart, "OnMouseWheel", MouseButtons.None, 0, 120, 2f, 1f);
+                Mouse(chart, "OnMouseWheel", MouseButtons.None, 0, 120, 2f, 1f);
+                Mouse(chart, "OnMouseWheel", MouseButtons.None, 0, 120, 2f, 1f);
+                Assert.Equal(view.DistributionClassWidths.Min(), settings.DistributionClassWidth); // clamped at the narrowest
+                settings.DistributionClassWidth = 10;
+
+                System.Drawing.Bitmap exported = null;
+                view.ExportPictureCallback = image => exported = image;
+                chart.ContextMenuStrip.Items[0].PerformClick();
+                Assert.Equal(chart.Size, exported.Size);
+            }
+        }
+
+        [Fact]
+        public void XglcHoldsTheSystemAndOneFilterPerSpectrum()
+        {
+            var grid = new SignalContext(new[] { 100.0, 1000.0 });
+            var flat = new TransferFunction(grid, new[] { new Complex(0.5, 0), new Complex(0.5, 0) });
+            var curve = new TransferFunction(grid, new[] { new Complex(1, 0), new Complex(0, 2) });
+            var exporter = (SoundMapExporter)typeof(SoundMapExporter).GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance)[0]
+                .Invoke(new object[] { null, null, GllDataTests.ReadDefinition(""), null, null, "cfg", null, null, null });
+            var data = (byte[])typeof(SoundMapExporter).GetMethod("CreateXglcData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(exporter, new object[] { new List<TransferFunction> { flat, curve } });
+
+            var document = new S3.SystemDocument();
+            document.Load(data);
+            Assert.Equal("L1", document.GetValue("System"));
+            var filters = document.GetValues("Filter").Select(text =>
+            {
+                var buffer = new s3.BufferWriter();
+                buffer.SetBuffer(Convert.FromBase64String(text));
+                var filter = new s3.MixerChannel();
+                filter.Read(buffer);
+                return filter;
+            }).ToList();
+            Assert.Equal(2, filters.Count);
+            Assert.Equal(20 * Math.Log10(0.5), filters[0].Gain, 6);
+            Assert.Equal(0, filters[0].Filters.Count);
+            Assert.Equal(1, filters[1].Filters.Count);
+        }
+
+        [Fact]
+        public void QFlexAndFirFilesAreWrittenOneFilePerResponseAndChannel()
+        {
+            var grid = new SignalContext(new[] { 100.0, 1000.0 });
+            var cabinets = Enumerable.Range(1, 2).Select(n => new ChannelEntry("box" + n, "", new TransferFunction(grid, new[] { new Complex(n, -n), new Complex(0.5 * n, 0) }),
+                new[] { new ChannelData(new SampleRate(48000), new[] { 1.0 / n, 0.25 }) })).ToList();
+            string prefix = Path.Combine(Path.GetTempPath(), "qflex_box%Boxnumber%");
+
+            new QFlexWriter().wvep(prefix, new WriterSettings("venue", "me", "hall", "", cabinets));
+
+            for (int n = 1; n <= 2; n++)
+            {
+                string[] lines = File.ReadAllLines(prefix.Replace("%Boxnumber%", n.ToString()) + ".bef");
+                Assert.Contains("Box=" + n, lines);
+                Assert.Contains("Name=box" + n, lines);
+                Assert.Contains("Frequencies=100,1000", lines);
+                Assert.Contains(FormattableString.Invariant($"Response={n};{-n},{0.5 * n};0"), lines);
+                Assert.Contains(FormattableString.Invariant($"Taps={1.0 / n:R},0.25"), lines);
+            }
+            var filters = cabinets.SelectMany(cabinet => cabinet.Filters).ToList();
+            typeof(FileExportController).GetMethod("WritePerChannel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { Path.Combine(Path.GetTempPath(), "fir_%Channel%"), filters, new TransferWriterOne() });
+            Assert.Equal(new[] { "Channel 2" }.Concat(filters[1].Coefficients.Select(tap => tap.ToString("R", System.Globalization.CultureInfo.InvariantCulture))), File.ReadAllLines(Path.Combine(Path.GetTempPath(), "fir_2.csv")));
+            Assert.ThrowsAny<IOException>(() => new QFlexWriter().wvep(Path.Combine(Path.GetTempPath(), "no-such-dir-q", "x"), new WriterSettings("", "", "", "", cabinets)));
+        }
+    }
+}

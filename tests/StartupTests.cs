@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Geometry;
+using Licensing;
+using Microsoft.Win32;
+using s4syno;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The program's start, Startup.RunApplication, with its own steps.
+    /// </summary>
+    public class StartupTests
+    {
+        /// <summary>The database service as the start meets it when it cannot be loaded (DatabaseServiceHost.Stop after its message).</summary>
+        private sealed class UnloadedService : ISimulationJob
+        {
+            public s4sy.ILocalServer Result => null;
+
+            public void Start()
+            {
+            }
+
+            public void Stop()
+            {
+                throw new DatabaseServiceException("The database service could not be loaded.");
+            }
+        }
+
+        [Fact]
+        public void ResetSettingsRestoresTheDefaultsAndAnUnloadedServiceSkipsTheMainWindow()
+        {
+            var settings = BRASATRA.Focus.Properties.Settings.Default;
+            double frequency = double.Parse((string)settings.Properties["MappingSettingsFrequency"].DefaultValue, CultureInfo.InvariantCulture);
+            settings.MappingSettingsFrequency = frequency * 2;
+            settings.ShouldUpgradeSettings = true;
+            settings.Save();
+
+            Startup.RunApplication(new[] { "App.exe", "--reset-settings" }, new UnloadedService());
+
+            settings.Reload();
+            Assert.Equal(frequency, settings.MappingSettingsFrequency);
+            Assert.False(settings.ShouldUpgradeSettings);
+            Assert.Null(StaticState.MainWindow);
+            Assert.True(MainForm.Splash.IsDisposed);
+        }
+    
+        /// <summary>
+        /// Started with the database service that README "Run" sets up, the main window opens with its tool
+        /// windows and menu, and closing it ends the start.
+        /// </summary>
+        [Fact(Skip = "The main window is not built yet: the frequency-response tool window asks for s4fgi.OverlayView, which has no implementation.")]
+        public void StartOpensTheMainWindowWithItsToolWindowsAndClosesIt()
+        {
+            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"))).FullName;
+            string program = Path.Combine(root, "BELREREXDatabaseService.exe");
+            File.WriteAllText(program, string.Empty);
+            string[] names = { DatabaseServiceHost.ExecutablePathValue, DatabaseServiceHost.AppDataPathValue };
+            object[] saved = names.Select(name => Registry.GetValue(DatabaseServiceHost.ServiceRegistryKey, name, null)).ToArray();
+            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[0], program);
+            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[1], root);
+            BRASATRA.Focus.Properties.Settings.Default.ShowFormNewsletterRegistration = false;
+            var windows = new List<string>();
+            int menus = 0;
+            EventHandler inspect = (sender, e) =>
+            {
+                MainForm main = StaticState.MainWindow;
+                if (main == null || !main.Visible || menus > 0) return;
+                windows.AddRange(Find<DockPanel>(main).Contents.Select(content => content.DockHandler.GetPersistStringCallback()));
+                menus = main.MainMenu.Items.Count;
+                main.Close();
+            };
+            Application.Idle += inspect;
+            try
+            {
+                Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj()));
+            }
+            finally
+            {
+                Application.Idle -= inspect;
+                using (var key = Registry.LocalMachine.CreateSubKey(DatabaseServiceHost.ServiceRegistryKey.Substring("HKEY_LOCAL_MACHINE\\".Length)))
+                    for (int i = 0; i < names.Length; i++)
+                        if (saved[i] == null) key.DeleteValue(names[i], false); else key.SetValue(names[i], saved[i]);
+                Directory.Delete(root, true);
+            }
+
+            Assert.Subset(new HashSet<string>(windows), new HashSet<string> { "TopView", "ProjectProperties", "ObjectProperties", "GlobalFilter", "Filter", "Levels", "SideView" });
+            Assert.True(menus > 0);
+            Assert.Null(StaticState.MainWindow);
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            return parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(found => found != null);
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Licensing;
+using S4.Core;
+using s4dtd;
+using s4dtg;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The top and side views' editing tools, driven through the engine's tool tree (VisualCollection) as the views drive them.</summary>
+    public class ViewToolsTests
+    {
+        private sealed class Zones : IObservableSeries<IGroupNode2>
+        {
+            public readonly List<IGroupNode2> List = new List<IGroupNode2>();
+            public IEnumerable<IGroupNode2> Items => List;
+            public event Action<IEnumerable<IGroupNode2>> ItemsAdded, ItemsRemoved;
+            public PlaybackState2 Summary => PlaybackState2.Stopped;
+            public void Refresh() { }
+        }
+
+        /// <summary>Records the zone assignments the move tool asks for (the program's LabelEditor writes them into the document).</summary>
+        private sealed class Assignments : IRelationManager
+        {
+            public readonly List<IEditableItem> Areas = new List<IEditableItem>();
+            public void ClearLabel(IExecutableNode node) => Areas.Add(null);
+            public void SetLabel(IExecutableNode node, IEditableItem label) => Areas.Add(label);
+        }
+
+        private static void Drag(PointerInfo input, Point2D from, params Point2D[] to)
+        {
+            // The screen position is given in the engine's default scale of one pixel a unit.
+            input.OnMoved(from, from);
+            input.OnPressed(EventClickMouseButton.Left);
+            foreach (var point in to)
+            {
+                input.OnMoved(point, point);
+            }
+            input.OnReleased(EventClickMouseButton.Left);
+        }
+
+        [Fact]
+        public void DraggingAReceiverMovesItAndAssignsItToTheZoneItIsDroppedIn()
+        {
+            var zone = new NodeFromLink(new RectangleShape(10, 0, 20, 10, new Geometry.Angle2(0d)));
+            var zones = new Zones();
+            zones.List.Add(zone);
+            var receiver = new NumberedPoint(2, 3, 1.2);
+            var assignments = new Assignments();
+            var tools = new VisualCollection();
+            var factory = new CalculatorFactory(new ViewBoundsMirror(new EditableViewport()), new ProjectionPlane(), new Dimensions(), assignments, new RayHitFinder(), zones, new ObservableValue(), new ViewModeSettings());
+            tools.AddNodes(new[] { factory.CreateCalculator(new ObjectViewModel(receiver), tools.Context) });
+            // Points in the zone's own frame: the middle of its first area, and a point past its far end.
+            var inside = zone.Body.Inverse(new Point3D(10, 0, 0));
+            var outside = zone.Body.Inverse(new Point3D(30, 0, 0));
+
+            Drag(tools, new Point2D(2, 3), new Point2D(outside.X, outside.Y), new Point2D(inside.X, inside.Y));
+
+            Assert.Equal(inside.X, receiver.OriginX, 9);
+            Assert.Equal(inside.Y, receiver.OriginY, 9);
+            // The height stays; it is the receiver's Z, not its Y.
+            Assert.Equal(1.2, receiver.Height, 9);
+            Assert.Equal(new[] { null, zone.Members.First() }, assignments.Areas);
+        }
+
+        [Fact]
+        public void TopViewDrawsAReceiverWhereItStands()
+        {
+            // The themes load as Startup loads them.
+            s4dti.ThemeManager.SetThemeLoader(new ThemeLoader());
+            var session = new App.Printing.SessionFactory().CreateSession();
+            using (var view = (System.Windows.Forms.Control)session.GetViewModel())
+            using (var bitmap = new System.Drawing.Bitmap(200, 200))
+            {
+                view.Size = bitmap.Size;
+                session.Grid.Set(new Point2D(0, 0), new Point2D(20, 20));
+                // Numbered from one, as the insert tool (LabelAdder) numbers them.
+                var receiver = new NumberedPoint(5, 15, 1.2) { Number = 1 };
+                var visual = new ReceiverVisualFactory(new ObservableValue(), new ObservableValue(), new ProjectionPlane(), s4dti.ThemeManager.CurrentTheme, new Dimensions()).CreateVisu(new ObjectViewModel(receiver));
+                session.ReplaceNodes(new IChartElement[] { visual });
+                view.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, 200, 200));
+
+                // Ten pixels a metre, y upward: the marker stands on pixel (50, 50), centred across.
+                var background = bitmap.GetPixel(199, 199);
+                var marked = (from x in Enumerable.Range(0, 200) from y in Enumerable.Range(0, 200) where bitmap.GetPixel(x, y) != background select new { x, y }).ToList();
+                Assert.NotEmpty(marked);
+                Assert.InRange((marked.Min(p => p.x) + marked.Max(p => p.x)) / 2.0, 48, 52);
+                Assert.All(marked, p => Assert.InRange(Math.Abs(p.y - 50), 0, 15));
+            }
+        }
+
+        [Fact]
+        public void SideViewZoomsAboutItsCentrePansWithTheDragAndFitsBack()
+        {
+            var projection = new ProjectionHost();
+            var ratio = new WidthPerHeightScale();
+            var fitted = new SideViewFitter(projection, ratio);
+            var view = new EditableViewport();
+            var controller = new ModelViewportController(fitted, view);
+            var tools = new VisualCollection();
+            tools.AddNodes(new IGridNode[] { new ZoomEditMode(new Dimensions(), controller, new ViewModeSettings()) });
+
+            // The fit keeps the projection's width and gives the view the screen's width per height.
+            var min = projection.Position.Min;
+            var width = projection.Position.Max.X - min.X;
+            Assert.Equal(min.Y + width / ratio.Scale, fitted.FittedBounds.Max.Y, 9);
+            Assert.Equal(fitted.FittedBounds.Max.X, view.Bounds.Max.X, 9);
+
+            controller.ZoomIn();
+            var step = Math.Pow(2, 0.25);
+            var centre = 0.5 * (min.X + fitted.FittedBounds.Max.X);
+            Assert.Equal(centre - (centre - min.X) / step, view.Bounds.Min.X, 9);
+            var zoomedMin = view.Bounds.Min;
+
+            // The view follows the pointer: dragging right and up moves the visible area left and down.
+            Drag(tools, new Point2D(5, 5), new Point2D(5.5, 5.25));
+            Assert.Equal(zoomedMin.X - 0.5, view.Bounds.Min.X, 9);
+            Assert.Equal(zoomedMin.Y - 0.25, view.Bounds.Min.Y, 9);
+
+            // Zooming in stops at 32 times; zooming out past the fitted area, or a reset, fits it again.
+            for (var i = 0; i < 40; i++)
+            {
+                controller.ZoomIn();
+            }
+            Assert.InRange((fitted.FittedBounds.Max.X - fitted.FittedBounds.Min.X) / (view.Bounds.Max.X - view.Bounds.Min.X), 32, 32 * step);
+            controller.Reset();
+            Assert.Equal(fitted.FittedBounds.Min.X, view.Bounds.Min.X, 9);
+            Assert.Equal(fitted.FittedBounds.Max.Y, view.Bounds.Max.Y, 9);
+        }
+
+        [Fact]
+        public void HandleDragAddsAnAreaFromThePressToTheRelease()
+        {
+            var layout = new ZoneLayout();
+            var shape = new RectangleShape(10, 0, 20, 10, new Geometry.Angle2(0d));
+            layout.AddZone(shape);
+            var zone = new NodeFromLink(shape);
+            var before = zone.Members.ToList();
+            var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(layout), new ViewBoundsMirror(new EditableViewport()),
+                new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(zone);
+            var id = new ObjectId();
+
+            tool.OnDragStarted(id, new Point2D(2.3, -1.4));
+            tool.OnDragged(id, new Point2D(5.4, 2.2));
+            tool.OnDragEnded(id, new Point2D(6.4, 3.3));
+
+            var added = zone.Members.Except(before).Single();
+            Assert.Equal(new[] { 2.3, -1.4, 6.4, 3.3 }, new[] { added.StartPoint.X, added.StartPoint.Y, added.EndPoint.X, added.EndPoint.Y }.Select(v => Math.Round(v, 9)));
+            Assert.Equal(before.Count + 1, shape.Geometry.AreaCount);
+            // Another press-and-drag before the release is refused.
+            tool.OnDragStarted(id, new Point2D(1, 1));
+            Assert.Throws<Exception>(() => tool.OnDragStarted(id, new Point2D(1, 1)));
+        }
+    }
+}
