@@ -35,7 +35,7 @@ namespace Tests
         {
             s4fgi.GuiFactory factory = new s4fgwi.PrimaryService();
             Assert.Same(factory.Resolve(typeof(s4fgi.GuiFramework)), factory.Resolve(typeof(s4fgi.GuiFramework)));
-            Assert.Throws<System.ArgumentException>(() => factory.Resolve(typeof(s4fgi.OverlayView)));
+            Assert.Throws<System.ArgumentException>(() => factory.Resolve(typeof(string)));
 
             var host = factory.CreateFilterHost("Side view", "SideView");
             var view = new UserControl();

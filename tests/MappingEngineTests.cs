@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Licensing;
 using s3;
 using s4sogll;
@@ -77,6 +79,72 @@ namespace Tests
             cache.Set(3, result(LruCache.MaxCapacity / 3));
             Assert.False(cache.Get(2).HasValue);
             Assert.Same(first, cache.Get(1).Value);
+        }
+
+        /// <summary>A line array of one box at the origin: its processor and flat driver spectra, built behind the licence check.</summary>
+        private class Source : LinearArray
+        {
+            private readonly SoundSourceProcessor processor;
+            private readonly ProcessorArrays.SignalBuffer spectra;
+            private readonly ThreadSafeDoubleList delays = new ThreadSafeDoubleList();
+            public Source(Signals.SignalContext grid)
+            {
+                LinearraySource source = new LinearrayBlock(GllDataTests.ReadDefinition("BoxType=top;Top;hf\n")).CreateSource();
+                source.Definition.Elements[0].Level = 110;
+                processor = new SoundSourceProcessor(source);
+                spectra = new ProcessorArrays.SignalBuffer(1, true, grid);
+                // Driven at 2.83 V, the reference amplitude of the element's level.
+                for (int band = 0; band < grid.Count; band++) spectra.Values[0][band] = 2.828427;
+                // As SourceViewer publishes the input delays.
+                delays.CanStart();
+                delays.Count = 1;
+                delays.Pause();
+            }
+            public override IAudioProject Parent => processor;
+            public override ProcessorArrays.SignalBuffer Bounds => spectra;
+            public override ThreadSafeDoubleList Route => delays;
+        }
+
+        [Fact]
+        public void TwoEqualSourcesSumAtEveryZonePointAsTheSummationSettingsSay()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                var container = shell.Container.GetContainer();
+                var grid = shell.Scene.SceneHost.Config.MinimumPoint;
+                var points = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(3, 4, 0), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(0, 20, 2), ViewFlags2.OptionA) } };
+                IItemGroup levels = container.Resolve<IItemGroupProvider>().Create();
+                var done = new ManualResetEventSlim();
+                levels.Changed += () => { if (levels.Items.Count == 2) done.Set(); };
+                IJobRunner job = container.Resolve<IJobRunnerFactory>().Create(points, new AlwaysEnabledSimulationSettings(), levels, new ProgressReporter2(),
+                    container.Resolve<ISolverFactory>().Create(), true, ThreadPriority.Normal);
+                var sources = new[] { new Source(grid), new Source(grid) };
+                foreach (var source in sources)
+                    job.Run(new AcousticSourceDataObject(source), container.Resolve<IItemLocator>().Create(source));
+                for (int i = 0; i < 200 && !done.IsSet; i++) { Application.DoEvents(); Thread.Sleep(50); }
+                Assert.True(done.IsSet, levels.Items.Count.ToString());
+                job.Stop();
+                var air = container.Resolve<IRenderableSource>().Data;
+                var scale = s3.BandSpacing.ToBandSpec(grid);
+                // With complex summation on (the default), the equal sources add coherently (+6 dB) below the
+                // threshold frequency and in power (+3 dB) above it, crossfaded over the three bands around it.
+                IRange summation = container.Resolve<IRange>();
+                int threshold = Enumerable.Range(0, grid.Count).OrderBy(band => Math.Abs(grid[band] - summation.Threshold)).First();
+                Assert.True(summation.IsActive);
+                foreach (Sample point in levels.Items)
+                {
+                    double r = Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z);
+                    var one = point.SourceLevels[sources[0]];
+                    for (int band = 0; band < grid.Count; band++)
+                    {
+                        double absorption = s3.AtmosphereState.ComputeAbsorption(1, air.Temperature, air.Pressure, air.Humidity, scale.FrequencyOfBand(band));
+                        // The engine keeps levels in steps of 0.01 dB.
+                        Assert.Equal(110 - 20 * Math.Log10(r) - absorption * r, one[band], 0.01);
+                        double inPower = Math.Min(1, Math.Max(0, (band - threshold + 2) * 0.25));
+                        Assert.Equal(one[band] + 10 * Math.Log10(2) * (2 - inPower), point.Coefficients[band], 6);
+                    }
+                }
+            }
         }
     }
 }

@@ -113,14 +113,14 @@ namespace Tests
             var timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name == "DialogForm");
+                // Earlier dialogs stay in OpenForms hidden; a click that comes too early is repeated on the next tick.
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name == "DialogForm" && form.Visible);
                 if (dialog == null) return;
-                timer.Dispose();
                 dialog.Controls.OfType<ComboBox>().Last(box => box.GetType() == typeof(ComboBox)).Text = file;
                 dialog.Controls.OfType<Button>().Single(button => button.Text == "Save").PerformClick();
             };
             timer.Start();
-            save();
+            try { save(); } finally { timer.Dispose(); }
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace Tests
         /// Started with the database service that README "Run" sets up, the main window opens with its tool
         /// windows and menu, and closing it ends the start.
         /// </summary>
-        [Fact(Skip = "The main window is not built yet: the frequency-response tool window asks for s4fgi.OverlayView, which has no implementation.")]
+        [Fact]
         public void StartOpensTheMainWindowWithItsToolWindowsAndClosesIt()
         {
             string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"))).FullName;
@@ -65,7 +65,9 @@ namespace Tests
             object[] saved = names.Select(name => Registry.GetValue(DatabaseServiceHost.ServiceRegistryKey, name, null)).ToArray();
             Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[0], program);
             Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[1], root);
-            BRASATRA.Focus.Properties.Settings.Default.ShowFormNewsletterRegistration = false;
+            var settings = BRASATRA.Focus.Properties.Settings.Default;
+            bool newsletter = settings.ShowFormNewsletterRegistration;
+            settings.ShowFormNewsletterRegistration = false;
             var windows = new List<string>();
             int menus = 0;
             EventHandler inspect = (sender, e) =>
@@ -74,6 +76,8 @@ namespace Tests
                 if (main == null || !main.Visible || menus > 0) return;
                 windows.AddRange(Find<DockPanel>(main).Contents.Select(content => content.DockHandler.GetPersistStringCallback()));
                 menus = main.MainMenu.Items.Count;
+                // The start sets the mapping's sources and areas on the new project, which leaves it modified.
+                SoundScene.Current.SnapshotProject();
                 main.Close();
             };
             Application.Idle += inspect;
@@ -84,6 +88,8 @@ namespace Tests
             finally
             {
                 Application.Idle -= inspect;
+                settings.ShowFormNewsletterRegistration = newsletter;
+                settings.Save();
                 using (var key = Registry.LocalMachine.CreateSubKey(DatabaseServiceHost.ServiceRegistryKey.Substring("HKEY_LOCAL_MACHINE\\".Length)))
                     for (int i = 0; i < names.Length; i++)
                         if (saved[i] == null) key.DeleteValue(names[i], false); else key.SetValue(names[i], saved[i]);

@@ -464,6 +464,10 @@ namespace Licensing {
             if (disposing && components != null) {
                 components.Dispose();
             }
+            // The units host outlives the view: a disposed view must not redraw on a units change.
+            if (disposing && deviceSource != null) {
+                deviceSource.Host.Changed -= HandleHostChanged;
+            }
             base.Dispose(disposing);
         }
 

@@ -35,7 +35,6 @@ namespace Licensing
             Controls.Add(levelView);
             Text = BRASATRA.Focus.Strings.OptionsLevelView;
             HideOnClose = true;
-            VisibleChanged += OnVisibleChanged;
         }
 
         public ImageCallback ImageCallback { get; set; }
@@ -68,17 +67,6 @@ namespace Licensing
         private void OnRecordsCancelled()
         {
             hasData = false;
-        }
-
-        /// <summary>
-        /// A shown view tells the calculation its size, so the levels follow the visible range.
-        /// </summary>
-        private void OnVisibleChanged(object sender, EventArgs e)
-        {
-            if (Visible)
-            {
-                levelView.Activate();
-            }
         }
     }
 }

@@ -460,6 +460,8 @@ namespace Licensing
     /// </summary>
     public void SetAudienceZones(List<AudienceZone> zones)
     {
+      // The selection event below sets the scene's areas, whose AreasUpdated calls this again.
+      if (updating) return;
       updating = true;
       MappingToolStrip.SuspendLayout();
       var list = SelectedAudienceAreas;

@@ -23,12 +23,12 @@ namespace Signals
         }
 
         /// <summary>
-        /// The power ratio of <paramref name="value"/> to <paramref name="reference"/> in dB:
-        /// 10·log10(value / reference), so a tenth gives -10 dB.
+        /// The amplitude ratio of <paramref name="value"/> to <paramref name="reference"/> in dB:
+        /// 20·log10(value / reference), so a tenth gives -20 dB.
         /// </summary>
         public DecibelLevel(GainValue value, GainValue reference)
         {
-            level = 10d * Math.Log10(value.Value / reference.Value);
+            level = 20d * Math.Log10(value.Value / reference.Value);
         }
 
         public double Level => level;

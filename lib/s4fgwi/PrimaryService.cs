@@ -21,6 +21,7 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.grdh), () => new FilterHostWindow("Filter", "Filter"));
             creators.Add(typeof(s4fgi.SteeringModel), () => new FirGainView());
             creators.Add(typeof(s4fgi.ChartModel), () => new FirNormalizeView());
+            creators.Add(typeof(s4fgi.OverlayView), () => new ReceiverFlagsView());
         }
 
         public override object Resolve(Type type)
