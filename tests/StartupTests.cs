@@ -58,16 +58,6 @@ namespace Tests
         [Fact]
         public void StartOpensTheMainWindowWithItsToolWindowsAndClosesIt()
         {
-            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"))).FullName;
-            string program = Path.Combine(root, "BELREREXDatabaseService.exe");
-            File.WriteAllText(program, string.Empty);
-            string[] names = { DatabaseServiceHost.ExecutablePathValue, DatabaseServiceHost.AppDataPathValue };
-            object[] saved = names.Select(name => Registry.GetValue(DatabaseServiceHost.ServiceRegistryKey, name, null)).ToArray();
-            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[0], program);
-            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[1], root);
-            var settings = BRASATRA.Focus.Properties.Settings.Default;
-            bool newsletter = settings.ShowFormNewsletterRegistration;
-            settings.ShowFormNewsletterRegistration = false;
             var windows = new List<string>();
             int menus = 0;
             EventHandler inspect = (sender, e) =>
@@ -80,14 +70,34 @@ namespace Tests
                 SoundScene.Current.SnapshotProject();
                 main.Close();
             };
-            Application.Idle += inspect;
+            RunMainWindow(inspect);
+
+            Assert.Subset(new HashSet<string>(windows), new HashSet<string> { "TopView", "ProjectProperties", "ObjectProperties", "GlobalFilter", "Filter", "Levels", "SideView" });
+            Assert.True(menus > 0);
+            Assert.Null(StaticState.MainWindow);
+        }
+
+        /// <summary>Starts the program with the database service that README "Run" sets up and the newsletter prompt off, calling idle while it runs.</summary>
+        internal static void RunMainWindow(EventHandler idle)
+        {
+            string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"))).FullName;
+            string program = Path.Combine(root, "BELREREXDatabaseService.exe");
+            File.WriteAllText(program, string.Empty);
+            string[] names = { DatabaseServiceHost.ExecutablePathValue, DatabaseServiceHost.AppDataPathValue };
+            object[] saved = names.Select(name => Registry.GetValue(DatabaseServiceHost.ServiceRegistryKey, name, null)).ToArray();
+            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[0], program);
+            Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[1], root);
+            var settings = BRASATRA.Focus.Properties.Settings.Default;
+            bool newsletter = settings.ShowFormNewsletterRegistration;
+            settings.ShowFormNewsletterRegistration = false;
+            Application.Idle += idle;
             try
             {
                 Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj()));
             }
             finally
             {
-                Application.Idle -= inspect;
+                Application.Idle -= idle;
                 settings.ShowFormNewsletterRegistration = newsletter;
                 settings.Save();
                 using (var key = Registry.LocalMachine.CreateSubKey(DatabaseServiceHost.ServiceRegistryKey.Substring("HKEY_LOCAL_MACHINE\\".Length)))
@@ -95,10 +105,6 @@ namespace Tests
                         if (saved[i] == null) key.DeleteValue(names[i], false); else key.SetValue(names[i], saved[i]);
                 Directory.Delete(root, true);
             }
-
-            Assert.Subset(new HashSet<string>(windows), new HashSet<string> { "TopView", "ProjectProperties", "ObjectProperties", "GlobalFilter", "Filter", "Levels", "SideView" });
-            Assert.True(menus > 0);
-            Assert.Null(StaticState.MainWindow);
         }
 
         private static T Find<T>(Control parent) where T : Control
