@@ -9,14 +9,14 @@ namespace Tests
     public class LineArrayTests
     {
         // A fly bar with two pick points and a ground stack, both for up to six "top" boxes.
-        private const string Definition = "BoxType=top;Top;in\nConnection=top;full;in:eq\nFilter=eq;EQ;flat\nWeight=top;50\nRigging=top;0 0 0;0.1 0 -0.4\n"
+        internal const string Definition = "BoxType=top;Top;in\nConnection=top;full;in:eq\nFilter=eq;EQ;flat\nWeight=top;50\nRigging=top;0 0 0;0.1 0 -0.4\n"
             + "Frame=fly;Fly bar;top,top,top\nFrameGeometry=fly;true;0 0 0;0 0 -0.1;1;-0.3 0 0,0.3 0 0\nFrame=stack;Stack;top,top\nFrameGeometry=stack;false;0 0 0;0 0 0.2;1\n"
             + "Splay=fly;fly;top;0\nSplay=fly;top;top;0,0.05,0.1\nSplay=stack;top;stack;0\nSplay=stack;top;top;0,0.05,0.1\n"
             + "Limit=fly;MaxBoxes;6\nLimit=fly;MinBoxes;2\n";
 
         // The program reads a system only through the licence check, which refuses every file here, so the
         // view is built over the definition as its constructor builds it after the check.
-        private static SystemView View(string definition)
+        internal static SystemView View(string definition)
         {
             var view = new SystemView();
             typeof(SystemView).GetField("systemData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, GllDataTests.ReadDefinition(definition));
@@ -26,7 +26,7 @@ namespace Tests
         }
 
         // The line array as its model and the plugin adapters see it: its system, block, track and source.
-        private class Array : LinearArray
+        internal class Array : LinearArray
         {
             private readonly s4sogll.LinearrayBlock block;
             public Array(SystemView view)

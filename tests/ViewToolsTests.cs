@@ -66,6 +66,28 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggingALineArrayMovesItsPositionWithThePointer()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                var array = new LineArrayTests.Array(LineArrayTests.View(LineArrayTests.Definition));
+                var document = (IPanelModel)new EstimatorFactory(null).Resolve(array);
+                var tools = new VisualCollection();
+                tools.AddNodes(new IGridNode[] { (IGridNode)shell.Container.GetContainer().Resolve<IRouteFactory>().Create(document) });
+                // The view's projection maps the pointer's plane to the scene.
+                var plane = shell.Container.GetContainer().Resolve<IPositionable>().Location;
+                var start = plane.ProjectToPlane(document.Layout.Position.Origin);
+
+                Drag(tools, start, new Point2D(start.X + 1, start.Y + 2), new Point2D(start.X + 3, start.Y - 1));
+
+                // The array's end point, which the project keeps, follows the pointer.
+                var moved = plane.ProjectToPlane(new Point3D(array.End.X, array.End.Y, array.End.Z));
+                Assert.Equal(new[] { start.X + 3, start.Y - 1 }, new[] { moved.X, moved.Y }.Select(v => Math.Round(v, 9)));
+                ((IDisposable)document).Dispose();
+            }
+        }
+
+        [Fact]
         public void TopViewDrawsAReceiverWhereItStands()
         {
             // The themes load as Startup loads them.
