@@ -1,8 +1,0 @@
-using System;
-
-namespace s4fgi
-{
-    public interface FirSettingsEditorFactory
-    {
-    }
-}
