@@ -77,6 +77,28 @@ namespace Tests
             Assert.Null(StaticState.MainWindow);
         }
 
+        /// <summary>The started main window shows its menu strip, banner and mapping toolbar each in its own area.</summary>
+        [Fact]
+        public void MenuStripBannerAndMappingToolbarDoNotOverlap()
+        {
+            var areas = new List<System.Drawing.Rectangle>();
+            EventHandler inspect = (sender, e) =>
+            {
+                MainForm main = StaticState.MainWindow;
+                if (main == null || !main.Visible || areas.Count > 0) return;
+                ToolStrip mapping = StaticState.MappingToolbar.MappingToolStrip;
+                foreach (Control control in new Control[] { main.MainMenu, main.Controls["_panelLogo"], mapping })
+                    areas.Add(main.RectangleToClient(control.RectangleToScreen(control.ClientRectangle)));
+                SoundScene.Current.SnapshotProject();
+                main.Close();
+            };
+            RunMainWindow(inspect);
+
+            Assert.Equal(3, areas.Count);
+            Assert.All(areas, area => Assert.True(area.Height > 0));
+            Assert.False(areas[0].IntersectsWith(areas[1]) || areas[1].IntersectsWith(areas[2]) || areas[0].IntersectsWith(areas[2]), string.Join(" ", areas));
+        }
+
         /// <summary>Starts the program with the database service that README "Run" sets up and the newsletter prompt off, calling idle while it runs.</summary>
         internal static void RunMainWindow(EventHandler idle)
         {
