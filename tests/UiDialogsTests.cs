@@ -113,6 +113,21 @@ namespace Tests
         }
 
         [Fact]
+        public void OptionsShowOkAndCancelInsideTheDialogApartFromThePages()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (OptionsForm form = Options(shell))
+            {
+                form.Show();
+                var ok = form.Controls.Find("buttonOK", true).Single();
+                var cancel = form.Controls.Find("buttonCancel", true).Single();
+                var pages = form.Controls.Find("subpanels", true).Single();
+                Assert.True(form.ClientRectangle.Contains(ok.Bounds) && form.ClientRectangle.Contains(cancel.Bounds));
+                Assert.False(ok.Bounds.IntersectsWith(cancel.Bounds) || pages.Bounds.IntersectsWith(ok.Bounds) || pages.Bounds.IntersectsWith(cancel.Bounds));
+            }
+        }
+
+        [Fact]
         public void OptionsLanguageChangeAsksToRestart()
         {
             SetProduct();
