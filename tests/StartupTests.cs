@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Geometry;
 using Licensing;
@@ -52,6 +54,46 @@ namespace Tests
         }
     
         /// <summary>
+        /// The program, started with --reset-settings under its own configuration file and a HOME of its own, saves its settings
+        /// where its next start reads them, and that start opens its main window with what it reads (Mono saves unset texts blank).
+        /// </summary>
+        [Fact]
+        public void ResetSettingsAreSavedAndTheNextStartReadsThem()
+        {
+            string home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "home-" + Guid.NewGuid().ToString("N"))).FullName;
+            string saved = null;
+            bool ended = false;
+            WithDatabaseService(() =>
+            {
+                using (Process program = StartProgram(home, "--reset-settings"))
+                {
+                    for (int i = 0; i < 600 && !(saved ?? string.Empty).Contains("</configuration>"); i++)
+                    {
+                        Thread.Sleep(100);
+                        string file = Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).FirstOrDefault();
+                        saved = file == null ? null : File.ReadAllText(file);
+                    }
+                    program.Kill();
+                }
+                using (Process program = StartProgram(home, string.Empty))
+                {
+                    ended = program.WaitForExit(20000);
+                    if (!ended) program.Kill();
+                }
+            });
+            Directory.Delete(home, true);
+            Assert.Matches("name=\"ShouldUpgradeSettings\" serializeAs=\"String\">\\s*<value>False</value>", saved);
+            Assert.False(ended);
+        }
+
+        private static Process StartProgram(string home, string arguments)
+        {
+            var start = new ProcessStartInfo("mono", "App.exe " + arguments) { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false };
+            start.EnvironmentVariables["HOME"] = home;
+            return Process.Start(start);
+        }
+
+        /// <summary>
         /// Started with the database service that README "Run" sets up, the main window opens with its tool
         /// windows and menu, and closing it ends the start.
         /// </summary>
@@ -77,8 +119,30 @@ namespace Tests
             Assert.Null(StaticState.MainWindow);
         }
 
-        /// <summary>Starts the program with the database service that README "Run" sets up and the newsletter prompt off, calling idle while it runs.</summary>
+        /// <summary>Starts the program with the database service that README "Run" sets up and the newsletter prompt off (kept off through the first start's upgrade step), calling idle while it runs.</summary>
         internal static void RunMainWindow(EventHandler idle)
+        {
+            var settings = BRASATRA.Focus.Properties.Settings.Default;
+            bool newsletter = settings.ShowFormNewsletterRegistration, upgrade = settings.ShouldUpgradeSettings;
+            // The start's upgrade step (a first start) would bring the saved values back, newsletter on: it is done already.
+            settings.ShouldUpgradeSettings = false;
+            settings.ShowFormNewsletterRegistration = false;
+            Application.Idle += idle;
+            try
+            {
+                WithDatabaseService(() => Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj())));
+            }
+            finally
+            {
+                Application.Idle -= idle;
+                settings.ShowFormNewsletterRegistration = newsletter;
+                settings.ShouldUpgradeSettings = upgrade;
+                settings.Save();
+            }
+        }
+
+        /// <summary>Runs the step with the database service's values that README "Run" sets (its program and data folder), then puts the old values back.</summary>
+        private static void WithDatabaseService(Action step)
         {
             string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"))).FullName;
             string program = Path.Combine(root, "BELREREXDatabaseService.exe");
@@ -87,19 +151,12 @@ namespace Tests
             object[] saved = names.Select(name => Registry.GetValue(DatabaseServiceHost.ServiceRegistryKey, name, null)).ToArray();
             Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[0], program);
             Registry.SetValue(DatabaseServiceHost.ServiceRegistryKey, names[1], root);
-            var settings = BRASATRA.Focus.Properties.Settings.Default;
-            bool newsletter = settings.ShowFormNewsletterRegistration;
-            settings.ShowFormNewsletterRegistration = false;
-            Application.Idle += idle;
             try
             {
-                Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj()));
+                step();
             }
             finally
             {
-                Application.Idle -= idle;
-                settings.ShowFormNewsletterRegistration = newsletter;
-                settings.Save();
                 using (var key = Registry.LocalMachine.CreateSubKey(DatabaseServiceHost.ServiceRegistryKey.Substring("HKEY_LOCAL_MACHINE\\".Length)))
                     for (int i = 0; i < names.Length; i++)
                         if (saved[i] == null) key.DeleteValue(names[i], false); else key.SetValue(names[i], saved[i]);

@@ -42,6 +42,30 @@ namespace Tests
         }
 
         [Fact]
+        public void TemperatureTextThatDoesNotParseKeepsTheTemperatureInImperialUnits()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new ProjectPropertiesPanel(ActiveRendererProvider.GetRenderer()) { CurrentProject = shell.Scene })
+            {
+                Persistence2.Units.IsMeterSystem = false;
+                try
+                {
+                    TextBox box = panel.Controls.Find("textBoxTemperature", true).OfType<TextBox>().Single();
+                    box.Text = "77";
+                    panel.RefreshAllFields();
+                    Assert.Equal(25.0, shell.Scene.Temperature, 6);
+                    box.Text = "abc";
+                    panel.RefreshAllFields();
+                    Assert.Equal(25.0, shell.Scene.Temperature, 6);
+                }
+                finally
+                {
+                    Persistence2.Units.IsMeterSystem = true;
+                }
+            }
+        }
+
+        [Fact]
         public void NoiseLevelDialogWritesTheEditedBand()
         {
             using (var shell = new ShellTests.Shell())

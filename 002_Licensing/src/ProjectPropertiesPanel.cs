@@ -221,7 +221,7 @@ namespace Licensing
                     // Text that does not parse falls back to the current temperature, and any
                     // failure is ignored. In both cases the box is rewritten below with the stored
                     // value.
-                    double temperature = Units2.Units.ToCelsius(Persistence2.Helpers.ParseDoubleOr(this.textBoxTemperature.Text, this.CurrentProject.Temperature));
+                    double temperature = Units2.Units.ToCelsius(Persistence2.Helpers.ParseDoubleOr(this.textBoxTemperature.Text, Units2.Units.ToFahrenheit(this.CurrentProject.Temperature)));
                     // The value is clamped to the configured Celsius range after conversion from
                     // display units, so the limits apply whatever unit is shown.
                     temperature = Math.Max(temperature, MainForm.Settings2.MinimumTemperatureCelsius);

@@ -11,6 +11,7 @@ namespace BRASATRA.Focus.Properties {
         /// sets a value that Upgrade cleared, which would run the handler (and Upgrade) endlessly.
         /// </summary>
         protected override void OnSettingsLoaded(object sender, global::System.Configuration.SettingsLoadedEventArgs e) {
+            ReadBlankAsDefault(this.PropertyValues);
             if (this.raisingSettingsLoaded) {
                 return;
             }
@@ -20,6 +21,18 @@ namespace BRASATRA.Focus.Properties {
             }
             finally {
                 this.raisingSettingsLoaded = false;
+            }
+        }
+        
+        /// <summary>
+        /// Mono saves a value that was never set, and an empty text, as a blank line, which it reads back as that
+        /// blank (or as an empty text, where nothing was stored yet): a blank reads as the default.
+        /// </summary>
+        internal static void ReadBlankAsDefault(global::System.Configuration.SettingsPropertyValueCollection values) {
+            foreach (global::System.Configuration.SettingsPropertyValue value in values) {
+                if (string.IsNullOrWhiteSpace(value.SerializedValue as string)) {
+                    value.SerializedValue = null;
+                }
             }
         }
         
