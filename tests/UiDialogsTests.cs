@@ -66,6 +66,23 @@ namespace Tests
         }
 
         [Fact]
+        public void EachDialogKeepsItsOwnWindowSize()
+        {
+            var small = new System.Drawing.Size(322, 105);
+            using (var noise = new NoiseLevelForm())
+            {
+                noise.Show();
+                noise.Size = small;
+                noise.Close();
+            }
+            using (var group = new SaveSoundSourceGroupForm())
+            {
+                group.Show();
+                Assert.NotEqual(small, group.Size);
+            }
+        }
+
+        [Fact]
         public void NoiseLevelDialogWritesTheEditedBand()
         {
             using (var shell = new ShellTests.Shell())

@@ -11,14 +11,12 @@ namespace Licensing
   {
     private static Persistence2.PropertyStore appSettings;
     private readonly Form form;
-    private readonly string formName;
+    private string formName;
     private readonly bool positionOnly;
 
     public FormStateKeeper(Form form)
     {
       this.form = form;
-      // The name is read once, so renaming the form later does not change the keys.
-      this.formName = this.form.Name;
       this.positionOnly = false;
       this.form.Load += new System.EventHandler(this.OnFormLoad);
             this.form.FormClosed += new FormClosedEventHandler(this.OnFormClosed);
@@ -67,6 +65,9 @@ namespace Licensing
 
     private void OnFormLoad(object sender, System.EventArgs e)
     {
+      // The name is read once, on load: the keeper is made before InitializeComponent names the form, and
+      // renaming the form later does not change the keys.
+      this.formName = this.form.Name;
       // Each read defaults to the current value, so a first run keeps the layout the form already
       // has.
       FormWindowState formWindowState = (FormWindowState) this.ReadValue("WindowState", (int) this.form.WindowState);
