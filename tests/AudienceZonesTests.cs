@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Geometry;
 using Licensing;
@@ -300,6 +301,67 @@ namespace Tests
                 Assert.Equal(plane.ToWorldPoint(beside).Z, free.Z, 4);
                 Assert.Equal(new[] { 1, 2 }, scene.Receivers.Select(r => r.Number));
             }
+        }
+
+        /// <summary>
+        /// The side view's tools on the started program: two areas drawn with "Insert audience area" (a press and a
+        /// drag each) and two receivers set with "Insert receiver" leave the zone with three areas and two receivers.
+        /// </summary>
+        [Fact]
+        public void InsertingAreasAndReceiversInTheStartedProgramKeepsItRunning()
+        {
+            SoundScene scene = null;
+            Exception failure = null;
+            bool running = false;
+            EventHandler insert = (sender, e) =>
+            {
+                MainForm main = StaticState.MainWindow;
+                if (main == null || !main.Visible || scene != null) return;
+                scene = SoundScene.Current;
+                try
+                {
+                    Control side = Controls(main).Single(control => control.Name == "SideView");
+                    Control view = Controls(side).OfType<App.Printing.Visualizer2DControl>().Single();
+                    Func<string, ToolStripItem> tool = text => Controls(side).OfType<ToolStrip>().SelectMany(strip => strip.Items.Cast<ToolStripItem>()).Single(item => item.Text == text);
+                    Action<string, double, double> mouse = (name, x, y) => typeof(Control).GetMethod("OnMouse" + name, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)(view.Width * x), (int)(view.Height * y), 0) });
+                    for (int i = 0; i < 2; i++)
+                    {
+                        tool("Insert audience area").PerformClick();
+                        mouse("Move", 0.3 + 0.3 * i, 0.55);
+                        mouse("Down", 0.3 + 0.3 * i, 0.55);
+                        mouse("Move", 0.4 + 0.3 * i, 0.5);
+                        mouse("Move", 0.5 + 0.3 * i, 0.45);
+                        mouse("Up", 0.5 + 0.3 * i, 0.45);
+                    }
+                    for (int i = 0; i < 2; i++)
+                    {
+                        tool("Insert receiver").PerformClick();
+                        mouse("Move", 0.4 + 0.3 * i, 0.5);
+                        mouse("Down", 0.4 + 0.3 * i, 0.5);
+                        mouse("Up", 0.4 + 0.3 * i, 0.5);
+                    }
+                    running = main.Visible;
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                scene.SnapshotProject();
+                main.Close();
+            };
+
+            StartupTests.RunMainWindow(insert);
+
+            Assert.Null(failure);
+            Assert.True(running);
+            Assert.Equal(3, scene.AudienceZones.Single().Geometry.Areas.Count());
+            Assert.Equal(2, scene.Receivers.Count);
+        }
+
+        private static IEnumerable<Control> Controls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(control => new[] { control }.Concat(Controls(control)));
         }
 
         [Fact]

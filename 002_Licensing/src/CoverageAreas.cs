@@ -1179,7 +1179,6 @@ namespace Licensing
     }
 
     // ============================== AudienceAreaRegistry =========
-    [Export]
     internal class AudienceAreaRegistry : IFeatureFactory
     {
         private readonly Dictionary<EventRunner.ObjectId, IFeatureFlags> m_features = new Dictionary<EventRunner.ObjectId, IFeatureFlags>();

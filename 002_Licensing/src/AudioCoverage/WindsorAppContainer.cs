@@ -233,6 +233,11 @@ namespace AudioCoverage
             // occurrence index; here it yields the first IObservableSeries<IGroupNode2> parameter
             // of the first constructor, which is bound to the NodeRegistry registered under
             // GenericConfigKey instead of the default FilteredSourceSet.
+            // The area registry follows the areas of every zone through the zone registry, which hands it each zone's
+            // node as the node is made, so it knows an inserted area before the zone's other listeners (the Object
+            // properties' area controllers) ask for its features; the default series of areas follows the selection.
+            container.Register(Component.For<IObservableSeries<IEditableItem>>().ImplementedBy<FlattenedCollection>().Named(ComponentKeys.ComposerKey).DependsOn(Dependency.OnComponent(typeof(IObservableSeries<IGroupNode2>), ComponentKeys.GenericConfigKey)).LifestyleSingleton());
+            container.Register(Component.For<IFeatureFactory>().ImplementedBy<AudienceAreaRegistry>().DependsOn(Dependency.OnComponent(typeof(IObservableSeries<IEditableItem>), ComponentKeys.ComposerKey)).LifestyleSingleton());
             container.Register(Component.For<IAudienceAreasProvider>().ImplementedBy<AudienceAreasFactory>().DependsOn(Dependency.OnComponent(ContainerExtensions.GetConstructorParameterName<IObservableSeries<IGroupNode2>>(typeof(AudienceAreasFactory), 0, 0), ComponentKeys.GenericConfigKey)).LifestyleSingleton());
             // The five holder instances are named, so registering them at the end does not change
             // which IValueHolder3 is the default; that remains LockableSelection from
