@@ -123,6 +123,8 @@ namespace AudioCoverage
         public CalculationContext ResolveRoot()
         {
             RegisterAll();
+            // The area registry is made first, so it is the first listener of the zone registry and of each zone.
+            container.Resolve<IFeatureFactory>();
             return container.Resolve<CalculationContext>();
         }
         public IWindsorContainer GetContainer()
@@ -233,9 +235,9 @@ namespace AudioCoverage
             // occurrence index; here it yields the first IObservableSeries<IGroupNode2> parameter
             // of the first constructor, which is bound to the NodeRegistry registered under
             // GenericConfigKey instead of the default FilteredSourceSet.
-            // The area registry follows the areas of every zone through the zone registry, which hands it each zone's
-            // node as the node is made, so it knows an inserted area before the zone's other listeners (the Object
-            // properties' area controllers) ask for its features; the default series of areas follows the selection.
+            // The area registry follows the areas of every zone through the zone registry (made first, in ResolveRoot),
+            // so it knows an inserted area or zone before the other listeners (the Object properties' area controllers,
+            // the side view's visuals) ask for its features; the default series of areas follows the selection.
             container.Register(Component.For<IObservableSeries<IEditableItem>>().ImplementedBy<FlattenedCollection>().Named(ComponentKeys.ComposerKey).DependsOn(Dependency.OnComponent(typeof(IObservableSeries<IGroupNode2>), ComponentKeys.GenericConfigKey)).LifestyleSingleton());
             container.Register(Component.For<IFeatureFactory>().ImplementedBy<AudienceAreaRegistry>().DependsOn(Dependency.OnComponent(typeof(IObservableSeries<IEditableItem>), ComponentKeys.ComposerKey)).LifestyleSingleton());
             container.Register(Component.For<IAudienceAreasProvider>().ImplementedBy<AudienceAreasFactory>().DependsOn(Dependency.OnComponent(ContainerExtensions.GetConstructorParameterName<IObservableSeries<IGroupNode2>>(typeof(AudienceAreasFactory), 0, 0), ComponentKeys.GenericConfigKey)).LifestyleSingleton());
