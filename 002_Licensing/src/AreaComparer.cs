@@ -515,6 +515,12 @@ namespace Licensing
             customHeight = store.GetValue(name + ".CustomHeight", customHeight);
             followsZoneScale = store.GetValue(name + ".FollowsZoneScale", followsZoneScale);
             samples = null;
+            // The receivers on the area come back on it; the scene adds them to its receiver list after loading.
+            receivers.Clear();
+            for (int i = 0; i < store.GetValue(name + ".ReceiverCount", 0); i++)
+            {
+                new NumberedPoint(store, name + ".Receiver[" + i + "]").Model = this;
+            }
         }
 
         public void Save(Persistence2.IValueStore store, string name)
@@ -530,6 +536,11 @@ namespace Licensing
             store.SetValue(name + ".StandingHeight", standingHeight);
             store.SetValue(name + ".CustomHeight", customHeight);
             store.SetValue(name + ".FollowsZoneScale", followsZoneScale);
+            store.SetValue(name + ".ReceiverCount", receivers.Count);
+            for (int i = 0; i < receivers.Count; i++)
+            {
+                receivers[i].WriteState(store, name + ".Receiver[" + i + "]");
+            }
         }
 
         private void RaiseFlags(ChangeFlags flags)

@@ -1878,12 +1878,9 @@ namespace Licensing
             _scene.SoundSourcesManager.Commit();
             _scene.RaiseOwnerChanged(this);
 
-            // An upgraded project is snapshotted at once, so the upgrade itself does not count as
-            // an unsaved change.
-            if (_scene.SoundSourcesManager.WasUpgraded)
-            {
-                _scene.SnapshotProject();
-            }
+            // The project as loaded or new, with the mapping selection set above and any upgrade, is
+            // snapshotted at once, so neither counts as an unsaved change.
+            _scene.SnapshotProject();
 
             // The undo history is cleared so undo cannot go back into the previous project.
             _dispatcher.ClearHistory();

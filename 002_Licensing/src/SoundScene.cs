@@ -784,8 +784,9 @@ namespace Licensing
 			// receiver list.
 			int num2 = Enumerable.Any<AudienceZone>(this.AudienceZones, (AudienceZone x) => Enumerable.Any<IShapeModel>(x.Geometry.Areas, (IShapeModel y) => Enumerable.Any<NumberedPoint>(y.Receivers, (NumberedPoint z) => z.Number == 0))) ? 1 : 0;
 			// Zone receivers are added to the receiver list only after the receiver manager was
-			// cleared and loaded, so they appear after the stand-alone receivers.
-			foreach (AudienceZone current in this.AudienceZones)
+			// cleared and loaded, so they appear after the stand-alone receivers. A copy of the
+			// zones is enumerated, because the receiver list's listeners (the object list) sort them.
+			foreach (AudienceZone current in this.AudienceZones.ToList())
 			{
 				for (int j = 0; j < current.Geometry.AreaCount; j++)
 				{

@@ -671,7 +671,8 @@ namespace Licensing
         {
             // Handlers on the zones are not detached here, so cleared zones can still raise layout
             // events.
-            foreach (var rectangle in this.zones)
+            // A copy is enumerated, because listeners (the object list sorts the zones) may change the list.
+            foreach (var rectangle in this.zones.ToList())
             {
                 this.HandleZoneAdded(false, rectangle);
             }
