@@ -66,8 +66,6 @@ namespace Tests
                 if (main == null || !main.Visible || menus > 0) return;
                 windows.AddRange(Find<DockPanel>(main).Contents.Select(content => content.DockHandler.GetPersistStringCallback()));
                 menus = main.MainMenu.Items.Count;
-                // The start sets the mapping's sources and areas on the new project, which leaves it modified.
-                SoundScene.Current.SnapshotProject();
                 main.Close();
             };
             RunMainWindow(inspect);
