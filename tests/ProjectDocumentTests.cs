@@ -147,6 +147,25 @@ namespace Tests
         }
 
         [Fact]
+        public void RefusedProjectFileLeavesTheChangesUnsaved()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".fc3");
+            var header = new Persistence2.PropertyStore();
+            header.SetValue("TELVETIXFocusProjectVersion", "1.0");
+            using (var writer = new BinaryWriter(File.Create(file)))
+                writer.Write(header.Serialize());
+            OnStartedProgram(main =>
+            {
+                Edit(main, "textBoxAuthor", "Tester");
+
+                Call(main, "OpenProject", file);
+
+                Assert.Equal(new object[] { "Tester", true }, new object[] { SoundScene.Current.Author, SoundScene.Current.IsModified });
+            });
+            File.Delete(file);
+        }
+
+        [Fact]
         public void UndoAndRedoStepThroughTheEdits()
         {
             OnStartedProgram(main =>

@@ -1759,6 +1759,7 @@ namespace Licensing
 
         private void LoadProject(string filePath)
         {
+            bool loaded = false;
             _dispatcher.Execute(() =>
             {
                 // Only the leading header string is read first, to check the project version
@@ -1834,10 +1835,11 @@ namespace Licensing
                 }
 
                 _scene.FilePath = filePath;
+                loaded = true;
             });
             // Runs after the dispatcher call even when the version check returned early. In that
-            // case the previous scene is refreshed again.
-            OnProjectLoaded();
+            // case the previous scene is refreshed again, and keeps its unsaved changes.
+            OnProjectLoaded(loaded);
         }
 
         private static void CloseSplashScreen()
@@ -1848,7 +1850,7 @@ namespace Licensing
             }
         }
 
-        private void OnProjectLoaded()
+        private void OnProjectLoaded(bool loaded = true)
         {
             _distributionView.ResetDistribution();
             UpdateMappingSelection();
@@ -1880,7 +1882,10 @@ namespace Licensing
 
             // The project as loaded or new, with the mapping selection set above and any upgrade, is
             // snapshotted at once, so neither counts as an unsaved change.
-            _scene.SnapshotProject();
+            if (loaded)
+            {
+                _scene.SnapshotProject();
+            }
 
             // The undo history is cleared so undo cannot go back into the previous project.
             _dispatcher.ClearHistory();
