@@ -166,6 +166,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ProjectStatusShowsTheProjectsMessages()
+        {
+            OnStartedProgram(main =>
+            {
+                Form shown = null;
+                Application.Idle += (sender, e) => shown = shown ?? Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal && form.Visible);
+
+                Call(main, "OnShowProjectStatusClicked", null, null);
+
+                Assert.NotNull(shown);
+            });
+        }
+
+        [Fact]
         public void UndoAndRedoStepThroughTheEdits()
         {
             OnStartedProgram(main =>
