@@ -34,13 +34,15 @@ namespace Tests
                 block = new s4sogll.SourceBuilder().CreateLinearray(view.SystemData);
                 Owner = view;
                 Track = new ResultFactory(new BoxCollectionFactory(new LinearArrayModelFactory(null), null, new GroupCabinetGainsSettings()), new FrameFactory()).ResolveItem(view, this);
+                UpdateElements();
             }
             public override s4sogll.LinearrayBlock Clock => block;
             public override s4sogll.Channel Project => project ?? (project = block.CreateSource());
             public override s4sogll.TimedSample Origin => ((s4sogll.LinearraySource)Project).Definition.Elements[0];
             private s4sogll.Channel project;
-            // The array's own notice rewrites the source's records, which this one leaves out.
-            public override void OnProjectChanged(object sender, Option option, BRASATRA.Focus.Model.ProjectChangedStage stage) { }
+            // The array's own notice rewrites the source's records from the track (Flush), which this one leaves out but
+            // for its elements.
+            public override void OnProjectChanged(object sender, Option option, BRASATRA.Focus.Model.ProjectChangedStage stage) { UpdateElements(); }
         }
 
         [Fact]
@@ -171,7 +173,51 @@ namespace Tests
             Assert.Equal(new[] { 0, 0.05, 0.1 }, mechanics.GetAnglesFor(box).Select(angle => angle.Value));
             mechanics.UpdateAngleIndex(box, new BRASATRA.Plugin.LineArrayMechanics.Angle("0.2", 0.2));
             Assert.Equal(1, messages.Shown);
+            // An allowed one afterwards splays the box.
+            mechanics.UpdateAngleIndex(box, new BRASATRA.Plugin.LineArrayMechanics.Angle("0.1", 0.1));
+            Assert.Equal(1, messages.Shown);
+            Assert.Equal(0.1, array.Track.Segments[1].Position.Value);
+            Assert.Equal(0.1, box.AngleToNextElement.Value);
         }
+
+        // One box type splayed at 0 to 10 degrees from the one above, 2 to 12 boxes.
+        private static readonly string Splayed = Definition.Replace("Splay=fly;top;top;0,0.05,0.1", "Splay=fly;top;top;"
+            + string.Join(",", new[] { 0, 1, 2, 4, 6, 8, 10 }.Select(degrees => (degrees * Math.PI / 180).ToString("R") + ":" + degrees))).Replace("MaxBoxes;6", "MaxBoxes;12");
+
+        // The array with its boxes as the program's source list holds it (the panel its resolver makes), and
+        // a splay job on it as the menus run one: over the NodeCollection FindSystemSource builds on the panel.
+        private static string Splay(int boxes, Action<NodeCollection> job)
+        {
+            var array = new Array(View(Splayed));
+            IPanelModel panel = new EstimatorFactory(null).Resolve(array);
+            array.Track.Index = boxes;
+            array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            array.End.Z = 10;
+            job(new NodeCollection(panel));
+            return string.Join(" ", array.Track.Segments.Select(connector => connector.Position.Label));
+        }
+
+        [Fact]
+        public void ArrayPresetsSplayTheBoxesAtTheirAllowedAngles()
+        {
+            // Curved takes the angle nearest half the range (6 for 5), J array only in the lower half; the top box hangs straight.
+            Assert.Equal("0 6 6 6 6 6 6 6", Splay(8, ChainIndexAssigner.AssignNearestAll));
+            Assert.Equal("0 0 0 0 6 6 6 6", Splay(8, ChainIndexAssigner.AssignHalfAll));
+            Assert.Equal("0 0 0 0 0", Splay(5, source => { ChainIndexAssigner.AssignNearestAll(source); ChainIndexAssigner.ResetAll(source); }));
+        }
+
+        [Fact]
+        public void AutoSplayAimsTheBoxesAtTheAudience()
+        {
+            // An audience area from 10 to 40 m in front of the array, at ear height.
+            Action<NodeCollection> autoSplay = source => new s4soas.PathResampler(new s4soas.ResampleOptions(source,
+                Enumerable.Range(10, 31).Select(x => new Geometry.Vector3(x, 0, 1.2)), 0, source.Candidates.Sum(CountBoxes) - 1, s4soas.SolverKind.Tertiary, false, 3)).Resample();
+            string four = Splay(4, autoSplay), eight = Splay(8, autoSplay);
+            Assert.NotEqual(four, string.Join(" ", eight.Split(' ').Take(4)));
+            Assert.Contains(four.Split(' '), angle => angle != "0");
+        }
+
+        private static int CountBoxes(s4soas.ICandidate box) => box == null ? 0 : 1 + CountBoxes(box.Parent);
 
         [Fact]
         public void RiggingLoadsComeFromTheStaticsPluginOverTheArraysMechanics()
@@ -192,9 +238,9 @@ namespace Tests
             Assert.True(done.Wait(10000));
 
             Assert.True(mechanics.IsFlown);
-            // Each box but the last has an angle to the next one.
-            var boxes = mechanics.Elements.Take(mechanics.Elements.Count() - 1).ToList();
-            var expected = Geometry.SplayCalculator.Calculate(boxes.Select(box => box.TypeId), boxes.Select(box => box.AngleToNextElement.Value * 180 / Math.PI).ToList(),
+            // The frame and each box but the last have an angle to the next one: one a box.
+            var angles = mechanics.Elements.Take(mechanics.Elements.Count() - 1).ToList();
+            var expected = Geometry.SplayCalculator.Calculate(mechanics.Elements.Where(box => box.HasAcousticSource).Select(box => box.TypeId), angles.Select(box => box.AngleToNextElement.Value * 180 / Math.PI).ToList(),
                 Geometry.InterpolationMode.Default, 0, Geometry.ResolutionLevel.Low, Geometry.SmoothingMode.None);
             // One pick point: the safety factor of the array's boxes and splays, then the disclaimer.
             Assert.Contains(expected.X.ToString("0.00"), notifications.Items.First().Message);

@@ -135,6 +135,7 @@ namespace Licensing
             // The export model is built once here so UpdateRecords has a model before the first
             // project change.
             exportModel = CreateExportModel();
+            UpdateElements();
             editor.Result.Ended += OnEditorChanged;
             MainForm.Settings2.Changes.Subscribe(OnSettingsChanged, settingsSubscription);
             // The synchronizer is bound to the track style that exists now; ReadState rebuilds it
@@ -159,7 +160,7 @@ namespace Licensing
 
         public LinearraySource SourceModel
         {
-            get { return source; }
+            get { return (LinearraySource)Project; }
         }
 
         public bool IsReadOnly
@@ -705,6 +706,7 @@ namespace Licensing
         public override void OnProjectChanged(object sender, Option option, ProjectChangedStage stage)
         {
             Option directionChange = UpdateDirection();
+            UpdateElements();
             Flush();
             base.OnProjectChanged(sender, option | directionChange, stage);
         }
@@ -851,14 +853,26 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Puts every element back on the configuration given by its cabinet.
+        /// Puts every element back on the configuration given by its cabinet, and the track's splay angles on those
+        /// the elements were splayed at.
         /// </summary>
         public override void Reset()
         {
-            for (int count = source.Definition.ElementCount, i = 0; i < count; i++)
+            for (int count = SourceModel.Definition.ElementCount, i = 0; i < count; i++)
             {
-                Track.Items[i].Name = source.Definition.Elements[i].FilterBank.mwxo.Name;
+                Track.Items[i].Name = SourceModel.Definition.Elements[i].FilterBank.mwxo.Name;
+                Track.Segments[i].Shift(SourceModel.Definition.Elements[i].SplayAngleRad);
             }
+        }
+
+        /// <summary>
+        /// Hangs the source's elements as the track's boxes, each able to splay at its connector's angles and
+        /// splayed at the one the connector stands at.
+        /// </summary>
+        internal void UpdateElements()
+        {
+            Project.Parameters.Apply(SourceModel.Definition.WithSplay(Track.Segments.Select(connector => (IList<Tuple<string, double>>)connector.Resolver.Routes.Select(route => Tuple.Create(route.Label, route.Value)).ToList()).ToList(),
+                Track.Segments.Select(connector => connector.Position.Value).ToList()));
         }
 
         public override void ApplyStyle(GlobalNetwork targetNetwork)

@@ -84,7 +84,7 @@ namespace Licensing
 
 		/// <summary>
 		/// The joint's rotation axis, its allowed angles and the chosen one come from the entry that
-		/// holds the next frame; the root has no joint (no angles, index -1).
+		/// holds the next frame; the root has no joint, so it turns by none: its one angle is 0.
 		/// </summary>
 		public Vector3 Offset
 		{
@@ -98,7 +98,7 @@ namespace Licensing
 		{
 			get
 			{
-				return owner.HasValue ? owner.Value.Samples.Select(sample => sample.Item2).ToList() : new List<double>();
+				return owner.HasValue ? owner.Value.Samples.Select(sample => sample.Item2).ToList() : new List<double> { 0 };
 			}
 		}
 
@@ -106,7 +106,7 @@ namespace Licensing
 		{
 			get
 			{
-				return owner.HasValue ? owner.Value.Index : -1;
+				return owner.HasValue ? owner.Value.Index : 0;
 			}
 			set
 			{

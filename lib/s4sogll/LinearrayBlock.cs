@@ -42,7 +42,10 @@ namespace s4sogll
             eaba.ItemEntry frame = Definition.Content.Frames.Count == 0 ? null : Definition.Content.Frames[0];
             ProjectDefinition.Fill(source, Definition, frame != null ? frame.DefaultBoxes : Definition.Content.ArrayTypes.Select(boxType => boxType.Name).Take(1));
             if (frame != null)
+            {
                 source.Definition.Layout.Rigging.Frame = new RiggingFrame(frame.Name, new eaba.Mesh(), new[] { new RiggingPoint(new s3.Point3D()) }, new s3.Point3D()) { Description = frame.Title };
+                source.Parameters.Add(new ArraySource(frame.Name) { FrameTypeDefinition = source.Definition.Layout.Rigging.Frame });
+            }
             return source;
         }
     }

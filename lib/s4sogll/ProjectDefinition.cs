@@ -129,6 +129,33 @@ namespace s4sogll
         }
 
         /// <summary>
+        /// The change that hangs one element per entry of <paramref name="splayAngles"/> (elements past them go, the
+        /// missing ones are hung below the last like it), each able to splay from the one above at its entry's angles
+        /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index.
+        /// </summary>
+        public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay)
+        {
+            return new Record(extent =>
+            {
+                extent.Remove(Elements.Skip(splayAngles.Count).ToArray());
+                for (int i = ElementCount; i < splayAngles.Count && i > 0; i++)
+                {
+                    TimedSample above = Elements[i - 1];
+                    TimedSample element = above.Copy();
+                    element.Position = above.Position + above.Definition.EndPoint;
+                    extent.Add(element);
+                }
+                for (int i = 0; i < ElementCount; i++)
+                {
+                    Elements[i].SplayAngles.Clear();
+                    foreach (System.Tuple<string, double> angle in splayAngles[i])
+                        Elements[i].SplayAngles.Add(angle);
+                    Elements[i].SplayAngleRad = splay[i];
+                }
+            });
+        }
+
+        /// <summary>
         /// The change that takes the element now at <paramref name="index"/> out of the project.
         /// </summary>
         public Record WithoutElement(int index)
