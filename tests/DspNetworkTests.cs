@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using ArmoniaClient;
 using Microsoft.Win32;
 using PowersoftSDK.Audio.Common.WCFService;
@@ -77,43 +78,74 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A line array of the definition, built by the container's source builder as SoundSourceFactory2 builds it
+        /// once the licence check has read the file: its system entry, active as a licensed file makes it, and the
+        /// project's settings that the scene's source list hands on.
+        /// </summary>
+        internal static IEditableSoundSource LineArray(ShellTests.Shell shell, string definition)
+        {
+            SystemView view = LineArrayTests.View(definition);
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(SystemItemBase).GetField("source", flags).SetValue(view, new ProjectFile("L1.gll", "L1", "Acme", 2, DateTime.Now, null, "", BRASATRA.Focus.Model.SystemDefinitionType.Linearray, view.SystemData.Data, null));
+            typeof(SystemItemBase).GetProperty("IsActive").SetValue(view, true);
+            object sources = shell.Scene.SoundSourcesManager;
+            Func<string, object> field = name => typeof(SoundArray).GetField(name, flags).GetValue(sources);
+            return shell.Container.GetContainer().Resolve<IBuilder<IEditableSoundSource, SystemView, LinearrayBlock>>().Build(view, new SourceBuilder().CreateLinearray(view.SystemData),
+                (IMetrics)field("calcSettings"), (ProcessorArrays.SignalBuffer)field("soundSourceInput"), (ProcessorArrays.SignalBuffer)field("referenceInput"), (GlobalNetwork)field("globalNetwork"), (IValueHolder3)field("boxHighlighting"));
+        }
+
         [Fact]
         public void TransmitVirtualEqSendsEachOutputTheFirOfItsInputToTheArmoniaService()
         {
-            var service = new ArmoniaServiceStandIn(new[] { DspSchemaFactory.CreateKh6Schema("KH6", 3) });
+            var service = new ArmoniaServiceStandIn(new[] { DspSchemaFactory.CreateKh6Schema("top", 3) });
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string address = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/Armonia/";
             listener.Stop();
             Registry.SetValue(ArmoniaKey, "Armonia Service Address", address);
-            service.Open(new Uri(address));
+            // Opened where no window's message loop would take its calls, as a service of its own process.
+            System.Threading.Tasks.Task.Run(() => service.Open(new Uri(address))).Wait();
+            var shown = new List<string>();
+            // The settings dialog is confirmed and the message that follows is read and closed.
+            var answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += (sender, e) =>
+            {
+                foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(form => form.Visible).ToList())
+                    if (form is s4fgwi.FirGenerationSettingsEditor) ((System.Windows.Forms.Button)form.AcceptButton).PerformClick();
+                    else { shown.Add(form.GetType().Name); form.Close(); }
+            };
             try
             {
-                var driver = new ArmoniaDriver(new SchemaRepository(new ArmoniaClientFactory()));
-                var session = (ISoundProject)Network("hf,mf,lf", ThirdOctaves);
-                // The licence check passes no source: the transmitter sends nothing and says nothing.
-                var boxes = new MessageBoxes();
-                new ArmoniaTransmitter(new s4fgwi.FirGenerationSettingsEditorFactory(), driver, boxes, new AccessFilter(new LicenceChecker())).TransmitFir(new Source("Left", session));
-                Assert.Empty(boxes.Shown);
-                Assert.Empty(service.Received);
-
-                // What ArmoniaTransmitter does once the licence check and the settings dialog let it.
-                var settings = new AudioSettings();
-                settings.Shape = driver.GetShape("KH6");
-                settings.Steps = driver.GetSteps("KH6", settings.Shape);
-                List<ChannelData> firs = SelectionConverter.ToSelectionList(session.Items, settings);
-                driver.Transmit(firs, session.Settings.Snapshot(), "KH6", "Left");
-
-                var outputs = service.Received.Single().DSPs.Single().Inputs.Single().OutputChannels.Select(output => output.Channel).ToArray();
-                Assert.Equal(3, outputs.Length);
-                for (int i = 0; i < outputs.Length; i++)
+                using (var shell = new ShellTests.Shell())
                 {
-                    Assert.Equal(firs[i].Coefficients, outputs[i].FIR.Taps); // a new network routes input i to output i
-                    Assert.Equal(settings.Steps, outputs[i].FIR.Taps.Length);
+                    // Three boxes of one input each: a source of three outputs.
+                    IEditableSoundSource source = LineArray(shell, LineArrayTests.Definition);
+                    ISoundProject session = source.Session;
+
+                    // The licence check passes no source: Edit > "Transmit VirtualEQ FIRs to Armonia" sends nothing and says nothing.
+                    var transmitter = (ArmoniaTransmitter)shell.Container.GetContainer().Resolve<IItemSink>();
+                    transmitter.TransmitFir(source);
+                    Assert.Empty(service.Received);
+
+                    // Behind the check: the transmitter's own transfer.
+                    answer.Start();
+                    typeof(ArmoniaTransmitter).GetMethod("Transmit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(transmitter, new object[] { source });
+                    Assert.Single(shown);
+
+                    var driver = new ArmoniaDriver(new SchemaRepository(new ArmoniaClientFactory()));
+                    var settings = new AudioSettings { Release = 1, Shape = driver.GetShape("top") };
+                    settings.Steps = driver.GetSteps("top", settings.Shape);
+                    List<ChannelData> firs = SelectionConverter.ToSelectionList(session.Items, settings);
+                    var outputs = service.Received.Single().DSPs.Single().Inputs.Single().OutputChannels.Select(output => output.Channel).ToArray();
+                    Assert.Equal(3, outputs.Length);
+                    for (int i = 0; i < outputs.Length; i++)
+                        Assert.Equal(firs[i].Coefficients, outputs[i].FIR.Taps); // a new network routes input i to output i
                 }
             }
             finally
             {
+                answer.Dispose();
                 service.Close();
                 Registry.CurrentUser.OpenSubKey(@"SOFTWARE\BELREREX\DSP Communication Service", true).DeleteValue("Armonia Service Address");
             }
