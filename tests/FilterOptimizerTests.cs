@@ -1,0 +1,51 @@
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Licensing;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The linear array filter optimizer that Ctrl+Shift+I starts (MainForm.OnStartFilterOptimizerClicked).</summary>
+    public class FilterOptimizerTests
+    {
+        [Fact]
+        public void OptimizerRunsForTheSelectedSourceImportsItsFiltersAndClosesItsWindow()
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            // The menu's handler runs on the window's thread, whose context takes the run's end back to it.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // A run that does not end leaves its window open: it is closed after a while so that the test fails instead of waiting.
+            int shown = 0;
+            var guard = new System.Windows.Forms.Timer { Interval = 20000 };
+            guard.Tick += (sender, e) => { foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList()) { shown++; form.Close(); } };
+            try
+            {
+                using (var shell = new ShellTests.Shell())
+                {
+                    IFinisherFactory optimizer = shell.Container.GetContainer().Resolve<IFinisherFactory>();
+                    IEditableSoundSource source = DspNetworkTests.LineArray(shell, LineArrayTests.Definition);
+
+                    // With nothing selected the shortcut does nothing.
+                    optimizer.CreatePresenter().Finish();
+                    Assert.Empty(source.Session.Names);
+
+                    shell.Scene.SetSelected(null, (ICanvasItem)source);
+                    shell.Scene.ReceiverManager.Add(new NumberedPoint(5, 1, 1.2) { Number = 1 });
+                    shell.Scene.ReceiverManager.Add(new NumberedPoint(8, -2, 1.2) { Number = 2 });
+                    guard.Start();
+                    optimizer.CreatePresenter().Finish();
+
+                    Assert.Equal(0, shown);
+                    Assert.Equal("Optimization1", source.Session.Names.Single().Item2);
+                    Assert.Equal(SoundSourceNetwork.FilterMode.ActiveFilterSet, source.Session.Mode);
+                }
+            }
+            finally
+            {
+                guard.Dispose();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+    }
+}
