@@ -119,9 +119,10 @@ namespace Tests
 
         /// <summary>The started main window shows its menu strip, banner and mapping toolbar each in its own area.</summary>
         [Fact]
-        public void MenuStripBannerAndMappingToolbarDoNotOverlap()
+        public void MenuStripBannerMappingToolbarAndDockWindowsDoNotCoverEachOther()
         {
             var areas = new List<System.Drawing.Rectangle>();
+            bool stripBehind = false;
             EventHandler inspect = (sender, e) =>
             {
                 MainForm main = StaticState.MainWindow;
@@ -129,6 +130,9 @@ namespace Tests
                 ToolStrip mapping = StaticState.MappingToolbar.MappingToolStrip;
                 foreach (Control control in new Control[] { main.MainMenu, main.Controls["_panelLogo"], mapping })
                     areas.Add(main.RectangleToClient(control.RectangleToScreen(control.ClientRectangle)));
+                // The auto-hide strip fills the dock panel (clipped to its edges on .NET, not under Mono): it lies behind the dock windows.
+                DockPanel dock = Find<DockPanel>(main);
+                stripBehind = dock.Controls.GetChildIndex(dock.Controls.OfType<AutoHideStripBase>().Single()) == dock.Controls.Count - 1;
                 SoundScene.Current.SnapshotProject();
                 main.Close();
             };
@@ -137,6 +141,7 @@ namespace Tests
             Assert.Equal(3, areas.Count);
             Assert.All(areas, area => Assert.True(area.Height > 0));
             Assert.False(areas[0].IntersectsWith(areas[1]) || areas[1].IntersectsWith(areas[2]) || areas[0].IntersectsWith(areas[2]), string.Join(" ", areas));
+            Assert.True(stripBehind);
         }
 
         /// <summary>Starts the program with the database service that README "Run" sets up and the newsletter prompt off (kept off through the first start's upgrade step), calling idle while it runs.</summary>

@@ -8,6 +8,19 @@ namespace Licensing
 {
     internal class SavedLayoutDockPanel : DockPanel
     {
+        /// <summary>
+        /// The auto-hide strip fills the panel and is clipped to its edges by a region, which Mono does not apply to a
+        /// child window: it is kept behind the dock windows, so that it covers none of them.
+        /// </summary>
+        protected override void OnLayout(System.Windows.Forms.LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            foreach (AutoHideStripBase strip in Controls.OfType<AutoHideStripBase>().Where(strip => Controls.GetChildIndex(strip) != Controls.Count - 1).ToList())
+            {
+                strip.SendToBack();
+            }
+        }
+
         public string SaveLayout()
         {
             MemoryStream stream = new MemoryStream();
