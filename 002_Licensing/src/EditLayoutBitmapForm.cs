@@ -15,7 +15,7 @@ namespace Licensing
     /// Dialog for placing and scaling a layout background image. The handlers dereference the
     /// overlay, so Form_Shown creates one if the caller set none.
     /// </summary>
-    internal class EditLayoutBitmapForm : Form
+    internal class EditLayoutBitmapForm : Form, s4fgi.MappingCalculationUi
     {
         /// <summary>
         /// Half the edge of a point handle in screen pixels. It is also the hit tolerance in
@@ -132,6 +132,59 @@ namespace Licensing
             get { return this.targetRectangle; }
             set { this.targetRectangle = value; }
         }
+
+        public event Action gvml;
+
+        public event Action gvmk;
+
+        /// <summary>
+        /// The side view's layout image goes in as the renderable holds it: the image, its opacity
+        /// as a fraction, its height in metres, where point A stands and the two pixel points; a
+        /// new image is fitted into the section from the origin to its upper corner.
+        /// </summary>
+        public void snky(Bitmap image, double width, double height, S4.Core.Point2D sectionMax, S4.Core.Point2D foreground, S4.Core.Point2D background, S4.Core.Point2D border)
+        {
+            this.TargetRectangle = new RectangleF(0f, 0f, (float)sectionMax.X, (float)sectionMax.Y);
+            ImageOverlay edited = new ImageOverlay();
+            if (image != null && height > 0.0)
+            {
+                edited.Image = image;
+                edited.Opacity = (int)(width * 100.0);
+                edited.SetRealPosition((float)foreground.X, (float)foreground.Y);
+                edited.PointA = new Point((int)background.X, (int)background.Y);
+                edited.PointB = new Point((int)border.X, (int)border.Y);
+                edited.Distance = (float)((border - background).Length * height / image.Height);
+            }
+            this.Overlay = edited;
+        }
+
+        /// <summary>
+        /// Shows the dialog; OK reports finished, anything else cancelled.
+        /// </summary>
+        public void snkz()
+        {
+            Action done = this.ShowDialog() == DialogResult.OK ? this.gvmk : this.gvml;
+            done?.Invoke();
+        }
+
+        public void snla()
+        {
+            this.Dispose();
+        }
+
+        public bool qsod => this.DialogResult == DialogResult.OK && !this.overlay.IsEmpty;
+
+        public Bitmap qsoe => this.overlay.Image;
+
+        public double qsof => this.overlay.Opacity / 100.0;
+
+        public double qsog => this.overlay.CoveredArea.Height;
+
+        public S4.Core.Point2D qsoh => new S4.Core.Point2D(this.overlay.RealPositionPointA.X, this.overlay.RealPositionPointA.Y);
+
+        public S4.Core.Point2D qsob => new S4.Core.Point2D(this.overlay.PointA.X, this.overlay.PointA.Y);
+
+        public S4.Core.Point2D qsoc => new S4.Core.Point2D(this.overlay.PointB.X, this.overlay.PointB.Y);
 
         private void SetStartPosition()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -23,6 +24,7 @@ namespace Licensing
         private IBatchWriter2 directSound;
         private IFadeController pointerDisplay;
         private SoundScene scene;
+        private BitmapCache levelMap;
         private Point contextPoint;
 
         public TopViewDock(IValueHolder3 selection, Persistence2.UndoHistory dispatcher, s4dti.ThemeManager theme, ISubscriber mappingCoordinator, IResolverFactory progressBars,
@@ -41,6 +43,7 @@ namespace Licensing
             canvas.MouseLeave += OnCanvasMouseLeave;
             canvas.MouseDown += OnCanvasMouseDown;
             canvas.DoubleClick += OnCanvasDoubleClick;
+            canvas.Paint += OnCanvasPaint;
 
             contextMenu = ImageContextMenu.Create(this, () => ImageCallback);
             contextMenu.Items.Add("Move origin...", null, OnMoveOriginClick);
@@ -87,9 +90,11 @@ namespace Licensing
                 if (scene != null)
                 {
                     scene.SelectionChanged -= OnSceneSelectionChanged;
+                    scene.RenderWorker.Changed -= OnLevelMapChanged;
                 }
                 scene = value;
                 scene.SelectionChanged += OnSceneSelectionChanged;
+                scene.RenderWorker.Changed += OnLevelMapChanged;
             }
         }
 
@@ -118,8 +123,9 @@ namespace Licensing
         /// </summary>
         public void ZoomToFit(bool refresh)
         {
-            var grid = presenter.TopView.Grid;
-            visibleArea.Channel.Bounds.Set(grid.Min, grid.Max);
+            RectangleF fit = scene.GetBounds();
+            fit.Inflate(0.1f * fit.Width, 0.1f * fit.Height);
+            visibleArea.Channel.Bounds.Set(new EventRunner.Point2D(fit.Left, fit.Top), new EventRunner.Point2D(fit.Right, fit.Bottom));
             if (refresh)
             {
                 canvas.Refresh();
@@ -204,14 +210,91 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Model coordinates of a canvas pixel: the visible area spans the canvas, Y grows upward.
+        /// Model coordinates of a canvas pixel: the section the canvas shows spans it, Y grows upward.
         /// </summary>
         private EventRunner.Point2D ToModel(Point pixel)
         {
-            var bounds = visibleArea.Channel.Bounds;
+            var bounds = presenter.TopView.Viewport;
             double x = bounds.Min.X + pixel.X * bounds.Width / Math.Max(1, canvas.Width);
             double y = bounds.Max.Y - pixel.Y * bounds.Height / Math.Max(1, canvas.Height);
             return new EventRunner.Point2D(x, y);
+        }
+
+        /// <summary>
+        /// Draws the plan under the sound sources' canvas, in the section it shows: the grid, each
+        /// zone's areas with their level map while mapping is on, the zone outlines and the receivers.
+        /// </summary>
+        private void OnCanvasPaint(object sender, PaintEventArgs e)
+        {
+            var shown = presenter.TopView.Viewport;
+            if (scene == null || shown.Width <= 0 || shown.Height <= 0)
+            {
+                return;
+            }
+            float sx = (float)(canvas.Width / shown.Width);
+            float sy = (float)(canvas.Height / shown.Height);
+            Graphics graphics = e.Graphics;
+            GraphicsState state = graphics.Save();
+            graphics.SmoothingMode = SmoothingMode.AntiAlias;
+            graphics.Transform = new Matrix(sx, 0f, 0f, -sy, (float)(-shown.Min.X * sx), (float)(shown.Max.Y * sy));
+            using (Pen grid = new Pen(Color.Gainsboro, 0f))
+            using (Pen outline = new Pen(Color.DimGray, 0f))
+            using (Brush area = new SolidBrush(Color.FromArgb(60, Color.SteelBlue)))
+            using (Brush receiver = new SolidBrush(Color.DarkRed))
+            {
+                if (MainForm.Settings2.ShowGridTop != 0)
+                {
+                    double step = MainForm.Settings2.TopView_Grid_AutoSize ? Math.Pow(10, Math.Floor(Math.Log10(Math.Max(shown.Width, shown.Height))) - 1) : Units2.Units.ToMetricLength(MainForm.Settings2.TopView_Grid_DistanceInUnit);
+                    for (double x = Math.Ceiling(shown.Min.X / step) * step; x <= shown.Max.X; x += step)
+                    {
+                        graphics.DrawLine(grid, (float)x, (float)shown.Min.Y, (float)x, (float)shown.Max.Y);
+                    }
+                    for (double y = Math.Ceiling(shown.Min.Y / step) * step; y <= shown.Max.Y; y += step)
+                    {
+                        graphics.DrawLine(grid, (float)shown.Min.X, (float)y, (float)shown.Max.X, (float)y);
+                    }
+                }
+                foreach (AudienceZone zone in scene.AudienceZones)
+                {
+                    foreach (IShapeModel member in zone.Geometry.Areas)
+                    {
+                        using (GraphicsPath corners = new GraphicsPath())
+                        {
+                            corners.AddPolygon(new[] { new PointF((float)member.Angle2, (float)member.Opacity), new PointF((float)member.Margin, (float)member.Padding), new PointF((float)member.Depth, (float)member.Weight), new PointF((float)member.Stroke, (float)member.Tilt) });
+                            Bitmap levels = null;
+                            if (MainForm.Settings2.MappingSettingsMappingOn && levelMap != null && levelMap.Bitmaps.TryGetValue(member, out levels))
+                            {
+                                graphics.SetClip(corners);
+                                graphics.DrawImage(levels, ((AreaComparer)member).Bounds);
+                                graphics.ResetClip();
+                            }
+                            else
+                            {
+                                graphics.FillPath(area, corners);
+                            }
+                            graphics.DrawPath(outline, corners);
+                        }
+                    }
+                    using (GraphicsPath path = zone.BuildPath())
+                    {
+                        graphics.DrawPath(outline, path);
+                    }
+                }
+                foreach (NumberedPoint point in scene.Receivers)
+                {
+                    using (GraphicsPath marker = point.CreateCircle(4f / sx))
+                    {
+                        graphics.FillPath(receiver, marker);
+                    }
+                }
+            }
+            graphics.Restore(state);
+        }
+
+        private void OnLevelMapChanged(object sender, BitmapCache cache)
+        {
+            levelMap = cache;
+            canvas.Invalidate();
         }
 
         private void OnCanvasMouseMove(object sender, MouseEventArgs e)
