@@ -42,6 +42,47 @@ namespace Tests
         }
 
         [Fact]
+        public void TemperatureTextThatDoesNotParseKeepsTheTemperatureInImperialUnits()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new ProjectPropertiesPanel(ActiveRendererProvider.GetRenderer()) { CurrentProject = shell.Scene })
+            {
+                Persistence2.Units.IsMeterSystem = false;
+                try
+                {
+                    TextBox box = panel.Controls.Find("textBoxTemperature", true).OfType<TextBox>().Single();
+                    box.Text = "77";
+                    panel.RefreshAllFields();
+                    Assert.Equal(25.0, shell.Scene.Temperature, 6);
+                    box.Text = "abc";
+                    panel.RefreshAllFields();
+                    Assert.Equal(25.0, shell.Scene.Temperature, 6);
+                }
+                finally
+                {
+                    Persistence2.Units.IsMeterSystem = true;
+                }
+            }
+        }
+
+        [Fact]
+        public void EachDialogKeepsItsOwnWindowSize()
+        {
+            var small = new System.Drawing.Size(322, 105);
+            using (var noise = new NoiseLevelForm())
+            {
+                noise.Show();
+                noise.Size = small;
+                noise.Close();
+            }
+            using (var group = new SaveSoundSourceGroupForm())
+            {
+                group.Show();
+                Assert.NotEqual(small, group.Size);
+            }
+        }
+
+        [Fact]
         public void NoiseLevelDialogWritesTheEditedBand()
         {
             using (var shell = new ShellTests.Shell())
@@ -110,6 +151,21 @@ namespace Tests
         {
             var source = shell.Container.GetContainer().Resolve<IValueSource>();
             return new OptionsForm(source, ActiveRendererProvider.GetRenderer(), new CultureSelector(new System.IO.Abstractions.FileSystem()));
+        }
+
+        [Fact]
+        public void OptionsShowOkAndCancelInsideTheDialogApartFromThePages()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (OptionsForm form = Options(shell))
+            {
+                form.Show();
+                var ok = form.Controls.Find("buttonOK", true).Single();
+                var cancel = form.Controls.Find("buttonCancel", true).Single();
+                var pages = form.Controls.Find("subpanels", true).Single();
+                Assert.True(form.ClientRectangle.Contains(ok.Bounds) && form.ClientRectangle.Contains(cancel.Bounds));
+                Assert.False(ok.Bounds.IntersectsWith(cancel.Bounds) || pages.Bounds.IntersectsWith(ok.Bounds) || pages.Bounds.IntersectsWith(cancel.Bounds));
+            }
         }
 
         [Fact]
