@@ -113,6 +113,99 @@ namespace Tests
             }
         }
 
+        /// <summary>Starts the program and hands the idle handler its top view once the main window shows; the handler closes it.</summary>
+        private static void WithTopView(Action<MainForm, TopViewDock> look)
+        {
+            bool done = false;
+            StartupTests.RunMainWindow((sender, e) =>
+            {
+                MainForm main = StaticState.MainWindow;
+                if (main == null || !main.Visible || done) return;
+                done = true;
+                try { look(main, StaticState.ResultsPanel); }
+                finally { SoundScene.Current.SnapshotProject(); main.Close(); }
+            });
+            Assert.True(done);
+        }
+
+        /// <summary>The top view's canvas painted as a paint message paints it (DrawToBitmap of a shown window is blank under Mono).</summary>
+        private static System.Drawing.Bitmap Paint(TopViewDock top)
+        {
+            const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var canvas = (System.Windows.Forms.Control)typeof(TopViewDock).GetField("canvas", hidden).GetValue(top);
+            var image = new System.Drawing.Bitmap(canvas.Width, canvas.Height);
+            using (var graphics = System.Drawing.Graphics.FromImage(image))
+                typeof(System.Windows.Forms.Control).GetMethod("OnPaint", hidden).Invoke(canvas, new object[] { new System.Windows.Forms.PaintEventArgs(graphics, canvas.ClientRectangle) });
+            return image;
+        }
+
+        [Fact]
+        public void TopViewOfANewProjectDrawsItsZoneFittedInTheView()
+        {
+            System.Drawing.Color inside = default(System.Drawing.Color), outside = inside;
+            WithTopView((main, top) =>
+            {
+                using (var image = Paint(top))
+                {
+                    // Zoom to fit leaves a tenth of the zone as margin, so the middle is in the zone and a corner is not.
+                    inside = image.GetPixel(image.Width / 2, image.Height / 2);
+                    outside = image.GetPixel(2, 2);
+                }
+            });
+            Assert.NotEqual(outside.ToArgb(), inside.ToArgb());
+            Assert.True(inside.B > inside.R, inside.ToString());
+        }
+
+        [Fact]
+        public void MappingOnShowsTheLevelMapOfTheZoneAndMappingOffHidesIt()
+        {
+            var middles = new List<System.Drawing.Color>();
+            WithTopView((main, top) =>
+            {
+                // A level map as the render worker hands it on: one red bitmap over the zone's first area.
+                var area = (AreaComparer)SoundScene.Current.AudienceZones[0].Geometry.Areas.First();
+                area.Bounds = new System.Drawing.RectangleF((float)Math.Min(area.Angle2, area.Stroke) - 1, (float)Math.Min(area.Opacity, area.Tilt) - 1, 100, 100);
+                var map = new BitmapCache();
+                var red = new System.Drawing.Bitmap(4, 4);
+                using (var g = System.Drawing.Graphics.FromImage(red)) g.Clear(System.Drawing.Color.Red);
+                map.Bitmaps.Add(area, red);
+                var changed = (ContextChangedHandler)typeof(BitmapRenderWorker).GetField("Changed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SoundScene.Current.RenderWorker);
+                changed(SoundScene.Current.RenderWorker, map);
+                var button = StaticState.MappingToolbar.MappingToolStrip.Items.OfType<System.Windows.Forms.ToolStripButton>().First(item => item.Name == "toolStripButtonMappingOn");
+                if (!button.Checked) button.PerformClick();
+                for (int i = 0; i < 2; i++)
+                {
+                    using (var image = Paint(top)) middles.Add(image.GetPixel(image.Width / 2, image.Height / 2));
+                    button.PerformClick();
+                }
+            });
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), middles[0].ToArgb());
+            Assert.NotEqual(System.Drawing.Color.Red.ToArgb(), middles[1].ToArgb());
+        }
+
+        [Fact]
+        public void SideViewImageButtonRunsItsDialogFromTheGuiFactoryAndKeepsThePlacement()
+        {
+            // The side view's layout image: 200 by 100 pixels, 10 m high, half opaque, pixel (20, 10) at (3, 4) m.
+            var layout = new OverlayLayer();
+            layout.Draw(new System.Drawing.Bitmap(200, 100), 0.5, 10, new Point2D(3, 4), new Point2D(20, 10), new Point2D(120, 10));
+            IRunHandle run = new MappingCalculationFactory(ServiceLocator.GetContainer(), new TopViewHost().Channel).CreateMappingCalculation(layout);
+            bool completed = false;
+            run.Completed += () => completed = true;
+            layout.Draw(null, 0, 0, default(Point2D), default(Point2D), default(Point2D));
+            EventHandler ok = (sender, e) =>
+            {
+                foreach (var form in System.Windows.Forms.Application.OpenForms.OfType<EditLayoutBitmapForm>().ToList()) form.DialogResult = System.Windows.Forms.DialogResult.OK;
+            };
+            System.Windows.Forms.Application.Idle += ok;
+            try { run.Start(); }
+            finally { System.Windows.Forms.Application.Idle -= ok; }
+
+            Assert.True(completed);
+            Assert.Equal(new[] { 200d, 100d, 0.5, 10, 3, 4, 20, 10, 120, 10 }, new[] { layout.Image.Width, layout.Image.Height, layout.Width, layout.Height,
+                layout.Foreground.X, layout.Foreground.Y, layout.Background.X, layout.Background.Y, layout.Border.X, layout.Border.Y }.Select(v => Math.Round(v, 6)));
+        }
+
         [Fact]
         public void SideViewZoomsAboutItsCentrePansWithTheDragAndFitsBack()
         {
