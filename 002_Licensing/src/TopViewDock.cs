@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using BRASATRA.Focus.Model;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace Licensing
@@ -25,6 +27,8 @@ namespace Licensing
         private IFadeController pointerDisplay;
         private SoundScene scene;
         private BitmapCache levelMap;
+        private ICanvasItem dragged;
+        private EventRunner.Point2D dragPoint;
         private Point contextPoint;
 
         public TopViewDock(IValueHolder3 selection, Persistence2.UndoHistory dispatcher, s4dti.ThemeManager theme, ISubscriber mappingCoordinator, IResolverFactory progressBars,
@@ -42,6 +46,7 @@ namespace Licensing
             canvas.MouseMove += OnCanvasMouseMove;
             canvas.MouseLeave += OnCanvasMouseLeave;
             canvas.MouseDown += OnCanvasMouseDown;
+            canvas.MouseUp += OnCanvasMouseUp;
             canvas.DoubleClick += OnCanvasDoubleClick;
             canvas.Paint += OnCanvasPaint;
 
@@ -300,6 +305,10 @@ namespace Licensing
         private void OnCanvasMouseMove(object sender, MouseEventArgs e)
         {
             var point = ToModel(e.Location);
+            if (dragged != null)
+            {
+                MoveDragged(point, ProjectChangedStage.Drag);
+            }
             if (directSound != null)
             {
                 directSound.Write(new EventRunner.Point3D(point.X, point.Y, 0d));
@@ -316,9 +325,62 @@ namespace Licensing
             pointerDisplay?.Clear();
         }
 
+        /// <summary>
+        /// A left press on a drawn item selects it and starts dragging it; its place follows
+        /// the pointer until the button is released.
+        /// </summary>
         private void OnCanvasMouseDown(object sender, MouseEventArgs e)
         {
             contextPoint = e.Location;
+            var point = ToModel(e.Location);
+            dragged = e.Button != MouseButtons.Left || scene == null ? null : scene.GetAllObjects().LastOrDefault(item => IsHit(item, point));
+            dragPoint = point;
+            if (dragged != null)
+            {
+                scene.SetSelected(this, dragged);
+            }
+        }
+
+        private void OnCanvasMouseUp(object sender, MouseEventArgs e)
+        {
+            if (dragged != null)
+            {
+                MoveDragged(ToModel(e.Location), ProjectChangedStage.FinishedDragging);
+                dragged = null;
+            }
+        }
+
+        /// <summary>
+        /// Moves the dragged item's place by the pointer's way since the last step.
+        /// </summary>
+        private void MoveDragged(EventRunner.Point2D point, ProjectChangedStage stage)
+        {
+            dragged.OriginX += point.X - dragPoint.X;
+            dragged.OriginY += point.Y - dragPoint.Y;
+            dragPoint = point;
+            dragged.RaiseChanged(this, 0, stage);
+            canvas.Invalidate();
+        }
+
+        /// <summary>
+        /// A receiver is hit within four pixels of its place, a source inside its outlines, any
+        /// other item inside its plan outline.
+        /// </summary>
+        private bool IsHit(ICanvasItem item, EventRunner.Point2D point)
+        {
+            var at = new PointF((float)point.X, (float)point.Y);
+            if (item is NumberedPoint receiver)
+            {
+                return Math.Sqrt(Math.Pow(receiver.OriginX - at.X, 2) + Math.Pow(receiver.OriginY - at.Y, 2)) * canvas.Width <= 4 * presenter.TopView.Viewport.Width;
+            }
+            if (item is ISoundSourceItem source)
+            {
+                return source.HitTest(at);
+            }
+            using (GraphicsPath outline = item.BuildPath())
+            {
+                return outline.PointCount > 0 && outline.IsVisible(at);
+            }
         }
 
         private void OnCanvasDoubleClick(object sender, EventArgs e)
