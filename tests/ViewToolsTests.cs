@@ -157,6 +157,27 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggingTheZoneInTheTopViewMovesItWithThePointer()
+        {
+            double[] moved = null;
+            WithTopView((main, top) =>
+            {
+                const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var canvas = (System.Windows.Forms.Control)typeof(TopViewDock).GetField("canvas", hidden).GetValue(top);
+                var zone = SoundScene.Current.AudienceZones[0];
+                double x = zone.OriginX, y = zone.OriginY;
+                // From the middle of the view a tenth of its width right and down, as the mouse sends it.
+                int cx = canvas.Width / 2, cy = canvas.Height / 2, step = canvas.Width / 10;
+                foreach (var (name, px, py) in new[] { ("OnMouseDown", cx, cy), ("OnMouseMove", cx + step, cy + step), ("OnMouseUp", cx + step, cy + step) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, hidden).Invoke(canvas, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
+                var shown = ((IValueLink)typeof(TopViewDock).GetField("presenter", hidden).GetValue(top)).TopView.Viewport;
+                moved = new[] { (zone.OriginX - x) / shown.Width * canvas.Width, (y - zone.OriginY) / shown.Height * canvas.Height, step };
+            });
+            Assert.Equal(moved[2], moved[0], 1);
+            Assert.Equal(moved[2], moved[1], 1);
+        }
+
+        [Fact]
         public void MappingOnShowsTheLevelMapOfTheZoneAndMappingOffHidesIt()
         {
             var middles = new List<System.Drawing.Color>();
