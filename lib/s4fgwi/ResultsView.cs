@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The toolbar button that recalculates the results of the selected object: a click raises pgee;
-    /// wltn shows it, wlto hides it.
+    /// The toolbar button that edits the layout image of the selected object (the dialog that the GUI factory makes
+    /// for s4fgi.MappingCalculationUi): a click raises pgee; wltn shows it, wlto hides it.
     /// </summary>
     public class ResultsView : s4fgi.grbv
     {
@@ -14,7 +14,7 @@ namespace s4fgwi
 
         public ResultsView()
         {
-            button = new ToolStripButton("Recalculate");
+            button = new ToolStripButton("Layout image...");
             button.Click += (sender, e) => pgee?.Invoke();
         }
 
