@@ -53,18 +53,21 @@ namespace Tests
     
         /// <summary>
         /// Started with the database service that README "Run" sets up, the main window opens with its tool
-        /// windows and menu, and closing it ends the start.
+        /// windows, each under its caption, and menu, and closing it ends the start.
         /// </summary>
         [Fact]
         public void StartOpensTheMainWindowWithItsToolWindowsAndClosesIt()
         {
             var windows = new List<string>();
+            var captions = new Dictionary<string, string>();
             int menus = 0;
             EventHandler inspect = (sender, e) =>
             {
                 MainForm main = StaticState.MainWindow;
                 if (main == null || !main.Visible || menus > 0) return;
                 windows.AddRange(Find<DockPanel>(main).Contents.Select(content => content.DockHandler.GetPersistStringCallback()));
+                foreach (IDockContent content in Find<DockPanel>(main).Contents)
+                    captions[content.DockHandler.GetPersistStringCallback()] = content.DockHandler.TabText;
                 menus = main.MainMenu.Items.Count;
                 // The start sets the mapping's sources and areas on the new project, which leaves it modified.
                 SoundScene.Current.SnapshotProject();
@@ -73,6 +76,9 @@ namespace Tests
             RunMainWindow(inspect);
 
             Assert.Subset(new HashSet<string>(windows), new HashSet<string> { "TopView", "ProjectProperties", "ObjectProperties", "GlobalFilter", "Filter", "Levels", "SideView" });
+            // The bottom dock's tabs, each titled by its window's caption.
+            foreach (string window in new[] { "Levels", "FrequencyResponse", "TimeOfArrival", "Distribution" })
+                Assert.False(string.IsNullOrEmpty(captions[window]), window);
             Assert.True(menus > 0);
             Assert.Null(StaticState.MainWindow);
         }
