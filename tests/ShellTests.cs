@@ -15,6 +15,7 @@ namespace Tests
             public readonly SoundScene Scene;
             public readonly Persistence2.UndoHistory History;
             public readonly AudioCoverage.WindsorAppContainer Container;
+            public readonly SystemDefinitionConverter Converter;
 
             public Shell()
             {
@@ -24,7 +25,7 @@ namespace Tests
                 string dir = Path.Combine(Path.GetTempPath(), "hp-shell");
                 s4sy.ILocalServer localServer = new s4syno.LocalServer(new s4syno.LocalServerConfig(dir, "none.exe", dir));
                 var server = new s4syno.LocalQueryServer(new ProductInfo(product, localServer));
-                var converter = new SystemDefinitionConverter();
+                var converter = Converter = new SystemDefinitionConverter();
                 var service = new SystemDefinitionService(server, localServer, converter);
                 Scene = new SoundScene(primary, new ZoneLayout(), new FormHost(), new ReceiverCollection(), service, new PlaneCollection(), product.ProductIcon, new ViewFactory3(product));
                 History = new Persistence2.UndoHistory { GetState = Scene.CreateProjectSnapshot, SetState = Scene.LoadProject };

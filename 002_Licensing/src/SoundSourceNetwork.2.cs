@@ -126,7 +126,8 @@ namespace Licensing
             filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
             project = (SoundSourceProcessor)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            filterTemplate = (SignalProc.SignalContext)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            reader.xtqq(key + SoundSourceNetworkKeys.FrequenciesKey, out double[] frequencies, new double[0]);
+            filterTemplate = new SignalProc.SignalContext(frequencies);
             bypassResponse = (SignalProc.TransferFunction)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
@@ -157,7 +158,7 @@ namespace Licensing
             LoadSave.ColorServices.ymli((LoadSave.IColorWriter)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
             LoadSave.ColorServices.ymli((LoadSave.IColorWriter)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
             LoadSave.ColorServices.ymli((LoadSave.IColorWriter)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)filterTemplate, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            writer.xtou(key + SoundSourceNetworkKeys.FrequenciesKey, Enumerable.Range(0, filterTemplate.Count).Select(i => filterTemplate[i]).ToArray());
             LoadSave.ColorServices.ymli((LoadSave.IColorWriter)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
             LoadSave.ColorServices.ymli<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             writer.xtou(key + SoundSourceNetworkKeys.ActiveFilterModeKey, (int)mode);
