@@ -46,29 +46,37 @@ namespace Tests
         // "Add line array" as MainForm runs it, from behind the licence check: the library record through the converter, the
         // steps of SystemView(IMediaInfo) after its check, the container's builders as SoundSourceFactory2 calls them with
         // the sources' settings, then added at the default height and selected in one undo step.
-        internal static LinearArray Place(ShellTests.Shell shell, string definition = Definition)
+        internal static LinearArray Place(ShellTests.Shell shell, string definition = Definition) => Place(shell.Scene, shell.History, shell.Container, shell.Converter, shell, definition);
+
+        internal static LinearArray Place(MainForm main, string definition = Definition)
+        {
+            object Field(string name) => typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+            return Place((SoundScene)Field("_scene"), (Persistence2.UndoHistory)Field("_dispatcher"), (AudioCoverage.WindsorAppContainer)Field("_container"), (SystemDefinitionConverter)Field("_systemDefinitionConverter"), main, definition);
+        }
+
+        private static LinearArray Place(SoundScene scene, Persistence2.UndoHistory history, AudioCoverage.WindsorAppContainer container, SystemDefinitionConverter converter, object sender, string definition)
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=L1\nVersion=2\nKind=LineArray\n" + definition);
             var record = new s4syno.StandardItemFactory().ruiw("L1", new FileBundles.SystemDefinitionWrapper(data, new System.Collections.Generic.Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, "L1", "", new string[0],
                 new System.Collections.Generic.Dictionary<string, string> { { "filename", "L1.gll" }, { "soundSourceType", "Line array" } }, new System.Collections.Generic.List<s4sy.ItemTag>(),
                 new[] { new s4syno.StandardImageFactory().xfcq(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, "L1", new[] { "banner" }) });
-            IMediaInfo media = shell.Converter.Convert(record);
+            IMediaInfo media = converter.Convert(record);
             var view = new SystemView();
             typeof(SystemItemBase).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IMediaInfo) }, null).Invoke(view, new object[] { media });
             typeof(SystemView).GetField("systemData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, GllDataTests.ReadDefinition(definition));
             foreach (string step in new[] { "BuildDisplayColor", "BuildInputs", "BuildOrderedItems", "BuildKeyValues", "BuildDefaultKey", "BuildFilters", "BuildOutputs", "BuildPatchTable" })
                 typeof(SystemView).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
-            var sources = (SoundArray)shell.Scene.SoundSourcesManager;
+            var sources = (SoundArray)scene.SoundSourcesManager;
             object Setting(string name) => typeof(SoundArray).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sources);
-            IEditableSoundSource source = shell.Container.GetContainer().Resolve<IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock>>().Build(view, new s4sogll.SourceBuilder().CreateLinearray(view.SystemData),
+            IEditableSoundSource source = container.GetContainer().Resolve<IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock>>().Build(view, new s4sogll.SourceBuilder().CreateLinearray(view.SystemData),
                 (IMetrics)Setting("calcSettings"), (ProcessorArrays.SignalBuffer)Setting("soundSourceInput"), (ProcessorArrays.SignalBuffer)Setting("referenceInput"), (GlobalNetwork)Setting("globalNetwork"), (IValueHolder3)Setting("boxHighlighting"));
-            shell.History.WaitUntil(() =>
+            history.WaitUntil(() =>
             {
                 if (!sources.Contains(source, null))
                     return false;
                 source.End.Z = MainForm.Settings2.SoundSourceDefaultHeight;
-                source.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
-                shell.Scene.SetSelected(shell, source);
+                source.OnProjectChanged(sender, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                scene.SetSelected(sender, source);
                 return true;
             });
             return (LinearArray)source;
@@ -88,6 +96,21 @@ namespace Tests
                 LinearArray first = Place(shell), second = Place(shell);
                 Assert.Equal(new[] { first, second }, shell.Scene.SoundSourcesManager.Items);
                 Assert.Same(second, shell.Scene.SelectedSoundSource);
+            }
+        }
+
+        [Fact]
+        public void SelectedArrayShowsItsPositionInTheObjectProperties()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new PositionOrientationPanel())
+            {
+                Place(shell);
+                LinearArray second = Place(shell);
+                second.End.Z = 7.5;
+                // The Object properties panel shows the selected array; its tilt warning looks at the frame's pick points.
+                panel.SetSoundSource((IEditableSoundSource)shell.Scene.SelectedSoundSource);
+                Assert.Equal(Persistence2.Units.ToImperialLength(7.5), double.Parse(panel.Controls.Find("_textBoxPositionZ", true)[0].Text), 2);
             }
         }
 

@@ -147,16 +147,16 @@ namespace Licensing
         {
             if (_soundSource == null) { return; }
 
-            // The warning needs a positive length, more than one box, and the primary pinpoint on
-            // the box with the largest angle.
+            // The warning needs a positive length, more than one box, and the primary pinpoint being
+            // the frame's pick point with the largest angle.
             var isDistance = _soundSource.Length.Degrees > 0d;
             var isMultiBox = _soundSource.Track.Items.Count > 1;
 
-            // Sorts box ids by angle descending and takes the first; with no boxes FirstOrDefault
-            // gives 0, but isMultiBox already keeps the warning hidden then.
+            // Sorts pick point ids by angle descending and takes the first; a frame without pick
+            // points gives 0.
             var highestNumberedBoxId =
                 Enumerable
-                    .Range(0, _soundSource.Track.Items.Count)
+                    .Range(0, _soundSource.Track.Current.Points.Count)
                     .Select(CreatePair)
                     .OrderByDescending(iVal => iVal.Angle)
                     .Select(i => i.Index)
@@ -168,9 +168,9 @@ namespace Licensing
             _tiltWarning.Visible = isDistance & isMultiBox & isHighestNumberedBox;
         }
 
-        private IndexAnglePair<int, double> CreatePair(int boxId)
+        private IndexAnglePair<int, double> CreatePair(int pointId)
         {
-            return new IndexAnglePair<int, double>(boxId, _soundSource.Track.GetStart(boxId));
+            return new IndexAnglePair<int, double>(pointId, _soundSource.Track.GetStart(pointId));
         }
 
         private void OnPositionXEntered(object sender, EventArgs e)
