@@ -33,6 +33,28 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void MovesAddTheirStepToThePositionOfEachPlacedArray()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray first = LineArrayTests.Place(shell), second = LineArrayTests.Place(shell);
+                second.End.X = 10;
+                second.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                // Both are the active sources, as chosen in the mapping toolbar.
+                shell.Scene.SoundSources = shell.Scene.SoundSourcesManager.Items;
+                ISubscription mover = shell.Container.GetContainer().Resolve<ISubscriptionFactory>().Create();
+                var view = (Control)mover.GetView();
+                ((NumericUpDown)view.Controls.Find("moveStep", true).Single()).Value = 1.5m;
+                foreach (string move in new[] { "+X", "-Y", "+Z" })
+                    Descendants(view).OfType<Button>().Single(b => b.Text == move).PerformClick();
+                Assert.Equal(new[] { 1.5, -1.5, MainForm.Settings2.SoundSourceDefaultHeight + 1.5 }, new[] { first.End.X, first.End.Y, first.End.Z });
+                Assert.Equal(new[] { 11.5, -1.5 }, new[] { second.End.X, second.End.Y });
+                Assert.Equal(first.End.Z, second.End.Z);
+                mover.Dispose();
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
