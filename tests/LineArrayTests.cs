@@ -115,6 +115,29 @@ namespace Tests
         }
 
         [Fact]
+        public void SnappingPutsTheSelectedArrayAtTheHeightLimits()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                Place(shell);
+                LinearArray array = Place(shell);
+                ScaleLimits limits = shell.Scene.SoundSourcesManager.Mode;
+                limits.UpperLimitEnabled = limits.LowerLimitEnabled = true;
+                limits.UpperLimit = 12;
+                limits.LowerLimit = 3;
+                var snap = shell.Container.GetContainer().Resolve<IPlaybackControl2>();
+                var box = shell.Container.GetContainer().Resolve<IDisplayInfoFactory>();
+                IPanelModel panel = shell.Container.GetContainer().Resolve<IObservableSeries<IPanelModel>>().Items.Single(item => item.Tag == array);
+                // Edit > Snap sound source to upper height limit, then to the lower one.
+                snap.Play();
+                Assert.Equal(12, box.CreateDisplayInfo(panel).Info.MaxZ, 3);
+                snap.Stop();
+                Assert.Equal(3, box.CreateDisplayInfo(panel).Info.MinZ, 3);
+                Assert.Equal(array.End.Z, panel.Layout.Position.Tolerance, 9);
+            }
+        }
+
+        [Fact]
         public void AddingALineArrayStopsAtTheLicenceCheckOfItsSystem()
         {
             // "Add line array" builds the system's view from the file through this check, which refuses the file.
