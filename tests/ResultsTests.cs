@@ -146,6 +146,26 @@ namespace Tests
         }
 
         [Fact]
+        public void FilterAndGlobalFilterWindowsExportThePictureOfTheirCurves()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                // MainForm tags File > Export picture > Export filter / Export global filter with these windows.
+                var filter = (IImageSource)new PreviewController(shell.Scene).ReadState();
+                var global = (IImageSource)new GlobalFilterHost(shell.Scene).GetFilter();
+                Assert.False(filter.HasData());
+                LineArrayTests.Place(shell);
+                foreach (IImageSource window in new[] { filter, global })
+                {
+                    Assert.True(window.HasData());
+                    System.Drawing.Bitmap picture = window.CaptureImage();
+                    // The bank's response, flat at 0 dB, is drawn in black across the picture.
+                    Assert.Contains(Enumerable.Range(0, picture.Height), y => picture.GetPixel(picture.Width / 2, y).ToArgb() == System.Drawing.Color.Black.ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void LevelViewTakesItsRangesFromTheLevelSettings()
         {
             var settings = MainForm.Settings2;

@@ -2935,14 +2935,15 @@ namespace Licensing
             if (item != null)
             {
                 IImageSource source = item.Tag as IImageSource;
-                if (source != null
+                // The side view's window is a filter host too, but its picture comes from its editor.
+                if (item.Tag == (object)_sideView)
+                {
+                    _context.WorkbookMonitor.SaveToFile();
+                }
+                else if (source != null
                     && source.HasData())
                 {
                     SaveImage(source.CaptureImage());
-                }
-                else if (item.Tag == (object)_sideView)
-                {
-                    _context.WorkbookMonitor.SaveToFile();
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -5,9 +6,10 @@ namespace s4fgwi
 {
     /// <summary>
     /// A dock window that holds one view (the side view, the global filter, the selected source's
-    /// filter): titled with its label and kept in saved layouts under its key.
+    /// filter): titled with its label and kept in saved layouts under its key; File > Export picture
+    /// draws its view.
     /// </summary>
-    public class FilterHostWindow : DockContent, s4fgi.FilterHost, s4fgi.grdh
+    public class FilterHostWindow : DockContent, s4fgi.FilterHost, s4fgi.grdh, Licensing.IImageSource
     {
         private readonly string key;
 
@@ -47,6 +49,22 @@ namespace s4fgwi
         {
             get { return Controls.Count == 0; }
             set { if (value) Controls.Clear(); }
+        }
+
+        public bool HasData() => Controls.Count > 0;
+
+        public Bitmap CaptureImage() => CaptureImageSized(Controls[0].Width, Controls[0].Height);
+
+        /// <summary>The view as drawn by its own painter.</summary>
+        public Bitmap CaptureImageSized(int width, int height)
+        {
+            var image = new Bitmap(System.Math.Max(1, width), System.Math.Max(1, height));
+            using (Graphics graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(Controls[0].BackColor);
+                InvokePaint(Controls[0], new PaintEventArgs(graphics, new Rectangle(Point.Empty, image.Size)));
+            }
+            return image;
         }
 
         protected override string GetPersistString()
