@@ -138,6 +138,38 @@ namespace Tests
         }
 
         [Fact]
+        public void LevelsAtTheReceiversFallWithDistanceAndFollowTheArraysPosition()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray array = Place(shell);
+                var container = shell.Container.GetContainer();
+                // The 1 kHz level at receivers 40.2 m and 69.8 m down the x axis, as the calculation engine gives it.
+                Func<double[]> levels = () =>
+                {
+                    IItemGroup results = container.Resolve<IItemGroupProvider>().Create();
+                    var done = new System.Threading.ManualResetEventSlim();
+                    results.Changed += () => { if (results.Items.Count == 2) done.Set(); };
+                    var receivers = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(40.2, 0, 1.2), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(69.8, 0, 1.2), ViewFlags2.OptionA) } };
+                    IJobRunner job = container.Resolve<IJobRunnerFactory>().Create(receivers, new AlwaysEnabledSimulationSettings(), results, new ProgressReporter2(), container.Resolve<ISolverFactory>().Create(), true, System.Threading.ThreadPriority.Normal);
+                    job.Run(new AcousticSourceDataObject(array), container.Resolve<IItemLocator>().Create(array));
+                    for (int i = 0; i < 200 && !done.IsSet; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    job.Stop();
+                    int band = shell.Scene.SceneHost.Config.MinimumPoint.Count / 2;
+                    return results.Items.OrderBy(point => point.Position.X).Select(point => point.Coefficients[band]).ToArray();
+                };
+                double[] atStart = levels();
+                Assert.True(atStart[0] > -150 && atStart[0] - atStart[1] > 3, string.Join(" ", atStart));
+                array.End.X = 55;
+                array.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                double[] moved = levels();
+                // Halfway between them, the array is as loud at both, and louder than it was at the nearer one.
+                Assert.Equal(moved[0], moved[1], 1);
+                Assert.True(moved[0] > atStart[0]);
+            }
+        }
+
+        [Fact]
         public void AddingALineArrayStopsAtTheLicenceCheckOfItsSystem()
         {
             // "Add line array" builds the system's view from the file through this check, which refuses the file.

@@ -13,13 +13,14 @@ namespace Licensing
     {
         /// <summary>
         /// The response of element <paramref name="element"/> at <paramref name="point"/> (in the engine's axes,
-        /// which map a project point (x, y, z) to (y, -x, z)), on the bands of <paramref name="scale"/>.
+        /// which map a project point (x, y, z) to (y, -x, z), as the source's placement is written), on the bands
+        /// of <paramref name="scale"/>; the element hangs at its place below the placement.
         /// </summary>
         public static void Radiate(this Channel channel, int element, int input, Point3D point, AirMedium air, bool passive, SampledScale scale, out FrequencyResponse response, out double delay)
         {
             TimedSample sample = channel.Definition.Elements[element];
-            Point3D place = sample.Position;
-            double distance = Math.Max((point - new Point3D(place[1], -place[0], place[2])).Length, 0.01);
+            Point3D place = sample.Position + (channel.Definition.Placement?.Position ?? new Point3D());
+            double distance = Math.Max((point - place).Length, 0.01);
             double[] magnitudes = new double[scale.BandCount];
             double[] phases = new double[scale.BandCount];
             for (int band = 0; band < magnitudes.Length; band++)

@@ -48,6 +48,7 @@ namespace Licensing
 			SpectrumSample sample = new SpectrumSample(OriginContext, ContextA, ContextB, RenderContext);
 			soundGroupManager = new GlobalNetwork();
 			sourceSettings = new SignalBuffer(1, true, sample.MinimumPoint);
+			sourceSettings.CanStart();
 			sourceSettings.Values[0].CopyFrom(sample.Step);
 			sourceSettings.Pause();
 			networkBinding = new NetworkBinding(soundGroupManager, sourceSettings);
@@ -1012,6 +1013,7 @@ namespace Licensing
 			this.SetSelected(this, null);
 			this.soundGroupManager = new GlobalNetwork();
 			this.sourceSettings = new SignalBuffer(1, true, this.host.Config.MinimumPoint);
+			this.sourceSettings.CanStart();
 			this.sourceSettings.Values[0].CopyFrom(this.host.Config.Step);
 			this.sourceSettings.Pause();
 			if (this.networkBinding != null)
