@@ -45,6 +45,132 @@ namespace Tests
             public override void OnProjectChanged(object sender, Option option, BRASATRA.Focus.Model.ProjectChangedStage stage) { UpdateElements(); }
         }
 
+        // "Add line array" as MainForm runs it, from behind the licence check: the library record through the converter, the
+        // steps of SystemView(IMediaInfo) after its check, the container's builders as SoundSourceFactory2 calls them with
+        // the sources' settings, then added at the default height and selected in one undo step.
+        internal static LinearArray Place(ShellTests.Shell shell, string definition = Definition) => Place(shell.Scene, shell.History, shell.Container, shell.Converter, shell, definition);
+
+        internal static LinearArray Place(MainForm main, string definition = Definition)
+        {
+            object Field(string name) => typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+            return Place((SoundScene)Field("_scene"), (Persistence2.UndoHistory)Field("_dispatcher"), (AudioCoverage.WindsorAppContainer)Field("_container"), (SystemDefinitionConverter)Field("_systemDefinitionConverter"), main, definition);
+        }
+
+        private static LinearArray Place(SoundScene scene, Persistence2.UndoHistory history, AudioCoverage.WindsorAppContainer container, SystemDefinitionConverter converter, object sender, string definition)
+        {
+            byte[] data = System.Text.Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=L1\nVersion=2\nKind=LineArray\n" + definition);
+            var record = new s4syno.StandardItemFactory().ruiw("L1", new FileBundles.SystemDefinitionWrapper(data, new System.Collections.Generic.Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, "L1", "", new string[0],
+                new System.Collections.Generic.Dictionary<string, string> { { "filename", "L1.gll" }, { "soundSourceType", "Line array" } }, new System.Collections.Generic.List<s4sy.ItemTag>(),
+                new[] { new s4syno.StandardImageFactory().xfcq(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, "L1", new[] { "banner" }) });
+            IMediaInfo media = converter.Convert(record);
+            var view = new SystemView();
+            typeof(SystemItemBase).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IMediaInfo) }, null).Invoke(view, new object[] { media });
+            typeof(SystemView).GetField("systemData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, GllDataTests.ReadDefinition(definition));
+            foreach (string step in new[] { "BuildDisplayColor", "BuildInputs", "BuildOrderedItems", "BuildKeyValues", "BuildDefaultKey", "BuildFilters", "BuildOutputs", "BuildPatchTable" })
+                typeof(SystemView).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
+            var sources = (SoundArray)scene.SoundSourcesManager;
+            object Setting(string name) => typeof(SoundArray).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sources);
+            IEditableSoundSource source = container.GetContainer().Resolve<IBuilder<IEditableSoundSource, SystemView, s4sogll.LinearrayBlock>>().Build(view, new s4sogll.SourceBuilder().CreateLinearray(view.SystemData),
+                (IMetrics)Setting("calcSettings"), (ProcessorArrays.SignalBuffer)Setting("soundSourceInput"), (ProcessorArrays.SignalBuffer)Setting("referenceInput"), (GlobalNetwork)Setting("globalNetwork"), (IValueHolder3)Setting("boxHighlighting"));
+            history.WaitUntil(() =>
+            {
+                if (!sources.Contains(source, null))
+                    return false;
+                source.End.Z = MainForm.Settings2.SoundSourceDefaultHeight;
+                source.OnProjectChanged(sender, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                scene.SetSelected(sender, source);
+                return true;
+            });
+            return (LinearArray)source;
+        }
+
+        [Fact]
+        public void PlacingAnArrayIsAnUndoStepAndASecondOneCanBePlaced()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                shell.History.Start();
+                Place(shell);
+                Assert.True(shell.History.CanUndo);
+                // Undoing goes back to the empty project (a state that holds the array would load it through its licence check again).
+                shell.History.Undo();
+                Assert.Empty(shell.Scene.SoundSourcesManager.Items);
+                LinearArray first = Place(shell), second = Place(shell);
+                Assert.Equal(new[] { first, second }, shell.Scene.SoundSourcesManager.Items);
+                Assert.Same(second, shell.Scene.SelectedSoundSource);
+            }
+        }
+
+        [Fact]
+        public void SelectedArrayShowsItsPositionInTheObjectProperties()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new PositionOrientationPanel())
+            {
+                Place(shell);
+                LinearArray second = Place(shell);
+                second.End.Z = 7.5;
+                // The Object properties panel shows the selected array; its tilt warning looks at the frame's pick points.
+                panel.SetSoundSource((IEditableSoundSource)shell.Scene.SelectedSoundSource);
+                Assert.Equal(Persistence2.Units.ToImperialLength(7.5), double.Parse(panel.Controls.Find("_textBoxPositionZ", true)[0].Text), 2);
+            }
+        }
+
+        [Fact]
+        public void SnappingPutsTheSelectedArrayAtTheHeightLimits()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                Place(shell);
+                LinearArray array = Place(shell);
+                ScaleLimits limits = shell.Scene.SoundSourcesManager.Mode;
+                limits.UpperLimitEnabled = limits.LowerLimitEnabled = true;
+                limits.UpperLimit = 12;
+                limits.LowerLimit = 3;
+                var snap = shell.Container.GetContainer().Resolve<IPlaybackControl2>();
+                var box = shell.Container.GetContainer().Resolve<IDisplayInfoFactory>();
+                IPanelModel panel = shell.Container.GetContainer().Resolve<IObservableSeries<IPanelModel>>().Items.Single(item => item.Tag == array);
+                // Edit > Snap sound source to upper height limit, then to the lower one.
+                snap.Play();
+                Assert.Equal(12, box.CreateDisplayInfo(panel).Info.MaxZ, 3);
+                snap.Stop();
+                Assert.Equal(3, box.CreateDisplayInfo(panel).Info.MinZ, 3);
+                Assert.Equal(array.End.Z, panel.Layout.Position.Tolerance, 9);
+            }
+        }
+
+        [Fact]
+        public void LevelsAtTheReceiversFallWithDistanceAndFollowTheArraysPosition()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray array = Place(shell);
+                var container = shell.Container.GetContainer();
+                // The 1 kHz level at receivers 40.2 m and 69.8 m down the x axis, as the calculation engine gives it.
+                Func<double[]> levels = () =>
+                {
+                    IItemGroup results = container.Resolve<IItemGroupProvider>().Create();
+                    var done = new System.Threading.ManualResetEventSlim();
+                    results.Changed += () => { if (results.Items.Count == 2) done.Set(); };
+                    var receivers = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(40.2, 0, 1.2), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(69.8, 0, 1.2), ViewFlags2.OptionA) } };
+                    IJobRunner job = container.Resolve<IJobRunnerFactory>().Create(receivers, new AlwaysEnabledSimulationSettings(), results, new ProgressReporter2(), container.Resolve<ISolverFactory>().Create(), true, System.Threading.ThreadPriority.Normal);
+                    job.Run(new AcousticSourceDataObject(array), container.Resolve<IItemLocator>().Create(array));
+                    for (int i = 0; i < 200 && !done.IsSet; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                    job.Stop();
+                    int band = shell.Scene.SceneHost.Config.MinimumPoint.Count / 2;
+                    return results.Items.OrderBy(point => point.Position.X).Select(point => point.Coefficients[band]).ToArray();
+                };
+                double[] atStart = levels();
+                Assert.True(atStart[0] > -150 && atStart[0] - atStart[1] > 3, string.Join(" ", atStart));
+                array.End.X = 55;
+                array.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                double[] moved = levels();
+                // Halfway between them, the array is as loud at both, and louder than it was at the nearer one.
+                Assert.Equal(moved[0], moved[1], 1);
+                Assert.True(moved[0] > atStart[0]);
+            }
+        }
+
         [Fact]
         public void AddingALineArrayStopsAtTheLicenceCheckOfItsSystem()
         {
