@@ -140,7 +140,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LevelsAtTheReceiversFallWithDistanceAndFollowTheArraysPosition()
+        public void LevelsAtTheReceiversFallWithDistanceAndFollowTheArraysPositionAndGain()
         {
             using (var shell = new ShellTests.Shell())
             {
@@ -168,6 +168,12 @@ namespace Tests
                 // Halfway between them, the array is as loud at both, and louder than it was at the nearer one.
                 Assert.Equal(moved[0], moved[1], 1);
                 Assert.True(moved[0] > atStart[0]);
+                // Each box 10 dB down in the rigging panel's gain column: 10 dB less at both.
+                foreach (IPlaybackState box in ((LinearArrayModel)array.Track).Style.States)
+                    box.Position -= 10;
+                double[] quieter = levels();
+                Assert.Equal(moved[0] - 10, quieter[0], 1);
+                Assert.Equal(moved[1] - 10, quieter[1], 1);
             }
         }
 

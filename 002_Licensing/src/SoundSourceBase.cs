@@ -287,8 +287,8 @@ namespace Licensing
         /// <summary>The model code of the system, the token the permission check matches against the licence features.</summary>
         public virtual string Label2 => Owner?.ModelCode;
 
-        /// <summary>The calculation and result settings of the source's inputs (settings).</summary>
-        public virtual s4sin.SignalBuffer Bounds => settings;
+        /// <summary>The spectra at the source's inputs: its settings as its own network shapes them (the renderer's Canvas).</summary>
+        public virtual s4sin.SignalBuffer Bounds => renderer.Canvas;
 
         /// <summary>The source's delays in the project network (its scope's values).</summary>
         public virtual ThreadSafeDoubleList Route => viewer?.Values;
