@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -46,6 +48,40 @@ namespace Tests
                 guard.Dispose();
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
+        }
+
+        /// <summary>A run that ends before its window's binder listens (the run starts as it is made) still tells it.</summary>
+        [Fact]
+        public void RunThatEndsBeforeItsListenerComesStillTellsIt()
+        {
+            var results = new Filters();
+            var run = new s4sisigui.FilterOptimization(new NoReceivers(), new NoChannels(), null, null, results);
+            Assert.True(SpinWait.SpinUntil(() => results.Results != null, 5000));
+            Thread.Sleep(100);
+            bool told = false;
+            run.Finished += () => told = true;
+            Assert.True(SpinWait.SpinUntil(() => told, 5000));
+        }
+
+        private sealed class NoReceivers : S4.SignalNetwork.Objects.Interfaces.hezw
+        {
+            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.hezv>> ReceiversAdded { add { } remove { } }
+            public event Action Changed { add { } remove { } }
+            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.hezv>> ReceiversRemoved { add { } remove { } }
+            public event Action SelectionChanged { add { } remove { } }
+            public IList<S4.SignalNetwork.Objects.Interfaces.hezv> Receivers { get; } = new List<S4.SignalNetwork.Objects.Interfaces.hezv>();
+            public int SelectedIndex { get; set; }
+        }
+
+        private sealed class NoChannels : S4.SignalNetwork.Objects.Interfaces.ILevelMeasure
+        {
+            public IList<S4.SignalNetwork.Objects.Interfaces.hezm> Channels { get; } = new List<S4.SignalNetwork.Objects.Interfaces.hezm>();
+        }
+
+        private sealed class Filters : S4.SignalNetwork.Objects.Interfaces.hfan
+        {
+            public S4.Core.ObjectId SourceId { get; } = new S4.Core.ObjectId();
+            public Dictionary<S4.Core.ObjectId, S4.SignalNetwork.Objects.Interfaces.hfal> Results { get; set; }
         }
     }
 }

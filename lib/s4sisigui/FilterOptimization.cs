@@ -26,14 +26,46 @@ namespace s4sisigui
             Task.Run(() =>
             {
                 Run(points, channels, model, calculator, results, token);
-                if (!token.IsCancellationRequested)
+                Action listeners;
+                lock (cancellation)
                 {
-                    Finished?.Invoke();
+                    done = !token.IsCancellationRequested;
+                    listeners = done ? finished : null;
                 }
+                listeners?.Invoke();
             }, token);
         }
 
-        public event Action Finished;
+        private Action finished;
+        private bool done;
+
+        /// <summary>
+        /// Raised once the run has left its results; a listener that comes after the end (the run starts here, before
+        /// the window's binder listens) is told at once.
+        /// </summary>
+        public event Action Finished
+        {
+            add
+            {
+                bool late;
+                lock (cancellation)
+                {
+                    finished += value;
+                    late = done;
+                }
+                if (late)
+                {
+                    value();
+                }
+            }
+            remove
+            {
+                lock (cancellation)
+                {
+                    finished -= value;
+                }
+            }
+        }
 
         public void nfdz()
         {
