@@ -113,6 +113,9 @@ namespace Tests
                 var container = shell.Container.GetContainer();
                 var grid = shell.Scene.SceneHost.Config.MinimumPoint;
                 var points = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(3, 4, 0), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(0, 20, 2), ViewFlags2.OptionA) } };
+                // Handed on as the area's points mapper hands them on: an update started and finished.
+                points.CanStart();
+                points.Pause();
                 IItemGroup levels = container.Resolve<IItemGroupProvider>().Create();
                 var done = new ManualResetEventSlim();
                 levels.Changed += () => { if (levels.Items.Count == 2) done.Set(); };

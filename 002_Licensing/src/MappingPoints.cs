@@ -10,7 +10,7 @@ namespace Licensing
 	/// </summary>
 	internal class MappingPoints : Agents.DataObject, IDataModel, Agents.IWorkItem
 	{
-		public MappingPoints() : base(DataObjectType.StandardObject)
+		public MappingPoints() : base(DataObjectType.DataObject)
 		{
 		}
 

@@ -4,7 +4,8 @@ using Agents;
 namespace Utils
 {
     /// <summary>
-    /// Runs the enqueued action each time Flush asks for it, on the thread that flushes. Flushes made
+    /// Runs the enqueued action once when it is enqueued (the start of the state machine) and again each
+    /// time Flush asks for it, on the thread that flushes. Flushes made
     /// while a run is going are merged into one more run after it. Clear asks the queue to stop: the
     /// next run that starts after it is the last one, and Drained is raised once when it ends.
     /// PoolWorker and ThreadWorker run the same way on other threads.
@@ -38,6 +39,7 @@ namespace Utils
                 this.action += action;
                 started = true;
             }
+            Flush();
         }
 
         public void Flush()
