@@ -149,5 +149,41 @@ namespace Tests
                 }
             }
         }
-    }
+    
+        [Fact]
+        public void MappingWithALineArrayGivesEveryZonePointALevelThatFallsWithDistance()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                // A line array added to the project and selected for the mapping, as the mapping toolbar selects it.
+                var source = (ISoundSourceItem)DspNetworkTests.LineArray(shell, LineArrayTests.Definition);
+                shell.Scene.SoundSourcesManager.Contains(source);
+                shell.Scene.SoundSources = new List<ISoundSourceItem> { source };
+                // A flat input spectrum at the array's outputs (its own level data is issue 48's).
+                source.Bounds.CanStart();
+                foreach (var spectrum in source.Bounds.Values)
+                    for (int band = 0; band < spectrum.Length; band++) spectrum[band] = 1;
+                source.Bounds.Pause();
+                // Subscribed as the top view subscribes when mapping is on: one points mapper and calculation per zone area.
+                using (IDisposable mapping = shell.Container.GetContainer().Resolve<ISubscriber>().Subscribe(new AggregateProgress()))
+                {
+                    const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    var points = (Dictionary<IEditableItem, IDataModel>)typeof(SoundMapCoordinator).GetField("dataModels", hidden).GetValue(mapping);
+                    var samples = new List<Sample>();
+                    for (int i = 0; i < 600 && (samples.Count == 0 || samples.Count < points.Values.Sum(area => area.Lines?.Count ?? 0)); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                        samples = (List<Sample>)typeof(SoundMapCoordinator).GetField("samples", hidden).GetValue(mapping);
+                    }
+                    Assert.True(samples.Count > 100, samples.Count.ToString());
+                    // Along the row through the loudest point the level falls with the distance from it.
+                    Sample loudest = samples.OrderByDescending(sample => sample.Coefficients.Max()).First();
+                    var row = samples.Where(sample => sample.Position.Y == loudest.Position.Y).OrderBy(sample => Math.Abs(sample.Position.X - loudest.Position.X)).Select(sample => sample.Coefficients.Max()).ToList();
+                    Assert.True(row.Count > 2);
+                    Assert.All(row.Zip(row.Skip(1), (near, far) => near - far), fall => Assert.True(fall > 0, string.Join(" ", row)));
+                }
+            }
+        }
+}
 }
