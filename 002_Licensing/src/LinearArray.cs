@@ -565,7 +565,8 @@ namespace Licensing
             // early return would give back an incomplete list.
             cachedPaths = base.BuildPaths(x, y, angle);
             GraphicsPath combined = new GraphicsPath();
-            foreach (GraphicsPath path in MeshPathBuilder.BuildTranslatedPaths(track.Current.Anchors, End, Start.Horizontal, Start.Vertical, x, y, angle))
+            // Empty paths are left out: adding one crashes libgdiplus (Mono) and adds nothing elsewhere.
+            foreach (GraphicsPath path in MeshPathBuilder.BuildTranslatedPaths(track.Current.Anchors, End, Start.Horizontal, Start.Vertical, x, y, angle).Where(path => path.PointCount > 0))
             {
                 combined.AddPath(path, false);
             }
@@ -573,7 +574,7 @@ namespace Licensing
             for (int i = 0; i < track.Index; i++)
             {
                 foreach (GraphicsPath path in MeshPathBuilder.BuildTransformedSegments(track.Items[i].Output.Points, End, Start.Horizontal.Degrees, Start.Vertical.Degrees,
-                                                                                       Start.Rotation.Degrees, x, y, angle))
+                                                                                       Start.Rotation.Degrees, x, y, angle).Where(path => path.PointCount > 0))
                 {
                     combined.AddPath(path, false);
                 }

@@ -146,6 +146,11 @@ namespace Licensing
 
         private void OnLevelsCompleted(object sender, IStateView levels)
         {
+            // The top view's colour range follows its levels, as the side view's follows its own.
+            if (MainForm.Settings2.MappingSettingsWeighting == 2 ? MainForm.Settings2.MappingColorSpectrumAutoSNRatio : MainForm.Settings2.MappingColorSpectrumAutoDirectSPL)
+            {
+                viewPort.SetTvRange(levels.Current.StartTime, levels.Current.StopTime);
+            }
             StartBitmaps();
         }
 

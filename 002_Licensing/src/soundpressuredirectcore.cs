@@ -492,7 +492,7 @@ namespace Licensing
                 return;
             }
             float lowest = levels.Current.StartTime;
-            float highest = levels.Current.BinCount;
+            float highest = levels.Current.StopTime;
             // Widens a near-flat range so the colour scale keeps a usable span. With lowest 60.0
             // and highest 60.1, 60.2 > 60.1, so the range becomes 59.9 to 60.2.
             if (lowest + 0.2f > highest)
