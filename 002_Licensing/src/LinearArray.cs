@@ -565,7 +565,7 @@ namespace Licensing
             // early return would give back an incomplete list.
             cachedPaths = base.BuildPaths(x, y, angle);
             GraphicsPath combined = new GraphicsPath();
-            // Empty paths are left out: adding one crashes libgdiplus (Mono) and adds nothing elsewhere.
+            // A frame or box without outline points gives an empty path, which Mono's GDI+ cannot append.
             foreach (GraphicsPath path in MeshPathBuilder.BuildTranslatedPaths(track.Current.Anchors, End, Start.Horizontal, Start.Vertical, x, y, angle).Where(path => path.PointCount > 0))
             {
                 combined.AddPath(path, false);
