@@ -153,6 +153,8 @@ namespace Tests
                     var done = new System.Threading.ManualResetEventSlim();
                     results.Changed += () => { if (results.Items.Count == 2) done.Set(); };
                     var receivers = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(40.2, 0, 1.2), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(69.8, 0, 1.2), ViewFlags2.OptionA) } };
+                    receivers.CanStart();
+                    receivers.Pause();
                     IJobRunner job = container.Resolve<IJobRunnerFactory>().Create(receivers, new AlwaysEnabledSimulationSettings(), results, new ProgressReporter2(), container.Resolve<ISolverFactory>().Create(), true, System.Threading.ThreadPriority.Normal);
                     job.Run(new AcousticSourceDataObject(array), container.Resolve<IItemLocator>().Create(array));
                     for (int i = 0; i < 200 && !done.IsSet; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }

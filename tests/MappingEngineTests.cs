@@ -159,11 +159,6 @@ namespace Tests
                 var source = (ISoundSourceItem)DspNetworkTests.LineArray(shell, LineArrayTests.Definition);
                 shell.Scene.SoundSourcesManager.Contains(source);
                 shell.Scene.SoundSources = new List<ISoundSourceItem> { source };
-                // A flat input spectrum at the array's outputs (its own level data is issue 48's).
-                source.Bounds.CanStart();
-                foreach (var spectrum in source.Bounds.Values)
-                    for (int band = 0; band < spectrum.Length; band++) spectrum[band] = 1;
-                source.Bounds.Pause();
                 // Subscribed as the top view subscribes when mapping is on: one points mapper and calculation per zone area.
                 using (IDisposable mapping = shell.Container.GetContainer().Resolve<ISubscriber>().Subscribe(new AggregateProgress()))
                 {
