@@ -159,6 +159,10 @@ namespace Tests
                 var source = (ISoundSourceItem)DspNetworkTests.LineArray(shell, LineArrayTests.Definition);
                 shell.Scene.SoundSourcesManager.Contains(source);
                 shell.Scene.SoundSources = new List<ISoundSourceItem> { source };
+                // The level the main form reads from each point's levels (here the loudest band), and the main form that hands the results on.
+                BackgroundMappingWorker.SharedSettings = sample => sample.Coefficients.Max();
+                FormHost.HostForm = new Form();
+                FormHost.HostForm.CreateControl();
                 // Subscribed as the top view subscribes when mapping is on: one points mapper and calculation per zone area.
                 using (IDisposable mapping = shell.Container.GetContainer().Resolve<ISubscriber>().Subscribe(new AggregateProgress()))
                 {
@@ -177,7 +181,16 @@ namespace Tests
                     var row = samples.Where(sample => sample.Position.Y == loudest.Position.Y).OrderBy(sample => Math.Abs(sample.Position.X - loudest.Position.X)).Select(sample => sample.Coefficients.Max()).ToList();
                     Assert.True(row.Count > 2);
                     Assert.All(row.Zip(row.Skip(1), (near, far) => near - far), fall => Assert.True(fall > 0, string.Join(" ", row)));
+                    // The top view's colours span the levels of the map (of the points the level statistics count).
+                    var legend = shell.Container.GetContainer().Resolve<IViewPort>();
+                    for (int i = 0; i < 200 && float.IsNaN(legend.CloneTvRange().MaxValue); i++) { Application.DoEvents(); Thread.Sleep(50); }
+                    var range = legend.CloneTvRange();
+                    Assert.True(range.MinValue >= samples.Min(sample => sample.Coefficients.Max()) - 0.01 && range.MaxValue <= samples.Max(sample => sample.Coefficients.Max()) + 0.01
+                        && range.MaxValue - range.MinValue > 10, range.MinValue + ".." + range.MaxValue);
                 }
+                BackgroundMappingWorker.SharedSettings = null;
+                FormHost.HostForm.Dispose();
+                FormHost.HostForm = null;
             }
         }
 }
