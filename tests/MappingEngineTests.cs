@@ -113,6 +113,9 @@ namespace Tests
                 var container = shell.Container.GetContainer();
                 var grid = shell.Scene.SceneHost.Config.MinimumPoint;
                 var points = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(3, 4, 0), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(0, 20, 2), ViewFlags2.OptionA) } };
+                // Handed on as the area's points mapper hands them on: an update started and finished.
+                points.CanStart();
+                points.Pause();
                 IItemGroup levels = container.Resolve<IItemGroupProvider>().Create();
                 var done = new ManualResetEventSlim();
                 levels.Changed += () => { if (levels.Items.Count == 2) done.Set(); };
@@ -146,5 +149,49 @@ namespace Tests
                 }
             }
         }
-    }
+    
+        [Fact]
+        public void MappingWithALineArrayGivesEveryZonePointALevelThatFallsWithDistance()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                // A line array added to the project and selected for the mapping, as the mapping toolbar selects it.
+                var source = (ISoundSourceItem)DspNetworkTests.LineArray(shell, LineArrayTests.Definition);
+                shell.Scene.SoundSourcesManager.Contains(source);
+                shell.Scene.SoundSources = new List<ISoundSourceItem> { source };
+                // The level the main form reads from each point's levels (here the loudest band), and the main form that hands the results on.
+                BackgroundMappingWorker.SharedSettings = sample => sample.Coefficients.Max();
+                FormHost.HostForm = new Form();
+                FormHost.HostForm.CreateControl();
+                // Subscribed as the top view subscribes when mapping is on: one points mapper and calculation per zone area.
+                using (IDisposable mapping = shell.Container.GetContainer().Resolve<ISubscriber>().Subscribe(new AggregateProgress()))
+                {
+                    const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                    var points = (Dictionary<IEditableItem, IDataModel>)typeof(SoundMapCoordinator).GetField("dataModels", hidden).GetValue(mapping);
+                    var samples = new List<Sample>();
+                    for (int i = 0; i < 600 && (samples.Count == 0 || samples.Count < points.Values.Sum(area => area.Lines?.Count ?? 0)); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(50);
+                        samples = (List<Sample>)typeof(SoundMapCoordinator).GetField("samples", hidden).GetValue(mapping);
+                    }
+                    Assert.True(samples.Count > 100, samples.Count.ToString());
+                    // Along the row through the loudest point the level falls with the distance from it.
+                    Sample loudest = samples.OrderByDescending(sample => sample.Coefficients.Max()).First();
+                    var row = samples.Where(sample => sample.Position.Y == loudest.Position.Y).OrderBy(sample => Math.Abs(sample.Position.X - loudest.Position.X)).Select(sample => sample.Coefficients.Max()).ToList();
+                    Assert.True(row.Count > 2);
+                    Assert.All(row.Zip(row.Skip(1), (near, far) => near - far), fall => Assert.True(fall > 0, string.Join(" ", row)));
+                    // The top view's colours span the levels of the map (of the points the level statistics count).
+                    var legend = shell.Container.GetContainer().Resolve<IViewPort>();
+                    for (int i = 0; i < 200 && float.IsNaN(legend.CloneTvRange().MaxValue); i++) { Application.DoEvents(); Thread.Sleep(50); }
+                    var range = legend.CloneTvRange();
+                    Assert.True(range.MinValue >= samples.Min(sample => sample.Coefficients.Max()) - 0.01 && range.MaxValue <= samples.Max(sample => sample.Coefficients.Max()) + 0.01
+                        && range.MaxValue - range.MinValue > 10, range.MinValue + ".." + range.MaxValue);
+                }
+                BackgroundMappingWorker.SharedSettings = null;
+                FormHost.HostForm.Dispose();
+                FormHost.HostForm = null;
+            }
+        }
+}
 }
