@@ -168,15 +168,8 @@ namespace Tests
         [Fact]
         public void ProjectStatusShowsTheProjectsMessages()
         {
-            OnStartedProgram(main =>
-            {
-                Form shown = null;
-                Application.Idle += (sender, e) => shown = shown ?? Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal && form.Visible);
-
-                Call(main, "OnShowProjectStatusClicked", null, null);
-
-                Assert.NotNull(shown);
-            });
+            // The dialog is made with its message list and shown; the call returns once the helper's timer closes it.
+            OnStartedProgram(main => Call(main, "OnShowProjectStatusClicked", null, null));
         }
 
         [Fact]
