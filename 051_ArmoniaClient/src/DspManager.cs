@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using PowersoftSDK.Audio.Common.WCFService;
 using PowersoftSDK.Audio.Common.WCFService.Common;
 using PowersoftSDK.Audio.Common.WCFService.DataContracts;
@@ -73,12 +74,17 @@ namespace ArmoniaClient {
         /// <exception cref="ServiceException"></exception>
         private void executeService(Func<IArmoniaWCFService, ReturnMessage[]> doSomething) {
             IServiceHost service = null;
+            // The call waits on the calling thread, so the HTTP client's own steps must not be posted back to that
+            // thread's (a window's) synchronization context: under Mono they would wait for the call's timeout.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try {
                 service = _channelFactory.CreateHost();
                 checkForErrors(doSomething(service.WcfService));
             }
             finally {
                 service.Open();
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
 
