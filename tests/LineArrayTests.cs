@@ -136,6 +136,8 @@ namespace Tests
                 snap.Stop();
                 Assert.Equal(3, box.CreateDisplayInfo(panel).Info.MinZ, 3);
                 Assert.Equal(array.End.Z, panel.Layout.Position.Tolerance, 9);
+                // The top view's hit test runs over the array's outlines, frame included; a point far off misses them.
+                Assert.False(array.HitTest(new System.Drawing.PointF(1000, 1000)));
             }
         }
 
