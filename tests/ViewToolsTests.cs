@@ -83,6 +83,8 @@ namespace Tests
                 // The array's end point, which the project keeps, follows the pointer.
                 var moved = plane.ProjectToPlane(new Point3D(array.End.X, array.End.Y, array.End.Z));
                 Assert.Equal(new[] { start.X + 3, start.Y - 1 }, new[] { moved.X, moved.Y }.Select(v => Math.Round(v, 9)));
+                // Across the pointer's plane it stays where it was placed.
+                Assert.Equal(0, array.End.Y);
                 ((IDisposable)document).Dispose();
             }
         }
