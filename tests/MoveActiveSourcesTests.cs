@@ -43,6 +43,8 @@ namespace Tests
                 second.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
                 // Both are the active sources, as chosen in the mapping toolbar.
                 shell.Scene.SoundSources = shell.Scene.SoundSourcesManager.Items;
+                // The panel the rigging plugins are handed (SoundSourceRegistration) follows the moves too.
+                IPanelModel rigging = new ViewFactory4().Create(second);
                 ISubscription mover = shell.Container.GetContainer().Resolve<ISubscriptionFactory>().Create();
                 var view = (Control)mover.GetView();
                 ((NumericUpDown)view.Controls.Find("moveStep", true).Single()).Value = 1.5m;
@@ -51,6 +53,8 @@ namespace Tests
                 Assert.Equal(new[] { 1.5, -1.5, MainForm.Settings2.SoundSourceDefaultHeight + 1.5 }, new[] { first.End.X, first.End.Y, first.End.Z });
                 Assert.Equal(new[] { 11.5, -1.5 }, new[] { second.End.X, second.End.Y });
                 Assert.Equal(first.End.Z, second.End.Z);
+                for (int i = 0; i < 50 && rigging.Layout.Position.MinX != 11.5; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                Assert.Equal(new[] { 11.5, -1.5 }, new[] { rigging.Layout.Position.MinX, rigging.Layout.Position.MaxX }.Select(v => Math.Round(v, 9)));
                 mover.Dispose();
             }
         }
