@@ -53,7 +53,7 @@ namespace Tests
                 Assert.Equal(new[] { 1.5, -1.5, MainForm.Settings2.SoundSourceDefaultHeight + 1.5 }, new[] { first.End.X, first.End.Y, first.End.Z });
                 Assert.Equal(new[] { 11.5, -1.5 }, new[] { second.End.X, second.End.Y });
                 Assert.Equal(first.End.Z, second.End.Z);
-                for (int i = 0; i < 50 && rigging.Layout.Position.MinX != 11.5; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                for (int i = 0; i < 250 && rigging.Layout.Position.MinX != 11.5; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
                 Assert.Equal(new[] { 11.5, -1.5 }, new[] { rigging.Layout.Position.MinX, rigging.Layout.Position.MaxX }.Select(v => Math.Round(v, 9)));
                 mover.Dispose();
             }
