@@ -166,6 +166,23 @@ namespace Tests
         }
 
         [Fact]
+        public void EditAfterAnUnreadableProjectFileIsMarkedAndUndone()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "notes-" + Guid.NewGuid().ToString("N") + ".fc3");
+            File.WriteAllText(file, "notes");
+            OnStartedProgram(main =>
+            {
+                Call(main, "OpenProject", file);
+
+                Edit(main, "textBoxAuthor", "Tester");
+                Assert.Contains("*]", main.Text);
+                Undo(main);
+                Assert.Equal("", SoundScene.Current.Author);
+            });
+            File.Delete(file);
+        }
+
+        [Fact]
         public void ProjectStatusShowsTheProjectsMessages()
         {
             // The dialog is made with its message list and shown; the call returns once the helper's timer closes it.

@@ -97,8 +97,8 @@ namespace Persistence2
 			if (IsRecording)
 			{
 				Suspend();
-				action();
-				Resume();
+				try { action(); }
+				finally { Resume(); }
 				return;
 			}
 
