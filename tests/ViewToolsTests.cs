@@ -180,6 +180,33 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggingAReceiverInTheTopViewIsOneUndoStepShownInItsPanel()
+        {
+            var shown = new List<object>();
+            WithTopView((main, top) =>
+            {
+                const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var canvas = (System.Windows.Forms.Control)typeof(TopViewDock).GetField("canvas", hidden).GetValue(top);
+                int cx = canvas.Width / 2, cy = canvas.Height / 2, step = canvas.Width / 10;
+                var at = (Point2D)typeof(TopViewDock).GetMethod("ToModel", hidden).Invoke(top, new object[] { new System.Drawing.Point(cx, cy) });
+                // Inserted free in the middle of the view, as the insert tool does: an undo step of its own.
+                new LabelAdder(SoundScene.Current).AddShape(new Point3D(at.X, at.Y, 1.2), new Point2D(0, 0), null);
+                foreach (var (name, px, py) in new[] { ("OnMouseDown", cx, cy), ("OnMouseMove", cx + step, cy + step), ("OnMouseUp", cx + step, cy + step) })
+                    typeof(System.Windows.Forms.Control).GetMethod(name, hidden).Invoke(canvas, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
+                var panel = (ObjectPropertiesDock)typeof(MainForm).GetField("_objectProperties", hidden).GetValue(main);
+                var box = (System.Windows.Forms.TextBox)typeof(ReceiverControl).GetField("textBoxX", hidden).GetValue(panel.ControlReceiver);
+                double dragged = SoundScene.Current.Receivers.Single().OriginX;
+                shown.Add(box.Text == dragged.ToString("0.00"));
+                typeof(MainForm).GetMethod("OnUndoClicked", hidden).Invoke(main, new object[] { null, null });
+                shown.Add(Math.Round(SoundScene.Current.Receivers.Single().OriginX - at.X, 9));
+                shown.Add(box.Text == at.X.ToString("0.00"));
+                typeof(MainForm).GetMethod("OnRedoClicked", hidden).Invoke(main, new object[] { null, null });
+                shown.Add(Math.Round(SoundScene.Current.Receivers.Single().OriginX - dragged, 9));
+            });
+            Assert.Equal(new object[] { true, 0d, true, 0d }, shown);
+        }
+
+        [Fact]
         public void MappingOnShowsTheLevelMapOfTheZoneAndMappingOffHidesIt()
         {
             var middles = new List<System.Drawing.Color>();

@@ -358,7 +358,11 @@ namespace Licensing
             dragged.OriginX += point.X - dragPoint.X;
             dragged.OriginY += point.Y - dragPoint.Y;
             dragPoint = point;
-            dragged.RaiseChanged(this, 0, stage);
+            // Each kind tells its own listeners (the scene's undo step, the properties panels); all raise Changed2 too.
+            if (dragged is NumberedPoint receiver) receiver.RaiseChanged(this, Scope.Primary, stage);
+            else if (dragged is AudienceZone zone) zone.NotifyChanged(this, AudienceZoneChangedTypes.Position, stage);
+            else if (dragged is SoundSourceBase source) source.OnProjectChanged(this, Option.PositionChanged, stage);
+            else dragged.RaiseChanged(this, 0, stage);
             canvas.Invalidate();
         }
 
