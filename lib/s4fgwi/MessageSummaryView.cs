@@ -16,10 +16,12 @@ namespace s4fgwi
 
         public MessageSummaryView()
         {
-            Height = 24;
             var link = new LinkLabel { Text = "Show messages", AutoSize = true };
             link.LinkClicked += (sender, e) => xkyr?.Invoke();
-            var row = new FlowLayoutPanel { Dock = DockStyle.Fill, WrapContents = false };
+            var row = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, Margin = Padding.Empty, Padding = new Padding(0, 1, 0, 1) };
+            // A status bar's host keeps its control's own size: the view takes the size of the row, which follows the texts;
+            // with its 1 px edges the row is as high as a status label, so the bar keeps its height when the labels are empty.
+            row.SizeChanged += (sender, e) => Size = row.Size;
             row.Controls.AddRange(new Control[] { errors, warnings, infos, successes, link });
             Controls.Add(row);
         }
