@@ -20,7 +20,7 @@ namespace s4fgwi
 
         public ZoneAreasView()
         {
-            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = false };
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = true };
             offsetBox = new TextBox { Width = 80 };
             mxev.rgug(offsetBox, CommitOffset);
             mxev.rguh(offsetBox, CommitOffset);
