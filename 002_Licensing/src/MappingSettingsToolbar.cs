@@ -87,7 +87,6 @@ namespace Licensing
       MappingToolStrip.RenderMode = MainForm.GetToolStripRenderMode();
       relativeCheckBox = new CheckBox();
       relativeCheckBox.Text = "";
-      relativeCheckBox.BackColor = Color.Transparent;
       relativeCheckBox.UseVisualStyleBackColor = true;
       relativeCheckBox.CheckedChanged += new EventHandler(OnRelativeCheckBoxCheckedChanged);
       var toolStripControlHost = new ToolStripControlHost(relativeCheckBox);
