@@ -42,5 +42,24 @@ namespace Tests
                 Assert.Equal(radius.ToString("0.###"), Box(view, "Start radius").Text);
             }
         }
+
+        [Fact]
+        public void ZoneAreasViewKeepsItsTopRowInsideTheDock()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var dock = new Form { ClientSize = new System.Drawing.Size(286, 500) })
+            {
+                var container = shell.Container.GetContainer();
+                IGroupNode2 zone = container.Resolve<IObservableSeries<IGroupNode2>>(ComponentKeys.GenericConfigKey).Items.Single();
+                var view = (Control)container.Resolve<IRecordOpener>().Create(zone).View;
+                view.Dock = DockStyle.Fill;
+                dock.Controls.Add(view);
+                dock.Show();
+
+                Control[] row = view.Controls.Cast<Control>().Single(c => c.Controls.OfType<RadioButton>().Any()).Controls.Cast<Control>().ToArray();
+                Assert.Contains(row, c => c.Text == "Operations...");
+                Assert.All(row, c => Assert.True(c.Right <= view.ClientSize.Width, c.Text + " ends at " + c.Right));
+            }
+        }
     }
 }

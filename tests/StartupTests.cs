@@ -103,6 +103,7 @@ namespace Tests
             var windows = new List<string>();
             var captions = new Dictionary<string, string>();
             int menus = 0;
+            var texts = new List<string>();
             EventHandler inspect = (sender, e) =>
             {
                 MainForm main = StaticState.MainWindow;
@@ -111,6 +112,7 @@ namespace Tests
                 foreach (IDockContent content in Find<DockPanel>(main).Contents)
                     captions[content.DockHandler.GetPersistStringCallback()] = content.DockHandler.TabText;
                 menus = main.MainMenu.Items.Count;
+                texts.AddRange(main.MainMenu.Items.OfType<ToolStripMenuItem>().SelectMany(menu => menu.DropDownItems.Cast<ToolStripItem>()).Select(item => item.Text));
                 main.Close();
             };
             RunMainWindow(inspect);
@@ -120,6 +122,8 @@ namespace Tests
             foreach (string window in new[] { "Levels", "FrequencyResponse", "TimeOfArrival", "Distribution" })
                 Assert.False(string.IsNullOrEmpty(captions[window]), window);
             Assert.True(menus > 0);
+            // The File and Edit items read as written for the user, not as their member names.
+            Assert.Subset(new HashSet<string>(texts), new HashSet<string> { "Save as...", "Properties" });
             Assert.Null(StaticState.MainWindow);
         }
 
