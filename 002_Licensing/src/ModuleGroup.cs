@@ -23,8 +23,9 @@ namespace Licensing
                     "values"
                 );
 
-            // Default modules come first, followed by all others. The relative order within each
-            // group stays as injected.
+            // Default modules come first, followed by all others, of which those that ask the plugin
+            // for its controller or its data (SecondaryProperties, Persistence) come after those that
+            // hand it models. The relative order within each group stays as injected.
             System.Collections.Generic.IEnumerable<IModuleHandler<TSystembusApi>>
                 defaultModules = values.Where(
                     module => module.ModuleType == PluginInstanceModuleType.Default
@@ -33,7 +34,7 @@ namespace Licensing
             System.Collections.Generic.IEnumerable<IModuleHandler<TSystembusApi>>
                 otherModules = values.Where(
                     module => module.ModuleType != PluginInstanceModuleType.Default
-                );
+                ).OrderBy(module => module.ModuleType == PluginInstanceModuleType.SecondaryProperties || module.ModuleType == PluginInstanceModuleType.Persistence);
 
             // Concat is lazy. The filters run again over the injected sequence on each enumeration
             // of ModuleAdapters.
