@@ -1,7 +1,10 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Numerics;
+using System.Text;
 using BRASATRA.Plugin.Persistence;
 using BRASATRA.Plugin.SecondaryProperties;
 using BRASATRA.Plugin.SystemDefinitionFilterData;
@@ -12,6 +15,7 @@ using IXVALIN.Filters;
 using IXVALIN.Filters.Gui.Interfaces;
 using IXVALIN.Filters.Gui.WPF;
 using IxvalinFilters;
+using Licensing;
 using Xunit;
 
 namespace Tests
@@ -163,6 +167,61 @@ namespace Tests
 
             var (other, _, _, _, _) = Create(3);
             Assert.Throws<InvalidOperationException>(() => other.GetModel<IPersistentData>().Data = data);
+        }
+
+        // Behind the licence check: the filter module reads the array's definition through the check again, which refuses it
+        // here, so it is handed the filters of the definition as the program's factory makes them after the check.
+        private sealed class CheckedFilters : ISystemFilterProvider
+        {
+            private readonly eaba.License definition;
+            public CheckedFilters(eaba.License definition) { this.definition = definition; }
+            public ISystemDefinitionFilterData CreateFilterData(eaba.License license)
+            {
+                Assert.Null(license);
+                return new SystemDefinitionFilterDataFactory(new s4sogll.ExtractTransferFunctionFromGenericFilterBank(), new s4sogll.SignalProcS3ToS4Converter()).CreateFilterData(definition);
+            }
+        }
+
+        // A line array whose definition carries the plugin, placed from behind the definition licence check as LineArrayTests
+        // places arrays: the container's builder attaches the plugin file it reads (unsigned, so left disabled) and hands it
+        // its models, and a filter chosen on the plugin's page reaches the box's output filter.
+        [Fact]
+        public void ArrayWhoseDefinitionCarriesThePluginIsBuiltWithItAndTheChosenFilterReachesItsOutput()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dll");
+            CompilerResults compiled = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(new CompilerParameters(new[] { typeof(IxvalinFiltersPluginInstance).Assembly.Location }, file),
+                "public class Filters : IXVALIN.Filters.IxvalinFiltersPluginInstance, BRASATRA.Plugin.IPluginInstance { }");
+            Assert.False(compiled.Errors.HasErrors);
+            byte[] plugin = File.ReadAllBytes(file);
+            File.Delete(file);
+            string config = "<metadata><plugins><plugin file=\"filters.dll\" version=\"1.0\"><name value=\"Filters\" /><exceptionsFromNecessityForGll /></plugin></plugins></metadata>";
+            string definition = LineArrayTests.Definition + "Filter=ixv;Filters;LF1_HF10:LF_RDN1_LOCA_HF_RDN10_LOCX:-2,LF1_HF20:LF_RDN1_LOCA_HF_RDN20_LOCY:-4,LF2_HF10:LF_RDN2_LOCB_HF_RDN10_LOCX:-3,LF2_HF20:LF_RDN2_LOCB_HF_RDN20_LOCY:-5\n"
+                + "Plugin=config.xml;" + Convert.ToBase64String(Encoding.UTF8.GetBytes(config)) + "\nPlugin=filters.dll;" + Convert.ToBase64String(plugin) + "\n";
+            var before = AudioCoverage.WindsorAppContainer.BeforeRegister;
+            AudioCoverage.WindsorAppContainer.BeforeRegister = container => container.Register(Castle.MicroKernel.Registration.Component.For<ISystemFilterProvider>().Instance(new CheckedFilters(GllDataTests.ReadDefinition(definition))));
+            try
+            {
+                using (var shell = new ShellTests.Shell())
+                {
+                    LinearArray array = LineArrayTests.Place(shell, definition);
+                    var attached = shell.Container.GetContainer().Resolve<IPluginRegistry>().GetInstancesForScope(array.Store.ToString(), "SecondaryProperties").Single();
+                    var panel = (FiltersViewModel)((FiltersController)attached.CreateController<ISecondaryPropertiesController>()).FiltersView;
+                    double Output(int box)
+                    {
+                        var filter = array.Session.OutputFilterProcessors[box].Filter.TransferFunction;
+                        return 20 * Math.Log10(filter[Enumerable.Range(0, filter.Context.Count).First(i => filter.Context[i] >= 1000)].Magnitude);
+                    }
+                    Assert.Equal(-2, Output(0), 6);
+                    ((FilterViewModel)panel.HighFrequencyFilterViews[0]).SelectedFilterRdnetToBindTo = "20";
+                    Assert.Equal(-4, Output(0), 6);
+                    panel.LowFrequencyDown.Execute(null);
+                    Assert.Equal(-5, Output(0), 6);
+                }
+            }
+            finally
+            {
+                AudioCoverage.WindsorAppContainer.BeforeRegister = before;
+            }
         }
     }
 }

@@ -19,8 +19,9 @@ namespace s4fgwi
         }
 
         /// <summary>
-        /// A Windows Forms control is hosted as it is; anything else is taken for a WPF element and
-        /// put into an ElementHost.
+        /// A Windows Forms control is hosted as it is; no view at all (a plugin's WPF page that is not
+        /// built under Mono) is a blank panel; anything else is taken for a WPF element and put into an
+        /// ElementHost.
         /// </summary>
         public override object WrapView(object view)
         {
@@ -28,6 +29,10 @@ namespace s4fgwi
             if (control != null)
             {
                 return control;
+            }
+            if (view == null)
+            {
+                return new Panel { Dock = DockStyle.Fill };
             }
             return HostWpfElement(view);
         }
