@@ -34,7 +34,7 @@ namespace Tests
             }
         }
 
-        /// <summary>Host modules by kind of system: the program's PluginMetadata2 never fills its maps (its constructor is not in the tree).</summary>
+        /// <summary>Host modules by kind of system: none for any kind, so every kind takes the default ones.</summary>
         private sealed class Modules : IAudienceMap
         {
             public IDictionary<LoopMode, IEnumerable<string>> ChannelScopes { get; } = new Dictionary<LoopMode, IEnumerable<string>>();
