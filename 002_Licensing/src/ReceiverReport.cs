@@ -62,9 +62,9 @@ namespace Licensing
             foreach (NumberedPoint rec in documentState.Receivers)
             {
                 // Values use two decimals and the display length unit, e.g. "1.50 m" if the unit
-                // is metres. The Z column is built from the receiver Number.
+                // is metres. The Z column is the receiver's height.
                 var row = new List<string>() { string.Format(Strings.ExportReceiverX, rec.Number), Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetX(rec.OriginX)).ToString("0.00") + " " + Persistence2.Units.LengthSuffix, Persistence2.Units.ToImperialLength(Persistence2.OffsetTracker.SubtractOffsetY(rec.OriginY)).ToString("0.00") + " " + Persistence2.Units.LengthSuffix,
-                    Persistence2.Units.ToImperialLength(rec.Number).ToString("0.00") + " " + Persistence2.Units.LengthSuffix};
+                    Persistence2.Units.ToImperialLength(rec.Z).ToString("0.00") + " " + Persistence2.Units.LengthSuffix};
                 cellsContent.Add(row);
             }
 
