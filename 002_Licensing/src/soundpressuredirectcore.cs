@@ -374,7 +374,7 @@ namespace Licensing
         {
             get
             {
-                return project.SceneHost.Config.MinimumPoint;
+                return project.SceneHost.Config.MaximumPoint;
             }
         }
 
