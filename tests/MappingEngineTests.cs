@@ -113,6 +113,8 @@ namespace Tests
                 var container = shell.Container.GetContainer();
                 var grid = shell.Scene.SceneHost.Config.MinimumPoint;
                 var points = new MappingPoints { Lines = new[] { new Sample(new Geometry.Point3D(3, 4, 0), ViewFlags2.OptionA), new Sample(new Geometry.Point3D(0, 20, 2), ViewFlags2.OptionA) } };
+                foreach (Sample point in points.Lines)
+                    point.ComparisonData = new ValueStore();
                 // Handed on as the area's points mapper hands them on: an update started and finished.
                 points.CanStart();
                 points.Pause();
@@ -137,7 +139,7 @@ namespace Tests
                 foreach (Sample point in levels.Items)
                 {
                     double r = Math.Sqrt(point.Position.X * point.Position.X + point.Position.Y * point.Position.Y + point.Position.Z * point.Position.Z);
-                    var one = point.SourceLevels[sources[0]];
+                    var one = point.ComparisonData.Load(sources[0]);
                     for (int band = 0; band < grid.Count; band++)
                     {
                         double absorption = s3.AtmosphereState.ComputeAbsorption(1, air.Temperature, air.Pressure, air.Humidity, scale.FrequencyOfBand(band));

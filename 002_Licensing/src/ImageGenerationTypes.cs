@@ -103,11 +103,6 @@ namespace Licensing
         public bool IsDirectSoundLevelDefined { get; set; }
 
         /// <summary>
-        /// The point's levels in dB per result frequency, per source that reaches it.
-        /// </summary>
-        public Dictionary<ISourceGroup, IList<double>> SourceLevels { get; } = new Dictionary<ISourceGroup, IList<double>>();
-
-        /// <summary>
         /// The position of the point
         /// </summary>
         public Vector32 Position

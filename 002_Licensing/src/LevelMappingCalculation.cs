@@ -469,7 +469,7 @@ namespace Licensing
 				finalResult.Add(DecibelConverter.PowerToDb(direction));
 				sPLResult[i] += direction;
 			}
-			targetPoint.SourceLevels[source] = finalResult;
+			targetPoint.ComparisonData.Store(source, finalResult);
 		}
 
 		private FilteredSpectrum ResampleToResultFrequencies(FilteredSpectrum spectrum)
