@@ -72,6 +72,7 @@ namespace Licensing
         private IStyleInfo owner;
         private PolygonHandle envelope;
         private string label;
+        private int changeCount;
 
         protected SoundSourceBase()
         {
@@ -296,7 +297,11 @@ namespace Licensing
         /// <summary>The inputs (drivers) of the source's processor.</summary>
         public virtual IEnumerable<s4sin.Input> Sources => Parent.InputPorts;
 
-        public virtual int Count => Parent.InputPorts.Count;
+        /// <summary>
+        /// How often the source has told its group of a change (OnProjectChanged): the calculation cache keys a
+        /// source's results on it, as the group's geometry (its place, aim, splay) is no other input of the key.
+        /// </summary>
+        public virtual int Count => changeCount;
 
         /// <summary>Puts the source's elements back on their own configuration; a source without selectable configurations has none to put back.</summary>
         public virtual void Reset()
@@ -580,6 +585,7 @@ namespace Licensing
             Changed3?.Invoke(sender, new ProjectChangeNotice(sender, option, stage));
             RaiseChanged(sender, (int)option, stage);
             Updated?.Invoke(this, EventArgs.Empty);
+            System.Threading.Interlocked.Increment(ref changeCount);
             Changed?.Invoke();
         }
 
