@@ -153,6 +153,40 @@ namespace Tests
         }
     
         [Fact]
+        public void TopViewMapFollowsTheArrayWhenItsPositionIsTyped()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new PositionOrientationPanel())
+            {
+                LinearArray array = LineArrayTests.Place(shell);
+                shell.Scene.SoundSources = new List<ISoundSourceItem> { array };
+                BackgroundMappingWorker.SharedSettings = sample => sample.Coefficients.Max();
+                FormHost.HostForm = new Form();
+                FormHost.HostForm.CreateControl();
+                // Mapping on, as the top view subscribes; the map's loudest point, once every point has its level.
+                using (IDisposable mapping = shell.Container.GetContainer().Resolve<ISubscriber>().Subscribe(new AggregateProgress()))
+                {
+                    var field = typeof(SoundMapCoordinator).GetField("samples", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                    Func<List<Sample>, Sample> loudest = before =>
+                    {
+                        var samples = before;
+                        for (int i = 0; i < 600 && (samples == before || samples.Count < 100); i++) { Application.DoEvents(); Thread.Sleep(50); samples = (List<Sample>)field.GetValue(mapping); }
+                        return samples.OrderByDescending(sample => sample.Coefficients.Max()).First();
+                    };
+                    Assert.Equal(0, loudest(null).Position.X, 2.5);
+                    // X = 55 typed in the Object properties: the map is worked out again around the array's new place.
+                    List<Sample> atStart = (List<Sample>)field.GetValue(mapping);
+                    panel.SetSoundSource(array);
+                    panel.PositionX = Persistence2.Units.ToImperialLength(55);
+                    Assert.Equal(55, loudest(atStart).Position.X, 2.5);
+                }
+                BackgroundMappingWorker.SharedSettings = null;
+                FormHost.HostForm.Dispose();
+                FormHost.HostForm = null;
+            }
+        }
+
+        [Fact]
         public void MappingWithALineArrayGivesEveryZonePointALevelThatFallsWithDistance()
         {
             using (var shell = new ShellTests.Shell())

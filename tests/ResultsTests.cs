@@ -70,6 +70,56 @@ namespace Tests
             }
         }
 
+        // The receivers' spectra as the frequency response and time of arrival views are handed them: the sources selected
+        // as the mapping toolbar selects them, two receivers inserted as the Insert receiver tool inserts them (40 m and
+        // 70 m down the x axis), calculated by the container's receiver chain.
+        private static List<Sample> ReceiverSpectra(ShellTests.Shell shell, params ISoundSourceItem[] sources)
+        {
+            shell.Scene.SoundSources = sources.ToList();
+            var tracker = shell.Container.GetContainer().Resolve<IPairTracker>();
+            var insert = new LabelAdder(shell.Scene);
+            insert.AddShape(new S4.Core.Point3D(40, 0, 1.2), new S4.Core.Point2D(0, 0), null);
+            insert.AddShape(new S4.Core.Point3D(70, 0, 1.2), new S4.Core.Point2D(0, 0), null);
+            for (int i = 0; i < 200 && !(tracker.Pairs.Count() == 2 && tracker.Pairs.All(pair => pair.Item2.IsValid)); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            return tracker.Pairs.Select(pair => pair.Item2).OrderBy(sample => sample.Position.X).ToList();
+        }
+
+        [Fact]
+        public void FrequencyResponseAtAReceiverFallsWithFrequencyByTheAirsAbsorption()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                // The program's default accuracy (high) calculates on 24 bands an octave; the views read the levels by
+                // the scene's reference bands (third octaves).
+                shell.Scene.CalculationAccuracy = s3.LogScaleFactory.LogResolution.TwentyFourthOctave;
+                double[] levels = ReceiverSpectra(shell, LineArrayTests.Place(shell))[0].Coefficients;
+                s3.SampledScale bands = shell.Scene.ContextB;
+                Assert.Equal(bands.BandCount, levels.Length);
+                var air = shell.Container.GetContainer().Resolve<IRenderableSource>().Data;
+                Func<int, double> absorption = band => s3.AtmosphereState.ComputeAbsorption(1, air.Temperature, air.Pressure, air.Humidity, bands.FrequencyOfBand(band));
+                // From 4 kHz to 16 kHz the level falls by what the air takes over the ~40 m.
+                int low = bands.IndexOfFrequency(4000), high = bands.IndexOfFrequency(16000);
+                Assert.Equal((absorption(high) - absorption(low)) * 40.1, levels[low] - levels[high], 0.3);
+            }
+        }
+
+        [Fact]
+        public void EachSourcesLevelAtAReceiverIsItsOwn()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray near = LineArrayTests.Place(shell), far = LineArrayTests.Place(shell);
+                far.End.X = -30;
+                far.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                List<Sample> receivers = ReceiverSpectra(shell, near, far);
+                int band = shell.Scene.ContextB.IndexOfFrequency(1000);
+                // What MainForm.GetSourceLevel loads for each source: at 40 m from one and 70 m from the other, the
+                // nearer one is louder by the spreading over the distances; at 70 m and 100 m, by less.
+                Assert.Equal(20 * Math.Log10(70 / 40.0), receivers[0].ComparisonData.Load(near)[band] - receivers[0].ComparisonData.Load(far)[band], 0.3);
+                Assert.Equal(20 * Math.Log10(100 / 70.0), receivers[1].ComparisonData.Load(near)[band] - receivers[1].ComparisonData.Load(far)[band], 0.3);
+            }
+        }
+
         [Fact]
         public void TimeOfArrivalChartScalesToTheArrivalsOfTheSelectedReceiver()
         {
