@@ -70,11 +70,11 @@ namespace Licensing {
         }
 
         /// <summary>
-        /// Returns the upper X of the bounds under the name Angle.
+        /// Returns the lower X of the bounds, the shown section's left edge, under the name Angle.
         /// </summary>
         public double Angle {
             get {
-                return this.boundsProvider.Bounds.Max.X;
+                return this.boundsProvider.Bounds.Min.X;
             }
         }
     }
