@@ -1616,7 +1616,7 @@ namespace Licensing
 
         private void CreateDistributionView()
         {
-            _distributionView = new DistributionView { BarStyle = ColorLegend.CloneTvRange(), ExportPictureCallback = SaveImage };
+            _distributionView = new DistributionView { BarStyle = ColorLegend.GetTvRange(), ExportPictureCallback = SaveImage };
 
             _distributionView.Show(_globalFilterContent.Pane, _globalFilterContent);
 
