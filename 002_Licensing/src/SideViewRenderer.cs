@@ -122,8 +122,9 @@ namespace Licensing
                         double padding = scale * nLayers;
 
                         // Unlike the layer bitmaps, one pixel per scale unit: width 10 plus
-                        // padding 2 at scale 0.5 gives round(12 / 0.5) = 24 pixels.
-                        var imgBitmap = new Bitmap((int)Math.Round((bounds.Width + padding) / scale), (int)Math.Round((bounds.Height+padding) / scale), PixelFormat.Format24bppRgb);
+                        // padding 2 at scale 0.5 gives round(12 / 0.5) = 24 pixels. Made in the 32 bpp format
+                        // FastBitmap locks it in, so the pixels it writes keep their colours when drawn.
+                        var imgBitmap = new Bitmap((int)Math.Round((bounds.Width + padding) / scale), (int)Math.Round((bounds.Height+padding) / scale), PixelFormat.Format32bppRgb);
                         var bitmapImage = new Persistence2.FastBitmap(imgBitmap);
                         bitmapImage.Lock(System.Drawing.Imaging.ImageLockMode.WriteOnly);
                         // Clear the bitmap
