@@ -262,6 +262,92 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The started program with the line array placed behind the definition licence check at the default height (5 m)
+        /// and receivers at 40 m and 70 m: once the program's own calculation has given the view its results (ready), the
+        /// check runs on the main window.
+        /// </summary>
+        private static void WithPlacedArray(Func<MainForm, bool> ready, Action<MainForm> check)
+        {
+            Exception failure = null;
+            bool placed = false;
+            EventHandler idle = (sender, e) =>
+            {
+                MainForm main = StaticState.MainWindow;
+                if (main == null || !main.Visible || placed) return;
+                placed = true;
+                LineArrayTests.Place(main);
+                SoundScene.Current.ReceiverManager.Add(new NumberedPoint(40, 0, 1.2) { Number = 1 });
+                SoundScene.Current.ReceiverManager.Add(new NumberedPoint(70, 0, 1.2) { Number = 2 });
+                var timer = new Timer { Interval = 200 };
+                DateTime deadline = DateTime.Now.AddMinutes(3);
+                timer.Tick += (tick, args) =>
+                {
+                    if (!ready(main) && DateTime.Now < deadline) return;
+                    timer.Dispose();
+                    try { check(main); } catch (Exception ex) { failure = ex; }
+                    SoundScene.Current.SnapshotProject();
+                    main.Close();
+                };
+                timer.Start();
+            };
+            StartupTests.RunMainWindow(idle);
+            if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+            Assert.True(placed);
+        }
+
+        private static T Field<T>(MainForm main, string name) => (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+
+        private static Castle.Windsor.IWindsorContainer Container(MainForm main) => Field<AudioCoverage.WindsorAppContainer>(main, "_container").GetContainer();
+
+        [Fact]
+        public void LevelViewSynchronizedWithTheSideViewShowsTheLevelsFromTheArray()
+        {
+            WithPlacedArray(main => Field<LevelsViewDock>(main, "_levelsView").HasData(), main =>
+            {
+                LevelView view = Field<LevelsViewDock>(main, "_levelsView").Controls.OfType<LevelView>().Single();
+                var lines = (List<List<S4.Core.Point2D>>)typeof(LevelView).GetProperty("DataPerLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                double nearest = lines.SelectMany(line => line).Min(point => point.X);
+                // The distance axis runs as the side view's, from its left edge: the curve starts at the array, inside it.
+                Assert.True(MainForm.Settings2.LevelView_SynchronizeWithLevelView);
+                Assert.InRange(nearest, view.XAxis.Minimum, view.XAxis.Maximum);
+            });
+        }
+
+        [Fact]
+        public void DistributionDrawsItsBarsInTheColoursOfTheLegend()
+        {
+            WithPlacedArray(main => Field<DistributionView>(main, "_distributionView").HasData(), main =>
+            {
+                DistributionView view = Field<DistributionView>(main, "_distributionView");
+                DistributionChart chart = view.Controls.OfType<DistributionChart>().Single();
+                EnergyHistogram data = chart.Data;
+                int fullest = Enumerable.Range(data.Start, data.Stop - data.Start + 1).OrderByDescending(i => data.Bins[i]).First();
+                float level = fullest * data.Delay + (MainForm.Settings2.MappingSettingsRelative ? chart.ColorMapping.Offset : 0f);
+                System.Drawing.Color colour = main.ColorLegend.GetTvRange().GetColor(level);
+                System.Drawing.Bitmap picture = view.CaptureImageSized(600, 300);
+                Assert.Contains(Enumerable.Range(0, picture.Width * picture.Height), i => picture.GetPixel(i % picture.Width, i / picture.Width).ToArgb() == colour.ToArgb());
+            });
+        }
+
+        [Fact]
+        public void SideViewDrawsTheLevelMapInColour()
+        {
+            // The side view's picture renderer, over its visuals: the level map is the image one.
+            Func<MainForm, SystemImageRenderer> renderer = main => (SystemImageRenderer)Container(main).Resolve<IImageTinter>();
+            Func<SystemImageRenderer, string, object> part = (picture, name) => typeof(SystemImageRenderer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picture);
+            Func<MainForm, ImageVisual> map = main => ((ICollection<s4dtg.IChartElement>)part(renderer(main), "elements")).OfType<ImageVisual>().Single();
+            WithPlacedArray(main => map(main).lezi.Count > 0, main =>
+            {
+                SystemImageRenderer side = renderer(main);
+                System.Drawing.Bitmap picture = new SystemImageRenderer((s4dtg.IGridVisualizerFactory)part(side, "visualizerFactory"), (IBoundsProvider)part(side, "boundsProvider"),
+                    new List<s4dtg.IChartElement> { map(main) }).RenderSize(400, 200, System.Drawing.Color.White);
+                var inside = Enumerable.Range(0, 398 * 198).Select(i => picture.GetPixel(1 + i % 398, 1 + i / 398).ToArgb()).ToList();
+                Assert.Contains(inside, argb => argb != System.Drawing.Color.White.ToArgb());
+                Assert.DoesNotContain(System.Drawing.Color.Black.ToArgb(), inside);
+            });
+        }
+
         [Fact]
         public void XglcHoldsTheSystemAndOneFilterPerSpectrum()
         {
