@@ -577,6 +577,8 @@ namespace Licensing
         /// </summary>
         public virtual void OnProjectChanged(object sender, Option option, ProjectChangedStage stage)
         {
+            // The outlines are cached for the view's offset and angle only: they are built again where the source now stands.
+            cachedPaths = null;
             Changed3?.Invoke(sender, new ProjectChangeNotice(sender, option, stage));
             RaiseChanged(sender, (int)option, stage);
             Updated?.Invoke(this, EventArgs.Empty);
