@@ -1544,6 +1544,8 @@ namespace Licensing
             s4fgi.FilterHost sideViewHost = ServiceLocator.GetContainer().CreateFilterHost(Strings.SideViewLabel, "SideView");
             sideViewHost.SetContent(_context.TaskQueue.View);
             _sideView = (DockContent)(object)sideViewHost.GetView();
+            // The Delete key in the top and side views removes the selected object.
+            foreach (Form view in new Form[] { _topView, _sideView }) { view.KeyPreview = true; view.KeyDown += OnViewKeyDown; }
 
             CreateFrequencyResponseView();
             CreateTimeOfArrivalView();
@@ -1680,6 +1682,11 @@ namespace Licensing
             _topView.OverviewOpen = BRASATRA.Focus.GuiSettings.Instance.TopviewOverviewOpen;
 
             RefreshRequested += _topView.OnRefreshRequested;
+        }
+
+        private void OnViewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Delete) { _scene.DeleteSelected(); }
         }
 
         private void OnTopViewEnter(object sender, EventArgs e)
