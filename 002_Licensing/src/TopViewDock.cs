@@ -375,7 +375,11 @@ namespace Licensing
             }
             if (item is ISoundSourceItem source)
             {
-                return source.HitTest(at);
+                // Mono's GDI+ finds a point in a path at one unit a pixel, so the outlines are asked in canvas pixels.
+                var pixels = new Matrix((float)(canvas.Width / presenter.TopView.Viewport.Width), 0f, 0f, (float)(canvas.Height / presenter.TopView.Viewport.Height), 0f, 0f);
+                var pixel = new[] { at };
+                pixels.TransformPoints(pixel);
+                return source.GetOutlines(new RectangleF(at, SizeF.Empty)).Select(path => (GraphicsPath)path.Clone()).Any(path => { path.Transform(pixels); return path.IsVisible(pixel[0]); });
             }
             using (GraphicsPath outline = item.BuildPath())
             {
