@@ -96,10 +96,12 @@ namespace Licensing
                 {
                     scene.SelectionChanged -= OnSceneSelectionChanged;
                     scene.RenderWorker.Changed -= OnLevelMapChanged;
+                    scene.ZoneChanged -= OnReceiverListChanged;
                 }
                 scene = value;
                 scene.SelectionChanged += OnSceneSelectionChanged;
                 scene.RenderWorker.Changed += OnLevelMapChanged;
+                scene.ZoneChanged += OnReceiverListChanged;
             }
         }
 
@@ -299,6 +301,12 @@ namespace Licensing
         private void OnLevelMapChanged(object sender, BitmapCache cache)
         {
             levelMap = cache;
+            canvas.Invalidate();
+        }
+
+        /// <summary>A receiver inserted or removed is drawn at once.</summary>
+        private void OnReceiverListChanged(object sender, ChangeStatus args)
+        {
             canvas.Invalidate();
         }
 
