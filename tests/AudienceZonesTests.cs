@@ -359,7 +359,7 @@ namespace Tests
             Assert.Equal(2, scene.Receivers.Count);
         }
 
-        private static IEnumerable<Control> Controls(Control parent)
+        internal static IEnumerable<Control> Controls(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(control => new[] { control }.Concat(Controls(control)));
         }

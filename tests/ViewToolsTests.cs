@@ -291,5 +291,80 @@ namespace Tests
             tool.OnDragStarted(id, new Point2D(1, 1));
             Assert.Throws<Exception>(() => tool.OnDragStarted(id, new Point2D(1, 1)));
         }
+
+        private const System.Reflection.BindingFlags Hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+        /// <summary>The top view's canvas, and a mouse event sent to it at a model point as the mouse sends it.</summary>
+        private static System.Windows.Forms.Control Canvas(TopViewDock top) => (System.Windows.Forms.Control)typeof(TopViewDock).GetField("canvas", Hidden).GetValue(top);
+
+        private static void Mouse(TopViewDock top, string name, double x, double y)
+        {
+            var shown = ((IValueLink)typeof(TopViewDock).GetField("presenter", Hidden).GetValue(top)).TopView.Viewport;
+            var canvas = Canvas(top);
+            int px = (int)Math.Round((x - shown.Min.X) / shown.Width * canvas.Width), py = (int)Math.Round((shown.Max.Y - y) / shown.Height * canvas.Height);
+            typeof(System.Windows.Forms.Control).GetMethod("OnMouse" + name, Hidden).Invoke(canvas, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
+        }
+
+        [Fact]
+        public void ClickingEachOfTwoArraysInTheTopViewSelectsItAndADragMovesIt()
+        {
+            var selected = new List<bool>();
+            double moved = 0;
+            WithTopView((main, top) =>
+            {
+                ((IChannelSource)typeof(TopViewDock).GetField("visibleArea", Hidden).GetValue(top)).Channel.Bounds.Set(new Point2D(-10, -10), new Point2D(10, 10));
+                LinearArray first = LineArrayTests.Place(main), second = LineArrayTests.Place(main);
+                Action<LinearArray> click = array => { Mouse(top, "Down", array.End.X + 0.2, array.End.Y); Mouse(top, "Up", array.End.X + 0.2, array.End.Y); selected.Add(SoundScene.Current.Selected == array); };
+                // Both stand at the origin until the second one is moved as its position panel moves it: each is then hit where it stands.
+                click(second);
+                second.End.Y = 3;
+                second.OnProjectChanged(main, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                click(first);
+                click(second);
+                Mouse(top, "Down", 0.2, 0);
+                Mouse(top, "Move", 2.2, 0);
+                Mouse(top, "Up", 2.2, 0);
+                moved = first.End.X;
+            });
+            Assert.Equal(new[] { true, true, true }, selected);
+            Assert.Equal(2, moved, 1);
+        }
+
+        [Fact]
+        public void AReceiverInsertedIsDrawnInTheTopViewAtOnce()
+        {
+            int repaints = -1;
+            WithTopView((main, top) =>
+            {
+                repaints = 0;
+                Canvas(top).Invalidated += (sender, e) => repaints++;
+                // As the side view's insert tool adds it.
+                new LabelAdder(SoundScene.Current).AddShape(new Point3D(5, 5, 1.2), new Point2D(0, 0), null);
+            });
+            Assert.True(repaints > 0);
+        }
+
+        [Fact]
+        public void DeleteKeyInTheTopAndSideViewsRemovesTheSelectedReceiverAndUndoBringsItBack()
+        {
+            var receivers = new List<int>();
+            WithTopView((main, top) =>
+            {
+                var side = AudienceZonesTests.Controls(main).Single(control => control.Name == "SideView");
+                foreach (var view in new[] { Canvas(top), AudienceZonesTests.Controls(side).OfType<App.Printing.Visualizer2DControl>().Single() })
+                {
+                    new LabelAdder(SoundScene.Current).AddShape(new Point3D(5, 5, 1.2), new Point2D(0, 0), null);
+                    Mouse(top, "Down", 5, 5);
+                    Mouse(top, "Up", 5, 5);
+                    var key = System.Windows.Forms.Message.Create(view.Handle, 0x100, (IntPtr)System.Windows.Forms.Keys.Delete, IntPtr.Zero);
+                    typeof(System.Windows.Forms.Control).GetMethod("ProcessKeyMessage", Hidden).Invoke(view, new object[] { key });
+                    receivers.Add(SoundScene.Current.Receivers.Count);
+                    typeof(MainForm).GetMethod("OnUndoClicked", Hidden).Invoke(main, new object[] { null, null });
+                    receivers.Add(SoundScene.Current.Receivers.Count);
+                    typeof(MainForm).GetMethod("OnRedoClicked", Hidden).Invoke(main, new object[] { null, null });
+                }
+            });
+            Assert.Equal(new[] { 0, 1, 0, 1 }, receivers);
+        }
     }
 }
