@@ -123,5 +123,28 @@ namespace Tests
             Assert.Equal(factory.GetStrategy(SolverKind.Tertiary).GetType(), factory.GetStrategy((SolverKind)7).GetType());
             Assert.Equal(3, Enum.GetValues(typeof(SolverKind)).Cast<SolverKind>().Select(k => factory.GetStrategy(k).GetType()).Distinct().Count());
         }
+
+        [Fact]
+        public void AutoSplayWindowAimsThePlacedArrayOverTheAudienceArea()
+        {
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                // An array on the default audience zone, 8 boxes and then 4, each time through Edit > Array presets > Auto splay and Apply.
+                Licensing.LinearArray array = LineArrayTests.Place(main, LineArrayTests.Splayed);
+                var angles = new List<string>();
+                foreach (int boxes in new[] { 8, 4 })
+                {
+                    array.Track.Index = boxes;
+                    array.OnProjectChanged(main, Licensing.Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                    ProjectDocumentTests.Call(main, "OnAutoSplayClicked", null, null);
+                    var view = System.Windows.Forms.Application.OpenForms.OfType<s4fgwi.AutoSplayView>().Last(form => form.Visible);
+                    Assert.Equal(new object[] { "Audience zone: Audience area 1" }, view.Controls.OfType<System.Windows.Forms.CheckedListBox>().Single().Items.Cast<object>());
+                    view.Controls.OfType<System.Windows.Forms.Button>().Single(button => button.Text == "Apply").PerformClick();
+                    angles.Add(string.Join(" ", array.Track.Segments.Select(connector => connector.Position.Label)));
+                }
+                Assert.All(angles, splay => Assert.Contains(splay.Split(' '), angle => angle != "0"));
+                Assert.NotEqual(angles[1], string.Join(" ", angles[0].Split(' ').Take(4)));
+            });
+        }
     }
 }

@@ -317,7 +317,7 @@ namespace Tests
         }
 
         // One box type splayed at 0 to 10 degrees from the one above, 2 to 12 boxes.
-        private static readonly string Splayed = Definition.Replace("Splay=fly;top;top;0,0.05,0.1", "Splay=fly;top;top;"
+        internal static readonly string Splayed = Definition.Replace("Splay=fly;top;top;0,0.05,0.1", "Splay=fly;top;top;"
             + string.Join(",", new[] { 0, 1, 2, 4, 6, 8, 10 }.Select(degrees => (degrees * Math.PI / 180).ToString("R") + ":" + degrees))).Replace("MaxBoxes;6", "MaxBoxes;12");
 
         // The array with its boxes as the program's source list holds it (the panel its resolver makes), and

@@ -53,7 +53,7 @@ namespace Tests
         /// <summary>
         /// Runs the steps on the started program's main window; a question it asks (save changes?) is answered No.
         /// </summary>
-        private static void OnStartedProgram(Action<MainForm> steps)
+        internal static void OnStartedProgram(Action<MainForm> steps)
         {
             Exception failure = null;
             bool done = false;
@@ -92,7 +92,7 @@ namespace Tests
             Assert.Null(failure);
         }
 
-        private static object Call(object target, string method, params object[] arguments)
+        internal static object Call(object target, string method, params object[] arguments)
         {
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
         }

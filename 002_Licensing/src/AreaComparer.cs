@@ -436,9 +436,33 @@ namespace Licensing
             return paths;
         }
 
-        public IEnumerable<Sample> BuildItemsFor(double minX, double maxX, double minY, double maxY, ViewFlags2 flags, double resolution)
+        /// <summary>
+        /// Points a resolution apart along the line from (x1, y1) to (x2, y2) where it runs through the area, at ear
+        /// height, nearest first.
+        /// </summary>
+        public IEnumerable<Sample> BuildItemsFor(double x1, double y1, double x2, double y2, ViewFlags2 flags, double resolution)
         {
-            return CollectSamples(flags, resolution, false, null, minX, maxX, minY, maxY);
+            List<Sample> result = new List<Sample>();
+            double length = Math.Sqrt((x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1));
+            if (!isValid || !(resolution > 0) || !(length > 0))
+            {
+                return result;
+            }
+
+            foreach (GraphicsPath path in BuildPaths(x1, y1, new global::Geometry.Angle2(Math.Atan2(y2 - y1, x2 - x1) / Math.PI * 180.0), zone, false))
+            {
+                PointF[] section = path.PathPoints;
+                for (double s = Math.Max(0, Math.Ceiling(section[0].X / resolution) * resolution); s <= Math.Min(length, section[section.Length - 1].X); s += resolution)
+                {
+                    double x = x1 + (x2 - x1) * s / length, y = y1 + (y2 - y1) * s / length;
+                    if (Contains(x, y))
+                    {
+                        result.Add(new Sample(new Vector32(x, y, GetHeight(x, y, true)), flags, this));
+                    }
+                }
+            }
+
+            return result;
         }
 
         /// <summary>

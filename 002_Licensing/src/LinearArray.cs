@@ -1087,7 +1087,7 @@ namespace Licensing
                 // CreateExportModel uses.
                 List<Record> records = new List<Record> {source.Definition.WithConfiguration(data),
                                                          source.Definition.WithPosition(new s3.Point3D(End.Y, -End.X, End.Z)),
-                                                         source.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Degrees, Start.Vertical.Degrees, Start.Rotation.Degrees)), };
+                                                         source.Definition.WithOrientation(new s3.Vector3(Start.Horizontal.Radians, Start.Vertical.Radians, Start.Rotation.Radians)), };
                 source.Parameters.Apply(records);
             }
             finally

@@ -1320,9 +1320,9 @@ namespace Licensing
         IShapeModel Clone(AudienceZone zone);
 
         /// <summary>
-        /// Yields the sample frames inside the given rectangle at the given resolution.
+        /// Yields the sample frames along the line from (x1, y1) to (x2, y2) inside the area at the given resolution.
         /// </summary>
-        System.Collections.Generic.IEnumerable<Sample> BuildItemsFor(double minX, double maxX, double minY, double maxY, ViewFlags2 flags, double resolution);
+        System.Collections.Generic.IEnumerable<Sample> BuildItemsFor(double x1, double y1, double x2, double y2, ViewFlags2 flags, double resolution);
 
         /// <summary>
         /// Runs on a BackgroundWorker so long computations can report progress or be cancelled;
