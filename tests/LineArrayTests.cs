@@ -381,5 +381,23 @@ namespace Tests
             // One pick point: the safety factor of the array's boxes and splays, then the disclaimer.
             Assert.Contains(expected.X.ToString("0.00"), notifications.Items.First().Message);
         }
+
+        [Fact]
+        public void RiggingViewRedrawsWhenTheSelectedArraysBoxesChange()
+        {
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                LinearArray array = Place(main, Splayed);
+                var view = (RiggingViewDock)typeof(MainForm).GetField("_riggingView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                int redraws = 0;
+                view.Invalidated += (sender, e) => redraws++;
+                // 8 boxes in the rigging panel, then Edit > Array presets > Curved.
+                array.Track.Index = 8;
+                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                Assert.Equal(1, redraws);
+                ProjectDocumentTests.Call(main, "OnArrayPresetClicked", typeof(MainForm).GetField("curvedToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main), EventArgs.Empty);
+                Assert.True(redraws > 1);
+            });
+        }
     }
 }

@@ -37,9 +37,12 @@ namespace Licensing
                 if (scene != null)
                 {
                     scene.SelectionChanged -= OnSceneSelectionChanged;
+                    scene.ObjectChangedEvent -= OnSelectedChanged;
                 }
                 scene = value;
                 scene.SelectionChanged += OnSceneSelectionChanged;
+                // The scene hands on the changes of the selected source only: its boxes and angles.
+                scene.ObjectChangedEvent += OnSelectedChanged;
                 Invalidate();
             }
         }
@@ -127,6 +130,11 @@ namespace Licensing
         }
 
         private void OnSceneSelectionChanged(object sender, TargetState state)
+        {
+            Invalidate();
+        }
+
+        private void OnSelectedChanged(object sender, ProjectStageChangeArgs args)
         {
             Invalidate();
         }
