@@ -169,7 +169,13 @@ namespace Tests
         public void ProjectStatusShowsTheProjectsMessages()
         {
             // The dialog is made with its message list and shown; the call returns once the helper's timer closes it.
-            OnStartedProgram(main => Call(main, "OnShowProjectStatusClicked", null, null));
+            // With two line arrays, each hung above its system's height limit.
+            OnStartedProgram(main =>
+            {
+                LineArrayTests.Place(main, LineArrayTests.Definition + "ConnectorCondition=;AboveUpperLimit;1\n");
+                LineArrayTests.Place(main, LineArrayTests.Definition + "ConnectorCondition=;AboveUpperLimit;1\n");
+                Call(main, "OnShowProjectStatusClicked", null, null);
+            });
         }
 
         [Fact]

@@ -17,5 +17,10 @@ namespace S4.Core
         /// The number of this identity; no two instances share it.
         /// </summary>
         public ulong mnhe => value;
+
+        /// <summary>
+        /// The number as text: the key under which stores and plugin registries find the object.
+        /// </summary>
+        public override string ToString() => value.ToString();
     }
 }
