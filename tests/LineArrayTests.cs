@@ -317,7 +317,7 @@ namespace Tests
         }
 
         // One box type splayed at 0 to 10 degrees from the one above, 2 to 12 boxes.
-        private static readonly string Splayed = Definition.Replace("Splay=fly;top;top;0,0.05,0.1", "Splay=fly;top;top;"
+        internal static readonly string Splayed = Definition.Replace("Splay=fly;top;top;0,0.05,0.1", "Splay=fly;top;top;"
             + string.Join(",", new[] { 0, 1, 2, 4, 6, 8, 10 }.Select(degrees => (degrees * Math.PI / 180).ToString("R") + ":" + degrees))).Replace("MaxBoxes;6", "MaxBoxes;12");
 
         // The array with its boxes as the program's source list holds it (the panel its resolver makes), and
@@ -380,6 +380,24 @@ namespace Tests
                 Geometry.InterpolationMode.Default, 0, Geometry.ResolutionLevel.Low, Geometry.SmoothingMode.None);
             // One pick point: the safety factor of the array's boxes and splays, then the disclaimer.
             Assert.Contains(expected.X.ToString("0.00"), notifications.Items.First().Message);
+        }
+
+        [Fact]
+        public void RiggingViewRedrawsWhenTheSelectedArraysBoxesChange()
+        {
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                LinearArray array = Place(main, Splayed);
+                var view = (RiggingViewDock)typeof(MainForm).GetField("_riggingView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                int redraws = 0;
+                view.Invalidated += (sender, e) => redraws++;
+                // 8 boxes in the rigging panel, then Edit > Array presets > Curved.
+                array.Track.Index = 8;
+                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                Assert.Equal(1, redraws);
+                ProjectDocumentTests.Call(main, "OnArrayPresetClicked", typeof(MainForm).GetField("curvedToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main), EventArgs.Empty);
+                Assert.True(redraws > 1);
+            });
         }
     }
 }

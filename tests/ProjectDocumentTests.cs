@@ -53,7 +53,7 @@ namespace Tests
         /// <summary>
         /// Runs the steps on the started program's main window; a question it asks (save changes?) is answered No.
         /// </summary>
-        private static void OnStartedProgram(Action<MainForm> steps)
+        internal static void OnStartedProgram(Action<MainForm> steps)
         {
             Exception failure = null;
             bool done = false;
@@ -92,7 +92,7 @@ namespace Tests
             Assert.Null(failure);
         }
 
-        private static object Call(object target, string method, params object[] arguments)
+        internal static object Call(object target, string method, params object[] arguments)
         {
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, arguments);
         }
@@ -186,7 +186,13 @@ namespace Tests
         public void ProjectStatusShowsTheProjectsMessages()
         {
             // The dialog is made with its message list and shown; the call returns once the helper's timer closes it.
-            OnStartedProgram(main => Call(main, "OnShowProjectStatusClicked", null, null));
+            // With two line arrays, each hung above its system's height limit.
+            OnStartedProgram(main =>
+            {
+                LineArrayTests.Place(main, LineArrayTests.Definition + "ConnectorCondition=;AboveUpperLimit;1\n");
+                LineArrayTests.Place(main, LineArrayTests.Definition + "ConnectorCondition=;AboveUpperLimit;1\n");
+                Call(main, "OnShowProjectStatusClicked", null, null);
+            });
         }
 
         [Fact]
