@@ -358,6 +358,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ClickingTheUnselectedOfTwoArraysInTheSideViewSelectsIt()
+        {
+            bool selected = false;
+            WithTopView((main, top) =>
+            {
+                // Drawn only with its boxes' outlines (Mesh); the second, placed last, is selected and the side view's plane runs through it.
+                string definition = LineArrayTests.Definition + "Mesh=top;0 0 0,0.5 0 0,0.5 0 -0.4,0 0 -0.4;1 2,2 3,3 4,4 1\n";
+                LinearArray first = LineArrayTests.Place(main, definition), second = LineArrayTests.Place(main, definition);
+                first.End.X = 8;
+                first.OnProjectChanged(main, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                var side = AudienceZonesTests.Controls(AudienceZonesTests.Controls(main).Single(control => control.Name == "SideView")).OfType<App.Printing.Visualizer2DControl>().Single();
+                var view = ((CalculationContext)typeof(MainForm).GetField("_context", Hidden).GetValue(main)).GridVisualizerFactory;
+                view.Grid.Set(new Point2D(-2, 0), new Point2D(12, 10));
+                var at = ((AudioCoverage.WindsorAppContainer)typeof(MainForm).GetField("_container", Hidden).GetValue(main)).GetContainer().Resolve<IPositionable>().Location.ProjectToPlane(new Point3D(first.End.X, first.End.Y, first.End.Z - 0.2));
+                var shown = view.Viewport;
+                int px = (int)Math.Round((at.X - shown.Min.X) / shown.Width * side.Width), py = (int)Math.Round((shown.Max.Y - at.Y) / shown.Height * side.Height);
+                foreach (string name in new[] { "Down", "Up" })
+                    typeof(System.Windows.Forms.Control).GetMethod("OnMouse" + name, Hidden).Invoke(side, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, px, py, 0) });
+                selected = SoundScene.Current.Selected == first;
+            });
+            Assert.True(selected);
+        }
+
+        [Fact]
         public void AReceiverInsertedIsDrawnInTheTopViewAtOnce()
         {
             int repaints = -1;

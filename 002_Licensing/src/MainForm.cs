@@ -1546,6 +1546,8 @@ namespace Licensing
             _sideView = (DockContent)(object)sideViewHost.GetView();
             // The Delete key in the top and side views removes the selected object.
             foreach (Form view in new Form[] { _topView, _sideView }) { view.KeyPreview = true; view.KeyDown += OnViewKeyDown; }
+            // A left press on a source drawn in the side view selects it, as a press in the top view does.
+            ((Control)_context.GridVisualizerFactory.GetViewModel()).MouseDown += OnSideViewMouseDown;
 
             CreateFrequencyResponseView();
             CreateTimeOfArrivalView();
@@ -1687,6 +1689,24 @@ namespace Licensing
         private void OnViewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete) { _scene.DeleteSelected(); }
+        }
+
+        /// <summary>
+        /// A source is hit within four pixels of the box around its cells as the side view projects them.
+        /// </summary>
+        private void OnSideViewMouseDown(object sender, MouseEventArgs e)
+        {
+            Control canvas = (Control)sender;
+            global::Geometry.ViewBounds shown = _context.GridVisualizerFactory.Viewport;
+            Bounds plane = _container.GetContainer().Resolve<IPositionable>().Location;
+            Func<IPanelModel, List<PointF>> pixels = panel => panel.Frames.SelectMany(frame => frame.Cells.SelectMany(cell => new[] { cell.Start, cell.End })
+                .Select(end => plane.ProjectToPlane(panel.Layout.Inverse(frame.Body.Inverse(end))))).Select(p => new PointF((float)((p.X - shown.Min.X) / shown.Width * canvas.Width), (float)((shown.Max.Y - p.Y) / shown.Height * canvas.Height))).ToList();
+            IPanelModel hit = e.Button != MouseButtons.Left ? null : _context.PageSources.Items.LastOrDefault(panel =>
+            {
+                List<PointF> points = pixels(panel);
+                return points.Count > 0 && RectangleF.FromLTRB(points.Min(p => p.X) - 4, points.Min(p => p.Y) - 4, points.Max(p => p.X) + 4, points.Max(p => p.Y) + 4).Contains(e.Location);
+            });
+            if (hit != null) { _scene.SetSelected(this, (ICanvasItem)hit.Tag); }
         }
 
         private void OnTopViewEnter(object sender, EventArgs e)
