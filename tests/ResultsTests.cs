@@ -399,6 +399,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ExportedSideViewWithTheArraySelectedShowsTheLevelMap()
+        {
+            // With the array selected the side view shows the origin marker; the exported picture must still show the map's colours.
+            Func<MainForm, ICollection<s4dtg.IChartElement>> elements = main => (ICollection<s4dtg.IChartElement>)typeof(SystemImageRenderer)
+                .GetField("elements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Container(main).Resolve<IImageTinter>());
+            WithPlacedArray(main => elements(main).OfType<ImageVisual>().Single().lezi.Count > 0 && elements(main).OfType<OriginAxesController>().Single().lezk.Single().leyu, main =>
+            {
+                var map = (System.Drawing.Bitmap)elements(main).OfType<ImageVisual>().Single().lezi.Single().urgd;
+                var mapColours = new HashSet<int>(Enumerable.Range(0, map.Width * map.Height).Select(i => map.GetPixel(i % map.Width, i / map.Width).ToArgb()));
+                System.Drawing.Bitmap picture = Container(main).Resolve<IImageTinter>().RenderByColor(System.Drawing.Color.White);
+                var shown = new HashSet<int>(Enumerable.Range(0, picture.Width * picture.Height).Select(i => picture.GetPixel(i % picture.Width, i / picture.Width).ToArgb()));
+                Assert.True(shown.Count(mapColours.Contains) >= 10, shown.Count(mapColours.Contains) + " of the map's colours in the picture");
+            });
+        }
+
+        [Fact]
         public void XglcHoldsTheSystemAndOneFilterPerSpectrum()
         {
             var grid = new SignalContext(new[] { 100.0, 1000.0 });

@@ -21,7 +21,7 @@ namespace s4dtd
         }
 
         public ArrowShape(PathGeometry corners, IPaint fill, IPaint outline)
-            : this(corners, fill, outline, 1.0, FillMode.sold, LineEnd.None)
+            : this(corners, fill, outline, 0.0, FillMode.sold, LineEnd.None)
         {
         }
 

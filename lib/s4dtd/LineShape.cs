@@ -21,7 +21,7 @@ namespace s4dtd
         }
 
         public LineShape(IEnumerable<Point2D> points, IPaint color)
-            : this(points, color, 1.0, FillMode.sold, LineEnd.None)
+            : this(points, color, 0.0, FillMode.sold, LineEnd.None)
         {
         }
 
