@@ -401,16 +401,20 @@ namespace Tests
         [Fact]
         public void ExportedSideViewWithTheArraySelectedShowsTheLevelMap()
         {
-            // With the array selected the side view shows the origin marker; the exported picture must still show the map's colours.
-            Func<MainForm, ICollection<s4dtg.IChartElement>> elements = main => (ICollection<s4dtg.IChartElement>)typeof(SystemImageRenderer)
-                .GetField("elements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Container(main).Resolve<IImageTinter>());
+            // With the array selected the side view shows the origin marker; the exported picture must still show the map where the map alone draws it.
+            Func<MainForm, SystemImageRenderer> renderer = main => (SystemImageRenderer)Container(main).Resolve<IImageTinter>();
+            Func<SystemImageRenderer, string, object> part = (picture, name) => typeof(SystemImageRenderer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picture);
+            Func<MainForm, ICollection<s4dtg.IChartElement>> elements = main => (ICollection<s4dtg.IChartElement>)part(renderer(main), "elements");
             WithPlacedArray(main => elements(main).OfType<ImageVisual>().Single().lezi.Count > 0 && elements(main).OfType<OriginAxesController>().Single().lezk.Single().leyu, main =>
             {
-                var map = (System.Drawing.Bitmap)elements(main).OfType<ImageVisual>().Single().lezi.Single().urgd;
-                var mapColours = new HashSet<int>(Enumerable.Range(0, map.Width * map.Height).Select(i => map.GetPixel(i % map.Width, i / map.Width).ToArgb()));
-                System.Drawing.Bitmap picture = Container(main).Resolve<IImageTinter>().RenderByColor(System.Drawing.Color.White);
-                var shown = new HashSet<int>(Enumerable.Range(0, picture.Width * picture.Height).Select(i => picture.GetPixel(i % picture.Width, i / picture.Width).ToArgb()));
-                Assert.True(shown.Count(mapColours.Contains) >= 10, shown.Count(mapColours.Contains) + " of the map's colours in the picture");
+                System.Drawing.Bitmap picture = renderer(main).RenderByColor(System.Drawing.Color.White);
+                System.Drawing.Bitmap map = new SystemImageRenderer((s4dtg.IGridVisualizerFactory)part(renderer(main), "visualizerFactory"), (IBoundsProvider)part(renderer(main), "boundsProvider"),
+                    new List<s4dtg.IChartElement> { elements(main).OfType<ImageVisual>().Single() }).RenderByColor(System.Drawing.Color.White);
+                var drawn = Enumerable.Range(0, (map.Width - 2) * (map.Height - 2)).Select(i => new System.Drawing.Point(1 + i % (map.Width - 2), 1 + i / (map.Width - 2)))
+                    .Where(at => map.GetPixel(at.X, at.Y).ToArgb() != System.Drawing.Color.White.ToArgb()).ToList();
+                int shown = drawn.Count(at => picture.GetPixel(at.X, at.Y) == map.GetPixel(at.X, at.Y));
+                Assert.NotEmpty(drawn);
+                Assert.True(shown > drawn.Count / 2, shown + " of " + drawn.Count + " map pixels shown");
             });
         }
 
