@@ -124,13 +124,16 @@ namespace Tests
             Assert.Equal(3, Enum.GetValues(typeof(SolverKind)).Cast<SolverKind>().Select(k => factory.GetStrategy(k).GetType()).Distinct().Count());
         }
 
-        [Fact]
-        public void AutoSplayWindowAimsThePlacedArrayOverTheAudienceArea()
+        [Theory]
+        [InlineData("")]
+        [InlineData("Mesh=top;0 0 0,0.5 0 0,0.5 0 -0.4;1 2,2 3,3 1\n")]
+        public void AutoSplayWindowAimsThePlacedArrayOverTheAudienceArea(string outline)
         {
             ProjectDocumentTests.OnStartedProgram(main =>
             {
-                // An array on the default audience zone, 8 boxes and then 4, each time through Edit > Array presets > Auto splay and Apply.
-                Licensing.LinearArray array = LineArrayTests.Place(main, LineArrayTests.Splayed);
+                // An array on the default audience zone, 8 boxes and then 4, each time through Edit > Array presets > Auto splay and Apply;
+                // boxes with an outline hang each below the one above.
+                Licensing.LinearArray array = LineArrayTests.Place(main, LineArrayTests.Splayed + outline);
                 var angles = new List<string>();
                 foreach (int boxes in new[] { 8, 4 })
                 {

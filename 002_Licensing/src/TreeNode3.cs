@@ -71,14 +71,15 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// Where the next frame hangs: the pose of the frame this node's joint holds; the root holds
-		/// none and stands at the origin.
+		/// Where this frame hangs in the frame above it (scene), which the chain adds it to: the frames'
+		/// poses are the array's own, so it is this frame's origin seen from that frame; the root hangs
+		/// at the origin.
 		/// </summary>
 		public PositionSystem Weight
 		{
 			get
 			{
-				return scene == null ? new PositionSystem() : new PositionSystem(scene.Position);
+				return scene == null ? new PositionSystem() : new PositionSystem(new Translation(scene.Forward(source.Body.Position.Origin)));
 			}
 		}
 
