@@ -418,6 +418,42 @@ namespace Tests
             });
         }
 
+        // The screen's side view: its drawing surface's renderer, with the viewport and the scene's nodes it paints.
+        private static App.Printing.ObjectRenderer SideViewPainter(MainForm main, out ChartEditor.ITransformable viewport, out IEnumerable<ChartEditor.LayoutNode> nodes)
+        {
+            Func<Control, IEnumerable<Control>> all = null;
+            all = control => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(child => all(child)));
+            Control surface = all(Field<Form>(main, "_sideView")).Single(control => control is App.Printing.Visualizer2DControl);
+            var painter = (App.Printing.ObjectRenderer)typeof(App.Printing.Visualizer2DControl).GetField("painter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(surface);
+            viewport = (ChartEditor.ITransformable)typeof(App.Printing.ObjectRenderer).GetField("layoutContext", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(painter);
+            nodes = (IEnumerable<ChartEditor.LayoutNode>)typeof(App.Printing.ObjectRenderer).GetField("visualObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(painter);
+            return painter;
+        }
+
+        [Fact]
+        public void SideViewOnScreenDrawsTheLevelMapOverItsWholeExtent()
+        {
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.lezi.Count > 0); }, main =>
+            {
+                SideViewPainter(main, out var viewport, out var nodes);
+                ChartEditor.LayoutNode map = nodes.Single(node => node.Data is ImageVisual);
+                var picture = new System.Drawing.Bitmap(viewport.Offset.Item1, viewport.Offset.Item2);
+                using (var graphics = System.Drawing.Graphics.FromImage(picture))
+                {
+                    graphics.Clear(System.Drawing.Color.Magenta);
+                    new App.Printing.ObjectRenderer(viewport, new[] { map }).Paint(graphics);
+                }
+                Func<int, int, bool> drawn = (x, y) => picture.GetPixel(x, y).ToArgb() != System.Drawing.Color.Magenta.ToArgb();
+                int right = Enumerable.Range(0, picture.Width).Last(x => Enumerable.Range(0, picture.Height).Any(y => drawn(x, y)));
+                int top = Enumerable.Range(0, picture.Height).First(y => Enumerable.Range(0, picture.Width).Any(x => drawn(x, y)));
+                // The map's far corner, where the view puts it: the picture reaches it across and up (or the view's edge).
+                s4dtg.IImageItem image = map.Data.lezi.Single();
+                S4.Core.Point2D corner = viewport.ApplyRule(new S4.Core.Point2D(image.urge, image.urgf), map.Transform, s4dtg.Alignment2.Data);
+                Assert.InRange(right + 1, Math.Min(corner.X, picture.Width) - 2, Math.Min(corner.X, picture.Width) + 2);
+                Assert.InRange(top, Math.Max(corner.Y, 0) - 2, Math.Max(corner.Y, 0) + 2);
+            });
+        }
+
         [Fact]
         public void XglcHoldsTheSystemAndOneFilterPerSpectrum()
         {

@@ -65,8 +65,11 @@ namespace App.Printing
             graphics.InterpolationMode = ObjectRenderer.ToInterpolationMode(visualObject.Data.leyv);
             foreach (IImageItem image in visualObject.Data.lezi)
             {
-                double width = this.layoutContext.ScaleValue(image.urge, visualObject.Data.leza);
-                double height = this.layoutContext.ScaleValue(image.urgf, visualObject.Data.leza);
+                // In data coordinates the picture spans its width across and its height up, each at
+                // its own axis' factor (a stretched view scales the two differently).
+                bool inData = visualObject.Data.leza == Alignment2.Data;
+                double width = inData ? image.urge * this.layoutContext.Width : this.layoutContext.ScaleValue(image.urge, visualObject.Data.leza);
+                double height = inData ? image.urgf * this.layoutContext.Height : this.layoutContext.ScaleValue(image.urgf, visualObject.Data.leza);
                 Vector position = this.layoutContext.ApplyRule(image.urgg, visualObject.Transform, visualObject.Data.leyz);
                 // Shifts the anchor point to the rectangle's top-left corner. For example, with
                 // clctr and a 40x20 image the shift is (-20, -10).
