@@ -455,6 +455,16 @@ namespace Tests
         }
 
         [Fact]
+        public void SideViewOnScreenShowsTheOriginMarkerWhileTheArrayIsSelected()
+        {
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.leyu); }, main =>
+            {
+                SideViewPainter(main, out _, out var nodes);
+                Assert.True(nodes.Single(node => node.Data is OriginAxesVisual).IsClickable);
+            });
+        }
+
+        [Fact]
         public void XglcHoldsTheSystemAndOneFilterPerSpectrum()
         {
             var grid = new SignalContext(new[] { 100.0, 1000.0 });

@@ -29,7 +29,19 @@ namespace s4dtd
 
         public virtual int leyt => 0;
 
-        public virtual bool leyu { get; protected set; } = true;
+        private bool shown = true;
+
+        /// <summary>Shown; a change is told through lidc.</summary>
+        public virtual bool leyu
+        {
+            get { return shown; }
+            protected set
+            {
+                if (shown == value) return;
+                shown = value;
+                lidc?.Invoke(this);
+            }
+        }
 
         public virtual ephi leyv => ephi.prod;
 
