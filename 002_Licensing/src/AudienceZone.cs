@@ -798,18 +798,18 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Gets the samples of the areas within the given range.
+        /// Gets the samples of the areas along the line from (x1, y1) to (x2, y2).
         /// </summary>
-        /// <param name="minX">The minimum horizontal value.</param>
-        /// <param name="maxX">The maximum horizontal value.</param>
-        /// <param name="minY">The minimum vertical value.</param>
-        /// <param name="maxY">The maximum vertical value.</param>
+        /// <param name="x1">The line's start, horizontal.</param>
+        /// <param name="y1">The line's start, vertical.</param>
+        /// <param name="x2">The line's end, horizontal.</param>
+        /// <param name="y2">The line's end, vertical.</param>
         /// <param name="flags">The view flags.</param>
         /// <param name="resolution">The resolution.</param>
         /// <returns>The samples.</returns>
-        public System.Collections.Generic.List<Sample> GetHitsInRange(double minX, double maxX, double minY, double maxY, ViewFlags2 flags, double resolution)
+        public System.Collections.Generic.List<Sample> GetHitsInRange(double x1, double y1, double x2, double y2, ViewFlags2 flags, double resolution)
         {
-            return Geometry.BuildItemsFor(minX, maxX, minY, maxY, flags, resolution);
+            return Geometry.BuildItemsFor(x1, y1, x2, y2, flags, resolution);
         }
 
         /// <summary>
