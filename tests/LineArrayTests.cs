@@ -102,6 +102,28 @@ namespace Tests
         }
 
         [Fact]
+        public void DraggedArraysNamePlaceAndAimAreAnUndoStateThatReadsBack()
+        {
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                LinearArray array = Place(main);
+                var history = (Persistence2.UndoHistory)typeof(MainForm).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                TELVETIX.SB.Base.CompressedBytes placed = history.Current;
+                array.Label = "Left";
+                array.Start.Horizontal.Degrees = 30;
+                array.ApplyDrag(System.Drawing.PointF.Empty, new System.Drawing.PointF(20, 5), null, false);
+                Assert.False(placed.ContentEquals(history.Current));
+                var store = new Persistence2.PropertyStore();
+                store.Decompress(history.Current);
+                array.Label = "Right";
+                array.Start.Horizontal.Degrees = 0;
+                array.ApplyDrag(System.Drawing.PointF.Empty, new System.Drawing.PointF(0, 0), null, false);
+                array.ReadState(store, "Project.SoundSourcesManager.SoundSource[0]");
+                Assert.Equal("Left 20 5 30", string.Join(" ", array.Label, array.End.X, array.End.Y, array.Start.Horizontal.Degrees));
+            });
+        }
+
+        [Fact]
         public void SelectedArrayShowsItsPositionInTheObjectProperties()
         {
             using (var shell = new ShellTests.Shell())

@@ -591,6 +591,24 @@ namespace Licensing
             Changed?.Invoke();
         }
 
+        /// <summary>Reads what WriteState wrote: the source's name, place and aim; missing keys keep the current values.</summary>
+        public override void ReadState(Persistence2.IValueStore store, string prefix)
+        {
+            base.ReadState(store, prefix);
+            Label = store.GetValue(prefix + ".Label", Label);
+            End.Load(store, prefix + ".Position");
+            Start.Load(store, prefix + ".Orientation");
+        }
+
+        /// <summary>Writes the state every source has, its name, place and aim, under prefix; subclasses add their own.</summary>
+        public override void WriteState(Persistence2.IValueStore store, string prefix)
+        {
+            base.WriteState(store, prefix);
+            store.SetValue(prefix + ".Label", Label);
+            End.Save(store, prefix + ".Position");
+            Start.Save(store, prefix + ".Orientation");
+        }
+
         /// <summary>
         /// Writes the source's network (filter sets, gains, delays, the active set) under
         /// prefix + ".Network"; LoadFrom reads it back.
