@@ -303,6 +303,58 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void TypedHeightDetachesAReceiverFromItsAreaAndIsKept()
+        {
+            using (var shell = new ShellTests.Shell())
+            using (var panel = new ReceiverControl(shell.Scene))
+            {
+                SoundScene scene = shell.Scene;
+                AudienceZone zone = scene.AudienceZones.Single();
+                var seat = new NumberedPoint(zone.PositionX, zone.PositionY + 5, 1.2);
+                scene.Receivers.Add(seat);
+                seat.Model = zone.Geometry.GetArea(0);
+                scene.SetSelected(this, seat);
+                const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+                var box = (TextBox)typeof(ReceiverControl).GetField("textBoxZ", hidden).GetValue(panel);
+                box.Text = "3.5";
+                typeof(ReceiverControl).GetMethod("OnTextBoxLeave", hidden).Invoke(panel, new object[] { box, EventArgs.Empty });
+
+                Assert.Equal(3.5, seat.Z, 9);
+                Assert.Null(seat.Model);
+                Assert.Equal("3.50", box.Text);
+                Assert.False(((CheckBox)typeof(ReceiverControl).GetField("checkBoxAnchored", hidden).GetValue(panel)).Checked);
+                Assert.True(seat.IsVisible);
+                Assert.DoesNotContain(null, seat.GetHandles());
+            }
+        }
+
+        [Fact]
+        public void AreasIntersectInTheProjectMessagesOnlyWhereTheirSideViewLinesCross()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                SoundScene scene = shell.Scene;
+                IDisposableSource messages = shell.Container.GetContainer().Resolve<IBuilderC>().CreateProjectMessages();
+                // Areas drawn with the side view's insert tool, each from the press to the release.
+                var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(scene.AudienceZoneManager), new ViewBoundsMirror(new EditableViewport()),
+                    new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(new NodeFromLink(scene.AudienceZones.Single()));
+                var id = new S4.Core.ObjectId();
+                Action<double, double, double, double> draw = (x1, y1, x2, y2) =>
+                {
+                    tool.OnDragStarted(id, new S4.Core.Point2D(x1, y1));
+                    tool.OnDragEnded(id, new S4.Core.Point2D(x2, y2));
+                };
+
+                // A balcony 6-10 m above the floor area, over the same distances.
+                draw(20, 6, 40, 10);
+                Assert.Empty(messages.Items);
+                // A line from above the balcony's start to below its end crosses it.
+                draw(20, 12, 40, 4);
+                Assert.Single(messages.Items);
+            }
+        }
+
         /// <summary>
         /// The side view's tools on the started program: two areas drawn with "Insert audience area" (a press and a
         /// drag each) and two receivers set with "Insert receiver" leave the zone with three areas and two receivers.

@@ -429,8 +429,11 @@ namespace Licensing
                 {
                     // Every unordered pair of areas is tested once (j starts at i + 1), so three
                     // areas give three tests and n areas give n*(n-1)/2. A NaN coordinate means
-                    // the two segments do not meet.
-                    PointF pt = Geometry.IntersectSegments(areas[j].LineStart, areas[j].LineEnd, areas[i].LineStart, areas[i].LineEnd);
+                    // the two segments do not meet. The segments are the areas' side-view lines,
+                    // from the start to the end distance at their heights.
+                    PointF pt = Geometry.IntersectSegments(
+                        new PointF((float)areas[j].StartDistance, (float)areas[j].StartHeight), new PointF((float)areas[j].EndDistance, (float)areas[j].EndHeight),
+                        new PointF((float)areas[i].StartDistance, (float)areas[i].StartHeight), new PointF((float)areas[i].EndDistance, (float)areas[i].EndHeight));
                     if (!double.IsNaN(pt.X) && !double.IsNaN(pt.Y))
                     {
                         lst.Add(new GraphEdge(areas[i], areas[j], pt));

@@ -229,12 +229,14 @@ namespace Licensing
         {
             // Check if data changed
             double z = Persistence2.Units.ToMetricLength(Persistence2.Helpers.ParseDoubleOr(textBoxZ.Text, receiver.Height));
-            // A typed height detaches the receiver from its anchor before it is stored.
+            // A typed height detaches the receiver from its area before it is stored, as unticking
+            // Anchored does.
             if (!(Math.Abs(receiver.Height - z) > 0.01))
                 return;
 
             // Update value
-            receiver.Anchor = null;
+            receiver.Model = null;
+            receiver.KeepFree = true;
             receiver.Height = z;
 
             // Send project changed

@@ -43,10 +43,13 @@ namespace s4fgwi
             modeBox.SelectionChangeCommitted += (sender, e) => ModeEdited?.Invoke((s4fgi.ViewMode)modeBox.SelectedItem);
             details.Controls.Add(new Label { Text = "Mode", AutoSize = true });
             details.Controls.Add(modeBox);
-            checks = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
+            checks = new FlowLayoutPanel { AutoSize = true, WrapContents = true };
             open.CheckedChanged += (sender, e) => details.Visible = checks.Visible = open.Checked;
             var content = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
             content.Controls.AddRange(new Control[] { header, details, checks });
+            // The check boxes wrap at the width of the panel that holds the view, as the zone panel's top row does.
+            Action fit = () => checks.MaximumSize = new Size(Parent == null ? 0 : Math.Max(1, Parent.ClientSize.Width - Margin.Horizontal - content.Margin.Horizontal - checks.Margin.Horizontal), 0);
+            ParentChanged += (sender, e) => { fit(); if (Parent != null) Parent.ClientSizeChanged += (s, a) => fit(); };
             Controls.Add(content);
         }
 
