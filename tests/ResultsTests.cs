@@ -418,12 +418,17 @@ namespace Tests
             });
         }
 
-        // The screen's side view: its drawing surface's renderer, with the viewport and the scene's nodes it paints.
-        private static App.Printing.ObjectRenderer SideViewPainter(MainForm main, out ChartEditor.ITransformable viewport, out IEnumerable<ChartEditor.LayoutNode> nodes)
+        private static Control SideViewSurface(MainForm main)
         {
             Func<Control, IEnumerable<Control>> all = null;
             all = control => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(child => all(child)));
-            Control surface = all(Field<Form>(main, "_sideView")).Single(control => control is App.Printing.Visualizer2DControl);
+            return all(Field<Form>(main, "_sideView")).Single(control => control is App.Printing.Visualizer2DControl);
+        }
+
+        // The screen's side view: its drawing surface's renderer, with the viewport and the scene's nodes it paints.
+        private static App.Printing.ObjectRenderer SideViewPainter(MainForm main, out ChartEditor.ITransformable viewport, out IEnumerable<ChartEditor.LayoutNode> nodes)
+        {
+            Control surface = SideViewSurface(main);
             var painter = (App.Printing.ObjectRenderer)typeof(App.Printing.Visualizer2DControl).GetField("painter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(surface);
             viewport = (ChartEditor.ITransformable)typeof(App.Printing.ObjectRenderer).GetField("layoutContext", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(painter);
             nodes = (IEnumerable<ChartEditor.LayoutNode>)typeof(App.Printing.ObjectRenderer).GetField("visualObjects", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(painter);
@@ -461,6 +466,48 @@ namespace Tests
             {
                 SideViewPainter(main, out _, out var nodes);
                 Assert.True(nodes.Single(node => node.Data is OriginAxesVisual).IsClickable);
+            });
+        }
+
+        [Fact]
+        public void SideViewOnScreenDrawsItsGridInThinLines()
+        {
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is TickLine); }, main =>
+            {
+                SideViewPainter(main, out var viewport, out var nodes);
+                var picture = new System.Drawing.Bitmap(viewport.Offset.Item1, viewport.Offset.Item2);
+                using (var graphics = System.Drawing.Graphics.FromImage(picture))
+                {
+                    graphics.Clear(System.Drawing.Color.White);
+                    new App.Printing.ObjectRenderer(viewport, nodes.Where(node => node.Data is TickLine).ToList()).Paint(graphics);
+                }
+                // The row with the fewest drawn pixels lies between two horizontal lines: the vertical ones cross it a pixel wide.
+                string row = Enumerable.Range(0, picture.Height).Select(y => string.Concat(Enumerable.Range(0, picture.Width)
+                    .Select(x => picture.GetPixel(x, y).ToArgb() == System.Drawing.Color.White.ToArgb() ? '.' : '#'))).OrderBy(line => line.Count(c => c == '#')).First();
+                Assert.Contains('#', row);
+                Assert.Equal(1, row.Split('.').Max(run => run.Length));
+            });
+        }
+
+        [Fact]
+        public void LevelViewsDistanceAxisLiesUnderTheSideViewsShownSection()
+        {
+            WithPlacedArray(main => Field<LevelsViewDock>(main, "_levelsView").HasData(), main =>
+            {
+                Func<Control, Control, int> left = null;
+                left = (control, window) => control == window ? 0 : control.Left + left(control.Parent, window);
+                Form side = Field<Form>(main, "_sideView");
+                Control canvas = SideViewSurface(main);
+                Geometry.ViewBounds shown = Container(main).Resolve<IBoundsProvider>().Bounds;
+                LevelsViewDock dock = Field<LevelsViewDock>(main, "_levelsView");
+                LevelView view = dock.Controls.OfType<LevelView>().Single();
+                // The level view's axis at the window columns of the side view's canvas edges reads the shown section's ends.
+                double metersPerPixel = (view.XAxis.Maximum - view.XAxis.Minimum) / view.ChartArea.Width;
+                Func<int, double> at = column => view.XAxis.Minimum + (column - left(view, dock) - view.ChartArea.Left) * metersPerPixel;
+                int start = left(canvas, side);
+                Assert.Equal(side.ClientSize.Width, dock.ClientSize.Width);
+                Assert.InRange(at(start), shown.Min.X - metersPerPixel, shown.Min.X + metersPerPixel);
+                Assert.InRange(at(start + canvas.Width), shown.Max.X - metersPerPixel, shown.Max.X + metersPerPixel);
             });
         }
 

@@ -275,13 +275,9 @@ namespace Licensing {
         }
 
         private void SynchronizeDistanceRange() {
-            double dpi;
-            using (var graphics = CreateGraphics()) {
-                dpi = graphics.DpiX;
-            }
-            // 39.37 is inches per metre, so this converts from pixels to metres. For example, Left
-            // = 1 at 96 dpi gives 1 / (96 * 39.37) ≈ 0.000265 per pixel.
-            var metersPerPixel = metricsSource.Left / (dpi * 39.37);
+            // Left is the side view's metres per metre of its device units (DotsPerInch to the inch,
+            // 39.37 inches to the metre), so this gives metres per pixel of the side view.
+            var metersPerPixel = metricsSource.Left / (s4dtg.MetricUnits.DotsPerInch * 39.37);
             // The range starts at the PlotArea left edge, shifted by Top and offset by Angle, so
             // PlotArea must already match the current size.
             var start = metricsSource.Angle + (ChartArea.Left - metricsSource.Top) * metersPerPixel;

@@ -62,7 +62,7 @@ namespace Licensing
 
         public override ICollection<IDrawable> lezg => _drawables;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Pixel;
 
         /// <summary>
         ///     Invoked when the theme is changed.
