@@ -1,13 +1,15 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace s4fgwi
 {
     /// <summary>
     /// A view (spwq) with a height ruler on its left (shown by spwm, hidden by spwn). The ruler spans
-    /// the visible world bounds (spwp, in metres) and labels them in the length unit that spwo gives as
-    /// the value of one metre. dvuq is the width the ruler takes, 0 while it is hidden.
+    /// the visible world bounds (spwp, in metres) over the height of the view's canvas (its part that
+    /// fills it, below its toolbars) and labels them in the length unit that spwo gives as the value of
+    /// one metre. dvuq is the width the ruler takes, 0 while it is hidden.
     /// </summary>
     public class WinFormsRendererView : UserControl, s4fgi.RendererView
     {
@@ -32,6 +34,7 @@ namespace s4fgwi
             content.Dock = DockStyle.Fill;
             Controls.Add(content);
             content.BringToFront();
+            ruler.Canvas = content.Controls.Cast<Control>().FirstOrDefault(control => control.Dock == DockStyle.Fill) ?? content;
         }
 
         public object spwr()
@@ -70,6 +73,7 @@ namespace s4fgwi
             public double High = 1;
             public double Low;
             public double UnitsPerMetre = 1;
+            public Control Canvas;
 
             public Ruler()
             {
@@ -80,14 +84,15 @@ namespace s4fgwi
             {
                 double low = Low * UnitsPerMetre;
                 double high = High * UnitsPerMetre;
-                if (!(high > low) || Height <= 0) return;
-                double step = RoundStep((high - low) * 40 / Height);
+                Rectangle canvas = Canvas == null ? ClientRectangle : RectangleToClient(Canvas.RectangleToScreen(Canvas.ClientRectangle));
+                if (!(high > low) || canvas.Height <= 0) return;
+                double step = RoundStep((high - low) * 40 / canvas.Height);
                 using (Brush brush = new SolidBrush(ForeColor))
                 using (Pen pen = new Pen(ForeColor))
                 {
                     for (double value = Math.Ceiling(low / step) * step; value <= high; value += step)
                     {
-                        float y = (float)((high - value) / (high - low) * Height);
+                        float y = (float)(canvas.Top + (high - value) / (high - low) * canvas.Height);
                         e.Graphics.DrawLine(pen, Width - 6, y, Width, y);
                         e.Graphics.DrawString(value.ToString("0.##"), Font, brush, 2, y - Font.Height / 2f);
                     }
