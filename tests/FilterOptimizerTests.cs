@@ -50,6 +50,36 @@ namespace Tests
             }
         }
 
+        /// <summary>One run on the selected array, placed as the program places it, with two receivers: the receivers' 1 kHz
+        /// levels move by the imported set's filter there within the recalculation time.</summary>
+        [Fact]
+        public void ReceiversLevelsShowTheImportedSetAfterOneRun()
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (var shell = new ShellTests.Shell())
+                {
+                    LinearArray array = LineArrayTests.Place(shell);
+                    // Behind the check, a licensed system is active (as SystemView's constructor sets it after the check).
+                    typeof(SystemItemBase).GetProperty("IsActive").SetValue(array.Owner, true);
+                    int band = shell.Scene.ContextB.IndexOfFrequency(1000);
+                    double before = ResultsTests.ReceiverSpectra(shell, array)[0].Coefficients[band];
+                    shell.Container.GetContainer().Resolve<IFinisherFactory>().CreatePresenter().Finish();
+                    Assert.Equal(SoundSourceNetwork.FilterMode.ActiveFilterSet, array.Session.Mode);
+                    Signals.TransferFunction filter = array.Session.Items[0];
+                    double gain = 20 * Math.Log10(filter[Enumerable.Range(0, filter.Context.Count).First(i => filter.Context[i] >= 1000)].Magnitude);
+                    Assert.True(Math.Abs(gain) > 0.5, gain.ToString());
+                    Assert.Equal(before + gain, ResultsTests.ReceiverLevel(shell, band, before + gain), 1);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
         /// <summary>A run that ends before its window's binder listens (the run starts as it is made) still tells it.</summary>
         [Fact]
         public void RunThatEndsBeforeItsListenerComesStillTellsIt()

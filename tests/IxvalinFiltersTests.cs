@@ -184,9 +184,8 @@ namespace Tests
 
         // A line array whose definition carries the plugin, placed from behind the definition licence check as LineArrayTests
         // places arrays: the container's builder attaches the plugin file it reads (unsigned, so left disabled) and hands it
-        // its models, and a filter chosen on the plugin's page reaches the box's output filter.
-        [Fact]
-        public void ArrayWhoseDefinitionCarriesThePluginIsBuiltWithItAndTheChosenFilterReachesItsOutput()
+        // its models; the steps get its page.
+        private static void OnArrayWithThePlugin(Action<ShellTests.Shell, LinearArray, FiltersViewModel> steps)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dll");
             CompilerResults compiled = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromSource(new CompilerParameters(new[] { typeof(IxvalinFiltersPluginInstance).Assembly.Location }, file),
@@ -205,23 +204,46 @@ namespace Tests
                 {
                     LinearArray array = LineArrayTests.Place(shell, definition);
                     var attached = shell.Container.GetContainer().Resolve<IPluginRegistry>().GetInstancesForScope(array.Store.ToString(), "SecondaryProperties").Single();
-                    var panel = (FiltersViewModel)((FiltersController)attached.CreateController<ISecondaryPropertiesController>()).FiltersView;
-                    double Output(int box)
-                    {
-                        var filter = array.Session.OutputFilterProcessors[box].Filter.TransferFunction;
-                        return 20 * Math.Log10(filter[Enumerable.Range(0, filter.Context.Count).First(i => filter.Context[i] >= 1000)].Magnitude);
-                    }
-                    Assert.Equal(-2, Output(0), 6);
-                    ((FilterViewModel)panel.HighFrequencyFilterViews[0]).SelectedFilterRdnetToBindTo = "20";
-                    Assert.Equal(-4, Output(0), 6);
-                    panel.LowFrequencyDown.Execute(null);
-                    Assert.Equal(-5, Output(0), 6);
+                    steps(shell, array, (FiltersViewModel)((FiltersController)attached.CreateController<ISecondaryPropertiesController>()).FiltersView);
                 }
             }
             finally
             {
                 AudioCoverage.WindsorAppContainer.BeforeRegister = before;
             }
+        }
+
+        // A filter chosen on the plugin's page reaches the box's output filter.
+        [Fact]
+        public void ArrayWhoseDefinitionCarriesThePluginIsBuiltWithItAndTheChosenFilterReachesItsOutput()
+        {
+            OnArrayWithThePlugin((shell, array, panel) =>
+            {
+                double Output(int box)
+                {
+                    var filter = array.Session.OutputFilterProcessors[box].Filter.TransferFunction;
+                    return 20 * Math.Log10(filter[Enumerable.Range(0, filter.Context.Count).First(i => filter.Context[i] >= 1000)].Magnitude);
+                }
+                Assert.Equal(-2, Output(0), 6);
+                ((FilterViewModel)panel.HighFrequencyFilterViews[0]).SelectedFilterRdnetToBindTo = "20";
+                Assert.Equal(-4, Output(0), 6);
+                panel.LowFrequencyDown.Execute(null);
+                Assert.Equal(-5, Output(0), 6);
+            });
+        }
+
+        // A lift on the plugin's page moves the receivers' 1 kHz levels by the filters' dB at once: every box from -2 to -5 dB.
+        [Fact]
+        public void FilterChosenOnThePluginsPageMovesTheReceiversLevels()
+        {
+            OnArrayWithThePlugin((shell, array, panel) =>
+            {
+                int band = shell.Scene.ContextB.IndexOfFrequency(1000);
+                double before = ResultsTests.ReceiverSpectra(shell, array)[0].Coefficients[band];
+                panel.HighFrequencyUp.Execute(null);
+                panel.LowFrequencyDown.Execute(null);
+                Assert.Equal(before - 3, ResultsTests.ReceiverLevel(shell, band, before - 3), 1);
+            });
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Tests
         // The receivers' spectra as the frequency response and time of arrival views are handed them: the sources selected
         // as the mapping toolbar selects them, two receivers inserted as the Insert receiver tool inserts them (40 m and
         // 70 m down the x axis), calculated by the container's receiver chain.
-        private static List<Sample> ReceiverSpectra(ShellTests.Shell shell, params ISoundSourceItem[] sources)
+        internal static List<Sample> ReceiverSpectra(ShellTests.Shell shell, params ISoundSourceItem[] sources)
         {
             shell.Scene.SoundSources = sources.ToList();
             var tracker = shell.Container.GetContainer().Resolve<IPairTracker>();
@@ -82,6 +82,15 @@ namespace Tests
             insert.AddShape(new S4.Core.Point3D(70, 0, 1.2), new S4.Core.Point2D(0, 0), null);
             for (int i = 0; i < 200 && !(tracker.Pairs.Count() == 2 && tracker.Pairs.All(pair => pair.Item2.IsValid)); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             return tracker.Pairs.Select(pair => pair.Item2).OrderBy(sample => sample.Position.X).ToList();
+        }
+
+        // The nearer receiver's level in band as the receiver chain has it once it comes to expected (to 0.05 dB), or after 5 s.
+        internal static double ReceiverLevel(ShellTests.Shell shell, int band, double expected)
+        {
+            var tracker = shell.Container.GetContainer().Resolve<IPairTracker>();
+            Func<double> level = () => tracker.Pairs.Select(pair => pair.Item2).Where(sample => sample.IsValid).OrderBy(sample => sample.Position.X).Select(sample => sample.Coefficients[band]).FirstOrDefault();
+            for (int i = 0; i < 100 && Math.Abs(level() - expected) > 0.05; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+            return level();
         }
 
         [Fact]

@@ -26,6 +26,8 @@ namespace Licensing
             // Start returns once the optimization window is closed and its results are written
             // back, so the run is stopped straight after it.
             ILifecycle lifecycle = sessionFactory.CreateSession(source);
+            // A run that leaves another set or mode active is one change of the source from the GUI: one undo step.
+            lifecycle.Finished += () => source.OnProjectChanged(this, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
             lifecycle.Start();
             lifecycle.Stop();
         }

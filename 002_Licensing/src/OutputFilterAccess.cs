@@ -42,6 +42,8 @@ namespace Licensing
       // Frequencies and values are copied into lists; their counts are taken as they come, without
       // checking that they match.
       OutputFilters[index].Filter.TransferFunction = new Signals.TransferFunction(new Signals.SignalContext(transferFunction.Frequencies.ToList()), transferFunction.Values.ToList());
+      // A changed output filter is a change of the source; the plugin's restore point takes its undo step.
+      soundSource.OnProjectChanged(this, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.None);
     }
   }
 }

@@ -353,16 +353,16 @@ namespace Licensing
         public abstract List<GraphicsPath> BuildFill(double scale, double offset);
         public abstract object Snapshot();
 
-        /// <summary>Shows the source: its renderer follows its settings and network again.</summary>
+        /// <summary>Holds the source while its network is worked on (the filter optimizer's run): its renderer stops following, keeping its last values.</summary>
         public virtual void Activate()
         {
-            renderer?.Show();
+            renderer?.Hide();
         }
 
-        /// <summary>Hides the source: its renderer stops following, keeping its last values.</summary>
+        /// <summary>Ends the hold: its renderer follows its settings and network again.</summary>
         public virtual void Deactivate()
         {
-            renderer?.Hide();
+            renderer?.Show();
         }
 
         /// <summary>
@@ -554,10 +554,15 @@ namespace Licensing
             return new GeometryBatch(spectra, delays, true);
         }
 
-        /// <summary>Builds the renderer from the source's network and settings; both must be set before.</summary>
+        /// <summary>
+        /// Builds the renderer from the source's network and settings; both must be set before. A change of the
+        /// network's filters, filter sets or their mode is a change of the source (calculated again); the action
+        /// that makes it (an optimizer run, a plugin's restore point) takes its one undo step.
+        /// </summary>
         protected void Initialize()
         {
             renderer = new SourceRenderer(soundProject, settings);
+            soundProject.Changed += kind => OnProjectChanged(this, Option.ConfigurationChanged, ProjectChangedStage.None);
         }
 
         /// <summary>
