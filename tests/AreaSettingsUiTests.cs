@@ -14,7 +14,7 @@ namespace Tests
     public class AreaSettingsUiTests
     {
         // Plays the UI thread's message loop on the test thread: what UiDispatcher queues runs on Pump.
-        private class QueueContext : SynchronizationContext
+        internal class QueueContext : SynchronizationContext
         {
             private readonly Queue<Action> queue = new Queue<Action>();
             public override void Post(SendOrPostCallback callback, object state) { lock (queue) queue.Enqueue(() => callback(state)); }

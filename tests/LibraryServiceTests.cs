@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using App.Ui;
 using BRASATRA.Sync.UI.Interfaces;
 using Geometry;
 using Microsoft.Win32;
+using S4.GUI.WinForms.ExtendedControls;
 using s4sy;
 using s4syno;
 using Xunit;
@@ -134,6 +136,34 @@ namespace Tests
             search.SearchText = "Alpha";
             Assert.Empty(selection.SelectedItems);
             Assert.Equal(1, pagination.CurrentPage);
+        }
+
+        [Fact]
+        public void RemovedDefinitionsLeaveTheRemainingRowsRebuiltOnTheUiThread()
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            var ui = new AreaSettingsUiTests.QueueContext();
+            SynchronizationContext.SetSynchronizationContext(ui);
+            try
+            {
+                UiDispatcher.CaptureUiContext();
+                Start(true);
+                var rebuiltOn = new List<int>();
+                page.ItemsChanged += () => rebuiltOn.Add(Thread.CurrentThread.ManagedThreadId);
+                var removed = new[] { "Bravo", "Delta" }.Select(name => server.Execute(queries.yjwp(new Dictionary<string, string>(), name, new string[0])).Single());
+                new Licensing.ItemTransmitter(server, new CommandObjectFactory(), new Licensing.VersionInfoDialogPresenter(new LibraryTests.MessageBoxes()), new LibraryTests.MessageBoxes()).SendItems(removed.ToList());
+
+                // The service's change notices reach the list through the UI thread's queue.
+                var remaining = new[] { "Alpha", "Charlie", "Echo", "Foxtrot" };
+                for (int i = 0; i < 100 && !page.Items.Select(item => item.Name).SequenceEqual(remaining); i++) { Thread.Sleep(50); ui.Pump(); }
+                Assert.Equal(remaining, page.Items.Select(item => item.Name));
+                Assert.NotEmpty(rebuiltOn);
+                Assert.All(rebuiltOn, id => Assert.Equal(Thread.CurrentThread.ManagedThreadId, id));
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         [Fact]

@@ -18,6 +18,9 @@ namespace s4fgwi
         {
             moveStep.ValueChanged += (sender, e) => Edited(tebi);
             rotationStep.ValueChanged += (sender, e) => Edited(tebl);
+            // A refused entry leaves the box's text as typed (or empty): on leaving, the step that is kept is shown.
+            foreach (var box in new[] { moveStep, rotationStep })
+                box.Leave += (sender, e) => box.Text = box.Value.ToString("F" + box.DecimalPlaces);
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, AutoSize = true };
             panel.Controls.Add(Row(new Label { Text = "Step", AutoSize = true }, moveStep,
                 Button("+X", () => tebc), Button("+Y", () => tebd), Button("+Z", () => tebe),
@@ -25,7 +28,7 @@ namespace s4fgwi
             panel.Controls.Add(Row(new Label { Text = "Angle", AutoSize = true }, rotationStep, Button("Turn +", () => tebj), Button("Turn -", () => tebk)));
             panel.Controls.Add(Button("Close", () => tebb));
             Controls.Add(panel);
-            Size = new System.Drawing.Size(520, 110);
+            Size = panel.PreferredSize;
         }
 
         public event Action tebb;

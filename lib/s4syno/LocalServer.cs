@@ -99,6 +99,6 @@ namespace s4syno
             service.Dispose();
         }
 
-        private void OnServiceChanged() => S4.Core.EventRaiser.Raise(vjdd);
+        private void OnServiceChanged() => s4gwe.UiDispatcher.RunOnUi(() => S4.Core.EventRaiser.Raise(vjdd));
     }
 }
