@@ -55,13 +55,13 @@ namespace Licensing
         /// </summary>
         public static global::Geometry.Rotation ToFrame(this s3.Point3D angles)
         {
-            return new global::Geometry.RotationDecomposer().ComposeRotation(angles[0], angles[1], angles[2]);
+            return new global::Geometry.RotationDecomposer().ComposeRotation(angles[0], angles[1], angles[2]).RotateFrameCw();
         }
 
         /// <summary>A source's orientation (horizontal, vertical and roll angle) as a rotation.</summary>
         public static global::Geometry.Rotation ToFrame(this global::Geometry.HorVerRotation angles)
         {
-            return new global::Geometry.RotationDecomposer().ComposeRotation(angles.Horizontal.Radians, angles.Vertical.Radians, angles.Rotation.Radians);
+            return new global::Geometry.RotationDecomposer().ComposeRotation(angles.Horizontal.Radians, angles.Vertical.Radians, angles.Rotation.Radians).RotateFrameCw();
         }
 
         /// <summary>A rotation in the definition's axes read in the program's, as RotateQuarterCcw reads a point.</summary>

@@ -58,7 +58,8 @@ namespace Licensing
 		{
 			get
 			{
-				return new Orientation(new Rotation(source.Body.Orientation.Position, source.Body.Orientation.Weight));
+				// As Weight: the frame's turn seen from the frame above it, which the chain adds it to.
+				return scene == null ? new Orientation(new Rotation(source.Body.Orientation.Position, source.Body.Orientation.Weight)) : new Orientation(Rotation.Multiply(source.Body.Orientation, scene.Orientation.Inverse()));
 			}
 		}
 

@@ -131,7 +131,7 @@ namespace s4sogll
         /// <summary>
         /// The change that hangs one element per entry of <paramref name="splayAngles"/> (elements past them go, the
         /// missing ones are hung below the last like it), each able to splay from the one above at its entry's angles
-        /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index.
+        /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index, turned and hung so.
         /// </summary>
         public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay)
         {
@@ -151,6 +151,12 @@ namespace s4sogll
                     foreach (System.Tuple<string, double> angle in splayAngles[i])
                         Elements[i].SplayAngles.Add(angle);
                     Elements[i].SplayAngleRad = splay[i];
+                    // Tilted down by its splay from the one above (vertical angle, radians), it hangs at that one's end
+                    // point turned by that one's tilt about the side axis (X here; the program's front is -Y here).
+                    s3.Point3D tilt = i == 0 ? new s3.Point3D() : Elements[i - 1].Orientation;
+                    if (i > 0)
+                        Elements[i].Position = Elements[i - 1].Position + new s3.Point3D(0, Elements[i - 1].Definition.EndPoint[2] * System.Math.Sin(tilt[1]), Elements[i - 1].Definition.EndPoint[2] * System.Math.Cos(tilt[1]));
+                    Elements[i].Orientation = new s3.Point3D(tilt[0], tilt[1] - splay[i], tilt[2]);
                 }
             });
         }
