@@ -353,6 +353,21 @@ namespace Tests
             Assert.Contains(four.Split(' '), angle => angle != "0");
         }
 
+        [Fact]
+        public void SplayedBoxesAimDownAboutTheirSideAxis()
+        {
+            // Curved: each box 6 degrees down from the one above; the frames that the calculation and the side view draw turn so.
+            var array = new Array(View(Splayed));
+            IPanelModel panel = new EstimatorFactory(null).Resolve(array);
+            array.Track.Index = 3;
+            array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            ChainIndexAssigner.AssignNearestAll(new NodeCollection(panel));
+            array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            var axes = panel.Frames.OfType<SourceItem>().Select(box => box.Body.Inverse(new S4.Core.Point3D(1, 0, 0)) - box.Body.Inverse(new S4.Core.Point3D(0, 0, 0))).ToList();
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(new[] { Math.Cos(-i * 6 * Math.PI / 180), 0, Math.Sin(-i * 6 * Math.PI / 180) }.Select(v => Math.Round(v, 9)).ToArray(), new[] { axes[i].X, axes[i].Y, axes[i].Z }.Select(v => Math.Round(v, 9)).ToArray());
+        }
+
         private static int CountBoxes(s4soas.ICandidate box) => box == null ? 0 : 1 + CountBoxes(box.Parent);
 
         [Fact]

@@ -59,6 +59,25 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void TurningBackAndForthGivesBackHeadingAndTilt()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray array = LineArrayTests.Place(shell);
+                shell.Scene.SoundSources = shell.Scene.SoundSourcesManager.Items;
+                double tilt = Math.Round(array.Start.Vertical.Degrees, 6);
+                ISubscription mover = shell.Container.GetContainer().Resolve<ISubscriptionFactory>().Create();
+                var view = (Control)mover.GetView();
+                ((NumericUpDown)view.Controls.Find("rotationStep", true).Single()).Value = 10;
+                Descendants(view).OfType<Button>().Single(b => b.Text == "Turn +").PerformClick();
+                Assert.Equal(new[] { -10, tilt }, new[] { array.Start.Horizontal.Degrees, array.Start.Vertical.Degrees }.Select(v => Math.Round(v, 6)));
+                Descendants(view).OfType<Button>().Single(b => b.Text == "Turn -").PerformClick();
+                Assert.Equal(new[] { 0, tilt }, new[] { array.Start.Horizontal.Degrees, array.Start.Vertical.Degrees }.Select(v => Math.Round(v, 6)));
+                mover.Dispose();
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
