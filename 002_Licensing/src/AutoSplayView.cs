@@ -8,7 +8,7 @@ namespace s4fgwi
     /// <summary>
     /// The auto-splay window of a line array (Licensing.TiltLineBuilder): the cabinets (eggu) with the first and last
     /// one of the range to splay (eggv, eggw), the receiver sites in front of the array (eggx, Licensing.IReceiverSite)
-    /// with the chosen receivers (eggy), the strategy (eghb), whether the tilt is optimised too (eggz) and may be
+    /// with the chosen receivers (eggy), the strategy (eghb), whether the tilt is kept (eggz, the box "Optimise the tilt" unticked) and may be
     /// changed (egha), and whether the strategy and target sections are open (eghd, eghe). Apply raises omci, Close
     /// omcj; yqqh shows the window and yqqi hides it. It stands in 002 beside TiltLineBuilder, whose receiver sites it lists.
     /// </summary>
@@ -143,8 +143,8 @@ namespace s4fgwi
 
         public bool eggz
         {
-            get { return tiltBox.Checked; }
-            set { tiltBox.Checked = value; }
+            get { return !tiltBox.Checked; }
+            set { tiltBox.Checked = !value; }
         }
 
         public bool egha

@@ -25,9 +25,9 @@ namespace Licensing
         static SystemKindMap()
         {
             BiDictionary<grbn, SolverKind> kindMap = new BiDictionary<grbn, SolverKind>();
-            kindMap.Add(grbn.Standard, SolverKind.Exhaustive);
+            kindMap.Add(grbn.Standard, SolverKind.Proportional);
             kindMap.Add(grbn._5x, SolverKind.Tertiary);
-            kindMap.Add(grbn.SplayAngle, SolverKind.Proportional);
+            kindMap.Add(grbn.SplayAngle, SolverKind.Exhaustive);
             map = kindMap;
         }
     }
