@@ -131,7 +131,7 @@ namespace Tests
         {
             ProjectDocumentTests.OnStartedProgram(main =>
             {
-                // An array on the default audience zone, 8 boxes and then 4, each time through Edit > Array presets > Auto splay and Apply;
+                // An array on the default audience zone, 8 boxes and then 4, each time through Edit > Array presets > Auto splay, Optimise the tilt and Apply;
                 // boxes with an outline hang each below the one above.
                 Licensing.LinearArray array = LineArrayTests.Place(main, LineArrayTests.Splayed + outline);
                 var angles = new List<string>();
@@ -142,10 +142,16 @@ namespace Tests
                     ProjectDocumentTests.Call(main, "OnAutoSplayClicked", null, null);
                     var view = System.Windows.Forms.Application.OpenForms.OfType<s4fgwi.AutoSplayView>().Last(form => form.Visible);
                     Assert.Equal(new object[] { "Audience zone: Audience area 1" }, view.Controls.OfType<System.Windows.Forms.CheckedListBox>().Single().Items.Cast<object>());
+                    view.Controls.OfType<System.Windows.Forms.CheckBox>().Single(box => box.Text == "Optimise the tilt").Checked = true;
                     view.Controls.OfType<System.Windows.Forms.Button>().Single(button => button.Text == "Apply").PerformClick();
                     angles.Add(string.Join(" ", array.Track.Segments.Select(connector => connector.Position.Label)));
                 }
-                Assert.All(angles, splay => Assert.Contains(splay.Split(' '), angle => angle != "0"));
+                // Small angles at the top for the far seats, larger ones further down for the near seats.
+                Assert.All(angles.Select(splay => splay.Split(' ').Select(double.Parse).ToList()), splay =>
+                {
+                    Assert.True(splay.Last() > splay.First());
+                    Assert.All(splay.Skip(1).Zip(splay, (below, above) => below - above), growth => Assert.True(growth >= 0));
+                });
                 Assert.NotEqual(angles[1], string.Join(" ", angles[0].Split(' ').Take(4)));
             });
         }
