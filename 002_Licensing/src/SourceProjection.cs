@@ -61,8 +61,8 @@ namespace Licensing {
         }
 
         private void Update() {
-            // In-plane normal: the plane's axis rotated by 90° in XY, from (x, y) to (-y, x).
-            var normal = new Point3D(-ShapeExtensions.TranslateTriangle(this.plane.Location,Point3D.Zero()).ToWorldPoint(new Point2D(1,0)).Y,ShapeExtensions.TranslateTriangle(this.plane.Location,Point3D.Zero()).ToWorldPoint(new Point2D(1,0)).X,0);
+            // The plane's horizontal axis, which the source's aim is turned onto.
+            var normal = ShapeExtensions.TranslateTriangle(this.plane.Location,Point3D.Zero()).ToWorldPoint(new Point2D(1,0)).WithZ(0);
             // The source's forward axis with Z dropped. A source aimed straight up or down gives a
             // near-zero vector, and the default constraint is then kept.
             var direction = ShapeExtensions.GetDirectionFromOrigin(this.source,new Point3D(1,0,0)).WithZ(0);
