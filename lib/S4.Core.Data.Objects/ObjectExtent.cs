@@ -40,16 +40,20 @@ namespace S4.Core.Data.Objects
                 record.ApplyTo(this);
         }
 
+        /// <summary>The store of the objects of type T, made at the first call; the calculation asks from its own thread.</summary>
         public ObservableStore<T> GetCollection<T>() where T : class
         {
-            if (stores.TryGetValue(typeof(T), out object known))
-                return (ObservableStore<T>)known;
-            var store = new ObservableStore<T>();
-            store.Add(objects);
-            Added += store.Add;
-            Removed += store.Remove;
-            stores.Add(typeof(T), store);
-            return store;
+            lock (stores)
+            {
+                if (stores.TryGetValue(typeof(T), out object known))
+                    return (ObservableStore<T>)known;
+                var store = new ObservableStore<T>();
+                store.Add(objects);
+                Added += store.Add;
+                Removed += store.Remove;
+                stores.Add(typeof(T), store);
+                return store;
+            }
         }
     }
 }
