@@ -78,6 +78,17 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void GainFactorScalesTheFirsAtEveryFrequency()
+        {
+            // The FIRs that Transmit FIR, VirtualEQ and the FIR export design, with the dialog's gain factor 0.5 and 2.
+            var session = (ISoundProject)Network("hf", ThirdOctaves);
+            double[] half = SelectionConverter.ToSelectionList(session.Items, new AudioSettings { Attack = 0.5 }).Single().Coefficients;
+            double[] twice = SelectionConverter.ToSelectionList(session.Items, new AudioSettings { Attack = 2 }).Single().Coefficients;
+            for (int n = 0; n < half.Length; n++)
+                Assert.Equal(4 * half[n], twice[n], 9);
+        }
+
         /// <summary>
         /// A line array of the definition, built by the container's source builder as SoundSourceFactory2 builds it
         /// once the licence check has read the file: its system entry, active as a licensed file makes it, and the

@@ -89,7 +89,7 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Only the first bin, the DC term, is scaled by Attack; all other bins keep their level.
+        /// Scales every bin by Attack (the gain factor), so the filter's level changes by it at every frequency.
         /// </summary>
         private void ApplyGain()
         {
@@ -99,8 +99,11 @@ namespace Licensing
                     out var second,
                     out bool option);
 
-            first[0] = first[0] * parameters.Attack;
-            second[0] = second[0] * parameters.Attack;
+            for (int i = 0; i < first.Length; i++)
+            {
+                first[i] = first[i] * parameters.Attack;
+                second[i] = second[i] * parameters.Attack;
+            }
 
             // 015 marks a spectrum SignalDomain.Time (what InverseTransform takes).
             transferFunction
