@@ -21,6 +21,7 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.grdh), () => new FilterHostWindow("Filter", "Filter"));
             creators.Add(typeof(s4fgi.SteeringModel), () => new FirGainView());
             creators.Add(typeof(s4fgi.ChartModel), () => new FirNormalizeView());
+            creators.Add(typeof(s4fgi.RulerModel), () => new FirExportSettingsEditor());
             creators.Add(typeof(s4fgi.OverlayView), () => new ReceiverFlagsView());
             creators.Add(typeof(s4fgi.MappingCalculationUi), () => new Licensing.EditLayoutBitmapForm("X", "Y", System.Drawing.RectangleF.Empty, Licensing.ActiveRendererProvider.GetRenderer()));
         }
