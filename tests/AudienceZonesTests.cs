@@ -355,6 +355,31 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AreasStillCrossInTheProjectMessagesAfterAnUndoReadsTheProjectBack()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                SoundScene scene = shell.Scene;
+                IDisposableSource messages = shell.Container.GetContainer().Resolve<IBuilderC>().CreateProjectMessages();
+                var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(scene.AudienceZoneManager), new ViewBoundsMirror(new EditableViewport()),
+                    new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(new NodeFromLink(scene.AudienceZones.Single()));
+                var id = new S4.Core.ObjectId();
+                tool.OnDragStarted(id, new S4.Core.Point2D(20, 6));
+                tool.OnDragEnded(id, new S4.Core.Point2D(40, 10));
+                tool.OnDragStarted(id, new S4.Core.Point2D(20, 12));
+                tool.OnDragEnded(id, new S4.Core.Point2D(40, 4));
+                shell.History.Stop();
+                // An unrelated edit, undone: the project with the two crossing areas is read back.
+                scene.Temperature += 4;
+                shell.History.Stop();
+                shell.History.Undo();
+
+                Assert.Equal(3, scene.AudienceZones.Single().Geometry.Areas.Count());
+                Assert.Single(messages.Items);
+            }
+        }
+
         /// <summary>
         /// The side view's tools on the started program: two areas drawn with "Insert audience area" (a press and a
         /// drag each) and two receivers set with "Insert receiver" leave the zone with three areas and two receivers.

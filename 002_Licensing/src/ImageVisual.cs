@@ -81,6 +81,7 @@ namespace Licensing
         private void UpdateVisibility()
         {
             this.visible = visibilityFlag.Value;
+            this.dnpv();
         }
     }
 }

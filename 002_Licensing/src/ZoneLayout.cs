@@ -139,8 +139,8 @@ namespace Licensing
         {
             get
             {
-                // The cache is rebuilt lazily and is set to null only when a zone area changes,
-                // not when zones are added or removed.
+                // The cache is rebuilt lazily and is set to null when a zone area changes and when
+                // zones are added or removed.
                 if (this.layers != null)
                 {
                     return this.layers;
@@ -311,9 +311,8 @@ namespace Licensing
             this.audienceAreaGroups.Clear();
             // Raises MembershipChanged with false for every old zone before the list is emptied.
             this.ClearZones();
-            // Sets the cache to an empty list, not null, so Layers returns it empty until a zone
-            // area changes.
-            this.layers = new List<GraphEdge>();
+            // Drops the cached edges, so Layers rebuilds them from the zones now present.
+            this.layers = null;
 
             // Values of the default zone: RectWidth and PositionX 50, Scale 100, PositionY 0 and
             // rotation 0.
@@ -608,6 +607,7 @@ namespace Licensing
         /// <param name="zoneRectangle">The zone.</param>
         private void HandleZoneAdded(bool eventArgs, AudienceZone zoneRectangle)
         {
+            this.layers = null;
             if (this.membershipChanged != null)
             {
                 this.membershipChanged(this, new FlagAndTarget(eventArgs, zoneRectangle));
