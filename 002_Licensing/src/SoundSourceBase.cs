@@ -594,6 +594,8 @@ namespace Licensing
             Updated?.Invoke(this, EventArgs.Empty);
             System.Threading.Interlocked.Increment(ref changeCount);
             Changed?.Invoke();
+            // Which of its conditions hold may change with any change (a box more is more weight): its messages read them again.
+            Clicked?.Invoke(this, new SourcePartition(Segments));
         }
 
         /// <summary>Reads what WriteState wrote: the source's name, place and aim; missing keys keep the current values.</summary>

@@ -1,11 +1,13 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Licensing
 {
     /// <summary>
     /// Control to configure the selected editable sound source: its label and frame, position and
-    /// orientation, pinpoints and rigging, each edited by its own panel.
+    /// orientation, pinpoints and rigging, each edited by its own panel; its messages, its boxes and their
+    /// configurations, and its filter sets, each made for the selected source and dropped when the selection changes.
     /// </summary>
     internal class SoundSourceControl : UserControl
     {
@@ -15,8 +17,20 @@ namespace Licensing
         private readonly PositionOrientationPanel positionOrientationPanel = new PositionOrientationPanel();
         private readonly PinPointPanel pinPointPanel = new PinPointPanel();
         private readonly RiggingPanel riggingPanel = new RiggingPanel();
+        private readonly GroupBox groupBoxWarnings = new GroupBox { Text = "Warnings", Height = 80 };
+        private readonly Panel linearrayPanel = new Panel { AutoSize = true };
+        private readonly GroupBox filterSetsPanel = new GroupBox { Text = "Filter sets", Height = 240 };
+        private readonly ISessionOpener optimizationControllerFactory;
+        private readonly IBuilderF lineArrayMessagesFactory;
+        private readonly IPayloadFactory messagesControllerFactory;
+        private readonly IFinisherFactory startupControllerFactory;
+        private readonly Units2.IWorker undoRedoHandler;
         private IEditableSoundSource soundSource;
         private IFlowScope preconditionState;
+        private ISession3 optimizationController;
+        private LinearrayController linearrayController;
+        private IDisposableSource messages;
+        private IPayloadHandle messagesViewModel;
 
         public SoundSourceControl(IDocumentState project, IValueHolder3 highlightedObject, IValueHolder3 highlightedCoverageArea,
             IObservableSeries<IPanelModel> targetLayerList, IObservableSeries<IVoiceHandle> voiceHandles, IToggleSource coverageAreaSettings,
@@ -28,6 +42,11 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(iirOptimizationPreconditionStateFactory, nameof(iirOptimizationPreconditionStateFactory));
             this.project = project;
             this.preconditionStateFactory = iirOptimizationPreconditionStateFactory;
+            this.optimizationControllerFactory = optimizationControllerFactory;
+            this.lineArrayMessagesFactory = lineArrayMessagesFactory;
+            this.messagesControllerFactory = messagesControllerFactory;
+            this.startupControllerFactory = iirOptimizationStartupControllerFactory;
+            this.undoRedoHandler = undoRedoHandler;
 
             riggingPanel.Initialize(project, highlightedObject, highlightedCoverageArea, targetLayerList, voiceHandles,
                 coverageAreaSettings, showCopySetupDialog, autoSplayViewFactory, undoRedoHandler);
@@ -35,7 +54,7 @@ namespace Licensing
 
             AutoScroll = true;
             // Top-docked controls stack in reverse order of adding, so the last added is shown first.
-            foreach (Control panel in new Control[] { riggingPanel, pinPointPanel, positionOrientationPanel, systemParameterPanel })
+            foreach (Control panel in new Control[] { filterSetsPanel, linearrayPanel, riggingPanel, pinPointPanel, positionOrientationPanel, systemParameterPanel, groupBoxWarnings })
             {
                 panel.Dock = DockStyle.Top;
                 Controls.Add(panel);
@@ -75,11 +94,71 @@ namespace Licensing
                 preconditionState.Dispose();
                 preconditionState = null;
             }
+            DropSourceParts();
             if (soundSource != null)
             {
                 preconditionState = preconditionStateFactory.CreateState(soundSource);
                 preconditionState.StateChanged += OnPreconditionStateChanged;
+                CreateSourceParts();
             }
+        }
+
+        /// <summary>
+        /// The selected source's messages (shown while there are any, as the loudspeaker editor shows its own), its
+        /// boxes (one controller kept, handed each array in turn) and its filter sets.
+        /// </summary>
+        private void CreateSourceParts()
+        {
+            messages = lineArrayMessagesFactory.CreateLineArrayMessages(soundSource);
+            messagesViewModel = messagesControllerFactory.CreateMessagesViewModel(messages);
+            var warningControl = (Control)messagesViewModel.ViewData;
+            warningControl.Dock = DockStyle.Fill;
+            groupBoxWarnings.Controls.Add(warningControl);
+            UpdateWarnings();
+            messages.Changed += UpdateWarnings;
+
+            if (linearrayController == null)
+            {
+                var viewFactory = (s4fgi.grel)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.grel));
+                linearrayController = new LinearrayController(soundSource, viewFactory, preconditionStateFactory, startupControllerFactory, undoRedoHandler);
+                var linearrayView = (Control)linearrayController.View;
+                linearrayView.Dock = DockStyle.Top;
+                linearrayPanel.Controls.Add(linearrayView);
+            }
+            else
+            {
+                linearrayController.ReplaceLinearray(soundSource);
+            }
+
+            optimizationController = optimizationControllerFactory.CreateAnalyzer(soundSource);
+            optimizationController.Changed += OnPreconditionStateChanged;
+            var filterSetsView = (Control)optimizationController.Lock();
+            filterSetsView.Dock = DockStyle.Fill;
+            filterSetsPanel.Controls.Add(filterSetsView);
+        }
+
+        private void DropSourceParts()
+        {
+            if (messages != null)
+            {
+                messages.Changed -= UpdateWarnings;
+                messagesViewModel.Dispose();
+                messages.Dispose();
+                messages = null;
+                groupBoxWarnings.Controls.Clear();
+            }
+            if (optimizationController != null)
+            {
+                optimizationController.Changed -= OnPreconditionStateChanged;
+                optimizationController.Dispose();
+                optimizationController = null;
+                filterSetsPanel.Controls.Clear();
+            }
+        }
+
+        private void UpdateWarnings()
+        {
+            groupBoxWarnings.Visible = messages.Items.Any();
         }
 
         private void OnPreconditionStateChanged()
@@ -92,6 +171,8 @@ namespace Licensing
             project.OwnerChanged -= OnOwnerChanged;
             if (disposing && preconditionState != null)
                 preconditionState.Dispose();
+            if (disposing)
+                DropSourceParts();
             base.Dispose(disposing);
         }
     }

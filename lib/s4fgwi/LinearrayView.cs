@@ -1,0 +1,63 @@
+using System;
+using System.Windows.Forms;
+
+namespace s4fgwi
+{
+    /// <summary>
+    /// The boxes of a line array (s4fgi.grdc): one entry per box (its s4fgi.grew view, added by uvxw and taken off by
+    /// uvxx), "Unlock", which raises lgul, and the IIR optimization's start, which raises lguk and is enabled while
+    /// kkrf is set. As the rigging panel lists them, a flown array's boxes (uvxz) are listed from the top down, a
+    /// stacked one's (uvxy) from the bottom up.
+    /// </summary>
+    public class LinearrayView : UserControl, s4fgi.grdc
+    {
+        private readonly FlowLayoutPanel elements = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Dock = DockStyle.Top };
+        private readonly Button unlock = new Button { Text = "Unlock", AutoSize = true };
+        private readonly Button start = new Button { Text = "IIR optimization", AutoSize = true };
+
+        public LinearrayView()
+        {
+            unlock.Click += (sender, e) => lgul?.Invoke();
+            start.Click += (sender, e) => lguk?.Invoke();
+            var buttons = new FlowLayoutPanel { AutoSize = true, Dock = DockStyle.Top };
+            buttons.Controls.Add(unlock);
+            buttons.Controls.Add(start);
+            var boxes = new GroupBox { Text = "Boxes", AutoSize = true, Dock = DockStyle.Top };
+            boxes.Controls.Add(elements);
+            Controls.Add(buttons);
+            Controls.Add(boxes);
+            AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+        }
+
+        public event Action lguk;
+
+        public event Action lgul;
+
+        public bool kkrf
+        {
+            get => start.Enabled;
+            set => start.Enabled = value;
+        }
+
+        public void uvxw(object value)
+        {
+            elements.Controls.Add((Control)value);
+        }
+
+        public void uvxx(object value)
+        {
+            elements.Controls.Remove((Control)value);
+        }
+
+        public void uvxz()
+        {
+            elements.FlowDirection = FlowDirection.TopDown;
+        }
+
+        public void uvxy()
+        {
+            elements.FlowDirection = FlowDirection.BottomUp;
+        }
+    }
+}
