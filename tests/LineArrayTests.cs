@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Licensing;
 using Xunit;
 
@@ -136,6 +137,83 @@ namespace Tests
                 panel.SetSoundSource((IEditableSoundSource)shell.Scene.SelectedSoundSource);
                 Assert.Equal(Persistence2.Units.ToImperialLength(7.5), double.Parse(panel.Controls.Find("_textBoxPositionZ", true)[0].Text), 2);
             }
+        }
+
+        // Object properties of an array placed from the program's start, licensed behind the check, with four boxes of two
+        // input configurations and a fly bar that carries 160 kg, and two receivers in front of it.
+        private static void OnArrayInObjectProperties(Action<MainForm, LinearArray, Control> steps)
+        {
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                LinearArray array = Place(main, Definition + "Connection=top;low;in:eq\nConnectorCondition=fly;MaxWeight;160\n");
+                typeof(SystemItemBase).GetProperty("IsActive").SetValue(array.Owner, true);
+                new LabelAdder(SoundScene.Current).AddShape(new S4.Core.Point3D(5, 1, 1.2), new S4.Core.Point2D(0, 0), null);
+                new LabelAdder(SoundScene.Current).AddShape(new S4.Core.Point3D(8, -2, 1.2), new S4.Core.Point2D(0, 0), null);
+                var panel = (ObjectPropertiesDock)typeof(MainForm).GetField("_objectProperties", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                // Its tab in front, as the user clicks it.
+                panel.Activate();
+                steps(main, array, panel.ControlSoundSource);
+            });
+        }
+
+        private static int UndoSteps(MainForm main) => ((System.Collections.IList)typeof(Persistence2.UndoHistory).GetField("m_history", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(typeof(MainForm).GetField("_dispatcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main))).Count;
+
+        [Fact]
+        public void ObjectPropertiesListTheArraysFilterSetsWhoseModeIsOneUndoStep()
+        {
+            var shown = new System.Collections.Generic.List<object>();
+            OnArrayInObjectProperties((main, array, panel) =>
+            {
+                // Ctrl+Shift+I: the new set is listed and active.
+                ProjectDocumentTests.Call(main, "OnStartFilterOptimizerClicked", null, EventArgs.Empty);
+                var sets = (ListBox)panel.Controls.Find("sets", true).Single();
+                var mode = (ComboBox)panel.Controls.Find("mode", true).Single();
+                shown.Add(string.Join(",", sets.Items.Cast<Tuple<ulong, string>>().Select(set => set.Item2)) + " " + ((Tuple<ulong, string>)sets.SelectedItem).Item2 + " " + mode.SelectedItem);
+                int steps = UndoSteps(main);
+                mode.SelectedItem = "Bypass";
+                shown.Add(array.Session.Mode + " " + (UndoSteps(main) - steps));
+                sets.SelectedIndex = 0;
+                Descendants(panel).OfType<Button>().Single(button => button.Text == "Remove").PerformClick();
+                shown.Add(sets.Items.Count + " " + array.Session.Names.Count());
+            });
+            Assert.Equal(new object[] { "Optimization1 Optimization1 Active filter set", "Bypass 1", "0 0" }, shown);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
+
+        [Fact]
+        public void ObjectPropertiesShowOneEntryABoxWhoseConfigurationIsOneUndoStepAndStartTheIirOptimization()
+        {
+            var shown = new System.Collections.Generic.List<object>();
+            OnArrayInObjectProperties((main, array, panel) =>
+            {
+                array.Track.Index = 4;
+                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                var boxes = Descendants(panel).OfType<s4fgwi.ElementConfigView>().Select(box => Descendants(box).OfType<ComboBox>().Single()).ToList();
+                shown.Add(string.Join(",", boxes.Select(box => box.SelectedItem)));
+                int steps = UndoSteps(main);
+                boxes[1].SelectedItem = "low";
+                shown.Add(string.Join(",", array.Track.Style.States.Select(box => box.Clock.SelectedName)) + " " + (UndoSteps(main) - steps));
+                // The IIR start runs the optimizer on the array as Ctrl+Shift+I does.
+                Descendants(panel).OfType<Button>().Single(button => button.Text == "IIR optimization").PerformClick();
+                shown.Add(string.Join(",", array.Session.Names.Select(set => set.Item2)) + " " + array.Session.Mode);
+            });
+            Assert.Equal(new object[] { "full,full,full,full", "full,low,full,full 1", "Optimization1 ActiveFilterSet" }, shown);
+        }
+
+        [Fact]
+        public void ObjectPropertiesShowTheWarningOfAnArrayOverItsWeightLimit()
+        {
+            var shown = new System.Collections.Generic.List<string>();
+            OnArrayInObjectProperties((main, array, panel) =>
+            {
+                // Four boxes of 50 kg on the fly bar (the rigging panel's box count).
+                array.Track.Index = 4;
+                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                shown.AddRange(Descendants(panel).OfType<ListView>().SelectMany(list => list.Items.Cast<ListViewItem>()).Select(item => item.SubItems[1].Text));
+            });
+            Assert.Equal(new[] { "The weight exceeds the maximum of 160 kg." }, shown);
         }
 
         [Fact]
