@@ -379,7 +379,7 @@ namespace Tests
         public void SplayedBoxesAimDownAboutTheirSideAxis()
         {
             // Curved: each box 6 degrees down from the one above; the frames that the calculation and the side view draw turn so.
-            var array = new Array(View(Splayed));
+            var array = new Array(View(Splayed + "Mesh=top;0 0 0,0.5 0 0,0.5 0 -0.4;1 2,2 3,3 1\n"));
             IPanelModel panel = new EstimatorFactory(null).Resolve(array);
             array.Track.Index = 3;
             array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
@@ -388,6 +388,9 @@ namespace Tests
             var axes = panel.Frames.OfType<SourceItem>().Select(box => box.Body.Inverse(new S4.Core.Point3D(1, 0, 0)) - box.Body.Inverse(new S4.Core.Point3D(0, 0, 0))).ToList();
             for (int i = 0; i < 3; i++)
                 Assert.Equal(new[] { Math.Cos(-i * 6 * Math.PI / 180), 0, Math.Sin(-i * 6 * Math.PI / 180) }.Select(v => Math.Round(v, 9)).ToArray(), new[] { axes[i].X, axes[i].Y, axes[i].Z }.Select(v => Math.Round(v, 9)).ToArray());
+            // Each box hangs below the one above and, below a tilted one, behind it: against the aim (+X), not forward.
+            var places = panel.Frames.OfType<SourceItem>().Select(box => box.Body.Inverse(new S4.Core.Point3D(0, 0, 0))).ToList();
+            Assert.Equal(new[] { 0, -1, -1, -1 }, new[] { places[1].X - places[0].X, places[2].X - places[1].X, places[1].Z - places[0].Z, places[2].Z - places[1].Z }.Select(step => Math.Sign(Math.Round(step, 9))));
         }
 
         private static int CountBoxes(s4soas.ICandidate box) => box == null ? 0 : 1 + CountBoxes(box.Parent);

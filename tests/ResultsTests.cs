@@ -571,5 +571,13 @@ namespace Tests
             Assert.Equal(new[] { "Channel 2" }.Concat(filters[1].Coefficients.Select(tap => tap.ToString("R", System.Globalization.CultureInfo.InvariantCulture))), File.ReadAllLines(Path.Combine(Path.GetTempPath(), "fir_2.csv")));
             Assert.ThrowsAny<IOException>(() => new QFlexWriter().wvep(Path.Combine(Path.GetTempPath(), "no-such-dir-q", "x"), new WriterSettings("", "", "", "", cabinets)));
         }
+
+        [Fact]
+        public void XldExportWritesTheTiltAsVerAndTheHeadingAsHor()
+        {
+            // An array's frame as its place tracker sets it from Angle horizontal 30 and Angle vertical -28.35: 28.35 down,
+            // the heading on the export's quarter turn, no rotation.
+            Assert.Equal("28.35,120,0", LoudspeakerExporter.FormatOrientation(new Geometry.HorVerRotation(30, -28.35, 0).ToFrame().RotateFrameCcw()));
+        }
     }
 }

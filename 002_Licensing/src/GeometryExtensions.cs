@@ -19,10 +19,10 @@ namespace Licensing
             return new s3.Point3D(p[1], -p[0], p[2]);
         }
 
-        /// <summary>The program's point as a vector in the definition's axes, as Geometry.Point3D.ToRotatedVector.</summary>
+        /// <summary>A definition point as a vector in the program's axes, turned as RotateQuarterCcw turns it.</summary>
         public static global::Geometry.Vector3 ToRotatedVector(this s3.Point3D p)
         {
-            return new global::Geometry.Vector3(p[1], -p[0], p[2]);
+            return new global::Geometry.Vector3(-p[1], p[0], p[2]);
         }
 
         /// <summary>

@@ -24,7 +24,9 @@ namespace Licensing
 
         private static readonly s3.SampledScale Resolution = s3.LogScaleFactory.CreateDefault();
 
-        private static readonly RotationDecomposer AngleConverter = new RotationDecomposer(); // its axes are west (0, -1, 0) and up (0, 0, 1)
+        // The converter with forward axis west (0, -1, 0) and up (0, 0, 1): RotationDecomposer, whose axes are a quarter turn
+        // from these (forward X, side west) and which names the turn about up Roll and the one about forward Yaw.
+        private static readonly RotationDecomposer AngleConverter = new RotationDecomposer();
 
         private static readonly Rotation BaseRotation = new Rotation(new Vector3(0, 0, 1), System.Math.PI / 2);
 
@@ -159,7 +161,8 @@ namespace Licensing
             // The base rotation is combined with the orientation before converting to Euler
             // angles, so the angles are measured from the frame the converter was set up with.
             Rotation rotated = Rotation.Multiply(BaseRotation, orientation);
-            EulerAngles angles = AngleConverter.DecomposeRotation(rotated);
+            EulerAngles turns = AngleConverter.DecomposeRotation(rotated.RotateFrameCcw());
+            EulerAngles angles = new EulerAngles(-turns.Yaw, turns.Pitch, turns.Roll);
             double horizontal = angles.Yaw * GeometryMath.RadiansToDegrees;
             double vertical = angles.Pitch * GeometryMath.RadiansToDegrees;
             double rotation = angles.Roll * GeometryMath.RadiansToDegrees;
