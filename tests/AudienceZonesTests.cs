@@ -329,6 +329,19 @@ namespace Tests
             }
         }
 
+        /// <summary>Draws an area with the side view's insert tool, from the press to the release.</summary>
+        private static Action<double, double, double, double> AreaDrawer(SoundScene scene)
+        {
+            var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(scene.AudienceZoneManager), new ViewBoundsMirror(new EditableViewport()),
+                new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(new NodeFromLink(scene.AudienceZones.Single()));
+            var id = new S4.Core.ObjectId();
+            return (x1, y1, x2, y2) =>
+            {
+                tool.OnDragStarted(id, new S4.Core.Point2D(x1, y1));
+                tool.OnDragEnded(id, new S4.Core.Point2D(x2, y2));
+            };
+        }
+
         [Fact]
         public void AreasIntersectInTheProjectMessagesOnlyWhereTheirSideViewLinesCross()
         {
@@ -336,15 +349,7 @@ namespace Tests
             {
                 SoundScene scene = shell.Scene;
                 IDisposableSource messages = shell.Container.GetContainer().Resolve<IBuilderC>().CreateProjectMessages();
-                // Areas drawn with the side view's insert tool, each from the press to the release.
-                var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(scene.AudienceZoneManager), new ViewBoundsMirror(new EditableViewport()),
-                    new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(new NodeFromLink(scene.AudienceZones.Single()));
-                var id = new S4.Core.ObjectId();
-                Action<double, double, double, double> draw = (x1, y1, x2, y2) =>
-                {
-                    tool.OnDragStarted(id, new S4.Core.Point2D(x1, y1));
-                    tool.OnDragEnded(id, new S4.Core.Point2D(x2, y2));
-                };
+                Action<double, double, double, double> draw = AreaDrawer(scene);
 
                 // A balcony 6-10 m above the floor area, over the same distances.
                 draw(20, 6, 40, 10);
@@ -362,13 +367,9 @@ namespace Tests
             {
                 SoundScene scene = shell.Scene;
                 IDisposableSource messages = shell.Container.GetContainer().Resolve<IBuilderC>().CreateProjectMessages();
-                var tool = (ProfileFlowBase)new ViewFactory(new SegmentBuilder(scene.AudienceZoneManager), new ViewBoundsMirror(new EditableViewport()),
-                    new WrappingConstraint(new GridSpacingSettings(), new GridSettingsNotifier(), new ChartScale()), new ViewModeSettings()).CreateView(new NodeFromLink(scene.AudienceZones.Single()));
-                var id = new S4.Core.ObjectId();
-                tool.OnDragStarted(id, new S4.Core.Point2D(20, 6));
-                tool.OnDragEnded(id, new S4.Core.Point2D(40, 10));
-                tool.OnDragStarted(id, new S4.Core.Point2D(20, 12));
-                tool.OnDragEnded(id, new S4.Core.Point2D(40, 4));
+                Action<double, double, double, double> draw = AreaDrawer(scene);
+                draw(20, 6, 40, 10);
+                draw(20, 12, 40, 4);
                 shell.History.Stop();
                 // An unrelated edit, undone: the project with the two crossing areas is read back.
                 scene.Temperature += 4;

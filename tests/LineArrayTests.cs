@@ -152,6 +152,9 @@ namespace Tests
                 var panel = (ObjectPropertiesDock)typeof(MainForm).GetField("_objectProperties", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
                 // Its tab in front, as the user clicks it.
                 panel.Activate();
+                // Four boxes of 50 kg on the fly bar, set as the rigging panel's box count sets them.
+                array.Track.Index = 4;
+                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
                 steps(main, array, panel.ControlSoundSource);
             });
         }
@@ -188,8 +191,6 @@ namespace Tests
             var shown = new System.Collections.Generic.List<object>();
             OnArrayInObjectProperties((main, array, panel) =>
             {
-                array.Track.Index = 4;
-                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
                 var boxes = Descendants(panel).OfType<s4fgwi.ElementConfigView>().Select(box => Descendants(box).OfType<ComboBox>().Single()).ToList();
                 shown.Add(string.Join(",", boxes.Select(box => box.SelectedItem)));
                 int steps = UndoSteps(main);
@@ -208,9 +209,6 @@ namespace Tests
             var shown = new System.Collections.Generic.List<string>();
             OnArrayInObjectProperties((main, array, panel) =>
             {
-                // Four boxes of 50 kg on the fly bar (the rigging panel's box count).
-                array.Track.Index = 4;
-                array.OnProjectChanged(main, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
                 shown.AddRange(Descendants(panel).OfType<ListView>().SelectMany(list => list.Items.Cast<ListViewItem>()).Select(item => item.SubItems[1].Text));
             });
             Assert.Equal(new[] { "The weight exceeds the maximum of 160 kg." }, shown);
