@@ -220,8 +220,10 @@ namespace Licensing {
         }
 
         private void UpdateRanges() {
-            UpdateDistanceRange();
             UpdateLevelRange();
+            // The level axis's labels set the plot area's left edge, which the distance range reads.
+            RenderOffscreen();
+            UpdateDistanceRange();
         }
 
         private void UpdateDistanceRange() {
