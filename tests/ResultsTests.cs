@@ -469,6 +469,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SideViewOnScreenHidesTheLevelMapAtOnceOnMappingOffAndShowsItOnMappingOn()
+        {
+            var shown = new List<bool>();
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.lezi.Count > 0 && node.IsClickable); }, main =>
+            {
+                var button = StaticState.MappingToolbar.MappingToolStrip.Items.OfType<ToolStripButton>().First(item => item.Name == "toolStripButtonMappingOn");
+                for (int i = 0; i < 2; i++)
+                {
+                    button.PerformClick();
+                    SideViewPainter(main, out _, out var nodes);
+                    shown.Add(nodes.Single(node => node.Data is ImageVisual).IsClickable);
+                }
+            });
+            Assert.Equal(new[] { false, true }, shown);
+        }
+
+        [Fact]
         public void SideViewOnScreenShowsTheOriginMarkerWhileTheArrayIsSelected()
         {
             WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.leyu); }, main =>

@@ -81,7 +81,7 @@ namespace Licensing
         private void UpdateVisibility()
         {
             this.visible = visibilityFlag.Value;
-            this.dnpv();
+            this.leyu = visibilityFlag.Value;
         }
     }
 }
