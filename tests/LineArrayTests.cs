@@ -140,12 +140,12 @@ namespace Tests
         }
 
         // Object properties of an array placed from the program's start, licensed behind the check, with four boxes of two
-        // input configurations and a fly bar that carries 160 kg, and two receivers in front of it.
+        // input configurations (the second through a -6 dB filter) and a fly bar that carries 160 kg, and two receivers in front of it.
         private static void OnArrayInObjectProperties(Action<MainForm, LinearArray, Control> steps)
         {
             ProjectDocumentTests.OnStartedProgram(main =>
             {
-                LinearArray array = Place(main, Definition + "Connection=top;low;in:eq\nConnectorCondition=fly;MaxWeight;160\n");
+                LinearArray array = Place(main, Definition + "Connection=top;low;in:cut\nFilter=cut;Cut;cut:Cut:-6\nConnectorCondition=fly;MaxWeight;160\n");
                 typeof(SystemItemBase).GetProperty("IsActive").SetValue(array.Owner, true);
                 new LabelAdder(SoundScene.Current).AddShape(new S4.Core.Point3D(5, 1, 1.2), new S4.Core.Point2D(0, 0), null);
                 new LabelAdder(SoundScene.Current).AddShape(new S4.Core.Point3D(8, -2, 1.2), new S4.Core.Point2D(0, 0), null);
@@ -201,6 +201,32 @@ namespace Tests
                 shown.Add(string.Join(",", array.Session.Names.Select(set => set.Item2)) + " " + array.Session.Mode);
             });
             Assert.Equal(new object[] { "full,full,full,full", "full,low,full,full 1", "Optimization1 ActiveFilterSet" }, shown);
+        }
+
+        [Fact]
+        public void BoxConfigurationChosenInTheObjectPropertiesFiltersTheBoxInTheCalculation()
+        {
+            var shown = new System.Collections.Generic.List<string>();
+            OnArrayInObjectProperties((main, array, panel) =>
+            {
+                var tracker = ((AudioCoverage.WindsorAppContainer)typeof(MainForm).GetField("_container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).GetContainer().Resolve<IPairTracker>();
+                Func<string> levels = () => tracker.Pairs.Count() == 2 && tracker.Pairs.All(pair => pair.Item2.IsValid)
+                    ? string.Join(" ", tracker.Pairs.Select(pair => pair.Item2).OrderBy(sample => sample.Position.X).Select(sample => sample.Coefficients[sample.Coefficients.Length / 2].ToString("F2"))) : null;
+                // The receivers' levels once they differ from the last ones read (or after 5 s).
+                Action next = () => { for (int i = 0; i < 100 && (levels() == null || levels() == shown.LastOrDefault()); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); } shown.Add(levels()); };
+                ComboBox box = Descendants(panel).OfType<s4fgwi.ElementConfigView>().Select(view => Descendants(view).OfType<ComboBox>().Single()).ElementAt(1);
+                next();
+                box.SelectedItem = "low";
+                next();
+                box.SelectedItem = "full";
+                next();
+                // Box 2's gain 6 dB down in the rigging panel instead.
+                ((LinearArrayModel)array.Track).Style.States.ElementAt(1).Position -= 6;
+                next();
+            });
+            // "low" feeds box 2 through its -6 dB filter: as its gain 6 dB down does, and "full" brings the levels back.
+            Assert.NotEqual(shown[0], shown[1]);
+            Assert.Equal(new[] { shown[0], shown[1] }, new[] { shown[2], shown[3] });
         }
 
         [Fact]

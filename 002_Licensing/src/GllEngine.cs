@@ -1,9 +1,10 @@
 // Stands in for the acoustic engine of the vendor's GLL library, which computes what a loudspeaker
 // element radiates from the measured data a GLL file carries (no registry serves it, and the GLL
 // stand-in in stubs/GllReader carries no such data). Each element is taken as an omnidirectional point
-// source at its place, at its level at 1 m: spreading loss 20·log10(r), the air's absorption over the
-// path, and the run time r / c.
+// source at its place, at its level at 1 m through the filters its input configuration sets on the input:
+// spreading loss 20·log10(r), the air's absorption over the path, and the run time r / c.
 using System;
+using System.Linq;
 using s3;
 using s4sogll;
 
@@ -21,16 +22,36 @@ namespace Licensing
             TimedSample sample = channel.Definition.Elements[element];
             Point3D place = sample.Position + (channel.Definition.Placement?.Position ?? new Point3D());
             double distance = Math.Max((point - place).Length, 0.01);
-            double[] magnitudes = new double[scale.BandCount];
+            double[] magnitudes = Filters(sample, input, scale);
             double[] phases = new double[scale.BandCount];
             for (int band = 0; band < magnitudes.Length; band++)
             {
                 double absorption = AtmosphereState.ComputeAbsorption(1d, air.Temperature, air.Pressure, air.Humidity, scale.FrequencyOfBand(band));
-                magnitudes[band] = sample.Level - 20d * Math.Log10(distance) - absorption * distance;
+                magnitudes[band] += sample.Level - 20d * Math.Log10(distance) - absorption * distance;
             }
             response = new FrequencyResponse(scale);
             response.Set(scale, magnitudes, phases, 0d);
             delay = distance / air.SoundSpeed;
+        }
+
+        /// <summary>
+        /// The level (dB) on the bands of <paramref name="scale"/> of the filters that the element's input configuration
+        /// sets on its input <paramref name="input"/>, each band read at the filter's nearest frequency.
+        /// </summary>
+        private static double[] Filters(TimedSample sample, int input, SampledScale scale)
+        {
+            double[] levels = new double[scale.BandCount];
+            foreach (Signals.TransferFunction filter in sample.FilterBank.Sets.Where(set => set.Routing.Targets.Contains(sample.Definition.Outputs[input]) && set.xaxw.wyta != null).SelectMany(set => set.xaxw.wyta.mobk.Values))
+            {
+                for (int band = 0, index = 0; band < levels.Length; band++)
+                {
+                    double frequency = scale.FrequencyOfBand(band);
+                    while (index + 1 < filter.Context.Count && Math.Abs(filter.Context[index + 1] - frequency) <= Math.Abs(filter.Context[index] - frequency))
+                        index++;
+                    levels[band] += 20d * Math.Log10(filter[index].Magnitude);
+                }
+            }
+            return levels;
         }
 
         /// <summary>

@@ -40,7 +40,8 @@ namespace s4sogll
         {
             eaba.LibraryEntry entry = content.LibraryEntries.Find(entryName);
             return entry == null ? new Dictionary<string, psbk>()
-                : entry.Parameters.ToDictionary(part => part.Name, part => new psbk(part.Name, part.Title, new Dictionary<string, s4si.TransferFunction>()));
+                : entry.Parameters.ToDictionary(part => part.Name, part => new psbk(part.Name, part.Title, new Dictionary<string, s4si.TransferFunction>
+                    { { part.Name, new SignalProcS3ToS4Converter().Convert(new ExtractTransferFunctionFromGenericFilterBank().Extract(part.FilterBank)) } }));
         }
 
         public string Name { get; }

@@ -171,11 +171,34 @@ namespace s4sogll
         }
 
         /// <summary>
-        /// The change that makes <paramref name="configuration"/> (a GLL configuration file) the project's file.
+        /// The change that makes <paramref name="configuration"/> (a GLL configuration file) the project's file; each
+        /// element takes the input configuration and filters of its box there (its Element line), as far as it offers them.
         /// </summary>
         public Record WithConfiguration(byte[] configuration)
         {
-            return new Record(extent => project.Data = configuration);
+            return new Record(extent =>
+            {
+                project.Data = configuration;
+                var document = new S3.SystemDocument();
+                document.Load(configuration);
+                var boxes = new eaba.Preset();
+                boxes.Read(document);
+                for (int i = 0; i < boxes.Elements.Count && i < ElementCount; i++)
+                {
+                    SampleFilterBank bank = Elements[i].FilterBank;
+                    if (Elements[i].Definition == null || !Elements[i].Definition.InputConfigurations.TryGetValue(boxes.Elements[i].ConfigurationName, out InputConfiguration inputs))
+                        continue;
+                    if (bank.mwxo != inputs)
+                        extent.Apply(bank.vdfc(inputs));
+                    // A box line holds, at each input of the box, the filter of the input configuration's input that feeds it.
+                    foreach (SampleFilterSet set in bank.Sets)
+                    {
+                        int input = Elements[i].Definition.Outputs.Select(output => output.xaxy).ToList().IndexOf(set.xaxv.Name);
+                        if (input >= 0 && input < boxes.Elements[i].GetInputCount() && set.xaxv.Filters.TryGetValue(boxes.Elements[i].GetInput(input), out psbk filter) && filter != set.xaxw.wyta)
+                            extent.Apply(set.xaxw.itkq(filter));
+                    }
+                }
+            });
         }
 
         private static SourcePlacement Place(ObjectExtent extent)
