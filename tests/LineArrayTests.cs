@@ -15,6 +15,9 @@ namespace Tests
             + "Splay=fly;fly;top;0\nSplay=fly;top;top;0,0.05,0.1\nSplay=stack;top;stack;0\nSplay=stack;top;top;0,0.05,0.1\n"
             + "Limit=fly;MaxBoxes;6\nLimit=fly;MinBoxes;2\n";
 
+        // The definition with each box hung at the top of the one above (its end point at its top): the array sounds as one source.
+        internal static readonly string OneSource = Definition.Replace("0.1 0 -0.4", "0 0 0");
+
         // The program reads a system only through the licence check, which refuses every file here, so the
         // view is built over the definition as its constructor builds it after the check.
         internal static SystemView View(string definition)
@@ -244,7 +247,7 @@ namespace Tests
         {
             using (var shell = new ShellTests.Shell())
             {
-                LinearArray array = Place(shell);
+                LinearArray array = Place(shell, OneSource);
                 var container = shell.Container.GetContainer();
                 // The 1 kHz level at receivers 40.2 m and 69.8 m down the x axis, as the calculation engine gives it.
                 Func<double[]> levels = () =>
@@ -464,9 +467,25 @@ namespace Tests
             var axes = panel.Frames.OfType<SourceItem>().Select(box => box.Body.Inverse(new S4.Core.Point3D(1, 0, 0)) - box.Body.Inverse(new S4.Core.Point3D(0, 0, 0))).ToList();
             for (int i = 0; i < 3; i++)
                 Assert.Equal(new[] { Math.Cos(-i * 6 * Math.PI / 180), 0, Math.Sin(-i * 6 * Math.PI / 180) }.Select(v => Math.Round(v, 9)).ToArray(), new[] { axes[i].X, axes[i].Y, axes[i].Z }.Select(v => Math.Round(v, 9)).ToArray());
-            // Each box hangs below the one above and, below a tilted one, behind it: against the aim (+X), not forward.
+            // Each box hangs below the one above and, below a tilted one, turned back: its step along the aim (+X; the box's
+            // end point lies 0.1 forward) shrinks, not grows.
             var places = panel.Frames.OfType<SourceItem>().Select(box => box.Body.Inverse(new S4.Core.Point3D(0, 0, 0))).ToList();
-            Assert.Equal(new[] { 0, -1, -1, -1 }, new[] { places[1].X - places[0].X, places[2].X - places[1].X, places[1].Z - places[0].Z, places[2].Z - places[1].Z }.Select(step => Math.Sign(Math.Round(step, 9))));
+            Assert.Equal(new[] { -1, -1, -1 }, new[] { places[2].X - 2 * places[1].X + places[0].X, places[1].Z - places[0].Z, places[2].Z - places[1].Z }.Select(step => Math.Sign(Math.Round(step, 9))));
+        }
+
+        [Fact]
+        public void SplayedArraysElementsHangWhereTheRiggingHangsItsBoxes()
+        {
+            // Curved, 6 boxes: the calculation's elements stand at the rigging model's box places (its X forward, the
+            // definition's -Y) at its tilts, the first at the frame's end.
+            var array = new Array(View(Splayed));
+            array.Track.Index = 6;
+            array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            ChainIndexAssigner.AssignNearestAll(new NodeCollection(new EstimatorFactory(null).Resolve(array)));
+            ((LinearArrayModel)array.Track).Clear();
+            array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+            Assert.Equal(array.Track.Items.Select(box => string.Join(" ", new[] { box.Pivot.Y, -box.Pivot.X, box.Pivot.Z, box.Start.Vertical.Radians }.Select(v => v.ToString("0.000000")))),
+                ((s4sogll.LinearraySource)array.Project).Definition.Elements.Select(element => string.Join(" ", new[] { element.Position[0], element.Position[1], element.Position[2], element.Orientation[1] }.Select(v => v.ToString("0.000000")))));
         }
 
         private static int CountBoxes(s4soas.ICandidate box) => box == null ? 0 : 1 + CountBoxes(box.Parent);

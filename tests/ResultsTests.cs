@@ -101,7 +101,7 @@ namespace Tests
                 // The program's default accuracy (high) calculates on 24 bands an octave; the views read the levels by
                 // the scene's reference bands (third octaves).
                 shell.Scene.CalculationAccuracy = s3.LogScaleFactory.LogResolution.TwentyFourthOctave;
-                double[] levels = ReceiverSpectra(shell, LineArrayTests.Place(shell))[0].Coefficients;
+                double[] levels = ReceiverSpectra(shell, LineArrayTests.Place(shell, LineArrayTests.OneSource))[0].Coefficients;
                 s3.SampledScale bands = shell.Scene.ContextB;
                 Assert.Equal(bands.BandCount, levels.Length);
                 var air = shell.Container.GetContainer().Resolve<IRenderableSource>().Data;
@@ -117,7 +117,7 @@ namespace Tests
         {
             using (var shell = new ShellTests.Shell())
             {
-                LinearArray near = LineArrayTests.Place(shell), far = LineArrayTests.Place(shell);
+                LinearArray near = LineArrayTests.Place(shell, LineArrayTests.OneSource), far = LineArrayTests.Place(shell, LineArrayTests.OneSource);
                 far.End.X = -30;
                 far.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
                 List<Sample> receivers = ReceiverSpectra(shell, near, far);

@@ -597,7 +597,7 @@ namespace Licensing
             for (int i = 0; i < track.Index; i++)
             {
                 SpeakerElement speaker = track.Items[i];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.Y, -speaker.Pivot.X, speaker.Pivot.Z), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => path.Clone() as GraphicsPath));
             }
 
@@ -627,7 +627,7 @@ namespace Licensing
                 if (SourceModel.Definition.Elements[i] != selection.Value)
                 {
                     SpeakerElement speaker = track.Items[i];
-                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
+                    List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.Y, -speaker.Pivot.X, speaker.Pivot.Z), speaker.Start.Vertical);
                     paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
                 }
             }
@@ -655,7 +655,7 @@ namespace Licensing
             if (index >= 0 && index < track.Items.Count)
             {
                 SpeakerElement speaker = track.Items[index];
-                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical);
+                List<GraphicsPath> elementPaths = MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.Y, -speaker.Pivot.X, speaker.Pivot.Z), speaker.Start.Vertical);
                 paths.AddRange(elementPaths.Select((path) => (GraphicsPath)path.Clone()));
             }
 
@@ -684,7 +684,7 @@ namespace Licensing
             }
 
             SpeakerElement last = track.Items[track.Index - 1];
-            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Kind, new s3.Point3D(last.Pivot.X, last.Pivot.Y, last.Pivot.Z), last.Start.Vertical))
+            foreach (GraphicsPath path in MeshPathBuilder.GetTransformedOutline(last.Output.Kind, new s3.Point3D(last.Pivot.Y, -last.Pivot.X, last.Pivot.Z), last.Start.Vertical))
             {
                 paths.Add((GraphicsPath)path.Clone());
             }
@@ -752,7 +752,7 @@ namespace Licensing
             {
                 Func<GraphicsPath, bool> containsPoint = path => GeometryMath.IsPointInPolygon(local, path.PathPoints);
                 SpeakerElement speaker = track.Items[index];
-                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.X, speaker.Pivot.Y, speaker.Pivot.Z), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Definition.ElementCount))
+                if (MeshPathBuilder.GetTransformedOutline(speaker.Output.Kind, new s3.Point3D(speaker.Pivot.Y, -speaker.Pivot.X, speaker.Pivot.Z), speaker.Start.Vertical).Where(containsPoint).Any(path => index < SourceModel.Definition.ElementCount))
                 {
                     selection.Assign(SourceModel.Definition.Elements[index]);
                     return;
@@ -873,7 +873,7 @@ namespace Licensing
         internal void UpdateElements()
         {
             Project.Parameters.Apply(SourceModel.Definition.WithSplay(Track.Segments.Select(connector => (IList<Tuple<string, double>>)connector.Resolver.Routes.Select(route => Tuple.Create(route.Label, route.Value)).ToList()).ToList(),
-                Track.Segments.Select(connector => connector.Position.Value).ToList()));
+                Track.Segments.Select(connector => connector.Position.Value).ToList(), new[] { Track.Current.End }.Concat(Track.Items.Select(box => box.Output.End)).Select(end => new s3.Point3D(end.X, end.Y, end.Z)).ToList()));
         }
 
         public override void ApplyStyle(GlobalNetwork targetNetwork)

@@ -131,9 +131,11 @@ namespace s4sogll
         /// <summary>
         /// The change that hangs one element per entry of <paramref name="splayAngles"/> (elements past them go, the
         /// missing ones are hung below the last like it), each able to splay from the one above at its entry's angles
-        /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index, turned and hung so.
+        /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index, turned and hung so: the
+        /// first at the end point of the frame, the first of <paramref name="ends"/>, each other at that of the box above,
+        /// the next one (end points as the rigging model gives them: X forward, Z up).
         /// </summary>
-        public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay)
+        public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay, IList<s3.Point3D> ends)
         {
             return new Record(extent =>
             {
@@ -152,10 +154,10 @@ namespace s4sogll
                         Elements[i].SplayAngles.Add(angle);
                     Elements[i].SplayAngleRad = splay[i];
                     // Tilted down by its splay from the one above (vertical angle, radians), it hangs at that one's end
-                    // point turned by that one's tilt about the side axis (X here; the program's front is -Y here).
+                    // point turned by that one's tilt about the side axis, as SpeakerElement.End turns it (X here; the
+                    // program's front is -Y here).
                     s3.Point3D tilt = i == 0 ? new s3.Point3D() : Elements[i - 1].Orientation;
-                    if (i > 0)
-                        Elements[i].Position = Elements[i - 1].Position + new s3.Point3D(0, Elements[i - 1].Definition.EndPoint[2] * System.Math.Sin(tilt[1]), Elements[i - 1].Definition.EndPoint[2] * System.Math.Cos(tilt[1]));
+                    Elements[i].Position = (i == 0 ? new s3.Point3D() : Elements[i - 1].Position) + new s3.Point3D(0, ends[i][2] * System.Math.Sin(tilt[1]) - ends[i][0] * System.Math.Cos(tilt[1]), ends[i][2] * System.Math.Cos(tilt[1]) + ends[i][0] * System.Math.Sin(tilt[1]));
                     Elements[i].Orientation = new s3.Point3D(tilt[0], tilt[1] - splay[i], tilt[2]);
                 }
             });
