@@ -343,7 +343,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AreasIntersectInTheProjectMessagesOnlyWhereTheirSideViewLinesCross()
+        public void AreasIntersectInTheProjectMessagesOnlyWhereTheirSideViewLinesCrossAlsoAfterAnUndoReadsTheProjectBack()
         {
             using (var shell = new ShellTests.Shell())
             {
@@ -357,21 +357,8 @@ namespace Tests
                 // A line from above the balcony's start to below its end crosses it.
                 draw(20, 12, 40, 4);
                 Assert.Single(messages.Items);
-            }
-        }
-
-        [Fact]
-        public void AreasStillCrossInTheProjectMessagesAfterAnUndoReadsTheProjectBack()
-        {
-            using (var shell = new ShellTests.Shell())
-            {
-                SoundScene scene = shell.Scene;
-                IDisposableSource messages = shell.Container.GetContainer().Resolve<IBuilderC>().CreateProjectMessages();
-                Action<double, double, double, double> draw = AreaDrawer(scene);
-                draw(20, 6, 40, 10);
-                draw(20, 12, 40, 4);
                 shell.History.Stop();
-                // An unrelated edit, undone: the project with the two crossing areas is read back.
+                // An unrelated edit, undone: the project with the two crossing areas is read back and they still cross.
                 scene.Temperature += 4;
                 shell.History.Stop();
                 shell.History.Undo();
