@@ -15,8 +15,9 @@ namespace Tests
             + "Splay=fly;fly;top;0\nSplay=fly;top;top;0,0.05,0.1\nSplay=stack;top;stack;0\nSplay=stack;top;top;0,0.05,0.1\n"
             + "Limit=fly;MaxBoxes;6\nLimit=fly;MinBoxes;2\n";
 
-        // The definition with each box hung at the top of the one above (its end point at its top): the array sounds as one source.
-        internal static readonly string OneSource = Definition.Replace("0.1 0 -0.4", "0 0 0");
+        // The definition with each box hung at the top of the one above (its end point at its top) and the first at the fly
+        // bar's top: the array sounds as one source at its place, however its pick point tilts it.
+        internal static readonly string OneSource = Definition.Replace("0.1 0 -0.4", "0 0 0").Replace("0 0 -0.1;1", "0 0 0;1");
 
         // The program reads a system only through the licence check, which refuses every file here, so the
         // view is built over the definition as its constructor builds it after the check.
@@ -512,6 +513,36 @@ namespace Tests
             array.OnProjectChanged(array, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
             Assert.Equal(array.Track.Items.Select(box => string.Join(" ", new[] { box.Pivot.Y, -box.Pivot.X, box.Pivot.Z, box.Start.Vertical.Radians }.Select(v => v.ToString("0.000000")))),
                 ((s4sogll.LinearraySource)array.Project).Definition.Elements.Select(element => string.Join(" ", new[] { element.Position[0], element.Position[1], element.Position[2], element.Orientation[1] }.Select(v => v.ToString("0.000000")))));
+        }
+
+        [Fact]
+        public void TiltedTurnedGroundStackRadiatesFromTheBoxesAsTheRiggingBuildsThem()
+        {
+            // A 3-box ground stack, chosen as the Setup combo chooses it, Curved, tilted -18 and turned 30 degrees: each element radiates
+            // from where the rigging model builds its box (upward from the frame), turned and moved as the array's layout is.
+            using (var shell = new ShellTests.Shell())
+            {
+                LinearArray array = Place(shell, Splayed);
+                var model = (LinearArrayModel)array.Track;
+                model.Current = array.Kind.OrderedItems.Single(frame => frame.Name == "stack");
+                model.Index = 3;
+                array.OnProjectChanged(model, Option.ConfigurationChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                IPanelModel panel = shell.Container.GetContainer().Resolve<IObservableSeries<IPanelModel>>().Items.Single(item => item.Tag == array);
+                ChainIndexAssigner.AssignNearestAll(new NodeCollection(panel));
+                array.Start.Vertical.Degrees = -18;
+                array.Start.Horizontal.Degrees = 30;
+                array.OnProjectChanged(shell, Option.PositionChanged, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
+                var scale = new s3.SampledScale(1000, 1, 1);
+                var air = new s3.AirMedium(new s3.AtmosphereState(), scale);
+                var distances = model.Items.Select((box, i) =>
+                {
+                    Geometry.Vector3 place = panel.Layout.Inverse(new Geometry.Vector3(box.Pivot.X, box.Pivot.Y, box.Pivot.Z));
+                    array.Project.Radiate(i, 0, new s3.Point3D(place.Y, -place.X, place.Z), air, false, scale, out _, out double delay);
+                    return Math.Round(delay * air.SoundSpeed, 6);
+                });
+                // Each element is no farther from its box than the engine's nearest distance, 0.01 m.
+                Assert.Equal(new[] { 0.01, 0.01, 0.01 }, distances);
+            }
         }
 
         private static int CountBoxes(s4soas.ICandidate box) => box == null ? 0 : 1 + CountBoxes(box.Parent);

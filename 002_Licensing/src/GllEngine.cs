@@ -15,12 +15,15 @@ namespace Licensing
         /// <summary>
         /// The response of element <paramref name="element"/> at <paramref name="point"/> (in the engine's axes,
         /// which map a project point (x, y, z) to (y, -x, z), as the source's placement is written), on the bands
-        /// of <paramref name="scale"/>; the element hangs at its place below the placement.
+        /// of <paramref name="scale"/>; the element stands at its place turned by the placement's orientation as the views
+        /// turn its frame (in the program's axes) and moved by the placement's position.
         /// </summary>
         public static void Radiate(this Channel channel, int element, int input, Point3D point, AirMedium air, bool passive, SampledScale scale, out FrequencyResponse response, out double delay)
         {
             TimedSample sample = channel.Definition.Elements[element];
-            Point3D place = sample.Position + (channel.Definition.Placement?.Position ?? new Point3D());
+            s4sogll.SourcePlacement placement = channel.Definition.Placement ?? new s4sogll.SourcePlacement();
+            global::Geometry.Vector3 turned = placement.Orientation.ToFrame().RotateFrameCcw().Offset(sample.Position.ToRotatedVector());
+            Point3D place = placement.Position + new Point3D(turned.Y, -turned.X, turned.Z);
             double distance = Math.Max((point - place).Length, 0.01);
             double[] magnitudes = Filters(sample, input, scale);
             double[] phases = new double[scale.BandCount];

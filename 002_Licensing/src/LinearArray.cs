@@ -873,7 +873,7 @@ namespace Licensing
         internal void UpdateElements()
         {
             Project.Parameters.Apply(SourceModel.Definition.WithSplay(Track.Segments.Select(connector => (IList<Tuple<string, double>>)connector.Resolver.Routes.Select(route => Tuple.Create(route.Label, route.Value)).ToList()).ToList(),
-                Track.Segments.Select(connector => connector.Position.Value).ToList(), new[] { Track.Current.End }.Concat(Track.Items.Select(box => box.Output.End)).Select(end => new s3.Point3D(end.X, end.Y, end.Z)).ToList()));
+                Track.Segments.Select(connector => connector.Position.Value).ToList(), new[] { Track.Current.End }.Concat(Track.Items.Select(box => box.Output.End)).Select(end => new s3.Point3D(end.X, end.Y, end.Z)).ToList(), !Track.Current.IsVisible));
         }
 
         public override void ApplyStyle(GlobalNetwork targetNetwork)

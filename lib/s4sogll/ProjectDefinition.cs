@@ -133,9 +133,10 @@ namespace s4sogll
         /// missing ones are hung below the last like it), each able to splay from the one above at its entry's angles
         /// (by name, radians) and splayed at the one of <paramref name="splay"/> at its index, turned and hung so: the
         /// first at the end point of the frame, the first of <paramref name="ends"/>, each other at that of the box above,
-        /// the next one (end points as the rigging model gives them: X forward, Z up).
+        /// the next one (end points as the rigging model gives them: X forward, Z up); on a <paramref name="stacked"/> frame
+        /// each stands instead on the one below (the first on the frame's end) by its own end point, tilted up by its splay.
         /// </summary>
-        public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay, IList<s3.Point3D> ends)
+        public Record WithSplay(IList<IList<System.Tuple<string, double>>> splayAngles, IList<double> splay, IList<s3.Point3D> ends, bool stacked)
         {
             return new Record(extent =>
             {
@@ -155,10 +156,14 @@ namespace s4sogll
                     Elements[i].SplayAngleRad = splay[i];
                     // Tilted down by its splay from the one above (vertical angle, radians), it hangs at that one's end
                     // point turned by that one's tilt about the side axis, as SpeakerElement.End turns it (X here; the
-                    // program's front is -Y here).
+                    // program's front is -Y here); stacked, tilted up by its splay from the one below, it stands on that one
+                    // by its own end point turned by its own tilt, as LinearArrayModel.Clear builds a stack.
                     s3.Point3D tilt = i == 0 ? new s3.Point3D() : Elements[i - 1].Orientation;
-                    Elements[i].Position = (i == 0 ? new s3.Point3D() : Elements[i - 1].Position) + new s3.Point3D(0, ends[i][2] * System.Math.Sin(tilt[1]) - ends[i][0] * System.Math.Cos(tilt[1]), ends[i][2] * System.Math.Cos(tilt[1]) + ends[i][0] * System.Math.Sin(tilt[1]));
-                    Elements[i].Orientation = new s3.Point3D(tilt[0], tilt[1] - splay[i], tilt[2]);
+                    double vertical = stacked ? tilt[1] + splay[i] : tilt[1] - splay[i];
+                    double turn = stacked ? vertical : tilt[1];
+                    s3.Point3D end = stacked ? ends[i + 1] : ends[i], step = new s3.Point3D(0, end[2] * System.Math.Sin(turn) - end[0] * System.Math.Cos(turn), end[2] * System.Math.Cos(turn) + end[0] * System.Math.Sin(turn));
+                    Elements[i].Position = stacked ? (i == 0 ? new s3.Point3D(0, -ends[0][0], ends[0][2]) : Elements[i - 1].Position) - step : (i == 0 ? new s3.Point3D() : Elements[i - 1].Position) + step;
+                    Elements[i].Orientation = new s3.Point3D(tilt[0], vertical, tilt[2]);
                 }
             });
         }
