@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using eaba;
 using Xunit;
 
@@ -27,6 +29,29 @@ namespace Tests
             Assert.Equal(500, system.Content.Connectors.Single().Condition);
             Assert.Throws<InvalidDataException>(() => GllDataTests.ReadDefinition("ElementCondition=fly;MaxHeight;3\n"));
             Assert.Throws<InvalidDataException>(() => GllDataTests.ReadDefinition("Frame=fly;Fly\nFrameGeometry=fly;yes;0 0 0;0 0 0;1\n"));
+        }
+
+        [Fact]
+        public void FrameChosenInObjectPropertiesRebuildsTheRiggingPanel()
+        {
+            var shown = new System.Collections.Generic.List<string>();
+            ProjectDocumentTests.OnStartedProgram(main =>
+            {
+                Licensing.LinearArray array = LineArrayTests.Place(main, LineArrayTests.Definition.Replace("Stack;top,top", "Stack;top,top,top"));
+                var panel = ((Licensing.ObjectPropertiesDock)typeof(Licensing.MainForm).GetField("_objectProperties", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main)).ControlSoundSource;
+                var frame = (ComboBox)panel.Controls.Find("_comboBoxFrame", true).Single();
+                var boxes = (ComboBox)panel.Controls.Find("_comboBoxBoxCount", true).Single();
+                // Object properties > Setup: the ground stack, then 4 boxes in the rigging panel, then the fly bar again.
+                foreach (string key in new[] { "stack", "fly" })
+                {
+                    frame.SelectedIndex = frame.Items.Cast<Licensing.NamedChoice>().ToList().FindIndex(choice => choice.Key == key);
+                    shown.Add(key + " " + array.Track.Index + " " + boxes.SelectedItem + " " + boxes.Items[0] + "-" + boxes.Items[boxes.Items.Count - 1]);
+                    boxes.SelectedItem = 4;
+                    shown.Add(array.Track.Index.ToString());
+                }
+            });
+            // Each frame its own boxes and range (the stack has no limits but the program's 24), and the count chosen there written.
+            Assert.Equal(new[] { "stack 3 3 1-24", "4", "fly 3 3 2-6", "4" }, shown);
         }
     }
 }

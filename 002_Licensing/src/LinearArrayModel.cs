@@ -215,8 +215,8 @@ namespace Licensing {
                     previous = key;
                 }
                 // Keeps both pinpoints within the new frame's points. With no points they become
-                // -1.
-                Channel = System.Math.Min(Channel, Current.Points.Count - 1);
+                // -1; a frame with points after one without takes its first point again.
+                Channel = System.Math.Min(System.Math.Max(Channel, 0), Current.Points.Count - 1);
                 Level = System.Math.Min(Level, Current.Points.Count - 1);
                 boxes.SetIsReadOnly(frame.IsVisible);
             }

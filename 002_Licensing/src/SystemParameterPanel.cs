@@ -194,8 +194,9 @@ namespace Licensing
             // Reference comparison, so reselecting the current frame sends no change notice.
             if (_model.Track.Current == frame) return;
             _model.Track.Current = frame;
-            // The model itself is passed as sender here, whereas a label change passes the panel.
-            NotifyChanged(_model, Option.ConfigurationChanged);
+            // The model itself is passed as sender here, whereas a label change passes the panel. Another frame
+            // is a rigging change as well, so the rigging panel rebuilds from it.
+            NotifyChanged(_model, Option.ConfigurationChanged | Option.Rigging);
         }
 
         // Gets the updated frame from the panel's combobox.
