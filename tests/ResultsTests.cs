@@ -486,6 +486,24 @@ namespace Tests
         }
 
         [Fact]
+        public void SideViewsNewRangeReadByItsBitmapWorkerBeforeTheNoticeStillBringsTheNotice()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                IViewPort range = shell.Container.GetContainer().Resolve<IViewPort>();
+                var notices = new List<bool>();
+                range.Changed += (sender, state) => notices.Add(state.IsEnabled);
+                // The new levels' range as SideviewMappingSession.UpdateColorRange sets it, read in between by the side view's
+                // bitmap worker (SideViewRenderer.DrawPoint) still drawing the last levels: the notice that repaints must come.
+                range.SetSvRange(-28f, 23f);
+                range.CloneSvRange();
+                range.RaiseChanged(this, false, true);
+                Assert.Equal(new[] { true }, notices);
+                Assert.Equal(23f, range.CloneSvRange().MaxValue);
+            }
+        }
+
+        [Fact]
         public void SideViewOnScreenShowsTheOriginMarkerWhileTheArrayIsSelected()
         {
             WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.leyu); }, main =>

@@ -336,7 +336,8 @@ namespace Licensing
     /// <returns>A copy of the side-view <see cref="ColorSpectrum"/>.</returns>
     public ColorSpectrum CloneSvRange()
     {
-      UpdateRanges();
+      // The side view's bitmap worker reads this for every point: it takes the range as RaiseChanged built it, and
+      // clears no flag that RaiseChanged's notice of a newer range waits on.
       ColorSpectrum copy = new ColorSpectrum();
       this.svStyle.CopyTo(copy);
       return copy;

@@ -150,6 +150,8 @@ namespace Licensing
             if (MainForm.Settings2.MappingSettingsWeighting == 2 ? MainForm.Settings2.MappingColorSpectrumAutoSNRatio : MainForm.Settings2.MappingColorSpectrumAutoDirectSPL)
             {
                 viewPort.SetTvRange(levels.Current.StartTime, levels.Current.StopTime);
+                // The side view's colours are built on the top view's range too: its map is drawn again on the notice.
+                viewPort.RaiseChanged(this, true, false);
             }
             StartBitmaps();
         }
