@@ -17,6 +17,7 @@ namespace Licensing
 			"HasGain",
 			"Gain",
 			"Bypass",
+			"HasSlope",
 			"SlopeList",
 			"SelectedSlopeIndex",
 		};
