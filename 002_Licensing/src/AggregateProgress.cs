@@ -96,7 +96,10 @@ namespace Licensing
 			this.stoppedHandlers[progress] = action;
 			childProgress.Source.Stopped += action;
 
-			this.children.Add(childProgress);
+			lock(this.syncRoot)
+			{
+				this.children.Add(childProgress);
+			}
 		}
 
 		/// <summary>
@@ -116,7 +119,10 @@ namespace Licensing
 
 			childProgress.Source.Reset2();
 
-			this.children.Remove(childProgress);
+			lock(this.syncRoot)
+			{
+				this.children.Remove(childProgress);
+			}
 			this.Unsubscribe(childProgress);
 		}
 
@@ -289,7 +295,14 @@ namespace Licensing
 
 		private void OnChildStepped(ChildProgress childProgress)
 		{
-			int minCounter = this.GetActiveChildren().Min(child => child.Counter);
+			ChildProgress[] activeChildren = this.GetActiveChildren();
+
+			if(activeChildren.Length == 0)
+			{
+				return;
+			}
+
+			int minCounter = activeChildren.Min(child => child.Counter);
 
 			if(childProgress.Counter == minCounter)
 			{
@@ -310,13 +323,27 @@ namespace Licensing
 
 		private void UpdateMinimum()
 		{
-			float value = this.GetLeadingChildren().Min(child => child.MinProgress);
+			ChildProgress[] leadingChildren = this.GetLeadingChildren();
+
+			if(leadingChildren.Length == 0)
+			{
+				return;
+			}
+
+			float value = leadingChildren.Min(child => child.MinProgress);
 			this.PeakRight = value;
 		}
 
 		private void UpdateMaximum()
 		{
-			float value = this.GetLeadingChildren().Min(child => child.Progress);
+			ChildProgress[] leadingChildren = this.GetLeadingChildren();
+
+			if(leadingChildren.Length == 0)
+			{
+				return;
+			}
+
+			float value = leadingChildren.Min(child => child.Progress);
 			this.PeakLeft = value;
 		}
 
@@ -342,11 +369,17 @@ namespace Licensing
 			EventRaiser.Raise(this.clipped);
 		}
 
-		private IEnumerable<ChildProgress> GetLeadingChildren()
+		private ChildProgress[] GetLeadingChildren()
 		{
 			ChildProgress[] activeChildren = this.GetActiveChildren();
+
+			if(activeChildren.Length == 0)
+			{
+				return activeChildren;
+			}
+
 			int minCounter = activeChildren.Min(child => child.Counter);
-			return activeChildren.Where(child => child.Counter == minCounter);
+			return activeChildren.Where(child => child.Counter == minCounter).ToArray();
 		}
 
 		private ChildProgress[] GetActiveChildren()
