@@ -804,6 +804,7 @@ namespace Licensing
 
                     // Adapt the sweep angle.
                     SweepAngle.Add(tempAngle);
+                    SweepAngle = SweepAngle;
 
                     // Handle the resulting error in the orientaion angle. Transfer the half of it to the orientation.
                     Orientation.Degrees -= (oldSweepAngle.Degrees - SweepAngle.Degrees) / 2;
@@ -815,6 +816,7 @@ namespace Licensing
                     if (!shiftPressed)
                     {
                         SweepAngle.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[] { EndAnchor }, Alignment2.Left));
+                        SweepAngle = SweepAngle;
                     }
 
                     // Handle the resulting error in the orientaion angle. Transfer the half of it to the orientation.
@@ -841,6 +843,7 @@ namespace Licensing
 
                     // Adapt the sweep angle.
                     SweepAngle.Subtract(tempAngle);
+                    SweepAngle = SweepAngle;
 
                     // Handle the resulting error in the orientaion angle. Transfer the half of it to the orientation.
                     Orientation.Degrees += (oldSweepAngle.Degrees - SweepAngle.Degrees) / 2d;
@@ -850,6 +853,7 @@ namespace Licensing
                     if (!shiftPressed)
                     {
                         SweepAngle.Subtract(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[] { StartAnchor }, Alignment2.Left));
+                        SweepAngle = SweepAngle;
                     }
 
                     // Handle the resulting error in the orientaion angle. Transfer the half of it to the orientation.
