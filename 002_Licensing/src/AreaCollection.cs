@@ -234,6 +234,7 @@ namespace Licensing
             Attach(aa);
             areas.Add(aa);
             UpdateCanDelete();
+            RebuildConnections();
             RaiseChanged();
 
             return aa;
@@ -415,6 +416,8 @@ namespace Licensing
                 }
                 RaiseChanged();
             }
+            if (AreaCount == 0)
+                return;
             // The single remaining area is stretched from 0 to 10000.0, so after collapsing it
             // covers the whole horizontal range the layout can reach.
             areas[0].StartDistance = 0;
