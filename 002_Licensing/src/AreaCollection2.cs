@@ -49,9 +49,9 @@ namespace Licensing
       {
          lock (syncRoot)
          {
-            // The caller's list is stored without a copy, so later changes by the caller show
+            // The caller's list is copied, so later changes by the caller do not show
             // through.
-            areas = newAreas;
+            areas = new List<ShapeArea>(newAreas);
          }
 
          Pause();
