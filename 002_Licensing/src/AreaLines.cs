@@ -125,7 +125,11 @@ namespace Licensing
 
 		private static Point2D Interpolate(Point2D end, Point2D start, double x)
 		{
-			// Two points with equal X give a zero denominator here.
+			// Two points with equal X have no slope, so the start point's Y is used.
+			if (end.X == start.X)
+			{
+				return new Point2D(x, start.Y);
+			}
 			double slope = (end.Y - start.Y) / (end.X - start.X);
 			return new Point2D(x, start.Y + (x - start.X) * slope);
 		}
