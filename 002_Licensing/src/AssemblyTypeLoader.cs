@@ -21,13 +21,12 @@ namespace Licensing
       AssemblyPath = assemblyPath;
     }
 
-    /// <summary>Writes a copy of the assembly with its assembly name set to the file name, unless the copy exists.</summary>
+    /// <summary>Writes a copy of the assembly with its assembly name set to the file name, unless an up-to-date copy exists.</summary>
     /// +<param name="copy">File of the copy.</param>
     private void WriteRenamedCopy(FileInfo copy)
     {
-      // An existing copy is reused as is, even if the source assembly has changed since it was
-      // written.
-      if (!copy.Exists)
+      // An existing copy is reused unless the source assembly was written after it.
+      if (!copy.Exists || copy.LastWriteTimeUtc < File.GetLastWriteTimeUtc(AssemblyPath))
       {
         var a = AssemblyDefinition.ReadAssembly(AssemblyPath);
         // Giving the copy a different assembly name lets it load next to an assembly that has the
