@@ -79,10 +79,10 @@ namespace Licensing {
             int index;
             double angle;
             s4dtd.LineShape arc;
-            // Sixteen points run from 0 up to 15/16 of the angle, so the arc stops one step short
-            // of the angle line. For 90 degrees the last point sits at 84.375 degrees. A zero
+            // Seventeen points run from 0 up to the full angle, so the arc ends on the angle
+            // line. For 90 degrees the last point sits at 90 degrees. A zero
             // angle puts every point on the base line.
-            for (index = 0; index < 16; index++) {
+            for (index = 0; index <= 16; index++) {
                 angle = index / 16d * angleRadians;
                 // The arc uses half the radius, 0.002 against the lines' 0.004, so it sits inside
                 // the two lines.
