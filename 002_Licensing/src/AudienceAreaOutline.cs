@@ -56,8 +56,8 @@ namespace Licensing
             {
                 lock (m_lock)
                 {
-                    // Returns the live list; UpdateGeometry changes it under the same lock.
-                    return m_areas;
+                    // Returns a copy of the list; UpdateGeometry changes it under the same lock.
+                    return new List<s4dtg.IDrawable>(m_areas);
                 }
             }
         }
