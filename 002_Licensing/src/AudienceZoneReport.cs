@@ -134,7 +134,7 @@ var factor = 20f / bitmapHeight  ;
 bitmapWidth = (int)(bitmapWidth * factor) ;
 bitmapHeight = (int)(bitmapHeight * factor)  ;  }
 var bitmap = new Bitmap(bitmapWidth, bitmapHeight) ;
-var graphics = Graphics.FromImage(bitmap)  ;
+using (var graphics = Graphics.FromImage(bitmap)) {
 
 var transform = new System.Drawing.Drawing2D.Matrix() ;
 // The negative vertical scale flips y so model coordinates grow upward, and the translate maps the
@@ -143,7 +143,8 @@ transform.Scale(bitmap.Width / bounds.Width, -bitmap.Height / bounds.Height)  ;
 transform.Translate(-bounds.Left, -bounds.Bottom)  ;
 graphics.Transform = transform  ;
 //a thinner pen for given pixel thickness
-var pixelSize = Math.Abs(1 / graphics.Transform.Elements[0])  ;
+var pixelSize = Math.Abs(1 / transform.Elements[0])  ;
+transform.Dispose()  ;
 
 graphics.SmoothingMode = SmoothingMode.HighQuality  ;
 graphics.FillRectangle(Brushes.White, bounds)  ;
@@ -185,6 +186,7 @@ labelPath.AddString(area.Label, FontFamily.GenericSansSerif, 0, 12 * (float)pixe
 var flip = new System.Drawing.Drawing2D.Matrix()  ;
 flip.Scale(1, -1)  ;
 labelPath.Transform(flip)  ;
+flip.Dispose()  ;
 var labelBounds = labelPath.GetBounds()  ;
 
 //find center of label/area
@@ -192,6 +194,7 @@ var centering = new System.Drawing.Drawing2D.Matrix()  ;
 // Centers the label on the middle of the area's start and end distance and height.
 centering.Translate((float)(area.StartDistance + area.EndDistance) / 2 - labelBounds.Width / 2 - labelBounds.Left, (float)(area.StartHeight + area.EndHeight) / 2 - labelBounds.Height / 2 - labelBounds.Top)  ;
 labelPath.Transform(centering)  ;
+centering.Dispose()  ;
 labelBounds = labelPath.GetBounds()  ;
 
 //translate
@@ -207,8 +210,10 @@ if (labelBounds.Bottom > bounds.Bottom - 2 * (float)pixelSize) {
 fitting.Translate(0, bounds.Bottom - 2 * (float)pixelSize - labelBounds.Bottom)  ; }
 //transform for label fitting
 labelPath.Transform(fitting)  ;
+fitting.Dispose()  ;
 
-graphics.FillPath(brush, labelPath)  ;  }  }  }  }
+graphics.FillPath(brush, labelPath)  ;
+labelPath.Dispose()  ;  }  }  }  }  }
 return bitmap  ;   }  //function
 
 } //class
