@@ -329,6 +329,7 @@ namespace AudioCoverage
          catch (Exception)
          {
             image?.Dispose();
+            throw;
          }
 
          return image;
@@ -500,7 +501,7 @@ namespace AudioCoverage
 
             if (part != null)
             {
-               if (slot > 0)
+               if (inputTypes.Length > 0)
                {
                   inputTypes += "\n";
                }
