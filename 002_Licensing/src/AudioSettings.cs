@@ -100,11 +100,14 @@ namespace Licensing
             {
                 return release;
             }
-            // Release is stored without comparison and never raises an event, so listeners are not
-            // told when it changes.
+            // Release raises ReleaseChanged only when the stored value actually changes.
             set
             {
-                release = value;
+                if (value != release)
+                {
+                    release = value;
+                    RaiseReleaseChanged();
+                }
             }
         }
 
