@@ -129,7 +129,7 @@ namespace Licensing
             {
                 zoneCount = 0;
             }
-            FinishPreviousRange(levels, zoneCount, zoneSum, min, max);
+            FinishPreviousRange(levels, zoneCount, zoneSum, zoneMin, zoneMax);
             foreach (Sample sample in request.Samples)
             {
                 if (CountSample(levels, request, backgroundWorker, sample, zoneCount))
