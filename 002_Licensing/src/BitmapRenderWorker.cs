@@ -89,6 +89,10 @@ namespace Licensing
                 // result is stored.
                 if (e.Argument is RenderOptions options && options.Samples != null && RenderLayers(e, options, cache))
                 {
+                    foreach (var cached in cache.Bitmaps.Values)
+                    {
+                        cached.Dispose();
+                    }
                     return;
                 }
 
@@ -182,9 +186,15 @@ namespace Licensing
                 return true;
             }
 
+            if (points.Count == 0)
+            {
+                return false;
+            }
+
             Bitmap tool;
             if (CreateBitmap(e, options, sampleTree, points, level, out tool))
             {
+                tool.Dispose();
                 return true;
             }
             
@@ -199,8 +209,7 @@ namespace Licensing
         /// </summary>
         private bool CreateBitmap(DoWorkEventArgs e, RenderOptions options, Dictionary<AreaComparer, List<Sample>> sampleTree, List<Sample> points, AreaComparer level, out Bitmap bitmap)
         {
-            // Max throws on an empty list; the exception is caught in OnDoWork and the whole run
-            // ends as cancelled.
+            // RenderLayer skips empty lists, so Max always has a point here.
             var dynrange = points.Select(point => SpectrumExtensions.FindLowest(point.Resolution)).Max();
             var nLayers  = SpectrumExtensions.GetStepCount(dynrange);
             float scale = (float)options.Threshold;
