@@ -20,10 +20,10 @@ public System.Drawing.Bitmap RenderBitmap(int width,int height)   {
 using (var panel = new s4gveq.FilterPanel(pathSource, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), null, false))   {
 var bitmap = new Bitmap(width, height) ;
 try   {
-var graphics = Graphics.FromImage(bitmap) ;
+using (var graphics = Graphics.FromImage(bitmap))   {
 // Clears to opaque white before drawing.
 graphics.Clear(Color.FromArgb(255, 255, 255)) ;
-panel.Draw(graphics, width, height, ThemeManager.CurrentTheme) ;  }
+panel.Draw(graphics, width, height, ThemeManager.CurrentTheme) ;  }  }
 catch (Exception) {
 bitmap.Dispose() ;
 throw ;  }
