@@ -18,6 +18,7 @@ namespace Licensing
         private Persistence2.LabeledValue[] _angles;
         private Persistence2.LabeledValue _angle;
         private IVoiceHandle _coverageArea;
+        private Font _ownFont;
 
         private IContainer components;
         private Label _angleLabel;
@@ -150,8 +151,17 @@ namespace Licensing
         /// </summary>
         private void Emphasize()
         {
-            // Each call makes a new Font; the replaced one is not disposed.
-            _anglesBox.Font = new Font(_anglesBox.Font, FontStyle.Bold);
+            // Each call makes a new Font; the one this control created before is disposed.
+            ApplyFontStyle(FontStyle.Bold);
+        }
+
+        private void ApplyFontStyle(FontStyle style)
+        {
+            var previous = _ownFont;
+            _ownFont = new Font(_anglesBox.Font, style);
+            _anglesBox.Font = _ownFont;
+            if (previous != null)
+                previous.Dispose();
         }
 
         private void ResetEmphasisIfNotSelected()
@@ -177,7 +187,7 @@ namespace Licensing
         /// </summary>
         private void ResetEmphasis()
         {
-            _anglesBox.Font = new Font(_anglesBox.Font, FontStyle.Regular);
+            ApplyFontStyle(FontStyle.Regular);
         }
 
         private bool IsEmphasized()
@@ -283,6 +293,11 @@ namespace Licensing
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && _ownFont != null)
+            {
+                _ownFont.Dispose();
+                _ownFont = null;
             }
             base.Dispose(disposing);
         }
