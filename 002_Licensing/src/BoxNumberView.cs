@@ -16,6 +16,7 @@ namespace Licensing
         private readonly IEditableSoundSource _soundSource;
 
         private bool _isSelected;
+        private Font _ownedFont;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label _numberLabel;
 
@@ -64,9 +65,12 @@ namespace Licensing
             // every change.
             if (_isSelected == b) { return; }
             _isSelected = b;
-            _numberLabel.Font = _isSelected
+            var previousFont = _ownedFont;
+            _ownedFont = _isSelected
                 ? new Font(_numberLabel.Font, FontStyle.Bold)
                 : new Font(_numberLabel.Font, FontStyle.Regular);
+            _numberLabel.Font = _ownedFont;
+            previousFont?.Dispose();
         }
 
         private static int IndexOf<T>(IList<T> list, object item)
