@@ -60,6 +60,9 @@ namespace Licensing
         /// </summary>
         internal void SetTypeName(string typeName)
         {
+            // With one type the combo box is never filled, so the stored selection is matched.
+            if (_types.Length == 1 && _selectedType.ToString() == typeName) { return; }
+
             var name = _typesBox.Items.Cast<object>().Select(item => item.ToString()).ToList();
             var i = name.IndexOf(typeName);
 
