@@ -96,6 +96,11 @@ namespace Licensing
 				// check.
 				return;
 			}
+			catch (Exception)
+			{
+				this.queryModel?.Dispose();
+				throw;
+			}
 
 			this.view = changeSystemViewFactory.Create();
 			this.changeSelectedSoundSourceTo = changeSelectedSoundSourceTo;
