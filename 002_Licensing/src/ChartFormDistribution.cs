@@ -533,6 +533,7 @@ namespace Licensing
         readonly IPairTracker pairTracker;
         readonly IChangeNotifier changeNotifier;
         readonly SelectionTracker selectionTracker;
+        readonly ReceiverOverlayPresenter presenter;
         OverlayView overlayView;
         ValueValidatedHandler statusSink;
         public ImageCallback ExportPictureCallback;
@@ -581,7 +582,7 @@ namespace Licensing
             selectionTracker = new SelectionTracker(this.soundScene, false);
             selectionTracker.Changed += this.OnChanged;
             selectionTracker.Cleared += this.OnSelectionCleared;
-            ReceiverOverlayPresenter presenter = new ReceiverOverlayPresenter(this.soundScene, selectionTracker, LoadState.Loaded);
+            presenter = new ReceiverOverlayPresenter(this.soundScene, selectionTracker, LoadState.Loaded);
             presenter.Invalidated += this.OnPerformActionInvalidate;
             this.SetFrequencyData(presenter.GetView() as OverlayView);
             ThemeManager.CurrentTheme.ThemeChanged += this.OnThemeChanged;
@@ -755,6 +756,12 @@ namespace Licensing
 
         protected override void Dispose(bool disposing)
         {
+            this.soundScene.SelectionChanged -= new ItemEventHandler(this.OnChangedSettings);
+            this.soundScene.ZoneChanged -= new Action<object, ChangeStatus>(this.OnChangedSettings);
+            selectionTracker.Changed -= this.OnChanged;
+            selectionTracker.Cleared -= this.OnSelectionCleared;
+            presenter.Invalidated -= this.OnPerformActionInvalidate;
+            ThemeManager.CurrentTheme.ThemeChanged -= this.OnThemeChanged;
             if (disposing && (components != null))
             {
                 components.Dispose();
