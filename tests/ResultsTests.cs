@@ -504,6 +504,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TopViewsNewRangeStillBringsItsNoticeWhenTheSideViewsRangeIsSetBeforeIt()
+        {
+            using (var shell = new ShellTests.Shell())
+            {
+                IViewPort range = shell.Container.GetContainer().Resolve<IViewPort>();
+                var notices = new List<bool>();
+                range.Changed += (sender, state) => notices.Add(state.IsChecked);
+                range.SetTvRange(60f, 90f);
+                range.SetSvRange(-28f, 23f);
+                range.RaiseChanged(this, true, true);
+                Assert.Equal(new[] { true }, notices);
+                Assert.Equal(90f, range.CloneTvRange().MaxValue);
+            }
+        }
+
+        [Fact]
         public void SideViewOnScreenShowsTheOriginMarkerWhileTheArrayIsSelected()
         {
             WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.leyu); }, main =>

@@ -416,9 +416,9 @@ namespace Licensing
       this.svMin = min;
       this.svMax = max;
       this.svDirty = true;
-      // The top view is flagged only when the side view is primary. The assignment replaces any
-      // earlier top-view flag instead of adding to it.
-      this.tvDirty = !this.topViewPrimary;
+      // The top view is flagged only when the side view is primary. An earlier top-view flag is
+      // kept.
+      this.tvDirty = this.tvDirty || !this.topViewPrimary;
     }
 
     /// <summary>
