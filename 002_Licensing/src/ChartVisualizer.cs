@@ -106,9 +106,10 @@ namespace Licensing
         }
         public void Dispose()
         {
-            // Removes what Subscribe added. The ViewModeChanged handler added in Initialize is not
-            // removed here.
+            // Removes what Subscribe added. The ViewModeChanged handler added in Initialize is
+            // removed here as well.
             this.mappingCalculationChain.Dispose();
+            this.currentCursor.ViewModeChanged -= this.OnViewModeChanged;
             this.themeManager.ThemeChanged -= this.UpdateBackgroundColor;
             this.requestedVisibleSection.Bounds.Changed -= this.OnRequestedSectionChanged;
             this.visualizer.Viewport.Changed -= this.OnShownSectionChanged;
