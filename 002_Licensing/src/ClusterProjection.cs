@@ -44,12 +44,14 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// Only the Moved handler is removed here, so the data source and item still hold this
-		/// instance through their subscriptions.
+		/// The Moved, data source and item state handlers are removed here, so no subscription
+		/// keeps this instance alive.
 		/// </summary>
 		public void Dispose()
 		{
 			position.Moved -= ClearCache;
+			((Paths.IScene)source).Changed -= ClearCache;
+			item.StateChanged -= OnStateChanged;
 		}
 
 		public IEnumerable<PointPath> GetClusters()
