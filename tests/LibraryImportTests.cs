@@ -66,6 +66,18 @@ namespace Tests
             Assert.Equal(0, server.Execute(queries.qocl()));
         }
 
+        [Fact]
+        public void CompatibilityRunAtStartMarksAStoredDefinitionAndEnds()
+        {
+            var queries = new LocalQueryServer(new Product { LocalServerKey = server.xcye });
+            var commands = new CommandObjectFactory();
+            server.Execute(commands.efxp(), new StandardItemFactory().ruiw("BETA1", new SystemDefinitionWrapper(new byte[] { 1 }, new Dictionary<string, byte[]>()), "Acme", "1.0",
+                KnownDataTypes.Gll, "Beta", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "beta.gll" } }, new List<ItemTag>(), new ItemImage[0]));
+            var runner = new Licensing.CompatibilityRunner(server, queries, commands, new Licensing.OrderedFlagUpdates(new Licensing.IAttributeSource[0]));
+            Assert.True(System.Threading.Tasks.Task.Run(() => runner.RunAll()).Wait(10000));
+            Assert.Equal("true", queries.CreateForName("Beta").plcj().ebmm["FocusCompatibilityV3_1_13"]);
+        }
+
         private class Product : bbat
         {
             public string LocalServerKey { get; set; }

@@ -45,6 +45,7 @@ namespace Licensing
 
         private void Migrate(IQueryResult prmSys)
         {
+            prmSys.ebmm["FocusCompatibilityV3_1_13"] = "true";
             foreach (IAttributeSource fil in rules)
             {
                 // Attributes already present are skipped; the first rule that fails marks the
