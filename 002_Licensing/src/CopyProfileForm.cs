@@ -40,9 +40,9 @@ namespace Licensing
 			InitializeComponent();
 			buttonCancel.Text	= Strings.CommonLabelCancel;
 			buttonOK.Text		= Strings.CommonLabelOk;
-			// With no selected zone there is nothing to copy from, so the dialog closes before any
-			// field is set.
-			if (soundScene.SelectedZone == null) { Close(); return; }
+			// With no selected zone there is nothing to copy from, so no field is set and the
+			// dialog closes when it loads.
+			if (soundScene.SelectedZone == null) { return; }
 			scene		= soundScene;
 			sourceZone	= scene.SelectedZone;
 			sourceIndex	= scene.AudienceZones.IndexOf(sourceZone);
@@ -160,10 +160,12 @@ namespace Licensing
 			// The arrow's state is saved so the next dialog opens with the options shown or hidden
 			// as left.
 			MainForm.Settings2.FormCopyAreas_ShowAreaGroups = smallButtonToggleOptions.Symbol == SmallButtonSymbol.ArrowUp;
+			if (StaticState.ActiveDocument is System.Delegate active && active.Target == this) StaticState.ActiveDocument = null;
 		}
 		private void HandleLoad(object sender, System.EventArgs e)
 		{
 			smallButtonToggleOptions.Symbol		= MainForm.Settings2.FormCopyAreas_ShowAreaGroups ? SmallButtonSymbol.ArrowUp : SmallButtonSymbol.ArrowDown;
+			if (scene == null) { Close(); return; }
 			UpdateOptionsVisibility();
 		}
 		private void HandleToggleOptions(object sender, System.EventArgs e)
