@@ -39,6 +39,7 @@ namespace Diagrams
             // Radius is set before InnerRadius so the inner clamp uses the new outer radius; the
             // midpoint is set last because it is derived from both radii.
             Orientation = startAng;
+            _radiusInner = 0;
             Radius = r;
             SweepAngle = arcLength;
             InnerRadius = innerRadius;
@@ -243,11 +244,11 @@ namespace Diagrams
         public override LineSegment EndEdge => new LineSegment(CircleEdgeC, OuterEnd);
 
         /// <summary>
-        /// Outline order is inner start, outer start, outer end, and then outer start again.
+        /// Outline order is inner start, outer start, outer end, and then inner end.
         /// </summary>
         public override PointF[] OutlinePoints => new[]
         {
-            CircleEdgeA, OuterStart, OuterEnd, OuterStart
+            CircleEdgeA, OuterStart, OuterEnd, CircleEdgeC
         };
 
         internal ControlHandle InnerRadiusHandle { get; private set; }
