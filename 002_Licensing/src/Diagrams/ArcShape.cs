@@ -360,8 +360,8 @@ namespace Diagrams
             // The end-radius crossing is skipped when it repeats the start-radius crossing, so a
             // cut through the centre point is not counted twice.
             if (!float.IsNaN(citadel_2.X) && !float.IsNaN(citadel_2.Y)
-                && (!(points.Count != 0 && !float.IsNaN(citadel_1.X) && float.IsNaN(citadel_1.Y))
-                    || citadel_1.X - citadel_2.X > 0.001 || citadel_1.Y - citadel_2.Y > 0.001))
+                && (!(points.Count != 0 && !float.IsNaN(citadel_1.X) && !float.IsNaN(citadel_1.Y))
+                    || Math.Abs(citadel_1.X - citadel_2.X) > 0.001 || Math.Abs(citadel_1.Y - citadel_2.Y) > 0.001))
                 points.Add(citadel_2);
 
             if (points.Count == 0)
@@ -545,7 +545,7 @@ namespace Diagrams
                     if (Double.IsNaN(b.SavedInnerRadius))
                         b.SavedInnerRadius = InnerRadius;
                     if (snap)
-                        InnerRadius = b.SavedInnerRadius + (CachedRadius - Radius);
+                        InnerRadius = b.SavedInnerRadius + (Radius - CachedRadius);
                     else
                         InnerRadius = b.SavedInnerRadius;
                 }
