@@ -807,7 +807,7 @@ namespace Diagrams
                 if (snap)
                 {
                     // Round to 5° steps.
-                    SetBackAngle((5 * System.Math.PI / 180) * Math.Round(this.CornerPoints.Degrees / ((5 * System.Math.PI / 180))));
+                    SetBackAngle((5 * System.Math.PI / 180) * Math.Round(this.CornerPoints.Radians / ((5 * System.Math.PI / 180))));
                 }
 
                 this.NotifyChanged(ActiveBackHandle.GetTarget(), s4fm.AudienceZoneChangedTypes.Size | Types, stage);
