@@ -167,11 +167,11 @@ namespace Diagrams
                 // with front 2.
                 if (Math.Abs(FrontEdge - newFront) > .001)
                 {
-                    BackEdge += FrontEdge - newFront;
+                    BackEdge -= FrontEdge - newFront;
                 }
                 else
                 {
-                    FrontEdge += BackEdge - newBack;
+                    FrontEdge -= BackEdge - newBack;
                 }
             }
         }
