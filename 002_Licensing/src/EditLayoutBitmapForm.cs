@@ -271,6 +271,7 @@ namespace Licensing
                 new PointF((float)(this.imageLeft + size.Width), (float)this.imageTop),
                 new PointF((float)this.imageLeft, (float)(this.imageTop + size.Height))
             }, new Rectangle(0, 0, this.overlay.Image.Width, this.overlay.Image.Height), GraphicsUnit.Pixel, imageAttributes);
+            imageAttributes.Dispose();
             e.Graphics.Transform = new Matrix(this.overlay.CoveredArea, new PointF[]
             {
                 new PointF((float)this.imageLeft, (float)this.imageTop),
