@@ -129,7 +129,12 @@ namespace Licensing
 		/// </summary>
 		private void CopyLeaderPosition()
 		{
-			this.Position = this.leader.Position;
+			IPatchSession current;
+			lock (this.syncRoot)
+				current = this.leader;
+			if (current == null)
+				return;
+			this.Position = current.Position;
 		}
 	}
 }
