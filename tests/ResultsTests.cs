@@ -266,6 +266,18 @@ namespace Tests
         }
 
         [Fact]
+        public void DistributionOfAHistogramWithoutEnergyIsShownAsOneClass()
+        {
+            using (var view = Distribution(90f))
+            {
+                var silent = new EnergyHistogram(0.1f) { StartTime = 0f, StopTime = 4f, BinCount = 41 };
+                silent.InitializeBins();
+                view.SetDistribution(silent, null);
+                Assert.Single(view.GetDistribution().Bins);
+            }
+        }
+
+        [Fact]
         public void DistributionSectionIsWrittenInEachReportFormat()
         {
             var report = new S4.Report.ReportWriter();

@@ -210,6 +210,8 @@ namespace Licensing
       newHistogramData.StopTime = oldHistogramData.StopTime - oldHistogramData.Offset;
       newHistogramData.Attenuation = oldHistogramData.Attenuation;
       newHistogramData.BinCount = oldHistogramData.BinCount;
+      newHistogramData.UnderflowEnergy = oldHistogramData.UnderflowEnergy;
+      newHistogramData.OverflowEnergy = oldHistogramData.OverflowEnergy;
       newHistogramData.StartTime = Math.Min(-windowEnd, newHistogramData.StartTime);
       newHistogramData.StopTime = Math.Max(windowEnd, newHistogramData.StopTime);
       newHistogramData.Start = (int)Math.Floor((double)(newHistogramData.StartTime / newDelay));
@@ -282,7 +284,7 @@ namespace Licensing
         newStart = i + 1;
       }
       partialEnergy = 0;
-      for (int i = Stop; i > Math.Max(Start, rightBarrier); i--)
+      for (int i = Stop; i > Math.Max(newStart, rightBarrier); i--)
       {
         partialEnergy += Bins[i];
         if (partialEnergy > energyPercentage)
