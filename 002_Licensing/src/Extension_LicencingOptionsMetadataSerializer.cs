@@ -391,7 +391,7 @@ namespace Licensing
     }
 
     [Export]
-    public class ExpertModeSettings : IReadyState
+    public class ExpertModeSettings : IReadyState, IDisposable
     {
         private bool isExpertMode;
 
@@ -405,6 +405,11 @@ namespace Licensing
         public event Action ExpertModeChanged;
 
         public bool IsExpertMode => isExpertMode;
+
+        public void Dispose()
+        {
+            MainForm.Settings2.PropertyChanged -= OnSettingsPropertyChanged;
+        }
 
         private void UpdateExpertMode()
         {
