@@ -98,6 +98,7 @@ namespace Licensing
             if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
             {
                 filePrefix = "";
+                saveFileDialog.Dispose();
 
                 return false;
             }
@@ -105,6 +106,7 @@ namespace Licensing
             // The extension is dropped and the folder rebuilt with a backslash, so "C:\a\x.bef"
             // becomes the prefix "C:\a\x".
             filePrefix = System.IO.Path.GetDirectoryName(saveFileDialog.FileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
+            saveFileDialog.Dispose();
 
             return true;
         }
