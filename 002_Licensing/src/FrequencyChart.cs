@@ -211,6 +211,11 @@ namespace Licensing
                     }
                 }
 
+                if (lowerLimit > upperLimit) {
+                    lowerLimit = -1D;
+                    upperLimit = 1D;
+                }
+
                 // Adds 5% headroom below the data, at least 0.05 dB. Example: data from 60 to 80
                 // lowers the minimum to 59.
                 lowerLimit -= 0.05f * Math.Max(1, upperLimit - lowerLimit);
