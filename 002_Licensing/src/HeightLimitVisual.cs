@@ -143,10 +143,14 @@ namespace Licensing
 
 		private void UpdateAreaColor()
 		{
+			if (this.area == null)
+			{
+				return;
+			}
 			// Stopped or paused counts as violated. This must match the colour rule in BuildArea.
 			if (this.heightLimits.IsStopped || this.heightLimits.IsPaused)
 			{
-				// Assumes the area was already built, which Activate ensures through Update.
+				// The area was already built here, since the check above returns until Update builds it.
 				this.area.tbup = this.violatedColor;
 			}
 			else
