@@ -200,7 +200,11 @@ namespace Tests
                         Assert.Equal(new System.Drawing.Size(200, 100), image.Size);
                     }
                 }
-                Assert.Throws<ArgumentException>(() => SaveThroughDialog(command.SaveToFile, Path.Combine(Path.GetTempPath(), "picture.PNG")));
+                string upper = Path.Combine(Path.GetTempPath(), "picture.PNG");
+                File.Delete(upper);
+                SaveThroughDialog(command.SaveToFile, upper);
+                using (var image = System.Drawing.Image.FromFile(upper))
+                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Png.Guid, image.RawFormat.Guid);
             }
         }
 

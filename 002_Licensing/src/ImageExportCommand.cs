@@ -39,11 +39,12 @@ namespace Licensing
             if (fileDialog.Validate())
             {
                 var fileName = fileDialog.SelectedFileName;
-                var image = imageProducer.CreateImage();
+                using (var image = imageProducer.CreateImage())
+                {
                 watermarkAdder.AddWatermark(image);
-                // The match is case-sensitive, so ".PNG" reaches the default branch and throws. A
+                // The match ignores case, so ".PNG" is saved as PNG. A
                 // name with no dot gives LastIndexOf of -1, and Substring then throws.
-                var ext = fileName.Substring(fileName.LastIndexOf('.'));
+                var ext = fileName.Substring(fileName.LastIndexOf('.')).ToLowerInvariant();
                 switch (ext)
                 {
                     case ".bmp":
@@ -72,6 +73,7 @@ namespace Licensing
                     default:
                         throw new System.ArgumentException("Unsuported Filetype");
                 } 
+                }
             }
         }
 
