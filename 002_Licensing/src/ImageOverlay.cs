@@ -142,6 +142,7 @@ namespace Licensing
             {
                 // SetImage already invalidates the cache. Clearing the flag again after
                 // RaiseChanged also covers handlers that rebuild the cache during the event.
+                m_RawData = null;
                 SetImage(value);
                 RaiseChanged();
                 m_CacheValid = false;
@@ -216,12 +217,13 @@ namespace Licensing
             {
                 // The file bytes are kept so Save can store the original file instead of a
                 // re-encoded image.
-                m_RawData = File.ReadAllBytes(path);
-                Bitmap bitmap = new Bitmap(new MemoryStream(m_RawData));
+                byte[] rawData = File.ReadAllBytes(path);
+                Bitmap bitmap = new Bitmap(new MemoryStream(rawData));
                 // Images of width or height 1 are rejected because point B would coincide with
                 // point A, which leaves a zero distance.
                 if (bitmap.Width > 1 && bitmap.Height > 1)
                 {
+                    m_RawData = rawData;
                     SetImage(bitmap);
                     // Defaults: A at the top-left pixel, mapped to map origin (0,0), and B at the
                     // top-right pixel. Distance equals the pixel measure, so the scale starts at 1
@@ -234,6 +236,7 @@ namespace Licensing
                     RaiseChanged();
                     return true;
                 }
+                bitmap.Dispose();
             }
             catch
             {
@@ -375,7 +378,7 @@ namespace Licensing
         /// <param name="y">the new y position</param>
         public void SetPointA(int x, int y)
         {
-            if (x != m_PointA.X || y != m_PointA.Y)
+            if ((x != m_PointA.X || y != m_PointA.Y) && (x != m_PointB.X || y != m_PointB.Y))
             {
                 // The scale is captured before A moves so that it stays constant.
                 float scale = m_Distance / global::Geometry.GeometryMath.PointDistance(m_PointA, m_PointB);
@@ -395,7 +398,7 @@ namespace Licensing
         /// <param name="y">the y coordinate to move to</param>
         public void SetPointB(int x, int y)
         {
-            if (x != m_PointB.X || y != m_PointB.Y)
+            if ((x != m_PointB.X || y != m_PointB.Y) && (x != m_PointA.X || y != m_PointA.Y))
             {
                 // Moving B keeps both the scale and the anchor. Only the distance follows the new
                 // pixel measure between A and B.
@@ -418,6 +421,10 @@ namespace Licensing
             if (m_CachedBitmap == null || m_CachedOpacity != opacity || !m_CacheValid)
             {
                 // A premultiplied ARGB target, blank except where the image is drawn.
+                if (m_CachedBitmap != null)
+                {
+                    m_CachedBitmap.Dispose();
+                }
                 m_CachedBitmap = new Bitmap(m_Image.Width, m_Image.Height, PixelFormat.Format32bppPArgb);
                 m_CacheValid = true;
                 m_CachedOpacity = opacity;
@@ -444,6 +451,7 @@ namespace Licensing
                         }, m_Image.GetBounds(ref unit), unit,
                             attributes);
                     }
+                    attributes.Dispose();
             }
             return m_CachedBitmap;
         }
