@@ -15,6 +15,7 @@ namespace Licensing
         private readonly IItemGroup levelSpectraDataObject;
         private readonly IJobQueue myHWorker;
         private readonly object myHWorkerSync = new object();
+        private readonly IGroupState activeSoundSources;
 
         public LevelLineMappingController(
             IStatusReporter levelLinePoints,
@@ -36,6 +37,7 @@ namespace Licensing
             if (directSoundCalculatorFactory == null) throw new ArgumentNullException("directSoundCalculatorFactory");
 
             myHWorker = mappingLevelsWorker;
+            this.activeSoundSources = activeSoundSources;
             levelSpectraDataObject = levelSpectraDataObjectFactory.Create();
             directSoundCalculationChain = directSoundCalculationChainFactory.Create(
                 simulationSettingsAlwaysOnDataObjectFactory.Create(),
@@ -52,6 +54,8 @@ namespace Licensing
 
         public void Dispose()
         {
+            activeSoundSources.MembersChanged -= HandleActivesSoundSourcesCollectionChanged;
+            levelSpectraDataObject.Changed -= HandleCollectionChanged;
             directSoundCalculationChain.Dispose();
         }
 
