@@ -223,11 +223,14 @@ namespace Licensing
 				DestroyCalculationContext();
 				RaiseCalculationEndedEvent();
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				System.Diagnostics.Trace.TraceError(ex.ToString());
 				// Any failure discards the pending collection update instead of leaving it half
 				// applied.
 				OnAbortCalculation();
+				DestroyCalculationContext();
+				RaiseCalculationEndedEvent();
 			}
 		}
 
