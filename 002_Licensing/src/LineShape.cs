@@ -542,10 +542,14 @@ partial class LineShape : IDiagramItem
 		// The defaults match the parameterless constructor: a line of length 10 from (-5,0) to
 		// (5,0).
 		this.Label = sink.Read(prefix + ".Label", Strings.DefaultLineLabel);
-		this.X1 = (double)sink.Read(prefix + ".X1", -5d);
-		this.Y1 = sink.Read(prefix + ".Y1", 0d);
-		this.X2 = (double)sink.Read(prefix + ".X2", 5d);
-		this.Y2 = sink.Read(prefix + ".Y2", 0d);
+		this.x1 = (double)sink.Read(prefix + ".X1", -5d);
+		this.y1 = sink.Read(prefix + ".Y1", 0d);
+		this.x2 = (double)sink.Read(prefix + ".X2", 5d);
+		this.y2 = sink.Read(prefix + ".Y2", 0d);
+		if (this.directionVector != null)
+		{
+			this.directionVector.IsDirty = true;
+		}
 		this.Layout.Load(sink, prefix + ".LayoutBitmapSide");
 	}
 
@@ -744,7 +748,10 @@ partial class LineShape : IDiagramItem
 		// the line about its end.
 		if (res == tds)
 		{
+			var l = this.Length;
 			this.Direction.CopyFrom(ConstraintSolver.SnapDirection(solver, new[] { this.Segment }, SnapMode.Default));
+			this.x2 = this.x1 + l * this.Direction.X;
+			this.y2 = this.y1 + l * this.Direction.Y;
 			var difx = pts.X - this.X2;
 			var dify = pts.Y - this.Y2;
 			this.X1 += difx;
