@@ -270,6 +270,31 @@ namespace Tests
         }
 
         [Fact]
+        public void SwitchingGainGroupingOnInTheSettingsGroupsTheBoxesBySize()
+        {
+            bool enabled = MainForm.Settings2.GroupCabinetGainsEnabled;
+            int size = MainForm.Settings2.GroupCabinetGainsGroupSize;
+            using (var shell = new ShellTests.Shell())
+            {
+                try
+                {
+                    MainForm.Settings2.GroupCabinetGainsEnabled = false;
+                    LinearArray array = Place(shell);
+                    // Options: "Group cabinet gains" on, in groups of two.
+                    MainForm.Settings2.GroupCabinetGainsGroupSize = 2;
+                    MainForm.Settings2.GroupCabinetGainsEnabled = true;
+                    Assert.True(array.Track.IsLocked);
+                    Assert.Equal(2, array.Track.Count);
+                }
+                finally
+                {
+                    MainForm.Settings2.GroupCabinetGainsEnabled = enabled;
+                    MainForm.Settings2.GroupCabinetGainsGroupSize = size;
+                }
+            }
+        }
+
+        [Fact]
         public void LevelsAtTheReceiversFallWithDistanceAndFollowTheArraysPositionAndGain()
         {
             using (var shell = new ShellTests.Shell())

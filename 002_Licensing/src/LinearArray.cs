@@ -222,14 +222,26 @@ namespace Licensing
             get
             {
                 List<GraphicsPath> paths = BuildPaths(End.X, End.Y, false);
-                GraphicsPath combined = new GraphicsPath();
-                foreach (GraphicsPath path in paths)
+                try
                 {
-                    combined.AddPath(path, false);
-                }
+                    using (GraphicsPath combined = new GraphicsPath())
+                    {
+                        foreach (GraphicsPath path in paths)
+                        {
+                            combined.AddPath(path, false);
+                        }
 
-                RectangleF bounds = combined.GetBounds();
-                return bounds.Top;
+                        RectangleF bounds = combined.GetBounds();
+                        return bounds.Top;
+                    }
+                }
+                finally
+                {
+                    foreach (GraphicsPath path in paths)
+                    {
+                        path.Dispose();
+                    }
+                }
             }
         }
 
@@ -1049,7 +1061,11 @@ namespace Licensing
                 return;
             }
 
-            Track.IsLocked = MainForm.Settings2.GroupCabinetGainsEnabled;
+            if (!MainForm.Settings2.GroupCabinetGainsEnabled)
+            {
+                Track.IsLocked = false;
+            }
+
             if (!MainForm.Settings2.GroupCabinetGainsEnabled || Track.IsLocked)
             {
                 return;
