@@ -48,9 +48,9 @@ namespace Licensing
 
         public void ExportSystem(IDocumentState document)
         {
-            // With no sources there is nothing to export and no level reference to compute, so the
-            // user is warned and no file dialog opens.
-            if (!document.SoundSourceItems.Any())
+            // With no sources, or only box arrays without elements, there is nothing to export and
+            // no level reference to compute, so the user is warned and no file dialog opens.
+            if (document.SoundSourceItems.All((item) => item is BoxArrayModel boxArray && document.SoundSourcesManager.GetState(boxArray.Store).SubArray.Angles.Count == 0))
             {
                 MessageDialog dialog = dialogService.CreateMessageBox();
                 dialog.Caption = Strings.FileDialogXldSaveTitle;
@@ -81,8 +81,8 @@ namespace Licensing
 
         private static double GetMaxLevel(ExportEntry[] entries)
         {
-            // Max throws on an empty array; ExportSystem only gets here once at least one sound
-            // source exists, though a box array with no angles adds no entries.
+            // Max throws on an empty array; ExportSystem only gets here once at least one entry
+            // will be produced, since a box array with no angles adds no entries.
             double maxLevel = entries.Max((entry) => entry.Driver.MaxMagnitude());
             // A positive ceiling is kept as the reference, but a negative one is clamped to 0 so
             // that quiet systems are not raised up to 0 dB.
