@@ -87,14 +87,14 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Always allocates and reads complexValueCount doubles, whatever size is passed.
+        /// Allocates and reads as many doubles as the given byte size holds.
         /// </summary>
         private double[] Read(int position, int size)
         {
-            var values = new double[complexValueCount];
+            var values = new double[size / sizeof(double)];
             using (var accessor = file.CreateViewAccessor(offset + position, size))
             {
-                accessor.ReadArray(0, values, 0, complexValueCount);
+                accessor.ReadArray(0, values, 0, values.Length);
             }
             return values;
         }
