@@ -82,6 +82,8 @@ namespace Licensing
             }
             else
             {
+                _labelNoMessagesAvailable.Visible = false;
+                _messagesList.Visible = true;
                 foreach (ICanvasItem parameterSetup in messages.Keys)
                 {
                     // One group per canvas item, with its label as the header; each row's Tag
