@@ -163,7 +163,7 @@ namespace Licensing
         /// </summary>
         private void OctavesCheckedChanged(object sender, EventArgs e)
         {
-            if (this.updating)
+            if (this.updating || !this.radioButtonOktaves.Checked)
             {
                 return;
             }
@@ -173,7 +173,7 @@ namespace Licensing
 
         private void ThirdsCheckedChanged(object sender, EventArgs e)
         {
-            if (this.updating)
+            if (this.updating || !this.radioButtonThirds.Checked)
             {
                 return;
             }
@@ -183,7 +183,7 @@ namespace Licensing
 
         private void BroadbandCheckedChanged(object sender, EventArgs e)
         {
-            if (this.updating)
+            if (this.updating || !this.radioButtonBroadband.Checked)
             {
                 return;
             }
@@ -197,7 +197,14 @@ namespace Licensing
             {
                 return;
             }
-            this.noiseSpectrum.ExportToFile(this.saveFileDialogNoiseLevel.FileName);
+            try
+            {
+                this.noiseSpectrum.ExportToFile(this.saveFileDialogNoiseLevel.FileName);
+            }
+            catch (Exception ex)
+            {
+                ShowMessage(ex.Message, MainForm.ProductTitle, s4gi.MessageIconKind.Critical);
+            }
         }
 
         protected override void Dispose(bool disposing)
