@@ -176,9 +176,10 @@ namespace Licensing
                 text += string.Format("{0}Hz\tNoise = {1:F2}" + Environment.NewLine, ((s3.OctaveScale)m_Context).FormatFrequency(band, false),
                     this.Values[band]);
             }
-            StreamWriter writer = new StreamWriter(path);
-            writer.Write(text);
-            writer.Close();
+            using (StreamWriter writer = new StreamWriter(path))
+            {
+                writer.Write(text);
+            }
         }
 
         /// <summary>
