@@ -133,10 +133,12 @@ namespace Licensing
         /// <returns>True if it succeeds, false if it fails.</returns>
         public bool Remove(TItem item)
         {
-            // The item is queued even when it isn't in the collection and Remove returns false.
-            removed.Add(item);
+            // The item is queued only when it was in the collection and Remove returns true.
             TCollection collection = underlyingCollection;
-            return collection.Remove(item);
+            bool wasRemoved = collection.Remove(item);
+            if (wasRemoved)
+                removed.Add(item);
+            return wasRemoved;
         }
 
         public event Action<IEnumerable<TItem>> ItemsAdded;
