@@ -336,13 +336,19 @@ namespace Licensing {
       bounds.Height *= 1.2f;
       var graphicsPath = new GraphicsPath();
       graphicsPath.AddLine((float)OriginX, (float)OriginY, (float)OriginX + 10000f * (float)Angle.Cosine, (float)OriginY + 10000f * (float)Angle.Sine);
-      PointF lastPoint = Geometry.AdjustPathEndpoints(graphicsPath, bounds, false).GetLastPoint();
+      GraphicsPath adjustedPath = Geometry.AdjustPathEndpoints(graphicsPath, bounds, false);
+      PointF lastPoint = adjustedPath.GetLastPoint();
+      adjustedPath.Dispose();
+      graphicsPath.Dispose();
       double forwardX = lastPoint.X - OriginX;
       double forwardY = lastPoint.Y - OriginY;
       forwardReach = Math.Max(10.0, Math.Sqrt(forwardX * forwardX + forwardY * forwardY));
       var graphicsPath2 = new GraphicsPath();
       graphicsPath2.AddLine((float)OriginX, (float)OriginY, (float)OriginX - 10000f * (float)Angle.Cosine, (float)OriginY - 10000f * (float)Angle.Sine);
-      PointF   lastPoint2 = Geometry.AdjustPathEndpoints(graphicsPath2, bounds, false).GetLastPoint();
+      GraphicsPath adjustedPath2 = Geometry.AdjustPathEndpoints(graphicsPath2, bounds, false);
+      PointF   lastPoint2 = adjustedPath2.GetLastPoint();
+      adjustedPath2.Dispose();
+      graphicsPath2.Dispose();
       double backwardX = lastPoint2.X - OriginX;
       double backwardY = lastPoint2.Y - OriginY;
       backwardReach = Math.Max(10.0, Math.Sqrt(backwardX * backwardX + backwardY * backwardY));
@@ -395,17 +401,21 @@ namespace Licensing {
       }
 
       var graphicsPath = new GraphicsPath();
-      graphicsPath.AddString(number.ToString(), new FontFamily("Microsoft Sans Serif"), 1, (float)fontSize, default(PointF),
-        StringFormat.GenericDefault);
+      using (var fontFamily = new FontFamily("Microsoft Sans Serif")) {
+        graphicsPath.AddString(number.ToString(), fontFamily, 1, (float)fontSize, default(PointF),
+          StringFormat.GenericDefault);
+      }
       // The text is flipped vertically, which suits a drawing space whose y axis points up. It is
       // then centred on the point and raised by 3.5 × size above it.
       var matrix = new Matrix(1f, 0f, 0f, -1f, 0f, 0f);
       graphicsPath.Transform(matrix);
+      matrix.Dispose();
       RectangleF bounds = graphicsPath.GetBounds();
       var matrix2 = new Matrix();
       matrix2.Translate((float)(OriginX - (bounds.Left + bounds.Width / 2f)),
         (float)(OriginY + (-bounds.Bottom + bounds.Height / 2f) + size * 3.5));
       graphicsPath.Transform(matrix2);
+      matrix2.Dispose();
       return graphicsPath;
     }
 
