@@ -227,6 +227,14 @@ namespace Licensing
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                project.OwnerChanged -= OnOwnerChanged;
+                project.AudienceZoneManager.MembershipChanged -= OnContentChanged;
+                project.SelectionChanged -= OnContentChanged;
+                project.SectionPlaneManager.ListChanged -= OnContentChanged;
+                project.ZoneChanged -= OnContentChanged;
+            }
             base.Dispose(disposing);
         }
 
