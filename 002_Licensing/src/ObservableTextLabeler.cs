@@ -70,12 +70,13 @@ internal class ObservableTextLabeler : LabelerBase<IEditableItem> {
 
 
         private void OnNameChanged(string name) {
-            // Reads the field once for the null test and again for the call, so a concurrent
-            // removal between them can leave a null delegate to invoke.
-            if(textChanged == null) { return; }
+            // Reads the field once into a local for both the null test and the call, so a
+            // concurrent removal cannot leave a null delegate to invoke.
+            var handler = textChanged;
+            if(handler == null) { return; }
             // Passes the current Text, not the argument, so listeners see the item's Name as read
             // at this moment.
-            textChanged(Text);
+            handler(Text);
         }
 
     }
