@@ -189,6 +189,12 @@ namespace Licensing
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (_soundSource != null))
+            {
+                Unsubscribe();
+                _soundSource = null;
+            }
+
             if (disposing && (components != null))
             {
                 components.Dispose();
