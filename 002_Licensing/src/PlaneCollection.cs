@@ -204,13 +204,15 @@ namespace Licensing
                 {
                     // Passing false keeps each added plane as a separate figure, so it is not
                     // joined to the previous one by a connecting line.
-                    path.AddPath(item.BuildPath(), false);
+                    using (var added = item.BuildPath())
+                        path.AddPath(added, false);
                 }
             }
 
             if (path != null)
             {
-                return path.GetBounds();
+                using (path)
+                    return path.GetBounds();
             }
 
             // With no planes, Empty is returned rather than a box at the origin.
@@ -234,9 +236,9 @@ namespace Licensing
                 return;
 
             int count = store.GetValue(prefix + ".Count", 1);
-            // The list is cleared without detaching handlers or raising events. Only the Add calls
-            // below notify listeners.
-            planes.Clear();
+            // The list is cleared through Clear, which detaches handlers and signals each removal.
+            // The Add calls below then notify listeners of the loaded planes.
+            this.Clear();
             for (int i = 0; i < count; i++)
             {
                 // The key format Prefix.Plane[i] must match Save exactly. Items are read by index
