@@ -527,11 +527,15 @@ namespace Licensing
 			// The indexer throws KeyNotFoundException for an item that was never added.
 			List<s4dtd.ICellBehavior> list = behaviors[item];
 			behaviors.Remove(item);
-			// Behaviors removed here are not disposed, so only behaviors still in handles get
-			// disposed in Dispose.
+			// Behaviors removed here are disposed here, since Dispose only reaches behaviors still
+			// in handles.
 			foreach (s4dtd.ICellBehavior behavior in list)
 			{
 				handles.Remove(behavior);
+				if (behavior is DisposableResource)
+				{
+					((IDisposable)behavior).Dispose();
+				}
 			}
 		}
 
