@@ -46,9 +46,9 @@ namespace Licensing
         /// </returns>
         public Bitmap CreateImage(int width, int height)
         {
-            // When mapping is shown, the returned bitmap is width + 50 pixels wide, because the
-            // legend strip is appended to the right.
-            var topview = RenderImage(width, height, GetTopViewArea(width, height));
+            // When mapping is shown, the plan is rendered 50 pixels narrower, because the legend
+            // strip is appended to the right.
+            var topview = RenderImage(IsMappingShown ? width - 50 : width, height, GetTopViewArea(width, height));
             // Passed by ref because DrawTopviewExtras may dispose this bitmap and hand back a new,
             // wider one.
             DrawTopviewExtras(ref topview);
@@ -139,6 +139,7 @@ namespace Licensing
 
             dabg.DrawImage(topview, 0, 0);
             dabg.DrawImage(da, topview.Width, 0);
+            dabg.Dispose();
 
             // The incoming bitmap is disposed here, so the caller must use only the replaced
             // reference.
@@ -254,6 +255,7 @@ namespace Licensing
 
                 //Drawing rendered image
                 g.DrawImage(quadsim, 0, 0);
+                quadsim.Dispose();
             }
         }
 
@@ -270,6 +272,7 @@ namespace Licensing
                 var qImage = new SystemImageRenderer(lines.TopView, viewport.Channel, new List<s4dtg.IChartElement> {lines.SoundSourceVisual}).RenderToWidth(g.Width, Color.Transparent);
 
                 graphics.DrawImage(qImage, 0, 0);
+                qImage.Dispose();
             }
         }
 
@@ -322,6 +325,8 @@ namespace Licensing
                 plgp.Transform(matrix);
 
                 g.FillPath(brush, plgp);
+                matrix.Dispose();
+                plgp.Dispose();
             }
         }
 
