@@ -40,9 +40,9 @@ namespace Licensing
             this.anchorX = cx;
             this.anchorY = cy;
             this.distance = radius;
-            // Assigned through the property, so the position is recomputed before factor is
-            // stored. With factor still zero, the handle lands on the anchor.
-            this.Direction = center;
+            // Assigned to the field directly, so the starting position set by the base
+            // constructor is kept.
+            this.direction = center;
             this.factor = length;
         }
 
