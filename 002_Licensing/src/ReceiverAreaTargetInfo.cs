@@ -225,12 +225,17 @@ handler(this, new PropertyChangedEventArgs(propertyName));
 }
 
 /// <summary>
-/// Resets every setting to its default. The setters raise events only for values that differ from
-/// the defaults.
+/// Raises PropertyChanged for every setting that reports changes, without changing any value.
 /// </summary>
 public void RaiseAllPropertiesChanged()
 {
-SetDefaults();
+RaisePropertyChanged("AreaType");
+RaisePropertyChanged("Weight");
+RaisePropertyChanged("RelativeTargetLevel");
+RaisePropertyChanged("LevelDecreasePerDoublingDistance");
+RaisePropertyChanged("LevelDecreaseFromFrontToBack");
+RaisePropertyChanged("LevelDecreaseMode");
+RaisePropertyChanged("CoherentChannelGroupAssign");
 }
 
 /// <summary>
