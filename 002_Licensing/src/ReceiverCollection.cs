@@ -231,6 +231,12 @@ namespace Licensing
 			int count = store.GetValue($"{prefix}.{FreeReceiversCountKey}", 0);
 			// The list is cleared directly, so no ListChanged is raised for the old items. Each
 			// loaded receiver is then raised once through Add.
+			foreach (NumberedPoint old in items)
+			{
+				old.Changed -= this.OnReceiverChanged;
+				old.Changed2 -= this.OnReceiverPropertyChanged;
+				old.Dragged -= this.OnReceiverDragged;
+			}
 			items.Clear();
 			for (int i = 0; i < count; i++)
 			{
