@@ -202,8 +202,8 @@ namespace Licensing
         /// </param>
         private void OnScenePropertyChanged(object sender, ProjectChangedEventArgs2 args)
         {
-            // Unlike the constructor, this assumes SoundSources is not null.
-            view.uqkf = scene.SoundSources.Count > 0 && scene.Receivers.Count > 0;
+            // Like the constructor, a null source list counts as none.
+            view.uqkf = scene.SoundSources != null && scene.SoundSources.Count > 0 && scene.Receivers.Count > 0;
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Licensing
 
             // After a zone change the overlay needs more than one receiver, a stricter test than
             // in the constructor and the property handler.
-            view.uqkf = scene.SoundSources.Count > 0 &&
+            view.uqkf = scene.SoundSources != null && scene.SoundSources.Count > 0 &&
                         scene.Receivers.Count > 1;
         }
 
