@@ -108,7 +108,7 @@ namespace Licensing
         {
             // The result is cached on the first call, so sections or items added later never show
             // up, and sections still open are dropped.
-            var result = content ?? (content = sections.Peek().Items.Select(a => a.Invoke()).ToList());
+            var result = content ?? (content = sections.Last().Items.Select(a => a.Invoke()).ToList());
             return result;
         }
 
