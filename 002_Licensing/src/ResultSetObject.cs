@@ -12,7 +12,7 @@ namespace Licensing
    /// </summary>
    internal class ResultSetObject : Agents.DataObject, s4siso.hfan, Agents.IWorkItem
    {
-      private Dictionary<s4co.ObjectId, s4siso.hfal> results;
+      private Dictionary<s4co.ObjectId, s4siso.hfal> results = new Dictionary<s4co.ObjectId, s4siso.hfal>();
       private readonly s4co.ObjectId sourceId = new s4co.ObjectId();
 
       public ResultSetObject() : base(DataObjectType.DataObject)
@@ -30,8 +30,8 @@ namespace Licensing
       {
          get
          {
-            // Throws ArgumentNullException until Results has been assigned, since the field starts
-            // null.
+            // Returns an empty copy until Results has been assigned, since the field starts
+            // empty.
             return new Dictionary<s4co.ObjectId, s4siso.hfal>(results);
          }
          set
