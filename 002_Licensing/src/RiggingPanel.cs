@@ -599,6 +599,9 @@ namespace Licensing {
 
         /// <summary>A projectded method.</summary>
         private void _onBoxesAmountChanged(object sender ,EventArgs e) {
+            if (_displayLdspkrSetup == null) {
+                return;
+            }
             // Reverses the fill above: the item at index 3 with a minimum of 2 means 5 boxes. This
             // only holds while the items are consecutive integers starting at Current.Count.
             _numberOfBoxes = _boxCountComboBox.SelectedIndex + this._displayLdspkrSetup.Track.Current.Count;
@@ -664,13 +667,8 @@ namespace Licensing {
 
         /// <summary>Hides/shows the group size combo box depending if cabinet grouping is supported. Works in conjunction with _onOptionsGroupCabinetGainsChanged</summary>
         private void _hideElementsIfGroupCabinetUnavailable() {
-            // Both elements are always hidden or shown together, so the label alone tells the
-            // current state.
-            if ( _groupSizeLabel.Visible == false ) {
-                // already hidden
-                return;
-            }
-
+            // Visible also reads false while the parent is not shown, so both elements are always
+            // set here.
             _groupSizeLabel.Visible = false;
             _groupSizeComboBox.Visible = false;
         }
@@ -740,6 +738,9 @@ namespace Licensing {
             // otherwise keep the panel alive.
             Persistence2.Units.UnitSystemChanged -= _onDisplayedUnitSystemChanged;
             MainForm.Settings2.PropertyChanged -= _onOptionsGroupCabinetGainsChanged;
+            if (disposing) {
+                _removeEventHandlers();
+            }
             if (disposing && (components != null)) {
                 components.Dispose();
             }
