@@ -934,7 +934,9 @@ namespace Licensing
         private double GetEdgeDepthAt(double position)
         {
 	        // Interpolates linearly from FrontEdge at 0 to BackEdge at Scale, minus the inset; a
-	        // Scale of 0 divides by zero.
+	        // Scale of 0 uses FrontEdge.
+	        if ( Scale == 0 )
+		        return FrontEdge - GetInset();
 	        return ( FrontEdge * ( Scale - position ) + BackEdge * position ) / Scale - GetInset();
         }
 
