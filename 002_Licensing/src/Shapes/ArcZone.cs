@@ -646,7 +646,7 @@ namespace Shapes
 			PointF endHit = Intersections.Compute(refX, refY, refOrientation, this.OriginX, this.OriginY, this.SweepEndX, this.SweepEndY);
 			// The end hit is added unless it repeats the start hit within 0.001, so the ray
 			// touching a shared corner is not counted twice.
-			if (!float.IsNaN(endHit.X) && !float.IsNaN(endHit.Y) && (!(hits.Count != 0 && !float.IsNaN(startHit.X) && float.IsNaN(startHit.Y)) || (double)(startHit.X - endHit.X) > 0.001 || (double)(startHit.Y - endHit.Y) > 0.001))
+			if (!float.IsNaN(endHit.X) && !float.IsNaN(endHit.Y) && (!(hits.Count != 0 && !float.IsNaN(startHit.X) && !float.IsNaN(startHit.Y)) || (double)(startHit.X - endHit.X) > 0.001 || (double)(startHit.Y - endHit.Y) > 0.001))
 			{
 				hits.Add(endHit);
 			}
