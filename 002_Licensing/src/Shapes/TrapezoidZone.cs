@@ -174,11 +174,11 @@ namespace Shapes
                 // clamped, any shortfall on back is pushed onto front instead.
                 if (System.Math.Abs(FrontEdge - front) > 0.001)
                 {
-                    BackEdge += FrontEdge - front;
+                    BackEdge -= FrontEdge - front;
                 }
                 else
                 {
-                    FrontEdge += BackEdge - back;
+                    FrontEdge -= BackEdge - back;
                 }
             }
         }
