@@ -26,7 +26,7 @@ namespace Licensing
         {
             var outputVisu = this.projectionFactory.CreateProjection(this.projectionPlane, this.perspective, EventRunner.Point3D.Zero());
 
-            var coreOutputVisu = new ShiftedOutlineVisual(flagging, outputVisu, this.settings, layerPosition);
+            var coreOutputVisu = new ShiftedOutlineVisual(flagging, outputVisu, this.settings, layerVisuBaseItemId);
 
             return new List<IBackground> { coreOutputVisu };
         }
