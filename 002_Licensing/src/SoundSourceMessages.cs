@@ -72,6 +72,7 @@ namespace Licensing
             _projectSoundSources.ItemsAdded -= OnSoundSourcesAdded;
             _projectSoundSources.ItemsRemoved -= OnSoundSourcesRemoved;
             _projectAudienceZoneMessages.Changed -= UpdateMessages;
+            _projectAudienceZoneMessages.Dispose();
 
             foreach (IDisposableSource messages in _messagesBySoundSource.Values)
             {
