@@ -67,9 +67,9 @@ namespace Licensing
 			this.highlighting = highlighting;
 			this.layer = layer;
 
-			// The return value of this call is not stored here. selectionState is only assigned
+			// The initial state is stored here. Afterwards selectionState is assigned
 			// inside OnSelectionChanged.
-			this.GetSelectionState();
+			this.selectionState = this.GetSelectionState();
 			this.UpdatePrimitives();
 
 			// There are five subscriptions: frame movement, selection, highlighting, theme switch
