@@ -310,8 +310,9 @@ namespace SoundSystems {
 		public override void DragEndpoint(PointF start, PointF end,
 			Snapper snapper,
 			bool modifier) {
-			StartX = start.X;
-			StartY = start.Y;
+			hvqf = start.X;
+			hvqg = start.Y;
+			if (hvnj != null) hvnj.blft = true;
 			// If the end point snaps to a point, that snapped position is kept as it is and
 			// direction snapping is skipped.
 			var snapped = Snapper.jeic(end,
@@ -353,10 +354,11 @@ namespace SoundSystems {
 			Label = bag.ludq(prefix + ".Label", Strings.vxuu);
 			// When keys are missing, the defaults match the parameterless constructor: a line from
 			// (-5, 0) to (5, 0).
-			StartX = bag.ludq(prefix + ".X1", -5d);
-			StartY = bag.ludq(prefix + ".Y1", 0d);
-			EndX = bag.ludq(prefix + ".X2", 5d);
-			EndY = bag.ludq(prefix + ".Y2", 0d);
+			hvqf = bag.ludq(prefix + ".X1", -5d);
+			hvqg = bag.ludq(prefix + ".Y1", 0d);
+			hvqh = bag.ludq(prefix + ".X2", 5d);
+			hvqi = bag.ludq(prefix + ".Y2", 0d);
+			if (hvnj != null) hvnj.blft = true;
 			Layout.otum(bag, prefix + ".LayoutBitmapSide");
 		}
 
@@ -477,8 +479,10 @@ namespace SoundSystems {
 
 		private void RotateWithHandle(object sender, double x,
 			double y, ChangeKind kind) {
-			if (hvqb.blft)
+			if (hvqb.blft) {
 				hvqb.blfu = hvqe.eeql.blfu;
+				hvqb.blft = false;
+			}
 			var dx = x - CenterX;
 			var dy = y - CenterY;
 			var pointer = new Vector(dy, dx);
@@ -545,9 +549,12 @@ namespace SoundSystems {
 				SnapOptions.mkbs);
 			StartPoint = snapped;
 			if (snapped == point) {
+				var length = Length;
 				Direction.dbeg(Snapper.pce(snapper,
 					new Segment[] { Coordinates },
 					SnapOptions.mkbs));
+				hvqh = hvqf + (length * Direction.blft);
+				hvqi = hvqg + (length * Direction.blfw);
 				// After the direction snap the end point has moved; the whole line is shifted back
 				// by that offset so the end point returns to where it was before the start point
 				// was dragged.
