@@ -377,6 +377,7 @@ internal class SourceArray
         if (centered != loadedCentered)
         {
             centered = loadedCentered;
+            UpdatePositions();
             EventRaiser.Raise(Changed, nameof(Centered));
         }
 
