@@ -79,6 +79,11 @@ namespace Licensing
 				// setting 30 while at 10 rotates by 20.
 				double delta = value - Scale;
 				this.Rotate(delta);
+				System.Action handler = angleChanged;
+				if (handler != null)
+				{
+					handler();
+				}
 			}
 		}
 		public void Apply()
