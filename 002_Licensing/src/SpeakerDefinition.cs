@@ -98,9 +98,9 @@ namespace Licensing
 
         private InputConfigView CreateInputConfiguration(s4sogll.InputConfiguration configuration)
         {
-            // The view is marked selected when the configuration's Name equals the speaker value,
-            // while IsSelected compares Path.
-            return new InputConfigView(configuration, speaker, configuration.Name == speaker.Value);
+            // The view is marked selected when the configuration's Path equals the speaker value,
+            // as IsSelected also compares Path.
+            return new InputConfigView(configuration, speaker, configuration.Path == speaker.Value);
         }
 
         /// <summary>
