@@ -28,7 +28,7 @@ namespace Licensing
         private static SystemDefinitionConverter host;
 
         public static SystemDefinitionConverter Host {
-            private get { return host; }
+            get { return host; }
             set { host = value; }
         }
 

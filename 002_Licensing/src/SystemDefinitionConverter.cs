@@ -22,8 +22,8 @@ namespace Licensing
         public SystemDefinitionConverter()
         {
             this.cache = new ConcurrentCache<string, IMediaInfo>();
-            // Registers this instance globally. Dispose clears the registration, and a newer
-            // instance replaces this one.
+            // Registers this instance globally. Dispose clears the registration while it still
+            // points to this instance, and a newer instance replaces this one.
             LibraryLoader.Host = this;
         }
 
@@ -43,7 +43,10 @@ namespace Licensing
 
         public void Dispose()
         {
-            LibraryLoader.Host = null;
+            if (ReferenceEquals(LibraryLoader.Host, this))
+            {
+                LibraryLoader.Host = null;
+            }
         }
 
         private IMediaInfo CreateMediaInfo(IQueryResult item)
