@@ -111,7 +111,7 @@ namespace Licensing
             // The placeholder is 234 by 60 pixels, filled with the license color including its
             // alpha byte.
             bitmap = new Bitmap(234, 60);
-            Graphics graphics = Graphics.FromImage(bitmap);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             using (SolidBrush brush = new SolidBrush(Color.FromArgb(license.BackgroundColor)))
             {
                 graphics.FillRectangle(brush, 0, 0, 235, 60 + 1);
