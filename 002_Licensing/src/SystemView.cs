@@ -43,9 +43,9 @@ namespace Licensing
 
         public IPatchResolver Connect(string source, string target, string name)
         {
-            // Keys join the three parts with underscores, so different parts that join to the same
-            // text share one cache entry.
-            string text = source + "_" + target + "_" + name;
+            // Keys prefix the source and target with their lengths, so different parts never
+            // share one cache entry.
+            string text = PatchKey(source, target, name);
 
             // A key not yet cached is searched once; the search caches even an empty result, so a
             // miss is not repeated.
@@ -63,9 +63,16 @@ namespace Licensing
             return list[0];
         }
 
+        private static string PatchKey(string source, string target, string name)
+        {
+            source = source ?? "";
+            target = target ?? "";
+            return source.Length + ":" + source + "_" + target.Length + ":" + target + "_" + name;
+        }
+
         private bool CollectPatches(string source, string target, string name)
         {
-            string text = source + "_" + target + "_" + name;
+            string text = PatchKey(source, target, name);
 
             if (patchCache.ContainsKey(text))
             {
@@ -254,7 +261,7 @@ namespace Licensing
 
         public List<BoxShape> CollectMatches(string source, string target, string name)
         {
-            string key = source + "_" + target + "_" + name;
+            string key = PatchKey(source, target, name);
             if (!matchCache.ContainsKey(key))
             {
                 bool insertedFirst = false;
