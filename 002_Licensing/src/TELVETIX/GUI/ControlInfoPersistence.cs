@@ -6,6 +6,7 @@ using s4gco = S4.GUI.Controls.Logic.ControlInfoPersistence;
 using pvcr = S4.GUI.Interfaces.IControlInfoPersistence;
 using System.IO;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 using System.Linq;
 using Castle.Core.Internal;
@@ -83,7 +84,7 @@ namespace TELVETIX.GUI
 		{
 			// Each id becomes an element name. For example, Left 10, Top 20, Width 300, Height 200
 			// under id "Dlg" gives <Dlg>10|20|300|200</Dlg>.
-			var rvalue = new XDocument( new XElement( "root", controlInfos.Select( x => new XElement( x.Key, string.Format( "{0}|{1}|{2}|{3}", x.Value.Left, x.Value.Top, x.Value.Width, x.Value.Height ) ) ) ) );
+			var rvalue = new XDocument( new XElement( "root", controlInfos.Select( x => new XElement( XmlConvert.EncodeLocalName( x.Key ), string.Format( "{0}|{1}|{2}|{3}", x.Value.Left, x.Value.Top, x.Value.Width, x.Value.Height ) ) ) ) );
 			rvalue.Declaration = new XDeclaration( "1.0" , "utf-8" , null );
 			return rvalue;
 		}
@@ -99,7 +100,7 @@ namespace TELVETIX.GUI
 		{
 			var values = element.Value.Split( '|' );
 			// Add throws on a duplicate name, and the constructor catches it.
-			controlInfos.Add( element.Name.ToString() , new s4gco.ControlInfo{ Left = int.Parse( values[ 0 ] ), Top = int.Parse( values[ 1 ] ), Width = int.Parse( values[ 2 ] ), Height = int.Parse( values[ 3 ] ) } );
+			controlInfos.Add( XmlConvert.DecodeName( element.Name.ToString() ) , new s4gco.ControlInfo{ Left = int.Parse( values[ 0 ] ), Top = int.Parse( values[ 1 ] ), Width = int.Parse( values[ 2 ] ), Height = int.Parse( values[ 3 ] ) } );
 		}
 		class EncodingStringWriter : StringWriter
 		{
