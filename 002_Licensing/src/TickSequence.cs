@@ -140,7 +140,7 @@ namespace Licensing
         /// </summary>
         private void AddLinesAtMax()
         {
-            if (_lineCount + (int)Math.Floor(
+            if ((int)Math.Floor(
                     (_positionLimit.OffsetY + ((_positionLimit.OffsetY - _positionLimit.OffsetX) * 1.0E-10) - _maxPosition) / _spacing) - 1 + _lineCount > MaxLineCount)
             {
                 return;
