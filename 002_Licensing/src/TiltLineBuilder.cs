@@ -235,6 +235,8 @@ namespace Licensing
                         sites.Add(new ReceiverSite(zone));
                     }
                 }
+
+                paths.ForEach(path => path.Dispose());
             }
 
             return sites;
