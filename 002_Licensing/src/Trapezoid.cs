@@ -218,11 +218,11 @@ internal class Trapezoid : PlacedShape
             // requested.
             if (Math.Abs(FrontEdge - front) > 1e-3)
             {
-                BackEdge = BackEdge + FrontEdge - front;
+                BackEdge = BackEdge - (FrontEdge - front);
             }
             else
             {
-                FrontEdge = FrontEdge + BackEdge - back;
+                FrontEdge = FrontEdge - (BackEdge - back);
             }
         }
     }
