@@ -126,6 +126,7 @@ namespace Licensing
         /// <inheritdoc />
         public void Dispose()
         {
+            this.Show();
         }
         #endregion
         #region Auto-Synchronization mechanism
