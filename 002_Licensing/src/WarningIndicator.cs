@@ -36,6 +36,8 @@ namespace Licensing
         /// </summary>
         public void Dispose()
         {
+            m_themeManager.ThemeChanged -= OnUpdateColors;
+            m_themeManager.ThemeIdsChanged -= OnUpdateColors;
             // release the symbol shape
             m_pluginContext.Release(m_symbolQuotientForTheme);
         }
