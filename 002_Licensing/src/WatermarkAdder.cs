@@ -18,15 +18,15 @@ namespace Licensing
 
         public void AddWatermark(System.Drawing.Bitmap image)
         {
-            // The Graphics and the GraphicsPath are not disposed here, so the GDI+ resources are
-            // released only when finalised.
-            Graphics graphics = CreateGraphics(image);
+            // The Graphics and the GraphicsPath are disposed here once the mark is drawn, so the
+            // GDI+ resources are released promptly.
+            using (Graphics graphics = CreateGraphics(image))
+            using (GraphicsPath text = this.CreateTextPath())
+            {
+                PositionPath(image, text);
 
-            GraphicsPath text = this.CreateTextPath();
-
-            PositionPath(image, text);
-
-            FillPath(graphics, text);
+                FillPath(graphics, text);
+            }
         }
 
         private static Graphics CreateGraphics(System.Drawing.Bitmap image)
@@ -54,20 +54,23 @@ namespace Licensing
         private static void PositionPath(System.Drawing.Bitmap image, GraphicsPath path)
         {
             RectangleF bounds = path.GetBounds();
-            Matrix matrix = new Matrix();
-            // Puts the text top-right: its right edge sits 102 px from the image's right edge and
-            // its top 2 px below the image top.
-            matrix.Translate(image.Width - bounds.Right - 102, -bounds.Top + 2);
-            path.Transform(matrix);
+            using (Matrix matrix = new Matrix())
+            {
+                // Puts the text top-right: its right edge sits 102 px from the image's right edge and
+                // its top 2 px below the image top.
+                matrix.Translate(image.Width - bounds.Right - 102, -bounds.Top + 2);
+                path.Transform(matrix);
+            }
         }
 
         private static void FillPath(Graphics graphics, GraphicsPath path)
         {
             // Alpha 63 of 255 makes the mark about 25% opaque black.
             var color = Color.FromArgb(63, Color.Black);
-            SolidBrush brush = new SolidBrush(color);
-
-            graphics.FillPath(brush, path);
+            using (SolidBrush brush = new SolidBrush(color))
+            {
+                graphics.FillPath(brush, path);
+            }
         }
     }
 }
