@@ -11,6 +11,7 @@ namespace WindowLayout {
                 try {
                     LoadPositions();
                 } catch (System.Exception) {
+                    positions.Clear();
                     Settings.Default.ModalWindowPositions = "";
                 }
             }
@@ -33,8 +34,8 @@ namespace WindowLayout {
         }
         private static void ValidateId(string id) {
             // The id becomes an XML element name when saving, so it must not contain spaces,
-            // punctuation or markup characters. An empty id passes this check.
-            if (System.Linq.Enumerable.Any(id, character => !char.IsLetterOrDigit(character))) {
+            // punctuation or markup characters, and it must start with a letter.
+            if (id.Length == 0 || !char.IsLetter(id[0]) || System.Linq.Enumerable.Any(id, character => !char.IsLetterOrDigit(character))) {
                 throw new System.ArgumentException("The control info id can only contain letters and numbers. No whitespace!");
             }
         }
