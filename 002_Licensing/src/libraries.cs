@@ -310,11 +310,11 @@ namespace Licensing
 			// Single throws if no importer or more than one importer has this bundle name, so
 			// bundle names must be unique among the pending importers.
 			var importer = importers.Single(item => item.BundleName == name);
-			// The importer is removed before Apply runs, so it leaves the list even when Apply
+			// The importer is removed only after Apply returns, so it stays in the list when Apply
 			// throws, and UpdateState below then counts only what is still pending.
-			importers.Remove(item: importer);
-
 			importer.Apply();
+
+			importers.Remove(item: importer);
 
 			UpdateState();
 		}
@@ -690,8 +690,7 @@ namespace Licensing
 			this.project = project;
 			this.projectSoundSources.ItemsAdded += OnSoundSourcesChanged;
 			this.projectSoundSources.ItemsRemoved += OnSoundSourcesChanged;
-			// AreasUpdated is never detached in Dispose, so the project keeps this watcher and its
-			// view reachable.
+			// AreasUpdated is detached in Dispose together with the sound source handlers.
 			this.project.AreasUpdated += UpdateAudienceAreas;
 		}
 
@@ -720,6 +719,7 @@ namespace Licensing
 		{
 			projectSoundSources.ItemsAdded -= OnSoundSourcesChanged;
 			projectSoundSources.ItemsRemoved -= OnSoundSourcesChanged;
+			project.AreasUpdated -= UpdateAudienceAreas;
 		}
 	}
 
