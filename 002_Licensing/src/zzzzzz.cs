@@ -569,9 +569,9 @@ namespace Licensing
         private static void ValidateId(string id)
         {
             // Ids may contain only letters and digits. Whitespace, '|' and punctuation would break
-            // the element-name encoding. An empty id passes this check. A null id throws from Any
-            // before this message is reached.
-            if (id.Any(c => !char.IsLetterOrDigit(c)))
+            // the element-name encoding. An empty id, or one starting with a digit, is also
+            // rejected. A null id throws from Any before this message is reached.
+            if (id.Any(c => !char.IsLetterOrDigit(c)) || id.Length == 0 || char.IsDigit(id[0]))
             {
                 throw new ArgumentException("The control info id can only contain letters and numbers. No whitespace!");
             }
