@@ -63,7 +63,7 @@ namespace Persistence2
 
 		public static string StringMd5(string text)
 		{
-			var enc = new ASCIIEncoding();
+			var enc = new UTF8Encoding();
 
 			return Convert.ToBase64String(new MD5CryptoServiceProvider().ComputeHash(enc.GetBytes(text)));
 		}
