@@ -9,15 +9,16 @@ namespace BRASATRA.Cryptography
     {
         public PrivateKey CreatePrivateKey()
         {
-            var key = CngKey.Create(CngAlgorithm.ECDsaP384, null, new CngKeyCreationParameters
+            using (var key = CngKey.Create(CngAlgorithm.ECDsaP384, null, new CngKeyCreationParameters
             {
                 ExportPolicy = CngExportPolicies.AllowPlaintextExport
-            });
+            }))
+            {
+                var privateKeyAsString = KeyCodec.ToBase64OrNull(key.Export(CngKeyBlobFormat.EccPrivateBlob));
+                var privateKey = new PrivateKey(privateKeyAsString);
 
-            var privateKeyAsString = KeyCodec.ToBase64OrNull(key.Export(CngKeyBlobFormat.EccPrivateBlob));
-            var privateKey = new PrivateKey(privateKeyAsString);
-
-            return privateKey;
+                return privateKey;
+            }
         }
 
         public PublicKey ExtractPublicKey(PrivateKey key)
@@ -36,9 +37,11 @@ namespace BRASATRA.Cryptography
 
         public string HashAndSignData(byte[] dataToSignAsBytes, PrivateKey key)
         {
-            var ecdsaCng = new ECDsaCng(CngKeyFrom(key));
-
-            return SignData(dataToSignAsBytes, ecdsaCng);
+            using (var cngKey = CngKeyFrom(key))
+            using (var ecdsaCng = new ECDsaCng(cngKey))
+            {
+                return SignData(dataToSignAsBytes, ecdsaCng);
+            }
         }
 
         public bool VerifySignedHash(string dataToVerify, Encoding encodingOfDataToVerify, string signedHashAsBase64String,
@@ -62,20 +65,24 @@ namespace BRASATRA.Cryptography
         {
             if (CngKey.Exists(keyname))
             {
-                var existingKey = CngKey.Open(keyname);
-            
-                return PublicKeyFromCngKey(existingKey);
+                using (var existingKey = CngKey.Open(keyname))
+                {
+                    return PublicKeyFromCngKey(existingKey);
+                }
             }
-            var createdKey = CngKey.Create(CngAlgorithm.ECDsaP384, keyname);
-            
-            return PublicKeyFromCngKey(createdKey);
+            using (var createdKey = CngKey.Create(CngAlgorithm.ECDsaP384, keyname))
+            {
+                return PublicKeyFromCngKey(createdKey);
+            }
         }
 
         public string HashAndSignData(byte[] dataToSign, string keyname)
         {
-            var cngKey = CngKey.Open(keyname);
-
-            return SignData(dataToSign, new ECDsaCng(cngKey));
+            using (var cngKey = CngKey.Open(keyname))
+            using (var ecdsaCng = new ECDsaCng(cngKey))
+            {
+                return SignData(dataToSign, ecdsaCng);
+            }
         }
         
         private static PublicKey PublicKeyFromCngKey(CngKey cngKey)
