@@ -106,7 +106,7 @@ namespace Charting
 				}
 			}
 		}
-		[Description("Indicates, if grid lines for the major ticks of this axis should be visible."), DefaultValue(false)]
+		[Description("Indicates, if grid lines for the major ticks of this axis should be visible."), DefaultValue(true)]
 
 		public bool ShowGridLines
 		{
