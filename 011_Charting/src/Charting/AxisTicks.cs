@@ -201,7 +201,8 @@ namespace Charting
 					// The base step is the power of ten below the value span. A span of 0 to 370
 					// gives 100, and the divisors then try steps from 5 down to 1000, finest
 					// first, until the labels stop overlapping.
-					double magnitude = Math.Floor(Math.Log10((double)(this.maxValue - this.minValue)));
+					double span = (double)(this.maxValue - this.minValue);
+					double magnitude = Math.Floor(Math.Log10(span != 0.0 ? span : 1.0));
 					double power = Math.Pow(10.0, magnitude);
 					string format = "";
 					bool fits = true;
@@ -216,11 +217,11 @@ namespace Charting
 						first = (int)Math.Ceiling((double)this.minValue / interval);
 						// If the step has no more than one multiple inside the range, the range is
 						// widened by one step on each side and shifted by the previous, coarser
-						// step. On the first divisor there is no previous entry, so d - 1 is out
-						// of range.
+						// step. On the first divisor there is no previous entry, so no shift is
+						// applied.
 						if (first >= last)
 						{
-							offset = power / divisors[d - 1];
+							offset = d > 0 ? power / divisors[d - 1] : 0.0;
 							last = (int)Math.Floor((double)this.maxValue / interval) + 1;
 							first = (int)Math.Ceiling((double)this.minValue / interval) - 1;
 						}
@@ -328,8 +329,12 @@ namespace Charting
 		}
 		private int ValueToPixel(double value)
 		{
-			// Maps a value linearly onto 0..pixelLength. If minValue equals maxValue, this divides
-			// by zero.
+			// Maps a value linearly onto 0..pixelLength. If minValue equals maxValue, every value
+			// maps to 0.
+			if (this.maxValue == this.minValue)
+			{
+				return 0;
+			}
 			return (int)Math.Round((value - this.minValue) * this.pixelLength / (double)(this.maxValue - this.minValue));
 		}
 		public AxisTickLabel[] GetTicks()
