@@ -245,13 +245,17 @@ namespace Charting
 			}
 		}
 
+		/// <summary>
+		/// As in the base, true means that a setting differs from its default; PolarChartControl
+		/// then serializes the axis. Signed labels count as a setting too.
+		/// </summary>
 		public override bool IsDefault()
 		{
 			bool isDefault = base.IsDefault();
 			if (!isDefault)
 				if (this.direction == S3.GUI.PolarDirection.CounterClockWise && this.orientation == S3.GUI.GeoOrientation.Right)
 					if (this.intervals == (S3.GUI.ChartIntervals.Degrees15 | S3.GUI.ChartIntervals.Degrees30 | S3.GUI.ChartIntervals.Degrees45 | S3.GUI.ChartIntervals.Degrees90))
-						return this.wrapNegative;
+						return this.wrapNegative || this.signedLabels;
 			return true;
 		}
 		#endregion public methods
@@ -365,7 +369,7 @@ namespace Charting
 
 		public void SetRange(float center, float outer)
 		{
-			if (this.centerValue != this.outerValue) this.centerValue = center;
+			if (center != outer) this.centerValue = center;
 			else throw new ArgumentException("centerValue and outerValue cannot have the same value.");
 			this.outerValue = outer;
 		}
@@ -438,7 +442,7 @@ namespace Charting
 
 namespace S3.GUI
 {
-	[Serializable, System.ComponentModel.DefaultEvent("LayerPaint")]
+	[Serializable, System.ComponentModel.DefaultEvent("LayerPaint2")]
 	public class PolarLayer : System.ComponentModel.Component
 	{
 		#region private variables
