@@ -137,7 +137,7 @@ namespace Charting
             // as a standard button does.
             if (this.pickerOpen || (mouseDown && RectangleToScreen(ClientRectangle).Contains(Cursor.Position)))
             {
-                ControlPaint.DrawButton(e.Graphics, e.ClipRectangle, ButtonState.Pushed);
+                ControlPaint.DrawButton(e.Graphics, ClientRectangle, ButtonState.Pushed);
                 // When pressed, the swatch and arrow move one pixel down and right.
                 num = 1;
             }
