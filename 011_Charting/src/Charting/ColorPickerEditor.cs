@@ -78,10 +78,10 @@ namespace Charting
                 {
                     object value = this.valueProperty.GetValue(this.colorUi, new object[] { });
 
-                    if (value is Color)
+                    if (value is Color && (Color)value != Color.Empty)
                     {
                         // The slider alpha replaces the picked colour's own alpha, so the opacity
-                        // always comes from the slider.
+                        // of a picked colour always comes from the slider.
                         value = Color.FromArgb(this.alphaTrackBar.Value, (Color)value);
                     }
 
@@ -182,10 +182,10 @@ namespace Charting
         }
 
         /// <summary>
-        /// Declared with "new", so it hides the base method instead of overriding it. Callers that
-        /// go through a UITypeEditor reference still reach the base implementation.
+        /// Overrides the base method, so callers that go through a UITypeEditor reference also
+        /// reach this implementation.
         /// </summary>
-        public new bool GetPaintValueSupported(ITypeDescriptorContext context)
+        public override bool GetPaintValueSupported(ITypeDescriptorContext context)
         {
             return false;
         }
