@@ -162,6 +162,7 @@ namespace Charting
 			LinearGradientBrush b = brush;
 
 			gr.FillRectangle(b, rectangle);
+			brush.Dispose();
 
 			float percentage = (float)_newColor.A / 255F;
 			// Maps alpha 0..255 onto pixels 0..Width-1; with width 129 and A=128,
@@ -178,6 +179,7 @@ namespace Charting
 
 			e.Graphics.FillPath(Brushes.White, p);
 			e.Graphics.DrawPath(Pens.Black, p);
+			p.Dispose();
 		}
 
 		internal static void DrawCheckerboard(Graphics g, Rectangle rectangle)
@@ -238,11 +240,17 @@ namespace Charting
 
 			g.FillRectangle(brushRight, recRight);
 			g.FillRectangle(brushLeft, recLeft);
+			brushMain.Dispose();
+			brushRight.Dispose();
+			brushLeft.Dispose();
+			g.Dispose();
 			return bitmap;
 		}
 
 		private void colorPictureBox_Resize(object sender, EventArgs e)
 		{
+			if (_backgroundBitmap != null)
+				_backgroundBitmap.Dispose();
 			_backgroundBitmap = null;
 			_pictureBoxColor.Invalidate();
 		}
