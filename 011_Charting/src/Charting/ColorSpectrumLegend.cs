@@ -147,9 +147,9 @@ namespace Charting
         {
             // This value is used in drawing as the width of the bar rectangle.
             get { return _MarginIncludingTicks; }
-            // The notification name is "ColorBarWidth", with a capital B that differs from the
-            // property name, so binding by property name will not match it.
-            set { if (_MarginIncludingTicks != value) { _MarginIncludingTicks = value; Invalidate(); OnPropertyChanged("ColorBarWidth"); } }
+            // The notification name matches the property name, so binding by property name
+            // receives it.
+            set { if (_MarginIncludingTicks != value) { _MarginIncludingTicks = value; Invalidate(); OnPropertyChanged("ColorbarWidth"); } }
         }
 
 
@@ -213,12 +213,11 @@ namespace Charting
             {
                 switch (_Alignment)
                 {
-                    // The enum names and the computed shifts do not match in the way the names
-                    // suggest: Left shifts by half the spare width plus 1, Right by 3, and Center
-                    // by the whole spare width.
-                    case Alignment.Left: ldisp = (int)Math.Round(0.5f * (w - this.Padding.Horizontal - xoff)) + 1; break;
+                    // The shift moves the legend leftward: Left shifts by the whole spare width,
+                    // Right by 3, and Center by half the spare width plus 1.
+                    case Alignment.Left: ldisp = w - this.Padding.Horizontal - xoff; break;
                     case Alignment.Right: ldisp = 3; break;
-                    case Alignment.Center: ldisp = w - this.Padding.Horizontal - xoff; break;
+                    case Alignment.Center: ldisp = (int)Math.Round(0.5f * (w - this.Padding.Horizontal - xoff)) + 1; break;
                 }
             }
             Brush brush = new SolidBrush(_TextColor);
@@ -229,6 +228,7 @@ namespace Charting
             LinearGradientBrush brush2 = new LinearGradientBrush(rect, ColorSpectrum.GetColor(ColorSpectrum.MinValue), ColorSpectrum.GetColor(ColorSpectrum.MaxValue), -90);
             brush2.InterpolationColors = ColorSpectrum.ColorBlend;
             g.FillRectangle(brush2, rect);
+            brush2.Dispose();
             g.DrawRectangle(pen, rect);
             if (Unit != "") g.DrawString(Unit, FontUnit, brush, rect.Right + 1, h - this.Padding.Bottom, Static.StringFormatCenterCenter);
             var ticks = mak.GetTicks();
@@ -242,6 +242,8 @@ namespace Charting
                 g.DrawLine(pen, x, y, x - 4, y);
                 g.DrawString(ticks[i].Label, this.Font, brush, x - 4, y, Static.StringFormatRightCenter);                
             }
+            brush.Dispose();
+            pen.Dispose();
         }
 
         /// <summary>
@@ -285,6 +287,10 @@ namespace Charting
         {
             if (disposing)
             {
+                if (_ColorSpectrum != null)
+                {
+                    _ColorSpectrum.PropertyChanged -= ColorSpectrum_PropertyChanged;
+                }
                 if (components != null)
                 {
                     components.Dispose();
