@@ -323,12 +323,12 @@ namespace Charting
         }
         private void TimerTick(object sender, EventArgs e)
         {
-            // On the last step End runs and the timer stops, but Moved below still runs once more
-            // with step equal to steps.
+            // On the last step End runs and the timer stops, and Moved is not called again.
             if (animationCounter >= animationSteps)
             {
                 animator.End(this);
                 StopCurtain();
+                return;
             }
             animator.Moved(this, animationCounter, animationSteps);
             //animation counter just for convenience
@@ -407,6 +407,7 @@ namespace Charting
         {
             if (disposing)
             {
+                this.DetachCurtianFromParent();
                 if (components != null)
                 {
                     components.Dispose();
