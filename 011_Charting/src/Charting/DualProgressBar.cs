@@ -82,7 +82,7 @@ namespace Charting
         /// <summary>
         /// The Maximum Value for the primary scale.
         /// </summary>    
-        [DefaultValue(0)]
+        [DefaultValue(100)]
         [Category("DualProgressBar")]
         [Description("The Maximum Value for the primary scale.")]
         public int PrimaryMaximum
