@@ -32,18 +32,21 @@ namespace Charting
 		public static string GetDescription(Enum enumValue)
 		{
 			// GetField(ToString()) finds a field only when the value equals exactly one named
-			// member. A combined or unnamed flag value returns null and the next line throws.
+			// member. A combined or unnamed flag value returns null and falls back to ToString().
 			FieldInfo fieldInfo = enumValue.GetType().GetField(enumValue.ToString());
-			object[] objects = fieldInfo.GetCustomAttributes(false); 
+			if (fieldInfo == null)
+			{
+				return enumValue.ToString();
+			}
+			object[] objects = fieldInfo.GetCustomAttributes(typeof(EnumDescriptionAttribute), false); 
 
-			// A member with no attributes falls back to its own name.
+			// A member with no description attribute falls back to its own name.
 			if (objects.Length == 0)
 			{
 				return enumValue.ToString();
 			}
 
-			// Only the first attribute is checked. If it is some other attribute type, the cast
-			// gives null and reading Description throws.
+			// Only description attributes are returned above, so the first one is used.
 			EnumDescriptionAttribute descriptionAttribute = objects[0] as EnumDescriptionAttribute;
 			return descriptionAttribute.Description;
 		}
