@@ -98,7 +98,7 @@ namespace Charting
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics graphics = e.Graphics;
-            // A new brush is created on every paint and is not disposed.
+            // A new brush is created on every paint and disposed once the text is drawn.
             Brush brush = new SolidBrush(this.ForeColor);
 
             // The text is measured wrapped to the control width, so with multi-line text the line
@@ -107,6 +107,7 @@ namespace Charting
 
             //draw text
             graphics.DrawString(Text, this.Font, brush, this.Padding.Left, this.Padding.Top);
+            brush.Dispose();
             
             //draw Line
             int lineStartX = this.Padding.Left + (int)(size.Width + this.LineLengthRatio);
