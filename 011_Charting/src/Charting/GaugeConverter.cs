@@ -115,11 +115,15 @@ namespace Charting
                     }
                     if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor))
                     {
-                        // Points the designer at the parameterless RadialAxis constructor with no
-                        // arguments, so the generated code builds a default gauge and none of the
-                        // edited values.
-                        object[] parameters = new object[0];
-                        Type[] parameterTypes = new Type[0];
+                        // Points the designer at the full RadialAxis constructor with the current
+                        // values, so the generated code rebuilds the edited gauge.
+                        object[] parameters = new object[] { float2D.CenterValue, float2D.OuterValue,
+                            float2D.LabelAxes, float2D.Suffix, float2D.Prefix, float2D.MinLabelWidthText,
+                            float2D.MajorTickLength, float2D.MediumTickLength, float2D.MinorTickLength,
+                            float2D.ShowGridLines };
+                        Type[] parameterTypes = new Type[] { typeof(float), typeof(float), typeof(AnchorStyles),
+                            typeof(string), typeof(string), typeof(string), typeof(int), typeof(int), typeof(int),
+                            typeof(bool) };
 
                         ConstructorInfo construtor = typeof(RadialAxis).GetConstructor(parameterTypes);
                         return new System.ComponentModel.Design.Serialization.InstanceDescriptor(construtor, parameters);
