@@ -884,7 +884,7 @@ namespace Charting
 					dragStartWorldPoint = ToWorld(new Point(e.X, e.Y), GetMainTransform());
 					pendingDragState = DragState.DragMainView;
 				}
-				else if (IsInViewport(e.X, e.Y))
+				else if (WithOverview && IsOverviewOpen && IsInViewport(e.X, e.Y))
 				{
 					dragStartWorldPoint = ToWorld(new Point(e.X, e.Y), GetOverviewTransform());
 					pendingDragState = DragState.DragViewport;
@@ -1641,6 +1641,7 @@ namespace Charting
 				e.Graphics.DrawLine(Pens.Black, 3, 7, 11, 7);
 				e.Graphics.TranslateTransform(-button.X, -button.Y);
 			}
+			e.Graphics.ResetTransform();
 		}
 		private void PaintViewportRectangle(PaintEventArgs e, Point topLeft, Point bottomRight, bool fill)
 		{
