@@ -164,6 +164,7 @@ namespace Charting
             PointF[] vPoint = new PointF[1];
             vPoint[0] = new PointF(mouseArgs.X, mouseArgs.Y);
             vInvTransform.TransformPoints(vPoint);
+            vInvTransform.Dispose();
             LocalPoint = vPoint[0];
             // Left null so a hover handler can choose a cursor; null means no handler picked one.
             Cursor = null;
