@@ -876,10 +876,15 @@ namespace Charting
                     new Bitmap(checkBoxWidth,
                         checkBoxWidth);
 
+                // The scan is cropped at the control's corner, where the next two captures start
+                // too, so the three images line up.
                 Graphics graphics =
                     Graphics.FromImage(C_DefaultChecked);
                 graphics.DrawImageUnscaled(bmpScan,
-                xTopleft, xTopleft, checkBoxWidth, checkBoxWidth);
+                0, 0, checkBoxWidth, checkBoxWidth);
+                graphics.Dispose();
+                grpScan.Dispose();
+                bmpScan.Dispose();
                 // The checkbox starts checked in the constructor, so this first capture is the
                 // checked image. Unchecking it prepares the next capture.
                 this.checkBox.Checked = false;
@@ -892,6 +897,7 @@ namespace Charting
                 C_DefaultUnChecked = new Bitmap(checkBoxWidth, checkBoxWidth);
                 Graphics grpScan = Graphics.FromImage(C_DefaultUnChecked);
                 grpScan.CopyFromScreen(ptp.X, ptp.Y, 0, 0, new Size(checkBoxWidth, checkBoxWidth));
+                grpScan.Dispose();
                 // The indeterminate, disabled look captured in the third step is used as the image
                 // for diagonal cells.
                 this.checkBox.CheckState = CheckState.Indeterminate;
@@ -904,6 +910,7 @@ namespace Charting
                 C_DefaultDiagonal = new Bitmap(checkBoxWidth, checkBoxWidth);
                 Graphics grpScan = Graphics.FromImage(C_DefaultDiagonal);
                 grpScan.CopyFromScreen(ptp.X, ptp.Y, 0, 0, new Size(checkBoxWidth, checkBoxWidth));
+                grpScan.Dispose();
                 this.checkBox.Visible = false;
             }
         }
@@ -1196,8 +1203,9 @@ namespace Charting
                 // needs at least 4 rows and 3 columns.
                 if (DesignMode)
                 {
-                    focusRow = 3;
-                    focusColumn = 2;
+                    bool preview = columns.Length > 2 && Values.Count > 3;
+                    focusRow = preview ? 3 : -1;
+                    focusColumn = preview ? 2 : -1;
                 }
                 if (focusRow >= 0 && focusColumn >= 0)
                 {
