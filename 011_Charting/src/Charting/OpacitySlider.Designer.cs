@@ -126,6 +126,7 @@ namespace Charting
 			gradientRectangle.Inflate(2, 2);
 			LinearGradientBrush gradientBrush = new LinearGradientBrush(gradientRectangle, Color.Transparent, color, angle);
 			e.Graphics.FillRectangle(gradientBrush, gradientRectangle);
+			gradientBrush.Dispose();
 			float fraction = 0.01f * this.Opacity;
 			e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
 			if (this.horizontal)
@@ -139,6 +140,7 @@ namespace Charting
 				bottomHandle.CloseFigure();
 				e.Graphics.FillPath(Brushes.White, bottomHandle);
 				e.Graphics.DrawPath(Pens.Black, bottomHandle);
+				bottomHandle.Dispose();
 				GraphicsPath topHandle = new GraphicsPath();
 				topHandle.AddLine(x - this.HandleSize, 0, x + this.HandleSize, 0);
 				topHandle.AddLine(x + this.HandleSize, 0, x, this.HandleSize);
@@ -146,6 +148,7 @@ namespace Charting
 				topHandle.CloseFigure();
 				e.Graphics.FillPath(Brushes.White, topHandle);
 				e.Graphics.DrawPath(Pens.Black, topHandle);
+				topHandle.Dispose();
 			}
 			else
 			{
@@ -158,6 +161,7 @@ namespace Charting
 				leftHandle.CloseFigure();
 				e.Graphics.FillPath(Brushes.White, leftHandle);
 				e.Graphics.DrawPath(Pens.Black, leftHandle);
+				leftHandle.Dispose();
 				GraphicsPath rightHandle = new GraphicsPath();
 				rightHandle.AddLine(base.ClientSize.Width - 1, y - this.handleSize, base.ClientSize.Width - 1, y + this.handleSize);
 				rightHandle.AddLine(base.ClientSize.Width - 1, y + this.handleSize, base.ClientSize.Width - 1 - this.handleSize, y);
@@ -165,6 +169,7 @@ namespace Charting
 				rightHandle.CloseFigure();
 				e.Graphics.FillPath(Brushes.White, rightHandle);
 				e.Graphics.DrawPath(Pens.Black, rightHandle);
+				rightHandle.Dispose();
 			}
 		}
 		internal void DrawCheckerboard(Graphics graphics, Rectangle bounds)
