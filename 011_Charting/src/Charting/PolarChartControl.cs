@@ -381,7 +381,8 @@ namespace Charting
             g.SmoothingMode = SmoothingMode;
             // Fills only the circle or half disc; the area outside it keeps the control
             // background, or white in an export.
-            g.FillPath(new SolidBrush(ChartAreaColor), rBuffer.Path);
+            using (SolidBrush brArea = new SolidBrush(ChartAreaColor))
+                g.FillPath(brArea, rBuffer.Path);
             // ticks on the angle-axis
             for (int iTick = 0; iTick < rBuffer.Spokes.Count; iTick++)
             {
@@ -542,7 +543,8 @@ namespace Charting
                                             }
                                             // A grid-coloured box behind each label sets it apart
                                             // from the rings it sits on.
-                                            g.FillRectangle(new SolidBrush(GridColor), rectLabel);
+                                            using (SolidBrush brLabel = new SolidBrush(GridColor))
+                                                g.FillRectangle(brLabel, rectLabel);
                                             g.DrawString(string.Concat(_yAxis.Prefix, arrTicks[iTick].Label, _yAxis.Suffix), Font_ForAxisCaption, Brushes.Black, 0F, 0F, Static.StringFormatCenterCenter);
                                             g.EndContainer(gcLabel);
                                         }
@@ -581,8 +583,10 @@ namespace Charting
                 if (_chartCache != null && _chartCache.Path != null)
                 {
                     // Berechnung der genutzten Koordinaten (wie erwünscht, aber den Cache nutzen)
-                    PolarPoint polData = _chartCache.ToPolar(mea.X, mea.Y);
-                    PolarHitEventArgs mceaVal = new PolarHitEventArgs(mt, mea, new System.Drawing.Point(mea.X, mea.Y), _chartCache.Path, _chartCache.Bounds, polData.Angle, polData.Radius);
+                    int iChartX = mea.X - AutoScrollPosition.X;
+                    int iChartY = mea.Y - AutoScrollPosition.Y;
+                    PolarPoint polData = _chartCache.ToPolar(iChartX, iChartY);
+                    PolarHitEventArgs mceaVal = new PolarHitEventArgs(mt, mea, new System.Drawing.Point(iChartX, iChartY), _chartCache.Path, _chartCache.Bounds, polData.Angle, polData.Radius);
                     ChartMouseEvent(this, mceaVal);
                 }
             }
@@ -620,8 +624,8 @@ namespace Charting
         {
             // The caller owns and must dispose the bitmap.
             System.Drawing.Bitmap b = new System.Drawing.Bitmap(width, height);
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b);
-            Render(g, width, height);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
+                Render(g, width, height);
             return b;
         }
         /// <summary>
