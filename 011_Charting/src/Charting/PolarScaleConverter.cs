@@ -122,11 +122,12 @@ namespace Charting
                 }
                 if (value is AngularAxis && destinationType == typeof(InstanceDescriptor))
                 {
-                    // The designer code uses the parameterless AngularAxis constructor, so
-                    // properties are not passed through it. GetConstructor returns null if that
+                    // The designer code uses the full AngularAxis constructor, so every
+                    // property is passed through it. GetConstructor returns null if that
                     // constructor is absent.
-                    object[] parameteres = new object[] { };
-                    Type[] types = new Type[] { };
+                    AngularAxis dgc = (AngularAxis)value;
+                    object[] parameteres = new object[] { dgc.Orientation, dgc.Direction, dgc.Intervals, dgc.WrapNegative, dgc.SignedLabels, dgc.Suffix, dgc.Prefix, dgc.MinLabelWidthText, dgc.MajorTickLength, dgc.MediumTickLength, dgc.MinorTickLength, dgc.ShowGridLines };
+                    Type[] types = new Type[] { typeof(GeoOrientation), typeof(PolarDirection), typeof(ChartIntervals), typeof(bool), typeof(bool), typeof(string), typeof(string), typeof(string), typeof(int), typeof(int), typeof(int), typeof(bool) };
                     ConstructorInfo ci = typeof(AngularAxis).GetConstructor(types);
                     return new InstanceDescriptor(ci, parameteres);
                 }
