@@ -119,11 +119,22 @@ namespace Charting
                     }
                     if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor))
                     {
-                        // The descriptor names the parameterless Axis constructor with no
-                        // arguments, so the code it produces builds a default Axis and does not
-                        // carry over the current property values.
-                        object[] parameters = new object[0];
-                        Type[] parameterTypes = new Type[0];
+                        // The descriptor names the full Axis constructor with the current
+                        // property values, so the code it produces rebuilds the same Axis.
+                        object[] parameters = new object[] {
+                            float2D.Minimum, float2D.Maximum,
+                            float2D.Caption, float2D.Prefix, float2D.Suffix,
+                            float2D.CaptionColor, float2D.Expansion,
+                            float2D.MinLabelWidthText,
+                            float2D.MajorTickLength, float2D.MediumTickLength,
+                            float2D.MinorTickLength, float2D.ShowGridLines };
+                        Type[] parameterTypes = new Type[] {
+                            typeof(float), typeof(float),
+                            typeof(string), typeof(string), typeof(string),
+                            typeof(Color), typeof(AxisKind),
+                            typeof(string),
+                            typeof(int), typeof(int),
+                            typeof(int), typeof(bool) };
 
                         ConstructorInfo construtor = typeof(Axis).GetConstructor(parameterTypes);
                         return new System.ComponentModel.Design.Serialization.InstanceDescriptor(construtor, parameters);
