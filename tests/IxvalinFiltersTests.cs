@@ -129,6 +129,18 @@ namespace Tests
             Assert.Equal("LF1_HF20", dsp.Filters[1]);
         }
 
+        // Checking the Local radio button unchecks the Rdnet one, whose binding writes false: the local set stays chosen.
+        [Fact]
+        public void UncheckedFilterSetButtonKeepsTheCheckedSet()
+        {
+            var (_, _, dsp, _, panel) = Create(1);
+            ((FilterViewModel)panel.HighFrequencyFilterViews[0]).SelectedFilterRdnetToBindTo = "30";
+            panel.FilterSetTypeIsLocal = true;
+            panel.FilterSetTypeIsRdnet = false;
+            Assert.Equal(FilterSetTypes.Local, panel.ActiveFilterSet);
+            Assert.Equal("LF1_HF20", dsp.Filters[0]);
+        }
+
         [Fact]
         public void LiftsMoveAllBoxesAndCountAndUndoRestoresThem()
         {

@@ -132,11 +132,15 @@ namespace IXVALIN.Filters.Gui.WPF
             {
                 return activeFilterSet == FilterSetTypes.Rdnet;
             }
-            // Bound to a radio button. Any assigned value selects Rdnet, even false, so only the
-            // checked button should write here. This path does raise FilterSetTypeChanged, but not
+            // Bound to a radio button. Only true selects Rdnet; the false written by the unchecked
+            // button is ignored. This path does raise FilterSetTypeChanged, but not
             // a change notice for ActiveFilterSet.
             set
             {
+                if (!value)
+                {
+                    return;
+                }
                 activeFilterSet = FilterSetTypes.Rdnet;
                 OnPropertyChanged("FilterSetTypeIsRdnet");
                 OnPropertyChanged("FilterSetTypeIsLocal");
@@ -150,10 +154,14 @@ namespace IXVALIN.Filters.Gui.WPF
             {
                 return activeFilterSet == FilterSetTypes.Local;
             }
-            // Bound to a radio button. Any assigned value selects Local, even false;
+            // Bound to a radio button. Only true selects Local, false is ignored;
             // FilterSetTypeChanged is raised but ActiveFilterSet gets no change notice.
             set
             {
+                if (!value)
+                {
+                    return;
+                }
                 activeFilterSet = FilterSetTypes.Local;
                 OnPropertyChanged("FilterSetTypeIsRdnet");
                 OnPropertyChanged("FilterSetTypeIsLocal");
@@ -162,7 +170,7 @@ namespace IXVALIN.Filters.Gui.WPF
         }
 
         /// <summary>
-        /// Anything not implementing IFilterView becomes null here, and no property change is
+        /// Anything not implementing IFilterView becomes null here, and a property change is
         /// raised for LowFrequencyFilterView.
         /// </summary>
         public void Apply(object filterView)
@@ -317,6 +325,7 @@ namespace IXVALIN.Filters.Gui.WPF
             private set
             {
                 lowFrequencyFilterView = value;
+                OnPropertyChanged("LowFrequencyFilterView");
             }
         }
 
