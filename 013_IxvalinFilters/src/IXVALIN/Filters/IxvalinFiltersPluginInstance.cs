@@ -28,12 +28,15 @@ namespace IXVALIN.Filters
         private readonly IFilterLookup _filterConverter = new FilterNameConverter();
 
         /// <summary>
-        /// Throws NullReferenceException if Init never ran, because the synchronizer is created
+        /// Does nothing if Init never ran, because the synchronizer is created
         /// there.
         /// </summary>
         public void Dispose()
         {
-            _channelInfoSynchronizer.Dispose();
+            if (_channelInfoSynchronizer != null)
+            {
+                _channelInfoSynchronizer.Dispose();
+            }
         }
 
         /// <summary>
@@ -66,6 +69,10 @@ namespace IXVALIN.Filters
                 (_outputFilterAccess != null) && 
                 (_undoHistory != null))
             {
+                if (_channelInfoSynchronizer != null)
+                {
+                    _channelInfoSynchronizer.Dispose();
+                }
                 Init();
             }
         }
