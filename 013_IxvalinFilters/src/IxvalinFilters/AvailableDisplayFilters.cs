@@ -1,6 +1,7 @@
 using BRASATRA.Plugin.SystemDefinitionFilterData;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace IxvalinFilters
@@ -72,10 +73,10 @@ namespace IxvalinFilters
                 // Any parse failure, including a null name, is rethrown as ArgumentException.
                 try
                 {
-                    // double.Parse uses the current culture, so the decimal separator that "1.1"
-                    // needs follows the machine's culture.
-                    var xx = double.Parse(x);
-                    var yy = double.Parse(y);
+                    // double.Parse uses the invariant culture, so "1.1" reads the same on every
+                    // machine.
+                    var xx = double.Parse(x, CultureInfo.InvariantCulture);
+                    var yy = double.Parse(y, CultureInfo.InvariantCulture);
 
                     return xx < yy ? -1 : xx > yy ? 1 : 0;
                 }
