@@ -31,8 +31,8 @@ namespace IxvalinFilters
     [Obsolete("Use System.Action<T1, T2> instead. This will be removed at some point.")] public delegate void LegacyGenericAction2<T1, T2>(T1 arg1, T2 arg2);
     [Obsolete("Use System.Action<T1, T2, T3> instead. This will be removed at some point.")] public delegate void LegacyGenericAction3<T1, T2, T3>(T1 arg1, T2 arg2, T3 arg3);
     /// <summary>
-    /// The fourth parameter is declared as T3, so T4 appears in no parameter.
+    /// The fourth parameter is declared as T4.
     /// </summary>
-    [Obsolete("Use System.Action<T1, T2, T3, T4> instead. This will be removed at some point.")] public delegate void LegacyGenericAction4<T1, T2, T3, T4>(T1 arg1, T2 arg2, T3 arg3, T3 arg4);
+    [Obsolete("Use System.Action<T1, T2, T3, T4> instead. This will be removed at some point.")] public delegate void LegacyGenericAction4<T1, T2, T3, T4>(T1 arg1, T2 arg2, T3 arg3, T4 arg4);
 
 }
