@@ -20,12 +20,12 @@ namespace IxvalinFilters
     /// <inheritdoc/>
     public bool Remove(KeyValuePair<T0, T1> item)
     {
-      // The key and the value are checked separately, not as a pair. A pair whose key and value
-      // both exist but belong to different entries still removes the entry for item.Key.
+      // The key and the value are checked as a pair. A pair whose key and value
+      // both exist but belong to different entries removes nothing.
       if ( !_firstToSecond.ContainsKey( item.Key ) )
         return false;
 
-      if ( !_secondToFirst.ContainsKey( item.Value ) )
+      if ( !EqualityComparer<T1>.Default.Equals( _firstToSecond[ item.Key ], item.Value ) )
         return false;
 
       Remove( item.Key );
@@ -93,8 +93,9 @@ namespace IxvalinFilters
       {
         if ( _firstToSecond.ContainsKey( key ) )
         {
-          // The old reverse entry is removed first. Setting a key to a value held by another key
-          // then makes Add throw, after the forward map has already been changed.
+          // Setting a key to a value held by another key throws before either map is changed.
+          if ( _secondToFirst.ContainsKey( value ) && !EqualityComparer<T1>.Default.Equals( _firstToSecond[ key ], value ) )
+            throw new ArgumentException( "Duplicate value." );
           _secondToFirst.Remove( _firstToSecond[ key ] );
           _firstToSecond[ key ] = value;                        
           _secondToFirst.Add( value, key );
