@@ -55,9 +55,10 @@ namespace IxvalinFilters
 
       // Only Allow rules for groups of the current user that include the full Write right count.
       // Deny rules and rules for the user's own SID are not considered.
+      using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
       foreach(FileSystemAccessRule rule in acl)
       {
-        if (WindowsIdentity.GetCurrent().Groups.Contains(rule.IdentityReference) && 
+        if (identity.Groups.Contains(rule.IdentityReference) && 
           (FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write && 
           rule.AccessControlType == AccessControlType.Allow)
           return true;
