@@ -54,6 +54,7 @@ namespace IxvalinFilters
         public void Dispose()
         {
             _model.SelectedSet.Modified -= ModelChangedActiveFilterSet;
+            _filtersView.FilterSetTypeChanged -= ActiveFilterSetChanged;
         }
     }
 }
