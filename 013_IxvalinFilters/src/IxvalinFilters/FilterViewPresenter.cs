@@ -145,7 +145,7 @@ namespace IxvalinFilters
 
             // Maps the chosen local name back to its filter; Single throws if no filter, or more
             // than one, has that RdnetSet.
-            var lfDisplayName = _availableDisplayFilters.LocalFilters.Single(filter => filter.RdnetSet.Value == _view.Description).Name;
+            var lfDisplayName = GetAvailableFilterIndicesLocalForRdnet().Single(filter => filter.RdnetSet.Value == _view.Description).Name;
 
             //Apply changes to filter
             SetHighFrequencyFilter(lfDisplayName);
