@@ -72,6 +72,7 @@ namespace IxvalinFilters
                 // views and 3 filters, 2 entries are removed starting at index 3.
                 int count = hfmControllersCount - recontrueFiltersCount;
                 _filtersView.LowFrequencyUpRequested(count);
+                boxFilterControllers.GetRange(recontrueFiltersCount, count).ForEach(h => h.Dispose());
                 boxFilterControllers.RemoveRange(recontrueFiltersCount, count);
              }
         }
@@ -126,6 +127,7 @@ namespace IxvalinFilters
         /// </summary>
         public void Dispose()
         {
+            _model.Changed -= HandleModelUpdateViewWithFilterDisplayNamesDueToGuiLoaded;
             _lowFrequencyFilterController.Dispose();
             foreach (var controller in boxFilterControllers)
             {
