@@ -112,6 +112,8 @@ namespace IxvalinFilters
             _model.LiftDownRequested -= ModelChangedHighFrequencyFilterLiftCounter;
             _model.CounterChanged -= ModelChangedActiveFilterSet;
             _model.SelectedSet.Modified -= ModelChangedActiveFilterSet;
+            _filtersView.HighFrequencyChanged -= HandleLiftHighFrequencyFilterDownTypeChanged;
+            _filtersView.LowFrequencyChanged -= HandleLiftHighFrequencyFilterUpTypeChanged;
         }
     }
 }
