@@ -112,7 +112,7 @@ namespace IxvalinFilters
                 return;
             // Finds the filter by the description shown in the view, then applies its name and
             // shows that name in the view.
-            var selectedFilterName = _availableDisplayFilters.RdnetFilters.Single(x => x.RdnetSet.Value == _guiView.Description).Name;
+            var selectedFilterName = FiltersMarkedForDisplay().Single(x => x.RdnetSet.Value == _guiView.Description).Name;
             ChangeFilter(selectedFilterName);
             GoToFilterName(selectedFilterName);
             _undoHistory.CreateRestorePoint("Low Frequency Filter changed", "Low Frequency Filter changed to '" + _guiView.Description + "'");
