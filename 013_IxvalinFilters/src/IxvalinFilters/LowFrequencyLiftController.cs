@@ -143,6 +143,8 @@ namespace IxvalinFilters
 
         public void Dispose()
         {
+            _filtersView.FilterSetChanged -= LowFrequencyFilterUpLiftButtonClicked;
+            _filtersView.LowFrequencyLiftUpRequested -= LowFrequencyFilterDownLiftButtonClicked;
             _model.LiftUpRequested -= HandleModelChangedLowFrequencyFilterLiftCounter;
             _model.ActiveFilter.Changed -= UpdateLowFrequencyFilterLiftButtons;
             _model.SelectedSet.Modified -= ModelChangedActiveFilterSet;
