@@ -65,11 +65,14 @@ namespace IxvalinFilters
         }
 
         /// <summary>
-        /// The counter starts at 1 and is incremented outside the lock.
+        /// The counter starts at 1 and is incremented inside the lock.
         /// </summary>
         public static Uuid NewIntId()
         {
-            return new Uuid(_nextIntId++);
+            lock (_uniqueIdLock)
+            {
+                return new Uuid(_nextIntId++);
+            }
         }
 
         public static bool operator ==(Uuid id1, Uuid id2)
