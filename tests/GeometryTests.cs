@@ -102,5 +102,13 @@ namespace Tests
             var faces = new PlanarGraph(lines, 0.1).GetEntries().ToList();
             Assert.Contains(faces, f => f.Count == 4 && Math.Abs(Enumerable.Range(0, 4).Sum(i => f[i].X * f[(i + 1) % 4].Y - f[(i + 1) % 4].X * f[i].Y)) / 2 == 16);
         }
+
+        // Turning a connector towards a point: a connector whose direction points straight away from its pivot turns by
+        // the plain angle from that direction to the point.
+        [Fact]
+        public void ConnectorPointingStraightAwayFromItsPivotTurnsTowardsThePoint()
+        {
+            Assert.Equal(Math.PI / 2, AngleCalculator.Compute(new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 0), new Vector2(0, 5)), 9);
+        }
     }
 }

@@ -26,10 +26,15 @@ namespace Geometry
             {
                 cosine = 1d;
             }
+            else if (cosine < -1d)
+            {
+                cosine = -1d;
+            }
             double startAngle = System.Math.Acos(cosine);
-            // A zero angle at start means the ray runs straight through origin and the triangle
-            // below is degenerate.
-            if (startAngle < 1e-07)
+            // A zero angle at start means the ray runs straight through origin, and an angle of π
+            // straight away from it; either way it stays on that line and the triangle below is
+            // degenerate.
+            if (startAngle < 1e-07 || startAngle > 3.141592653589793 - 1e-07)
             {
                 return Geometry.Vector2.SignedAngle(direction, target - origin);
             }
