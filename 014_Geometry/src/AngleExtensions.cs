@@ -7,11 +7,11 @@ namespace Geometry
         /// </summary>
         public static Geometry.Rotation2D GetAngle(this Geometry.Vector2 first, Geometry.Vector2 second)
         {
-            double angle = System.Math.Acos(first * second / (first.Length() * second.Length()));
+            double angle = System.Math.Acos(System.Math.Max(-1d, System.Math.Min(1d, first * second / (first.Length() * second.Length()))));
             double cross = first.X * second.Y - first.Y * second.X;
-            // A zero cross product also takes this branch, so parallel vectors give 2π rather than
-            // 0.
-            if (cross <= 0d)
+            // A zero cross product skips this branch, so parallel vectors give 0 rather than
+            // 2π.
+            if (cross < 0d)
             {
                 angle = 6.283185307179586 - angle;
             }
