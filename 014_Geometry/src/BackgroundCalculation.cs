@@ -53,6 +53,11 @@ namespace Geometry
                     // re-raised when the catch block exits.
                     Thread.ResetAbort();
                 }
+                catch (Exception ex)
+                {
+                    lock (_writeLock)
+                        _taskCompletionSource.TrySetException(ex);
+                }
             }));
             _worker.Start();
         }
