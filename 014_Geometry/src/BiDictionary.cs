@@ -18,13 +18,14 @@ namespace Geometry {
 		readonly IDictionary<TValue, TKey> reverse = new Dictionary<TValue, TKey>();
 
 		/// <summary>
-		/// Only checks that the key and the value each exist, not that they belong together. The
+		/// Only removes the entry when item.Key is stored with exactly item.Value. The
 		/// entry stored under item.Key is removed.
 		/// </summary>
 		public bool Remove(KeyValuePair<TKey, TValue> item) {
-			if (!this.forward.ContainsKey(item.Key))
+			TValue stored;
+			if (!this.forward.TryGetValue(item.Key, out stored))
 				return false;
-			if (!this.reverse.ContainsKey(item.Value))
+			if (!EqualityComparer<TValue>.Default.Equals(stored, item.Value))
 				return false;
 			Remove(item.Key);
 			return true;
@@ -85,9 +86,12 @@ namespace Geometry {
 			set
 			{
 				// Replaces the value stored under an existing key. If the new value already
-				// belongs to another key, reverse.Add throws after forward has already been
-				// updated.
+				// belongs to another key, an exception is thrown before either map is
+				// changed.
 				if (this.forward.ContainsKey(key)) {
+					TKey owner;
+					if (this.reverse.TryGetValue(value, out owner) && !EqualityComparer<TKey>.Default.Equals(owner, key))
+						throw new ArgumentException("Duplicate value.");
 					reverse.Remove(this.forward[key]);
 					this.forward[key] = value;
 					this.reverse.Add(value, key);
