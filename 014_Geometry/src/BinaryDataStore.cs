@@ -144,6 +144,8 @@ namespace Geometry
         {
             #region Compression
             FileStream fsIn = new FileStream(path, FileMode.Open, FileAccess.Read);
+            try
+            {
 
             if (compress)
             {
@@ -154,6 +156,8 @@ namespace Geometry
                 // to be closed separately.
                 GZipStream comprStream = new GZipStream(fsIn, CompressionMode.Decompress, true);
                 var tempArray = new List<byte>();
+                try
+                {
 
                 int data = 0;
                 // Reads one byte at a time until ReadByte reports the end of the stream with -1.
@@ -163,7 +167,11 @@ namespace Geometry
                     tempArray.Add((byte)data);
                 }
 
-                comprStream.Close();
+                }
+                finally
+                {
+                    comprStream.Close();
+                }
                 fsIn.Close();
                 // Files are always read as UTF-8, matching SaveGzipFile, which always writes with
                 // UTF-8.
@@ -183,6 +191,11 @@ namespace Geometry
                 FromBytes(bs, true);
                 #endregion
             }
+            }
+            finally
+            {
+                fsIn.Close();
+            }
             #endregion
         }
 
@@ -196,6 +209,8 @@ namespace Geometry
             // FileMode.Create truncates any existing file at this path.
             FileStream fs = new FileStream(path, FileMode.Create);
 
+            try
+            {
             if (compress)
             {
                 #region OnlyGZip
@@ -221,6 +236,13 @@ namespace Geometry
                 #endregion
             }
             fs.Close();
+            }
+            catch
+            {
+                fs.Close();
+                File.Delete(path);
+                throw;
+            }
         }
 
         #endregion
@@ -293,6 +315,17 @@ namespace Geometry
         {
             if (length < 0 || length > datastream.Length - datastream.Position)
                 throw new InvalidDataException("Length read from stream exceeds the available data.");
+        }
+
+        private static void readFully(Stream datastream, byte[] buffer, int count)
+        {
+            int offset = 0;
+            while (offset < count)
+            {
+                int read = datastream.Read(buffer, offset, count - offset);
+                if (read <= 0) throw new EndOfStreamException("Stream ended before the expected data was read.");
+                offset += read;
+            }
         }
 
         #endregion
@@ -730,67 +763,70 @@ namespace Geometry
                 case TM_TYPE_BOOL:
                     {
                         var bytes = new byte[1];
-                        datastream.Read(bytes, 0, 1);
+                        readFully(datastream, bytes, 1);
                         return (T)(Object)BitConverter.ToBoolean(bytes, 0);
                     }
                 case TM_TYPE_SHORT:
                     {
                         var bytes = new byte[2];
-                        datastream.Read(bytes, 0, 2);
+                        readFully(datastream, bytes, 2);
                         return (T)(Object)BitConverter.ToInt16(bytes, 0);
                     }
                 case TM_TYPE_USHORT:
                     {
                         var bytes = new byte[2];
-                        datastream.Read(bytes, 0, 2);
+                        readFully(datastream, bytes, 2);
                         return (T)(Object)BitConverter.ToUInt16(bytes, 0);
                     }
                 case TM_TYPE_INT:
                     {
                         var bytes = new byte[4];
-                        datastream.Read(bytes, 0, 4);
+                        readFully(datastream, bytes, 4);
                         return (T)(Object)BitConverter.ToInt32(bytes, 0);
                     }
                 case TM_TYPE_UINT:
                     {
                         var bytes = new byte[4];
-                        datastream.Read(bytes, 0, 4);
+                        readFully(datastream, bytes, 4);
                         return (T)(Object)BitConverter.ToUInt32(bytes, 0);
                     }
                 case TM_TYPE_LONG:
                     {
                         var bytes = new byte[8];
-                        datastream.Read(bytes, 0, 8);
+                        readFully(datastream, bytes, 8);
                         return (T)(Object)BitConverter.ToInt64(bytes, 0);
                     }
                 case TM_TYPE_ULONG:
                     {
                         var bytes = new byte[8];
-                        datastream.Read(bytes, 0, 8);
+                        readFully(datastream, bytes, 8);
                         return (T)(Object)BitConverter.ToUInt64(bytes, 0);
                     }
                 case TM_TYPE_FLOAT:
                     {
                         var bytes = new byte[4];
-                        datastream.Read(bytes, 0, 4);
+                        readFully(datastream, bytes, 4);
                         return (T)(Object)BitConverter.ToSingle(bytes, 0);
                     }
                 case TM_TYPE_DOUBLE:
                     {
                         var bytes = new byte[8];
-                        datastream.Read(bytes, 0, 8);
+                        readFully(datastream, bytes, 8);
                         return (T)(Object)BitConverter.ToDouble(bytes, 0);
                     }
                 case TM_TYPE_BYTE:
                     {
-                        // A tag byte is read through this branch. If the stream has ended,
-                        // ReadByte returns -1, which this cast turns into 255, and no tag has that
-                        // value.
-                        return (T)(Object)((byte)datastream.ReadByte());
+                        // A tag byte is read through this branch. If the stream has ended, an
+                        // EndOfStreamException is thrown.
+                        var bytes = new byte[1];
+                        readFully(datastream, bytes, 1);
+                        return (T)(Object)bytes[0];
                     }
                 case TM_TYPE_SBYTE:
                     {
-                        return (T)(Object)((sbyte)datastream.ReadByte());
+                        var bytes = new byte[1];
+                        readFully(datastream, bytes, 1);
+                        return (T)(Object)((sbyte)bytes[0]);
                     }
 
 
@@ -798,7 +834,7 @@ namespace Geometry
                 case TM_TYPE_DECIMAL:
                     {
                         var bytes = new byte[16];
-                        datastream.Read(bytes, 0, 16);
+                        readFully(datastream, bytes, 16);
                         return (T)(Object)DecimalBytes.DecimalFromBytes(bytes);
                     }
                 case TM_TYPE_CHAR:
@@ -825,8 +861,8 @@ namespace Geometry
                     {
                         var bytesreal = new byte[8];
                         var bytesimag = new byte[8];
-                        datastream.Read(bytesreal, 0, 8);
-                        datastream.Read(bytesimag, 0, 8);
+                        readFully(datastream, bytesreal, 8);
+                        readFully(datastream, bytesimag, 8);
                         return (T)(Object)new Numeric.Complex(BitConverter.ToDouble(bytesreal, 0), BitConverter.ToDouble(bytesimag, 0));
                     }
                 default:
@@ -1110,6 +1146,8 @@ namespace Geometry
                         result = readCollection<Numeric.Complex>(datastream, dataencoding);
                         break;
                     }
+                default:
+                    throw new InvalidDataException("Unknown type tag read from stream.");
             }
 
             return result;
