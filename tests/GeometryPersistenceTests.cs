@@ -58,6 +58,22 @@ namespace Tests
         }
 
         [Fact]
+        public void CollectionWithNullItemLoadsEveryItem()
+        {
+            var items = new List<IPersistable> { new Translation(new Vector3(1, 0, 0)), null, new Translation(new Vector3(0, 2, 0)) };
+            var store = new BinaryDataStore();
+            ObjectSerializer.SaveCollection(items, store, new CacheKey("Items"), new KeyRegistry());
+            var copy = new BinaryDataStore();
+            copy.FromBytes(store.ToBytes(true), true);
+
+            var loaded = new List<IGeometryObject>();
+            ObjectSerializer.LoadCollection(loaded, copy, new CacheKey("Items"), new CacheStore());
+            Assert.Equal(3, loaded.Count);
+            Assert.Null(loaded[1]);
+            Assert.Equal(new Vector3(0, 2, 0).ToString(), ((Translation)loaded[2]).Origin.ToString());
+        }
+
+        [Fact]
         public void SettingsStoreKeepsCabinetAnglesAndPoints()
         {
             var store = new Persistence2.PropertyStore();

@@ -254,7 +254,7 @@ namespace Geometry
 			itemKey.AddIndex(i);
 			// The stored count is not used here. Items are read from index 0 until the first gap,
 			// so a missing index ends the collection early.
-			while (data.HasEntry(itemKey) || data.HasRuntimeType(itemKey))
+			while (data.HasEntry(itemKey) || data.HasRuntimeType(itemKey) || data.HasCustomRuntime(itemKey))
 			{
 				collection.Add((T)Load(data, itemKey, ReferenceObjects));
 				i++;
