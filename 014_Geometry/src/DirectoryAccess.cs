@@ -22,11 +22,13 @@ namespace Geometry {
 
 		static bool checkHavingWritePermission(string path, out string message, AuthorizationRuleCollection rules) {
 			message = string.Empty;
-			WindowsIdentity identity = WindowsIdentity.GetCurrent();
+			using (WindowsIdentity identity = WindowsIdentity.GetCurrent()) {
 			foreach (FileSystemAccessRule rule in rules) {
-				// Only group memberships are matched, not the user's own SID. Deny rules are never
-				// checked, so the first matching Allow rule grants access.
-				if (identity.Groups.Contains(rule.IdentityReference)) {
+				// The user's own SID and group memberships are matched. Rules are checked in order:
+				// a Deny rule for any write right refuses access, the first matching Allow rule grants it.
+				if (rule.IdentityReference.Equals(identity.User) || identity.Groups.Contains(rule.IdentityReference)) {
+					if (rule.AccessControlType == AccessControlType.Deny && (rule.FileSystemRights & FileSystemRights.Write) != 0)
+						return false;
 					// Every bit of Write must be present; for example, a rule that grants only
 					// WriteData does not count.
 					if ((rule.FileSystemRights & FileSystemRights.Write) == FileSystemRights.Write) {
@@ -34,6 +36,7 @@ namespace Geometry {
 							return true;
 					}
 				}
+			}
 			}
 			message = string.Format("It looks like you do not have write access to the folder {0}.", path);
 			return false;
