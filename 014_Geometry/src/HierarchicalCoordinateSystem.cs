@@ -55,7 +55,14 @@ namespace Geometry
         /// Replaces the contents of children from the store; children loaded here are not
         /// subscribed to, so their changes do not raise Changed.
         /// </summary>
-        public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache) => Geometry.ObjectSerializer.LoadCollection<global::ICoordinateSystem>(children, store, key + "Systems", cache);
+        public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache)
+        {
+            foreach (global::ICoordinateSystem child in children)
+            {
+                child.Changed -= new System.Action(this.OnChildChanged);
+            }
+            Geometry.ObjectSerializer.LoadCollection<global::ICoordinateSystem>(children, store, key + "Systems", cache);
+        }
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.SaveCollection<global::ICoordinateSystem>(children, store, key + "Systems", registry);
 
