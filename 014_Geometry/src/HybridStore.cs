@@ -749,7 +749,7 @@ namespace Geometry {
         /// null yields null; if the key doesn't exist, the passed default is copied.
         public override void ReadPrimitive(CacheKey key, out char[] value, char[] defaultValue) {
             if (this.file.Contains(key)) {
-                value = this.file.ReadArray<char>(key, 16);
+                value = this.file.ReadArray<char>(key, 2);
             }
             else if (this.store.Contains(key)) {
                 if (this.HasCustomRuntime(key)) {
@@ -762,7 +762,7 @@ namespace Geometry {
         }
 
         public override void ReadPrimitive(CacheKey key, ICollection<char> target, ICollection<char> defaults) {
-            if (this.file.Contains(key)) this.file.ReadInto<char>(key, target, 16);
+            if (this.file.Contains(key)) this.file.ReadInto<char>(key, target, 2);
             else {
                 target.Clear();
                 foreach (char item in defaults) target.Add(item);
