@@ -48,9 +48,8 @@ namespace Geometry
                     intValue = value;
                     return;
                 case PipelineStage.Third:
-                    // Only the prefix is stored here, so text passed with Third is not serialized
-                    // and is lost on reload.
-                    serializedKey = KeyPart.TextPrefix;
+                    // The text follows the prefix, with # doubled as for plain text.
+                    serializedKey = KeyPart.TextPrefix + (text ?? "").Replace("#", KeyPart.EscapedMarker);
                     intValue = 0;
                     return;
                 case PipelineStage.Fifth:
@@ -75,6 +74,10 @@ namespace Geometry
             }
             switch (key[1])
             {
+                case '#':
+                    textValue = key.Replace(KeyPart.EscapedMarker, "#");
+                    kind = PipelineStage.First;
+                    return;
                 case 'I':
                     // Convert.ToInt32 throws FormatException on non-numeric text and
                     // OverflowException outside the int range. For example, "#I-5" gives -5.
