@@ -54,9 +54,11 @@ namespace Geometry
 
         public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
-            // Replaces the rotation without moving the OnRotationChanged subscription onto the
-            // loaded instance, so changes made later to the loaded rotation do not reach Changed.
+            // Replaces the rotation and moves the OnRotationChanged subscription onto the
+            // loaded instance, so changes made later to the loaded rotation reach Changed.
+            _rotation.Changed -= OnRotationChanged;
             _rotation = (Rotation)ObjectSerializer.Load(store, parentId + "Orientation", cache);
+            _rotation.Changed += OnRotationChanged;
         }
 
         public void Save(ValueStoreBase store, CacheKey parentId, KeyRegistry registry)
@@ -90,9 +92,8 @@ namespace Geometry
             // An angle of exactly zero leaves the rotation unchanged and raises no event.
             if(rotation.Weight == 0.0) return;
             // The inner Compose raises Changed itself, which reaches OnUpdated, so subscribers are
-            // notified twice.
+            // notified once.
             _rotation.Compose(rotation);
-            OnUpdated();
         }
         /// <summary>
         /// Forward and Inverse call the rotation's Subtract and Offset, which are defined outside
