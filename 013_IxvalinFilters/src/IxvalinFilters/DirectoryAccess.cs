@@ -53,13 +53,16 @@ namespace IxvalinFilters
     {
       reason = string.Empty;
 
-      // Only Allow rules for groups of the current user that include the full Write right count.
-      // Deny rules and rules for the user's own SID are not considered.
+      // Rules for the user's own SID and its groups are checked in order: a Deny rule for any write
+      // right refuses access, the first Allow rule that includes the full Write right grants it.
       using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
       foreach(FileSystemAccessRule rule in acl)
       {
-        if (identity.Groups.Contains(rule.IdentityReference) && 
-          (FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write && 
+        if (!rule.IdentityReference.Equals(identity.User) && !identity.Groups.Contains(rule.IdentityReference))
+          continue;
+        if (rule.AccessControlType == AccessControlType.Deny && (FileSystemRights.Write & rule.FileSystemRights) != 0)
+          break;
+        if ((FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write && 
           rule.AccessControlType == AccessControlType.Allow)
           return true;
       }
