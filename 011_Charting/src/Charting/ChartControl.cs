@@ -134,8 +134,10 @@ namespace Charting
             try
             {
                 Bitmap bitmap = new Bitmap(width, height);
-                Graphics graphics = Graphics.FromImage(bitmap);
-                this.RenderTo(graphics, width, height);
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    this.RenderTo(graphics, width, height);
+                }
                 return bitmap;
             }
             finally
