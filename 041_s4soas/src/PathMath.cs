@@ -275,15 +275,15 @@ namespace s4soas
 			double num2 = vector.Length();
 			vector = position - origin;
 			double num3 = vector.Length();
-			// When the element sits at the origin, or its exit points straight back to the origin,
-			// the triangle degenerates and the plain angle between exit and target is used.
+			// When the element sits at the origin, or its exit points straight back to or away from
+			// the origin, the triangle degenerates and the plain angle between exit and target is used.
 			if (num3 < 1E-07)
 			{
 				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
 			}
 			vector = origin - position;
-			double num4 = Math.Acos(exit * vector / (exit.Length() * vector.Length()));
-			if (num4 < 1E-07)
+			double num4 = Math.Acos(Math.Max(-1.0, Math.Min(1.0, exit * vector / (exit.Length() * vector.Length()))));
+			if (num4 < 1E-07 || num4 > Math.PI - 1E-07)
 			{
 				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
 			}
