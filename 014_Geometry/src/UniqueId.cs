@@ -93,9 +93,11 @@ namespace Geometry
         /// </summary>
         public static UniqueId New()
         {
-            // This increment is not under the lock, so only the long-based constructor is
-            // serialised.
-            return new UniqueId(uniqueTmpInt++);
+            // The increment is under the lock, like the long-based constructor's.
+            lock (uniqueIntLocker)
+            {
+                return new UniqueId(uniqueTmpInt++);
+            }
         }
 
         //Basic operators
