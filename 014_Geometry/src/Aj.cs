@@ -3,8 +3,8 @@ using System;
 namespace Geometry
 {
     /// <summary>
-    /// The fourth parameter is declared as T3, not T4, so T4 never appears in the signature.
+    /// The fourth parameter is declared as T4.
     /// </summary>
     [Obsolete("Use System.Action<T1, T2, T3, T4> instead. This will be removed at some point.")]
-    public delegate void LegacyGenericAction4<T1, T2, T3, T4>(T1 arg1, T2 arg2, T3 arg3, T3 arg4);
+    public delegate void LegacyGenericAction4<T1, T2, T3, T4>(T1 arg1, T2 arg2, T3 arg3, T4 arg4);
 }
