@@ -36,13 +36,16 @@ namespace Geometry
         public Geometry.TypeVersion Version => Geometry.PositionOrientation2.Registration.CurrentVersion;
 
         /// <summary>
-        /// Load swaps in new translation and rotation objects without subscribing to them, so their
-        /// later changes do not raise Changed.
+        /// Load swaps in new translation and rotation objects and moves the subscription onto them,
+        /// so their later changes raise Changed.
         /// </summary>
         public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache)
         {
+            translation.Changed -= new System.Action(this.OnPartChanged);
+            rotation.Changed -= new System.Action(this.OnPartChanged);
             this.translation = (Geometry.Translation)Geometry.ObjectSerializer.Load(store, key + "Translation", cache);
             this.rotation = (Geometry.Rotation)Geometry.ObjectSerializer.Load(store, key + "Rotation", cache);
+            this.Subscribe();
         }
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry)
