@@ -42,9 +42,14 @@ namespace Geometry
         public Geometry.TypeVersion Version => Geometry.PositionSystem.Registration.CurrentVersion;
 
         /// <summary>
-        /// The loaded translation is not subscribed to, so its later changes do not raise Changed.
+        /// The subscription moves onto the loaded translation, so its later changes raise Changed.
         /// </summary>
-        public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache) => this.position = (Geometry.Translation)Geometry.ObjectSerializer.Load(store, key + "Position", cache);
+        public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache)
+        {
+            this.position.Changed -= new System.Action(this.OnPositionChanged);
+            this.position = (Geometry.Translation)Geometry.ObjectSerializer.Load(store, key + "Position", cache);
+            this.position.Changed += new System.Action(this.OnPositionChanged);
+        }
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.Save(this.position, store, key + "Position", registry);
 
