@@ -52,8 +52,8 @@ namespace Geometry
         public Geometry.TypeVersion Version => Geometry.HierarchicalCoordinateSystem.Registration.CurrentVersion;
 
         /// <summary>
-        /// Replaces the contents of children from the store; children loaded here are not
-        /// subscribed to, so their changes do not raise Changed.
+        /// Replaces the contents of children from the store and moves the subscription onto the
+        /// loaded children, so their changes raise Changed as with AddChild.
         /// </summary>
         public void Load(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.CacheStore cache)
         {
@@ -62,6 +62,10 @@ namespace Geometry
                 child.Changed -= new System.Action(this.OnChildChanged);
             }
             Geometry.ObjectSerializer.LoadCollection<global::ICoordinateSystem>(children, store, key + "Systems", cache);
+            foreach (global::ICoordinateSystem child in children)
+            {
+                child.Changed += new System.Action(this.OnChildChanged);
+            }
         }
 
         public void Save(Geometry.ValueStoreBase store, Geometry.CacheKey key, Geometry.KeyRegistry registry) => Geometry.ObjectSerializer.SaveCollection<global::ICoordinateSystem>(children, store, key + "Systems", registry);
