@@ -345,8 +345,9 @@ namespace Geometry
 				CacheKey entryKey = baseKey.WithCount(i);
 				CacheKey nameKey = entryKey + KeySuffix;
 				CacheKey valueKey = entryKey + ValueSuffix;
-				// Entries with no stored value are skipped. A duplicate name makes Add throw.
-				if (!data.HasEntry(valueKey) && !data.HasRuntimeType(valueKey)) { continue; }
+				// Entries with no stored value are skipped; a null value is kept. A duplicate name
+				// makes Add throw.
+				if (!data.HasEntry(valueKey) && !data.HasRuntimeType(valueKey) && !data.HasCustomRuntime(valueKey)) { continue; }
 
 				string name; data.ReadPrimitive(nameKey, out name, "");
 				ret.Add(name, (T)Load(data, valueKey, ReferenceObjects));
