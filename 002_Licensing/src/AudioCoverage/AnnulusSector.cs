@@ -281,7 +281,7 @@ internal sealed class AnnulusSector : ArcZone
 
 	public override Persistence2.Segment EndAnchor => new Persistence2.Segment(InnerEndPoint, EndPoint);
 
-	public override PointF[] ArcPoints => new PointF[4] { InnerStartPoint, StartPoint, EndPoint, StartPoint };
+	public override PointF[] ArcPoints => new PointF[4] { InnerStartPoint, StartPoint, EndPoint, InnerEndPoint };
 
 	internal DraggableHandle InnerRadiusHandle
 	{
@@ -323,6 +323,7 @@ internal sealed class AnnulusSector : ArcZone
 		// Orientation, Scale and SweepAngle are set before DepthOffset because DepthOffset is clamped
 		// against Scale. BaseX and BaseY come last because their getters read all four.
 		Orientation = rotation;
+		innerRadius = 0.0;
 		Scale = scale;
 		SweepAngle = span;
 		DepthOffset = depthOffset;
