@@ -96,6 +96,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TrapezoidDraggedNarrowKeepsTheRequestedMeanWhenAnEdgeStopsAtItsMinimum()
+        {
+            // Edges 10 and 40: the back-mid handle [5] stands their mean, 25, from the front-mid handle [4].
+            var zone = new TrapezoidShape(20, 5, 30, 10, 40, new Angle2(0));
+            DraggableHandle front = zone.GetHandles()[4], back = zone.GetHandles()[5];
+            // Dragged to 5 from it: the front edge stops at 2, so the back edge takes 8 for a mean of 5.
+            Drag(back, front.X - back.X, front.Y + 5 - back.Y, false);
+            Assert.Equal(2, zone.FrontEdge, 6);
+            Assert.Equal(8, zone.BackEdge, 6);
+        }
+
+        [Fact]
         public void ReceiverOnAnAreaFollowsItsZoneAndOnlyFreeReceiversAreSaved()
         {
             var layout = new ZoneLayout();

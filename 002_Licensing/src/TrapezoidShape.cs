@@ -144,8 +144,8 @@ namespace Licensing
                 // value detects which edge was clamped.
                 FrontEdge = newFrontEdge;
                 BackEdge = newBackEdge;
-                if (Math.Abs(FrontEdge - newFrontEdge) > 0.001) BackEdge = BackEdge + (FrontEdge - newFrontEdge);
-                else FrontEdge = FrontEdge + (BackEdge - newBackEdge);
+                if (Math.Abs(FrontEdge - newFrontEdge) > 0.001) BackEdge = BackEdge - (FrontEdge - newFrontEdge);
+                else FrontEdge = FrontEdge - (BackEdge - newBackEdge);
             }
         }
 
