@@ -2988,9 +2988,9 @@ namespace Licensing
             if (saveImageFileDialog.ShowDialog(this) != DialogResult.OK) { return; }
 
             System.Drawing.Imaging.ImageFormat format = System.Drawing.Imaging.ImageFormat.Bmp;
-            // The extension is compared case-sensitively. ".PNG" therefore falls through to the
-            // filter index; index 1 and other values leave Bmp.
-            string extension = saveImageFileDialog.FileName.Substring(saveImageFileDialog.FileName.LastIndexOf('.'));
+            // The extension is compared ignoring case, so ".PNG" is saved as PNG. An unknown one
+            // falls through to the filter index; index 1 and other values leave Bmp.
+            string extension = saveImageFileDialog.FileName.Substring(saveImageFileDialog.FileName.LastIndexOf('.')).ToLowerInvariant();
 
             switch (extension)
             {
