@@ -57,9 +57,9 @@ class ModalWindowPositionStore : IModalWindowPosPersistenceClass, IPositionStore
     private static void ValidateWindowId(string windowId)
     {
         // Ids become XML element names, so anything other than letters and digits could break
-        // saving or parsing. An empty id passes this check but makes an invalid element name. A
+        // saving or parsing, and an empty id or one starting with a digit is rejected too. A
         // null id throws before validation.
-        if (windowId.Any(c => !Char.IsLetterOrDigit(c)))
+        if (windowId.Any(c => !Char.IsLetterOrDigit(c)) || windowId.Length == 0 || Char.IsDigit(windowId[0]))
         {
             throw new ArgumentException("The control info id can only contain letters and numbers. No whitespace!");
         }
