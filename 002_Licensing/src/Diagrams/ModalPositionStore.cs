@@ -33,6 +33,7 @@ namespace Diagrams
                 }
                 catch (Exception)
                 {
+                    Dictionary.Clear();
                     Settings_Default.Default.ModalWindowPositions = "";
                 }
             }
@@ -98,9 +99,9 @@ namespace Diagrams
         #region Y
         private static void Assert(string id)
         {
-            // The id becomes an XML element name, so only letters and digits are accepted; an
-            // empty id passes this check.
-            if(id.Any( c => !char.IsLetterOrDigit(c) ))
+            // The id becomes an XML element name, so only letters and digits are accepted, and
+            // an empty id or one starting with a digit is rejected.
+            if(id.Any( c => !char.IsLetterOrDigit(c) ) || id.Length == 0 || char.IsDigit(id[0]))
             {
                 throw new ArgumentException("The control info id can only contain letters and numbers. No whitespace!");
             }
