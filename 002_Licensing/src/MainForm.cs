@@ -672,6 +672,10 @@ namespace Licensing
             path.Transform(matrix);
 
             graphics.FillPath(brush, path);
+            matrix.Dispose();
+            path.Dispose();
+            brush.Dispose();
+            graphics.Dispose();
         }
 
         #region private methods
