@@ -147,6 +147,19 @@ namespace Tests
         }
 
         [Fact]
+        public void VerticalSectionPlaneOpensWhereItWasSaved()
+        {
+            var planes = new PlaneCollection();
+            planes.Add(new LineElement(3, 0, 3, 10));
+            var store = new Persistence2.PropertyStore();
+            planes.Save(store, "Planes");
+            var loaded = new PlaneCollection();
+            loaded.Load(store, "Planes");
+            LineElement plane = loaded.Planes.Single();
+            Assert.Equal(new[] { 3.0, 0, 3, 10 }, new[] { plane.StartX, plane.StartY, plane.EndX, plane.EndY });
+        }
+
+        [Fact]
         public void RefusedProjectFileLeavesTheChangesUnsaved()
         {
             string file = Path.Combine(Path.GetTempPath(), "old-" + Guid.NewGuid().ToString("N") + ".fc3");

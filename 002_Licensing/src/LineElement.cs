@@ -411,8 +411,7 @@ namespace Licensing
 		}
 
 		/// <summary>
-		/// Loading constructor: ReadState goes through the guarded setters, so loaded ends equal to
-		/// the default opposite end are dropped.
+		/// Loading constructor: the ends are read by ReadState.
 		/// </summary>
 		public LineElement(Persistence2.IValueStore store, string key)
 		{
@@ -510,8 +509,12 @@ namespace Licensing
 
 		public override void ApplyDrag(System.Drawing.PointF from, System.Drawing.PointF to, PointConstraint constraint, bool snap)
 		{
-			StartX = from.X;
-			StartY = from.Y;
+			startX = from.X;
+			startY = from.Y;
+			if (direction != null)
+			{
+				direction.IsEmpty = true;
+			}
 			System.Drawing.PointF result = PointConstraint.ApplySnap(to, constraint, new System.Drawing.PointF[1] { to }, new Persistence2.Segment[0], Alignment2.Top);
 			EndX = result.X;
 			EndY = result.Y;
@@ -546,12 +549,16 @@ namespace Licensing
 			base.ReadState(store, key);
 			// Defaults match the parameterless constructor: a line from (-5, 0) to (5, 0).
 			Label = store.GetValue(key + ".Label", BRASATRA.Focus.Strings.DefaultNameSectionPlane);
-			// Because the setters run in this order, an X1 equal to the current X2 while the Y
-			// values are equal is discarded.
-			StartX = store.GetValue(key + ".X1", -5.0);
-			StartY = store.GetValue(key + ".Y1", 0.0);
-			EndX = store.GetValue(key + ".X2", 5.0);
-			EndY = store.GetValue(key + ".Y2", 0.0);
+			// The fields are written directly, so the coincident-end guard of the setters does not
+			// compare with half-loaded values.
+			startX = store.GetValue(key + ".X1", -5.0);
+			startY = store.GetValue(key + ".Y1", 0.0);
+			endX = store.GetValue(key + ".X2", 5.0);
+			endY = store.GetValue(key + ".Y2", 0.0);
+			if (direction != null)
+			{
+				direction.IsEmpty = true;
+			}
 			LayoutImage.Load(store, key + ".LayoutBitmapSide");
 		}
 
@@ -738,7 +745,10 @@ namespace Licensing
 			Start = result;
 			if (result == pointF)
 			{
+				double length = Length;
 				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
+				endX = startX + length * Direction.Cosine;
+				endY = startY + length * Direction.Sine;
 				// Once rotated about the start, the line is moved so the end goes back to where it
 				// was before; this is the same as rotating about the end.
 				double num = previousEnd.X - EndX;
