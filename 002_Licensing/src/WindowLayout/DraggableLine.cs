@@ -360,8 +360,11 @@ namespace WindowLayout {
             return global::Geometry.GeometryMath.PointSegmentDistance(point, StartPoint, EndPoint) / scale < tolerance;
         }
         public override void UpdateFromDrag(System.Drawing.PointF start, System.Drawing.PointF end, SnapContext snap, bool isFirst) {
-            StartX = (double)start.X;
-            StartY = (double)start.Y;
+            startX = (double)start.X;
+            startY = (double)start.Y;
+            if (direction != null) {
+                direction.IsDirty = true;
+            }
             // Only the end is snapped. The start is taken as given.
             System.Drawing.PointF snapped = SnapContext.Snap(end, snap, new System.Drawing.PointF[]{end}, new Persistence2.Segment[0], SnapMode.Default);
             EndX = (double)snapped.X;
@@ -395,12 +398,15 @@ namespace WindowLayout {
             // Missing keys fall back to the same defaults as the parameterless constructor: a line
             // from (-5,0) to (5,0).
             Label = store.Get(string.Concat(prefix, ".Label"), BRASATRA.Focus.Strings.omsh);
-            // Goes through the guarded setters. A stored start equal to the current end is
-            // skipped, so that coordinate keeps its previous value.
-            StartX = store.Get(string.Concat(prefix, ".X1"), -5d);
-            StartY = store.Get(string.Concat(prefix, ".Y1"), 0d);
-            EndX = store.Get(string.Concat(prefix, ".X2"), 5d);
-            EndY = store.Get(string.Concat(prefix, ".Y2"), 0d);
+            // Written to the fields directly, so the coincidence guard of the setters does not
+            // compare with half-loaded values.
+            startX = store.Get(string.Concat(prefix, ".X1"), -5d);
+            startY = store.Get(string.Concat(prefix, ".Y1"), 0d);
+            endX = store.Get(string.Concat(prefix, ".X2"), 5d);
+            endY = store.Get(string.Concat(prefix, ".Y2"), 0d);
+            if (direction != null) {
+                direction.IsDirty = true;
+            }
             // Appearance must already exist. Both constructors create it before Load runs.
             Appearance.Load(store, string.Concat(prefix, ".LayoutBitmapSide"));
         }
@@ -568,7 +574,10 @@ namespace WindowLayout {
             // returns to where it was before the drag. The net effect is that the start moves and
             // the end stays fixed.
             if (snapped == position) {
+                double length = Length;
                 Direction.Set(SnapContext.SnapDirection(snap, new Persistence2.Segment[]{Segment}, SnapMode.Default));
+                endX = startX + length * Direction.Cos;
+                endY = startY + length * Direction.Sin;
                 double shiftX = oldEnd.X - EndX;
                 double shiftY = oldEnd.Y - EndY;
                 StartX += shiftX;
