@@ -182,12 +182,15 @@ namespace Licensing
         {
             get
             {
-                GraphicsPath all = new GraphicsPath();
-                foreach (GraphicsPath path in BuildPaths(End.X, End.Y, false))
+                using (GraphicsPath all = new GraphicsPath())
                 {
-                    all.AddPath(path, false);
+                    // The paths themselves stay: a box array gives its cached list here.
+                    foreach (GraphicsPath path in BuildPaths(End.X, End.Y, false))
+                    {
+                        all.AddPath(path, false);
+                    }
+                    return all.GetBounds().Top;
                 }
-                return all.GetBounds().Top;
             }
         }
 
