@@ -338,12 +338,14 @@ namespace Licensing {
         public override double Pitch {
             get {
                 List<GraphicsPath> paths=BuildPaths(End.X,End.Y,false);
-                GraphicsPath all=new GraphicsPath();
-                foreach(GraphicsPath p in paths) {
-                    all.AddPath(p,false);
+                using(GraphicsPath all=new GraphicsPath()) {
+                    foreach(GraphicsPath p in paths) {
+                        all.AddPath(p,false);
+                        p.Dispose();
+                    }
+                    RectangleF rect=all.GetBounds();
+                    return rect.Top;
                 }
-                RectangleF rect=all.GetBounds();
-                return rect.Top;
             }
         }
         /// <summary>
