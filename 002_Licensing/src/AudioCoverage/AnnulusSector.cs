@@ -321,7 +321,8 @@ internal sealed class AnnulusSector : ArcZone
 		: this()
 	{
 		// Orientation, Scale and SweepAngle are set before DepthOffset because DepthOffset is clamped
-		// against Scale. BaseX and BaseY come last because their getters read all four.
+		// against Scale. BaseX and BaseY come last because their getters read all four. The inner
+		// radius is cleared first, so Scale is not held above the default inner radius of 20.
 		Orientation = rotation;
 		innerRadius = 0.0;
 		Scale = scale;
