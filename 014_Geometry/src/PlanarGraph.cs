@@ -406,7 +406,7 @@ namespace Geometry
                 // d²). For example, with d = 0.4, segments of length 0.2 or less are dropped.
                 double l = 4 * extractedResultLine.SquaredLength;
                 double l2 = this.mergeDistanceSquared;
-                if (l <= l2)
+                if (l <= l2 || originalBoundarySerialized.ContainsKey(extractedResultLine))
                 {
                     continue;
                 }
@@ -542,10 +542,9 @@ namespace Geometry
                     // except the incoming one stays a candidate.
                     for (int i = 0; i < unvisitedConnectionsThreshold; i++)
                     {
-                        // The filter tests the visit count of the node the walk came from, not the
-                        // far end of each candidate. So at a given level it keeps either all
-                        // candidates or none.
-                        unvisitedConnections = unvisitedValidConnections.Where(c => visited.ContainsKey(previousConnection.GetOtherEnd(this)) == false || visited[previousConnection.GetOtherEnd(this)] <= i);
+                        // The filter tests the visit count of the far end of each candidate, so
+                        // less-visited neighbours are preferred.
+                        unvisitedConnections = unvisitedValidConnections.Where(c => visited.ContainsKey(c.GetOtherEnd(this)) == false || visited[c.GetOtherEnd(this)] <= i);
 
                         if (unvisitedConnections.Count() <= 0)
                         {
