@@ -25,9 +25,9 @@ namespace Geometry
         {
             Vector3 unitX = new Vector3(1.0, 0.0, 0.0);
             Vector3 unitY = new Vector3(0.0, 1.0, 0.0);
-            // Picks the unit axis with the smaller signed dot product with the normal, to use as
+            // Picks the unit axis with the smaller absolute dot product with the normal, to use as
             // the x direction hint.
-            Initialize(plane, new Vector3(0.0, 0.0, 0.0), (plane.Normal * unitX < plane.Normal * unitY) ? unitX : unitY);
+            Initialize(plane, new Vector3(0.0, 0.0, 0.0), (Math.Abs(plane.Normal * unitX) < Math.Abs(plane.Normal * unitY)) ? unitX : unitY);
         }
 
         public PlaneWithCoordinateSystem(Plane plane, Vector3 origin, Vector3 xDirection)
