@@ -128,15 +128,11 @@ namespace Geometry
 			return false;
 		}
 
-		/// <summary>
-		/// Compares upper corners in the same direction as lower ones, so this is not a plain
-		/// "other lies inside" test.
-		/// </summary>
 		public bool Accepts(IChangeTracker other)
 		{
-			if (lowerLeft.X <= other.Current.X && lowerLeft.Y <= other.Current.Y && upperRight.X <= other.Original.X)
+			if (lowerLeft.X <= other.Current.X && lowerLeft.Y <= other.Current.Y && upperRight.X >= other.Original.X)
 			{
-				return upperRight.Y <= other.Original.Y;
+				return upperRight.Y >= other.Original.Y;
 			}
 			return false;
 		}
@@ -183,9 +179,9 @@ namespace Geometry
 
 		public bool Contains(RectangleStruct other)
 		{
-			if (lowerLeft.X <= other.LowerLeft.X && lowerLeft.Y <= other.LowerLeft.Y && upperRight.X <= other.UpperRight.X)
+			if (lowerLeft.X <= other.LowerLeft.X && lowerLeft.Y <= other.LowerLeft.Y && upperRight.X >= other.UpperRight.X)
 			{
-				return upperRight.Y <= other.UpperRight.Y;
+				return upperRight.Y >= other.UpperRight.Y;
 			}
 			return false;
 		}
