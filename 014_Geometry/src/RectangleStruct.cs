@@ -62,18 +62,18 @@ namespace Geometry
 
 		public bool Contains(RectangleStruct other)
 		{
-			if (lowerLeft.X <= other.LowerLeft.X && lowerLeft.Y <= other.LowerLeft.Y && upperRight.X <= other.UpperRight.X)
+			if (lowerLeft.X <= other.LowerLeft.X && lowerLeft.Y <= other.LowerLeft.Y && upperRight.X >= other.UpperRight.X)
 			{
-				return upperRight.Y <= other.UpperRight.Y;
+				return upperRight.Y >= other.UpperRight.Y;
 			}
 			return false;
 		}
 
 		public bool Contains(IChangeTracker other)
 		{
-			if (lowerLeft.X <= other.Current.X && lowerLeft.Y <= other.Current.Y && upperRight.X <= other.Original.X)
+			if (lowerLeft.X <= other.Current.X && lowerLeft.Y <= other.Current.Y && upperRight.X >= other.Original.X)
 			{
-				return upperRight.Y <= other.Original.Y;
+				return upperRight.Y >= other.Original.Y;
 			}
 			return false;
 		}
