@@ -181,7 +181,7 @@ namespace Geometry
             if((inputNormalized + outputNormalized).LengthSquared < 5e-323)
             {
                 var normal = new Vector3(inputNormalized.Z, 0.0, -inputNormalized.X);
-                if(inputNormalized.X < inputNormalized.Y)
+                if(Math.Abs(inputNormalized.X) < Math.Abs(inputNormalized.Y))
                     normal = new Vector3(0.0, inputNormalized.Z, -inputNormalized.Y);
                 var axis = normal.Cross(inputNormalized).Normalized();
                 return new Rotation(axis, Math.PI);
@@ -219,13 +219,13 @@ namespace Geometry
         }
 
         /// <summary>
-        /// The axis is read from its own key only when the store reports that key as null;
+        /// The axis is read from its own key only when the store reports that key as not null;
         /// otherwise it is derived from the quaternion.
         /// </summary>
         public void Load(ValueStoreBase store, CacheKey parentId, CacheStore cache)
         {
             MathDataSerializer.ReadQuaternion(store, parentId + "Rotation", out _quaternion);
-            if(store.IsNull(parentId + "Axis"))
+            if(!store.IsNull(parentId + "Axis"))
             {
                 MathDataSerializer.ReadVector3(store, parentId + "Axis", out _axis);
             }
