@@ -74,6 +74,7 @@ namespace Geometry
             // Any older calculation is cancelled first, so its result cannot overwrite the state
             // that the current inputs produce.
             _calculation?.Cancel();
+            _calculation = null;
 
             // Unflown arrays or fewer than two values give an empty list; the mode is only checked
             // after that.
@@ -121,20 +122,25 @@ namespace Geometry
             // The mode is captured now so the result is labelled with the mode it was calculated
             // for, even if the mode changes before it finishes.
             var mode = _modeSource.Mode;
-            _calculation = _dataLoader.Load(
+            var calculation = _dataLoader.Load(
                 Enumerable.Repeat("HDL50-A", _valueSource.Values.Count()),
                 _valueSource.Values,
                 InterpolationMode.Default,
                 _scalarSource.Scalar,
                 _modeSource.Mode == PluginAdapter.Mode.Single ? ResolutionLevel.Low : ResolutionLevel.High,
                 SmoothingMode.None);
+            _calculation = calculation;
 
             // Blocks until the previous continuation has run, so continuations never overlap on
             // the notification list.
             _resultContinuation?.Wait();
 
             _resultContinuation = _calculation.ResultTask.ContinueWith(
-                task => UpdateNotificationsForPinpointCalculationResult(task, mode), _scheduler.Scheduler);
+                task =>
+                {
+                    if (calculation == _calculation)
+                        UpdateNotificationsForPinpointCalculationResult(task, mode);
+                }, _scheduler.Scheduler);
         }
 
         /// <summary>
@@ -221,6 +227,13 @@ namespace Geometry
             }
 
             _notifications.Clear();
+
+            if (task.IsFaulted)
+            {
+                AddErrorItem(task.Exception.GetBaseException().Message);
+                ItemsChanged?.Invoke();
+                return;
+            }
 
             var result = task.Result;
             // Rounds before comparing, so a result of 1.996 becomes 2.00 and passes the failure
