@@ -341,8 +341,8 @@ namespace s3
                     {
                         // Fourier transform of an exponential decay starting at the offset,
                         // evaluated at omega.
-                        transfer[0, index] = transfer[0, index] + reverberant * decayRate * (decayRate * cosine + omega * sine) / (decayRate * decayRate + omega * omega);
-                        transfer[1, index] = transfer[1, index] + reverberant * decayRate * (decayRate * sine - omega * cosine) / (decayRate * decayRate + omega * omega);
+                        transfer[0, index] = transfer[0, index] + reverberant * decayRate * (decayRate * cosine - omega * sine) / (decayRate * decayRate + omega * omega);
+                        transfer[1, index] = transfer[1, index] + reverberant * decayRate * (decayRate * sine + omega * cosine) / (decayRate * decayRate + omega * omega);
                     }
                     for (int source = 0; source < directEnergies.Length; source++)
                     {
