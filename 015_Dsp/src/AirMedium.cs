@@ -24,11 +24,11 @@ namespace s3
         {
             get
             {
-                // cachedTemperature is never updated, so the value is recomputed on every read
-                // after the temperature changes.
+                // The value is recomputed when the temperature differs from cachedTemperature.
                 if (cachedTemperature != base.Temperature)
                 {
-                    soundSpeed = ComputeSoundSpeed(base.Temperature);
+                    cachedTemperature = base.Temperature;
+                    soundSpeed = ComputeSoundSpeed(cachedTemperature);
                 }
                 return soundSpeed;
             }
