@@ -62,9 +62,8 @@ public class ColorLegend:IPainter
 		int ticks=9;
 		for(int index=0; index<ticks; index++)
 		{
-			// Ticks are placed at the bar width, measured from plot x = 0 rather than from
-			// area.Left.
-			double x=width;
+			// Ticks are placed at the bar width, measured from area.Left.
+			double x=area.Left+width;
 
 			double y=index/((double)(ticks-1))*bar.Height+bar.Top;
 			double value=scale.Start+index/((double)(ticks-1))*
