@@ -135,7 +135,10 @@ namespace s3
 			if (ver >= 0)
 			{
 				if (base.ReadFields(reader) != 0)
+				{
+					reader.SetPosition(l + dwSize);
 					return -1;
+				}
 
 				if (state.Read(reader) != 0)
 				{

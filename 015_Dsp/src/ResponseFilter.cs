@@ -87,6 +87,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         {
             if (ReadFields(reader) != 0)
             {
+                reader.SetPosition(start + length);
                 return -1;
             }
             if (version == 0)

@@ -98,6 +98,7 @@ public class ResponseGenerator : FilterBase
         {
             if (ReadFields(reader) != 0)
             {
+                reader.SetPosition(start + length);
                 return -1;
             }
             if (version == 0)

@@ -96,6 +96,7 @@ public class SpectrumFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         {
             if (ReadFields(reader) != 0)
             {
+                reader.SetPosition(start + length);
                 return -1;
             }
             if (design.Read(reader) != 0)

@@ -84,6 +84,7 @@ namespace s3 {
             // block end below.
             if (flag >= 0) {
                 if (vbbl(bkp) != 0) {
+                    bkp.mquo(start + length);
                     return -1;
                 }
 
