@@ -77,6 +77,14 @@ public class CubicSpline
 		{
 			secondDerivatives[k]=secondDerivatives[k]*secondDerivatives[k+1]+u[k];
 		}
+		if(startSlope>9.9E+29)
+		{
+			startSlope=(ys[1]-ys[0])/(xs[1]-xs[0])-(xs[1]-xs[0])*(2.0*secondDerivatives[0]+secondDerivatives[1])/6.0;
+		}
+		if(endSlope>9.9E+29)
+		{
+			endSlope=(ys[count-1]-ys[count-2])/(xs[count-1]-xs[count-2])+(xs[count-1]-xs[count-2])*(secondDerivatives[count-2]+2.0*secondDerivatives[count-1])/6.0;
+		}
 	}
 	
 	// incremental interpolation
