@@ -129,7 +129,7 @@ public class EulerRotation
 		cosBeta=System.Math.Cos(beta);
 		// At beta of plus or minus pi/2 alpha and gamma cannot be told apart, so gamma is pinned
 		// to zero and alpha takes the whole turn.
-		if(cosBeta==0.0)
+		if(1.0+cosBeta==1.0)
 		{
 			gamma=0.0;
 			alpha=-MathUtil.ArcSin(-product[1,0]);
