@@ -1220,8 +1220,9 @@ namespace s3
                     aligned[i] = spectra[i];
                     if (!scale.MatchesScale(spectra[i].Frequencies))
                     {
-                        // The resampled copy takes the target's format and scale.
+                        // The resampled copy takes the target's format and the requested scale.
                         aligned[i] = target.CreateCopy();
+                        aligned[i].ResampleTo(scale.Clone2());
                         spectra[i].ResampleWith(ResampleMethod.Linear, aligned[i]);
                     }
 
@@ -1235,6 +1236,7 @@ namespace s3
                             if (!scale.MatchesScale(factors[i, j].Frequencies))
                             {
                                 alignedFactors[i, j] = target.CreateCopy();
+                                alignedFactors[i, j].ResampleTo(scale.Clone2());
                                 factors[i, j].ResampleWith(ResampleMethod.Linear, alignedFactors[i, j]);
                             }
                             // A spectrum's total delay includes the delays of all its factors,
