@@ -53,8 +53,9 @@ public class GdiCanvas:IGraphicsContext
 	// Drawing area functions
 	public void DrawPoint(RgbColor color, double x,  double y)
 	{
-		// A new Pen is created for every call.
-		DrawPoint(new System.Drawing.Pen(color.Color), x, y);
+		// A new Pen is created and disposed for every call.
+		using (System.Drawing.Pen pen = new System.Drawing.Pen(color.Color))
+			DrawPoint(pen, x, y);
 	}
 	public void DrawPoint(System.Drawing.Pen pen,double x,  double y)
 	{
@@ -65,7 +66,8 @@ public class GdiCanvas:IGraphicsContext
 	public void DrawRectangle(RgbColor color, double x1, double y1,
 		double x2, double y2)
 	{
-		DrawRectangle(new System.Drawing.Pen(color.Color), x1, y1, x2, y2);
+		using (System.Drawing.Pen pen = new System.Drawing.Pen(color.Color))
+			DrawRectangle(pen, x1, y1, x2, y2);
 	}
 	public void DrawRectangle(System.Drawing.Pen pen, double x1, double y1,
 		double x2, double y2)
@@ -83,12 +85,14 @@ public class GdiCanvas:IGraphicsContext
 		this.graphics.DrawEllipse(pen,(float)(
 			xMapping.MapForward(x)-radius),(float)(yMapping.MapForward(y)-radius),
 			(float)(2*radius),(float)(2*radius));
+		pen.Dispose();
 	}
 	public void DrawEllipse(RgbColor color,
 		double left, double top, double right, double bottom)
 	{
-		DrawEllipse(new System.Drawing.Pen(color.Color), 
-			left, top, right, bottom);
+		using (System.Drawing.Pen pen = new System.Drawing.Pen(color.Color))
+			DrawEllipse(pen, 
+				left, top, right, bottom);
 	}
 	public void DrawEllipse(System.Drawing.Pen pen,
 		double left, double top, double right, double bottom)
@@ -115,8 +119,9 @@ public class GdiCanvas:IGraphicsContext
 		double x,  double y, string text, System.Drawing.Font font,
 		HorizontalAlign horizontal, VerticalAlign vertical)
 	{
-		DrawText(new System.Drawing.Pen(color.Color), 
-			x,  y, text, font, horizontal, vertical);
+		using (System.Drawing.Pen pen = new System.Drawing.Pen(color.Color))
+			DrawText(pen, 
+				x,  y, text, font, horizontal, vertical);
 	}
 	public void DrawText(System.Drawing.Pen pen, 
 		double x,  double y, string text, System.Drawing.Font font,
