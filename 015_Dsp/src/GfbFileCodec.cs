@@ -378,14 +378,16 @@ namespace s3
 		{
 			// The file is opened and truncated before writing; if the write stops early, a partial
 			// file is left on disk.
-			StreamWriter str = new StreamWriter(path);
-			if (WriteFilterBank(channel, 0, str) == ParseMode.Lenient)
+			using (StreamWriter str = new StreamWriter(path))
 			{
+				if (WriteFilterBank(channel, 0, str) == ParseMode.Lenient)
+				{
+					str.Close();
+					return ParseMode.Lenient;
+				}
 				str.Close();
-				return ParseMode.Lenient;
+				return ParseMode.Strict;
 			}
-			str.Close();
-			return ParseMode.Strict;
 		}
 
 		private static ParseMode ReadResponse(KeyReader reader, bool strictScale, out string message, ref string log, out ResponseGenerator generator)
@@ -837,10 +839,12 @@ namespace s3
 
 		public static ParseMode LoadFilterBank(string path, out MixerChannel channel, out ConfigEntry entry)
 		{
-			StreamReader str = new StreamReader(path);
-			ParseMode returnValue = ParseFilterBank(str, out channel, out entry);
-			str.Close();
-			return returnValue;
+			using (StreamReader str = new StreamReader(path))
+			{
+				ParseMode returnValue = ParseFilterBank(str, out channel, out entry);
+				str.Close();
+				return returnValue;
+			}
 		}
 
 		public static ParseMode ParseFilterBank(KeyReader reader, out MixerChannel channel, out ConfigEntry entry)
