@@ -40,16 +40,15 @@ namespace s3 {
 		}
 		
 		/// <summary>
-		/// Each point is passed to the rotation as a fresh ToArray copy. Whether the stored points
-		/// change depends on ToArray and Rotate, which are not shown here.
+		/// Each point's own components are rotated in place.
 		/// </summary>
 		public void Receive (Vector3 angles) {
 			EulerRotation rotation = new EulerRotation(angles.ToArray());
 			
-			rotation.Rotate(origin.ToArray(), true);
-			rotation.Rotate(xAxis.ToArray(), true);
-			rotation.Rotate(yAxis.ToArray(), true);
-			rotation.Rotate(zAxis.ToArray(), true);
+			rotation.Rotate(origin.GetComponents(), true);
+			rotation.Rotate(xAxis.GetComponents(), true);
+			rotation.Rotate(yAxis.GetComponents(), true);
+			rotation.Rotate(zAxis.GetComponents(), true);
 		}
 
 		private Point3D origin = new Point3D(0.0, 0.0, 0.0);

@@ -61,7 +61,7 @@ public class Cube:IVisitor, IReceiver
 		EulerRotation rotator = new EulerRotation(rotation.ToArray());
 		for(int index=0; index<cornerTotal; index++)
 		{
-			rotator.Rotate((corners[index].ToArray()),true);
+			rotator.Rotate(corners[index].GetComponents(),true);
 		}
 	}
 	public void Visit(Point3D offset)

@@ -33,7 +33,9 @@ public class LineSegment:IVisitor, IReceiver
 		EulerRotation rotator = new EulerRotation(rotation.ToArray());
 		for(int index=0; index<endpointTotal; index++)
 		{
-			rotator.Rotate((endpoints[index].ToArray()),true);
+			double[] coords = endpoints[index].ToArray();
+			rotator.Rotate(coords,true);
+			endpoints[index]=new Point3D(coords[0] ,coords[1] ,coords[2]);
 		}
 	}
 	public void Visit(Point3D offset)
