@@ -14,7 +14,7 @@ public class PolarCurve:IReceiver
 	protected internal double[] Radii
 	{
 		get {return radii;}
-		set {radii=value;}
+		set {radii=value; dirty=true;}
 	}
 	protected internal Point3D[] Points
 	{
@@ -136,7 +136,11 @@ public class PolarCurve:IReceiver
 		EulerRotation rotator = new EulerRotation(rotation.ToArray());
 		for(int index=0; index<count; index++)
 		{
-			rotator.Rotate((points[index].ToArray()),true);
+			double[] rotated = points[index].ToArray();
+			rotator.Rotate(rotated,true);
+			points[index][0]=rotated[0];
+			points[index][1]=rotated[1];
+			points[index][2]=rotated[2];
 		}
 	}
 }

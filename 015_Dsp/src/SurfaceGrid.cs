@@ -14,7 +14,7 @@ public class SurfaceGrid:IReceiver
 	protected internal double[,] Heights
 	{
 		get {return heights;}
-		set {heights=value;}
+		set {heights=value; dirty=true;}
 	}
 	protected internal Point3D[,] Vertices
 	{
@@ -170,7 +170,7 @@ public class SurfaceGrid:IReceiver
 		{
 			for(int column=0; column<columns; column++)
 			{
-				rotator.Rotate((vertices[row,column].ToArray()),true);
+				rotator.Rotate(vertices[row,column].GetComponents(),true);
 			}
 		}
 	}
