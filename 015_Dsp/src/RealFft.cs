@@ -25,7 +25,7 @@ namespace s3
 			real = new double[n1h];
 			imaginary = new double[n1h];
 
-			if (IsPowerOfTwo(n))
+			if (n > 1 && IsPowerOfTwo(n))
 				ForwardFast(input, real, imaginary);
 			else
 				ForwardSlow(input, real, imaginary);
@@ -53,7 +53,7 @@ namespace s3
 
 			output = new double[N];
 
-			if (IsPowerOfTwo(N))
+			if (N > 1 && IsPowerOfTwo(N))
 				InverseFast(real, imaginary, output);
 			else
 				InverseSlow(real, imaginary, output);
