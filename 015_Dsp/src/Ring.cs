@@ -121,16 +121,22 @@ public class Ring:IReceiver, IVisitor
 	{
 		EulerRotation rotator = new EulerRotation(rotation.ToArray());
 		// The centre is rotated together with the outline so the two stay in line.
-		rotator.Rotate((center.ToArray()),true);
+		var centerValues=center.ToArray();
+		rotator.Rotate(centerValues,true);
+		center=new Point3D(centerValues[0],centerValues[1],centerValues[2]);
 		for(int index=0; index<pointCount; index++)
 		{
-			rotator.Rotate((outline[index].ToArray()),true);
+			var outlineValues=outline[index].ToArray();
+			rotator.Rotate(outlineValues,true);
+			outline[index]=new Point3D(outlineValues[0],outlineValues[1],outlineValues[2]);
 		}
 		if(markerCount > 0)
 		{
 			for(int index=0; index<markerCount; index++)
 			{
-				rotator.Rotate((markers[index].ToArray()),true);
+				var markerValues=markers[index].ToArray();
+				rotator.Rotate(markerValues,true);
+				markers[index]=new Point3D(markerValues[0],markerValues[1],markerValues[2]);
 			}
 		}
 	}
