@@ -59,7 +59,9 @@ public class SampledScale : OctaveScale, IReadable, IWritable
     {
         double[] frequencies = new double[this.bandCount];
         // Linear search of a static cache keyed by exact base frequency, bands per octave and
-        // count. Entries are never removed, and the list is not locked.
+        // count. Entries are never removed, and the list is locked while searched or appended.
+        lock (centerCache)
+        {
         for (int i = 0; i < centerCache.Count; i++)
         {
             if (centerCache[i].Count == this.bandCount &&
@@ -83,12 +85,15 @@ public class SampledScale : OctaveScale, IReadable, IWritable
         frequencies.CopyTo(entry.Values, 0);
         centerCache.Add(entry);
         return frequencies;
+        }
     }
     public double[] GetEdgeFrequencies()
     {
         // Holds bandCount + 1 edges: each band's lower edge plus the top band's upper edge. Edge i
         // is half a band below centre i.
         double[] edges = new double[this.bandCount + 1];
+        lock (edgeCache)
+        {
         for (int i = 0; i < edgeCache.Count; i++)
         {
             if (edgeCache[i].Count == this.bandCount &&
@@ -112,6 +117,7 @@ public class SampledScale : OctaveScale, IReadable, IWritable
         edges.CopyTo(entry.Values, 0);
         edgeCache.Add(entry);
         return edges;
+        }
     }
     new public int Read(IBinaryReader reader)
     {
