@@ -257,6 +257,9 @@ namespace s3 {
 		/// </summary>
 		public static void CompareFirstResamples() {
 			ShortSignal signal = ShortSignal.LoadSpkFile();
+			if (signal == null) {
+				return;
+			}
 			
 			ShortSignal first = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			ShortSignal second = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
@@ -280,6 +283,9 @@ namespace s3 {
 		/// </summary>
 		public static void CompareChainedResamples() {
 			ShortSignal signal = ShortSignal.LoadSpkFile();
+			if (signal == null) {
+				return;
+			}
 			ShortSignal metric = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			ShortSignal first = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
