@@ -20,16 +20,15 @@ namespace s3
 		public static void BuildSineTable(double step, out float[] table, out int offset, out int scale, out double range)
 		{
 			range = System.Math.PI;
-			// Extra slot so rounding at +PI stays in bounds.
-			offset = (int)System.Math.Ceiling(System.Math.PI / step) + 1;
-			// Scale is rounded to an integer, so the index only matches the table when 1/step is
-			// whole.
+			// Scale is rounded to an integer; the table is built with spacing 1/scale to match.
 			scale = (int)System.Math.Round(1 / step);
+			// Extra slot so rounding at +PI stays in bounds.
+			offset = (int)System.Math.Ceiling(System.Math.PI * scale) + 1;
 			int size = 2 * offset;
 			table = new float[size];
 			for (int i = 0; i < size; i++)
 			{
-				table[i] = (float)System.Math.Sin((i - offset) * step);
+				table[i] = (float)System.Math.Sin((i - offset) / (double)scale);
 			}
 		}
 
