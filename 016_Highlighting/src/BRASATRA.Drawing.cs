@@ -307,27 +307,27 @@ namespace Highlighting
          var fraction =
             (position - colorTable[index].Position) / (
                colorTable[index + 1].Position - colorTable[index].Position);
-         // Adds 0.499 to the channel difference before scaling, then truncates. For example, going
-         // from 10 to 20 at fraction 0.5 gives 10 + (int)(0.5 * 10.499) = 15. For a falling
-         // channel the sum is negative, so truncation rounds toward zero.
-         var alpha = (byte)(colorTable[index].Alpha + (int)(
+         // Scales the channel difference, then rounds to the nearest integer. For example, going
+         // from 10 to 20 at fraction 0.5 gives 10 + (int)Math.Round(0.5 * 10) = 15. Rising and
+         // falling channels both reach the end stop.
+         var alpha = (byte)(colorTable[index].Alpha + (int)Math.Round(
                                     fraction * (colorTable[index + 1].Alpha -
-                                                colorTable[index].Alpha + 0.499)
+                                                colorTable[index].Alpha)
                                  ));
 
-         var red = (byte)(colorTable[index].Red + (int)(
+         var red = (byte)(colorTable[index].Red + (int)Math.Round(
                                     fraction * (colorTable[index + 1].Red -
-                                                colorTable[index].Red + 0.499)
+                                                colorTable[index].Red)
                                  ));
 
-         var green = (byte)(colorTable[index].Green + (int)(
+         var green = (byte)(colorTable[index].Green + (int)Math.Round(
                                     fraction * (colorTable[index + 1].Green -
-                                                colorTable[index].Green + 0.499)
+                                                colorTable[index].Green)
                                  ));
 
-         var blue = (byte)(colorTable[index].Blue + (int)(
+         var blue = (byte)(colorTable[index].Blue + (int)Math.Round(
                                     fraction * (colorTable[index + 1].Blue -
-                                                colorTable[index].Blue + 0.499)
+                                                colorTable[index].Blue)
                                  ));
 
          return Color.FromArgb(alpha, red, green, blue);
@@ -665,6 +665,8 @@ namespace Highlighting
 
       private List<MemoryStream> streams;
 
+      private Image errorImage;
+
       /// <summary>
       ///    Indexer. Gets the image for a given highlight state.
       /// </summary>
@@ -677,8 +679,8 @@ namespace Highlighting
                return image;
             }
 
-            // A missing state yields a new error-icon bitmap on every call, not a stored image.
-            return SystemIcons.Error.ToBitmap();
+            // A missing state yields a shared error-icon bitmap, not a stored image.
+            return errorImage ?? (errorImage = SystemIcons.Error.ToBitmap());
          }
 
          set
