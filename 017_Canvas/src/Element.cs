@@ -89,12 +89,12 @@ namespace Canvas
             return this;
         }
         /// <summary>
-        /// Metadata is copied into the node, but the children list is handed over as is. Children
-        /// added after Build therefore appear in nodes already built.
+        /// Metadata and the children list are copied into the node, so children added after Build
+        /// do not appear in nodes already built.
         /// </summary>
         public INode Build()
         {
-            return new Node(nodeName, metadata, children);
+            return new Node(nodeName, metadata, children.ToArray());
         }
         private readonly List<INode> children = new List<INode>();
         private readonly IDictionary<string, string> metadata = new Dictionary<string, string>();
