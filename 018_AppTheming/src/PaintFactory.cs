@@ -33,7 +33,9 @@ namespace s4dti
 			Graphics graphics = Graphics.FromImage(bitmap);
 			graphics.Clear(Color.Pink);
 			SolidBrush solidBrush = new SolidBrush(Color.Blue);
-			graphics.DrawString("Null", new Font(FontFamily.GenericMonospace, 10f, FontStyle.Regular), solidBrush, 0f, 0f);
+			Font font = new Font(FontFamily.GenericMonospace, 10f, FontStyle.Regular);
+			graphics.DrawString("Null", font, solidBrush, 0f, 0f);
+			font.Dispose();
 			solidBrush.Dispose();
 			graphics.Save();
 			graphics.Dispose();
