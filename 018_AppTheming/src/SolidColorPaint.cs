@@ -10,13 +10,13 @@ namespace s4dti
 	/// </summary>
 	public class SolidColorPaint : IPaint
 	{
-		private readonly SolidFill fill;
+		private SolidFill fill;
 		private Color color;
 		private readonly ObjectId token = new ObjectId();
 		public SolidColorPaint(Color color)
 		{
 			this.Color = color;
-			// The fill is built once, from the colour passed to the constructor.
+			// The fill is built from the colour, and rebuilt whenever the colour changes.
 			this.fill = new SolidFill(this.Color);
 		}
 		public Color Color
@@ -28,6 +28,7 @@ namespace s4dti
 			set
 			{
 				this.color = value;
+				this.fill = new SolidFill(value);
 			}
 		}
 		public long Magnitude
