@@ -439,14 +439,13 @@ namespace s4dti
 		private Image LoadRawImage(string fileName, string imageName, ImageFormat format)
 		{
 			Image result;
-			// The image is decoded first, then the stream is rewound so the same bytes can be read
-			// again for StoredImage.
+			// The file bytes are read once, kept for StoredImage, and decoded from a memory stream
+			// that is never closed, because GDI+ needs it for as long as the image is used.
 			using (FileStream fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read))
 			{
-				Image image = Image.FromStream(fileStream);
-				fileStream.Seek(0L, SeekOrigin.Begin);
 				byte[] data = new byte[fileStream.Length];
 				fileStream.Read(data, 0, data.Length);
+				Image image = Image.FromStream(new MemoryStream(data));
 				// Add throws on a duplicate image name, and so does images.Add in the caller.
 				this.storedImages.Add(imageName, new ThemeLoader.StoredImage(format, data));
 				result = image;
