@@ -112,7 +112,7 @@ namespace s4dti
 				else
 				{
 					// Dictionary order decides which theme becomes active here.
-					activeTheme = themes.Values.First((ThemeLoader theme) => theme.Name != name);
+					ApplyTheme(themes.Values.First((ThemeLoader theme) => theme.Name != name));
 				}
 				EventRaiser.Raise(ThemeChanged);
 			}
@@ -224,15 +224,21 @@ namespace s4dti
 		private void ApplyTheme(ThemeLoader theme)
 		{
 			activeTheme = theme;
-			// Only colour and fill paints are updated in place; every cached name must exist in
-			// the new theme or the indexer throws partway through the swap.
+			// Only colour and fill paints are updated in place; a cached name missing from the new
+			// theme keeps its old value.
 			foreach (KeyValuePair<string, MutableSolidPaint> item in colorPaints)
 			{
-				item.Value.SetColor(theme.Colors[item.Key]);
+				if (theme.Colors.TryGetValue(item.Key, out var color))
+				{
+					item.Value.SetColor(color);
+				}
 			}
 			foreach (KeyValuePair<string, FillPaint> item2 in fillPaints)
 			{
-				item2.Value.SetFill(theme.HiColors[item2.Key]);
+				if (theme.HiColors.TryGetValue(item2.Key, out var fill))
+				{
+					item2.Value.SetFill(fill);
+				}
 			}
 		}
 
