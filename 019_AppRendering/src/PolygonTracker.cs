@@ -27,13 +27,14 @@ namespace App.Rendering
 
         public void Update(Vector position)
         {
-            // The new offset is the origin at the last update plus the pointer's total travel
-            // since Begin. For example, with origin (10,10), start (0,0) and position (5,0), the
-            // offset becomes (15,10).
+            // The new offset is the origin at the last update plus the pointer's travel since the
+            // last update (or Begin). For example, with origin (10,10), start (0,0) and position
+            // (5,0), the offset becomes (15,10).
             area.Transform.Offset = origin - start + position;
-            // The origin is read again after each move, so the next Update builds on this step's
-            // result rather than on the position at Begin.
+            // The origin and start are taken again after each move, so the next Update builds on
+            // this step's result rather than on the position at Begin.
             origin = area.TransformPoint(Vector.Zero);
+            start = position;
         }
     }
 }
