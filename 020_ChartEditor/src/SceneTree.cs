@@ -160,7 +160,7 @@ namespace ChartEditor
             var touchedDepths = new SortedSet<int>();
             var removed = false;
             foreach (EditState id in ids.SelectMany(
-                this.CollectIdsFor))
+                this.CollectIdsFor).Distinct().ToList())
             {
                 if (!touchedDepths.Contains(entries[id].Item1.leyt))
                 {
@@ -347,16 +347,21 @@ namespace ChartEditor
 
         /// <summary>
         /// Only the node's own transform is recomputed, but points are rebuilt for its whole
-        /// subtree. Only the node's own depth is refreshed, not the depths of its descendants.
+        /// subtree. Every depth used in the subtree is refreshed.
         /// </summary>
         private void OnTransformChanged(SceneNode node)
         {
             entries[node.leys].Item2.RecomputeTransform();
+            var touchedDepths = new SortedSet<int>();
             foreach (EditState id in CollectIds(node))
             {
                 entries[id].Item2.RebuildPoints();
+                touchedDepths.Add(entries[id].Item1.leyt);
             }
-            this.UpdateDepth(node.leyt);
+            foreach (int depth in touchedDepths)
+            {
+                this.UpdateDepth(depth);
+            }
             EventRaiser.Raise(Changed);
         }
 
