@@ -127,6 +127,7 @@ namespace App.Printing
                 };
                 imageAttributes.SetColorMatrix(newColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
                 graphics.DrawImage(image.urgd, rect, 0, 0, sourceWidth, sourceHeight, GraphicsUnit.Pixel, imageAttributes);
+                imageAttributes.Dispose();
             }
         }
 
@@ -144,6 +145,8 @@ namespace App.Printing
             this.DrawGradients(visualObject, graphics);
             this.DrawLines(visualObject, graphics, pen, colorScheme);
             this.DrawPolygons(visualObject, graphics, pen, colorScheme, brush);
+            pen.Dispose();
+            brush.Dispose();
         }
 
         private void DrawLines(LayoutNode visualObject, Graphics graphics, Pen pen, HighlightState colorScheme)
@@ -170,6 +173,7 @@ namespace App.Printing
                     // is an open polyline through all the points.
                     GraphicsPath path = new GraphicsPath(screenPoints, Enumerable.ToArray(Enumerable.Repeat((byte)1, screenPoints.Length)));
                     graphics.DrawPath(pen, path);
+                    path.Dispose();
                 }
             }
         }
@@ -210,6 +214,7 @@ namespace App.Printing
                     graphicsPath.CloseFigure();
                     graphics.FillPath(brush, graphicsPath);
                     graphics.DrawPath(pen, graphicsPath);
+                    graphicsPath.Dispose();
                 }
             }
         }
@@ -230,6 +235,8 @@ namespace App.Printing
                     {
                         GraphicsPath path = new GraphicsPath(screenPoints, Enumerable.ToArray(Enumerable.Repeat((byte)1, screenPoints.Length)));
                         graphics.FillPath(pathGradientBrush, path);
+                        path.Dispose();
+                        pathGradientBrush.Dispose();
                     }
                 }
             }
@@ -246,6 +253,7 @@ namespace App.Printing
                 {
                     GraphicsPath path = new GraphicsPath(screenPoints, Enumerable.ToArray(Enumerable.Repeat((byte)1, screenPoints.Length)));
                     graphics.FillPath(brush, path);
+                    path.Dispose();
                 }
             }
         }
@@ -256,7 +264,7 @@ namespace App.Printing
             SolidBrush solidBrush = new SolidBrush(Color.Black);
             // The transform is captured once, so each text either gets a fresh rotation or goes
             // back to this original.
-            Matrix originalTransform = graphics.Transform.Clone();
+            Matrix originalTransform = graphics.Transform;
             foreach (Pair<ILabel, int> item in from o in visualObject.MeshConnectors.Select((ILabel o, int i) => new Pair<ILabel, int>(o, i))
                                              where visualObject.ActiveStates[o.Second]
                                              select o)
@@ -273,6 +281,7 @@ namespace App.Printing
                     // The rotation matrix replaces the existing transform entirely rather than
                     // being composed with it.
                     graphics.Transform = rotation;
+                    rotation.Dispose();
                 }
                 else
                 {
@@ -288,9 +297,12 @@ namespace App.Printing
                 // The left edge and the top edge of the scaled box offset the anchor, so the text
                 // sits according to its alignment.
                 graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.X + (float)bounds.Min.X, (float)position.Y - (float)bounds.Max.Y));
+                font.Dispose();
             }
             // The original transform is restored so that later drawing is not rotated.
             graphics.Transform = originalTransform;
+            originalTransform.Dispose();
+            solidBrush.Dispose();
         }
 
         private static BoundingBox ScaleBounds(BoundingBox bounds, double factor)
