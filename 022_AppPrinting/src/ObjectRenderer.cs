@@ -265,6 +265,7 @@ namespace App.Printing
             // The transform is captured once, so each text either gets a fresh rotation or goes
             // back to this original.
             Matrix originalTransform = graphics.Transform;
+            TextMeasurer measurer = new TextMeasurer();
             foreach (Pair<ILabel, int> item in from o in visualObject.MeshConnectors.Select((ILabel o, int i) => new Pair<ILabel, int>(o, i))
                                              where visualObject.ActiveStates[o.Second]
                                              select o)
@@ -290,7 +291,7 @@ namespace App.Printing
                 solidBrush.Color = text.rpcm.Fill[visualObject.Data.leyw];
                 // This returns bounds per unit of font size, which are then multiplied by the
                 // screen font size. A box at size 1 scaled by 12 gives the box at size 12.
-                BoundingBox unitBounds = new TextMeasurer().MeasureText(text);
+                BoundingBox unitBounds = measurer.MeasureText(text);
                 double fontSize = this.layoutContext.ScaleValue(text.rpcr, visualObject.Data.lezb);
                 BoundingBox bounds = ObjectRenderer.ScaleBounds(unitBounds, fontSize);
                 Font font = ObjectRenderer.fontFactory.CreateFont(text.rpco, text.rpcp, fontSize, text.rpcn);
@@ -303,6 +304,7 @@ namespace App.Printing
             graphics.Transform = originalTransform;
             originalTransform.Dispose();
             solidBrush.Dispose();
+            measurer.Dispose();
         }
 
         private static BoundingBox ScaleBounds(BoundingBox bounds, double factor)

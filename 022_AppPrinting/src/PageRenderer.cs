@@ -23,7 +23,8 @@ namespace App.Printing
 
             // The session is disposed after painting, so the renderer must not be kept past this
             // block.
-            using (var session = new SceneTree(new BoundsProjector(layoutMetrics, new TextMeasurer()), pageSettings.IsClosed, pageSettings.Indices))
+            using (var measurer = new TextMeasurer())
+            using (var session = new SceneTree(new BoundsProjector(layoutMetrics, measurer), pageSettings.IsClosed, pageSettings.Indices))
             {
                 // Elements are loaded into the session before the renderer is created and painted.
                 session.AddNodes(elements);

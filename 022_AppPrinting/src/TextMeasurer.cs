@@ -9,8 +9,10 @@ namespace App.Printing
     /// <summary>
     /// Measures text on a private 10x10 bitmap, so it needs no visible surface.
     /// </summary>
-    public class TextMeasurer : s4dtg.IBoundsSource
+    public class TextMeasurer : s4dtg.IBoundsSource, System.IDisposable
     {
+        private readonly Bitmap measureImage;
+
         private readonly Graphics measureGraphics;
 
         private readonly FontFactory fontFactory;
@@ -19,7 +21,14 @@ namespace App.Printing
         {
             this.fontFactory = new FontFactory();
             Bitmap image = new Bitmap(10, 10);
+            this.measureImage = image;
             this.measureGraphics = Graphics.FromImage(image);
+        }
+
+        public void Dispose()
+        {
+            this.measureGraphics.Dispose();
+            this.measureImage.Dispose();
         }
 
         public BoundingBox MeasureText(s4dtg.ILabel text)
@@ -29,6 +38,7 @@ namespace App.Printing
             double referenceSize = 10.0;
             Font font = this.fontFactory.CreateFont(text.rpco, text.rpcp, referenceSize, text.rpcn);
             SizeF size = this.measureGraphics.MeasureString(text.rpcl, font);
+            font.Dispose();
             double left, top;
             // The box is placed relative to the anchor. Unlike the image offsets, the first three
             // alignments keep the top edge at the anchor and the last three put the bottom edge
