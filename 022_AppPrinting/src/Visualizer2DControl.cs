@@ -188,7 +188,13 @@ namespace App.Printing
             collection = new ToolStripItemCollection(ContextMenuStrip, items);
             // The old items are replaced by the new ones, so each call shows only the tree it was
             // given.
+            ToolStripItem[] oldItems = new ToolStripItem[contextMenuStrip.Items.Count];
+            contextMenuStrip.Items.CopyTo(oldItems, 0);
             contextMenuStrip.Items.Clear();
+            foreach (ToolStripItem oldItem in oldItems)
+            {
+                oldItem.Dispose();
+            }
             contextMenuStrip.Items.AddRange(collection);
             contextMenuStrip.ResumeLayout();
             // The Opening handler (Suppress) cancels any menu opening while this flag is false.
@@ -197,7 +203,7 @@ namespace App.Printing
             contextMenuAllowed = true;
             // The flag is reset right after Show returns, so any later opening that is not started
             // here is cancelled again.
-            ContextMenuStrip.Show();
+            ContextMenuStrip.Show(MousePositionProvider());
             contextMenuAllowed = false;
         }
         /// <summary>
