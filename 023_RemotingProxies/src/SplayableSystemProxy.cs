@@ -40,13 +40,14 @@ namespace RemotingProxies
                 // Each read builds a fresh list of new wrappers, so two reads never return the
                 // same proxy objects; compare boxes by their data, not by reference.
                 List<ISplayBox> boxes = new List<ISplayBox>();
+                this.boxWrappers.Clear();
                 // The remote boxes are wrapped rather than returned directly, so callers in the
                 // other domain only ever hold SplayBoxProxy references created on this side.
                 foreach (var item in this.wrappedSystem.FirstBoxes)
                 {
                     SplayBoxProxy wrap = new SplayBoxProxy(item);
-                    // Every wrapper handed out is also kept here, so the list grows by one entry
-                    // per first box on every read and is never cleared.
+                    // Every wrapper handed out by the latest read is also kept here; the list is
+                    // cleared at the start of each read.
                     this.boxWrappers.Add(wrap);
                     boxes.Add(wrap);
                 }
