@@ -130,9 +130,10 @@ namespace Geometry
                 // NaN, and Cosine would return 0.
                 if (IsEmpty || degrees != value)
                 {
-                    while (value <= -180) value += 360;
-                    while (value > 180) value -= 360;
-                    // After the two loops the stored value lies in (-180, 180]: 540 becomes 180,
+                    value %= 360;
+                    if (value <= -180) value += 360;
+                    if (value > 180) value -= 360;
+                    // After these steps the stored value lies in (-180, 180]: 540 becomes 180,
                     // -180 becomes 180, and 190 becomes -170. Clamped never changes what is
                     // stored, only what the getters return.
                     degrees = value;
@@ -167,9 +168,8 @@ namespace Geometry
             {
                 if (this.IsEmpty || radians != value)
                 {
-                    // This shift, modulo and shift back store radians in [-π, π). That range
-                    // differs at the edge from the degree range: π is stored as -π, while 180
-                    // degrees stays 180.
+                    // This shift, modulo and shift back store radians in [-π, π), and -π is then
+                    // stored as π, so the range (-π, π] matches the degree range.
                     value += Math.PI;
                     value %= 2 * Math.PI;
                     // In C#, % keeps the sign of the dividend, so a negative remainder needs 2π
@@ -177,9 +177,10 @@ namespace Geometry
                     // π/2.
                     if (value < 0) value += 2 * Math.PI;
                     value -= Math.PI;
+                    if (value == -Math.PI) value = Math.PI;
                     radians = value;
                     // Degrees is derived here from the normalized radians, so it follows the same
-                    // [-π, π) range.
+                    // (-π, π] range.
                     degrees = radians * (180 / Math.PI);
                     sin = double.NaN;
                     cos = double.NaN;
