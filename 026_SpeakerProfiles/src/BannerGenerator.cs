@@ -56,6 +56,7 @@ namespace SpeakerProfiles
             // falling back.
             if(system.Logo.Images[0].Data.Length == 0)
             {
+                banner.Dispose();
                 return CreatePlainBanner(system);
             }
             MemoryStream stream = new MemoryStream(system.Logo.Images[0].Data);
@@ -68,9 +69,11 @@ namespace SpeakerProfiles
             }
             catch (System.ArgumentException)
             {
+                banner.Dispose();
                 return CreatePlainBanner(system);
             }
 
+            using (logo)
             using (Graphics graphics = Graphics.FromImage(banner))
             {
                 // Scales the logo to the banner height of 60 while keeping its aspect ratio. For a
