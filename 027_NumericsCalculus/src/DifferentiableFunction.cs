@@ -4,6 +4,8 @@ namespace Numerics.Calculus
 {
     public abstract class DifferentiableFunction : IDifferentiableFunction, IFunction
     {
+        private static long _evaluationVersion;
+        private long _lastValueVersion;
         private double[] _lastValueArgument;
         private double[] _lastGradientArgument;
         private double _lastValue;
@@ -18,9 +20,10 @@ namespace Numerics.Calculus
         {
             // The cache is keyed by array reference, not contents. If a caller mutates the same
             // array and calls again, the stale value is returned.
-            if (point != _lastValueArgument)
+            if (point != _lastValueArgument || _lastValueVersion != _evaluationVersion)
             {
                 _lastValueArgument = point;
+                _lastValueVersion = _evaluationVersion;
                 _lastValue = ComputeValue(point);
             }
             return _lastValue;
@@ -36,6 +39,8 @@ namespace Numerics.Calculus
         /// </summary>
         public double Evaluate2(double[] point)
         {
+            _evaluationVersion++;
+            _lastValueVersion = _evaluationVersion;
             _lastValueArgument = point;
             _lastValue = ComputeValue(point);
             return _lastValue;
