@@ -63,7 +63,7 @@ namespace Numerics.Calculus
         /// <inheritdoc />
         public override Expression BuildDerivativeExpression(int index)
         {
-            return null;
+            return index == _variableIndex ? Expression.Constant(1.0) : null;
         }
 
         /// <inheritdoc />
