@@ -58,19 +58,24 @@ namespace Tests
         public void OpenDialogShowsTheFilterAndReturnsTheChosenFile()
         {
             var folder = NewFolder();
-            // The start file name is the first extension of the first file type.
-            File.WriteAllText(Path.Combine(folder, "txt"), "");
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "");
             var factory = new DialogFactory();
             var dialog = factory.Create<IOpenFileDialog>();
             dialog.SetFileTypes(new[] { new FileType("txt", "Text") });
             dialog.SetInitialDirectory(folder);
             dialog.SetTitle("Open " + folder);
             string shownTypes = null;
-            Answer("Open " + folder, f => { shownTypes = string.Join("|", f.Controls.OfType<ComboBox>().Select(c => c.Text)); return Click(f, "Open"); });
+            Answer("Open " + folder, f =>
+            {
+                shownTypes = string.Join("|", f.Controls.OfType<ComboBox>().Select(c => c.Text));
+                // The dialog starts with no file name; the user types one.
+                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = "notes.txt";
+                return Click(f, "Open");
+            });
 
             Assert.True(dialog.Validate());
             Assert.Contains("Text (*.txt)", shownTypes);
-            Assert.Equal(new[] { Path.Combine(folder, "txt") }, ((FileDialogBase)dialog).FileNames);
+            Assert.Equal(new[] { Path.Combine(folder, "notes.txt") }, ((FileDialogBase)dialog).FileNames);
             Assert.Throws<NotImplementedException>(() => factory.Create<FolderDialogBase>());
         }
 

@@ -26,7 +26,7 @@ namespace Tests
             dialog.SetInitialDirectory(@"C:\Data\\");
             dialog.SetInitialDirectory("");
 
-            Assert.Equal(@"Text (*.txt;*.log)|*.txt;*.log|(*.csv)|*.csv|txt|C:\Data", dialog.Shown);
+            Assert.Equal(@"Text (*.txt;*.log)|*.txt;*.log|(*.csv)|*.csv||C:\Data", dialog.Shown);
         }
 
         [Fact]

@@ -55,12 +55,7 @@ namespace FileDialogs
         /// supported by this dialog.</param>
         public void SetFileTypes(IEnumerable<FileType> fileTypes)
         {
-            // An empty sequence throws here, because types[0] needs at least one file type, and
-            // its first extension must exist too.
             FileType[] types = fileTypes.ToArray();
-            // The start file name becomes the first extension of the first type, for example
-            // "txt".
-            FileName = types[0].Extensions.First();
             // Built from the array so the input sequence is only enumerated once.
             Filter = BuildFilter(types);
         }
