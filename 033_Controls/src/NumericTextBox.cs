@@ -179,8 +179,6 @@ namespace S4.GUI.WinForms.ExtendedControls
 		/// </summary>
 		private void SetValue(double val)
 		{
-			//Only raise the event if the value has actually changed
-			bool fire_event = Math.Abs(m_value - val) > double.Epsilon;
 			if (m_limitValue)
 			{
 				if (val > m_upperLimit)
@@ -188,6 +186,8 @@ namespace S4.GUI.WinForms.ExtendedControls
 				if (val < m_lowerLimit)
 					val = m_lowerLimit;
 			}
+			//Only raise the event if the value has actually changed
+			bool fire_event = Math.Abs(m_value - val) > double.Epsilon;
 			m_value = val;
 			SetText(m_value);
 			EventHandler del = ValueChanged;
@@ -209,6 +209,7 @@ namespace S4.GUI.WinForms.ExtendedControls
 				// "3.14", using the current culture.
 				base.Text = String.Format("{0:F" + m_prec + "}", val);
 			}
+			m_textInTb = base.Text;
 		}
 
 		private void TryToRead()
