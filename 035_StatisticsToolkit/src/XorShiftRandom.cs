@@ -22,12 +22,14 @@ namespace Statistics.Toolkit
         /// </summary>
         public XorShiftRandom()
         {
-            var generator = new RNGCryptoServiceProvider();
-            var buffer = new byte[8];
-            generator.GetBytes(buffer);
-            state0 = BitConverter.ToUInt64(buffer, 0);
-            generator.GetBytes(buffer);
-            state1 = BitConverter.ToUInt64(buffer, 0);
+            using (var generator = new RNGCryptoServiceProvider())
+            {
+                var buffer = new byte[8];
+                generator.GetBytes(buffer);
+                state0 = BitConverter.ToUInt64(buffer, 0);
+                generator.GetBytes(buffer);
+                state1 = BitConverter.ToUInt64(buffer, 0);
+            }
         }
 
         public XorShiftRandom(int seed)
