@@ -49,10 +49,10 @@ namespace Optimizers
             // update below divides by it.
             double curvature = VectorOps.DotProduct( pointChange, gradientChange );
 
-            // A negative curvature product means the update could not keep the matrix positive
+            // A negative or zero curvature product means the update could not keep the matrix positive
             // definite. Returning false makes the step report no improvement instead of using a
             // bad matrix.
-            if( curvature < 0 )
+            if( curvature <= 0 )
             {
                 return false;
             }
