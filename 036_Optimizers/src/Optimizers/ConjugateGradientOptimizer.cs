@@ -111,9 +111,9 @@ namespace Optimizers
                 // gradient. Beta can be negative, or zero even when the gradient is not zero.
                 beta = VectorOps.DotProduct( VectorOps.Subtract( steepestDirection, previousSteepestDirection ), steepestDirection ) / VectorOps.DotProduct( previousSteepestDirection, previousSteepestDirection );
 
-                // Here a zero beta is also treated as convergence, even though for Polak-Ribiere
-                // the gradient may not be zero.
-                if( Math.Abs( beta ) < Double.Epsilon )
+                // Convergence is reported only when the gradient itself has vanished; a zero beta
+                // alone just gives the plain negative gradient as the direction.
+                if( VectorOps.DotProduct( steepestDirection, steepestDirection ) < Double.Epsilon )
                 {
                     converged = true;
                     return null;
