@@ -725,7 +725,7 @@ namespace Optimizers
                 decrease = SufficientDecrease( step, trialValue );
                 slope = DirectionalDerivativeAt( step );
                 curvature = CurvatureTerm( slope );
-                lowDecrease = SufficientDecrease( step, lowValue );
+                lowDecrease = SufficientDecrease( lowStep, lowValue );
             }
 
             currentPoint = VectorOps.Add( currentPoint, VectorOps.Scaled( searchDirection, step ) );
