@@ -93,9 +93,9 @@ namespace Optimizers
                     failureText = "The objective function in the line search "
                             + "object has not been set. This indicates a bug "
                             + "in the optimization engine.";
-                    // This is the only line-search error reported as NotConfigured, not Failed, so
-                    // ErrorMessage returns an empty string for it.
-                    return StepOutcome.NotConfigured;
+                    // Like the other line-search errors this is reported as Failed, so
+                    // ErrorMessage returns the text above.
+                    return StepOutcome.Failed;
 
                 case LineSearchReturnCodes.SearchDirectionNotSet :
                     failureText = "The line search direction has not been set. "
