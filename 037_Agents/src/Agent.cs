@@ -506,8 +506,8 @@ namespace Agents {
         }
 
         private void Transition() {
+            List<TaskCompletionSource<int>> tmp = null;
             try {
-                List<TaskCompletionSource<int>> tmp;
 
                 lock (syncRoot)
                 {
@@ -544,6 +544,13 @@ namespace Agents {
             } catch (Exception ex) {
                 // keep exception for later on
                 threadException = ex;
+
+                if (tmp != null) {
+                    var error = CreateException();
+                    foreach (var it in tmp) {
+                        it.TrySetException(error);
+                    }
+                }
             }
         }
 
