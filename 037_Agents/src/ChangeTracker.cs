@@ -106,6 +106,13 @@ namespace Agents {
 			this.addedObjects = new Dictionary<Type, HashSet<Object>>();
 			this.removedObjects = new Dictionary<Type, HashSet<Object>>();
 		}
+		private void ClearCollectedEvents() {
+			this.changedTypes = null;
+			this.changedObjects = null;
+			this.propertyChanges = null;
+			this.addedObjects = null;
+			this.removedObjects = null;
+		}
 		private void InvokeSubscribers<T>(HashSet<WeakReference> subscribers, Action<T> action) {
 			List<WeakReference> list = null;
 			foreach (var r in subscribers) {
@@ -159,7 +166,7 @@ namespace Agents {
 				this.InvokeSubscribers<CollectionChangedHandler<Object>>(this.objectRemovedSubscribers[type.Key], i => { this.pendingCallbacks.Enqueue(new CollectionCallback(i, type.Value)); });
 			}
 			// Clearing these fields lets the next StartCollectingEvents succeed; if dispatch
-			// throws they stay set and every later change fails at the start check.
+			// throws, the finally of the running change clears them instead.
 			this.changedTypes = null;
 			this.changedObjects = null;
 			this.propertyChanges = null;
@@ -402,6 +409,9 @@ namespace Agents {
 			} finally {
 				// The depth is decremented even when the recursion check throws, so an attempted
 				// nested change leaves the outer one's depth intact.
+				if (this.atomicDepth == 1) {
+					this.ClearCollectedEvents();
+				}
 				this.atomicDepth--;
 				System.Threading.Monitor.Exit(InstanceLock);
 			}
@@ -428,6 +438,9 @@ namespace Agents {
 
 				this.DispatchCollectedEvents();
 			} finally {
+				if (this.atomicDepth == 1) {
+					this.ClearCollectedEvents();
+				}
 				this.atomicDepth--;
 				System.Threading.Monitor.Exit(InstanceLock);
 			}
@@ -456,6 +469,11 @@ namespace Agents {
 		/// </summary>
 		protected override void LockForCloneImpl() {
 			System.Threading.Monitor.Enter(this.InstanceLock);
+			var invalid = this.objectsByType.Values.SelectMany(s => s).Concat(this.referenceCounts.Keys).FirstOrDefault(i => !(i is IExecutable));
+			if (invalid != null) {
+				System.Threading.Monitor.Exit(this.InstanceLock);
+				throw new Exception("Tried to clone a collection with an object that does not implement the IDeepCloneable interface: " + invalid);
+			}
 			foreach (var set in this.objectsByType.Values) {
 				foreach (var item in set) {
 					if (!(item is IExecutable)) {
