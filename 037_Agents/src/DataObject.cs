@@ -73,7 +73,13 @@ namespace Agents {
 
         protected DataObject(bool fikh) { }
 
-        public IList<Agent> Children => agents;
+        public IList<Agent> Children {
+            get {
+                lock (syncRoot) {
+                    return agents.ToList();
+                }
+            }
+        }
 
         public DataObjectType GetObjectType()
         {
@@ -556,9 +562,9 @@ namespace Agents {
         private class CompletedState : DataObjectStateBase {
             public CompletedState() {
                 // The counter is static and shared by every data object, so versions only grow
-                // across objects; the increment is not atomic, but callers hold only their own
+                // across objects; the increment is atomic, since callers hold only their own
                 // object's lock.
-                version = nextVersion++;
+                version = Interlocked.Increment(ref nextVersion) - 1;
             }
 
             public override DataObjectStateBase Clone() {
@@ -715,7 +721,7 @@ namespace Agents {
             /// state types can repeat.
             /// </summary>
             public ManualReadyState() {
-                version = nextVersion++;
+                version = Interlocked.Increment(ref nextVersion) - 1;
             }
 
             public override ObjectState GetStatus() {
