@@ -149,9 +149,9 @@ namespace Agents {
 				}
 			}
 			
-			// UnlockAfterCloneImpl runs on the first End of a nested series, and the flag is reset
+			// UnlockAfterCloneImpl runs on the outermost End of a nested series, and the flag is reset
 			// only by the outermost End so that the next Begin/End pair unlocks again.
-			if (!unlockDone) {
+			if (last && !unlockDone) {
 				unlockDone = true;
 				UnlockAfterCloneImpl();
 			}
