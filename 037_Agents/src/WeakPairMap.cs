@@ -31,7 +31,8 @@ namespace Agents {
                 buckets[hashCode] = new HashSet<KeyValuePair<WeakReference, WeakReference>>();
             }
             // Entries are new WeakReference pairs, and WeakReference compares by reference, so
-            // putting the same consumer again adds another entry instead of replacing it.
+            // any earlier entry for the same consumer is removed before the new one is added.
+            buckets[hashCode].RemoveWhere(pair => fikh.Equals(pair.Key.Target));
             buckets[hashCode].Add(
                 new KeyValuePair<WeakReference, WeakReference>(new WeakReference(fikh), new WeakReference(fiki)));
             PurgeIfDue();
