@@ -381,6 +381,8 @@ namespace ProcessorArrays
         public T Read()
         {
             System.Threading.Monitor.Enter(mon);
+            try
+            {
 
             // check if concurrent readers are present
             if (concurrent)
@@ -389,6 +391,7 @@ namespace ProcessorArrays
 
                 // store one less change, the clone left
                 refs--;
+                if (refs == 0) concurrent = false;
 
                 // Wakes the first reader waiting below so it sees the lowered count.
                 System.Threading.Monitor.Pulse(mon);
@@ -413,6 +416,7 @@ namespace ProcessorArrays
             {
                 T result = val;
                 val = null;
+                concurrent = false;
                 System.Threading.Monitor.Exit(mon);
                 return result;
             }
@@ -422,6 +426,12 @@ namespace ProcessorArrays
                 System.Threading.Monitor.Pulse(mon);
                 System.Threading.Monitor.Exit(mon);
                 return result;
+            }
+            }
+            finally
+            {
+                if (System.Threading.Monitor.IsEntered(mon))
+                    System.Threading.Monitor.Exit(mon);
             }
 
         }
