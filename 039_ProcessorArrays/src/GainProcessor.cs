@@ -57,7 +57,11 @@ namespace ProcessorArrays
 
         public GainValue Gain
         {
-            set => gain = value;
+            set
+            {
+                gain = value;
+                Changed?.Invoke();
+            }
             get => gain;
         }
 

@@ -357,8 +357,8 @@ namespace ProcessorArrays {
     }
 
     /// <summary>
-    /// One-in, one-out block that shifts phase by a stored delay time. Changed is declared but
-    /// never raised here, so setting DelayTime notifies no one.
+    /// One-in, one-out block that shifts phase by a stored delay time. Setting DelayTime raises
+    /// Changed.
     /// </summary>
     public class DelayProcessor : IProcessor, s4lo.IColorWriter {
         private double delayTime;
@@ -387,6 +387,7 @@ namespace ProcessorArrays {
             }
             set {
                 this.delayTime = value;
+                this.Changed?.Invoke();
             }
         }
 
