@@ -191,13 +191,13 @@ namespace s4soas
 				int num3 = 0;
 				foreach (ICandidate candidate2 in shiftedPath.Candidates)
 				{
-					candidate = candidate2;
 					// The walk stops once the element at FirstIndex has been reached; candidate is
 					// left pointing at that element.
 					if (num3 > num2)
 					{
 						break;
 					}
+					candidate = candidate2;
 					accumulator.AddChild(shiftedPath.Model);
 					while (num3 <= num2)
 					{
@@ -256,14 +256,14 @@ namespace s4soas
 			double num4;
 
 			// For a degenerate fan or too few vertices, points are spaced evenly along the
-			// straight line from first to last vertex, at fractions i/(amount+1), so neither end
-			// is reached.
+			// straight line from first to last vertex, at fractions k/(n+1) for the n points still
+			// to place, so neither end is reached.
 			if (num2 < 1E-07 || convexHull.Length <= amount)
 			{
 				Vector2 step = convexHull[convexHull.Length - 1] - convexHull[0];
 				for (int i = num; i < amount; i++)
 				{
-					list.Add(convexHull[0] + step * ((double)i / ((double)amount + 1.0)));
+					list.Add(convexHull[0] + step * (((double)(i - num) + 1.0) / ((double)(amount - num) + 1.0)));
 				}
 				return list;
 			}
