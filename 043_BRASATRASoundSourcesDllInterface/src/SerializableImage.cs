@@ -35,8 +35,11 @@ namespace BRASATRA.SoundSources.DllInterfaceTypes
           using (MemoryStream ms = new MemoryStream(_imageData))
           {
             // Each read decodes a new Bitmap from the stored bytes, so callers get a separate
-            // object every time.
-            return new Bitmap(ms);
+            // object every time. The decoded bitmap is copied so the result does not depend on the stream.
+            using (Bitmap decoded = new Bitmap(ms))
+            {
+              return new Bitmap(decoded);
+            }
           }
         }
       }
