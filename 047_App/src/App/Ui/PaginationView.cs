@@ -139,7 +139,8 @@ namespace App.Ui
           ButtonForward_Click();
           break;
         case Keys.Home:
-          ButtonStart_Click();
+          if (_pageCount > 0)
+            ButtonStart_Click();
           break;
         case Keys.End:
           ButtonEnd_Click();
