@@ -95,12 +95,12 @@ namespace Measurement {
         public override double ToSiPrefixed(double value)
         {
             // A Power of 0 selects the adaptive step; any other value is a fixed number of inches.
-            return (int) Power == 0 ? UpperByPower(value) : this.GetUpperStep(value);
+            return (int) Power == 0 ? this.GetUpperStep(value) : UpperByPower(value);
         }
 
         public override double ToSiPrefixedAlt(double value)
         {
-            return (int) Power == 0 ? LowerByPower(value) : GetLowerValue(value);
+            return (int) Power == 0 ? GetLowerValue(value) : LowerByPower(value);
         }
 
         // Округление по части дюйма
