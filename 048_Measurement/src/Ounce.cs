@@ -5,9 +5,9 @@ namespace Measurement {
     public class Ounce : Unit
     {
         /// <summary>
-        /// One ounce, expressed in grams.
+        /// One ounce, expressed in kilograms.
         /// </summary>
-        protected override double ToSiFactor => 28.349523125;
+        protected override double ToSiFactor => 0.028349523125;
 
         public override string Symbol2 => "oz";
     }
