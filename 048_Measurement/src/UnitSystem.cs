@@ -56,7 +56,7 @@ namespace Measurement {
       units[measureId] = unit;
     }
 
-    public bool IsEquivalentTo(UnitSystem other) => units.Equals(other.units);
+    public bool IsEquivalentTo(UnitSystem other) => new HashSet<string>(units.Keys).SetEquals(other.units.Keys);
 
     public bool Contains(string measureId) => units.ContainsKey(measureId);
 
