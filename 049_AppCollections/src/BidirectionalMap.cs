@@ -130,6 +130,11 @@ namespace App.Collections
                 // because it is removed before being re-added.
                 if (forward.ContainsKey(key))
                 {
+                    if (reverse.TryGetValue(value, out TKey owner)
+                        && EqualityComparer<TKey>.Default.Equals(owner, key) == false)
+                    {
+                        throw new System.ArgumentException("Duplicate value.");
+                    }
                     reverse.Remove(forward[key]);
                     forward[key] = value;
                     reverse.Add(value, key);
