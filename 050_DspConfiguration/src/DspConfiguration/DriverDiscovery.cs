@@ -3,6 +3,7 @@ namespace DspConfiguration
     using BRASATRA.VirtualDSP.ServerDiscovery;
 
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
@@ -18,7 +19,8 @@ namespace DspConfiguration
         private const string DriverFileExtension = "driver";
         private readonly string directory;
         private readonly Action<string> log;
-        private readonly IDictionary<string, DriverApplication> applications = new Dictionary<string, DriverApplication>();
+        private readonly IDictionary<string, DriverApplication> applications = new ConcurrentDictionary<string, DriverApplication>();
+        private readonly FileSystemWatcher watcher;
 
 
         /// <summary>
@@ -42,7 +44,7 @@ namespace DspConfiguration
             }
             catch (ArgumentException)
             {
-                throw new InvalidOperationException(string.Format("Can not access directory {0}. Does it exist?", this.directory));
+                throw new InvalidOperationException(string.Format("Can not access directory {0}. Does it exist?", path));
             }
 
             string error;
@@ -56,10 +58,12 @@ namespace DspConfiguration
             // the scan still raises an event; the Changed/Created handlers then treat a repeat as
             // an update.
             var watcher = new FileSystemWatcher(this.directory);
+            this.watcher = watcher;
 
             watcher.Changed += this.OnChanged;
             watcher.Deleted += this.OnDeleted;
             watcher.Created += this.OnCreated;
+            watcher.Renamed += this.OnRenamed;
 
             watcher.EnableRaisingEvents = true;
 
@@ -105,7 +109,7 @@ namespace DspConfiguration
                 return;
             }
 
-            this.applications.Add(args.Name, application);
+            this.applications[args.Name] = application;
 
             this.RaiseApplicationsChanged();
         }
@@ -190,6 +194,13 @@ namespace DspConfiguration
         }
 
 
+        private void OnRenamed(object sender, RenamedEventArgs args)
+        {
+            this.OnDeleted(sender, new FileSystemEventArgs(WatcherChangeTypes.Deleted, this.directory, args.OldName));
+            this.OnCreated(sender, args);
+        }
+
+
         /// <summary>
         /// An unparsable update keeps the previous entry for that file rather than removing it.
         /// </summary>
@@ -256,8 +267,7 @@ namespace DspConfiguration
                 return;
             }
 
-            // Listeners receive the live Values collection, not a snapshot, so it reflects later
-            // changes.
+            // Listeners receive a snapshot of the Values collection, taken when the event is raised.
             this.ApplicationsChanged(this.Applications);
         }
 
