@@ -33,9 +33,11 @@ namespace ArmoniaClient {
             _channelFactory = new ChannelFactory<IArmoniaWCFService>(binding, address);
             // The serializer behavior may be absent, so the item limit for the object graph is
             // raised only when it is found.
-            var behavior = _channelFactory.Endpoint.Behaviors.Find<DataContractSerializerOperationBehavior>();
-            if (behavior != null) {
-                behavior.MaxItemsInObjectGraph = Int32.MaxValue;
+            foreach (var operation in _channelFactory.Endpoint.Contract.Operations) {
+                var behavior = operation.Behaviors.Find<DataContractSerializerOperationBehavior>();
+                if (behavior != null) {
+                    behavior.MaxItemsInObjectGraph = Int32.MaxValue;
+                }
             }
         }
 
