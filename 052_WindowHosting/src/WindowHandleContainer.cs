@@ -131,7 +131,8 @@ namespace WindowHosting
                 return;
             }
             DetachIfHosted(HostedHandle);
-            // Only the handle is recorded here; isManagedControl keeps its earlier value.
+            // Only the handle is recorded here, marked as a managed control.
+            isManagedControl = true;
             HostedHandle = control.Handle;
         }
         public unsafe void SetHostedWindowByHandle(IntPtr handle, bool isManaged)
