@@ -144,8 +144,8 @@ namespace Geometry
         /// </summary>
         public override string ToString()
         {
-            // Passes "{0}" as a numeric format string, not a composite format.
-            return id.ToString("{0}");
+            // Uses the default numeric format.
+            return id.ToString();
         }
     }
 

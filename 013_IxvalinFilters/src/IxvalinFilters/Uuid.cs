@@ -100,7 +100,7 @@ namespace IxvalinFilters
         }
         public override string ToString()
         {
-            return _id.ToString("{0}");
+            return _id.ToString();
         }
     }
 }
