@@ -72,6 +72,13 @@ namespace Tests
             public double? TryParseToSI(string text) => double.Parse(text);
             public event Action ElementsChanged, IsFlownChanged, SelectedPinpointsChanged, PositionChanged, OrientationChanged, Changed;
             public void RaiseSelection() => SelectedPinpointsChanged();
+            public void RaiseFlown() => IsFlownChanged();
+        }
+
+        private class QueuedContext : SynchronizationContext
+        {
+            public readonly System.Collections.Concurrent.BlockingCollection<Action> Posted = new System.Collections.Concurrent.BlockingCollection<Action>();
+            public override void Post(SendOrPostCallback d, object state) => Posted.Add(() => d(state));
         }
 
         [Fact]
@@ -102,6 +109,27 @@ namespace Tests
             model.RaiseSelection();
             Assert.Equal(Severity.Warning, notifications.Items.Single().Severity);
             Assert.Equal(Resources.InvalidPinpointConfiguration, notifications.Items.Single().Message);
+        }
+
+        // The array is taken down after its calculation finished but before the result reached the UI thread: the
+        // list stays empty instead of showing the old safety factor.
+        [Fact]
+        public void ArrayTakenDownBeforeTheResultIsShownKeepsTheListEmpty()
+        {
+            var plugin = new StaticCalculationPluginComposer();
+            var model = new Model();
+            plugin.InjectModel<IUnitSystem>(model);
+            plugin.InjectModel<IPositionOrientation>(model);
+            plugin.InjectModel<ILineArrayMechanics>(model);
+            var ui = new QueuedContext();
+            SynchronizationContext.SetSynchronizationContext(ui);
+            plugin.InjectModel<ILineArraySuspension>(model);
+            Assert.True(ui.Posted.TryTake(out Action showResult, 10000));
+
+            model.IsFlown = false;
+            model.RaiseFlown();
+            showResult();
+            Assert.Empty(plugin.GetModel<INotifications>().Items);
         }
     }
 }
