@@ -187,6 +187,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SoundSpeedFollowsTheTemperatureBackToItsStart()
+        {
+            var air = new AirMedium(new AtmosphereState(), LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+            double start = air.Temperature;
+            air.Temperature = start + 15;
+            Assert.Equal(AirMedium.ComputeSoundSpeed(start + 15), air.SoundSpeed);
+            air.Temperature = start;
+            Assert.Equal(AirMedium.ComputeSoundSpeed(start), air.SoundSpeed);
+        }
+
+        [Fact]
         public void OctaveBandsWithAWeightingApplyThresholdAndMasking()
         {
             var scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave);
