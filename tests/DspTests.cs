@@ -198,6 +198,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ReverberantTailSumsLikeTheImpulsesItIsMadeOf()
+        {
+            // A tail of T = 0.5 s from 50 ms on, beside the same decay cut into 2 ms impulses.
+            int count = 1000;
+            double step = 0.002, decay = 13.8 / 0.5;
+            var delays = new double[count + 1];
+            var levels = new double[count + 1, 21];
+            var times = new double[21];
+            var energies = new double[21];
+            for (int i = 1; i <= count; i++)
+            {
+                delays[i] = 0.05 + (i - 0.5) * step;
+                double energy = Math.Exp(-decay * (i - 1) * step) - Math.Exp(-decay * i * step);
+                for (int band = 0; band < 21; band++)
+                    levels[i, band] = 10 * Math.Log10(energy);
+            }
+            for (int band = 0; band < 21; band++) { times[band] = 0.5; energies[band] = 1; }
+            AcousticMath.ComputeImpulseResponseMatrix(new[] { 0.0 }, new double[1, 21], 0.05, times, energies, out double[,] tail);
+            AcousticMath.ComputeImpulseResponseMatrix(delays, levels, 0.05, new double[21], new double[21], out double[,] impulses);
+            for (int modulation = 0; modulation < 14; modulation++)
+                Assert.Equal(impulses[3, modulation], tail[3, modulation], 0.002);
+        }
+
+        [Fact]
         public void OctaveBandsWithAWeightingApplyThresholdAndMasking()
         {
             var scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave);
