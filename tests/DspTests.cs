@@ -38,6 +38,16 @@ namespace Tests
         }
 
         [Fact]
+        public void FftOfASingleSampleAndBackGivesTheSample()
+        {
+            var signal = new SignalData(SignalData.SignalDomain.Frequency, false, new[] { 0.5 }, null, false, 48000);
+            Assert.Equal(ParseMode.Strict, WaveformFactory.ConvertToSampled(ref signal, out _));
+            Assert.Equal(ParseMode.Strict, WaveformFactory.ConvertToSpectral(ref signal, out _));
+            signal.Extract(out double[] back, out _);
+            Assert.Equal(new[] { 0.5 }, back);
+        }
+
+        [Fact]
         public void EachFilterKindHasItsResponseAtTheCutoff()
         {
             double fc = 1000;
