@@ -238,6 +238,19 @@ namespace Tests
             Assert.Equal(new[] { false, true, true }, node.ActiveStates);
         }
 
+        [Fact]
+        public void RemovingANodeWithItsChildInOneSelectionRemovesBoth()
+        {
+            var parent = new Scene(0, 0, 10);
+            var child = new Scene(20, 20, 10);
+            parent.lezk.Add(child);
+            var tree = new SceneTree(new BoundsProjector(new PlotViewport(), new TextMeasurer()));
+            tree.AddNodes(new[] { parent });
+
+            tree.RemoveIds(new[] { parent.leys, child.leys });
+            Assert.Empty(tree);
+        }
+
         /// <summary>A tool as 002's drag tools are: a point marker on its item, hover and left drag.</summary>
         private sealed class MarkerTool : EditToolBase
         {
