@@ -251,6 +251,20 @@ namespace Tests
             Assert.Empty(tree);
         }
 
+        [Fact]
+        public void ContextMenuOpensAtThePointer()
+        {
+            var (session, view) = Session(200, 200);
+            var menu = new ChangeSet();
+            menu.Items.Add(new ChangeItem { Title = "Export picture" });
+            session.AddElement(new PickTool(new Scene(0, 0, 10), menu));
+            view.MousePositionProvider = () => new Point(120, 90);
+
+            Mouse(view, "OnMouseUp", MouseButtons.Right, 20, 20);
+            Assert.Equal(new Point(120, 90), view.ContextMenuStrip.Location);
+            view.ContextMenuStrip.Close();
+        }
+
         /// <summary>A tool as 002's drag tools are: a point marker on its item, hover and left drag.</summary>
         private sealed class MarkerTool : EditToolBase
         {
