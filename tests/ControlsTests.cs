@@ -14,6 +14,7 @@ namespace Tests
         private class TypedNumberBox : NumericTextBox
         {
             public void Type(string text) { base.Text = text; OnKeyDown(new KeyEventArgs(Keys.Enter)); }
+            public void TabThrough() => OnLeave(EventArgs.Empty);
         }
 
         private class TypedUnitBox : UnitTextBox
@@ -52,6 +53,18 @@ namespace Tests
             box.Type("two");
             Assert.Equal(2.0.ToString("F3"), box.Text);
             Assert.Equal(2, commits);
+        }
+
+        [Fact]
+        public void NumericTextBoxKeepsACodeSetValueWhenTabbedThrough()
+        {
+            var box = new TypedNumberBox { Precision = 2, Value = Math.PI };
+            int commits = 0;
+            box.ValueCommitted += (s, e) => commits++;
+
+            box.TabThrough();
+            Assert.Equal(Math.PI, box.Value);
+            Assert.Equal(0, commits);
         }
 
         [Fact]
