@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Numerics;
 using System.Threading.Tasks;
 using Agents;
@@ -71,6 +72,23 @@ namespace Tests
             {
                 Assert.True(sink.HaltAsync().Wait(10000));
             }
+        }
+
+        private class FailingSink : Agent
+        {
+            public FailingSink(SignalBuffer input, SignalBuffer output) : base(output) { AddSource(input); InitializeScheduler(); }
+            protected override void Terminate() { }
+            protected override void UpdateSink(IList<IWorkItem> sources) => throw new InvalidOperationException("the sink failed");
+        }
+
+        [Fact]
+        public void WaitReportsAFailedUpdateInsteadOfBlocking()
+        {
+            var input = new SignalBuffer(1, false, Grid);
+            var sink = new FailingSink(input, new SignalBuffer(1, true, Grid));
+            var wait = Task.Run(sink.Wait);
+            var error = Assert.Throws<AggregateException>(() => wait.Wait(10000));
+            Assert.IsType<AgentException>(error.GetBaseException());
         }
 
         [Fact]
