@@ -12,7 +12,7 @@ internal class ArrayLayoutState : Persistence2.IPersistable
     {
         SelectedAreas = new List<ulong>();
         TiltMode = TiltOption.None;
-        Strategy = grbn.Standard;
+        Strategy = AutoSplayStrategy.Standard;
         IsActive = true;
     }
 
@@ -28,7 +28,7 @@ internal class ArrayLayoutState : Persistence2.IPersistable
         set => selectedAreas = new List<ulong>(value);
     }
 
-    internal grbn Strategy { get; set; }
+    internal AutoSplayStrategy Strategy { get; set; }
 
     internal TiltOption TiltMode { get; set; }
 
@@ -45,13 +45,13 @@ internal class ArrayLayoutState : Persistence2.IPersistable
         // falls back to Standard.
         switch (Strategy)
         {
-            case grbn.Standard:
+            case AutoSplayStrategy.Standard:
                 converter.SetValue(settings + ".Strategy", 0);
                 break;
-            case grbn._5x:
+            case AutoSplayStrategy._5x:
                 converter.SetValue(settings + ".Strategy", 1);
                 break;
-            case grbn.SplayAngle:
+            case AutoSplayStrategy.SplayAngle:
                 converter.SetValue(settings + ".Strategy", 2);
                 break;
         }
@@ -82,13 +82,13 @@ internal class ArrayLayoutState : Persistence2.IPersistable
         switch (idx)
         {
             case 0:
-                Strategy = grbn.Standard;
+                Strategy = AutoSplayStrategy.Standard;
                 break;
             case 1:
-                Strategy = grbn._5x;
+                Strategy = AutoSplayStrategy._5x;
                 break;
             case 2:
-                Strategy = grbn.SplayAngle;
+                Strategy = AutoSplayStrategy.SplayAngle;
                 break;
         }
 

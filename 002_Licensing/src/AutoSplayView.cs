@@ -42,7 +42,7 @@ namespace s4fgwi
                 e.Cancel = true;
                 omcj?.Invoke();
             };
-            strategyBox.Items.AddRange(Enum.GetValues(typeof(s4fgi.grbn)).Cast<object>().ToArray());
+            strategyBox.Items.AddRange(Enum.GetValues(typeof(s4fgi.AutoSplayStrategy)).Cast<object>().ToArray());
             strategySection.CheckedChanged += (sender, e) => strategyBox.Visible = tiltBox.Visible = strategySection.Checked;
             targetSection.CheckedChanged += (sender, e) => receiverList.Visible = targetSection.Checked;
             Controls.AddRange(new Control[]
@@ -121,9 +121,9 @@ namespace s4fgwi
             }
         }
 
-        public s4fgi.grbn eghb
+        public s4fgi.AutoSplayStrategy eghb
         {
-            get { return strategyBox.SelectedItem == null ? s4fgi.grbn.Standard : (s4fgi.grbn)strategyBox.SelectedItem; }
+            get { return strategyBox.SelectedItem == null ? s4fgi.AutoSplayStrategy.Standard : (s4fgi.AutoSplayStrategy)strategyBox.SelectedItem; }
             set { strategyBox.SelectedItem = value; }
         }
 

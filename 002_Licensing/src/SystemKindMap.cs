@@ -10,24 +10,24 @@ namespace Licensing
     /// </summary>
     public static class SystemKindMap
     {
-        private static readonly BiDictionary<grbn, SolverKind> map;
+        private static readonly BiDictionary<AutoSplayStrategy, SolverKind> map;
 
-        public static SolverKind ToSystemKind(this grbn kind)
+        public static SolverKind ToSystemKind(this AutoSplayStrategy kind)
         {
             return map.GetValue(kind);
         }
 
-        public static grbn Togrbn(this SolverKind kind)
+        public static AutoSplayStrategy Togrbn(this SolverKind kind)
         {
             return map.GetKey(kind);
         }
 
         static SystemKindMap()
         {
-            BiDictionary<grbn, SolverKind> kindMap = new BiDictionary<grbn, SolverKind>();
-            kindMap.Add(grbn.Standard, SolverKind.Proportional);
-            kindMap.Add(grbn._5x, SolverKind.Tertiary);
-            kindMap.Add(grbn.SplayAngle, SolverKind.Exhaustive);
+            BiDictionary<AutoSplayStrategy, SolverKind> kindMap = new BiDictionary<AutoSplayStrategy, SolverKind>();
+            kindMap.Add(AutoSplayStrategy.Standard, SolverKind.Proportional);
+            kindMap.Add(AutoSplayStrategy._5x, SolverKind.Tertiary);
+            kindMap.Add(AutoSplayStrategy.SplayAngle, SolverKind.Exhaustive);
             map = kindMap;
         }
     }

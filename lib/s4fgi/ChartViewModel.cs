@@ -13,7 +13,7 @@ namespace s4fgi
         int eggw { get; set; }
         object eggx { get; set; }
         System.Collections.Generic.IList<ulong> eggy { get; set; }
-        grbn eghb { get; set; }
+        AutoSplayStrategy eghb { get; set; }
         bool eghc { get; set; }
         bool eghd { get; set; }
         bool eghe { get; set; }

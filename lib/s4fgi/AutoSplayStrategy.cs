@@ -1,6 +1,6 @@
 namespace s4fgi
 {
-    public enum grbn
+    public enum AutoSplayStrategy
     {
         Standard,
         _5x,
