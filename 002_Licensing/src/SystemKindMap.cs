@@ -17,7 +17,7 @@ namespace Licensing
             return map.GetValue(kind);
         }
 
-        public static AutoSplayStrategy Togrbn(this SolverKind kind)
+        public static AutoSplayStrategy ToAutoSplayStrategy(this SolverKind kind)
         {
             return map.GetKey(kind);
         }
