@@ -7,11 +7,11 @@ namespace Licensing
 	[Export]
 	internal class SideviewSettingsBinding : IObjectProvider
 	{
-		private readonly s4fgi.grbr      view;
+		private readonly s4fgi.ISideViewSettingsView      view;
 		private readonly IFlagSource     readySource;
 		private readonly IEnabledState   legendState;
 		private readonly IChangeNotifier notifier;
-		public SideviewSettingsBinding(s4fgi.grbr settingsView, IFlagSource flagSource, IEnabledState enabledState, IViewPort viewPort,
+		public SideviewSettingsBinding(s4fgi.ISideViewSettingsView settingsView, IFlagSource flagSource, IEnabledState enabledState, IViewPort viewPort,
 		IChangeNotifier changeNotifier)
 		{
 			view = settingsView;

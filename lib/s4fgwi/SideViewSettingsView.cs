@@ -8,7 +8,7 @@ namespace s4fgwi
     /// (ddct; a click raises odfj). The legend shows while it is open and the results are ready (ddcu).
     /// odfk asks for the side view's page of the options (its "Options..." link).
     /// </summary>
-    public class SideViewSettingsView : UserControl, s4fgi.grbr
+    public class SideViewSettingsView : UserControl, s4fgi.ISideViewSettingsView
     {
         private readonly CheckBox legendOpen;
         private Control legend;

@@ -511,7 +511,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.GainDelayPolarityEditorViewFactory, s4fgwi.WinFormsGainDelayPolarityEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grbu, s4fgwi.WinFormsImportSystemDefinitionsViewFactory>(container);
             ContainerExtensions.RegisterTransient<s4fgi.grbv, s4fgwi.ResultsView>(container);
-            ContainerExtensions.RegisterTransient<s4fgi.grbr, s4fgwi.SideViewSettingsView>(container);
+            ContainerExtensions.RegisterTransient<s4fgi.ISideViewSettingsView, s4fgwi.SideViewSettingsView>(container);
             // Built once, eagerly, while registering; the factory method returns that same object
             // on every resolution. The false argument means the container does not manage its
             // disposal.

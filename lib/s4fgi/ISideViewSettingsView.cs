@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grbr
+    public interface ISideViewSettingsView
     {
         event Action odfk;
         event Action odfj;
