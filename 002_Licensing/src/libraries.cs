@@ -240,7 +240,7 @@ namespace Licensing
 		private s4gco.IModalHostController cjqx;
 		private readonly s4fgi.grbu viewFactory;
 		private readonly IList<IImageInfo> importers;
-		private s4fgi.grbt view;
+		private s4fgi.IImportSystemDefinitionsView view;
 
 		public ImportSystemDefinitionsController(s4gco.IModalHostControllerFactory
 				modalHostControllerFactory,

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grbu
     {
-        grbt pkji(System.Collections.Generic.IEnumerable<grcx> items);
+        IImportSystemDefinitionsView pkji(System.Collections.Generic.IEnumerable<grcx> items);
     }
 }

@@ -11,7 +11,7 @@ namespace s4fgwi
     /// Import all (apso) and Close (apsp). Rows whose licence or compatibility flag is unset can't be
     /// imported; bvrl disables both import buttons once nothing importable is left. vsft is the control.
     /// </summary>
-    public class ImportSystemDefinitionsView : UserControl, s4fgi.grbt
+    public class ImportSystemDefinitionsView : UserControl, s4fgi.IImportSystemDefinitionsView
     {
         private readonly ListView list;
         private readonly Button import;

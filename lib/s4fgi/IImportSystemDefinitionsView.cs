@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grbt
+    public interface IImportSystemDefinitionsView
     {
         event Action<string> apsn;
         event Action apso;
