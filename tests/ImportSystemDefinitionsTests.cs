@@ -46,7 +46,7 @@ namespace Tests
                 };
                 Application.Idle += click;
 
-                new ImportControllerFactory(container.Resolve<s4gco.IModalHostControllerFactory>(), container.Resolve<s4fgi.grbu>())
+                new ImportControllerFactory(container.Resolve<s4gco.IModalHostControllerFactory>(), container.Resolve<s4fgi.IImportSystemDefinitionsViewFactory>())
                     .CreateController(bundles).Open();
 
                 Assert.Equal(new[] { 1, 0, 1 }, bundles.Select(b => b.Applied));

@@ -112,7 +112,7 @@ namespace Licensing
         private readonly ILookup _contentTypes;
         private readonly IPayloadBuilder _packageReader;
         private readonly GroupViewFactory _sharedStrings;
-        private readonly grbu _stylesPart;
+        private readonly IImportSystemDefinitionsViewFactory _stylesPart;
         private readonly IBuilderB _calcChainPart;
         private readonly ICompletableFactory _metadataPart;
         private readonly IValueProvider _customXml;
@@ -150,7 +150,7 @@ namespace Licensing
             ICommandObjectFactory arrayFormulas, IStandardQueryFactory dataValidation, ILocalServer conditionalFormats, ItemFactory commentStore, ImageFactory hyperlinkStore,
             IReadyState imageStore, IPayloadFactory styleCache, IHandleFactoryF themeColors, IDocumentStore hashCache, IHandleFactoryE fontCache,
             IRefreshFactory borderCache, IValueBinder fillCache, IBatchWriter numberCache, IReleaserFactory dateCache, IQueryRunner timeZoneInfo, IKeyLookup localeInfo, IFileSystem fileSystem, IWorkItemSource pathResolver, IPluginRegistry workbookReader, IBuilderF workbookWriter, IModalHostControllerFactory serializerHost, ThemeManager xmlParts, IBuilderD relationshipMap, ILookup contentTypes, IPayloadBuilder packageReader,
-            GroupViewFactory sharedStrings, grbu stylesPart, IBuilderB calcChainPart, ICompletableFactory metadataPart,
+            GroupViewFactory sharedStrings, IImportSystemDefinitionsViewFactory stylesPart, IBuilderB calcChainPart, ICompletableFactory metadataPart,
             IValueProvider customXml, IEnableable externalCache,
             IFinisherFactory objectRegistry, IFlowFactory eventBus,
             IFactory settingsStore, IPairedProcessor<int> retryCounts, IBundleHasher clock,
@@ -341,7 +341,7 @@ namespace Licensing
         public ILookup ContentTypes => _contentTypes;
         public IPayloadBuilder PackageReader => _packageReader;
         public GroupViewFactory SharedStrings => _sharedStrings;
-        public grbu StylesPart => _stylesPart;
+        public IImportSystemDefinitionsViewFactory StylesPart => _stylesPart;
         public IBuilderB CalcChainPart => _calcChainPart;
         public ICompletableFactory MetadataPart => _metadataPart;
         public IValueProvider CustomXml => _customXml;

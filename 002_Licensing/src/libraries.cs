@@ -238,13 +238,13 @@ namespace Licensing
 	{
 		private readonly s4gco.IModalHostControllerFactory cjqu;
 		private s4gco.IModalHostController cjqx;
-		private readonly s4fgi.grbu viewFactory;
+		private readonly s4fgi.IImportSystemDefinitionsViewFactory viewFactory;
 		private readonly IList<IImageInfo> importers;
 		private s4fgi.IImportSystemDefinitionsView view;
 
 		public ImportSystemDefinitionsController(s4gco.IModalHostControllerFactory
 				modalHostControllerFactory,
-			    s4fgi.grbu viewFactory,
+			    s4fgi.IImportSystemDefinitionsViewFactory viewFactory,
 			    IEnumerable<IImageInfo> importer)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
@@ -365,9 +365,9 @@ namespace Licensing
 	internal partial class ImportControllerFactory : IStepFactory
 	{
 		private readonly s4gco.IModalHostControllerFactory lxpg;
-		private readonly s4fgi.grbu viewFactory;
+		private readonly s4fgi.IImportSystemDefinitionsViewFactory viewFactory;
 
-		public ImportControllerFactory(s4gco.IModalHostControllerFactory modalHostControllerFactory, s4fgi.grbu viewFactory)
+		public ImportControllerFactory(s4gco.IModalHostControllerFactory modalHostControllerFactory, s4fgi.IImportSystemDefinitionsViewFactory viewFactory)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace s4fgwi
 {
     /// <summary>Makes the Windows Forms views that list the system definitions a project brings for import.</summary>
-    public class WinFormsImportSystemDefinitionsViewFactory : s4fgi.grbu
+    public class WinFormsImportSystemDefinitionsViewFactory : s4fgi.IImportSystemDefinitionsViewFactory
     {
         public s4fgi.IImportSystemDefinitionsView pkji(IEnumerable<s4fgi.grcx> items)
         {

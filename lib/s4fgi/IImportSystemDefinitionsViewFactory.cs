@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grbu
+    public interface IImportSystemDefinitionsViewFactory
     {
         IImportSystemDefinitionsView pkji(System.Collections.Generic.IEnumerable<grcx> items);
     }
