@@ -275,7 +275,7 @@ namespace Licensing
 					fhev = item.HasFocusCompatibilityV3,
 				};
 
-			view = viewFactory.pkji(items);
+			view = viewFactory.CreateView(items);
 
 			// The handlers are attached before the host is shown, so no view event raised during
 			// Show goes unhandled.
