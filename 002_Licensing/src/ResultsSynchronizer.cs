@@ -11,7 +11,7 @@ namespace Licensing
 	/// </summary>
 	internal class ResultsSynchronizer : IObjectSource
 	{
-		private readonly s4fgi.grbv                    view;
+		private readonly s4fgi.IResultsView                    view;
 		private readonly IValueHolder3                 selection;
 		private readonly IObservableSeries<IGroupNode2> groups;
 		private readonly IObservableSeries<IPresetSource> presets;
@@ -22,7 +22,7 @@ namespace Licensing
 		private IRenderable renderable;
 		private bool found;
 
-		public ResultsSynchronizer(s4fgi.grbv resultsView, IRunHandleFactory runHandleFactory, IValueHolder3 valueHolder, IObservableSeries<IGroupNode2> groupSeries,
+		public ResultsSynchronizer(s4fgi.IResultsView resultsView, IRunHandleFactory runHandleFactory, IValueHolder3 valueHolder, IObservableSeries<IGroupNode2> groupSeries,
 		IObservableSeries<IPresetSource> presetSeries, IHitTester2 tester, ICommandSink sink, IRenderableFactory factory)
 		{
 			view = resultsView;

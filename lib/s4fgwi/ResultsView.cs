@@ -8,7 +8,7 @@ namespace s4fgwi
     /// The toolbar button that edits the layout image of the selected object (the dialog that the GUI factory makes
     /// for s4fgi.MappingCalculationUi): a click raises pgee; wltn shows it, wlto hides it.
     /// </summary>
-    public class ResultsView : s4fgi.grbv
+    public class ResultsView : s4fgi.IResultsView
     {
         private readonly ToolStripButton button;
 

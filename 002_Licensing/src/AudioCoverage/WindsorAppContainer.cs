@@ -510,7 +510,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.INullViewFactory, s4fgwi.WinFormsNullViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.GainDelayPolarityEditorViewFactory, s4fgwi.WinFormsGainDelayPolarityEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IImportSystemDefinitionsViewFactory, s4fgwi.WinFormsImportSystemDefinitionsViewFactory>(container);
-            ContainerExtensions.RegisterTransient<s4fgi.grbv, s4fgwi.ResultsView>(container);
+            ContainerExtensions.RegisterTransient<s4fgi.IResultsView, s4fgwi.ResultsView>(container);
             ContainerExtensions.RegisterTransient<s4fgi.ISideViewSettingsView, s4fgwi.SideViewSettingsView>(container);
             // Built once, eagerly, while registering; the factory method returns that same object
             // on every resolution. The false argument means the container does not manage its

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grbv
+    public interface IResultsView
     {
         event Action pgee;
         System.Collections.Generic.IEnumerable<object> wltp();
