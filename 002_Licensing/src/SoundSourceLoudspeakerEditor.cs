@@ -14,7 +14,7 @@ namespace Licensing
     /// User control for setting loudspeaker properties.
     /// Changes are only applied when the enter key is pressed, or when focus or selection changes.
     /// </summary>
-    internal class SoundSourceLoudspeakerEditor : UserControl, s4fgi.IPolarityEditorView, s4fgi.grbx
+    internal class SoundSourceLoudspeakerEditor : UserControl, s4fgi.IPolarityEditorView, s4fgi.ISourceEditorStatusView
     {
         #region Fields
 

@@ -414,12 +414,12 @@ namespace Licensing
 	internal class ProjectMessagesStatusBinding : IDisposable
 	{
 		private readonly IDisposableSource messagesSource;
-		private readonly s4fgi.grbx statusView;
+		private readonly s4fgi.ISourceEditorStatusView statusView;
 
 		public ProjectMessagesStatusBinding
 		(
 			IProvider item,
-			s4fgi.grbx statusView,
+			s4fgi.ISourceEditorStatusView statusView,
 			IPayloadFactory messagesViewModelFactory,
 			IHandleFactoryF messagesSourceFactory)
 		{
