@@ -465,7 +465,7 @@ namespace Licensing
 		private readonly ISelectionSink removeFromLocalDatabase;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly s4synui.IItemPageLocatorFactory queryPageOfItemFactory;
-		private readonly s4fgi.grby view;
+		private readonly s4fgi.IManageSystemDefinitionsView view;
 		private readonly IMultiSession queryModel;
 
 		public ManageSystemDefinitionsController(IMultiSessionFactory

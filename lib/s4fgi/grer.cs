@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grer
     {
-        grby anep();
+        IManageSystemDefinitionsView anep();
     }
 }

@@ -4,11 +4,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The dialog content for exporting and removing system definitions (s4fgi.grby): the search box (rxap) and the
+    /// The dialog content for exporting and removing system definitions (s4fgi.IManageSystemDefinitionsView): the search box (rxap) and the
     /// manufacturer filter (rxaq) above the result list (rxar), and the Export (ewxd), Remove (ewxc) and Close (ewxe)
     /// buttons. rxau/rxav enable and disable Export, rxas/rxat Remove; ublb is the whole.
     /// </summary>
-    public class ManageSystemDefinitionsView : UserControl, s4fgi.grby
+    public class ManageSystemDefinitionsView : UserControl, s4fgi.IManageSystemDefinitionsView
     {
         private readonly Panel search = new Panel { Dock = DockStyle.Top, Height = 28 };
         private readonly Panel filter = new Panel { Dock = DockStyle.Left, Width = 200 };

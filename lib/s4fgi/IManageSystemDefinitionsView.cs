@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grby
+    public interface IManageSystemDefinitionsView
     {
         event Action ewxd;
         event Action ewxc;
