@@ -476,7 +476,7 @@ namespace Licensing
 			    s4synui.IItemListControllerFactory queryResultControllerFactory,
 				s4synui.IModelViewBindingFactory searchTermBoxControllerFactory,
 			    s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory,
-			    s4fgi.grer viewFactory,
+			    s4fgi.IManageSystemDefinitionsViewFactory viewFactory,
 			    IResettable databaseErrorMessageBoxController,
 			    IBuilderG scrollItemSelectionControllerFactory,
 			    s4synui.IItemPageLocatorFactory queryPageOfItemFactory)
@@ -623,7 +623,7 @@ namespace Licensing
 		private readonly s4synui.IItemListControllerFactory queryResultControllerFactory;
 		private readonly s4synui.IModelViewBindingFactory searchTermBoxControllerFactory;
 		private readonly s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory;
-		private readonly s4fgi.grer viewFactory;
+		private readonly s4fgi.IManageSystemDefinitionsViewFactory viewFactory;
 		private readonly IResettable databaseErrorMessageBoxController;
 		private readonly IBuilderG scrollItemSelectionControllerFactory;
 		private readonly s4synui.IItemPageLocatorFactory queryPageOfItemFactory;
@@ -636,7 +636,7 @@ namespace Licensing
 			    s4synui.IItemListControllerFactory queryResultControllerFactory,
 				s4synui.IModelViewBindingFactory searchTermBoxControllerFactory,
 			    s4synui.IFlagFilterPresenterFactory manufacturerFilterControllerFactory,
-			    s4fgi.grer viewFactory,
+			    s4fgi.IManageSystemDefinitionsViewFactory viewFactory,
 			    IResettable databaseErrorMessageBoxController,
 			    IBuilderG scrollItemSelectionControllerFactory,
 			    s4synui.IItemPageLocatorFactory queryPageOfItemFactory)

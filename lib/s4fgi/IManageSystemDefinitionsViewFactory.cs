@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grer
+    public interface IManageSystemDefinitionsViewFactory
     {
         IManageSystemDefinitionsView anep();
     }
