@@ -498,7 +498,7 @@ namespace Licensing
 			this.removeFromLocalDatabase = removeFromLocalDatabase;
 			this.databaseErrorMessageBoxController = databaseErrorMessageBoxController;
 			this.queryPageOfItemFactory = queryPageOfItemFactory;
-			view = viewFactory.anep();
+			view = viewFactory.CreateView();
 
 			// Selection, filters and pagination all come from this one query model, so its Dispose
 			// ends the whole dialog state.

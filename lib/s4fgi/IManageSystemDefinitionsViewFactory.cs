@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IManageSystemDefinitionsViewFactory
     {
-        IManageSystemDefinitionsView anep();
+        IManageSystemDefinitionsView CreateView();
     }
 }
