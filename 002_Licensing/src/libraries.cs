@@ -726,7 +726,7 @@ namespace Licensing
 	internal class ProjectMessagesViewModel : IPayloadHandle, IDisposable
 	{
 		private readonly IDisposableSource messagesProvider;
-		private readonly s4fgi.grbz view;
+		private readonly s4fgi.IProjectMessagesView view;
 
 		public ProjectMessagesViewModel(IDisposableSource messagesProvider
 		, s4fgi.grem

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grem
     {
-        grbz ankt();
+        IProjectMessagesView ankt();
     }
 }

@@ -4,8 +4,8 @@ using System.Windows.Forms;
 
 namespace s4fgwi
 {
-    /// <summary>The list of a project's messages (s4fgi.grbz): one row per message, its kind and its text.</summary>
-    public class ProjectMessagesView : UserControl, s4fgi.grbz
+    /// <summary>The list of a project's messages (s4fgi.IProjectMessagesView): one row per message, its kind and its text.</summary>
+    public class ProjectMessagesView : UserControl, s4fgi.IProjectMessagesView
     {
         /// <summary>The kinds' names, in the order of s4fgi.grcy: error, warning, info, success, in progress.</summary>
         private static readonly string[] KindNames = { "Error", "Warning", "Info", "Success", "In progress" };

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the project message lists (s4fgi.grbz), a new one on every call.</summary>
+    /// <summary>Makes the project message lists (s4fgi.IProjectMessagesView), a new one on every call.</summary>
     public class WinFormsProjectMessagesViewFactory : s4fgi.grem
     {
-        public s4fgi.grbz ankt()
+        public s4fgi.IProjectMessagesView ankt()
         {
             return new ProjectMessagesView();
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grbz
+    public interface IProjectMessagesView
     {
         object ouuy { get; }
         System.Collections.Generic.IList<grcz> ouux { get; set; }
