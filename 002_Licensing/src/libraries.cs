@@ -729,7 +729,7 @@ namespace Licensing
 		private readonly s4fgi.IProjectMessagesView view;
 
 		public ProjectMessagesViewModel(IDisposableSource messagesProvider
-		, s4fgi.grem
+		, s4fgi.IProjectMessagesViewFactory
 				guiFactory)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(messagesProvider, "messagesProvider");
@@ -805,9 +805,9 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal class ProjectMessagesViewModelFactory : IPayloadFactory
 	{
-		private readonly s4fgi.grem guiFactory;
+		private readonly s4fgi.IProjectMessagesViewFactory guiFactory;
 
-		public ProjectMessagesViewModelFactory(s4fgi.grem guiFactory)
+		public ProjectMessagesViewModelFactory(s4fgi.IProjectMessagesViewFactory guiFactory)
 		{
 			this.guiFactory = guiFactory;
 		}

@@ -490,7 +490,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.gree, s4fgwi.FirGenerationSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcl, s4fgwi.WinFormsProgressBarFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.greb, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.grem, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IProjectMessagesViewFactory, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.gren, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.gres, s4fgwi.WinFormsMoveSourcesViewFactory>(container);

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grem
+    public interface IProjectMessagesViewFactory
     {
         IProjectMessagesView ankt();
     }
