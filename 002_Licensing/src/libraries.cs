@@ -735,7 +735,7 @@ namespace Licensing
 			Validation.ArgumentGuard.ThrowIfNullNamed(messagesProvider, "messagesProvider");
 			Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");
 
-			view = guiFactory.ankt();
+			view = guiFactory.CreateView();
 
 			this.messagesProvider = messagesProvider;
 			// The handler is attached before the first Update, so no change between the two is

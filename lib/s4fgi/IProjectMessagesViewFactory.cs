@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IProjectMessagesViewFactory
     {
-        IProjectMessagesView ankt();
+        IProjectMessagesView CreateView();
     }
 }
