@@ -8,7 +8,7 @@ namespace Licensing
 	/// </summary>
 	internal class ProjectMessageSummary : global::Licensing.IPayloadReader
 	{
-		private readonly global::s4fgi.grca view;
+		private readonly global::s4fgi.IMessageSummaryView view;
 		private readonly global::Licensing.ICompletableFactory projectMessagesControllerFactory;
 		private readonly global::Licensing.IDocumentState project;
 		private readonly global::Licensing.IDisposableSource projectMessages;

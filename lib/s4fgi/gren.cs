@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface gren
     {
-        grca vyon();
+        IMessageSummaryView vyon();
     }
 }

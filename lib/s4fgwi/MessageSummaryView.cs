@@ -4,10 +4,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The counts of a project's messages by kind (s4fgi.grca: ooes errors, ooet warnings, ooeu infos, ooev
+    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: ooes errors, ooet warnings, ooeu infos, ooev
     /// successes) with a link that asks for the whole list (xkyr).
     /// </summary>
-    public class MessageSummaryView : UserControl, s4fgi.grca
+    public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
     {
         private readonly Label errors = new Label { AutoSize = true };
         private readonly Label warnings = new Label { AutoSize = true };

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the project message summaries (s4fgi.grca), a new one on every call.</summary>
+    /// <summary>Makes the project message summaries (s4fgi.IMessageSummaryView), a new one on every call.</summary>
     public class WinFormsMessageSummaryViewFactory : s4fgi.gren
     {
-        public s4fgi.grca vyon()
+        public s4fgi.IMessageSummaryView vyon()
         {
             return new MessageSummaryView();
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grca
+    public interface IMessageSummaryView
     {
         event Action xkyr;
         void ooes(object value);
