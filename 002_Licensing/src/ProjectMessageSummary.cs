@@ -12,7 +12,7 @@ namespace Licensing
 		private readonly global::Licensing.ICompletableFactory projectMessagesControllerFactory;
 		private readonly global::Licensing.IDocumentState project;
 		private readonly global::Licensing.IDisposableSource projectMessages;
-		public ProjectMessageSummary(global::s4fgi.gren viewFactory, global::Licensing.IBuilderD projectMessagesFactory, global::Licensing.ICompletableFactory projectMessagesControllerFactory, global::Licensing.IDocumentState project)
+		public ProjectMessageSummary(global::s4fgi.IMessageSummaryViewFactory viewFactory, global::Licensing.IBuilderD projectMessagesFactory, global::Licensing.ICompletableFactory projectMessagesControllerFactory, global::Licensing.IDocumentState project)
 		{
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(projectMessagesFactory, "projectMessagesFactory");

@@ -829,9 +829,9 @@ namespace Licensing
 	{
 		private readonly IBuilderD soundSourceMessagesBuilder;
 		private readonly ICompletableFactory messagesDialogControllerFactory;
-		private readonly s4fgi.gren guiFactory;
+		private readonly s4fgi.IMessageSummaryViewFactory guiFactory;
 
-		public ProjectEditorFactory(IBuilderD soundSourceMessagesBuilder, ICompletableFactory messagesDialogControllerFactory, s4fgi.gren guiFactory)
+		public ProjectEditorFactory(IBuilderD soundSourceMessagesBuilder, ICompletableFactory messagesDialogControllerFactory, s4fgi.IMessageSummaryViewFactory guiFactory)
 		{
 			this.soundSourceMessagesBuilder = soundSourceMessagesBuilder;
 			this.messagesDialogControllerFactory = messagesDialogControllerFactory;

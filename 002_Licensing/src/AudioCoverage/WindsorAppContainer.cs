@@ -491,7 +491,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.grcl, s4fgwi.WinFormsProgressBarFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.greb, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IProjectMessagesViewFactory, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.gren, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IMessageSummaryViewFactory, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.gres, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);

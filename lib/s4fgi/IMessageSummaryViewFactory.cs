@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface gren
+    public interface IMessageSummaryViewFactory
     {
         IMessageSummaryView vyon();
     }
