@@ -18,7 +18,7 @@ namespace Licensing
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(projectMessagesFactory, "projectMessagesFactory");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(projectMessagesControllerFactory, "projectMessagesControllerFactory");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(project, "project");
-			this.view = viewFactory.vyon();
+			this.view = viewFactory.CreateView();
 			this.projectMessagesControllerFactory = projectMessagesControllerFactory;
 			this.project = project;
 			this.projectMessages = projectMessagesFactory.CreateSoundSourceMessages();

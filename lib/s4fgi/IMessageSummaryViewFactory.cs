@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IMessageSummaryViewFactory
     {
-        IMessageSummaryView vyon();
+        IMessageSummaryView CreateView();
     }
 }
