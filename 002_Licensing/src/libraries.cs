@@ -947,7 +947,7 @@ namespace Licensing
 		private readonly IGroupState activeSoundSources;
 		private readonly ISizeNotifier moveDeltas;
 
-		private readonly s4fgi.grcb view;
+		private readonly s4fgi.IMoveSourcesView view;
 		private bool moved;
 
 		public

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface gres
     {
-        grcb usdo();
+        IMoveSourcesView usdo();
     }
 }

@@ -4,11 +4,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The window content that moves and turns the active sound sources (s4fgi.grcb): the move step (lcgn, edited:
+    /// The window content that moves and turns the active sound sources (s4fgi.IMoveSourcesView): the move step (lcgn, edited:
     /// tebi) and the rotation step (lcgo in radians, shown in degrees; edited: tebl), a button per direction (tebc/tebd/tebe +X/+Y/+Z,
     /// tebf/tebg/tebh -X/-Y/-Z, tebj/tebk turn +/-) and Close (tebb). Setting a step from code raises nothing.
     /// </summary>
-    public class MoveSourcesView : UserControl, s4fgi.grcb
+    public class MoveSourcesView : UserControl, s4fgi.IMoveSourcesView
     {
         private readonly NumericUpDown moveStep = new NumericUpDown { Name = "moveStep", DecimalPlaces = 2, Increment = 0.1m, Maximum = 100, Width = 80 };
         private readonly NumericUpDown rotationStep = new NumericUpDown { Name = "rotationStep", DecimalPlaces = 1, Maximum = 360, Width = 80 };

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the contents of the window that moves the active sound sources (s4fgi.grcb), a new one on every call.</summary>
+    /// <summary>Makes the contents of the window that moves the active sound sources (s4fgi.IMoveSourcesView), a new one on every call.</summary>
     public class WinFormsMoveSourcesViewFactory : s4fgi.gres
     {
-        public s4fgi.grcb usdo()
+        public s4fgi.IMoveSourcesView usdo()
         {
             return new MoveSourcesView();
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcb : IDisposable
+    public interface IMoveSourcesView : IDisposable
     {
         event Action tebb;
         event Action tebi;
