@@ -952,7 +952,7 @@ namespace Licensing
 
 		public
 			ActiveSourceMover(IGroupState activeSoundSources,
-				s4fgi.gres moveActiveSourcesViewFactory,
+				s4fgi.IMoveSourcesViewFactory moveActiveSourcesViewFactory,
 				ISizeNotifier moveDeltas)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed
@@ -1206,11 +1206,11 @@ namespace Licensing
 	internal class ActiveSourceMoverFactory : ISubscriptionFactory
 	{
 		private readonly IGroupState activeSoundSources;
-		private readonly s4fgi.gres moveActiveSourcesViewFactory;
+		private readonly s4fgi.IMoveSourcesViewFactory moveActiveSourcesViewFactory;
 		private readonly ISizeNotifier moveDeltas;
 
 		public ActiveSourceMoverFactory(IGroupState activeSoundSources
-		, s4fgi.gres
+		, s4fgi.IMoveSourcesViewFactory
 				moveActiveSourcesViewFactory,
 				ISizeNotifier moveDeltas)
 		{

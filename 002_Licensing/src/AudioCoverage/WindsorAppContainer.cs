@@ -493,7 +493,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IProjectMessagesViewFactory, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMessageSummaryViewFactory, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.gres, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IMoveSourcesViewFactory, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcc, s4fgwi.WinFormsFilterSetsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcd, s4fgwi.GuiDefaults>(container);

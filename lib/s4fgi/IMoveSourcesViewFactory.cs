@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface gres
+    public interface IMoveSourcesViewFactory
     {
         IMoveSourcesView usdo();
     }
