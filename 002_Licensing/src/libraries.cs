@@ -973,7 +973,7 @@ namespace Licensing
 
 			this.activeSoundSources = activeSoundSources;
 			this.moveDeltas = moveDeltas;
-			view = moveActiveSourcesViewFactory.usdo();
+			view = moveActiveSourcesViewFactory.CreateView();
 
 			this.moveDeltas.MoveChanged += UpdateViewMoveDelta;
 			this.moveDeltas.RotationChanged += UpdateViewRotationDelta;

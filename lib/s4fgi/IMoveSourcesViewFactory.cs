@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IMoveSourcesViewFactory
     {
-        IMoveSourcesView usdo();
+        IMoveSourcesView CreateView();
     }
 }
