@@ -11,7 +11,7 @@ namespace Licensing
 	/// view's events, and what the presenter sets is handed to the module. The module has no selection mode of
 	/// its own, so the mode is only kept here and never changed from the module's side.
 	/// </summary>
-	internal class OptimizerFilterSetAdapter : grdd
+	internal class OptimizerFilterSetAdapter : IFilterSetsView
 	{
 		private readonly IOptimizerWithFilterExport optimizer;
 		private IList<Tuple<ulong, string>> filterSets = new List<Tuple<ulong, string>> ();

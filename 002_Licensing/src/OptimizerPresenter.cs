@@ -69,7 +69,7 @@ namespace Licensing
 			);
 		}
 
-		private s4fgi.grdd view;
+		private s4fgi.IFilterSetsView view;
 		private ISoundSourceItem optimizer;
 		private ISoundProject project;
 		private IDocumentState document;
@@ -187,7 +187,7 @@ namespace Licensing
 			ISoundSourceItem optimizerItem,
 			IDocumentState documentState,
 			ILifecycleFactory sessionFactory,
-			s4fgi.grdd filterView,
+			s4fgi.IFilterSetsView filterView,
 			IItemSink sink,
 			IPermissionCheck check
 		) {

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcc
     {
-        grdd arnv();
+        IFilterSetsView arnv();
     }
 }

@@ -5,12 +5,12 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The filter sets of a sound source (s4fgi.grdd): the list of sets (id, name) with the selected one, the mode
+    /// The filter sets of a sound source (s4fgi.IFilterSetsView): the list of sets (id, name) with the selected one, the mode
     /// (bypass, inactive, active filter set) and buttons for a new optimization, removing a set, exporting the current
     /// filters and exporting a set (enabled by FilterExportEnabled). Choosing a set or a mode raises its event; setting
     /// them from code raises nothing.
     /// </summary>
-    public class FilterSetsView : UserControl, s4fgi.grdd
+    public class FilterSetsView : UserControl, s4fgi.IFilterSetsView
     {
         private static readonly s4fgi.grcv[] modes = { s4fgi.grcv.reep, s4fgi.grcv.repi, s4fgi.grcv.repk };
         private readonly ListBox sets = new ListBox { Name = "sets", Dock = DockStyle.Fill, DisplayMember = "Item2" };

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the filter-set view of a sound source's optimization (s4fgi.grdd), a new one on every call.</summary>
+    /// <summary>Makes the filter-set view of a sound source's optimization (s4fgi.IFilterSetsView), a new one on every call.</summary>
     public class WinFormsFilterSetsViewFactory : s4fgi.grcc
     {
-        public s4fgi.grdd arnv()
+        public s4fgi.IFilterSetsView arnv()
         {
             return new FilterSetsView();
         }

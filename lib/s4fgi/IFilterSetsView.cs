@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grdd
+    public interface IFilterSetsView
     {
         event Action NewOptimizationRequested;
         event Action<ulong> FilterSetRemoveRequested;
