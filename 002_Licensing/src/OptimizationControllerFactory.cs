@@ -10,12 +10,12 @@ namespace Licensing
     internal class OptimizationControllerFactory : ISessionOpener
     {
         private readonly IDocumentState document;
-        private readonly s4fgi.grcc viewFactory;
+        private readonly s4fgi.IFilterSetsViewFactory viewFactory;
         private readonly ILifecycleFactory sessionFactory;
         private readonly IItemSink itemSink;
         private readonly IPermissionCheck permissionCheck;
 
-        public OptimizationControllerFactory(IDocumentState document, s4fgi.grcc viewFactory, ILifecycleFactory sessionFactory, IItemSink itemSink, IPermissionCheck permissionCheck)
+        public OptimizationControllerFactory(IDocumentState document, s4fgi.IFilterSetsViewFactory viewFactory, ILifecycleFactory sessionFactory, IItemSink itemSink, IPermissionCheck permissionCheck)
         {
             this.document = document;
             this.viewFactory = viewFactory;

@@ -36,7 +36,7 @@ namespace Licensing
 		public OptimizerPresenter (
 			ISoundSourceItem optimizerItem,
 			IDocumentState documentState,
-			grcc viewFactory,
+			IFilterSetsViewFactory viewFactory,
 			ILifecycleFactory sessionFactory,
 			IItemSink sink,
 			IPermissionCheck check

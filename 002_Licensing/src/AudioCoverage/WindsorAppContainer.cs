@@ -495,7 +495,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMoveSourcesViewFactory, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.grcc, s4fgwi.WinFormsFilterSetsViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IFilterSetsViewFactory, s4fgwi.WinFormsFilterSetsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcd, s4fgwi.GuiDefaults>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcj, s4fgwi.ColorSchemes>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcr, s4fgwi.ServerViewHost>(container);

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcc
+    public interface IFilterSetsViewFactory
     {
         IFilterSetsView arnv();
     }
