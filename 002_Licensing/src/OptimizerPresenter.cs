@@ -45,7 +45,7 @@ namespace Licensing
 				optimizerItem,
 				documentState,
 				sessionFactory,
-				viewFactory.arnv (),
+				viewFactory.CreateView (),
 				sink,
 				check
 			);

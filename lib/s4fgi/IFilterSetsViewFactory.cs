@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IFilterSetsViewFactory
     {
-        IFilterSetsView arnv();
+        IFilterSetsView CreateView();
     }
 }
