@@ -33,7 +33,7 @@ namespace Licensing
 
 		public event Action ExportCurrentFiltersRequested;
 
-		public event Action<grcv> SelectionModeChanged;
+		public event Action<FilterSetSelectionMode> SelectionModeChanged;
 
 		public event Action<string> FilterSetExportRequested;
 
@@ -62,7 +62,7 @@ namespace Licensing
 			set { optimizer.EnableFilterExport = value; }
 		}
 
-		public grcv SelectionMode { get; set; }
+		public FilterSetSelectionMode SelectionMode { get; set; }
 
 		private string SelectedSetName () {
 			Tuple<ulong, string> selected = filterSets.FirstOrDefault (set => set.Item1 == optimizer.SelectedSet);

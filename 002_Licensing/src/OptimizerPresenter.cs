@@ -20,14 +20,14 @@ namespace Licensing
 		/// </summary>
 		static OptimizerPresenter ()
 		{
-			Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> map = new Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> ();
-			map.Add (SoundSourceNetwork.FilterMode.Bypass, grcv.reep);
-			map.Add (SoundSourceNetwork.FilterMode.Inactive, grcv.repi);
-			map.Add (SoundSourceNetwork.FilterMode.ActiveFilterSet, grcv.repk);
+			Validation.BiDictionary<SoundSourceNetwork.FilterMode, FilterSetSelectionMode> map = new Validation.BiDictionary<SoundSourceNetwork.FilterMode, FilterSetSelectionMode> ();
+			map.Add (SoundSourceNetwork.FilterMode.Bypass, FilterSetSelectionMode.reep);
+			map.Add (SoundSourceNetwork.FilterMode.Inactive, FilterSetSelectionMode.repi);
+			map.Add (SoundSourceNetwork.FilterMode.ActiveFilterSet, FilterSetSelectionMode.repk);
 			modeMap = map;
 		}
 
-		private static readonly Validation.BiDictionary<SoundSourceNetwork.FilterMode, grcv> modeMap;
+		private static readonly Validation.BiDictionary<SoundSourceNetwork.FilterMode, FilterSetSelectionMode> modeMap;
 
 		/// <summary>
 		/// Builds the view through the factory; the other constructor wraps an export optimizer in
@@ -281,7 +281,7 @@ namespace Licensing
 		/// Changed is raised only when the mode really differs, so echoes from the view do not fire
 		/// it again.
 		/// </summary>
-		private void OnSelectionModeChanged (grcv selectionMode) {
+		private void OnSelectionModeChanged (FilterSetSelectionMode selectionMode) {
 			SoundSourceNetwork.FilterMode mode = modeMap.GetKey (selectionMode);
 			if (project.Mode == mode) {
 				return;

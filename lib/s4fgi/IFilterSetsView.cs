@@ -8,12 +8,12 @@ namespace s4fgi
         event Action<ulong> FilterSetRemoveRequested;
         event Action<ulong> FilterSetTransmitted;
         event Action ExportCurrentFiltersRequested;
-        event Action<grcv> SelectionModeChanged;
+        event Action<FilterSetSelectionMode> SelectionModeChanged;
         event Action<string> FilterSetExportRequested;
         object GetUserInterface();
         System.Collections.Generic.IList<Tuple<ulong, string>> FilterSets { get; set; }
         ulong SelectedSet { get; set; }
         bool FilterExportEnabled { get; set; }
-        grcv SelectionMode { get; set; }
+        FilterSetSelectionMode SelectionMode { get; set; }
     }
 }

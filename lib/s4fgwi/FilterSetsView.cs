@@ -12,7 +12,7 @@ namespace s4fgwi
     /// </summary>
     public class FilterSetsView : UserControl, s4fgi.IFilterSetsView
     {
-        private static readonly s4fgi.grcv[] modes = { s4fgi.grcv.reep, s4fgi.grcv.repi, s4fgi.grcv.repk };
+        private static readonly s4fgi.FilterSetSelectionMode[] modes = { s4fgi.FilterSetSelectionMode.reep, s4fgi.FilterSetSelectionMode.repi, s4fgi.FilterSetSelectionMode.repk };
         private readonly ListBox sets = new ListBox { Name = "sets", Dock = DockStyle.Fill, DisplayMember = "Item2" };
         private readonly ComboBox mode = new ComboBox { Name = "mode", Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly Button exportSet;
@@ -45,7 +45,7 @@ namespace s4fgwi
 
         public event Action ExportCurrentFiltersRequested;
 
-        public event Action<s4fgi.grcv> SelectionModeChanged;
+        public event Action<s4fgi.FilterSetSelectionMode> SelectionModeChanged;
 
         public event Action<string> FilterSetExportRequested;
 
@@ -96,9 +96,9 @@ namespace s4fgwi
             set => exportSet.Enabled = value;
         }
 
-        public s4fgi.grcv SelectionMode
+        public s4fgi.FilterSetSelectionMode SelectionMode
         {
-            get => mode.SelectedIndex < 0 ? s4fgi.grcv.reep : modes[mode.SelectedIndex];
+            get => mode.SelectedIndex < 0 ? s4fgi.FilterSetSelectionMode.reep : modes[mode.SelectedIndex];
             set => Silently(() => mode.SelectedIndex = Array.IndexOf(modes, value));
         }
 

@@ -1,6 +1,6 @@
 namespace s4fgi
 {
-    public enum grcv
+    public enum FilterSetSelectionMode
     {
         reep,
         repi,
