@@ -12,7 +12,7 @@ namespace Licensing
 	{
 		private readonly ResultSetObject results;
 		private readonly s4siso.hezr optimization;
-		private readonly s4fgi.grci optimizerModel;
+		private readonly s4fgi.IOptimizerView optimizerModel;
 		private readonly OptimizerSettings settings;
 		private readonly ISoundSourceItem item;
 		private readonly ReceiverSelector receiverSelector;

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcd
     {
-        grci vlth();
+        IOptimizerView vlth();
     }
 }

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcj
     {
-        grci fnac();
+        IOptimizerView fnac();
     }
 }

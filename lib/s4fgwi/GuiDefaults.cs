@@ -7,7 +7,7 @@ namespace s4fgwi
     {
         public static readonly GuiDefaults Instance = new GuiDefaults();
 
-        public s4fgi.grci vlth()
+        public s4fgi.IOptimizerView vlth()
         {
             return new OptimizerView();
         }

@@ -6,7 +6,7 @@ namespace s4fgwi
     /// An optimisation window's content: the name of the optimisation (kqxw) above the view of its
     /// graph data (hvue, the matrix editor).
     /// </summary>
-    public class OptimizerView : UserControl, s4fgi.grci
+    public class OptimizerView : UserControl, s4fgi.IOptimizerView
     {
         private readonly TextBox nameBox;
         private Control graph;

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grci
+    public interface IOptimizerView
     {
         void hvue(object value);
         string kqxw { get; set; }
