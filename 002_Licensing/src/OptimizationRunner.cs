@@ -27,7 +27,7 @@ namespace Licensing
 			IDocumentState document,
 			ISoundSourceItem sourceItem,
 			IModalHostControllerFactory service,
-			grcd firModelFactory,
+			IFirOptimizerViewFactory firModelFactory,
 			grcj drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
 			s4siso.hezs firOptimizationFactory,

@@ -10,7 +10,7 @@ namespace Licensing
 	internal class OptimizationSessionFactory : ILifecycleFactory
 	{
 		private readonly IDocumentState document;
-		private readonly grcd firModelFactory;
+		private readonly IFirOptimizerViewFactory firModelFactory;
 		private readonly grcj drarovoModelFactory;
 		private readonly IObjectBoxFactory objectBoxFactory;
 		private readonly s4siso.hezs firOptimizationFactory;
@@ -21,7 +21,7 @@ namespace Licensing
 
 		public OptimizationSessionFactory (
 			IDocumentState document,
-			grcd firModelFactory,
+			IFirOptimizerViewFactory firModelFactory,
 			grcj drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
 			s4siso.hezs firOptimizationFactory,

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcd
+    public interface IFirOptimizerViewFactory
     {
         IOptimizerView vlth();
     }
