@@ -45,7 +45,7 @@ namespace Licensing
 			// Playing uses the FIR model and tina the other model; any other transport state
 			// cannot start a run.
 			if (item.Mode == TransportState.Playing) {
-				optimizerModel = firModelFactory.vlth ();
+				optimizerModel = firModelFactory.CreateView ();
 
 			} else if (item.Mode == TransportState.Paused) {
 				optimizerModel = drarovoModelFactory.fnac ();

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IFirOptimizerViewFactory
     {
-        IOptimizerView vlth();
+        IOptimizerView CreateView();
     }
 }

@@ -7,7 +7,7 @@ namespace s4fgwi
     {
         public static readonly GuiDefaults Instance = new GuiDefaults();
 
-        public s4fgi.IOptimizerView vlth()
+        public s4fgi.IOptimizerView CreateView()
         {
             return new OptimizerView();
         }
