@@ -28,7 +28,7 @@ namespace Licensing
 			ISoundSourceItem sourceItem,
 			IModalHostControllerFactory service,
 			IFirOptimizerViewFactory firModelFactory,
-			grcj drarovoModelFactory,
+			IDrarovoOptimizerViewFactory drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
 			s4siso.hezs firOptimizationFactory,
 			s4siso.hezs drarovoOptimizationFactory,

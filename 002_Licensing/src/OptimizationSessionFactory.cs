@@ -11,7 +11,7 @@ namespace Licensing
 	{
 		private readonly IDocumentState document;
 		private readonly IFirOptimizerViewFactory firModelFactory;
-		private readonly grcj drarovoModelFactory;
+		private readonly IDrarovoOptimizerViewFactory drarovoModelFactory;
 		private readonly IObjectBoxFactory objectBoxFactory;
 		private readonly s4siso.hezs firOptimizationFactory;
 		private readonly s4siso.hezs drarovoOptimizationFactory;
@@ -22,7 +22,7 @@ namespace Licensing
 		public OptimizationSessionFactory (
 			IDocumentState document,
 			IFirOptimizerViewFactory firModelFactory,
-			grcj drarovoModelFactory,
+			IDrarovoOptimizerViewFactory drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
 			s4siso.hezs firOptimizationFactory,
 			s4siso.hezs drarovoOptimizationFactory,

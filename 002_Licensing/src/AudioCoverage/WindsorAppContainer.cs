@@ -497,7 +497,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFilterSetsViewFactory, s4fgwi.WinFormsFilterSetsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFirOptimizerViewFactory, s4fgwi.GuiDefaults>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.grcj, s4fgwi.ColorSchemes>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IDrarovoOptimizerViewFactory, s4fgwi.ColorSchemes>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.grcr, s4fgwi.ServerViewHost>(container);
             // Each toolbar binding gets a toolbar of its own.
             ContainerExtensions.RegisterTransient<s4fgi.grdl, s4fgwi.ToolbarView>(container);

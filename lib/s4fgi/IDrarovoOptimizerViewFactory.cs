@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcj
+    public interface IDrarovoOptimizerViewFactory
     {
         IOptimizerView fnac();
     }
