@@ -48,7 +48,7 @@ namespace Licensing
 				optimizerModel = firModelFactory.CreateView ();
 
 			} else if (item.Mode == TransportState.Paused) {
-				optimizerModel = drarovoModelFactory.fnac ();
+				optimizerModel = drarovoModelFactory.CreateView ();
 			} else {
 				throw new System.Exception ("Cannot start optimization without license");
 			}

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IDrarovoOptimizerViewFactory
     {
-        IOptimizerView fnac();
+        IOptimizerView CreateView();
     }
 }

@@ -7,7 +7,7 @@ namespace s4fgwi
     {
         public static readonly ColorSchemes Default = new ColorSchemes();
 
-        public s4fgi.IOptimizerView fnac()
+        public s4fgi.IOptimizerView CreateView()
         {
             return new OptimizerView();
         }
