@@ -6,12 +6,12 @@ namespace Licensing
 	{
 		private readonly IMeterSource progress;
 		private readonly ITimestamped time;
-		private readonly s4fgi.grck view;
+		private readonly s4fgi.IProgressBarView view;
 		private System.DateTime rightStart;
 		private System.DateTime leftStart;
 		private System.DateTime lastUpdate = System.DateTime.MinValue;
 
-		public ProgressEstimator(IMeterSource progressSource, s4fgi.grck progressView, s4fgi.GuiFramework guiFramework, ITimestamped clock)
+		public ProgressEstimator(IMeterSource progressSource, s4fgi.IProgressBarView progressView, s4fgi.GuiFramework guiFramework, ITimestamped clock)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(progressSource, "progress");
 			Validation.ArgumentGuard.ThrowIfNullNamed(progressView, "view");

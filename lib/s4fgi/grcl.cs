@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcl
     {
-        grck tjwm();
+        IProgressBarView tjwm();
     }
 }

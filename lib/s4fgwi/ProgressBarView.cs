@@ -4,11 +4,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The progress bar below a view (s4fgi.grck): the overall progress (the slowest of the running jobs) and the
+    /// The progress bar below a view (s4fgi.IProgressBarView): the overall progress (the slowest of the running jobs) and the
     /// furthest one, each with its estimated remaining time. sonh hides it, song shows it, soni updates it; the
     /// values may come from any thread.
     /// </summary>
-    public class ProgressBarView : UserControl, s4fgi.grck
+    public class ProgressBarView : UserControl, s4fgi.IProgressBarView
     {
         private readonly ProgressBar overall;
         private readonly ProgressBar current;

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the progress bars below the views (s4fgi.grck), a new one on every call.</summary>
+    /// <summary>Makes the progress bars below the views (s4fgi.IProgressBarView), a new one on every call.</summary>
     public class WinFormsProgressBarFactory : s4fgi.grcl
     {
-        public s4fgi.grck tjwm()
+        public s4fgi.IProgressBarView tjwm()
         {
             return new ProgressBarView();
         }

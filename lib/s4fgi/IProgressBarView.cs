@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grck
+    public interface IProgressBarView
     {
         void sonh();
         void song();
