@@ -64,9 +64,9 @@ namespace Licensing
         : IResolverFactory
     {
         private readonly s4fgi.GuiFramework guiFramework;
-        private readonly s4fgi.grcl progressBarFactory;
+        private readonly s4fgi.IProgressBarViewFactory progressBarFactory;
 
-        public ProgressBarViewFactory(s4fgi.grcl progressBarFactory, s4fgi.GuiFramework guiFramework)
+        public ProgressBarViewFactory(s4fgi.IProgressBarViewFactory progressBarFactory, s4fgi.GuiFramework guiFramework)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(progressBarFactory, "progressBarFactory");
             Validation.ArgumentGuard.ThrowIfNullNamed(guiFramework, "guiFramework");

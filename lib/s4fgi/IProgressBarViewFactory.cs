@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcl
+    public interface IProgressBarViewFactory
     {
         IProgressBarView tjwm();
     }
