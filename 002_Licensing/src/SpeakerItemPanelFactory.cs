@@ -81,7 +81,7 @@ namespace Licensing
         /// </summary>
         public IBoxed CreateProgressBar(IMeterSource meterSource)
         {
-            return new ProgressEstimator(meterSource, progressBarFactory.tjwm(), guiFramework, new SystemClock());
+            return new ProgressEstimator(meterSource, progressBarFactory.CreateView(), guiFramework, new SystemClock());
         }
     }
 

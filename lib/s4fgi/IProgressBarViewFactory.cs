@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IProgressBarViewFactory
     {
-        IProgressBarView tjwm();
+        IProgressBarView CreateView();
     }
 }
