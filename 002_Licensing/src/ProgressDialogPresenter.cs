@@ -5,9 +5,9 @@ namespace Licensing
 	/// </summary>
 	internal class ProgressDialogPresenter : global::Licensing.IEventPairHandler<int>
 	{
-		private readonly global::s4fgi.grcm progressDialog;
+		private readonly global::s4fgi.IProgressView progressDialog;
 		private readonly global::Licensing.IEventPair<int> progress;
-		public ProgressDialogPresenter(global::s4fgi.grcm progressDialog, global::Licensing.IEventPair<int> progress)
+		public ProgressDialogPresenter(global::s4fgi.IProgressView progressDialog, global::Licensing.IEventPair<int> progress)
 		{
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progressDialog, "progressDialog");
 			global::Geometry.ArgumentGuard.ThrowIfNullNamed(progress, "progress");

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcn
     {
-        grcm xxbo();
+        IProgressView xxbo();
     }
 }

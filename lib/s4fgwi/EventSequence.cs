@@ -5,10 +5,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The Windows Forms progress dialog (s4fgi.grcm): a modal window with a bar that counts
+    /// The Windows Forms progress dialog (s4fgi.IProgressView): a modal window with a bar that counts
     /// completed steps up to the total. The count may be set from any thread.
     /// </summary>
-    public class EventSequence : Form, s4fgi.grcm
+    public class EventSequence : Form, s4fgi.IProgressView
     {
         private readonly ProgressBar bar;
 

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the Windows Forms progress dialogs (s4fgi.grcm).</summary>
+    /// <summary>Makes the Windows Forms progress dialogs (s4fgi.IProgressView).</summary>
     public class WinFormsProgressViewFactory : s4fgi.grcn
     {
-        public s4fgi.grcm xxbo()
+        public s4fgi.IProgressView xxbo()
         {
             return new EventSequence();
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcm
+    public interface IProgressView
     {
         void lwdy();
         void lwdz();
