@@ -1251,9 +1251,9 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal class ItemQueryFactory : IPairedProcessor<int>
 	{
-		private readonly s4fgi.grcn progressViewFactory;
+		private readonly s4fgi.IProgressViewFactory progressViewFactory;
 
-		public ItemQueryFactory(s4fgi.grcn progressViewFactory)
+		public ItemQueryFactory(s4fgi.IProgressViewFactory progressViewFactory)
 		{
 			this.progressViewFactory = progressViewFactory;
 		}

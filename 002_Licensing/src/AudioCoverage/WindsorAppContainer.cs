@@ -163,7 +163,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<ArmoniaClient.IHostProvider, ArmoniaClient.ArmoniaClientFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.InputViewFactory, s4fgwi.WinFormsInputViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IResultViewFactory, s4fgwi.WinFormsResultViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.grcn, s4fgwi.WinFormsProgressViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IProgressViewFactory, s4fgwi.WinFormsProgressViewFactory>(container);
             MiscInstaller.RegisterMiscServices(container);
             RegisterUnits();
             RegisterSelectionServices();

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcn
+    public interface IProgressViewFactory
     {
         IProgressView xxbo();
     }
