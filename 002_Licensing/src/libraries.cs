@@ -1260,7 +1260,7 @@ namespace Licensing
 
 		public IEventPairHandler<int> Create(IEventPair<int> eventPair)
 		{
-			return new ProgressDialogPresenter(progressViewFactory.xxbo(), eventPair);
+			return new ProgressDialogPresenter(progressViewFactory.CreateView(), eventPair);
 		}
 	}
 

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IProgressViewFactory
     {
-        IProgressView xxbo();
+        IProgressView CreateView();
     }
 }
