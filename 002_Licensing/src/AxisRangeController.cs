@@ -12,7 +12,7 @@ namespace Licensing
 	{
 		private readonly SoundSourceMatrix matrix;
 		
-		private readonly s4fgi.grdi editor;
+		private readonly s4fgi.IMatrixEditorView editor;
 
 		private readonly s4dtg.IGridVisualizerFactory chart;
 

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grcr
     {
-        grdi disn();
+        IMatrixEditorView disn();
     }
 }

@@ -9,7 +9,7 @@ namespace s4fgwi
     /// The input/output matrix editor: the last input row's index (xjlc, edited by the user: peps),
     /// the output column labels (xjlb), a reset (pept) and the chart the matrix is drawn on (xjld).
     /// </summary>
-    public class MatrixEditorView : UserControl, s4fgi.grdi
+    public class MatrixEditorView : UserControl, s4fgi.IMatrixEditorView
     {
         private readonly NumericUpDown rowBox;
         private readonly Label columnLabel;

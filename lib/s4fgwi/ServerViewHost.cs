@@ -5,7 +5,7 @@ namespace s4fgwi
     /// </summary>
     public class ServerViewHost : s4fgi.grcr
     {
-        public s4fgi.grdi disn()
+        public s4fgi.IMatrixEditorView disn()
         {
             return new MatrixEditorView(new App.Printing.SessionFactory().CreateSession());
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grdi
+    public interface IMatrixEditorView
     {
         event Action<int> peps;
         event Action pept;
