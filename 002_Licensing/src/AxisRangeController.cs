@@ -18,7 +18,7 @@ namespace Licensing
 
 		private s4dtd.VisualCollection board;
 		
-		public AxisRangeController(ISoundProject project, s4fgi.grcr guiFactory, s4dti.ThemeManager themeManager)
+		public AxisRangeController(ISoundProject project, s4fgi.IMatrixEditorViewFactory guiFactory, s4dti.ThemeManager themeManager)
 		{
 			matrix = project.Settings;
 			editor = guiFactory.disn();

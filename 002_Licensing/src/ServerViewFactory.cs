@@ -7,9 +7,9 @@ namespace Licensing
 	[global::System.ComponentModel.Composition.Export]
 	internal class ServerViewFactory : global::Licensing.IObjectBoxFactory
 	{
-		private readonly global::s4fgi.grcr viewFactory;
+		private readonly global::s4fgi.IMatrixEditorViewFactory viewFactory;
 		private readonly global::s4dti.ThemeManager themeManager;
-		public ServerViewFactory(global::s4fgi.grcr viewFactory, global::s4dti.ThemeManager themeManager)
+		public ServerViewFactory(global::s4fgi.IMatrixEditorViewFactory viewFactory, global::s4dti.ThemeManager themeManager)
 		{
 			this.viewFactory = viewFactory;
 			this.themeManager = themeManager;

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grcr
+    public interface IMatrixEditorViewFactory
     {
         IMatrixEditorView disn();
     }
