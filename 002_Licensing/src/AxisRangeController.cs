@@ -21,7 +21,7 @@ namespace Licensing
 		public AxisRangeController(ISoundProject project, s4fgi.IMatrixEditorViewFactory guiFactory, s4dti.ThemeManager themeManager)
 		{
 			matrix = project.Settings;
-			editor = guiFactory.disn();
+			editor = guiFactory.CreateView();
 			
 
 			UpdateColumns();

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IMatrixEditorViewFactory
     {
-        IMatrixEditorView disn();
+        IMatrixEditorView CreateView();
     }
 }

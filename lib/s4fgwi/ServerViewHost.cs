@@ -5,7 +5,7 @@ namespace s4fgwi
     /// </summary>
     public class ServerViewHost : s4fgi.IMatrixEditorViewFactory
     {
-        public s4fgi.IMatrixEditorView disn()
+        public s4fgi.IMatrixEditorView CreateView()
         {
             return new MatrixEditorView(new App.Printing.SessionFactory().CreateSession());
         }
