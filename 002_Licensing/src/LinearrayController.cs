@@ -12,7 +12,7 @@ namespace Licensing
     internal class LinearrayController
     {
         private readonly List<ElementViewModel> elements = new List<ElementViewModel>();
-        private grdc view;
+        private ILinearrayView view;
         private IEditableSoundSource linearray;
         private readonly grel guiFactory;
         private readonly IFlowFactory preconditionStateFactory;
@@ -43,7 +43,7 @@ namespace Licensing
             this.UpdateStartupAvailability();
         }
 
-        public grdc View
+        public ILinearrayView View
         {
             get
             {

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grel
     {
-        grdc fiii();
+        ILinearrayView fiii();
     }
 }

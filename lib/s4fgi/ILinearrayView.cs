@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grdc
+    public interface ILinearrayView
     {
         event Action lguk;
         event Action lgul;
