@@ -14,13 +14,13 @@ namespace Licensing
         private readonly List<ElementViewModel> elements = new List<ElementViewModel>();
         private ILinearrayView view;
         private IEditableSoundSource linearray;
-        private readonly grel guiFactory;
+        private readonly ILinearrayViewFactory guiFactory;
         private readonly IFlowFactory preconditionStateFactory;
         private readonly IFinisherFactory startupControllerFactory;
         private readonly Persistence2.IWorker undoRedoHandler;
         private IFlowScope preconditionState;
 
-        internal LinearrayController(IEditableSoundSource linearray, grel guiFactory, IFlowFactory preconditionStateFactory, IFinisherFactory startupControllerFactory, Persistence2.IWorker undoRedoHandler)
+        internal LinearrayController(IEditableSoundSource linearray, ILinearrayViewFactory guiFactory, IFlowFactory preconditionStateFactory, IFinisherFactory startupControllerFactory, Persistence2.IWorker undoRedoHandler)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(linearray, "linearray");
             Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");

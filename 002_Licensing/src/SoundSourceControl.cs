@@ -119,7 +119,7 @@ namespace Licensing
 
             if (linearrayController == null)
             {
-                var viewFactory = (s4fgi.grel)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.grel));
+                var viewFactory = (s4fgi.ILinearrayViewFactory)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.ILinearrayViewFactory));
                 linearrayController = new LinearrayController(soundSource, viewFactory, preconditionStateFactory, startupControllerFactory, undoRedoHandler);
                 var linearrayView = (Control)linearrayController.View;
                 linearrayView.Dock = DockStyle.Top;

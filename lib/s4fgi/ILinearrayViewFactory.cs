@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grel
+    public interface ILinearrayViewFactory
     {
         ILinearrayView fiii();
     }
