@@ -119,7 +119,7 @@ namespace Licensing
 
         private void CreateView()
         {
-            this.view = this.guiFactory.fiii();
+            this.view = this.guiFactory.CreateView();
             this.view.lguk += this.OnStartupRequested;
             this.view.lgul += this.OnUnlockRequested;
         }

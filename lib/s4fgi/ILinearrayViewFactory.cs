@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface ILinearrayViewFactory
     {
-        ILinearrayView fiii();
+        ILinearrayView CreateView();
     }
 }
