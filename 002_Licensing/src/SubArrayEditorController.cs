@@ -17,7 +17,7 @@ namespace Licensing
 		
 		private readonly IValueCalculator spacingCalculator;
 
-		private readonly s4fgi.grdj view;
+		private readonly s4fgi.ISubArrayEditorView view;
 
 		private readonly IHandleScope inputConfigurationsEditor;
 		

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface grev
     {
-        grdj yhkt();
+        ISubArrayEditorView yhkt();
     }
 }

@@ -6,14 +6,14 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The sub-array editor (s4fgi.grdj): its title (kowo), label (wpaq), whether it is centred (wpau), position
+    /// The sub-array editor (s4fgi.ISubArrayEditorView): its title (kowo), label (wpaq), whether it is centred (wpau), position
     /// (wpas), horizontal angle (wpat), box count (wpav), coverage angle (wpaw), spacing (wpax), total width (wpay),
     /// stack (wpar), the frequency limit of the spacing (kowp), the input configuration editor (kowt) and the table
     /// of elements (kowq, shown in expert mode: kows). Lengths are held in metres and shown in the current unit
     /// system; kowr shows them again after the unit changed. A user edit raises abqt with the property's name;
     /// setting a value from code raises nothing.
     /// </summary>
-    public class SubArrayEditorView : UserControl, s4fgi.grdj
+    public class SubArrayEditorView : UserControl, s4fgi.ISubArrayEditorView
     {
         private readonly Label title = new Label { AutoSize = true };
         private readonly TextBox label = new TextBox { Width = 160 };

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grdj
+    public interface ISubArrayEditorView
     {
         event Action<string> abqt;
         void kowt(object value);
