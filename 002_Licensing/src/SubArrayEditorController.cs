@@ -21,7 +21,7 @@ namespace Licensing
 
 		private readonly IHandleScope inputConfigurationsEditor;
 		
-		public SubArrayEditorController(s4fgi.grev guiFactory, IDocumentModel subArray, IHandleFactory controllerFactory, IConfigProvider configProvider, Persistence2.IWorker undoRedoHandler, IValueCalculator spacingCalculator, IVisibilityToggle choiceChecker)
+		public SubArrayEditorController(s4fgi.ISubArrayEditorViewFactory guiFactory, IDocumentModel subArray, IHandleFactory controllerFactory, IConfigProvider configProvider, Persistence2.IWorker undoRedoHandler, IValueCalculator spacingCalculator, IVisibilityToggle choiceChecker)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(guiFactory, "guiFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(subArray, "subArray");

@@ -912,14 +912,14 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal class SoundSourceViewModelFactory : IQueryFactory
 	{
-		private readonly s4fgi.grev viewFactory;
+		private readonly s4fgi.ISubArrayEditorViewFactory viewFactory;
 		private readonly IHandleFactory handleFactory;
 		private readonly IConfigProvider configProvider;
 		private readonly Persistence2.IWorker projectServices;
 		private readonly IValueCalculator valueCalculator;
 		private readonly IVisibilityToggle visibilityToggle;
 
-		public SoundSourceViewModelFactory(s4fgi.grev viewFactory,
+		public SoundSourceViewModelFactory(s4fgi.ISubArrayEditorViewFactory viewFactory,
 				IHandleFactory handleFactory,
 				IConfigProvider configProvider,
 				Persistence2.IWorker projectServices,

@@ -494,7 +494,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IMessageSummaryViewFactory, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMoveSourcesViewFactory, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.grev, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.ISubArrayEditorViewFactory, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFilterSetsViewFactory, s4fgwi.WinFormsFilterSetsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFirOptimizerViewFactory, s4fgwi.GuiDefaults>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IDrarovoOptimizerViewFactory, s4fgwi.ColorSchemes>(container);

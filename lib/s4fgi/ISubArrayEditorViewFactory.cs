@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grev
+    public interface ISubArrayEditorViewFactory
     {
         ISubArrayEditorView yhkt();
     }
