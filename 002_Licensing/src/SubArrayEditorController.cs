@@ -35,7 +35,7 @@ namespace Licensing
 			this.undoRedoHandler = undoRedoHandler;
 			this.spacingCalculator = spacingCalculator;
 
-			view = guiFactory.yhkt();
+			view = guiFactory.CreateView();
 
 			LoadAll();
 

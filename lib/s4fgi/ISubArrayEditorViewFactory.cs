@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface ISubArrayEditorViewFactory
     {
-        ISubArrayEditorView yhkt();
+        ISubArrayEditorView CreateView();
     }
 }
