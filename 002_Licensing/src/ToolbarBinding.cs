@@ -4,13 +4,13 @@ namespace Licensing
 {
 	internal class ToolbarBinding : IObjectGetter
 	{
-		private s4fgi.grdl toolbar;
+		private s4fgi.IToolbarView toolbar;
 
 		/// <summary>
 		/// Fills the toolbar once, with the items of a profile view built over the lockable
 		/// selection.
 		/// </summary>
-		public ToolbarBinding(s4fgi.grdl toolbarView, IResolver toolbarItemsController, IPauseable lockableSelection)
+		public ToolbarBinding(s4fgi.IToolbarView toolbarView, IResolver toolbarItemsController, IPauseable lockableSelection)
 		{
 			Validation.ArgumentGuard.ThrowIfNullNamed(toolbarView, "toolbar");
 			Validation.ArgumentGuard.ThrowIfNullNamed(toolbarItemsController, "toolbarItemsController");

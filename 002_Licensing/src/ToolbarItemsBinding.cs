@@ -11,12 +11,12 @@ namespace Licensing
 	/// </summary>
 	internal class ToolbarItemsBinding : IObjectGetter
 	{
-		private s4fgi.grdl                  toolbar;
+		private s4fgi.IToolbarView                  toolbar;
 		private IEnumerable<IObjectSource>  sources;
 		private readonly List<int>          itemIndices =  new List<int> { 3, 4
 		};
 
-		public ToolbarItemsBinding(s4fgi.grdl toolbarView, IEnumerable<IObjectSource> objectSources)
+		public ToolbarItemsBinding(s4fgi.IToolbarView toolbarView, IEnumerable<IObjectSource> objectSources)
 		{
 			if(toolbarView == null)
 			{

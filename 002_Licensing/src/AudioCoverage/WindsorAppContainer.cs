@@ -500,7 +500,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IDrarovoOptimizerViewFactory, s4fgwi.ColorSchemes>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMatrixEditorViewFactory, s4fgwi.ServerViewHost>(container);
             // Each toolbar binding gets a toolbar of its own.
-            ContainerExtensions.RegisterTransient<s4fgi.grdl, s4fgwi.ToolbarView>(container);
+            ContainerExtensions.RegisterTransient<s4fgi.IToolbarView, s4fgwi.ToolbarView>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.DefaultViewFactory, s4fgwi.WinFormsDefaultViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.PolarViewFactory, s4fgwi.WinFormsPolarViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IZoneAreasViewFactory, s4fgwi.WinFormsZoneAreasViewFactory>(container);

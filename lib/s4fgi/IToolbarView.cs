@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace s4fgi
 {
     /// <summary>A toolbar view: its item indices, its items, and the toolbar itself.</summary>
-    public interface grdl
+    public interface IToolbarView
     {
         void kchw(IEnumerable<int> indices);
         void kchv(IEnumerable<object> items);
