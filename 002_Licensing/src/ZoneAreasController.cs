@@ -14,7 +14,7 @@ namespace Licensing {
         private readonly IRefresherFactory copyAreasFactory;
         private readonly IDrawingFactory defaultAreaFactory;
         private readonly IDrawingFactory relativeAreaFactory;
-        private readonly grdu view;
+        private readonly IZoneAreasView view;
         private readonly IGroupNode2 zone;
         private readonly IObservableSeries<IGroupNode2> zones;
         /// <summary>
@@ -83,7 +83,7 @@ namespace Licensing {
             this.view.ViewOffsetChanged += this.OnViewOffsetChanged;
         }
 
-        public grdu View {
+        public IZoneAreasView View {
             get {
                 return view;
             }

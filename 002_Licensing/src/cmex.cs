@@ -525,7 +525,7 @@ namespace Licensing
 
     interface IRecordScope : System.IDisposable
     {
-        s4fgi.grdu View { get; }
+        s4fgi.IZoneAreasView View { get; }
     }
 
     interface IRecordOpener

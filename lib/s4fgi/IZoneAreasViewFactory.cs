@@ -5,6 +5,6 @@ namespace s4fgi
     /// </summary>
     public interface IZoneAreasViewFactory
     {
-        grdu CreateView();
+        IZoneAreasView CreateView();
     }
 }

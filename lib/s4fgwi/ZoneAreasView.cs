@@ -7,10 +7,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The Windows Forms areas view of one audience zone (s4fgi.grdu): the zone's offset, the
+    /// The Windows Forms areas view of one audience zone (s4fgi.IZoneAreasView): the zone's offset, the
     /// default/relative switch, the copy and operations buttons, and the area views one below the other.
     /// </summary>
-    public class ZoneAreasView : UserControl, s4fgi.grdu
+    public class ZoneAreasView : UserControl, s4fgi.IZoneAreasView
     {
         private readonly TextBox offsetBox;
         private readonly RadioButton defaultMode;

@@ -7,7 +7,7 @@ namespace s4fgi
     /// The areas view of one audience zone: the views of its areas side by side, the zone's offset,
     /// the default/relative mode switch and the copy and operations buttons.
     /// </summary>
-    public interface grdu : IDisposable
+    public interface IZoneAreasView : IDisposable
     {
         event Action OperationsRequested;
         event Action CopyRequested;
