@@ -15,9 +15,9 @@ namespace Licensing
 
         private readonly IDocumentState project;
 
-        private readonly grdy view;
+        private readonly IGainDelayPolarityEditorView view;
 
-        public FilterBankSync(FilterBank filterBank, grdy view, IDocumentState project)
+        public FilterBankSync(FilterBank filterBank, IGainDelayPolarityEditorView view, IDocumentState project)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(filterBank, "filterBank");
             Validation.ArgumentGuard.ThrowIfNullNamed(view, "view");

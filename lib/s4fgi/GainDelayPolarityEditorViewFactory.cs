@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface GainDelayPolarityEditorViewFactory
     {
-        grdy CreateView();
+        IGainDelayPolarityEditorView CreateView();
     }
 }

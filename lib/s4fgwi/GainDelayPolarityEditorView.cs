@@ -11,7 +11,7 @@ namespace s4fgwi
     /// Shown values raise no edit; a value typed in a box is handed on (kaoc gain, kaod delay) when the
     /// box is left or Enter is pressed, a click on the check box raises kaoe.
     /// </summary>
-    public class GainDelayPolarityEditorView : UserControl, s4fgi.grdy
+    public class GainDelayPolarityEditorView : UserControl, s4fgi.IGainDelayPolarityEditorView
     {
         private readonly Label active;
         private readonly TextBox gainBox;

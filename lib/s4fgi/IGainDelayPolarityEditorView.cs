@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grdy
+    public interface IGainDelayPolarityEditorView
     {
         event Action kaoc;
         event Action kaod;
