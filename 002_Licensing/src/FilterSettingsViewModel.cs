@@ -12,7 +12,7 @@ namespace Licensing
     {
         private readonly IGroupNode inputFilterSettings;
         private readonly Persistence2.IWorker undoRedoHandler;
-        private readonly grea editorView;
+        private readonly IFilterSettingsEditor editorView;
 
         public FilterSettingsViewModel(IGroupNode inputFilterSettings, greb editorViewFactory, Persistence2.IWorker undoRedoHandler)
         {

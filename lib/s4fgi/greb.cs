@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface greb
     {
-        grea sujc();
+        IFilterSettingsEditor sujc();
     }
 }

@@ -6,10 +6,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// An input filter settings choice (s4fgi.grea): its name (qjis) beside a drop-down of the items (aeil) whose
+    /// An input filter settings choice (s4fgi.IFilterSettingsEditor): its name (qjis) beside a drop-down of the items (aeil) whose
     /// chosen index is qjit. A choice by the user raises fyjn; setting qjit from code does not.
     /// </summary>
-    public class FilterSettingsEditor : UserControl, s4fgi.grea
+    public class FilterSettingsEditor : UserControl, s4fgi.IFilterSettingsEditor
     {
         private readonly Label name;
         private readonly ComboBox choices;

@@ -1,9 +1,9 @@
 namespace s4fgwi
 {
-    /// <summary>Makes the input filter settings choices (s4fgi.grea), a new one on every call.</summary>
+    /// <summary>Makes the input filter settings choices (s4fgi.IFilterSettingsEditor), a new one on every call.</summary>
     public class WinFormsFilterSettingsEditorFactory : s4fgi.greb
     {
-        public s4fgi.grea sujc()
+        public s4fgi.IFilterSettingsEditor sujc()
         {
             return new FilterSettingsEditor();
         }

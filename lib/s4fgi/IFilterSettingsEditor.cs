@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grea
+    public interface IFilterSettingsEditor
     {
         event Action fyjn;
         void aeil(object value);
