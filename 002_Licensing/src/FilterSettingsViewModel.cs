@@ -14,7 +14,7 @@ namespace Licensing
         private readonly Persistence2.IWorker undoRedoHandler;
         private readonly IFilterSettingsEditor editorView;
 
-        public FilterSettingsViewModel(IGroupNode inputFilterSettings, greb editorViewFactory, Persistence2.IWorker undoRedoHandler)
+        public FilterSettingsViewModel(IGroupNode inputFilterSettings, IFilterSettingsEditorFactory editorViewFactory, Persistence2.IWorker undoRedoHandler)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(inputFilterSettings, "inputFilterSettings");
             Validation.ArgumentGuard.ThrowIfNullNamed(editorViewFactory, "editorViewFactory");

@@ -10,10 +10,10 @@ namespace Licensing
     [Export]
     internal class FilterSettingsViewModelFactory : IStringHandleFactory
     {
-        private readonly greb editorViewFactory;
+        private readonly IFilterSettingsEditorFactory editorViewFactory;
         private readonly Persistence2.IWorker undoRedoHandler;
 
-        public FilterSettingsViewModelFactory(greb editorViewFactory, Persistence2.IWorker undoRedoHandler)
+        public FilterSettingsViewModelFactory(IFilterSettingsEditorFactory editorViewFactory, Persistence2.IWorker undoRedoHandler)
         {
             this.editorViewFactory = editorViewFactory;
             this.undoRedoHandler = undoRedoHandler;

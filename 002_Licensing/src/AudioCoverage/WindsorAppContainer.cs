@@ -489,7 +489,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterTransient<s4fgi.IToolState, s4fgwi.ToolState>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.gree, s4fgwi.FirGenerationSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IProgressBarViewFactory, s4fgwi.WinFormsProgressBarFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.greb, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IFilterSettingsEditorFactory, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IProjectMessagesViewFactory, s4fgwi.WinFormsProjectMessagesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMessageSummaryViewFactory, s4fgwi.WinFormsMessageSummaryViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IManageSystemDefinitionsViewFactory, s4fgwi.WinFormsManageSystemDefinitionsViewFactory>(container);

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface greb
+    public interface IFilterSettingsEditorFactory
     {
         IFilterSettingsEditor sujc();
     }
