@@ -22,7 +22,7 @@ namespace Licensing
 
             this.inputFilterSettings = inputFilterSettings;
             this.undoRedoHandler = undoRedoHandler;
-            this.editorView = editorViewFactory.sujc();
+            this.editorView = editorViewFactory.CreateEditor();
 
             this.editorView.qjis = this.inputFilterSettings.Name;
 

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IFilterSettingsEditorFactory
     {
-        IFilterSettingsEditor sujc();
+        IFilterSettingsEditor CreateEditor();
     }
 }
