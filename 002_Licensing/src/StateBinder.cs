@@ -13,7 +13,7 @@ namespace Licensing
 			Backward
 		}
 
-		private readonly s4fgi.greh stepper;
+		private readonly s4fgi.IFirGenerationSettingsEditor stepper;
 		
 		private readonly IEnvelopeParams envelope;
 		

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface gree
     {
-        greh dvbn();
+        IFirGenerationSettingsEditor dvbn();
     }
 }

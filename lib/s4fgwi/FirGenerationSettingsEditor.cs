@@ -8,7 +8,7 @@ namespace s4fgwi
     /// StateBinder) before they design and send FIRs: it hosts the gain factor field (bdpf) and, where normalisation
     /// applies, the normalise box (bdpg). bdpe shows it; OK raises jkkr, anything else jkks; bdph closes it.
     /// </summary>
-    public class FirGenerationSettingsEditor : Form, s4fgi.greh
+    public class FirGenerationSettingsEditor : Form, s4fgi.IFirGenerationSettingsEditor
     {
         public FirGenerationSettingsEditor()
         {

@@ -6,7 +6,7 @@ namespace s4fgwi
     /// </summary>
     public class FirGenerationSettingsEditorFactory : s4fgi.gree
     {
-        public s4fgi.greh dvbn()
+        public s4fgi.IFirGenerationSettingsEditor dvbn()
         {
             return new FirGenerationSettingsEditor();
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface greh
+    public interface IFirGenerationSettingsEditor
     {
         event Action jkkr;
         event Action jkks;
