@@ -13,12 +13,12 @@ namespace Licensing
         :
             IItemSink
     {
-        private readonly gree editorFactory;
+        private readonly IFirGenerationSettingsEditorFactory editorFactory;
         private readonly ArmoniaDriver driver;
         private readonly DialogService dialogService;
         private readonly IPermissionCheck licenseChecker;
 
-        public ArmoniaTransmitter(gree editorFactory, ArmoniaDriver driver, DialogService dialogService, IPermissionCheck licenseChecker)
+        public ArmoniaTransmitter(IFirGenerationSettingsEditorFactory editorFactory, ArmoniaDriver driver, DialogService dialogService, IPermissionCheck licenseChecker)
         {
             ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
             ArgumentGuard.ThrowIfNullNamed(driver, "driver");

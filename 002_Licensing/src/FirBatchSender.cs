@@ -16,11 +16,11 @@ namespace Licensing
         :
             IItemCollectionSink
     {
-        private readonly gree editorFactory;
+        private readonly IFirGenerationSettingsEditorFactory editorFactory;
         private readonly DialogService dialogService;
         private readonly IPermissionCheck licenseChecker;
 
-        public FirBatchSender(gree editorFactory, DialogService dialogService, IPermissionCheck licenseChecker)
+        public FirBatchSender(IFirGenerationSettingsEditorFactory editorFactory, DialogService dialogService, IPermissionCheck licenseChecker)
         {
             ArgumentGuard.ThrowIfNullNamed(editorFactory, "firGenerationSettingsEditorReducedFactory");
             ArgumentGuard.ThrowIfNullNamed(dialogService, "messageBoxFactory");

@@ -23,7 +23,7 @@ namespace Licensing
 
         private ActionState state;
 
-		public StateBinder(s4fgi.gree guiFactory, IValueBox valueBox, IValueBoxAlt itemBox, IEnvelopeParams envelope, bool includeItem)
+		public StateBinder(s4fgi.IFirGenerationSettingsEditorFactory guiFactory, IValueBox valueBox, IValueBoxAlt itemBox, IEnvelopeParams envelope, bool includeItem)
 		{
 			State = ActionState.Initial;
 

@@ -487,7 +487,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterTransient<s4fgi.ChartGui, s4fgwi.WinFormsChartGui>(container);
             ContainerExtensions.RegisterTransient<s4fgi.RendererView, s4fgwi.WinFormsRendererView>(container);
             ContainerExtensions.RegisterTransient<s4fgi.IToolState, s4fgwi.ToolState>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.gree, s4fgwi.FirGenerationSettingsEditorFactory>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IFirGenerationSettingsEditorFactory, s4fgwi.FirGenerationSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IProgressBarViewFactory, s4fgwi.WinFormsProgressBarFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFilterSettingsEditorFactory, s4fgwi.WinFormsFilterSettingsEditorFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IProjectMessagesViewFactory, s4fgwi.WinFormsProjectMessagesViewFactory>(container);

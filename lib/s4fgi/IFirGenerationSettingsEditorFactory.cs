@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface gree
+    public interface IFirGenerationSettingsEditorFactory
     {
         IFirGenerationSettingsEditor dvbn();
     }
