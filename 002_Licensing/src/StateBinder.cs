@@ -27,7 +27,7 @@ namespace Licensing
 		{
 			State = ActionState.Initial;
 
-			stepper = guiFactory.dvbn();
+			stepper = guiFactory.CreateEditor();
 			this.envelope = envelope;
 			this.valueBox = valueBox;
 			this.itemBox = itemBox;

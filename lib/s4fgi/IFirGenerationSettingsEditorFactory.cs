@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IFirGenerationSettingsEditorFactory
     {
-        IFirGenerationSettingsEditor dvbn();
+        IFirGenerationSettingsEditor CreateEditor();
     }
 }

@@ -6,7 +6,7 @@ namespace s4fgwi
     /// </summary>
     public class FirGenerationSettingsEditorFactory : s4fgi.IFirGenerationSettingsEditorFactory
     {
-        public s4fgi.IFirGenerationSettingsEditor dvbn()
+        public s4fgi.IFirGenerationSettingsEditor CreateEditor()
         {
             return new FirGenerationSettingsEditor();
         }
