@@ -9,7 +9,7 @@ namespace Licensing
         private readonly int index;
         private readonly Persistence2.IWorker undoRedoHandler;
         private IPlaybackState element;
-        private readonly grew configService;
+        private readonly IElementConfigView configService;
 
         public ElementViewModel(IPlaybackState element, int index, Persistence2.IWorker undoRedoHandler)
         {
@@ -19,7 +19,7 @@ namespace Licensing
             // Subscribing before the config service exists is fine here because the handler only
             // runs on later element changes, by which time the constructor has finished.
             this.element.ElementChanged += this.OnElementChanged;
-            this.configService = ServiceLocator.GetContainer().Resolve(typeof(grew)) as grew;
+            this.configService = ServiceLocator.GetContainer().Resolve(typeof(IElementConfigView)) as IElementConfigView;
             // Pushes the element's name and input config into the service under this view model's
             // index so the panel starts in sync.
             this.ConfigService.cpvy(this.index, this.element.Name);
@@ -38,7 +38,7 @@ namespace Licensing
                 });
         }
 
-        public grew ConfigService
+        public IElementConfigView ConfigService
         {
             get
             {

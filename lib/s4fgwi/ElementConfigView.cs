@@ -6,11 +6,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// One box of a line array in its panel (s4fgi.grew): its number and name (cpvy) and its input configuration
+    /// One box of a line array in its panel (s4fgi.IElementConfigView): its number and name (cpvy) and its input configuration
     /// (cpvx), chosen from the configurations of its box type; the shown one follows the box's (its Notified). Choosing
     /// one raises pjiy with its key; setting them from code raises nothing.
     /// </summary>
-    public class ElementConfigView : UserControl, s4fgi.grew
+    public class ElementConfigView : UserControl, s4fgi.IElementConfigView
     {
         private readonly Label name = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
         private readonly ComboBox configuration = new ComboBox { Width = 140, DropDownStyle = ComboBoxStyle.DropDownList };

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The boxes of a line array (s4fgi.ILinearrayView): one entry per box (its s4fgi.grew view, added by uvxw and taken off by
+    /// The boxes of a line array (s4fgi.ILinearrayView): one entry per box (its s4fgi.IElementConfigView view, added by uvxw and taken off by
     /// uvxx), "Unlock", which raises lgul, and the IIR optimization's start, which raises lguk and is enabled while
     /// kkrf is set. As the rigging panel lists them, a flown array's boxes (uvxz) are listed from the top down, a
     /// stacked one's (uvxy) from the bottom up.

@@ -24,7 +24,7 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.RulerModel), () => new FirExportSettingsEditor());
             creators.Add(typeof(s4fgi.OverlayView), () => new ReceiverFlagsView());
             creators.Add(typeof(s4fgi.ILinearrayViewFactory), () => new WinFormsLinearrayViewFactory());
-            creators.Add(typeof(s4fgi.grew), () => new ElementConfigView());
+            creators.Add(typeof(s4fgi.IElementConfigView), () => new ElementConfigView());
             creators.Add(typeof(s4fgi.MappingCalculationUi), () => new Licensing.EditLayoutBitmapForm("X", "Y", System.Drawing.RectangleF.Empty, Licensing.ActiveRendererProvider.GetRenderer()));
         }
 

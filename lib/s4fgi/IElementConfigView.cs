@@ -2,7 +2,7 @@ using System;
 
 namespace s4fgi
 {
-    public interface grew
+    public interface IElementConfigView
     {
         event Action<string> pjiy;
         void cpvy(int index, string name);
