@@ -48,7 +48,7 @@ namespace Licensing
 			}
 		}
 		public event Action<ElementProperty> ElementChanged;
-		public s4fgi.grey Clock
+		public s4fgi.ISpeakerViewModel Clock
 		{
 			get { return this.view; }
 		}

@@ -867,7 +867,7 @@ namespace Licensing
         bool IsPaused { get; }
         double Position { get; set; }
         string Name { get; }
-        s4fgi.grey Clock { get; }
+        s4fgi.ISpeakerViewModel Clock { get; }
         event Action<BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty> ElementChanged;
     }
 

@@ -10,7 +10,7 @@ namespace Licensing
     /// View model for one speaker channel; its parameter list is rebuilt whenever the editor is
     /// cleared.
     /// </summary>
-    internal class SpeakerViewModel : grey
+    internal class SpeakerViewModel : ISpeakerViewModel
     {
         private readonly IPatchEditor editor;
         private readonly System.Action onChanged;

@@ -6,6 +6,6 @@ namespace s4fgi
     {
         event Action<string> pjiy;
         void cpvy(int index, string name);
-        void cpvx(grey element);
+        void cpvx(ISpeakerViewModel element);
     }
 }

@@ -15,7 +15,7 @@ namespace s4fgwi
         private readonly Label name = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
         private readonly ComboBox configuration = new ComboBox { Width = 140, DropDownStyle = ComboBoxStyle.DropDownList };
         private IList<s4fgi.grez> configurations = new List<s4fgi.grez>();
-        private s4fgi.grey element;
+        private s4fgi.ISpeakerViewModel element;
         private bool updating;
 
         public ElementConfigView()
@@ -36,7 +36,7 @@ namespace s4fgwi
             this.name.Text = (index + 1) + ": " + name;
         }
 
-        public void cpvx(s4fgi.grey element)
+        public void cpvx(s4fgi.ISpeakerViewModel element)
         {
             if (this.element != null)
                 this.element.Notified -= OnNotified;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace s4fgi
 {
     /// <summary>The speaker model a speaker view shows: its channels, the selected one and its parameters.</summary>
-    public interface grey
+    public interface ISpeakerViewModel
     {
         IList<grez> Channels { get; }
         string SelectedName { get; set; }
