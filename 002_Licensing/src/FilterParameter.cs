@@ -10,7 +10,7 @@ namespace Licensing
     /// Binds one slot of the editor's path to a filter parameter; the index selects which path
     /// entry this parameter reads and writes.
     /// </summary>
-    internal class FilterParameter : grex, IDisposable
+    internal class FilterParameter : IFilterParameter, IDisposable
     {
         private readonly IPatchEditor editor;
         private readonly Action onChanged;

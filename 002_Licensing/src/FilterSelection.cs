@@ -8,11 +8,11 @@ namespace Licensing
 {
     internal class FilterSelection : IBlockGroup
     {
-        private readonly grex input;
+        private readonly IFilterParameter input;
 
         private IList<IFilterOption> options;
 
-        public FilterSelection(grex input, IFilterOptionFactory filterFactory)
+        public FilterSelection(IFilterParameter input, IFilterOptionFactory filterFactory)
         {
             ArgumentGuard.ThrowIfNullNamed(input, nameof(input));
             ArgumentGuard.ThrowIfNullNamed(filterFactory, nameof(filterFactory));

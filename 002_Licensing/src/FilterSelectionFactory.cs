@@ -23,7 +23,7 @@ namespace Licensing
         /// Every call builds a new selection over the given input, sharing this factory's option
         /// factory.
         /// </summary>
-        public IBlockGroup CreateBlock(grex input)
+        public IBlockGroup CreateBlock(IFilterParameter input)
         {
             return new FilterSelection(input, this.filterFactory);
         }

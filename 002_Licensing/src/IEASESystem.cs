@@ -951,7 +951,7 @@ namespace Licensing
 
     internal interface IBlockFactory2
     {
-        IBlockGroup CreateBlock(s4fgi.grex definition);
+        IBlockGroup CreateBlock(s4fgi.IFilterParameter definition);
     }
 
     internal interface IBlockListProvider

@@ -414,7 +414,7 @@ namespace Licensing
                                                        .ToDictionary((entry) => entry.Key, (entry) => entry.Index);
             for (int i = 0; i < state.Clock.Parameters.Count; i++)
             {
-                grex filter = state.Clock.Parameters[i];
+                IFilterParameter filter = state.Clock.Parameters[i];
                 // Assumes the connection has at least as many slots as the state has filters; a
                 // missing input name throws from the dictionary lookup.
                 string imported = connection.Slots[i].GetInputNames()
@@ -788,7 +788,7 @@ namespace Licensing
         {
             foreach (IPlaybackState state in Track.Style.States)
             {
-                foreach (grex filter in state.Clock.Parameters)
+                foreach (IFilterParameter filter in state.Clock.Parameters)
                 {
                     if (filter.Filters.Any())
                     {
@@ -972,7 +972,7 @@ namespace Licensing
 
         private static void ResetFilters(IPlaybackState state)
         {
-            foreach (grex filter in state.Clock.Parameters)
+            foreach (IFilterParameter filter in state.Clock.Parameters)
             {
                 IFilterDef first = filter.Filters.FirstOrDefault();
                 filter.Value = first == null ? "" : first.Key;

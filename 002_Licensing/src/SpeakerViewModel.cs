@@ -15,7 +15,7 @@ namespace Licensing
         private readonly IPatchEditor editor;
         private readonly System.Action onChanged;
         private readonly LinearrayBlock speakerDefinition;
-        private readonly List<grex> parameters = new List<grex>();
+        private readonly List<IFilterParameter> parameters = new List<IFilterParameter>();
 
         internal SpeakerViewModel(IPatchEditor editor, System.Action onChanged, LinearrayBlock speakerDefinition)
         {
@@ -63,7 +63,7 @@ namespace Licensing
             }
         }
 
-        public System.Collections.Generic.IList<grex> Parameters
+        public System.Collections.Generic.IList<IFilterParameter> Parameters
         {
             get
             {

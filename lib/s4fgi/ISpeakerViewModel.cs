@@ -8,7 +8,7 @@ namespace s4fgi
     {
         IList<grez> Channels { get; }
         string SelectedName { get; set; }
-        IList<grex> Parameters { get; }
+        IList<IFilterParameter> Parameters { get; }
         event Action<grfa> Notified;
     }
 }

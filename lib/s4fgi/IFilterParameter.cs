@@ -6,7 +6,7 @@ namespace s4fgi
     /// A filter-choice block of a speaker's input configuration (002's FilterParameter): the
     /// filters to choose from and the key of the chosen one.
     /// </summary>
-    public interface grex
+    public interface IFilterParameter
     {
         System.Collections.Generic.IList<BRASATRA.Focus.GUI.Interfaces.BoxInputConfigPanel.IFilterDef> Filters { get; }
         string Value { get; set; }
