@@ -5,7 +5,7 @@ namespace Licensing
     /// <summary>
     /// Immutable key and display text pair used to fill selection lists.
     /// </summary>
-    internal class LabelledItem : grez
+    internal class LabelledItem : IChannelItem
     {
         private string key;
         private string displayText;

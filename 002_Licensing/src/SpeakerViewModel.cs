@@ -33,13 +33,13 @@ namespace Licensing
             this.RebuildParameters();
         }
 
-        public System.Collections.Generic.IList<grez> Channels
+        public System.Collections.Generic.IList<IChannelItem> Channels
         {
             get
             {
                 // Lists the channels available for the editor's current output, as key and display
                 // text pairs; a list is built on each read.
-                return this.speakerDefinition.BoxTypes[this.editor.Output.Name].InputConfigurations.Select(entry => new LabelledItem(entry.Key, entry.Value.Name)).Cast<grez>().ToList();
+                return this.speakerDefinition.BoxTypes[this.editor.Output.Name].InputConfigurations.Select(entry => new LabelledItem(entry.Key, entry.Value.Name)).Cast<IChannelItem>().ToList();
             }
         }
 

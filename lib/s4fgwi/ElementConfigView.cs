@@ -14,7 +14,7 @@ namespace s4fgwi
     {
         private readonly Label name = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
         private readonly ComboBox configuration = new ComboBox { Width = 140, DropDownStyle = ComboBoxStyle.DropDownList };
-        private IList<s4fgi.grez> configurations = new List<s4fgi.grez>();
+        private IList<s4fgi.IChannelItem> configurations = new List<s4fgi.IChannelItem>();
         private s4fgi.ISpeakerViewModel element;
         private bool updating;
 
