@@ -264,7 +264,7 @@ namespace Licensing
 		{
 			var items =
 				from item in importers
-				select new s4fgi.grcx
+				select new s4fgi.SystemDefinitionRow
 				{
 					fhep = item.BundleName,
 					fheq = item.Vendor,

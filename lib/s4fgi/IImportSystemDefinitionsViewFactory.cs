@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface IImportSystemDefinitionsViewFactory
     {
-        IImportSystemDefinitionsView CreateView(System.Collections.Generic.IEnumerable<grcx> items);
+        IImportSystemDefinitionsView CreateView(System.Collections.Generic.IEnumerable<SystemDefinitionRow> items);
     }
 }

@@ -17,7 +17,7 @@ namespace s4fgwi
         private readonly Button import;
         private readonly Button importAll;
 
-        public ImportSystemDefinitionsView(IEnumerable<s4fgi.grcx> items)
+        public ImportSystemDefinitionsView(IEnumerable<s4fgi.SystemDefinitionRow> items)
         {
             Size = new Size(560, 320);
             list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
@@ -47,7 +47,7 @@ namespace s4fgwi
             close.Click += (sender, e) => apsp?.Invoke();
             importAll.Click += (sender, e) => apso?.Invoke();
             import.Click += (sender, e) => ImportSelected();
-            list.SelectedIndexChanged += (sender, e) => import.Enabled = importAll.Enabled && Selected() != null && IsImportable((s4fgi.grcx)Selected().Tag);
+            list.SelectedIndexChanged += (sender, e) => import.Enabled = importAll.Enabled && Selected() != null && IsImportable((s4fgi.SystemDefinitionRow)Selected().Tag);
             buttons.Controls.AddRange(new Control[] { close, importAll, import });
             Controls.Add(list);
             Controls.Add(buttons);
@@ -82,11 +82,11 @@ namespace s4fgwi
             {
                 return;
             }
-            apsn?.Invoke(((s4fgi.grcx)row.Tag).fhep);
+            apsn?.Invoke(((s4fgi.SystemDefinitionRow)row.Tag).fhep);
             list.Items.Remove(row);
         }
 
-        private static bool IsImportable(s4fgi.grcx item)
+        private static bool IsImportable(s4fgi.SystemDefinitionRow item)
         {
             return item.fheu && item.fhev;
         }

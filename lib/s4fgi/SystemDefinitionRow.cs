@@ -1,7 +1,7 @@
 namespace s4fgi
 {
     /// <summary>One bundle row of the import view (name, vendor, id, description, thumbnail, licence and compatibility flags).</summary>
-    public class grcx
+    public class SystemDefinitionRow
     {
         public string fhep { get; set; }
         public string fheq { get; set; }
