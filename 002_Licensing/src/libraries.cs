@@ -771,29 +771,29 @@ namespace Licensing
 			return new s4fgi.grcz(ToMessageType(message.Severity), message.Message);
 		}
 
-		private static s4fgi.grcy ToMessageType(Severity severity)
+		private static s4fgi.MessageKind ToMessageType(Severity severity)
 		{
 			switch (severity)
 			{
 				case Severity.Error:
 					{
-						return s4fgi.grcy.fmof;
+						return s4fgi.MessageKind.fmof;
 					}
 				case Severity.Warning:
 					{
-						return s4fgi.grcy.fmog;
+						return s4fgi.MessageKind.fmog;
 					}
 				case Severity.Info:
 					{
-						return s4fgi.grcy.fmoh;
+						return s4fgi.MessageKind.fmoh;
 					}
 				case Severity.Success:
 					{
-						return s4fgi.grcy.fmoi;
+						return s4fgi.MessageKind.fmoi;
 					}
 				case Severity.InProgress:
 					{
-						return s4fgi.grcy.fmoj;
+						return s4fgi.MessageKind.fmoj;
 					}
 			}
 

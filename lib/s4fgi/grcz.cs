@@ -3,13 +3,13 @@ namespace s4fgi
     /// <summary>One message line for a messages view: its kind and its text.</summary>
     public class grcz
     {
-        public grcz(grcy kind, string text)
+        public grcz(MessageKind kind, string text)
         {
             Kind = kind;
             Text = text;
         }
 
-        public grcy Kind { get; private set; }
+        public MessageKind Kind { get; private set; }
 
         public string Text { get; private set; }
     }

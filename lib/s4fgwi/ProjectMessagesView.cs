@@ -7,7 +7,7 @@ namespace s4fgwi
     /// <summary>The list of a project's messages (s4fgi.IProjectMessagesView): one row per message, its kind and its text.</summary>
     public class ProjectMessagesView : UserControl, s4fgi.IProjectMessagesView
     {
-        /// <summary>The kinds' names, in the order of s4fgi.grcy: error, warning, info, success, in progress.</summary>
+        /// <summary>The kinds' names, in the order of s4fgi.MessageKind: error, warning, info, success, in progress.</summary>
         private static readonly string[] KindNames = { "Error", "Warning", "Info", "Success", "In progress" };
         private readonly ListView list;
         private IList<s4fgi.grcz> messages = new List<s4fgi.grcz>();

@@ -1,6 +1,6 @@
 namespace s4fgi
 {
-    public enum grcy
+    public enum MessageKind
     {
         fmof,
         fmog,
