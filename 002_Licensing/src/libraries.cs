@@ -764,11 +764,11 @@ namespace Licensing
 				.ToList();
 		}
 
-		private static s4fgi.grcz ToMessageItem
+		private static s4fgi.MessageLine ToMessageItem
 		(
 			ValidationIssue message)
 		{
-			return new s4fgi.grcz(ToMessageType(message.Severity), message.Message);
+			return new s4fgi.MessageLine(ToMessageType(message.Severity), message.Message);
 		}
 
 		private static s4fgi.MessageKind ToMessageType(Severity severity)

@@ -5,6 +5,6 @@ namespace s4fgi
     public interface IProjectMessagesView
     {
         object ouuy { get; }
-        System.Collections.Generic.IList<grcz> ouux { get; set; }
+        System.Collections.Generic.IList<MessageLine> ouux { get; set; }
     }
 }

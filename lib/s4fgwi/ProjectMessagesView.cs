@@ -10,7 +10,7 @@ namespace s4fgwi
         /// <summary>The kinds' names, in the order of s4fgi.MessageKind: error, warning, info, success, in progress.</summary>
         private static readonly string[] KindNames = { "Error", "Warning", "Info", "Success", "In progress" };
         private readonly ListView list;
-        private IList<s4fgi.grcz> messages = new List<s4fgi.grcz>();
+        private IList<s4fgi.MessageLine> messages = new List<s4fgi.MessageLine>();
 
         public ProjectMessagesView()
         {
@@ -22,7 +22,7 @@ namespace s4fgwi
 
         public object ouuy => this;
 
-        public IList<s4fgi.grcz> ouux
+        public IList<s4fgi.MessageLine> ouux
         {
             get => messages;
             set

@@ -1,9 +1,9 @@
 namespace s4fgi
 {
     /// <summary>One message line for a messages view: its kind and its text.</summary>
-    public class grcz
+    public class MessageLine
     {
-        public grcz(MessageKind kind, string text)
+        public MessageLine(MessageKind kind, string text)
         {
             Kind = kind;
             Text = text;
