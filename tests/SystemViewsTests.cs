@@ -135,7 +135,7 @@ namespace Tests
 
         private class Panel : IItemPanelController
         {
-            public Panel(ekaj view, IQueryResult item, ISelection selection)
+            public Panel(IItemPanelView view, IQueryResult item, ISelection selection)
             {
                 PanelValue = view;
                 view.ayxe(item.Name);

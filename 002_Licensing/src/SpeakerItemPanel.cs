@@ -16,7 +16,7 @@ namespace Licensing
        , IDisposable
     {
         private readonly IEntryProvider pluginInfoGenerator;
-        private readonly s4syui.ekaj view;
+        private readonly s4syui.IItemPanelView view;
         IQueryResult item;
         s4synui.ISelection model;
 

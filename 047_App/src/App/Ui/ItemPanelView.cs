@@ -12,7 +12,7 @@ namespace App.Ui
   /// The panel of one library item in the list: its picture on the left, its texts beside it. A
   /// click selects the item, or deselects it when it is selected; a double click chooses it.
   /// </summary>
-  public class ItemPanelView : UserControl, ekaj, IListItemView
+  public class ItemPanelView : UserControl, IItemPanelView, IListItemView
   {
     internal const int PanelHeight = 60;
 

@@ -12,7 +12,7 @@ namespace App.Ui
       get { return ItemPanelView.PanelHeight; }
     }
 
-    public ekaj edkt()
+    public IItemPanelView edkt()
     {
       // Each call returns a new, unshared view.
       return new ItemPanelView();

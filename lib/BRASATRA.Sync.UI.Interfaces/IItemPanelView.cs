@@ -7,7 +7,7 @@ namespace BRASATRA.Sync.UI.Interfaces
     /// <summary>
     /// The panel that shows one library item: its texts, its picture and whether it is selected.
     /// </summary>
-    public interface ekaj
+    public interface IItemPanelView
     {
         /// <summary>
         /// Raised when the user selects the item.
