@@ -128,8 +128,8 @@ namespace Tests
         /// </summary>
         private class Panels : IItemPanelControllerFactory
         {
-            private readonly ekae views;
-            public Panels(ekae views) { this.views = views; }
+            private readonly IItemPanelViewFactory views;
+            public Panels(IItemPanelViewFactory views) { this.views = views; }
             public IItemPanelController CreateItemPanelController(IQueryResult item, ISelection selection) => new Panel(views.edkt(), item, selection);
         }
 

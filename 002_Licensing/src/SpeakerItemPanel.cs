@@ -20,7 +20,7 @@ namespace Licensing
         IQueryResult item;
         s4synui.ISelection model;
 
-        public SpeakerItemPanel(IQueryResult item, s4syui.ekae itemPanelViewFactory, s4synui.ISelection model, IEntryProvider pluginInfoGenerator)
+        public SpeakerItemPanel(IQueryResult item, s4syui.IItemPanelViewFactory itemPanelViewFactory, s4synui.ISelection model, IEntryProvider pluginInfoGenerator)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(model, "model");
             Validation.ArgumentGuard.ThrowIfNullNamed(item, "item");

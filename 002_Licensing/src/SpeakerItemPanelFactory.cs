@@ -13,10 +13,10 @@ namespace Licensing
     class SpeakerItemPanelFactory
         : s4synui.IItemPanelControllerFactory
     {
-        private readonly s4syui.ekae itemPanelViewFactory;
+        private readonly s4syui.IItemPanelViewFactory itemPanelViewFactory;
         private readonly IEntryProvider pluginInfoGenerator;
 
-        public SpeakerItemPanelFactory(s4syui.ekae itemPanelViewFactory, IEntryProvider pluginInfoGenerator)
+        public SpeakerItemPanelFactory(s4syui.IItemPanelViewFactory itemPanelViewFactory, IEntryProvider pluginInfoGenerator)
         {
             this.itemPanelViewFactory = itemPanelViewFactory;
             this.pluginInfoGenerator = pluginInfoGenerator;

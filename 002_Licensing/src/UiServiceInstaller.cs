@@ -32,7 +32,7 @@ namespace Licensing
 			ContainerExtensions.RegisterSingleton<ISearchTermBoxViewFactory, SearchTermBoxViewFactory>(container);
 			ContainerExtensions.RegisterSingleton<IModelViewBindingFactory, SearchStateFactory>(container);
 			ContainerExtensions.RegisterSingleton<ISubViewFactory, SubViewFactory>(container);
-			container.Register(Component.For<ekae, IItemPanelPropertyProvider>().ImplementedBy<ItemPanelViewFactory>().LifestyleSingleton());
+			container.Register(Component.For<IItemPanelViewFactory, IItemPanelPropertyProvider>().ImplementedBy<ItemPanelViewFactory>().LifestyleSingleton());
 			ContainerExtensions.RegisterSingleton<IFlagFilterViewFactory, FlagFilterViewFactory>(container);
 			container.Register(Component.For<ISelectSystemDefinitionViewFactory, IChangeSystemViewFactory>().ImplementedBy<SystemDefinitionSelectorViewFactory>().LifestyleSingleton());
 			ContainerExtensions.RegisterSingleton<IPageItemsFactory, SearchResultsFactory>(container);

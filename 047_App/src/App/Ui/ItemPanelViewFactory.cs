@@ -5,7 +5,7 @@ namespace App.Ui
   /// <summary>
   /// Creates the library items' panels and tells the list how high one is.
   /// </summary>
-  public class ItemPanelViewFactory : ekae, IItemPanelPropertyProvider
+  public class ItemPanelViewFactory : IItemPanelViewFactory, IItemPanelPropertyProvider
   {
     public int euhp
     {

@@ -3,7 +3,7 @@ namespace BRASATRA.Sync.UI.Interfaces
     /// <summary>
     /// Creates the panel that shows one library item in the list.
     /// </summary>
-    public interface ekae
+    public interface IItemPanelViewFactory
     {
         IItemPanelView edkt();
     }
