@@ -130,7 +130,7 @@ namespace Tests
         {
             private readonly IItemPanelViewFactory views;
             public Panels(IItemPanelViewFactory views) { this.views = views; }
-            public IItemPanelController CreateItemPanelController(IQueryResult item, ISelection selection) => new Panel(views.edkt(), item, selection);
+            public IItemPanelController CreateItemPanelController(IQueryResult item, ISelection selection) => new Panel(views.CreateView(), item, selection);
         }
 
         private class Panel : IItemPanelController

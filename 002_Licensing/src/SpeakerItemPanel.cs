@@ -31,7 +31,7 @@ namespace Licensing
             this.Model = model;
             this.pluginInfoGenerator = pluginInfoGenerator;
 
-            view = itemPanelViewFactory.edkt();
+            view = itemPanelViewFactory.CreateView();
 
             InitializeView();
             // The panel subscribes to the model's selection event here; Dispose must be called to

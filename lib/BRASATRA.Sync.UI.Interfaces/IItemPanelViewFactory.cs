@@ -5,6 +5,6 @@ namespace BRASATRA.Sync.UI.Interfaces
     /// </summary>
     public interface IItemPanelViewFactory
     {
-        IItemPanelView edkt();
+        IItemPanelView CreateView();
     }
 }

@@ -12,7 +12,7 @@ namespace App.Ui
       get { return ItemPanelView.PanelHeight; }
     }
 
-    public IItemPanelView edkt()
+    public IItemPanelView CreateView()
     {
       // Each call returns a new, unshared view.
       return new ItemPanelView();
