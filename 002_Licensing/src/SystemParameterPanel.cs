@@ -183,8 +183,8 @@ namespace Licensing
         // Registers for focus exit of the text box.
         private static void RegisterFocusExit(TextBox textBox, Action<string> apply)
         {
-            s4fgwi.mxev.rgug(textBox, apply);
-            s4fgwi.mxev.rguh(textBox, apply);
+            s4fgwi.TextBoxCommit.rgug(textBox, apply);
+            s4fgwi.TextBoxCommit.rguh(textBox, apply);
         }
 
         // Applies the selected frame.

@@ -137,8 +137,8 @@ namespace s4fgwi
                     edited(text);
                 }
             };
-            mxev.rgug(box, commit);
-            mxev.rguh(box, commit);
+            TextBoxCommit.rgug(box, commit);
+            TextBoxCommit.rguh(box, commit);
             parent.Controls.Add(box);
             return box;
         }

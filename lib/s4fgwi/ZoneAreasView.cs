@@ -22,8 +22,8 @@ namespace s4fgwi
         {
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = true };
             offsetBox = new TextBox { Width = 80 };
-            mxev.rgug(offsetBox, CommitOffset);
-            mxev.rguh(offsetBox, CommitOffset);
+            TextBoxCommit.rgug(offsetBox, CommitOffset);
+            TextBoxCommit.rguh(offsetBox, CommitOffset);
             defaultMode = new RadioButton { Text = "Default", AutoSize = true };
             defaultMode.Click += (sender, e) => DefaultModeRequested?.Invoke();
             relativeMode = new RadioButton { Text = "Relative", AutoSize = true };

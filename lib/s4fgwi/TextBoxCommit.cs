@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>Hands a text box's text on when the user leaves the box or confirms it with Enter.</summary>
-    public static class mxev
+    public static class TextBoxCommit
     {
         /// <summary>Applies the text when the text box loses the focus.</summary>
         public static void rgug(TextBox textBox, Action<string> apply)
