@@ -183,7 +183,7 @@ namespace Licensing
         // Registers for focus exit of the text box.
         private static void RegisterFocusExit(TextBox textBox, Action<string> apply)
         {
-            s4fgwi.TextBoxCommit.rgug(textBox, apply);
+            s4fgwi.TextBoxCommit.ApplyOnLeave(textBox, apply);
             s4fgwi.TextBoxCommit.rguh(textBox, apply);
         }
 

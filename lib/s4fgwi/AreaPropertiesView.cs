@@ -137,7 +137,7 @@ namespace s4fgwi
                     edited(text);
                 }
             };
-            TextBoxCommit.rgug(box, commit);
+            TextBoxCommit.ApplyOnLeave(box, commit);
             TextBoxCommit.rguh(box, commit);
             parent.Controls.Add(box);
             return box;

@@ -7,7 +7,7 @@ namespace s4fgwi
     public static class TextBoxCommit
     {
         /// <summary>Applies the text when the text box loses the focus.</summary>
-        public static void rgug(TextBox textBox, Action<string> apply)
+        public static void ApplyOnLeave(TextBox textBox, Action<string> apply)
         {
             textBox.Leave += (sender, e) => apply(textBox.Text);
         }

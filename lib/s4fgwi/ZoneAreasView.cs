@@ -22,7 +22,7 @@ namespace s4fgwi
         {
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = true };
             offsetBox = new TextBox { Width = 80 };
-            TextBoxCommit.rgug(offsetBox, CommitOffset);
+            TextBoxCommit.ApplyOnLeave(offsetBox, CommitOffset);
             TextBoxCommit.rguh(offsetBox, CommitOffset);
             defaultMode = new RadioButton { Text = "Default", AutoSize = true };
             defaultMode.Click += (sender, e) => DefaultModeRequested?.Invoke();
