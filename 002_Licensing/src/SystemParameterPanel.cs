@@ -184,7 +184,7 @@ namespace Licensing
         private static void RegisterFocusExit(TextBox textBox, Action<string> apply)
         {
             s4fgwi.TextBoxCommit.ApplyOnLeave(textBox, apply);
-            s4fgwi.TextBoxCommit.rguh(textBox, apply);
+            s4fgwi.TextBoxCommit.ApplyOnEnter(textBox, apply);
         }
 
         // Applies the selected frame.

@@ -138,7 +138,7 @@ namespace s4fgwi
                 }
             };
             TextBoxCommit.ApplyOnLeave(box, commit);
-            TextBoxCommit.rguh(box, commit);
+            TextBoxCommit.ApplyOnEnter(box, commit);
             parent.Controls.Add(box);
             return box;
         }

@@ -13,7 +13,7 @@ namespace s4fgwi
         }
 
         /// <summary>Applies the text when Enter is pressed in the text box.</summary>
-        public static void rguh(TextBox textBox, Action<string> apply)
+        public static void ApplyOnEnter(TextBox textBox, Action<string> apply)
         {
             textBox.KeyDown += (sender, e) =>
             {

@@ -23,7 +23,7 @@ namespace s4fgwi
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = true };
             offsetBox = new TextBox { Width = 80 };
             TextBoxCommit.ApplyOnLeave(offsetBox, CommitOffset);
-            TextBoxCommit.rguh(offsetBox, CommitOffset);
+            TextBoxCommit.ApplyOnEnter(offsetBox, CommitOffset);
             defaultMode = new RadioButton { Text = "Default", AutoSize = true };
             defaultMode.Click += (sender, e) => DefaultModeRequested?.Invoke();
             relativeMode = new RadioButton { Text = "Relative", AutoSize = true };
