@@ -170,7 +170,7 @@ namespace Licensing
             List<ChannelOption> exportTypes = transferWriters.Select(writer => new ChannelOption(writer.uimm, writer.uimn)).ToList();
 
             // create the filter object
-            FirmwareDialog saveFileDialog = CreateFirSaveDialog(exportTypes);
+            ISaveFileDialog saveFileDialog = CreateFirSaveDialog(exportTypes);
 
             if (saveFileDialog.Validate())
             {
@@ -204,10 +204,10 @@ namespace Licensing
         /// </summary>
         /// <param name="exportTypes">the file types offered in the dialog</param>
         /// <returns>the prepared dialog</returns>
-        private static FirmwareDialog CreateFirSaveDialog(IReadOnlyList<ChannelOption> exportTypes)
+        private static ISaveFileDialog CreateFirSaveDialog(IReadOnlyList<ChannelOption> exportTypes)
         {
             DialogFactory dialogFactory = new s4gwi.DialogFactory();
-            FirmwareDialog saveFileDialog = dialogFactory.Create<FirmwareDialog>();
+            ISaveFileDialog saveFileDialog = dialogFactory.Create<ISaveFileDialog>();
             saveFileDialog.SetFileTypes(exportTypes);
             saveFileDialog.SelectFileType(exportTypes[0]);
             saveFileDialog.SetAddExtension(false);

@@ -34,7 +34,7 @@ namespace Licensing
         {
             // The file dialog offers only the formats in SupportedFormats; the extension is
             // checked again below.
-            var fileDialog = dialogFactory.Create<FirmwareDialog>();
+            var fileDialog = dialogFactory.Create<ISaveFileDialog>();
             fileDialog.SetFileTypes(SupportedFormats);
             if (fileDialog.Validate())
             {

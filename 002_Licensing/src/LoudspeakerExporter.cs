@@ -237,7 +237,7 @@ namespace Licensing
 
         private void Save(IDocumentState document, IEnumerable<string> lines)
         {
-            FirmwareDialog dialog = fileDialogFactory.CreateSaveFileDialog();
+            ISaveFileDialog dialog = fileDialogFactory.CreateSaveFileDialog();
             dialog.SetFileName(StringExtensions.ToSafeFileName(document.Title));
             dialog.SetTitle(Strings.FileDialogXldSaveTitle);
             dialog.SetFileTypes(new[]

@@ -1,4 +1,5 @@
 using eaba;
+using FileDialogs;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -59,7 +60,7 @@ namespace Licensing
 
         private void SaveToFile(byte[] data, string fileName)
         {
-            FirmwareDialog dialog = fileDialogFactory.CreateSaveFileDialog();
+            ISaveFileDialog dialog = fileDialogFactory.CreateSaveFileDialog();
             ChannelOption[] array = new ChannelOption[2]
             {
                 new ChannelOption(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
