@@ -37,7 +37,6 @@ global using s4synui = App.Ui; // 002's name of the library browser's models (04
 global using s4syui = BRASATRA.Sync.UI.Interfaces; // 002's name of the library browser's view interfaces
 global using DialogService = FileDialogs.MessageBoxFactoryBase; // 002's name of the message-box factory (kqij = CreateMessageBox)
 global using FileDialogFactory = FileDialogs.SaveFileFactoryBase; // 002's name of the save-dialog factory (ytpn = CreateSaveFileDialog)
-global using ChannelOption = FileDialogs.FileType; // 002's name of a file type of a file dialog
 global using DialogFactory = FileDialogs.DialogFactoryBase; // 002's name of the dialog factory (032's s4gwi.DialogFactory builds it)
 global using FolderDialogFactory = FileDialogs.SettingsFactoryBase; // 002's name of the folder-dialog factory
 global using IFolderDialog = FileDialogs.FolderDialogBase; // 002's name of the folder dialog

@@ -167,7 +167,7 @@ namespace Licensing
         private void SaveFirFilters()
         {
             // create a list of the supported file types
-            List<ChannelOption> exportTypes = transferWriters.Select(writer => new ChannelOption(writer.uimm, writer.uimn)).ToList();
+            List<FileType> exportTypes = transferWriters.Select(writer => new FileType(writer.uimm, writer.uimn)).ToList();
 
             // create the filter object
             ISaveFileDialog saveFileDialog = CreateFirSaveDialog(exportTypes);
@@ -204,7 +204,7 @@ namespace Licensing
         /// </summary>
         /// <param name="exportTypes">the file types offered in the dialog</param>
         /// <returns>the prepared dialog</returns>
-        private static ISaveFileDialog CreateFirSaveDialog(IReadOnlyList<ChannelOption> exportTypes)
+        private static ISaveFileDialog CreateFirSaveDialog(IReadOnlyList<FileType> exportTypes)
         {
             DialogFactory dialogFactory = new s4gwi.DialogFactory();
             ISaveFileDialog saveFileDialog = dialogFactory.Create<ISaveFileDialog>();

@@ -77,20 +77,20 @@ namespace Licensing
             }
         }
 
-        public static IList<ChannelOption> SupportedFormats => supportedFormats;
+        public static IList<FileType> SupportedFormats => supportedFormats;
 
         /// <summary>
         /// Keep these entries in step with the cases in SaveToFile.
         /// </summary>
-        private static readonly IList<ChannelOption> supportedFormats = new List<ChannelOption>()
+        private static readonly IList<FileType> supportedFormats = new List<FileType>()
         {
-            new ChannelOption("bmp", Strings.FileTypeDescriptionBmp),
-            new ChannelOption("gif", Strings.FileTypeDescriptionGif),
-            new ChannelOption("jpg", Strings.FileTypeDescriptionJpg),
-            new ChannelOption("jpeg", Strings.FileTypeDescriptionJpeg),
-            new ChannelOption("png", Strings.FileTypeDescriptionPng),
-            new ChannelOption("tif", Strings.FileTypeDescriptionTif),
-            new ChannelOption("tiff", Strings.FileTypeDescriptionTiff),
+            new FileType("bmp", Strings.FileTypeDescriptionBmp),
+            new FileType("gif", Strings.FileTypeDescriptionGif),
+            new FileType("jpg", Strings.FileTypeDescriptionJpg),
+            new FileType("jpeg", Strings.FileTypeDescriptionJpeg),
+            new FileType("png", Strings.FileTypeDescriptionPng),
+            new FileType("tif", Strings.FileTypeDescriptionTif),
+            new FileType("tiff", Strings.FileTypeDescriptionTiff),
         }.AsReadOnly();
     }
 }

@@ -242,8 +242,8 @@ namespace Licensing
             dialog.SetTitle(Strings.FileDialogXldSaveTitle);
             dialog.SetFileTypes(new[]
                 {
-                    new ChannelOption("xld", Strings.FileDialogXldDescription),
-                    new ChannelOption("*", Strings.FileDialogAllFilesDescription)
+                    new FileType("xld", Strings.FileDialogXldDescription),
+                    new FileType("*", Strings.FileDialogAllFilesDescription)
                 });
             if (!dialog.Validate())
             {

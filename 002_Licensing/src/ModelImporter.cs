@@ -26,10 +26,10 @@ namespace Licensing
 		internal Optional<Preset> ImportModel(License license)
 		{
 			IOpenFileDialog dialog = fileDialogService.CreateOpenFileDialog();
-			ChannelOption[] filters = new ChannelOption[]
+			FileType[] filters = new FileType[]
 			{
-				new ChannelOption(new string[] { "xglc" }, Strings.TextGllConfigurationFiles),
-				new ChannelOption(new string[] { "*" }, "")
+				new FileType(new string[] { "xglc" }, Strings.TextGllConfigurationFiles),
+				new FileType(new string[] { "*" }, "")
 			};
 			dialog.SetFileTypes(filters);
 			dialog.SetTitle(Strings.TextLoadLoudspeakerConfiguration);

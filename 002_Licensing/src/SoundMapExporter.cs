@@ -61,10 +61,10 @@ namespace Licensing
         private void SaveToFile(byte[] data, string fileName)
         {
             ISaveFileDialog dialog = fileDialogFactory.CreateSaveFileDialog();
-            ChannelOption[] array = new ChannelOption[2]
+            FileType[] array = new FileType[2]
             {
-                new ChannelOption(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
-                new ChannelOption(new string[1] { "*" }, "")
+                new FileType(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
+                new FileType(new string[1] { "*" }, "")
             };
             dialog.SetFileTypes(array);
             dialog.SelectFileType(array.First());
