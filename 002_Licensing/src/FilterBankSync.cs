@@ -77,7 +77,7 @@ namespace Licensing
 
         private void UpdateGain()
         {
-            this.view.ydkk = this.filterBank.Gain.vrgd;
+            this.view.GainDb = this.filterBank.Gain.vrgd;
         }
 
         private void UpdateDelay()
@@ -120,7 +120,7 @@ namespace Licensing
         private void OnGainChanged()
         {
             // Gain from the view is wrapped as a gain in dB before it is stored.
-            this.filterBank.Gain = new tfio(this.view.ydkk);
+            this.filterBank.Gain = new tfio(this.view.GainDb);
             this.MarkProjectChanged();
         }
 

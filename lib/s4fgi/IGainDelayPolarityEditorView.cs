@@ -9,7 +9,7 @@ namespace s4fgi
         event Action kaoe;
         void lppv();
         void lppw();
-        double ydkk { get; set; }
+        double GainDb { get; set; }
         double ydkl { get; set; }
         bool ydkm { get; set; }
     }
