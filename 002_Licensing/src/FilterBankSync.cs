@@ -82,7 +82,7 @@ namespace Licensing
 
         private void UpdateDelay()
         {
-            this.view.ydkl = this.filterBank.Delay;
+            this.view.Delay = this.filterBank.Delay;
         }
 
         private void UpdatePolarity()
@@ -126,7 +126,7 @@ namespace Licensing
 
         private void OnDelayChanged()
         {
-            this.filterBank.Delay = this.view.ydkl;
+            this.filterBank.Delay = this.view.Delay;
             this.MarkProjectChanged();
         }
 

@@ -10,7 +10,7 @@ namespace s4fgi
         void lppv();
         void lppw();
         double GainDb { get; set; }
-        double ydkl { get; set; }
+        double Delay { get; set; }
         bool ydkm { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (ydkl) and inverted polarity
+    /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (Delay) and inverted polarity
     /// (ydkm), with a mark that is lit while the bank is active (lppv) and dimmed while not (lppw).
     /// Shown values raise no edit; a value typed in a box is handed on (kaoc gain, kaod delay) when the
     /// box is left or Enter is pressed, a click on the check box raises kaoe.
@@ -54,7 +54,7 @@ namespace s4fgwi
             set { gain = value; gainBox.Text = value.ToString(CultureInfo.CurrentCulture); }
         }
 
-        public double ydkl
+        public double Delay
         {
             get { return delay; }
             set { delay = value; delayBox.Text = value.ToString(CultureInfo.CurrentCulture); }
