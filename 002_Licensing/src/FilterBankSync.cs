@@ -87,7 +87,7 @@ namespace Licensing
 
         private void UpdatePolarity()
         {
-            this.view.ydkm = this.filterBank.IsPolarityInverted;
+            this.view.InvertedPolarity = this.filterBank.IsPolarityInverted;
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Licensing
 
         private void OnPolarityChanged()
         {
-            this.filterBank.IsPolarityInverted = this.view.ydkm;
+            this.filterBank.IsPolarityInverted = this.view.InvertedPolarity;
             this.MarkProjectChanged();
         }
 

@@ -11,6 +11,6 @@ namespace s4fgi
         void lppw();
         double GainDb { get; set; }
         double Delay { get; set; }
-        bool ydkm { get; set; }
+        bool InvertedPolarity { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (Delay) and inverted polarity
-    /// (ydkm), with a mark that is lit while the bank is active (lppv) and dimmed while not (lppw).
+    /// (InvertedPolarity), with a mark that is lit while the bank is active (lppv) and dimmed while not (lppw).
     /// Shown values raise no edit; a value typed in a box is handed on (kaoc gain, kaod delay) when the
     /// box is left or Enter is pressed, a click on the check box raises kaoe.
     /// </summary>
@@ -60,7 +60,7 @@ namespace s4fgwi
             set { delay = value; delayBox.Text = value.ToString(CultureInfo.CurrentCulture); }
         }
 
-        public bool ydkm
+        public bool InvertedPolarity
         {
             get { return polarityBox.Checked; }
             set { polarityBox.Checked = value; }
