@@ -32,7 +32,7 @@ namespace Licensing
 
             this.filterBank.PropertyChanged += this.OnFilterBankPropertyChanged;
 
-            this.view.kaoc += this.OnGainChanged;
+            this.view.GainEdited += this.OnGainChanged;
             this.view.kaod += this.OnDelayChanged;
             this.view.kaoe += this.OnPolarityChanged;
         }
@@ -41,7 +41,7 @@ namespace Licensing
         {
             this.filterBank.PropertyChanged -= this.OnFilterBankPropertyChanged;
 
-            this.view.kaoc -= this.OnGainChanged;
+            this.view.GainEdited -= this.OnGainChanged;
             this.view.kaod -= this.OnDelayChanged;
             this.view.kaoe -= this.OnPolarityChanged;
         }

@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IGainDelayPolarityEditorView
     {
-        event Action kaoc;
+        event Action GainEdited;
         event Action kaod;
         event Action kaoe;
         void lppv();
