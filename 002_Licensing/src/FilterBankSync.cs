@@ -33,7 +33,7 @@ namespace Licensing
             this.filterBank.PropertyChanged += this.OnFilterBankPropertyChanged;
 
             this.view.GainEdited += this.OnGainChanged;
-            this.view.kaod += this.OnDelayChanged;
+            this.view.DelayEdited += this.OnDelayChanged;
             this.view.kaoe += this.OnPolarityChanged;
         }
 
@@ -42,7 +42,7 @@ namespace Licensing
             this.filterBank.PropertyChanged -= this.OnFilterBankPropertyChanged;
 
             this.view.GainEdited -= this.OnGainChanged;
-            this.view.kaod -= this.OnDelayChanged;
+            this.view.DelayEdited -= this.OnDelayChanged;
             this.view.kaoe -= this.OnPolarityChanged;
         }
 

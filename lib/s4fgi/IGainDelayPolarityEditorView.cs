@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IGainDelayPolarityEditorView
     {
         event Action GainEdited;
-        event Action kaod;
+        event Action DelayEdited;
         event Action kaoe;
         void lppv();
         void lppw();

@@ -8,7 +8,7 @@ namespace s4fgwi
     /// <summary>
     /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (Delay) and inverted polarity
     /// (InvertedPolarity), with a mark that is lit while the bank is active (lppv) and dimmed while not (lppw).
-    /// Shown values raise no edit; a value typed in a box is handed on (GainEdited gain, kaod delay) when the
+    /// Shown values raise no edit; a value typed in a box is handed on (GainEdited gain, DelayEdited delay) when the
     /// box is left or Enter is pressed, a click on the check box raises kaoe.
     /// </summary>
     public class GainDelayPolarityEditorView : UserControl, s4fgi.IGainDelayPolarityEditorView
@@ -29,7 +29,7 @@ namespace s4fgwi
             delayBox = new TextBox();
             polarityBox = new CheckBox { Text = "Invert polarity", AutoSize = true };
             Commit(gainBox, value => { gain = value; GainEdited?.Invoke(); });
-            Commit(delayBox, value => { delay = value; kaod?.Invoke(); });
+            Commit(delayBox, value => { delay = value; DelayEdited?.Invoke(); });
             polarityBox.Click += (sender, e) => kaoe?.Invoke();
             table.Controls.Add(active);
             table.SetColumnSpan(active, 2);
@@ -44,7 +44,7 @@ namespace s4fgwi
 
         public event Action GainEdited;
 
-        public event Action kaod;
+        public event Action DelayEdited;
 
         public event Action kaoe;
 
