@@ -34,7 +34,7 @@ namespace Licensing
 
             this.view.GainEdited += this.OnGainChanged;
             this.view.DelayEdited += this.OnDelayChanged;
-            this.view.kaoe += this.OnPolarityChanged;
+            this.view.PolarityClicked += this.OnPolarityChanged;
         }
 
         public void Dispose()
@@ -43,7 +43,7 @@ namespace Licensing
 
             this.view.GainEdited -= this.OnGainChanged;
             this.view.DelayEdited -= this.OnDelayChanged;
-            this.view.kaoe -= this.OnPolarityChanged;
+            this.view.PolarityClicked -= this.OnPolarityChanged;
         }
 
         private void UpdateActiveState()

@@ -6,7 +6,7 @@ namespace s4fgi
     {
         event Action GainEdited;
         event Action DelayEdited;
-        event Action kaoe;
+        event Action PolarityClicked;
         void lppv();
         void lppw();
         double GainDb { get; set; }

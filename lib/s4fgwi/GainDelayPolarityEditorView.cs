@@ -9,7 +9,7 @@ namespace s4fgwi
     /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (Delay) and inverted polarity
     /// (InvertedPolarity), with a mark that is lit while the bank is active (lppv) and dimmed while not (lppw).
     /// Shown values raise no edit; a value typed in a box is handed on (GainEdited gain, DelayEdited delay) when the
-    /// box is left or Enter is pressed, a click on the check box raises kaoe.
+    /// box is left or Enter is pressed, a click on the check box raises PolarityClicked.
     /// </summary>
     public class GainDelayPolarityEditorView : UserControl, s4fgi.IGainDelayPolarityEditorView
     {
@@ -30,7 +30,7 @@ namespace s4fgwi
             polarityBox = new CheckBox { Text = "Invert polarity", AutoSize = true };
             Commit(gainBox, value => { gain = value; GainEdited?.Invoke(); });
             Commit(delayBox, value => { delay = value; DelayEdited?.Invoke(); });
-            polarityBox.Click += (sender, e) => kaoe?.Invoke();
+            polarityBox.Click += (sender, e) => PolarityClicked?.Invoke();
             table.Controls.Add(active);
             table.SetColumnSpan(active, 2);
             table.Controls.Add(new Label { Text = "Gain [dB]", AutoSize = true });
@@ -46,7 +46,7 @@ namespace s4fgwi
 
         public event Action DelayEdited;
 
-        public event Action kaoe;
+        public event Action PolarityClicked;
 
         public double GainDb
         {
