@@ -55,7 +55,7 @@ namespace Licensing
             // inversion; the non-short-circuit & still reads both.
             if (!this.filterBank.IsBypassed & isModified)
             {
-                this.view.lppv();
+                this.view.ShowActive();
             }
             else
             {

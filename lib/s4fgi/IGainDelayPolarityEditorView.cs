@@ -7,7 +7,7 @@ namespace s4fgi
         event Action GainEdited;
         event Action DelayEdited;
         event Action PolarityClicked;
-        void lppv();
+        void ShowActive();
         void lppw();
         double GainDb { get; set; }
         double Delay { get; set; }
