@@ -59,7 +59,7 @@ namespace Licensing
             }
             else
             {
-                this.view.lppw();
+                this.view.ShowInactive();
             }
         }
 

@@ -8,7 +8,7 @@ namespace s4fgi
         event Action DelayEdited;
         event Action PolarityClicked;
         void ShowActive();
-        void lppw();
+        void ShowInactive();
         double GainDb { get; set; }
         double Delay { get; set; }
         bool InvertedPolarity { get; set; }

@@ -7,7 +7,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The Windows Forms editor of a filter bank's gain (GainDb, dB), delay (Delay) and inverted polarity
-    /// (InvertedPolarity), with a mark that is lit while the bank is active (ShowActive) and dimmed while not (lppw).
+    /// (InvertedPolarity), with a mark that is lit while the bank is active (ShowActive) and dimmed while not (ShowInactive).
     /// Shown values raise no edit; a value typed in a box is handed on (GainEdited gain, DelayEdited delay) when the
     /// box is left or Enter is pressed, a click on the check box raises PolarityClicked.
     /// </summary>
@@ -72,7 +72,7 @@ namespace s4fgwi
             active.ForeColor = Color.Green;
         }
 
-        public void lppw()
+        public void ShowInactive()
         {
             active.Enabled = false;
             active.ForeColor = ForeColor;
