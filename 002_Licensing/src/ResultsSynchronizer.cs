@@ -26,7 +26,7 @@ namespace Licensing
 		IObservableSeries<IPresetSource> presetSeries, IHitTester2 tester, ICommandSink sink, IRenderableFactory factory)
 		{
 			view = resultsView;
-			view.pgee += Recalculate;
+			view.ButtonClicked += Recalculate;
 			runFactory = runHandleFactory;
 			selection = valueHolder;
 			selection.ValueChanged += OnValueChanged;

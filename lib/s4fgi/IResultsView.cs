@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IResultsView
     {
-        event Action pgee;
+        event Action ButtonClicked;
         System.Collections.Generic.IEnumerable<object> wltp();
         void wltn();
         void wlto();

@@ -6,7 +6,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The toolbar button that edits the layout image of the selected object (the dialog that the GUI factory makes
-    /// for s4fgi.MappingCalculationUi): a click raises pgee; wltn shows it, wlto hides it.
+    /// for s4fgi.MappingCalculationUi): a click raises ButtonClicked; wltn shows it, wlto hides it.
     /// </summary>
     public class ResultsView : s4fgi.IResultsView
     {
@@ -15,10 +15,10 @@ namespace s4fgwi
         public ResultsView()
         {
             button = new ToolStripButton("Layout image...");
-            button.Click += (sender, e) => pgee?.Invoke();
+            button.Click += (sender, e) => ButtonClicked?.Invoke();
         }
 
-        public event Action pgee;
+        public event Action ButtonClicked;
 
         public IEnumerable<object> wltp()
         {
