@@ -40,7 +40,7 @@ namespace Licensing
 
 		public IEnumerable<object> GetItems()
 		{
-			return view.wltp();
+			return view.GetToolbarItems();
 		}
 
 		private void Recalculate()

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IResultsView
     {
         event Action ButtonClicked;
-        System.Collections.Generic.IEnumerable<object> wltp();
+        System.Collections.Generic.IEnumerable<object> GetToolbarItems();
         void wltn();
         void wlto();
     }

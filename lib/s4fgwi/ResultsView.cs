@@ -20,7 +20,7 @@ namespace s4fgwi
 
         public event Action ButtonClicked;
 
-        public IEnumerable<object> wltp()
+        public IEnumerable<object> GetToolbarItems()
         {
             return new object[] { button };
         }
