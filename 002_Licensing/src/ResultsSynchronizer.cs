@@ -86,7 +86,7 @@ namespace Licensing
 			bool presetMatches = presets.Items.Any(HasSameTag);
 			if(groupMatches || presetMatches)
 			{
-				view.wltn();
+				view.ShowButton();
 			}
 			else
 			{

@@ -6,7 +6,7 @@ namespace s4fgi
     {
         event Action ButtonClicked;
         System.Collections.Generic.IEnumerable<object> GetToolbarItems();
-        void wltn();
+        void ShowButton();
         void wlto();
     }
 }

@@ -6,7 +6,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The toolbar button that edits the layout image of the selected object (the dialog that the GUI factory makes
-    /// for s4fgi.MappingCalculationUi): a click raises ButtonClicked; wltn shows it, wlto hides it.
+    /// for s4fgi.MappingCalculationUi): a click raises ButtonClicked; ShowButton shows it, wlto hides it.
     /// </summary>
     public class ResultsView : s4fgi.IResultsView
     {
@@ -25,7 +25,7 @@ namespace s4fgwi
             return new object[] { button };
         }
 
-        public void wltn()
+        public void ShowButton()
         {
             button.Visible = true;
         }
