@@ -90,7 +90,7 @@ namespace Licensing
 			}
 			else
 			{
-				view.wlto();
+				view.HideButton();
 			}
 		}
 

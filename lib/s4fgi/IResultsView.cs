@@ -7,6 +7,6 @@ namespace s4fgi
         event Action ButtonClicked;
         System.Collections.Generic.IEnumerable<object> GetToolbarItems();
         void ShowButton();
-        void wlto();
+        void HideButton();
     }
 }

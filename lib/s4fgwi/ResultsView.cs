@@ -6,7 +6,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The toolbar button that edits the layout image of the selected object (the dialog that the GUI factory makes
-    /// for s4fgi.MappingCalculationUi): a click raises ButtonClicked; ShowButton shows it, wlto hides it.
+    /// for s4fgi.MappingCalculationUi): a click raises ButtonClicked; ShowButton shows it, HideButton hides it.
     /// </summary>
     public class ResultsView : s4fgi.IResultsView
     {
@@ -30,7 +30,7 @@ namespace s4fgwi
             button.Visible = true;
         }
 
-        public void wlto()
+        public void HideButton()
         {
             button.Visible = false;
         }
