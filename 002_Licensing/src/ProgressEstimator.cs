@@ -25,7 +25,7 @@ namespace Licensing
 			progress.Reset += UpdateView;
 			progress.Stopped += RestartRightTiming;
 			progress.Started += UpdateView;
-			view.sonh();
+			view.HideProgress();
 		}
 
 		public void Dispose()
@@ -64,7 +64,7 @@ namespace Licensing
 		
 		private void HideView()
 		{
-			view.sonh();
+			view.HideProgress();
 		}
 
 		/// <summary>

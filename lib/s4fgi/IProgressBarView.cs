@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IProgressBarView
     {
-        void sonh();
+        void HideProgress();
         void song();
         void soni(object value0, object value1, object value2, object value3);
     }
