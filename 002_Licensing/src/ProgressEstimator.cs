@@ -59,7 +59,7 @@ namespace Licensing
 		{
 			leftStart = time.Now;
 			rightStart = time.Now;
-			view.song();
+			view.ShowProgress();
 		}
 		
 		private void HideView()

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IProgressBarView
     {
         void HideProgress();
-        void song();
+        void ShowProgress();
         void soni(object value0, object value1, object value2, object value3);
     }
 }

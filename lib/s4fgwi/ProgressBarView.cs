@@ -5,7 +5,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The progress bar below a view (s4fgi.IProgressBarView): the overall progress (the slowest of the running jobs) and the
-    /// furthest one, each with its estimated remaining time. HideProgress hides it, song shows it, soni updates it; the
+    /// furthest one, each with its estimated remaining time. HideProgress hides it, ShowProgress shows it, soni updates it; the
     /// values may come from any thread.
     /// </summary>
     public class ProgressBarView : UserControl, s4fgi.IProgressBarView
@@ -30,7 +30,7 @@ namespace s4fgwi
             RunOnUi(() => Visible = false);
         }
 
-        public void song()
+        public void ShowProgress()
         {
             RunOnUi(() => Visible = true);
         }
