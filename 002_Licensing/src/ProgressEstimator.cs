@@ -77,7 +77,7 @@ namespace Licensing
 			0.5 || progress.PeakRight > 99f || progress.PeakLeft > 99f)
 			{
 				lastUpdate = time.Now;
-				view.soni(progress.PeakRight, progress.PeakLeft, EstimateRemaining
+				view.UpdateProgress(progress.PeakRight, progress.PeakLeft, EstimateRemaining
 				(rightStart, progress.PeakRight), EstimateRemaining(leftStart, progress.PeakLeft));
 			}
 		}

@@ -6,6 +6,6 @@ namespace s4fgi
     {
         void HideProgress();
         void ShowProgress();
-        void soni(object value0, object value1, object value2, object value3);
+        void UpdateProgress(object value0, object value1, object value2, object value3);
     }
 }

@@ -5,7 +5,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The progress bar below a view (s4fgi.IProgressBarView): the overall progress (the slowest of the running jobs) and the
-    /// furthest one, each with its estimated remaining time. HideProgress hides it, ShowProgress shows it, soni updates it; the
+    /// furthest one, each with its estimated remaining time. HideProgress hides it, ShowProgress shows it, UpdateProgress updates it; the
     /// values may come from any thread.
     /// </summary>
     public class ProgressBarView : UserControl, s4fgi.IProgressBarView
@@ -36,7 +36,7 @@ namespace s4fgwi
         }
 
         /// <summary>The overall and the furthest percentage, then the remaining time of each.</summary>
-        public void soni(object value0, object value1, object value2, object value3)
+        public void UpdateProgress(object value0, object value1, object value2, object value3)
         {
             int overallPercent = ToPercent(value0);
             int currentPercent = ToPercent(value1);
