@@ -31,7 +31,7 @@ namespace Licensing
 			toolbar = toolbarView;
 			sources = objectSources;
 			// The indices are set before the items are added to the toolbar.
-			toolbar.kchw(itemIndices);
+			toolbar.SetGroupStarts(itemIndices);
 			// Items are collected once, in the order the sources are listed.
 			toolbar.kchv(objectSources.SelectMany(source => source.GetItems()));
 		}

@@ -5,7 +5,7 @@ namespace s4fgi
     /// <summary>A toolbar view: its item indices, its items, and the toolbar itself.</summary>
     public interface IToolbarView
     {
-        void kchw(IEnumerable<int> indices);
+        void SetGroupStarts(IEnumerable<int> indices);
         void kchv(IEnumerable<object> items);
         object kchx();
     }

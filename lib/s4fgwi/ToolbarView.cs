@@ -5,14 +5,14 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// A view's toolbar (s4fgi.IToolbarView): kchw marks the item positions that start a new group (a separator goes
+    /// A view's toolbar (s4fgi.IToolbarView): SetGroupStarts marks the item positions that start a new group (a separator goes
     /// before each), kchv adds the items (ToolStripItems), kchx is the toolbar itself.
     /// </summary>
     public class ToolbarView : ToolStrip, s4fgi.IToolbarView
     {
         private readonly HashSet<int> groupStarts = new HashSet<int>();
 
-        public void kchw(IEnumerable<int> indices)
+        public void SetGroupStarts(IEnumerable<int> indices)
         {
             groupStarts.UnionWith(indices);
         }
