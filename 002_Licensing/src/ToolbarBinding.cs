@@ -17,7 +17,7 @@ namespace Licensing
 			Validation.ArgumentGuard.ThrowIfNullNamed(lockableSelection, "lockableSelection");
 			toolbar = toolbarView;
 			// The items are read at construction, so later changes to the controller are not seen.
-			toolbar.kchv(toolbarItemsController.CreateProfileView(lockableSelection).GetItems());
+			toolbar.AddItems(toolbarItemsController.CreateProfileView(lockableSelection).GetItems());
 		}
 
 		public object Get()

@@ -33,7 +33,7 @@ namespace Licensing
 			// The indices are set before the items are added to the toolbar.
 			toolbar.SetGroupStarts(itemIndices);
 			// Items are collected once, in the order the sources are listed.
-			toolbar.kchv(objectSources.SelectMany(source => source.GetItems()));
+			toolbar.AddItems(objectSources.SelectMany(source => source.GetItems()));
 		}
 
 		public object Get()

@@ -6,7 +6,7 @@ namespace s4fgi
     public interface IToolbarView
     {
         void SetGroupStarts(IEnumerable<int> indices);
-        void kchv(IEnumerable<object> items);
+        void AddItems(IEnumerable<object> items);
         object kchx();
     }
 }

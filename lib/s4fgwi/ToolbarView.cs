@@ -6,7 +6,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// A view's toolbar (s4fgi.IToolbarView): SetGroupStarts marks the item positions that start a new group (a separator goes
-    /// before each), kchv adds the items (ToolStripItems), kchx is the toolbar itself.
+    /// before each), AddItems adds the items (ToolStripItems), kchx is the toolbar itself.
     /// </summary>
     public class ToolbarView : ToolStrip, s4fgi.IToolbarView
     {
@@ -17,7 +17,7 @@ namespace s4fgwi
             groupStarts.UnionWith(indices);
         }
 
-        public void kchv(IEnumerable<object> items)
+        public void AddItems(IEnumerable<object> items)
         {
             int index = 0;
             foreach (ToolStripItem item in items.Cast<ToolStripItem>())
