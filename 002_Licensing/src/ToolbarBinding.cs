@@ -22,7 +22,7 @@ namespace Licensing
 
 		public object Get()
 		{
-			return toolbar.kchx();
+			return toolbar.GetToolStrip();
 		}
 	}
 }

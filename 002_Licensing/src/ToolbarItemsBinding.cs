@@ -38,7 +38,7 @@ namespace Licensing
 
 		public object Get()
 		{
-			return toolbar.kchx();
+			return toolbar.GetToolStrip();
 		}
 	}
 }

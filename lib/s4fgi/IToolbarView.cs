@@ -7,6 +7,6 @@ namespace s4fgi
     {
         void SetGroupStarts(IEnumerable<int> indices);
         void AddItems(IEnumerable<object> items);
-        object kchx();
+        object GetToolStrip();
     }
 }

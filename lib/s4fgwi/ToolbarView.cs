@@ -6,7 +6,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// A view's toolbar (s4fgi.IToolbarView): SetGroupStarts marks the item positions that start a new group (a separator goes
-    /// before each), AddItems adds the items (ToolStripItems), kchx is the toolbar itself.
+    /// before each), AddItems adds the items (ToolStripItems), GetToolStrip is the toolbar itself.
     /// </summary>
     public class ToolbarView : ToolStrip, s4fgi.IToolbarView
     {
@@ -31,7 +31,7 @@ namespace s4fgwi
             }
         }
 
-        public object kchx()
+        public object GetToolStrip()
         {
             return this;
         }
