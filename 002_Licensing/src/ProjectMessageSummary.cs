@@ -48,7 +48,7 @@ namespace Licensing
 			int warningCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Warning);
 			int infoCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Info);
 			int successCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Success);
-			this.view.ooes(errorCount);
+			this.view.SetErrorCount(errorCount);
 			this.view.ooet(warningCount);
 			this.view.ooeu(infoCount);
 			this.view.ooev(successCount);

@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IMessageSummaryView
     {
         event Action xkyr;
-        void ooes(object value);
+        void SetErrorCount(object value);
         void ooet(object value);
         void ooeu(object value);
         void ooev(object value);

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: ooes errors, ooet warnings, ooeu infos, ooev
+    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, ooet warnings, ooeu infos, ooev
     /// successes) with a link that asks for the whole list (xkyr).
     /// </summary>
     public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
@@ -30,7 +30,7 @@ namespace s4fgwi
 
         public object sevs => this;
 
-        public void ooes(object value)
+        public void SetErrorCount(object value)
         {
             errors.Text = "Errors: " + value;
         }
