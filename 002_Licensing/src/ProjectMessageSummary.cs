@@ -49,7 +49,7 @@ namespace Licensing
 			int infoCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Info);
 			int successCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Success);
 			this.view.SetErrorCount(errorCount);
-			this.view.ooet(warningCount);
+			this.view.SetWarningCount(warningCount);
 			this.view.ooeu(infoCount);
 			this.view.ooev(successCount);
 		}

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, ooet warnings, ooeu infos, ooev
+    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, ooeu infos, ooev
     /// successes) with a link that asks for the whole list (xkyr).
     /// </summary>
     public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
@@ -35,7 +35,7 @@ namespace s4fgwi
             errors.Text = "Errors: " + value;
         }
 
-        public void ooet(object value)
+        public void SetWarningCount(object value)
         {
             warnings.Text = "Warnings: " + value;
         }
