@@ -50,7 +50,7 @@ namespace Licensing
 			int successCount = global::System.Linq.Enumerable.Count<global::Licensing.ValidationIssue>(issues, issue => issue.Severity == global::BRASATRA.Focus.DerivedModel.Severity.Success);
 			this.view.SetErrorCount(errorCount);
 			this.view.SetWarningCount(warningCount);
-			this.view.ooeu(infoCount);
+			this.view.SetInfoCount(infoCount);
 			this.view.ooev(successCount);
 		}
 	}

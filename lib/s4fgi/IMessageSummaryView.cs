@@ -7,7 +7,7 @@ namespace s4fgi
         event Action xkyr;
         void SetErrorCount(object value);
         void SetWarningCount(object value);
-        void ooeu(object value);
+        void SetInfoCount(object value);
         void ooev(object value);
         object sevs { get; }
     }

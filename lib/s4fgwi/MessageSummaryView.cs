@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, ooeu infos, ooev
+    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, SetInfoCount infos, ooev
     /// successes) with a link that asks for the whole list (xkyr).
     /// </summary>
     public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
@@ -40,7 +40,7 @@ namespace s4fgwi
             warnings.Text = "Warnings: " + value;
         }
 
-        public void ooeu(object value)
+        public void SetInfoCount(object value)
         {
             infos.Text = "Info: " + value;
         }
