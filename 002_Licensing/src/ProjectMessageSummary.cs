@@ -51,7 +51,7 @@ namespace Licensing
 			this.view.SetErrorCount(errorCount);
 			this.view.SetWarningCount(warningCount);
 			this.view.SetInfoCount(infoCount);
-			this.view.ooev(successCount);
+			this.view.SetSuccessCount(successCount);
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace s4fgi
         void SetErrorCount(object value);
         void SetWarningCount(object value);
         void SetInfoCount(object value);
-        void ooev(object value);
+        void SetSuccessCount(object value);
         object sevs { get; }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, SetInfoCount infos, ooev
+    /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, SetInfoCount infos, SetSuccessCount
     /// successes) with a link that asks for the whole list (xkyr).
     /// </summary>
     public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
@@ -45,7 +45,7 @@ namespace s4fgwi
             infos.Text = "Info: " + value;
         }
 
-        public void ooev(object value)
+        public void SetSuccessCount(object value)
         {
             successes.Text = "Success: " + value;
         }
