@@ -25,7 +25,7 @@ namespace Licensing
 			// Counts are computed once before subscribing, so the view is filled even if Changed
 			// never fires.
 			this.UpdateCounts();
-			this.view.xkyr += this.OpenProjectMessages;
+			this.view.ListRequested += this.OpenProjectMessages;
 			this.projectMessages.Changed += this.UpdateCounts;
 		}
 		public object ViewContent

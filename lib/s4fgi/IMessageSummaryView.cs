@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IMessageSummaryView
     {
-        event Action xkyr;
+        event Action ListRequested;
         void SetErrorCount(object value);
         void SetWarningCount(object value);
         void SetInfoCount(object value);

@@ -5,7 +5,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The counts of a project's messages by kind (s4fgi.IMessageSummaryView: SetErrorCount errors, SetWarningCount warnings, SetInfoCount infos, SetSuccessCount
-    /// successes) with a link that asks for the whole list (xkyr).
+    /// successes) with a link that asks for the whole list (ListRequested).
     /// </summary>
     public class MessageSummaryView : UserControl, s4fgi.IMessageSummaryView
     {
@@ -17,7 +17,7 @@ namespace s4fgwi
         public MessageSummaryView()
         {
             var link = new LinkLabel { Text = "Show messages", AutoSize = true };
-            link.LinkClicked += (sender, e) => xkyr?.Invoke();
+            link.LinkClicked += (sender, e) => ListRequested?.Invoke();
             var row = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, Margin = Padding.Empty, Padding = new Padding(0, 1, 0, 1) };
             // A status bar's host keeps its control's own size: the view takes the size of the row, which follows the texts;
             // with its 1 px edges the row is as high as a status label, so the bar keeps its height when the labels are empty.
@@ -26,7 +26,7 @@ namespace s4fgwi
             Controls.Add(row);
         }
 
-        public event Action xkyr;
+        public event Action ListRequested;
 
         public object sevs => this;
 
