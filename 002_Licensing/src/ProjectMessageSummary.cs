@@ -32,7 +32,7 @@ namespace Licensing
 		{
 			get
 			{
-				return this.view.sevs;
+				return this.view.View;
 			}
 		}
 		private void OpenProjectMessages()

@@ -9,6 +9,6 @@ namespace s4fgi
         void SetWarningCount(object value);
         void SetInfoCount(object value);
         void SetSuccessCount(object value);
-        object sevs { get; }
+        object View { get; }
     }
 }

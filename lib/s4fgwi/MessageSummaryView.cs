@@ -28,7 +28,7 @@ namespace s4fgwi
 
         public event Action ListRequested;
 
-        public object sevs => this;
+        public object View => this;
 
         public void SetErrorCount(object value)
         {
