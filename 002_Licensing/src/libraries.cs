@@ -279,7 +279,7 @@ namespace Licensing
 
 			// The handlers are attached before the host is shown, so no view event raised during
 			// Show goes unhandled.
-			view.apsn += Import;
+			view.ImportRequested += Import;
 
 			view.apso += ImportAll;
 			view.apsp += Close;

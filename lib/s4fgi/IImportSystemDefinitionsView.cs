@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IImportSystemDefinitionsView
     {
-        event Action<string> apsn;
+        event Action<string> ImportRequested;
         event Action apso;
         event Action apsp;
         void bvrl();

@@ -7,7 +7,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The Windows Forms list of the system definitions a project brings (thumbnail, name, vendor,
-    /// description), with Import for the chosen row (apsn with its name; the row then leaves the list),
+    /// description), with Import for the chosen row (ImportRequested with its name; the row then leaves the list),
     /// Import all (apso) and Close (apsp). Rows whose licence or compatibility flag is unset can't be
     /// imported; bvrl disables both import buttons once nothing importable is left. vsft is the control.
     /// </summary>
@@ -53,7 +53,7 @@ namespace s4fgwi
             Controls.Add(buttons);
         }
 
-        public event Action<string> apsn;
+        public event Action<string> ImportRequested;
 
         public event Action apso;
 
@@ -82,7 +82,7 @@ namespace s4fgwi
             {
                 return;
             }
-            apsn?.Invoke(((s4fgi.SystemDefinitionRow)row.Tag).fhep);
+            ImportRequested?.Invoke(((s4fgi.SystemDefinitionRow)row.Tag).fhep);
             list.Items.Remove(row);
         }
 
