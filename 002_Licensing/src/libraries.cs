@@ -281,7 +281,7 @@ namespace Licensing
 			// Show goes unhandled.
 			view.ImportRequested += Import;
 
-			view.apso += ImportAll;
+			view.ImportAllRequested += ImportAll;
 			view.apsp += Close;
 
 			var hostSettings = new s4gco.ModalHostSettings

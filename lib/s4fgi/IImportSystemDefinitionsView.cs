@@ -5,7 +5,7 @@ namespace s4fgi
     public interface IImportSystemDefinitionsView
     {
         event Action<string> ImportRequested;
-        event Action apso;
+        event Action ImportAllRequested;
         event Action apsp;
         void bvrl();
         object vsft { get; }
