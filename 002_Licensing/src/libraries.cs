@@ -282,7 +282,7 @@ namespace Licensing
 			view.ImportRequested += Import;
 
 			view.ImportAllRequested += ImportAll;
-			view.apsp += Close;
+			view.CloseRequested += Close;
 
 			var hostSettings = new s4gco.ModalHostSettings
 			(

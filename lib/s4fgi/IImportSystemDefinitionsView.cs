@@ -6,7 +6,7 @@ namespace s4fgi
     {
         event Action<string> ImportRequested;
         event Action ImportAllRequested;
-        event Action apsp;
+        event Action CloseRequested;
         void bvrl();
         object vsft { get; }
     }

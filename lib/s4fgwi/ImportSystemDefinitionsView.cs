@@ -8,7 +8,7 @@ namespace s4fgwi
     /// <summary>
     /// The Windows Forms list of the system definitions a project brings (thumbnail, name, vendor,
     /// description), with Import for the chosen row (ImportRequested with its name; the row then leaves the list),
-    /// Import all (ImportAllRequested) and Close (apsp). Rows whose licence or compatibility flag is unset can't be
+    /// Import all (ImportAllRequested) and Close (CloseRequested). Rows whose licence or compatibility flag is unset can't be
     /// imported; bvrl disables both import buttons once nothing importable is left. vsft is the control.
     /// </summary>
     public class ImportSystemDefinitionsView : UserControl, s4fgi.IImportSystemDefinitionsView
@@ -44,7 +44,7 @@ namespace s4fgwi
             var close = new Button { Text = "Close", AutoSize = true };
             importAll = new Button { Text = "Import all", AutoSize = true };
             import = new Button { Text = "Import", AutoSize = true, Enabled = false };
-            close.Click += (sender, e) => apsp?.Invoke();
+            close.Click += (sender, e) => CloseRequested?.Invoke();
             importAll.Click += (sender, e) => ImportAllRequested?.Invoke();
             import.Click += (sender, e) => ImportSelected();
             list.SelectedIndexChanged += (sender, e) => import.Enabled = importAll.Enabled && Selected() != null && IsImportable((s4fgi.SystemDefinitionRow)Selected().Tag);
@@ -57,7 +57,7 @@ namespace s4fgwi
 
         public event Action ImportAllRequested;
 
-        public event Action apsp;
+        public event Action CloseRequested;
 
         public object vsft
         {
