@@ -347,7 +347,7 @@ namespace Licensing
 			// alone do not keep it from running.
 			if (!importers.Any(IsImportable))
 			{
-				view.bvrl();
+				view.DisableImport();
 			}
 		}
 

@@ -7,7 +7,7 @@ namespace s4fgi
         event Action<string> ImportRequested;
         event Action ImportAllRequested;
         event Action CloseRequested;
-        void bvrl();
+        void DisableImport();
         object vsft { get; }
     }
 }

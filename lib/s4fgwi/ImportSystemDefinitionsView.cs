@@ -9,7 +9,7 @@ namespace s4fgwi
     /// The Windows Forms list of the system definitions a project brings (thumbnail, name, vendor,
     /// description), with Import for the chosen row (ImportRequested with its name; the row then leaves the list),
     /// Import all (ImportAllRequested) and Close (CloseRequested). Rows whose licence or compatibility flag is unset can't be
-    /// imported; bvrl disables both import buttons once nothing importable is left. vsft is the control.
+    /// imported; DisableImport disables both import buttons once nothing importable is left. vsft is the control.
     /// </summary>
     public class ImportSystemDefinitionsView : UserControl, s4fgi.IImportSystemDefinitionsView
     {
@@ -64,7 +64,7 @@ namespace s4fgwi
             get { return this; }
         }
 
-        public void bvrl()
+        public void DisableImport()
         {
             import.Enabled = false;
             importAll.Enabled = false;
