@@ -287,7 +287,7 @@ namespace Licensing
 			var hostSettings = new s4gco.ModalHostSettings
 			(
 				BRASATRA.Focus.Strings.TitleFormImportSystemDefinitionsFromProject,
-				view.vsft,
+				view.ViewHost,
 				"ImportUnknownSystemDefinitions",
 				false
 			);

@@ -8,6 +8,6 @@ namespace s4fgi
         event Action ImportAllRequested;
         event Action CloseRequested;
         void DisableImport();
-        object vsft { get; }
+        object ViewHost { get; }
     }
 }

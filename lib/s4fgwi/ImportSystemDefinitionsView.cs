@@ -9,7 +9,7 @@ namespace s4fgwi
     /// The Windows Forms list of the system definitions a project brings (thumbnail, name, vendor,
     /// description), with Import for the chosen row (ImportRequested with its name; the row then leaves the list),
     /// Import all (ImportAllRequested) and Close (CloseRequested). Rows whose licence or compatibility flag is unset can't be
-    /// imported; DisableImport disables both import buttons once nothing importable is left. vsft is the control.
+    /// imported; DisableImport disables both import buttons once nothing importable is left. ViewHost is the control.
     /// </summary>
     public class ImportSystemDefinitionsView : UserControl, s4fgi.IImportSystemDefinitionsView
     {
@@ -59,7 +59,7 @@ namespace s4fgwi
 
         public event Action CloseRequested;
 
-        public object vsft
+        public object ViewHost
         {
             get { return this; }
         }
