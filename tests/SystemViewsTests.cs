@@ -138,9 +138,9 @@ namespace Tests
             public Panel(IItemPanelView view, IQueryResult item, ISelection selection)
             {
                 PanelValue = view;
-                view.ayxe(item.Name);
-                view.icro += () => selection.SelectItem(item);
-                view.icrq += () => SelectionRequested(item);
+                view.SetName(item.Name);
+                view.Selected += () => selection.SelectItem(item);
+                view.Chosen += () => SelectionRequested(item);
             }
             public object PanelValue { get; }
             public event Action<IQueryResult> SelectionRequested;

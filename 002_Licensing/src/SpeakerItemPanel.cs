@@ -37,9 +37,9 @@ namespace Licensing
             // The panel subscribes to the model's selection event here; Dispose must be called to
             // detach it, or the model keeps this panel alive and keeps updating its view.
             Model.SelectionChanged += (UpdateSelection);
-            view.icro += (OnFirstViewAction);
-            view.icrp += (OnSecondViewAction);
-            view.icrq += (OnItemChosen);
+            view.Selected += (OnFirstViewAction);
+            view.Deselected += (OnSecondViewAction);
+            view.Chosen += (OnItemChosen);
 
             // Sets the initial selection state, since the model event only fires on later changes.
             this.UpdateSelection();
@@ -73,7 +73,7 @@ namespace Licensing
 
         public void SetSelected(bool visible)
         {
-            view.ayxl(visible);
+            view.SetSelected(visible);
         }
 
         public object PanelValue => view;
@@ -91,34 +91,34 @@ namespace Licensing
 
         private void InitializeView()
         {
-            view.ayxg(Item.ebmk);
-            view.ayxf(Item.ebmi);
-            view.ayxe(Item.Name);
+            view.SetVersion(Item.ebmk);
+            view.SetCreator(Item.ebmi);
+            view.SetName(Item.Name);
             // First() throws if ebmn is empty, so every item must carry at least one entry there.
-            view.ayxk(Item.ebmn.First().tuqb);
+            view.SetPicture(Item.ebmn.First().tuqb);
             ShowIdPrefix();
 
             // The version line is shown only when the item's metadata carries this key; otherwise
             // that view field is left untouched.
             if (Item.ebmm.Keys.Contains("ExternalSpeakerDllVersion"))
             {
-                view.ayxi(Item.ebmm["ExternalSpeakerDllVersion"]);
+                view.SetLibraryVersion(Item.ebmm["ExternalSpeakerDllVersion"]);
             }
 
-            view.ayxj(pluginInfoGenerator.GetPluginMetadata(Item));
+            view.SetPlugins(pluginInfoGenerator.GetPluginMetadata(Item));
         }
 
         private void ShowIdPrefix()
         {
             // Takes at most four characters, so shorter ids are shown whole, e.g. "AB" stays "AB".
-            view.ayxh(new string(Item.ebmh.Take(4).ToArray()));
+            view.SetId(new string(Item.ebmh.Take(4).ToArray()));
         }
 
         private void UpdateSelection()
         {
             // Selection is matched by id through HasSameId, not by reference, so a different
             // result object with the same id still counts as selected.
-            view.ayxl(((s4synui.IItemCollection)Model).SelectedItems.Any(HasSameId));
+            view.SetSelected(((s4synui.IItemCollection)Model).SelectedItems.Any(HasSameId));
         }
 
         private void OnFirstViewAction()

@@ -12,56 +12,56 @@ namespace BRASATRA.Sync.UI.Interfaces
         /// <summary>
         /// Raised when the user selects the item.
         /// </summary>
-        event Action icro;
+        event Action Selected;
 
         /// <summary>
         /// Raised when the user deselects the item.
         /// </summary>
-        event Action icrp;
+        event Action Deselected;
 
         /// <summary>
         /// Raised when the user chooses the item (a double click).
         /// </summary>
-        event Action icrq;
+        event Action Chosen;
 
         /// <summary>
         /// Shows the name.
         /// </summary>
-        void ayxe(string name);
+        void SetName(string name);
 
         /// <summary>
         /// Shows the creator (manufacturer).
         /// </summary>
-        void ayxf(string creator);
+        void SetCreator(string creator);
 
         /// <summary>
         /// Shows the version.
         /// </summary>
-        void ayxg(string version);
+        void SetVersion(string version);
 
         /// <summary>
         /// Shows the start of the item's hash.
         /// </summary>
-        void ayxh(string id);
+        void SetId(string id);
 
         /// <summary>
         /// Shows the version of the loudspeaker library the item needs.
         /// </summary>
-        void ayxi(string version);
+        void SetLibraryVersion(string version);
 
         /// <summary>
         /// Lists the plug-ins the item needs.
         /// </summary>
-        void ayxj(IEnumerable<IPluginMetadata> plugins);
+        void SetPlugins(IEnumerable<IPluginMetadata> plugins);
 
         /// <summary>
         /// Shows the picture.
         /// </summary>
-        void ayxk(Image picture);
+        void SetPicture(Image picture);
 
         /// <summary>
         /// Shows the item as selected or not.
         /// </summary>
-        void ayxl(bool selected);
+        void SetSelected(bool selected);
     }
 }

@@ -30,7 +30,7 @@ namespace App.Ui
     public ItemPanelView()
     {
       InitializeComponents();
-      ayxl(false);
+      SetSelected(false);
     }
 
     public object ViewHost
@@ -38,30 +38,30 @@ namespace App.Ui
       get { return this; }
     }
 
-    public event Action icro;
+    public event Action Selected;
 
-    public event Action icrp;
+    public event Action Deselected;
 
-    public event Action icrq;
+    public event Action Chosen;
 
-    public void ayxe(string name) => _labelName.Text = name;
+    public void SetName(string name) => _labelName.Text = name;
 
-    public void ayxf(string creator) => _labelCreator.Text = creator;
+    public void SetCreator(string creator) => _labelCreator.Text = creator;
 
-    public void ayxg(string version) => _labelVersion.Text = version;
+    public void SetVersion(string version) => _labelVersion.Text = version;
 
-    public void ayxh(string id) => _labelId.Text = id;
+    public void SetId(string id) => _labelId.Text = id;
 
-    public void ayxi(string version) => _labelLibraryVersion.Text = version;
+    public void SetLibraryVersion(string version) => _labelLibraryVersion.Text = version;
 
-    public void ayxj(IEnumerable<IPluginMetadata> plugins)
+    public void SetPlugins(IEnumerable<IPluginMetadata> plugins)
     {
       _labelPlugins.Text = string.Join(", ", plugins.Select(plugin => plugin.DefaultName + " " + plugin.Version));
     }
 
-    public void ayxk(Image picture) => _pictureBox.Image = picture;
+    public void SetPicture(Image picture) => _pictureBox.Image = picture;
 
-    public void ayxl(bool selected)
+    public void SetSelected(bool selected)
     {
       _selected = selected;
       BackColor = selected ? SystemColors.Highlight : SystemColors.Window;
@@ -71,13 +71,13 @@ namespace App.Ui
     protected override void OnClick(EventArgs e)
     {
       base.OnClick(e);
-      EventRaiser.Raise(_selected ? icrp : icro);
+      EventRaiser.Raise(_selected ? Deselected : Selected);
     }
 
     protected override void OnDoubleClick(EventArgs e)
     {
       base.OnDoubleClick(e);
-      EventRaiser.Raise(icrq);
+      EventRaiser.Raise(Chosen);
     }
 
     private Label CreateLabel(string name)
