@@ -92,7 +92,7 @@ namespace Tests
             flags.AddFlag(new Flag("soundSourceType", "Loudspeaker"));
             var checkBox = new FlagCheck();
             new ItemListFactory().CreateItemSelectionSync(new[] { new Flag("soundSourceType", "Loudspeaker") }, flags, checkBox);
-            Assert.True(checkBox.hrjj);
+            Assert.True(checkBox.IsChecked);
             var view = (SubView)new SearchFactory(server, queries, new SubViewFactory()).CreateFlagFilterPresenter(flags, creators, state).View;
             owned.Add(view);
             var combo = view.Controls.OfType<ComboBox>().Single();
@@ -221,10 +221,10 @@ namespace Tests
         /// </summary>
         private class FlagCheck : IFlagSelectionState
         {
-            public event Action emxz;
-            public object hrji => this;
-            public bool hrjj { get; set; }
-            public void Check(bool on) { hrjj = on; emxz(); }
+            public event Action StateChanged;
+            public object ViewHost => this;
+            public bool IsChecked { get; set; }
+            public void Check(bool on) { IsChecked = on; StateChanged(); }
         }
 
         private class Product : bbat

@@ -20,28 +20,28 @@ namespace App.Ui
             this.selectionState = selectionState;
             // Subscriptions are never removed, so this object lives as long as the filter and the
             // selection state it is attached to.
-            this.selectionState.emxz += on_filtered_changed;
+            this.selectionState.StateChanged += on_filtered_changed;
             this.flagFilter.FlagsChanged += on_filter_changed;
             // Runs once so the state matches the filter before any event fires.
             on_filter_changed();
         }
 
-        public object oxjm => selectionState.hrji;
+        public object oxjm => selectionState.ViewHost;
 
         /// <summary>
         /// An empty flag group counts as all filtered, since All is true on an empty sequence.
         /// </summary>
         private bool all_flags_filtered => flags.All(contained_in_flag_filter);
 
-        private void on_filter_changed() => selectionState.hrjj = all_flags_filtered;
+        private void on_filter_changed() => selectionState.IsChecked = all_flags_filtered;
 
         private void on_filtered_changed()
         {
             // Only acts when state and filter disagree, so setting the state from the filter in
             // on_filter_changed does not loop back into the filter.
-            if (selectionState.hrjj && !all_flags_filtered)
+            if (selectionState.IsChecked && !all_flags_filtered)
                 add_flags_in_flag_filter();
-            else if (selectionState.hrjj == false && all_flags_filtered)
+            else if (selectionState.IsChecked == false && all_flags_filtered)
                 remove_flags_in_flag_filter();
         }
 

@@ -10,13 +10,13 @@ namespace BRASATRA.Sync.UI.Interfaces
         /// <summary>
         /// Raised when the user turns the choice on or off.
         /// </summary>
-        event Action emxz;
+        event Action StateChanged;
 
         /// <summary>
         /// The view that shows the choice.
         /// </summary>
-        object hrji { get; }
+        object ViewHost { get; }
 
-        bool hrjj { get; set; }
+        bool IsChecked { get; set; }
     }
 }

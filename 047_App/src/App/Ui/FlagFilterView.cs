@@ -7,7 +7,7 @@ namespace App.Ui
 {
   /// <summary>
   /// The check box that limits the listed system definitions to those having the dialog's flags.
-  /// Every change of its state, by the user or from the filter, raises emxz.
+  /// Every change of its state, by the user or from the filter, raises StateChanged.
   /// </summary>
   public class FlagFilterView : CheckBox, IFlagSelectionState
   {
@@ -18,14 +18,14 @@ namespace App.Ui
       this.Text = "Only systems for linear sub-arrays";
     }
 
-    public event Action emxz;
+    public event Action StateChanged;
 
-    public object hrji
+    public object ViewHost
     {
       get { return this; }
     }
 
-    public bool hrjj
+    public bool IsChecked
     {
       get { return Checked; }
       set { Checked = value; }
@@ -34,7 +34,7 @@ namespace App.Ui
     protected override void OnCheckedChanged(EventArgs e)
     {
       base.OnCheckedChanged(e);
-      EventRaiser.Raise(emxz);
+      EventRaiser.Raise(StateChanged);
     }
   }
 }
