@@ -239,7 +239,7 @@ namespace Tests
         /// </summary>
         private class NoPanels : IItemPanelControllerFactory, IItemPanelPropertyProvider
         {
-            public int euhp => 40;
+            public int ItemHeight => 40;
             public IItemPanelController CreateItemPanelController(IQueryResult item, ISelection selectedItems) => throw new InvalidOperationException(item.Name);
         }
     }

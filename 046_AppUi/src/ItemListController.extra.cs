@@ -54,7 +54,7 @@ namespace App.Ui
 
             panel = viewFactory.CreateListView();
             panel.rbuv(paginationController.CurrentView);
-            panel.rbuu(itemPanelPropertyProvider.euhp);
+            panel.rbuu(itemPanelPropertyProvider.ItemHeight);
             panel.avsn += update_pagination;
 
             // These handlers are never unsubscribed, so the controller lives as long as the page

@@ -8,6 +8,6 @@ namespace BRASATRA.Sync.UI.Interfaces
         /// <summary>
         /// The height of one item's panel.
         /// </summary>
-        int euhp { get; }
+        int ItemHeight { get; }
     }
 }

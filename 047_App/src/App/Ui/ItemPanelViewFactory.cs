@@ -7,7 +7,7 @@ namespace App.Ui
   /// </summary>
   public class ItemPanelViewFactory : IItemPanelViewFactory, IItemPanelPropertyProvider
   {
-    public int euhp
+    public int ItemHeight
     {
       get { return ItemPanelView.PanelHeight; }
     }
