@@ -28,8 +28,8 @@ namespace Licensing
 			this.itemSelector = itemSelector;
 			this.queryPageOfItem = queryPageOfItem;
 			// Subscribes for the lifetime of the scroll control; nothing here unsubscribes.
-			scrollItemSelectionControl.agmo += this.OnMoveNext;
-			scrollItemSelectionControl.agmn += this.OnMovePrevious;
+			scrollItemSelectionControl.NextItemRequested += this.OnMoveNext;
+			scrollItemSelectionControl.PreviousItemRequested += this.OnMovePrevious;
 		}
 		private void OnMoveNext()
 		{

@@ -53,9 +53,9 @@ namespace App.Ui
             this.itemPanelControllerFactory = itemPanelControllerFactory;
 
             panel = viewFactory.CreateListView();
-            panel.rbuv(paginationController.CurrentView);
-            panel.rbuu(itemPanelPropertyProvider.ItemHeight);
-            panel.avsn += update_pagination;
+            panel.SetPaginationView(paginationController.CurrentView);
+            panel.SetItemHeight(itemPanelPropertyProvider.ItemHeight);
+            panel.PageSizeChanged += update_pagination;
 
             // These handlers are never unsubscribed, so the controller lives as long as the page
             // items and server state.
@@ -67,7 +67,7 @@ namespace App.Ui
             on_item_count_changed();
         }
 
-        public object ViewModel => panel.gkdg;
+        public object ViewModel => panel.ViewHost;
 
         public event Action<Item> ItemSelected;
 
@@ -120,7 +120,7 @@ namespace App.Ui
         private void on_local_server_state_changed()
         {
             if (localServerState.IsFaulted)
-                panel.rbux();
+                panel.ShowServerNotAvailable();
         }
 
         private void update_item_views()
@@ -130,7 +130,7 @@ namespace App.Ui
             clear_item_view_models();
             // A faulted server shows the fault view and no items.
             if (localServerState.IsFaulted)
-                panel.rbux();
+                panel.ShowServerNotAvailable();
             else
                 show_item_view_models();
         }
@@ -158,7 +158,7 @@ namespace App.Ui
                 itemViewModels.Add(view_model);
             }
 
-            panel.rbuw(itemViewModels.Select(it => it.PanelValue).Cast<IListItemView>());
+            panel.ShowItems(itemViewModels.Select(it => it.PanelValue).Cast<IListItemView>());
         }
 
         private void apply_item(Item item) => EventRaiser.Raise(ItemSelected, item);

@@ -11,41 +11,41 @@ namespace BRASATRA.Sync.UI.Interfaces
         /// <summary>
         /// The control that shows the list.
         /// </summary>
-        object gkdg { get; }
+        object ViewHost { get; }
 
         /// <summary>
         /// Raised with the number of items that fit into the list.
         /// </summary>
-        event Action<int> avsn;
+        event Action<int> PageSizeChanged;
 
         /// <summary>
         /// Raised when the user asks for the next item (down arrow).
         /// </summary>
-        event Action agmo;
+        event Action NextItemRequested;
 
         /// <summary>
         /// Raised when the user asks for the previous item (up arrow).
         /// </summary>
-        event Action agmn;
+        event Action PreviousItemRequested;
 
         /// <summary>
         /// Places the page navigation (its view host).
         /// </summary>
-        void rbuv(object paginationView);
+        void SetPaginationView(object paginationView);
 
         /// <summary>
         /// Sets the height of one item's panel, from which the number of items that fit follows.
         /// </summary>
-        void rbuu(int itemHeight);
+        void SetItemHeight(int itemHeight);
 
         /// <summary>
         /// Shows the items' panels.
         /// </summary>
-        void rbuw(IEnumerable<IListItemView> items);
+        void ShowItems(IEnumerable<IListItemView> items);
 
         /// <summary>
         /// Shows that the server is not available, instead of the items.
         /// </summary>
-        void rbux();
+        void ShowServerNotAvailable();
     }
 }

@@ -32,22 +32,22 @@ namespace App.Ui
       InitializeComponents();
     }
 
-    public object gkdg
+    public object ViewHost
     {
       get { return this; }
     }
 
-    public event Action<int> avsn
+    public event Action<int> PageSizeChanged
     {
       add { _pageSizeChanged += value; }
       remove { _pageSizeChanged -= value; }
     }
 
-    public event Action agmo;
+    public event Action NextItemRequested;
 
-    public event Action agmn;
+    public event Action PreviousItemRequested;
 
-    public void rbuv(object paginationView)
+    public void SetPaginationView(object paginationView)
     {
       _paginationView = paginationView;
       var control = (Control)paginationView;
@@ -56,13 +56,13 @@ namespace App.Ui
       _panelPagination.Controls.Add(control);
     }
 
-    public void rbuu(int itemHeight)
+    public void SetItemHeight(int itemHeight)
     {
       _itemHeight = itemHeight;
       UpdatePageSize();
     }
 
-    public void rbuw(IEnumerable<IListItemView> items)
+    public void ShowItems(IEnumerable<IListItemView> items)
     {
       var controls = items.Select(item => (Control)item.ViewHost).ToArray();
       ClearItems();
@@ -77,7 +77,7 @@ namespace App.Ui
       ShowMessage(controls.Length == 0 ? Resources.NoItemsAvailable : null);
     }
 
-    public void rbux()
+    public void ShowServerNotAvailable()
     {
       ClearItems();
       ShowMessage(Resources.ErrorMessage_ServerIsNotAvailable);
@@ -94,9 +94,9 @@ namespace App.Ui
     protected override void OnKeyDown(KeyEventArgs e)
     {
       if (e.KeyCode == Keys.Down)
-        EventRaiser.Raise(agmo);
+        EventRaiser.Raise(NextItemRequested);
       else if (e.KeyCode == Keys.Up)
-        EventRaiser.Raise(agmn);
+        EventRaiser.Raise(PreviousItemRequested);
       else
         (_paginationView as IUiControl)?.HandleKeyDown(e);
       base.OnKeyDown(e);
