@@ -41,7 +41,7 @@ namespace App.Ui
             this.localServerState = localServerState;
             this.synchronizeView = view;
 
-            synchronizeView.wnhl += async_execute;
+            synchronizeView.TermsChosen += async_execute;
             // Each flag change runs a new server query.
             this.flagFilter.FlagsChanged += async_execute;
             async_execute();
@@ -52,7 +52,7 @@ namespace App.Ui
         /// <summary>
         /// The two async_execute overloads are plain calls; neither runs on another thread.
         /// </summary>
-        private void async_execute() => synchronizeView.buiy(get_flags());
+        private void async_execute() => synchronizeView.SetTerms(get_flags());
         private void async_execute(IEnumerable<string> flags) => itemPropertyAnySearchFilter.SearchTerms = flags;
 
         private IEnumerable<string> get_flags()

@@ -11,11 +11,11 @@ namespace BRASATRA.Sync.UI.Interfaces
         /// <summary>
         /// Raised with the chosen terms; empty when all items are to be shown.
         /// </summary>
-        event Action<IEnumerable<string>> wnhl;
+        event Action<IEnumerable<string>> TermsChosen;
 
         /// <summary>
         /// Sets the terms to choose from.
         /// </summary>
-        void buiy(IEnumerable<string> terms);
+        void SetTerms(IEnumerable<string> terms);
     }
 }

@@ -10,7 +10,7 @@ namespace App.Ui
 {
   /// <summary>
   /// The prefilter: a drop-down list whose first entry shows all items and whose other entries
-  /// are the terms (manufacturers) to narrow the list to. Choosing an entry raises wnhl with the
+  /// are the terms (manufacturers) to narrow the list to. Choosing an entry raises TermsChosen with the
   /// chosen term, or with no term for the first entry.
   /// </summary>
   public class SubView : UserControl, ISubView
@@ -24,10 +24,10 @@ namespace App.Ui
     public SubView()
     {
       InitializeComponents();
-      buiy(new string[0]);
+      SetTerms(new string[0]);
     }
 
-    public event Action<IEnumerable<string>> wnhl
+    public event Action<IEnumerable<string>> TermsChosen
     {
       add { _termsChosen += value; }
       remove { _termsChosen -= value; }
@@ -37,7 +37,7 @@ namespace App.Ui
     /// Keeps the chosen term while it is still offered; otherwise goes back to all items and says
     /// so.
     /// </summary>
-    public void buiy(IEnumerable<string> terms)
+    public void SetTerms(IEnumerable<string> terms)
     {
       var chosen = _comboTerms.SelectedIndex > 0 ? (string)_comboTerms.SelectedItem : null;
       var offered = terms.ToArray();
