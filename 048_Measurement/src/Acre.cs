@@ -9,6 +9,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 4046.8564224;
 
-        public override string Symbol2 => "acre";
+        public override string Symbol => "acre";
     }
 }

@@ -15,7 +15,7 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => throw new System.NotSupportedException();
 
-        public override string Symbol2 => "°C";
+        public override string Symbol => "°C";
 
         public override double ToSi(double value)
         {

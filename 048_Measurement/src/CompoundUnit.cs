@@ -72,7 +72,7 @@ namespace Measurement {
             Dictionary<string, int> counts = new Dictionary<string, int>();
 
             // Components with the same symbol are merged, whatever their unit type.
-            foreach (var key in ComponentUnits.Select(unit => unit.Symbol2))
+            foreach (var key in ComponentUnits.Select(unit => unit.Symbol))
             {
                 if (counts.ContainsKey(key))
                     counts[key] += 1;

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// This replaces the built symbol "ft³" with the same text.
         /// </summary>
-        public override string Symbol2 => "ft³";
+        public override string Symbol => "ft³";
     }
 }

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// Cubic inch; the factor is 0.0254³ cubic metres.
         /// </summary>
-        public override string Symbol2 => "in³";
+        public override string Symbol => "in³";
     }
 }

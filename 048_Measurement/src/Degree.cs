@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.017453292519943295;
 
-        public override string Symbol2 => "°";
+        public override string Symbol => "°";
     }
 }

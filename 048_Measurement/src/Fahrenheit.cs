@@ -13,7 +13,7 @@ namespace Measurement {
 
         protected override double ToSiFactor => throw new System.NotSupportedException();
 
-        public override string Symbol2 => SymbolText;
+        public override string Symbol => SymbolText;
 
         public override double ToSi(double value)
         {

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.5555555555555556;
 
-        public override string Symbol2 => "Δ°F";
+        public override string Symbol => "Δ°F";
     }
 }

@@ -16,7 +16,7 @@ namespace Measurement {
             foot = new Foot();
         }
 
-        public override string Symbol2 => "";
+        public override string Symbol => "";
 
         /// <summary>
         /// One inch in metres; this is the unit for fixed rounding steps.

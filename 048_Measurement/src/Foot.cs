@@ -9,6 +9,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.3048;
 
-        public override string Symbol2 => "ft";
+        public override string Symbol => "ft";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.003785411784;
 
-        public override string Symbol2 => "gal";
+        public override string Symbol => "gal";
     }
 }

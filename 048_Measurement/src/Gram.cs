@@ -9,6 +9,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.001;
 
-        public override string Symbol2 => "g";
+        public override string Symbol => "g";
     }
 }

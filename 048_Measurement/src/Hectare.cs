@@ -4,6 +4,6 @@ namespace Measurement {
         /// <summary>
         /// The product hm² (100 m × 100 m = 1e4 m²) is shown as "ha".
         /// </summary>
-        public override string Symbol2 => "ha";
+        public override string Symbol => "ha";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 3600;
 
-        public override string Symbol2 => "h";
+        public override string Symbol => "h";
     }
 }

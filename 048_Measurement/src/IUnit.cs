@@ -22,7 +22,7 @@ namespace Measurement {
 
       #region Properties
 
-    string Symbol2 { get; }
+    string Symbol { get; }
 
     #endregion
   }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.0254;
 
-        public override string Symbol2 => "in";
+        public override string Symbol => "in";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.001;
 
-        public override string Symbol2 => "l";
+        public override string Symbol => "l";
     }
 }

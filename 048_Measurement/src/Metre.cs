@@ -9,6 +9,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 1;
 
-        public override string Symbol2 => "m";
+        public override string Symbol => "m";
     }
 }

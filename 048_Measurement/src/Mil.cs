@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 2.54e-5;
 
-        public override string Symbol2 => "mil";
+        public override string Symbol => "mil";
     }
 }

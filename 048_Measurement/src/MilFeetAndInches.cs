@@ -18,7 +18,7 @@ namespace Measurement {
             mil = new Mil();
         }
 
-        public override string Symbol2 => "mil ft in";
+        public override string Symbol => "mil ft in";
 
         public override string Format(double value, int primaryDenominator, int secondaryDenominator)
         {

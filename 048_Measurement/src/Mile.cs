@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 1609.344;
 
-        public override string Symbol2 => "mi";
+        public override string Symbol => "mi";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 1;
 
-        public override string Symbol2 => "N";
+        public override string Symbol => "N";
     }
 }

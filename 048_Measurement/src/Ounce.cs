@@ -9,6 +9,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.028349523125;
 
-        public override string Symbol2 => "oz";
+        public override string Symbol => "oz";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.00056826125;
 
-        public override string Symbol2 => "p";
+        public override string Symbol => "p";
     }
 }

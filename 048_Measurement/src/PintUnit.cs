@@ -4,6 +4,6 @@ namespace Measurement {
   /// </summary>
   public class PintUnit : Unit {
     protected override double ToSiFactor => 0.0004731765;
-    public override string Symbol2 => "p";
+    public override string Symbol => "p";
   }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 0.4535970244035199;
 
-        public override string Symbol2 => "lb";
+        public override string Symbol => "lb";
     }
 }

@@ -6,6 +6,6 @@ namespace Measurement {
         /// </summary>
         protected override double ToSiFactor => 4.44822161526050d;
 
-        public override string Symbol2 => "lb";
+        public override string Symbol => "lb";
     }
 }

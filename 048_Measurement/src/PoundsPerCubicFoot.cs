@@ -4,6 +4,6 @@ namespace Measurement {
         /// <summary>
         /// Pound per cubic foot, shown as "pcf".
         /// </summary>
-        public override string Symbol2 => "pcf";
+        public override string Symbol => "pcf";
     }
 }

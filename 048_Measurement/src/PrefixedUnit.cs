@@ -12,11 +12,11 @@ namespace Measurement {
             // The unit's SI factor times the prefix, e.g. kilometre is 1 × 1000 = 1000.
             factor = siClass.ToSi(1d) * unityClass.ToBase(1d);
             // For example, "k" + "m" gives "km".
-            symbol = unityClass.PrefixSymbol + siClass.Symbol2;
+            symbol = unityClass.PrefixSymbol + siClass.Symbol;
         }
 
         protected override double ToSiFactor => factor;
 
-        public override string Symbol2 => symbol;
+        public override string Symbol => symbol;
     }
 }

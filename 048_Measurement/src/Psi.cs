@@ -7,6 +7,6 @@ namespace Measurement {
         /// <summary>
         /// Pound-force per square inch, about 6894.76 Pa.
         /// </summary>
-        public override string Symbol2 => "psi";
+        public override string Symbol => "psi";
     }
 }

@@ -11,13 +11,13 @@ namespace Measurement {
             CompoundUnit m1 = new TNumerator();
             CompoundUnit m2 = new TDenominator();
 
-            symbol = m1.Symbol2 + "/" + m2.Symbol2;
+            symbol = m1.Symbol + "/" + m2.Symbol;
             // For km/h this is 1000 / 3600 ≈ 0.2778.
             factor = m1.ToSi(1d) / m2.ToSi(1d);
         }
 
         protected override double ToSiFactor => factor;
 
-        public override string Symbol2 => symbol;
+        public override string Symbol => symbol;
     }
 }

@@ -4,6 +4,6 @@ namespace Measurement {
   /// </summary>
   public class SecondUnit : Unit {
     protected override double ToSiFactor => 1;
-    public override string Symbol2 => "s";
+    public override string Symbol => "s";
   }
 }

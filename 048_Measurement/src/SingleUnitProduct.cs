@@ -12,6 +12,6 @@ namespace Measurement {
             CompositeSymbol = BuildSymbol();
         }
 
-        public override string Symbol2 => CompositeSymbol;
+        public override string Symbol => CompositeSymbol;
     }
 }

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// This replaces the built symbol "ft²" with the same text.
         /// </summary>
-        public override string Symbol2 => "ft²";
+        public override string Symbol => "ft²";
     }
 }

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// Square inch; the factor is 0.0254² square metres.
         /// </summary>
-        public override string Symbol2 => "in²";
+        public override string Symbol => "in²";
     }
 }

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// Square mile; the factor is 1609.344² square metres.
         /// </summary>
-        public override string Symbol2 => "mi²";
+        public override string Symbol => "mi²";
     }
 }

@@ -3,6 +3,6 @@ namespace Measurement {
         /// <summary>
         /// The symbol is fixed as "yd²" regardless of what YardUnit shows.
         /// </summary>
-        public override string Symbol2 => "yd²";
+        public override string Symbol => "yd²";
     }
 }

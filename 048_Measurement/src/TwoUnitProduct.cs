@@ -13,6 +13,6 @@ namespace Measurement {
             CompositeSymbol = BuildSymbol();
         }
 
-        public override string Symbol2 => CompositeSymbol;
+        public override string Symbol => CompositeSymbol;
     }
 }

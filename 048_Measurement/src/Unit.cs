@@ -64,7 +64,7 @@ namespace Measurement {
     /// </summary>
     public double ToSi<TUnit>(double value) where TUnit : Unit, new() => new TUnit().FromSi(ToSi(value));
 
-    public abstract string Symbol2 { get; }
+    public abstract string Symbol { get; }
 
     #endregion
 

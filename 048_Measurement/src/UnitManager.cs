@@ -61,7 +61,7 @@ namespace Measurement {
 
     public string FormatWithSymbol(string measureId, double value) {
       var text = currentSystem.GetUnit(measureId).Format(value);
-      var symbol = currentSystem.GetUnit(measureId).Symbol2;
+      var symbol = currentSystem.GetUnit(measureId).Symbol;
 
       // A "°" symbol is attached without a space, as in 20°. Other symbols get a space, as in 5 m.
       return symbol != "°" ? text + " " + symbol : text + symbol;

@@ -40,7 +40,7 @@ namespace Measurement {
     public double ToSi(string measureId, double value) => units[measureId].ToSi(value);
 
     public string GetSymbol(string measureId) {
-      return units[measureId].Symbol2;
+      return units[measureId].Symbol;
     }
 
     public IUnit GetUnit(string measureId) => units[measureId];
@@ -66,7 +66,7 @@ namespace Measurement {
     public string GetAllSymbols() {
       var symbols = string.Empty;
       foreach (var pair in units) {
-        symbols += pair.Value.Symbol2 + ", ";
+        symbols += pair.Value.Symbol + ", ";
       }
 
       // This is true only when nothing was appended, because each entry adds at least two

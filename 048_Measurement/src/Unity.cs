@@ -12,6 +12,6 @@ namespace Measurement {
             ComponentUnits = null;
         }
 
-        public override string Symbol2 => "";
+        public override string Symbol => "";
     }
 }

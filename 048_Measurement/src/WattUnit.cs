@@ -4,6 +4,6 @@ namespace Measurement {
   /// </summary>
   public class WattUnit : Unit {
     protected override double ToSiFactor => 1;
-    public override string Symbol2 => "W";
+    public override string Symbol => "W";
   }
 }

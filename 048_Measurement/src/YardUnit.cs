@@ -4,6 +4,6 @@ namespace Measurement {
   /// </summary>
   public class YardUnit : Unit {
     protected override double ToSiFactor => 0.9144;
-    public override string Symbol2 => "yd";
+    public override string Symbol => "yd";
   }
 }
