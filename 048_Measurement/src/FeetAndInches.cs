@@ -95,12 +95,12 @@ namespace Measurement {
         public override double ToSiPrefixed(double value)
         {
             // A Power of 0 selects the adaptive step; any other value is a fixed number of inches.
-            return (int) Power == 0 ? this.GetUpperStep(value) : UpperByPower(value);
+            return Power == 0 ? this.GetUpperStep(value) : UpperByPower(value);
         }
 
         public override double ToSiPrefixedAlt(double value)
         {
-            return (int) Power == 0 ? GetLowerValue(value) : LowerByPower(value);
+            return Power == 0 ? GetLowerValue(value) : LowerByPower(value);
         }
 
         // Округление по части дюйма
@@ -142,7 +142,7 @@ namespace Measurement {
         double LowerByPower(double value)
         {
             // Power is read as a number of inches, e.g. 2 gives 0.0508 m.
-            double accuracy = (int) Power * ToSiFactor;
+            double accuracy = Power * ToSiFactor;
             
             double shorter = this.RoundToMultiple(value - accuracy, accuracy);
             return value - shorter;
@@ -150,7 +150,7 @@ namespace Measurement {
 
         double UpperByPower(double value)
         {
-            double accuracy = (int) Power * ToSiFactor;
+            double accuracy = Power * ToSiFactor;
 
             double longer = this.RoundToMultiple(value + accuracy, accuracy);
             return longer - value;
