@@ -119,8 +119,7 @@ namespace Measurement {
         public int GetOrderOfMagnitude(double value)
         {
             // This equals floor(log10|value|), e.g. 250 gives 2 and 0.03 gives -2.
-            int o = -GetNegativeOrder(value);
-            return o;
+            return -GetNegativeOrder(value);
         }
         #endregion
 
