@@ -173,13 +173,13 @@ namespace Measurement {
             // This holds when the value starts with the digits "10", as in 100 or 0.105.
             bool firstDigitIsOne = (firstDigitNum == 1) && (secondDigitNum == 0);
             
-            bool smh1 = firstDigitIsOne && (SignificantDigits > 1 ||  exp > 1);
-            bool smh2 = !firstDigitIsOne && SignificantDigits <= 1 && exp <= 0;
+            bool stepTwoOrdersBelow = firstDigitIsOne && (SignificantDigits > 1 ||  exp > 1);
+            bool stepAtLeadingOrder = !firstDigitIsOne && SignificantDigits <= 1 && exp <= 0;
 
             // A leading "10" gives a step two orders below the leading digit, limited by
             // DecimalPlaces.
-            if (smh1) return -LimitToDecimalPlaces(-exp + 2);
-            if (smh2) return -LimitToDecimalPlaces(-exp);
+            if (stepTwoOrdersBelow) return -LimitToDecimalPlaces(-exp + 2);
+            if (stepAtLeadingOrder) return -LimitToDecimalPlaces(-exp);
 
             // The default step is one order below the leading digit.
             return -LimitToDecimalPlaces(-(exp - 1));
@@ -192,10 +192,10 @@ namespace Measurement {
         {
             // value * 10^-exponent must fit in a long. The last digit of the truncated integer is
             // the wanted digit, e.g. 3.7 at -1 gives 37, so 7.
-            long str = (long) Math.Truncate(value * Math.Pow(10, (-exponent)));
-            char chto1 = str.ToString().Split('.').First().Last();
+            long scaled = (long) Math.Truncate(value * Math.Pow(10, (-exponent)));
+            char digit = scaled.ToString().Split('.').First().Last();
 
-            return Convert.ToInt32(new string(new[] {chto1}));
+            return Convert.ToInt32(new string(new[] {digit}));
         }
 
         private static double RoundToExponent(double value, int exponent)
