@@ -162,7 +162,7 @@ namespace WindowHosting
                     // change; the window is only shown afterwards, so it never appears with its
                     // old frame.
                     SetWindowPos(HostedHandle, IntPtr.Zero, 0, 0, hostWidth, hostHeight, SWP_FRAMECHANGED);
-                    ShowWindow(HostedHandle, 1);
+                    ShowWindow(HostedHandle, SW_SHOWNORMAL);
                     SetWindowPos(HostedHandle, IntPtr.Zero, 0, 0, hostWidth, hostHeight, SWP_SHOWWINDOW);
                 }
                 else if (num == 2)
@@ -257,7 +257,7 @@ namespace WindowHosting
                     }
                     else
                     {
-                        SendMessage(HostedHandle, 16, IntPtr.Zero, IntPtr.Zero);
+                        SendMessage(HostedHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
                     }
                 }
             }
