@@ -145,11 +145,11 @@ namespace WindowHosting
             {
                 // The low word of wParam is the event code: 1 is a child created, 2 is a child
                 // destroyed; lParam holds the child handle.
-                ushort num = (ushort)((long)m.WParam & 0xFFFFL);
-                if (num == 1)
+                ushort eventCode = (ushort)((long)m.WParam & 0xFFFFL);
+                if (eventCode == 1)
                 {
                     HostedHandle = m.LParam;
-                    global::System.Console.WriteLine(m.Msg + " " + num + " " + HostedHandle);
+                    global::System.Console.WriteLine(m.Msg + " " + eventCode + " " + HostedHandle);
                     int value = GetWindowLong(HostedHandle, GWL_STYLE);
                     // Clears WS_CAPTION, WS_SYSMENU, WS_MINIMIZEBOX and WS_MAXIMIZEBOX (0xCF0000
                     // with WS_THICKFRAME left set); the next line clears WS_THICKFRAME, so
@@ -165,9 +165,9 @@ namespace WindowHosting
                     ShowWindow(HostedHandle, SW_SHOWNORMAL);
                     SetWindowPos(HostedHandle, IntPtr.Zero, 0, 0, hostWidth, hostHeight, SWP_SHOWWINDOW);
                 }
-                else if (num == 2)
+                else if (eventCode == 2)
                 {
-                    global::System.Console.WriteLine(m.Msg + " " + num + " " + HostedHandle + " " + m.LParam);
+                    global::System.Console.WriteLine(m.Msg + " " + eventCode + " " + HostedHandle + " " + m.LParam);
                     // Only clears the handle when the destroyed child is the one being hosted, so
                     // other child windows do not reset it.
                     if (HostedHandle == m.LParam)
