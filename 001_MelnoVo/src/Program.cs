@@ -401,8 +401,7 @@ namespace MelnoVo
         {
             try
             {
-                System.IO.TextWriter tr = new System.IO.StreamWriter(sMyLogFile, true);
-                return tr;
+                return new System.IO.StreamWriter(sMyLogFile, true);
             }
             catch (System.Exception e)
             {
@@ -611,7 +610,7 @@ namespace MelnoVo
                 }
 
                 // Just write zip file (so overwrite!)
-                ZipOutputStream zipOut = new ZipOutputStream((Stream)File.Create(sMyZipFile));
+                ZipOutputStream zipOut = new ZipOutputStream(File.Create(sMyZipFile));
                 // 9 is SharpZipLib's highest compression level.
                 zipOut.SetLevel(9); // Compression level
                 for (int i = 0; i < aFilenames.Length; ++i)
