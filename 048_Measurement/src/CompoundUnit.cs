@@ -28,20 +28,20 @@ namespace Measurement {
 
         public override double ToSi(double value)
         {
-            double rav = 1;
+            double factor = 1;
             // For example, a cubic foot is 0.3048³ ≈ 0.0283168 cubic metres.
             foreach (Unit unit in ComponentUnits)
-                rav *= unit.ToSi(1d);
-            return value * rav;
+                factor *= unit.ToSi(1d);
+            return value * factor;
         }
 
         public override double FromSi(double value)
         {
-            double rav = 1;
+            double factor = 1;
             // This divides by the same product, so FromSi(ToSi(x)) returns x up to rounding.
             foreach (Unit unit in ComponentUnits)
-                rav *= unit.ToSi(1d);
-            return value / rav;
+                factor *= unit.ToSi(1d);
+            return value / factor;
         }
 
         /// <summary>

@@ -36,11 +36,11 @@ namespace Measurement {
             // The 1e-11 stops a value like exactly 0.3048 m from coming out as 0 ft through float
             // error. For example, 0.4 m gives 1.312 ft, so 1.
             int extAll = (int) System.Math.Floor(foot.FromSi(x) + 1e-11);
-            var xcb = inch.FromSi(x - foot.ToSi(extAll));
+            var remainingInches = inch.FromSi(x - foot.ToSi(extAll));
             // Continuing the example, the remaining 0.0952 m is 3.748 in, so 3 whole inches.
-            int extInch = (int) System.Math.Floor(xcb + 1e-11);
+            int extInch = (int) System.Math.Floor(remainingInches + 1e-11);
             // With denominator 16, 0.748 × 16 rounds to 12, giving 12/16.
-            int numerator = (int) System.Math.Round((xcb - extInch) * denominator);
+            int numerator = (int) System.Math.Round((remainingInches - extInch) * denominator);
 
             // Округление
             if (numerator == denominator)
@@ -108,30 +108,30 @@ namespace Measurement {
         {
             double inchSi = inch.ToSi(1);
 
-            double rav;
+            double step;
             // The step is a whole foot for values of 1 ft or more, an inch from 1 in, and 1/8 in
             // below that.
-            if (value >= 12 * inchSi) rav = 12 * inchSi;
-            else if (value >= inchSi) rav = inchSi;
-            else rav = inchSi / 8;
+            if (value >= 12 * inchSi) step = 12 * inchSi;
+            else if (value >= inchSi) step = inchSi;
+            else step = inchSi / 8;
 
             // This returns the distance from value to the step-rounded point above it.
-            return System.Math.Round((value + rav) / rav) * rav - value;
+            return System.Math.Round((value + step) / step) * step - value;
         }
 
         // Округление вниз по части дюйма.
         double GetLowerValue(double value)
         {
-            double rav, inchSi;
+            double step, inchSi;
 
             inchSi = inch.ToSi(1);
             // The lower step switches at 2 ft and 2 in, not at 1 ft and 1 in as in GetUpperStep.
-            if (value >= 24 * inchSi) rav = 12 * inchSi;
-            else if (value >= 2 * inchSi) rav = inchSi;
-            else rav = inchSi / 8;
+            if (value >= 24 * inchSi) step = 12 * inchSi;
+            else if (value >= 2 * inchSi) step = inchSi;
+            else step = inchSi / 8;
             
             // Округляем остаток покороче.
-            double shorter = this.RoundToMultiple(value - rav, rav);
+            double shorter = this.RoundToMultiple(value - step, step);
             // The lowered value never goes below 1/32 in, so the result is at most value - 1/32
             // in.
             if (shorter < inchSi / 32) shorter = inchSi / 32;

@@ -62,12 +62,12 @@ namespace Measurement {
         {
             // Only "mil" or "Mil" after position 0 marks mil input; the number before it is
             // parsed.
-            int mx = text.IndexOf("mil", System.StringComparison.Ordinal);
-            if (mx < 0) mx = text.IndexOf("Mil", System.StringComparison.Ordinal);
-            if (mx > 0)
+            int milIndex = text.IndexOf("mil", System.StringComparison.Ordinal);
+            if (milIndex < 0) milIndex = text.IndexOf("Mil", System.StringComparison.Ordinal);
+            if (milIndex > 0)
             {
-                string mxs = text.Substring(0, mx).Trim();
-                return mil.ParseToSi(mxs);
+                string milText = text.Substring(0, milIndex).Trim();
+                return mil.ParseToSi(milText);
             }
 
             return base.ParseToSi(text);
