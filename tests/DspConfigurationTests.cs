@@ -59,10 +59,10 @@ namespace Tests
             var fir = new FirSchema(ChannelPosition.CreateFixedFromEndAt(1), BlockAvailability.Switchable, new[] { new FirLimit(rate, new[] { 512, 128, 256 }) });
             var delay = new DelaySchema(ChannelPosition.CreateFree(), BlockAvailability.Switchable, 0.5, 0.001);
             var store = new BinaryStore();
-            ColorServices.ymli(new ChannelSchema(0, ActivationState.Active, new[] { new SampleRate(44100), rate }, 1, new[] { fir }, new FirBlockSchema[0], new[] { delay }), store, "c", new SaveState());
+            ColorServices.Write(new ChannelSchema(0, ActivationState.Active, new[] { new SampleRate(44100), rate }, 1, new[] { fir }, new FirBlockSchema[0], new[] { delay }), store, "c", new SaveState());
             var loadedStore = new BinaryStore();
             loadedStore.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
-            var loaded = (ChannelSchema)ColorServices.ymli(loadedStore, "c", new LoadState());
+            var loaded = (ChannelSchema)ColorServices.Read(loadedStore, "c", new LoadState());
 
             Assert.Equal(new[] { 44100d, 48000d }, loaded.SampleRates.Select(r => r.sjqz));
             Assert.Equal(1, loaded.DefaultSampleRateIndex);

@@ -25,11 +25,11 @@ namespace Tests
             Assert.Equal(-12.35, low.MagnitudeDb(20), 2);
 
             var store = new BinaryStore();
-            ColorServices.ymli(new IColorWriter[] { peak, low, high }, store, "eq", new SaveState());
+            ColorServices.Write(new IColorWriter[] { peak, low, high }, store, "eq", new SaveState());
             var reloaded = new BinaryStore();
             reloaded.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
             var bands = new List<IFrequencyResponse>();
-            ColorServices.ymli(bands, reloaded, "eq", new LoadState());
+            ColorServices.Read(bands, reloaded, "eq", new LoadState());
 
             var loadedPeak = Assert.IsType<PeakSymFilter>(bands[0]);
             Assert.Equal(new object[] { 22d, 30d, 0.1, "P1" }, new object[] { loadedPeak.Frequency, loadedPeak.Gain, loadedPeak.QFactor, loadedPeak.ShortLabel });
@@ -83,10 +83,10 @@ namespace Tests
             }
 
             var store = new BinaryStore();
-            ColorServices.ymli(bank, store, "veq", new SaveState());
+            ColorServices.Write(bank, store, "veq", new SaveState());
             var reloaded = new BinaryStore();
             reloaded.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
-            var loaded = (FilterBank)ColorServices.ymli(reloaded, "veq", new LoadState());
+            var loaded = (FilterBank)ColorServices.Read(reloaded, "veq", new LoadState());
             Assert.Equal(new[] { typeof(PeakSymFilter), typeof(LowShelfFilter) }, loaded.Filters.Select(filter => filter.GetType()));
             Assert.Equal(new object[] { 3d, 0.001, true, false }, new object[] { loaded.Gain.vrgd, loaded.Delay, loaded.IsPolarityInverted, loaded.IsBypassed });
             var loadedResult = run(loaded);

@@ -87,12 +87,12 @@ namespace Tests
             ISystemDefinitionWrapper wrapper = new WrapperFactory().CreateWrapperFromBundle(bundle);
 
             var store = new BinaryStore();
-            ColorServices.ymli(wrapper, store, "System", new SaveState());
+            ColorServices.Write(wrapper, store, "System", new SaveState());
             var loaded = new BinaryStore();
             loaded.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
 
             SystemDefinitionWrapper.RegisterType();
-            var read = (ISystemDefinitionWrapper)ColorServices.ymli(loaded, "System", new LoadState());
+            var read = (ISystemDefinitionWrapper)ColorServices.Read(loaded, "System", new LoadState());
             Assert.Equal(bundle.PrimaryFile.Data, read.Data);
             Assert.Equal(bundle.AdditionalFiles.ToDictionary(f => f.FileName, f => f.Data), read.Dependencies);
         }

@@ -127,15 +127,15 @@ namespace Tests
 
             var store = new BinaryStore();
             var saving = new SaveState();
-            ColorServices.ymli(matrix, store, "Matrix", saving);
-            ColorServices.ymli(gains, store, "Gains", saving);
-            ColorServices.ymli(filter, store, "Filter", saving);
+            ColorServices.Write(matrix, store, "Matrix", saving);
+            ColorServices.Write(gains, store, "Gains", saving);
+            ColorServices.Write(filter, store, "Filter", saving);
             var read = new BinaryStore();
             read.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
             var loading = new LoadState();
-            var matrix2 = (MatrixMxNProcessor)ColorServices.ymli(read, "Matrix", loading);
-            var gains2 = (ProcessorArray<ChangeableGain>)ColorServices.ymli(read, "Gains", loading);
-            var filter2 = (ChangeableFilter)ColorServices.ymli(read, "Filter", loading);
+            var matrix2 = (MatrixMxNProcessor)ColorServices.Read(read, "Matrix", loading);
+            var gains2 = (ProcessorArray<ChangeableGain>)ColorServices.Read(read, "Gains", loading);
+            var filter2 = (ChangeableFilter)ColorServices.Read(read, "Filter", loading);
 
             Assert.Equal(2, gains2.Count);
             Assert.Equal(0.25, gains2[0].GainValue.Value);

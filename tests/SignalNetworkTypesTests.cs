@@ -32,8 +32,8 @@ namespace Tests
         public void StoreContainsOnlyPathsAnObjectWasWrittenUnder()
         {
             var store = new BinaryStore();
-            ColorServices.ymli((IColorWriter)null, store, "Filters", new SaveState());
-            ColorServices.ymli(new SampleRate(48000), store, "Rate", new SaveState());
+            ColorServices.Write((IColorWriter)null, store, "Filters", new SaveState());
+            ColorServices.Write(new SampleRate(48000), store, "Rate", new SaveState());
 
             Assert.True(ColorServices.Contains(store, "Filters"));
             Assert.True(ColorServices.Contains(store, "Rate"));

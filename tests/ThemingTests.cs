@@ -99,15 +99,15 @@ namespace Tests
             RuntimeHelpers.RunClassConstructor(typeof(ThemeLoader).TypeHandle);
             var gradient = new LinearGradient(new[] { Tuple.Create(0.0, Color.Red), Tuple.Create(1.0, Color.Blue) });
             var store = new BinaryStore();
-            ColorServices.ymli(new Dictionary<string, IGradient> { { "a", gradient }, { "b", gradient } }, store, "g", new SaveState());
-            ColorServices.ymli(new GradientHighlight(new HighlightGradientDecorator(gradient, new NopHighlightStrategy()), 0.5), store, "u", new SaveState());
+            ColorServices.Write(new Dictionary<string, IGradient> { { "a", gradient }, { "b", gradient } }, store, "g", new SaveState());
+            ColorServices.Write(new GradientHighlight(new HighlightGradientDecorator(gradient, new NopHighlightStrategy()), 0.5), store, "u", new SaveState());
             var copy = new BinaryStore();
             copy.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
 
-            Dictionary<string, IGradient> read = ColorServices.ymli<IGradient>(copy, "g", new LoadState());
+            Dictionary<string, IGradient> read = ColorServices.Read<IGradient>(copy, "g", new LoadState());
             Assert.Same(read["a"], read["b"]);
             Assert.Equal(gradient.ColorAt(0.7), read["a"].ColorAt(0.7));
-            Assert.Throws<InvalidDataException>(() => ColorServices.ymli(copy, "u", new LoadState()));
+            Assert.Throws<InvalidDataException>(() => ColorServices.Read(copy, "u", new LoadState()));
         }
     }
 }

@@ -81,19 +81,19 @@ internal class ConnectionSnapshot:s4lo.IPersistable,IColorDescribable,IColorPers
     public void Load(IDataStore data,KeyPath key,s4lo.LoadState context) {
       connections=new List<ConnectionEntry>();
       // The literal "C" matches ConnectionsKey and must stay in step with Serialize.
-      ColorServices.ymli(connections,data,key+"C",context);
+      ColorServices.Read(connections,data,key+"C",context);
       data.xtqq(key+OutputCountKey,out outputCount,0);
       data.xtqq(key+InputCountKey,out inputCount,0);
     }
 
     public void Save(IDataStore data,KeyPath key,SaveState writer) {
-      ColorServices.ymli(connections,data,key+"C",writer);
+      ColorServices.Write(connections,data,key+"C",writer);
       data.xtou(key+OutputCountKey,outputCount);
       data.xtou(key+InputCountKey,inputCount);
     }
 
     internal static void RegisterType() {
-      ColorServices.ymli(TypeName,TypeVersion,Create);
+      ColorServices.Register(TypeName,TypeVersion,Create);
     }
     private static s4lo.IPersistable Create() {
       return new ConnectionSnapshot();
@@ -164,7 +164,7 @@ internal class ConnectionSnapshot:s4lo.IPersistable,IColorDescribable,IColorPers
       }
 
       internal static void RegisterConnection() {
-        ColorServices.ymli(TypeName,TypeVersion,Create);
+        ColorServices.Register(TypeName,TypeVersion,Create);
       }
 
       private static s4lo.IPersistable Create() {

@@ -122,9 +122,9 @@ namespace Licensing
 			items = new List<s4si.TransferFunction>();
 			// Keys are the instance key plus short suffixes. They must match Save and stored
 			// data, so renaming them breaks loading.
-			s4lo.ColorServices.ymli(items, reader, key + "F", context);
-			snapshot = (ConnectionSnapshot)s4lo.ColorServices.ymli(reader, key + "R", context);
-			settings = (OptimizerSettings)s4lo.ColorServices.ymli(reader, key + "OS", context);
+			s4lo.ColorServices.Read(items, reader, key + "F", context);
+			snapshot = (ConnectionSnapshot)s4lo.ColorServices.Read(reader, key + "R", context);
+			settings = (OptimizerSettings)s4lo.ColorServices.Read(reader, key + "OS", context);
 			reader.xtqq(key + "N", out name, "");
 			reader.xtqq(key + "Fl", out int value, 0);
 			// The stored integer is cast without checks; unknown bits make DisplayName throw.
@@ -135,16 +135,16 @@ namespace Licensing
 		{
 			store.xtou(key + "N", name);
 			store.xtou(key + "Fl", (int)flags);
-			s4lo.ColorServices.ymli(snapshot, store, key + "R", writer);
-			s4lo.ColorServices.ymli(items, store, key + "F", writer);
-			s4lo.ColorServices.ymli(settings, store, key + "OS", writer);
+			s4lo.ColorServices.Write(snapshot, store, key + "R", writer);
+			s4lo.ColorServices.Write(items, store, key + "F", writer);
+			s4lo.ColorServices.Write(settings, store, key + "OS", writer);
 		}
 
 		internal static void RegisterFactory()
 		{
 			// Registers the type name and version with the store so that CreateInstance can
 			// rebuild saved sets.
-			s4lo.ColorServices.ymli("S4.Focus.Model.FilterSet", version, CreateInstance);
+			s4lo.ColorServices.Register("S4.Focus.Model.FilterSet", version, CreateInstance);
 		}
 
 		private static s4lo.IPersistable CreateInstance()

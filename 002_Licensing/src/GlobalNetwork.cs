@@ -96,7 +96,7 @@ namespace Licensing
         {
             // The data sits under the given key plus the folder name; the result is cast, so data
             // of another type throws InvalidCastException.
-            network = (s4gvm.FilterBank)s4lo.ColorServices.ymli(reader, fileVersion + FolderName, writerLogFunc);
+            network = (s4gvm.FilterBank)s4lo.ColorServices.Read(reader, fileVersion + FolderName, writerLogFunc);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Licensing
         public void Save(s4lo.IDataStore reader, s4lo.KeyPath fileVersion, s4lo.SaveState saveTo)
         {
             // Written under the same key and folder name that Load reads.
-            s4lo.ColorServices.ymli(network, reader, fileVersion + FolderName, saveTo);
+            s4lo.ColorServices.Write(network, reader, fileVersion + FolderName, saveTo);
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace Licensing
         {
             // Links the type name and version to a factory so stored data can create instances on
             // demand.
-            s4lo.ColorServices.ymli(TypeName, StoredVersion, CreateInstance);
+            s4lo.ColorServices.Register(TypeName, StoredVersion, CreateInstance);
         }
 
         /// <summary>

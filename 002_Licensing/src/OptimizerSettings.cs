@@ -110,23 +110,23 @@ namespace Licensing
 
       public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
       {
-         this.parameters = (s4siso.hfah)s4lo.ColorServices.ymli(reader, key + ParametersKey, context);
-         this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.ymli(reader, key + TargetInfosKey, context);
+         this.parameters = (s4siso.hfah)s4lo.ColorServices.Read(reader, key + ParametersKey, context);
+         this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.Read(reader, key + TargetInfosKey, context);
          // A missing GuidToTI entry leaves the map empty, which makes ApplyModel fall back to
          // matching by name.
          reader.xtqq(key + ActiveIndexKey, out this.activeIndex, 0);
 
          s4lo.KeyPath guidKey = key + GuidToTargetInfoKey;
          if (s4lo.ColorServices.Contains(reader, guidKey))
-            this.targetInfoByGuid = s4lo.ColorServices.ymli<ReceiverAreaTargetInfo>(reader, guidKey, context);
+            this.targetInfoByGuid = s4lo.ColorServices.Read<ReceiverAreaTargetInfo>(reader, guidKey, context);
       }
 
       public void Save(s4lo.IDataStore writer, s4lo.KeyPath key, s4lo.SaveState context)
       {
-         s4lo.ColorServices.ymli(this.parameters, writer, key + ParametersKey, context);
-         s4lo.ColorServices.ymli(this.targetInfos, writer, key + TargetInfosKey, context);
+         s4lo.ColorServices.Write(this.parameters, writer, key + ParametersKey, context);
+         s4lo.ColorServices.Write(this.targetInfos, writer, key + TargetInfosKey, context);
          writer.xtou(key + ActiveIndexKey, this.activeIndex);
-         s4lo.ColorServices.ymli(targetInfoByGuid, writer, key + GuidToTargetInfoKey, context);
+         s4lo.ColorServices.Write(targetInfoByGuid, writer, key + GuidToTargetInfoKey, context);
       }
 
       public void ApplyModel(IDocumentState model)
@@ -219,7 +219,7 @@ namespace Licensing
 
       internal static void RegisterSettings()
       {
-         s4lo.ColorServices.ymli(SettingsTypeName, DataVersion, CreateEmpty);
+         s4lo.ColorServices.Register(SettingsTypeName, DataVersion, CreateEmpty);
       }
 
       private static s4lo.IPersistable CreateEmpty()

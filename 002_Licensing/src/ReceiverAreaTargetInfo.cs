@@ -337,7 +337,7 @@ CoherentChannelGroupAssign = new List<double>()
 /// </summary>
 internal static void RegisterType()
 {
-s4lo.ColorServices.ymli(modelTypeName, modelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
+s4lo.ColorServices.Register(modelTypeName, modelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
 }
 
 private static s4lo.IPersistable CreateInstance()

@@ -82,17 +82,17 @@ return new List<ReceiverAreaTargetInfo>(targetInfos);
 public void Load(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.LoadState context)
 {
 // Fills the current list in place and adds no change handlers to the loaded items.
-s4lo.ColorServices.ymli(targetInfos, data, key + TargetInfosKey, context);
+s4lo.ColorServices.Read(targetInfos, data, key + TargetInfosKey, context);
 }
 
 public void Save(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.SaveState writer)
 {
-s4lo.ColorServices.ymli(targetInfos, data, key + TargetInfosKey, writer);
+s4lo.ColorServices.Write(targetInfos, data, key + TargetInfosKey, writer);
 }
 
 internal static void RegisterType()
 {
-s4lo.ColorServices.ymli(ModelTypeName, ModelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
+s4lo.ColorServices.Register(ModelTypeName, ModelTypeVersion, new s4lo.ColorFactoryDelegate(CreateInstance));
 }
 
 private static s4lo.IPersistable CreateInstance()

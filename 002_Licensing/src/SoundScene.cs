@@ -735,7 +735,7 @@ namespace Licensing
 			// forms so either path can restore it.
 			try
 			{
-				this.soundGroupManager = (GlobalNetwork)ColorServices.ymli(store.PrimaryStore, dataKey + GlobalKey, store.SecondaryStore);
+				this.soundGroupManager = (GlobalNetwork)ColorServices.Read(store.PrimaryStore, dataKey + GlobalKey, store.SecondaryStore);
 			}
 			catch (Exception)
 			{
@@ -870,7 +870,7 @@ namespace Licensing
 			this.NoiseLevelModel.Save(store, string.Format("{0}.{1}", key, "NoiseLevel"));
 			this.LayoutBitmap.Save(store, string.Format("{0}.{1}", key, "LayoutBitmap"));
 			KeyPath dataKey = new KeyPath(key);
-			ColorServices.ymli(this.soundGroupManager, store.PrimaryStore, dataKey + GlobalKey, store.Archive);
+			ColorServices.Write(this.soundGroupManager, store.PrimaryStore, dataKey + GlobalKey, store.Archive);
 			this.audienceZoneManager.Save(store, string.Format("{0}.{1}", key, "AudienceZoneManager"));
 			this.soundSourcesManager.Save(store, string.Format("{0}.{1}", key, "SoundSourcesManager"));
 			this.sectionPlaneManager.Save(store, string.Format("{0}.{1}", key, "SectionPlaneManager"));

@@ -326,12 +326,12 @@ namespace Licensing
         public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
         {
             // This replaces the matrix outright, without the lock and without raising a notice.
-            matrix = (s4sin.MatrixMxNProcessor)s4lo.ColorServices.ymli(reader, key + RoutingMatrixXmlNodeName, context);
+            matrix = (s4sin.MatrixMxNProcessor)s4lo.ColorServices.Read(reader, key + RoutingMatrixXmlNodeName, context);
         }
 
         public void Save(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.SaveState writer)
         {
-            s4lo.ColorServices.ymli(matrix, reader, key + RoutingMatrixXmlNodeName, writer);
+            s4lo.ColorServices.Write(matrix, reader, key + RoutingMatrixXmlNodeName, writer);
         }
 
         private void DistributeInputs()
@@ -375,7 +375,7 @@ namespace Licensing
         internal static void Register()
         {
             // This must run before loading, so that the store can create instances under TypeName.
-            s4lo.ColorServices.ymli(TypeName, version, new s4lo.ColorFactoryDelegate(CreateInstance));
+            s4lo.ColorServices.Register(TypeName, version, new s4lo.ColorFactoryDelegate(CreateInstance));
         }
 
         private static s4lo.IPersistable CreateInstance()

@@ -118,25 +118,25 @@ namespace Licensing
         /// </summary>
         public void Load(LoadSave.IDataStore reader, LoadSave.KeyPath key, LoadSave.LoadState context)
         {
-            optSettings = (OptimizerSettings)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
-            maxPowerGain = (s4sin.ChangeableGain)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
-            inputMatrix = (s4sin.ChangeableMatrix1xN)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
-            veq = (Matrices.FilterBank)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.VeqKey, context);
-            matrix = (SoundSourceMatrix)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
-            filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
+            optSettings = (OptimizerSettings)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.OptSettingsKey, context);
+            maxPowerGain = (s4sin.ChangeableGain)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
+            inputMatrix = (s4sin.ChangeableMatrix1xN)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.InMatrixKey, context);
+            veq = (Matrices.FilterBank)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.VeqKey, context);
+            matrix = (SoundSourceMatrix)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
+            filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
-            project = (SoundSourceProcessor)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
+            project = (SoundSourceProcessor)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
             reader.xtqq(key + SoundSourceNetworkKeys.FrequenciesKey, out double[] frequencies, new double[0]);
             filterTemplate = new SignalProc.SignalContext(frequencies);
-            bypassResponse = (SignalProc.TransferFunction)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.BypassKey, context);
+            bypassResponse = (SignalProc.TransferFunction)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
             reader.xtqq(key + SoundSourceNetworkKeys.ActiveFilterModeKey, out storedMode, (int)FilterMode.Bypass);
             mode = (FilterMode)storedMode;
-            LoadSave.ColorServices.ymli<FilterSet>(filterSets, reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            LoadSave.ColorServices.Read<FilterSet>(filterSets, reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             try
             {
-                activeFilterSet = (FilterSet)LoadSave.ColorServices.ymli(reader, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
+                activeFilterSet = (FilterSet)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
             }
             catch
             {
@@ -151,20 +151,20 @@ namespace Licensing
         /// </summary>
         public void Save(LoadSave.IDataStore writer, LoadSave.KeyPath key, LoadSave.SaveState context)
         {
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)optSettings, writer, key + SoundSourceNetworkKeys.OptSettingsKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)maxPowerGain, writer, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)inputMatrix, writer, key + SoundSourceNetworkKeys.InMatrixKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)veq, writer, key + SoundSourceNetworkKeys.VeqKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)optSettings, writer, key + SoundSourceNetworkKeys.OptSettingsKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)maxPowerGain, writer, key + SoundSourceNetworkKeys.MaxPowerGainKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)inputMatrix, writer, key + SoundSourceNetworkKeys.InMatrixKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)veq, writer, key + SoundSourceNetworkKeys.VeqKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
             writer.xtou(key + SoundSourceNetworkKeys.FrequenciesKey, Enumerable.Range(0, filterTemplate.Count).Select(i => filterTemplate[i]).ToArray());
-            LoadSave.ColorServices.ymli((LoadSave.IColorWriter)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
-            LoadSave.ColorServices.ymli<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
+            LoadSave.ColorServices.Write((LoadSave.IColorWriter)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
+            LoadSave.ColorServices.Write<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             writer.xtou(key + SoundSourceNetworkKeys.ActiveFilterModeKey, (int)mode);
             if (activeFilterSet != null)
             {
-                LoadSave.ColorServices.ymli((LoadSave.IColorWriter)activeFilterSet, writer, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
+                LoadSave.ColorServices.Write((LoadSave.IColorWriter)activeFilterSet, writer, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);
             }
         }
 

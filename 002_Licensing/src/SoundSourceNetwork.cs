@@ -92,9 +92,9 @@ namespace Licensing
             // made from the model key plus a fixed suffix.
             network.Save(data, key, writer);
 
-            s4lo.ColorServices.ymli(delays.Items, data, $"{key}Delays", writer);
-            s4lo.ColorServices.ymli(gains.Items, data, $"{key}Gains", writer);
-            s4lo.ColorServices.ymli(outputFilters.Items, data, $"{key}OutputFilter", writer);
+            s4lo.ColorServices.Write(delays.Items, data, $"{key}Delays", writer);
+            s4lo.ColorServices.Write(gains.Items, data, $"{key}Gains", writer);
+            s4lo.ColorServices.Write(outputFilters.Items, data, $"{key}OutputFilter", writer);
         }
 
 
@@ -102,14 +102,14 @@ namespace Licensing
         {
             // The loaded object is cast to FilterList, so the stored collection must be of that
             // concrete type or the cast throws.
-            delays.Items = (s4sin.ProcessorArray<s4sin.ChangeableDelay>)s4lo.ColorServices.ymli(data, $"{key}Delays", context);
-            gains.Items = (s4sin.ProcessorArray<s4sin.ChangeableGain>)s4lo.ColorServices.ymli(data, $"{key}Gains", context);
+            delays.Items = (s4sin.ProcessorArray<s4sin.ChangeableDelay>)s4lo.ColorServices.Read(data, $"{key}Delays", context);
+            gains.Items = (s4sin.ProcessorArray<s4sin.ChangeableGain>)s4lo.ColorServices.Read(data, $"{key}Gains", context);
 
             // Output filters are loaded only when they are present in the stored data. If they are
             // missing, the set keeps its current collection.
             if (s4lo.ColorServices.Contains(data, $"{key}OutputFilter"))
             {
-                outputFilters.Items = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)s4lo.ColorServices.ymli(data, $"{key}OutputFilter", context);
+                outputFilters.Items = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)s4lo.ColorServices.Read(data, $"{key}OutputFilter", context);
             }
 
             // The network loads last, so the processor collections have already been replaced when
@@ -341,7 +341,7 @@ namespace Licensing
         {
             // This type name and version are used to find CreateInstance when a stored model is
             // loaded.
-            s4lo.ColorServices.ymli("S4.Focus.Model.SoundSourceNetwork", SoundSourceNetwork.SoundSourceNetworkKeys.Version, CreateInstance);
+            s4lo.ColorServices.Register("S4.Focus.Model.SoundSourceNetwork", SoundSourceNetwork.SoundSourceNetworkKeys.Version, CreateInstance);
             // Each FilterList element type is registered under the DisplayName of a temporary
             // instance.
             s4sin.ProcessorArray<s4sin.ChangeableDelay>.RegisterType(new s4sin.ChangeableDelay().SerializationName);

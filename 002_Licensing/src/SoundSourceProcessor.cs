@@ -223,12 +223,12 @@ namespace Licensing
         {
             // Replaces the list, whereas Save writes the existing one.
             inputs = new List<ConnectionRequest>();
-            ColorServices.ymli(inputs, reader, key + InputsKey, context);
+            ColorServices.Read(inputs, reader, key + InputsKey, context);
         }
 
         public void Save(IDataStore reader, KeyPath key, SaveState data)
         {
-            ColorServices.ymli(inputs, reader, key + InputsKey, data);
+            ColorServices.Write(inputs, reader, key + InputsKey, data);
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace Licensing
 
         internal static void RegisterProcessor()
         {
-            ColorServices.ymli(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
+            ColorServices.Register(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
         }
 
         public int GetStartIndex(ConnectionRequest input)

@@ -511,7 +511,7 @@ namespace Highlighting
          s4lo.IDataStore store, s4lo.KeyPath path,
          s4lo.LoadState context)
       {
-         var gradients = s4lo.ColorServices.ymli<IGradient>(
+         var gradients = s4lo.ColorServices.Read<IGradient>(
             store, path + MapKey, context);
 
          map = new Dictionary<HighlightState, IGradient>();
@@ -539,7 +539,7 @@ namespace Highlighting
             gradients.Add(((int)state).ToString(), map[state]);
          }
 
-         s4lo.ColorServices.ymli<IGradient>(
+         s4lo.ColorServices.Write<IGradient>(
             gradients, store, path + MapKey, context);
       }
 
@@ -623,9 +623,9 @@ namespace Highlighting
       {
          // Order and keys must match Save. Both members are read back through the color services
          // under fixed sub-keys.
-         strategy = (IHighlightStrategy)s4lo.ColorServices.ymli(
+         strategy = (IHighlightStrategy)s4lo.ColorServices.Read(
             store, path + StrategyKey, context);
-         gradient = (IGradient)s4lo.ColorServices.ymli(
+         gradient = (IGradient)s4lo.ColorServices.Read(
             store, path + GradientKey, context);
       }
 
@@ -636,8 +636,8 @@ namespace Highlighting
          s4lo.IDataStore store, s4lo.KeyPath path,
          s4lo.SaveState context)
       {
-         s4lo.ColorServices.ymli(strategy, store, path + StrategyKey, context);
-         s4lo.ColorServices.ymli(gradient, store, path + GradientKey, context);
+         s4lo.ColorServices.Write(strategy, store, path + StrategyKey, context);
+         s4lo.ColorServices.Write(gradient, store, path + GradientKey, context);
       }
 
       public static readonly s4lo.FormatVersion DefaultVersion = new s4lo.FormatVersion(1, 0);
@@ -844,7 +844,7 @@ namespace Highlighting
          s4lo.IDataStore store, s4lo.KeyPath path,
          s4lo.LoadState context)
       {
-         strategy = (IHighlightStrategy)s4lo.ColorServices.ymli(
+         strategy = (IHighlightStrategy)s4lo.ColorServices.Read(
             store, path + StrategyKey, context);
          byte[] data;
          store.xtqq(
@@ -862,7 +862,7 @@ namespace Highlighting
          s4lo.IDataStore store, s4lo.KeyPath path,
          s4lo.SaveState context)
       {
-         s4lo.ColorServices.ymli(strategy, store, path + StrategyKey, context);
+         s4lo.ColorServices.Write(strategy, store, path + StrategyKey, context);
          var imageStream = new MemoryStream();
          image.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
          store.xtou(

@@ -43,7 +43,7 @@ namespace Highlighting
             LoadState context)
         {
             // The strategy is rebuilt from its own stored entry before the base color is read.
-            this.strategy = (IHighlightStrategy)ColorServices.ymli(
+            this.strategy = (IHighlightStrategy)ColorServices.Read(
                 store,
                 path + StrategyKey,
                 context);
@@ -82,7 +82,7 @@ namespace Highlighting
             SaveState context)
         {
             // The strategy must also be an IColorWriter, or the cast throws.
-            ColorServices.ymli(
+            ColorServices.Write(
                 (IColorWriter)this.strategy,
                 store,
                 path + StrategyKey,

@@ -47,7 +47,7 @@ namespace Highlighting
                 out this.gradientPos,
                 0.0);
 
-            this.gradient = (IHighlightColorSource)ColorServices.ymli(
+            this.gradient = (IHighlightColorSource)ColorServices.Read(
                 store,
                 path + GradientKey,
                 context);
@@ -63,7 +63,7 @@ namespace Highlighting
                 this.gradientPos);
 
             // The gradient must also be an IColorWriter, or the cast throws.
-            ColorServices.ymli(
+            ColorServices.Write(
                 (IColorWriter)this.gradient, 
                 store, 
                 path + GradientKey,

@@ -124,7 +124,7 @@ namespace Highlighting
 
         public static void Register()
         {
-            ColorServices.ymli(
+            ColorServices.Register(
                 TypeName,
                 CurrentVersion,
                 new ColorFactoryDelegate(Create));

@@ -81,13 +81,13 @@ namespace s4dti
 		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		static ThemeLoader()
 		{
-			ColorServices.ymli("BRASATRA.Drawing.LinearGradient", LinearGradient.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateLinearGradient));
+			ColorServices.Register("BRASATRA.Drawing.LinearGradient", LinearGradient.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateLinearGradient));
 			HighlightColorMap.Register();
-			ColorServices.ymli("BRASATRA.Drawing.HighlightColorDecorator", ColorDecorator.CurrentVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightColorDecorator));
-			ColorServices.ymli("BRASATRA.Drawing.HighlightGradientDecorator", HighlightGradientDecorator.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradientDecorator));
-			ColorServices.ymli("BRASATRA.Drawing.HighlightImage", HighlightImageSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightImage));
-			ColorServices.ymli("BRASATRA.Drawing.NopHighlightStrategy", NopHighlightStrategy.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateNopHighlightStrategy));
-			ColorServices.ymli("BRASATRA.Drawing.HighlightGradient", HighlightGradientSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradient));
+			ColorServices.Register("BRASATRA.Drawing.HighlightColorDecorator", ColorDecorator.CurrentVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightColorDecorator));
+			ColorServices.Register("BRASATRA.Drawing.HighlightGradientDecorator", HighlightGradientDecorator.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradientDecorator));
+			ColorServices.Register("BRASATRA.Drawing.HighlightImage", HighlightImageSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightImage));
+			ColorServices.Register("BRASATRA.Drawing.NopHighlightStrategy", NopHighlightStrategy.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateNopHighlightStrategy));
+			ColorServices.Register("BRASATRA.Drawing.HighlightGradient", HighlightGradientSet.DefaultVersion, new ColorFactoryDelegate(ThemeLoader.CreateHighlightGradient));
 			// Extensions whose file bytes are kept as they are. They are matched
 			// case-insensitively against the end of the file name.
 			ThemeLoader.RawImageFormats = new Dictionary<string, ImageFormat>
@@ -165,8 +165,8 @@ namespace s4dti
 					this.storedImages[imageName] = new ThemeLoader.StoredImage(this.images[imageName].RawFormat, imageData);
 				}
 			}
-			this.hiImages = ColorServices.ymli<IStateImages>(archive, this.hiImagesKey, loadState);
-			this.hiColors = ColorServices.ymli<IStateColors>(archive, this.hiColorsKey, loadState);
+			this.hiImages = ColorServices.Read<IStateImages>(archive, this.hiImagesKey, loadState);
+			this.hiColors = ColorServices.Read<IStateColors>(archive, this.hiColorsKey, loadState);
 			this.colors = new Dictionary<string, Color>();
 			string[] colorNames;
 			archive.xtqq(this.colorsKey + "Keys", out colorNames, new string[0]);
@@ -185,8 +185,8 @@ namespace s4dti
 				archive.xtqq(this.colorsKey + colorName + "B", out blue, 0);
 				this.colors.Add(colorName, Color.FromArgb(alpha, red, green, blue));
 			}
-			this.hiGradients = ColorServices.ymli<IHighlightColorSource>(archive, this.hiGradientsKey, loadState);
-			this.gradients = ColorServices.ymli<IGradient>(archive, this.gradientsKey, loadState);
+			this.hiGradients = ColorServices.Read<IHighlightColorSource>(archive, this.hiGradientsKey, loadState);
+			this.gradients = ColorServices.Read<IGradient>(archive, this.gradientsKey, loadState);
 		}
 		/// <summary>
 		/// Writes the same key layout that the archive constructor reads.
@@ -214,8 +214,8 @@ namespace s4dti
 				}
 				archive.xtou(this.imagesKey + imageName, imageData);
 			}
-			ColorServices.ymli<IStateImages>(this.hiImages, archive, this.hiImagesKey, saveState);
-			ColorServices.ymli<IStateColors>(this.hiColors, archive, this.hiColorsKey, saveState);
+			ColorServices.Write<IStateImages>(this.hiImages, archive, this.hiImagesKey, saveState);
+			ColorServices.Write<IStateColors>(this.hiColors, archive, this.hiColorsKey, saveState);
 			archive.xtou(this.colorsKey + "Keys", this.colors.Keys.ToArray<string>());
 			foreach (string colorName in this.colors.Keys)
 			{
@@ -224,8 +224,8 @@ namespace s4dti
 				archive.xtou(this.colorsKey + colorName + "G", (int)this.colors[colorName].G);
 				archive.xtou(this.colorsKey + colorName + "B", (int)this.colors[colorName].B);
 			}
-			ColorServices.ymli<IHighlightColorSource>(this.hiGradients, archive, this.hiGradientsKey, saveState);
-			ColorServices.ymli<IGradient>(this.gradients, archive, this.gradientsKey, saveState);
+			ColorServices.Write<IHighlightColorSource>(this.hiGradients, archive, this.hiGradientsKey, saveState);
+			ColorServices.Write<IGradient>(this.gradients, archive, this.gradientsKey, saveState);
 			// FileMode.Create truncates an existing file.
 			FileStream fileStream = new FileStream(path, FileMode.Create);
 			BinaryWriter binaryWriter = new BinaryWriter(fileStream);

@@ -40,7 +40,7 @@ namespace FileBundles
 
         public static void RegisterType()
         {
-            ColorServices.ymli(TypeNameValue, CurrentVersion, () => new SystemDefinitionWrapper());
+            ColorServices.Register(TypeNameValue, CurrentVersion, () => new SystemDefinitionWrapper());
         }
 
         public byte[] Data { get { return pData; } }
@@ -58,7 +58,7 @@ namespace FileBundles
             writer.xtou(path + DataKey, Data);
             // Each dependency is written as a nested wrapper with no dependencies of its own, so
             // nesting stays one level deep.
-            ColorServices.ymli<SystemDefinitionWrapper>(
+            ColorServices.Write<SystemDefinitionWrapper>(
                 Dependencies.ToDictionary(d => d.Key, d => new SystemDefinitionWrapper(d.Value, new Dictionary<string, byte[]>())),
                 writer, path + DependenciesKey, context);
         }
@@ -67,7 +67,7 @@ namespace FileBundles
         {
             // Missing Data reads back as an empty array rather than null.
             reader.xtqq(path + DataKey, out pData, new byte[0]);
-            Dictionary<string, SystemDefinitionWrapper> loadedDependencies = ColorServices.ymli<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
+            Dictionary<string, SystemDefinitionWrapper> loadedDependencies = ColorServices.Read<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
             // Reading replaces the dependency dictionary, keeping only each nested wrapper's Data.
             pDependencies = loadedDependencies.ToDictionary(d => d.Key, d => d.Value.Data);
         }

@@ -241,20 +241,20 @@ namespace Equalizer.Model
         /// </summary>
         public void Load(IDataStore storage, KeyPath prefix, LoadState context)
         {
-            processor = (tfmd)ColorServices.ymli(storage, prefix + "_processor", context);
+            processor = (tfmd)ColorServices.Read(storage, prefix + "_processor", context);
             filters.Clear();
-            ColorServices.ymli(filters, storage, prefix + "_filters", context);
+            ColorServices.Read(filters, storage, prefix + "_filters", context);
         }
 
         public void Save(IDataStore storage, KeyPath prefix, SaveState context)
         {
-            ColorServices.ymli(processor, storage, prefix + "_processor", context);
-            ColorServices.ymli<pwhz>(filters, storage, prefix + "_filters", context);
+            ColorServices.Write(processor, storage, prefix + "_processor", context);
+            ColorServices.Write<pwhz>(filters, storage, prefix + "_filters", context);
         }
 
         internal static void RegisterType()
         {
-            ColorServices.ymli(typeName, typeVersion, () => new FilterBank());
+            ColorServices.Register(typeName, typeVersion, () => new FilterBank());
         }
     }
 }

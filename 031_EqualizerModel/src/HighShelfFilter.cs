@@ -324,7 +324,7 @@ namespace Equalizer.Model
             storage.xtqq(prefix + "_selected", out selected, false);
             // Replaces the filter object, so anything holding the old Response keeps the old
             // instance.
-            filter = (tfhr)(object)ColorServices.ymli(storage, prefix + "_filter", context);
+            filter = (tfhr)(object)ColorServices.Read(storage, prefix + "_filter", context);
         }
 
         public ObjectId Id
@@ -377,7 +377,7 @@ namespace Equalizer.Model
             storage.xtou(prefix + "_solo", solo);
             storage.xtou(prefix + "_active", active);
             storage.xtou(prefix + "_selected", selected);
-            ColorServices.ymli((IColorWriter)filter, storage, prefix + "_filter", context);
+            ColorServices.Write((IColorWriter)filter, storage, prefix + "_filter", context);
         }
 
         private void OnPropertyChanged(string propertyName)
@@ -393,7 +393,7 @@ namespace Equalizer.Model
         {
             // Registers a factory under the type name and version so that loading can create this
             // band.
-            ColorServices.ymli(typeName, typeVersion, () => new HighShelfFilter());
+            ColorServices.Register(typeName, typeVersion, () => new HighShelfFilter());
         }
     }
 }

@@ -225,7 +225,7 @@ namespace Equalizer.Model
             pool.xtqq(path + kSelected, out _Selected, false);
             // Replaces the filter with the object read from the "_filter" sub-path. The cast fails
             // if that entry holds a different filter type.
-            _filter = (s4si.tfhu)s4lo.ColorServices.ymli(pool, path + kChild1, context);
+            _filter = (s4si.tfhu)s4lo.ColorServices.Read(pool, path + kChild1, context);
         }
 
         public s4co.ObjectId Id
@@ -257,7 +257,7 @@ namespace Equalizer.Model
             pool.xtou(path + kSolo, _Solo);
             pool.xtou(path + kActive, _Active);
             pool.xtou(path + kSelected, _Selected);
-            s4lo.ColorServices.ymli(_filter, pool, path + kChild1, context);
+            s4lo.ColorServices.Write(_filter, pool, path + kChild1, context);
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace Equalizer.Model
         /// </summary>
         internal static void RegisterType()
         {
-            s4lo.ColorServices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
+            s4lo.ColorServices.Register(MempoolClassId, MempoolClassVersion, CreateInstance);
         }
 
         private static s4lo.IPersistable CreateInstance()

@@ -227,7 +227,7 @@ namespace Equalizer.Model
             pool.xtqq(path + kSolo, out _Solo, false);
             pool.xtqq(path + kActive, out _Active, true);
             pool.xtqq(path + kSelected, out _Selected, false);
-            _filter = (s4si.tfhv)s4lo.ColorServices.ymli(pool, path + "_filter", context);
+            _filter = (s4si.tfhv)s4lo.ColorServices.Read(pool, path + "_filter", context);
         }
 
         public s4co.ObjectId Id
@@ -258,12 +258,12 @@ namespace Equalizer.Model
             pool.xtou(path + kSolo, _Solo);
             pool.xtou(path + kActive, _Active);
             pool.xtou(path + kSelected, _Selected);
-            s4lo.ColorServices.ymli(_filter, pool, path + kChild1, context);
+            s4lo.ColorServices.Write(_filter, pool, path + kChild1, context);
         }
         
         internal static void RegisterType()
         {
-            s4lo.ColorServices.ymli(MempoolClassId, MempoolClassVersion, CreateInstance);
+            s4lo.ColorServices.Register(MempoolClassId, MempoolClassVersion, CreateInstance);
         }
 
         private static s4lo.IPersistable CreateInstance()

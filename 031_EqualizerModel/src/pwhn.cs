@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void rwid()
         {
-            ColorServices.ymli(tfhv.Name, SignalTypes.Version, tfhv.Create);
+            ColorServices.Register(tfhv.Name, SignalTypes.Version, tfhv.Create);
         }
     }
 }

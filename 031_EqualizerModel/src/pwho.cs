@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void sbbg()
         {
-            ColorServices.ymli(tfhu.Name, SignalTypes.Version, tfhu.Create);
+            ColorServices.Register(tfhu.Name, SignalTypes.Version, tfhu.Create);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void d()
         {
-            ColorServices.ymli(tfhr.Name, SignalTypes.Version, tfhr.Create);
+            ColorServices.Register(tfhr.Name, SignalTypes.Version, tfhr.Create);
         }
     }
 }

@@ -58,10 +58,10 @@ namespace ProcessorArrays
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
             reader.xtqq(path + XL, out label, "");
-            this.Output = (Output)OM.ColorServices.ymli(reader, path + XO, rm);
-            this.Input = (Input)OM.ColorServices.ymli(reader, path + XI, rm);
-            this.TargetBlock = (IProcessor)OM.ColorServices.ymli(reader, path + XSi, rm);
-            this.SourceBlock = (IProcessor)OM.ColorServices.ymli(reader, path + XSo, rm);
+            this.Output = (Output)OM.ColorServices.Read(reader, path + XO, rm);
+            this.Input = (Input)OM.ColorServices.Read(reader, path + XI, rm);
+            this.TargetBlock = (IProcessor)OM.ColorServices.Read(reader, path + XSi, rm);
+            this.SourceBlock = (IProcessor)OM.ColorServices.Read(reader, path + XSo, rm);
         }
 
         #endregion
@@ -89,16 +89,16 @@ namespace ProcessorArrays
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
             writer.xtou(path + XL, this.label);
-            OM.ColorServices.ymli(this.Output, writer, path + XO, rm);
-            OM.ColorServices.ymli(this.Input, writer, path + XI, rm);
-            OM.ColorServices.ymli((OM.IColorWriter)this.TargetBlock, writer, path + XSi, rm);
-            OM.ColorServices.ymli((OM.IColorWriter)this.SourceBlock, writer, path + XSo, rm);
+            OM.ColorServices.Write(this.Output, writer, path + XO, rm);
+            OM.ColorServices.Write(this.Input, writer, path + XI, rm);
+            OM.ColorServices.Write((OM.IColorWriter)this.TargetBlock, writer, path + XSi, rm);
+            OM.ColorServices.Write((OM.IColorWriter)this.SourceBlock, writer, path + XSo, rm);
         }
         const string XCONN = "BRASATRA.SignalNetwork.Connection";
 
         internal static void RegisterConnectionType()
         {
-            OM.ColorServices.ymli(XCONN, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XCONN, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
         private static OM.IPersistable Factory()
@@ -148,7 +148,7 @@ namespace ProcessorArrays
             // fail the load.
             try
             {
-                this.ConnectedOutput = (Connection)OM.ColorServices.ymli(reader, path + XC, rm);
+                this.ConnectedOutput = (Connection)OM.ColorServices.Read(reader, path + XC, rm);
             }
             catch { }
         }
@@ -176,12 +176,12 @@ namespace ProcessorArrays
             // An unconnected input writes no C key, so the load finds nothing there and leaves it
             // null.
             if (this.ConnectedOutput != null)
-                OM.ColorServices.ymli(this.ConnectedOutput, writer, path + XC, rm);
+                OM.ColorServices.Write(this.ConnectedOutput, writer, path + XC, rm);
         }
 
         internal static void RegisterInputType()
         {
-            OM.ColorServices.ymli(XINP, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XINP, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
         private static OM.IPersistable Factory()
@@ -260,7 +260,7 @@ namespace ProcessorArrays
             reader.xtqq(path + XL, out label, "In");
             try
             {
-                this.connection = (Connection)OM.ColorServices.ymli(reader, path + XC, rm);
+                this.connection = (Connection)OM.ColorServices.Read(reader, path + XC, rm);
             }
             catch { }
         }
@@ -287,12 +287,12 @@ namespace ProcessorArrays
         {
             writer.xtou(path + XL, this.label);
             if (this.connection != null)
-                OM.ColorServices.ymli(this.connection, writer, path + XC, rm);
+                OM.ColorServices.Write(this.connection, writer, path + XC, rm);
         }
 
         internal static void RegisterOutputType()
         {
-            OM.ColorServices.ymli(XOUT, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XOUT, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
 
         private static OM.IPersistable Factory()
@@ -596,11 +596,11 @@ namespace ProcessorArrays
         static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            delayF = (DelayProcessor)OM.ColorServices.ymli(reader, path + XD, rm);
+            delayF = (DelayProcessor)OM.ColorServices.Read(reader, path + XD, rm);
         }
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.ColorServices.ymli((OM.IColorWriter)delayF, writer, path + XD, rm);
+            OM.ColorServices.Write((OM.IColorWriter)delayF, writer, path + XD, rm);
         }
         const string XD = "D";
 
@@ -611,7 +611,7 @@ namespace ProcessorArrays
         #endregion
         internal static void RegisterDelayType()
         {
-            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
         private static OM.IPersistable Factory()
         {
@@ -657,12 +657,12 @@ namespace ProcessorArrays
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
             // Subscribes again because the factory-built instance had no filter to listen to.
-            filter = (FilterProcessor)OM.ColorServices.ymli(reader, path + XF, rm);
+            filter = (FilterProcessor)OM.ColorServices.Read(reader, path + XF, rm);
             filter.Changed += OnFilterChanged;
         }
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.ColorServices.ymli((OM.IColorWriter)filter, writer, path + XF, rm);
+            OM.ColorServices.Write((OM.IColorWriter)filter, writer, path + XF, rm);
         }
         const string XF = "F";
         private readonly TP.ObjectId id = new TP.ObjectId();
@@ -672,7 +672,7 @@ namespace ProcessorArrays
         #endregion
         internal static void RegisterFilterType()
         {
-            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
         private static OM.IPersistable Factory()
         {
@@ -705,11 +705,11 @@ namespace ProcessorArrays
         static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            gain = (GainProcessor)OM.ColorServices.ymli(reader, path + XG, rm);
+            gain = (GainProcessor)OM.ColorServices.Read(reader, path + XG, rm);
         }
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.ColorServices.ymli((OM.IColorWriter)gain, writer, path + XG, rm);
+            OM.ColorServices.Write((OM.IColorWriter)gain, writer, path + XG, rm);
         }
         const string XG = "G";
         private readonly TP.ObjectId id = new TP.ObjectId();
@@ -719,7 +719,7 @@ namespace ProcessorArrays
         #endregion
         internal static void RegisterGainType()
         {
-            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
         private static OM.IPersistable Factory()
         {
@@ -766,11 +766,11 @@ namespace ProcessorArrays
         static readonly OM.FormatVersion VERSION = new OM.FormatVersion(1, 0);
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            matrix = (Matrix1xNProcessor)OM.ColorServices.ymli(reader, path + XM, rm);
+            matrix = (Matrix1xNProcessor)OM.ColorServices.Read(reader, path + XM, rm);
         }
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            OM.ColorServices.ymli((OM.IColorWriter)matrix, writer, path + XM, rm);
+            OM.ColorServices.Write((OM.IColorWriter)matrix, writer, path + XM, rm);
         }
         const string XM = "M";
         private readonly TP.ObjectId id = new TP.ObjectId();
@@ -780,7 +780,7 @@ namespace ProcessorArrays
         #endregion
         internal static void RegisterMatrixType()
         {
-            OM.ColorServices.ymli(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
+            OM.ColorServices.Register(XNAME, VERSION, new OM.ColorFactoryDelegate(Factory));
         }
         private static OM.IPersistable Factory()
         {

@@ -97,13 +97,13 @@ namespace ProcessorArrays
             // The port lists are rebuilt from the state and not reused, so ports made by a
             // constructor are replaced.
             outputs = new List<Output>();
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
+            ColorServices.Read(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
+            ColorServices.Read(inputs, state, prefix + InputsKey, context);
 
             // A gain of 1.0 is the fallback when the state holds no gain entry.
-            gain = (GainValue)ColorServices.ymli(state, prefix + GainKey, context) ?? new GainValue(1.0);
+            gain = (GainValue)ColorServices.Read(state, prefix + GainKey, context) ?? new GainValue(1.0);
         }
 
         public Identifier Id => identifier;
@@ -119,16 +119,16 @@ namespace ProcessorArrays
         /// </summary>
         public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.Write(outputs, state, prefix + OutputsKey, writer);
 
-            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
+            ColorServices.Write(inputs, state, prefix + InputsKey, writer);
             
-            ColorServices.ymli(gain, state, prefix + GainKey, writer);
+            ColorServices.Write(gain, state, prefix + GainKey, writer);
         }
 
         internal static void RegisterType()
         {
-            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
+            ColorServices.Register(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
         private static IPersistable Create()

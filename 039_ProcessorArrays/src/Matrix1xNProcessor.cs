@@ -177,10 +177,10 @@ namespace ProcessorArrays
         public void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
             outputs = new List<Output>();
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
+            ColorServices.Read(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
+            ColorServices.Read(inputs, state, prefix + InputsKey, context);
         }
 
         public Identifier Id => identifier;
@@ -193,14 +193,14 @@ namespace ProcessorArrays
 
         public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.Write(outputs, state, prefix + OutputsKey, writer);
 
-            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
+            ColorServices.Write(inputs, state, prefix + InputsKey, writer);
         }
 
         internal static void RegisterType()
         {
-            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
+            ColorServices.Register(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
         private static IPersistable Create()

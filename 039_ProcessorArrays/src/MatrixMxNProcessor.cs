@@ -393,10 +393,10 @@ namespace ProcessorArrays
         public void Load(IDataStore state, KeyPath prefix, LoadState context)
         {
             outputs = new List<Output>();
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, context);
+            ColorServices.Read(outputs, state, prefix + OutputsKey, context);
 
             inputs = new List<Input>();
-            ColorServices.ymli(inputs, state, prefix + InputsKey, context);
+            ColorServices.Read(inputs, state, prefix + InputsKey, context);
 
             // Each map is stored as a count plus numbered K/V entries. The map is cleared before
             // reading, so links are not merged with earlier ones.
@@ -408,7 +408,7 @@ namespace ProcessorArrays
                 state.xtqq(prefix + InputToOutputsKey + ValueSuffix + i.ToString(), outputIndices, null);
                 // The port is read back through the serializer, so it must resolve to an instance
                 // in the port lists just loaded. Otherwise the routing lookups do not match.
-                inputToOutputs.Add((Input)ColorServices.ymli(state, prefix + InputToOutputsKey + KeySuffix + i.ToString(), context), outputIndices);
+                inputToOutputs.Add((Input)ColorServices.Read(state, prefix + InputToOutputsKey + KeySuffix + i.ToString(), context), outputIndices);
             }
 
             state.xtqq(prefix + OutputToInputKey, out count, 0);
@@ -416,7 +416,7 @@ namespace ProcessorArrays
             for (var i = 0; i < count; ++i)
             {
                 state.xtqq(prefix + OutputToInputKey + ValueSuffix + i.ToString(), out int inputIndex, 0);
-                outputToInput.Add((Output)ColorServices.ymli(state, prefix + OutputToInputKey + KeySuffix + i.ToString(), context), inputIndex);
+                outputToInput.Add((Output)ColorServices.Read(state, prefix + OutputToInputKey + KeySuffix + i.ToString(), context), inputIndex);
             }
         }
 
@@ -430,9 +430,9 @@ namespace ProcessorArrays
 
         public void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
-            ColorServices.ymli(outputs, state, prefix + OutputsKey, writer);
+            ColorServices.Write(outputs, state, prefix + OutputsKey, writer);
 
-            ColorServices.ymli(inputs, state, prefix + InputsKey, writer);
+            ColorServices.Write(inputs, state, prefix + InputsKey, writer);
 
             // The write order and key scheme must mirror LoadState, for example "ITO" with "ITOK0"
             // and "ITOV0" for the first entry.
@@ -442,7 +442,7 @@ namespace ProcessorArrays
             foreach (KeyValuePair<Input, List<int>> entry in inputToOutputs)
             {
                 state.xtou(prefix + InputToOutputsKey + ValueSuffix + index.ToString(), entry.Value);
-                ColorServices.ymli(entry.Key, state, prefix + InputToOutputsKey + KeySuffix + index.ToString(), writer);
+                ColorServices.Write(entry.Key, state, prefix + InputToOutputsKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }
 
@@ -452,14 +452,14 @@ namespace ProcessorArrays
             foreach (KeyValuePair<Output, int> entry in outputToInput)
             {
                 state.xtou(prefix + OutputToInputKey + ValueSuffix + index.ToString(), entry.Value);
-                ColorServices.ymli(entry.Key, state, prefix + OutputToInputKey + KeySuffix + index.ToString(), writer);
+                ColorServices.Write(entry.Key, state, prefix + OutputToInputKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }
         }
 
         internal static void RegisterType()
         {
-            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
+            ColorServices.Register(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
         private static IPersistable Create()

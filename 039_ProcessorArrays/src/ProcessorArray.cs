@@ -205,11 +205,11 @@ namespace ProcessorArrays {
         /// </summary>
         public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.Read(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
+            s4lo.ColorServices.Read(this.inputs, state, prefix + "I", context);
             this.processors = new List<T>();
-            s4lo.ColorServices.ymli(this.processors, state, prefix + "P", context);
+            s4lo.ColorServices.Read(this.processors, state, prefix + "P", context);
             foreach (var processor in this.processors) {
                 processor.Changed += this.OnProcessorChanged;
             }
@@ -238,9 +238,9 @@ namespace ProcessorArrays {
         /// stay in step.
         /// </summary>
         public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
-            s4lo.ColorServices.ymli(this.processors, state, prefix + "P", writer);
+            s4lo.ColorServices.Write(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.Write(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.Write(this.processors, state, prefix + "P", writer);
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace ProcessorArrays {
                 }
             }
 
-            s4lo.ColorServices.ymli(
+            s4lo.ColorServices.Register(
                 typeName,
                 processorVersion,
                 Create);

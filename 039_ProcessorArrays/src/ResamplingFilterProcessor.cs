@@ -114,14 +114,14 @@ namespace ProcessorArrays
             
             // The extrapolator is read after the base state and under its own "EXTRAP" key, the
             // same order as SaveState.
-            extrapolator = (kflk)ColorServices.ymli(state, prefix + ExtrapolatorKey, context);
+            extrapolator = (kflk)ColorServices.Read(state, prefix + ExtrapolatorKey, context);
         }
 
         public override void Save(IDataStore state, KeyPath prefix, SaveState writer)
         {
             base.Save(state, prefix, writer);
 
-            ColorServices.ymli((IColorWriter)extrapolator, state, prefix + ExtrapolatorKey, writer);
+            ColorServices.Write((IColorWriter)extrapolator, state, prefix + ExtrapolatorKey, writer);
         }
 
         public override FormatVersion Descriptor => CurrentVersion;
@@ -130,7 +130,7 @@ namespace ProcessorArrays
 
         internal static void RegisterType2()
         {
-            ColorServices.ymli(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
+            ColorServices.Register(ProcessorTypeName, CurrentVersion, new ColorFactoryDelegate(Create));
         }
 
         private static IPersistable Create()

@@ -319,10 +319,10 @@ namespace ProcessorArrays {
         /// </summary>
         public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.Read(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
-            this.transferFunction = (Signals.FilterTransferFunction)s4lo.ColorServices.ymli(state, prefix + TransferFunctionKey, context);
+            s4lo.ColorServices.Read(this.inputs, state, prefix + "I", context);
+            this.transferFunction = (Signals.FilterTransferFunction)s4lo.ColorServices.Read(state, prefix + TransferFunctionKey, context);
         }
 
         public S4.Core.ObjectId Id {
@@ -344,15 +344,15 @@ namespace ProcessorArrays {
         }
 
         public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
-            s4lo.ColorServices.ymli(this.transferFunction, state, prefix + TransferFunctionKey, writer);
+            s4lo.ColorServices.Write(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.Write(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.Write(this.transferFunction, state, prefix + TransferFunctionKey, writer);
         }
 
         private static s4lo.IPersistable Create() => new ContinuousFilterProcessor();
 
         internal static void RegisterType() {
-            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.Register(TypeNameKey, processorVersion, Create);
         }
     }
 
@@ -440,9 +440,9 @@ namespace ProcessorArrays {
         /// </summary>
         public void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.Read(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
+            s4lo.ColorServices.Read(this.inputs, state, prefix + "I", context);
             state.xtqq(prefix + "D", out this.delayTime, 0.0);
         }
 
@@ -465,15 +465,15 @@ namespace ProcessorArrays {
         }
 
         public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.Write(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.Write(this.inputs, state, prefix + "I", writer);
             state.xtou(prefix + "D", this.delayTime);
         }
 
         private static s4lo.IPersistable Create() => new DelayProcessor();
 
         internal static void RegisterType() {
-            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.Register(TypeNameKey, processorVersion, Create);
         }
     }
 
@@ -629,16 +629,16 @@ namespace ProcessorArrays {
         /// </summary>
         public virtual void Load(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.LoadState context) {
             this.outputs = new List<Output>();
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", context);
+            s4lo.ColorServices.Read(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", context);
+            s4lo.ColorServices.Read(this.inputs, state, prefix + "I", context);
             this.transferFunction = null;
             this.spectrum = null;
             try {
-                this.transferFunction = (Signals.TransferFunction)s4lo.ColorServices.ymli(state, prefix + TransferFunctionKey, context);
+                this.transferFunction = (Signals.TransferFunction)s4lo.ColorServices.Read(state, prefix + TransferFunctionKey, context);
             } catch { }
             try {
-                this.spectrum = (Signals.Spectrum)s4lo.ColorServices.ymli(state, prefix + SpectrumKey, context);
+                this.spectrum = (Signals.Spectrum)s4lo.ColorServices.Read(state, prefix + SpectrumKey, context);
             } catch { }
             if (this.transferFunction == null && this.spectrum == null) {
                 throw new Exception("failed to load filter!");
@@ -667,18 +667,18 @@ namespace ProcessorArrays {
         /// demand saves both.
         /// </summary>
         public virtual void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
-            s4lo.ColorServices.ymli(this.outputs, state, prefix + "O", writer);
-            s4lo.ColorServices.ymli(this.inputs, state, prefix + "I", writer);
+            s4lo.ColorServices.Write(this.outputs, state, prefix + "O", writer);
+            s4lo.ColorServices.Write(this.inputs, state, prefix + "I", writer);
             if (this.transferFunction != null)
-                s4lo.ColorServices.ymli(this.transferFunction, state, prefix + TransferFunctionKey, writer);
+                s4lo.ColorServices.Write(this.transferFunction, state, prefix + TransferFunctionKey, writer);
             if (this.spectrum != null)
-                s4lo.ColorServices.ymli(this.spectrum, state, prefix + SpectrumKey, writer);
+                s4lo.ColorServices.Write(this.spectrum, state, prefix + SpectrumKey, writer);
         }
 
         private static s4lo.IPersistable Create() => new FilterProcessor();
 
         internal static void RegisterType() {
-            s4lo.ColorServices.ymli(TypeNameKey, processorVersion, Create);
+            s4lo.ColorServices.Register(TypeNameKey, processorVersion, Create);
         }
     }
 }

@@ -40,12 +40,12 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            spectrum = (Spectrum)ColorServices.ymli(store, path + SpectrumKey, state);
+            spectrum = (Spectrum)ColorServices.Read(store, path + SpectrumKey, state);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            ColorServices.ymli(spectrum, store, path + SpectrumKey, state);
+            ColorServices.Write(spectrum, store, path + SpectrumKey, state);
         }
 
         internal static IPersistable Create() => new FilterTransferFunction();

@@ -18,14 +18,14 @@ namespace Signals
 
         public static void Register()
         {
-            ColorServices.ymli(GainValueName, Version, GainValue.Create);
-            ColorServices.ymli(TransferFunctionName, Version, TransferFunction.Create);
-            ColorServices.ymli(SpectrumName, Version, Spectrum.Create);
-            ColorServices.ymli(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
-            ColorServices.ymli(ExtrapolatorName, Version, kflk.Create);
-            ColorServices.ymli(SampleRateName, Version, SampleRate.Create);
-            ColorServices.ymli(DecibelLevelName, Version, DecibelLevel.Create);
-            ColorServices.ymli(tfmd.Name, Version, tfmd.Create);
+            ColorServices.Register(GainValueName, Version, GainValue.Create);
+            ColorServices.Register(TransferFunctionName, Version, TransferFunction.Create);
+            ColorServices.Register(SpectrumName, Version, Spectrum.Create);
+            ColorServices.Register(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
+            ColorServices.Register(ExtrapolatorName, Version, kflk.Create);
+            ColorServices.Register(SampleRateName, Version, SampleRate.Create);
+            ColorServices.Register(DecibelLevelName, Version, DecibelLevel.Create);
+            ColorServices.Register(tfmd.Name, Version, tfmd.Create);
         }
     }
 }

@@ -114,9 +114,9 @@ namespace Signals
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
             outputs = new List<Output>();
-            ColorServices.ymli(outputs, store, path + "O", state);
+            ColorServices.Read(outputs, store, path + "O", state);
             inputs = new List<Input>();
-            ColorServices.ymli(inputs, store, path + "I", state);
+            ColorServices.Read(inputs, store, path + "I", state);
             store.xtqq(path + GainKey, out double gain, 0d);
             Gain = new tfio(gain);
             store.xtqq(path + DelayKey, out double delay, 0d);
@@ -129,8 +129,8 @@ namespace Signals
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            ColorServices.ymli(outputs, store, path + "O", state);
-            ColorServices.ymli(inputs, store, path + "I", state);
+            ColorServices.Write(outputs, store, path + "O", state);
+            ColorServices.Write(inputs, store, path + "I", state);
             store.xtou(path + GainKey, Gain.vrgd);
             store.xtou(path + DelayKey, Delay);
             store.xtou(path + InvertedKey, IsInverted);

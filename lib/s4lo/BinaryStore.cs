@@ -76,12 +76,12 @@ namespace s4lo
         public void xtox<T>(KeyPath key, out T value, T defaultValue) where T : class, IPersistable
         {
             // Nothing stored under the key (a file from before the key existed) gives the default.
-            value = values.ContainsKey((key + ColorServices.TypeKey).ToString()) ? (T)ColorServices.ymli(this, key, new LoadState()) ?? defaultValue : defaultValue;
+            value = values.ContainsKey((key + ColorServices.TypeKey).ToString()) ? (T)ColorServices.Read(this, key, new LoadState()) ?? defaultValue : defaultValue;
         }
 
         public void xtnb<T>(KeyPath key, T value) where T : IColorWriter
         {
-            ColorServices.ymli(value, this, key, new SaveState());
+            ColorServices.Write(value, this, key, new SaveState());
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace s4lo
         /// <summary>
         /// Registers a type; registering a name again replaces its factory.
         /// </summary>
-        public static void ymli(string typeName, FormatVersion version, ColorFactoryDelegate factory)
+        public static void Register(string typeName, FormatVersion version, ColorFactoryDelegate factory)
         {
             lock (factories)
             {
@@ -33,7 +33,7 @@ namespace s4lo
         /// <summary>
         /// Writes one object; null is written as an empty type name and reads back as null.
         /// </summary>
-        public static void ymli(IColorWriter item, IDataStore store, KeyPath path, SaveState state)
+        public static void Write(IColorWriter item, IDataStore store, KeyPath path, SaveState state)
         {
             if (item == null)
             {
@@ -55,7 +55,7 @@ namespace s4lo
         /// Reads one object. Nothing stored under the path throws KeyNotFoundException; an
         /// unregistered type name, or a version newer than the registered one, throws InvalidDataException.
         /// </summary>
-        public static IPersistable ymli(IDataStore store, KeyPath path, LoadState state)
+        public static IPersistable Read(IDataStore store, KeyPath path, LoadState state)
         {
             store.xtqq(path + TypeKey, out string typeName, null);
             if (typeName == null)
@@ -69,7 +69,7 @@ namespace s4lo
             store.xtqq(path + ReferenceKey, out string reference, "");
             if (reference != "")
             {
-                return state.TryGet(reference, out IPersistable shared) ? shared : ymli(store, reference, state);
+                return state.TryGet(reference, out IPersistable shared) ? shared : Read(store, reference, state);
             }
             Tuple<FormatVersion, ColorFactoryDelegate> registration;
             lock (factories)
@@ -102,13 +102,13 @@ namespace s4lo
         /// <summary>
         /// Reads the objects written by the matching write, by name.
         /// </summary>
-        public static Dictionary<string, T> ymli<T>(IDataStore store, KeyPath path, LoadState state)
+        public static Dictionary<string, T> Read<T>(IDataStore store, KeyPath path, LoadState state)
         {
             store.xtqq(path + KeysKey, out string[] names, new string[0]);
             Dictionary<string, T> items = new Dictionary<string, T>();
             foreach (string name in names)
             {
-                items.Add(name, (T)ymli(store, path + name, state));
+                items.Add(name, (T)Read(store, path + name, state));
             }
             return items;
         }
@@ -116,36 +116,36 @@ namespace s4lo
         /// <summary>
         /// Writes the names under path + "Keys" and each object under path + its name.
         /// </summary>
-        public static void ymli<T>(Dictionary<string, T> items, IDataStore store, KeyPath path, SaveState state)
+        public static void Write<T>(Dictionary<string, T> items, IDataStore store, KeyPath path, SaveState state)
         {
             store.xtou(path + KeysKey, new List<string>(items.Keys).ToArray());
             foreach (KeyValuePair<string, T> item in items)
             {
-                ymli((IColorWriter)item.Value, store, path + item.Key, state);
+                Write((IColorWriter)item.Value, store, path + item.Key, state);
             }
         }
 
         /// <summary>
         /// Adds the objects written by the matching write to the collection, in their order.
         /// </summary>
-        public static void ymli<T>(ICollection<T> items, IDataStore store, KeyPath path, LoadState state)
+        public static void Read<T>(ICollection<T> items, IDataStore store, KeyPath path, LoadState state)
         {
             store.xtqq(path + CountKey, out int count, 0);
             for (int index = 0; index < count; index++)
             {
-                items.Add((T)ymli(store, path + index.ToString(), state));
+                items.Add((T)Read(store, path + index.ToString(), state));
             }
         }
 
         /// <summary>
         /// Writes the count under path + "Count" and each object under path + its index.
         /// </summary>
-        public static void ymli<T>(IEnumerable<T> items, IDataStore store, KeyPath path, SaveState state)
+        public static void Write<T>(IEnumerable<T> items, IDataStore store, KeyPath path, SaveState state)
         {
             int index = 0;
             foreach (T item in items)
             {
-                ymli((IColorWriter)item, store, path + index.ToString(), state);
+                Write((IColorWriter)item, store, path + index.ToString(), state);
                 index++;
             }
             store.xtou(path + CountKey, index);

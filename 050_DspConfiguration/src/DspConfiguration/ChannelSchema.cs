@@ -117,13 +117,13 @@ namespace DspConfiguration
             }
 
             this.firs = new HashSet<FirSchema>();
-            ColorServices.ymli<FirSchema>(this.firs, reader, path + FirsKey, context);
+            ColorServices.Read<FirSchema>(this.firs, reader, path + FirsKey, context);
 
             this.multiFirs = new HashSet<FirBlockSchema>();
-            ColorServices.ymli<FirBlockSchema>(this.multiFirs, reader, path + MultiFirsKey, context);
+            ColorServices.Read<FirBlockSchema>(this.multiFirs, reader, path + MultiFirsKey, context);
 
             this.delays = new HashSet<DelaySchema>();
-            ColorServices.ymli<DelaySchema>(this.delays, reader, path + DelaysKey, context);
+            ColorServices.Read<DelaySchema>(this.delays, reader, path + DelaysKey, context);
         }
 
 
@@ -139,11 +139,11 @@ namespace DspConfiguration
 
             writer.xtou(path + DefaultSampleRateIndexKey, this.defaultSampleRateIndex);
 
-            ColorServices.ymli<FirSchema>(this.firs, writer, path + FirsKey, context);
+            ColorServices.Write<FirSchema>(this.firs, writer, path + FirsKey, context);
 
-            ColorServices.ymli<FirBlockSchema>(this.multiFirs, writer, path + MultiFirsKey, context);
+            ColorServices.Write<FirBlockSchema>(this.multiFirs, writer, path + MultiFirsKey, context);
 
-            ColorServices.ymli<DelaySchema>(this.delays, writer, path + DelaysKey, context);
+            ColorServices.Write<DelaySchema>(this.delays, writer, path + DelaysKey, context);
         }
 
 
@@ -155,7 +155,7 @@ namespace DspConfiguration
 
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
+            ColorServices.Register(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 

@@ -70,7 +70,7 @@ namespace DspConfiguration
 
             // The position is loaded through the registry, so ChannelPosition must have been
             // registered before this loads.
-            position = (ChannelPosition)ColorServices.ymli(reader, path + ChannelPositionKey, context);
+            position = (ChannelPosition)ColorServices.Read(reader, path + ChannelPositionKey, context);
 
             reader.xtqq(path + MaximumKey, out maximum, 0d);
 
@@ -80,7 +80,7 @@ namespace DspConfiguration
 
         public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            ColorServices.ymli((IColorWriter)position, writer, path + ChannelPositionKey, context);
+            ColorServices.Write((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
             writer.xtou(path + AvailabilityKey, (int)availability);
 
@@ -98,7 +98,7 @@ namespace DspConfiguration
 
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
+            ColorServices.Register(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 

@@ -89,17 +89,17 @@ namespace DspConfiguration
             registry.xtqq(state + key1, out int u, (int)BlockAvailability.NotAvailable);
             multiAvailability = (BlockAvailability)u;
 
-            channelPosition = (ChannelPosition)ColorServices.ymli(registry, state + key0, name);
+            channelPosition = (ChannelPosition)ColorServices.Read(registry, state + key0, name);
             // Replaces any earlier set, so loading twice does not merge FIRs.
             this.firs = new HashSet<FirSchema>();
-            ColorServices.ymli<FirSchema>(this.firs, registry, state + key2, name);
+            ColorServices.Read<FirSchema>(this.firs, registry, state + key2, name);
         }
 
         public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
-            ColorServices.ymli((IColorWriter)channelPosition, registry, state + key0, name);
+            ColorServices.Write((IColorWriter)channelPosition, registry, state + key0, name);
             registry.xtou(state + key1, (int)multiAvailability);
-            ColorServices.ymli<FirSchema>(firs, registry, state + key2, name);
+            ColorServices.Write<FirSchema>(firs, registry, state + key2, name);
         }
 
         private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
@@ -107,7 +107,7 @@ namespace DspConfiguration
         {
             // Must run before any saved MultiFIR data is loaded, or the factory for this name is
             // not found.
-            ColorServices.ymli(key3, version_, new ColorFactoryDelegate(create));
+            ColorServices.Register(key3, version_, new ColorFactoryDelegate(create));
         }
         /// <summary>
         /// Factory for loading: returns an empty node that Load then fills.

@@ -184,7 +184,7 @@ namespace DspConfiguration
 
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
+            ColorServices.Register(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 

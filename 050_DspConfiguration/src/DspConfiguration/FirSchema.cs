@@ -91,22 +91,22 @@ namespace DspConfiguration
             reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
             availability = (BlockAvailability)availabilityValue;
 
-            position = (ChannelPosition)ColorServices.ymli(reader, path + ChannelPositionKey, context);
+            position = (ChannelPosition)ColorServices.Read(reader, path + ChannelPositionKey, context);
 
             this.limits = new HashSet<FirLimit>();
             // FirLimit must be registered before this loads, since limits are created by schema
             // name.
-            ColorServices.ymli<FirLimit>(this.limits, reader, path + LimitsKey, context);
+            ColorServices.Read<FirLimit>(this.limits, reader, path + LimitsKey, context);
         }
 
 
         public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            ColorServices.ymli((IColorWriter)position, writer, path + ChannelPositionKey, context);
+            ColorServices.Write((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
             writer.xtou(path + AvailabilityKey, (int)availability);
 
-            ColorServices.ymli<FirLimit>(this.limits, writer, path + LimitsKey, context);
+            ColorServices.Write<FirLimit>(this.limits, writer, path + LimitsKey, context);
         }
 
 
@@ -118,7 +118,7 @@ namespace DspConfiguration
 
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
+            ColorServices.Register(SchemaNameValue, version, new ColorFactoryDelegate(CreateInstance));
         }
 
 

@@ -65,7 +65,7 @@ namespace DspConfiguration
         /// </summary>
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(key1, version_, new ColorFactoryDelegate(create));
+            ColorServices.Register(key1, version_, new ColorFactoryDelegate(create));
         }
         private static IPersistable create() { return new OutputSchema(); }
     }

@@ -106,10 +106,10 @@ namespace DspConfiguration
             registry.xtqq(state + key0, out maxChannelCount, 0);
 
             this.channelSchemas = new List<ChannelSchema>();
-            ColorServices.ymli<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
+            ColorServices.Read<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
 
             this.outputSchemas = new List<OutputSchema>();
-            ColorServices.ymli<OutputSchema>(this.outputSchemas, registry, state + key2, name);
+            ColorServices.Read<OutputSchema>(this.outputSchemas, registry, state + key2, name);
         }
 
         /// <summary>
@@ -120,9 +120,9 @@ namespace DspConfiguration
         {
             registry.xtou(state + key0, maxChannelCount);
 
-            ColorServices.ymli<ChannelSchema>(channelSchemas, registry, state + key1, name);
+            ColorServices.Write<ChannelSchema>(channelSchemas, registry, state + key1, name);
 
-            ColorServices.ymli<OutputSchema>(outputSchemas, registry, state + key2, name);
+            ColorServices.Write<OutputSchema>(outputSchemas, registry, state + key2, name);
         }
         private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
         /// <summary>
@@ -131,7 +131,7 @@ namespace DspConfiguration
         /// </summary>
         internal static void RegisterSchema()
         {
-            ColorServices.ymli(key3, version_, new ColorFactoryDelegate(create));
+            ColorServices.Register(key3, version_, new ColorFactoryDelegate(create));
         }
         private static IPersistable create() { return new ProcessorSchema(); }
     }
