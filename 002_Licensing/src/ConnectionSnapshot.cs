@@ -82,14 +82,14 @@ internal class ConnectionSnapshot:s4lo.IPersistable,IColorDescribable,IColorPers
       connections=new List<ConnectionEntry>();
       // The literal "C" matches ConnectionsKey and must stay in step with Serialize.
       ColorServices.Read(connections,data,key+"C",context);
-      data.xtqq(key+OutputCountKey,out outputCount,0);
-      data.xtqq(key+InputCountKey,out inputCount,0);
+      data.Read(key+OutputCountKey,out outputCount,0);
+      data.Read(key+InputCountKey,out inputCount,0);
     }
 
     public void Save(IDataStore data,KeyPath key,SaveState writer) {
       ColorServices.Write(connections,data,key+"C",writer);
-      data.xtou(key+OutputCountKey,outputCount);
-      data.xtou(key+InputCountKey,inputCount);
+      data.Write(key+OutputCountKey,outputCount);
+      data.Write(key+InputCountKey,inputCount);
     }
 
     internal static void RegisterType() {
@@ -155,12 +155,12 @@ internal class ConnectionSnapshot:s4lo.IPersistable,IColorDescribable,IColorPers
       }
 
       public void Load(IDataStore data,KeyPath key,s4lo.LoadState context) {
-        data.xtqq(key+"I",out inputIndex,0);
-        data.xtqq(key+"O",out outputIndex,0);
+        data.Read(key+"I",out inputIndex,0);
+        data.Read(key+"O",out outputIndex,0);
       }
       public void Save(IDataStore data,KeyPath key,SaveState writer) {
-        data.xtou(key+"I",inputIndex);
-        data.xtou(key+"O",outputIndex);
+        data.Write(key+"I",inputIndex);
+        data.Write(key+"O",outputIndex);
       }
 
       internal static void RegisterConnection() {

@@ -125,16 +125,16 @@ namespace Licensing
 			s4lo.ColorServices.Read(items, reader, key + "F", context);
 			snapshot = (ConnectionSnapshot)s4lo.ColorServices.Read(reader, key + "R", context);
 			settings = (OptimizerSettings)s4lo.ColorServices.Read(reader, key + "OS", context);
-			reader.xtqq(key + "N", out name, "");
-			reader.xtqq(key + "Fl", out int value, 0);
+			reader.Read(key + "N", out name, "");
+			reader.Read(key + "Fl", out int value, 0);
 			// The stored integer is cast without checks; unknown bits make DisplayName throw.
 			flags = (ChangedFlags)value;
 		}
 
 		public void Save(s4lo.IDataStore store, s4lo.KeyPath key, s4lo.SaveState writer)
 		{
-			store.xtou(key + "N", name);
-			store.xtou(key + "Fl", (int)flags);
+			store.Write(key + "N", name);
+			store.Write(key + "Fl", (int)flags);
 			s4lo.ColorServices.Write(snapshot, store, key + "R", writer);
 			s4lo.ColorServices.Write(items, store, key + "F", writer);
 			s4lo.ColorServices.Write(settings, store, key + "OS", writer);

@@ -114,7 +114,7 @@ namespace Licensing
          this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.Read(reader, key + TargetInfosKey, context);
          // A missing GuidToTI entry leaves the map empty, which makes ApplyModel fall back to
          // matching by name.
-         reader.xtqq(key + ActiveIndexKey, out this.activeIndex, 0);
+         reader.Read(key + ActiveIndexKey, out this.activeIndex, 0);
 
          s4lo.KeyPath guidKey = key + GuidToTargetInfoKey;
          if (s4lo.ColorServices.Contains(reader, guidKey))
@@ -125,7 +125,7 @@ namespace Licensing
       {
          s4lo.ColorServices.Write(this.parameters, writer, key + ParametersKey, context);
          s4lo.ColorServices.Write(this.targetInfos, writer, key + TargetInfosKey, context);
-         writer.xtou(key + ActiveIndexKey, this.activeIndex);
+         writer.Write(key + ActiveIndexKey, this.activeIndex);
          s4lo.ColorServices.Write(targetInfoByGuid, writer, key + GuidToTargetInfoKey, context);
       }
 

@@ -248,15 +248,15 @@ int storedAreaType;
 int storedMode;
 if (s4lo.ColorServices.Contains(data, key + RelativeTargetLevelDbKey))
 {
-data.xtqq(key + AreaTypeKey, out storedAreaType, 0);
+data.Read(key + AreaTypeKey, out storedAreaType, 0);
 areaType = (AreaType)storedAreaType;
 }
 else
 {
 bool isNonAudience;
 bool isExcluded;
-data.xtqq(key + NonAudienceKey, out isNonAudience, false);
-data.xtqq(key + ExcludedKey, out isExcluded, false);
+data.Read(key + NonAudienceKey, out isNonAudience, false);
+data.Read(key + ExcludedKey, out isExcluded, false);
 // The older layout had two flags. NonAudience wins when both are set.
 if (isNonAudience)
 areaType = AreaType.NonAudience;
@@ -266,31 +266,31 @@ else
 areaType = AreaType.Audience;
 }
 
-data.xtqq(key + WeightKey, out weight, 1d);
+data.Read(key + WeightKey, out weight, 1d);
 if (s4lo.ColorServices.Contains(data, key + RelativeTargetLevelDbKey))
 {
-data.xtox(key + RelativeTargetLevelDbKey, out relativeTargetLevel, new DecibelLevel(0d));
-data.xtox(key + LevelDecreasePerDoublingDistanceDbKey, out levelDecreasePerDoublingDistance, new DecibelLevel(0d));
+data.ReadObject(key + RelativeTargetLevelDbKey, out relativeTargetLevel, new DecibelLevel(0d));
+data.ReadObject(key + LevelDecreasePerDoublingDistanceDbKey, out levelDecreasePerDoublingDistance, new DecibelLevel(0d));
 }
 else
 {
 double storedTargetLevel;
 double storedFallOff;
-data.xtqq(key + RelativeTargetLevelKey, out storedTargetLevel, 0d);
-data.xtqq(key + LevelFallOffKey, out storedFallOff, 0d);
+data.Read(key + RelativeTargetLevelKey, out storedTargetLevel, 0d);
+data.Read(key + LevelFallOffKey, out storedFallOff, 0d);
 relativeTargetLevel =
 new DecibelLevel(storedTargetLevel);
 levelDecreasePerDoublingDistance =
 new DecibelLevel(storedFallOff);
 }
 
-data.xtox(key + LevelDecreaseFromFrontToBackKey, out levelDecreaseFromFrontToBack, new DecibelLevel(0d));
-data.xtqq(key + LevelDecreaseModeKey, out storedMode, 0);
+data.ReadObject(key + LevelDecreaseFromFrontToBackKey, out levelDecreaseFromFrontToBack, new DecibelLevel(0d));
+data.Read(key + LevelDecreaseModeKey, out storedMode, 0);
 levelDecreaseMode = (LevelDecreaseMode)storedMode;
 coherentChannelGroupAssign = new List<double>();
 // Starts from an empty list, so a file without the key loads no groups, not the default { 1 }.
-data.xtqq(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign, new List<double>());
-data.xtqq(key + NameKey, out name, "");
+data.Read(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign, new List<double>());
+data.Read(key + NameKey, out name, "");
 }
 
 /// <summary>
@@ -299,18 +299,18 @@ data.xtqq(key + NameKey, out name, "");
 /// </summary>
 public void Save(s4lo.IDataStore data, s4lo.KeyPath key, s4lo.SaveState writer)
 {
-data.xtou(key + AreaTypeKey, (int)areaType);
-data.xtou(key + NonAudienceKey, areaType == AreaType.NonAudience);
-data.xtou(key + ExcludedKey, areaType == AreaType.Excluded);
-data.xtou(key + WeightKey, weight);
-data.xtnb(key + RelativeTargetLevelDbKey, relativeTargetLevel);
-data.xtnb(key + LevelDecreasePerDoublingDistanceDbKey, levelDecreasePerDoublingDistance);
-data.xtou(key + RelativeTargetLevelKey, relativeTargetLevel.Level);
-data.xtou(key + LevelFallOffKey, levelDecreasePerDoublingDistance.Level);
-data.xtnb(key + LevelDecreaseFromFrontToBackKey, levelDecreaseFromFrontToBack);
-data.xtou(key + LevelDecreaseModeKey, (int)levelDecreaseMode);
-data.xtou(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign);
-data.xtou(key + NameKey, name);
+data.Write(key + AreaTypeKey, (int)areaType);
+data.Write(key + NonAudienceKey, areaType == AreaType.NonAudience);
+data.Write(key + ExcludedKey, areaType == AreaType.Excluded);
+data.Write(key + WeightKey, weight);
+data.WriteObject(key + RelativeTargetLevelDbKey, relativeTargetLevel);
+data.WriteObject(key + LevelDecreasePerDoublingDistanceDbKey, levelDecreasePerDoublingDistance);
+data.Write(key + RelativeTargetLevelKey, relativeTargetLevel.Level);
+data.Write(key + LevelFallOffKey, levelDecreasePerDoublingDistance.Level);
+data.WriteObject(key + LevelDecreaseFromFrontToBackKey, levelDecreaseFromFrontToBack);
+data.Write(key + LevelDecreaseModeKey, (int)levelDecreaseMode);
+data.Write(key + CoherentChannelGroupAssignKey, coherentChannelGroupAssign);
+data.Write(key + NameKey, name);
 }
 
 /// <summary>

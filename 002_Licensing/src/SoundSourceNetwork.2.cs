@@ -126,12 +126,12 @@ namespace Licensing
             filters = (s4sin.ProcessorArray<s4sin.ChangeableFilter>)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.FiltersKey, context);
             ConvertFilterParameters();
             project = (SoundSourceProcessor)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            reader.xtqq(key + SoundSourceNetworkKeys.FrequenciesKey, out double[] frequencies, new double[0]);
+            reader.Read(key + SoundSourceNetworkKeys.FrequenciesKey, out double[] frequencies, new double[0]);
             filterTemplate = new SignalProc.SignalContext(frequencies);
             bypassResponse = (SignalProc.TransferFunction)LoadSave.ColorServices.Read(reader, key + SoundSourceNetworkKeys.BypassKey, context);
             filterSets = new List<FilterSet>();
             int storedMode;
-            reader.xtqq(key + SoundSourceNetworkKeys.ActiveFilterModeKey, out storedMode, (int)FilterMode.Bypass);
+            reader.Read(key + SoundSourceNetworkKeys.ActiveFilterModeKey, out storedMode, (int)FilterMode.Bypass);
             mode = (FilterMode)storedMode;
             LoadSave.ColorServices.Read<FilterSet>(filterSets, reader, key + SoundSourceNetworkKeys.FilterSetsKey, context);
             try
@@ -158,10 +158,10 @@ namespace Licensing
             LoadSave.ColorServices.Write((LoadSave.IColorWriter)matrix, writer, key + SoundSourceNetworkKeys.SoundSourceInMatrixKey, context);
             LoadSave.ColorServices.Write((LoadSave.IColorWriter)filters, writer, key + SoundSourceNetworkKeys.FiltersKey, context);
             LoadSave.ColorServices.Write((LoadSave.IColorWriter)project, writer, key + SoundSourceNetworkKeys.SoundSourceKey, context);
-            writer.xtou(key + SoundSourceNetworkKeys.FrequenciesKey, Enumerable.Range(0, filterTemplate.Count).Select(i => filterTemplate[i]).ToArray());
+            writer.Write(key + SoundSourceNetworkKeys.FrequenciesKey, Enumerable.Range(0, filterTemplate.Count).Select(i => filterTemplate[i]).ToArray());
             LoadSave.ColorServices.Write((LoadSave.IColorWriter)bypassResponse, writer, key + SoundSourceNetworkKeys.BypassKey, context);
             LoadSave.ColorServices.Write<FilterSet>(filterSets, writer, key + SoundSourceNetworkKeys.FilterSetsKey, context);
-            writer.xtou(key + SoundSourceNetworkKeys.ActiveFilterModeKey, (int)mode);
+            writer.Write(key + SoundSourceNetworkKeys.ActiveFilterModeKey, (int)mode);
             if (activeFilterSet != null)
             {
                 LoadSave.ColorServices.Write((LoadSave.IColorWriter)activeFilterSet, writer, key + SoundSourceNetworkKeys.ActiveFilterSetKey, context);

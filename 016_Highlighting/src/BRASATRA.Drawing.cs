@@ -342,34 +342,34 @@ namespace Highlighting
       {
          // The stored length defaults to 0. That gives an empty table, and ColorAt would then
          // index an empty array.
-         store.xtqq(
+         store.Read(
             path + ColorTableKey + LengthKey, out int length,
             0);
 
          colorTable = new ColorStop[length];
          for (var i = 0; i < length; ++i)
          {
-            store.xtqq(
+            store.Read(
                path + ColorTableKey + (ItemKey + i) +
                ValueKey, out colorTable[i].Position, 0.0
             );
 
-            store.xtqq(
+            store.Read(
                path + ColorTableKey + (ItemKey + i) +
                AlphaKey, out colorTable[i].Alpha, (byte)0
             );
 
-            store.xtqq(
+            store.Read(
                path + ColorTableKey + (ItemKey + i) +
                RedKey, out colorTable[i].Red, (byte)0
             );
 
-            store.xtqq(
+            store.Read(
                path + ColorTableKey + (ItemKey + i) +
                GreenKey, out colorTable[i].Green, (byte)0
             );
 
-            store.xtqq(
+            store.Read(
                path + ColorTableKey + (ItemKey + i) +
                BlueKey, out colorTable[i].Blue, (byte)0
             );
@@ -385,26 +385,26 @@ namespace Highlighting
       {
          // Layout must match Load exactly: the length, then per item the position and ARGB
          // channels under "Item" + i keys.
-         store.xtou(path + ColorTableKey + LengthKey, colorTable.Length);
+         store.Write(path + ColorTableKey + LengthKey, colorTable.Length);
          for (var i = 0; i < colorTable.Length; ++i)
          {
-            store.xtou(
+            store.Write(
                path + ColorTableKey + (ItemKey + i) +
                ValueKey, colorTable[i].Position);
 
-            store.xtou(
+            store.Write(
                path + ColorTableKey + (ItemKey + i) +
                AlphaKey, colorTable[i].Alpha);
 
-            store.xtou(
+            store.Write(
                path + ColorTableKey + (ItemKey + i) +
                RedKey, colorTable[i].Red);
 
-            store.xtou(
+            store.Write(
                path + ColorTableKey + (ItemKey + i) +
                GreenKey, colorTable[i].Green);
 
-            store.xtou(
+            store.Write(
                path + ColorTableKey + (ItemKey + i) +
                BlueKey, colorTable[i].Blue);
          }
@@ -714,7 +714,7 @@ namespace Highlighting
 
          // The key list holds the integer values of the saved states. Each image is then read
          // under "HighlightState" + key.
-         store.xtqq(
+         store.Read(
             path + MapKey + KeysKey, out int[] keys,
             new int[0]);
 
@@ -722,7 +722,7 @@ namespace Highlighting
          {
             // A missing entry yields an empty array, and Image.FromStream throws ArgumentException
             // on it.
-            store.xtqq(
+            store.Read(
                path + MapKey + (StateKey + key), out byte[] data,
                new byte[0]);
 
@@ -750,7 +750,7 @@ namespace Highlighting
             images[state].Save(stream,
                System.Drawing.Imaging.ImageFormat.Png);
 
-            store.xtou(
+            store.Write(
                path + MapKey + (StateKey + ((int)state).ToString()),
                stream.ToArray());
 
@@ -758,7 +758,7 @@ namespace Highlighting
          }
 
          // The key list is written after all images, and Load reads it first to find them.
-         store.xtou(
+         store.Write(
             path + MapKey + KeysKey, keys.ToArray());
       }
 
@@ -847,7 +847,7 @@ namespace Highlighting
          strategy = (IHighlightStrategy)s4lo.ColorServices.Read(
             store, path + StrategyKey, context);
          byte[] data;
-         store.xtqq(
+         store.Read(
             path + ImageKey, out data, new byte[0]);
 
          // The stream is kept in a field because the loaded image depends on it staying open.
@@ -865,7 +865,7 @@ namespace Highlighting
          s4lo.ColorServices.Write(strategy, store, path + StrategyKey, context);
          var imageStream = new MemoryStream();
          image.Save(imageStream, System.Drawing.Imaging.ImageFormat.Png);
-         store.xtou(
+         store.Write(
             path + ImageKey, imageStream.ToArray());
 
          imageStream.Dispose();

@@ -48,22 +48,22 @@ namespace Highlighting
                 path + StrategyKey,
                 context);
 
-            store.xtqq(
+            store.Read(
                 path + AlphaKey,
                 out int a,
                 0);
 
-            store.xtqq(
+            store.Read(
                 path + RedKey,
                 out int r,
                 0);
 
-            store.xtqq(
+            store.Read(
                 path + GreenKey,
                 out int g,
                 0);
 
-            store.xtqq(
+            store.Read(
                 path + BlueKey,
                 out int b,
                 0);
@@ -88,19 +88,19 @@ namespace Highlighting
                 path + StrategyKey,
                 context);
             
-            store.xtou(
+            store.Write(
                 path + AlphaKey,
                 (int)this.color.A);
 
-            store.xtou(
+            store.Write(
                 path + RedKey,
                 (int)this.color.R);
 
-            store.xtou(
+            store.Write(
                 path + GreenKey,
                 (int)this.color.G);
 
-            store.xtou(
+            store.Write(
                 path + BlueKey,
                 (int)this.color.B);
         }

@@ -42,7 +42,7 @@ namespace Highlighting
             LoadState context)
         {
             // A missing position loads as zero.
-            store.xtqq(
+            store.Read(
                 path + PositionKey,
                 out this.gradientPos,
                 0.0);
@@ -58,7 +58,7 @@ namespace Highlighting
             KeyPath path,
             SaveState context)
         {
-            store.xtou(
+            store.Write(
                 path + PositionKey,
                 this.gradientPos);
 

@@ -56,28 +56,28 @@ namespace Highlighting
             this.map = new Dictionary<HighlightState, Color>();
 
             // A missing key list loads as an empty map.
-            store.xtqq(path + MapKey + KeysKey, out int[] keys, Array.Empty<int>());
+            store.Read(path + MapKey + KeysKey, out int[] keys, Array.Empty<int>());
 
             foreach (var key in keys)
             {
                 // Each channel defaults to zero when missing; values outside 0 to 255 make
                 // FromArgb throw.
-                store.xtqq(
+                store.Read(
                     path + MapKey + (StateKey + key) + AlphaKey,
                     out int A,
                     0);
 
-                store.xtqq(
+                store.Read(
                     path + MapKey + (StateKey + key) + RedKey,
                     out int R,
                     0);
 
-                store.xtqq(
+                store.Read(
                     path + MapKey + (StateKey + key) + GreenKey,
                     out int G,
                     0);
 
-                store.xtqq(
+                store.Read(
                     path + MapKey + (StateKey + key) + BlueKey,
                     out int B,
                     0);
@@ -99,25 +99,25 @@ namespace Highlighting
             {
                 keys.Add((int)key);
 
-                store.xtou(
+                store.Write(
                     path + MapKey + (StateKey + ((int)key)) + AlphaKey,
                     (int)this.map[key].A);
 
-                store.xtou(
+                store.Write(
                     path + MapKey + (StateKey + ((int)key)) + RedKey,
                     (int)this.map[key].R);
 
-                store.xtou(
+                store.Write(
                     path + MapKey + (StateKey + ((int)key)) + GreenKey,
                     (int)this.map[key].G);
 
-                store.xtou(
+                store.Write(
                     path + MapKey + (StateKey + ((int)key)) + BlueKey,
                     (int)this.map[key].B);
             }
 
             // The key list is written after the channels; Load reads it first to find them.
-            store.xtou(
+            store.Write(
                 path + MapKey + KeysKey,
                 keys.ToArray());
         }

@@ -142,7 +142,7 @@ namespace s4dti
 			binaryReader.Close();
 			fileStream.Close();
 			archive.S4FileLoadFromByteArray(fileData, true);
-			archive.xtqq(this.nameKey, out this.name, "");
+			archive.Read(this.nameKey, out this.name, "");
 			// These streams are never closed, because GDI+ needs the source stream of
 			// Image.FromStream to stay open for as long as the image is used.
 			List<MemoryStream> streams = new List<MemoryStream>();
@@ -150,11 +150,11 @@ namespace s4dti
 			string[] imageNames;
 			// Image names are read from "<key>Keys". A missing entry yields an empty array, which
 			// means no images.
-			archive.xtqq(this.imagesKey + "Keys", out imageNames, new string[0]);
+			archive.Read(this.imagesKey + "Keys", out imageNames, new string[0]);
 			foreach (string imageName in imageNames)
 			{
 				byte[] imageData;
-				archive.xtqq(this.imagesKey + imageName, out imageData, new byte[0]);
+				archive.Read(this.imagesKey + imageName, out imageData, new byte[0]);
 				MemoryStream memoryStream = new MemoryStream(imageData);
 				streams.Add(memoryStream);
 				this.images.Add(imageName, Image.FromStream(memoryStream));
@@ -169,20 +169,20 @@ namespace s4dti
 			this.hiColors = ColorServices.Read<IStateColors>(archive, this.hiColorsKey, loadState);
 			this.colors = new Dictionary<string, Color>();
 			string[] colorNames;
-			archive.xtqq(this.colorsKey + "Keys", out colorNames, new string[0]);
+			archive.Read(this.colorsKey + "Keys", out colorNames, new string[0]);
 			// Each colour is stored as four int channels. A missing channel defaults to 0, so a
 			// colour with no stored channels reads back as transparent black. Color.FromArgb
 			// throws if a channel is outside 0..255.
 			foreach (string colorName in colorNames)
 			{
 				int alpha;
-				archive.xtqq(this.colorsKey + colorName + "A", out alpha, 0);
+				archive.Read(this.colorsKey + colorName + "A", out alpha, 0);
 				int red;
-				archive.xtqq(this.colorsKey + colorName + "R", out red, 0);
+				archive.Read(this.colorsKey + colorName + "R", out red, 0);
 				int green;
-				archive.xtqq(this.colorsKey + colorName + "G", out green, 0);
+				archive.Read(this.colorsKey + colorName + "G", out green, 0);
 				int blue;
-				archive.xtqq(this.colorsKey + colorName + "B", out blue, 0);
+				archive.Read(this.colorsKey + colorName + "B", out blue, 0);
 				this.colors.Add(colorName, Color.FromArgb(alpha, red, green, blue));
 			}
 			this.hiGradients = ColorServices.Read<IHighlightColorSource>(archive, this.hiGradientsKey, loadState);
@@ -195,8 +195,8 @@ namespace s4dti
 		{
 			BinaryStore archive = new BinaryStore();
 			SaveState saveState = new SaveState();
-			archive.xtou(this.nameKey, this.name);
-			archive.xtou(this.imagesKey + "Keys", this.images.Keys.ToArray<string>());
+			archive.Write(this.nameKey, this.name);
+			archive.Write(this.imagesKey + "Keys", this.images.Keys.ToArray<string>());
 			foreach (string imageName in this.images.Keys)
 			{
 				byte[] imageData;
@@ -212,17 +212,17 @@ namespace s4dti
 					this.images[imageName].Save(memoryStream, ImageFormat.Png);
 					imageData = memoryStream.ToArray();
 				}
-				archive.xtou(this.imagesKey + imageName, imageData);
+				archive.Write(this.imagesKey + imageName, imageData);
 			}
 			ColorServices.Write<IStateImages>(this.hiImages, archive, this.hiImagesKey, saveState);
 			ColorServices.Write<IStateColors>(this.hiColors, archive, this.hiColorsKey, saveState);
-			archive.xtou(this.colorsKey + "Keys", this.colors.Keys.ToArray<string>());
+			archive.Write(this.colorsKey + "Keys", this.colors.Keys.ToArray<string>());
 			foreach (string colorName in this.colors.Keys)
 			{
-				archive.xtou(this.colorsKey + colorName + "A", (int)this.colors[colorName].A);
-				archive.xtou(this.colorsKey + colorName + "R", (int)this.colors[colorName].R);
-				archive.xtou(this.colorsKey + colorName + "G", (int)this.colors[colorName].G);
-				archive.xtou(this.colorsKey + colorName + "B", (int)this.colors[colorName].B);
+				archive.Write(this.colorsKey + colorName + "A", (int)this.colors[colorName].A);
+				archive.Write(this.colorsKey + colorName + "R", (int)this.colors[colorName].R);
+				archive.Write(this.colorsKey + colorName + "G", (int)this.colors[colorName].G);
+				archive.Write(this.colorsKey + colorName + "B", (int)this.colors[colorName].B);
 			}
 			ColorServices.Write<IHighlightColorSource>(this.hiGradients, archive, this.hiGradientsKey, saveState);
 			ColorServices.Write<IGradient>(this.gradients, archive, this.gradientsKey, saveState);

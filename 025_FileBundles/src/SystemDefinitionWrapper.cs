@@ -55,7 +55,7 @@ namespace FileBundles
 
         public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            writer.xtou(path + DataKey, Data);
+            writer.Write(path + DataKey, Data);
             // Each dependency is written as a nested wrapper with no dependencies of its own, so
             // nesting stays one level deep.
             ColorServices.Write<SystemDefinitionWrapper>(
@@ -66,7 +66,7 @@ namespace FileBundles
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // Missing Data reads back as an empty array rather than null.
-            reader.xtqq(path + DataKey, out pData, new byte[0]);
+            reader.Read(path + DataKey, out pData, new byte[0]);
             Dictionary<string, SystemDefinitionWrapper> loadedDependencies = ColorServices.Read<SystemDefinitionWrapper>(reader, path + DependenciesKey, context);
             // Reading replaces the dependency dictionary, keeping only each nested wrapper's Data.
             pDependencies = loadedDependencies.ToDictionary(d => d.Key, d => d.Value.Data);

@@ -314,14 +314,14 @@ namespace Equalizer.Model
         /// </summary>
         public void Load(IDataStore storage, KeyPath prefix, LoadState context)
         {
-            storage.xtqq(prefix + "_themeColor", out themeColor, "");
-            storage.xtqq(prefix + "_themeColorDark", out themeColorDark, "");
-            storage.xtqq(prefix + "_shortLabel", out shortLabel, "");
-            storage.xtqq(prefix + "_slopeList", slopeList, new List<double>());
-            storage.xtqq(prefix + "_bypass", out bypass, false);
-            storage.xtqq(prefix + "_solo", out solo, false);
-            storage.xtqq(prefix + "_active", out active, true);
-            storage.xtqq(prefix + "_selected", out selected, false);
+            storage.Read(prefix + "_themeColor", out themeColor, "");
+            storage.Read(prefix + "_themeColorDark", out themeColorDark, "");
+            storage.Read(prefix + "_shortLabel", out shortLabel, "");
+            storage.Read(prefix + "_slopeList", slopeList, new List<double>());
+            storage.Read(prefix + "_bypass", out bypass, false);
+            storage.Read(prefix + "_solo", out solo, false);
+            storage.Read(prefix + "_active", out active, true);
+            storage.Read(prefix + "_selected", out selected, false);
             // Replaces the filter object, so anything holding the old Response keeps the old
             // instance.
             filter = (tfhr)(object)ColorServices.Read(storage, prefix + "_filter", context);
@@ -369,14 +369,14 @@ namespace Equalizer.Model
         /// </summary>
         public void Save(IDataStore storage, KeyPath prefix, SaveState context)
         {
-            storage.xtou(prefix + "_themeColor", themeColor);
-            storage.xtou(prefix + "_themeColorDark", themeColorDark);
-            storage.xtou(prefix + "_shortLabel", shortLabel);
-            storage.xtou(prefix + "_slopeList", slopeList);
-            storage.xtou(prefix + "_bypass", bypass);
-            storage.xtou(prefix + "_solo", solo);
-            storage.xtou(prefix + "_active", active);
-            storage.xtou(prefix + "_selected", selected);
+            storage.Write(prefix + "_themeColor", themeColor);
+            storage.Write(prefix + "_themeColorDark", themeColorDark);
+            storage.Write(prefix + "_shortLabel", shortLabel);
+            storage.Write(prefix + "_slopeList", slopeList);
+            storage.Write(prefix + "_bypass", bypass);
+            storage.Write(prefix + "_solo", solo);
+            storage.Write(prefix + "_active", active);
+            storage.Write(prefix + "_selected", selected);
             ColorServices.Write((IColorWriter)filter, storage, prefix + "_filter", context);
         }
 

@@ -215,14 +215,14 @@ namespace Equalizer.Model
         /// </summary>
         public void Load(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.LoadState context)
         {
-            pool.xtqq(path + kThemeColor, out _ThemeColor, "");
-            pool.xtqq(path + kThemeColorDark, out _ThemeColorDark, "");
-            pool.xtqq(path + kShortLabel, out _ShortLabel, "");
-            pool.xtqq(path + kSlopeList, _SlopeList, new List<double>());
-            pool.xtqq(path + kBypass, out _Bypass, false);
-            pool.xtqq(path + kSolo, out _Solo, false);
-            pool.xtqq(path + kActive, out _Active, true);
-            pool.xtqq(path + kSelected, out _Selected, false);
+            pool.Read(path + kThemeColor, out _ThemeColor, "");
+            pool.Read(path + kThemeColorDark, out _ThemeColorDark, "");
+            pool.Read(path + kShortLabel, out _ShortLabel, "");
+            pool.Read(path + kSlopeList, _SlopeList, new List<double>());
+            pool.Read(path + kBypass, out _Bypass, false);
+            pool.Read(path + kSolo, out _Solo, false);
+            pool.Read(path + kActive, out _Active, true);
+            pool.Read(path + kSelected, out _Selected, false);
             // Replaces the filter with the object read from the "_filter" sub-path. The cast fails
             // if that entry holds a different filter type.
             _filter = (s4si.tfhu)s4lo.ColorServices.Read(pool, path + kChild1, context);
@@ -249,14 +249,14 @@ namespace Equalizer.Model
         /// </summary>
         public void Save(s4lo.IDataStore pool, s4lo.KeyPath path, s4lo.SaveState context)
         {
-            pool.xtou(path + kThemeColor, _ThemeColor);
-            pool.xtou(path + kThemeColorDark, _ThemeColorDark);
-            pool.xtou(path + kShortLabel, _ShortLabel);
-            pool.xtou(path + kSlopeList, _SlopeList);
-            pool.xtou(path + kBypass, _Bypass);
-            pool.xtou(path + kSolo, _Solo);
-            pool.xtou(path + kActive, _Active);
-            pool.xtou(path + kSelected, _Selected);
+            pool.Write(path + kThemeColor, _ThemeColor);
+            pool.Write(path + kThemeColorDark, _ThemeColorDark);
+            pool.Write(path + kShortLabel, _ShortLabel);
+            pool.Write(path + kSlopeList, _SlopeList);
+            pool.Write(path + kBypass, _Bypass);
+            pool.Write(path + kSolo, _Solo);
+            pool.Write(path + kActive, _Active);
+            pool.Write(path + kSelected, _Selected);
             s4lo.ColorServices.Write(_filter, pool, path + kChild1, context);
         }
 

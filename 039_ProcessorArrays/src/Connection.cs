@@ -57,7 +57,7 @@ namespace ProcessorArrays
         /// </summary>
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            reader.xtqq(path + XL, out label, "");
+            reader.Read(path + XL, out label, "");
             this.Output = (Output)OM.ColorServices.Read(reader, path + XO, rm);
             this.Input = (Input)OM.ColorServices.Read(reader, path + XI, rm);
             this.TargetBlock = (IProcessor)OM.ColorServices.Read(reader, path + XSi, rm);
@@ -88,7 +88,7 @@ namespace ProcessorArrays
         /// </summary>
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.xtou(path + XL, this.label);
+            writer.Write(path + XL, this.label);
             OM.ColorServices.Write(this.Output, writer, path + XO, rm);
             OM.ColorServices.Write(this.Input, writer, path + XI, rm);
             OM.ColorServices.Write((OM.IColorWriter)this.TargetBlock, writer, path + XSi, rm);
@@ -143,7 +143,7 @@ namespace ProcessorArrays
 
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
-            reader.xtqq(path + XL, out label, "In");
+            reader.Read(path + XL, out label, "In");
             // A missing or unreadable connection entry leaves the input unconnected and does not
             // fail the load.
             try
@@ -172,7 +172,7 @@ namespace ProcessorArrays
 
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.xtou(path + XL, this.label);
+            writer.Write(path + XL, this.label);
             // An unconnected input writes no C key, so the load finds nothing there and leaves it
             // null.
             if (this.ConnectedOutput != null)
@@ -257,7 +257,7 @@ namespace ProcessorArrays
         public void Load(OM.IDataStore reader, OM.KeyPath path, OM.LoadState rm)
         {
             // When no label is stored, an output also gets the default label "In".
-            reader.xtqq(path + XL, out label, "In");
+            reader.Read(path + XL, out label, "In");
             try
             {
                 this.connection = (Connection)OM.ColorServices.Read(reader, path + XC, rm);
@@ -285,7 +285,7 @@ namespace ProcessorArrays
 
         public void Save(OM.IDataStore writer, OM.KeyPath path, OM.SaveState rm)
         {
-            writer.xtou(path + XL, this.label);
+            writer.Write(path + XL, this.label);
             if (this.connection != null)
                 OM.ColorServices.Write(this.connection, writer, path + XC, rm);
         }

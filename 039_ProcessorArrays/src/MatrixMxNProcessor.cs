@@ -400,22 +400,22 @@ namespace ProcessorArrays
 
             // Each map is stored as a count plus numbered K/V entries. The map is cleared before
             // reading, so links are not merged with earlier ones.
-            state.xtqq(prefix + InputToOutputsKey, out int count, 0);
+            state.Read(prefix + InputToOutputsKey, out int count, 0);
             inputToOutputs.Clear();
             for (var i = 0; i < count; ++i)
             {
                 var outputIndices = new List<int>();
-                state.xtqq(prefix + InputToOutputsKey + ValueSuffix + i.ToString(), outputIndices, null);
+                state.Read(prefix + InputToOutputsKey + ValueSuffix + i.ToString(), outputIndices, null);
                 // The port is read back through the serializer, so it must resolve to an instance
                 // in the port lists just loaded. Otherwise the routing lookups do not match.
                 inputToOutputs.Add((Input)ColorServices.Read(state, prefix + InputToOutputsKey + KeySuffix + i.ToString(), context), outputIndices);
             }
 
-            state.xtqq(prefix + OutputToInputKey, out count, 0);
+            state.Read(prefix + OutputToInputKey, out count, 0);
             outputToInput.Clear();
             for (var i = 0; i < count; ++i)
             {
-                state.xtqq(prefix + OutputToInputKey + ValueSuffix + i.ToString(), out int inputIndex, 0);
+                state.Read(prefix + OutputToInputKey + ValueSuffix + i.ToString(), out int inputIndex, 0);
                 outputToInput.Add((Output)ColorServices.Read(state, prefix + OutputToInputKey + KeySuffix + i.ToString(), context), inputIndex);
             }
         }
@@ -437,21 +437,21 @@ namespace ProcessorArrays
             // The write order and key scheme must mirror LoadState, for example "ITO" with "ITOK0"
             // and "ITOV0" for the first entry.
             int count = inputToOutputs.Count;
-            state.xtou(prefix + InputToOutputsKey, count);
+            state.Write(prefix + InputToOutputsKey, count);
             var index = 0;
             foreach (KeyValuePair<Input, List<int>> entry in inputToOutputs)
             {
-                state.xtou(prefix + InputToOutputsKey + ValueSuffix + index.ToString(), entry.Value);
+                state.Write(prefix + InputToOutputsKey + ValueSuffix + index.ToString(), entry.Value);
                 ColorServices.Write(entry.Key, state, prefix + InputToOutputsKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }
 
             count = outputToInput.Count;
-            state.xtou(prefix + OutputToInputKey, count);
+            state.Write(prefix + OutputToInputKey, count);
             index = 0;
             foreach (KeyValuePair<Output, int> entry in outputToInput)
             {
-                state.xtou(prefix + OutputToInputKey + ValueSuffix + index.ToString(), entry.Value);
+                state.Write(prefix + OutputToInputKey + ValueSuffix + index.ToString(), entry.Value);
                 ColorServices.Write(entry.Key, state, prefix + OutputToInputKey + KeySuffix + index.ToString(), writer);
                 ++index;
             }

@@ -443,7 +443,7 @@ namespace ProcessorArrays {
             s4lo.ColorServices.Read(this.outputs, state, prefix + "O", context);
             this.inputs = new List<Input>();
             s4lo.ColorServices.Read(this.inputs, state, prefix + "I", context);
-            state.xtqq(prefix + "D", out this.delayTime, 0.0);
+            state.Read(prefix + "D", out this.delayTime, 0.0);
         }
 
         public S4.Core.ObjectId Id {
@@ -467,7 +467,7 @@ namespace ProcessorArrays {
         public void Save(s4lo.IDataStore state, s4lo.KeyPath prefix, s4lo.SaveState writer) {
             s4lo.ColorServices.Write(this.outputs, state, prefix + "O", writer);
             s4lo.ColorServices.Write(this.inputs, state, prefix + "I", writer);
-            state.xtou(prefix + "D", this.delayTime);
+            state.Write(prefix + "D", this.delayTime);
         }
 
         private static s4lo.IPersistable Create() => new DelayProcessor();

@@ -31,13 +31,13 @@ namespace S4.SignalNetwork.Objects.Interfaces
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + DimensionKey, out int dimension, (int)hezx.shlw);
+            store.Read(path + DimensionKey, out int dimension, (int)hezx.shlw);
             shlv = (hezx)dimension;
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + DimensionKey, (int)shlv);
+            store.Write(path + DimensionKey, (int)shlv);
         }
     }
 }

@@ -41,12 +41,12 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + LevelKey, out level, 0d);
+            store.Read(path + LevelKey, out level, 0d);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + LevelKey, level);
+            store.Write(path + LevelKey, level);
         }
 
         internal static IPersistable Create() => new DecibelLevel();

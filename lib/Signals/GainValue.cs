@@ -30,12 +30,12 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + ValueKey, out value, 1.0);
+            store.Read(path + ValueKey, out value, 1.0);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + ValueKey, value);
+            store.Write(path + ValueKey, value);
         }
 
         internal static IPersistable Create() => new GainValue();

@@ -42,12 +42,12 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + HertzKey, out hertz, 0d);
+            store.Read(path + HertzKey, out hertz, 0d);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + HertzKey, hertz);
+            store.Write(path + HertzKey, hertz);
         }
 
         internal static IPersistable Create() => new SampleRate();

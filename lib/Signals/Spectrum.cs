@@ -41,9 +41,9 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + FrequenciesKey, out double[] frequencies, new double[0]);
-            store.xtqq(path + MagnitudesKey, out double[] magnitudes, new double[0]);
-            store.xtqq(path + PhasesKey, out double[] phases, new double[0]);
+            store.Read(path + FrequenciesKey, out double[] frequencies, new double[0]);
+            store.Read(path + MagnitudesKey, out double[] magnitudes, new double[0]);
+            store.Read(path + PhasesKey, out double[] phases, new double[0]);
             var loaded = new SignalVector(new SignalContext(frequencies));
             for (var i = 0; i < frequencies.Length; i++)
             {
@@ -55,9 +55,9 @@ namespace Signals
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
             var indices = Enumerable.Range(0, Length).ToArray();
-            store.xtou(path + FrequenciesKey, Array.ConvertAll(indices, i => Context[i]));
-            store.xtou(path + MagnitudesKey, Array.ConvertAll(indices, i => this[i].Magnitude.Value));
-            store.xtou(path + PhasesKey, Array.ConvertAll(indices, i => this[i].Phase.Radians));
+            store.Write(path + FrequenciesKey, Array.ConvertAll(indices, i => Context[i]));
+            store.Write(path + MagnitudesKey, Array.ConvertAll(indices, i => this[i].Magnitude.Value));
+            store.Write(path + PhasesKey, Array.ConvertAll(indices, i => this[i].Phase.Radians));
         }
 
         internal static IPersistable Create() => new Spectrum();

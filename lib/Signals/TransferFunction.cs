@@ -76,9 +76,9 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + FrequenciesKey, out double[] frequencies, new double[0]);
-            store.xtqq(path + RealKey, out double[] real, new double[0]);
-            store.xtqq(path + ImaginaryKey, out double[] imaginary, new double[0]);
+            store.Read(path + FrequenciesKey, out double[] frequencies, new double[0]);
+            store.Read(path + RealKey, out double[] real, new double[0]);
+            store.Read(path + ImaginaryKey, out double[] imaginary, new double[0]);
             var loaded = new ComplexSignal(new SignalContext(frequencies));
             for (var i = 0; i < frequencies.Length; i++)
             {
@@ -90,9 +90,9 @@ namespace Signals
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
             var indices = Enumerable.Range(0, Length).ToArray();
-            store.xtou(path + FrequenciesKey, Array.ConvertAll(indices, i => Context[i]));
-            store.xtou(path + RealKey, Array.ConvertAll(indices, i => this[i].Real));
-            store.xtou(path + ImaginaryKey, Array.ConvertAll(indices, i => this[i].Imaginary));
+            store.Write(path + FrequenciesKey, Array.ConvertAll(indices, i => Context[i]));
+            store.Write(path + RealKey, Array.ConvertAll(indices, i => this[i].Real));
+            store.Write(path + ImaginaryKey, Array.ConvertAll(indices, i => this[i].Imaginary));
         }
 
         internal static IPersistable Create() => new TransferFunction();

@@ -39,18 +39,18 @@ namespace Signals
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + FrequencyKey, out double frequency, 1000d);
-            store.xtqq(path + GainKey, out double gain, 0d);
-            store.xtqq(path + QKey, out q, 1d);
+            store.Read(path + FrequencyKey, out double frequency, 1000d);
+            store.Read(path + GainKey, out double gain, 0d);
+            store.Read(path + QKey, out q, 1d);
             Frequency = frequency;
             Gain = new tfio(gain);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + FrequencyKey, Frequency);
-            store.xtou(path + GainKey, Gain.vrgd);
-            store.xtou(path + QKey, q);
+            store.Write(path + FrequencyKey, Frequency);
+            store.Write(path + GainKey, Gain.vrgd);
+            store.Write(path + QKey, q);
         }
     }
 }

@@ -117,13 +117,13 @@ namespace Signals
             ColorServices.Read(outputs, store, path + "O", state);
             inputs = new List<Input>();
             ColorServices.Read(inputs, store, path + "I", state);
-            store.xtqq(path + GainKey, out double gain, 0d);
+            store.Read(path + GainKey, out double gain, 0d);
             Gain = new tfio(gain);
-            store.xtqq(path + DelayKey, out double delay, 0d);
+            store.Read(path + DelayKey, out double delay, 0d);
             Delay = delay;
-            store.xtqq(path + InvertedKey, out bool inverted, false);
+            store.Read(path + InvertedKey, out bool inverted, false);
             IsInverted = inverted;
-            store.xtqq(path + BypassKey, out bool bypassed, false);
+            store.Read(path + BypassKey, out bool bypassed, false);
             IsBypassed = bypassed;
         }
 
@@ -131,10 +131,10 @@ namespace Signals
         {
             ColorServices.Write(outputs, store, path + "O", state);
             ColorServices.Write(inputs, store, path + "I", state);
-            store.xtou(path + GainKey, Gain.vrgd);
-            store.xtou(path + DelayKey, Delay);
-            store.xtou(path + InvertedKey, IsInverted);
-            store.xtou(path + BypassKey, IsBypassed);
+            store.Write(path + GainKey, Gain.vrgd);
+            store.Write(path + DelayKey, Delay);
+            store.Write(path + InvertedKey, IsInverted);
+            store.Write(path + BypassKey, IsBypassed);
         }
 
         internal static IPersistable Create() => new tfmd();

@@ -59,12 +59,12 @@ namespace s4lo
             return stream.ToArray();
         }
 
-        public void xtqq<T>(KeyPath key, out T value, T defaultValue)
+        public void Read<T>(KeyPath key, out T value, T defaultValue)
         {
             value = values.TryGetValue(key.ToString(), out object stored) ? (T)stored : defaultValue;
         }
 
-        public void xtqq<T>(KeyPath key, ICollection<T> items, ICollection<T> defaultItems)
+        public void Read<T>(KeyPath key, ICollection<T> items, ICollection<T> defaultItems)
         {
             items.Clear();
             foreach (T item in values.TryGetValue(key.ToString(), out object stored) ? (IEnumerable<T>)stored : defaultItems.ToArray())
@@ -73,13 +73,13 @@ namespace s4lo
             }
         }
 
-        public void xtox<T>(KeyPath key, out T value, T defaultValue) where T : class, IPersistable
+        public void ReadObject<T>(KeyPath key, out T value, T defaultValue) where T : class, IPersistable
         {
             // Nothing stored under the key (a file from before the key existed) gives the default.
             value = values.ContainsKey((key + ColorServices.TypeKey).ToString()) ? (T)ColorServices.Read(this, key, new LoadState()) ?? defaultValue : defaultValue;
         }
 
-        public void xtnb<T>(KeyPath key, T value) where T : IColorWriter
+        public void WriteObject<T>(KeyPath key, T value) where T : IColorWriter
         {
             ColorServices.Write(value, this, key, new SaveState());
         }
@@ -88,7 +88,7 @@ namespace s4lo
         /// Lists and sets are kept as arrays; a type that the packed form has no tag for throws
         /// NotSupportedException here rather than when saving.
         /// </summary>
-        public void xtou<T>(KeyPath key, T value)
+        public void Write<T>(KeyPath key, T value)
         {
             object stored = value is ICollection<double> list ? list.ToArray() : value is ICollection<int> ints ? ints.ToArray() : (object)value;
             if (stored != null && Array.IndexOf(Tags, stored.GetType()) < 0)

@@ -37,17 +37,17 @@ namespace s4lo
         {
             if (item == null)
             {
-                store.xtou(path + TypeKey, "");
+                store.Write(path + TypeKey, "");
                 return;
             }
-            store.xtou(path + TypeKey, item.SerializationName);
+            store.Write(path + TypeKey, item.SerializationName);
             if (state.TryGet(item, out KeyPath first))
             {
-                store.xtou(path + ReferenceKey, first.ToString());
+                store.Write(path + ReferenceKey, first.ToString());
                 return;
             }
             state.Add(item, path);
-            store.xtou(path + VersionKey, new[] { item.Descriptor.Major, item.Descriptor.Minor });
+            store.Write(path + VersionKey, new[] { item.Descriptor.Major, item.Descriptor.Minor });
             item.Save(store, path, state);
         }
 
@@ -57,7 +57,7 @@ namespace s4lo
         /// </summary>
         public static IPersistable Read(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + TypeKey, out string typeName, null);
+            store.Read(path + TypeKey, out string typeName, null);
             if (typeName == null)
             {
                 throw new KeyNotFoundException("Nothing stored under " + path);
@@ -66,7 +66,7 @@ namespace s4lo
             {
                 return null;
             }
-            store.xtqq(path + ReferenceKey, out string reference, "");
+            store.Read(path + ReferenceKey, out string reference, "");
             if (reference != "")
             {
                 return state.TryGet(reference, out IPersistable shared) ? shared : Read(store, reference, state);
@@ -79,7 +79,7 @@ namespace s4lo
                     throw new InvalidDataException("Type not registered: " + typeName);
                 }
             }
-            store.xtqq(path + VersionKey, out int[] version, new[] { 0, 0 });
+            store.Read(path + VersionKey, out int[] version, new[] { 0, 0 });
             if (version[0] > registration.Item1.Major)
             {
                 throw new InvalidDataException(typeName + " " + version[0] + "." + version[1] + " is newer than " + registration.Item1);
@@ -95,7 +95,7 @@ namespace s4lo
         /// </summary>
         public static bool Contains(IDataStore store, KeyPath path)
         {
-            store.xtqq(path + TypeKey, out string typeName, null);
+            store.Read(path + TypeKey, out string typeName, null);
             return typeName != null;
         }
 
@@ -104,7 +104,7 @@ namespace s4lo
         /// </summary>
         public static Dictionary<string, T> Read<T>(IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + KeysKey, out string[] names, new string[0]);
+            store.Read(path + KeysKey, out string[] names, new string[0]);
             Dictionary<string, T> items = new Dictionary<string, T>();
             foreach (string name in names)
             {
@@ -118,7 +118,7 @@ namespace s4lo
         /// </summary>
         public static void Write<T>(Dictionary<string, T> items, IDataStore store, KeyPath path, SaveState state)
         {
-            store.xtou(path + KeysKey, new List<string>(items.Keys).ToArray());
+            store.Write(path + KeysKey, new List<string>(items.Keys).ToArray());
             foreach (KeyValuePair<string, T> item in items)
             {
                 Write((IColorWriter)item.Value, store, path + item.Key, state);
@@ -130,7 +130,7 @@ namespace s4lo
         /// </summary>
         public static void Read<T>(ICollection<T> items, IDataStore store, KeyPath path, LoadState state)
         {
-            store.xtqq(path + CountKey, out int count, 0);
+            store.Read(path + CountKey, out int count, 0);
             for (int index = 0; index < count; index++)
             {
                 items.Add((T)Read(store, path + index.ToString(), state));
@@ -148,7 +148,7 @@ namespace s4lo
                 Write((IColorWriter)item, store, path + index.ToString(), state);
                 index++;
             }
-            store.xtou(path + CountKey, index);
+            store.Write(path + CountKey, index);
         }
     }
 }

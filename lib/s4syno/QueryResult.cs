@@ -81,21 +81,21 @@ namespace s4syno
             var store = new BinaryStore();
             var writer = ebmd as IColorWriter;
             if (writer != null)
-                store.xtnb(new KeyPath("Data"), writer);
+                store.WriteObject(new KeyPath("Data"), writer);
             var images = ebmn.ToList();
             if (images.Count > 0)
-                store.xtou(new KeyPath("Images.Count"), images.Count);
+                store.Write(new KeyPath("Images.Count"), images.Count);
             for (var index = 0; index < images.Count; index++)
             {
                 var key = new KeyPath("Images." + index + ".");
                 using (var stream = new MemoryStream())
                 {
                     images[index].tuqb.Save(stream, (ImageFormat)new ImageFormatConverter().ConvertFrom(images[index].tupz));
-                    store.xtou(key + "Data", stream.ToArray());
+                    store.Write(key + "Data", stream.ToArray());
                 }
-                store.xtou(key + "Format", images[index].tupz);
-                store.xtou(key + "Name", images[index].tupv);
-                store.xtou(key + "Tags", images[index].tuqa);
+                store.Write(key + "Format", images[index].tupz);
+                store.Write(key + "Name", images[index].tupv);
+                store.Write(key + "Tags", images[index].tuqa);
             }
             return store.S4FileSaveToByteArray(true);
         }
@@ -105,9 +105,9 @@ namespace s4syno
             var store = new BinaryStore();
             store.S4FileLoadFromByteArray(data, true);
             IPersistable payload;
-            store.xtox(new KeyPath("Data"), out payload, null);
+            store.ReadObject(new KeyPath("Data"), out payload, null);
             int count;
-            store.xtqq(new KeyPath("Images.Count"), out count, 0);
+            store.Read(new KeyPath("Images.Count"), out count, 0);
             var images = new List<ItemImage>();
             for (var index = 0; index < count; index++)
             {
@@ -115,10 +115,10 @@ namespace s4syno
                 byte[] bytes;
                 string format, name;
                 string[] tags;
-                store.xtqq(key + "Data", out bytes, new byte[0]);
-                store.xtqq(key + "Format", out format, string.Empty);
-                store.xtqq(key + "Name", out name, string.Empty);
-                store.xtqq(key + "Tags", out tags, new string[0]);
+                store.Read(key + "Data", out bytes, new byte[0]);
+                store.Read(key + "Format", out format, string.Empty);
+                store.Read(key + "Name", out name, string.Empty);
+                store.Read(key + "Tags", out tags, new string[0]);
                 using (var stream = new MemoryStream(bytes))
                 using (var image = Image.FromStream(stream))
                     images.Add(new ItemImage(new Bitmap(image), format, name, tags));

@@ -121,20 +121,20 @@ namespace DspConfiguration
 
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
-            reader.xtqq(path + FirstIndexKey, out this.firstIndex, 0);
-            reader.xtqq(path + SecondIndexKey, out this.secondIndex, 0);
+            reader.Read(path + FirstIndexKey, out this.firstIndex, 0);
+            reader.Read(path + SecondIndexKey, out this.secondIndex, 0);
             // A missing type reads as 0; a stored value outside the enum only fails later, when
             // IsValidAt throws.
-            reader.xtqq(path + TypeKey, out int typeValue, 0);
+            reader.Read(path + TypeKey, out int typeValue, 0);
             positionType = (ChannelPositionType)typeValue;
         }
 
 
         public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            writer.xtou(path + FirstIndexKey, this.firstIndex);
-            writer.xtou(path + SecondIndexKey, this.secondIndex);
-            writer.xtou(path + TypeKey, (int)this.positionType);
+            writer.Write(path + FirstIndexKey, this.firstIndex);
+            writer.Write(path + SecondIndexKey, this.secondIndex);
+            writer.Write(path + TypeKey, (int)this.positionType);
         }
 
 

@@ -94,7 +94,7 @@ namespace DspConfiguration
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // At least one sample rate is required; a missing count reads as 0 and fails the load.
-            reader.xtqq(path + SampleRateCountKey, out int count, 0);
+            reader.Read(path + SampleRateCountKey, out int count, 0);
             if (count <= 0)
             {
                 throw new Exception("Failed to load ChannelSchema. No sample rates found.");
@@ -105,11 +105,11 @@ namespace DspConfiguration
             {
                 // Each rate is stored under its own key, the base key followed by the index, for
                 // example "SampleRates0", "SampleRates1".
-                reader.xtox<SampleRate>(path + SampleRatesKey + index.ToString(), out SampleRate rate, new SampleRate(0d));
+                reader.ReadObject<SampleRate>(path + SampleRatesKey + index.ToString(), out SampleRate rate, new SampleRate(0d));
                 this.sampleRates.Add(rate);
             }
 
-            reader.xtqq(path + DefaultSampleRateIndexKey, out this.defaultSampleRateIndex, 0);
+            reader.Read(path + DefaultSampleRateIndexKey, out this.defaultSampleRateIndex, 0);
             // Only the upper bound is checked; a negative stored index is accepted.
             if (this.defaultSampleRateIndex >= count)
             {
@@ -131,13 +131,13 @@ namespace DspConfiguration
         {
             // The count is written before the rates because Load reads it first to know how many
             // indexed keys follow.
-            writer.xtou(path + SampleRateCountKey, this.sampleRates.Count);
+            writer.Write(path + SampleRateCountKey, this.sampleRates.Count);
             for (int index = 0; index < this.sampleRates.Count; index++)
             {
-                writer.xtnb<SampleRate>(path + SampleRatesKey + index.ToString(), this.sampleRates[index]);
+                writer.WriteObject<SampleRate>(path + SampleRatesKey + index.ToString(), this.sampleRates[index]);
             }
 
-            writer.xtou(path + DefaultSampleRateIndexKey, this.defaultSampleRateIndex);
+            writer.Write(path + DefaultSampleRateIndexKey, this.defaultSampleRateIndex);
 
             ColorServices.Write<FirSchema>(this.firs, writer, path + FirsKey, context);
 

@@ -65,16 +65,16 @@ namespace DspConfiguration
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // A missing availability reads as 2, not 0.
-            reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
+            reader.Read(path + AvailabilityKey, out int availabilityValue, 2);
             availability = (BlockAvailability)availabilityValue;
 
             // The position is loaded through the registry, so ChannelPosition must have been
             // registered before this loads.
             position = (ChannelPosition)ColorServices.Read(reader, path + ChannelPositionKey, context);
 
-            reader.xtqq(path + MaximumKey, out maximum, 0d);
+            reader.Read(path + MaximumKey, out maximum, 0d);
 
-            reader.xtqq(path + ResolutionKey, out resolution, 0d);
+            reader.Read(path + ResolutionKey, out resolution, 0d);
         }
 
 
@@ -82,11 +82,11 @@ namespace DspConfiguration
         {
             ColorServices.Write((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
-            writer.xtou(path + AvailabilityKey, (int)availability);
+            writer.Write(path + AvailabilityKey, (int)availability);
 
-            writer.xtou(path + MaximumKey, maximum);
+            writer.Write(path + MaximumKey, maximum);
 
-            writer.xtou(path + ResolutionKey, resolution);
+            writer.Write(path + ResolutionKey, resolution);
         }
 
 

@@ -86,7 +86,7 @@ namespace DspConfiguration
         public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing availability entry loads as NotAvailable.
-            registry.xtqq(state + key1, out int u, (int)BlockAvailability.NotAvailable);
+            registry.Read(state + key1, out int u, (int)BlockAvailability.NotAvailable);
             multiAvailability = (BlockAvailability)u;
 
             channelPosition = (ChannelPosition)ColorServices.Read(registry, state + key0, name);
@@ -98,7 +98,7 @@ namespace DspConfiguration
         public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
             ColorServices.Write((IColorWriter)channelPosition, registry, state + key0, name);
-            registry.xtou(state + key1, (int)multiAvailability);
+            registry.Write(state + key1, (int)multiAvailability);
             ColorServices.Write<FirSchema>(firs, registry, state + key2, name);
         }
 

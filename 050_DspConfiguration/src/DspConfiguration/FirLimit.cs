@@ -204,9 +204,9 @@ namespace DspConfiguration
         /// </summary>
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
-            reader.xtox<SampleRate>(path + SampleRateKey, out sampleRate, new SampleRate(0d));
+            reader.ReadObject<SampleRate>(path + SampleRateKey, out sampleRate, new SampleRate(0d));
 
-            reader.xtqq(path + LimitTypeKey, out int limitTypeValue, 0);
+            reader.Read(path + LimitTypeKey, out int limitTypeValue, 0);
             limitType = (FIRLimitType)limitTypeValue;
 
             // Any other stored type leaves the tap fields unset; the methods that use them then
@@ -214,7 +214,7 @@ namespace DspConfiguration
             if (limitType == FIRLimitType.List)
             {
                 validTapCounts = new SortedSet<int>();
-                reader.xtqq(path + ValidTapCountListKey, (ICollection<int>)validTapCounts, (ICollection<int>)new SortedSet<int>());
+                reader.Read(path + ValidTapCountListKey, (ICollection<int>)validTapCounts, (ICollection<int>)new SortedSet<int>());
                 if (validTapCounts.Count == 0)
                 {
                     throw new Exception("Failed to load FIRLimit (List)");
@@ -223,8 +223,8 @@ namespace DspConfiguration
             else if (limitType == FIRLimitType.Range)
             {
                 // A missing bound reads as -1 so it fails the check below instead of passing as 0.
-                reader.xtqq(path + MinimumTapsKey, out minimumTaps, -1);
-                reader.xtqq(path + MaximumTapsKey, out maximumTaps, -1);
+                reader.Read(path + MinimumTapsKey, out minimumTaps, -1);
+                reader.Read(path + MaximumTapsKey, out maximumTaps, -1);
 
                 if ((minimumTaps < 0) || (maximumTaps < 0) || (maximumTaps < minimumTaps))
                 {
@@ -236,17 +236,17 @@ namespace DspConfiguration
 
         public void Save(IDataStore writer, KeyPath path, SaveState context)
         {
-            writer.xtnb<SampleRate>(path + SampleRateKey, sampleRate);
+            writer.WriteObject<SampleRate>(path + SampleRateKey, sampleRate);
 
-            writer.xtou(path + LimitTypeKey, (int)limitType);
+            writer.Write(path + LimitTypeKey, (int)limitType);
             if (limitType == FIRLimitType.List)
             {
-                writer.xtou(path + ValidTapCountListKey, (ICollection<int>)this.validTapCounts);
+                writer.Write(path + ValidTapCountListKey, (ICollection<int>)this.validTapCounts);
             }
             else if (this.limitType == FIRLimitType.Range)
             {
-                writer.xtou(path + MinimumTapsKey, this.minimumTaps);
-                writer.xtou(path + MaximumTapsKey, this.maximumTaps);
+                writer.Write(path + MinimumTapsKey, this.minimumTaps);
+                writer.Write(path + MaximumTapsKey, this.maximumTaps);
             }
         }
 

@@ -88,7 +88,7 @@ namespace DspConfiguration
         public void Load(IDataStore reader, KeyPath path, LoadState context)
         {
             // A missing availability reads as 2, matching DelaySchema.
-            reader.xtqq(path + AvailabilityKey, out int availabilityValue, 2);
+            reader.Read(path + AvailabilityKey, out int availabilityValue, 2);
             availability = (BlockAvailability)availabilityValue;
 
             position = (ChannelPosition)ColorServices.Read(reader, path + ChannelPositionKey, context);
@@ -104,7 +104,7 @@ namespace DspConfiguration
         {
             ColorServices.Write((IColorWriter)position, writer, path + ChannelPositionKey, context);
 
-            writer.xtou(path + AvailabilityKey, (int)availability);
+            writer.Write(path + AvailabilityKey, (int)availability);
 
             ColorServices.Write<FirLimit>(this.limits, writer, path + LimitsKey, context);
         }

@@ -51,12 +51,12 @@ namespace DspConfiguration
         public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing label loads as an empty string rather than null.
-            registry.xtqq(state + key0, out label, "");
+            registry.Read(state + key0, out label, "");
         }
 
         public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
-            registry.xtou(state + key0, label);
+            registry.Write(state + key0, label);
         }
         private static readonly FormatVersion version_ = new FormatVersion(1, 0); public FormatVersion Descriptor { get { return version_; } }
         /// <summary>

@@ -103,7 +103,7 @@ namespace DspConfiguration
         public void Load(IDataStore registry, KeyPath state, LoadState name)
         {
             // A missing entry loads as zero channels.
-            registry.xtqq(state + key0, out maxChannelCount, 0);
+            registry.Read(state + key0, out maxChannelCount, 0);
 
             this.channelSchemas = new List<ChannelSchema>();
             ColorServices.Read<ChannelSchema>(this.channelSchemas, registry, state + key1, name);
@@ -118,7 +118,7 @@ namespace DspConfiguration
         /// </summary>
         public void Save(IDataStore registry, KeyPath state, SaveState name)
         {
-            registry.xtou(state + key0, maxChannelCount);
+            registry.Write(state + key0, maxChannelCount);
 
             ColorServices.Write<ChannelSchema>(channelSchemas, registry, state + key1, name);
 
