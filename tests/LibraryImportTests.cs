@@ -46,7 +46,7 @@ namespace Tests
             var item = new StandardItemFactory().ruiw("ALPHA1", new SystemDefinitionWrapper(data, new Dictionary<string, byte[]> { { "alpha.dll", new byte[] { 4 } } }),
                 "Acme", "1.0", KnownDataTypes.Gll, "Alpha", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "alpha.gll" } },
                 new List<ItemTag>(), new[] { image });
-            item.ebmm["hasExternals"] = "true";
+            item.Flags["hasExternals"] = "true";
 
             server.Execute(commands.efxp(), item);
             var stored = queries.CreateForName("Alpha").plcj();
@@ -56,9 +56,9 @@ namespace Tests
             Assert.Equal("alpha.gll", bundle.PrimaryFile.FileName);
             Assert.Equal(data, bundle.PrimaryFile.Data);
             Assert.Equal(new[] { "alpha.dll" }, bundle.AdditionalFiles.Select(file => file.FileName));
-            Assert.Equal("true", stored.ebmm["hasExternals"]);
-            Assert.Equal(banner.Size, stored.ebmn.Single().tuqb.Size);
-            Assert.Equal(new[] { "logo", "banner" }, stored.ebmn.Single().tuqa);
+            Assert.Equal("true", stored.Flags["hasExternals"]);
+            Assert.Equal(banner.Size, stored.Images.Single().tuqb.Size);
+            Assert.Equal(new[] { "logo", "banner" }, stored.Images.Single().tuqa);
             Assert.Single(server.Execute(queries.In("FocusCompatibilityV3_1_13", new[] { string.Empty })));
 
             server.Execute(commands.efxo(), stored);
@@ -75,7 +75,7 @@ namespace Tests
                 KnownDataTypes.Gll, "Beta", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "beta.gll" } }, new List<ItemTag>(), new ItemImage[0]));
             var runner = new Licensing.CompatibilityRunner(server, queries, commands, new Licensing.OrderedFlagUpdates(new Licensing.IAttributeSource[0]));
             Assert.True(System.Threading.Tasks.Task.Run(() => runner.RunAll()).Wait(10000));
-            Assert.Equal("true", queries.CreateForName("Beta").plcj().ebmm["FocusCompatibilityV3_1_13"]);
+            Assert.Equal("true", queries.CreateForName("Beta").plcj().Flags["FocusCompatibilityV3_1_13"]);
         }
 
         private class Product : bbat

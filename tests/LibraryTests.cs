@@ -104,7 +104,7 @@ namespace Tests
 
             Assert.False(library.Definitions.ListDocuments("ALPHA1").HasValue);
             Assert.True(library.Definitions.ListDocuments("BRAVO1").HasValue);
-            Assert.Contains(string.Format(Strings.RemoveSystemDefinitionsMessageBoxText, 1) + Environment.NewLine + Environment.NewLine + alpha.ebmi + " " + alpha.Name, boxes.Shown[1]);
+            Assert.Contains(string.Format(Strings.RemoveSystemDefinitionsMessageBoxText, 1) + Environment.NewLine + Environment.NewLine + alpha.Creator + " " + alpha.Name, boxes.Shown[1]);
 
             // With the database service unreachable the removal ends in the program's database message.
             var offline = new bbbl().uclg(new LocalServerConfig(library.Root, "missing.exe", library.Root));
@@ -118,7 +118,7 @@ namespace Tests
             // Stored as the import records a definition its licence check refused: the dialog lists
             // only definitions licensed for this product, so there is nothing to choose.
             var alpha = Store("ALPHA1", "Alpha");
-            alpha.ebmm[ActiveRendererProvider.GetRenderer().LicenseFileName] = "false";
+            alpha.Flags[ActiveRendererProvider.GetRenderer().LicenseFileName] = "false";
             library.Server.Execute(new CommandObjectFactory().efxp(), alpha);
             string listMessage = null;
             bool? useEnabled = null;

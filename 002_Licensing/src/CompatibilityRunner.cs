@@ -45,14 +45,14 @@ namespace Licensing
 
         private void Migrate(IQueryResult prmSys)
         {
-            prmSys.ebmm["FocusCompatibilityV3_1_13"] = "true";
+            prmSys.Flags["FocusCompatibilityV3_1_13"] = "true";
             foreach (IAttributeSource fil in rules)
             {
                 // Attributes already present are skipped; the first rule that fails marks the
                 // entry and stops the remaining rules.
-                if (!prmSys.ebmm.ContainsKey(fil.Name) && !fil.Apply(prmSys))
+                if (!prmSys.Flags.ContainsKey(fil.Name) && !fil.Apply(prmSys))
                 {
-                    prmSys.ebmm["FocusCompatibilityV3_1_13"] = "false";
+                    prmSys.Flags["FocusCompatibilityV3_1_13"] = "false";
                     break;
                 }
             }

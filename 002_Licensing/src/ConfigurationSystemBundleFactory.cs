@@ -82,7 +82,7 @@ namespace Licensing
                 // same hash. Incompatible entries with a matching hash do not count.
                 if (System.Linq.Enumerable.All(compatibleResults, (Func<s4sy.IQueryResult, bool>)delegate(s4sy.IQueryResult existing)
                 {
-                    return existing.ebmh != record.Hash;
+                    return existing.Id != record.Hash;
                 }))
                 {
                     items.Add(keyLookup.Create(record));
@@ -94,9 +94,9 @@ namespace Licensing
         {
             string compatibility;
             // Both flags must be present and exactly "true"; a missing key counts as incompatible.
-            bool hasCompatibility = result.ebmm.TryGetValue("FocusCompatibilityV3_1_13", out compatibility);
+            bool hasCompatibility = result.Flags.TryGetValue("FocusCompatibilityV3_1_13", out compatibility);
             string license;
-            bool hasLicense = result.ebmm.TryGetValue(projectSettings.LicenseFileName, out license);
+            bool hasLicense = result.Flags.TryGetValue(projectSettings.LicenseFileName, out license);
             return hasCompatibility && hasLicense && compatibility == "true" && license == "true";
         }
         private System.Collections.Generic.IEnumerable<s4sy.IQueryResult> QueryExisting(System.Collections.Generic.IReadOnlyCollection<IRecordData> records)
@@ -342,7 +342,7 @@ namespace Licensing
                 IMediaInfo definition = documentStore.ReadSystemDefinition(store, i);
                 // The id is recomputed from the definition content and compared with the stored
                 // id, which can differ.
-                string dbFileId = recordReader.CreateItem(definition).ebmh;
+                string dbFileId = recordReader.CreateItem(definition).Id;
 
                 // When the stored id differs from the computed one, a refresh is run with both
                 // ids. When no id was stored, nothing is refreshed.
@@ -376,7 +376,7 @@ namespace Licensing
 
             // The indexer is used here instead of TryGetValue, so an entry that lacks either flag
             // key throws.
-            if (rawDefinition.Value.ebmm["FocusCompatibilityV3_1_13"] == "true" && rawDefinition.Value.ebmm[projectSettings.LicenseFileName] == "true")
+            if (rawDefinition.Value.Flags["FocusCompatibilityV3_1_13"] == "true" && rawDefinition.Value.Flags[projectSettings.LicenseFileName] == "true")
             {
                 return documentStore.ListDocuments(databaseId).HasValue;
             }

@@ -34,15 +34,15 @@ namespace Licensing
         /// the system-role entry is rewritten from the parsed license.
         /// </summary>
         public bool Apply(IQueryResult item){
-            bool isUnsupported=this.entryFilter.IsUnsupportedGll(item.ebme);
+            bool isUnsupported=this.entryFilter.IsUnsupportedGll(item.DataType);
             bool result;
             if(isUnsupported){
                 result=false;
             }
             else{
-                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.ebmd;
+                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.Data;
                 eaba.License license=this.shapeParser.ParseShape(bundle.Data);
-                item.ebmm[this.Name]=this.systemRoleMapper.CreateFlag(license).Value;
+                item.Flags[this.Name]=this.systemRoleMapper.CreateFlag(license).Value;
                 result=true;
             }
             return result;

@@ -42,13 +42,13 @@ namespace Licensing
 
         public bool Apply(IQueryResult prmSystem)
         {
-            if (entryFilter.IsUnsupportedGll(prmSystem.ebme))
+            if (entryFilter.IsUnsupportedGll(prmSystem.DataType))
             {
                 return false;
             }
             // Overwrites any value already there; a system with an unsupported Gll is left
             // untouched and reported as failed.
-            prmSystem.ebmm[Name] = ReadVersion(prmSystem);
+            prmSystem.Flags[Name] = ReadVersion(prmSystem);
             return true;
         }
 

@@ -39,7 +39,7 @@ namespace Licensing
             {
                 // Each item gets its own subfolder named "manufacturer.model.version" in lower
                 // case. An existing folder is reused, and its files are overwritten.
-                string name = item.ebmi.ToLower() + "." + item.Name.ToLower() + "." + item.ebmk;
+                string name = item.Creator.ToLower() + "." + item.Name.ToLower() + "." + item.Version;
                 string folder = fileSystem.Path.Combine(rootFolder, name);
                 fileSystem.Directory.CreateDirectory(folder);
                 WriteMedia(folder, scopeHandle.Convert(item));

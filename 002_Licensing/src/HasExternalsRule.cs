@@ -34,14 +34,14 @@ namespace Licensing
         public bool Apply(IQueryResult prmSystem)
         {
             string value = HasExternals(prmSystem);
-            prmSystem.ebmm["hasExternals"] = value;
+            prmSystem.Flags["hasExternals"] = value;
             return true;
         }
 
         private static string HasExternals(IQueryResult prmSystem)
         {
             // The cast throws if the item's data is not a system definition.
-            if (!((FileBundles.SystemDefinitionWrapper) prmSystem.ebmd).Dependencies.Any())
+            if (!((FileBundles.SystemDefinitionWrapper) prmSystem.Data).Dependencies.Any())
             {
                 return "false";
             }

@@ -73,7 +73,7 @@ namespace Licensing
             bool hasMore = items.Count() > 5;
             for (int index = 0; index < System.Math.Min(5, items.Count()); index++)
             {
-                text.AppendLine(items[index].ebmi + " " + items[index].Name);
+                text.AppendLine(items[index].Creator + " " + items[index].Name);
             }
             if (hasMore)
             {

@@ -36,15 +36,15 @@ namespace Licensing
 
         public bool Apply(IQueryResult prmSystem)
         {
-            if (entryFilter.IsUnsupportedGll(prmSystem.ebme))
+            if (entryFilter.IsUnsupportedGll(prmSystem.DataType))
             {
                 return false;
             }
 
             // The cast throws if the item's data is not a system definition.
-            FileBundles.SystemDefinitionWrapper rig = (FileBundles.SystemDefinitionWrapper) prmSystem.ebmd;
+            FileBundles.SystemDefinitionWrapper rig = (FileBundles.SystemDefinitionWrapper) prmSystem.Data;
             License license = shapeParser.ParseShape(rig.Data);
-            prmSystem.ebmm[Name] = entryNamer.GetLicenseEntry(license).Value;
+            prmSystem.Flags[Name] = entryNamer.GetLicenseEntry(license).Value;
             return true;
         }
     }

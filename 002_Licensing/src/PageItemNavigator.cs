@@ -87,7 +87,7 @@ namespace Licensing
 			// value from the previous call. With duplicate names the last match wins.
 			for (int index = 0; (index < global::System.Linq.Enumerable.Count<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items)); index++)
 			{
-				if (this.selectedItem.ebmh == global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, index).ebmh)
+				if (this.selectedItem.Id == global::System.Linq.Enumerable.ElementAt<global::s4sy.IQueryResult>(this.itemsOnCurrentPage.Items, index).Id)
 				{
 					this.selectedIndex = index;
 				}

@@ -27,7 +27,7 @@ namespace Licensing
             }
 
             // The stored property value is deserialized on every call, without caching.
-            var metadata = PersistedPluginMetadata.Deserialize(item.ebmm["pluginMetadata"]);
+            var metadata = PersistedPluginMetadata.Deserialize(item.Flags["pluginMetadata"]);
 
             return ToMetadataItems(metadata);
         }
@@ -48,7 +48,7 @@ namespace Licensing
         }
         private static bool HasPluginMetadata(s4sy.IQueryResult item)
         {
-            return (item.ebmm.ContainsKey("pluginMetadata"));
+            return (item.Flags.ContainsKey("pluginMetadata"));
         }
         #endregion
     }

@@ -37,15 +37,15 @@ namespace Licensing
         /// InvalidCastException if the bundle is another type.
         /// </summary>
         public bool Apply(IQueryResult item){
-            bool isUnsupported=this.entryFilter.IsUnsupportedGll(item.ebme);
+            bool isUnsupported=this.entryFilter.IsUnsupportedGll(item.DataType);
             bool result;
             if(isUnsupported){
                 result=false;
             }
             else{
-                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.ebmd;
+                FileBundles.SystemDefinitionWrapper bundle=(FileBundles.SystemDefinitionWrapper)item.Data;
                 eaba.License license=this.shapeParser.ParseShape(bundle.Data);
-                item.ebmm[this.Name]=this.metadataProvider.GetMetadataEntry(license).Value;
+                item.Flags[this.Name]=this.metadataProvider.GetMetadataEntry(license).Value;
                 result=true;
             }
             return result;

@@ -35,7 +35,7 @@ namespace Licensing
 			this.serverItem = recordReader.CreateItem(this.MediaInfo);
 			// Only the exact lowercase string "true" counts; a missing or different value means
 			// incompatible.
-			this.HasFocusCompatibilityV3 = this.serverItem.ebmm["FocusCompatibilityV3_1_13"] == "true";
+			this.HasFocusCompatibilityV3 = this.serverItem.Flags["FocusCompatibilityV3_1_13"] == "true";
 		}
 		private global::Licensing.IMediaInfo MediaInfo
 		{
@@ -76,7 +76,7 @@ namespace Licensing
 			{
 				// Unlike BundleId, this name comes from the server item record and is what
 				// duplicate detection uses.
-				return this.serverItem.ebmh;
+				return this.serverItem.Id;
 			}
 		}
 		public string BundleId

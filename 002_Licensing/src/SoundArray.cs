@@ -311,7 +311,7 @@ namespace Licensing {
                     // A system is placed only if its definition marks it as compatible and as
                     // licensed under the licence file name of this product; anything else counts
                     // as not loaded.
-                    if(result.ebmm["FocusCompatibilityV3_1_13"] == "true" && result.ebmm[applicationCustomization.LicenseFileName] == "true")
+                    if(result.Flags["FocusCompatibilityV3_1_13"] == "true" && result.Flags[applicationCustomization.LicenseFileName] == "true")
                     {
                         loaded = LoadSoundSource(store, prefix, databaseId, i);
                     }
@@ -692,7 +692,7 @@ namespace Licensing {
 
             var media = documentStore.ReadSystemDefinition(store, enclosureIndex.Value);
             var record = recordReader.CreateItem(media);
-            return record.ebmh;
+            return record.Id;
         }
 
         private static int? FindEnclosureIndex(Persistence2.IValueStore store, string checksum)

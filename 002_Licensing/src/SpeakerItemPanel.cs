@@ -91,18 +91,18 @@ namespace Licensing
 
         private void InitializeView()
         {
-            view.SetVersion(Item.ebmk);
-            view.SetCreator(Item.ebmi);
+            view.SetVersion(Item.Version);
+            view.SetCreator(Item.Creator);
             view.SetName(Item.Name);
-            // First() throws if ebmn is empty, so every item must carry at least one entry there.
-            view.SetPicture(Item.ebmn.First().tuqb);
+            // First() throws if Images is empty, so every item must carry at least one entry there.
+            view.SetPicture(Item.Images.First().tuqb);
             ShowIdPrefix();
 
             // The version line is shown only when the item's metadata carries this key; otherwise
             // that view field is left untouched.
-            if (Item.ebmm.Keys.Contains("ExternalSpeakerDllVersion"))
+            if (Item.Flags.Keys.Contains("ExternalSpeakerDllVersion"))
             {
-                view.SetLibraryVersion(Item.ebmm["ExternalSpeakerDllVersion"]);
+                view.SetLibraryVersion(Item.Flags["ExternalSpeakerDllVersion"]);
             }
 
             view.SetPlugins(pluginInfoGenerator.GetPluginMetadata(Item));
@@ -111,7 +111,7 @@ namespace Licensing
         private void ShowIdPrefix()
         {
             // Takes at most four characters, so shorter ids are shown whole, e.g. "AB" stays "AB".
-            view.SetId(new string(Item.ebmh.Take(4).ToArray()));
+            view.SetId(new string(Item.Id.Take(4).ToArray()));
         }
 
         private void UpdateSelection()
@@ -137,11 +137,11 @@ namespace Licensing
         }
 
         /// <summary>
-        /// Uses string equality on ebmh, so case or whitespace differences make ids distinct.
+        /// Uses string equality on Id, so case or whitespace differences make ids distinct.
         /// </summary>
         private bool HasSameId(IQueryResult other)
         {
-            return other.ebmh == Item.ebmh;
+            return other.Id == Item.Id;
         }
     }
 }

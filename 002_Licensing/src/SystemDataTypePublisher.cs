@@ -79,11 +79,11 @@ namespace Licensing
         private IQueryResult CreateUpdatedItem(IQueryResult item){
             // Images are materialised with ToArray, so their format strings are converted once,
             // here. An unrecognised format name throws.
-            IEnumerable<ItemImage> images=item.ebmn.Select(image => this.imageFactory.xfcq(image.tuqb, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.tupz), image.tupv, image.tuqa)).ToArray();
+            IEnumerable<ItemImage> images=item.Images.Select(image => this.imageFactory.xfcq(image.tuqb, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.tupz), image.tupv, image.tuqa)).ToArray();
 
             // The 'as' cast yields null for any other bundle type, and the next member access then
             // throws NullReferenceException.
-            SystemDefinitionWrapper genSystemToBundle=item.ebmd as SystemDefinitionWrapper;
+            SystemDefinitionWrapper genSystemToBundle=item.Data as SystemDefinitionWrapper;
             // Every file is hashed with an empty name, so the hash depends only on the bytes: the
             // main file first, then the other files in dictionary order.
             string filename=string.Empty;
@@ -92,7 +92,7 @@ namespace Licensing
             string hash=this.hashFactory.ComputeHash(new FileBundle(BundleType.Gll, firstFile, otherFiles));
             // All other fields are copied from the stored item. Only the hash and the data type
             // change.
-            return this.itemFactory.ruiw(hash, item.ebmd, item.ebmi, item.ebmk, this.dataType, item.Name, item.ebmg, item.ebmj, item.ebmm, item.ebmf, images);
+            return this.itemFactory.ruiw(hash, item.Data, item.Creator, item.Version, this.dataType, item.Name, item.Description, item.Names, item.Flags, item.Tags, images);
         }
     }
 }

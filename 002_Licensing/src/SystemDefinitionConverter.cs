@@ -33,7 +33,7 @@ namespace Licensing
 
             // A repeated id returns the cached instance, so the same object is shared between
             // callers.
-            Optional<IMediaInfo> result = this.cache.TryGet(item.ebmh);
+            Optional<IMediaInfo> result = this.cache.TryGet(item.Id);
             if (result.HasValue)
             {
                 return result.Value;
@@ -53,7 +53,7 @@ namespace Licensing
         {
             // The item type is read and the first image fetched before the try block. The bitmap
             // is created there too, so errors before it was made need no cleanup.
-            SystemDefinitionWrapper bundle = (SystemDefinitionWrapper)item.ebmd;
+            SystemDefinitionWrapper bundle = (SystemDefinitionWrapper)item.Data;
             byte[] data = bundle.Data;
             Dictionary<string, byte[]> attributes = bundle.Dependencies;
             SystemDefinitionType systemDefinitionType = GetSystemDefinitionType(item);
@@ -61,23 +61,23 @@ namespace Licensing
             IMediaInfo result;
             try
             {
-                string fileName = item.ebmm["filename"];
-                string ebmc = item.Name;
-                string ebmi = item.ebmi;
+                string fileName = item.Flags["filename"];
+                string name = item.Name;
+                string creator = item.Creator;
                 // The version is parsed with the invariant culture, so "3.1" reads the same on any
                 // machine locale. A non-numeric text throws.
-                double version = double.Parse(item.ebmk, CultureInfo.InvariantCulture);
-                DateTime ebmb = item.ebmb;
+                double version = double.Parse(item.Version, CultureInfo.InvariantCulture);
+                DateTime date = item.Date;
                 string description = string.Empty;
                 SystemDefinitionType type = systemDefinitionType;
                 byte[] content = data;
-                string ebmh = item.ebmh;
-                IMediaInfo mediaInfo = new ProjectFile(fileName, ebmc, ebmi, version, ebmb, bitmap, description, type, content, ebmh);
+                string id = item.Id;
+                IMediaInfo mediaInfo = new ProjectFile(fileName, name, creator, version, date, bitmap, description, type, content, id);
                 foreach (KeyValuePair<string, byte[]> current in attributes)
                 {
                     mediaInfo.Attributes.Add(current.Key, current.Value);
                 }
-                this.cache.Add(item.ebmh, mediaInfo);
+                this.cache.Add(item.Id, mediaInfo);
                 result = mediaInfo;
             }
             catch
@@ -91,12 +91,12 @@ namespace Licensing
         private static ItemImage GetFirstImage(IQueryResult item)
         {
             // Throws if the item has no image.
-            return item.ebmn.First<ItemImage>();
+            return item.Images.First<ItemImage>();
         }
 
         private static SystemDefinitionType GetSystemDefinitionType(IQueryResult item)
         {
-            SystemDefinitionType systemDefinitionType = SystemTypeMapper.ParseSystemType(item.ebmm["soundSourceType"]);
+            SystemDefinitionType systemDefinitionType = SystemTypeMapper.ParseSystemType(item.Flags["soundSourceType"]);
             // An item whose type tag does not map to a known type is rejected, not converted.
             if (systemDefinitionType == SystemDefinitionType.Unknown)
             {
@@ -111,15 +111,15 @@ namespace Licensing
             {
                 throw new ArgumentNullException("item");
             }
-            if (item.ebmd == null)
+            if (item.Data == null)
             {
                 throw new ArgumentException("An item without data can not be converted to a valid system definition.");
             }
-            if (item.ebmk == null)
+            if (item.Version == null)
             {
                 throw new ArgumentNullException("item.Version");
             }
-            if (item.ebmm == null)
+            if (item.Flags == null)
             {
                 throw new ArgumentNullException("item.Flags");
             }

@@ -34,15 +34,15 @@ namespace Licensing
 
         public bool Apply(IQueryResult prmSystem)
         {
-            if (entryFilter.IsUnsupportedGll(prmSystem.ebme))
+            if (entryFilter.IsUnsupportedGll(prmSystem.DataType))
             {
                 return false;
             }
 
             // Every key in RequiredKeys must already be present in Filters, or the indexer throws;
             // this rule must therefore run after the rules that set them.
-            List<FileBundles.ItemFlag> values = Dependencies.Select(a => new FileBundles.ItemFlag(a, prmSystem.ebmm[a])).ToList();
-            prmSystem.ebmm[Name] = groupNamer.CreateResult(values).Value;
+            List<FileBundles.ItemFlag> values = Dependencies.Select(a => new FileBundles.ItemFlag(a, prmSystem.Flags[a])).ToList();
+            prmSystem.Flags[Name] = groupNamer.CreateResult(values).Value;
             return true;
         }
     }

@@ -137,12 +137,12 @@ namespace Licensing
 			// FlagStateConverter.
 			isBundleCompatible = FlagStateConverter.StringToFlag
 			(
-				package.ebmm[applicationCustomization.LicenseFileName]
+				package.Flags[applicationCustomization.LicenseFileName]
 			);
 
 			// This flag is set only when the entry is exactly the lowercase string "true"; "True"
 			// or a missing value leaves it false.
-			hasFocusCompatibilityV3 = package.ebmm["FocusCompatibilityV3_1_13"] == "true";
+			hasFocusCompatibilityV3 = package.Flags["FocusCompatibilityV3_1_13"] == "true";
 		}
 
 		public bool IsBundleCompatible
@@ -157,7 +157,7 @@ namespace Licensing
 
 		public string BundleName
 		{
-			get { return package.ebmh; }
+			get { return package.Id; }
 		}
 
 		public string BundleId
@@ -172,19 +172,19 @@ namespace Licensing
 
 		public string Vendor
 		{
-			get { return package.ebmi; }
+			get { return package.Creator; }
 		}
 
 		public string Description
 		{
-			get { return package.ebmk; }
+			get { return package.Version; }
 		}
 
 		public System.Drawing.Image Thumbnail
 		{
 			// First throws when the package has no entries in this sequence, so a bundle with none
 			// makes reading Thumbnail fail.
-			get { return package.ebmn.First().tuqb; }
+			get { return package.Images.First().tuqb; }
 		}
 
 		/// <summary>

@@ -10,21 +10,21 @@ namespace FileBundles
         {
             // Type is checked before the filename flag, so unsupported items fail with a plain
             // Exception first.
-            BundleType? bundleType = GetBundleType(item.ebme);
+            BundleType? bundleType = GetBundleType(item.DataType);
             if (!bundleType.HasValue)
             {
                 throw new Exception("Only items with DataType gll, dll or spk supported by current implementation of this class!");
             }
 
-            if (!item.ebmm.ContainsKey(MetadataKeys.FilenameKey))
+            if (!item.Flags.ContainsKey(MetadataKeys.FilenameKey))
             {
                 throw new ArgumentException("The item must contain the filename flag, but doesnt!");
             }
 
-            string fileName = item.ebmm[MetadataKeys.FilenameKey];
+            string fileName = item.Flags[MetadataKeys.FilenameKey];
             // The cast assumes the item's payload implements ISystemDefinitionWrapper; any other
             // type throws InvalidCastException.
-            ISystemDefinitionWrapper wrapper = (ISystemDefinitionWrapper)item.ebmd;
+            ISystemDefinitionWrapper wrapper = (ISystemDefinitionWrapper)item.Data;
             BundleFile primaryFile = new BundleFile(fileName, wrapper.Data);
             // Dependency keys become file names; a null Data value throws inside BundleFile.
             BundleFile[] additionalFiles = wrapper.Dependencies.Select(d => new BundleFile(d.Key, d.Value)).ToArray();

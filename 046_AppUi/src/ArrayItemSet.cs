@@ -38,14 +38,14 @@ namespace App.Ui
     {
       // Clears only if the given item's mlkq is the one selected; other items leave the selection
       // alone.
-      if (!SelectedItems.All(selected => selected.ebmh != item.ebmh))
+      if (!SelectedItems.All(selected => selected.Id != item.Id))
         ClearSelection();
     }
 
     public void SelectItem(Item item)
     {
       // Reselecting the current item raises no event.
-      if (SelectedItems.Any(selected => selected.ebmh == item.ebmh))
+      if (SelectedItems.Any(selected => selected.Id == item.Id))
         return;
       // A one-item array replaces any previous selection.
       SelectedItems = new[] { item };

@@ -30,7 +30,7 @@ namespace App.Ui
     {
       // SingleOrDefault throws if two selected items share one mlkq; SelectItem keeps that from
       // happening.
-      var selected = SelectedItems.SingleOrDefault(candidate => candidate.ebmh == item.ebmh);
+      var selected = SelectedItems.SingleOrDefault(candidate => candidate.Id == item.Id);
       if (selected == null) return;
       selectedItems.Remove(selected);
       EventRaiser.Raise(SelectionChanged);
@@ -39,7 +39,7 @@ namespace App.Ui
     public void SelectItem(Item item)
     {
       // An item whose mlkq is already selected is ignored, so the set holds each mlkq once.
-      if (SelectedItems.Any(candidate => candidate.ebmh == item.ebmh)) return;
+      if (SelectedItems.Any(candidate => candidate.Id == item.Id)) return;
       selectedItems.Add(item);
       EventRaiser.Raise(SelectionChanged);
     }

@@ -105,12 +105,12 @@ namespace App.Ui
         {
             // Items are matched by id, not by reference, so reloaded copies of the same item stay
             // selected.
-            var filtered_ids = queryForFilteredItems.GetAllItems().Select(it => it.ebmh).ToList();
+            var filtered_ids = queryForFilteredItems.GetAllItems().Select(it => it.Id).ToList();
 
             // ToList copies the selection first because DeselectItem changes the collection being
             // walked.
             foreach (var item in selection.SelectedItems.ToList())
-                if (!filtered_ids.Contains(item.ebmh))
+                if (!filtered_ids.Contains(item.Id))
                     selection.DeselectItem(item);
         }
 

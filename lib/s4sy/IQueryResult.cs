@@ -11,52 +11,52 @@ namespace s4sy
         /// <summary>
         /// The hash that identifies the item.
         /// </summary>
-        string ebmh { get; }
+        string Id { get; }
 
         string Name { get; }
 
         /// <summary>
         /// The creator (manufacturer).
         /// </summary>
-        string ebmi { get; }
+        string Creator { get; }
 
         /// <summary>
         /// The version text.
         /// </summary>
-        string ebmk { get; }
+        string Version { get; }
 
         /// <summary>
         /// The item's entries (flags) by name.
         /// </summary>
-        IDictionary<string, string> ebmm { get; }
+        IDictionary<string, string> Flags { get; }
 
         /// <summary>
         /// When the item was stored.
         /// </summary>
-        DateTime ebmb { get; }
+        DateTime Date { get; }
 
         /// <summary>
         /// The item's data (a system definition's file bundle).
         /// </summary>
-        object ebmd { get; }
+        object Data { get; }
 
         /// <summary>
         /// The kind of data the item holds.
         /// </summary>
-        DataTypeDescriptor ebme { get; }
+        DataTypeDescriptor DataType { get; }
 
-        IEnumerable<ItemTag> ebmf { get; }
+        IEnumerable<ItemTag> Tags { get; }
 
         /// <summary>
         /// The description.
         /// </summary>
-        string ebmg { get; }
+        string Description { get; }
 
         /// <summary>
         /// The item's other names.
         /// </summary>
-        IEnumerable<string> ebmj { get; }
+        IEnumerable<string> Names { get; }
 
-        IEnumerable<ItemImage> ebmn { get; }
+        IEnumerable<ItemImage> Images { get; }
     }
 }

@@ -25,7 +25,7 @@ namespace s4syno
         public IQueryObject yjwf()
         {
             return new StandardQuery<IEnumerable<string>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
-                matches.Select(item => item.ebmi).Where(creator => creator != string.Empty).Distinct().OrderBy(creator => creator).ToList());
+                matches.Select(item => item.Creator).Where(creator => creator != string.Empty).Distinct().OrderBy(creator => creator).ToList());
         }
 
         public IFilterOutput<IEnumerable<IQueryResult>> yjwg()
@@ -44,7 +44,7 @@ namespace s4syno
             return Filtered(new StandardQuery<int>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
             {
                 // An item outside the filter is looked for on the first page.
-                var index = matches.ToList().FindIndex(item => item.ebmh == id);
+                var index = matches.ToList().FindIndex(item => item.Id == id);
                 return index < 0 ? 1 : index / pageSize + 1;
             }), flags, searchText, creators);
         }

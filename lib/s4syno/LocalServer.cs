@@ -80,7 +80,7 @@ namespace s4syno
             {
                 if (command.Removes)
                 {
-                    service.Remove(item.ebmh);
+                    service.Remove(item.Id);
                     return;
                 }
                 var stored = (QueryResult)item;

@@ -28,7 +28,7 @@ namespace s4syno
         public QueryResult(IDictionary<string, string> record, Func<byte[]> readData)
         {
             this.record = record;
-            ebmm = record.Where(entry => entry.Key.StartsWith(FlagPrefix))
+            Flags = record.Where(entry => entry.Key.StartsWith(FlagPrefix))
                 .ToDictionary(entry => entry.Key.Substring(FlagPrefix.Length), entry => entry.Value);
             packed = new Lazy<Tuple<object, IEnumerable<ItemImage>>>(() => Unpack(readData()));
         }
@@ -40,36 +40,36 @@ namespace s4syno
             packed = new Lazy<Tuple<object, IEnumerable<ItemImage>>>(() => Tuple.Create(data, (IEnumerable<ItemImage>)images.ToList()));
         }
 
-        public string ebmh => Get("Id");
+        public string Id => Get("Id");
 
         public string Name => Get("Name");
 
-        public string ebmi => Get("Creator");
+        public string Creator => Get("Creator");
 
-        public string ebmk => Get("Version");
+        public string Version => Get("Version");
 
-        public IDictionary<string, string> ebmm { get; }
+        public IDictionary<string, string> Flags { get; }
 
-        public DateTime ebmb => record.ContainsKey("Date") ? DateTime.Parse(Get("Date"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : DateTime.MinValue;
+        public DateTime Date => record.ContainsKey("Date") ? DateTime.Parse(Get("Date"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind) : DateTime.MinValue;
 
-        public object ebmd => packed.Value.Item1;
+        public object Data => packed.Value.Item1;
 
-        public DataTypeDescriptor ebme => new DataTypeDescriptor(Get("DataType.Name"), Get("DataType.Version"), Get("DataType.Description"));
+        public DataTypeDescriptor DataType => new DataTypeDescriptor(Get("DataType.Name"), Get("DataType.Version"), Get("DataType.Description"));
 
-        public IEnumerable<ItemTag> ebmf => List("Tags").Select(tag => new ItemTag(tag));
+        public IEnumerable<ItemTag> Tags => List("Tags").Select(tag => new ItemTag(tag));
 
-        public string ebmg => Get("Description");
+        public string Description => Get("Description");
 
-        public IEnumerable<string> ebmj => List("Names");
+        public IEnumerable<string> Names => List("Names");
 
-        public IEnumerable<ItemImage> ebmn => packed.Value.Item2;
+        public IEnumerable<ItemImage> Images => packed.Value.Item2;
 
         /// <summary>
         /// The record the service stores, with the entries as they are now; an item built here takes
         /// the present time as its date.
         /// </summary>
         public IDictionary<string, string> Record => record.Where(entry => !entry.Key.StartsWith(FlagPrefix))
-            .Concat(ebmm.Select(flag => new KeyValuePair<string, string>(FlagPrefix + flag.Key, flag.Value)))
+            .Concat(Flags.Select(flag => new KeyValuePair<string, string>(FlagPrefix + flag.Key, flag.Value)))
             .ToDictionary(entry => entry.Key, entry => entry.Value);
 
         /// <summary>
@@ -79,10 +79,10 @@ namespace s4syno
         public byte[] Pack()
         {
             var store = new BinaryStore();
-            var writer = ebmd as IColorWriter;
+            var writer = Data as IColorWriter;
             if (writer != null)
                 store.WriteObject(new KeyPath("Data"), writer);
-            var images = ebmn.ToList();
+            var images = Images.ToList();
             if (images.Count > 0)
                 store.Write(new KeyPath("Images.Count"), images.Count);
             for (var index = 0; index < images.Count; index++)
