@@ -57,8 +57,8 @@ namespace Tests
             Assert.Equal(data, bundle.PrimaryFile.Data);
             Assert.Equal(new[] { "alpha.dll" }, bundle.AdditionalFiles.Select(file => file.FileName));
             Assert.Equal("true", stored.Flags["hasExternals"]);
-            Assert.Equal(banner.Size, stored.Images.Single().tuqb.Size);
-            Assert.Equal(new[] { "logo", "banner" }, stored.Images.Single().tuqa);
+            Assert.Equal(banner.Size, stored.Images.Single().Picture.Size);
+            Assert.Equal(new[] { "logo", "banner" }, stored.Images.Single().Tags);
             Assert.Single(server.Execute(queries.In("FocusCompatibilityV3_1_13", new[] { string.Empty })));
 
             server.Execute(commands.efxo(), stored);

@@ -20,7 +20,7 @@ namespace Licensing
         {
             // The method returns true for everything except GLL version 1.0, so true means "keep".
             // The comparison is an exact, case-sensitive string match.
-            return !(descriptor.ctef == "GLL" && descriptor.cteg == "1.0");
+            return !(descriptor.Name == "GLL" && descriptor.Version == "1.0");
         }
     }
     /// <summary>

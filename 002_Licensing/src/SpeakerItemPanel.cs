@@ -95,7 +95,7 @@ namespace Licensing
             view.SetCreator(Item.Creator);
             view.SetName(Item.Name);
             // First() throws if Images is empty, so every item must carry at least one entry there.
-            view.SetPicture(Item.Images.First().tuqb);
+            view.SetPicture(Item.Images.First().Picture);
             ShowIdPrefix();
 
             // The version line is shown only when the item's metadata carries this key; otherwise

@@ -79,7 +79,7 @@ namespace Licensing
         private IQueryResult CreateUpdatedItem(IQueryResult item){
             // Images are materialised with ToArray, so their format strings are converted once,
             // here. An unrecognised format name throws.
-            IEnumerable<ItemImage> images=item.Images.Select(image => this.imageFactory.xfcq(image.tuqb, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.tupz), image.tupv, image.tuqa)).ToArray();
+            IEnumerable<ItemImage> images=item.Images.Select(image => this.imageFactory.xfcq(image.Picture, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.FormatName), image.Name, image.Tags)).ToArray();
 
             // The 'as' cast yields null for any other bundle type, and the next member access then
             // throws NullReferenceException.

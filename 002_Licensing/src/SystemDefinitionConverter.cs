@@ -57,7 +57,7 @@ namespace Licensing
             byte[] data = bundle.Data;
             Dictionary<string, byte[]> attributes = bundle.Dependencies;
             SystemDefinitionType systemDefinitionType = GetSystemDefinitionType(item);
-            Bitmap bitmap = new Bitmap(GetFirstImage(item).tuqb);
+            Bitmap bitmap = new Bitmap(GetFirstImage(item).Picture);
             IMediaInfo result;
             try
             {

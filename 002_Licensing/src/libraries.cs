@@ -184,7 +184,7 @@ namespace Licensing
 		{
 			// First throws when the package has no entries in this sequence, so a bundle with none
 			// makes reading Thumbnail fail.
-			get { return package.Images.First().tuqb; }
+			get { return package.Images.First().Picture; }
 		}
 
 		/// <summary>

@@ -38,17 +38,17 @@ namespace FileBundles
         /// </summary>
         private static BundleType? GetBundleType(DataTypeDescriptor dataType)
         {
-            if (dataType.ctef == KnownDataTypes.Gll.ctef && dataType.cteg == KnownDataTypes.Gll.cteg)
+            if (dataType.Name == KnownDataTypes.Gll.Name && dataType.Version == KnownDataTypes.Gll.Version)
             {
                 return BundleType.Gll;
             }
 
-            if (dataType.ctef == KnownDataTypes.Spk.ctef && dataType.cteg == KnownDataTypes.Spk.cteg)
+            if (dataType.Name == KnownDataTypes.Spk.Name && dataType.Version == KnownDataTypes.Spk.Version)
             {
                 return BundleType.Spk;
             }
 
-            if (dataType.ctef == KnownDataTypes.Dll.ctef && dataType.cteg == KnownDataTypes.Dll.cteg)
+            if (dataType.Name == KnownDataTypes.Dll.Name && dataType.Version == KnownDataTypes.Dll.Version)
             {
                 return BundleType.Dll;
             }

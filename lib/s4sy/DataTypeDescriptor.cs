@@ -7,20 +7,20 @@ namespace s4sy
     {
         public DataTypeDescriptor(string name, string version, string description)
         {
-            ctef = name;
-            cteg = version;
+            Name = name;
+            Version = version;
             Description = description;
         }
 
         /// <summary>
         /// The name.
         /// </summary>
-        public string ctef { get; }
+        public string Name { get; }
 
         /// <summary>
         /// The version.
         /// </summary>
-        public string cteg { get; }
+        public string Version { get; }
 
         public string Description { get; }
     }

@@ -9,30 +9,30 @@ namespace s4sy
     {
         public ItemImage(Image image, string formatName, string name, string[] tags)
         {
-            tuqb = image;
-            tupz = formatName;
-            tupv = name;
-            tuqa = tags;
+            Picture = image;
+            FormatName = formatName;
+            Name = name;
+            Tags = tags;
         }
 
         /// <summary>
         /// The picture.
         /// </summary>
-        public Image tuqb { get; }
+        public Image Picture { get; }
 
         /// <summary>
         /// The name of the format it is stored in ("Png"), as ImageFormatConverter reads it.
         /// </summary>
-        public string tupz { get; }
+        public string FormatName { get; }
 
         /// <summary>
         /// The picture's name.
         /// </summary>
-        public string tupv { get; }
+        public string Name { get; }
 
         /// <summary>
         /// What the picture is used as ("logo", "banner").
         /// </summary>
-        public string[] tuqa { get; }
+        public string[] Tags { get; }
     }
 }

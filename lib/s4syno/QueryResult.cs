@@ -90,12 +90,12 @@ namespace s4syno
                 var key = new KeyPath("Images." + index + ".");
                 using (var stream = new MemoryStream())
                 {
-                    images[index].tuqb.Save(stream, (ImageFormat)new ImageFormatConverter().ConvertFrom(images[index].tupz));
+                    images[index].Picture.Save(stream, (ImageFormat)new ImageFormatConverter().ConvertFrom(images[index].FormatName));
                     store.Write(key + "Data", stream.ToArray());
                 }
-                store.Write(key + "Format", images[index].tupz);
-                store.Write(key + "Name", images[index].tupv);
-                store.Write(key + "Tags", images[index].tuqa);
+                store.Write(key + "Format", images[index].FormatName);
+                store.Write(key + "Name", images[index].Name);
+                store.Write(key + "Tags", images[index].Tags);
             }
             return store.S4FileSaveToByteArray(true);
         }
@@ -134,7 +134,7 @@ namespace s4syno
                 { "Id", id }, { "Name", name }, { "Version", version }, { "Creator", creator }, { "Description", description },
                 { "Date", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture) },
                 { "Names", string.Join(ListSeparator.ToString(), names) }, { "Tags", string.Join(ListSeparator.ToString(), tags.Select(tag => tag.Name)) },
-                { "DataType.Name", dataType.ctef }, { "DataType.Version", dataType.cteg }, { "DataType.Description", dataType.Description }
+                { "DataType.Name", dataType.Name }, { "DataType.Version", dataType.Version }, { "DataType.Description", dataType.Description }
             };
             foreach (var flag in flags)
                 result[FlagPrefix + flag.Key] = flag.Value;
