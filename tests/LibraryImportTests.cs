@@ -38,7 +38,7 @@ namespace Tests
         [Fact]
         public void StoredDefinitionReadsBackAsItsBundleAndIsRemoved()
         {
-            var queries = new LocalQueryServer(new Product { LocalServerKey = server.xcye });
+            var queries = new LocalQueryServer(new Product { LocalServerKey = server.ServiceKey });
             var commands = new CommandObjectFactory();
             var data = new byte[] { 7, 1, 9 };
             var banner = new Bitmap(6, 3);
@@ -69,7 +69,7 @@ namespace Tests
         [Fact]
         public void CompatibilityRunAtStartMarksAStoredDefinitionAndEnds()
         {
-            var queries = new LocalQueryServer(new Product { LocalServerKey = server.xcye });
+            var queries = new LocalQueryServer(new Product { LocalServerKey = server.ServiceKey });
             var commands = new CommandObjectFactory();
             server.Execute(commands.efxp(), new StandardItemFactory().ruiw("BETA1", new SystemDefinitionWrapper(new byte[] { 1 }, new Dictionary<string, byte[]>()), "Acme", "1.0",
                 KnownDataTypes.Gll, "Beta", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "beta.gll" } }, new List<ItemTag>(), new ItemImage[0]));

@@ -66,7 +66,7 @@ namespace Tests
         {
             Start(true);
 
-            Assert.True(server.okep());
+            Assert.True(server.IsAvailable());
             Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta" }, page.Items.Select(item => item.Name));
             Assert.Equal(2, pagination.PageCount);
         }
@@ -176,8 +176,8 @@ namespace Tests
             var view = (Control)list.ViewModel;
             owned.Add(view);
 
-            Assert.False(server.okep());
-            Assert.Contains(Path.Combine(root, "BELREREXDatabaseService.exe"), server.xcyg);
+            Assert.False(server.IsAvailable());
+            Assert.Contains(Path.Combine(root, "BELREREXDatabaseService.exe"), server.Location);
             Assert.True(state.IsFaulted);
             Assert.Equal(BRASATRA.Sync.UI.WinForms.Properties.Resources.ErrorMessage_ServerIsNotAvailable,
                 view.Controls.Find("_labelMessage", false).Single().Text);

@@ -461,7 +461,7 @@ namespace Licensing
         {
             // These values are read once when the object is created, so later changes in the
             // settings are not reflected here.
-            LocalServerKey = localServer.xcye;
+            LocalServerKey = localServer.ServiceKey;
             CustomizationName = settings.ProductName;
             CustomizationVersion = settings.ProductVersion;
         }

@@ -106,7 +106,7 @@ namespace Licensing
             this.Result = this.localServerFactory.uclg(config);
 
             // On success the server stays open in Result until Start disposes it.
-            if (this.Result.okep())
+            if (this.Result.IsAvailable())
             {
                 return;
             }
@@ -181,9 +181,9 @@ namespace Licensing
             // The text is the two server messages separated by a blank line.
             var message = ServiceLocator.GetCurrent().Create<s4gi.MessageBoxDialogBase>();
             message.Text = 
-                this.Result.xcyf + Environment.NewLine +
+                this.Result.Error + Environment.NewLine +
                 Environment.NewLine +
-                this.Result.xcyg;
+                this.Result.Location;
 
             message.Icon = s4gi.MessageIconKind.Critical;
 

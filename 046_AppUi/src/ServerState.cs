@@ -21,7 +21,7 @@ namespace App.Ui
       this.server = server;
       // The handler keeps this object reachable from the server, so Dispose must be called to
       // unsubscribe.
-      this.server.vjdd += OnServerChanged;
+      this.server.ContentChanged += OnServerChanged;
     }
 
     public bool IsFaulted
@@ -40,7 +40,7 @@ namespace App.Ui
 
     public void Dispose()
     {
-      server.vjdd -= OnServerChanged;
+      server.ContentChanged -= OnServerChanged;
     }
 
     /// <summary>

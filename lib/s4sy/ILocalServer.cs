@@ -10,27 +10,27 @@ namespace s4sy
         /// <summary>
         /// Raised when the service's content changes.
         /// </summary>
-        event Action vjdd;
+        event Action ContentChanged;
 
         /// <summary>
         /// The service key, handed on to the query factory's product information.
         /// </summary>
-        string xcye { get; }
+        string ServiceKey { get; }
 
         /// <summary>
         /// What went wrong while reaching the service; empty while it runs.
         /// </summary>
-        string xcyf { get; }
+        string Error { get; }
 
         /// <summary>
-        /// Where the service was looked for, shown below xcyf.
+        /// Where the service was looked for, shown below Error.
         /// </summary>
-        string xcyg { get; }
+        string Location { get; }
 
         /// <summary>
         /// Whether the service could be reached.
         /// </summary>
-        bool okep();
+        bool IsAvailable();
 
         /// <summary>
         /// Runs the query against what the service holds and returns its answer.

@@ -28,20 +28,20 @@ namespace s4syno
             }
             catch (Exception ex)
             {
-                // The service stays unreachable; okep tells the caller, xcyf and xcyg say why.
+                // The service stays unreachable; IsAvailable tells the caller, Error and Location say why.
                 error = ex.Message;
             }
         }
 
-        public event Action vjdd;
+        public event Action ContentChanged;
 
-        public string xcye => service == null ? string.Empty : service.DataFolder;
+        public string ServiceKey => service == null ? string.Empty : service.DataFolder;
 
-        public string xcyf => error;
+        public string Error => error;
 
-        public string xcyg => location;
+        public string Location => location;
 
-        public bool okep() => service != null;
+        public bool IsAvailable() => service != null;
 
         public T Execute<T>(IQueryCallback<T> query)
         {
@@ -99,6 +99,6 @@ namespace s4syno
             service.Dispose();
         }
 
-        private void OnServiceChanged() => s4gwe.UiDispatcher.RunOnUi(() => S4.Core.EventRaiser.Raise(vjdd));
+        private void OnServiceChanged() => s4gwe.UiDispatcher.RunOnUi(() => S4.Core.EventRaiser.Raise(ContentChanged));
     }
 }
