@@ -49,7 +49,7 @@ namespace Tests
             item.Flags["hasExternals"] = "true";
 
             server.Execute(commands.efxp(), item);
-            var stored = queries.CreateForName("Alpha").plcj();
+            var stored = queries.CreateForName("Alpha").Run();
             var bundle = new BundleConverter().ToFileBundle(stored);
 
             Assert.Equal(BundleType.Gll, bundle.Kind);
@@ -75,7 +75,7 @@ namespace Tests
                 KnownDataTypes.Gll, "Beta", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "beta.gll" } }, new List<ItemTag>(), new ItemImage[0]));
             var runner = new Licensing.CompatibilityRunner(server, queries, commands, new Licensing.OrderedFlagUpdates(new Licensing.IAttributeSource[0]));
             Assert.True(System.Threading.Tasks.Task.Run(() => runner.RunAll()).Wait(10000));
-            Assert.Equal("true", queries.CreateForName("Beta").plcj().Flags["FocusCompatibilityV3_1_13"]);
+            Assert.Equal("true", queries.CreateForName("Beta").Run().Flags["FocusCompatibilityV3_1_13"]);
         }
 
         private class Product : bbat

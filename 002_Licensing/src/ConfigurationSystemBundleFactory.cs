@@ -253,7 +253,7 @@ namespace Licensing
                 }
 
                 var query = queryFactory.qock();
-                query.ximq("Flags." + projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
+                query.AddCondition("Flags." + projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
                 foreach (s4sy.IQueryResult result in server.Execute(query))
                 {
                     server.Execute(commandFactory.efxo(), result);

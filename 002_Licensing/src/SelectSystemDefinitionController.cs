@@ -69,9 +69,9 @@ namespace Licensing
             ISelectionBinding flagFilter;
             try
             {
-                // plcj takes the first match for the name. The result is handed to the query
+                // Run takes the first match for the name. The result is handed to the query
                 // model as its starting item.
-                IQueryResult currentDefinition = standardQueryObjectFactory.CreateForName(createSoundSourceItemSelection.Text).plcj();
+                IQueryResult currentDefinition = standardQueryObjectFactory.CreateForName(createSoundSourceItemSelection.Text).Run();
 
                 this.queryModel = queryModelFactory.Create(false, null, currentDefinition);
 

@@ -63,8 +63,8 @@ namespace Licensing
         /// </summary>
         private IEnumerable<IQueryResult> QuerySystemDefinitions(){
             var query=this.queryFactory.qock();
-            query.ximq("DataType.Name", "System Definition");
-            query.ximq("DataType.Version", "0.1");
+            query.AddCondition("DataType.Name", "System Definition");
+            query.AddCondition("DataType.Version", "0.1");
             return this.localServer.Execute(query);
         }
 

@@ -71,7 +71,7 @@ namespace App.Ui
         private void add_flags_to_query<T>(IFilterOutput<T> query)
         {
             foreach (var flag in flagFilter.Flags)
-                query.ximq(string.Format("Flags.{0}", flag.Key), flag.Value);
+                query.AddCondition(string.Format("Flags.{0}", flag.Key), flag.Value);
         }
 
         private void execute(System.Action action)

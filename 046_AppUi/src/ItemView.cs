@@ -64,8 +64,8 @@ namespace App.Ui
       var query = queryFactory.yjwg();
       ApplyFilters(query, searchSettings.SearchText);
       // Both the page size and the 1-based current page are needed to pick one page.
-      query.oujf = pagination.PageSize;
-      query.ouje = pagination.CurrentPage;
+      query.PageSize = pagination.PageSize;
+      query.Page = pagination.CurrentPage;
       IEnumerable<Item> items = null;
       if (TryExecute(query, ref items))
         return items;
@@ -108,18 +108,18 @@ namespace App.Ui
     private void ApplyFlags<T>(IFilterOutput<T> output)
     {
       foreach (Flag flag in flagFilter.Flags)
-        output.ximq(string.Format("Flags.{0}", flag.Key), flag.Value);
+        output.AddCondition(string.Format("Flags.{0}", flag.Key), flag.Value);
     }
 
     private void ApplyFilters<T>(IFilterOutput<T> output, string searchText)
     {
       // Filter steps run in this order: search properties, search text, flags, then property
       // terms.
-      output.xims(searchSettings.AvailableTerms);
-      output.ximp(searchText);
+      output.SetSearchProperties(searchSettings.AvailableTerms);
+      output.SetSearchText(searchText);
       ApplyFlags(output);
       foreach (var term in propertySearch.SearchTerms)
-        output.ximq(propertySearch.PropertyName, term);
+        output.AddCondition(propertySearch.PropertyName, term);
     }
   }
 }

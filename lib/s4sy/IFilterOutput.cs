@@ -10,16 +10,16 @@ namespace s4sy
         /// <summary>
         /// Adds a value that the named property may hold ("Flags.&lt;name&gt;" names an entry).
         /// </summary>
-        void ximq(string property, string value);
+        void AddCondition(string property, string value);
 
         /// <summary>
         /// Sets the search text.
         /// </summary>
-        void ximp(string text);
+        void SetSearchText(string text);
 
         /// <summary>
         /// Sets the properties the search text is looked for in.
         /// </summary>
-        void xims(IEnumerable<string> properties);
+        void SetSearchProperties(IEnumerable<string> properties);
     }
 }

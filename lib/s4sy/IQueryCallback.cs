@@ -13,6 +13,6 @@ namespace s4sy
         /// <summary>
         /// Runs the query against the server its factory was made for and returns its answer.
         /// </summary>
-        T plcj();
+        T Run();
     }
 }

@@ -5,7 +5,7 @@ namespace s4sy
     /// <summary>
     /// The criteria of a query: items match when they hold, for every property named in
     /// Conditions, one of the values given for it, and when the search text occurs in one of the
-    /// search properties. oujf and ouje (page size and 1-based page) pick one page of the matches.
+    /// search properties. PageSize and Page (1-based) pick one page of the matches.
     /// </summary>
     public interface IQueryObject
     {
@@ -15,8 +15,8 @@ namespace s4sy
 
         IEnumerable<string> SearchProperties { get; }
 
-        int oujf { get; set; }
+        int PageSize { get; set; }
 
-        int ouje { get; set; }
+        int Page { get; set; }
     }
 }

@@ -31,7 +31,7 @@ namespace s4syno
         public IFilterOutput<IEnumerable<IQueryResult>> yjwg()
         {
             return new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
-                matches.Skip((query.ouje - 1) * query.oujf).Take(query.oujf).ToList());
+                matches.Skip((query.Page - 1) * query.PageSize).Take(query.PageSize).ToList());
         }
 
         public IFilterOutput<int> yjwh()
@@ -82,17 +82,17 @@ namespace s4syno
         private static StandardQuery<T> Where<T>(StandardQuery<T> query, string property, IEnumerable<string> values)
         {
             foreach (var value in values)
-                query.ximq(property, value);
+                query.AddCondition(property, value);
             return query;
         }
 
         private static StandardQuery<T> Filtered<T>(StandardQuery<T> query, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
-            query.ximp(searchText);
+            query.SetSearchText(searchText);
             foreach (var flag in flags)
-                query.ximq("Flags." + flag.Key, flag.Value);
+                query.AddCondition("Flags." + flag.Key, flag.Value);
             foreach (var creator in creators)
-                query.ximq(CreatorProperty, creator);
+                query.AddCondition(CreatorProperty, creator);
             return query;
         }
     }

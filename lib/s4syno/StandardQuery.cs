@@ -30,19 +30,19 @@ namespace s4syno
 
         public IEnumerable<string> SearchProperties { get; private set; }
 
-        public int oujf { get; set; }
+        public int PageSize { get; set; }
 
-        public int ouje { get; set; }
+        public int Page { get; set; }
 
-        public void ximq(string property, string value) => conditions.Add(new KeyValuePair<string, string>(property, value));
+        public void AddCondition(string property, string value) => conditions.Add(new KeyValuePair<string, string>(property, value));
 
-        public void ximp(string text) => SearchText = text ?? string.Empty;
+        public void SetSearchText(string text) => SearchText = text ?? string.Empty;
 
-        public void xims(IEnumerable<string> properties) => SearchProperties = properties;
+        public void SetSearchProperties(IEnumerable<string> properties) => SearchProperties = properties;
 
         public T Answer(IList<IQueryResult> matches) => answer(this, matches);
 
-        public T plcj()
+        public T Run()
         {
             var service = LocalDatabaseService.DatabaseService.Find(serverKey);
             if (service == null)
