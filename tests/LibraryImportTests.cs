@@ -62,8 +62,8 @@ namespace Tests
             Assert.Single(server.Execute(queries.In("FocusCompatibilityV3_1_13", new[] { string.Empty })));
 
             server.Execute(commands.efxo(), stored);
-            Assert.Null(server.Execute(queries.qocq("ALPHA1")));
-            Assert.Equal(0, server.Execute(queries.qocl()));
+            Assert.Null(server.Execute(queries.CreateForId("ALPHA1")));
+            Assert.Equal(0, server.Execute(queries.CreateForTotalCount()));
         }
 
         [Fact]

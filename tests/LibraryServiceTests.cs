@@ -126,7 +126,7 @@ namespace Tests
         public void KeepsTheSelectedItemInViewAndDropsItWhenFilteredOut()
         {
             Start(true);
-            var foxtrot = queries.yjwp(new Dictionary<string, string>(), "Foxtrot", new string[0]);
+            var foxtrot = queries.CreateForFilters(new Dictionary<string, string>(), "Foxtrot", new string[0]);
             selection.SelectItem(server.Execute(foxtrot).Single());
 
             search.SearchText = "";
@@ -150,7 +150,7 @@ namespace Tests
                 Start(true);
                 var rebuiltOn = new List<int>();
                 page.ItemsChanged += () => rebuiltOn.Add(Thread.CurrentThread.ManagedThreadId);
-                var removed = new[] { "Bravo", "Delta" }.Select(name => server.Execute(queries.yjwp(new Dictionary<string, string>(), name, new string[0])).Single());
+                var removed = new[] { "Bravo", "Delta" }.Select(name => server.Execute(queries.CreateForFilters(new Dictionary<string, string>(), name, new string[0])).Single());
                 new Licensing.ItemTransmitter(server, new CommandObjectFactory(), new Licensing.VersionInfoDialogPresenter(new LibraryTests.MessageBoxes()), new LibraryTests.MessageBoxes()).SendItems(removed.ToList());
 
                 // The service's change notices reach the list through the UI thread's queue.

@@ -73,7 +73,7 @@ namespace Tests
             string nl = Environment.NewLine;
             Assert.Equal(new[] { Strings.TitleFormImportSystemDefinitionsManual + ": " + Strings.ErrorIncompatibleSystemDefinitions + nl + "alpha.gll" + nl + "broken.gll" + nl + nl + Strings.ImportUpdateAndContactGllSuplier }, messages);
             Assert.Equal(2, progress.CompletedCount);
-            Assert.Equal(0, library.Server.Execute(library.Queries.qocl()));
+            Assert.Equal(0, library.Server.Execute(library.Queries.CreateForTotalCount()));
         }
 
         [Fact]

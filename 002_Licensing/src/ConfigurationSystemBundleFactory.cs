@@ -107,7 +107,7 @@ namespace Licensing
                 return System.Linq.Enumerable.Empty<s4sy.IQueryResult>();
             }
 
-            s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>> condition = standardQueryFactory.qocr(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
+            s4sy.IQueryCallback<System.Collections.Generic.IEnumerable<s4sy.IQueryResult>> condition = standardQueryFactory.CreateForIds(System.Linq.Enumerable.Select(records, (Func<IRecordData, string>)((IRecordData record) => record.Hash)));
             return server.Execute(condition);
         }
         private static System.Collections.Generic.List<int> GetStandaloneIndices(Persistence2.IValueStore store, EventRunner.Optional<IRecordData>[] definitions)
@@ -252,7 +252,7 @@ namespace Licensing
                     return;
                 }
 
-                var query = queryFactory.qock();
+                var query = queryFactory.CreateForCriteria();
                 query.AddCondition("Flags." + projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
                 foreach (s4sy.IQueryResult result in server.Execute(query))
                 {

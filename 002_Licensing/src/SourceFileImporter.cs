@@ -51,7 +51,7 @@ namespace Licensing
                     IImageInfo fileItemImporter = this.importerFactory.Resolve(filePath);
                     // A file is applied only when the backend query for its bundle name returns
                     // nothing, so already known bundles are skipped.
-                    if (this.queryFactory.qocq(fileItemImporter.BundleName).Run() == null)
+                    if (this.queryFactory.CreateForId(fileItemImporter.BundleName).Run() == null)
                     {
                         fileItemImporter.Apply();
                     }

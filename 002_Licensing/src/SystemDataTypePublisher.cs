@@ -62,7 +62,7 @@ namespace Licensing
         /// Both filters are applied, so only items matching the name and the version are returned.
         /// </summary>
         private IEnumerable<IQueryResult> QuerySystemDefinitions(){
-            var query=this.queryFactory.qock();
+            var query=this.queryFactory.CreateForCriteria();
             query.AddCondition("DataType.Name", "System Definition");
             query.AddCondition("DataType.Version", "0.1");
             return this.localServer.Execute(query);

@@ -165,7 +165,7 @@ namespace Licensing
             IQueryResult queryResult;
             try
             {
-                queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.qocq(id));
+                queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.CreateForId(id));
             }
             catch (s4syno.bbbk)
             {
@@ -193,7 +193,7 @@ namespace Licensing
             IQueryResult queryResult;
             try
             {
-                queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.qocq(id));
+                queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.CreateForId(id));
             }
             catch (s4syno.bbbk)
             {
@@ -316,7 +316,7 @@ namespace Licensing
 
         private static bool QueryHasSystemDefinitions()
         {
-            return sharedLocalServer.Execute<int>(sharedQueryFactory.qocl()) > 0;
+            return sharedLocalServer.Execute<int>(sharedQueryFactory.CreateForTotalCount()) > 0;
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace App.Ui
 
         private IEnumerable<string> get_flags()
         {
-            IQueryObject query = queryObjectFactory.yjwf();
+            IQueryObject query = queryObjectFactory.CreateForCreators();
 
             add_flags_to_query((IFilterOutput<IEnumerable<string>>)query);
             // Starts empty so a skipped or failed query still yields an empty list.

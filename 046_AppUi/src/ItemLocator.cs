@@ -44,7 +44,7 @@ namespace App.Ui
     {
       // ToDictionary throws if two flags share a key, so the filter must not hold duplicate keys.
       // The query uses the current page size, so the result matches what Pagination would show.
-      return localServer.Execute(queryFactory.yjwo(item.Id, pagination.PageSize,
+      return localServer.Execute(queryFactory.CreateForPageOfItem(item.Id, pagination.PageSize,
         flagFilter.Flags.ToDictionary(flag => flag.Key, flag => flag.Value), searchSettings.SearchText, propertySearch.SearchTerms));
     }
   }

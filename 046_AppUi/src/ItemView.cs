@@ -50,7 +50,7 @@ namespace App.Ui
     {
       // The count query gets the same filters as the page query, so page counts match the pages
       // shown.
-      var query = queryFactory.yjwh();
+      var query = queryFactory.CreateForCount();
       ApplyFilters(query, searchSettings.SearchText);
       int count = 0;
       // Returns 0 when the server is faulted or the query throws.
@@ -61,7 +61,7 @@ namespace App.Ui
 
     public IEnumerable<Item> GetFilteredItems()
     {
-      var query = queryFactory.yjwg();
+      var query = queryFactory.CreateForPage();
       ApplyFilters(query, searchSettings.SearchText);
       // Both the page size and the 1-based current page are needed to pick one page.
       query.PageSize = pagination.PageSize;
@@ -78,7 +78,7 @@ namespace App.Ui
     {
       // Builds the whole filter in one call without paging; ToDictionary throws if two flags share
       // a key.
-      var query = queryFactory.yjwp(flagFilter.Flags.ToDictionary(flag => flag.Key, flag => flag.Value), searchSettings.SearchText, propertySearch.SearchTerms);
+      var query = queryFactory.CreateForFilters(flagFilter.Flags.ToDictionary(flag => flag.Key, flag => flag.Value), searchSettings.SearchText, propertySearch.SearchTerms);
       IEnumerable<Item> items = null;
       if (TryExecute(query, ref items))
         return items;

@@ -10,38 +10,38 @@ namespace s4sy
         /// <summary>
         /// The creators (manufacturers) of the matching items, each once.
         /// </summary>
-        IQueryObject yjwf();
+        IQueryObject CreateForCreators();
 
         /// <summary>
         /// One page of the matching items.
         /// </summary>
-        IFilterOutput<IEnumerable<IQueryResult>> yjwg();
+        IFilterOutput<IEnumerable<IQueryResult>> CreateForPage();
 
         /// <summary>
         /// The number of matching items.
         /// </summary>
-        IFilterOutput<int> yjwh();
+        IFilterOutput<int> CreateForCount();
 
         /// <summary>
         /// The 1-based page on which the item with the given hash stands among the items that
         /// have the flags, the search text and one of the creators.
         /// </summary>
-        IQueryCallback<int> yjwo(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
+        IQueryCallback<int> CreateForPageOfItem(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
 
         /// <summary>
         /// All items that have the flags, the search text and one of the creators.
         /// </summary>
-        IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
+        IQueryCallback<IEnumerable<IQueryResult>> CreateForFilters(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators);
 
         /// <summary>
         /// The item with the given hash, or null.
         /// </summary>
-        IQueryCallback<IQueryResult> qocq(string id);
+        IQueryCallback<IQueryResult> CreateForId(string id);
 
         /// <summary>
         /// The number of items in the library.
         /// </summary>
-        IQueryCallback<int> qocl();
+        IQueryCallback<int> CreateForTotalCount();
 
         /// <summary>
         /// The first item with the given name, or null.
@@ -51,12 +51,12 @@ namespace s4sy
         /// <summary>
         /// All items that match the criteria the caller adds.
         /// </summary>
-        IFilterOutput<IEnumerable<IQueryResult>> qock();
+        IFilterOutput<IEnumerable<IQueryResult>> CreateForCriteria();
 
         /// <summary>
         /// The items with one of the given hashes.
         /// </summary>
-        IQueryCallback<IEnumerable<IQueryResult>> qocr(IEnumerable<string> ids);
+        IQueryCallback<IEnumerable<IQueryResult>> CreateForIds(IEnumerable<string> ids);
 
         /// <summary>
         /// The items whose entry (flag) holds one of the values; an item without the entry holds "".

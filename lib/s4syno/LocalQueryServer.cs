@@ -22,24 +22,24 @@ namespace s4syno
             this.productInfo = productInfo;
         }
 
-        public IQueryObject yjwf()
+        public IQueryObject CreateForCreators()
         {
             return new StandardQuery<IEnumerable<string>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
                 matches.Select(item => item.Creator).Where(creator => creator != string.Empty).Distinct().OrderBy(creator => creator).ToList());
         }
 
-        public IFilterOutput<IEnumerable<IQueryResult>> yjwg()
+        public IFilterOutput<IEnumerable<IQueryResult>> CreateForPage()
         {
             return new StandardQuery<IEnumerable<IQueryResult>>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
                 matches.Skip((query.Page - 1) * query.PageSize).Take(query.PageSize).ToList());
         }
 
-        public IFilterOutput<int> yjwh()
+        public IFilterOutput<int> CreateForCount()
         {
             return new StandardQuery<int>(productInfo.LocalServerKey, SearchColumns, (query, matches) => matches.Count);
         }
 
-        public IQueryCallback<int> yjwo(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
+        public IQueryCallback<int> CreateForPageOfItem(string id, int pageSize, IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
             return Filtered(new StandardQuery<int>(productInfo.LocalServerKey, SearchColumns, (query, matches) =>
             {
@@ -49,23 +49,23 @@ namespace s4syno
             }), flags, searchText, creators);
         }
 
-        public IQueryCallback<IEnumerable<IQueryResult>> yjwp(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
+        public IQueryCallback<IEnumerable<IQueryResult>> CreateForFilters(IDictionary<string, string> flags, string searchText, IEnumerable<string> creators)
         {
             return Filtered(All(), flags, searchText, creators);
         }
 
-        public IQueryCallback<IQueryResult> qocq(string id) => Where(First(), "Id", new[] { id });
+        public IQueryCallback<IQueryResult> CreateForId(string id) => Where(First(), "Id", new[] { id });
 
-        public IQueryCallback<int> qocl() => yjwh();
+        public IQueryCallback<int> CreateForTotalCount() => CreateForCount();
 
         /// <summary>
         /// The first item with the given name, or null.
         /// </summary>
         public IQueryCallback<IQueryResult> CreateForName(string name) => Where(First(), "Name", new[] { name });
 
-        public IFilterOutput<IEnumerable<IQueryResult>> qock() => All();
+        public IFilterOutput<IEnumerable<IQueryResult>> CreateForCriteria() => All();
 
-        public IQueryCallback<IEnumerable<IQueryResult>> qocr(IEnumerable<string> ids) => Where(All(), "Id", ids);
+        public IQueryCallback<IEnumerable<IQueryResult>> CreateForIds(IEnumerable<string> ids) => Where(All(), "Id", ids);
 
         public IQueryCallback<IEnumerable<IQueryResult>> In(string flag, IEnumerable<string> values) => Where(All(), "Flags." + flag, values);
 
