@@ -42,13 +42,13 @@ namespace Tests
             var commands = new CommandObjectFactory();
             var data = new byte[] { 7, 1, 9 };
             var banner = new Bitmap(6, 3);
-            var image = new StandardImageFactory().xfcq(banner, ImageFormat.Png, "alpha_Banner468", new[] { "logo", "banner" });
-            var item = new StandardItemFactory().ruiw("ALPHA1", new SystemDefinitionWrapper(data, new Dictionary<string, byte[]> { { "alpha.dll", new byte[] { 4 } } }),
+            var image = new StandardImageFactory().CreateImage(banner, ImageFormat.Png, "alpha_Banner468", new[] { "logo", "banner" });
+            var item = new StandardItemFactory().CreateItem("ALPHA1", new SystemDefinitionWrapper(data, new Dictionary<string, byte[]> { { "alpha.dll", new byte[] { 4 } } }),
                 "Acme", "1.0", KnownDataTypes.Gll, "Alpha", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "alpha.gll" } },
                 new List<ItemTag>(), new[] { image });
             item.Flags["hasExternals"] = "true";
 
-            server.Execute(commands.efxp(), item);
+            server.Execute(commands.CreateUpdate(), item);
             var stored = queries.CreateForName("Alpha").Run();
             var bundle = new BundleConverter().ToFileBundle(stored);
 
@@ -61,7 +61,7 @@ namespace Tests
             Assert.Equal(new[] { "logo", "banner" }, stored.Images.Single().Tags);
             Assert.Single(server.Execute(queries.In("FocusCompatibilityV3_1_13", new[] { string.Empty })));
 
-            server.Execute(commands.efxo(), stored);
+            server.Execute(commands.CreateRemoveCommand(), stored);
             Assert.Null(server.Execute(queries.CreateForId("ALPHA1")));
             Assert.Equal(0, server.Execute(queries.CreateForTotalCount()));
         }
@@ -71,7 +71,7 @@ namespace Tests
         {
             var queries = new LocalQueryServer(new Product { LocalServerKey = server.ServiceKey });
             var commands = new CommandObjectFactory();
-            server.Execute(commands.efxp(), new StandardItemFactory().ruiw("BETA1", new SystemDefinitionWrapper(new byte[] { 1 }, new Dictionary<string, byte[]>()), "Acme", "1.0",
+            server.Execute(commands.CreateUpdate(), new StandardItemFactory().CreateItem("BETA1", new SystemDefinitionWrapper(new byte[] { 1 }, new Dictionary<string, byte[]>()), "Acme", "1.0",
                 KnownDataTypes.Gll, "Beta", string.Empty, new string[0], new Dictionary<string, string> { { "filename", "beta.gll" } }, new List<ItemTag>(), new ItemImage[0]));
             var runner = new Licensing.CompatibilityRunner(server, queries, commands, new Licensing.OrderedFlagUpdates(new Licensing.IAttributeSource[0]));
             Assert.True(System.Threading.Tasks.Task.Run(() => runner.RunAll()).Wait(10000));

@@ -119,7 +119,7 @@ namespace Tests
             // only definitions licensed for this product, so there is nothing to choose.
             var alpha = Store("ALPHA1", "Alpha");
             alpha.Flags[ActiveRendererProvider.GetRenderer().LicenseFileName] = "false";
-            library.Server.Execute(new CommandObjectFactory().efxp(), alpha);
+            library.Server.Execute(new CommandObjectFactory().CreateUpdate(), alpha);
             string listMessage = null;
             bool? useEnabled = null;
             using (var controller = library.Resolve<ISourceFactory>().CreateController())
@@ -146,10 +146,10 @@ namespace Tests
         private IQueryResult Store(string id, string name)
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=" + name + "\nVersion=2\nKind=LineArray\nBoxType=top;Top;hf\nLicence=Full\n");
-            var item = new StandardItemFactory().ruiw(id, new FileBundles.SystemDefinitionWrapper(data, new Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, name, string.Empty, new string[0],
+            var item = new StandardItemFactory().CreateItem(id, new FileBundles.SystemDefinitionWrapper(data, new Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, name, string.Empty, new string[0],
                 new Dictionary<string, string> { { "filename", name + ".gll" }, { "soundSourceType", "Loudspeaker" }, { "hasExternals", "false" }, { "enableForSubArrays", "true" }, { "FocusCompatibilityV3_1_13", "true" } },
-                new List<ItemTag>(), new[] { new StandardImageFactory().xfcq(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, name + "_Banner468", new[] { "banner" }) });
-            library.Server.Execute(new CommandObjectFactory().efxp(), item);
+                new List<ItemTag>(), new[] { new StandardImageFactory().CreateImage(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, name + "_Banner468", new[] { "banner" }) });
+            library.Server.Execute(new CommandObjectFactory().CreateUpdate(), item);
             return item;
         }
 

@@ -64,9 +64,9 @@ namespace Tests
         private static LinearArray Place(SoundScene scene, Persistence2.UndoHistory history, AudioCoverage.WindsorAppContainer container, SystemDefinitionConverter converter, object sender, string definition)
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes("Manufacturer=Acme\nModel=L1\nVersion=2\nKind=LineArray\n" + definition);
-            var record = new s4syno.StandardItemFactory().ruiw("L1", new FileBundles.SystemDefinitionWrapper(data, new System.Collections.Generic.Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, "L1", "", new string[0],
+            var record = new s4syno.StandardItemFactory().CreateItem("L1", new FileBundles.SystemDefinitionWrapper(data, new System.Collections.Generic.Dictionary<string, byte[]>()), "Acme", "2", FileBundles.KnownDataTypes.Gll, "L1", "", new string[0],
                 new System.Collections.Generic.Dictionary<string, string> { { "filename", "L1.gll" }, { "soundSourceType", "Line array" } }, new System.Collections.Generic.List<s4sy.ItemTag>(),
-                new[] { new s4syno.StandardImageFactory().xfcq(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, "L1", new[] { "banner" }) });
+                new[] { new s4syno.StandardImageFactory().CreateImage(new System.Drawing.Bitmap(6, 3), System.Drawing.Imaging.ImageFormat.Png, "L1", new[] { "banner" }) });
             IMediaInfo media = converter.Convert(record);
             var view = new SystemView();
             typeof(SystemItemBase).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(IMediaInfo) }, null).Invoke(view, new object[] { media });

@@ -58,7 +58,7 @@ namespace Licensing
             }
 
             // The entry is saved even after a failure, so its failure mark is stored too.
-            localServer.Execute(commandFactory.efxp(), prmSys);
+            localServer.Execute(commandFactory.CreateUpdate(), prmSys);
         }
     }
 }

@@ -256,7 +256,7 @@ namespace Licensing
                 query.AddCondition("Flags." + projectSettings.LicenseFileName, FlagStateConverter.FlagToString(true));
                 foreach (s4sy.IQueryResult result in server.Execute(query))
                 {
-                    server.Execute(commandFactory.efxo(), result);
+                    server.Execute(commandFactory.CreateRemoveCommand(), result);
                 }
 
                 return;

@@ -46,7 +46,7 @@ namespace Licensing
             {
                 foreach (IQueryResult item in items)
                 {
-                    localServer.Execute(commandFactory.efxo(), item);
+                    localServer.Execute(commandFactory.CreateRemoveCommand(), item);
                 }
             }
             catch (s4syno.bbbk)

@@ -61,7 +61,7 @@ namespace Licensing
             entries.Add(combined.Key, combined.Value);
             IEnumerable<ItemImage> images=this.imageSource.CreateBanners(license).Select(new Func<IImageResource,ItemImage>(this.CreateImage));
             // Description is passed empty, and names and tags are passed as empty collections.
-            return this.itemFactory.ruiw(record.Hash, bundle, description.Label, description.Text, this.dataType, description.Value, "", names, entries, new List<ItemTag>(), images);
+            return this.itemFactory.CreateItem(record.Hash, bundle, description.Label, description.Text, this.dataType, description.Value, "", names, entries, new List<ItemTag>(), images);
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace Licensing
         /// Passes the source fields straight through to the image factory.
         /// </summary>
         private ItemImage CreateImage(IImageResource source){
-            return this.imageFactory.xfcq(source.Picture, source.Format, source.Name, source.Tags.ToArray());
+            return this.imageFactory.CreateImage(source.Picture, source.Format, source.Name, source.Tags.ToArray());
         }
     }
 }

@@ -139,7 +139,7 @@ namespace Licensing
 		/// </summary>
 		public void Apply()
 		{
-			this.localServer.Execute(this.commandObjectFactory.efxp(), this.serverItem);
+			this.localServer.Execute(this.commandObjectFactory.CreateUpdate(), this.serverItem);
 		}
 	}
 	[global::System.ComponentModel.Composition.Export]

@@ -69,17 +69,17 @@ namespace Licensing
         }
 
         private void ExecuteOnOriginal(IQueryResult item){
-            this.localServer.Execute(this.commandFactory.efxo(), item);
+            this.localServer.Execute(this.commandFactory.CreateRemoveCommand(), item);
         }
 
         private void ExecuteOnUpdated(IQueryResult item){
-            this.localServer.Execute(this.commandFactory.efxp(), item);
+            this.localServer.Execute(this.commandFactory.CreateUpdate(), item);
         }
 
         private IQueryResult CreateUpdatedItem(IQueryResult item){
             // Images are materialised with ToArray, so their format strings are converted once,
             // here. An unrecognised format name throws.
-            IEnumerable<ItemImage> images=item.Images.Select(image => this.imageFactory.xfcq(image.Picture, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.FormatName), image.Name, image.Tags)).ToArray();
+            IEnumerable<ItemImage> images=item.Images.Select(image => this.imageFactory.CreateImage(image.Picture, (ImageFormat)new ImageFormatConverter().ConvertFrom(image.FormatName), image.Name, image.Tags)).ToArray();
 
             // The 'as' cast yields null for any other bundle type, and the next member access then
             // throws NullReferenceException.
@@ -92,7 +92,7 @@ namespace Licensing
             string hash=this.hashFactory.ComputeHash(new FileBundle(BundleType.Gll, firstFile, otherFiles));
             // All other fields are copied from the stored item. Only the hash and the data type
             // change.
-            return this.itemFactory.ruiw(hash, item.Data, item.Creator, item.Version, this.dataType, item.Name, item.Description, item.Names, item.Flags, item.Tags, images);
+            return this.itemFactory.CreateItem(hash, item.Data, item.Creator, item.Version, this.dataType, item.Name, item.Description, item.Names, item.Flags, item.Tags, images);
         }
     }
 }

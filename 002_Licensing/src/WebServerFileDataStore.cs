@@ -162,7 +162,7 @@ namespace Licensing
 				new BundleFile(mediaInfo.FilePath, mediaInfo.Data),
 				mediaInfo.Attributes.Select(x => new BundleFile(x.Key, x.Value)).Cast<IBundleFile>().ToArray()));
 
-			var result = itemFactory.ruiw(
+			var result = itemFactory.CreateItem(
 				hash,
 				bundle,
 				mediaInfo.Author,
@@ -190,7 +190,7 @@ namespace Licensing
 
 		private s4sy.ItemImage CreateImage(IMediaInfo mediaInfo, string imagePrefix)
 		{
-			var result = imageFactory.xfcq(
+			var result = imageFactory.CreateImage(
 				mediaInfo.Thumbnail,
 				System.Drawing.Imaging.ImageFormat.Png,
 				string.Format("{0}_Banner468", imagePrefix),

@@ -195,7 +195,7 @@ namespace Licensing
 		{
 			localServer.Execute
 			(
-				commandObjectFactory.efxp(),
+				commandObjectFactory.CreateUpdate(),
 				package
 			);
 		}

@@ -8,11 +8,11 @@ namespace s4sy
         /// <summary>
         /// Removes the item.
         /// </summary>
-        ICommandObject efxo();
+        ICommandObject CreateRemoveCommand();
 
         /// <summary>
         /// Stores the item, replacing the one with the same hash.
         /// </summary>
-        ICommandObject efxp();
+        ICommandObject CreateUpdate();
     }
 }

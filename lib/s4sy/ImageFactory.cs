@@ -8,6 +8,6 @@ namespace s4sy
     /// </summary>
     public interface ImageFactory
     {
-        ItemImage xfcq(Image image, ImageFormat format, string name, string[] tags);
+        ItemImage CreateImage(Image image, ImageFormat format, string name, string[] tags);
     }
 }

@@ -7,7 +7,7 @@ namespace s4sy
     /// </summary>
     public interface ItemFactory
     {
-        IQueryResult ruiw(string id, object data, string creator, string version, DataTypeDescriptor dataType, string name,
+        IQueryResult CreateItem(string id, object data, string creator, string version, DataTypeDescriptor dataType, string name,
             string description, IEnumerable<string> names, IDictionary<string, string> flags, IEnumerable<ItemTag> tags, IEnumerable<ItemImage> images);
     }
 }

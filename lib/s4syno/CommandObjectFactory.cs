@@ -7,8 +7,8 @@ namespace s4syno
     /// </summary>
     public class CommandObjectFactory : ICommandObjectFactory
     {
-        public ICommandObject efxo() => new ItemCommand(true);
+        public ICommandObject CreateRemoveCommand() => new ItemCommand(true);
 
-        public ICommandObject efxp() => new ItemCommand(false);
+        public ICommandObject CreateUpdate() => new ItemCommand(false);
     }
 }

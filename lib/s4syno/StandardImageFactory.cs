@@ -9,7 +9,7 @@ namespace s4syno
     /// </summary>
     public class StandardImageFactory : ImageFactory
     {
-        public ItemImage xfcq(Image image, ImageFormat format, string name, string[] tags)
+        public ItemImage CreateImage(Image image, ImageFormat format, string name, string[] tags)
         {
             return new ItemImage(image, new ImageFormatConverter().ConvertToString(format), name, tags);
         }
