@@ -25,7 +25,7 @@ namespace Tests
         {
             Directory.CreateDirectory(root);
             File.WriteAllText(Path.Combine(root, "service.exe"), string.Empty);
-            server = new bbbl().uclg(new LocalServerConfig(root, "service.exe", Path.Combine(root, "data")));
+            server = new LocalServerFactory().Create(new LocalServerConfig(root, "service.exe", Path.Combine(root, "data")));
             SystemDefinitionWrapper.RegisterType();
         }
 
@@ -78,7 +78,7 @@ namespace Tests
             Assert.Equal("true", queries.CreateForName("Beta").Run().Flags["FocusCompatibilityV3_1_13"]);
         }
 
-        private class Product : bbat
+        private class Product : IProductInfo
         {
             public string LocalServerKey { get; set; }
             public string CustomizationName => "Test";

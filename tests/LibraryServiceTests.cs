@@ -195,8 +195,8 @@ namespace Tests
             Registry.SetValue(Key, "AppData Path", Path.Combine(root, "data"));
             var registry = new RegistryValueGetter();
             var executable = registry.pywg(Key, "ExecutablePath").Value;
-            var config = new bbbj().lani(Path.GetDirectoryName(executable), Path.GetFileName(executable), registry.pywg(Key, "AppData Path").Value);
-            server = new bbbl().uclg(config);
+            var config = new LocalServerConfigFactory().Create(Path.GetDirectoryName(executable), Path.GetFileName(executable), registry.pywg(Key, "AppData Path").Value);
+            server = new LocalServerFactory().Create(config);
             owned.Add(server);
 
             queries = new LocalQueryServer(new Product());
@@ -227,7 +227,7 @@ namespace Tests
             public void Check(bool on) { IsChecked = on; StateChanged(); }
         }
 
-        private class Product : bbat
+        private class Product : IProductInfo
         {
             public string LocalServerKey => string.Empty;
             public string CustomizationName => "Test";

@@ -30,7 +30,7 @@ namespace Tests
             {
                 Directory.CreateDirectory(Root);
                 File.WriteAllText(Path.Combine(Root, "service.exe"), string.Empty);
-                Server = new bbbl().uclg(new LocalServerConfig(Root, "service.exe", Path.Combine(Root, "data")));
+                Server = new LocalServerFactory().Create(new LocalServerConfig(Root, "service.exe", Path.Combine(Root, "data")));
                 FileBundles.SystemDefinitionWrapper.RegisterType();
                 s4dti.ThemeManager.SetThemeLoader(new ThemeLoader());
                 var product = ActiveRendererProvider.GetRenderer();
@@ -107,7 +107,7 @@ namespace Tests
             Assert.Contains(string.Format(Strings.RemoveSystemDefinitionsMessageBoxText, 1) + Environment.NewLine + Environment.NewLine + alpha.Creator + " " + alpha.Name, boxes.Shown[1]);
 
             // With the database service unreachable the removal ends in the program's database message.
-            var offline = new bbbl().uclg(new LocalServerConfig(library.Root, "missing.exe", library.Root));
+            var offline = new LocalServerFactory().Create(new LocalServerConfig(library.Root, "missing.exe", library.Root));
             new ItemTransmitter(offline, new CommandObjectFactory(), new VersionInfoDialogPresenter(boxes), boxes).SendItems(new[] { alpha });
             Assert.StartsWith(Strings.CaptionBelrerexDatabaseService + ": " + Strings.ErrorBelrerexDatabaseServiceNotWorkingPropertly, boxes.Shown.Last());
         }

@@ -165,7 +165,7 @@ namespace Tests
             Application.Idle += idle;
             try
             {
-                WithDatabaseService(() => Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj())));
+                WithDatabaseService(() => Startup.RunApplication(new[] { "App.exe" }, new DatabaseServiceHost(new LocalServerFactory(), new RegistryValueGetter(), new LocalServerConfigFactory())));
             }
             finally
             {

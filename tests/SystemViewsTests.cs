@@ -41,7 +41,7 @@ namespace Tests
                 File.WriteAllLines(Path.Combine(library, system.Name + ".sdef"), new[] { "Name=" + system.Name, "Creator=Acme", "Version=1.0",
                     "Flags.soundSourceType=" + system.Type, "Flags.hasExternals=false", "Flags.enableForSubArrays=" + system.SubArrays });
             File.WriteAllText(Path.Combine(root, "BELREREXDatabaseService.exe"), string.Empty);
-            server = new bbbl().uclg(new bbbj().lani(root, "BELREREXDatabaseService.exe", Path.Combine(root, "data")));
+            server = new LocalServerFactory().Create(new LocalServerConfigFactory().Create(root, "BELREREXDatabaseService.exe", Path.Combine(root, "data")));
 
             // The session as ServerFilterStateFactory.Create builds it.
             var queries = new LocalQueryServer(new Product());
@@ -148,7 +148,7 @@ namespace Tests
             public void Dispose() { }
         }
 
-        private class Product : bbat
+        private class Product : IProductInfo
         {
             public string LocalServerKey => string.Empty;
             public string CustomizationName => "Test";

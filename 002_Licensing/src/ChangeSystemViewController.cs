@@ -70,7 +70,7 @@ namespace Licensing
 			IFlagFilterPresenter prefilter;
 			IItemListController queryResults;
 			ISelectionBinding flagFilter;
-			// Every step that touches the database sits inside this try. A database error (bbbk) shows
+			// Every step that touches the database sits inside this try. A database error (LocalServerException) shows
 			// the error box and ends construction early.
 			try
 			{
@@ -84,11 +84,11 @@ namespace Licensing
 
 				// Flags are applied before the flag filter controller is created, so the filter
 				// starts with them already active. If no source is selected, the exception raised
-				// here is not a database error (bbbk) and escapes the constructor.
+				// here is not a database error (LocalServerException) and escapes the constructor.
 				this.ApplySubArrayFlags(getSelectedSoundSource, soundSourceIsLinearSubArray);
 				flagFilter = flagFilterControllerFactory.CreateItemSelectionSync(this.loudspeakerFlags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
 			}
-			catch (bbbk)
+			catch (LocalServerException)
 			{
 				databaseErrorMessageBoxController.Show();
 				this.databaseError = true;
@@ -188,7 +188,7 @@ namespace Licensing
 
 		/// <summary>
 		/// The order is: apply the change, refresh the logo, then close. The logo refresh and close
-		/// run even when ApplyChange has hit a database error (bbbk) and shown the error box.
+		/// run even when ApplyChange has hit a database error (LocalServerException) and shown the error box.
 		/// </summary>
 		private void SelectItem(IQueryResult item, bool isLinearSubArray)
 		{
@@ -203,7 +203,7 @@ namespace Licensing
 			{
 				changeSelectedSoundSourceTo.ApplyChange(item, isLinearSubArray);
 			}
-			catch (bbbk)
+			catch (LocalServerException)
 			{
 				this.databaseErrorMessageBoxController.Show();
 			}

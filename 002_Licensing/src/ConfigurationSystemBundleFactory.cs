@@ -446,7 +446,7 @@ namespace Licensing
     /// Context exposing the local server key and the customization name and version.
     /// </summary>
     [Export]
-    internal class ProductInfo : s4syno.bbat
+    internal class ProductInfo : s4syno.IProductInfo
     {
         private string localServerKey;
         private string customizationName;

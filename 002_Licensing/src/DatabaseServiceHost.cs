@@ -98,12 +98,12 @@ namespace Licensing
             // server, and check whether it is running.
             DatabaseServiceHost.ServiceLaunchInfo launchInfo = this.GetLaunchInfo();
 
-            var config = this.localServerConfigFactory.lani(
+            var config = this.localServerConfigFactory.Create(
                 launchInfo.DirectoryPath,
                 launchInfo.FileName,
                 launchInfo.AppDataPath);
 
-            this.Result = this.localServerFactory.uclg(config);
+            this.Result = this.localServerFactory.Create(config);
 
             // On success the server stays open in Result until Start disposes it.
             if (this.Result.IsAvailable())

@@ -97,7 +97,7 @@ namespace Licensing
 						}
 					}
 				}
-				catch (global::s4syno.bbbk)
+				catch (global::s4syno.LocalServerException)
 				{
 					this.databaseErrorOccurred = true;
 					break;

@@ -49,7 +49,7 @@ namespace Licensing
                     localServer.Execute(commandFactory.CreateRemoveCommand(), item);
                 }
             }
-            catch (s4syno.bbbk)
+            catch (s4syno.LocalServerException)
             {
                 resettable.Show();
             }

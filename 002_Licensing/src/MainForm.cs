@@ -2011,7 +2011,7 @@ namespace Licensing
                 LoadProject(fileName);
                 _recentFiles.AddEntry(fileName);
             }
-            catch (s4syno.bbbk)
+            catch (s4syno.LocalServerException)
             {
                 new VersionInfoDialogPresenter(_context.SheetIndex).Show();
             }

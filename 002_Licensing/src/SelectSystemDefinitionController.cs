@@ -89,7 +89,7 @@ namespace Licensing
 
                 flagFilter = flagFilterControllerFactory.CreateItemSelectionSync(flags, this.queryModel.FlagFilter, flagFilterViewFactory.Create());
             }
-            catch (bbbk ex)
+            catch (LocalServerException ex)
             {
                 System.Console.WriteLine(ex.Message);
                 databaseErrorMessageBoxController.Show();

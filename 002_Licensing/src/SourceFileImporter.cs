@@ -56,7 +56,7 @@ namespace Licensing
                         fileItemImporter.Apply();
                     }
                 }
-                catch (s4syno.bbbk)
+                catch (s4syno.LocalServerException)
                 {
                     // => Precalc-File may be corrupt or
                     //    FormatSpec-File may not be accessible, ignore ...

@@ -19,7 +19,7 @@ namespace Licensing
 			string[] commandLineArgs = Environment.GetCommandLineArgs();
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
-			RunApplication(commandLineArgs, new DatabaseServiceHost(new bbbl(), new RegistryValueGetter(), new bbbj()));
+			RunApplication(commandLineArgs, new DatabaseServiceHost(new LocalServerFactory(), new RegistryValueGetter(), new LocalServerConfigFactory()));
 		}
 
 		internal static void RunApplication(IEnumerable<string> args, ISimulationJob job)

@@ -31,7 +31,7 @@ namespace Licensing
 
         #region Methods
         /// <summary>
-        /// Returns null when the system definition cannot be read because of a database error (bbbk).
+        /// Returns null when the system definition cannot be read because of a database error (LocalServerException).
         /// Callers must handle that null.
         /// </summary>
         public ISoundSourceItem CreateView(IRecord selection, IProjectController project, IMetrics metrics)
@@ -41,7 +41,7 @@ namespace Licensing
             {
                 systemDefinition = this.systemDefinitionInfoFactory.Convert(selection.Item);
             }
-            catch (bbbk)
+            catch (LocalServerException)
             {
                 this.databaseErrorMessageBoxController.Show();
                 return (null);

@@ -167,7 +167,7 @@ namespace Licensing
             {
                 queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.CreateForId(id));
             }
-            catch (s4syno.bbbk)
+            catch (s4syno.LocalServerException)
             {
                 // A lookup failure of this type is reported the same way as a missing result: an
                 // Optional wrapping null.
@@ -195,7 +195,7 @@ namespace Licensing
             {
                 queryResult = sharedLocalServer.Execute<IQueryResult>(sharedQueryFactory.CreateForId(id));
             }
-            catch (s4syno.bbbk)
+            catch (s4syno.LocalServerException)
             {
                 return new Optional<IQueryResult>(null);
             }

@@ -601,7 +601,7 @@ namespace Licensing
 			{
 				systemDefinitionExport.ExportToFolders(((s4synui.IItemCollection)queryModel.Selection).SelectedItems);
 			}
-			catch (s4syno.bbbk)
+			catch (s4syno.LocalServerException)
 			{
 				databaseErrorMessageBoxController.Show();
 			}

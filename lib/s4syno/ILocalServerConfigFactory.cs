@@ -5,6 +5,6 @@ namespace s4syno
     /// </summary>
     public interface ILocalServerConfigFactory
     {
-        LocalServerConfig lani(string directoryPath, string fileName, string appDataPath);
+        LocalServerConfig Create(string directoryPath, string fileName, string appDataPath);
     }
 }

@@ -5,6 +5,6 @@ namespace s4syno
     /// </summary>
     public interface ILocalServerFactory
     {
-        s4sy.ILocalServer uclg(LocalServerConfig config);
+        s4sy.ILocalServer Create(LocalServerConfig config);
     }
 }

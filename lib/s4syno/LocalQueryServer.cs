@@ -14,9 +14,9 @@ namespace s4syno
 
         private static readonly string[] SearchColumns = { "Name", "Version", CreatorProperty, "Description", "Tags" };
 
-        private readonly bbat productInfo;
+        private readonly IProductInfo productInfo;
 
-        public LocalQueryServer(bbat productInfo)
+        public LocalQueryServer(IProductInfo productInfo)
         {
             Geometry.ArgumentGuard.ThrowIfNullNamed(productInfo, nameof(productInfo));
             this.productInfo = productInfo;

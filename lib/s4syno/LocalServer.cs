@@ -46,7 +46,7 @@ namespace s4syno
         public T Execute<T>(IQueryCallback<T> query)
         {
             if (service == null)
-                throw new bbbk(error, null);
+                throw new LocalServerException(error, null);
             return Run(service, query);
         }
 
@@ -63,7 +63,7 @@ namespace s4syno
             }
             catch (Exception ex)
             {
-                throw new bbbk("The database service could not answer the query.", ex);
+                throw new LocalServerException("The database service could not answer the query.", ex);
             }
 
             return query.Answer(matches);
@@ -75,7 +75,7 @@ namespace s4syno
         public void Execute(ICommandObject command, IQueryResult item)
         {
             if (service == null)
-                throw new bbbk(error, null);
+                throw new LocalServerException(error, null);
             try
             {
                 if (command.Removes)
@@ -88,7 +88,7 @@ namespace s4syno
             }
             catch (Exception ex)
             {
-                throw new bbbk("The database service could not change the library.", ex);
+                throw new LocalServerException("The database service could not change the library.", ex);
             }
         }
 

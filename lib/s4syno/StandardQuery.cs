@@ -46,7 +46,7 @@ namespace s4syno
         {
             var service = LocalDatabaseService.DatabaseService.Find(serverKey);
             if (service == null)
-                throw new bbbk("The database service " + serverKey + " is not running.", null);
+                throw new LocalServerException("The database service " + serverKey + " is not running.", null);
             return LocalServer.Run(service, this);
         }
     }

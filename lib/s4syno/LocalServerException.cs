@@ -5,9 +5,9 @@ namespace s4syno
     /// <summary>
     /// Thrown when the local database service cannot answer a query.
     /// </summary>
-    public class bbbk : Exception
+    public class LocalServerException : Exception
     {
-        public bbbk(string message, Exception innerException)
+        public LocalServerException(string message, Exception innerException)
             : base(message, innerException)
         {
         }

@@ -3,9 +3,9 @@ namespace s4syno
     /// <summary>
     /// Builds the configuration of the local database service from the paths the registry gives.
     /// </summary>
-    public class bbbj : ILocalServerConfigFactory
+    public class LocalServerConfigFactory : ILocalServerConfigFactory
     {
-        public LocalServerConfig lani(string directoryPath, string fileName, string appDataPath)
+        public LocalServerConfig Create(string directoryPath, string fileName, string appDataPath)
         {
             return new LocalServerConfig(directoryPath, fileName, appDataPath);
         }

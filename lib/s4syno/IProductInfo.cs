@@ -4,7 +4,7 @@ namespace s4syno
     /// The product that queries the local server: the server's key and the customization's name
     /// and version.
     /// </summary>
-    public interface bbat
+    public interface IProductInfo
     {
         string LocalServerKey { get; }
 

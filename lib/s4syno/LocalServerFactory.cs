@@ -3,9 +3,9 @@ namespace s4syno
     /// <summary>
     /// Starts or reaches the local database service that the configuration names.
     /// </summary>
-    public class bbbl : ILocalServerFactory
+    public class LocalServerFactory : ILocalServerFactory
     {
-        public s4sy.ILocalServer uclg(LocalServerConfig config)
+        public s4sy.ILocalServer Create(LocalServerConfig config)
         {
             return new LocalServer(config);
         }
