@@ -137,7 +137,7 @@ namespace Tests
             Assert.Equal(new[] { 1, 2 }, inputs.Sets.Select(set => set.Routing.Targets.Count));
             var changes = new List<psbi>();
             elements[0].webb += changes.Add;
-            psbk cut = inputs.Sets[0].xaxv.Filters["cut"];
+            InputFilter cut = inputs.Sets[0].xaxv.Filters["cut"];
             array.Parameters.Apply(inputs.Sets[0].xaxw.itkq(cut));
             Assert.Same(cut, inputs.Sets[0].xaxw.wyta);
             Assert.Equal(new[] { psbi.boli }, changes.ToArray());

@@ -16,16 +16,16 @@ namespace Licensing
         private string label;
         private System.Collections.Generic.IList<s4si.TransferFunction> transferFunctions;
 
-        public FilterDefinition(psbk filterDefinition)
+        public FilterDefinition(InputFilter filterDefinition)
         {
             // Rejects a null definition up front instead of failing on the first member access
             // below.
             Validation.ArgumentGuard.ThrowIfNullNamed(filterDefinition, "filterDefinition");
-            this.Key = filterDefinition.mobi;
-            this.Label = filterDefinition.mobj;
+            this.Key = filterDefinition.Key;
+            this.Label = filterDefinition.Label;
             // Keeps only the values of the transfer function entries, in the source's enumeration
             // order.
-            this.TransferFunctions = filterDefinition.mobk.Select(entry => entry.Value).ToList();
+            this.TransferFunctions = filterDefinition.TransferFunctions.Select(entry => entry.Value).ToList();
         }
 
         public string Key

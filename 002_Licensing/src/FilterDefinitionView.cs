@@ -6,16 +6,16 @@ namespace Licensing
     /// </summary>
     class FilterDefinitionView : ILabelled
     {
-        private readonly s4sogll.psbk definition;
+        private readonly s4sogll.InputFilter definition;
 
-        public  FilterDefinitionView(s4sogll.psbk filterDefinition)
+        public  FilterDefinitionView(s4sogll.InputFilter filterDefinition)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(filterDefinition, nameof(filterDefinition));
             definition = filterDefinition;
         }
 
-        public  string Label => definition.mobj;
+        public  string Label => definition.Label;
 
-        public  string Description => definition.mobi;
+        public  string Description => definition.Key;
     }
 }

@@ -340,7 +340,7 @@ namespace Licensing
         int Index { get; }
         int Channel { get; }
         s4sin.Input Source { get; }
-        s4sogll.psbe Destination { get; }
+        s4sogll.OutputSlot Destination { get; }
     }
 
     internal interface IEditableDocument : ISoundSourceItem, IDisposable, ICanvasItem, IInteractiveItem, ISourceGroup, ITaggable, IPersistable

@@ -39,7 +39,7 @@ namespace Licensing {
 
         private void Refresh() {
             lock ( this.Tag ) {
-                IList<IList<psbe>> outputs = this.signalNetwork.Definition.GetOutputs();
+                IList<IList<OutputSlot>> outputs = this.signalNetwork.Definition.GetOutputs();
                 // The list is rebuilt and Finished is raised only when the flat sequence of
                 // outputs differs from the stored destinations.
                 if ( !this.HasChanged( outputs ) ) {
@@ -48,10 +48,10 @@ namespace Licensing {
                 List<IRoutingEntry> newEntries = new List<IRoutingEntry>();
                 int channelIndex = 0;
                 for ( int i = 0; i < outputs.Count; i++ ) {
-                    IList<psbe> pathOutputs = outputs[ i ];
+                    IList<OutputSlot> pathOutputs = outputs[ i ];
                     // A path that is all noinput, or empty, is skipped and does not use up a
                     // cabinet number.
-                    if ( pathOutputs.All( output => output.xaxy.StartsWith( NoInputPrefix ) ) ) {
+                    if ( pathOutputs.All( output => output.Name.StartsWith( NoInputPrefix ) ) ) {
                         continue;
                     }
 
@@ -59,7 +59,7 @@ namespace Licensing {
                     int channelCount = pathOutputs.Count;
                     for ( int j = 0; j < channelCount; j++ ) {
                         ConnectionRequest request = new ConnectionRequest( FormatName( channelIndex, channelCount, j ) );
-                        psbe output = pathOutputs[ j ];
+                        OutputSlot output = pathOutputs[ j ];
                         newEntries.Add( new TrackedItem( request, i, j, output ) );
                     }
                 }
@@ -70,10 +70,10 @@ namespace Licensing {
             EventRunner.EventRaiser.Raise( this.Finished );
         }
 
-        private bool HasChanged( IEnumerable<IList<psbe>> signalPathOutputsHelper ) {
+        private bool HasChanged( IEnumerable<IList<OutputSlot>> signalPathOutputsHelper ) {
             int position = 0;
-            foreach ( IList<psbe> outputs in signalPathOutputsHelper ) {
-                foreach ( psbe output in outputs ) {
+            foreach ( IList<OutputSlot> outputs in signalPathOutputsHelper ) {
+                foreach ( OutputSlot output in outputs ) {
                     if ( this.Entries.Count <= position ) {
                         return true;
                     }

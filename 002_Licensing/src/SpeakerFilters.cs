@@ -9,9 +9,9 @@ namespace Licensing
     internal class SpeakerFilters
     {
         private readonly InputConfiguration channel;
-        private readonly IList<psbk> filters;
+        private readonly IList<InputFilter> filters;
 
-        internal SpeakerFilters(InputConfiguration channel, IList<psbk> filters)
+        internal SpeakerFilters(InputConfiguration channel, IList<InputFilter> filters)
         {
             this.channel = channel;
             this.filters = filters;
@@ -25,7 +25,7 @@ namespace Licensing
             }
         }
 
-        internal IList<psbk> Filters
+        internal IList<InputFilter> Filters
         {
             get
             {

@@ -30,7 +30,7 @@ internal class SubArrayAdapter : IIndexedStore
 
     public string GetLabel(int index, int bx)
     {
-        return GetSubArray(index).FilterBank.Sets[bx].xaxw.wyta.mobi;
+        return GetSubArray(index).FilterBank.Sets[bx].xaxw.wyta.Key;
     }
 
     public int GetCount(int index)
@@ -57,9 +57,9 @@ internal class SubArrayAdapter : IIndexedStore
             .FilterBank.Sets[bx].xaxv.Filters.Count;
     }
 
-    private psbk GetFilterDefinition(int index, int bx, string filterDefinitionName)
+    private InputFilter GetFilterDefinition(int index, int bx, string filterDefinitionName)
     {
-        psbk filterDefinition;
+        InputFilter filterDefinition;
         if (!GetSubArray(index)
                 .FilterBank.Sets[bx].xaxv.Filters.TryGetValue(filterDefinitionName, out filterDefinition))
             throw new ArgumentException(

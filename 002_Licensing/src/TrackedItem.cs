@@ -10,9 +10,9 @@ namespace Licensing {
         private int index;
         private int channelIndex;
         private ConnectionRequest source;
-        private psbe destination;
+        private OutputSlot destination;
 
-        public TrackedItem( ConnectionRequest source, int index, int channel, psbe destination ) {
+        public TrackedItem( ConnectionRequest source, int index, int channel, OutputSlot destination ) {
             this.Source = source;
             this.Index = index;
             this.Channel = channel;
@@ -34,7 +34,7 @@ namespace Licensing {
             private set { source = value; }
         }
 
-        public psbe Destination {
+        public OutputSlot Destination {
             get { return destination; }
             private set { destination = value; }
         }

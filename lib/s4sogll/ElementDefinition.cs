@@ -10,7 +10,7 @@ namespace s4sogll
     /// </summary>
     public class ElementDefinition
     {
-        public ElementDefinition(string name, string description, eaba.Mesh outline, IList<psbe> outputs, IDictionary<string, InputConfiguration> inputConfigurations)
+        public ElementDefinition(string name, string description, eaba.Mesh outline, IList<OutputSlot> outputs, IDictionary<string, InputConfiguration> inputConfigurations)
         {
             Name = name;
             Description = description;
@@ -25,22 +25,22 @@ namespace s4sogll
         /// </summary>
         public static ElementDefinition FromBoxType(eaba.ArrayTypeDefinition boxType, eaba.SystemContent content)
         {
-            var outputs = boxType.Inputs.Select(input => new psbe(input.Name)).ToList();
+            var outputs = boxType.Inputs.Select(input => new OutputSlot(input.Name)).ToList();
             var configurations = new Dictionary<string, InputConfiguration>();
             foreach (eaba.NodeConnection connection in boxType.Connections)
             {
                 var inputs = connection.Slots.Select(slot => new InputDefinition(slot.Target, Filters(content, slot.EntryName),
-                    outputs.Where(output => slot.GetInputNames().Contains(output.xaxy)).ToList())).ToList();
+                    outputs.Where(output => slot.GetInputNames().Contains(output.Name)).ToList())).ToList();
                 configurations[connection.Name] = new InputConfiguration(connection.Name, connection.Name, inputs);
             }
             return new ElementDefinition(boxType.Name, boxType.Title, boxType.Mesh, outputs, configurations) { HorizontalAngle = boxType.Coverage[0] };
         }
 
-        private static IDictionary<string, psbk> Filters(eaba.SystemContent content, string entryName)
+        private static IDictionary<string, InputFilter> Filters(eaba.SystemContent content, string entryName)
         {
             eaba.LibraryEntry entry = content.LibraryEntries.Find(entryName);
-            return entry == null ? new Dictionary<string, psbk>()
-                : entry.Parameters.ToDictionary(part => part.Name, part => new psbk(part.Name, part.Title, new Dictionary<string, s4si.TransferFunction>
+            return entry == null ? new Dictionary<string, InputFilter>()
+                : entry.Parameters.ToDictionary(part => part.Name, part => new InputFilter(part.Name, part.Title, new Dictionary<string, s4si.TransferFunction>
                     { { part.Name, new SignalProcS3ToS4Converter().Convert(new ExtractTransferFunctionFromGenericFilterBank().Extract(part.FilterBank)) } }));
         }
 
@@ -50,7 +50,7 @@ namespace s4sogll
 
         public eaba.Mesh Outline { get; }
 
-        public IList<psbe> Outputs { get; }
+        public IList<OutputSlot> Outputs { get; }
 
         public IDictionary<string, InputConfiguration> InputConfigurations { get; }
 

@@ -7,12 +7,12 @@ namespace s4sogll
     /// </summary>
     public class InputDefinition
     {
-        public InputDefinition(string name, IDictionary<string, psbk> filters)
-            : this(name, filters, new List<psbe>())
+        public InputDefinition(string name, IDictionary<string, InputFilter> filters)
+            : this(name, filters, new List<OutputSlot>())
         {
         }
 
-        public InputDefinition(string name, IDictionary<string, psbk> filters, IList<psbe> targets)
+        public InputDefinition(string name, IDictionary<string, InputFilter> filters, IList<OutputSlot> targets)
         {
             Name = name;
             Filters = filters;
@@ -21,11 +21,11 @@ namespace s4sogll
 
         public string Name { get; }
 
-        public IDictionary<string, psbk> Filters { get; }
+        public IDictionary<string, InputFilter> Filters { get; }
 
         /// <summary>
         /// The outputs of the element that this input feeds.
         /// </summary>
-        public IList<psbe> Targets { get; }
+        public IList<OutputSlot> Targets { get; }
     }
 }

@@ -31,9 +31,9 @@ namespace s4sogll
         /// <summary>
         /// The outputs of each element, in hanging order (none for an element without a definition).
         /// </summary>
-        public IList<IList<psbe>> GetOutputs()
+        public IList<IList<OutputSlot>> GetOutputs()
         {
-            return Elements.Select(element => element.Definition == null ? new List<psbe>() : element.Definition.Outputs).ToList();
+            return Elements.Select(element => element.Definition == null ? new List<OutputSlot>() : element.Definition.Outputs).ToList();
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace s4sogll
         /// </summary>
         public Record WithElement(string name, s3.Point3D position, s3.Vector3 orientation, double splayAngleRad, double level)
         {
-            var element = new TimedSample(new ElementDefinition(name, "", new eaba.Mesh(), new List<psbe>(), new Dictionary<string, InputConfiguration>()))
+            var element = new TimedSample(new ElementDefinition(name, "", new eaba.Mesh(), new List<OutputSlot>(), new Dictionary<string, InputConfiguration>()))
             {
                 Position = position,
                 Orientation = new s3.Point3D(orientation[0], orientation[1], orientation[2]),
@@ -200,8 +200,8 @@ namespace s4sogll
                     // A box line holds, at each input of the box, the filter of the input configuration's input that feeds it.
                     foreach (SampleFilterSet set in bank.Sets)
                     {
-                        int input = Elements[i].Definition.Outputs.Select(output => output.xaxy).ToList().IndexOf(set.xaxv.Name);
-                        if (input >= 0 && input < boxes.Elements[i].GetInputCount() && set.xaxv.Filters.TryGetValue(boxes.Elements[i].GetInput(input), out psbk filter) && filter != set.xaxw.wyta)
+                        int input = Elements[i].Definition.Outputs.Select(output => output.Name).ToList().IndexOf(set.xaxv.Name);
+                        if (input >= 0 && input < boxes.Elements[i].GetInputCount() && set.xaxv.Filters.TryGetValue(boxes.Elements[i].GetInput(input), out InputFilter filter) && filter != set.xaxw.wyta)
                             extent.Apply(set.xaxw.itkq(filter));
                     }
                 }

@@ -19,7 +19,7 @@ namespace s4sogll
             wyta = input.Filters.Values.FirstOrDefault();
         }
 
-        public psbk wyta { get; private set; }
+        public InputFilter wyta { get; private set; }
 
         internal void CopyFrom(SampleFilterChoice other)
         {
@@ -29,7 +29,7 @@ namespace s4sogll
         /// <summary>
         /// The change that sets the input to <paramref name="filter"/>, which must be one the input offers.
         /// </summary>
-        public Record itkq(psbk filter)
+        public Record itkq(InputFilter filter)
         {
             if (filter == null || !input.Filters.Values.Contains(filter))
                 throw new ArgumentException("The input " + input.Name + " offers no such filter.", nameof(filter));

@@ -7,11 +7,11 @@ namespace s4sogll
     /// </summary>
     public class SignalRouting
     {
-        public SignalRouting(IList<psbe> targets)
+        public SignalRouting(IList<OutputSlot> targets)
         {
             Targets = targets;
         }
 
-        public IList<psbe> Targets { get; }
+        public IList<OutputSlot> Targets { get; }
     }
 }

@@ -4,13 +4,13 @@ namespace s4sogll
     /// One output of a cabinet's signal path in a GLL project, by its name; outputs that no input
     /// feeds are named with the "noinput" prefix.
     /// </summary>
-    public class psbe
+    public class OutputSlot
     {
-        public psbe(string name)
+        public OutputSlot(string name)
         {
-            xaxy = name;
+            Name = name;
         }
 
-        public string xaxy { get; }
+        public string Name { get; }
     }
 }
