@@ -44,11 +44,11 @@ namespace Tests
         public void SamplesTellWhatMovedAndSourcesOwnTheirBytes()
         {
             var sample = new TimedSample();
-            var kinds = new List<psbi>();
-            sample.webb += kinds.Add;
+            var kinds = new List<SampleChange>();
+            sample.Changed += kinds.Add;
             sample.SplayAngleRad = 0.5;
             sample.SplayAngleRad = 0.5;
-            Assert.Equal(new[] { psbi.bolh }, kinds.ToArray());
+            Assert.Equal(new[] { SampleChange.bolh }, kinds.ToArray());
 
             byte[] data = { 7 };
             var block = new EngineHandle(data);
@@ -133,23 +133,23 @@ namespace Tests
             Assert.Equal(new[] { 2, 0.2 }, new[] { placement.Position[1], array.Definition.Layout.Orientation[1] });
 
             SampleFilterBank inputs = elements[0].FilterBank;
-            Assert.Equal("bi", inputs.mwxo.Path);
+            Assert.Equal("bi", inputs.Configuration.Path);
             Assert.Equal(new[] { 1, 2 }, inputs.Sets.Select(set => set.Routing.Targets.Count));
-            var changes = new List<psbi>();
-            elements[0].webb += changes.Add;
-            InputFilter cut = inputs.Sets[0].xaxv.Filters["cut"];
-            array.Parameters.Apply(inputs.Sets[0].xaxw.itkq(cut));
-            Assert.Same(cut, inputs.Sets[0].xaxw.wyta);
-            Assert.Equal(new[] { psbi.boli }, changes.ToArray());
+            var changes = new List<SampleChange>();
+            elements[0].Changed += changes.Add;
+            InputFilter cut = inputs.Sets[0].Input.Filters["cut"];
+            array.Parameters.Apply(inputs.Sets[0].Filter.ChangeTo(cut));
+            Assert.Same(cut, inputs.Sets[0].Filter.Selected);
+            Assert.Equal(new[] { SampleChange.boli }, changes.ToArray());
             // The second input's library entry is missing: it offers no filter to set.
-            Assert.Throws<ArgumentException>(() => inputs.Sets[1].xaxw.itkq(cut));
+            Assert.Throws<ArgumentException>(() => inputs.Sets[1].Filter.ChangeTo(cut));
 
             var copy = (LinearraySource)array.Clone();
             array.Parameters.Apply(new[] { elements[0].WithPosition(new s3.Point3D(0, 0, 5)), array.Definition.WithoutElement(0) });
             Assert.Equal(new[] { 2, 1 }, array.Definition.GetOutputs().Select(outputs => outputs.Count));
             Assert.Equal(new[] { 2, 2, 1 }, copy.Definition.GetOutputs().Select(outputs => outputs.Count));
             Assert.Equal(new[] { 0d, 2 }, new[] { copy.Definition.Elements[0].Position[2], copy.Parameters.GetCollection<SourcePlacement>().GetItems().Single().Position[1] });
-            Assert.Same(cut, copy.Definition.Elements[0].FilterBank.Sets[0].xaxw.wyta);
+            Assert.Same(cut, copy.Definition.Elements[0].FilterBank.Sets[0].Filter.Selected);
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace Licensing
     internal class BoxArrayModel : SoundSourceBase, IDocumentView, IDisposable
     {
         private readonly s4sogll.Channel gllProject;
-        private readonly s4ob.ObservableStore<s4sogll.psbr> arrayObserver;
+        private readonly s4ob.ObservableStore<s4sogll.BoxArray> arrayObserver;
         private readonly s4ob.ObservableStore<s4sogll.TimedSample> sampleObserver;
         private bool selectedInTopview;
         private bool isUpdating;
@@ -35,7 +35,7 @@ namespace Licensing
             Owner = item;
             this.metrics = metrics;
             soundSource = GllProject;
-            arrayObserver = GllProject.Parameters.GetCollection<s4sogll.psbr>();
+            arrayObserver = GllProject.Parameters.GetCollection<s4sogll.BoxArray>();
             arrayObserver.ItemsChanged += OnArraysChanged;
             // Observers are subscribed before being started so no early change batch is missed.
             arrayObserver.GetItems();
@@ -354,7 +354,7 @@ namespace Licensing
             var lokadir = patc.GetBundleCachePath(tassproject);
             patc.WriteBundleFiles(tassproject, lokadir);
 
-            return s4sogll.psdd.Load(new System.IO.FileInfo(System.IO.Path.Combine(lokadir, tassproject.FilePath))).CreateSource();
+            return s4sogll.BoxArrayFile.Load(new System.IO.FileInfo(System.IO.Path.Combine(lokadir, tassproject.FilePath))).CreateSource();
         }
 
         private void ApplyPosition(bool suppress)
@@ -378,7 +378,7 @@ namespace Licensing
             isUpdating = false;
         }
 
-        private void OnArraysChanged(IEnumerable<Tuple<s4sogll.psbr, PropertyChangedEventArgs>> changes)
+        private void OnArraysChanged(IEnumerable<Tuple<s4sogll.BoxArray, PropertyChangedEventArgs>> changes)
         {
             // Ignores notices caused by this object's own suppressed updates.
             if (isUpdating)

@@ -44,7 +44,7 @@ namespace Licensing
         private static double[] Filters(TimedSample sample, int input, SampledScale scale)
         {
             double[] levels = new double[scale.BandCount];
-            foreach (Signals.TransferFunction filter in sample.FilterBank.Sets.Where(set => set.Routing.Targets.Contains(sample.Definition.Outputs[input]) && set.xaxw.wyta != null).SelectMany(set => set.xaxw.wyta.TransferFunctions.Values))
+            foreach (Signals.TransferFunction filter in sample.FilterBank.Sets.Where(set => set.Routing.Targets.Contains(sample.Definition.Outputs[input]) && set.Filter.Selected != null).SelectMany(set => set.Filter.Selected.TransferFunctions.Values))
             {
                 for (int band = 0, index = 0; band < levels.Length; band++)
                 {

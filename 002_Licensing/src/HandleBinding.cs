@@ -36,7 +36,7 @@ namespace Licensing
             _observer = _store.GetCollection<s4sogll.TimedSample>();
             _observer.GetItems();
             _observer.ItemsChanged += OnPropertiesChanged;
-            _sample.webb += OnSampleChanged;
+            _sample.Changed += OnSampleChanged;
             UpdatePosition();
             UpdateOrientation();
         }
@@ -84,7 +84,7 @@ namespace Licensing
 
         #region Other Methods
 
-        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { case s4sogll.psbi.bolg: UpdatePosition(); break; case s4sogll.psbi.bolh: UpdateOrientation(); break; } }
+        private void OnSampleChanged(s4sogll.SampleChange change) { switch (change) { case s4sogll.SampleChange.bolg: UpdatePosition(); break; case s4sogll.SampleChange.bolh: UpdateOrientation(); break; } }
         /// <summary>
         /// Only splay angle changes of this particular sample count; changes to other samples in
         /// the same batch are ignored.

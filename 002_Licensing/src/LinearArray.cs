@@ -873,7 +873,7 @@ namespace Licensing
         {
             for (int count = SourceModel.Definition.ElementCount, i = 0; i < count; i++)
             {
-                Track.Items[i].Name = SourceModel.Definition.Elements[i].FilterBank.mwxo.Name;
+                Track.Items[i].Name = SourceModel.Definition.Elements[i].FilterBank.Configuration.Name;
                 Track.Segments[i].Shift(SourceModel.Definition.Elements[i].SplayAngleRad);
             }
         }

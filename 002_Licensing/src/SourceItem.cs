@@ -28,7 +28,7 @@ namespace Licensing
             UpdateOrientation();
             UpdatePosition();
             UpdateVisibility();
-            _sample.webb += OnSampleChanged;
+            _sample.Changed += OnSampleChanged;
         }
 
         public Paths.IScene Body => _body;
@@ -66,7 +66,7 @@ namespace Licensing
         /// On bolj the collector is replaced before the events fire, so listeners already read the
         /// new cells; the events go Low then Medium.
         /// </summary>
-        private void OnSampleChanged(s4sogll.psbi change) { switch (change) { default: return; case s4sogll.psbi.bolj: _collector = new ItemCollector(_sample.Definition.Outline); UpdateVisibility(); RaiseStateChanged(Severity2.Low); RaiseStateChanged(Severity2.Medium); return; case s4sogll.psbi.bolg: UpdatePosition(); return; case s4sogll.psbi.bolh: UpdateOrientation(); break; case s4sogll.psbi.boli: break; } }
+        private void OnSampleChanged(s4sogll.SampleChange change) { switch (change) { default: return; case s4sogll.SampleChange.bolj: _collector = new ItemCollector(_sample.Definition.Outline); UpdateVisibility(); RaiseStateChanged(Severity2.Low); RaiseStateChanged(Severity2.Medium); return; case s4sogll.SampleChange.bolg: UpdatePosition(); return; case s4sogll.SampleChange.bolh: UpdateOrientation(); break; case s4sogll.SampleChange.boli: break; } }
         public object Tag => _sample;
 
         private void RaiseStateChanged(Severity2 severity)

@@ -24,13 +24,13 @@ internal class SubArrayAdapter : IIndexedStore
         var subarray = GetSubArray(index);
         // Throws ArgumentException when the named filter definition is not available for that
         // constraint.
-        var filterOperation = subarray.FilterBank.Sets[bx].xaxw.itkq(GetFilterDefinition(index, bx, selectedType));
+        var filterOperation = subarray.FilterBank.Sets[bx].Filter.ChangeTo(GetFilterDefinition(index, bx, selectedType));
         model.GllProject.Parameters.Apply(filterOperation);
     }
 
     public string GetLabel(int index, int bx)
     {
-        return GetSubArray(index).FilterBank.Sets[bx].xaxw.wyta.Key;
+        return GetSubArray(index).FilterBank.Sets[bx].Filter.Selected.Key;
     }
 
     public int GetCount(int index)
@@ -41,27 +41,27 @@ internal class SubArrayAdapter : IIndexedStore
     public void SetName(int index, string inputConfName)
     {
         TimedSample subArray = GetSubArray(index);
-        var inputConfiguration = subArray.FilterBank.vdfc(GetInputConfiguration(inputConfName, subArray));
+        var inputConfiguration = subArray.FilterBank.ChangeTo(GetInputConfiguration(inputConfName, subArray));
         model.GllProject.Parameters.Apply(inputConfiguration);
     }
 
     public string GetName(int index)
     {
-        return GetSubArray(index).FilterBank.mwxo.Path;
+        return GetSubArray(index).FilterBank.Configuration.Path;
     }
 
     public int GetIndex(int index, int bx)
     {
         // Used as the number of filter definitions available for a constraint.
         return GetSubArray(index)
-            .FilterBank.Sets[bx].xaxv.Filters.Count;
+            .FilterBank.Sets[bx].Input.Filters.Count;
     }
 
     private InputFilter GetFilterDefinition(int index, int bx, string filterDefinitionName)
     {
         InputFilter filterDefinition;
         if (!GetSubArray(index)
-                .FilterBank.Sets[bx].xaxv.Filters.TryGetValue(filterDefinitionName, out filterDefinition))
+                .FilterBank.Sets[bx].Input.Filters.TryGetValue(filterDefinitionName, out filterDefinition))
             throw new ArgumentException(
                 "A filter definition with the key " + filterDefinitionName + " does not exist.");
 

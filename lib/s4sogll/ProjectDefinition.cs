@@ -195,14 +195,14 @@ namespace s4sogll
                     SampleFilterBank bank = Elements[i].FilterBank;
                     if (Elements[i].Definition == null || !Elements[i].Definition.InputConfigurations.TryGetValue(boxes.Elements[i].ConfigurationName, out InputConfiguration inputs))
                         continue;
-                    if (bank.mwxo != inputs)
-                        extent.Apply(bank.vdfc(inputs));
+                    if (bank.Configuration != inputs)
+                        extent.Apply(bank.ChangeTo(inputs));
                     // A box line holds, at each input of the box, the filter of the input configuration's input that feeds it.
                     foreach (SampleFilterSet set in bank.Sets)
                     {
-                        int input = Elements[i].Definition.Outputs.Select(output => output.Name).ToList().IndexOf(set.xaxv.Name);
-                        if (input >= 0 && input < boxes.Elements[i].GetInputCount() && set.xaxv.Filters.TryGetValue(boxes.Elements[i].GetInput(input), out InputFilter filter) && filter != set.xaxw.wyta)
-                            extent.Apply(set.xaxw.itkq(filter));
+                        int input = Elements[i].Definition.Outputs.Select(output => output.Name).ToList().IndexOf(set.Input.Name);
+                        if (input >= 0 && input < boxes.Elements[i].GetInputCount() && set.Input.Filters.TryGetValue(boxes.Elements[i].GetInput(input), out InputFilter filter) && filter != set.Filter.Selected)
+                            extent.Apply(set.Filter.ChangeTo(filter));
                     }
                 }
             });

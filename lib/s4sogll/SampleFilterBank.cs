@@ -6,7 +6,7 @@ using S4.Core.Data.Objects;
 namespace s4sogll
 {
     /// <summary>
-    /// How an element (TimedSample) is fed: the input configuration chosen of its definition's (mwxo) and one
+    /// How an element (TimedSample) is fed: the input configuration chosen of its definition's (Configuration) and one
     /// filter set per input of it (Sets), each set to one of the filters that input offers. Changes are
     /// handed out as Records for the project's ObjectExtent to apply.
     /// </summary>
@@ -20,14 +20,14 @@ namespace s4sogll
             Select(configuration);
         }
 
-        public InputConfiguration mwxo { get; private set; }
+        public InputConfiguration Configuration { get; private set; }
 
         public IList<SampleFilterSet> Sets { get; private set; }
 
         /// <summary>
         /// The change that feeds the element through <paramref name="configuration"/>; its inputs start at their first filters.
         /// </summary>
-        public Record vdfc(InputConfiguration configuration)
+        public Record ChangeTo(InputConfiguration configuration)
         {
             Validation.ArgumentGuard.ThrowIfNullNamed(configuration, nameof(configuration));
             return new Record(extent =>
@@ -42,14 +42,14 @@ namespace s4sogll
         /// </summary>
         internal void CopyFrom(SampleFilterBank other)
         {
-            Select(other.mwxo);
+            Select(other.Configuration);
             for (int index = 0; index < Sets.Count; index++)
-                Sets[index].xaxw.CopyFrom(other.Sets[index].xaxw);
+                Sets[index].Filter.CopyFrom(other.Sets[index].Filter);
         }
 
         private void Select(InputConfiguration configuration)
         {
-            mwxo = configuration;
+            Configuration = configuration;
             Sets = configuration == null ? new List<SampleFilterSet>() : configuration.Inputs.Select(input => new SampleFilterSet(input, changed)).ToList();
         }
     }

@@ -5,7 +5,7 @@ using S4.Core.Data.Objects;
 namespace s4sogll
 {
     /// <summary>
-    /// The filter an input of an element is set to (wyta), one of those the input offers; null when it offers none.
+    /// The filter an input of an element is set to (Selected), one of those the input offers; null when it offers none.
     /// </summary>
     public class SampleFilterChoice
     {
@@ -16,26 +16,26 @@ namespace s4sogll
         {
             this.input = input;
             this.changed = changed;
-            wyta = input.Filters.Values.FirstOrDefault();
+            Selected = input.Filters.Values.FirstOrDefault();
         }
 
-        public InputFilter wyta { get; private set; }
+        public InputFilter Selected { get; private set; }
 
         internal void CopyFrom(SampleFilterChoice other)
         {
-            wyta = other.wyta;
+            Selected = other.Selected;
         }
 
         /// <summary>
         /// The change that sets the input to <paramref name="filter"/>, which must be one the input offers.
         /// </summary>
-        public Record itkq(InputFilter filter)
+        public Record ChangeTo(InputFilter filter)
         {
             if (filter == null || !input.Filters.Values.Contains(filter))
                 throw new ArgumentException("The input " + input.Name + " offers no such filter.", nameof(filter));
             return new Record(extent =>
             {
-                wyta = filter;
+                Selected = filter;
                 changed();
             });
         }

@@ -7,7 +7,7 @@ namespace s4sogll
 {
     /// <summary>
     /// One element (box) of a loudspeaker project: what it is (Definition), how it is fed (FilterBank), where it
-    /// hangs, how it is splayed against the element above it and its level. Views follow it through webb (what changed) and PropertyChanged.
+    /// hangs, how it is splayed against the element above it and its level. Views follow it through Changed (what changed) and PropertyChanged.
     /// </summary>
     public class TimedSample : INotifyPropertyChanged
     {
@@ -17,7 +17,7 @@ namespace s4sogll
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public event Action<psbi> webb;
+        public event Action<SampleChange> Changed;
 
         private static long lastTime;
         private double level;
@@ -34,7 +34,7 @@ namespace s4sogll
             FilterBank = new SampleFilterBank(definition.InputConfigurations.Values.FirstOrDefault(), () =>
             {
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(FilterBank)));
-                webb?.Invoke(psbi.boli);
+                Changed?.Invoke(SampleChange.boli);
             });
         }
 
@@ -55,7 +55,7 @@ namespace s4sogll
             {
                 position = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Position)));
-                webb?.Invoke(psbi.bolg);
+                Changed?.Invoke(SampleChange.bolg);
             }
         }
 
@@ -69,7 +69,7 @@ namespace s4sogll
             {
                 orientation = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Orientation)));
-                webb?.Invoke(psbi.bolh);
+                Changed?.Invoke(SampleChange.bolh);
             }
         }
 
@@ -95,7 +95,7 @@ namespace s4sogll
                     return;
                 splayAngleRad = value;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SplayAngleRad)));
-                webb?.Invoke(psbi.bolh);
+                Changed?.Invoke(SampleChange.bolh);
             }
         }
 

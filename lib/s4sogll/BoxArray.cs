@@ -6,7 +6,7 @@ namespace s4sogll
     /// A box array of a loudspeaker project: how many boxes hang in it, where it stands and how it is aimed
     /// (metres); views follow the changes through PropertyChanged, by these names.
     /// </summary>
-    public class psbr : INotifyPropertyChanged
+    public class BoxArray : INotifyPropertyChanged
     {
         private int numberOfBoxes;
         private s3.Point3D position = new s3.Point3D();

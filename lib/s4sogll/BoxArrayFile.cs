@@ -6,7 +6,7 @@ namespace s4sogll
     /// Opens the GLL file of a single-loudspeaker (box-array) project; each source built from it is a project of
     /// its own on the file's bytes.
     /// </summary>
-    public static class psdd
+    public static class BoxArrayFile
     {
         public static EngineHandle Load(FileInfo file)
         {

@@ -4,7 +4,7 @@ namespace s4sogll
     /// What changed on a TimedSample: its position (bolg), its orientation (bolh), its element
     /// definition (bolj) or its filter bank (boli: input configuration or filter).
     /// </summary>
-    public enum psbi
+    public enum SampleChange
     {
         bolg,
         bolh,
