@@ -36,7 +36,7 @@ namespace App.Ui
 
     public void DeselectItem(Item item)
     {
-      // Clears only if the given item's mlkq is the one selected; other items leave the selection
+      // Clears only if the given item's Id is the one selected; other items leave the selection
       // alone.
       if (!SelectedItems.All(selected => selected.Id != item.Id))
         ClearSelection();

@@ -7,7 +7,7 @@ using System.Linq;
 namespace App.Ui
 {
   /// <summary>
-  /// Selection that allows many items at once, with items told apart by mlkq rather than by
+  /// Selection that allows many items at once, with items told apart by Id rather than by
   /// reference.
   /// </summary>
   public class HashItemSet : ISelection, IItemCollection
@@ -28,7 +28,7 @@ namespace App.Ui
 
     public void DeselectItem(Item item)
     {
-      // SingleOrDefault throws if two selected items share one mlkq; SelectItem keeps that from
+      // SingleOrDefault throws if two selected items share one Id; SelectItem keeps that from
       // happening.
       var selected = SelectedItems.SingleOrDefault(candidate => candidate.Id == item.Id);
       if (selected == null) return;
@@ -38,7 +38,7 @@ namespace App.Ui
 
     public void SelectItem(Item item)
     {
-      // An item whose mlkq is already selected is ignored, so the set holds each mlkq once.
+      // An item whose Id is already selected is ignored, so the set holds each Id once.
       if (SelectedItems.Any(candidate => candidate.Id == item.Id)) return;
       selectedItems.Add(item);
       EventRaiser.Raise(SelectionChanged);
