@@ -157,19 +157,19 @@ namespace s4soas
 
 			Frame frame = PathMath.ComputeStartFrame(shiftedPath, this.options.FirstIndex, this.options.LastIndex);
 
-			List<Point3> list = PathMath.FilterPointsAhead(shiftedPath, this.options.Points, frame);
+			List<Point3> points = PathMath.FilterPointsAhead(shiftedPath, this.options.Points, frame);
 
 			// Verifier qu'il y a suffisament de points pour dessiner un chemin (minimum deux).
-			if (list.Count < 2)
+			if (points.Count < 2)
 			{
 				return;
 			}
 			// Inclusive range: indices 2 to 5 give 4 targets.
-			int num = this.options.LastIndex - this.options.FirstIndex + 1;
+			int targetCount = this.options.LastIndex - this.options.FirstIndex + 1;
 			// The gap threshold is passed as a power-of-two exponent, so a gap distance of 10
 			// becomes 2^11 ≈ 2048 between consecutive points before a new chain starts.
-			List<Vector2> list2 = this.ComputeTargets(shiftedPath, frame, list, this.options.GapDistance * 1.1, num);
-			if (!list2.Any<Vector2>())
+			List<Vector2> targets = this.ComputeTargets(shiftedPath, frame, points, this.options.GapDistance * 1.1, targetCount);
+			if (!targets.Any<Vector2>())
 			{
 				return;
 			}
@@ -178,32 +178,32 @@ namespace s4soas
 			// must be reversed to pair with elements in chain order.
 			if (PathMath.IsReversed(shiftedPath))
 			{
-				list2.Reverse();
+				targets.Reverse();
 			}
 
-			int num2 = this.options.FirstIndex;
+			int startIndex = this.options.FirstIndex;
 			// Tilting consumes the first target and the first element, so the solver then starts
 			// one element later with one target fewer.
 			if (!this.options.KeepOrientation)
 			{
 				TransformAccumulator accumulator = new TransformAccumulator();
 				ICandidate candidate = null;
-				int num3 = 0;
+				int walked = 0;
 				foreach (ICandidate candidate2 in shiftedPath.Candidates)
 				{
 					// The walk stops once the element at FirstIndex has been reached; candidate is
 					// left pointing at that element.
-					if (num3 > num2)
+					if (walked > startIndex)
 					{
 						break;
 					}
 					candidate = candidate2;
 					accumulator.AddChild(shiftedPath.Model);
-					while (num3 <= num2)
+					while (walked <= startIndex)
 					{
 						accumulator.AddChild(candidate.Weight);
 						accumulator.AddChild(candidate.Cost);
-						num3++;
+						walked++;
 						ICandidate parent = candidate.Parent;
 						if (parent == null)
 						{
@@ -219,13 +219,13 @@ namespace s4soas
 				Point3 direction = lower - zero;
 				// The returned angle is applied to the whole path as a rotation about the Bounds
 				// axis.
-				double sina = PathMath.ComputeOffsetAngle(origin, upper, direction, shiftedPath.Bounds, frame, list2[0]);
+				double sina = PathMath.ComputeOffsetAngle(origin, upper, direction, shiftedPath.Bounds, frame, targets[0]);
 				shiftedPath.ApplyStep(sina);
-				num2++;
-				list2.RemoveAt(0);
+				startIndex++;
+				targets.RemoveAt(0);
 			}
-			// The solver's range begins at num2 so it matches the first remaining target in list2.
-			new SpacerFactory().GetStrategy(this.options.SolverKind).Optimize(shiftedPath, list2, frame, num2, this.options.LastIndex);
+			// The solver's range begins at startIndex so it matches the first remaining target in targets.
+			new SpacerFactory().GetStrategy(this.options.SolverKind).Optimize(shiftedPath, targets, frame, startIndex, this.options.LastIndex);
 			shiftedPath.CopyStateTo(this.options.Context);
 			// Reset is forwarded to the source context after its state has been written.
 			shiftedPath.Reset();
