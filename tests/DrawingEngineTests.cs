@@ -28,16 +28,16 @@ namespace Tests
             public Scene(double left, double bottom, double size, bool hidesLabels = false)
             {
                 this.hidesLabels = hidesLabels;
-                leze.Add(new ArcShape(new SolidColorPaint(AreaColor), new PathGeometry(new[]
+                Areas.Add(new ArcShape(new SolidColorPaint(AreaColor), new PathGeometry(new[]
                 {
                     new Point2D(left, bottom), new Point2D(left + size, bottom), new Point2D(left + size, bottom + size), new Point2D(left, bottom + size),
                 })));
-                lezg.Add(new LineShape(new[] { new Point2D(left, bottom + 2 * size), new Point2D(left + size, bottom + 2 * size) }, new SolidColorPaint(LineColor)));
+                Lines.Add(new LineShape(new[] { new Point2D(left, bottom + 2 * size), new Point2D(left + size, bottom + 2 * size) }, new SolidColorPaint(LineColor)));
             }
 
             public override bool lezc => hidesLabels;
 
-            public override HighlightState leyw => selected ? HighlightState.Selected : HighlightState.None;
+            public override HighlightState Highlight => selected ? HighlightState.Selected : HighlightState.None;
 
             private bool selected;
 
@@ -60,7 +60,7 @@ namespace Tests
             public PickTool(Scene scene, ChangeSet menu)
             {
                 this.scene = scene;
-                this.area = scene.leze.First().tbuo;
+                this.area = scene.Areas.First().tbuo;
                 this.menu = menu;
             }
 
@@ -127,8 +127,8 @@ namespace Tests
         {
             var (session, view) = Session(200, 200);
             var scene = new Scene(10, 10, 30);
-            scene.lezh.Add(new TextLabel("A", new Point2D(70, 25), new SolidColorPaint(Color.Black), 10, LabelPosition.clctr, false, Justification.SansSerif, true, false, 0));
-            scene.lezd.Add(new ArrowShape(new PathGeometry(new[] { new Point2D(60, 60), new Point2D(90, 60), new Point2D(75, 90) }), new SolidColorPaint(Color.Blue), new SolidColorPaint(Color.Black), 1, FillMode.sold, LineEnd.None));
+            scene.Labels.Add(new TextLabel("A", new Point2D(70, 25), new SolidColorPaint(Color.Black), 10, LabelPosition.clctr, false, Justification.SansSerif, true, false, 0));
+            scene.Arrows.Add(new ArrowShape(new PathGeometry(new[] { new Point2D(60, 60), new Point2D(90, 60), new Point2D(75, 90) }), new SolidColorPaint(Color.Blue), new SolidColorPaint(Color.Black), 1, FillMode.sold, LineEnd.None));
             session.ReplaceNodes(new[] { scene });
             using (var bitmap = Draw(view))
             {
@@ -158,11 +158,11 @@ namespace Tests
             Mouse(view, "OnMouseDown", MouseButtons.Left, 50, 150);
             Assert.Equal(25, tool.World.X, 6);
             Assert.Equal(25, tool.World.Y, 6);
-            Assert.Equal(HighlightState.Selected, scene.leyw);
+            Assert.Equal(HighlightState.Selected, scene.Highlight);
 
             Mouse(view, "OnMouseMove", MouseButtons.None, 150, 50);
             Mouse(view, "OnMouseDown", MouseButtons.Left, 150, 50);
-            Assert.Equal(HighlightState.None, scene.leyw);
+            Assert.Equal(HighlightState.None, scene.Highlight);
         }
 
         [Fact]
@@ -227,9 +227,9 @@ namespace Tests
         {
             var scene = new Scene(0, 0, 10, hidesLabels: true);
             var paint = new SolidColorPaint(Color.Black);
-            scene.lezh.Add(new TextLabel("low", new Point2D(50, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 1));
-            scene.lezh.Add(new TextLabel("high", new Point2D(51, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 2));
-            scene.lezh.Add(new TextLabel("apart", new Point2D(10, 90), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 0));
+            scene.Labels.Add(new TextLabel("low", new Point2D(50, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 1));
+            scene.Labels.Add(new TextLabel("high", new Point2D(51, 50), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 2));
+            scene.Labels.Add(new TextLabel("apart", new Point2D(10, 90), paint, 5, LabelPosition.clctr, false, Justification.SansSerif, false, false, 0));
             var viewport = new PlotViewport();
             var tree = new SceneTree(new BoundsProjector(viewport, new TextMeasurer()));
             tree.AddNodes(new[] { scene });
@@ -243,11 +243,11 @@ namespace Tests
         {
             var parent = new Scene(0, 0, 10);
             var child = new Scene(20, 20, 10);
-            parent.lezk.Add(child);
+            parent.Children.Add(child);
             var tree = new SceneTree(new BoundsProjector(new PlotViewport(), new TextMeasurer()));
             tree.AddNodes(new[] { parent });
 
-            tree.RemoveIds(new[] { parent.leys, child.leys });
+            tree.RemoveIds(new[] { parent.Id, child.Id });
             Assert.Empty(tree);
         }
 

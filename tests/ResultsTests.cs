@@ -412,7 +412,7 @@ namespace Tests
             Func<MainForm, SystemImageRenderer> renderer = main => (SystemImageRenderer)Container(main).Resolve<IImageTinter>();
             Func<SystemImageRenderer, string, object> part = (picture, name) => typeof(SystemImageRenderer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picture);
             Func<MainForm, ImageVisual> map = main => ((ICollection<s4dtg.IChartElement>)part(renderer(main), "elements")).OfType<ImageVisual>().Single();
-            WithPlacedArray(main => map(main).lezi.Count > 0, main =>
+            WithPlacedArray(main => map(main).Images.Count > 0, main =>
             {
                 SystemImageRenderer side = renderer(main);
                 System.Drawing.Bitmap picture = new SystemImageRenderer((s4dtg.IGridVisualizerFactory)part(side, "visualizerFactory"), (IBoundsProvider)part(side, "boundsProvider"),
@@ -430,7 +430,7 @@ namespace Tests
             Func<MainForm, SystemImageRenderer> renderer = main => (SystemImageRenderer)Container(main).Resolve<IImageTinter>();
             Func<SystemImageRenderer, string, object> part = (picture, name) => typeof(SystemImageRenderer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picture);
             Func<MainForm, ICollection<s4dtg.IChartElement>> elements = main => (ICollection<s4dtg.IChartElement>)part(renderer(main), "elements");
-            WithPlacedArray(main => elements(main).OfType<ImageVisual>().Single().lezi.Count > 0 && elements(main).OfType<OriginAxesController>().Single().lezk.Single().leyu, main =>
+            WithPlacedArray(main => elements(main).OfType<ImageVisual>().Single().Images.Count > 0 && elements(main).OfType<OriginAxesController>().Single().Children.Single().IsVisible, main =>
             {
                 System.Drawing.Bitmap picture = renderer(main).RenderByColor(System.Drawing.Color.White);
                 System.Drawing.Bitmap map = new SystemImageRenderer((s4dtg.IGridVisualizerFactory)part(renderer(main), "visualizerFactory"), (IBoundsProvider)part(renderer(main), "boundsProvider"),
@@ -463,7 +463,7 @@ namespace Tests
         [Fact]
         public void SideViewOnScreenDrawsTheLevelMapOverItsWholeExtent()
         {
-            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.lezi.Count > 0); }, main =>
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.Images.Count > 0); }, main =>
             {
                 SideViewPainter(main, out var viewport, out var nodes);
                 ChartEditor.LayoutNode map = nodes.Single(node => node.Data is ImageVisual);
@@ -477,7 +477,7 @@ namespace Tests
                 int right = Enumerable.Range(0, picture.Width).Last(x => Enumerable.Range(0, picture.Height).Any(y => drawn(x, y)));
                 int top = Enumerable.Range(0, picture.Height).First(y => Enumerable.Range(0, picture.Width).Any(x => drawn(x, y)));
                 // The map's far corner, where the view puts it: the picture reaches it across and up (or the view's edge).
-                s4dtg.IImageItem image = map.Data.lezi.Single();
+                s4dtg.IImageItem image = map.Data.Images.Single();
                 S4.Core.Point2D corner = viewport.ApplyRule(new S4.Core.Point2D(image.urge, image.urgf), map.Transform, s4dtg.Alignment2.Data);
                 Assert.InRange(right + 1, Math.Min(corner.X, picture.Width) - 2, Math.Min(corner.X, picture.Width) + 2);
                 Assert.InRange(top, Math.Max(corner.Y, 0) - 2, Math.Max(corner.Y, 0) + 2);
@@ -488,7 +488,7 @@ namespace Tests
         public void SideViewOnScreenHidesTheLevelMapAtOnceOnMappingOffAndShowsItOnMappingOn()
         {
             var shown = new List<bool>();
-            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.lezi.Count > 0 && node.IsClickable); }, main =>
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is ImageVisual map && map.Images.Count > 0 && node.IsClickable); }, main =>
             {
                 var button = StaticState.MappingToolbar.MappingToolStrip.Items.OfType<ToolStripButton>().First(item => item.Name == "toolStripButtonMappingOn");
                 for (int i = 0; i < 2; i++)
@@ -538,7 +538,7 @@ namespace Tests
         [Fact]
         public void SideViewOnScreenShowsTheOriginMarkerWhileTheArrayIsSelected()
         {
-            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.leyu); }, main =>
+            WithPlacedArray(main => { SideViewPainter(main, out _, out var nodes); return nodes.Any(node => node.Data is OriginAxesVisual marker && marker.IsVisible); }, main =>
             {
                 SideViewPainter(main, out _, out var nodes);
                 Assert.True(nodes.Single(node => node.Data is OriginAxesVisual).IsClickable);

@@ -95,23 +95,23 @@ namespace Licensing
 		}
 
 
-		public override int leyt
+		public override int Depth
 		{
 			get { return this.layer; }
 		}
 
-		public override s4dtg.Alignment2 leyy
+		public override s4dtg.Alignment2 LineWidthUnit
 		{
 			get { return s4dtg.Alignment2.Physical; }
 		}
 
 
-		public override ICollection<IDrawable> lezg
+		public override ICollection<IDrawable> Lines
 		{
 			get { return this.markers; }
 		}
 
-		public override ICollection<Arrow> lezd
+		public override ICollection<Arrow> Arrows
 		{
 			get { return this.primitives; }
 		}
@@ -134,7 +134,7 @@ namespace Licensing
 		{
 			// The plot shows only while its sound source belongs to the active group. It is hidden
 			// otherwise.
-			this.leyu = activeSources.Members.Contains(SoundSource);
+			this.IsVisible = activeSources.Members.Contains(SoundSource);
 		}
 		/// <summary>
 		/// Builds two parts from the "ColorPlot" theme color. The first is the outline of the

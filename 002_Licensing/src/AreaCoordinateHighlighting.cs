@@ -40,7 +40,7 @@ namespace Licensing {
         public AudienceAreaFrontBackLabels(INamedResourceFactory labelTextsFactory, IEditableItem area, s4dti.ThemeManager themeManager, IIntMap layerInfo, IValueHolder3 highlightedObject, IMotionInput scalingFactors, IStatusReader sideViewSettings) {
             // Argument checks run in parameter order, so the first null argument decides which
             // exception is thrown.
-            leyz = default(s4dtg.Alignment2);
+            PointUnit = default(s4dtg.Alignment2);
             if (labelTextsFactory == null) {
                 throw new System.ArgumentNullException("audienceAreaFrontBackLabelsFactory");
             }
@@ -84,15 +84,15 @@ namespace Licensing {
             UpdatePositions();
         }
 
-        private void UpdateVisibility() => leyu = sideViewSettings.ShowAudienceIndicators;
+        private void UpdateVisibility() => IsVisible = sideViewSettings.ShowAudienceIndicators;
 
-        public override int leyt {
+        public override int Depth {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh {
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels {
             get {
                 return labels;
             }
@@ -212,7 +212,7 @@ namespace Licensing {
         private readonly System.Collections.Generic.List<s4dtg.IChartElement> visuals = new System.Collections.Generic.List<s4dtg.IChartElement>();
         private readonly System.Collections.Generic.List<s4dtg.IDrawable> shapes = new System.Collections.Generic.List<s4dtg.IDrawable>();
         public AreaCoordinateHighlighting(IDelayHandler referencePoint, IEditableItem area, IFeatureFactory featureFactory, s4dti.ThemeManager themeManager, IIntMap layerInfo, IPairSource lengthIndicatorFactory, IItemFactory angleSymbolFactory, IMotionInput scalingFactors) {
-            leyz = default(s4dtg.Alignment2);
+            PointUnit = default(s4dtg.Alignment2);
             if (referencePoint == null) {
                 throw new System.ArgumentNullException("referencePoint");
             }
@@ -269,19 +269,19 @@ namespace Licensing {
             UpdateFeatures();
         }
 
-        public override int leyt {
+        public override int Depth {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines {
             get {
                 return shapes;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk {
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children {
             get {
                 return visuals;
             }
@@ -410,7 +410,7 @@ namespace Licensing {
             startZIndicator.EndPoint = area.StartPoint;
             startDistanceIndicator.StartPoint = reference;
             startDistanceIndicator.EndPoint = area.StartPoint;
-            startAngleSymbol.leyx.wnhp.ljxh = reference;
+            startAngleSymbol.Layout.wnhp.ljxh = reference;
             startAngleSymbol.AngleRadians = startAngle;
             endXIndicator.StartPoint = new EventRunner.Point2D(0d, area.EndPoint.Y);
             endXIndicator.EndPoint = area.EndPoint;
@@ -418,7 +418,7 @@ namespace Licensing {
             endZIndicator.EndPoint = area.EndPoint;
             endDistanceIndicator.StartPoint = reference;
             endDistanceIndicator.EndPoint = area.EndPoint;
-            endAngleSymbol.leyx.wnhp.ljxh = reference;
+            endAngleSymbol.Layout.wnhp.ljxh = reference;
             endAngleSymbol.AngleRadians = endAngle;
             // The length arrow is pushed sideways, at right angles to the area, by 0.006 times
             // ScaleX. With ScaleX 1 and a level area, the offset is (0, -0.006), so the arrow lies
@@ -428,7 +428,7 @@ namespace Licensing {
             areaLengthIndicator.EndPoint = area.EndPoint + offset;
             // The area angle symbol sits at the start point, so its angle is measured from the
             // horizontal there, not from the reference point.
-            areaAngleSymbol.leyx.wnhp.ljxh = area.StartPoint;
+            areaAngleSymbol.Layout.wnhp.ljxh = area.StartPoint;
             areaAngleSymbol.AngleRadians = areaAngle;
         }
 
@@ -512,7 +512,7 @@ namespace Licensing {
                 throw new System.ArgumentNullException("scalingFactors");
             }
 
-            leyz = default(s4dtg.Alignment2);
+            PointUnit = default(s4dtg.Alignment2);
             this.themeManager = themeManager;
             this.scalingFactors = scalingFactors;
             this.zOrder = zOrder;
@@ -522,13 +522,13 @@ namespace Licensing {
             Refresh();
         }
 
-        public override int leyt {
+        public override int Depth {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines {
             get {
                 return shapes;
             }
@@ -540,9 +540,9 @@ namespace Licensing {
             scalingFactors.ScaleXChanged -= new System.Action(Refresh);
         }
 
-        public void Suspend() => leyu = false;
+        public void Suspend() => IsVisible = false;
 
-        public void Resume() => leyu = true;
+        public void Resume() => IsVisible = true;
 
         public EventRunner.Point2D StartPoint {
             get {
@@ -683,21 +683,21 @@ namespace Licensing {
         /// Shown only when a Resume has happened and the reference point is enabled. Reset reruns
         /// this check, but AmountChanged only moves the marker.
         /// </summary>
-        private void UpdateVisibility() => leyu = isActive && referencePoint.IsEnabled;
+        private void UpdateVisibility() => IsVisible = isActive && referencePoint.IsEnabled;
 
-        public override int leyt {
+        public override int Depth {
             get {
                 return layerInfo.Dimension5500;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze {
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Areas {
             get {
                 return arcs;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh {
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels {
             get {
                 return labels;
             }
@@ -738,7 +738,7 @@ namespace Licensing {
         private void OnAmountChanged(double amount) => UpdatePosition();
 
         private void UpdatePosition() {
-            base.leyx.wnhp.ljxh = new EventRunner.Point2D(0d, referencePoint.Amount);
+            base.Layout.wnhp.ljxh = new EventRunner.Point2D(0d, referencePoint.Amount);
         }
 
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => Rebuild();

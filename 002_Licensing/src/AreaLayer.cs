@@ -38,7 +38,7 @@ namespace Licensing
         public AreaLayer(IVoiceHandle coverageArea, IValueHolder3 highlightedArea,
             ThemeManager themeManager, IIntMap layerInfo)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             if (coverageArea == null)
             {
@@ -79,12 +79,12 @@ namespace Licensing
             UpdateArea();
         }
 
-        public override ICollection<IAreaShape> leze => _areas;
+        public override ICollection<IAreaShape> Areas => _areas;
 
         /// <summary>
         /// Drawn on the IIntMap's Dimension10000 layer.
         /// </summary>
-        public override int leyt => _layerInfo.Dimension10000;
+        public override int Depth => _layerInfo.Dimension10000;
 
         public void Dispose()
         {
@@ -98,7 +98,7 @@ namespace Licensing
         {
             // The area shows only while the highlighted value equals this area's tag, so at most
             // the matching areas are visible.
-            leyu = _highlightedArea.Value == _coverageArea.Tag;
+            IsVisible = _highlightedArea.Value == _coverageArea.Tag;
         }
 
         private void OnHighlightedAreaChanged(object eventData)

@@ -33,7 +33,7 @@ namespace Licensing
             ThemeManager themeManager,
             IIntMap dimensions)
         {
-            this.leyz = s4dtg.Alignment2.Physical;
+            this.PointUnit = s4dtg.Alignment2.Physical;
             this.themeManager = themeManager;
             this.dimensions = dimensions;
             this.themeManager.ThemeChanged += this.OnThemeChanged;
@@ -47,12 +47,12 @@ namespace Licensing
             this.BuildShapes();
             this.UpdatePosition();
         }
-        public override int leyt => this.dimensions.Dimension4500B;
-        public override ICollection<IDrawable> lezg => this.segments;
-        public override ICollection<Arrow> lezd => this.arrows;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override int Depth => this.dimensions.Dimension4500B;
+        public override ICollection<IDrawable> Lines => this.segments;
+        public override ICollection<Arrow> Arrows => this.arrows;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
         private void OnThemeChanged()
         {
             this.LoadColors();
@@ -103,7 +103,7 @@ namespace Licensing
             // The anchor pairs the y of one section corner with the z of the other.
             Point2D a = new Point2D(this.shownSection.Bounds.Min.X,
                 this.shownSection.Bounds.Max.Y);
-            this.leyx.wnhp.ljxh = a;
+            this.Layout.wnhp.ljxh = a;
         }
     }
 }

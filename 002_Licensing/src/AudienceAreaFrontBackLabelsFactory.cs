@@ -29,13 +29,13 @@ namespace Licensing {
             Refresh();
         }
 
-        public override int leyt {
+        public override int Depth {
             get {
                 return zOrder;
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg {
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines {
             get {
                 return shapes;
             }
@@ -46,9 +46,9 @@ namespace Licensing {
             themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(OnThemeChanged);
         }
 
-        public void Suspend() => leyu = false;
+        public void Suspend() => IsVisible = false;
 
-        public void Resume() => leyu = true;
+        public void Resume() => IsVisible = true;
 
         public double AngleRadians {
             get {

@@ -19,7 +19,7 @@ namespace Licensing
             s4dti.ThemeManager themeManager,
             int layerIndex)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
             m_audienceAreaInfo = audienceAreaInfo;
             m_editedAreaModel = editedAreaModel;
             m_editedAreaModel.StateChanged += OnAreaStateChanged;
@@ -37,7 +37,7 @@ namespace Licensing
         #endregion
 
         #region Overrides
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -45,12 +45,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Physical; }
         }
 
-        public override ICollection<s4dtg.IDrawable> lezg
+        public override ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -73,13 +73,13 @@ namespace Licensing
 
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
             OnRequestReCalculation();
         }
 
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
 
         #endregion
@@ -112,7 +112,7 @@ namespace Licensing
         private void OnRequestReCalculation()
         {
             // Hidden outlines are not recalculated; Resume triggers the rebuild.
-            if (!leyu)
+            if (!IsVisible)
             {
                 return;
             }

@@ -72,7 +72,7 @@ namespace Licensing
 
             // Lines are given in world coordinates, while Kind reports mixed units because the
             // handle children use display units.
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             m_mapReference = referencePoint;
             m_area = area;
@@ -100,7 +100,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override ICollection<s4dtg.IDrawable> lezg
+        public override ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -113,12 +113,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Physical; }
         }
 
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -126,7 +126,7 @@ namespace Licensing
             }
         }
 
-        public override s4dr.HighlightState leyw
+        public override s4dr.HighlightState Highlight
         {
             get
             {
@@ -162,7 +162,7 @@ namespace Licensing
 
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
             // Updates are skipped while suspended, so the lines are rebuilt when the visual is
             // shown again.
             UpdateVisualization();
@@ -170,10 +170,10 @@ namespace Licensing
 
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
 
-        public override ICollection<s4dtg.IChartElement> lezk
+        public override ICollection<s4dtg.IChartElement> Children
         {
             get
             {
@@ -240,7 +240,7 @@ namespace Licensing
             lock (m_lock)
             {
                 // While suspended nothing is rebuilt; Resume catches up.
-                if (!leyu)
+                if (!IsVisible)
                 {
                     return;
                 }
@@ -288,8 +288,8 @@ namespace Licensing
         private void UpdateHandlePositions()
         {
             // Depends on the order in which CreateSubVisualizations added the children.
-            m_subVisualizations[0].leyx.wnhp.ljxh = m_area.StartPoint;
-            m_subVisualizations[1].leyx.wnhp.ljxh = m_area.EndPoint;
+            m_subVisualizations[0].Layout.wnhp.ljxh = m_area.StartPoint;
+            m_subVisualizations[1].Layout.wnhp.ljxh = m_area.EndPoint;
         }
 
         private bool IsHighlighted()

@@ -18,9 +18,9 @@ namespace Licensing
 
         public AudienceZoneProfileOutline(IGroupNode2 zone, IPositionable viewModel, s4dti.ThemeManager themeManager, IIntMap visualizationParameters)
         {
-            // Starts suspended: leyu is never set here, so Refresh does nothing until Resume is
+            // Starts suspended: IsVisible is never set here, so Refresh does nothing until Resume is
             // called.
-            leyz = 0;
+            PointUnit = 0;
             this.zone = zone;
             this.viewModel = viewModel;
             this.themeManager = themeManager;
@@ -32,14 +32,14 @@ namespace Licensing
             this.zone.Body.Changed += new System.Action(this.OnBodyChanged);
             Refresh();
         }
-        public override int leyt
+        public override int Depth
         {
             get
             {
                 return zoneIndex;
             }
         }
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -51,7 +51,7 @@ namespace Licensing
                 }
             }
         }
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get
             {
@@ -70,18 +70,18 @@ namespace Licensing
         }
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
             Refresh();
         }
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
         private void Refresh()
         {
             // While suspended, changes are ignored; Resume rebuilds from the current state, so no
             // update is lost.
-            if (!leyu)
+            if (!IsVisible)
             {
                 return;
             }

@@ -24,7 +24,7 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(highlightedObject, "highlightedObject");
             Validation.ArgumentGuard.ThrowIfNullNamed(themeManager, "themeManager");
             Validation.ArgumentGuard.ThrowIfNullNamed(layerInfo, "layerInfo");
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
             m_audienceZone = audienceZone;
             // The profile line is rebuilt only when the zone signals Finished.
             m_audienceZone.Finished += OnAreaChanged;
@@ -47,7 +47,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -58,7 +58,7 @@ namespace Licensing
             }
         }
 
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -66,12 +66,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Physical; }
         }
 
-        public override s4dr.HighlightState leyw
+        public override s4dr.HighlightState Highlight
         {
             get
             {
@@ -104,7 +104,7 @@ namespace Licensing
         /// </summary>
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
             // Changes made while hidden are applied when the visual is shown again.
             OnValidationHasChanged();
         }
@@ -114,7 +114,7 @@ namespace Licensing
         /// </summary>
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
 
         #endregion
@@ -183,7 +183,7 @@ namespace Licensing
         /// </summary>
         private void OnValidationHasChanged()
         {
-            if (!leyu)
+            if (!IsVisible)
             {
                 return;
             }

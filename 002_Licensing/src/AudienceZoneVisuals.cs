@@ -108,7 +108,7 @@ namespace Licensing
                 ((System.IDisposable)b).Dispose();
             }
         }
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children
         {
             get
             {

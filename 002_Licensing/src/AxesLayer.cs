@@ -26,7 +26,7 @@ namespace Licensing
             ArgumentGuard.ThrowIfNull(layerInfo);
 
             // The axes hold only children and draw nothing themselves.
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             _meterValues = pointPositions;
             _meterValues.HorizontalSpacingChanged += OnHorizontalSpacingChanged;
@@ -109,12 +109,12 @@ namespace Licensing
             _verticalLimits.OffsetY = _meterValues.VerticalRequiredMax * _meterValues.VerticalSpacing;
         }
 
-        public override ICollection<IChartElement> lezk => _children;
+        public override ICollection<IChartElement> Children => _children;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
     }
 }

@@ -48,10 +48,10 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int leyt => this.layer;
-        public override s4dr.HighlightState leyw => this.state;
+        public override int Depth => this.layer;
+        public override s4dr.HighlightState Highlight => this.state;
 
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -68,7 +68,7 @@ namespace Licensing
             }
         }
 
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Areas
         {
             get
             {
@@ -83,9 +83,9 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -200,11 +200,11 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int leyt => this.layers.Dimension4000;
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override int Depth => this.layers.Dimension4000;
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children => this.children;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -223,7 +223,7 @@ namespace Licensing
             // The body's local origin is transformed into world space and then projected onto the
             // plan.
             var location = this.position.Location.ProjectToPlane(this.body.Inverse(s4co.Point3D.Zero()));
-            this.leyx.wnhp.ljxh = location;
+            this.Layout.wnhp.ljxh = location;
         }
     }
 
@@ -263,12 +263,12 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override s4dr.HighlightState leyw => this.state;
-        public override int leyt => this.layer;
-        public override System.Collections.Generic.ICollection<s4dtg.Arrow> lezd => this.shapes;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override s4dr.HighlightState Highlight => this.state;
+        public override int Depth => this.layer;
+        public override System.Collections.Generic.ICollection<s4dtg.Arrow> Arrows => this.shapes;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -404,11 +404,11 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int leyt => this.layer + 1;
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override int Depth => this.layer + 1;
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels => this.labels;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
 
         // Methoden
         public void Dispose()
@@ -475,12 +475,12 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int leyt => this.layer;
-        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> lezg => this.lines;
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.arrowHeads;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Physical;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
+        public override int Depth => this.layer;
+        public override System.Collections.Generic.ICollection<s4dtg.IDrawable> Lines => this.lines;
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Areas => this.arrowHeads;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
 
         // Methoden
         private void UpdateColor()
@@ -589,14 +589,14 @@ namespace Licensing
         }
 
         // Eigenschaften
-        public override int leyt => this.layers.Dimension4500A;
-        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk => this.children;
-        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> leze => this.boxes;
-        public override System.Collections.Generic.ICollection<s4dtg.ILabel> lezh => this.labels;
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Physical;
-        public override bool leyu => true;
+        public override int Depth => this.layers.Dimension4500A;
+        public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children => this.children;
+        public override System.Collections.Generic.ICollection<s4dtg.IAreaShape> Areas => this.boxes;
+        public override System.Collections.Generic.ICollection<s4dtg.ILabel> Labels => this.labels;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Physical;
+        public override bool IsVisible => true;
 
         // Methoden
         private void OnCellHeightChanged()
@@ -631,7 +631,7 @@ namespace Licensing
             this.label = new s4dtd.TextLabel("", new s4co.Point2D(0d, 0.005), this.textColor, 0.002, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.SansSerif, false, false, 0);
             this.labels.Add(this.label);
             // The ticks are placed one layer above this element so that they draw over the box.
-            this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.leyt + 1);
+            this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.Depth + 1);
             this.children.Add(this.ticks);
             this.dnps(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
         }
@@ -650,7 +650,7 @@ namespace Licensing
             // or half a step for negative x. With step 10, x = 23 gives 20 + 15 = 35, and x = -23
             // gives -20 + 5 = -15. A step of 0 gives NaN.
             var position = new s4co.Point2D(x - x % this.step + this.step * (1d + 0.5 * System.Math.Sign(x)), y);
-            this.leyx.wnhp.ljxh = position;
+            this.Layout.wnhp.ljxh = position;
         }
 
         private void UpdateBox()

@@ -21,7 +21,7 @@ namespace Licensing
                               IIntMap layerInfo)
         {
             // Cell outlines use world units, although Kind reports display units.
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             m_tapeLengthReference = tapeLengthReferenceModel;
             m_tapeLengthReference.Changed += OnUpdateVisualization;
@@ -45,7 +45,7 @@ namespace Licensing
 
         #region Overrides
 
-        public override ICollection<s4dtg.IDrawable> lezg
+        public override ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -53,12 +53,12 @@ namespace Licensing
             }
         }
 
-        public override int leyt
+        public override int Depth
         {
             get { return m_layerInfo.Dimension3500; }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Pixel; }
         }
@@ -71,7 +71,7 @@ namespace Licensing
         /// </summary>
         private void OnSectionChanged()
         {
-            leyu = m_sectionChanger.ShowLevelLines;
+            IsVisible = m_sectionChanger.ShowLevelLines;
         }
 
         private void OnUpdateColors()

@@ -86,7 +86,7 @@ namespace Licensing
 
                 // Dictionary.Add throws on an edit id that is already present, so each edit can be
                 // added only once until it is removed.
-                _nodeIds.Add(e.Id, ph.leys);
+                _nodeIds.Add(e.Id, ph.Id);
 
                 phs.Add(ph);
             }

@@ -16,9 +16,9 @@ namespace Licensing
 		private readonly global::System.Collections.Generic.HashSet<global::Licensing.IBackground> backgrounds = new global::System.Collections.Generic.HashSet<global::Licensing.IBackground>();
 		public CompositeItemCollection(global::Geometry.PositionOrientation2 connectorSource, global::Licensing.IPositionable positionable)
 		{
-			this.pointSynchronizer = new global::Licensing.PointSynchronizer(connectorSource, positionable, base.leyx);
+			this.pointSynchronizer = new global::Licensing.PointSynchronizer(connectorSource, positionable, base.Layout);
 		}
-		public override global::System.Collections.Generic.ICollection<global::s4dtg.IChartElement> lezk
+		public override global::System.Collections.Generic.ICollection<global::s4dtg.IChartElement> Children
 		{
 			get
 			{

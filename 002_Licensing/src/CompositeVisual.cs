@@ -47,7 +47,7 @@ namespace Licensing
             // Visus is only filled after both children have been made.
             this.CollectVisus();
         }
-        public override ICollection<IChartElement> lezk => this.visus;
+        public override ICollection<IChartElement> Children => this.visus;
         public void Dispose()
         {
             // The plane is disposed before its children, and every child is cast to IDisposable,

@@ -33,8 +33,8 @@ namespace Licensing
 			int layer)
 		{
 			ConnectorVisual.ValidateArguments(connector, draggedSelection, projectionPlane, barriers);
-			this.leyz = (s4dtg.Alignment2)0;
-			this.leyu = false;
+			this.PointUnit = (s4dtg.Alignment2)0;
+			this.IsVisible = false;
 			this.connector = connector;
 			this.draggedSelection = draggedSelection;
 			this.projectionPlane = projectionPlane;
@@ -69,10 +69,10 @@ namespace Licensing
 			}
 		}
 
-		public override int leyt => this.layer;
+		public override int Depth => this.layer;
 
-		public override ICollection<s4dtg.IDrawable> lezg => this.segments;
-		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)2;
+		public override ICollection<s4dtg.IDrawable> Lines => this.segments;
+		public override s4dtg.Alignment2 LineWidthUnit => (s4dtg.Alignment2)2;
 		public IFrameEntry Connector => this.connector;
 
 		public void Dispose()
@@ -88,11 +88,11 @@ namespace Licensing
 			// Reference comparison: only this exact connector object enables the visual.
 			if (this.Connector != selected)
 			{
-				this.leyu = false;
+				this.IsVisible = false;
 				return;
 			}
 			this.Rebuild();
-			this.leyu = true;
+			this.IsVisible = true;
 		}
 
 		private void Rebuild()

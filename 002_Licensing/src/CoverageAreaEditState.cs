@@ -72,7 +72,7 @@ namespace Licensing
           {
                // Element and node are removed by id; both are only set by Enter, so
                // leaving before Enter would fail.
-               visualizerFactory.ReplaceSelection( Enumerable.Repeat(element.leys,1));
+               visualizerFactory.ReplaceSelection( Enumerable.Repeat(element.Id,1));
                visuals.RemoveNodes( Enumerable.Repeat(node.Id,1));
                RaiseFinished( next);
           }

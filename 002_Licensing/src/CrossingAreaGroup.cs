@@ -25,7 +25,7 @@ namespace Licensing
             // additions would get a warning.
             OnAddCollection();
         }
-        public override ICollection<s4dtg.IChartElement> lezk
+        public override ICollection<s4dtg.IChartElement> Children
         {
             get
             {
@@ -55,7 +55,7 @@ namespace Licensing
         /// </summary>
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Licensing
         /// </summary>
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace Licensing
                               IIntMap layerInfo,
                               IItemLookup2 warningVisualFactory)
         {
-            leyz = s4dtg.Alignment2.Pixel;
+            PointUnit = s4dtg.Alignment2.Pixel;
 
             m_miniSpeakerLine = miniSpeakerLine;
             // Only the position follows the connection; the geometry is built once in the
@@ -81,7 +81,7 @@ namespace Licensing
         /// </summary>
         private void updateReferencePosition()
         {
-            base.leyx.wnhp.ljxh = m_miniSpeakerLine.Target;
+            base.Layout.wnhp.ljxh = m_miniSpeakerLine.Target;
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Licensing
 
         #region IBackground implementation
 
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -151,7 +151,7 @@ namespace Licensing
             }
         }
 
-        public override ICollection<s4dtg.IDrawable> lezg
+        public override ICollection<s4dtg.IDrawable> Lines
         {
             get
             {
@@ -159,12 +159,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Pixel; }
         }
 
-        public override ICollection<s4dtg.IChartElement> lezk
+        public override ICollection<s4dtg.IChartElement> Children
         {
             get
             {
@@ -172,7 +172,7 @@ namespace Licensing
             }
         }
 
-        public override ICollection<s4dtg.Arrow> lezd
+        public override ICollection<s4dtg.Arrow> Arrows
         {
             get
             {

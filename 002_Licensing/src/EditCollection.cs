@@ -25,6 +25,6 @@ namespace Licensing
 			}
 		}
 
-		public override ICollection<IChartElement> lezk => _children;
+		public override ICollection<IChartElement> Children => _children;
 	}
 }

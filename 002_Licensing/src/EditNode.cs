@@ -34,7 +34,7 @@ namespace Licensing
 
         public EditNode(IGridNode edit, ColorBrush foregroundColor)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             if (edit == null)
             {
@@ -74,22 +74,22 @@ namespace Licensing
             edit.Changed += OnEditChanged;
         }
 
-        public override ICollection<IChartElement> lezk => _children;
+        public override ICollection<IChartElement> Children => _children;
 
-        public override int leyt => _layer;
+        public override int Depth => _layer;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Pixel;
 
-        public override ICollection<IDrawable> lezg => _drawables;
+        public override ICollection<IDrawable> Lines => _drawables;
 
-        public override ICollection<ILabel> lezh => _labels;
+        public override ICollection<ILabel> Labels => _labels;
 
         private void OnEditChanged(IGridNode changedEdit)
         {
-            leyx.wnhp.ljxh = _edit.Layout.wnhp.ljxh;
-            leyx.wnhp.ocyl = _edit.Layout.wnhp.ocyl;
+            Layout.wnhp.ljxh = _edit.Layout.wnhp.ljxh;
+            Layout.wnhp.ocyl = _edit.Layout.wnhp.ocyl;
         }
 
         private void CreatePrimitives(IGridNode edit)

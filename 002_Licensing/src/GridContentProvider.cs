@@ -11,7 +11,7 @@ this.modeProvider=modeProvider; this.groupProvider=groupProvider;
 // Spacing mode is applied before the grid type so that, in Fixed mode, the cell size already holds
 // the reader's values when the first element is built.
 this.UpdateSpacingMode(); this.ApplyFixedSpacing(); this.UpdateGridType(); }
-public override System.Collections.Generic.ICollection<s4dtg.IChartElement> lezk { get { return this.items; } }
+public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children { get { return this.items; } }
 private void UpdateGridType(){
 switch(this.reader.GridType){
 	// Each switch replaces the whole item list; Polar leaves it empty.

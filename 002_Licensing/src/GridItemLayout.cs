@@ -17,7 +17,7 @@ this.InitializeGrid(); }
 /// <summary>
 /// Items returns a new flattened list on each call, so adding to it never changes the grid.
 /// </summary>
-public override System.Collections.Generic.ICollection<IChartElement> lezk { get { return this.rows.SelectMany(row=>row).ToList(); } }
+public override System.Collections.Generic.ICollection<IChartElement> Children { get { return this.rows.SelectMany(row=>row).ToList(); } }
 private void InitializeGrid(){
 this.horizontalMin=this.meterValues.HorizontalRequiredMin; this.horizontalMax=this.meterValues.HorizontalRequiredMax; this.verticalMin=this.meterValues.VerticalRequiredMin; this.verticalMax=this.meterValues.VerticalRequiredMax;
 // Example: ranges of 101 by 100 give 10100 elements, which exceeds the cap, so the fallback below
@@ -30,7 +30,7 @@ this.AppendRows(0,1);
 private void ResetGrid(){
 // Used when the new range no longer overlaps the old one, so no existing element can be kept;
 // listeners see a full remove then a full add.
-this.dnpt(this.lezk); this.rows.Clear(); this.elementCount=0; this.InitializeGrid(); this.dnps(this.lezk); }
+this.dnpt(this.Children); this.rows.Clear(); this.elementCount=0; this.InitializeGrid(); this.dnps(this.Children); }
 /// <summary>
 /// Positions are recomputed from the required minimums, with row times horizontal spacing and
 /// column times vertical spacing.

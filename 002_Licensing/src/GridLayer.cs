@@ -43,23 +43,23 @@ namespace Licensing
 
 			// The cross is drawn at the layer's local position, so (minX, minY) is where the
 			// origin marker appears until MoveOrigin is called.
-			leyx.wnhp.ljxh = new Point2D(minX, minY);
+			Layout.wnhp.ljxh = new Point2D(minX, minY);
 
 			// Pixel units for the points and the image sizes: the cross keeps its screen size.
-			leyz = s4dtg.Alignment2.Pixel;
+			PointUnit = s4dtg.Alignment2.Pixel;
 		}
 
-		public override int leyt => _layer;
+		public override int Depth => _layer;
 
-		public override bool leyu => _isVisible;
+		public override bool IsVisible => _isVisible;
 
-		public override ICollection<IDrawable> lezg => _drawables;
+		public override ICollection<IDrawable> Lines => _drawables;
 
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
 
 		public void MoveOrigin(double x, double y)
 		{
-			leyx.wnhp.ljxh = new Point2D(x, y);
+			Layout.wnhp.ljxh = new Point2D(x, y);
 		}
 
 		/// <summary>

@@ -34,7 +34,7 @@ namespace Licensing
 			IEvaluator heightLimitsFactory,
 			s4dti.ThemeManager themeManager)
 		{
-			this.leyz = (s4dtg.Alignment2)0;
+			this.PointUnit = (s4dtg.Alignment2)0;
 			Validation.ArgumentGuard.ThrowIfNullNamed((object)selection, "selection");
 			Validation.ArgumentGuard.ThrowIfNullNamed((object)models, "models");
 			Validation.ArgumentGuard.ThrowIfNullNamed((object)projection, "projection");
@@ -50,7 +50,7 @@ namespace Licensing
 			selection.ValueChanged += this.OnSelectionChanged;
 			this.themeManager.ThemeChanged += this.OnThemeChanged;
 			this.LoadColors();
-			this.leyu = false;
+			this.IsVisible = false;
 			this.isActive = false;
 			this.OnSelectionChanged(selection.Value);
 		}
@@ -68,13 +68,13 @@ namespace Licensing
 			this.Update();
 		}
 
-		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)2;
+		public override s4dtg.Alignment2 LineWidthUnit => (s4dtg.Alignment2)2;
 
-		public override ICollection<s4dtg.IAreaShape> leze => this.shapes;
+		public override ICollection<s4dtg.IAreaShape> Areas => this.shapes;
 
-		public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+		public override ICollection<s4dtg.IDrawable> Lines => this.outlines;
 
-		public override int leyt => this.layer.Dimension400;
+		public override int Depth => this.layer.Dimension400;
 
 		private void OnSelectionChanged(object selectedObject)
 		{
@@ -132,13 +132,13 @@ namespace Licensing
 			// isActive is set before Update, because Update returns early while it is false.
 			this.isActive = true;
 			this.Update();
-			this.leyu = true;
+			this.IsVisible = true;
 		}
 
 		private void Deactivate()
 		{
 			this.isActive = false;
-			this.leyu = false;
+			this.IsVisible = false;
 		}
 
 		private void UpdateAreaColor()

@@ -26,7 +26,7 @@ namespace Licensing
 			IHitTester2 unscaledFactory,
 			IIntMap layer)
 		{
-			this.leyz = (s4dtg.Alignment2)0;
+			this.PointUnit = (s4dtg.Alignment2)0;
 			this.selection = selection;
 			this.selection.ValueChanged += this.Refresh;
 			this.unscaledFactory = unscaledFactory;
@@ -35,11 +35,11 @@ namespace Licensing
 			this.Refresh();
 		}
 
-		public override int leyt => this.layer.Dimension1000;
+		public override int Depth => this.layer.Dimension1000;
 
-		public override ICollection<s4dtg.IImageItem> lezi => this.images;
+		public override ICollection<s4dtg.IImageItem> Images => this.images;
 
-		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)0;
+		public override s4dtg.Alignment2 ImageSizeUnit => (s4dtg.Alignment2)0;
 
 		private void Refresh()
 		{

@@ -17,7 +17,7 @@ namespace Licensing
         /// </summary>
         public ImageVisual(IInputSource imageSource, ChangeNotifyingFlag visibilityFlag, IIntMap layerInfo)
         {
-            this.leyz = s4dtg.Alignment2.Data;
+            this.PointUnit = s4dtg.Alignment2.Data;
 
             imageSource.Changed += this.OnImageChanged;
             imageSource.Ended += this.OnImageEnded;
@@ -28,19 +28,19 @@ namespace Licensing
             UpdateVisibility();
         }
 
-        public override int leyt => this.layerInfo.Dimension100B;
+        public override int Depth => this.layerInfo.Dimension100B;
 
-        public override bool leyu => this.visible;
+        public override bool IsVisible => this.visible;
 
-        public override ICollection<s4dtg.IImageItem> lezi => this.images;
+        public override ICollection<s4dtg.IImageItem> Images => this.images;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.ephi leyv => s4dtg.ephi.dbg;
+        public override s4dtg.ephi Quality => s4dtg.ephi.dbg;
 
         private readonly ChangeNotifyingFlag visibilityFlag;
 
@@ -73,7 +73,7 @@ namespace Licensing
             else
                 this.images[0] = image;
 
-            this.leyx.wnhp.ljxh = state.Bounds.Min;
+            this.Layout.wnhp.ljxh = state.Bounds.Min;
 
             this.dnpv();
         }
@@ -81,7 +81,7 @@ namespace Licensing
         private void UpdateVisibility()
         {
             this.visible = visibilityFlag.Value;
-            this.leyu = visibilityFlag.Value;
+            this.IsVisible = visibilityFlag.Value;
         }
     }
 }

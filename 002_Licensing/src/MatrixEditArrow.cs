@@ -59,7 +59,7 @@ namespace Licensing
 		public MatrixEditArrow(int channelIndex, int soundSourceIndex, int layer, ColorBrush colorTheme, ArrowDirection arrowDirection)
 		{
 			color = colorTheme;
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			direction = arrowDirection;
 			row = channelIndex;
 			column = soundSourceIndex;
@@ -122,27 +122,27 @@ namespace Licensing
 		/// <summary>
 		/// Gets the layer to which the entity belongs
 		/// </summary>
-		public override int leyt => layerIndex;
+		public override int Depth => layerIndex;
 
 		/// <summary>
 		/// Gets the collection of all shapes.
 		/// </summary>
-		public override System.Collections.Generic.ICollection<IDrawable> lezg => paths;
+		public override System.Collections.Generic.ICollection<IDrawable> Lines => paths;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Directions of the line

@@ -24,7 +24,7 @@ namespace Licensing
 
 		public MatrixEditCell(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
 		{
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			layerIndex = layer;
 			children = new System.Collections.Generic.List<IChartElement>();
 			marker = new MatrixEditMarker(channelindex, soundsourceindex, layer, colortheme);
@@ -35,15 +35,15 @@ namespace Licensing
 			children.Add(columnArrow);
 		}
 
-		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
+		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
 
-		public override int leyt => layerIndex;
+		public override int Depth => layerIndex;
 
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Moving a cell updates its marker and both arrows together, so they stay aligned. Each

@@ -25,22 +25,22 @@ namespace Licensing
 
 		public MatrixEditGrid(global::s4dti.ThemeManager theme)
 		{
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			gridColor = theme.GetColor("MatrixEdit_Grid");
 			rowLines = new System.Collections.Generic.List<MatrixEditArrow>();
 			columnLines = new System.Collections.Generic.List<MatrixEditArrow>();
 			children = new System.Collections.Generic.HashSet<IChartElement>();
 		}
 
-		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
+		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
 
-		public override int leyt => 1;
+		public override int Depth => 1;
 
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Removals are announced through dnpt before they leave the children set, and additions

@@ -31,7 +31,7 @@ namespace Licensing
 		/// </summary>
 		public MatrixEditMarker(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
 		{
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			layerIndex = layer;
 			row = channelindex;
 			column = soundsourceindex;
@@ -50,15 +50,15 @@ namespace Licensing
 			UpdatePosition();
 		}
 
-		public override int leyt => layerIndex;
+		public override int Depth => layerIndex;
 
-		public override System.Collections.Generic.ICollection<IAreaShape> leze => shapes;
+		public override System.Collections.Generic.ICollection<IAreaShape> Areas => shapes;
 
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		public void SetCell(int channelindex, int soundsourceindex)
 		{
@@ -74,7 +74,7 @@ namespace Licensing
 		{
 			// The circle geometry never changes, and only the transform offset is moved. This
 			// keeps SetCell cheap.
-			base.leyx.wnhp.ljxh = GetPosition();
+			base.Layout.wnhp.ljxh = GetPosition();
 		}
 
 		private global::S4.Core.Point2D GetPosition()

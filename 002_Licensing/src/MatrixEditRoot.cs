@@ -17,7 +17,7 @@ namespace Licensing
 		/// <param name="theme">The theme to retrieve the colors from</param>
 		public MatrixEditRoot(SoundSourceMatrix model, global::s4dti.ThemeManager theme)
 		{
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			matrix = model;
 			themes = theme;
 			children = new System.Collections.Generic.HashSet<IChartElement>();
@@ -40,22 +40,22 @@ namespace Licensing
 		/// Gets the entities.
 		/// </summary>
 		/// <value>The entities.</value>
-		public override System.Collections.Generic.ICollection<IChartElement> lezk => children;
+		public override System.Collections.Generic.ICollection<IChartElement> Children => children;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		private void UpdateGrid()
 		{

@@ -43,7 +43,7 @@ namespace Licensing
 		{
 			lightColor = theme.GetColor("MatrixEdit_ShadowLight");
 			darkColor = theme.GetColor("MatrixEdit_ShadowDark");
-			leyz = s4dtg.Alignment2.Data;
+			PointUnit = s4dtg.Alignment2.Data;
 			state = model;
 			shapes = new System.Collections.Generic.List<epgw>
 			{
@@ -92,28 +92,28 @@ namespace Licensing
 		/// </summary>
 		private void UpdateRowOffset()
 		{
-			leyu = state.IsHighlighted;
+			IsVisible = state.IsHighlighted;
 		}
 
 		/// <summary>
 		/// Gets the shadow shapes
 		/// </summary>
-		public override System.Collections.Generic.ICollection<epgw> lezf => shapes;
+		public override System.Collections.Generic.ICollection<epgw> Gradients => shapes;
 
 		/// <summary>
 		/// Gets the default line style
 		/// </summary>
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Gets the default text style
 		/// </summary>
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
 		/// Rows grow downward, so a row index becomes a negative y. Columns map directly to x.

@@ -43,7 +43,7 @@ namespace Licensing
             ReConstruct();
         }
 
-        public override ICollection<s4dtg.Arrow> lezd
+        public override ICollection<s4dtg.Arrow> Arrows
         {
             get
             {
@@ -51,7 +51,7 @@ namespace Licensing
             }
         }
 
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -59,12 +59,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leyy
+        public override s4dtg.Alignment2 LineWidthUnit
         {
             get { return s4dtg.Alignment2.Pixel; }
         }
 
-        public override s4dr.HighlightState leyw
+        public override s4dr.HighlightState Highlight
         {
             get { return m_colorVariant; }
         }

@@ -33,7 +33,7 @@ namespace Licensing
 			s4dti.ThemeManager theme,
 			Paths.LayoutEngine target)
 		{
-			this.leyz = (s4dtg.Alignment2)0;
+			this.PointUnit = (s4dtg.Alignment2)0;
 			this.layer = layer;
 			this.pointOfInterest = pointOfInterest;
 			this.plane = plane;
@@ -55,16 +55,16 @@ namespace Licensing
 		}
 
 		private void UpdateVisibility()
-			=> this.leyu = this.pointOfInterest.IsVisible;
+			=> this.IsVisible = this.pointOfInterest.IsVisible;
 
-		public override int leyt => this.layer;
+		public override int Depth => this.layer;
 
-		public override ICollection<s4dtg.IDrawable> lezg => this.lines;
+		public override ICollection<s4dtg.IDrawable> Lines => this.lines;
 
-		public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)1;
-		public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)0;
-		public override s4dtg.Alignment2 lezb => (s4dtg.Alignment2)0;
-		public override s4dr.HighlightState leyw => this.handleState;
+		public override s4dtg.Alignment2 LineWidthUnit => (s4dtg.Alignment2)1;
+		public override s4dtg.Alignment2 ImageSizeUnit => (s4dtg.Alignment2)0;
+		public override s4dtg.Alignment2 TextSizeUnit => (s4dtg.Alignment2)0;
+		public override s4dr.HighlightState Highlight => this.handleState;
 
 		public void Dispose()
 		{

@@ -53,7 +53,7 @@ namespace Licensing
 			this.visuals.Add( this.originVisual);
 		}
 
-		public override ICollection<s4dtg.IChartElement> lezk => this.visuals;
+		public override ICollection<s4dtg.IChartElement> Children => this.visuals;
 
 		private void OnThemeChanged() => this.originVisual.Rebuild( this.themeManager.GetColor("Origin_Color"));
 		private void OnThemeChanged(List<long> _) => this.originVisual.Rebuild( this.themeManager.GetColor("Origin_Color"));

@@ -79,9 +79,9 @@ namespace Licensing
 		}
 
 		internal void Show()
-			=> this.leyu = true;
+			=> this.IsVisible = true;
 		internal void Hide()
-			=> this.leyu = false;
+			=> this.IsVisible = false;
 
 		internal void Rebuild( s4dti.IPaint color)
 		{
@@ -92,13 +92,13 @@ namespace Licensing
 			this.Rebuild();
 		}
 
-		public override int leyt => this.layerIndex;
-		public override ICollection<s4dtg.IDrawable> lezg => this.axes;
-		public override ICollection<s4dtg.Arrow> lezd => this.arrowShapes;
-		public override ICollection<s4dtg.ILabel> lezh => this.labels;
+		public override int Depth => this.layerIndex;
+		public override ICollection<s4dtg.IDrawable> Lines => this.axes;
+		public override ICollection<s4dtg.Arrow> Arrows => this.arrowShapes;
+		public override ICollection<s4dtg.ILabel> Labels => this.labels;
 
-        public override s4dtg.Alignment2 leyy => (s4dtg.Alignment2)1;
-        public override s4dtg.Alignment2 leza => (s4dtg.Alignment2)2;
-        public override s4dtg.Alignment2 lezb => (s4dtg.Alignment2)1;
+        public override s4dtg.Alignment2 LineWidthUnit => (s4dtg.Alignment2)1;
+        public override s4dtg.Alignment2 ImageSizeUnit => (s4dtg.Alignment2)2;
+        public override s4dtg.Alignment2 TextSizeUnit => (s4dtg.Alignment2)1;
 	}
 }

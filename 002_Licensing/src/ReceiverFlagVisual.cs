@@ -25,7 +25,7 @@ namespace Licensing
         /// <param name="layerInfo">The layer information.</param>
         public ReceiverFlagVisual(IExecutableNode receiver, IPositionable projectionPlane, s4dti.ThemeManager implSettings, IIntMap layerInfo)
         {
-            this.positionSync = new PointSynchronizer(receiver.Body, projectionPlane, this.leyx);
+            this.positionSync = new PointSynchronizer(receiver.Body, projectionPlane, this.Layout);
 
             var receiverTransform = new ObservableValue();
             receiverTransform.Assign(receiver.Tag);
@@ -40,8 +40,8 @@ namespace Licensing
             this.outlines.Add(outline);
         }
 
-        public override ICollection<s4dtg.IChartElement> lezk => this.children;
+        public override ICollection<s4dtg.IChartElement> Children => this.children;
 
-        public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+        public override ICollection<s4dtg.IDrawable> Lines => this.outlines;
     }
 }

@@ -16,20 +16,20 @@ namespace Licensing
 		public RowLabel(string label, int column, global::s4dti.ThemeManager theme)
 		{
 			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
-			leyz = s4dtg.Alignment2.Data;
-			leyx.wnhp.ocyl = 1.5707963267948966;
+			PointUnit = s4dtg.Alignment2.Data;
+			Layout.wnhp.ocyl = 1.5707963267948966;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
 				new TextLabel(label, new global::S4.Core.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.ncora, true, Justification.SansSerif, false, false, 0)
 			};
 		}
 
-		public override System.Collections.Generic.ICollection<ILabel> lezh => labels;
+		public override System.Collections.Generic.ICollection<ILabel> Labels => labels;
 
-		public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-		public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 	}
 }

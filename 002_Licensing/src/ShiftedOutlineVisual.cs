@@ -21,7 +21,7 @@ namespace Licensing
         /// <param name="layerVisuBaseItemId">The id the visual reports as its layer.</param>
         public ShiftedOutlineVisual(IFrameSource flagging, IProjectionModel projectionPlane, s4dti.ThemeManager implSettings, int layerVisuBaseItemId)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             source = flagging;
             projection = projectionPlane;
@@ -42,15 +42,15 @@ namespace Licensing
             RebuildOutlines();
         }
 
-        public override int leyt => this.layer;
+        public override int Depth => this.layer;
 
-        public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+        public override ICollection<s4dtg.IDrawable> Lines => this.outlines;
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Physical;
 
-        public override s4dtg.Alignment2 lezb => s4dtg.Alignment2.Data;
+        public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
         private readonly IFrameSource source;
 
@@ -139,7 +139,7 @@ namespace Licensing
         private void UpdatePosition()
         {
             var toWorld = projection.Location.ProjectToPlane(source.Body.Inverse(EventRunner.Point3D.Zero()));
-            leyx.wnhp.ljxh = toWorld;
+            Layout.wnhp.ljxh = toWorld;
         }
 
         private void RebuildOutlines()

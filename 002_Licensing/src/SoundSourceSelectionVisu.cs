@@ -85,16 +85,16 @@ namespace Licensing
 
 
 		#region Properties & Indexers
-		public override int leyt
+		public override int Depth
 		{
 			get { return this.layer; }
 		}
-		public override global::Highlighting.HighlightState leyw
+		public override global::Highlighting.HighlightState Highlight
 		{
 			get { return this.selectionState; }
 		}
 
-		public override ICollection<Arrow> lezd
+		public override ICollection<Arrow> Arrows
 		{
 			get { return this.primitives; }
 		}
@@ -106,7 +106,7 @@ namespace Licensing
 		}
 
 
-		public override s4dtg.Alignment2 leyy
+		public override s4dtg.Alignment2 LineWidthUnit
 		{
 			get { return s4dtg.Alignment2.Physical; }
 		}
@@ -168,7 +168,7 @@ namespace Licensing
 			ColorBrush soundsource = theme.GetColor("TopView_SoundSource_OutlineColor");
 			ColorBrush soundsourceBG = theme.GetColor("TopView_SoundSource_BackgroundColor");
 
-			double width = leyw == global::Highlighting.HighlightState.Highlighted || leyw == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : LineWidth;
+			double width = Highlight == global::Highlighting.HighlightState.Highlighted || Highlight == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : LineWidth;
 
 			primitives = new ArrowShape[]
 			{
@@ -187,7 +187,7 @@ namespace Licensing
 		{
 			// The frame is rotated clockwise before being turned into a transform. Only the matrix
 			// part of the result is used.
-			this.leyx.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Orientation)).Item1;
+			this.Layout.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Orientation)).Item1;
 		}
 
 		#endregion

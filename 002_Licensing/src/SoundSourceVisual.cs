@@ -49,12 +49,12 @@ namespace Licensing
 		/// <summary>
 		/// Gets the layer to which the entity belongs
 		/// </summary>
-		public override int leyt => layerIndex;
+		public override int Depth => layerIndex;
 
 		/// <summary>
 		/// Gets all shapes
 		/// </summary>
-		public override System.Collections.Generic.ICollection<IDrawable> lezg => currentShapes;
+		public override System.Collections.Generic.ICollection<IDrawable> Lines => currentShapes;
 
 		#region IDisposable support
 		/// <summary>
@@ -85,7 +85,7 @@ namespace Licensing
 			// The line runs from the local origin to the source's position. The orientation is
 			// then set as a rotation in the transform by UpdateOrientation.
 			global::S4.Core.Point2D position = new global::S4.Core.Point2D(SoundSource.Left.X, SoundSource.Left.Y).Normalized();
-			double lineWidth = leyw == global::Highlighting.HighlightState.Highlighted || leyw == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : DefaultLineWidth;
+			double lineWidth = Highlight == global::Highlighting.HighlightState.Highlighted || Highlight == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : DefaultLineWidth;
 
 			ColorBrush outlineColor = themeManager.GetColor("TopView_SoundSource_OutlineColor");
 
@@ -138,7 +138,7 @@ namespace Licensing
 		/// </summary>
 		private void UpdateOrientation()
 		{
-			leyx.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
+			Layout.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
 		}
 
 		/// <summary>
@@ -149,12 +149,12 @@ namespace Licensing
 		/// <summary>
 		/// Gets the selection level of the item
 		/// </summary>
-		public override global::Highlighting.HighlightState leyw => visualState;
+		public override global::Highlighting.HighlightState Highlight => visualState;
 
 		/// <summary>
 		/// Gets the default fill style
 		/// </summary>
-		public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Physical;
+		public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Physical;
 
 		/// <summary>
 		/// The current visual state

@@ -19,7 +19,7 @@ namespace Licensing
         /// <param name="impl_settings">The settings.</param>
         public SoundSourceVisual2(IFrameSource flagging, IPositionable projectionPlane, IIntMap layerInfo, IValueHolder3 database, s4dti.ThemeManager impl_settings)
         {
-            this.leyz = s4dtg.Alignment2.Data;
+            this.PointUnit = s4dtg.Alignment2.Data;
 
             this.layer = layerInfo.Dimension2250;
             this.projectionPlane = projectionPlane;
@@ -44,13 +44,13 @@ namespace Licensing
             this.UpdatePosition();
         }
 
-        public override int leyt => this.layer;
+        public override int Depth => this.layer;
 
-        public override s4dr.HighlightState leyw => this.colorVariant;
+        public override s4dr.HighlightState Highlight => this.colorVariant;
 
-        public override ICollection<s4dtg.IDrawable> lezg => this.outlines;
+        public override ICollection<s4dtg.IDrawable> Lines => this.outlines;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Physical;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Physical;
 
         private readonly int layer;
 
@@ -172,7 +172,7 @@ namespace Licensing
         private void UpdatePosition()
         {
             var toWorld = this.projectionPlane.Location.ProjectToPlane(this.flagging.Body.Inverse(EventRunner.Point3D.Zero()));
-            this.leyx.wnhp.ljxh = toWorld;
+            this.Layout.wnhp.ljxh = toWorld;
 
             var lhs = GetAxis(projectionPlane.Location);
             var rhs = this.lastDirection;
@@ -185,7 +185,7 @@ namespace Licensing
             if (l > 1E-4)
                 l *= projectionPlane.Location.Normal * offsetZoom;
 
-            this.leyx.wnhp.ocyl = l;
+            this.Layout.wnhp.ocyl = l;
         }
 
         private Paths.Interval ProjectCell(Paths.Body cell)

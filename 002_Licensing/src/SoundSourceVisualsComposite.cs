@@ -35,7 +35,7 @@ namespace Licensing
             Validation.ArgumentGuard.ThrowIfNullNamed(soundSource2DVisuFactory, "soundSource2DVisuFactory");
             Validation.ArgumentGuard.ThrowIfNullNamed(soundSource3DVisuFactory, "soundSource3DVisuFactory");
 
-            this.leyz = s4dtg.Alignment2.Data;
+            this.PointUnit = s4dtg.Alignment2.Data;
 
             this.layerInfo = layerInfo;
             this.soundSource = soundSource;
@@ -54,7 +54,7 @@ namespace Licensing
             this.soundSource.EntriesRemoved += OnEntriesRemoved;
         }
 
-        public override ICollection<s4dtg.IChartElement> lezk => this.children;
+        public override ICollection<s4dtg.IChartElement> Children => this.children;
 
         private readonly IPanelModel soundSource;
 
@@ -92,13 +92,13 @@ namespace Licensing
 
         private void OnEntriesAdded(IEnumerable<IFrameEntry> entries)
         {
-            var visuals = this.connectorVisualFactory.CreateConnectorVisuals(this.soundSource, container.leyx, this.layerInfo.Dimension2000).ToArray();
+            var visuals = this.connectorVisualFactory.CreateConnectorVisuals(this.soundSource, container.Layout, this.layerInfo.Dimension2000).ToArray();
 
             for (var i = 0; i < visuals.Length; ++i)
             {
                 var visual = visuals[i];
                 // is visu already added?
-                if (this.container.lezk.OfType<IDocumentSession>().All(existing => existing.Connector != visual.Connector))
+                if (this.container.Children.OfType<IDocumentSession>().All(existing => existing.Connector != visual.Connector))
                     this.container.AddChild(visual);
                 else
                     ((IDisposable)visual).Dispose();
@@ -108,7 +108,7 @@ namespace Licensing
         private void OnEntriesRemoved(IEnumerable<IFrameEntry> entries)
         {
             // the visuals of removed entries must be gone
-            foreach (var session in this.container.lezk.OfType<IDocumentSession>().Where(existing => entries.Contains(existing.Connector)).ToArray())
+            foreach (var session in this.container.Children.OfType<IDocumentSession>().Where(existing => entries.Contains(existing.Connector)).ToArray())
             {
                 this.container.RemoveChild(session);
                 ((IDisposable)session).Dispose();
@@ -158,7 +158,7 @@ namespace Licensing
             if (this.selectedVisual != null)
                 return;
 
-            this.selectedVisual = soundSource2DVisuFactory.CreatePager(soundSource, container.leyx, layerInfo.Dimension2000, layerInfo.Dimension2500);
+            this.selectedVisual = soundSource2DVisuFactory.CreatePager(soundSource, container.Layout, layerInfo.Dimension2000, layerInfo.Dimension2500);
             this.container.AddChild(this.selectedVisual);
         }
 

@@ -37,7 +37,7 @@ namespace Licensing
             this.layerInfo.FramesRemoved += this.OnFramesRemoved;
         }
 
-        public override ICollection<s4dtg.IChartElement> lezk => this.children;
+        public override ICollection<s4dtg.IChartElement> Children => this.children;
 
         public void Dispose()
         {
@@ -50,12 +50,12 @@ namespace Licensing
 
         public void Suspend()
         {
-            leyu = false;
+            IsVisible = false;
         }
 
         public void Resume()
         {
-            leyu = true;
+            IsVisible = true;
         }
 
         private void OnFramesRemoved(IEnumerable<IFrameSource> frames)

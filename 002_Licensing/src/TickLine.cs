@@ -30,7 +30,7 @@ namespace Licensing
         internal TickLine(ThemeManager themeManager, IIntMap layerInfo, ToggleMode2 direction,
             double position, IRangeReporter positionLimits)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             _themeManager = themeManager;
             _themeManager.ThemeChanged += OnThemeChanged;
@@ -58,11 +58,11 @@ namespace Licensing
             UpdateLine();
         }
 
-        public override int leyt => _layer;
+        public override int Depth => _layer;
 
-        public override ICollection<IDrawable> lezg => _drawables;
+        public override ICollection<IDrawable> Lines => _drawables;
 
-        public override s4dtg.Alignment2 leyy => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 LineWidthUnit => s4dtg.Alignment2.Pixel;
 
         /// <summary>
         ///     Invoked when the theme is changed.

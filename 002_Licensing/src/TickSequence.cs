@@ -43,7 +43,7 @@ namespace Licensing
         internal TickSequence(ThemeManager theme, IIntMap layer, ToggleMode2 direction,
             double spacing, IRangeReporter positionLimit, IRangeReporter perpendicularPosLimit)
         {
-            leyz = s4dtg.Alignment2.Data;
+            PointUnit = s4dtg.Alignment2.Data;
 
             _themeManager = theme;
             _layerInfo = layer;
@@ -57,9 +57,9 @@ namespace Licensing
             UpdateLines();
         }
 
-        public override s4dtg.Alignment2 leza => s4dtg.Alignment2.Pixel;
+        public override s4dtg.Alignment2 ImageSizeUnit => s4dtg.Alignment2.Pixel;
 
-        public override ICollection<IChartElement> lezk => _lines;
+        public override ICollection<IChartElement> Children => _lines;
 
         private void UpdateLines()
         {

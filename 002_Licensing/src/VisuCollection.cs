@@ -31,7 +31,7 @@ namespace Licensing
 			models.ItemsRemoved += this.OnModelsRemoved;
 		}
 
-		public override ICollection<s4dtg.IChartElement> lezk => this.visuals.Values;
+		public override ICollection<s4dtg.IChartElement> Children => this.visuals.Values;
 
 		private void OnModelsRemoved(IEnumerable<TModel> models)
 		{

@@ -15,7 +15,7 @@ namespace Licensing
         /// </summary>
         public WarningIndicator(s4dti.ThemeManager themeManager, IIntMap layerInfo, EventRunner.Point2D position, IMessageHandler pluginContext)
         {
-            leyz = s4dtg.Alignment2.Pixel;
+            PointUnit = s4dtg.Alignment2.Pixel;
             m_themeManager = themeManager;
             m_themeManager.ThemeChanged += OnUpdateColors;
             m_themeManager.ThemeIdsChanged += OnUpdateColors;
@@ -46,7 +46,7 @@ namespace Licensing
 
         #region IBackground implementation
 
-        public override int leyt
+        public override int Depth
         {
             get
             {
@@ -56,12 +56,12 @@ namespace Licensing
             }
         }
 
-        public override s4dtg.Alignment2 leza
+        public override s4dtg.Alignment2 ImageSizeUnit
         {
             get { return s4dtg.Alignment2.Pixel; }
         }
 
-        public override ICollection<s4dtg.IImageItem> lezi
+        public override ICollection<s4dtg.IImageItem> Images
         {
             get
             {

@@ -365,13 +365,13 @@ namespace ChartEditor
         internal LayoutNode(SceneNode data, IBoundsProvider rootCache, LayoutNode parentCache = null)
         {
             _data = data;
-            _lku = data.leyt;
+            _lku = data.Depth;
             _rootCache = rootCache;
             _autoSize = _data.lezc;
             if (parentCache == null)
             {
-                _resDif = data.leyx.pcfp();
-                _lightClickable = data.leyu;
+                _resDif = data.Layout.pcfp();
+                _lightClickable = data.IsVisible;
             }
             else
             {
@@ -379,8 +379,8 @@ namespace ChartEditor
                 // The node is added to the parent's children before RebuildAll. The transform is
                 // worked out first, because RebuildPoints reads _resDif.
                 _parent.AddChild(this);
-                _resDif = data.leyx.pcfp(parentCache._resDif);
-                _lightClickable = data.leyu && _parent.IsClickable;
+                _resDif = data.Layout.pcfp(parentCache._resDif);
+                _lightClickable = data.IsVisible && _parent.IsClickable;
             }
             RebuildAll();
         }
@@ -394,22 +394,22 @@ namespace ChartEditor
         private void RebuildShapes()
         {
             _lines.Clear();
-            foreach (var l in _data.lezg)
+            foreach (var l in _data.Lines)
                 if (l.wvqq.Count >= 2)
                     _lines.Add(l.eutz());
 
             _circles.Clear();
-            foreach (var l in _data.leze)
+            foreach (var l in _data.Areas)
                 if (l.tbuo.oiaf >= 3)
                     _circles.Add(l.cxkq());
 
             _arcs.Clear();
-            foreach (var l in _data.lezd)
+            foreach (var l in _data.Arrows)
                 if (l.egpm.oiaf >= 2)
                     _arcs.Add(l.okuc());
 
             _bezierCurves.Clear();
-            foreach (var l in _data.lezf)
+            foreach (var l in _data.Gradients)
                 if (l.whew.oiaf >= 3)
                     _bezierCurves.Add(l.mcmg());
         }
@@ -423,10 +423,10 @@ namespace ChartEditor
             _meshConnectors.Clear();
             _opt.Clear();
             _activeDown.Clear();
-            foreach (var m in _data.lezh)
+            foreach (var m in _data.Labels)
             {
                 _meshConnectors.Add(m.bfvc());
-                _opt.Add(_rootCache.ComputeBounds(m, _resDif, _data.lezb));
+                _opt.Add(_rootCache.ComputeBounds(m, _resDif, _data.TextSizeUnit));
                 _activeDown.Add(true);
             }
         }
@@ -460,7 +460,7 @@ namespace ChartEditor
         /// </summary>
         public void RecomputeTransform()
         {
-            _resDif = _parent != null ? _data.leyx.pcfp(_parent._resDif) : _data.leyx.pcfp();
+            _resDif = _parent != null ? _data.Layout.pcfp(_parent._resDif) : _data.Layout.pcfp();
             foreach (var c in _children)
                 c.RecomputeTransform();
         }
@@ -472,9 +472,9 @@ namespace ChartEditor
         public void RecomputeEnabled()
         {
             if (_parent != null)
-                _lightClickable = _parent.IsClickable && _data.leyu;
+                _lightClickable = _parent.IsClickable && _data.IsVisible;
             else
-                _lightClickable = _data.leyu;
+                _lightClickable = _data.IsVisible;
 
             foreach (var c in _children)
                 c.RecomputeEnabled();
@@ -485,7 +485,7 @@ namespace ChartEditor
         /// </summary>
         public void RefreshDepth()
         {
-            _lku = _data.leyt;
+            _lku = _data.Depth;
         }
 
         // Wrappers

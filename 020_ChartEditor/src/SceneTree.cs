@@ -133,9 +133,9 @@ namespace ChartEditor
             {
                 this.AddEntry(entry);
                 // The sorted set makes depth updates run from lowest to highest.
-                if (!touchedDepths.Contains(entry.Item1.leyt))
+                if (!touchedDepths.Contains(entry.Item1.Depth))
                 {
-                    touchedDepths.Add(entry.Item1.leyt);
+                    touchedDepths.Add(entry.Item1.Depth);
                 }
                 added = true;
             }
@@ -162,9 +162,9 @@ namespace ChartEditor
             foreach (EditState id in ids.SelectMany(
                 this.CollectIdsFor).Distinct().ToList())
             {
-                if (!touchedDepths.Contains(entries[id].Item1.leyt))
+                if (!touchedDepths.Contains(entries[id].Item1.Depth))
                 {
-                    touchedDepths.Add(entries[id].Item1.leyt);
+                    touchedDepths.Add(entries[id].Item1.Depth);
                 }
                 this.RemoveEntry(id);
                 removed = true;
@@ -196,14 +196,14 @@ namespace ChartEditor
         {
             var node = entry.Item1;
             var layoutNode = entry.Item2;
-            if (!entries.ContainsKey(node.leys))
+            if (!entries.ContainsKey(node.Id))
             {
-                entries[node.leys] = entry;
+                entries[node.Id] = entry;
             }
             else
             {
                 throw new Exception(
-                    "IVisuObj2D with Id " + entry.Item1.leys + " can't be added because it is allready present.");
+                    "IVisuObj2D with Id " + entry.Item1.Id + " can't be added because it is allready present.");
             }
             // A new group is stored in both maps as one shared set.
             if (!nodesByDepth.ContainsKey(layoutNode.Depth))
@@ -282,7 +282,7 @@ namespace ChartEditor
             var layoutNode = new LayoutNode(node, boundsProvider, parent);
             var entry = new Tuple<SceneNode, LayoutNode>(node, layoutNode);
             result.Add(entry);
-            foreach (SceneNode child in node.lezk)
+            foreach (SceneNode child in node.Children)
             {
                 this.CreateEntries(child, result, layoutNode);
             }
@@ -295,8 +295,8 @@ namespace ChartEditor
             {
                 ids = new List<EditState>();
             }
-            ids.Add(node.leys);
-            foreach (SceneNode child in node.lezk)
+            ids.Add(node.Id);
+            foreach (SceneNode child in node.Children)
             {
                 CollectIds(child, ids);
             }
@@ -311,12 +311,12 @@ namespace ChartEditor
         {
             var touchedDepths = new SortedSet<int>();
             foreach (var entry in children.SelectMany(
-                child => this.CreateEntries(child, new List<Tuple<SceneNode, LayoutNode>>(), entries[node.leys].Item2)))
+                child => this.CreateEntries(child, new List<Tuple<SceneNode, LayoutNode>>(), entries[node.Id].Item2)))
             {
                 this.AddEntry(entry);
-                if (!touchedDepths.Contains(entry.Item1.leyt))
+                if (!touchedDepths.Contains(entry.Item1.Depth))
                 {
-                    touchedDepths.Add(entry.Item1.leyt);
+                    touchedDepths.Add(entry.Item1.Depth);
                 }
             }
             foreach (int depth in touchedDepths)
@@ -331,7 +331,7 @@ namespace ChartEditor
             var touchedDepths = new SortedSet<int>();
             foreach (EditState id in children.SelectMany(child => CollectIds(child)))
             {
-                int depth = entries[id].Item1.leyt;
+                int depth = entries[id].Item1.Depth;
                 if (!touchedDepths.Contains(depth))
                 {
                     touchedDepths.Add(depth);
@@ -351,12 +351,12 @@ namespace ChartEditor
         /// </summary>
         private void OnTransformChanged(SceneNode node)
         {
-            entries[node.leys].Item2.RecomputeTransform();
+            entries[node.Id].Item2.RecomputeTransform();
             var touchedDepths = new SortedSet<int>();
             foreach (EditState id in CollectIds(node))
             {
                 entries[id].Item2.RebuildPoints();
-                touchedDepths.Add(entries[id].Item1.leyt);
+                touchedDepths.Add(entries[id].Item1.Depth);
             }
             foreach (int depth in touchedDepths)
             {
@@ -367,8 +367,8 @@ namespace ChartEditor
 
         private void OnEnabledChanged(SceneNode node)
         {
-            entries[node.leys].Item2.RecomputeEnabled();
-            this.UpdateDepth(node.leyt);
+            entries[node.Id].Item2.RecomputeEnabled();
+            this.UpdateDepth(node.Depth);
             EventRaiser.Raise(Changed);
         }
 
@@ -384,8 +384,8 @@ namespace ChartEditor
         /// </summary>
         private void OnDepthChanged(SceneNode node)
         {
-            Tuple<SceneNode, LayoutNode> entry = entries[node.leys];
-            int newDepth = entry.Item1.leyt;
+            Tuple<SceneNode, LayoutNode> entry = entries[node.Id];
+            int newDepth = entry.Item1.Depth;
             int oldDepth = entry.Item2.Depth;
             entry.Item2.RefreshDepth();
             HashSet<LayoutNode> oldGroup = nodesByDepth[oldDepth];
@@ -413,8 +413,8 @@ namespace ChartEditor
 
         private void OnContentChanged(SceneNode node)
         {
-            entries[node.leys].Item2.RebuildAll();
-            this.UpdateDepth(node.leyt);
+            entries[node.Id].Item2.RebuildAll();
+            this.UpdateDepth(node.Depth);
             EventRaiser.Raise(Changed);
         }
 

@@ -13,53 +13,53 @@ namespace s4dtg
     public interface IChartElement
     {
         /// <summary>The node's identity.</summary>
-        ObjectId leys { get; }
+        ObjectId Id { get; }
 
         /// <summary>The depth group: labels of one depth hide each other where they overlap.</summary>
-        int leyt { get; }
+        int Depth { get; }
 
         /// <summary>Whether the node is shown and takes the mouse; a child counts only where its parent does.</summary>
-        bool leyu { get; }
+        bool IsVisible { get; }
 
-        ephi leyv { get; }
+        ephi Quality { get; }
 
         /// <summary>The highlight state its paints are drawn in.</summary>
-        HighlightState leyw { get; }
+        HighlightState Highlight { get; }
 
         /// <summary>The node's placement in its parent.</summary>
-        LayoutEngine leyx { get; }
+        LayoutEngine Layout { get; }
 
         /// <summary>The units of its line widths.</summary>
-        Alignment2 leyy { get; }
+        Alignment2 LineWidthUnit { get; }
 
         /// <summary>The coordinate system of its points.</summary>
-        Alignment2 leyz { get; }
+        Alignment2 PointUnit { get; }
 
         /// <summary>The units of its image sizes.</summary>
-        Alignment2 leza { get; }
+        Alignment2 ImageSizeUnit { get; }
 
         /// <summary>The units of its text sizes.</summary>
-        Alignment2 lezb { get; }
+        Alignment2 TextSizeUnit { get; }
 
         /// <summary>Whether its labels take part in hiding overlapping labels.</summary>
         bool lezc { get; }
 
-        ICollection<Arrow> lezd { get; }
+        ICollection<Arrow> Arrows { get; }
 
-        ICollection<IAreaShape> leze { get; }
+        ICollection<IAreaShape> Areas { get; }
 
-        ICollection<epgw> lezf { get; }
+        ICollection<epgw> Gradients { get; }
 
-        ICollection<IDrawable> lezg { get; }
+        ICollection<IDrawable> Lines { get; }
 
-        ICollection<ILabel> lezh { get; }
+        ICollection<ILabel> Labels { get; }
 
-        ICollection<IImageItem> lezi { get; }
+        ICollection<IImageItem> Images { get; }
 
         /// <summary>Whether its data-space points are placed without its own mapping.</summary>
         bool lezj { get; }
 
-        ICollection<IChartElement> lezk { get; }
+        ICollection<IChartElement> Children { get; }
 
         /// <summary>The depth changed.</summary>
         event Action<IChartElement> licz;

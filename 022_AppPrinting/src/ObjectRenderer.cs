@@ -62,15 +62,15 @@ namespace App.Printing
         {
             // The interpolation mode is set once per object, so every image of that object is
             // scaled with the same quality setting.
-            graphics.InterpolationMode = ObjectRenderer.ToInterpolationMode(visualObject.Data.leyv);
-            foreach (IImageItem image in visualObject.Data.lezi)
+            graphics.InterpolationMode = ObjectRenderer.ToInterpolationMode(visualObject.Data.Quality);
+            foreach (IImageItem image in visualObject.Data.Images)
             {
                 // In data coordinates the picture spans its width across and its height up, each at
                 // its own axis' factor (a stretched view scales the two differently).
-                bool inData = visualObject.Data.leza == Alignment2.Data;
-                double width = inData ? image.urge * this.layoutContext.Width : this.layoutContext.ScaleValue(image.urge, visualObject.Data.leza);
-                double height = inData ? image.urgf * this.layoutContext.Height : this.layoutContext.ScaleValue(image.urgf, visualObject.Data.leza);
-                Vector position = this.layoutContext.ApplyRule(image.urgg, visualObject.Transform, visualObject.Data.leyz);
+                bool inData = visualObject.Data.ImageSizeUnit == Alignment2.Data;
+                double width = inData ? image.urge * this.layoutContext.Width : this.layoutContext.ScaleValue(image.urge, visualObject.Data.ImageSizeUnit);
+                double height = inData ? image.urgf * this.layoutContext.Height : this.layoutContext.ScaleValue(image.urgf, visualObject.Data.ImageSizeUnit);
+                Vector position = this.layoutContext.ApplyRule(image.urgg, visualObject.Transform, visualObject.Data.PointUnit);
                 // Shifts the anchor point to the rectangle's top-left corner. For example, with
                 // clctr and a 40x20 image the shift is (-20, -10).
                 switch (image.urgh)
@@ -133,12 +133,12 @@ namespace App.Printing
 
         private void DrawShapes(LayoutNode visualObject, Graphics graphics)
         {
-            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.leyv);
+            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.Quality);
             // One pen and one brush are shared across all shape kinds and recoloured for each
             // item.
             Pen pen = new Pen(Color.Black);
             SolidBrush brush = new SolidBrush(Color.Black);
-            HighlightState colorScheme = visualObject.Data.leyw;
+            HighlightState colorScheme = visualObject.Data.Highlight;
             // The order sets the stacking: fills, then gradients, then lines, with polygons on
             // top.
             this.DrawFills(visualObject, graphics, brush, colorScheme);
@@ -158,7 +158,7 @@ namespace App.Printing
                 IReadOnlyList<Vector> points = line.wvqq;
                 double lineWidth = line.wvqr;
                 pen.Color = color.Fill[colorScheme];
-                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.leyy);
+                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.LineWidthUnit);
                 pen.Width = (float)screenWidth;
                 pen.DashStyle = ObjectRenderer.ToDashStyle(lineStyle);
                 PointF[] screenPoints = new PointF[points.Count];
@@ -188,7 +188,7 @@ namespace App.Printing
                 PathGeometry corners = polygon.egpm;
                 double lineWidth = polygon.egpn;
                 pen.Color = lineColor.Fill[colorScheme];
-                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.leyy);
+                double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.LineWidthUnit);
                 pen.Width = (float)screenWidth;
                 brush.Color = fillColor.Fill[colorScheme];
                 pen.DashStyle = ObjectRenderer.ToDashStyle(lineStyle);
@@ -224,7 +224,7 @@ namespace App.Printing
             foreach (epgw gradient in visualObject.BezierCurves)
             {
                 PathGeometry corners = gradient.whew;
-                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.leyz, this.layoutContext, corners);
+                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
                     IList<IPaint> colors = gradient.whex;
@@ -248,7 +248,7 @@ namespace App.Printing
             {
                 brush.Color = fill.tbup.Fill[colorScheme];
                 PathGeometry corners = fill.tbuo;
-                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.leyz, this.layoutContext, corners);
+                PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
                     GraphicsPath path = new GraphicsPath(screenPoints, Enumerable.ToArray(Enumerable.Repeat((byte)1, screenPoints.Length)));
@@ -260,7 +260,7 @@ namespace App.Printing
 
         private void DrawTexts(LayoutNode visualObject, Graphics graphics)
         {
-            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.leyv);
+            graphics.SmoothingMode = ObjectRenderer.ToSmoothingMode(visualObject.Data.Quality);
             SolidBrush solidBrush = new SolidBrush(Color.Black);
             // The transform is captured once, so each text either gets a fresh rotation or goes
             // back to this original.
@@ -271,14 +271,14 @@ namespace App.Printing
                                              select o)
             {
                 ILabel text = item.First;
-                Vector position = this.layoutContext.ApplyRule(text.rpcq, visualObject.Transform, visualObject.Data.leyz);
+                Vector position = this.layoutContext.ApplyRule(text.rpcq, visualObject.Transform, visualObject.Data.PointUnit);
                 // Rotation is applied only for texts flagged rpct and when the angle is not zero.
                 // The angle is in radians and is negated into degrees, so 0.5 becomes about
                 // -28.6°.
-                if (text.rpct && Math.Abs(visualObject.Data.leyx.wnhp.ocyl) > double.Epsilon)
+                if (text.rpct && Math.Abs(visualObject.Data.Layout.wnhp.ocyl) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
-                    rotation.RotateAt((float)((0.0 - visualObject.Data.leyx.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
+                    rotation.RotateAt((float)((0.0 - visualObject.Data.Layout.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
                     // The rotation matrix replaces the existing transform entirely rather than
                     // being composed with it.
                     graphics.Transform = rotation;
@@ -288,11 +288,11 @@ namespace App.Printing
                 {
                     graphics.Transform = originalTransform;
                 }
-                solidBrush.Color = text.rpcm.Fill[visualObject.Data.leyw];
+                solidBrush.Color = text.rpcm.Fill[visualObject.Data.Highlight];
                 // This returns bounds per unit of font size, which are then multiplied by the
                 // screen font size. A box at size 1 scaled by 12 gives the box at size 12.
                 BoundingBox unitBounds = measurer.MeasureText(text);
-                double fontSize = this.layoutContext.ScaleValue(text.rpcr, visualObject.Data.lezb);
+                double fontSize = this.layoutContext.ScaleValue(text.rpcr, visualObject.Data.TextSizeUnit);
                 BoundingBox bounds = ObjectRenderer.ScaleBounds(unitBounds, fontSize);
                 Font font = ObjectRenderer.fontFactory.CreateFont(text.rpco, text.rpcp, fontSize, text.rpcn);
                 // The left edge and the top edge of the scaled box offset the anchor, so the text
@@ -318,19 +318,19 @@ namespace App.Printing
             // matched here falls back to ApplyRule.
             bool flag = visualObject.Data.lezj;
             bool flag2 = !flag;
-            if (flag2 && visualObject.Data.leyz == Alignment2.Physical)
+            if (flag2 && visualObject.Data.PointUnit == Alignment2.Physical)
             {
                 return layoutContext.Align(point, visualObject.Transform);
             }
-            if (flag && visualObject.Data.leyz == Alignment2.Data)
+            if (flag && visualObject.Data.PointUnit == Alignment2.Data)
             {
                 return layoutContext.Distribute(point, visualObject.Transform);
             }
-            if (flag2 && visualObject.Data.leyz == Alignment2.Pixel)
+            if (flag2 && visualObject.Data.PointUnit == Alignment2.Pixel)
             {
                 return layoutContext.Stretch(point, visualObject.Transform);
             }
-            return layoutContext.ApplyRule(point, visualObject.Transform, visualObject.Data.leyz);
+            return layoutContext.ApplyRule(point, visualObject.Transform, visualObject.Data.PointUnit);
         }
 
         private static bool IsDrawable(PointF[] points)

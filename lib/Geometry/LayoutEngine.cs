@@ -3,7 +3,7 @@ using System;
 namespace Geometry
 {
     /// <summary>
-    /// A scene node's placement (002's Paths.LayoutEngine, a node's leyx): its frame wnhp, and the
+    /// A scene node's placement (002's Paths.LayoutEngine, a node's Layout): its frame wnhp, and the
     /// mapping from the node's points to world points, alone (pcfp()) or below a parent's (pcfp(parent)).
     /// </summary>
     public class LayoutEngine

@@ -11,7 +11,7 @@ namespace s4dtd
     /// Base of a scene node (002's visuals): shown, at depth 0, in data coordinates, with no shapes,
     /// labels, images or children until a subclass overrides them. A subclass tells of its changes
     /// through dnpv (content), dnpt (appearance, or children removed) and dnps (children added);
-    /// moving or turning leyx tells of itself.
+    /// moving or turning Layout tells of itself.
     /// </summary>
     public abstract class VisualBase : IChartElement
     {
@@ -21,18 +21,18 @@ namespace s4dtd
 
         protected VisualBase()
         {
-            leyz = Alignment2.Data;
+            PointUnit = Alignment2.Data;
             layout.wnhp.Changed += () => lidb?.Invoke(this);
         }
 
-        public ObjectId leys => id;
+        public ObjectId Id => id;
 
-        public virtual int leyt => 0;
+        public virtual int Depth => 0;
 
         private bool shown = true;
 
         /// <summary>Shown; a change is told through lidc.</summary>
-        public virtual bool leyu
+        public virtual bool IsVisible
         {
             get { return shown; }
             protected set
@@ -43,37 +43,37 @@ namespace s4dtd
             }
         }
 
-        public virtual ephi leyv => ephi.prod;
+        public virtual ephi Quality => ephi.prod;
 
-        public virtual HighlightState leyw => HighlightState.None;
+        public virtual HighlightState Highlight => HighlightState.None;
 
-        public LayoutEngine leyx => layout;
+        public LayoutEngine Layout => layout;
 
-        public virtual Alignment2 leyy => Alignment2.Data;
+        public virtual Alignment2 LineWidthUnit => Alignment2.Data;
 
-        public Alignment2 leyz { get; set; }
+        public Alignment2 PointUnit { get; set; }
 
-        public virtual Alignment2 leza => Alignment2.Data;
+        public virtual Alignment2 ImageSizeUnit => Alignment2.Data;
 
-        public virtual Alignment2 lezb => Alignment2.Data;
+        public virtual Alignment2 TextSizeUnit => Alignment2.Data;
 
         public virtual bool lezc => false;
 
-        public virtual ICollection<Arrow> lezd { get; } = new List<Arrow>();
+        public virtual ICollection<Arrow> Arrows { get; } = new List<Arrow>();
 
-        public virtual ICollection<IAreaShape> leze { get; } = new List<IAreaShape>();
+        public virtual ICollection<IAreaShape> Areas { get; } = new List<IAreaShape>();
 
-        public virtual ICollection<epgw> lezf { get; } = new List<epgw>();
+        public virtual ICollection<epgw> Gradients { get; } = new List<epgw>();
 
-        public virtual ICollection<IDrawable> lezg { get; } = new List<IDrawable>();
+        public virtual ICollection<IDrawable> Lines { get; } = new List<IDrawable>();
 
-        public virtual ICollection<ILabel> lezh { get; } = new List<ILabel>();
+        public virtual ICollection<ILabel> Labels { get; } = new List<ILabel>();
 
-        public virtual ICollection<IImageItem> lezi { get; } = new List<IImageItem>();
+        public virtual ICollection<IImageItem> Images { get; } = new List<IImageItem>();
 
         public virtual bool lezj => false;
 
-        public virtual ICollection<IChartElement> lezk { get; } = new List<IChartElement>();
+        public virtual ICollection<IChartElement> Children { get; } = new List<IChartElement>();
 
         public event Action<IChartElement> licz;
 
@@ -101,13 +101,13 @@ namespace s4dtd
             lida?.Invoke(this);
         }
 
-        /// <summary>Children are about to leave lezk.</summary>
+        /// <summary>Children are about to leave Children.</summary>
         protected void dnpt(ICollection<IChartElement> removed)
         {
             lidf?.Invoke(this, removed);
         }
 
-        /// <summary>Children have joined lezk.</summary>
+        /// <summary>Children have joined Children.</summary>
         protected void dnps(ICollection<IChartElement> added)
         {
             lide?.Invoke(this, added);
