@@ -44,7 +44,7 @@ namespace Tests
             public void Select(bool value)
             {
                 selected = value;
-                dnpt();
+                OnAppearanceChanged();
             }
         }
 

@@ -166,7 +166,7 @@ namespace Licensing
 			this.markers = lines;
 			// Primitives and markers are replaced wholesale, so invalidation is needed for the
 			// renderer to pick up the new collections.
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 

@@ -133,14 +133,14 @@ namespace Licensing {
             if (wasHighlighted != isHighlighted) {
                 frontLabel.rpco = isHighlighted;
                 backLabel.rpco = isHighlighted;
-                base.dnpv();
+                base.OnContentChanged();
             }
         }
 
         private void UpdateColors() {
             frontLabel.rpcm = GetTextColor();
             backLabel.rpcm = GetTextColor();
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => UpdateColors();
@@ -148,7 +148,7 @@ namespace Licensing {
         private void UpdateTexts() {
             frontLabel.rpcl = labelTexts.Name;
             backLabel.rpcl = labelTexts.Path;
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         private void UpdatePositions() {
@@ -156,7 +156,7 @@ namespace Licensing {
             double offset = LabelOffset * scalingFactors.ScaleX;
             frontLabel.rpcq = area.StartPoint - new EventRunner.Point2D(0d, offset);
             backLabel.rpcq = area.EndPoint - new EventRunner.Point2D(0d, offset);
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         private void OnAreaStateChanged(ItemState2 state) => UpdatePositions();
@@ -324,7 +324,7 @@ namespace Licensing {
         private void UpdateFeatures() {
             UpdateVisualVisibility();
             UpdateShapes();
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace Licensing {
             startReferenceLine = CreateLine(reference, area.StartPoint);
             endReferenceLine = CreateLine(reference, area.EndPoint);
             UpdateShapes();
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         private void CreateVisuals() {
@@ -571,7 +571,7 @@ namespace Licensing {
         private void Refresh() {
             color = themeManager.GetColor("ColorPlot");
             BuildShapes();
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         /// <summary>
@@ -757,7 +757,7 @@ namespace Licensing {
             geometry = new Paths.PathGeometry(points);
             marker = new s4dtd.ArcShape(themeManager.GetColor("Rigging_AngleColor"), geometry);
             arcs.Add((s4dtg.IAreaShape)marker);
-            base.dnpv();
+            base.OnContentChanged();
         }
     }
 

@@ -108,7 +108,7 @@ namespace Licensing
 
         private void OnThemeChanged()
         {
-            dnpv();
+            OnContentChanged();
         }
 
         private void OnThemePropertiesChanged(List<long> eventData)
@@ -116,7 +116,7 @@ namespace Licensing
             // Redraws only when the changed properties include the fill colour's property id.
             if (eventData.Contains(_fillColor.Magnitude))
             {
-                dnpv();
+                OnContentChanged();
             }
         }
 
@@ -126,7 +126,7 @@ namespace Licensing
             // Stopped.
             _areas.Clear();
             _areas.Add(new ArcShape(_fillColor, _coverageArea.Origin));
-            dnpv();
+            OnContentChanged();
         }
     }
 }

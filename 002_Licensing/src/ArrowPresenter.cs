@@ -96,7 +96,7 @@ namespace Licensing
                 }, this.outlineColor);
             this.segments.Add(b);
             // Called once both lists are filled again.
-            this.dnpv();
+            this.OnContentChanged();
         }
         private void UpdatePosition()
         {

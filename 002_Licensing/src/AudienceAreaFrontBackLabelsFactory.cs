@@ -65,7 +65,7 @@ namespace Licensing {
         private void Refresh() {
             color = themeManager.GetColor("Rigging_AngleColor");
             BuildShapes();
-            base.dnpv();
+            base.OnContentChanged();
         }
 
         /// <summary>

@@ -176,7 +176,7 @@ namespace Licensing
                 m_areas.Clear();
                 m_areas.AddRange(m_areaEdges);
                 m_areas.AddRange(m_backAreaEdges);
-                dnpv();
+                OnContentChanged();
             }
         }
          #endregion // Private methods

@@ -279,7 +279,7 @@ namespace Licensing
 
             quadPolyLines.Add(m_frontLine);
             quadPolyLines.Add(m_backLine);
-            dnpv();
+            OnContentChanged();
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace Licensing
         {
             UpdateVisualization();
             // State depends on the hover match, so listeners are told after the redraw.
-            dnpt();
+            OnAppearanceChanged();
         }
 
         #endregion

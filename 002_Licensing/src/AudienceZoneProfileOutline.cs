@@ -133,7 +133,7 @@ namespace Licensing
                 segments.Clear();
                 if (d.Length == 0)
                 {
-                    base.dnpv();
+                    base.OnContentChanged();
                     return;
                 }
                 System.Collections.Generic.List<EventRunner.Point2D> e = new System.Collections.Generic.List<EventRunner.Point2D>();
@@ -158,7 +158,7 @@ namespace Licensing
                 }
                 // Flushes the last run of points, which the loop never emits.
                 segments.Add(new s4dtd.LineShape(e, outlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.sold, s4dtg.LineEnd.None));
-                base.dnpv();
+                base.OnContentChanged();
             }
         }
     }

@@ -209,7 +209,7 @@ namespace Licensing
                 // a width of one pixel given in meters.
                 var drawCommand = new s4dtd.LineShape(new System.Collections.Generic.List<EventRunner.Point2D> { EventRunner.Point2D.Zero(), new EventRunner.Point2D(m_audienceZone.Weight, 0) }, m_areaEdgeOutlineColor, DisplayUnits.PixelSizeMeters, s4dtg.FillMode.dash, s4dtg.LineEnd.Round);
                 m_areas.Add(drawCommand);
-                dnpv();
+                OnContentChanged();
             }
         }
 
@@ -220,7 +220,7 @@ namespace Licensing
         private void OnMouseHoverchanged(object sender)
         {
             // Only the state is reported; the line geometry stays the same.
-            dnpt();
+            OnAppearanceChanged();
         }
         #endregion // Private methods
     }

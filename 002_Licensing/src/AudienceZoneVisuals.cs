@@ -193,7 +193,7 @@ namespace Licensing
             // selection before being published.
             UpdateSelection();
             CollateVisuals();
-            base.dnps(c);
+            base.OnChildrenAdded(c);
         }
         /// <summary>
         /// Removes the visu elements that handle the removed audience areas.
@@ -217,7 +217,7 @@ namespace Licensing
                 unselectedZoneAreaVisuals.Remove(b.Header);
             }
             CollateVisuals();
-            base.dnpt(c);
+            base.OnChildrenRemoved(c);
             // Elements that also implement IBackground have already been disposed above, so they
             // receive a second Dispose call.
             foreach (IBackground background in c.OfType<IBackground>())

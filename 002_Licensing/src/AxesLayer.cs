@@ -47,7 +47,7 @@ namespace Licensing
             _horizontalTicks = new TickSequence(themeManager, layerInfo, ToggleMode2.Horizontal, _meterValues.HorizontalSpacing, _horizontalLimits, _verticalLimits);
             _verticalTicks = new TickSequence(themeManager, layerInfo, ToggleMode2.Vertical, _meterValues.VerticalSpacing, _verticalLimits, _horizontalLimits);
             _children.AddRange(new List<IChartElement> { _horizontalTicks, _verticalTicks });
-            dnps(_children);
+            OnChildrenAdded(_children);
         }
 
         private void OnHorizontalSpacingChanged()

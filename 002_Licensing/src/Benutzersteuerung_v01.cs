@@ -34,7 +34,7 @@ namespace Licensing
             this.node = node;
             // Completion changes IsReady, which switches the shape set returned below, so a
             // refresh is enough and no rebuild is needed.
-            this.node.Completed += new System.Action(this.dnpv);
+            this.node.Completed += new System.Action(this.OnContentChanged);
             this.selection = selection;
             this.selection.ValueChanged += new System.Action<object>(this.OnSelectionChanged);
             this.themeManager = themeManager;
@@ -92,7 +92,7 @@ namespace Licensing
         {
             // Removing a newly created delegate still unsubscribes, because delegates compare
             // equal by target and method.
-            this.node.Completed -= new System.Action(this.dnpv);
+            this.node.Completed -= new System.Action(this.OnContentChanged);
             this.selection.ValueChanged -= new System.Action<object>(this.OnSelectionChanged);
             this.themeManager.ThemeChanged -= new System.Action(this.OnThemeChanged);
             this.themeManager.ThemeIdsChanged -= new System.Action<System.Collections.Generic.List<long>>(this.OnColorsChanged);
@@ -117,9 +117,9 @@ namespace Licensing
 
         private void UpdateState()
         {
-            // Unlike the flag, this always calls dnpt, even when the state is unchanged.
+            // Unlike the flag, this always calls OnAppearanceChanged, even when the state is unchanged.
             this.state = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
-            this.dnpt();
+            this.OnAppearanceChanged();
         }
 
         private void UpdateColors()
@@ -161,7 +161,7 @@ namespace Licensing
             this.crossLines.Clear();
             this.crossLines.Add(new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { topLeft, bottomRight }, this.crossColor));
             this.crossLines.Add(new s4dtd.LineShape(new System.Collections.Generic.List<s4co.Point2D>() { topRight, bottomLeft }, this.crossColor));
-            this.dnpv();
+            this.OnContentChanged();
         }
     }
 
@@ -195,7 +195,7 @@ namespace Licensing
                 this.numberLabel});
             // The same list is exposed through Children, so the parts are both registered and
             // enumerable.
-            this.dnps(this.children);
+            this.OnChildrenAdded(this.children);
             this.UpdatePosition();
         }
 
@@ -293,7 +293,7 @@ namespace Licensing
 
         private void UpdateState()
         {
-            // The early return avoids a needless dnpt when another node's selection
+            // The early return avoids a needless OnAppearanceChanged when another node's selection
             // changes.
             var newState = this.selection.Value == this.node.Tag ? s4dr.HighlightState.Selected : s4dr.HighlightState.None;
             if (newState == this.state)
@@ -301,7 +301,7 @@ namespace Licensing
                 return;
             }
             this.state = newState;
-            this.dnpt();
+            this.OnAppearanceChanged();
         }
 
         private void UpdateColors()
@@ -342,7 +342,7 @@ namespace Licensing
             // already assigned the flag.
             this.flag.egpn = this.highlighted ? 2d : 1d;
             this.flag.egpq = this.GetFillColor();
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private s4dti.IPaint GetFillColor()
@@ -379,7 +379,7 @@ namespace Licensing
             // resets it to 2.
             this.flag = new s4dtd.ArrowShape(ReceiverShapes.CreateShape(), this.GetFillColor(), this.outlineColor, 1d, s4dtg.FillMode.sold, s4dtg.LineEnd.None);
             this.shapes.Add(this.flag);
-            this.dnpv();
+            this.OnContentChanged();
         }
     }
 
@@ -440,7 +440,7 @@ namespace Licensing
             var label = new s4dtd.TextLabel(this.node.Priority.ToString(), new s4co.Point2D(0d, 0.0038099999999999996d), this.numberColor, 0.00275, s4dtg.LabelPosition.clctr, false, s4dtg.Justification.SansSerif, false, false, 0);
             this.labels.Clear();
             this.labels.Add(label);
-            this.dnpv();
+            this.OnContentChanged();
         }
     }
 
@@ -533,7 +533,7 @@ namespace Licensing
             // Each head is a triangle 0.001 long and 0.002 tall, with its tip at the bar end.
             this.SetArrowHead(0, origin + new s4co.Point2D(0.001, 0.004), origin + new s4co.Point2D(0d, 0.005), origin + new s4co.Point2D(0.001, 0.006));
             this.SetArrowHead(1, origin + new s4co.Point2D(width - 0.001, 0.004), origin + new s4co.Point2D(width, 0.005), origin + new s4co.Point2D(width - 0.001, 0.006));
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         internal void SetBarWidth(double barWidth)
@@ -633,7 +633,7 @@ namespace Licensing
             // The ticks are placed one layer above this element so that they draw over the box.
             this.ticks = new ScaleBarTicks(this.cellSize.CellHeight, this.motionInput, this.themeManager, this.Depth + 1);
             this.children.Add(this.ticks);
-            this.dnps(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
+            this.OnChildrenAdded(new System.Collections.Generic.List<s4dtg.IChartElement>() { this.ticks });
         }
 
         private void UpdateLayout()
@@ -666,7 +666,7 @@ namespace Licensing
             corners.Add(new s4co.Point2D(-0.48 * width, 0.01));
             var box = new s4dtd.ArcShape(this.boxColor, new s4ge.PathGeometry(corners));
             this.boxes.Add(box);
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private void UpdateLabel()
@@ -675,7 +675,7 @@ namespace Licensing
             // length unit symbol.
             var text = this.deviceSource.Host.FromSi("Length", this.cellSize.CellHeight).ToString() + " " + this.deviceSource.Host.GetSymbol("Length");
             this.label.rpcl = text;
-            this.dnpv();
+            this.OnContentChanged();
         }
     }
 

@@ -110,7 +110,7 @@ namespace Licensing
                 m_quotientDrawingCommands.Add(line);
             }
 
-            dnpv();
+            OnContentChanged();
         }
 
         #endregion

@@ -45,13 +45,13 @@ namespace Licensing
 			this.backgrounds.Add(child);
 			// Notifies the base visual with a one-element list only after both sets have been
 			// updated.
-			base.dnps(new global::System.Collections.Generic.List<global::s4dtg.IChartElement>(){(global::s4dtg.IChartElement)child});
+			base.OnChildrenAdded(new global::System.Collections.Generic.List<global::s4dtg.IChartElement>(){(global::s4dtg.IChartElement)child});
 		}
 		public void RemoveChild(global::Licensing.IBackground child)
 		{
 			this.children.Remove((global::s4dtg.IChartElement)child);
 			this.backgrounds.Remove(child);
-			base.dnpt(new global::System.Collections.Generic.List<global::s4dtg.IChartElement>(){(global::s4dtg.IChartElement)child});
+			base.OnChildrenRemoved(new global::System.Collections.Generic.List<global::s4dtg.IChartElement>(){(global::s4dtg.IChartElement)child});
 		}
 	}
 }

@@ -127,7 +127,7 @@ namespace Licensing
 				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { wvqr = 1d };
 				segments.Add(line);
 			}
-			this.dnpv();
+			this.OnContentChanged();
 		}
 	}
 }

@@ -99,7 +99,7 @@ namespace Licensing
 
             // Registers the new visuals with the base so they are drawn without rebuilding the
             // whole group.
-            base.dnps(drawingCommands);
+            base.OnChildrenAdded(drawingCommands);
         }
 
         private void OnRemoveCollection(IEnumerable<IConnectionEntry> removedMiniSpeakerLines)
@@ -111,7 +111,7 @@ namespace Licensing
                 drawingCommands.Add(m_visualizations[line.Source]);
                 m_visualizations.Remove(line.Source);
             }
-            base.dnpt(drawingCommands);
+            base.OnChildrenRemoved(drawingCommands);
         }
 
         private readonly Dictionary<EventRunner.ObjectId, CrossingAreaVisual> m_visualizations = new Dictionary<EventRunner.ObjectId, CrossingAreaVisual>();

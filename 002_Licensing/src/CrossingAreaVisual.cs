@@ -60,7 +60,7 @@ namespace Licensing
             circle.wvqu = m_circleFillingColor;
             frame.egpr = m_graphicsBorderlineColor;
             frame.egpq = m_graphicsBackgroundColor;
-            dnpv();
+            OnContentChanged();
         }
 
         /// <summary>

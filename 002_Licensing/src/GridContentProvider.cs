@@ -28,10 +28,10 @@ private void OnAutoSizeChanged(){ this.UpdateSpacingMode(); this.ApplyFixedSpaci
 private void ShowElement(s4dtg.IChartElement element){
 // The removal is raised before clearing so listeners still see the old items, then the single new
 // element is raised as added.
-this.dnpt(this.items); this.items.Clear(); this.items.Add(element); this.dnps(this.items);
+this.OnChildrenRemoved(this.items); this.items.Clear(); this.items.Add(element); this.OnChildrenAdded(this.items);
 }
 private void ClearElements(){
-this.dnpt(this.items); this.items.Clear();
+this.OnChildrenRemoved(this.items); this.items.Clear();
 }
 private void ApplyFixedSpacing(){ this.ApplyDistance(); this.ApplySpacing(); }
 /// <summary>

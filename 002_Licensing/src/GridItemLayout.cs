@@ -30,7 +30,7 @@ this.AppendRows(0,1);
 private void ResetGrid(){
 // Used when the new range no longer overlaps the old one, so no existing element can be kept;
 // listeners see a full remove then a full add.
-this.dnpt(this.Children); this.rows.Clear(); this.elementCount=0; this.InitializeGrid(); this.dnps(this.Children); }
+this.OnChildrenRemoved(this.Children); this.rows.Clear(); this.elementCount=0; this.InitializeGrid(); this.OnChildrenAdded(this.Children); }
 /// <summary>
 /// Positions are recomputed from the required minimums, with row times horizontal spacing and
 /// column times vertical spacing.
@@ -86,13 +86,13 @@ for(int row=first;row<=last;row++){
 	for(int column=this.verticalMin;column<=this.verticalMax;column++){
 		elements.AddLast(new GridLayer(this.themeManager,this.dimension,this.meterValues.HorizontalSpacing*row,this.meterValues.VerticalSpacing*column)); this.elementCount++; }
 	this.rows.AddLast(elements); added.AddRange(elements); }
-this.dnps(added);
+this.OnChildrenAdded(added);
 }
 private void RemoveLastRows(int count){
 System.Collections.Generic.List<IChartElement> removed=new System.Collections.Generic.List<IChartElement>();
 for(int index=0;index<count;index++){ removed.AddRange(this.rows.Last().ToList()); this.rows.RemoveLast(); }
 this.elementCount-=removed.Count;
-this.dnpt(removed);
+this.OnChildrenRemoved(removed);
 }
 private void PrependRows(int first,int last){
 System.Collections.Generic.List<IChartElement> added=new System.Collections.Generic.List<IChartElement>();
@@ -103,13 +103,13 @@ for(int row=last;row>=first;row--){
 	for(int column=this.verticalMin;column<=this.verticalMax;column++){ if(this.elementCount>=MaxElements) break;
 		elements.AddLast(new GridLayer(this.themeManager,this.dimension,this.meterValues.HorizontalSpacing*row,this.meterValues.VerticalSpacing*column)); this.elementCount++; }
 	this.rows.AddFirst(elements); added.AddRange(elements); }
-this.dnps(added);
+this.OnChildrenAdded(added);
 }
 private void RemoveFirstRows(int count){
 System.Collections.Generic.List<IChartElement> removed=new System.Collections.Generic.List<IChartElement>();
 for(int index=0;index<count;index++){ removed.AddRange(this.rows.First().ToList()); this.rows.RemoveFirst(); }
 this.elementCount-=removed.Count;
-this.dnpt(removed);
+this.OnChildrenRemoved(removed);
 }
 private void AppendColumns(int first,int last){
 System.Collections.Generic.List<IChartElement> added=new System.Collections.Generic.List<IChartElement>();
@@ -120,7 +120,7 @@ foreach(ElementRow elements in this.rows){
 		IChartElement element=new GridLayer(this.themeManager,this.dimension,this.meterValues.HorizontalSpacing*row,this.meterValues.VerticalSpacing*column);
 		elements.AddLast(element); added.Add(element); this.elementCount++; }
 	row++; }
-this.dnps(added);
+this.OnChildrenAdded(added);
 }
 private void RemoveLastColumns(int count){
 System.Collections.Generic.List<IChartElement> removed=new System.Collections.Generic.List<IChartElement>(); ElementRow current;
@@ -130,7 +130,7 @@ foreach(ElementRow elements in this.rows){
 	// count elements.
 	for(int index=0;index<count;index++){ removed.Add(current.Last()); current.RemoveLast(); } }
 this.elementCount-=removed.Count;
-this.dnpt(removed);
+this.OnChildrenRemoved(removed);
 }
 private void PrependColumns(int first,int last){
 System.Collections.Generic.List<IChartElement> added=new System.Collections.Generic.List<IChartElement>();
@@ -142,7 +142,7 @@ foreach(ElementRow elements in this.rows){
 		IChartElement element=new GridLayer(this.themeManager,this.dimension,this.meterValues.HorizontalSpacing*row,this.meterValues.VerticalSpacing*column);
 		elements.AddFirst(element); added.Add(element); this.elementCount++; }
 	row++; }
-this.dnps(added);
+this.OnChildrenAdded(added);
 }
 private void RemoveFirstColumns(int count){
 System.Collections.Generic.List<IChartElement> removed=new System.Collections.Generic.List<IChartElement>(); ElementRow current;
@@ -150,6 +150,6 @@ foreach(ElementRow elements in this.rows){
 	current=elements;
 	for(int index=0;index<count;index++){ removed.Add(current.First()); current.RemoveFirst(); } }
 this.elementCount-=removed.Count;
-this.dnpt(removed);
+this.OnChildrenRemoved(removed);
 }
 }}

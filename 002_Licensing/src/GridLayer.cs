@@ -86,7 +86,7 @@ namespace Licensing
 
 			// Needed because the colour is changed on existing shapes; without it the view keeps
 			// the old colour.
-			dnpv();
+			OnContentChanged();
 		}
 	}
 }

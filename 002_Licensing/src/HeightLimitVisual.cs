@@ -157,7 +157,7 @@ namespace Licensing
 			{
 				this.area.tbup = this.satisfiedColor;
 			}
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void Update()
@@ -175,7 +175,7 @@ namespace Licensing
 			var range = this.ComputeRange();
 			this.BuildOutlines(range);
 			this.BuildArea(range);
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void BuildArea(Paths.ViewBounds range)

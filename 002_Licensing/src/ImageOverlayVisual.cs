@@ -88,13 +88,13 @@ namespace Licensing
 					this.current.Foreground - this.current.Background * scale,
 					(s4dtg.LabelPosition)0,
 					this.current.Width));
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void ClearImages()
 		{
 			this.images.Clear();
-			this.dnpv();
+			this.OnContentChanged();
 		}
 	}
 }

@@ -53,7 +53,7 @@ namespace Licensing
             if (this.images.Count > 0)
             {
                 this.images.Clear();
-                this.dnpv();
+                this.OnContentChanged();
             }
         }
 
@@ -75,7 +75,7 @@ namespace Licensing
 
             this.Layout.wnhp.ljxh = state.Bounds.Min;
 
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private void UpdateVisibility()

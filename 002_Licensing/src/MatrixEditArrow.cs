@@ -83,14 +83,14 @@ namespace Licensing
 		private void UpdateShape()
 		{
 			// A new LineShape and a new path list are built on every change instead of changing
-			// the old one. dnpv then reports the change.
+			// the old one. OnContentChanged then reports the change.
 			line = new LineShape(new System.Collections.Generic.List<global::S4.Core.Point2D>
 			{
 				GetStart(),
 				GetEnd()
 			}, color, 0.1, FillMode.sold, LineEnd.None);
 			paths = new System.Collections.Generic.List<IDrawable> { line };
-			dnpv();
+			OnContentChanged();
 		}
 
 		/// <summary>

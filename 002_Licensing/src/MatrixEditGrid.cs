@@ -43,8 +43,8 @@ namespace Licensing
 		public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
 		/// <summary>
-		/// Removals are announced through dnpt before they leave the children set, and additions
-		/// are announced through dnps after they join it. Keep this order so observers see
+		/// Removals are announced through OnChildrenRemoved before they leave the children set, and additions
+		/// are announced through OnChildrenAdded after they join it. Keep this order so observers see
 		/// consistent state.
 		/// </summary>
 		public void Update(int channelcount, int soundsourcecount)
@@ -53,7 +53,7 @@ namespace Licensing
 			System.Collections.Generic.List<IChartElement> list2 = new System.Collections.Generic.List<IChartElement>();
 			UpdateRowLines(channelcount, soundsourcecount, list, list2);
 			UpdateColumnLines(channelcount, soundsourcecount, list, list2);
-			dnpt(list2);
+			OnChildrenRemoved(list2);
 			foreach (IChartElement item in list2)
 			{
 				children.Remove(item);
@@ -62,7 +62,7 @@ namespace Licensing
 			{
 				children.Add(item2);
 			}
-			dnps(list);
+			OnChildrenAdded(list);
 		}
 
 		private void UpdateRowLines(int rowCount, int columnCount, System.Collections.Generic.List<IChartElement> added, System.Collections.Generic.List<IChartElement> removed)

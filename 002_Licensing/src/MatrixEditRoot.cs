@@ -166,7 +166,7 @@ namespace Licensing
 		/// <param name="remove">entities to be removed</param>
 		private void ApplyChanges(System.Collections.Generic.List<IChartElement> add, System.Collections.Generic.List<IChartElement> remove)
 		{
-			dnpt(remove);
+			OnChildrenRemoved(remove);
 			foreach (IChartElement item in remove)
 			{
 				children.Remove(item);
@@ -175,7 +175,7 @@ namespace Licensing
 			{
 				children.Add(item2);
 			}
-			dnps(add);
+			OnChildrenAdded(add);
 		}
 
 		/// <summary>

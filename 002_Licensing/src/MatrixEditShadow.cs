@@ -207,9 +207,9 @@ namespace Licensing
 			UpdateEndShadow();
 			UpdateBottomShadow();
 			UpdateTopShadow();
-			// The shapes are replaced before dnpv is called, so that call sees the new geometry.
+			// The shapes are replaced before OnContentChanged is called, so that call sees the new geometry.
 			// The row offset is applied after it.
-			dnpv();
+			OnContentChanged();
 			UpdateRowOffset();
 		}
 

@@ -96,7 +96,7 @@ namespace Licensing
             // The handle counts as hovered only when the holder's value equals this item's Tag.
             m_hoveredElement_Visible = m_hoveredElement.Value == m_lineArea.Tag;
             m_colorVariant = m_hoveredElement_Visible ? s4dr.HighlightState.Highlighted : s4dr.HighlightState.None;
-            dnpt();
+            OnAppearanceChanged();
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace Licensing
 
             s4dtg.Arrow areaHighlighting = new s4dtd.ArrowShape(new PathGeometry(vertices), m_highlightingColor, m_outlineHighlightingColor, 0.001, s4dtg.FillMode.sold, s4dtg.LineEnd.Round);
             m_areas.Add(areaHighlighting);
-            dnpv();
+            OnContentChanged();
         }
 
         private readonly s4dti.ThemeManager m_themeManager;

@@ -123,7 +123,7 @@ namespace Licensing
 			var multiplicator = this.handleState == (s4dr.HighlightState)2 ? 2 : 1;
 			// create the light-line.
 			this.lines.Add(new s4dtd.LineShape(points, this.lineColor, DisplayUnits.PixelSizeMeters * multiplicator, (s4dtg.FillMode)0, (s4dtg.LineEnd)1));
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void UpdateHandleState()
@@ -133,7 +133,7 @@ namespace Licensing
 			if (state != this.handleState)
 			{
 				this.handleState = state;
-				this.dnpt();
+				this.OnAppearanceChanged();
 			}
 		}
 

@@ -43,7 +43,7 @@ namespace Licensing
 		{
 			this.BuildShapes();
 			this.BuildLabels();
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void BuildShapes()

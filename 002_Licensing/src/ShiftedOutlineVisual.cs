@@ -92,14 +92,14 @@ namespace Licensing
         {
             UpdateOutlineColor();
             RebuildOutlines();
-            dnpv();
+            OnContentChanged();
         }
 
         private void OnThemeItemsChanged(List<long> items)
         {
             UpdateOutlineColor();
             RebuildOutlines();
-            dnpv();
+            OnContentChanged();
         }
 
         private void OnStateChanged(Severity2 state)
@@ -108,7 +108,7 @@ namespace Licensing
             {
                 case Severity2.Low:
                     RebuildOutlines();
-                    dnpv();
+                    OnContentChanged();
                     break;
             }
         }
@@ -154,7 +154,7 @@ namespace Licensing
                 outlines.Add(outlineItem);
             }
 
-            dnpv();
+            OnContentChanged();
         }
     }
 

@@ -150,9 +150,9 @@ namespace Licensing
 		{
 			this.selectionState = this.GetSelectionState();
 			this.UpdatePrimitives();
-			// dnpt (appearance) is raised only on selection changes. Theme and color changes only
+			// OnAppearanceChanged is raised only on selection changes. Theme and color changes only
 			// rebuild and invalidate.
-			this.dnpt();
+			this.OnAppearanceChanged();
 		}
 
 		private void OnColorsChanged(List<long> colorIds)
@@ -180,7 +180,7 @@ namespace Licensing
 			// Rebuilding the primitives also reapplies the placement, so a rebuilt square always
 			// appears at the source's current frame.
 			this.UpdatePosition();
-			this.dnpv();
+			this.OnContentChanged();
 		}
 
 		private void UpdatePosition()

@@ -96,7 +96,7 @@ namespace Licensing
 			}, outlineColor, lineWidth, FillMode.sold, LineEnd.Flat));
 
 			currentShapes = shapes;
-			dnpv();
+			OnContentChanged();
 
 			// Redraw sets the orientation again, so a theme or selection change never leaves a
 			// stale rotation.
@@ -129,7 +129,7 @@ namespace Licensing
 		{
 			visualState = GetVisualState();
 			// The old shapes are withdrawn before Redraw replaces them.
-			dnpt();
+			OnAppearanceChanged();
 			Redraw();
 		}
 

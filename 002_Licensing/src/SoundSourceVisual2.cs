@@ -95,14 +95,14 @@ namespace Licensing
             this.colorVariant = database.Value == this.flagging.Tag
                 ? s4dr.HighlightState.Selected
                 : s4dr.HighlightState.None;
-            this.dnpt();
+            this.OnAppearanceChanged();
         }
 
         private void Refresh()
         {
             this.RebuildOutlines();
             this.UpdatePosition();
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private void OnSecondTransformChanged()
@@ -124,14 +124,14 @@ namespace Licensing
         {
             this.UpdateOutlineColor();
             this.RebuildOutlines();
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private void OnThemeItemsChanged(IList<long> items)
         {
             this.UpdateOutlineColor();
             this.RebuildOutlines();
-            this.dnpv();
+            this.OnContentChanged();
         }
 
         private void OnSelectionChanged(object value)
@@ -144,7 +144,7 @@ namespace Licensing
             if ((this.projectionPlane.Location.Normal - this.lastScale).Length > 0.0001)
             {
                 this.RebuildOutlines();
-                this.dnpv();
+                this.OnContentChanged();
             }
             this.UpdatePosition();
         }

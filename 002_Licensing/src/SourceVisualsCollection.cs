@@ -75,7 +75,7 @@ namespace Licensing
                     ((IDisposable)visual).Dispose();
             }
 
-            this.dnpt(removed);
+            this.OnChildrenRemoved(removed);
         }
 
         private void OnFramesAdded(IEnumerable<IFrameSource> frames)
@@ -90,7 +90,7 @@ namespace Licensing
                 visualsBySource.Add(frame, visuals);
             }
 
-            this.dnps(added);
+            this.OnChildrenAdded(added);
         }
 
         private readonly IPanelModel layerInfo;

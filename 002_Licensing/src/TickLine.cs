@@ -101,7 +101,7 @@ namespace Licensing
             _line = new LineShape(new List<Point2D> { start, end }, GetGridColor(), 1, FillMode.sold, LineEnd.None);
             _drawables = new List<IDrawable> { _line };
 
-            dnpv();
+            OnContentChanged();
         }
 
         /// <summary>

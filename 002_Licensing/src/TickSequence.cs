@@ -82,7 +82,7 @@ namespace Licensing
         /// </summary>
         private void ClearLines()
         {
-            dnpt(_lines);
+            OnChildrenRemoved(_lines);
 
             foreach (var line in (from line in _lines
                                   where line is IDisposable
@@ -99,7 +99,7 @@ namespace Licensing
             _maxPosition = _positionLimit.OffsetX;
             var firstLine = new TickLine(_themeManager, _layerInfo, _direction, _minPosition, _perpendicularLimit);
             _lines.AddLast(firstLine);
-            dnps(new List<IChartElement> { firstLine });
+            OnChildrenAdded(new List<IChartElement> { firstLine });
             _lineCount = 1;
         }
 
@@ -170,7 +170,7 @@ namespace Licensing
             }
 
             // Only the newly created lines are reported, not the whole list.
-            dnps(newEphs);
+            OnChildrenAdded(newEphs);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Licensing
                 pos -= _spacing;
             }
 
-            dnps(newEphs);
+            OnChildrenAdded(newEphs);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Licensing
 
             // Listeners are told before disposal, and disposal unhooks each removed line from the
             // limit and theme events.
-            dnpt(removedEphs);
+            OnChildrenRemoved(removedEphs);
             foreach (var toDispose in from eph in removedEphs
                                       where eph is IDisposable
                                       select (IDisposable)eph)
@@ -273,7 +273,7 @@ namespace Licensing
                 _minPosition = pos;
             }
 
-            dnpt(removedEphs);
+            OnChildrenRemoved(removedEphs);
             foreach (var toDispose in from eph in removedEphs
                                       where eph is IDisposable
                                       select (IDisposable)eph)

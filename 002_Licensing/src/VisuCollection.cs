@@ -42,7 +42,7 @@ namespace Licensing
 			}
 			// Removed visuals are reported before they are disposed, so listeners still see live
 			// objects.
-			this.dnpt(removed);
+			this.OnChildrenRemoved(removed);
             foreach (TModel model in models)
             {
                 (this.visuals[model] as IBackground).Dispose();
@@ -59,7 +59,7 @@ namespace Licensing
                 this.visuals.Add(model, visu );
             }
             // Reports all new visuals in one batch after the dictionary is updated.
-            this.dnps(visus);
+            this.OnChildrenAdded(visus);
         }
     }
 }

@@ -90,7 +90,7 @@ namespace Licensing
         {
             updateQuotientForTheme();
             m_symbolQuotientForTheme.urgd = m_themeQuotient.Image;
-            dnpv();
+            OnContentChanged();
         }
 
         /// <summary>

@@ -220,13 +220,13 @@ namespace ChartEditor
 
             // Every handler added here is removed in Unsubscribe; the two lists must stay matched,
             // or removed nodes keep calling back.
-            node.lide += this.OnChildrenAdded;
-            node.lidf += OnChildrenRemoved;
-            node.lidb += OnTransformChanged;
-            node.lidc += OnEnabledChanged;
-            node.lida += OnAppearanceChanged;
-            node.licz += OnDepthChanged;
-            node.lidd += OnContentChanged;
+            node.ChildrenAdded += this.OnChildrenAdded;
+            node.ChildrenRemoved += OnChildrenRemoved;
+            node.LayoutChanged += OnTransformChanged;
+            node.VisibleChanged += OnEnabledChanged;
+            node.AppearanceChanged += OnAppearanceChanged;
+            node.DepthChanged += OnDepthChanged;
+            node.ContentChanged += OnContentChanged;
         }
 
         private void RemoveEntry(
@@ -257,13 +257,13 @@ namespace ChartEditor
 
         private void Unsubscribe(SceneNode node)
         {
-            node.lide -= this.OnChildrenAdded;
-            node.lidf -= OnChildrenRemoved;
-            node.lidb -= OnTransformChanged;
-            node.lidc -= OnEnabledChanged;
-            node.lida -= OnAppearanceChanged;
-            node.licz -= OnDepthChanged;
-            node.lidd -= OnContentChanged;
+            node.ChildrenAdded -= this.OnChildrenAdded;
+            node.ChildrenRemoved -= OnChildrenRemoved;
+            node.LayoutChanged -= OnTransformChanged;
+            node.VisibleChanged -= OnEnabledChanged;
+            node.AppearanceChanged -= OnAppearanceChanged;
+            node.DepthChanged -= OnDepthChanged;
+            node.ContentChanged -= OnContentChanged;
         }
 
         /// <summary>

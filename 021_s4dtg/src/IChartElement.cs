@@ -62,24 +62,24 @@ namespace s4dtg
         ICollection<IChartElement> Children { get; }
 
         /// <summary>The depth changed.</summary>
-        event Action<IChartElement> licz;
+        event Action<IChartElement> DepthChanged;
 
         /// <summary>The highlight state or paints changed.</summary>
-        event Action<IChartElement> lida;
+        event Action<IChartElement> AppearanceChanged;
 
         /// <summary>The placement changed.</summary>
-        event Action<IChartElement> lidb;
+        event Action<IChartElement> LayoutChanged;
 
         /// <summary>Shown or hidden.</summary>
-        event Action<IChartElement> lidc;
+        event Action<IChartElement> VisibleChanged;
 
         /// <summary>Its shapes, labels or images changed.</summary>
-        event Action<IChartElement> lidd;
+        event Action<IChartElement> ContentChanged;
 
         /// <summary>Children were added (the node, the new children).</summary>
-        event Action<IChartElement, ICollection<IChartElement>> lide;
+        event Action<IChartElement, ICollection<IChartElement>> ChildrenAdded;
 
         /// <summary>Children were removed (the node, the removed children).</summary>
-        event Action<IChartElement, ICollection<IChartElement>> lidf;
+        event Action<IChartElement, ICollection<IChartElement>> ChildrenRemoved;
     }
 }

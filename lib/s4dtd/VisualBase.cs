@@ -10,7 +10,7 @@ namespace s4dtd
     /// <summary>
     /// Base of a scene node (002's visuals): shown, at depth 0, in data coordinates, with no shapes,
     /// labels, images or children until a subclass overrides them. A subclass tells of its changes
-    /// through dnpv (content), dnpt (appearance, or children removed) and dnps (children added);
+    /// through OnContentChanged (content), OnAppearanceChanged (appearance), OnChildrenRemoved (children removed) and OnChildrenAdded (children added);
     /// moving or turning Layout tells of itself.
     /// </summary>
     public abstract class VisualBase : IChartElement
@@ -22,7 +22,7 @@ namespace s4dtd
         protected VisualBase()
         {
             PointUnit = Alignment2.Data;
-            layout.wnhp.Changed += () => lidb?.Invoke(this);
+            layout.wnhp.Changed += () => LayoutChanged?.Invoke(this);
         }
 
         public ObjectId Id => id;
@@ -31,7 +31,7 @@ namespace s4dtd
 
         private bool shown = true;
 
-        /// <summary>Shown; a change is told through lidc.</summary>
+        /// <summary>Shown; a change is told through VisibleChanged.</summary>
         public virtual bool IsVisible
         {
             get { return shown; }
@@ -39,7 +39,7 @@ namespace s4dtd
             {
                 if (shown == value) return;
                 shown = value;
-                lidc?.Invoke(this);
+                VisibleChanged?.Invoke(this);
             }
         }
 
@@ -75,42 +75,42 @@ namespace s4dtd
 
         public virtual ICollection<IChartElement> Children { get; } = new List<IChartElement>();
 
-        public event Action<IChartElement> licz;
+        public event Action<IChartElement> DepthChanged;
 
-        public event Action<IChartElement> lida;
+        public event Action<IChartElement> AppearanceChanged;
 
-        public event Action<IChartElement> lidb;
+        public event Action<IChartElement> LayoutChanged;
 
-        public event Action<IChartElement> lidc;
+        public event Action<IChartElement> VisibleChanged;
 
-        public event Action<IChartElement> lidd;
+        public event Action<IChartElement> ContentChanged;
 
-        public event Action<IChartElement, ICollection<IChartElement>> lide;
+        public event Action<IChartElement, ICollection<IChartElement>> ChildrenAdded;
 
-        public event Action<IChartElement, ICollection<IChartElement>> lidf;
+        public event Action<IChartElement, ICollection<IChartElement>> ChildrenRemoved;
 
         /// <summary>Its shapes, labels or images changed.</summary>
-        protected void dnpv()
+        protected void OnContentChanged()
         {
-            lidd?.Invoke(this);
+            ContentChanged?.Invoke(this);
         }
 
         /// <summary>Its highlight state or paints changed.</summary>
-        protected void dnpt()
+        protected void OnAppearanceChanged()
         {
-            lida?.Invoke(this);
+            AppearanceChanged?.Invoke(this);
         }
 
         /// <summary>Children are about to leave Children.</summary>
-        protected void dnpt(ICollection<IChartElement> removed)
+        protected void OnChildrenRemoved(ICollection<IChartElement> removed)
         {
-            lidf?.Invoke(this, removed);
+            ChildrenRemoved?.Invoke(this, removed);
         }
 
         /// <summary>Children have joined Children.</summary>
-        protected void dnps(ICollection<IChartElement> added)
+        protected void OnChildrenAdded(ICollection<IChartElement> added)
         {
-            lide?.Invoke(this, added);
+            ChildrenAdded?.Invoke(this, added);
         }
     }
 }
