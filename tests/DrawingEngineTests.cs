@@ -60,7 +60,7 @@ namespace Tests
             public PickTool(Scene scene, ChangeSet menu)
             {
                 this.scene = scene;
-                this.area = scene.Areas.First().tbuo;
+                this.area = scene.Areas.First().Area;
                 this.menu = menu;
             }
 

@@ -478,7 +478,7 @@ namespace Tests
                 int top = Enumerable.Range(0, picture.Height).First(y => Enumerable.Range(0, picture.Width).Any(x => drawn(x, y)));
                 // The map's far corner, where the view puts it: the picture reaches it across and up (or the view's edge).
                 s4dtg.IImageItem image = map.Data.Images.Single();
-                S4.Core.Point2D corner = viewport.ApplyRule(new S4.Core.Point2D(image.urge, image.urgf), map.Transform, s4dtg.Alignment2.Data);
+                S4.Core.Point2D corner = viewport.ApplyRule(new S4.Core.Point2D(image.Width, image.Height), map.Transform, s4dtg.Alignment2.Data);
                 Assert.InRange(right + 1, Math.Min(corner.X, picture.Width) - 2, Math.Min(corner.X, picture.Width) + 2);
                 Assert.InRange(top, Math.Max(corner.Y, 0) - 2, Math.Max(corner.Y, 0) + 2);
             });

@@ -131,31 +131,31 @@ namespace Licensing {
             // Redraws only when this area's highlight state really flips, so changes between other
             // objects cost nothing.
             if (wasHighlighted != isHighlighted) {
-                frontLabel.rpco = isHighlighted;
-                backLabel.rpco = isHighlighted;
+                frontLabel.Bold = isHighlighted;
+                backLabel.Bold = isHighlighted;
                 base.OnContentChanged();
             }
         }
 
         private void UpdateColors() {
-            frontLabel.rpcm = GetTextColor();
-            backLabel.rpcm = GetTextColor();
+            frontLabel.Color = GetTextColor();
+            backLabel.Color = GetTextColor();
             base.OnContentChanged();
         }
 
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => UpdateColors();
 
         private void UpdateTexts() {
-            frontLabel.rpcl = labelTexts.Name;
-            backLabel.rpcl = labelTexts.Path;
+            frontLabel.Text = labelTexts.Name;
+            backLabel.Text = labelTexts.Path;
             base.OnContentChanged();
         }
 
         private void UpdatePositions() {
             // For example, with ScaleX 2 the labels sit 0.006 below the end points.
             double offset = LabelOffset * scalingFactors.ScaleX;
-            frontLabel.rpcq = area.StartPoint - new EventRunner.Point2D(0d, offset);
-            backLabel.rpcq = area.EndPoint - new EventRunner.Point2D(0d, offset);
+            frontLabel.Position = area.StartPoint - new EventRunner.Point2D(0d, offset);
+            backLabel.Position = area.EndPoint - new EventRunner.Point2D(0d, offset);
             base.OnContentChanged();
         }
 

@@ -340,8 +340,8 @@ namespace Licensing
             this.highlighted = isHighlighted;
             // Hover only edits the existing flag in place; this relies on UpdateShapes having
             // already assigned the flag.
-            this.flag.egpn = this.highlighted ? 2d : 1d;
-            this.flag.egpq = this.GetFillColor();
+            this.flag.Width = this.highlighted ? 2d : 1d;
+            this.flag.Fill = this.GetFillColor();
             this.OnContentChanged();
         }
 
@@ -674,7 +674,7 @@ namespace Licensing
             // The text shows the value with no rounding beyond double.ToString, followed by the
             // length unit symbol.
             var text = this.deviceSource.Host.FromSi("Length", this.cellSize.CellHeight).ToString() + " " + this.deviceSource.Host.GetSymbol("Length");
-            this.label.rpcl = text;
+            this.label.Text = text;
             this.OnContentChanged();
         }
     }

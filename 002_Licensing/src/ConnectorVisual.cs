@@ -124,7 +124,7 @@ namespace Licensing
 				segment = PointSnapExtensions.ClampToSegments(this.barriers, segment);
 				first = this.local.pcfp().Map(segment.Start);
 				second = this.local.pcfp().Map(segment.End);
-				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { wvqr = 1d };
+				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { Width = 1d };
 				segments.Add(line);
 			}
 			this.OnContentChanged();

@@ -57,9 +57,9 @@ namespace Licensing
         private void applyThemeColors()
         {
             updateQuotientsForTheme();
-            circle.wvqu = m_circleFillingColor;
-            frame.egpr = m_graphicsBorderlineColor;
-            frame.egpq = m_graphicsBackgroundColor;
+            circle.Color = m_circleFillingColor;
+            frame.Outline = m_graphicsBorderlineColor;
+            frame.Fill = m_graphicsBackgroundColor;
             OnContentChanged();
         }
 

@@ -100,18 +100,18 @@ namespace Licensing
 
             var pixelPrimitive = new LineShape(new List<Point2D> { cellVertex, vertex1 }, _lineColour)
             {
-                wvqr = 1
+                Width = 1
             };
             var pixelPrimitive1 = new LineShape(new List<Point2D> { cellVertex, vertex2 }, _lineColour)
             {
-                wvqr = 1
+                Width = 1
             };
 
             // Draw the leader line to the label
             var linePrimitive1 = new LineShape(new List<Point2D> { cellVertex, _labelOffset }, _lineColour)
             {
-                wvqr = 1,
-                wvqs = FillMode.dash
+                Width = 1,
+                Style = FillMode.dash
             };
 
             _drawables.Add(pixelPrimitive);

@@ -81,8 +81,8 @@ namespace Licensing
 			// Re-read from the theme on every change, because ThemeChanged can replace the whole
 			// colour set.
 			_gridColor = _themeManager.GetColor("Grid_Color");
-			_horizontalLine.wvqu = _gridColor;
-			_verticalLine.wvqu = _gridColor;
+			_horizontalLine.Color = _gridColor;
+			_verticalLine.Color = _gridColor;
 
 			// Needed because the colour is changed on existing shapes; without it the view keeps
 			// the old colour.

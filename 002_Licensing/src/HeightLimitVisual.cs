@@ -151,11 +151,11 @@ namespace Licensing
 			if (this.heightLimits.IsStopped || this.heightLimits.IsPaused)
 			{
 				// The area was already built here, since the check above returns until Update builds it.
-				this.area.tbup = this.violatedColor;
+				this.area.Color = this.violatedColor;
 			}
 			else
 			{
-				this.area.tbup = this.satisfiedColor;
+				this.area.Color = this.satisfiedColor;
 			}
 			this.OnContentChanged();
 		}

@@ -150,7 +150,7 @@ namespace Licensing
             {
                 EventRunner.Point2D beginAbs = projection.Location.ProjectToPlane(source.Body.Orientation.Offset(cell.Start));
                 EventRunner.Point2D endAbs = projection.Location.ProjectToPlane(source.Body.Orientation.Offset(cell.End));
-                var outlineItem = new s4dtd.LineShape(new[] { beginAbs, endAbs }, outlineColor){wvqr = DisplayUnits.PixelSizeMeters};
+                var outlineItem = new s4dtd.LineShape(new[] { beginAbs, endAbs }, outlineColor){Width = DisplayUnits.PixelSizeMeters};
                 outlines.Add(outlineItem);
             }
 

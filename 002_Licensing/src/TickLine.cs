@@ -69,7 +69,7 @@ namespace Licensing
         /// </summary>
         private void OnThemeChanged()
         {
-            _line.wvqu = GetGridColor();
+            _line.Color = GetGridColor();
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Licensing
         {
             // Sets the colour on the current shape. UpdateLine replaces _line, so this always
             // reaches the shape being drawn.
-            _line.wvqu = GetGridColor();
+            _line.Color = GetGridColor();
         }
 
         private ColorBrush GetGridColor()

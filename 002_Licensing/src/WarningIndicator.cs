@@ -89,7 +89,7 @@ namespace Licensing
         private void OnUpdateColors(List<long> obj)
         {
             updateQuotientForTheme();
-            m_symbolQuotientForTheme.urgd = m_themeQuotient.Image;
+            m_symbolQuotientForTheme.Image = m_themeQuotient.Image;
             OnContentChanged();
         }
 

@@ -395,23 +395,23 @@ namespace ChartEditor
         {
             _lines.Clear();
             foreach (var l in _data.Lines)
-                if (l.wvqq.Count >= 2)
-                    _lines.Add(l.eutz());
+                if (l.Points.Count >= 2)
+                    _lines.Add(l.Clone());
 
             _circles.Clear();
             foreach (var l in _data.Areas)
-                if (l.tbuo.oiaf >= 3)
-                    _circles.Add(l.cxkq());
+                if (l.Area.oiaf >= 3)
+                    _circles.Add(l.Clone());
 
             _arcs.Clear();
             foreach (var l in _data.Arrows)
-                if (l.egpm.oiaf >= 2)
-                    _arcs.Add(l.okuc());
+                if (l.Corners.oiaf >= 2)
+                    _arcs.Add(l.Clone());
 
             _bezierCurves.Clear();
             foreach (var l in _data.Gradients)
-                if (l.whew.oiaf >= 3)
-                    _bezierCurves.Add(l.mcmg());
+                if (l.Area.oiaf >= 3)
+                    _bezierCurves.Add(l.Clone());
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ namespace ChartEditor
             _activeDown.Clear();
             foreach (var m in _data.Labels)
             {
-                _meshConnectors.Add(m.bfvc());
+                _meshConnectors.Add(m.Clone());
                 _opt.Add(_rootCache.ComputeBounds(m, _resDif, _data.TextSizeUnit));
                 _activeDown.Add(true);
             }

@@ -451,15 +451,15 @@ namespace ChartEditor
                 foreach (Pair<LayerRef, int> layer in layoutNode.MeshConnectors.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
                 {
                     LayerRef layerRef = layer.First;
-                    if (layers.ContainsKey(-layerRef.rpcu))
+                    if (layers.ContainsKey(-layerRef.Priority))
                     {
-                        layers[-layerRef.rpcu].Add(new Tuple<LayoutNode, int>(layoutNode, layer.Second));
+                        layers[-layerRef.Priority].Add(new Tuple<LayoutNode, int>(layoutNode, layer.Second));
                     }
                     else
                     {
                         var items = new HashSet<Tuple<LayoutNode, int>>();
                         items.Add(new Tuple<LayoutNode, int>(layoutNode, layer.Second));
-                        layers.Add(-layerRef.rpcu, items);
+                        layers.Add(-layerRef.Priority, items);
                     }
                 }
             }

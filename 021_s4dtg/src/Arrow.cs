@@ -5,22 +5,22 @@ namespace s4dtg
 {
     /// <summary>
     /// A closed polygon, filled and outlined, of a scene node (002's ArrowShape; 020 and 022 call it
-    /// epgy); okuc() gives a copy.
+    /// epgy); Clone() gives a copy.
     /// </summary>
     public interface Arrow
     {
-        PathGeometry egpm { get; }
+        PathGeometry Corners { get; }
 
-        double egpn { get; }
+        double Width { get; }
 
-        FillMode egpo { get; }
+        FillMode Style { get; }
 
-        LineEnd egpp { get; }
+        LineEnd Ends { get; }
 
-        IPaint egpq { get; }
+        IPaint Fill { get; }
 
-        IPaint egpr { get; }
+        IPaint Outline { get; }
 
-        Arrow okuc();
+        Arrow Clone();
     }
 }

@@ -4,15 +4,15 @@ using s4dti;
 namespace s4dtg
 {
     /// <summary>
-    /// A filled area without outline of a scene node (002's ArcShape; 022 calls it epgx); cxkq() gives
+    /// A filled area without outline of a scene node (002's ArcShape; 022 calls it epgx); Clone() gives
     /// a copy.
     /// </summary>
     public interface IAreaShape
     {
-        PathGeometry tbuo { get; }
+        PathGeometry Area { get; }
 
-        IPaint tbup { get; }
+        IPaint Color { get; }
 
-        IAreaShape cxkq();
+        IAreaShape Clone();
     }
 }

@@ -5,21 +5,21 @@ using s4dti;
 namespace s4dtg
 {
     /// <summary>
-    /// An open polyline of a scene node (022 calls it epha). eutz() gives a copy that later changes
+    /// An open polyline of a scene node (022 calls it epha). Clone() gives a copy that later changes
     /// of the line do not reach.
     /// </summary>
     public interface IDrawable
     {
-        IReadOnlyList<Point2D> wvqq { get; }
+        IReadOnlyList<Point2D> Points { get; }
 
-        double wvqr { get; }
+        double Width { get; }
 
-        FillMode wvqs { get; }
+        FillMode Style { get; }
 
-        LineEnd wvqt { get; }
+        LineEnd Ends { get; }
 
-        IPaint wvqu { get; }
+        IPaint Color { get; }
 
-        IDrawable eutz();
+        IDrawable Clone();
     }
 }

@@ -8,16 +8,16 @@ namespace s4dtg
     /// </summary>
     public interface IImageItem
     {
-        Image urgd { get; }
+        Image Image { get; }
 
-        double urge { get; }
+        double Width { get; }
 
-        double urgf { get; }
+        double Height { get; }
 
-        Point2D urgg { get; }
+        Point2D Position { get; }
 
-        LabelPosition urgh { get; }
+        LabelPosition Alignment { get; }
 
-        double urgi { get; }
+        double Opacity { get; }
     }
 }

@@ -5,31 +5,31 @@ namespace s4dtg
 {
     /// <summary>
     /// A text of a scene node (020 calls it LayerRef, 022 ephd): its anchor point, size, alignment to
-    /// the anchor, font and the priority with which it stays shown where labels overlap; bfvc() gives a copy.
+    /// the anchor, font and the priority with which it stays shown where labels overlap; Clone() gives a copy.
     /// </summary>
     public interface ILabel
     {
-        string rpcl { get; }
+        string Text { get; }
 
-        IPaint rpcm { get; }
+        IPaint Color { get; }
 
-        Justification rpcn { get; }
+        Justification Font { get; }
 
-        bool rpco { get; }
+        bool Bold { get; }
 
-        bool rpcp { get; }
+        bool Italic { get; }
 
-        Point2D rpcq { get; }
+        Point2D Position { get; }
 
-        double rpcr { get; }
+        double Size { get; }
 
-        LabelPosition rpcs { get; }
+        LabelPosition Alignment { get; }
 
         /// <summary>Whether the text turns with its node.</summary>
-        bool rpct { get; }
+        bool Rotates { get; }
 
-        int rpcu { get; }
+        int Priority { get; }
 
-        ILabel bfvc();
+        ILabel Clone();
     }
 }

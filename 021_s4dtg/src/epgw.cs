@@ -5,15 +5,15 @@ using s4dti;
 namespace s4dtg
 {
     /// <summary>
-    /// An area filled with a gradient from its first corner's paint to one paint per corner; mcmg()
+    /// An area filled with a gradient from its first corner's paint to one paint per corner; Clone()
     /// gives a copy.
     /// </summary>
     public interface epgw
     {
-        PathGeometry whew { get; }
+        PathGeometry Area { get; }
 
-        IList<IPaint> whex { get; }
+        IList<IPaint> Paints { get; }
 
-        epgw mcmg();
+        epgw Clone();
     }
 }

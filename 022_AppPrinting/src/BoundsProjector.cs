@@ -25,7 +25,7 @@ namespace App.Printing
         public BoundingBox ComputeBounds(ILabel element, IMapping view, Alignment2 space)
         {
             var localBounds = boundsSource.MeasureText(element);
-            var scale = layoutContext.ScaleValue(element.rpcr, space);
+            var scale = layoutContext.ScaleValue(element.Size, space);
             // Both corners are scaled before projection so the scale applies in local space.
             var scaled = new BoundingBox(localBounds.Min * scale, localBounds.Max * scale);
             var corner1 = scaled.Min;
@@ -36,7 +36,7 @@ namespace App.Printing
             var corner4 = new Vector(scaled.Min.X, scaled.Max.Y);
             // The element origin is projected separately and added to each projected corner
             // offset.
-            var origin = layoutContext.ApplyRule(element.rpcq, view, default(Alignment2));
+            var origin = layoutContext.ApplyRule(element.Position, view, default(Alignment2));
             var projected1 = origin + layoutContext.Stretch(corner1, view);
             var projected2 = origin + layoutContext.Stretch(corner2, view);
             var projected3 = origin + layoutContext.Stretch(corner3, view);

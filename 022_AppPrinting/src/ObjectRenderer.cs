@@ -68,12 +68,12 @@ namespace App.Printing
                 // In data coordinates the picture spans its width across and its height up, each at
                 // its own axis' factor (a stretched view scales the two differently).
                 bool inData = visualObject.Data.ImageSizeUnit == Alignment2.Data;
-                double width = inData ? image.urge * this.layoutContext.Width : this.layoutContext.ScaleValue(image.urge, visualObject.Data.ImageSizeUnit);
-                double height = inData ? image.urgf * this.layoutContext.Height : this.layoutContext.ScaleValue(image.urgf, visualObject.Data.ImageSizeUnit);
-                Vector position = this.layoutContext.ApplyRule(image.urgg, visualObject.Transform, visualObject.Data.PointUnit);
+                double width = inData ? image.Width * this.layoutContext.Width : this.layoutContext.ScaleValue(image.Width, visualObject.Data.ImageSizeUnit);
+                double height = inData ? image.Height * this.layoutContext.Height : this.layoutContext.ScaleValue(image.Height, visualObject.Data.ImageSizeUnit);
+                Vector position = this.layoutContext.ApplyRule(image.Position, visualObject.Transform, visualObject.Data.PointUnit);
                 // Shifts the anchor point to the rectangle's top-left corner. For example, with
                 // clctr and a 40x20 image the shift is (-20, -10).
-                switch (image.urgh)
+                switch (image.Alignment)
                 {
                     case LabelPosition.ncora:
                         position += new Vector(0.0, 0.0 - height);
@@ -116,17 +116,17 @@ namespace App.Printing
                 {
                     break;
                 }
-                int sourceWidth = image.urgd.Width;
-                int sourceHeight = image.urgd.Height;
+                int sourceWidth = image.Image.Width;
+                int sourceHeight = image.Image.Height;
                 ImageAttributes imageAttributes = new ImageAttributes();
                 // A new ColorMatrix starts as the identity, so changing only Matrix33 scales the
                 // alpha channel. A value of 0.5 draws the image at half opacity.
                 ColorMatrix newColorMatrix = new ColorMatrix
                 {
-                    Matrix33 = (float)image.urgi
+                    Matrix33 = (float)image.Opacity
                 };
                 imageAttributes.SetColorMatrix(newColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-                graphics.DrawImage(image.urgd, rect, 0, 0, sourceWidth, sourceHeight, GraphicsUnit.Pixel, imageAttributes);
+                graphics.DrawImage(image.Image, rect, 0, 0, sourceWidth, sourceHeight, GraphicsUnit.Pixel, imageAttributes);
                 imageAttributes.Dispose();
             }
         }
@@ -153,10 +153,10 @@ namespace App.Printing
         {
             foreach (IDrawable line in visualObject.Lines)
             {
-                IPaint color = line.wvqu;
-                FillMode lineStyle = line.wvqs;
-                IReadOnlyList<Vector> points = line.wvqq;
-                double lineWidth = line.wvqr;
+                IPaint color = line.Color;
+                FillMode lineStyle = line.Style;
+                IReadOnlyList<Vector> points = line.Points;
+                double lineWidth = line.Width;
                 pen.Color = color.Fill[colorScheme];
                 double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.LineWidthUnit);
                 pen.Width = (float)screenWidth;
@@ -182,11 +182,11 @@ namespace App.Printing
         {
             foreach (Arrow polygon in visualObject.Arcs)
             {
-                IPaint fillColor = polygon.egpq;
-                IPaint lineColor = polygon.egpr;
-                FillMode lineStyle = polygon.egpo;
-                PathGeometry corners = polygon.egpm;
-                double lineWidth = polygon.egpn;
+                IPaint fillColor = polygon.Fill;
+                IPaint lineColor = polygon.Outline;
+                FillMode lineStyle = polygon.Style;
+                PathGeometry corners = polygon.Corners;
+                double lineWidth = polygon.Width;
                 pen.Color = lineColor.Fill[colorScheme];
                 double screenWidth = this.layoutContext.ScaleValue(lineWidth, visualObject.Data.LineWidthUnit);
                 pen.Width = (float)screenWidth;
@@ -223,11 +223,11 @@ namespace App.Printing
         {
             foreach (epgw gradient in visualObject.BezierCurves)
             {
-                PathGeometry corners = gradient.whew;
+                PathGeometry corners = gradient.Area;
                 PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
-                    IList<IPaint> colors = gradient.whex;
+                    IList<IPaint> colors = gradient.Paints;
                     // The brush comes back null when GDI+ rejects the point set, and the gradient
                     // is then skipped.
                     PathGradientBrush pathGradientBrush = ObjectRenderer.CreateGradientBrush(screenPoints, colors);
@@ -246,8 +246,8 @@ namespace App.Printing
         {
             foreach (IAreaShape fill in visualObject.Circles)
             {
-                brush.Color = fill.tbup.Fill[colorScheme];
-                PathGeometry corners = fill.tbuo;
+                brush.Color = fill.Color.Fill[colorScheme];
+                PathGeometry corners = fill.Area;
                 PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
@@ -271,11 +271,11 @@ namespace App.Printing
                                              select o)
             {
                 ILabel text = item.First;
-                Vector position = this.layoutContext.ApplyRule(text.rpcq, visualObject.Transform, visualObject.Data.PointUnit);
-                // Rotation is applied only for texts flagged rpct and when the angle is not zero.
+                Vector position = this.layoutContext.ApplyRule(text.Position, visualObject.Transform, visualObject.Data.PointUnit);
+                // Rotation is applied only for texts flagged Rotates and when the angle is not zero.
                 // The angle is in radians and is negated into degrees, so 0.5 becomes about
                 // -28.6°.
-                if (text.rpct && Math.Abs(visualObject.Data.Layout.wnhp.ocyl) > double.Epsilon)
+                if (text.Rotates && Math.Abs(visualObject.Data.Layout.wnhp.ocyl) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
                     rotation.RotateAt((float)((0.0 - visualObject.Data.Layout.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
@@ -288,16 +288,16 @@ namespace App.Printing
                 {
                     graphics.Transform = originalTransform;
                 }
-                solidBrush.Color = text.rpcm.Fill[visualObject.Data.Highlight];
+                solidBrush.Color = text.Color.Fill[visualObject.Data.Highlight];
                 // This returns bounds per unit of font size, which are then multiplied by the
                 // screen font size. A box at size 1 scaled by 12 gives the box at size 12.
                 BoundingBox unitBounds = measurer.MeasureText(text);
-                double fontSize = this.layoutContext.ScaleValue(text.rpcr, visualObject.Data.TextSizeUnit);
+                double fontSize = this.layoutContext.ScaleValue(text.Size, visualObject.Data.TextSizeUnit);
                 BoundingBox bounds = ObjectRenderer.ScaleBounds(unitBounds, fontSize);
-                Font font = ObjectRenderer.fontFactory.CreateFont(text.rpco, text.rpcp, fontSize, text.rpcn);
+                Font font = ObjectRenderer.fontFactory.CreateFont(text.Bold, text.Italic, fontSize, text.Font);
                 // The left edge and the top edge of the scaled box offset the anchor, so the text
                 // sits according to its alignment.
-                graphics.DrawString(text.rpcl, font, solidBrush, new PointF((float)position.X + (float)bounds.Min.X, (float)position.Y - (float)bounds.Max.Y));
+                graphics.DrawString(text.Text, font, solidBrush, new PointF((float)position.X + (float)bounds.Min.X, (float)position.Y - (float)bounds.Max.Y));
                 font.Dispose();
             }
             // The original transform is restored so that later drawing is not rotated.

@@ -36,14 +36,14 @@ namespace App.Printing
             // Text is measured at size 10 and then divided by 10, which gives a box per unit of
             // font size. A width of 55 at size 10 becomes 5.5.
             double referenceSize = 10.0;
-            Font font = this.fontFactory.CreateFont(text.rpco, text.rpcp, referenceSize, text.rpcn);
-            SizeF size = this.measureGraphics.MeasureString(text.rpcl, font);
+            Font font = this.fontFactory.CreateFont(text.Bold, text.Italic, referenceSize, text.Font);
+            SizeF size = this.measureGraphics.MeasureString(text.Text, font);
             font.Dispose();
             double left, top;
             // The box is placed relative to the anchor. Unlike the image offsets, the first three
             // alignments keep the top edge at the anchor and the last three put the bottom edge
             // there.
-            switch (text.rpcs)
+            switch (text.Alignment)
             {
                 case s4dtg.LabelPosition.ncora:
                     left = 0.0;

@@ -11,17 +11,17 @@ namespace s4dtd
     {
         public ArcShape(IPaint color, PathGeometry area)
         {
-            tbup = color;
-            tbuo = area;
+            Color = color;
+            Area = area;
         }
 
-        public PathGeometry tbuo { get; }
+        public PathGeometry Area { get; }
 
-        public IPaint tbup { get; set; }
+        public IPaint Color { get; set; }
 
-        public IAreaShape cxkq()
+        public IAreaShape Clone()
         {
-            return new ArcShape(tbup, tbuo);
+            return new ArcShape(Color, Area);
         }
     }
 }

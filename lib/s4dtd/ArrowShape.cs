@@ -12,12 +12,12 @@ namespace s4dtd
     {
         public ArrowShape(PathGeometry corners, IPaint fill, IPaint outline, double width, FillMode style, LineEnd ends)
         {
-            egpm = corners;
-            egpq = fill;
-            egpr = outline;
-            egpn = width;
-            egpo = style;
-            egpp = ends;
+            Corners = corners;
+            Fill = fill;
+            Outline = outline;
+            Width = width;
+            Style = style;
+            Ends = ends;
         }
 
         public ArrowShape(PathGeometry corners, IPaint fill, IPaint outline)
@@ -25,21 +25,21 @@ namespace s4dtd
         {
         }
 
-        public PathGeometry egpm { get; }
+        public PathGeometry Corners { get; }
 
-        public double egpn { get; set; }
+        public double Width { get; set; }
 
-        public FillMode egpo { get; }
+        public FillMode Style { get; }
 
-        public LineEnd egpp { get; }
+        public LineEnd Ends { get; }
 
-        public IPaint egpq { get; set; }
+        public IPaint Fill { get; set; }
 
-        public IPaint egpr { get; set; }
+        public IPaint Outline { get; set; }
 
-        public Arrow okuc()
+        public Arrow Clone()
         {
-            return new ArrowShape(egpm, egpq, egpr, egpn, egpo, egpp);
+            return new ArrowShape(Corners, Fill, Outline, Width, Style, Ends);
         }
     }
 }

@@ -13,29 +13,29 @@ namespace s4dtd
     {
         public ImageShape(Image image, double width, double height, Point2D position, LabelPosition alignment, double opacity)
         {
-            urgd = image;
-            urge = width;
-            urgf = height;
-            urgg = position;
-            urgh = alignment;
-            urgi = opacity;
+            Image = image;
+            Width = width;
+            Height = height;
+            Position = position;
+            Alignment = alignment;
+            Opacity = opacity;
         }
 
-        public Image urgd { get; set; }
+        public Image Image { get; set; }
 
-        public double urge { get; }
+        public double Width { get; }
 
-        public double urgf { get; }
+        public double Height { get; }
 
-        public Point2D urgg { get; }
+        public Point2D Position { get; }
 
-        public LabelPosition urgh { get; }
+        public LabelPosition Alignment { get; }
 
-        public double urgi { get; }
+        public double Opacity { get; }
 
         public void Dispose()
         {
-            urgd.Dispose();
+            Image.Dispose();
         }
     }
 }

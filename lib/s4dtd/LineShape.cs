@@ -13,11 +13,11 @@ namespace s4dtd
     {
         public LineShape(IEnumerable<Point2D> points, IPaint color, double width, FillMode style, LineEnd ends)
         {
-            wvqq = points.ToList();
-            wvqu = color;
-            wvqr = width;
-            wvqs = style;
-            wvqt = ends;
+            Points = points.ToList();
+            Color = color;
+            Width = width;
+            Style = style;
+            Ends = ends;
         }
 
         public LineShape(IEnumerable<Point2D> points, IPaint color)
@@ -25,19 +25,19 @@ namespace s4dtd
         {
         }
 
-        public IReadOnlyList<Point2D> wvqq { get; set; }
+        public IReadOnlyList<Point2D> Points { get; set; }
 
-        public double wvqr { get; set; }
+        public double Width { get; set; }
 
-        public FillMode wvqs { get; set; }
+        public FillMode Style { get; set; }
 
-        public LineEnd wvqt { get; set; }
+        public LineEnd Ends { get; set; }
 
-        public IPaint wvqu { get; set; }
+        public IPaint Color { get; set; }
 
-        public IDrawable eutz()
+        public IDrawable Clone()
         {
-            return new LineShape(wvqq, wvqu, wvqr, wvqs, wvqt);
+            return new LineShape(Points, Color, Width, Style, Ends);
         }
     }
 }

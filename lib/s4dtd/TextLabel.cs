@@ -11,41 +11,41 @@ namespace s4dtd
     {
         public TextLabel(string text, Point2D position, IPaint color, double size, LabelPosition alignment, bool rotates, Justification font, bool bold, bool italic, int priority)
         {
-            rpcl = text;
-            rpcq = position;
-            rpcm = color;
-            rpcr = size;
-            rpcs = alignment;
-            rpct = rotates;
-            rpcn = font;
-            rpco = bold;
-            rpcp = italic;
-            rpcu = priority;
+            Text = text;
+            Position = position;
+            Color = color;
+            Size = size;
+            Alignment = alignment;
+            Rotates = rotates;
+            Font = font;
+            Bold = bold;
+            Italic = italic;
+            Priority = priority;
         }
 
-        public string rpcl { get; set; }
+        public string Text { get; set; }
 
-        public IPaint rpcm { get; set; }
+        public IPaint Color { get; set; }
 
-        public Justification rpcn { get; set; }
+        public Justification Font { get; set; }
 
-        public bool rpco { get; set; }
+        public bool Bold { get; set; }
 
-        public bool rpcp { get; set; }
+        public bool Italic { get; set; }
 
-        public Point2D rpcq { get; set; }
+        public Point2D Position { get; set; }
 
-        public double rpcr { get; set; }
+        public double Size { get; set; }
 
-        public LabelPosition rpcs { get; set; }
+        public LabelPosition Alignment { get; set; }
 
-        public bool rpct { get; set; }
+        public bool Rotates { get; set; }
 
-        public int rpcu { get; set; }
+        public int Priority { get; set; }
 
-        public ILabel bfvc()
+        public ILabel Clone()
         {
-            return new TextLabel(rpcl, rpcq, rpcm, rpcr, rpcs, rpct, rpcn, rpco, rpcp, rpcu);
+            return new TextLabel(Text, Position, Color, Size, Alignment, Rotates, Font, Bold, Italic, Priority);
         }
     }
 }

@@ -12,17 +12,17 @@ namespace s4dtd
     {
         public mdbw(PathGeometry area, IList<IPaint> paints)
         {
-            whew = area;
-            whex = new List<IPaint>(paints);
+            Area = area;
+            Paints = new List<IPaint>(paints);
         }
 
-        public PathGeometry whew { get; }
+        public PathGeometry Area { get; }
 
-        public IList<IPaint> whex { get; }
+        public IList<IPaint> Paints { get; }
 
-        public epgw mcmg()
+        public epgw Clone()
         {
-            return new mdbw(whew, whex);
+            return new mdbw(Area, Paints);
         }
     }
 }
