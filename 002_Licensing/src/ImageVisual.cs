@@ -40,7 +40,7 @@ namespace Licensing
 
         public override s4dtg.Alignment2 TextSizeUnit => s4dtg.Alignment2.Data;
 
-        public override s4dtg.ephi Quality => s4dtg.ephi.dbg;
+        public override s4dtg.RenderQuality Quality => s4dtg.RenderQuality.dbg;
 
         private readonly ChangeNotifyingFlag visibilityFlag;
 

@@ -32,7 +32,7 @@ namespace Licensing
 		/// <summary>
 		/// The different shapes
 		/// </summary>
-		private readonly System.Collections.Generic.List<epgw> shapes;
+		private readonly System.Collections.Generic.List<IGradientArea> shapes;
 
 		/// <summary>
 		/// Constructor
@@ -45,7 +45,7 @@ namespace Licensing
 			darkColor = theme.GetColor("MatrixEdit_ShadowDark");
 			PointUnit = s4dtg.Alignment2.Data;
 			state = model;
-			shapes = new System.Collections.Generic.List<epgw>
+			shapes = new System.Collections.Generic.List<IGradientArea>
 			{
 				CreateShape(new global::S4.Core.Point2D[4]
 				{
@@ -98,7 +98,7 @@ namespace Licensing
 		/// <summary>
 		/// Gets the shadow shapes
 		/// </summary>
-		public override System.Collections.Generic.ICollection<epgw> Gradients => shapes;
+		public override System.Collections.Generic.ICollection<IGradientArea> Gradients => shapes;
 
 		/// <summary>
 		/// Gets the default line style
@@ -218,13 +218,13 @@ namespace Licensing
 		/// </summary>
 		/// <param name="points">The points of the shape</param>
 		/// <returns>The shape</returns>
-		private mdbw CreateShape(params global::S4.Core.Point2D[] points)
+		private GradientArea CreateShape(params global::S4.Core.Point2D[] points)
 		{
 			global::Geometry.PathGeometry path = new(points);
 			// The brush order gives one dark, two light and one dark, matching the four corner
 			// points passed to PathGeometry. Reordering the points changes which edge is dark.
 			System.Collections.Generic.List<ColorBrush> theme = new(4) { darkColor, lightColor, lightColor, darkColor };
-			return new mdbw(path, theme);
+			return new GradientArea(path, theme);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Licensing
 		private void Install()
 		{
 			this.RegisterCoordinator();
-			this.RegisterSingleton<epgu, App.Printing.SessionFactory>();
+			this.RegisterSingleton<IGridVisualizerProvider, App.Printing.SessionFactory>();
 			this.RegisterSelectionState();
 			this.RegisterSingleton<ISharedScopeFactory, SelectionVisualFactory>();
 			// Several implementations share ISharedScopeFactory; Windsor returns the first

@@ -437,7 +437,7 @@ namespace ChartEditor
         public IMapping Transform => _resDif;
         public bool IsClickable => _lightClickable;
 
-        public IList<epgw> BezierCurves => _bezierCurves;
+        public IList<IGradientArea> BezierCurves => _bezierCurves;
         public IList<epgx> Circles => _circles;
         public IList<epgy> Arcs => _arcs;
         public IList<epha> Lines => _lines;
@@ -512,7 +512,7 @@ namespace ChartEditor
         private readonly List<epgx> _circles = new List<epgx>();
         private readonly List<epgy> _arcs = new List<epgy>();
         private readonly List<epha> _lines = new List<epha>();
-        private readonly List<epgw> _bezierCurves = new List<epgw>();
+        private readonly List<IGradientArea> _bezierCurves = new List<IGradientArea>();
         private readonly List<LayerRef> _meshConnectors = new List<LayerRef>();
         private readonly bool _autoSize;
         private readonly List<BoundingBox?> _opt = new List<BoundingBox?>();

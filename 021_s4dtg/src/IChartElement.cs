@@ -21,7 +21,7 @@ namespace s4dtg
         /// <summary>Whether the node is shown and takes the mouse; a child counts only where its parent does.</summary>
         bool IsVisible { get; }
 
-        ephi Quality { get; }
+        RenderQuality Quality { get; }
 
         /// <summary>The highlight state its paints are drawn in.</summary>
         HighlightState Highlight { get; }
@@ -48,7 +48,7 @@ namespace s4dtg
 
         ICollection<IAreaShape> Areas { get; }
 
-        ICollection<epgw> Gradients { get; }
+        ICollection<IGradientArea> Gradients { get; }
 
         ICollection<IDrawable> Lines { get; }
 

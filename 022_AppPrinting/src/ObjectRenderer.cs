@@ -221,7 +221,7 @@ namespace App.Printing
 
         private void DrawGradients(LayoutNode visualObject, Graphics graphics)
         {
-            foreach (epgw gradient in visualObject.BezierCurves)
+            foreach (IGradientArea gradient in visualObject.BezierCurves)
             {
                 PathGeometry corners = gradient.Area;
                 PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
@@ -377,13 +377,13 @@ namespace App.Printing
         /// prod gives default smoothing and dbg gives anti-aliasing. Any other value throws an
         /// exception.
         /// </summary>
-        private static SmoothingMode ToSmoothingMode(ephi quality)
+        private static SmoothingMode ToSmoothingMode(RenderQuality quality)
         {
             switch (quality)
             {
-                case ephi.prod:
+                case RenderQuality.prod:
                     return SmoothingMode.Default;
-                case ephi.dbg:
+                case RenderQuality.dbg:
                     return SmoothingMode.HighQuality;
                 default:
                     throw new Exception("Unknown RenderQuality-setting.");
@@ -394,13 +394,13 @@ namespace App.Printing
         /// prod uses nearest-neighbour scaling and dbg uses bilinear. Any other value throws an
         /// exception.
         /// </summary>
-        private static InterpolationMode ToInterpolationMode(ephi quality)
+        private static InterpolationMode ToInterpolationMode(RenderQuality quality)
         {
             switch (quality)
             {
-                case ephi.prod:
+                case RenderQuality.prod:
                     return InterpolationMode.NearestNeighbor;
-                case ephi.dbg:
+                case RenderQuality.dbg:
                     return InterpolationMode.Bilinear;
                 default:
                     throw new Exception("Unknown RenderQuality-setting.");

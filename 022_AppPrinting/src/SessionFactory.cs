@@ -7,7 +7,7 @@ namespace App.Printing
     /// Builds an interactive session with default layout options shared by projector, renderer and
     /// context.
     /// </summary>
-    public class SessionFactory : epgu
+    public class SessionFactory : IGridVisualizerProvider
     {
         public IGridVisualizerFactory CreateSession()
         {

@@ -5,7 +5,7 @@ namespace App.Printing
     /// <summary>
     /// Creates a new TextMeasurer, with its own bitmap and Graphics, on each call.
     /// </summary>
-    public class TextMeasurerFactory : ephf
+    public class TextMeasurerFactory : ITextMeasurerFactory
     {
         public IBoundsSource CreateMeasurer()
         {

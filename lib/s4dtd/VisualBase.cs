@@ -43,7 +43,7 @@ namespace s4dtd
             }
         }
 
-        public virtual ephi Quality => ephi.prod;
+        public virtual RenderQuality Quality => RenderQuality.prod;
 
         public virtual HighlightState Highlight => HighlightState.None;
 
@@ -63,7 +63,7 @@ namespace s4dtd
 
         public virtual ICollection<IAreaShape> Areas { get; } = new List<IAreaShape>();
 
-        public virtual ICollection<epgw> Gradients { get; } = new List<epgw>();
+        public virtual ICollection<IGradientArea> Gradients { get; } = new List<IGradientArea>();
 
         public virtual ICollection<IDrawable> Lines { get; } = new List<IDrawable>();
 

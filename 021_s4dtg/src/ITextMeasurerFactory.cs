@@ -3,7 +3,7 @@ namespace s4dtg
     /// <summary>
     /// Makes text measurers (022's TextMeasurerFactory).
     /// </summary>
-    public interface ephf
+    public interface ITextMeasurerFactory
     {
         IBoundsSource CreateMeasurer();
     }

@@ -8,12 +8,12 @@ namespace s4dtg
     /// An area filled with a gradient from its first corner's paint to one paint per corner; Clone()
     /// gives a copy.
     /// </summary>
-    public interface epgw
+    public interface IGradientArea
     {
         PathGeometry Area { get; }
 
         IList<IPaint> Paints { get; }
 
-        epgw Clone();
+        IGradientArea Clone();
     }
 }

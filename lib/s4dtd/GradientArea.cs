@@ -8,9 +8,9 @@ namespace s4dtd
     /// <summary>
     /// A gradient-filled area of a scene node, one paint per corner (002's edit shadows).
     /// </summary>
-    public class mdbw : epgw
+    public class GradientArea : IGradientArea
     {
-        public mdbw(PathGeometry area, IList<IPaint> paints)
+        public GradientArea(PathGeometry area, IList<IPaint> paints)
         {
             Area = area;
             Paints = new List<IPaint>(paints);
@@ -20,9 +20,9 @@ namespace s4dtd
 
         public IList<IPaint> Paints { get; }
 
-        public epgw Clone()
+        public IGradientArea Clone()
         {
-            return new mdbw(Area, Paints);
+            return new GradientArea(Area, Paints);
         }
     }
 }
