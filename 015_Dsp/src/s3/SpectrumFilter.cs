@@ -1,13 +1,13 @@
 namespace s3 {
     using System;
     using ALSAZO.GLI;
-    public partial class cdev : s3.cdeo, s3.cdir, s3.cdis, s3.cdit, s3.cdiu, s3.cdiw, s3.cdiy {
-        public cdev() {
+    public partial class SpectrumFilter : s3.cdeo, s3.cdir, s3.cdis, s3.cdit, s3.cdiu, s3.cdiw, s3.cdiy {
+        public SpectrumFilter() {
             this.trar = new s3.cdel();
         }
 
-        public cdev duil() {
-            cdev copy = new cdev();
+        public SpectrumFilter Duplicate() {
+            SpectrumFilter copy = new SpectrumFilter();
             vbbl((s3.cdeo)copy);
             copy.FilterSettings = trar.nqxx();
             return copy;
@@ -115,7 +115,7 @@ namespace s3 {
         }
 
         public override System.Object xyin() {
-            return duil();
+            return Duplicate();
         }
     }
 
