@@ -20,7 +20,6 @@ global using s4fm = BRASATRA.Focus.Model;
 global using ArgumentChecks = Geometry.ArgumentGuard; // 013 calls 014's ArgumentGuard by this name
 global using Canvas2D = s4dtd;
 global using CanvasTheme = s4dtg; // 002's name of the 2-D drawing contracts
-global using CursorType = s4dtg.Status; // 020's and 022's name of the pointer shape a view shows
 global using s4dth = s4dti; // 002's name of 018's paints: its ArrowFill is SolidColorPaint
 global using ColorBrush = s4dti.IPaint; // 002's name of a paint
 global using ThemeManager = s4dti.ThemeManager; // 002 calls the theme manager unqualified (Startup, MainForm and others)

@@ -184,7 +184,7 @@ namespace Licensing
         public override void OnReleased(ObjectId id, Point2D point)
             {
             // Changes the shared profile, so the new view mode applies beyond this marker.
-            profile.ViewMode    =   Status.Default;
+            profile.ViewMode    =   CursorType.Default;
             }
         }
 

@@ -28,24 +28,24 @@ namespace Licensing
         /// CursorForAngle. Opposite sectors share a cursor, so 0 and 15 both give SizeNS and the
         /// map wraps around.
         /// </summary>
-        private static readonly System.Collections.Generic.Dictionary<short, CanvasTheme.Status> CursorsBySector = new System.Collections.Generic.Dictionary<short, CanvasTheme.Status>
+        private static readonly System.Collections.Generic.Dictionary<short, CanvasTheme.CursorType> CursorsBySector = new System.Collections.Generic.Dictionary<short, CanvasTheme.CursorType>
         {
-            { 0, CanvasTheme.Status.SizeNS },
-            { 1, CanvasTheme.Status.SizeNWSE },
-            { 2, CanvasTheme.Status.SizeNWSE },
-            { 3, CanvasTheme.Status.SizeWE },
-            { 4, CanvasTheme.Status.SizeWE },
-            { 5, CanvasTheme.Status.SizeNESW },
-            { 6, CanvasTheme.Status.SizeNESW },
-            { 7, CanvasTheme.Status.SizeNS },
-            { 8, CanvasTheme.Status.SizeNS },
-            { 9, CanvasTheme.Status.SizeNWSE },
-            { 10, CanvasTheme.Status.SizeNWSE },
-            { 11, CanvasTheme.Status.SizeWE },
-            { 12, CanvasTheme.Status.SizeWE },
-            { 13, CanvasTheme.Status.SizeNESW },
-            { 14, CanvasTheme.Status.SizeNESW },
-            { 15, CanvasTheme.Status.SizeNS },
+            { 0, CanvasTheme.CursorType.SizeNS },
+            { 1, CanvasTheme.CursorType.SizeNWSE },
+            { 2, CanvasTheme.CursorType.SizeNWSE },
+            { 3, CanvasTheme.CursorType.SizeWE },
+            { 4, CanvasTheme.CursorType.SizeWE },
+            { 5, CanvasTheme.CursorType.SizeNESW },
+            { 6, CanvasTheme.CursorType.SizeNESW },
+            { 7, CanvasTheme.CursorType.SizeNS },
+            { 8, CanvasTheme.CursorType.SizeNS },
+            { 9, CanvasTheme.CursorType.SizeNWSE },
+            { 10, CanvasTheme.CursorType.SizeNWSE },
+            { 11, CanvasTheme.CursorType.SizeWE },
+            { 12, CanvasTheme.CursorType.SizeWE },
+            { 13, CanvasTheme.CursorType.SizeNESW },
+            { 14, CanvasTheme.CursorType.SizeNESW },
+            { 15, CanvasTheme.CursorType.SizeNS },
         };
         public DragEditMode(
             IFrameEntry connector,
@@ -222,7 +222,7 @@ namespace Licensing
         /// Example: angle 0.5 rad gives floor(0.5 / 0.3927) = 1, which is SizeNWSE. Any angle that
         /// maps to an index outside 0..15 raises KeyNotFoundException.
         /// </summary>
-        private static CanvasTheme.Status CursorForAngle(double angle)
+        private static CanvasTheme.CursorType CursorForAngle(double angle)
         {
             var index =
                 Convert.ToInt16(Math.Floor(angle / (2 * Math.PI / 16)));

@@ -32,7 +32,7 @@ namespace Licensing {
         }
 
         public override void OnEntered(ObjectId pick, Point2D referencePickPoint) {
-            Presenter.ViewMode = Status.Hovered;
+            Presenter.ViewMode = CursorType.Hovered;
         }
 
         public override void OnDragged(ObjectId pick, Point2D referencePickPoint) {

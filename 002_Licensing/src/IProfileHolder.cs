@@ -7,7 +7,7 @@ namespace Licensing
         /// <summary>
         /// ViewModeChanged fires when ViewMode changes.
         /// </summary>
-        s4dtg.Status ViewMode { get; set; }
+        s4dtg.CursorType ViewMode { get; set; }
         event System.Action ViewModeChanged;
     }
 }

@@ -149,7 +149,7 @@ namespace Licensing
 		/// </summary>
 		public override void OnEntered(ObjectId pole, Point2D site)
 		{
-			Presenter.ViewMode = Status.Crystal;
+			Presenter.ViewMode = CursorType.Crystal;
 		}
 
 		/// <summary>

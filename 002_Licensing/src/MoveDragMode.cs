@@ -74,7 +74,7 @@ namespace Licensing
             offsetCalculator.SetStartPoint(point);
             updateSuspender.Show();
             Presenter.ViewMode =
-                CanvasTheme.Status.SizeAll;
+                CanvasTheme.CursorType.SizeAll;
         }
         public override void OnEntered(
             EventRunner.ObjectId id,
@@ -82,7 +82,7 @@ namespace Licensing
         {
             highlightingSelection.Assign(node.Tag);
             Presenter.ViewMode =
-                CanvasTheme.Status.Hand;
+                CanvasTheme.CursorType.Hand;
         }
         public override void OnDragged(
             EventRunner.ObjectId id,

@@ -62,7 +62,7 @@ namespace Licensing
 		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
-			this.Presenter.ViewMode = s4dtg.Status.Active;
+			this.Presenter.ViewMode = s4dtg.CursorType.Active;
 		}
 
 		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)
@@ -175,7 +175,7 @@ namespace Licensing
 		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
-			this.Presenter.ViewMode = s4dtg.Status.Snapping;
+			this.Presenter.ViewMode = s4dtg.CursorType.Snapping;
 		}
 
 		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)
@@ -322,13 +322,13 @@ namespace Licensing
 			dragOffset = item.StartPoint - point;
 			this.hoverHolder.Assign(this.item.Tag);
 			this.selectionHolder.Assign(this.item.Tag);
-			this.Presenter.ViewMode = s4dtg.Status.Active;
+			this.Presenter.ViewMode = s4dtg.CursorType.Active;
 		}
 
 		public override void OnEntered(EventRunner.ObjectId objectId, EventRunner.Point2D point)
 		{
 			this.hoverHolder.Assign(this.item.Tag);
-			this.Presenter.ViewMode = s4dtg.Status.Active;
+			this.Presenter.ViewMode = s4dtg.CursorType.Active;
 		}
 
 		public override void OnDragged(EventRunner.ObjectId objectId, EventRunner.Point2D point)

@@ -6,7 +6,7 @@ namespace Licensing
 	[Export]
 	internal class ViewModeSettings : IProfileHolder
 	{
-		private    s4dtg.Status viewMode;
+		private    s4dtg.CursorType viewMode;
 
 		/// <summary>
 		/// Assigning through the property raises ViewModeChanged from the constructor, before
@@ -14,10 +14,10 @@ namespace Licensing
 		/// </summary>
 		public ViewModeSettings()
 		{
-			ViewMode = s4dtg.Status.Default;
+			ViewMode = s4dtg.CursorType.Default;
 		}
 
-		public s4dtg.Status ViewMode
+		public s4dtg.CursorType ViewMode
 		{
 			get
 			{

@@ -37,7 +37,7 @@ namespace Licensing
             EventRunner.Point2D point)
         {
             Presenter.ViewMode =
-                CanvasTheme.Status.OpenHand;
+                CanvasTheme.CursorType.OpenHand;
         }
         public override void OnDragStarted(
             EventRunner.ObjectId id,
@@ -62,7 +62,7 @@ namespace Licensing
             start = point;
             controller.StartDrag();
             Presenter.ViewMode =
-                CanvasTheme.Status.ClosedHand;
+                CanvasTheme.CursorType.ClosedHand;
         }
         public override void OnDragged(
             EventRunner.ObjectId id,

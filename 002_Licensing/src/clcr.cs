@@ -378,7 +378,7 @@ namespace Licensing {
             // next OnDragStart throws.
             this.isDragging = false;
             // The cursor goes back to its default once the drag ends.
-            base.Presenter.ViewMode = s4dtg.Status.Default;
+            base.Presenter.ViewMode = s4dtg.CursorType.Default;
         }
 
         /// <summary>Releases all unmanaged and optionally managed resources.</summary>
@@ -396,7 +396,7 @@ namespace Licensing {
             // NaN means no angle could be computed. The cursor shows NotAllowed and the scale is
             // left unchanged.
             if (double.IsNaN(addend)) {
-                base.Presenter.ViewMode = s4dtg.Status.NotAllowed;
+                base.Presenter.ViewMode = s4dtg.CursorType.NotAllowed;
                 return;
             }
 
@@ -429,7 +429,7 @@ namespace Licensing {
         /// <summary>Returns the optimal cursor for displaying rotation.</summary>
         /// <param name="angle">The angle.</param>
         /// <returns>The cursor state.</returns>
-        private static s4dtg.Status GetCursor(double angle) {
+        private static s4dtg.CursorType GetCursor(double angle) {
             // Splits the turn into 16 sectors of π/8. An angle of 0.3 gives sector 0, and 0.5
             // gives sector 1.
             System.Int32 sector = System.Convert.ToInt32(System.Math.Floor(angle / ConnectorDragBehavior.SectorAngle));
@@ -478,16 +478,16 @@ namespace Licensing {
         }
 
         /// <summary>Maps point direction to cursor state.</summary>
-        private static readonly Dictionary<System.Int32, s4dtg.Status> cursorBySector =
-            new Dictionary<System.Int32, s4dtg.Status> {
-                { 0, s4dtg.Status.Direction0 },
-                { 1, s4dtg.Status.Direction45 },
-                { 2, s4dtg.Status.Direction90 },
-                { 3, s4dtg.Status.Direction135 },
-                { 4, s4dtg.Status.Direction0 },
-                { 5, s4dtg.Status.Direction45 },
-                { 6, s4dtg.Status.Direction90 },
-                { 7, s4dtg.Status.Direction135 },
+        private static readonly Dictionary<System.Int32, s4dtg.CursorType> cursorBySector =
+            new Dictionary<System.Int32, s4dtg.CursorType> {
+                { 0, s4dtg.CursorType.Direction0 },
+                { 1, s4dtg.CursorType.Direction45 },
+                { 2, s4dtg.CursorType.Direction90 },
+                { 3, s4dtg.CursorType.Direction135 },
+                { 4, s4dtg.CursorType.Direction0 },
+                { 5, s4dtg.CursorType.Direction45 },
+                { 6, s4dtg.CursorType.Direction90 },
+                { 7, s4dtg.CursorType.Direction135 },
             };
     }
 

@@ -59,7 +59,7 @@ namespace s4dtg
     /// <summary>
     /// The pointer shape a tool asks for (IProfileHolder.ViewMode); None is a descriptor's plain state.
     /// </summary>
-    public enum Status
+    public enum CursorType
     {
         None,
         Default,

@@ -12,7 +12,7 @@ namespace s4dtg
     {
         string Title { get; }
         cjmn Bounds { get; }
-        Status Status { get; }
+        CursorType Status { get; }
         bool IsReady { get; }
         bool IsEnabled { get; }
         keju Location { get; }

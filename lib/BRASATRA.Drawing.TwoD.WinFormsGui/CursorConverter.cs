@@ -8,32 +8,32 @@ namespace BRASATRA.Drawing.TwoD.WinFormsGui
     /// </summary>
     public static class CursorConverter
     {
-        public static Cursor KnownConvertToSystemCursor(Status cursorType)
+        public static Cursor KnownConvertToSystemCursor(CursorType cursorType)
         {
             switch (cursorType)
             {
-                case Status.Hand:
-                case Status.OpenHand:
-                case Status.ClosedHand:
+                case CursorType.Hand:
+                case CursorType.OpenHand:
+                case CursorType.ClosedHand:
                     return Cursors.Hand;
-                case Status.Crystal:
-                case Status.Snapping:
+                case CursorType.Crystal:
+                case CursorType.Snapping:
                     return Cursors.Cross;
-                case Status.SizeAll:
+                case CursorType.SizeAll:
                     return Cursors.SizeAll;
-                case Status.SizeWE:
-                case Status.Direction0:
+                case CursorType.SizeWE:
+                case CursorType.Direction0:
                     return Cursors.SizeWE;
-                case Status.SizeNS:
-                case Status.Direction90:
+                case CursorType.SizeNS:
+                case CursorType.Direction90:
                     return Cursors.SizeNS;
-                case Status.SizeNWSE:
-                case Status.Direction135:
+                case CursorType.SizeNWSE:
+                case CursorType.Direction135:
                     return Cursors.SizeNWSE;
-                case Status.SizeNESW:
-                case Status.Direction45:
+                case CursorType.SizeNESW:
+                case CursorType.Direction45:
                     return Cursors.SizeNESW;
-                case Status.NotAllowed:
+                case CursorType.NotAllowed:
                     return Cursors.No;
                 default:
                     return Cursors.Default;
