@@ -143,7 +143,7 @@ namespace Licensing
 		/// </summary>
 		private void CreatePrimitives()
 		{
-			ColorBrush color = theme.GetColor("ColorPlot");
+			IPaint color = theme.GetColor("ColorPlot");
 			List<Point2D> points = new List<Point2D>();
 			// The loop uses i < 32, so angle 2π is never added. Point 31 sits at 31π/16, one
 			// segment short of the start.

@@ -16,7 +16,7 @@ namespace Licensing
         private readonly IVoiceHandle _coverageArea;
         private readonly IValueHolder3 _highlightedArea;
         private readonly IIntMap _layerInfo;
-        private readonly ColorBrush _fillColor;
+        private readonly IPaint _fillColor;
         private readonly List<IAreaShape> _areas = new List<IAreaShape>();
         private readonly ThemeManager _themeManager;
 

@@ -27,8 +27,8 @@ namespace Licensing
         private readonly Point2D offset = new Point2D(0.002d,
             -0.01d);
         private readonly List<Arrow> arrows = new List<Arrow>();
-        private ColorBrush backgroundColor;
-        private ColorBrush outlineColor;
+        private IPaint backgroundColor;
+        private IPaint outlineColor;
         public ArrowPresenter(IBoundsProvider shownSection,
             ThemeManager themeManager,
             IIntMap dimensions)

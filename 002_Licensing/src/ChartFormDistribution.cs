@@ -16,13 +16,13 @@ namespace Licensing
     internal class DistributionView : DockContent, IImageSource
     {
         private readonly Size scrollMinSize;
-        readonly ColorBrush syncForeColor;
-        readonly ColorBrush syncBackgroundColor;
-        readonly ColorBrush syncGridForecolor;
-        readonly ColorBrush syncAxesColor;
-        readonly ColorBrush syncAxesCaptionsColor;
-        readonly ColorBrush syncAxesLabelsColor;
-        readonly ColorBrush syncGridColor;
+        readonly IPaint syncForeColor;
+        readonly IPaint syncBackgroundColor;
+        readonly IPaint syncGridForecolor;
+        readonly IPaint syncAxesColor;
+        readonly IPaint syncAxesCaptionsColor;
+        readonly IPaint syncAxesLabelsColor;
+        readonly IPaint syncGridColor;
         EnergyHistogram rawDistribution;
         EnergyHistogram activeDistribution;
         List<int> classWidths;

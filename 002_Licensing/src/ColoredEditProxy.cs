@@ -25,7 +25,7 @@ namespace Licensing
 
         private readonly IDictionary<ObjectId, ObjectId> _nodeIds = new Dictionary<ObjectId, ObjectId>();
 
-        private readonly IDictionary<ObjectId, ColorBrush> _colors = new Dictionary<ObjectId, ColorBrush>();
+        private readonly IDictionary<ObjectId, IPaint> _colors = new Dictionary<ObjectId, IPaint>();
 
         private readonly Random _random = new Random();
 
@@ -178,7 +178,7 @@ namespace Licensing
         /// <returns>
         ///     The colour.
         /// </returns>
-        private ColorBrush GetColor(IGridNode d)
+        private IPaint GetColor(IGridNode d)
         {
             // An edit keeps the colour it was first given for as long as its entry exists.
             if (_colors.ContainsKey(d.Id))
@@ -186,7 +186,7 @@ namespace Licensing
                 return _colors[d.Id];
             }
 
-            ColorBrush colour;
+            IPaint colour;
 
             // Draws random palette entries until none already stored compares equal under ==. The
             // palette has 30 entries.

@@ -15,7 +15,7 @@ namespace Licensing
 
 		public ColumnLabel(string label, int row, global::s4dti.ThemeManager theme)
 		{
-			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
+			IPaint fontTheme = theme.GetColor("MatrixEdit_Label");
 			PointUnit = s4dtg.Alignment2.Data;
 			labels = new System.Collections.Generic.List<ILabel>
 			{

@@ -25,14 +25,14 @@ namespace Licensing
         /// </summary>
         private readonly int _layer = 2000;
 
-        private readonly ColorBrush _lineColour;
+        private readonly IPaint _lineColour;
 
         private readonly IList<IDrawable> _drawables = new List<IDrawable>();
         private readonly IList<ILabel> _labels = new List<ILabel>();
         private readonly IList<IChartElement> _children = new List<IChartElement>();
         private readonly Point2D _labelOffset;
 
-        public EditNode(IGridNode edit, ColorBrush foregroundColor)
+        public EditNode(IGridNode edit, IPaint foregroundColor)
         {
             PointUnit = s4dtg.Alignment2.Data;
 

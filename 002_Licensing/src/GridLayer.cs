@@ -23,7 +23,7 @@ namespace Licensing
 		private readonly int _layer;
 		private readonly LineShape _horizontalLine;
 		private readonly LineShape _verticalLine;
-		private ColorBrush _gridColor;
+		private IPaint _gridColor;
 		private bool _isVisible = true;
 
 		public GridLayer(ThemeManager themeManager, int layer, double minX, double minY)

@@ -19,13 +19,13 @@ namespace Licensing {
         private LayerForChart textLayer;
 
         private IChangeNotifier changeNotifier { get; }
-        private ColorBrush foreground { get; }
-        private ColorBrush background { get; }
-        private ColorBrush minimumLineProperty { get; }
-        private ColorBrush maximumLineProperty { get; }
-        private ColorBrush averageLineProperty { get; }
-        private ColorBrush individualLinesProperty { get; }
-        private ColorBrush gridColor { get; }
+        private IPaint foreground { get; }
+        private IPaint background { get; }
+        private IPaint minimumLineProperty { get; }
+        private IPaint maximumLineProperty { get; }
+        private IPaint averageLineProperty { get; }
+        private IPaint individualLinesProperty { get; }
+        private IPaint gridColor { get; }
 
         private ObjectId seriesId { get; }
 

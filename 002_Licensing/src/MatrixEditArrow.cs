@@ -46,7 +46,7 @@ namespace Licensing
 		/// <summary>
 		/// The color
 		/// </summary>
-		private ColorBrush color;
+		private IPaint color;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MatrixEditArrow" /> class.
@@ -56,7 +56,7 @@ namespace Licensing
 		/// <param name="layer">The layer.</param>
 		/// <param name="colorTheme">The line color.</param>
 		/// <param name="arrowDirection">The direction of the line.</param>
-		public MatrixEditArrow(int channelIndex, int soundSourceIndex, int layer, ColorBrush colorTheme, ArrowDirection arrowDirection)
+		public MatrixEditArrow(int channelIndex, int soundSourceIndex, int layer, IPaint colorTheme, ArrowDirection arrowDirection)
 		{
 			color = colorTheme;
 			PointUnit = s4dtg.Alignment2.Data;

@@ -22,7 +22,7 @@ namespace Licensing
 
 		private readonly MatrixEditArrow columnArrow;
 
-		public MatrixEditCell(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
+		public MatrixEditCell(int channelindex, int soundsourceindex, int layer, IPaint colortheme)
 		{
 			PointUnit = s4dtg.Alignment2.Data;
 			layerIndex = layer;

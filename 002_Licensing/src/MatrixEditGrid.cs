@@ -15,7 +15,7 @@ namespace Licensing
 	{
 		private readonly System.Collections.Generic.HashSet<IChartElement> children;
 
-		private readonly ColorBrush gridColor;
+		private readonly IPaint gridColor;
 
 		private readonly System.Collections.Generic.List<MatrixEditArrow> rowLines;
 

@@ -29,7 +29,7 @@ namespace Licensing
 		/// <summary>
 		/// Creates a new marker placed at the given row and column of the matrix.
 		/// </summary>
-		public MatrixEditMarker(int channelindex, int soundsourceindex, int layer, ColorBrush colortheme)
+		public MatrixEditMarker(int channelindex, int soundsourceindex, int layer, IPaint colortheme)
 		{
 			PointUnit = s4dtg.Alignment2.Data;
 			layerIndex = layer;

@@ -17,12 +17,12 @@ namespace Licensing
 		/// <summary>
 		/// The light shadow color
 		/// </summary>
-		private readonly ColorBrush lightColor;
+		private readonly IPaint lightColor;
 
 		/// <summary>
 		/// The dark shadow color
 		/// </summary>
-		private readonly ColorBrush darkColor;
+		private readonly IPaint darkColor;
 
 		/// <summary>
 		/// The payload model of this entity
@@ -223,7 +223,7 @@ namespace Licensing
 			global::Geometry.PathGeometry path = new(points);
 			// The brush order gives one dark, two light and one dark, matching the four corner
 			// points passed to PathGeometry. Reordering the points changes which edge is dark.
-			System.Collections.Generic.List<ColorBrush> theme = new(4) { darkColor, lightColor, lightColor, darkColor };
+			System.Collections.Generic.List<IPaint> theme = new(4) { darkColor, lightColor, lightColor, darkColor };
 			return new GradientArea(path, theme);
 		}
 	}

@@ -15,7 +15,7 @@ namespace Licensing
 
 		public RowLabel(string label, int column, global::s4dti.ThemeManager theme)
 		{
-			ColorBrush fontTheme = theme.GetColor("MatrixEdit_Label");
+			IPaint fontTheme = theme.GetColor("MatrixEdit_Label");
 			PointUnit = s4dtg.Alignment2.Data;
 			Layout.wnhp.ocyl = 1.5707963267948966;
 			labels = new System.Collections.Generic.List<ILabel>

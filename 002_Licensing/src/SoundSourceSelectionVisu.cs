@@ -165,8 +165,8 @@ namespace Licensing
 		/// </summary>
 		private void UpdatePrimitives()
 		{
-			ColorBrush soundsource = theme.GetColor("TopView_SoundSource_OutlineColor");
-			ColorBrush soundsourceBG = theme.GetColor("TopView_SoundSource_BackgroundColor");
+			IPaint soundsource = theme.GetColor("TopView_SoundSource_OutlineColor");
+			IPaint soundsourceBG = theme.GetColor("TopView_SoundSource_BackgroundColor");
 
 			double width = Highlight == global::Highlighting.HighlightState.Highlighted || Highlight == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : LineWidth;
 

@@ -87,7 +87,7 @@ namespace Licensing
 			global::S4.Core.Point2D position = new global::S4.Core.Point2D(SoundSource.Left.X, SoundSource.Left.Y).Normalized();
 			double lineWidth = Highlight == global::Highlighting.HighlightState.Highlighted || Highlight == global::Highlighting.HighlightState.HighlightSelected ? HighlightedLineWidth : DefaultLineWidth;
 
-			ColorBrush outlineColor = themeManager.GetColor("TopView_SoundSource_OutlineColor");
+			IPaint outlineColor = themeManager.GetColor("TopView_SoundSource_OutlineColor");
 
 			shapes.Add(new LineShape(new System.Collections.Generic.List<global::S4.Core.Point2D>
 			{

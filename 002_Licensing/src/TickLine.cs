@@ -85,7 +85,7 @@ namespace Licensing
             _line.Color = GetGridColor();
         }
 
-        private ColorBrush GetGridColor()
+        private IPaint GetGridColor()
         {
             return _themeManager.GetColor("Grid_Color");
         }

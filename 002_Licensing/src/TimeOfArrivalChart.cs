@@ -22,18 +22,18 @@ namespace Licensing
 
 		private readonly IChangeNotifier changeNotifier;
 
-		private readonly ColorBrush foregroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
-		private readonly ColorBrush peakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColor");
-		private readonly ColorBrush referencePeakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColorReferenceSoundSource");
+		private readonly IPaint foregroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly IPaint peakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColor");
+		private readonly IPaint referencePeakColor = ThemeManager.CurrentTheme.GetColor("Charts_TimeOfArrivalPeakColorReferenceSoundSource");
 
-		private readonly ColorBrush backgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
-		private readonly ColorBrush outerBackgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
-		private readonly ColorBrush topAxisColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly IPaint backgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
+		private readonly IPaint outerBackgroundColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly IPaint topAxisColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
 
-		private readonly ColorBrush lineColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly IPaint lineColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
 
-		private readonly ColorBrush numberColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
-		private readonly ColorBrush gridColor = ThemeManager.CurrentTheme.GetColor("Grid_Color");
+		private readonly IPaint numberColor = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+		private readonly IPaint gridColor = ThemeManager.CurrentTheme.GetColor("Grid_Color");
 		private List<Sample> samples;
 
 		private Dictionary<ISoundSourceItem, double> peakValues;
