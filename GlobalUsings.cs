@@ -19,7 +19,6 @@ global using s4fs = FileBundles;
 global using s4fm = BRASATRA.Focus.Model;
 global using ArgumentChecks = Geometry.ArgumentGuard; // 013 calls 014's ArgumentGuard by this name
 global using Canvas2D = s4dtd;
-global using CanvasTheme = s4dtg; // 002's name of the 2-D drawing contracts
 global using s4dth = s4dti; // 002's name of 018's paints: its ArrowFill is SolidColorPaint
 global using ThemeManager = s4dti.ThemeManager; // 002 calls the theme manager unqualified (Startup, MainForm and others)
 global using s4dtw = App.Printing; // 002's name of 022, the WinForms 2-D view

@@ -28,24 +28,24 @@ namespace Licensing
         /// CursorForAngle. Opposite sectors share a cursor, so 0 and 15 both give SizeNS and the
         /// map wraps around.
         /// </summary>
-        private static readonly System.Collections.Generic.Dictionary<short, CanvasTheme.CursorType> CursorsBySector = new System.Collections.Generic.Dictionary<short, CanvasTheme.CursorType>
+        private static readonly System.Collections.Generic.Dictionary<short, s4dtg.CursorType> CursorsBySector = new System.Collections.Generic.Dictionary<short, s4dtg.CursorType>
         {
-            { 0, CanvasTheme.CursorType.SizeNS },
-            { 1, CanvasTheme.CursorType.SizeNWSE },
-            { 2, CanvasTheme.CursorType.SizeNWSE },
-            { 3, CanvasTheme.CursorType.SizeWE },
-            { 4, CanvasTheme.CursorType.SizeWE },
-            { 5, CanvasTheme.CursorType.SizeNESW },
-            { 6, CanvasTheme.CursorType.SizeNESW },
-            { 7, CanvasTheme.CursorType.SizeNS },
-            { 8, CanvasTheme.CursorType.SizeNS },
-            { 9, CanvasTheme.CursorType.SizeNWSE },
-            { 10, CanvasTheme.CursorType.SizeNWSE },
-            { 11, CanvasTheme.CursorType.SizeWE },
-            { 12, CanvasTheme.CursorType.SizeWE },
-            { 13, CanvasTheme.CursorType.SizeNESW },
-            { 14, CanvasTheme.CursorType.SizeNESW },
-            { 15, CanvasTheme.CursorType.SizeNS },
+            { 0, s4dtg.CursorType.SizeNS },
+            { 1, s4dtg.CursorType.SizeNWSE },
+            { 2, s4dtg.CursorType.SizeNWSE },
+            { 3, s4dtg.CursorType.SizeWE },
+            { 4, s4dtg.CursorType.SizeWE },
+            { 5, s4dtg.CursorType.SizeNESW },
+            { 6, s4dtg.CursorType.SizeNESW },
+            { 7, s4dtg.CursorType.SizeNS },
+            { 8, s4dtg.CursorType.SizeNS },
+            { 9, s4dtg.CursorType.SizeNWSE },
+            { 10, s4dtg.CursorType.SizeNWSE },
+            { 11, s4dtg.CursorType.SizeWE },
+            { 12, s4dtg.CursorType.SizeWE },
+            { 13, s4dtg.CursorType.SizeNESW },
+            { 14, s4dtg.CursorType.SizeNESW },
+            { 15, s4dtg.CursorType.SizeNS },
         };
         public DragEditMode(
             IFrameEntry connector,
@@ -222,7 +222,7 @@ namespace Licensing
         /// Example: angle 0.5 rad gives floor(0.5 / 0.3927) = 1, which is SizeNWSE. Any angle that
         /// maps to an index outside 0..15 raises KeyNotFoundException.
         /// </summary>
-        private static CanvasTheme.CursorType CursorForAngle(double angle)
+        private static s4dtg.CursorType CursorForAngle(double angle)
         {
             var index =
                 Convert.ToInt16(Math.Floor(angle / (2 * Math.PI / 16)));

@@ -11,7 +11,7 @@ namespace Licensing
         private readonly IResourceProvider resources;
         private readonly s4fgi.IToolState toolState;
         private readonly Agents.StateMachine<VenueState> currentState;
-        public EditModeController(IResourceProvider resources, IObservableSeries<IExecutableNode> nodes, IObservableSeries<IPanelModel> panels, IObservableSeries<IGroupNode2> groups, IPathFactory pathFactory, IRouteFactory routeFactory, IRouteProvider2 routeProvider, IRowMapper rowMapper, IValueHolder3 selection, IStateHolder stateHolder, Canvas2D.IGridNode gridNode, s4fgi.IToolState toolState, IHandleProvider handleProvider, IModelSource modelSource, CanvasTheme.IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, ISegmentFinder segmentFinder)
+        public EditModeController(IResourceProvider resources, IObservableSeries<IExecutableNode> nodes, IObservableSeries<IPanelModel> panels, IObservableSeries<IGroupNode2> groups, IPathFactory pathFactory, IRouteFactory routeFactory, IRouteProvider2 routeProvider, IRowMapper rowMapper, IValueHolder3 selection, IStateHolder stateHolder, Canvas2D.IGridNode gridNode, s4fgi.IToolState toolState, IHandleProvider handleProvider, IModelSource modelSource, s4dtg.IGridVisualizerFactory visualizerFactory, IEventSource2 eventSource, ISegmentFinder segmentFinder)
         {
             this.resources = resources;
             this.toolState = toolState;
@@ -36,7 +36,7 @@ namespace Licensing
 
             selection.ValueChanged += OnSelectionChanged;
         }
-        public CanvasTheme.PointerInfo Mode()
+        public s4dtg.PointerInfo Mode()
         {
             return resources.AsState();
         }

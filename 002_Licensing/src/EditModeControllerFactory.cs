@@ -51,7 +51,7 @@ namespace Licensing
         private Canvas2D.Curve renderer;
         private System.Collections.Generic.ICollection<Canvas2D.ActionButton>
         bindings;
-        private CanvasTheme.ChangeLogBase cursor;
+        private s4dtg.ChangeLogBase cursor;
         public UndefinedEditMode(
             IPositionable projection,
             IBatchWriter2 writer)
@@ -87,7 +87,7 @@ namespace Licensing
             get { return bindings; }
             private set { bindings = value; }
         }
-        public CanvasTheme.ChangeLogBase Session
+        public s4dtg.ChangeLogBase Session
         {
             get { return cursor; }
             private set { cursor = value; }

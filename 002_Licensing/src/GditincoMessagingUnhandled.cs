@@ -14,7 +14,7 @@ namespace Licensing
             this.resources = resources;
             this.resources.Source().AddNodes(nodes);
         }
-        public CanvasTheme.PointerInfo Mode()
+        public s4dtg.PointerInfo Mode()
         {
             return resources.AsState();
         }
@@ -52,11 +52,11 @@ namespace Licensing
                 changed = (System.Action)System.Delegate.Remove(changed, value);
             }
         }
-        CanvasTheme.Alignment2 Canvas2D.Curve.Priority
+        s4dtg.Alignment2 Canvas2D.Curve.Priority
         {
             get { return s4dtg.Alignment2.Data; }
         }
-        CanvasTheme.Alignment2 Canvas2D.Curve.Kind
+        s4dtg.Alignment2 Canvas2D.Curve.Kind
         {
             get { return s4dtg.Alignment2.Data; }
         }

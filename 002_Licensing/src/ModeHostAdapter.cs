@@ -11,9 +11,9 @@ namespace Licensing
         {
             this.visuals = visuals;
         }
-        public CanvasTheme.PointerInfo AsState()
+        public s4dtg.PointerInfo AsState()
         {
-            return (CanvasTheme.PointerInfo)visuals;
+            return (s4dtg.PointerInfo)visuals;
         }
         public Canvas2D.IVisualCollection Source()
         {

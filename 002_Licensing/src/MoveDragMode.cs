@@ -74,7 +74,7 @@ namespace Licensing
             offsetCalculator.SetStartPoint(point);
             updateSuspender.Show();
             Presenter.ViewMode =
-                CanvasTheme.CursorType.SizeAll;
+                s4dtg.CursorType.SizeAll;
         }
         public override void OnEntered(
             EventRunner.ObjectId id,
@@ -82,7 +82,7 @@ namespace Licensing
         {
             highlightingSelection.Assign(node.Tag);
             Presenter.ViewMode =
-                CanvasTheme.CursorType.Hand;
+                s4dtg.CursorType.Hand;
         }
         public override void OnDragged(
             EventRunner.ObjectId id,
@@ -125,7 +125,7 @@ namespace Licensing
                     position.Z,
                     out hit) &&
                 !context.TryActivate(
-                    CanvasTheme.KeyCode.Alt))
+                    s4dtg.KeyCode.Alt))
             {
                 relations.SetLabel(node,
                           hit.Area);

@@ -37,7 +37,7 @@ namespace Licensing
             EventRunner.Point2D point)
         {
             Presenter.ViewMode =
-                CanvasTheme.CursorType.OpenHand;
+                s4dtg.CursorType.OpenHand;
         }
         public override void OnDragStarted(
             EventRunner.ObjectId id,
@@ -62,7 +62,7 @@ namespace Licensing
             start = point;
             controller.StartDrag();
             Presenter.ViewMode =
-                CanvasTheme.CursorType.ClosedHand;
+                s4dtg.CursorType.ClosedHand;
         }
         public override void OnDragged(
             EventRunner.ObjectId id,
