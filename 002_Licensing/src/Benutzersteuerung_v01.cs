@@ -369,7 +369,7 @@ namespace Licensing
             {
                 alpha = 255;
             }
-            return new s4dth.SolidColorPaint(System.Drawing.Color.FromArgb(alpha, baseColor.Color));
+            return new s4dti.SolidColorPaint(System.Drawing.Color.FromArgb(alpha, baseColor.Color));
         }
 
         private void UpdateShapes()

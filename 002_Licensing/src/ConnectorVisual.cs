@@ -20,7 +20,7 @@ namespace Licensing
 		private readonly Paths.LayoutEngine local;
 		private readonly IEventSource barriers;
 		private readonly int layer;
-		private readonly s4dti.IPaint lineColor = new s4dth.SolidColorPaint(Color.DarkGray);
+		private readonly s4dti.IPaint lineColor = new s4dti.SolidColorPaint(Color.DarkGray);
 
 		private readonly IList<s4dtg.IDrawable> segments = new List<s4dtg.IDrawable>();
 

@@ -19,7 +19,7 @@ namespace Licensing
 		/// </summary>
 		public EditCollection(IEnumerable<IGridNode> source)
 		{
-			foreach (var edit in source.Select(edit => new EditNode(edit, new s4dth.SolidColorPaint(System.Drawing.Color.Black))))
+			foreach (var edit in source.Select(edit => new EditNode(edit, new s4dti.SolidColorPaint(System.Drawing.Color.Black))))
 			{
 				_children.Add(edit);
 			}

@@ -54,7 +54,7 @@ namespace Licensing
 															new EventRunner.Point2D(0.0056875, -0.0013125),
 															new EventRunner.Point2D(0.0056875, 0.0056875),
 															new EventRunner.Point2D(-0.0013125, 0.0056875) }),
-				new s4dth.SolidColorPaint(Color.FromArgb(128, Color.White)), this.axisColor);
+				new s4dti.SolidColorPaint(Color.FromArgb(128, Color.White)), this.axisColor);
 			arrowShapes.Clear();
 			arrowShapes.Add(background);
 			// creating the cursor. i.e. the two segments crossing each other at the corener of the bottom-left.

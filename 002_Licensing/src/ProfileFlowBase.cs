@@ -4,7 +4,7 @@ namespace Licensing
     /// Base for commands that act through a profile holder given at construction. Subclasses can
     /// read the holder but cannot replace it.
     /// </summary>
-    internal abstract class ProfileFlowBase : s4dtgg.EditToolBase
+    internal abstract class ProfileFlowBase : ChartEditor.EditToolBase
     {
         private IProfileHolder presenter;
 

@@ -568,7 +568,7 @@ namespace Licensing {
     }
 
     /// <summary>An object providing host services for projection.</summary>
-    internal sealed class ContextMenuBehavior : s4dtgg.EditToolBase {
+    internal sealed class ContextMenuBehavior : ChartEditor.EditToolBase {
         /// <summary>The picture exporter.</summary>
         private readonly IPlaybackControl boundaries;
 
@@ -609,9 +609,9 @@ namespace Licensing {
         /// <summary>Initializes a new instance of the <see cref="ContextMenuBehavior"/> class.</summary>
         /// <param name="exporter">The picture exporter.</param>
         public ContextMenuBehavior(IPlaybackControl exporter)
-            : this(exporter, new s4dtgg.ChangeSet(),
-                  new s4dtgg.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard, Caption = string.Empty },
-                  new s4dtgg.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelExportPicture, Caption = string.Empty }) {
+            : this(exporter, new ChartEditor.ChangeSet(),
+                  new ChartEditor.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelCopyPictureToClipboard, Caption = string.Empty },
+                  new ChartEditor.ChangeItem { Title = BRASATRA.Focus.Strings.CommonLabelExportPicture, Caption = string.Empty }) {
         }
 
         /// <summary>Handles the menu click event.</summary>

@@ -515,7 +515,7 @@ namespace AudioCoverage
             // Built once, eagerly, while registering; the factory method returns that same object
             // on every resolution. The false argument means the container does not manage its
             // disposal.
-            s4dtg.IGridVisualizerFactory gridVisualizerFactory = new s4dtw.SessionFactory().CreateSession();
+            s4dtg.IGridVisualizerFactory gridVisualizerFactory = new App.Printing.SessionFactory().CreateSession();
             container.Register(Component.For<s4dtg.IGridVisualizerFactory>().UsingFactoryMethod(() => gridVisualizerFactory, false).Named(ComponentKeys.NotifierKey));
         }
         private void RegisterRepositories()
