@@ -14,9 +14,6 @@ using DragInfo = s4dtg.EventClickMouseButton;
 using ChildNode = s4dtg.KeyCode;
 using Gesture = s4dtg.CursorType;
 using Margins = System.Drawing.Printing.Margins;
-using epgx = s4dtg.IAreaShape;
-using epgy = s4dtg.Arrow;
-using epha = s4dtg.IDrawable;
 
 namespace ChartEditor
 {
@@ -365,22 +362,22 @@ namespace ChartEditor
         internal LayoutNode(SceneNode data, IBoundsProvider rootCache, LayoutNode parentCache = null)
         {
             _data = data;
-            _lku = data.Depth;
+            _depth = data.Depth;
             _rootCache = rootCache;
-            _autoSize = _data.lezc;
+            _isClosed = _data.lezc;
             if (parentCache == null)
             {
-                _resDif = data.Layout.pcfp();
-                _lightClickable = data.IsVisible;
+                _transform = data.Layout.pcfp();
+                _isClickable = data.IsVisible;
             }
             else
             {
                 _parent = parentCache;
                 // The node is added to the parent's children before RebuildAll. The transform is
-                // worked out first, because RebuildPoints reads _resDif.
+                // worked out first, because RebuildPoints reads _transform.
                 _parent.AddChild(this);
-                _resDif = data.Layout.pcfp(parentCache._resDif);
-                _lightClickable = data.IsVisible && _parent.IsClickable;
+                _transform = data.Layout.pcfp(parentCache._transform);
+                _isClickable = data.IsVisible && _parent.IsClickable;
             }
             RebuildAll();
         }
@@ -398,55 +395,55 @@ namespace ChartEditor
                 if (l.Points.Count >= 2)
                     _lines.Add(l.Clone());
 
-            _circles.Clear();
+            _areas.Clear();
             foreach (var l in _data.Areas)
                 if (l.Area.oiaf >= 3)
-                    _circles.Add(l.Clone());
+                    _areas.Add(l.Clone());
 
-            _arcs.Clear();
+            _arrows.Clear();
             foreach (var l in _data.Arrows)
                 if (l.Corners.oiaf >= 2)
-                    _arcs.Add(l.Clone());
+                    _arrows.Add(l.Clone());
 
-            _bezierCurves.Clear();
+            _gradients.Clear();
             foreach (var l in _data.Gradients)
                 if (l.Area.oiaf >= 3)
-                    _bezierCurves.Add(l.Clone());
+                    _gradients.Add(l.Clone());
         }
 
         /// <summary>
-        /// _meshConnectors, _opt and _activeDown are filled together, so the same index refers to
+        /// _labels, _labelBounds and _activeStates are filled together, so the same index refers to
         /// the same mesh in all three. Every mesh starts out active.
         /// </summary>
         public void RebuildPoints()
         {
-            _meshConnectors.Clear();
-            _opt.Clear();
-            _activeDown.Clear();
+            _labels.Clear();
+            _labelBounds.Clear();
+            _activeStates.Clear();
             foreach (var m in _data.Labels)
             {
-                _meshConnectors.Add(m.Clone());
-                _opt.Add(_rootCache.ComputeBounds(m, _resDif, _data.TextSizeUnit));
-                _activeDown.Add(true);
+                _labels.Add(m.Clone());
+                _labelBounds.Add(_rootCache.ComputeBounds(m, _transform, _data.TextSizeUnit));
+                _activeStates.Add(true);
             }
         }
 
         // Getter only properities
         public SceneNode Data => _data;
-        public int Depth => _lku;
-        public IMapping Transform => _resDif;
-        public bool IsClickable => _lightClickable;
+        public int Depth => _depth;
+        public IMapping Transform => _transform;
+        public bool IsClickable => _isClickable;
 
-        public IList<IGradientArea> BezierCurves => _bezierCurves;
-        public IList<epgx> Circles => _circles;
-        public IList<epgy> Arcs => _arcs;
-        public IList<epha> Lines => _lines;
-        public IList<LayerRef> MeshConnectors => _meshConnectors;
+        public IList<IGradientArea> Gradients => _gradients;
+        public IList<IAreaShape> Areas => _areas;
+        public IList<Arrow> Arrows => _arrows;
+        public IList<IDrawable> Lines => _lines;
+        public IList<LayerRef> Labels => _labels;
 
-        public bool IsClosed => _autoSize;
-        public IList<BoundingBox?> MeshBounds => _opt;
+        public bool IsClosed => _isClosed;
+        public IList<BoundingBox?> LabelBounds => _labelBounds;
 
-        public IList<bool> ActiveStates => _activeDown;
+        public IList<bool> ActiveStates => _activeStates;
 
         public void DetachFromParent()
         {
@@ -460,7 +457,7 @@ namespace ChartEditor
         /// </summary>
         public void RecomputeTransform()
         {
-            _resDif = _parent != null ? _data.Layout.pcfp(_parent._resDif) : _data.Layout.pcfp();
+            _transform = _parent != null ? _data.Layout.pcfp(_parent._transform) : _data.Layout.pcfp();
             foreach (var c in _children)
                 c.RecomputeTransform();
         }
@@ -472,9 +469,9 @@ namespace ChartEditor
         public void RecomputeEnabled()
         {
             if (_parent != null)
-                _lightClickable = _parent.IsClickable && _data.IsVisible;
+                _isClickable = _parent.IsClickable && _data.IsVisible;
             else
-                _lightClickable = _data.IsVisible;
+                _isClickable = _data.IsVisible;
 
             foreach (var c in _children)
                 c.RecomputeEnabled();
@@ -485,7 +482,7 @@ namespace ChartEditor
         /// </summary>
         public void RefreshDepth()
         {
-            _lku = _data.Depth;
+            _depth = _data.Depth;
         }
 
         // Wrappers
@@ -501,22 +498,22 @@ namespace ChartEditor
         /// </summary>
         public void SetFlag(bool isActive, int meshIdx)
         {
-            _activeDown[meshIdx] = isActive;
+            _activeStates[meshIdx] = isActive;
         }
 
         private SceneNode _data;
         private HashSet<LayoutNode> _children = new HashSet<LayoutNode>();
-        private IMapping _resDif;
-        private bool _lightClickable;
-        private int _lku;
-        private readonly List<epgx> _circles = new List<epgx>();
-        private readonly List<epgy> _arcs = new List<epgy>();
-        private readonly List<epha> _lines = new List<epha>();
-        private readonly List<IGradientArea> _bezierCurves = new List<IGradientArea>();
-        private readonly List<LayerRef> _meshConnectors = new List<LayerRef>();
-        private readonly bool _autoSize;
-        private readonly List<BoundingBox?> _opt = new List<BoundingBox?>();
-        private readonly List<bool> _activeDown = new List<bool>();
+        private IMapping _transform;
+        private bool _isClickable;
+        private int _depth;
+        private readonly List<IAreaShape> _areas = new List<IAreaShape>();
+        private readonly List<Arrow> _arrows = new List<Arrow>();
+        private readonly List<IDrawable> _lines = new List<IDrawable>();
+        private readonly List<IGradientArea> _gradients = new List<IGradientArea>();
+        private readonly List<LayerRef> _labels = new List<LayerRef>();
+        private readonly bool _isClosed;
+        private readonly List<BoundingBox?> _labelBounds = new List<BoundingBox?>();
+        private readonly List<bool> _activeStates = new List<bool>();
         private LayoutNode _parent;
         private IBoundsProvider _rootCache;
     }

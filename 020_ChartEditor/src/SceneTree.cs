@@ -448,7 +448,7 @@ namespace ChartEditor
             foreach (LayoutNode layoutNode in group.Where(
                 candidate => candidate.IsClosed))
             {
-                foreach (Pair<LayerRef, int> layer in layoutNode.MeshConnectors.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
+                foreach (Pair<LayerRef, int> layer in layoutNode.Labels.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
                 {
                     LayerRef layerRef = layer.First;
                     if (layers.ContainsKey(-layerRef.Priority))
@@ -478,7 +478,7 @@ namespace ChartEditor
             {
                 foreach (var item in layer.Value)
                 {
-                    BoundingBox? bounds = item.Item1.MeshBounds[item.Item2];
+                    BoundingBox? bounds = item.Item1.LabelBounds[item.Item2];
                     // Null bounds always hide the item and never block others.
                     var visible = bounds != null && IsClearOfAll(placed, bounds.Value);
                     if (visible)
@@ -495,7 +495,7 @@ namespace ChartEditor
             bool clear = true;
             foreach (var item in placed)
             {
-                BoundingBox? placedBounds = item.Item1.MeshBounds[item.Item2];
+                BoundingBox? placedBounds = item.Item1.LabelBounds[item.Item2];
                 // Entries in placed always had non-null bounds, so Value does not throw here.
                 clear = clear && IsClear(bounds, placedBounds.Value);
             }

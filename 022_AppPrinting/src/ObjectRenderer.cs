@@ -180,7 +180,7 @@ namespace App.Printing
 
         private void DrawPolygons(LayoutNode visualObject, Graphics graphics, Pen pen, HighlightState colorScheme, SolidBrush brush)
         {
-            foreach (Arrow polygon in visualObject.Arcs)
+            foreach (Arrow polygon in visualObject.Arrows)
             {
                 IPaint fillColor = polygon.Fill;
                 IPaint lineColor = polygon.Outline;
@@ -221,7 +221,7 @@ namespace App.Printing
 
         private void DrawGradients(LayoutNode visualObject, Graphics graphics)
         {
-            foreach (IGradientArea gradient in visualObject.BezierCurves)
+            foreach (IGradientArea gradient in visualObject.Gradients)
             {
                 PathGeometry corners = gradient.Area;
                 PointF[] screenPoints = ObjectRenderer.TransformPoints(visualObject.Transform, visualObject.Data.PointUnit, this.layoutContext, corners);
@@ -244,7 +244,7 @@ namespace App.Printing
 
         private void DrawFills(LayoutNode visualObject, Graphics graphics, SolidBrush brush, HighlightState colorScheme)
         {
-            foreach (IAreaShape fill in visualObject.Circles)
+            foreach (IAreaShape fill in visualObject.Areas)
             {
                 brush.Color = fill.Color.Fill[colorScheme];
                 PathGeometry corners = fill.Area;
@@ -266,7 +266,7 @@ namespace App.Printing
             // back to this original.
             Matrix originalTransform = graphics.Transform;
             TextMeasurer measurer = new TextMeasurer();
-            foreach (Pair<ILabel, int> item in from o in visualObject.MeshConnectors.Select((ILabel o, int i) => new Pair<ILabel, int>(o, i))
+            foreach (Pair<ILabel, int> item in from o in visualObject.Labels.Select((ILabel o, int i) => new Pair<ILabel, int>(o, i))
                                              where visualObject.ActiveStates[o.Second]
                                              select o)
             {
