@@ -9,10 +9,6 @@ using Figure = S4.Core.Point2D;
 using Extent = Geometry.ViewBounds;
 using EditState = S4.Core.ObjectId;
 using SceneNode = s4dtg.IChartElement;
-using LayerRef = s4dtg.ILabel;
-using DragInfo = s4dtg.EventClickMouseButton;
-using ChildNode = s4dtg.KeyCode;
-using Gesture = s4dtg.CursorType;
 using Margins = System.Drawing.Printing.Margins;
 
 namespace ChartEditor
@@ -161,7 +157,7 @@ namespace ChartEditor
             _layerData.Depths.Remove(layer);
             OnResolutionChanged();
         }
-        public void ApplyChange(Gesture component)
+        public void ApplyChange(CursorType component)
         {
             _data.SetCursor(component);
         }
@@ -269,31 +265,31 @@ namespace ChartEditor
         private Figure SelectElement(Figure nav)
           => _args.Normalize(nav);
 
-        private void OnKeyDown(ChildNode obj)
+        private void OnKeyDown(KeyCode obj)
         {
             foreach (var c in _componentDataMap.Values)
                 c.OnKeyDown(obj);
         }
 
-        private void OnKeyUp(ChildNode obj)
+        private void OnKeyUp(KeyCode obj)
         {
             foreach (var c in _componentDataMap.Values)
                 c.OnKeyUp(obj);
         }
 
-        private void OnComponentMouseEntered(DragInfo button, Figure nav)
+        private void OnComponentMouseEntered(EventClickMouseButton button, Figure nav)
         {
             // The middle button is ignored by this handler and by the next one.
-            if (button == DragInfo.Middle)
+            if (button == EventClickMouseButton.Middle)
                 return;
 
             foreach (var c in _componentDataMap.Values)
                 c.OnPressed(button);
         }
 
-        private void OnComponentMouseExited(DragInfo button, Figure nav)
+        private void OnComponentMouseExited(EventClickMouseButton button, Figure nav)
         {
-            if (button == DragInfo.Middle)
+            if (button == EventClickMouseButton.Middle)
                 return;
 
             foreach (var c in _componentDataMap.Values)
@@ -301,7 +297,7 @@ namespace ChartEditor
                 ChangeLogBase clickType;
                 // For the right button, an element that has a context menu gets it shown by _data.
                 // All other elements receive OnReleased instead.
-                if (button == DragInfo.Right && c.TryGetMenu(out clickType))
+                if (button == EventClickMouseButton.Right && c.TryGetMenu(out clickType))
                 {
                     _data.ShowContextMenu(c, clickType);
                 }
@@ -316,7 +312,7 @@ namespace ChartEditor
                 c.OnDoubleClicked();
         }
 
-        private void OnComponentMouseDown(DragInfo button, Figure nav)
+        private void OnComponentMouseDown(EventClickMouseButton button, Figure nav)
         {
             foreach (var c in _componentDataMap.Values)
                 c.OnWheel(button);
@@ -438,7 +434,7 @@ namespace ChartEditor
         public IList<IAreaShape> Areas => _areas;
         public IList<Arrow> Arrows => _arrows;
         public IList<IDrawable> Lines => _lines;
-        public IList<LayerRef> Labels => _labels;
+        public IList<ILabel> Labels => _labels;
 
         public bool IsClosed => _isClosed;
         public IList<BoundingBox?> LabelBounds => _labelBounds;
@@ -510,7 +506,7 @@ namespace ChartEditor
         private readonly List<Arrow> _arrows = new List<Arrow>();
         private readonly List<IDrawable> _lines = new List<IDrawable>();
         private readonly List<IGradientArea> _gradients = new List<IGradientArea>();
-        private readonly List<LayerRef> _labels = new List<LayerRef>();
+        private readonly List<ILabel> _labels = new List<ILabel>();
         private readonly bool _isClosed;
         private readonly List<BoundingBox?> _labelBounds = new List<BoundingBox?>();
         private readonly List<bool> _activeStates = new List<bool>();

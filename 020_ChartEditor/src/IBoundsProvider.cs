@@ -1,5 +1,4 @@
 using s4dtg;
-using LayerRef = s4dtg.ILabel;
 using RenderContext = s4dtg.Alignment2;
 
 using static System.Math;
@@ -13,6 +12,6 @@ namespace ChartEditor
         /// Gives the bounds of one layer under the mapping and render context; the scene tree uses
         /// these to decide overlaps.
         /// </summary>
-        s4ge.BoundingBox ComputeBounds(LayerRef layer, s4ge.IMapping mapping, RenderContext context);
+        s4ge.BoundingBox ComputeBounds(ILabel layer, s4ge.IMapping mapping, RenderContext context);
     }
 }

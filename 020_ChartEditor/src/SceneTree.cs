@@ -7,7 +7,6 @@ using Geometry;
 using App.Printing;
 using EditState = S4.Core.ObjectId;
 using SceneNode = s4dtg.IChartElement;
-using LayerRef = s4dtg.ILabel;
 
 namespace ChartEditor
 {
@@ -448,9 +447,9 @@ namespace ChartEditor
             foreach (LayoutNode layoutNode in group.Where(
                 candidate => candidate.IsClosed))
             {
-                foreach (Pair<LayerRef, int> layer in layoutNode.Labels.Select((reference, index) => new Pair<LayerRef, int>(reference, index)))
+                foreach (Pair<ILabel, int> layer in layoutNode.Labels.Select((reference, index) => new Pair<ILabel, int>(reference, index)))
                 {
-                    LayerRef layerRef = layer.First;
+                    ILabel layerRef = layer.First;
                     if (layers.ContainsKey(-layerRef.Priority))
                     {
                         layers[-layerRef.Priority].Add(new Tuple<LayoutNode, int>(layoutNode, layer.Second));

@@ -4,7 +4,7 @@ using s4dti;
 namespace s4dtg
 {
     /// <summary>
-    /// A text of a scene node (020 calls it LayerRef, 022 ephd): its anchor point, size, alignment to
+    /// A text of a scene node (022 called it ephd): its anchor point, size, alignment to
     /// the anchor, font and the priority with which it stays shown where labels overlap; Clone() gives a copy.
     /// </summary>
     public interface ILabel
