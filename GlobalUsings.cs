@@ -37,9 +37,6 @@ global using IFolderDialog = FileDialogs.FolderDialogBase; // 002's name of the 
 global using MessageDialog = FileDialogs.MessageBoxDialogBase; // 002's name of the message box (ekpw Icon, ekpv Buttons)
 global using MessageIcon = FileDialogs.MessageIconKind; // 002's name of a message box icon (Error = Critical)
 global using MessageButtons = FileDialogs.MessageButtonsKind; // 002's name of a message box's buttons
-global using ConnectionRequest = ProcessorArrays.Input; // 002's name of a processor's input port
-global using IConnectionView = ProcessorArrays.IProcessor; // 002's name of a processor with ports
-global using ISoundSourceOutput = ProcessorArrays.Output; // 002's name of a processor's output port
 global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
 global using Vector32 = Geometry.Point3D; // 002's name of 024's point (qrpm/qrpn/qrpo are X/Y/Z; issue 23)
 global using DataSource = Geometry.IScene; // 002's name of a body's pose (PositionOrientation2 implements it; ymyp/ymyo Inverse/Forward: a local point to the parent and back, yhww Changed)

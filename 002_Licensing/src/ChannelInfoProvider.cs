@@ -83,7 +83,7 @@ namespace Licensing
     private void UpdateChannels()
     {
       channels = new List<IChannel>();
-      foreach (ConnectionRequest s in ((IConnectionView)soundSource.Parent).InputPorts)
+      foreach (Input s in ((IProcessor)soundSource.Parent).InputPorts)
       {
         // One entry per connection, in the order the parent lists its connections.
         channels.Add(new ChannelInfo(soundSource.Parent.GetStartIndex(s), soundSource.Parent.GetEndIndex(s)));

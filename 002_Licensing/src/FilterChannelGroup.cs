@@ -10,7 +10,7 @@ namespace Licensing
 {
     internal class FilterChannelGroup : Agents.DataObject, ILevelMeasure, Agents.IWorkItem
     {
-        private readonly IConnectionView signalProcessor;
+        private readonly IProcessor signalProcessor;
 
         private readonly ISoundSourceItem legacySoundSource;
 
@@ -22,7 +22,7 @@ namespace Licensing
 
         private IList<hezm> channels;
 
-        public FilterChannelGroup(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+        public FilterChannelGroup(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
             : base(DataObjectType.DataObject)
         {
             ValidateArguments(signalProcessor, legacySoundSource, calculationSettings, filterChannelFactory, filterChannelGroupFactory);
@@ -74,7 +74,7 @@ namespace Licensing
             return this.signalProcessor.InputPorts.Select(connection => this.CreateRoute(connection));
         }
 
-        private ILevelRoute CreateRoute(ConnectionRequest connection)
+        private ILevelRoute CreateRoute(Input connection)
         {
             return this.filterChannelFactory.CreateRoute(this.legacySoundSource, this.calculationSettings, connection.Id);
         }
@@ -82,7 +82,7 @@ namespace Licensing
         /// <summary>
         /// Checks run before any field is set, so a rejected argument leaves nothing half built.
         /// </summary>
-        private static void ValidateArguments(IConnectionView signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+        private static void ValidateArguments(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
         {
             ArgumentGuard.ThrowIfNullNamed(signalProcessor, nameof(signalProcessor));
             ArgumentGuard.ThrowIfNullNamed(legacySoundSource, nameof(legacySoundSource));

@@ -32,7 +32,7 @@ namespace Licensing
             IAudioProject project = this.GetProject();
 
             // Exactly one connection must carry the input's id; none or several throw.
-            ConnectionRequest connection = FindConnection(input, project);
+            Input connection = FindConnection(input, project);
 
             // The connection's position selects the matching inverted route, so routes and
             // connections must share the same order.
@@ -43,7 +43,7 @@ namespace Licensing
             return this.Compute(receivers, project, connection, filter);
         }
 
-        private TransferFunction[] Compute(hfaw[] receivers, IAudioProject project, ConnectionRequest connection, TransferFunction filter)
+        private TransferFunction[] Compute(hfaw[] receivers, IAudioProject project, Input connection, TransferFunction filter)
         {
             TransferFunction[] results = new TransferFunction[receivers.Length];
 
@@ -65,14 +65,14 @@ namespace Licensing
             return filter;
         }
 
-        private static int GetConnectionIndex(IAudioProject project, ConnectionRequest connection)
+        private static int GetConnectionIndex(IAudioProject project, Input connection)
         {
-            return ((IConnectionView)project).InputPorts.IndexOf(connection);
+            return ((IProcessor)project).InputPorts.IndexOf(connection);
         }
 
-        private static ConnectionRequest FindConnection(Tuple<ObjectId, TransferFunction> input, IAudioProject project)
+        private static Input FindConnection(Tuple<ObjectId, TransferFunction> input, IAudioProject project)
         {
-            return ((IConnectionView)project).InputPorts.Single(connection => connection.Id == input.Item1);
+            return ((IProcessor)project).InputPorts.Single(connection => connection.Id == input.Item1);
         }
 
         private IAudioProject GetProject()

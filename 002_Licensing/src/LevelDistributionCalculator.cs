@@ -26,7 +26,7 @@ foreach (ISoundProject project in channelGroups.Sessions)
 IList<ProcessorArrays.IChangeNotifier> sources = project.Groups;
 IList<ObjectId> keys = project.Keys;
 // The channel count comes from the first group, so every project needs at least one group.
-IList<ConnectionRequest> inputs = sources[0].UnderlyingProcessor.InputPorts;
+IList<Input> inputs = sources[0].UnderlyingProcessor.InputPorts;
 for (int index = 0; index < keys.Count; index++)
 {
 if (keys[index].mnhe == input.Item1.mnhe)
@@ -65,7 +65,7 @@ TransferFunction silence = new TransferFunction(spectrum.Context);
 double[] levels = new double[receivers.Length];
 TransferFunction[] results;
 TransferFunction[] partial;
-IList<ConnectionRequest> outputs;
+IList<Input> outputs;
 S4.Core.Point3D[] positions;
 bool isFirst;
 for (int bin = 0; bin < silence.Length; bin++)
@@ -97,7 +97,7 @@ next = swap;
 
 results = new TransferFunction[receivers.Length];
 partial = new TransferFunction[receivers.Length];
-outputs = ((IConnectionView)project).InputPorts;
+outputs = ((IProcessor)project).InputPorts;
 positions = new S4.Core.Point3D[receivers.Length];
 for (int receiver = 0; receiver < receivers.Length; receiver++)
 {

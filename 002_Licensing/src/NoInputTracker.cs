@@ -58,7 +58,7 @@ namespace Licensing {
                     channelIndex++;
                     int channelCount = pathOutputs.Count;
                     for ( int j = 0; j < channelCount; j++ ) {
-                        ConnectionRequest request = new ConnectionRequest( FormatName( channelIndex, channelCount, j ) );
+                        Input request = new Input( FormatName( channelIndex, channelCount, j ) );
                         OutputSlot output = pathOutputs[ j ];
                         newEntries.Add( new TrackedItem( request, i, j, output ) );
                     }

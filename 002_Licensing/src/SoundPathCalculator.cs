@@ -120,7 +120,7 @@ namespace Licensing
       return angularLevelSpectra;
     }
 
-    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, ConnectionRequest driver, SignalContext systemDefinitionFrequencyScale, AirMedium environmentOrigin)
+    private static GeometryBatch CalculateDriverSpectrum(ISourceGroup acousticSource, IList<Sample> mappingPoints, Input driver, SignalContext systemDefinitionFrequencyScale, AirMedium environmentOrigin)
     {
       S4.Core.Point3D[] mappingPositions = mappingPoints.ToPoints().ToArray();
       GeometryBatch spec = new GeometryBatch(new List<TransferFunction>(), new List<double>(), isValid: true);

@@ -15,7 +15,7 @@ namespace Licensing
     /// Sound source processor without outputs. Routes inputs through a NoInputTracker and computes
     /// per-point complex responses and delays from the channel.
     /// </summary>
-    class SoundSourceProcessor : IAudioProject, IConnectionView, s4lo.IPersistable, IColorDescribable, IColorPersistable, IColorWriter
+    class SoundSourceProcessor : IAudioProject, IProcessor, s4lo.IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         private const string ProcessorTypeName = "S4.Focus.Model.SoundSourceProcessor";
         private const string InputsKey = "Inputs";
@@ -25,7 +25,7 @@ namespace Licensing
         /// </summary>
         public const string NoInputName = "noinput";
 
-        private List<ConnectionRequest> inputs;
+        private List<Input> inputs;
         private Channel channel;
         private NoInputTracker tracker;
 
@@ -37,14 +37,14 @@ namespace Licensing
 
         public SoundSourceProcessor(Channel def)
         {
-            inputs = new List<ConnectionRequest>();
+            inputs = new List<Input>();
             SetChannel(def);
         }
 
         /// <summary>
         /// Retrieve ordered list of available sound source inputs
         /// </summary>
-        public IList<ConnectionRequest> InputPorts
+        public IList<Input> InputPorts
         {
             get
             {
@@ -57,11 +57,11 @@ namespace Licensing
             }
         }
 
-        public IList<ISoundSourceOutput> OutputPorts
+        public IList<Output> OutputPorts
         {
             get
             {
-                return new List<ISoundSourceOutput>().AsReadOnly();
+                return new List<Output>().AsReadOnly();
             }
         }
 
@@ -108,7 +108,7 @@ namespace Licensing
         /// </summary>
         public event System.Action ProjectChanged;
 
-        public void Configure(ConnectionRequest input, EventRunner.Point3D[] points, TransferFunction spectrum, AirMedium interval, bool passive, TransferFunction[] measuredsignals, double[] losses)
+        public void Configure(Input input, EventRunner.Point3D[] points, TransferFunction spectrum, AirMedium interval, bool passive, TransferFunction[] measuredsignals, double[] losses)
         {
             lock (tracker.Tag)
             {
@@ -170,7 +170,7 @@ namespace Licensing
             }
         }
 
-        public ResponseQuery QueryResponse(ConnectionRequest request, ComplexSignal input, out bool foundsomething)
+        public ResponseQuery QueryResponse(Input request, ComplexSignal input, out bool foundsomething)
         {
             lock (tracker.Tag)
             {
@@ -222,7 +222,7 @@ namespace Licensing
         public void Load(IDataStore reader, KeyPath key, s4lo.LoadState context)
         {
             // Replaces the list, whereas Save writes the existing one.
-            inputs = new List<ConnectionRequest>();
+            inputs = new List<Input>();
             ColorServices.Read(inputs, reader, key + InputsKey, context);
         }
 
@@ -269,13 +269,13 @@ namespace Licensing
             ColorServices.Register(ProcessorTypeName, CurrentVersion, ()=>new SoundSourceProcessor());
         }
 
-        public int GetStartIndex(ConnectionRequest input)
+        public int GetStartIndex(Input input)
         {
             // Throws when input is not tracked, and reads without taking the tracker lock.
             return tracker.Entries.First(entry => entry.Source == input).Index;
         }
 
-        public int GetEndIndex(ConnectionRequest input)
+        public int GetEndIndex(Input input)
         {
             return tracker.Entries.First(entry => entry.Source == input).Channel;
         }

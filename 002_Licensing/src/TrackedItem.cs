@@ -9,10 +9,10 @@ namespace Licensing {
         /// </summary>
         private int index;
         private int channelIndex;
-        private ConnectionRequest source;
+        private Input source;
         private OutputSlot destination;
 
-        public TrackedItem( ConnectionRequest source, int index, int channel, OutputSlot destination ) {
+        public TrackedItem( Input source, int index, int channel, OutputSlot destination ) {
             this.Source = source;
             this.Index = index;
             this.Channel = channel;
@@ -29,7 +29,7 @@ namespace Licensing {
             private set { channelIndex = value; }
         }
 
-        public ConnectionRequest Source {
+        public Input Source {
             get { return source; }
             private set { source = value; }
         }
