@@ -105,7 +105,7 @@ namespace Tests
 
         private sealed class NoChannels : S4.SignalNetwork.Objects.Interfaces.ILevelMeasure
         {
-            public IList<S4.SignalNetwork.Objects.Interfaces.hezm> Channels { get; } = new List<S4.SignalNetwork.Objects.Interfaces.hezm>();
+            public IList<S4.SignalNetwork.Objects.Interfaces.SourceChannel> Channels { get; } = new List<S4.SignalNetwork.Objects.Interfaces.SourceChannel>();
         }
 
         private sealed class Filters : S4.SignalNetwork.Objects.Interfaces.hfan

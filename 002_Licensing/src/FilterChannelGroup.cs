@@ -18,11 +18,11 @@ namespace Licensing
 
         private readonly IRouteFactory2 filterChannelFactory;
 
-        private readonly hezn filterChannelGroupFactory;
+        private readonly IChannelFactory filterChannelGroupFactory;
 
-        private IList<hezm> channels;
+        private IList<SourceChannel> channels;
 
-        public FilterChannelGroup(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+        public FilterChannelGroup(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, IChannelFactory filterChannelGroupFactory)
             : base(DataObjectType.DataObject)
         {
             ValidateArguments(signalProcessor, legacySoundSource, calculationSettings, filterChannelFactory, filterChannelGroupFactory);
@@ -45,7 +45,7 @@ namespace Licensing
             this.CreateChannels(routes);
         }
 
-        public IList<hezm> Channels
+        public IList<SourceChannel> Channels
         {
             get
             {
@@ -64,8 +64,8 @@ namespace Licensing
         /// </summary>
         private void CreateChannels(IEnumerable<ILevelRoute> routes)
         {
-            this.Channels = new List<hezm>();
-            var channel = this.filterChannelGroupFactory.qrdc(routes, this.legacySoundSource.Label);
+            this.Channels = new List<SourceChannel>();
+            var channel = this.filterChannelGroupFactory.Create(routes, this.legacySoundSource.Label);
             this.Channels.Add(channel);
         }
 
@@ -82,7 +82,7 @@ namespace Licensing
         /// <summary>
         /// Checks run before any field is set, so a rejected argument leaves nothing half built.
         /// </summary>
-        private static void ValidateArguments(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, hezn filterChannelGroupFactory)
+        private static void ValidateArguments(IProcessor signalProcessor, ISoundSourceItem legacySoundSource, IMetrics calculationSettings, IRouteFactory2 filterChannelFactory, IChannelFactory filterChannelGroupFactory)
         {
             ArgumentGuard.ThrowIfNullNamed(signalProcessor, nameof(signalProcessor));
             ArgumentGuard.ThrowIfNullNamed(legacySoundSource, nameof(legacySoundSource));

@@ -3,8 +3,8 @@ namespace Licensing {
     [Export]
     internal class ProcessorFactory : IMeasureFactory {
         private readonly IRouteFactory2 routeFactory;
-        private readonly s4siso.hezn calculator;
-        public ProcessorFactory(IRouteFactory2 routeFactory, s4siso.hezn calculator) {
+        private readonly s4siso.IChannelFactory calculator;
+        public ProcessorFactory(IRouteFactory2 routeFactory, s4siso.IChannelFactory calculator) {
             this.routeFactory = routeFactory;
             this.calculator = calculator;
         }

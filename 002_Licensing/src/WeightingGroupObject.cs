@@ -26,20 +26,20 @@ namespace Licensing
          metrics = prediction;
          project = obj.Session;
       }
-      public IList<s4siso.hezm> Channels
+      public IList<s4siso.SourceChannel> Channels
       {
          get
          {
             // Built anew on every read, so each access returns new filter instances.
             var substOptimPreds = new List<s4siso.ILevelRoute>(project.Keys.Cast<s4co.ObjectId>().Select(key => new WeightingFilter(sources, metrics, key)));
-            return new List<s4siso.hezm>
+            return new List<s4siso.SourceChannel>
             {
-               new s4siso.hezg().qrdc(substOptimPreds, sources[0].Owner.Source.Name)
+               new s4siso.ChannelFactory().Create(substOptimPreds, sources[0].Owner.Source.Name)
             };
          }
       }
 
-      public s4siso.hezm Summary
+      public s4siso.SourceChannel Summary
       {
          get
          {

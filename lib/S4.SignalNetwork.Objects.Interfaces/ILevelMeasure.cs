@@ -7,6 +7,6 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// </summary>
     public interface ILevelMeasure
     {
-        IList<hezm> Channels { get; }
+        IList<SourceChannel> Channels { get; }
     }
 }

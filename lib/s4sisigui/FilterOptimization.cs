@@ -75,7 +75,7 @@ namespace s4sisigui
         private static void Run(hfaw[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, CancellationToken token)
         {
             Dictionary<ObjectId, hfal> filters = new Dictionary<ObjectId, hfal>();
-            foreach (hezm channel in channels.Channels)
+            foreach (SourceChannel channel in channels.Channels)
             {
                 foreach (ILevelRoute route in channel.Routes)
                 {

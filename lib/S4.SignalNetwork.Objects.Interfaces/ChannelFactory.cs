@@ -5,11 +5,11 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// The channel factory: one channel holding all the given routes.
     /// </summary>
-    public class hezg : hezn
+    public class ChannelFactory : IChannelFactory
     {
-        public hezm qrdc(IEnumerable<ILevelRoute> routes, string label)
+        public SourceChannel Create(IEnumerable<ILevelRoute> routes, string label)
         {
-            return new hezm(routes, label);
+            return new SourceChannel(routes, label);
         }
     }
 }

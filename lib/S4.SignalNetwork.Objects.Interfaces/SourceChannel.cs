@@ -3,11 +3,11 @@ using System.Collections.Generic;
 namespace S4.SignalNetwork.Objects.Interfaces
 {
     /// <summary>
-    /// A channel: the routes that feed it under one label. Made by <see cref="hezn.qrdc"/>.
+    /// A channel: the routes that feed it under one label. Made by <see cref="IChannelFactory.Create"/>.
     /// </summary>
-    public class hezm
+    public class SourceChannel
     {
-        public hezm(IEnumerable<ILevelRoute> routes, string label)
+        public SourceChannel(IEnumerable<ILevelRoute> routes, string label)
         {
             Routes = new List<ILevelRoute>(routes);
             Label = label;

@@ -5,8 +5,8 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// Makes a channel from its routes and label.
     /// </summary>
-    public interface hezn
+    public interface IChannelFactory
     {
-        hezm qrdc(IEnumerable<ILevelRoute> routes, string label);
+        SourceChannel Create(IEnumerable<ILevelRoute> routes, string label);
     }
 }
