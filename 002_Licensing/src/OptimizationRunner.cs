@@ -77,7 +77,7 @@ namespace Licensing
 			} else {
 				optimizationFactory = firOptimizationFactory;
 				windowInfo = new ModalHostSettings (
-					settings.Parameters.shlv == s4siso.hezx.shlw ?
+					settings.Parameters.Dimension == s4siso.OptimizationDimension.shlw ?
 					BRASATRA.Focus.Strings.FirOptimizerTitle :
 					BRASATRA.Focus.Strings.FirOptimizerTitle3D,
 					optimizerModel,
@@ -163,7 +163,7 @@ namespace Licensing
 
 		private void ApplyDimension (ISoundSourceItem sourceItem, IAcceptRule acceptRule) {
 			bool accepted = acceptRule.Accept (sourceItem);
-			settings.Parameters.shlv = accepted ? hezx.shlx : hezx.shlw;
+			settings.Parameters.Dimension = accepted ? OptimizationDimension.shlx : OptimizationDimension.shlw;
 		}
 
 		private void CloseWindow () {

@@ -18,7 +18,7 @@ namespace Licensing
    internal class OptimizerSettings : s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
    {
       private const string SettingsTypeName = "S4.Focus.Model.Optimizer.OptimizerSettings";
-      private s4siso.hfah parameters;
+      private s4siso.OptimizationParameters parameters;
       private ReceiverAreaTargetInfos targetInfos;
       private int activeIndex;
       private readonly s4co.ObjectId id = new s4co.ObjectId();
@@ -35,7 +35,7 @@ namespace Licensing
 
       public OptimizerSettings()
       {
-         this.parameters = new s4siso.hfah();
+         this.parameters = new s4siso.OptimizationParameters();
          this.targetInfos = new ReceiverAreaTargetInfos();
          this.activeIndex = -1;
       }
@@ -52,11 +52,11 @@ namespace Licensing
       public OptimizerSettings(OptimizerSettings source)
       {
          targetInfos = new ReceiverAreaTargetInfos();
-         this.parameters = new s4siso.hfah();
+         this.parameters = new s4siso.OptimizationParameters();
          this.CopyFrom(source);
       }
 
-      public s4siso.hfah Parameters
+      public s4siso.OptimizationParameters Parameters
       {
          get
          {
@@ -110,7 +110,7 @@ namespace Licensing
 
       public void Load(s4lo.IDataStore reader, s4lo.KeyPath key, s4lo.LoadState context)
       {
-         this.parameters = (s4siso.hfah)s4lo.ColorServices.Read(reader, key + ParametersKey, context);
+         this.parameters = (s4siso.OptimizationParameters)s4lo.ColorServices.Read(reader, key + ParametersKey, context);
          this.targetInfos = (ReceiverAreaTargetInfos)s4lo.ColorServices.Read(reader, key + TargetInfosKey, context);
          // A missing GuidToTI entry leaves the map empty, which makes ApplyModel fall back to
          // matching by name.
@@ -195,7 +195,7 @@ namespace Licensing
       /// </summary>
       public void CopyFrom(OptimizerSettings source)
       {
-         this.parameters.qnxd(source.parameters);
+         this.parameters.CopyFrom(source.parameters);
          targetInfoByGuid.Clear();
          List<ReceiverAreaTargetInfo> copies = new List<ReceiverAreaTargetInfo>();
          foreach (ReceiverAreaTargetInfo original in source.targetInfos.TargetInfos)

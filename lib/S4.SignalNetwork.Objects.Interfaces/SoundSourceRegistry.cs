@@ -9,7 +9,7 @@ namespace S4.SignalNetwork.Objects.Interfaces
     {
         public static void Register()
         {
-            ColorServices.Register(hfah.TypeName, hfah.Version, () => new hfah());
+            ColorServices.Register(OptimizationParameters.TypeName, OptimizationParameters.Version, () => new OptimizationParameters());
         }
     }
 }

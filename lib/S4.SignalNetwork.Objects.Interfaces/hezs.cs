@@ -6,6 +6,6 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// </summary>
     public interface hezs
     {
-        hezr yntq(hfah parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver);
+        hezr yntq(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver);
     }
 }

@@ -37,7 +37,7 @@ namespace s4sisigui
             this.splineSolverFactory = splineSolverFactory;
         }
 
-        public hezr yntq(hfah parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
+        public hezr yntq(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
         {
             return new FilterOptimization(receivers, channels, model, calculator, results);
         }

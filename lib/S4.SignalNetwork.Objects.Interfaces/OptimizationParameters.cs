@@ -5,22 +5,22 @@ namespace S4.SignalNetwork.Objects.Interfaces
 {
     /// <summary>
     /// The stored parameters of an optimisation: whether it works in the plane or in space
-    /// (<see cref="shlv"/>). Registered by <see cref="SoundSourceRegistry.Register"/>.
+    /// (<see cref="Dimension"/>). Registered by <see cref="SoundSourceRegistry.Register"/>.
     /// </summary>
-    public class hfah : IColorWriter
+    public class OptimizationParameters : IColorWriter
     {
         internal const string TypeName = "S4.SignalNetwork.Objects.OptimizationParameters";
         internal static readonly FormatVersion Version = new FormatVersion(1, 0);
         private const string DimensionKey = "D";
 
-        public hezx shlv { get; set; }
+        public OptimizationDimension Dimension { get; set; }
 
         /// <summary>
         /// Takes over the values of <paramref name="source"/>.
         /// </summary>
-        public void qnxd(hfah source)
+        public void CopyFrom(OptimizationParameters source)
         {
-            shlv = source.shlv;
+            Dimension = source.Dimension;
         }
 
         public ObjectId Id { get; } = new ObjectId();
@@ -31,13 +31,13 @@ namespace S4.SignalNetwork.Objects.Interfaces
 
         public void Load(IDataStore store, KeyPath path, LoadState state)
         {
-            store.Read(path + DimensionKey, out int dimension, (int)hezx.shlw);
-            shlv = (hezx)dimension;
+            store.Read(path + DimensionKey, out int dimension, (int)OptimizationDimension.shlw);
+            Dimension = (OptimizationDimension)dimension;
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
-            store.Write(path + DimensionKey, (int)shlv);
+            store.Write(path + DimensionKey, (int)Dimension);
         }
     }
 }
