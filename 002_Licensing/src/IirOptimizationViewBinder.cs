@@ -13,7 +13,7 @@ namespace Licensing
 		private readonly IFinishStep finishStep;
 		private readonly SynchronizationContext context;
 
-		public IirOptimizationViewBinder (s4fgi.IOptimizerView view, s4siso.hezr optimization, IFinishStep finishStep) {
+		public IirOptimizationViewBinder (s4fgi.IOptimizerView view, s4siso.IOptimizationRun optimization, IFinishStep finishStep) {
 			this.finishStep = finishStep;
 			context = SynchronizationContext.Current;
 			optimization.Finished += OnFinished;

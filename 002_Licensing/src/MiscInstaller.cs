@@ -22,13 +22,13 @@ namespace Licensing
 			ContainerExtensions.RegisterSingleton<ItemFactory, StandardItemFactory>(container);
 			ContainerExtensions.RegisterSingleton<ImageFactory, StandardImageFactory>(container);
 			// The optimization runs: FIR runs on the calculator set, the Paused mode's runs on the
-			// dialog set (occurrences 0 and 1 of the hezs parameters); the 3D run is allowed by
+			// dialog set (occurrences 0 and 1 of the IOptimizationFactory parameters); the 3D run is allowed by
 			// the whitelist checks.
 			container.Register(Component.For<FirmakerWhitelistCheck>(), Component.For<SoundSourceWhitelistCheck>(), Component.For<WhitelistedSignatureChecker>());
 			ContainerExtensions.RegisterSingleton<IAcceptRule, WhitelistChecker>(container);
 			container.Register(Component.For<s4sisigui.CalculatorSet>(), Component.For<s4sisigui.DialogCalculatorSet>());
-			string firParameter = ContainerExtensions.GetConstructorParameterName<s4siso.hezs>(typeof(OptimizationSessionFactory), 0, 0);
-			string drarovoParameter = ContainerExtensions.GetConstructorParameterName<s4siso.hezs>(typeof(OptimizationSessionFactory), 0, 1);
+			string firParameter = ContainerExtensions.GetConstructorParameterName<s4siso.IOptimizationFactory>(typeof(OptimizationSessionFactory), 0, 0);
+			string drarovoParameter = ContainerExtensions.GetConstructorParameterName<s4siso.IOptimizationFactory>(typeof(OptimizationSessionFactory), 0, 1);
 			container.Register(Component.For<ILifecycleFactory>().ImplementedBy<OptimizationSessionFactory>().DependsOn(Dependency.OnComponent(firParameter, typeof(s4sisigui.CalculatorSet))).DependsOn(Dependency.OnComponent(drarovoParameter, typeof(s4sisigui.DialogCalculatorSet))).LifestyleSingleton());
 		}
 	}

@@ -11,7 +11,7 @@ namespace Licensing
 	internal partial class OptimizationRunner : ILifecycle
 	{
 		private readonly ResultSetObject results;
-		private readonly s4siso.hezr optimization;
+		private readonly s4siso.IOptimizationRun optimization;
 		private readonly s4fgi.IOptimizerView optimizerModel;
 		private readonly OptimizerSettings settings;
 		private readonly ISoundSourceItem item;
@@ -30,8 +30,8 @@ namespace Licensing
 			IFirOptimizerViewFactory firModelFactory,
 			IDrarovoOptimizerViewFactory drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
-			s4siso.hezs firOptimizationFactory,
-			s4siso.hezs drarovoOptimizationFactory,
+			s4siso.IOptimizationFactory firOptimizationFactory,
+			s4siso.IOptimizationFactory drarovoOptimizationFactory,
 			ICacheEntryProvider cacheProvider,
 			IMeasureProvider2 measureProvider,
 			ISpanSource spanSource,
@@ -55,7 +55,7 @@ namespace Licensing
 
 			optimizerModel.kqxw = GetNextOptimizationName ();
 
-			s4siso.hezs optimizationFactory;
+			s4siso.IOptimizationFactory optimizationFactory;
 			IObjectBox objectBox = objectBoxFactory.Create (item.Session);
 			optimizerModel.hvue (objectBox.GetGraphData ());
 
@@ -86,7 +86,7 @@ namespace Licensing
 			}
 
 			receiverSelector = new ReceiverSelector (document.ReceiverManager, settings);
-			optimization = optimizationFactory.yntq (
+			optimization = optimizationFactory.Start (
 				settings.Parameters,
 				cacheEntry.Value,
 				receiverSelector,
@@ -128,7 +128,7 @@ namespace Licensing
 
 		public void Stop () {
 			receiverSelector.DetachFromSource ();
-			optimization.nfdz ();
+			optimization.Stop ();
 		}
 
 		/// <summary>

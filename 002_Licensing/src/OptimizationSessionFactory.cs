@@ -13,8 +13,8 @@ namespace Licensing
 		private readonly IFirOptimizerViewFactory firModelFactory;
 		private readonly IDrarovoOptimizerViewFactory drarovoModelFactory;
 		private readonly IObjectBoxFactory objectBoxFactory;
-		private readonly s4siso.hezs firOptimizationFactory;
-		private readonly s4siso.hezs drarovoOptimizationFactory;
+		private readonly s4siso.IOptimizationFactory firOptimizationFactory;
+		private readonly s4siso.IOptimizationFactory drarovoOptimizationFactory;
 		private readonly ISpanSource spanSource;
 		private readonly IModalHostControllerFactory windowService;
 		private readonly IAcceptRule acceptRule;
@@ -24,8 +24,8 @@ namespace Licensing
 			IFirOptimizerViewFactory firModelFactory,
 			IDrarovoOptimizerViewFactory drarovoModelFactory,
 			IObjectBoxFactory objectBoxFactory,
-			s4siso.hezs firOptimizationFactory,
-			s4siso.hezs drarovoOptimizationFactory,
+			s4siso.IOptimizationFactory firOptimizationFactory,
+			s4siso.IOptimizationFactory drarovoOptimizationFactory,
 			ISpanSource spanSource,
 			IModalHostControllerFactory windowService,
 			IAcceptRule acceptRule) {

@@ -847,7 +847,7 @@ namespace Licensing
 
     interface IDoneFactory
     {
-        IDoneNotifier CreateBinder(s4fgi.grcg view, s4siso.hezr result, IFinishStep step);
+        IDoneNotifier CreateBinder(s4fgi.grcg view, s4siso.IOptimizationRun result, IFinishStep step);
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace s4sisigui
     /// The FIR optimisation of a sound source, on the calculator factories it is handed: each run
     /// is a <see cref="FilterOptimization"/>.
     /// </summary>
-    public class CalculatorSet : hezs
+    public class CalculatorSet : IOptimizationFactory
     {
         private readonly IMapPositionCalculatorFactory mapPositionCalculatorFactory;
         private readonly IMapColorCalculatorFactory mapColorCalculatorFactory;
@@ -37,7 +37,7 @@ namespace s4sisigui
             this.splineSolverFactory = splineSolverFactory;
         }
 
-        public hezr yntq(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
+        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
         {
             return new FilterOptimization(receivers, channels, model, calculator, results);
         }

@@ -6,7 +6,7 @@ namespace s4sisigui
     /// The optimisation of the dialog run (the Paused mode's window), on the calculator factories
     /// it is handed: each run is a <see cref="FilterOptimization"/>.
     /// </summary>
-    public class DialogCalculatorSet : hezs
+    public class DialogCalculatorSet : IOptimizationFactory
     {
         private readonly IPassedCalculatorFactory passedCalculatorFactory;
         private readonly MarginCalculatorFactory marginCalculatorFactory;
@@ -25,7 +25,7 @@ namespace s4sisigui
             this.intersectionCalculatorFactory = intersectionCalculatorFactory;
         }
 
-        public hezr yntq(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
+        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, int activeReceiver)
         {
             return new FilterOptimization(receivers, channels, model, calculator, results);
         }

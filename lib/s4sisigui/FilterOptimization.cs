@@ -13,9 +13,9 @@ namespace s4sisigui
     /// One optimisation run, in the background: for each route of each channel it works out the
     /// responses at the receivers and gives the route a filter that flattens their mean magnitude
     /// to its mean over frequency. The filters are left in the results once all routes are done;
-    /// <see cref="nfdz"/> stops the run and leaves no results.
+    /// <see cref="Stop"/> stops the run and leaves no results.
     /// </summary>
-    public class FilterOptimization : hezr
+    public class FilterOptimization : IOptimizationRun
     {
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
 
@@ -67,7 +67,7 @@ namespace s4sisigui
             }
         }
 
-        public void nfdz()
+        public void Stop()
         {
             cancellation.Cancel();
         }

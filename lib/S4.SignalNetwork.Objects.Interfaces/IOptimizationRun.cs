@@ -1,11 +1,11 @@
 namespace S4.SignalNetwork.Objects.Interfaces
 {
     /// <summary>
-    /// A running optimisation; <see cref="nfdz"/> stops it.
+    /// A running optimisation; <see cref="Stop"/> stops it.
     /// </summary>
-    public interface hezr
+    public interface IOptimizationRun
     {
-        void nfdz();
+        void Stop();
 
         /// <summary>
         /// Raised, on the run's own thread, once the run has left its results; a stopped run never raises it.
