@@ -108,10 +108,10 @@ namespace Tests
             public IList<S4.SignalNetwork.Objects.Interfaces.SourceChannel> Channels { get; } = new List<S4.SignalNetwork.Objects.Interfaces.SourceChannel>();
         }
 
-        private sealed class Filters : S4.SignalNetwork.Objects.Interfaces.hfan
+        private sealed class Filters : S4.SignalNetwork.Objects.Interfaces.IOptimizationResults
         {
             public S4.Core.ObjectId SourceId { get; } = new S4.Core.ObjectId();
-            public Dictionary<S4.Core.ObjectId, S4.SignalNetwork.Objects.Interfaces.hfal> Results { get; set; }
+            public Dictionary<S4.Core.ObjectId, S4.SignalNetwork.Objects.Interfaces.IOptimizedFilter> Results { get; set; }
         }
     }
 }

@@ -175,14 +175,14 @@ namespace Licensing
 		/// the active set once Start restores the mode.
 		/// </summary>
 		private void ImportResults () {
-			System.Collections.Generic.Dictionary<EventRunner.ObjectId, hfal> beamResults = results.Results;
+			System.Collections.Generic.Dictionary<EventRunner.ObjectId, IOptimizedFilter> beamResults = results.Results;
 			System.Collections.Generic.Dictionary<
 				EventRunner.ObjectId,
 				s4si.TransferFunction> beams =
 				new System.Collections.Generic.Dictionary<EventRunner.ObjectId, s4si.TransferFunction> ();
 
 			foreach (var entry in beamResults) {
-				beams [entry.Key] = entry.Value.yaft;
+				beams [entry.Key] = entry.Value.Filter;
 			}
 
 			OptimizerSettings importSettings = new OptimizerSettings (settings);

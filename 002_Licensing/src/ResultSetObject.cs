@@ -10,9 +10,9 @@ namespace Licensing
    /// Holds optimizer results keyed by object id; both accessors copy so callers cannot change the
    /// stored dictionary.
    /// </summary>
-   internal class ResultSetObject : Agents.DataObject, s4siso.hfan, Agents.IWorkItem
+   internal class ResultSetObject : Agents.DataObject, s4siso.IOptimizationResults, Agents.IWorkItem
    {
-      private Dictionary<s4co.ObjectId, s4siso.hfal> results = new Dictionary<s4co.ObjectId, s4siso.hfal>();
+      private Dictionary<s4co.ObjectId, s4siso.IOptimizedFilter> results = new Dictionary<s4co.ObjectId, s4siso.IOptimizedFilter>();
       private readonly s4co.ObjectId sourceId = new s4co.ObjectId();
 
       public ResultSetObject() : base(DataObjectType.DataObject)
@@ -26,17 +26,17 @@ namespace Licensing
             return sourceId;
          }
       }
-      public Dictionary<s4co.ObjectId, s4siso.hfal> Results
+      public Dictionary<s4co.ObjectId, s4siso.IOptimizedFilter> Results
       {
          get
          {
             // Returns an empty copy until Results has been assigned, since the field starts
             // empty.
-            return new Dictionary<s4co.ObjectId, s4siso.hfal>(results);
+            return new Dictionary<s4co.ObjectId, s4siso.IOptimizedFilter>(results);
          }
          set
          {
-            results = new Dictionary<s4co.ObjectId, s4siso.hfal>(value);
+            results = new Dictionary<s4co.ObjectId, s4siso.IOptimizedFilter>(value);
          }
       }
    }

@@ -19,7 +19,7 @@ namespace s4sisigui
     {
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
 
-        public FilterOptimization(hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results)
+        public FilterOptimization(hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results)
         {
             hfaw[] points = receivers.Receivers.Select(receiver => (hfaw)new ReceiverPoint(receiver.Location)).ToArray();
             CancellationToken token = cancellation.Token;
@@ -72,9 +72,9 @@ namespace s4sisigui
             cancellation.Cancel();
         }
 
-        private static void Run(hfaw[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, hfan results, CancellationToken token)
+        private static void Run(hfaw[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, CancellationToken token)
         {
-            Dictionary<ObjectId, hfal> filters = new Dictionary<ObjectId, hfal>();
+            Dictionary<ObjectId, IOptimizedFilter> filters = new Dictionary<ObjectId, IOptimizedFilter>();
             foreach (SourceChannel channel in channels.Channels)
             {
                 foreach (ILevelRoute route in channel.Routes)

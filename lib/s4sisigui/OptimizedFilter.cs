@@ -6,13 +6,13 @@ namespace s4sisigui
     /// <summary>
     /// The filter an optimisation run gives one route.
     /// </summary>
-    public class OptimizedFilter : hfal
+    public class OptimizedFilter : IOptimizedFilter
     {
         public OptimizedFilter(TransferFunction filter)
         {
-            yaft = filter;
+            Filter = filter;
         }
 
-        public TransferFunction yaft { get; }
+        public TransferFunction Filter { get; }
     }
 }

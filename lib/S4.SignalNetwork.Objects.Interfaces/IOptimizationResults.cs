@@ -6,10 +6,10 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// Where an optimisation leaves its results, one per route id.
     /// </summary>
-    public interface hfan
+    public interface IOptimizationResults
     {
         ObjectId SourceId { get; }
 
-        Dictionary<ObjectId, hfal> Results { get; set; }
+        Dictionary<ObjectId, IOptimizedFilter> Results { get; set; }
     }
 }
