@@ -21,7 +21,7 @@ namespace Licensing
             this.invertedInputFilters = invertedInputFilters;
         }
 
-        public TransferFunction[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, TransferFunction> input)
+        public TransferFunction[] CalculateLevels(IChannelGroupModel model, IReceiverPoint[] receivers, Tuple<ObjectId, TransferFunction> input)
         {
             // The model is expected to be a route set; any other model leaves this null and the
             // later calls fail.
@@ -43,7 +43,7 @@ namespace Licensing
             return this.Compute(receivers, project, connection, filter);
         }
 
-        private TransferFunction[] Compute(hfaw[] receivers, IAudioProject project, Input connection, TransferFunction filter)
+        private TransferFunction[] Compute(IReceiverPoint[] receivers, IAudioProject project, Input connection, TransferFunction filter)
         {
             TransferFunction[] results = new TransferFunction[receivers.Length];
 
@@ -51,7 +51,7 @@ namespace Licensing
 
             // Levels are filled by the call but only the complex results are returned, one per
             // receiver in receiver order.
-            project.Configure(connection, receivers.Select(receiver => receiver.gnao).ToArray(), filter, this.routeSet.Scope.Baseline, true, results, levels);
+            project.Configure(connection, receivers.Select(receiver => receiver.Position).ToArray(), filter, this.routeSet.Scope.Baseline, true, results, levels);
 
             return results;
         }

@@ -17,7 +17,7 @@ internal class LevelDistributionCalculator : ILevelCalculator
 /// <summary>
 /// Throws when no project has a key matching the input id. Only the first match is used.
 /// </summary>
-public TransferFunction[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, System.Tuple<ObjectId, TransferFunction> input)
+public TransferFunction[] CalculateLevels(IChannelGroupModel model, IReceiverPoint[] receivers, System.Tuple<ObjectId, TransferFunction> input)
 {
 TransferFunction spectrum = input.Item2;
 ChannelGroupModel channelGroups = model as ChannelGroupModel;
@@ -57,7 +57,7 @@ processor.ProcessComplex(inputs.ConvertAll(signal => (ComplexSignal)signal), out
 /// Fills the chosen input channel with the spectrum and every other channel with silence. Each
 /// group then maps the channel list in order.
 /// </summary>
-private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction spectrum, int inputIndex, IList<ProcessorArrays.IChangeNotifier> sources, hfaw[] receivers, IAudioProject project, s3.AirMedium interval)
+private static TransferFunction[] ComputeLevels(int inputCount, TransferFunction spectrum, int inputIndex, IList<ProcessorArrays.IChangeNotifier> sources, IReceiverPoint[] receivers, IAudioProject project, s3.AirMedium interval)
 {
 List<TransferFunction> current = new List<TransferFunction>();
 List<TransferFunction> next = new List<TransferFunction>();
@@ -101,7 +101,7 @@ outputs = ((IProcessor)project).InputPorts;
 positions = new S4.Core.Point3D[receivers.Length];
 for (int receiver = 0; receiver < receivers.Length; receiver++)
 {
-positions[receiver] = receivers[receiver].gnao;
+positions[receiver] = receivers[receiver].Position;
 }
 
 isFirst = true;

@@ -10,6 +10,6 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// </summary>
     public interface ILevelCalculator
     {
-        TransferFunction[] CalculateLevels(IChannelGroupModel model, hfaw[] receivers, Tuple<ObjectId, TransferFunction> input);
+        TransferFunction[] CalculateLevels(IChannelGroupModel model, IReceiverPoint[] receivers, Tuple<ObjectId, TransferFunction> input);
     }
 }

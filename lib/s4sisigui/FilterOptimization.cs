@@ -21,7 +21,7 @@ namespace s4sisigui
 
         public FilterOptimization(hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results)
         {
-            hfaw[] points = receivers.Receivers.Select(receiver => (hfaw)new ReceiverPoint(receiver.Location)).ToArray();
+            IReceiverPoint[] points = receivers.Receivers.Select(receiver => (IReceiverPoint)new ReceiverPoint(receiver.Location)).ToArray();
             CancellationToken token = cancellation.Token;
             Task.Run(() =>
             {
@@ -72,7 +72,7 @@ namespace s4sisigui
             cancellation.Cancel();
         }
 
-        private static void Run(hfaw[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, CancellationToken token)
+        private static void Run(IReceiverPoint[] points, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, CancellationToken token)
         {
             Dictionary<ObjectId, IOptimizedFilter> filters = new Dictionary<ObjectId, IOptimizedFilter>();
             foreach (SourceChannel channel in channels.Channels)

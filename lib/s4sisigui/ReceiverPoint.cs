@@ -6,13 +6,13 @@ namespace s4sisigui
     /// <summary>
     /// A receiver of an optimisation run at the position of a selected receiver.
     /// </summary>
-    public class ReceiverPoint : hfaw
+    public class ReceiverPoint : IReceiverPoint
     {
         public ReceiverPoint(Point3D position)
         {
-            gnao = position;
+            Position = position;
         }
 
-        public Point3D gnao { get; }
+        public Point3D Position { get; }
     }
 }
