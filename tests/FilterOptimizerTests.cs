@@ -93,13 +93,13 @@ namespace Tests
             Assert.True(SpinWait.SpinUntil(() => told, 5000));
         }
 
-        private sealed class NoReceivers : S4.SignalNetwork.Objects.Interfaces.hezw
+        private sealed class NoReceivers : S4.SignalNetwork.Objects.Interfaces.IReceiverSelector
         {
-            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.hezv>> ReceiversAdded { add { } remove { } }
+            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.ISelectableReceiver>> ReceiversAdded { add { } remove { } }
             public event Action Changed { add { } remove { } }
-            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.hezv>> ReceiversRemoved { add { } remove { } }
+            public event Action<IList<S4.SignalNetwork.Objects.Interfaces.ISelectableReceiver>> ReceiversRemoved { add { } remove { } }
             public event Action SelectionChanged { add { } remove { } }
-            public IList<S4.SignalNetwork.Objects.Interfaces.hezv> Receivers { get; } = new List<S4.SignalNetwork.Objects.Interfaces.hezv>();
+            public IList<S4.SignalNetwork.Objects.Interfaces.ISelectableReceiver> Receivers { get; } = new List<S4.SignalNetwork.Objects.Interfaces.ISelectableReceiver>();
             public int SelectedIndex { get; set; }
         }
 

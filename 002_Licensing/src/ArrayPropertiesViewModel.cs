@@ -5,7 +5,7 @@ using S4.SignalNetwork.Objects.Interfaces;
 
 namespace Licensing
 {
-    internal class ArrayPropertiesViewModel : hezv
+    internal class ArrayPropertiesViewModel : ISelectableReceiver
     {
         private readonly NumberedPoint point;
 

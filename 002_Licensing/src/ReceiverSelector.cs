@@ -9,7 +9,7 @@ namespace Licensing
    /// Keeps a view model per receiver point reported by the layer and exposes them sorted by label,
    /// so a selection survives additions and removals elsewhere in the list.
    /// </summary>
-   internal class ReceiverSelector : s4siso.hezw
+   internal class ReceiverSelector : s4siso.IReceiverSelector
    {
       private readonly IPageLayer layer;
       private readonly OptimizerSettings settings;
@@ -26,19 +26,19 @@ namespace Licensing
          UpdateReceivers();
       }
 
-      public event Action<IList<s4siso.hezv>> ReceiversAdded;
+      public event Action<IList<s4siso.ISelectableReceiver>> ReceiversAdded;
 
       public event Action Changed;
 
-      public event Action<IList<s4siso.hezv>> ReceiversRemoved;
+      public event Action<IList<s4siso.ISelectableReceiver>> ReceiversRemoved;
 
       public event Action SelectionChanged;
 
-      public IList<s4siso.hezv> Receivers
+      public IList<s4siso.ISelectableReceiver> Receivers
       {
          get
          {
-            return sortedReceivers.Cast<s4siso.hezv>().ToList();
+            return sortedReceivers.Cast<s4siso.ISelectableReceiver>().ToList();
          }
       }
 
@@ -122,26 +122,26 @@ namespace Licensing
 
          // Removals are reported before additions, and each event fires only when its list is
          // non-empty.
-         OnReceiversRemoved(removed.Select(pair => (s4siso.hezv)pair.Value).ToList());
-         OnReceiversAdded(added.Select(pair => (s4siso.hezv)pair.Value).ToList());
+         OnReceiversRemoved(removed.Select(pair => (s4siso.ISelectableReceiver)pair.Value).ToList());
+         OnReceiversAdded(added.Select(pair => (s4siso.ISelectableReceiver)pair.Value).ToList());
       }
 
-      private void OnReceiversAdded(IList<s4siso.hezv> receivers)
+      private void OnReceiversAdded(IList<s4siso.ISelectableReceiver> receivers)
       {
          if (receivers.Count == 0)
             return;
 
-         Action<IList<s4siso.hezv>> handler = ReceiversAdded;
+         Action<IList<s4siso.ISelectableReceiver>> handler = ReceiversAdded;
          if (handler != null)
             handler(receivers);
       }
 
-      private void OnReceiversRemoved(IList<s4siso.hezv> receivers)
+      private void OnReceiversRemoved(IList<s4siso.ISelectableReceiver> receivers)
       {
          if (receivers.Count == 0)
             return;
 
-         Action<IList<s4siso.hezv>> handler = ReceiversRemoved;
+         Action<IList<s4siso.ISelectableReceiver>> handler = ReceiversRemoved;
          if (handler != null)
             handler(receivers);
       }

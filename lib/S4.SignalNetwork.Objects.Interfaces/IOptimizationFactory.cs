@@ -6,6 +6,6 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// </summary>
     public interface IOptimizationFactory
     {
-        IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver);
+        IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, IReceiverSelector receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver);
     }
 }

@@ -37,7 +37,7 @@ namespace s4sisigui
             this.splineSolverFactory = splineSolverFactory;
         }
 
-        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver)
+        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, IReceiverSelector receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver)
         {
             return new FilterOptimization(receivers, channels, model, calculator, results);
         }

@@ -25,7 +25,7 @@ namespace s4sisigui
             this.intersectionCalculatorFactory = intersectionCalculatorFactory;
         }
 
-        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver)
+        public IOptimizationRun Start(OptimizationParameters parameters, ILevelResult areas, IReceiverSelector receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results, int activeReceiver)
         {
             return new FilterOptimization(receivers, channels, model, calculator, results);
         }

@@ -19,7 +19,7 @@ namespace s4sisigui
     {
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
 
-        public FilterOptimization(hezw receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results)
+        public FilterOptimization(IReceiverSelector receivers, ILevelMeasure channels, IChannelGroupModel model, ILevelCalculator calculator, IOptimizationResults results)
         {
             IReceiverPoint[] points = receivers.Receivers.Select(receiver => (IReceiverPoint)new ReceiverPoint(receiver.Location)).ToArray();
             CancellationToken token = cancellation.Token;

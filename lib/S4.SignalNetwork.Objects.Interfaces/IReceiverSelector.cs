@@ -6,17 +6,17 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// The receivers an optimisation may use and which one is selected.
     /// </summary>
-    public interface hezw
+    public interface IReceiverSelector
     {
-        event Action<IList<hezv>> ReceiversAdded;
+        event Action<IList<ISelectableReceiver>> ReceiversAdded;
 
         event Action Changed;
 
-        event Action<IList<hezv>> ReceiversRemoved;
+        event Action<IList<ISelectableReceiver>> ReceiversRemoved;
 
         event Action SelectionChanged;
 
-        IList<hezv> Receivers { get; }
+        IList<ISelectableReceiver> Receivers { get; }
 
         int SelectedIndex { get; set; }
     }

@@ -6,7 +6,7 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// A receiver offered for selection; PropertyChanged names Label or Location.
     /// </summary>
-    public interface hezv : INotifyPropertyChanged
+    public interface ISelectableReceiver : INotifyPropertyChanged
     {
         string Label { get; }
 
