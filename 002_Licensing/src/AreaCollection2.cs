@@ -30,13 +30,13 @@ namespace Licensing
          Pause();
       }
 
-      public IList<s4siso.hfao> Items
+      public IList<s4siso.IShapeArea> Items
       {
          get
          {
             lock (syncRoot)
             {
-               return new List<s4siso.hfao>(areas);
+               return new List<s4siso.IShapeArea>(areas);
             }
          }
       }

@@ -8,7 +8,7 @@ namespace Licensing
    /// <summary>
    /// A class for visualizing an area by representing it by triangles.
    /// </summary>
-   internal class ShapeArea : s4siso.hfao
+   internal class ShapeArea : s4siso.IShapeArea
    {
       private readonly IList<CurveSegment> polygons;
 

@@ -7,6 +7,6 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// </summary>
     public interface ILevelResult
     {
-        IList<hfao> Items { get; }
+        IList<IShapeArea> Items { get; }
     }
 }
