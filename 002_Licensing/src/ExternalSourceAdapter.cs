@@ -194,7 +194,7 @@ namespace Licensing {
             // The presenter and all its calculator factories exist only when an optimizer survived
             // the check above.
             if(optimizer != null) {
-                s4siso.hfbf gridParameterFactory = new UiThreadDispatcher(this.guiFramework);
+                s4siso.IUiThreadDispatcher gridParameterFactory = new UiThreadDispatcher(this.guiFramework);
                 ILoadCalculatorFactory loadCalculatorFactory = new LoadCalculatorFactory(gridParameterFactory);
                 IIntersectionStateCalculatorFactory intersectionStateCalculatorFactory = new IntersectionStateCalculatorFactory(gridParameterFactory);
                 IIntersectionCalculatorFactory intersectionCalculatorFactory = new IntersectionCalculatorFactory(gridParameterFactory);

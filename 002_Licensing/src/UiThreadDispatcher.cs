@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace Licensing {
     [Export]
-    internal class UiThreadDispatcher : s4siso.hfbf {
+    internal class UiThreadDispatcher : s4siso.IUiThreadDispatcher {
         private readonly s4fgi.GuiFramework framework;
         public UiThreadDispatcher(s4fgi.GuiFramework framework) {
             this.framework = framework;

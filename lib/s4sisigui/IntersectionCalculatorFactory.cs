@@ -6,9 +6,9 @@ namespace s4sisigui
     /// </summary>
     public class IntersectionCalculatorFactory : IIntersectionCalculatorFactory
     {
-        private readonly S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher;
+        private readonly S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher;
 
-        public IntersectionCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher)
+        public IntersectionCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher)
         {
             this.dispatcher = dispatcher;
         }

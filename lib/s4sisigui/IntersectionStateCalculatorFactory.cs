@@ -6,9 +6,9 @@ namespace s4sisigui
     /// </summary>
     public class IntersectionStateCalculatorFactory : IIntersectionStateCalculatorFactory
     {
-        private readonly S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher;
+        private readonly S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher;
 
-        public IntersectionStateCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher)
+        public IntersectionStateCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher)
         {
             this.dispatcher = dispatcher;
         }

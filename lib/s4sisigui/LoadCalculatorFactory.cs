@@ -6,9 +6,9 @@ namespace s4sisigui
     /// </summary>
     public class LoadCalculatorFactory : ILoadCalculatorFactory
     {
-        private readonly S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher;
+        private readonly S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher;
 
-        public LoadCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher)
+        public LoadCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher)
         {
             this.dispatcher = dispatcher;
         }

@@ -6,9 +6,9 @@ namespace s4sisigui
     /// </summary>
     public class MapCalculatorFactory : IMapCalculatorFactory
     {
-        private readonly S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher;
+        private readonly S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher;
 
-        public MapCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher)
+        public MapCalculatorFactory(S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher)
         {
             this.dispatcher = dispatcher;
         }

@@ -6,9 +6,9 @@ namespace s4sisigui
     /// </summary>
     public class SplineSolverFactory
     {
-        private readonly S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher;
+        private readonly S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher;
 
-        public SplineSolverFactory(S4.SignalNetwork.Objects.Interfaces.hfbf dispatcher)
+        public SplineSolverFactory(S4.SignalNetwork.Objects.Interfaces.IUiThreadDispatcher dispatcher)
         {
             this.dispatcher = dispatcher;
         }

@@ -5,7 +5,7 @@ namespace S4.SignalNetwork.Objects.Interfaces
     /// <summary>
     /// Runs work on the UI thread.
     /// </summary>
-    public interface hfbf
+    public interface IUiThreadDispatcher
     {
         void RunOnUiThread(Action action);
     }
