@@ -61,7 +61,7 @@ namespace Tests
             ProcessorArrays.NetworkInitializer.Register();
             var peak = new PeakSymFilter { Frequency = 1000, Gain = 6, QFactor = 2 };
             var low = new LowShelfFilter { Frequency = 200, Gain = -4 };
-            var bank = new FilterBank(new Signals.tfmd()) { Gain = new Signals.tfio(3), Delay = 0.001, IsPolarityInverted = true };
+            var bank = new FilterBank(new Signals.tfmd()) { Gain = new Signals.DecibelGain(3), Delay = 0.001, IsPolarityInverted = true };
             bank.Filters.Add(peak);
             bank.Filters.Add(low);
             low.Bypass = true;
@@ -88,7 +88,7 @@ namespace Tests
             reloaded.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
             var loaded = (FilterBank)ColorServices.Read(reloaded, "veq", new LoadState());
             Assert.Equal(new[] { typeof(PeakSymFilter), typeof(LowShelfFilter) }, loaded.Filters.Select(filter => filter.GetType()));
-            Assert.Equal(new object[] { 3d, 0.001, true, false }, new object[] { loaded.Gain.vrgd, loaded.Delay, loaded.IsPolarityInverted, loaded.IsBypassed });
+            Assert.Equal(new object[] { 3d, 0.001, true, false }, new object[] { loaded.Gain.Decibels, loaded.Delay, loaded.IsPolarityInverted, loaded.IsBypassed });
             var loadedResult = run(loaded);
             Assert.Equal(Enumerable.Range(0, grid.Count).Select(i => result[i]), Enumerable.Range(0, grid.Count).Select(i => loadedResult[i]));
 

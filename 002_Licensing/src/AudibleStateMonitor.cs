@@ -72,7 +72,7 @@ namespace Licensing
         {
             // A tolerance of 1e-06 stops rounding noise from counting as a change. For example, a
             // gain of 0.0000005 counts as silent and a gain of 0.00001 counts as audible.
-            return Math.Abs(_filterBank.Gain.vrgd) > 1e-06
+            return Math.Abs(_filterBank.Gain.Decibels) > 1e-06
                 || Math.Abs(_filterBank.Delay) > 1e-06
                 || _filterBank.IsPolarityInverted;
         }

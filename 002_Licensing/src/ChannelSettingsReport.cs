@@ -17,7 +17,7 @@ public s4rep.ReportTable BuildReport()   {
 var rows = new System.Collections.Generic.List<string[]>() ;
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportFilterStatus + ":", pathSource.IsBypassed ? BRASATRA.Focus.Strings.ExportBypass : BRASATRA.Focus.Strings.ExportActive}) ;
 if (!pathSource.IsBypassed) {
-rows.Add(new string[] {BRASATRA.Focus.Strings.ExportGain + ":", pathSource.Gain.vrgd.ToString("0.0") + " dB"}) ;
+rows.Add(new string[] {BRASATRA.Focus.Strings.ExportGain + ":", pathSource.Gain.Decibels.ToString("0.0") + " dB"}) ;
 // Delay is held in seconds and shown in milliseconds, e.g. 0.0125 becomes "12.500 ms".
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportDelay + ":", (pathSource.Delay * 1000).ToString("0.000") + " ms"}) ;
 rows.Add(new string[] {BRASATRA.Focus.Strings.ExportPolarity + ":", pathSource.IsPolarityInverted ? "Inverted" : "Normal"}) ;  }

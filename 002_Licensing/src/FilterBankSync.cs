@@ -50,7 +50,7 @@ namespace Licensing
         {
             // The 1e-20 threshold treats near-zero delay and gain as unset, so values from
             // rounding do not count as a change.
-            var isModified = (System.Math.Abs(filterBank.Delay) > 1e-20 || System.Math.Abs(filterBank.Gain.vrgd) > 1e-20) || filterBank.IsPolarityInverted;
+            var isModified = (System.Math.Abs(filterBank.Delay) > 1e-20 || System.Math.Abs(filterBank.Gain.Decibels) > 1e-20) || filterBank.IsPolarityInverted;
             // The view shows active only when the bank is not bypassed and the bank has gain, delay or
             // inversion; the non-short-circuit & still reads both.
             if (!this.filterBank.IsBypassed & isModified)
@@ -77,7 +77,7 @@ namespace Licensing
 
         private void UpdateGain()
         {
-            this.view.GainDb = this.filterBank.Gain.vrgd;
+            this.view.GainDb = this.filterBank.Gain.Decibels;
         }
 
         private void UpdateDelay()
@@ -120,7 +120,7 @@ namespace Licensing
         private void OnGainChanged()
         {
             // Gain from the view is wrapped as a gain in dB before it is stored.
-            this.filterBank.Gain = new tfio(this.view.GainDb);
+            this.filterBank.Gain = new DecibelGain(this.view.GainDb);
             this.MarkProjectChanged();
         }
 

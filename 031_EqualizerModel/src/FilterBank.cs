@@ -98,7 +98,7 @@ namespace Equalizer.Model
             }
         }
 
-        public tfio Gain
+        public DecibelGain Gain
         {
             get
             {
@@ -106,7 +106,7 @@ namespace Equalizer.Model
             }
             set
             {
-                if (processor.Gain.vrgd != value.vrgd)
+                if (processor.Gain.Decibels != value.Decibels)
                 {
                     processor.Gain = value;
                     OnPropertyChanged("GlobalGain");

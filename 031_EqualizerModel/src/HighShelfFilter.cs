@@ -164,18 +164,18 @@ namespace Equalizer.Model
         {
             get
             {
-                return ((tfhi)filter).Gain.vrgd;
+                return ((tfhi)filter).Gain.Decibels;
             }
             set
             {
-                bool num = !(((tfhi)filter).Gain.vrgd == value);
+                bool num = !(((tfhi)filter).Gain.Decibels == value);
                 // Clamped to -30..30 dB and rounded to 2 places, e.g. 12.345 becomes 12.35 and 45
                 // becomes 30.
                 value = ((value < -30.0) ? (-30.0) : ((value > 30.0) ? 30.0 : value));
                 value = Math.Round(value, 2);
                 if (num)
                 {
-                    ((tfhi)filter).Gain = new tfio(value);
+                    ((tfhi)filter).Gain = new DecibelGain(value);
                     OnPropertyChanged("Gain");
                 }
             }

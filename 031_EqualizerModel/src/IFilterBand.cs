@@ -14,7 +14,7 @@ namespace Equalizer.Model
 
         bool IsActive { get; set; }
 
-        s4si.tfio Gain { get; set; }
+        s4si.DecibelGain Gain { get; set; }
 
         double Frequency { get; set; }
                 

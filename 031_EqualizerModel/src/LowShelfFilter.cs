@@ -132,17 +132,17 @@ namespace Equalizer.Model
 
         public double Gain
         {
-            get { return ((s4si.tfhi)_filter).Gain.vrgd; }
+            get { return ((s4si.tfhi)_filter).Gain.Decibels; }
             set
             {
-                bool изменилась = ((s4si.tfhi)_filter).Gain.vrgd != value;
+                bool изменилась = ((s4si.tfhi)_filter).Gain.Decibels != value;
                 // Range is -30 to 30 dB, so 40 becomes 30. The result is then rounded to 2 decimal
                 // places.
                 value = value < -30 ? -30 : value > 30 ? 30 : value;
                 value = Math.Round(value, 2);
                 if (изменилась)
                 {
-                    ((s4si.tfhi)_filter).Gain = new s4si.tfio(value);
+                    ((s4si.tfhi)_filter).Gain = new s4si.DecibelGain(value);
                     NotifyPropertyChanged("Gain");
                 }
             }

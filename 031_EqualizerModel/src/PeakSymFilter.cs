@@ -118,17 +118,17 @@ namespace Equalizer.Model
 
         public double Gain
         {
-            get { return _filter.Gain.vrgd; }
+            get { return _filter.Gain.Decibels; }
             set
             {
                 // The change test runs before the gain is clamped to -30–30 dB and rounded to 2
                 // decimal places.
-                bool изменилась = _filter.Gain.vrgd != value;
+                bool изменилась = _filter.Gain.Decibels != value;
                 value = value < -30 ? -30 : value > 30 ? 30 : value;
                 value = Math.Round(value, 2);
                 if (изменилась)
                 {
-                    _filter.Gain = new s4si.tfio(value);
+                    _filter.Gain = new s4si.DecibelGain(value);
                     NotifyPropertyChanged("Gain");
                 }
             }

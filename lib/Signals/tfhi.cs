@@ -23,11 +23,11 @@ namespace Signals
 
         public double Frequency { get; set; } = 1000;
 
-        public tfio Gain { get; set; } = new tfio(0);
+        public DecibelGain Gain { get; set; } = new DecibelGain(0);
 
         public s3.Complex vjlp(double frequency)
         {
-            new FilterDesign(type, FilterShape.Biquad, 2, q, Gain.vrgd, FilterAlignment.Minus3dB, Frequency).ComputeFilter(new[] { frequency }, out s3.Complex[] response);
+            new FilterDesign(type, FilterShape.Biquad, 2, q, Gain.Decibels, FilterAlignment.Minus3dB, Frequency).ComputeFilter(new[] { frequency }, out s3.Complex[] response);
             return response[0];
         }
 
@@ -43,13 +43,13 @@ namespace Signals
             store.Read(path + GainKey, out double gain, 0d);
             store.Read(path + QKey, out q, 1d);
             Frequency = frequency;
-            Gain = new tfio(gain);
+            Gain = new DecibelGain(gain);
         }
 
         public void Save(IDataStore store, KeyPath path, SaveState state)
         {
             store.Write(path + FrequencyKey, Frequency);
-            store.Write(path + GainKey, Gain.vrgd);
+            store.Write(path + GainKey, Gain.Decibels);
             store.Write(path + QKey, q);
         }
     }

@@ -27,7 +27,7 @@ namespace Signals
             inputs = new List<Input> { new Input("VEQ Input") };
         }
 
-        public tfio Gain { get; set; } = new tfio(0);
+        public DecibelGain Gain { get; set; } = new DecibelGain(0);
 
         /// <summary>
         /// The delay in seconds.
@@ -53,7 +53,7 @@ namespace Signals
             {
                 return new Phasor(new GainValue(1.0), new Phase(0.0));
             }
-            var magnitude = Math.Pow(10.0, Gain.vrgd / 20.0);
+            var magnitude = Math.Pow(10.0, Gain.Decibels / 20.0);
             var phase = (IsInverted ? Math.PI : 0.0) - 2.0 * Math.PI * frequency * Delay;
             foreach (var filter in Filters)
             {
@@ -118,7 +118,7 @@ namespace Signals
             inputs = new List<Input>();
             ColorServices.Read(inputs, store, path + "I", state);
             store.Read(path + GainKey, out double gain, 0d);
-            Gain = new tfio(gain);
+            Gain = new DecibelGain(gain);
             store.Read(path + DelayKey, out double delay, 0d);
             Delay = delay;
             store.Read(path + InvertedKey, out bool inverted, false);
@@ -131,7 +131,7 @@ namespace Signals
         {
             ColorServices.Write(outputs, store, path + "O", state);
             ColorServices.Write(inputs, store, path + "I", state);
-            store.Write(path + GainKey, Gain.vrgd);
+            store.Write(path + GainKey, Gain.Decibels);
             store.Write(path + DelayKey, Delay);
             store.Write(path + InvertedKey, IsInverted);
             store.Write(path + BypassKey, IsBypassed);

@@ -3,16 +3,16 @@ namespace Signals
     /// <summary>
     /// A gain in dB.
     /// </summary>
-    public class tfio
+    public class DecibelGain
     {
-        public tfio(double decibels)
+        public DecibelGain(double decibels)
         {
-            vrgd = decibels;
+            Decibels = decibels;
         }
 
         /// <summary>
         /// The gain in dB.
         /// </summary>
-        public double vrgd { get; }
+        public double Decibels { get; }
     }
 }
