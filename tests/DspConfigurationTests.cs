@@ -64,7 +64,7 @@ namespace Tests
             loadedStore.S4FileLoadFromByteArray(store.S4FileSaveToByteArray(true), true);
             var loaded = (ChannelSchema)ColorServices.Read(loadedStore, "c", new LoadState());
 
-            Assert.Equal(new[] { 44100d, 48000d }, loaded.SampleRates.Select(r => r.sjqz));
+            Assert.Equal(new[] { 44100d, 48000d }, loaded.SampleRates.Select(r => r.Hertz));
             Assert.Equal(1, loaded.DefaultSampleRateIndex);
             Assert.True(loaded.Firs.Single().Position.IsValidAt(6, 8));
             Assert.Equal(new[] { 128, 256, 512 }, loaded.Firs.Single().LimitsAt(rate).Single().ValidTapCounts);

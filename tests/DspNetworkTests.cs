@@ -197,7 +197,7 @@ namespace Tests
                 Assert.Equal(new[] { 0, 1 }, standIn.Received.Select(command => command.Channel));
                 foreach (FirCommand command in standIn.Received)
                 {
-                    Assert.Equal(new object[] { "Left", settings.Shape.sjqz, false }, new object[] { command.Source, command.SampleRate, command.Bypass });
+                    Assert.Equal(new object[] { "Left", settings.Shape.Hertz, false }, new object[] { command.Source, command.SampleRate, command.Bypass });
                     Assert.Equal(firs[command.Channel].Coefficients, command.Taps); // a new network routes input i to output i
                 }
             }

@@ -36,7 +36,7 @@ namespace Licensing
         public int GetSteps(string driverName, SampleRate sampleRate)
         {
             return GetSchema(driverName).Channels.First().Firs.First().Limits
-                .OrderBy(limits => SampleRate.goxc(limits.SampleRate, sampleRate))
+                .OrderBy(limits => SampleRate.Distance(limits.SampleRate, sampleRate))
                 .First().MaximumTaps;
         }
 

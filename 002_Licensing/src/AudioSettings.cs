@@ -10,7 +10,7 @@ namespace Licensing
     internal class AudioSettings : IEnvelopeParams
     {
         /// <summary>
-        /// Starts from a shape built with 48000; the later setter only accepts shapes whose sjqz
+        /// Starts from a shape built with 48000; the later setter only accepts shapes whose Hertz
         /// differs.
         /// </summary>
         private SampleRate shape = new SampleRate(48000);
@@ -25,9 +25,9 @@ namespace Licensing
             }
             set
             {
-                // Change is detected on sjqz alone, so a new shape with equal sjqz is discarded,
+                // Change is detected on Hertz alone, so a new shape with equal Hertz is discarded,
                 // not stored.
-                if (value.sjqz != shape.sjqz)
+                if (value.Hertz != shape.Hertz)
                 {
                     shape = value;
                     RaiseShapeChanged();

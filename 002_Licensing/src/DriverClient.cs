@@ -42,12 +42,12 @@ namespace Licensing
                         var connection = routing.GetConnections().FirstOrDefault(entry => entry.OutputIndex == output);
                         if (connection is null)
                         {
-                            client.SetFir(item.Label, output, settings.Shape.sjqz, new double[0], true);
+                            client.SetFir(item.Label, output, settings.Shape.Hertz, new double[0], true);
                         }
                         else
                         {
                             ChannelData fir = firs[connection.InputIndex];
-                            client.SetFir(item.Label, output, fir.SampleRate.sjqz, fir.Coefficients, false);
+                            client.SetFir(item.Label, output, fir.SampleRate.Hertz, fir.Coefficients, false);
                         }
                     }
                 }

@@ -80,7 +80,7 @@ namespace Licensing
                     spectrum,
                     false,
                     parameters.Steps,
-                    parameters.Shape.sjqz,
+                    parameters.Shape.Hertz,
                     out transferFunction,
                     out SignalData timeFunction) == DesignResult.Failed)
             {
@@ -113,7 +113,7 @@ namespace Licensing
                     first,
                     second,
                     option,
-                    parameters.Shape.sjqz);
+                    parameters.Shape.Hertz);
         }
 
         private void ExtractImpulseResponse()

@@ -71,7 +71,7 @@ namespace Licensing
 
 		private void UpdateShape()
 		{
-			ruler.qfpf = envelope.Shape.sjqz;
+			ruler.qfpf = envelope.Shape.Hertz;
 		}
 
 		private void UpdateSteps()

@@ -44,7 +44,7 @@ namespace Licensing
                 {
                     foreach (ChannelData filter in cabinet.Filters)
                     {
-                        text.AppendLine("SampleRate=" + filter.SampleRate.sjqz.ToString("R", CultureInfo.InvariantCulture));
+                        text.AppendLine("SampleRate=" + filter.SampleRate.Hertz.ToString("R", CultureInfo.InvariantCulture));
                         text.AppendLine("Taps=" + string.Join(",", filter.Coefficients.Select(tap => tap.ToString("R", CultureInfo.InvariantCulture))));
                     }
                 }

@@ -24,12 +24,12 @@ namespace Signals
         /// <summary>
         /// The rate in Hz.
         /// </summary>
-        public double sjqz => hertz;
+        public double Hertz => hertz;
 
         /// <summary>
         /// How far apart two rates are, in Hz.
         /// </summary>
-        public static double goxc(SampleRate first, SampleRate second)
+        public static double Distance(SampleRate first, SampleRate second)
         {
             return Math.Abs(first.hertz - second.hertz);
         }

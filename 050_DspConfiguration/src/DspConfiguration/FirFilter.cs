@@ -32,7 +32,7 @@ namespace DspConfiguration {
             get { return fir.SampleRate; }
             set {
                 // A rate within 1e-06 of the current one counts as unchanged, so nothing fires.
-                if (SampleRate.goxc(value, fir.SampleRate) < 1e-06){
+                if (SampleRate.Distance(value, fir.SampleRate) < 1e-06){
                     return;
                 }
                 limits = schema.LimitsAt(value);
@@ -83,7 +83,7 @@ namespace DspConfiguration {
             get { return fir; }
             set {
                 // The new filter must keep the current sample rate to within 1e-06.
-                if (SampleRate.goxc(fir.SampleRate, value.SampleRate) > 1e-06){
+                if (SampleRate.Distance(fir.SampleRate, value.SampleRate) > 1e-06){
                     throw new Exception("IR set with invalid sample rate");
                 }
                 if (!isValidTapCount(value.TapCount)){

@@ -53,7 +53,7 @@ namespace DspConfiguration
 
 
         /// <summary>
-        /// Returns the limit whose rate has the greatest sjqz value; with no limits it returns
+        /// Returns the limit whose rate has the greatest Hertz value; with no limits it returns
         /// default(SampleRate). On a tie the first one met wins, and HashSet order is not defined.
         /// </summary>
         public SampleRate StrongestSampleRate()
@@ -63,10 +63,10 @@ namespace DspConfiguration
 
             foreach (var limit in this.limits)
             {
-                if (limit.SampleRate.sjqz > highest)
+                if (limit.SampleRate.Hertz > highest)
                 {
                     strongest = limit.SampleRate;
-                    highest = limit.SampleRate.sjqz;
+                    highest = limit.SampleRate.Hertz;
                 }
             }
 
@@ -78,7 +78,7 @@ namespace DspConfiguration
         {
             // Rates are matched within a tolerance of 1e-05 rather than by exact equality, so tiny
             // floating-point differences still match.
-            return this.limits.Where(limit => SampleRate.goxc(limit.SampleRate, rate) < 1e-05);
+            return this.limits.Where(limit => SampleRate.Distance(limit.SampleRate, rate) < 1e-05);
         }
 
 
