@@ -11,7 +11,7 @@ namespace DspConfiguration {
     public class FirFilter {
         private readonly FirSchema schema;
         private bool enabled;
-        private tfic fir;
+        private FirSize fir;
         private IEnumerable<FirLimit> limits;
 
         public FirFilter(FirSchema schema, SampleRate sampleRate){
@@ -21,7 +21,7 @@ namespace DspConfiguration {
             this.limits = this.schema.LimitsAt(sampleRate);
             // Starts with the largest tap count the first limit allows.
             int tapCount = limits.First().LargestTapCount();
-            this.fir = new tfic(sampleRate, tapCount);
+            this.fir = new FirSize(sampleRate, tapCount);
         }
 
         public FirSchema Schema {
@@ -45,11 +45,11 @@ namespace DspConfiguration {
                 // first limit allows.
                 if (!isValidTapCount(fir.TapCount)){
                     int tapCount = limits.First().LargestTapCount();
-                    fir = new tfic(value, tapCount);
+                    fir = new FirSize(value, tapCount);
                     onChanged(FirChange.TapsChanged | FirChange.RateChanged | FirChange.FirChanged);
                     return;
                 }
-                fir = new tfic(value, fir.TapCount);
+                fir = new FirSize(value, fir.TapCount);
                 onChanged(FirChange.RateChanged | FirChange.FirChanged);
             }
         }
@@ -62,7 +62,7 @@ namespace DspConfiguration {
                     if (!isValidTapCount(value)){
                         throw new Exception("Tried to set invalid tap count.");
                     }
-                    fir = fir.qhmf(value);
+                    fir = fir.WithTapCount(value);
                     onChanged(FirChange.TapsChanged | FirChange.FirChanged);
                 }
             }
@@ -79,7 +79,7 @@ namespace DspConfiguration {
             }
         }
 
-        public tfic Fir {
+        public FirSize Fir {
             get { return fir; }
             set {
                 // The new filter must keep the current sample rate to within 1e-06.

@@ -3,9 +3,9 @@ namespace Signals
     /// <summary>
     /// A FIR filter as a DSP block holds it: its sample rate and its number of taps (050's FirFilter).
     /// </summary>
-    public class tfic
+    public class FirSize
     {
-        public tfic(SampleRate sampleRate, int tapCount)
+        public FirSize(SampleRate sampleRate, int tapCount)
         {
             SampleRate = sampleRate;
             TapCount = tapCount;
@@ -18,9 +18,9 @@ namespace Signals
         /// <summary>
         /// The same filter with another number of taps.
         /// </summary>
-        public tfic qhmf(int tapCount)
+        public FirSize WithTapCount(int tapCount)
         {
-            return new tfic(SampleRate, tapCount);
+            return new FirSize(SampleRate, tapCount);
         }
     }
 }
