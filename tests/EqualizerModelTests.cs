@@ -77,7 +77,7 @@ namespace Tests
             var result = run(bank);
             for (var i = 0; i < grid.Count; i++)
             {
-                var h = peak.Response.vjlp(grid[i]);
+                var h = peak.Response.ResponseAt(grid[i]);
                 var expected = new Complex(0.5, 0.25) * -Math.Pow(10, 3 / 20.0) * Complex.Exp(new Complex(0, -2 * Math.PI * grid[i] * 0.001)) * new Complex(h.Real, h.Imaginary);
                 Assert.Equal(0, (result[i] - expected).Magnitude, 9);
             }

@@ -51,7 +51,7 @@ namespace Equalizer.Model
             }
         }
 
-        public tfku Response
+        public IFrequencyFilter Response
         {
             get
             {
@@ -71,7 +71,7 @@ namespace Equalizer.Model
             double[] phases = new double[frequencies.Length];
             for (int i = 0; i < frequencies.Length; i++)
             {
-                s3.Complex response = processor.vjlp(frequencies[i]);
+                s3.Complex response = processor.ResponseAt(frequencies[i]);
                 magnitudes[i] = 20.0 * Math.Log10(response.Magnitude);
                 phases[i] = response.Phase;
             }
@@ -82,7 +82,7 @@ namespace Equalizer.Model
 
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(processor.vjlp(frequency).Magnitude);
+            return 20.0 * Math.Log10(processor.ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int digits)

@@ -29,7 +29,7 @@ namespace Equalizer.Model
 
         private string themeColorDark;
 
-        public tfku Response
+        public IFrequencyFilter Response
         {
             get
             {
@@ -43,7 +43,7 @@ namespace Equalizer.Model
         /// </summary>
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(((tfhi)filter).vjlp(frequency).Magnitude);
+            return 20.0 * Math.Log10(((tfhi)filter).ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int digits)

@@ -5,7 +5,7 @@ namespace Equalizer.Model
     /// </summary>
     public interface IFrequencyResponse
     {
-        s4si.tfku Response { get; }
+        s4si.IFrequencyFilter Response { get; }
 
         double MagnitudeDb(double frequency);
 

@@ -50,7 +50,7 @@ namespace Equalizer.Model
         /// Returns the current filter object. Load replaces it, so a reference taken before Load
         /// keeps pointing at the old filter.
         /// </summary>
-        public s4si.tfku Response { get { return _filter; } }
+        public s4si.IFrequencyFilter Response { get { return _filter; } }
 
         /// <summary>
         /// Converts linear magnitude to decibels: a magnitude of 2 gives about 6.02 dB, 1 gives 0
@@ -58,7 +58,7 @@ namespace Equalizer.Model
         /// </summary>
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(((s4si.tfhi)_filter).vjlp(frequency).Magnitude);
+            return 20.0 * Math.Log10(((s4si.tfhi)_filter).ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int decPlaces)

@@ -43,14 +43,14 @@ namespace Equalizer.Model
         const string kSelected = "_selected";
         const string kChild1 = "_filter";
 
-        public s4si.tfku Response { get { return _filter; } }
+        public s4si.IFrequencyFilter Response { get { return _filter; } }
 
         /// <summary>
         /// The magnitude is converted to dB with 20·log10. A magnitude of 0.5 gives about -6.02 dB.
         /// </summary>
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(_filter.vjlp(frequency).Magnitude);
+            return 20.0 * Math.Log10(_filter.ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int decPlaces)

@@ -8,7 +8,7 @@ namespace Signals
     /// A second-order EQ filter (peak or shelf) by its frequency, gain and Q; its response is 015's
     /// filter design of that kind.
     /// </summary>
-    public abstract class tfhi : tfku, IColorWriter
+    public abstract class tfhi : IFrequencyFilter, IColorWriter
     {
         private const string FrequencyKey = "Frequency";
         private const string GainKey = "Gain";
@@ -25,7 +25,7 @@ namespace Signals
 
         public DecibelGain Gain { get; set; } = new DecibelGain(0);
 
-        public s3.Complex vjlp(double frequency)
+        public s3.Complex ResponseAt(double frequency)
         {
             new FilterDesign(type, FilterShape.Biquad, 2, q, Gain.Decibels, FilterAlignment.Minus3dB, Frequency).ComputeFilter(new[] { frequency }, out s3.Complex[] response);
             return response[0];

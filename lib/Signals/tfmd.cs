@@ -11,7 +11,7 @@ namespace Signals
     /// product of its filters' responses, scaled by the global gain, turned by the global delay
     /// and negated when the polarity is inverted; bypassed, it passes the signal unchanged.
     /// </summary>
-    public class tfmd : tfku, IProcessor, IColorWriter
+    public class tfmd : IFrequencyFilter, IProcessor, IColorWriter
     {
         internal const string Name = "BRASATRA.SignalProc.FilterBank";
         private const string GainKey = "G";
@@ -41,7 +41,7 @@ namespace Signals
         /// <summary>
         /// The filters that sound (the bank hands them on; they are not stored here).
         /// </summary>
-        public IList<tfku> Filters { get; set; } = new List<tfku>();
+        public IList<IFrequencyFilter> Filters { get; set; } = new List<IFrequencyFilter>();
 
         /// <summary>
         /// Magnitude and unwrapped phase at one frequency: each filter's phase adds, the delay turns
@@ -57,14 +57,14 @@ namespace Signals
             var phase = (IsInverted ? Math.PI : 0.0) - 2.0 * Math.PI * frequency * Delay;
             foreach (var filter in Filters)
             {
-                var response = filter.vjlp(frequency);
+                var response = filter.ResponseAt(frequency);
                 magnitude *= response.Magnitude;
                 phase += response.Phase;
             }
             return new Phasor(new GainValue(magnitude), new Phase(phase));
         }
 
-        public s3.Complex vjlp(double frequency)
+        public s3.Complex ResponseAt(double frequency)
         {
             var phasor = PhasorAt(frequency);
             var response = new s3.Complex();

@@ -3,8 +3,8 @@ namespace Signals
     /// <summary>
     /// A filter whose response can be read at any frequency (031's EQ bands).
     /// </summary>
-    public interface tfku
+    public interface IFrequencyFilter
     {
-        s3.Complex vjlp(double frequency);
+        s3.Complex ResponseAt(double frequency);
     }
 }
