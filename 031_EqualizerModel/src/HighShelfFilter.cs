@@ -43,7 +43,7 @@ namespace Equalizer.Model
         /// </summary>
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(((tfhi)filter).ResponseAt(frequency).Magnitude);
+            return 20.0 * Math.Log10(((BiquadFilter)filter).ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int digits)
@@ -125,20 +125,20 @@ namespace Equalizer.Model
         {
             get
             {
-                return ((tfhi)filter).Frequency;
+                return ((BiquadFilter)filter).Frequency;
             }
             set
             {
                 // The change test uses the incoming value before clamping and rounding, so a value
                 // outside the range still counts as a change.
-                bool num = !(((tfhi)filter).Frequency == value);
+                bool num = !(((BiquadFilter)filter).Frequency == value);
                 // Clamped to 22..22400 Hz and rounded to 4 places, e.g. 10 becomes 22 and 30000
                 // becomes 22400.
                 value = ((value < 22.0) ? 22.0 : ((value > 22400.0) ? 22400.0 : value));
                 value = Math.Round(value, 4);
                 if (num)
                 {
-                    ((tfhi)filter).Frequency = value;
+                    ((BiquadFilter)filter).Frequency = value;
                     OnPropertyChanged("Frequency");
                 }
             }
@@ -164,18 +164,18 @@ namespace Equalizer.Model
         {
             get
             {
-                return ((tfhi)filter).Gain.Decibels;
+                return ((BiquadFilter)filter).Gain.Decibels;
             }
             set
             {
-                bool num = !(((tfhi)filter).Gain.Decibels == value);
+                bool num = !(((BiquadFilter)filter).Gain.Decibels == value);
                 // Clamped to -30..30 dB and rounded to 2 places, e.g. 12.345 becomes 12.35 and 45
                 // becomes 30.
                 value = ((value < -30.0) ? (-30.0) : ((value > 30.0) ? 30.0 : value));
                 value = Math.Round(value, 2);
                 if (num)
                 {
-                    ((tfhi)filter).Gain = new DecibelGain(value);
+                    ((BiquadFilter)filter).Gain = new DecibelGain(value);
                     OnPropertyChanged("Gain");
                 }
             }
@@ -324,7 +324,7 @@ namespace Equalizer.Model
             storage.Read(prefix + "_selected", out selected, false);
             // Replaces the filter object, so anything holding the old Response keeps the old
             // instance.
-            filter = (tfhr)(object)ColorServices.Read(storage, prefix + "_filter", context);
+            filter = (HighShelfBiquad)(object)ColorServices.Read(storage, prefix + "_filter", context);
         }
 
         public ObjectId Id
@@ -346,7 +346,7 @@ namespace Equalizer.Model
 
         private readonly List<double> slopeList = new List<double>();
 
-        private tfhr filter = new tfhr();
+        private HighShelfBiquad filter = new HighShelfBiquad();
 
         public string SerializationName
         {

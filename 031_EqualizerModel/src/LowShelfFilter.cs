@@ -24,7 +24,7 @@ namespace Equalizer.Model
         /// has no slope.
         /// </summary>
         readonly List<double> _SlopeList = new List<double>();
-        s4si.tfhu _filter = new s4si.tfhu();
+        s4si.LowShelfBiquad _filter = new s4si.LowShelfBiquad();
 
         readonly s4co.ObjectId _Id = new s4co.ObjectId();
         
@@ -58,7 +58,7 @@ namespace Equalizer.Model
         /// </summary>
         public double MagnitudeDb(double frequency)
         {
-            return 20.0 * Math.Log10(((s4si.tfhi)_filter).ResponseAt(frequency).Magnitude);
+            return 20.0 * Math.Log10(((s4si.BiquadFilter)_filter).ResponseAt(frequency).Magnitude);
         }
 
         public double MagnitudeDbRounded(double frequency, int decPlaces)
@@ -102,19 +102,19 @@ namespace Equalizer.Model
 
         public double Frequency
         {
-            get { return ((s4si.tfhi)_filter).Frequency; }
+            get { return ((s4si.BiquadFilter)_filter).Frequency; }
             set
             {
                 // The change test runs before clamping, so it compares the requested value, not
                 // the clamped one, with the stored frequency.
-                bool изменилась = ((s4si.tfhi)_filter).Frequency != value;
+                bool изменилась = ((s4si.BiquadFilter)_filter).Frequency != value;
                 // Range is 22 to 22400, so 15 becomes 22 and 30000 becomes 22400. The result is
                 // then rounded to 4 decimal places.
                 value = value < 22 ? 22 : value > 22400 ? 22400 : value;
                 value = Math.Round(value, 4);
                 if (изменилась)
                 {
-                    ((s4si.tfhi)_filter).Frequency = value;
+                    ((s4si.BiquadFilter)_filter).Frequency = value;
                     NotifyPropertyChanged("Frequency");
                 }
             }
@@ -132,17 +132,17 @@ namespace Equalizer.Model
 
         public double Gain
         {
-            get { return ((s4si.tfhi)_filter).Gain.Decibels; }
+            get { return ((s4si.BiquadFilter)_filter).Gain.Decibels; }
             set
             {
-                bool изменилась = ((s4si.tfhi)_filter).Gain.Decibels != value;
+                bool изменилась = ((s4si.BiquadFilter)_filter).Gain.Decibels != value;
                 // Range is -30 to 30 dB, so 40 becomes 30. The result is then rounded to 2 decimal
                 // places.
                 value = value < -30 ? -30 : value > 30 ? 30 : value;
                 value = Math.Round(value, 2);
                 if (изменилась)
                 {
-                    ((s4si.tfhi)_filter).Gain = new s4si.DecibelGain(value);
+                    ((s4si.BiquadFilter)_filter).Gain = new s4si.DecibelGain(value);
                     NotifyPropertyChanged("Gain");
                 }
             }
@@ -225,7 +225,7 @@ namespace Equalizer.Model
             pool.Read(path + kSelected, out _Selected, false);
             // Replaces the filter with the object read from the "_filter" sub-path. The cast fails
             // if that entry holds a different filter type.
-            _filter = (s4si.tfhu)s4lo.ColorServices.Read(pool, path + kChild1, context);
+            _filter = (s4si.LowShelfBiquad)s4lo.ColorServices.Read(pool, path + kChild1, context);
         }
 
         public s4co.ObjectId Id

@@ -20,7 +20,7 @@ namespace Equalizer.Model
 
         readonly s4co.ObjectId _Id = new s4co.ObjectId();
         readonly List<double> _SlopeList = new List<double>();
-        s4si.tfhv _filter = new s4si.tfhv();
+        s4si.PeakBiquad _filter = new s4si.PeakBiquad();
         bool _Active = default(bool);
         bool _Bypass = default(bool);
         bool _Solo = default(bool);
@@ -156,7 +156,7 @@ namespace Equalizer.Model
 
         public double QFactor
         {
-            get { return _filter.prur; }
+            get { return _filter.Q; }
             set
             {
                 // Set when clamping happened, so a notification is raised even if the clamped
@@ -174,9 +174,9 @@ namespace Equalizer.Model
                     value = kMinQFactor;
                     изменилась = true;
                 }
-                if (_filter.prur != value || изменилась)
+                if (_filter.Q != value || изменилась)
                 {
-                    _filter.prur = value;
+                    _filter.Q = value;
                     NotifyPropertyChanged("QFactor");
                 }
             }
@@ -227,7 +227,7 @@ namespace Equalizer.Model
             pool.Read(path + kSolo, out _Solo, false);
             pool.Read(path + kActive, out _Active, true);
             pool.Read(path + kSelected, out _Selected, false);
-            _filter = (s4si.tfhv)s4lo.ColorServices.Read(pool, path + "_filter", context);
+            _filter = (s4si.PeakBiquad)s4lo.ColorServices.Read(pool, path + "_filter", context);
         }
 
         public s4co.ObjectId Id

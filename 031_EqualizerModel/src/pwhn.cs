@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void rwid()
         {
-            ColorServices.Register(tfhv.Name, SignalTypes.Version, tfhv.Create);
+            ColorServices.Register(PeakBiquad.Name, SignalTypes.Version, PeakBiquad.Create);
         }
     }
 }

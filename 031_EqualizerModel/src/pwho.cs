@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void sbbg()
         {
-            ColorServices.Register(tfhu.Name, SignalTypes.Version, tfhu.Create);
+            ColorServices.Register(LowShelfBiquad.Name, SignalTypes.Version, LowShelfBiquad.Create);
         }
     }
 }

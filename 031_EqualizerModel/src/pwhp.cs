@@ -10,7 +10,7 @@ namespace Equalizer.Model
     {
         internal static void d()
         {
-            ColorServices.Register(tfhr.Name, SignalTypes.Version, tfhr.Create);
+            ColorServices.Register(HighShelfBiquad.Name, SignalTypes.Version, HighShelfBiquad.Create);
         }
     }
 }

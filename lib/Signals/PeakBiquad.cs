@@ -6,11 +6,11 @@ namespace Signals
     /// <summary>
     /// The peak filter of symmetric cut and boost, with its Q (031's PeakSymFilter).
     /// </summary>
-    public class tfhv : tfhi
+    public class PeakBiquad : BiquadFilter
     {
         internal const string Name = "BRASATRA.SignalProc.PeakSymFilter";
 
-        public tfhv() : base(FilterType.PeakSymmetric)
+        public PeakBiquad() : base(FilterType.PeakSymmetric)
         {
         }
 
@@ -19,12 +19,12 @@ namespace Signals
         /// <summary>
         /// The Q.
         /// </summary>
-        public double prur
+        public double Q
         {
             get { return q; }
             set { q = value; }
         }
 
-        internal static IPersistable Create() => new tfhv();
+        internal static IPersistable Create() => new PeakBiquad();
     }
 }

@@ -6,16 +6,16 @@ namespace Signals
     /// <summary>
     /// The high-shelf filter (031's HighShelfFilter).
     /// </summary>
-    public class tfhr : tfhi
+    public class HighShelfBiquad : BiquadFilter
     {
         internal const string Name = "BRASATRA.SignalProc.HighShelfFilter";
 
-        public tfhr() : base(FilterType.HighShelf)
+        public HighShelfBiquad() : base(FilterType.HighShelf)
         {
         }
 
         public override string SerializationName => Name;
 
-        internal static IPersistable Create() => new tfhr();
+        internal static IPersistable Create() => new HighShelfBiquad();
     }
 }

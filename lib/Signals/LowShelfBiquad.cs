@@ -6,16 +6,16 @@ namespace Signals
     /// <summary>
     /// The low-shelf filter (031's LowShelfFilter).
     /// </summary>
-    public class tfhu : tfhi
+    public class LowShelfBiquad : BiquadFilter
     {
         internal const string Name = "BRASATRA.SignalProc.LowShelfFilter";
 
-        public tfhu() : base(FilterType.LowShelf)
+        public LowShelfBiquad() : base(FilterType.LowShelf)
         {
         }
 
         public override string SerializationName => Name;
 
-        internal static IPersistable Create() => new tfhu();
+        internal static IPersistable Create() => new LowShelfBiquad();
     }
 }

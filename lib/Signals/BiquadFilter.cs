@@ -8,7 +8,7 @@ namespace Signals
     /// A second-order EQ filter (peak or shelf) by its frequency, gain and Q; its response is 015's
     /// filter design of that kind.
     /// </summary>
-    public abstract class tfhi : IFrequencyFilter, IColorWriter
+    public abstract class BiquadFilter : IFrequencyFilter, IColorWriter
     {
         private const string FrequencyKey = "Frequency";
         private const string GainKey = "Gain";
@@ -16,7 +16,7 @@ namespace Signals
         private readonly FilterType type;
         protected double q = 1;
 
-        protected tfhi(FilterType type)
+        protected BiquadFilter(FilterType type)
         {
             this.type = type;
         }
