@@ -5,7 +5,7 @@ namespace Licensing {
         /// <summary>
         /// Combines the source, filter set and template into a resampling set.
         /// </summary>
-        public IRouteSource Merge(IRouteSource source, s4si.tfjs filterSet, s4si.SignalContext template) {
+        public IRouteSource Merge(IRouteSource source, s4si.ITransferFunctionResampler filterSet, s4si.SignalContext template) {
             return new ResamplingFilterSet(source, filterSet, template);
         }
     }

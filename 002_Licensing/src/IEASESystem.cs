@@ -919,7 +919,7 @@ namespace Licensing
 
     internal interface ITemplateMerger
     {
-        IRouteSource Merge(IRouteSource source, s4si.tfjs filterSet, s4si.SignalContext template);
+        IRouteSource Merge(IRouteSource source, s4si.ITransferFunctionResampler filterSet, s4si.SignalContext template);
     }
 
     internal interface ILookupProvider
@@ -961,7 +961,7 @@ namespace Licensing
 
     internal interface IKeyProvider2
     {
-        s4si.tfjs GetKey();
+        s4si.ITransferFunctionResampler GetKey();
     }
 
     internal interface IBlockGroup

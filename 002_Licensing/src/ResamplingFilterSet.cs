@@ -9,11 +9,11 @@ namespace Licensing
     {
         private readonly SignalContext targetFrequencies;
 
-        private readonly tfjs transferFunctionResampler;
+        private readonly ITransferFunctionResampler transferFunctionResampler;
 
         private IList<TransferFunction> routes;
 
-        public ResamplingFilterSet(IRouteSource inputFilters, tfjs transferFunctionResampler, SignalContext targetFrequencies)
+        public ResamplingFilterSet(IRouteSource inputFilters, ITransferFunctionResampler transferFunctionResampler, SignalContext targetFrequencies)
         {
             ArgumentGuard.ThrowIfNullNamed(inputFilters, nameof(inputFilters));
             ArgumentGuard.ThrowIfNullNamed(transferFunctionResampler, nameof(transferFunctionResampler));
@@ -49,7 +49,7 @@ namespace Licensing
         {
             double scale;
 
-            return this.transferFunctionResampler.yxkn(route, this.targetFrequencies, out scale);
+            return this.transferFunctionResampler.Resample(route, this.targetFrequencies, out scale);
         }
     }
 }

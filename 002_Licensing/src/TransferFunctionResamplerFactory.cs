@@ -6,10 +6,10 @@ namespace Licensing
     [Export]
     public class TransferFunctionResamplerFactory : IKeyProvider2
     {
-        public tfjs GetKey()
+        public ITransferFunctionResampler GetKey()
         {
             // A new resampler is made on each request.
-            return new tfjg(new kflk());
+            return new TransferFunctionResampler(new kflk());
         }
     }
 }

@@ -4,16 +4,16 @@ namespace Signals
     /// Resamples by unwrapping the phase, extending the spectrum to the target's range and
     /// interpolating magnitude and phase linearly at each target frequency.
     /// </summary>
-    public class tfjg : tfjs
+    public class TransferFunctionResampler : ITransferFunctionResampler
     {
         private readonly kflk extrapolator;
 
-        public tfjg(kflk extrapolator)
+        public TransferFunctionResampler(kflk extrapolator)
         {
             this.extrapolator = extrapolator;
         }
 
-        public TransferFunction yxkn(TransferFunction source, SignalContext target, out double unwrapError)
+        public TransferFunction Resample(TransferFunction source, SignalContext target, out double unwrapError)
         {
             var interpolator = new kfny(extrapolator.ypvv(source.Unwrap(out unwrapError), target));
             var result = new TransferFunction(target);
