@@ -72,7 +72,7 @@ namespace Tests
         public void ResamplingFilterInterpolatesOnTheSignalGridAndHoldsTheEnds()
         {
             var coarse = new SignalContext(new[] { 200.0, 2200.0 });
-            var filter = new ResamplingFilterProcessor(Tf(coarse, 1, 3), new kflk());
+            var filter = new ResamplingFilterProcessor(Tf(coarse, 1, 3), new Extrapolator());
             var outputs = new List<ComplexSignal> { new ComplexSignal(Grid) };
             Assert.True(filter.ProcessComplex(new List<ComplexSignal> { Signal(2, 2, 2) }, outputs));
             Assert.Equal(new[] { 2.0, 2 * 1.8, 6.0 }, Enumerable.Range(0, 3).Select(i => Math.Round(outputs[0][i].Real, 9)));
@@ -123,7 +123,7 @@ namespace Tests
             var matrix = new MatrixMxNProcessor(2, 2);
             matrix.Connect(1, 0);
             ConnectionFactory.Create(gains, gains.OutputPorts[1], matrix, matrix.InputPorts[1]);
-            var filter = new ChangeableFilter(new ResamplingFilterProcessor(Tf(new SignalContext(new[] { 200.0, 2200.0 }), 1, 3), new kflk()));
+            var filter = new ChangeableFilter(new ResamplingFilterProcessor(Tf(new SignalContext(new[] { 200.0, 2200.0 }), 1, 3), new Extrapolator()));
 
             var store = new BinaryStore();
             var saving = new SaveState();

@@ -16,7 +16,7 @@ namespace Tests
             source[1] = Complex.FromPolarCoordinates(4.0, 0.6);
             var target = new SignalContext(new[] { 50.0, 100.0, 550.0, 1000.0, 2000.0 });
 
-            var result = new TransferFunctionResampler(new kflk()).Resample(source, target, out _);
+            var result = new TransferFunctionResampler(new Extrapolator()).Resample(source, target, out _);
 
             Assert.Equal(target.Count, result.Length);
             foreach (var (index, expected) in new[] { (0, source[0]), (1, source[0]), (3, source[1]), (4, source[1]) })

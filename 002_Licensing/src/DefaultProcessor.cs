@@ -30,7 +30,7 @@ namespace Licensing
         {
             // The default output filter is flat: three frequency points (1 Hz, 1 kHz, 20 kHz),
             // each with a complex response of 1 + 0i.
-            return new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(new s4si.TransferFunction(new s4si.SignalContext(new List<double> { 1.0, 1000.0, 20000.0 }), new List<Complex> { new Complex(1.0, 0.0), new Complex(1.0, 0.0), new Complex(1.0, 0.0) }), new s4si.kflk()));
+            return new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(new s4si.TransferFunction(new s4si.SignalContext(new List<double> { 1.0, 1000.0, 20000.0 }), new List<Complex> { new Complex(1.0, 0.0), new Complex(1.0, 0.0), new Complex(1.0, 0.0) }), new s4si.Extrapolator()));
         }
     }
 

@@ -188,7 +188,7 @@ namespace Licensing
 
         private static s4sin.ResamplingFilterProcessor ToParameterHolder(s4sin.FilterProcessor parameter)
         {
-            return new s4sin.ResamplingFilterProcessor(parameter.TransferFunction, new SignalProc.kflk());
+            return new s4sin.ResamplingFilterProcessor(parameter.TransferFunction, new SignalProc.Extrapolator());
         }
 
         /// <summary>
@@ -781,7 +781,7 @@ namespace Licensing
             while (filters.Count < inputCount)
             {
                 int index = filters.Count;
-                filters.AddProcessor(new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(bypassResponse, new SignalProc.kflk())));
+                filters.AddProcessor(new s4sin.ChangeableFilter(new s4sin.ResamplingFilterProcessor(bypassResponse, new SignalProc.Extrapolator())));
                 s4sin.ConnectionFactory.Create(filters, filters.OutputPorts[index], matrix.Matrix, matrix.Matrix.InputPorts[index]);
             }
 

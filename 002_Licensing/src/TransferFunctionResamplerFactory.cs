@@ -9,7 +9,7 @@ namespace Licensing
         public ITransferFunctionResampler GetKey()
         {
             // A new resampler is made on each request.
-            return new TransferFunctionResampler(new kflk());
+            return new TransferFunctionResampler(new Extrapolator());
         }
     }
 }

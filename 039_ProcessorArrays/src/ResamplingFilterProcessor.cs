@@ -21,7 +21,7 @@ namespace ProcessorArrays
         /// Cache of the spectrum on the last input's grid. It is null when it has to be rebuilt.
         /// </summary>
         private TransferFunction resampledSpectrum;
-        private kflk extrapolator;
+        private Extrapolator extrapolator;
 
         /// <remarks>
         /// This constructor is only used during deserialisation. It must not be used by user code!
@@ -30,7 +30,7 @@ namespace ProcessorArrays
         {
         }
 
-        public ResamplingFilterProcessor(TransferFunction spectrum, kflk extrapolator) : base(spectrum)
+        public ResamplingFilterProcessor(TransferFunction spectrum, Extrapolator extrapolator) : base(spectrum)
         {
             this.extrapolator = extrapolator;
         }
@@ -96,14 +96,14 @@ namespace ProcessorArrays
             else
             {
                 var sourceSpectrum = TransferFunction.Unwrap(out var _);
-                var interpolator = new kfny(extrapolator.ypvv(sourceSpectrum, context));
+                var interpolator = new LinearSpectrumInterpolator(extrapolator.Extend(sourceSpectrum, context));
 
                 resampledSpectrum = new(context);
                 for (var i = 0; i < context.Count; ++i)
                 {
                     // Each point on the target grid is read from the interpolator, so the result
                     // has exactly context.Count values.
-                    resampledSpectrum[i] = interpolator.kyew(context[i]);
+                    resampledSpectrum[i] = interpolator.ComplexAt(context[i]);
                 }
             }
         }
@@ -114,7 +114,7 @@ namespace ProcessorArrays
             
             // The extrapolator is read after the base state and under its own "EXTRAP" key, the
             // same order as SaveState.
-            extrapolator = (kflk)ColorServices.Read(state, prefix + ExtrapolatorKey, context);
+            extrapolator = (Extrapolator)ColorServices.Read(state, prefix + ExtrapolatorKey, context);
         }
 
         public override void Save(IDataStore state, KeyPath prefix, SaveState writer)

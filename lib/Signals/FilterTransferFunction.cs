@@ -6,7 +6,7 @@ namespace Signals
 {
     /// <summary>
     /// A filter's response readable at any frequency (ContinuousFilterProcessor): its spectrum
-    /// points, read between them as kfny does.
+    /// points, read between them as LinearSpectrumInterpolator does.
     /// </summary>
     public class FilterTransferFunction : IColorWriter
     {
@@ -24,12 +24,12 @@ namespace Signals
 
         public Complex Evaluate(double frequency)
         {
-            return new kfny(spectrum).kyew(frequency);
+            return new LinearSpectrumInterpolator(spectrum).ComplexAt(frequency);
         }
 
         public Phasor PhasorAt(double frequency)
         {
-            return new kfny(spectrum).PhasorAt(frequency);
+            return new LinearSpectrumInterpolator(spectrum).PhasorAt(frequency);
         }
 
         public ObjectId Id { get; } = new ObjectId();

@@ -22,7 +22,7 @@ namespace Signals
             ColorServices.Register(TransferFunctionName, Version, TransferFunction.Create);
             ColorServices.Register(SpectrumName, Version, Spectrum.Create);
             ColorServices.Register(FilterTransferFunctionName, Version, FilterTransferFunction.Create);
-            ColorServices.Register(ExtrapolatorName, Version, kflk.Create);
+            ColorServices.Register(ExtrapolatorName, Version, Extrapolator.Create);
             ColorServices.Register(SampleRateName, Version, SampleRate.Create);
             ColorServices.Register(DecibelLevelName, Version, DecibelLevel.Create);
             ColorServices.Register(tfmd.Name, Version, tfmd.Create);

@@ -6,20 +6,20 @@ namespace Signals
     /// </summary>
     public class TransferFunctionResampler : ITransferFunctionResampler
     {
-        private readonly kflk extrapolator;
+        private readonly Extrapolator extrapolator;
 
-        public TransferFunctionResampler(kflk extrapolator)
+        public TransferFunctionResampler(Extrapolator extrapolator)
         {
             this.extrapolator = extrapolator;
         }
 
         public TransferFunction Resample(TransferFunction source, SignalContext target, out double unwrapError)
         {
-            var interpolator = new kfny(extrapolator.ypvv(source.Unwrap(out unwrapError), target));
+            var interpolator = new LinearSpectrumInterpolator(extrapolator.Extend(source.Unwrap(out unwrapError), target));
             var result = new TransferFunction(target);
             for (var i = 0; i < target.Count; i++)
             {
-                result[i] = interpolator.kyew(target[i]);
+                result[i] = interpolator.ComplexAt(target[i]);
             }
             return result;
         }

@@ -9,9 +9,9 @@ namespace Signals
     /// the target grid reaches below the first or above the last frequency, that end point is
     /// repeated at the target's lowest or highest frequency.
     /// </summary>
-    public class kflk : IColorWriter
+    public class Extrapolator : IColorWriter
     {
-        public Spectrum ypvv(Spectrum source, SignalContext target)
+        public Spectrum Extend(Spectrum source, SignalContext target)
         {
             var context = source.Context;
             var frequencies = new List<double>();
@@ -58,6 +58,6 @@ namespace Signals
         {
         }
 
-        internal static IPersistable Create() => new kflk();
+        internal static IPersistable Create() => new Extrapolator();
     }
 }

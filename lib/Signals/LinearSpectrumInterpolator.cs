@@ -7,16 +7,16 @@ namespace Signals
     /// Reads a spectrum between its frequencies: magnitude and unwrapped phase are interpolated
     /// linearly between the two neighbouring points; outside the grid the end point holds.
     /// </summary>
-    public class kfny
+    public class LinearSpectrumInterpolator
     {
         private readonly Spectrum spectrum;
 
-        public kfny(Spectrum spectrum)
+        public LinearSpectrumInterpolator(Spectrum spectrum)
         {
             this.spectrum = spectrum;
         }
 
-        public Complex kyew(double frequency)
+        public Complex ComplexAt(double frequency)
         {
             var point = PhasorAt(frequency);
             return Complex.FromPolarCoordinates(point.Magnitude.Value, point.Phase.Radians);
