@@ -61,7 +61,7 @@ namespace Tests
             ProcessorArrays.NetworkInitializer.Register();
             var peak = new PeakSymFilter { Frequency = 1000, Gain = 6, QFactor = 2 };
             var low = new LowShelfFilter { Frequency = 200, Gain = -4 };
-            var bank = new FilterBank(new Signals.tfmd()) { Gain = new Signals.DecibelGain(3), Delay = 0.001, IsPolarityInverted = true };
+            var bank = new FilterBank(new Signals.FilterBankProcessor()) { Gain = new Signals.DecibelGain(3), Delay = 0.001, IsPolarityInverted = true };
             bank.Filters.Add(peak);
             bank.Filters.Add(low);
             low.Bypass = true;

@@ -25,7 +25,7 @@ namespace Licensing
         public GlobalNetwork()
         {
             // The public constructor creates an empty network; Bind replaces it when loading.
-            network = new s4gvm.FilterBank(new s4si.tfmd());
+            network = new s4gvm.FilterBank(new s4si.FilterBankProcessor());
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Licensing
 
 		private s4gveq.FilterPanel filterPanel;
 
-		private s4gvm.FilterBank pathSource = new s4gvm.FilterBank(new s4si.tfmd());
+		private s4gvm.FilterBank pathSource = new s4gvm.FilterBank(new s4si.FilterBankProcessor());
 
 		public PreviewController(SoundScene scene)
 		{

@@ -74,7 +74,7 @@ namespace Licensing
             project.ProjectChanged += OnProjectChanged;
             matrix = new SoundSourceMatrix(0, 0);
             matrix.Changed += OnMatrixChanged;
-            veq = new Matrices.FilterBank(new SignalProc.tfmd());
+            veq = new Matrices.FilterBank(new SignalProc.FilterBankProcessor());
             inputMatrix = new s4sin.ChangeableMatrix1xN(0);
             filters = new s4sin.ProcessorArray<s4sin.ChangeableFilter>();
             filterTemplate = template;

@@ -27,14 +27,14 @@ namespace Equalizer.Model
 
         private readonly ObservableCollection<pwhz> filters = new ObservableCollection<pwhz>();
 
-        private tfmd processor;
+        private FilterBankProcessor processor;
 
         private FilterBank()
         {
             filters.CollectionChanged += OnFiltersChanged;
         }
 
-        public FilterBank(tfmd processor) : this()
+        public FilterBank(FilterBankProcessor processor) : this()
         {
             this.processor = processor;
         }
@@ -241,7 +241,7 @@ namespace Equalizer.Model
         /// </summary>
         public void Load(IDataStore storage, KeyPath prefix, LoadState context)
         {
-            processor = (tfmd)ColorServices.Read(storage, prefix + "_processor", context);
+            processor = (FilterBankProcessor)ColorServices.Read(storage, prefix + "_processor", context);
             filters.Clear();
             ColorServices.Read(filters, storage, prefix + "_filters", context);
         }

@@ -25,7 +25,7 @@ namespace Signals
             ColorServices.Register(ExtrapolatorName, Version, Extrapolator.Create);
             ColorServices.Register(SampleRateName, Version, SampleRate.Create);
             ColorServices.Register(DecibelLevelName, Version, DecibelLevel.Create);
-            ColorServices.Register(tfmd.Name, Version, tfmd.Create);
+            ColorServices.Register(FilterBankProcessor.Name, Version, FilterBankProcessor.Create);
         }
     }
 }

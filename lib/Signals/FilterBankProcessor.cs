@@ -11,7 +11,7 @@ namespace Signals
     /// product of its filters' responses, scaled by the global gain, turned by the global delay
     /// and negated when the polarity is inverted; bypassed, it passes the signal unchanged.
     /// </summary>
-    public class tfmd : IFrequencyFilter, IProcessor, IColorWriter
+    public class FilterBankProcessor : IFrequencyFilter, IProcessor, IColorWriter
     {
         internal const string Name = "BRASATRA.SignalProc.FilterBank";
         private const string GainKey = "G";
@@ -21,7 +21,7 @@ namespace Signals
         private List<Output> outputs;
         private List<Input> inputs;
 
-        public tfmd()
+        public FilterBankProcessor()
         {
             outputs = new List<Output> { new Output("VEQ Output") };
             inputs = new List<Input> { new Input("VEQ Input") };
@@ -137,6 +137,6 @@ namespace Signals
             store.Write(path + BypassKey, IsBypassed);
         }
 
-        internal static IPersistable Create() => new tfmd();
+        internal static IPersistable Create() => new FilterBankProcessor();
     }
 }
