@@ -8,7 +8,7 @@ namespace Licensing
 {
 	internal class ActiveFilterMonitor : IHandle, IDisposable
 	{
-		private readonly pwhz settingsAccessor;
+		private readonly IEqFilter settingsAccessor;
 		private bool isAudible;
 		private Action audibleChanged;
 
@@ -22,7 +22,7 @@ namespace Licensing
 			"SelectedSlopeIndex",
 		};
 
-		public ActiveFilterMonitor(pwhz parentAccessor)
+		public ActiveFilterMonitor(IEqFilter parentAccessor)
 		{
 			settingsAccessor = parentAccessor;
 			settingsAccessor.PropertyChanged += OnPropertyChanged;
@@ -52,7 +52,7 @@ namespace Licensing
 			return IsPlaySignalContributionVisible(settingsAccessor);
 		}
 
-		private bool IsPlaySignalContributionVisible(pwhz accessor)
+		private bool IsPlaySignalContributionVisible(IEqFilter accessor)
 		{
 			// A bypassed channel is never audible, regardless of gain or slope values.
 			if (accessor.Bypass)
@@ -83,7 +83,7 @@ namespace Licensing
 			}
 		}
 
-		private static bool HasImpactingSlope(pwhz accessor)
+		private static bool HasImpactingSlope(IEqFilter accessor)
 		{
 			var channel = accessor;
 			// SelectedSlopeIndex must be a valid index into SlopeList whenever HasSlope is true,
@@ -91,7 +91,7 @@ namespace Licensing
 			return channel.HasSlope && Math.Abs(channel.SlopeList.ElementAt(channel.SlopeIndex)) > 0;
 		}
 
-		private static bool HasImpactingGain(pwhz accessor)
+		private static bool HasImpactingGain(IEqFilter accessor)
 		{
 			var channel = accessor;
 			return channel.HasGain && Math.Abs(channel.Gain) > 0;

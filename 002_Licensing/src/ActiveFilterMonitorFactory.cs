@@ -6,7 +6,7 @@ namespace Licensing
 	[Export]
 	internal class ActiveFilterMonitorFactory : IHandleFactoryC
 	{
-			public IHandle Create(pwhz channel)
+			public IHandle Create(IEqFilter channel)
 			{
 				return new ActiveFilterMonitor(channel);
 			}

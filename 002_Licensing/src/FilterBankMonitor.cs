@@ -74,7 +74,7 @@ namespace Licensing
         private void CreateFilterMonitors()
         {
             _filterMonitors = new HashSet<IHandle>();
-            foreach (pwhz filter in _filterBank.Filters)
+            foreach (IEqFilter filter in _filterBank.Filters)
             {
                 IHandle filterMonitor = _filterElementEffectAnalyzerFactory.Create(filter);
                 _filterMonitors.Add(filterMonitor);

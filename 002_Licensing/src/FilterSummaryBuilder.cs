@@ -95,7 +95,7 @@ namespace Licensing
             return table;
         }
 
-        private static bool IsAudible(pwhz filter)
+        private static bool IsAudible(IEqFilter filter)
         {
             using (var eapdReportContentBuilder = new ActiveFilterMonitor(filter))
             {

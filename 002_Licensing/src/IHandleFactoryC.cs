@@ -5,6 +5,6 @@ namespace Licensing
         /// <summary>
         /// Creates a handle for a channel.
         /// </summary>
-        Licensing.IHandle Create(s4gvm.pwhz channel);
+        Licensing.IHandle Create(s4gvm.IEqFilter channel);
     }
 }

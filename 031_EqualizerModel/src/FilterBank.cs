@@ -25,7 +25,7 @@ namespace Equalizer.Model
 
         private readonly ObjectId id = new ObjectId();
 
-        private readonly ObservableCollection<pwhz> filters = new ObservableCollection<pwhz>();
+        private readonly ObservableCollection<IEqFilter> filters = new ObservableCollection<IEqFilter>();
 
         private FilterBankProcessor processor;
 
@@ -90,7 +90,7 @@ namespace Equalizer.Model
             return Math.Round(MagnitudeDb(frequency), digits);
         }
 
-        public IList<pwhz> Filters
+        public IList<IEqFilter> Filters
         {
             get
             {
@@ -173,14 +173,14 @@ namespace Equalizer.Model
         {
             if (e.OldItems != null)
             {
-                foreach (pwhz filter in e.OldItems)
+                foreach (IEqFilter filter in e.OldItems)
                 {
                     filter.PropertyChanged -= OnFilterChanged;
                 }
             }
             if (e.NewItems != null)
             {
-                foreach (pwhz filter in e.NewItems)
+                foreach (IEqFilter filter in e.NewItems)
                 {
                     filter.PropertyChanged += OnFilterChanged;
                 }
@@ -190,7 +190,7 @@ namespace Equalizer.Model
 
         private void OnFilterChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (filters.Contains((pwhz)sender))
+            if (filters.Contains((IEqFilter)sender))
             {
                 UpdateProcessor();
             }
@@ -249,7 +249,7 @@ namespace Equalizer.Model
         public void Save(IDataStore storage, KeyPath prefix, SaveState context)
         {
             ColorServices.Write(processor, storage, prefix + "_processor", context);
-            ColorServices.Write<pwhz>(filters, storage, prefix + "_filters", context);
+            ColorServices.Write<IEqFilter>(filters, storage, prefix + "_filters", context);
         }
 
         internal static void RegisterType()

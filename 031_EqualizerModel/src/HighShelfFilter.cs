@@ -13,7 +13,7 @@ namespace Equalizer.Model
     /// High-shelf band whose frequency and gain live in the wrapped filter; slope and quality
     /// factor are fixed.
     /// </summary>
-    public class HighShelfFilter : pwhz, IFrequencyResponse, jxlq, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
+    public class HighShelfFilter : IEqFilter, IFrequencyResponse, jxlq, IPersistable, IColorDescribable, IColorPersistable, IColorWriter
     {
         private bool active;
 

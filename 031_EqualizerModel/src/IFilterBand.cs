@@ -8,7 +8,7 @@ namespace Equalizer.Model
     /// </summary>
     public interface IFilterBand : s4sin.niwn, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {   
-        IList<pwhz> Filters { get; }
+        IList<IEqFilter> Filters { get; }
 
         int FilterCount { get; }
 

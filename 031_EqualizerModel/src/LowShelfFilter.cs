@@ -10,7 +10,7 @@ namespace Equalizer.Model
     /// property change raises PropertyChanged, and state is stored in a pool under keys relative to a
     /// path.
     /// </summary>
-    public class LowShelfFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
+    public class LowShelfFilter : IEqFilter, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {
         public LowShelfFilter()
         {

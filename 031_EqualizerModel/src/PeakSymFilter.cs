@@ -9,7 +9,7 @@ namespace Equalizer.Model
     /// Symmetric peak band. It works like LowShelfFilter but also exposes a Q factor, which is
     /// clamped between kMinQFactor and kMaxQFactor.
     /// </summary>
-    public class PeakSymFilter : pwhz, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
+    public class PeakSymFilter : IEqFilter, IFrequencyResponse, s4gvg.jxlq, s4lo.IPersistable, s4lo.IColorDescribable, s4lo.IColorPersistable, s4lo.IColorWriter
     {
         public PeakSymFilter()
         {

@@ -6,7 +6,7 @@ namespace Equalizer.Model
     /// <summary>
     /// One filter of the virtual EQ's filter bank (the peak and shelf models implement it).
     /// </summary>
-    public interface pwhz : IFrequencyResponse
+    public interface IEqFilter : IFrequencyResponse
     {
         event PropertyChangedEventHandler PropertyChanged;
 
