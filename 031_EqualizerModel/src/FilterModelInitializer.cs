@@ -17,9 +17,9 @@ namespace Equalizer.Model
             {
                 return;
             }
-            pwhn.rwid();
-            pwho.sbbg();
-            pwhp.d();
+            PeakFilterRegistration.Register();
+            LowShelfFilterRegistration.Register();
+            HighShelfFilterRegistration.Register();
             HighShelfFilter.Register();
             LowShelfFilter.RegisterType();
             PeakSymFilter.RegisterType();

@@ -6,9 +6,9 @@ namespace Equalizer.Model
     /// <summary>
     /// Registers the high-shelf filter that a band stores under "_filter", so that loading can create it.
     /// </summary>
-    internal static class pwhp
+    internal static class HighShelfFilterRegistration
     {
-        internal static void d()
+        internal static void Register()
         {
             ColorServices.Register(HighShelfBiquad.Name, SignalTypes.Version, HighShelfBiquad.Create);
         }

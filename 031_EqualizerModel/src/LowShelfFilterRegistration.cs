@@ -6,9 +6,9 @@ namespace Equalizer.Model
     /// <summary>
     /// Registers the low-shelf filter that a band stores under "_filter", so that loading can create it.
     /// </summary>
-    internal static class pwho
+    internal static class LowShelfFilterRegistration
     {
-        internal static void sbbg()
+        internal static void Register()
         {
             ColorServices.Register(LowShelfBiquad.Name, SignalTypes.Version, LowShelfBiquad.Create);
         }
