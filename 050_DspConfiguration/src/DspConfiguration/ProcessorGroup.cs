@@ -9,16 +9,16 @@ namespace DspConfiguration {
     public class ProcessorGroup {
         private readonly int longConfigurationId_property;
         private String stringConfigurationName_property;
-        private readonly List<ChannelGroup> vdivs_property;
+        private readonly List<ChannelGroup> channelGroups_property;
 
         /// <summary>
         /// The id is taken as int and widened to Int64 by LongConfigurationId.
         /// </summary>
-        public ProcessorGroup(int longConfigurationId, String stringConfigurationName, ICollection<ChannelGroup> vdivs){
+        public ProcessorGroup(int longConfigurationId, String stringConfigurationName, ICollection<ChannelGroup> channelGroups){
             this.longConfigurationId_property = longConfigurationId;
             this.stringConfigurationName_property = stringConfigurationName;
             // Copies the groups so the caller's collection can change without affecting this one.
-            this.vdivs_property = new List<ChannelGroup>(vdivs);
+            this.channelGroups_property = new List<ChannelGroup>(channelGroups);
         }
 
         public Int64 LongConfigurationId { get { return longConfigurationId_property; } }
@@ -29,5 +29,5 @@ namespace DspConfiguration {
         /// <summary>
         /// Callers get a read-only wrapper; the group list cannot be changed from outside.
         /// </summary>
-        public IList<ChannelGroup> ChannelGroups { get { return vdivs_property.AsReadOnly(); } }
+        public IList<ChannelGroup> ChannelGroups { get { return channelGroups_property.AsReadOnly(); } }
     }}
