@@ -122,9 +122,9 @@ namespace Agents {
         /// Attaching the agent as worker of the target makes the target's RunAsync forward to
         /// FinishAsync; a second agent on the same target throws.
         /// </summary>
-        protected Agent(IWorkItem fikh) {
-            target = fikh;
-            if (fikh != null) {
+        protected Agent(IWorkItem source) {
+            target = source;
+            if (source != null) {
                 target.Attach(this);
             }
         }
@@ -296,15 +296,15 @@ namespace Agents {
 
         protected CancellationToken CurrentCancellationToken => cancellation.Token;
 
-        protected void SetPollInterval(int fikh) {
+        protected void SetPollInterval(int interval) {
             ThrowIfFaulted();
-            pollInterval = fikh;
+            pollInterval = interval;
         }
 
-        protected void SetSource(IWorkItem fikh)
+        protected void SetSource(IWorkItem source)
         {
             ThrowIfFaulted();
-            target = fikh;
+            target = source;
         }
 
         /// <summary>
@@ -339,8 +339,8 @@ namespace Agents {
         /// passes the data sources to the caller so it can decide which data to process further in the child </para>
         /// <para>This call is made by the agent thread.</para>
         /// </summary>
-        /// <param name="fikh">A list of data object which were updated since the last call</param>
-        protected abstract void UpdateSink(IList<IWorkItem> fikh);
+        /// <param name="updatedItems">A list of data object which were updated since the last call</param>
+        protected abstract void UpdateSink(IList<IWorkItem> updatedItems);
 
         /// <summary>
         /// Called when new update gets evaluated and agent thread should process
@@ -357,7 +357,7 @@ namespace Agents {
             }
         }
 
-        protected void AddSource(IWorkItem fikh) {
+        protected void AddSource(IWorkItem source) {
             ThrowIfFaulted();
 
             // This check runs outside the lock, so a Stop on another thread can still race with
@@ -369,19 +369,19 @@ namespace Agents {
             lock (syncRoot) {
                 // Version -1 is below any version a source reports, so the next cycle treats the
                 // new source as changed.
-                sources[fikh] = -1;
-                fikh.Options.AddAgent(this);
+                sources[source] = -1;
+                source.Options.AddAgent(this);
             }
 
             Wake();
         }
 
-        protected void RemoveSource(IWorkItem fikh) {
+        protected void RemoveSource(IWorkItem source) {
             ThrowIfFaulted();
 
             lock (syncRoot) {
-                sources.Remove(fikh);
-                fikh.Options.RemoveAgent(this);
+                sources.Remove(source);
+                source.Options.RemoveAgent(this);
             }
 
             Wake();

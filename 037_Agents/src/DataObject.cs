@@ -52,11 +52,11 @@ namespace Agents {
         private EventHandler ended;
         private PropertyChangedEventHandler propertyChanged;
 
-        protected DataObject(DataObjectType fikh) {
-            objectType = fikh;
+        protected DataObject(DataObjectType type) {
+            objectType = type;
 
             // Picks the start state for the type; SyncStream has no case and throws.
-            switch (fikh) {
+            switch (type) {
                 case DataObjectType.AutoRefresh:
                     state = new AutoIdleState();
                     break;
@@ -153,23 +153,23 @@ namespace Agents {
 
         #region IWorkItem interface
 
-        public void Attach(IWorker fikh) {
+        public void Attach(IWorker agent) {
             lock (syncRoot) {
                 if (worker != null) {
                     throw new AgentException(this, "Multiple sources registered!");
                 }
 
-                worker = fikh;
+                worker = agent;
             }
         }
 
-        public void Detach(IWorker fikh) {
+        public void Detach(IWorker agent) {
             lock (syncRoot) {
                 if (worker == null) {
                     throw new AgentException(this, "Tried to unregister, when not registered!");
                 }
 
-                if (!ReferenceEquals(worker, fikh)) {
+                if (!ReferenceEquals(worker, agent)) {
                     throw new AgentException(this, "Tried to unregister not registered agent!");
                 }
 
@@ -214,14 +214,14 @@ namespace Agents {
             return true;
         }
 
-        public bool TrySetProgress(float fikh)
+        public bool TrySetProgress(float progress)
         {
             var flag = false;
             lock (syncRoot) {
                 if (state.GetStatus() == ObjectState.InProgress) {
                     // The return value is dropped: both progress states update themselves in
                     // place.
-                    state.SetProgress(fikh);
+                    state.SetProgress(progress);
                     flag = true;
                 }
             }
@@ -322,27 +322,27 @@ namespace Agents {
         /// <summary>
         /// Registers an agent which gets woken up whenever this data object changes.
         /// </summary>
-        /// <param name="fikh"></param>
-        internal void AddAgent(Agent fikh) {
+        /// <param name="agent"></param>
+        internal void AddAgent(Agent agent) {
             lock (syncRoot) {
-                if (!agents.Contains(fikh)) {
-                    agents.Add(fikh);
+                if (!agents.Contains(agent)) {
+                    agents.Add(agent);
                 }
             }
         }
 
-        internal void RemoveAgent(Agent fikh) {
+        internal void RemoveAgent(Agent agent) {
             lock (syncRoot) {
-                if (agents.Contains(fikh)) {
-                    agents.Remove(fikh);
+                if (agents.Contains(agent)) {
+                    agents.Remove(agent);
                 }
             }
         }
 
-        internal bool TryGetVersion(out long fikh)
+        internal bool TryGetVersion(out long version)
         {
             lock (syncRoot) {
-                return state.TryGetVersion(out fikh);
+                return state.TryGetVersion(out version);
             }
         }
 
@@ -434,7 +434,7 @@ namespace Agents {
                 return this;
             }
 
-            public virtual DataObjectStateBase SetProgress(float fikh) {
+            public virtual DataObjectStateBase SetProgress(float value) {
                 return this;
             }
 
@@ -450,8 +450,8 @@ namespace Agents {
                 return this;
             }
 
-            public virtual bool TryGetVersion(out long fikh) {
-                fikh = 0L;
+            public virtual bool TryGetVersion(out long value) {
+                value = 0L;
                 return false;
             }
 
@@ -468,8 +468,8 @@ namespace Agents {
         /// Auto idle: SetProgress starts an update; Complete and Abandon have no effect here.
         /// </summary>
         private class AutoIdleState : DataObjectStateBase {
-            public override DataObjectStateBase SetProgress(float fikh) {
-                return new AutoProgressState(fikh);
+            public override DataObjectStateBase SetProgress(float value) {
+                return new AutoProgressState(value);
             }
 
             public override bool IsIdle() {
@@ -492,8 +492,8 @@ namespace Agents {
         private class AutoProgressState : DataObjectStateBase {
             private float progress;
 
-            public AutoProgressState(float fikh) {
-                progress = fikh;
+            public AutoProgressState(float value) {
+                progress = value;
             }
 
             public override DataObjectStateBase Clone() {
@@ -504,8 +504,8 @@ namespace Agents {
                 return ObjectState.InProgress;
             }
 
-            public override DataObjectStateBase SetProgress(float fikh) {
-                progress = fikh;
+            public override DataObjectStateBase SetProgress(float value) {
+                progress = value;
                 return this;
             }
 
@@ -544,8 +544,8 @@ namespace Agents {
                 };
             }
 
-            public override bool TryGetVersion(out long fikh) {
-                fikh = version;
+            public override bool TryGetVersion(out long value) {
+                value = version;
                 return true;
             }
 
@@ -581,8 +581,8 @@ namespace Agents {
                 return ObjectState.Ready;
             }
 
-            public override bool TryGetVersion(out long fikh) {
-                fikh = version;
+            public override bool TryGetVersion(out long value) {
+                value = version;
                 return true;
             }
 
@@ -659,8 +659,8 @@ namespace Agents {
                 return new ManualClosedState();
             }
 
-            public override DataObjectStateBase SetProgress(float fikh) {
-                return new ManualProgressState(fikh);
+            public override DataObjectStateBase SetProgress(float value) {
+                return new ManualProgressState(value);
             }
 
             public override DataObjectStateBase Abandon() {
@@ -671,8 +671,8 @@ namespace Agents {
         private class ManualProgressState : DataObjectStateBase {
             private float progress;
 
-            public ManualProgressState(float fikh) {
-                progress = fikh;
+            public ManualProgressState(float value) {
+                progress = value;
             }
 
             public override DataObjectStateBase Clone() {
@@ -683,8 +683,8 @@ namespace Agents {
                 return ObjectState.InProgress;
             }
 
-            public override DataObjectStateBase SetProgress(float fikh) {
-                progress = fikh;
+            public override DataObjectStateBase SetProgress(float value) {
+                progress = value;
                 return this;
             }
 
@@ -735,8 +735,8 @@ namespace Agents {
                 };
             }
 
-            public override bool TryGetVersion(out long fikh) {
-                fikh = version;
+            public override bool TryGetVersion(out long value) {
+                value = version;
                 return true;
             }
 

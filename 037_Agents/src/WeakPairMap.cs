@@ -22,19 +22,19 @@ namespace Agents {
         /// Adds an association. When the consumer gets disposed by the GC, 
         /// the product goes to the garbage collector together with the link object.
         /// </summary>
-        /// <param name="fikh">Consumer object to make the association for</param>
-        /// <param name="fiki">Product to link to the consumer</param>
-        public void Put(TConsumer fikh, TProduct fiki) {
-            var hashCode = fikh.GetHashCode();
+        /// <param name="consumer">Consumer object to make the association for</param>
+        /// <param name="product">Product to link to the consumer</param>
+        public void Put(TConsumer consumer, TProduct product) {
+            var hashCode = consumer.GetHashCode();
 
             if (!buckets.ContainsKey(hashCode)) {
                 buckets[hashCode] = new HashSet<KeyValuePair<WeakReference, WeakReference>>();
             }
             // Entries are new WeakReference pairs, and WeakReference compares by reference, so
             // any earlier entry for the same consumer is removed before the new one is added.
-            buckets[hashCode].RemoveWhere(pair => fikh.Equals(pair.Key.Target));
+            buckets[hashCode].RemoveWhere(pair => consumer.Equals(pair.Key.Target));
             buckets[hashCode].Add(
-                new KeyValuePair<WeakReference, WeakReference>(new WeakReference(fikh), new WeakReference(fiki)));
+                new KeyValuePair<WeakReference, WeakReference>(new WeakReference(consumer), new WeakReference(product)));
             PurgeIfDue();
         }
 
@@ -63,14 +63,14 @@ namespace Agents {
             }
         }
 
-        private static void RemoveDead(HashSet<KeyValuePair<WeakReference, WeakReference>> fikh) {
-            fikh.ExceptWith(CollectDead(fikh));
+        private static void RemoveDead(HashSet<KeyValuePair<WeakReference, WeakReference>> pairs) {
+            pairs.ExceptWith(CollectDead(pairs));
         }
 
-        private static HashSet<KeyValuePair<WeakReference, WeakReference>> CollectDead(HashSet<KeyValuePair<WeakReference, WeakReference>> fikh)
+        private static HashSet<KeyValuePair<WeakReference, WeakReference>> CollectDead(HashSet<KeyValuePair<WeakReference, WeakReference>> pairs)
         {
             var sets = new HashSet<KeyValuePair<WeakReference, WeakReference>>();
-            foreach (var arg in fikh) {
+            foreach (var arg in pairs) {
                 if (IsDead(arg)) {
                     sets.Add(arg);
                 }
@@ -79,21 +79,21 @@ namespace Agents {
             return sets;
         }
 
-        private static bool IsDead(KeyValuePair<WeakReference, WeakReference> fikh) {
+        private static bool IsDead(KeyValuePair<WeakReference, WeakReference> pair) {
             // An entry dies as soon as either side has been collected.
-            return !fikh.Key.IsAlive || !fikh.Value.IsAlive;
+            return !pair.Key.IsAlive || !pair.Value.IsAlive;
         }
 
         /// <summary>
         /// Queries the product associated with the consumer object
         /// </summary>
-        /// <param name="fikh">Consumer object</param>
+        /// <param name="consumer">Consumer object</param>
         /// <returns>Product object or null</returns>
-        public OperationResult<TProduct> Get(TConsumer fikh) {
+        public OperationResult<TProduct> Get(TConsumer consumer) {
             WeakReference value = null;
             TProduct product;
             product = default;
-            var hashCode = fikh.GetHashCode();
+            var hashCode = consumer.GetHashCode();
             var flag = buckets.TryGetValue(hashCode, out var hashSet);
             if (flag)
             {
@@ -101,7 +101,7 @@ namespace Agents {
                 foreach (var keyValuePair in hashSet) {
                     // Checking against the live target skips dead consumers, because a null Target
                     // never equals a live key; the first matching entry wins.
-                    if (fikh.Equals(keyValuePair.Key.Target)) {
+                    if (consumer.Equals(keyValuePair.Key.Target)) {
                         value = keyValuePair.Value;
                         flag = true;
                         break;
@@ -121,13 +121,13 @@ namespace Agents {
             return new OperationResult<TProduct>(product);
         }
 
-        private static bool TryGetTarget(ref TProduct fikh, WeakReference fiki) {
-            var target = fiki.Target;
+        private static bool TryGetTarget(ref TProduct product, WeakReference reference) {
+            var target = reference.Target;
             if (target == null) {
                 return false;
             }
 
-            fikh = (TProduct)target;
+            product = (TProduct)target;
             return true;
         }
 

@@ -14,9 +14,9 @@ namespace Agents {
         /// <summary>
         /// Stores the value for the key as a weak link.
         /// </summary>
-        public void Store(TKey fikh, TValue fiki) {
+        public void Store(TKey key, TValue value) {
             // Storing again under a key replaces the old weak link.
-            entries[fikh] = new WeakReference(fiki);
+            entries[key] = new WeakReference(value);
             PurgeIfDue();
         }
 
@@ -48,10 +48,10 @@ namespace Agents {
         /// Queries the value stored for the key.
         /// </summary>
         /// <returns>Value object or null</returns>
-        public OperationResult<TValue> Fetch(TKey fikh) {
+        public OperationResult<TValue> Fetch(TKey key) {
             TValue value;
             value = default;
-            if (!entries.TryGetValue(fikh, out var reference)) {
+            if (!entries.TryGetValue(key, out var reference)) {
                 return new OperationResult<TValue>(default);
             }
 
@@ -62,13 +62,13 @@ namespace Agents {
             return new OperationResult<TValue>(value);
         }
 
-        private static bool TryGetTarget(ref TValue fikh, WeakReference fiki) {
-            var target = fiki.Target;
+        private static bool TryGetTarget(ref TValue value, WeakReference reference) {
+            var target = reference.Target;
             if (target == null) {
                 return false;
             }
 
-            fikh = (TValue)target;
+            value = (TValue)target;
             return true;
         }
 
