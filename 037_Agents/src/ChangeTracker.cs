@@ -452,14 +452,14 @@ namespace Agents {
 		/// </summary>
 		private void ProcessPendingCallbacks() {
 			while (true) {
-				IPendingCallback tobj;
+				IPendingCallback callback;
 				lock (this.InstanceLock) {
 					if (this.pendingCallbacks.Count == 0) {
 						break;
 					}
-					tobj = this.pendingCallbacks.Dequeue();
+					callback = this.pendingCallbacks.Dequeue();
 				}
-				tobj.Execute();
+				callback.Execute();
 			}
 		}
 		

@@ -354,8 +354,8 @@ namespace Agents {
                 input = agents.ToList();
             }
 
-            foreach (var agen in input) {
-                agen.Wake();
+            foreach (var agent in input) {
+                agent.Wake();
             }
 
             ended?.Invoke(this, new EventArgs());
