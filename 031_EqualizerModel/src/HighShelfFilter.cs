@@ -131,12 +131,12 @@ namespace Equalizer.Model
             {
                 // The change test uses the incoming value before clamping and rounding, so a value
                 // outside the range still counts as a change.
-                bool num = !(((BiquadFilter)filter).Frequency == value);
+                bool changed = !(((BiquadFilter)filter).Frequency == value);
                 // Clamped to 22..22400 Hz and rounded to 4 places, e.g. 10 becomes 22 and 30000
                 // becomes 22400.
                 value = ((value < 22.0) ? 22.0 : ((value > 22400.0) ? 22400.0 : value));
                 value = Math.Round(value, 4);
-                if (num)
+                if (changed)
                 {
                     ((BiquadFilter)filter).Frequency = value;
                     OnPropertyChanged("Frequency");
@@ -168,12 +168,12 @@ namespace Equalizer.Model
             }
             set
             {
-                bool num = !(((BiquadFilter)filter).Gain.Decibels == value);
+                bool changed = !(((BiquadFilter)filter).Gain.Decibels == value);
                 // Clamped to -30..30 dB and rounded to 2 places, e.g. 12.345 becomes 12.35 and 45
                 // becomes 30.
                 value = ((value < -30.0) ? (-30.0) : ((value > 30.0) ? 30.0 : value));
                 value = Math.Round(value, 2);
-                if (num)
+                if (changed)
                 {
                     ((BiquadFilter)filter).Gain = new DecibelGain(value);
                     OnPropertyChanged("Gain");

@@ -393,7 +393,7 @@ namespace Agents {
         /// <returns>True if a source has no msg count available yet</returns>
         private bool CollectUpdates() {
             var isException = false;
-            var flag = false;
+            var changed = false;
             changedSources.Clear();
             sourceVersions.Clear();
             sourcesSnapshot.Clear();
@@ -409,16 +409,16 @@ namespace Agents {
             }
 
             if (count != sourcesSnapshot.Count) {
-                flag = true;
+                changed = true;
             }
 
             foreach (var keyValuePair2 in sourcesSnapshot) {
-                if (keyValuePair2.Key.Options.TryGetVersion(out var num)) {
-                    sourceVersions[keyValuePair2.Key] = num;
+                if (keyValuePair2.Key.Options.TryGetVersion(out var version)) {
+                    sourceVersions[keyValuePair2.Key] = version;
 
                     // Strictly smaller: an equal version counts as already processed.
-                    if (keyValuePair2.Value < num) {
-                        flag = true;
+                    if (keyValuePair2.Value < version) {
+                        changed = true;
                         changedSources.Add(keyValuePair2.Key);
                     }
                 }
@@ -430,7 +430,7 @@ namespace Agents {
                 }
             }
 
-            if (flag) {
+            if (changed) {
                 target.Reset();
             }
 
@@ -447,11 +447,11 @@ namespace Agents {
                     return true;
                 }
 
-                if (!sourceVersions.TryGetValue(keyValuePair.Key, out var num)) {
+                if (!sourceVersions.TryGetValue(keyValuePair.Key, out var processedVersion)) {
                     return true;
                 }
 
-                if (num != version) {
+                if (processedVersion != version) {
                     return true;
                 }
             }

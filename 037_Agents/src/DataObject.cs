@@ -193,7 +193,7 @@ namespace Agents {
         /// a real change raises the notification.
         /// </summary>
         public bool CanStart() {
-            bool flag;
+            bool changed;
 
             lock (syncRoot) {
                 if (state.GetStatus() != ObjectState.Idle) {
@@ -203,11 +203,11 @@ namespace Agents {
                 var next = state.SetProgress(0.0f);
                 // State methods return either a new object or this; a reference change is how
                 // every transition spots that the state really changed.
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
 
@@ -216,43 +216,43 @@ namespace Agents {
 
         public bool TrySetProgress(float progress)
         {
-            var flag = false;
+            var progressSet = false;
             lock (syncRoot) {
                 if (state.GetStatus() == ObjectState.InProgress) {
                     // The return value is dropped: both progress states update themselves in
                     // place.
                     state.SetProgress(progress);
-                    flag = true;
+                    progressSet = true;
                 }
             }
 
-            if (flag) {
+            if (progressSet) {
                 RaisePropertyChanged("Progress");
             }
 
-            return flag;
+            return progressSet;
         }
 
         public void Reset() {
-            bool flag;
+            bool changed;
             lock (syncRoot) {
                 var next = state.Complete();
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
         }
 
         public void Pause() {
-            bool flag;
+            bool changed;
             lock (syncRoot) {
                 // Moves an update to Ready (or bumps a stream's version) and releases every
                 // RunAsync waiter, even when the state did not change.
                 var next = state.Advance();
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
                 foreach (var tcs in waiters) {
                     tcs.SetResult(0);
@@ -260,7 +260,7 @@ namespace Agents {
                 waiters.Clear();
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
 
@@ -362,14 +362,14 @@ namespace Agents {
         }
 
         public void Cancel() {
-            bool flag;
+            bool changed;
             lock (syncRoot) {
                 var next = state.Open();
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
         }
@@ -379,14 +379,14 @@ namespace Agents {
         /// event.
         /// </summary>
         public void Reset2() {
-            bool flag;
+            bool changed;
             lock (syncRoot) {
                 var next = state.Close();
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
         }
@@ -395,14 +395,14 @@ namespace Agents {
         /// Abandons the running update of this object
         /// </summary>
         protected void Abort() {
-            bool flag;
+            bool changed;
             lock (syncRoot) {
                 var next = state.Abandon();
-                flag = !ReferenceEquals(next, state);
+                changed = !ReferenceEquals(next, state);
                 state = next;
             }
 
-            if (flag) {
+            if (changed) {
                 OnStateChanged();
             }
         }

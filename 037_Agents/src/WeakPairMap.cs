@@ -94,21 +94,21 @@ namespace Agents {
             TProduct product;
             product = default;
             var hashCode = consumer.GetHashCode();
-            var flag = buckets.TryGetValue(hashCode, out var hashSet);
-            if (flag)
+            var found = buckets.TryGetValue(hashCode, out var hashSet);
+            if (found)
             {
-                flag = false;
+                found = false;
                 foreach (var keyValuePair in hashSet) {
                     // Checking against the live target skips dead consumers, because a null Target
                     // never equals a live key; the first matching entry wins.
                     if (consumer.Equals(keyValuePair.Key.Target)) {
                         value = keyValuePair.Value;
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
             }
-            if (!flag) {
+            if (!found) {
                 return new OperationResult<TProduct>(default);
             }
 
