@@ -83,24 +83,24 @@ namespace ProcessorArrays {
         /// leaves elements 0 to 2. A count above Count stops once the array is empty.
         /// </summary>
         public void RemoveProcessorAt(int count) {
-            var flag = false;
+            var removed = false;
             lock (this.syncRoot) {
                 while (count > 0 && this.processors.Count > 0) {
                     // The last port index is used for all three lists, which relies on them having
                     // equal length.
-                    var num = this.inputs.Count - 1;
-                    ConnectionFactory.Destroy(this.inputs[num].ConnectedOutput);
-                    ConnectionFactory.Destroy(this.outputs[num].ConnectedConnection);
-                    this.inputs.RemoveAt(num);
-                    this.outputs.RemoveAt(num);
-                    this.processors[num].Changed -= this.OnProcessorChanged;
-                    this.processors.RemoveAt(num);
-                    flag = true;
+                    var last = this.inputs.Count - 1;
+                    ConnectionFactory.Destroy(this.inputs[last].ConnectedOutput);
+                    ConnectionFactory.Destroy(this.outputs[last].ConnectedConnection);
+                    this.inputs.RemoveAt(last);
+                    this.outputs.RemoveAt(last);
+                    this.processors[last].Changed -= this.OnProcessorChanged;
+                    this.processors.RemoveAt(last);
+                    removed = true;
                     count--;
                 }
             }
 
-            if (flag) {
+            if (removed) {
                 this.OnChanged();
             }
         }
@@ -178,8 +178,8 @@ namespace ProcessorArrays {
         public Signals.ResponseQuery QueryResponse(Input input, Signals.ComplexSignal signal, out bool found) {
             lock (this.syncRoot) {
                 if (this.inputs.Contains(input)) {
-                    var num = this.inputs.IndexOf(input);
-                    return this.processors[num].UnderlyingProcessor.QueryResponse(this.processors[num].UnderlyingProcessor.InputPorts.First(), signal, out found);
+                    var index = this.inputs.IndexOf(input);
+                    return this.processors[index].UnderlyingProcessor.QueryResponse(this.processors[index].UnderlyingProcessor.InputPorts.First(), signal, out found);
                 }
 
                 found = false;
@@ -249,12 +249,12 @@ namespace ProcessorArrays {
         /// different argument throws, e.g. "X" then "Y" for the same T.
         /// </summary>
         public static void RegisterType(string typeArgumentName) {
-            var flag = typeName == null;
-            if (flag) {
+            var isFirst = typeName == null;
+            if (isFirst) {
                 typeName = BaseTypeName + "<" + typeArgumentName + ">";
             } else {
-                var flag2 = typeName != BaseTypeName + "<" + typeArgumentName + ">";
-                if (flag2) {
+                var differs = typeName != BaseTypeName + "<" + typeArgumentName + ">";
+                if (differs) {
                     throw new Exception("Generic type was initialized previously with differen name: " + typeName);
                 }
             }

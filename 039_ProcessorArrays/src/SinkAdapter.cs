@@ -111,21 +111,21 @@ namespace ProcessorArrays {
         /// for example by SignalBuffer.Resize.
         /// </summary>
         private void ProcessMultipleInputs() {
-            int num = 0;
+            int index = 0;
             foreach (var buffer in this.inputBuffers) {
                 foreach (var signal in buffer.Values) {
-                    this.inputSignals[num] = signal;
-                    num++;
+                    this.inputSignals[index] = signal;
+                    index++;
                 }
             }
             this.connector.Ports.ProcessComplex(this.inputSignals, this.outputBuffer.Values);
         }
 
         private void ProcessSelectedInputs() {
-            int num = 0;
+            int index = 0;
             foreach (var selection in this.selectedInputs) {
-                this.inputSignals[num] = selection.Item1.Values[selection.Item2];
-                num++;
+                this.inputSignals[index] = selection.Item1.Values[selection.Item2];
+                index++;
             }
             this.connector.Ports.ProcessComplex(this.inputSignals, this.outputBuffer.Values);
         }
@@ -137,11 +137,11 @@ namespace ProcessorArrays {
         /// and only then throws.
         /// </summary>
         protected override void UpdateSink(IList<Agents.IWorkItem> sources) {
-            var flag = this.terminated;
-            if (!flag) {
+            var isTerminated = this.terminated;
+            if (!isTerminated) {
                 this.outputBuffer.CanStart();
                 this.outputBuffer.Resize(this.connector.Ports.OutputPorts.Count);
-                bool flag2 = false;
+                bool unknownMode = false;
                 try {
                     switch (this.mode) {
                     case InputMode.Single:
@@ -154,7 +154,7 @@ namespace ProcessorArrays {
                         this.ProcessSelectedInputs();
                         break;
                     default:
-                        flag2 = true;
+                        unknownMode = true;
                         break;
                     }
                     this.outputBuffer.Pause();
@@ -162,7 +162,7 @@ namespace ProcessorArrays {
                     this.outputBuffer.Reset();
                 }
 
-                if (flag2) {
+                if (unknownMode) {
                     throw new Exception("Unknown input mode.");
                 }
             }
