@@ -69,7 +69,7 @@ namespace Licensing
             // Registers the website handler only while the newsletter registration setting is on.
             if (!Settings.Default.ShowFormNewsletterRegistration)
                 return;
-            ckxg.cakr(new EventHandler(ShowWebsite));
+            NewsletterRegistrationForm.Prompt(new EventHandler(ShowWebsite));
         }
         /// <summary>
         /// Any failure to launch the address is reported in a dialog instead of being thrown.

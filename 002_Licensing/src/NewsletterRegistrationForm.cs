@@ -10,11 +10,11 @@ namespace Licensing
     /// on (TelvetixFocusProductInfo.OnStartup). Sign up runs the handler given (the product opens its newsletter
     /// page) and turns the prompt off; closing the form leaves it on for the next start.
     /// </summary>
-    internal class ckxg : Form
+    internal class NewsletterRegistrationForm : Form
     {
         private readonly EventHandler signUp;
 
-        private ckxg(EventHandler signUp)
+        private NewsletterRegistrationForm(EventHandler signUp)
         {
             this.signUp = signUp;
             Text = Strings.FormNewsletterRegistrationCaption;
@@ -34,9 +34,9 @@ namespace Licensing
             CancelButton = cancelButton;
         }
 
-        public static void cakr(EventHandler signUp)
+        public static void Prompt(EventHandler signUp)
         {
-            using (ckxg form = new ckxg(signUp))
+            using (NewsletterRegistrationForm form = new NewsletterRegistrationForm(signUp))
             {
                 form.ShowDialog();
             }
