@@ -622,7 +622,7 @@ namespace Tests
                 new[] { new ChannelData(new SampleRate(48000), new[] { 1.0 / n, 0.25 }) })).ToList();
             string prefix = Path.Combine(Path.GetTempPath(), "qflex_box%Boxnumber%");
 
-            new QFlexWriter().wvep(prefix, new WriterSettings("venue", "me", "hall", "", cabinets));
+            new QFlexWriter().Write(prefix, new WriterSettings("venue", "me", "hall", "", cabinets));
 
             for (int n = 1; n <= 2; n++)
             {
@@ -636,7 +636,7 @@ namespace Tests
             var filters = cabinets.SelectMany(cabinet => cabinet.Filters).ToList();
             typeof(FileExportController).GetMethod("WritePerChannel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { Path.Combine(Path.GetTempPath(), "fir_%Channel%"), filters, new TransferWriterOne() });
             Assert.Equal(new[] { "Channel 2" }.Concat(filters[1].Coefficients.Select(tap => tap.ToString("R", System.Globalization.CultureInfo.InvariantCulture))), File.ReadAllLines(Path.Combine(Path.GetTempPath(), "fir_2.csv")));
-            Assert.ThrowsAny<IOException>(() => new QFlexWriter().wvep(Path.Combine(Path.GetTempPath(), "no-such-dir-q", "x"), new WriterSettings("", "", "", "", cabinets)));
+            Assert.ThrowsAny<IOException>(() => new QFlexWriter().Write(Path.Combine(Path.GetTempPath(), "no-such-dir-q", "x"), new WriterSettings("", "", "", "", cabinets)));
         }
 
         [Fact]

@@ -7,6 +7,6 @@ namespace Licensing
     /// </summary>
     internal class ChannelRange
     {
-        public List<string> nxsb = new List<string>();
+        public List<string> Labels = new List<string>();
     }
 }

@@ -59,8 +59,8 @@ namespace Licensing
         private void ExportQFlex()
         {
             // The QFlex writer is looked up by its display name, so that name has to match the
-            // writer's nvfq text exactly.
-            IEnumerable<FileWriter> qflexExporters = fileWriters.Where(writer => writer.nvfq == "Tannoy QFlex Beam Steering Files");
+            // writer's FileTypeName text exactly.
+            IEnumerable<FileWriter> qflexExporters = fileWriters.Where(writer => writer.FileTypeName == "Tannoy QFlex Beam Steering Files");
 
             if (qflexExporters.Count() == 0)
             {
@@ -75,7 +75,7 @@ namespace Licensing
             {
                 WriterSettings selectedTf = this.CreateWriterSettings();
 
-                exporter.wvep(filePrefix, selectedTf);
+                exporter.Write(filePrefix, selectedTf);
             }
         }
 
@@ -83,7 +83,7 @@ namespace Licensing
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.Filter =
-                exporter.nvfq + " (*." + exporter.nvfp + ")|*." + exporter.nvfp + "|" +
+                exporter.FileTypeName + " (*." + exporter.Extension + ")|*." + exporter.Extension + "|" +
                 Strings.TextAllFiles + " (*.*)|*.*";
 
             saveFileDialog.FilterIndex = 1;
@@ -167,7 +167,7 @@ namespace Licensing
         private void SaveFirFilters()
         {
             // create a list of the supported file types
-            List<FileType> exportTypes = transferWriters.Select(writer => new FileType(writer.uimm, writer.uimn)).ToList();
+            List<FileType> exportTypes = transferWriters.Select(writer => new FileType(writer.Extension, writer.FileTypeName)).ToList();
 
             // create the filter object
             ISaveFileDialog saveFileDialog = CreateFirSaveDialog(exportTypes);
@@ -233,7 +233,7 @@ namespace Licensing
             }
 
             //export one file per channel
-            if (selectedType.uimp == 1)
+            if (selectedType.ChannelsPerFile == 1)
             {
                 WritePerChannel(selectedPath, firFilters, selectedType);
                 return;
@@ -264,19 +264,19 @@ namespace Licensing
                     {
                         // Replacement is attempted inside try, and on failure the name falls back
                         // to the suffix form; either way the writer's extension is appended.
-                        filename = path.Replace("%Channel%", cabinetIndexStr) + "." + writer.uimm;
+                        filename = path.Replace("%Channel%", cabinetIndexStr) + "." + writer.Extension;
                     }
                     catch
                     {
-                        filename = path + "_" + cabinetIndexStr + "." + writer.uimm;
+                        filename = path + "_" + cabinetIndexStr + "." + writer.Extension;
                     }
                 }
                 else
                 {
-                    filename = path + "_" + cabinetIndexStr + "." + writer.uimm;
+                    filename = path + "_" + cabinetIndexStr + "." + writer.Extension;
                 }
 
-                writer.yxwc(filename, filters.GetRange(cabinetIndex - 1, 1), CreateChannelRange(cabinetIndex, cabinetIndex));
+                writer.Write(filename, filters.GetRange(cabinetIndex - 1, 1), CreateChannelRange(cabinetIndex, cabinetIndex));
             }
         }
 
@@ -295,21 +295,21 @@ namespace Licensing
 
             // Rounds up so the last file takes the leftover channels; for example 10 channels at 4
             // per file gives 3 files covering 1–4, 5–8 and 9–10.
-            int numFiles = (int)Math.Ceiling((double)filters.Count / writer.uimp);
+            int numFiles = (int)Math.Ceiling((double)filters.Count / writer.ChannelsPerFile);
 
             for (int currentFileIndex = 1; currentFileIndex <= numFiles; currentFileIndex++)
             {
-                int startChannel = (currentFileIndex - 1) * writer.uimp + 1;
+                int startChannel = (currentFileIndex - 1) * writer.ChannelsPerFile + 1;
                 string startChannelStr = startChannel.ToString();
                 // The end is clamped to the channel count so the last, shorter file does not reach
                 // past the list.
-                int endChannel = Math.Min(currentFileIndex * writer.uimp, filters.Count);
+                int endChannel = Math.Min(currentFileIndex * writer.ChannelsPerFile, filters.Count);
                 string endChannelStr = endChannel.ToString();
 
-                // For example "out_file2of3_ch5to8.csv" when uimm is "csv".
-                string filename = path + "_file" + currentFileIndex.ToString() + "of" + numFiles.ToString() + "_ch" + startChannelStr + "to" + endChannelStr + "." + writer.uimm;
+                // For example "out_file2of3_ch5to8.csv" when Extension is "csv".
+                string filename = path + "_file" + currentFileIndex.ToString() + "of" + numFiles.ToString() + "_ch" + startChannelStr + "to" + endChannelStr + "." + writer.Extension;
 
-                writer.yxwc(filename, filters.GetRange(startChannel - 1, endChannel - startChannel + 1), CreateChannelRange(startChannel, endChannel));
+                writer.Write(filename, filters.GetRange(startChannel - 1, endChannel - startChannel + 1), CreateChannelRange(startChannel, endChannel));
             }
         }
 
@@ -332,7 +332,7 @@ namespace Licensing
                 speakers.Add("Channel " + speakerIndex.ToString());
             }
 
-            ls.nxsb = speakers;
+            ls.Labels = speakers;
 
             return ls;
         }

@@ -1,15 +1,15 @@
 namespace Licensing
 {
     /// <summary>
-    /// Writes a whole export under a file prefix; nvfq is the file type's name in the save dialog,
-    /// nvfp its extension.
+    /// Writes a whole export under a file prefix; FileTypeName is the file type's name in the save dialog,
+    /// Extension its extension.
     /// </summary>
     internal abstract class FileWriter
     {
-        public abstract string nvfq { get; }
+        public abstract string FileTypeName { get; }
 
-        public abstract string nvfp { get; }
+        public abstract string Extension { get; }
 
-        public abstract void wvep(string filePrefix, WriterSettings settings);
+        public abstract void Write(string filePrefix, WriterSettings settings);
     }
 }

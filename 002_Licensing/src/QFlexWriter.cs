@@ -15,11 +15,11 @@ namespace Licensing
     /// </summary>
     internal class QFlexWriter : FileWriter
     {
-        public override string nvfq => "Tannoy QFlex Beam Steering Files";
+        public override string FileTypeName => "Tannoy QFlex Beam Steering Files";
 
-        public override string nvfp => "bef";
+        public override string Extension => "bef";
 
-        public override void wvep(string filePrefix, WriterSettings settings)
+        public override void Write(string filePrefix, WriterSettings settings)
         {
             for (int box = 1; box <= settings.Cabinets.Count; box++)
             {
@@ -49,7 +49,7 @@ namespace Licensing
                     }
                 }
 
-                File.WriteAllText(name + "." + nvfp, text.ToString());
+                File.WriteAllText(name + "." + Extension, text.ToString());
             }
         }
     }

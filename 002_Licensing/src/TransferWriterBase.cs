@@ -9,8 +9,8 @@ namespace Licensing
     /// <summary>
     /// Writes FIR filters to a text file: a header row of channel labels, then one row per tap with
     /// one column per channel (a shorter filter leaves its column empty past its last tap). Values
-    /// use the invariant culture. uimm is the file extension, uimn the file type's name in the save
-    /// dialog, uimp how many channels one file holds.
+    /// use the invariant culture. Extension is the file extension, FileTypeName the file type's name in the save
+    /// dialog, ChannelsPerFile how many channels one file holds.
     /// </summary>
     internal abstract class TransferWriterBase
     {
@@ -18,22 +18,22 @@ namespace Licensing
 
         protected TransferWriterBase(string extension, string name, int channelsPerFile, string separator)
         {
-            uimm = extension;
-            uimn = name;
-            uimp = channelsPerFile;
+            Extension = extension;
+            FileTypeName = name;
+            ChannelsPerFile = channelsPerFile;
             this.separator = separator;
         }
 
-        public string uimm { get; }
+        public string Extension { get; }
 
-        public string uimn { get; }
+        public string FileTypeName { get; }
 
-        public int uimp { get; }
+        public int ChannelsPerFile { get; }
 
-        public void yxwc(string fileName, List<ChannelData> filters, ChannelRange channels)
+        public void Write(string fileName, List<ChannelData> filters, ChannelRange channels)
         {
             StringBuilder text = new StringBuilder();
-            text.AppendLine(string.Join(separator, channels.nxsb));
+            text.AppendLine(string.Join(separator, channels.Labels));
 
             int taps = 0;
             foreach (ChannelData filter in filters)
