@@ -236,8 +236,8 @@ namespace Licensing
 
 	internal partial class ImportSystemDefinitionsController : IStep
 	{
-		private readonly s4gco.IModalHostControllerFactory cjqu;
-		private s4gco.IModalHostController cjqx;
+		private readonly s4gco.IModalHostControllerFactory modalHostControllerFactory;
+		private s4gco.IModalHostController hostController;
 		private readonly s4fgi.IImportSystemDefinitionsViewFactory viewFactory;
 		private readonly IList<IImageInfo> importers;
 		private s4fgi.IImportSystemDefinitionsView view;
@@ -251,7 +251,7 @@ namespace Licensing
 			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(importer, "importer");
 
-			cjqu = modalHostControllerFactory;
+			this.modalHostControllerFactory = modalHostControllerFactory;
 			this.viewFactory = viewFactory;
 
 			// The sequence is copied into a list once, so later removals in Import work on this
@@ -292,15 +292,15 @@ namespace Licensing
 				false
 			);
 
-			cjqx = cjqu.Create(hostSettings);
+			hostController = modalHostControllerFactory.Create(hostSettings);
 
-			cjqx.Closed += Close;
+			hostController.Closed += Close;
 
 			// State is updated before the dialog is shown, so a list with nothing importable
 			// reaches the view in that state from the start.
 			UpdateState();
 
-			cjqx.ShowDialog();
+			hostController.ShowDialog();
 		}
 
 		private void Import
@@ -321,14 +321,14 @@ namespace Licensing
 
 		private void Close()
 		{
-			cjqx.Close();
+			hostController.Close();
 		}
 
 		private void ImportAll()
 		{
 			// The dialog is closed before the loop runs, so the bulk import happens with no dialog
 			// on screen.
-			cjqx.Close();
+			hostController.Close();
 
 			// The names are copied with ToArray first because Import removes entries from
 			// importers, and changing the list while enumerating it directly would throw.
@@ -364,7 +364,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ImportControllerFactory : IStepFactory
 	{
-		private readonly s4gco.IModalHostControllerFactory lxpg;
+		private readonly s4gco.IModalHostControllerFactory modalHostControllerFactory;
 		private readonly s4fgi.IImportSystemDefinitionsViewFactory viewFactory;
 
 		public ImportControllerFactory(s4gco.IModalHostControllerFactory modalHostControllerFactory, s4fgi.IImportSystemDefinitionsViewFactory viewFactory)
@@ -372,7 +372,7 @@ namespace Licensing
 			Validation.ArgumentGuard.ThrowIfNullNamed(modalHostControllerFactory, "modalHostControllerFactory");
 			Validation.ArgumentGuard.ThrowIfNullNamed(viewFactory, "viewFactory");
 
-			lxpg = modalHostControllerFactory;
+			this.modalHostControllerFactory = modalHostControllerFactory;
 			this.viewFactory = viewFactory;
 		}
 
@@ -381,7 +381,7 @@ namespace Licensing
 		{
 			return new ImportSystemDefinitionsController
 			(
-				modalHostControllerFactory: lxpg,
+				modalHostControllerFactory: modalHostControllerFactory,
 				viewFactory: viewFactory,
 				importer: importers
 			);
@@ -460,7 +460,7 @@ namespace Licensing
 
 	internal partial class ManageSystemDefinitionsController : ITokenHandle, IDisposable
 	{
-		private readonly s4gco.IModalHostController trib;
+		private readonly s4gco.IModalHostController hostController;
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
 		private readonly IResettable databaseErrorMessageBoxController;
@@ -534,7 +534,7 @@ namespace Licensing
 			view.rxaq(manufacturerFilterController.View);
 			view.rxar(queryResultController.ViewModel);
 
-			trib = modalHostControllerFactory.Create(new s4gco.ModalHostSettings
+			hostController = modalHostControllerFactory.Create(new s4gco.ModalHostSettings
 				(
 					BRASATRA.Focus.Strings.ExportRemoveSystemDefinitionsViewTitle,
 					view.ublb,
@@ -542,7 +542,7 @@ namespace Licensing
 					false
 				));
 
-			trib.Closed += Close;
+			hostController.Closed += Close;
 
 			view.ewxd += ExportSelected;
 
@@ -555,7 +555,7 @@ namespace Licensing
 
 		public void Show()
 		{
-			trib.ShowDialog();
+			hostController.ShowDialog();
 		}
 
 		public void Dispose()
@@ -609,14 +609,14 @@ namespace Licensing
 
 		private void Close()
 		{
-			trib.Close();
+			hostController.Close();
 		}
 	}
 
 	[System.ComponentModel.Composition.Export]
 	internal partial class ManageSystemDefinitionsControllerFactory : ITokenFactory
 	{
-		private readonly s4gco.IModalHostControllerFactory dtor;
+		private readonly s4gco.IModalHostControllerFactory modalHostControllerFactory;
 		private readonly IMultiSessionFactory queryModelFactory;
 		private readonly IQueueSink systemDefinitionExport;
 		private readonly ISelectionSink removeFromLocalDatabase;
@@ -644,7 +644,7 @@ namespace Licensing
 			this.queryModelFactory = queryModelFactory;
 			this.systemDefinitionExport = systemDefinitionExport;
 			this.removeFromLocalDatabase = removeFromLocalDatabase;
-			dtor = modalHostControllerFactory;
+			this.modalHostControllerFactory = modalHostControllerFactory;
 
 			this.queryResultControllerFactory = queryResultControllerFactory;
 			this.searchTermBoxControllerFactory = searchTermBoxControllerFactory;
@@ -662,7 +662,7 @@ namespace Licensing
 				queryModelFactory: queryModelFactory,
 				systemDefinitionExport: systemDefinitionExport,
 				removeFromLocalDatabase: removeFromLocalDatabase,
-				modalHostControllerFactory: dtor,
+				modalHostControllerFactory: modalHostControllerFactory,
 				queryResultControllerFactory: queryResultControllerFactory,
 				searchTermBoxControllerFactory: searchTermBoxControllerFactory,
 				manufacturerFilterControllerFactory: manufacturerFilterControllerFactory,
@@ -889,14 +889,14 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ActiveSourceMoveWindowControllerFactory : IOperationFactory
 	{
-		private readonly s4gco.IModalHostControllerFactory pict;
+		private readonly s4gco.IModalHostControllerFactory hostControllerFactory;
 		private readonly ISubscriptionFactory moverFactory;
 
 		public
 			ActiveSourceMoveWindowControllerFactory(ISubscriptionFactory moverFactory, s4gco.IModalHostControllerFactory hostControllerFactory)
 		{
 			this.moverFactory = moverFactory;
-			pict = hostControllerFactory;
+			this.hostControllerFactory = hostControllerFactory;
 		}
 
 		public ActiveSourceMoveWindowController Create()
@@ -904,7 +904,7 @@ namespace Licensing
 			return new ActiveSourceMoveWindowController
 			(
 				moverFactory: moverFactory
-				, hostControllerFactory: pict
+				, hostControllerFactory: hostControllerFactory
 			);
 		}
 	}
@@ -1266,7 +1266,7 @@ namespace Licensing
 
 	internal partial class ProjectMessagesDialogController : ICompletable
 	{
-		private readonly s4gco.IModalHostControllerFactory cuxm;
+		private readonly s4gco.IModalHostControllerFactory hostControllerFactory;
 		private readonly IHasBinding messagesViewFactory;
 		private readonly IDocumentState project;
 		private IBuilderD soundSourceMessagesBuilder;
@@ -1281,7 +1281,7 @@ namespace Licensing
 			this.itemLookup = itemLookup;
 			this.soundSourceMessagesBuilder = soundSourceMessagesBuilder;
 			this.messagesViewFactory = messagesViewFactory;
-			cuxm = hostControllerFactory;
+			this.hostControllerFactory = hostControllerFactory;
 			this.project = project;
 		}
 
@@ -1304,7 +1304,7 @@ namespace Licensing
 				false
 			);
 
-			var dialog = cuxm.CreateToolWindow(hostSettings);
+			var dialog = hostControllerFactory.CreateToolWindow(hostSettings);
 			// The dialog closes either when the view is refreshed or through the host event.
 			view.Refreshed += dialog.Close;
 			dialog.Closed += dialog.Close;
@@ -1330,7 +1330,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal partial class ProjectMessagesDialogControllerFactory : ICompletableFactory
 	{
-		private readonly s4gco.IModalHostControllerFactory mprl;
+		private readonly s4gco.IModalHostControllerFactory hostControllerFactory;
 		private readonly IHasBinding messagesViewFactory;
 		private IBuilderD soundSourceMessagesBuilder;
 		private ILookup itemLookup;
@@ -1342,7 +1342,7 @@ namespace Licensing
 		{
 			this.itemLookup = itemLookup;
 			this.soundSourceMessagesBuilder = soundSourceMessagesBuilder;
-			mprl = hostControllerFactory;
+			this.hostControllerFactory = hostControllerFactory;
 			this.messagesViewFactory = messagesViewFactory;
 		}
 
@@ -1352,7 +1352,7 @@ namespace Licensing
 			(
 				messagesViewFactory: messagesViewFactory,
 				project: project,
-				hostControllerFactory: mprl,
+				hostControllerFactory: hostControllerFactory,
 				soundSourceMessagesBuilder: soundSourceMessagesBuilder,
 				itemLookup: itemLookup
 			);
