@@ -6,11 +6,11 @@ namespace Licensing
     internal class ElementSpacingCalculator : IValueCalculator
     {
         // Speed of sound [not precise].
-        private const double efgm = 340.0;
+        private const double SpeedOfSound = 340.0;
 
         public double ComputeElementSpacing(IDocumentModel model)
         {
-            return (efgm / 2) / model.Offset;
+            return (SpeedOfSound / 2) / model.Offset;
         }
     }
 }
