@@ -75,7 +75,7 @@ namespace Licensing
 				return null;
 			}
 
-			IHistoryHandle handle = ignq(editableItem, group.Body, position);
+			IHistoryHandle handle = NewHandle(editableItem, group.Body, position);
 			handles[editableItem] = handle;
 			return handle;
 		}
@@ -84,7 +84,7 @@ namespace Licensing
 		/// Virtual so a subclass can supply another handle type; the group's Body is passed as the
 		/// data source.
 		/// </summary>
-		public virtual IHistoryHandle ignq(IEditableItem editableItem, Paths.PositionOrientation2 connectorSource, IPositionable positionable)
+		public virtual IHistoryHandle NewHandle(IEditableItem editableItem, Paths.PositionOrientation2 connectorSource, IPositionable positionable)
 		{
 			return new ClusterProjection(editableItem, positionable, connectorSource);
 		}
