@@ -28,7 +28,7 @@ namespace Licensing
 			currentDomain.UnhandledException += OnUnhandledException;
 			if (args.Any((string arg) => arg.Equals("--reset-settings")))
 			{
-				Settings.yews.Reset();
+				Settings.Default.Reset();
 				MainForm.Settings2.Reset();
 				MainForm.Settings2.Reset();
 				MainForm.Settings2.ShouldUpgradeSettings = false;

@@ -17,11 +17,5 @@ namespace BRASATRA.Focus.GUI.WinForms.Properties {
                 return defaultInstance;
             }
         }
-        
-        public static Settings yews {
-            get {
-                return defaultInstance;
-            }
-        }
     }
 }
