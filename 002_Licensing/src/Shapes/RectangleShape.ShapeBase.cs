@@ -10,7 +10,7 @@ namespace Shapes
 	/// <summary>
 	/// Represents a rectangle
 	/// </summary>
-	internal class RectangleShape : ShapeBase
+	internal partial class RectangleShape : ShapeBase
 	{
 		private double width;
 		private DragHandle frontHandle;

@@ -13,7 +13,7 @@ namespace Shapes
 	/// C(+D/2, -W/2), D(+D/2, +W/2). AB is the back edge, CD the front edge, AC the left edge and
 	/// BD the right edge.
 	/// </summary>
-	internal class RectangleShape : ZoneShapeBase
+	internal partial class RectangleShape : ZoneShapeBase
 	{
 		/// <summary>
 		/// Extra change flag sent with the final FinishedDragging event, so that event carries no
