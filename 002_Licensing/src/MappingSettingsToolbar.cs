@@ -147,15 +147,15 @@ namespace Licensing
     {
       get
       {
-        var list = new List<ISoundSourceItem>();
+        var selected = new List<ISoundSourceItem>();
         for (var i = 0; i < sourceMenuItems.Count; i++)
         {
           if (sourceMenuItems[i].Checked) {
-            list.Add(sourceMenuItems[i].Tag as ISoundSourceItem);
+            selected.Add(sourceMenuItems[i].Tag as ISoundSourceItem);
           }
         }
 
-        return list;
+        return selected;
       }
     }
 
@@ -214,12 +214,12 @@ namespace Licensing
       set
       {
         updating = true;
-        var array = new LabeledValue[toolStripComboBoxFrequency.Items.Count];
+        var items = new LabeledValue[toolStripComboBoxFrequency.Items.Count];
         for (var i = 0; i < toolStripComboBoxFrequency.Items.Count; i++) {
-          array[i] = toolStripComboBoxFrequency.Items[i] as LabeledValue;
+          items[i] = toolStripComboBoxFrequency.Items[i] as LabeledValue;
         }
 
-        toolStripComboBoxFrequency.SelectedIndex = LabeledValue.FindNearestIndex(value, array);
+        toolStripComboBoxFrequency.SelectedIndex = LabeledValue.FindNearestIndex(value, items);
         updating = false;
       }
     }
@@ -259,18 +259,18 @@ namespace Licensing
       set
       {
         updating = true;
-        var num = -1;
+        var index = -1;
         for (var i = 0; i < toolStripComboBoxRelativeRange.Items.Count; i++)
         {
           if ((int) (toolStripComboBoxRelativeRange.Items[i] as Annotation).Value == value)
           {
-            num = i;
+            index = i;
             break;
           }
         }
 
-        toolStripComboBoxRelativeRange.SelectedIndex = Math.Max(0, num);
-        if (num < 0) {
+        toolStripComboBoxRelativeRange.SelectedIndex = Math.Max(0, index);
+        if (index < 0) {
           OnSelectionChanged();
         }
 
@@ -379,18 +379,18 @@ namespace Licensing
     /// </summary>
     public void SetRelativeRanges(string ranges)
     {
-      var array = ranges.Split(new[]
+      var parts = ranges.Split(new[]
       {
         ';'
       });
       toolStripComboBoxRelativeRange.BeginUpdate();
       toolStripComboBoxRelativeRange.Items.Clear();
-      for (var i = 0; i < array.Length; i++)
+      for (var i = 0; i < parts.Length; i++)
       {
         try
         {
-          var num = int.Parse(array[i]);
-          var comboItem = new Annotation(num, string.Format(Strings.LabelRelativeMappingRange, num));
+          var rangeValue = int.Parse(parts[i]);
+          var comboItem = new Annotation(rangeValue, string.Format(Strings.LabelRelativeMappingRange, rangeValue));
           toolStripComboBoxRelativeRange.Items.Add(comboItem);
         }
         catch
@@ -412,7 +412,7 @@ namespace Licensing
       updating = true;
       MappingToolStrip.SuspendLayout();
       // Taken before the items are removed, because SelectedSoundSources reads the menu items.
-      var list = SelectedSoundSources;
+      var selected = SelectedSoundSources;
       // Groups drop any members that are not in the new source list.
       foreach (var group in SoundSourceGroups) {
         group.RetainItems(sources);
@@ -429,18 +429,18 @@ namespace Licensing
       }
 
       sourceMenuItems = new List<ToolStripMenuItem>();
-      var num = toolStripSplitButtonSources.DropDownItems.IndexOf(separatorAboveSources);
+      var separatorIndex = toolStripSplitButtonSources.DropDownItems.IndexOf(separatorAboveSources);
       sourceMenuItems = new List<ToolStripMenuItem>();
       for (var i = 0; i < sources.Count; i++)
       {
         var toolStripMenuItem2 = CreateSourceMenuItem(sources[i]);
-        if (list.Contains(sources[i]) || knownSources == null || !knownSources.Contains(sources[i])) {
+        if (selected.Contains(sources[i]) || knownSources == null || !knownSources.Contains(sources[i])) {
           toolStripMenuItem2.Checked = true;
         }
 
         sourceMenuItems.Add(toolStripMenuItem2);
         // Each item goes directly after the separator, in the order of the list.
-        toolStripSplitButtonSources.DropDownItems.Insert(num + 1 + i,
+        toolStripSplitButtonSources.DropDownItems.Insert(separatorIndex + 1 + i,
           toolStripMenuItem2);
       }
 
@@ -463,47 +463,47 @@ namespace Licensing
       if (updating) return;
       updating = true;
       MappingToolStrip.SuspendLayout();
-      var list = SelectedAudienceAreas;
+      var selected = SelectedAudienceAreas;
       RetainAreaGroups(zones);
       ClearZoneMenuItems();
-      var list2 = new List<IShapeModel>();
+      var areas = new List<IShapeModel>();
       areaMenuItems = new List<ToolStripMenuItem>();
       zoneMenuItems = new List<ToolStripMenuItem>();
-      var num = toolStripSplitButtonAreas.DropDownItems.IndexOf(separatorAboveZones);
+      var separatorIndex = toolStripSplitButtonAreas.DropDownItems.IndexOf(separatorAboveZones);
       for (var i = 0; i < zones.Count; i++)
       {
         var toolStripMenuItem = CreateZoneMenuItem(zones[i]);
-        toolStripSplitButtonAreas.DropDownItems.Insert(num + 1 + i,
+        toolStripSplitButtonAreas.DropDownItems.Insert(separatorIndex + 1 + i,
           toolStripMenuItem);
-        var list3 = new List<ToolStripMenuItem>();
+        var areaItems = new List<ToolStripMenuItem>();
         for (var j = 0; j < zones[i].Geometry.AreaCount; j++)
         {
-          list2.Add(zones[i].Geometry.GetArea(j));
+          areas.Add(zones[i].Geometry.GetArea(j));
           var toolStripMenuItem2 = CreateAreaMenuItem(zones[i].Geometry.GetArea(j));
-          if (list.Contains(zones[i].Geometry.GetArea(j)) || knownAreas == null || !knownAreas.Contains(zones[i].Geometry.GetArea(j))) {
+          if (selected.Contains(zones[i].Geometry.GetArea(j)) || knownAreas == null || !knownAreas.Contains(zones[i].Geometry.GetArea(j))) {
             toolStripMenuItem2.Checked = true;
           }
 
-          list3.Add(toolStripMenuItem2);
+          areaItems.Add(toolStripMenuItem2);
         }
 
-        if (list3.TrueForAll(item => item.Checked)) {
+        if (areaItems.TrueForAll(item => item.Checked)) {
           toolStripMenuItem.CheckState = CheckState.Checked;
-        } else if (list3.TrueForAll(item => !item.Checked)) {
+        } else if (areaItems.TrueForAll(item => !item.Checked)) {
           toolStripMenuItem.CheckState = CheckState.Unchecked;
         } else {
           toolStripMenuItem.CheckState = CheckState.Indeterminate;
         }
 
-        toolStripMenuItem.DropDownItems.AddRange(list3.ToArray());
-        areaMenuItems.AddRange(list3);
+        toolStripMenuItem.DropDownItems.AddRange(areaItems.ToArray());
+        areaMenuItems.AddRange(areaItems);
         zoneMenuItems.Add(toolStripMenuItem);
       }
       UpdateAreasText();
       MappingToolStrip.ResumeLayout();
       OnSelectionChanged();
       updating = false;
-      knownAreas = new List<IShapeModel>(list2);
+      knownAreas = new List<IShapeModel>(areas);
     }
 
     private void ClearZoneMenuItems()
@@ -690,14 +690,14 @@ namespace Licensing
       if (frequencyResolution != null)
       {
         toolStripComboBoxFrequency.BeginUpdate();
-        var num = -1d;
+        var previousFrequency = -1d;
         if (toolStripComboBoxFrequency.Items.Count > 0) {
-          num = Frequency;
+          previousFrequency = Frequency;
         }
 
         toolStripComboBoxFrequency.Items.Clear();
-        var num2 = advancedMode ? 1 : frequencyResolution.BandsPerOctave;
-        for (var i = (num2 - 1) / 2; i < frequencyResolution.BandCount; i += num2)
+        var bandStep = advancedMode ? 1 : frequencyResolution.BandsPerOctave;
+        for (var i = (bandStep - 1) / 2; i < frequencyResolution.BandCount; i += bandStep)
         {
           toolStripComboBoxFrequency.Items.Insert(0,
             new LabeledValue(frequencyResolution.NominalFrequencyOfBand(i), frequencyResolution.FormatFrequency(i, true)));
@@ -705,11 +705,11 @@ namespace Licensing
 
         // A previous frequency above zero is restored as the nearest band. Otherwise the selection
         // is computed from the band index of 1000.
-        if (num > 0d) {
-          Frequency = num;
+        if (previousFrequency > 0d) {
+          Frequency = previousFrequency;
         } else {
           toolStripComboBoxFrequency.SelectedIndex =
-            (frequencyResolution.IndexOfFrequency(1000.0) - (num2 - 1) / 2) / num2;
+            (frequencyResolution.IndexOfFrequency(1000.0) - (bandStep - 1) / 2) / bandStep;
         }
 
         toolStripComboBoxFrequency.EndUpdate();
@@ -749,20 +749,20 @@ namespace Licensing
     private void UpdateSourcesText()
     {
       var count = sourceMenuItems.Count;
-      var num = sourceMenuItems.Count(item => item.Checked);
-      if (num == 0)
+      var checkedCount = sourceMenuItems.Count(item => item.Checked);
+      if (checkedCount == 0)
       {
         toolStripSplitButtonSources.Text = Strings.TextNoSource;
         return;
       }
 
-      if (count > 0 && num == count)
+      if (count > 0 && checkedCount == count)
       {
         toolStripSplitButtonSources.Text = string.Format(Strings.TextAllSources, count);
         return;
       }
 
-      toolStripSplitButtonSources.Text = string.Format(Strings.Text1Of2, num, count);
+      toolStripSplitButtonSources.Text = string.Format(Strings.Text1Of2, checkedCount, count);
       if (MainForm.Settings2.EnableSoundSourceGroups)
       {
         var group = GuidGroup.FindMatching(SoundSourceGroups, SelectedSoundSources);
@@ -776,20 +776,20 @@ namespace Licensing
     private void UpdateAreasText()
     {
       var count = areaMenuItems.Count;
-      var num = areaMenuItems.Count(item => item.Checked);
-      if (num == 0)
+      var checkedCount = areaMenuItems.Count(item => item.Checked);
+      if (checkedCount == 0)
       {
         toolStripSplitButtonAreas.Text = Strings.TextNoArea;
         return;
       }
 
-      if (count > 0 && num == count)
+      if (count > 0 && checkedCount == count)
       {
         toolStripSplitButtonAreas.Text = string.Format(Strings.TextAllAreas, count);
         return;
       }
 
-      toolStripSplitButtonAreas.Text = string.Format(Strings.Text1Of2, num, count);
+      toolStripSplitButtonAreas.Text = string.Format(Strings.Text1Of2, checkedCount, count);
       if (MainForm.Settings2.EnableAudienceAreaGroups)
       {
         var group = AudienceAreaGroup.FindMatching(AudienceAreaGroups, SelectedAudienceAreas);
@@ -960,21 +960,21 @@ namespace Licensing
     {
       foreach (var toolStripMenuItem2 in zoneMenuItems)
       {
-        var num = 0;
-        var num2 = 0;
+        var checkedCount = 0;
+        var uncheckedCount = 0;
         foreach (var o in toolStripMenuItem2.DropDownItems)
         {
           var toolStripMenuItem3 = (ToolStripMenuItem) o;
           if (toolStripMenuItem3.Checked) {
-            num++;
+            checkedCount++;
           } else {
-            num2++;
+            uncheckedCount++;
           }
         }
 
-        if (num == 0) {
+        if (checkedCount == 0) {
           toolStripMenuItem2.CheckState = CheckState.Unchecked;
-        } else if (num2 == 0) {
+        } else if (uncheckedCount == 0) {
           toolStripMenuItem2.CheckState = CheckState.Checked;
         } else {
           toolStripMenuItem2.CheckState = CheckState.Indeterminate;
@@ -1037,7 +1037,7 @@ namespace Licensing
       // If the "all" item is Checked, everything is cleared. If it is Unchecked or Indeterminate,
       // everything is checked. SelectionChanged is raised only if some item actually changed.
       var @checked = allSourcesToolStripMenuItem1.CheckState != CheckState.Checked;
-      var flag = false;
+      var changed = false;
       foreach (var toolStripMenuItem in sourceMenuItems)
       {
         if (toolStripMenuItem.Checked == @checked) {
@@ -1045,12 +1045,12 @@ namespace Licensing
         }
 
         toolStripMenuItem.Checked = @checked;
-        flag = true;
+        changed = true;
       }
 
       ShowSourcesDropDown();
       UpdateSourcesText();
-      if (flag) {
+      if (changed) {
         DispatchSelectionChanged();
       }
     }
@@ -1063,25 +1063,25 @@ namespace Licensing
     {
       allSourcesToolStripMenuItem1.Enabled = sourceMenuItems != null && sourceMenuItems.Count > 0;
       separatorAboveSources.Visible = allSourcesToolStripMenuItem1.Enabled;
-      var flag = true;
-      var flag2 = true;
+      var allChecked = true;
+      var noneChecked = true;
       foreach (var toolStripMenuItem in sourceMenuItems)
       {
         toolStripMenuItem.Text =
           (toolStripMenuItem.Tag as ISoundSourceItem).Label;
         if (toolStripMenuItem.Checked) {
-          flag2 = false;
+          noneChecked = false;
         } else {
-          flag = false;
+          allChecked = false;
         }
       }
 
       var checkState = CheckState.Indeterminate;
-      if (flag) {
+      if (allChecked) {
         checkState = CheckState.Checked;
       }
 
-      if (flag2) {
+      if (noneChecked) {
         checkState = CheckState.Unchecked;
       }
 
@@ -1122,12 +1122,12 @@ namespace Licensing
       separatorAboveGroupManagement.Visible = true;
       manageGroupsToolStripMenuItem.Visible = true;
       separatorAboveGroups.Visible = SoundSourceGroups.Count > 0;
-      int num = toolStripSplitButtonSources.DropDownItems.IndexOf(separatorAboveGroups);
+      int separatorIndex = toolStripSplitButtonSources.DropDownItems.IndexOf(separatorAboveGroups);
       for (var j = 0; j < SoundSourceGroups.Count; j++)
       {
         var toolStripMenuItem2 = CreateSourceGroupMenuItem(SoundSourceGroups[j]);
         sourceGroupMenuItems.Add(toolStripMenuItem2);
-        toolStripSplitButtonSources.DropDownItems.Insert(num + 1 + j, toolStripMenuItem2);
+        toolStripSplitButtonSources.DropDownItems.Insert(separatorIndex + 1 + j, toolStripMenuItem2);
       }
     }
 
@@ -1159,12 +1159,12 @@ namespace Licensing
       separatorAboveAreaGroupManagement.Visible = true;
       manageAreaGroupsToolStripMenuItem.Visible = true;
       separatorAboveAreaGroups.Visible = AudienceAreaGroups.Count > 0;
-      int num = toolStripSplitButtonAreas.DropDownItems.IndexOf(separatorAboveAreaGroups);
+      int separatorIndex = toolStripSplitButtonAreas.DropDownItems.IndexOf(separatorAboveAreaGroups);
       for (var j = 0; j < AudienceAreaGroups.Count; j++)
       {
         var toolStripMenuItem2 = CreateAreaGroupMenuItem(AudienceAreaGroups[j]);
         areaGroupMenuItems.Add(toolStripMenuItem2);
-        toolStripSplitButtonAreas.DropDownItems.Insert(num + 1 + j, toolStripMenuItem2);
+        toolStripSplitButtonAreas.DropDownItems.Insert(separatorIndex + 1 + j, toolStripMenuItem2);
       }
     }
 
@@ -1180,8 +1180,8 @@ namespace Licensing
     /// </summary>
     private void OnManageSourceGroupsDropDownOpening(object sender, EventArgs e)
     {
-      var list = SelectedSoundSources;
-      saveCurrentSelectionToolStripMenuItem.Enabled = list.Count > 0 && list.Count < sourceMenuItems.Count;
+      var selected = SelectedSoundSources;
+      saveCurrentSelectionToolStripMenuItem.Enabled = selected.Count > 0 && selected.Count < sourceMenuItems.Count;
       separatorAboveRemoveGroups.Visible = SoundSourceGroups.Count > 0;
       while (manageGroupsToolStripMenuItem.DropDownItems.Count > 2)
       {
@@ -1193,7 +1193,7 @@ namespace Licensing
         manageGroupsToolStripMenuItem.DropDownItems.Insert(2 + i, CreateRemoveSourceGroupMenuItem(SoundSourceGroups[i]));
       }
 
-      var group = GuidGroup.FindMatching(SoundSourceGroups, list);
+      var group = GuidGroup.FindMatching(SoundSourceGroups, selected);
       saveCurrentSelectionToolStripMenuItem.Text = group == null ? Strings.LabelStoreCurrentSourceGroup : Strings.LabelRenameCurrentSourceGroup;
     }
 
@@ -1204,8 +1204,8 @@ namespace Licensing
     /// </summary>
     private void OnSaveSourceGroupClick(object sender, EventArgs e)
     {
-      var list = SelectedSoundSources;
-      var group = GuidGroup.FindMatching(SoundSourceGroups, list);
+      var selected = SelectedSoundSources;
+      var group = GuidGroup.FindMatching(SoundSourceGroups, selected);
       var text = group == null ? "" : group.Name;
       var dialogResult = DialogResult.None;
       do
@@ -1216,7 +1216,7 @@ namespace Licensing
         if (dialogResult == DialogResult.OK)
         {
           text = form.GroupName;
-          var flag = false;
+          var nameInUse = false;
           for (var i = 0; i < SoundSourceGroups.Count; i++)
           {
             // The matched group itself is excluded, so keeping its current name is allowed.
@@ -1224,11 +1224,11 @@ namespace Licensing
             {
               ShowMessage(Strings.ErrorSoundSourceGroupNameInUse,
                 MainForm.ProductTitle, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
-              flag = true;
+              nameInUse = true;
             }
           }
 
-          if (!flag)
+          if (!nameInUse)
           {
             if (group != null)
             {
@@ -1238,8 +1238,8 @@ namespace Licensing
             {
               var newGroup = new GuidGroup();
               newGroup.Name = text;
-              for (var j = 0; j < list.Count; j++) {
-                newGroup.Guids.Add(list[j].Identifier);
+              for (var j = 0; j < selected.Count; j++) {
+                newGroup.Guids.Add(selected[j].Identifier);
               }
 
               soundSourceGroups.Add(newGroup);
@@ -1281,27 +1281,27 @@ namespace Licensing
     {
       allAreasToolStripMenuItem.Enabled = areaMenuItems != null && areaMenuItems.Count > 0;
       separatorAboveZones.Visible = allAreasToolStripMenuItem.Enabled;
-      var flag = true;
-      var flag2 = true;
+      var allChecked = true;
+      var noneChecked = true;
       foreach (var toolStripMenuItem in zoneMenuItems)
       {
         toolStripMenuItem.Text =
           (toolStripMenuItem.Tag as AudienceZone).Label;
-        var num = 0;
-        var num2 = 0;
+        var checkedCount = 0;
+        var uncheckedCount = 0;
         foreach (var o in toolStripMenuItem.DropDownItems)
         {
           var toolStripMenuItem2 = (ToolStripMenuItem) o;
           if (toolStripMenuItem2.Checked) {
-            num++;
+            checkedCount++;
           } else {
-            num2++;
+            uncheckedCount++;
           }
         }
 
-        if (num == 0) {
+        if (checkedCount == 0) {
           toolStripMenuItem.CheckState = CheckState.Unchecked;
-        } else if (num2 == 0) {
+        } else if (uncheckedCount == 0) {
           toolStripMenuItem.CheckState = CheckState.Checked;
         } else {
           toolStripMenuItem.CheckState = CheckState.Indeterminate;
@@ -1313,18 +1313,18 @@ namespace Licensing
         toolStripMenuItem3.Text =
           (toolStripMenuItem3.Tag as IShapeModel).Label;
         if (toolStripMenuItem3.Checked) {
-          flag2 = false;
+          noneChecked = false;
         } else {
-          flag = false;
+          allChecked = false;
         }
       }
 
       var checkState = CheckState.Indeterminate;
-      if (flag) {
+      if (allChecked) {
         checkState = CheckState.Checked;
       }
 
-      if (flag2) {
+      if (noneChecked) {
         checkState = CheckState.Unchecked;
       }
 
@@ -1339,7 +1339,7 @@ namespace Licensing
     private void OnAllAreasClick(object sender, EventArgs e)
     {
       var @checked = allAreasToolStripMenuItem.CheckState != CheckState.Checked;
-      var flag = false;
+      var changed = false;
       foreach (var toolStripMenuItem in areaMenuItems)
       {
         if (toolStripMenuItem.Checked == @checked) {
@@ -1347,10 +1347,10 @@ namespace Licensing
         }
 
         toolStripMenuItem.Checked = @checked;
-        flag = true;
+        changed = true;
       }
 
-      if (flag) {
+      if (changed) {
         OnSelectionChanged();
       }
 
@@ -1363,8 +1363,8 @@ namespace Licensing
     /// </summary>
     private void OnManageAreaGroupsDropDownOpening(object sender, EventArgs e)
     {
-      var list = SelectedAudienceAreas;
-      saveCurrentAreaSelectionToolStripMenuItem.Enabled = list.Count > 0 && list.Count < areaMenuItems.Count;
+      var selected = SelectedAudienceAreas;
+      saveCurrentAreaSelectionToolStripMenuItem.Enabled = selected.Count > 0 && selected.Count < areaMenuItems.Count;
       separatorAboveRemoveAreaGroups.Visible = AudienceAreaGroups.Count > 0;
       while (manageAreaGroupsToolStripMenuItem.DropDownItems.Count > 2)
       {
@@ -1376,7 +1376,7 @@ namespace Licensing
         manageAreaGroupsToolStripMenuItem.DropDownItems.Insert(2 + i, CreateRemoveAreaGroupMenuItem(AudienceAreaGroups[i]));
       }
 
-      var group = AudienceAreaGroup.FindMatching(AudienceAreaGroups, list);
+      var group = AudienceAreaGroup.FindMatching(AudienceAreaGroups, selected);
       saveCurrentAreaSelectionToolStripMenuItem.Text = group == null ? Strings.LabelStoreCurrentAreaGroup : Strings.LabelRenameCurrentAreaGroup;
     }
 
@@ -1385,8 +1385,8 @@ namespace Licensing
     /// </summary>
     private void OnSaveAreaGroupClick(object sender, EventArgs e)
     {
-      var list = SelectedAudienceAreas;
-      var group = AudienceAreaGroup.FindMatching(AudienceAreaGroups, list);
+      var selected = SelectedAudienceAreas;
+      var group = AudienceAreaGroup.FindMatching(AudienceAreaGroups, selected);
       var text = group == null ? "" : group.Name;
       DialogResult dialogResult;
       do
@@ -1397,18 +1397,18 @@ namespace Licensing
         if (dialogResult == DialogResult.OK)
         {
           text = dialog.GroupName;
-          var flag = false;
+          var nameInUse = false;
           for (var i = 0; i < AudienceAreaGroups.Count; i++)
           {
             if (audienceAreaGroups[i] != group && audienceAreaGroups[i].Name == text)
             {
               ShowMessage(Strings.ErrorAudienceAreaGroupNameInUse,
                 MainForm.ProductTitle, s4gi.MessageIconKind.Critical, s4gi.MessageButtonsKind.Ok);
-              flag = true;
+              nameInUse = true;
             }
           }
 
-          if (!flag)
+          if (!nameInUse)
           {
             if (group != null)
             {
@@ -1418,8 +1418,8 @@ namespace Licensing
             {
               var newGroup = new AudienceAreaGroup();
               newGroup.Name = text;
-              for (var j = 0; j < list.Count; j++) {
-                newGroup.Guids.Add(list[j].Identifier);
+              for (var j = 0; j < selected.Count; j++) {
+                newGroup.Guids.Add(selected[j].Identifier);
               }
 
               audienceAreaGroups.Add(newGroup);
