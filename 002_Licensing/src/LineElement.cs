@@ -185,9 +185,9 @@ namespace Licensing
 			{
 				// Shifts both ends by the same amount, so length and direction are unchanged; e.g.
 				// start 0, end 10, new MidX 8 gives start 3, end 13.
-				double num = value - MidX;
-				startX += num;
-				endX += num;
+				double shift = value - MidX;
+				startX += shift;
+				endX += shift;
 				if (direction != null)
 				{
 					direction.IsEmpty = true;
@@ -203,9 +203,9 @@ namespace Licensing
 			}
 			set
 			{
-				double num = value - MidY;
-				startY += num;
-				endY += num;
+				double shift = value - MidY;
+				startY += shift;
+				endY += shift;
 				if (direction != null)
 				{
 					direction.IsEmpty = true;
@@ -227,9 +227,9 @@ namespace Licensing
 				{
 					// Scale factor applied to both deltas; e.g. length 5 set to 10 doubles DeltaX
 					// and DeltaY about the start point.
-					double num = value / Length;
-					DeltaX *= num;
-					DeltaY *= num;
+					double scale = value / Length;
+					DeltaX *= scale;
+					DeltaY *= scale;
 				}
 			}
 		}
@@ -254,9 +254,9 @@ namespace Licensing
 			{
 				// Length is read before the deltas change, because DeltaX is updated first and
 				// would alter a later length reading.
-				double num = Length;
-				DeltaX = num * value.Cosine;
-				DeltaY = num * value.Sine;
+				double length = Length;
+				DeltaX = length * value.Cosine;
+				DeltaY = length * value.Sine;
 				if (direction == null)
 				{
 					direction = new Angle2(DeltaY, DeltaX);
@@ -431,16 +431,16 @@ namespace Licensing
 		{
 			// Unit vector perpendicular to the line (direction minus 90°), used to draw a tick of
 			// half-length size across each end.
-			double num = Math.Cos(Direction.Radians - Math.PI / 2.0);
-			double num2 = Math.Sin(Direction.Radians - Math.PI / 2.0);
-			var list = new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
+			double crossX = Math.Cos(Direction.Radians - Math.PI / 2.0);
+			double crossY = Math.Sin(Direction.Radians - Math.PI / 2.0);
+			var paths = new System.Collections.Generic.List<System.Drawing.Drawing2D.GraphicsPath>();
 			var graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
 			var graphicsPath2 = new System.Drawing.Drawing2D.GraphicsPath();
-			graphicsPath.AddLine((float)(StartX - size * num), (float)(StartY - size * num2), (float)(StartX + size * num), (float)(StartY + size * num2));
-			graphicsPath2.AddLine((float)(EndX - size * num), (float)(EndY - size * num2), (float)(EndX + size * num), (float)(EndY + size * num2));
-			list.Add(graphicsPath);
-			list.Add(graphicsPath2);
-			return list;
+			graphicsPath.AddLine((float)(StartX - size * crossX), (float)(StartY - size * crossY), (float)(StartX + size * crossX), (float)(StartY + size * crossY));
+			graphicsPath2.AddLine((float)(EndX - size * crossX), (float)(EndY - size * crossY), (float)(EndX + size * crossX), (float)(EndY + size * crossY));
+			paths.Add(graphicsPath);
+			paths.Add(graphicsPath2);
+			return paths;
 		}
 
 		public override string ToString()
@@ -452,12 +452,12 @@ namespace Licensing
 		{
 			// Ties on the label fall back to the identifier text, so sorting is deterministic when
 			// labels repeat.
-			int num = string.Compare(first.Label, second.Label);
-			if (num == 0)
+			int order = string.Compare(first.Label, second.Label);
+			if (order == 0)
 			{
-				num = string.Compare(first.Identifier.ToString(), second.Identifier.ToString());
+				order = string.Compare(first.Identifier.ToString(), second.Identifier.ToString());
 			}
-			return num;
+			return order;
 		}
 
 		public System.Drawing.Drawing2D.GraphicsPath CreateAngleArc(double size)
@@ -473,7 +473,7 @@ namespace Licensing
 
 		public override System.Collections.Generic.List<DraggableHandle> GetHandles()
 		{
-			var list = new System.Collections.Generic.List<DraggableHandle>();
+			var handles = new System.Collections.Generic.List<DraggableHandle>();
 			// Handles are created once, on the first call, and reused afterwards; UpdateHandles
 			// then repositions them to the current geometry.
 			if (Anchor == null)
@@ -495,11 +495,11 @@ namespace Licensing
 				rotationHandle.DragEnded += ApplyResize;
 			}
 			UpdateHandles();
-			list.Add(Anchor);
-			list.Add(startHandle);
-			list.Add(endHandle);
-			list.Add(rotationHandle);
-			return list;
+			handles.Add(Anchor);
+			handles.Add(startHandle);
+			handles.Add(endHandle);
+			handles.Add(rotationHandle);
+			return handles;
 		}
 
 		public bool IsNear(System.Drawing.PointF point, double scale, double tolerance)
@@ -522,12 +522,12 @@ namespace Licensing
 			// apply, keeping the length and rotating about the start.
 			if (result == to)
 			{
-				double num = Length;
+				double length = Length;
 				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { new Persistence2.Segment(from, result) }, Alignment2.Top));
 				// Writes the fields directly, skipping the coincident-end guard and the staleness
 				// flag of the setters.
-				endX = startX + num * Direction.Cosine;
-				endY = startY + num * Direction.Sine;
+				endX = startX + length * Direction.Cosine;
+				endY = startY + length * Direction.Sine;
 			}
 		}
 
@@ -582,54 +582,54 @@ namespace Licensing
 		{
 			// Origin is saved first and restored after the end is recomputed, so the flip pivots
 			// about the midpoint instead of the start.
-			double num = OriginX;
-			double num2 = OriginY;
-			double num3 = Length;
-			double num4 = Angle2.StraightAngle.Radians - Angle.Radians;
-			endX = startX + num3 * Math.Cos(num4);
-			endY = startY + num3 * Math.Sin(num4);
-			OriginX = num;
-			OriginY = num2;
+			double originX = OriginX;
+			double originY = OriginY;
+			double length = Length;
+			double radians = Angle2.StraightAngle.Radians - Angle.Radians;
+			endX = startX + length * Math.Cos(radians);
+			endY = startY + length * Math.Sin(radians);
+			OriginX = originX;
+			OriginY = originY;
 			OnChanged(null, DisplayMode.All, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
 		}
 
 		public override void Invert()
 		{
-			double num = OriginX;
-			double num2 = OriginY;
-			double num3 = Length;
+			double originX = OriginX;
+			double originY = OriginY;
+			double length = Length;
 			// Negating the angle mirrors the line across the horizontal axis through its centre.
-			double num4 = 0.0 - Angle.Radians;
-			endX = startX + num3 * Math.Cos(num4);
-			endY = startY + num3 * Math.Sin(num4);
-			OriginX = num;
-			OriginY = num2;
+			double radians = 0.0 - Angle.Radians;
+			endX = startX + length * Math.Cos(radians);
+			endY = startY + length * Math.Sin(radians);
+			OriginX = originX;
+			OriginY = originY;
 			OnChanged(null, DisplayMode.All, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
 		}
 
 		public override void RotateForward()
 		{
-			double num = OriginX;
-			double num2 = OriginY;
-			double num3 = Length;
-			double num4 = Angle.Radians + Angle2.RightAngle.Radians;
-			endX = startX + num3 * Math.Cos(num4);
-			endY = startY + num3 * Math.Sin(num4);
-			OriginX = num;
-			OriginY = num2;
+			double originX = OriginX;
+			double originY = OriginY;
+			double length = Length;
+			double radians = Angle.Radians + Angle2.RightAngle.Radians;
+			endX = startX + length * Math.Cos(radians);
+			endY = startY + length * Math.Sin(radians);
+			OriginX = originX;
+			OriginY = originY;
 			OnChanged(null, DisplayMode.All, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
 		}
 
 		public override void RotateBack()
 		{
-			double num = OriginX;
-			double num2 = OriginY;
-			double num3 = Length;
-			double num4 = Angle.Radians - Angle2.RightAngle.Radians;
-			endX = startX + num3 * Math.Cos(num4);
-			endY = startY + num3 * Math.Sin(num4);
-			OriginX = num;
-			OriginY = num2;
+			double originX = OriginX;
+			double originY = OriginY;
+			double length = Length;
+			double radians = Angle.Radians - Angle2.RightAngle.Radians;
+			endX = startX + length * Math.Cos(radians);
+			endY = startY + length * Math.Sin(radians);
+			OriginX = originX;
+			OriginY = originY;
 			OnChanged(null, DisplayMode.All, BRASATRA.Focus.Model.ProjectChangedStage.FromGUI);
 		}
 
@@ -688,8 +688,8 @@ namespace Licensing
 			{
 				dragStartAngle.Degrees = rotationHandle.Direction.Degrees;
 			}
-			double num = x - MidX;
-			var offset = new Angle2(y - MidY, num);
+			double dx = x - MidX;
+			var offset = new Angle2(y - MidY, dx);
 			offset.Subtract(Direction);
 			offset.Subtract(Angle2.StraightAngle);
 			// Rounds the pointer offset to the nearest multiple of 180°, so the handle can only
@@ -701,10 +701,10 @@ namespace Licensing
 			{
 				double midX = MidX;
 				double midY = MidY;
-				double num2 = Length;
+				double length = Length;
 				Direction.Degrees = rotationHandle.Direction.Degrees + 180.0;
-				endX = startX + num2 * Direction.Cosine;
-				endY = startY + num2 * Direction.Sine;
+				endX = startX + length * Direction.Cosine;
+				endY = startY + length * Direction.Sine;
 				MidX = midX;
 				MidY = midY;
 				// Change is only reported when the angle moved more than 0.001°, so a click
@@ -729,10 +729,10 @@ namespace Licensing
 			End = result;
 			if (result == pointF)
 			{
-				double num = Length;
+				double length = Length;
 				Direction.Add(PointConstraint.MeasureVector(constraint, new Persistence2.Segment[1] { LineSegment }, Alignment2.Top));
-				endX = startX + num * Direction.Cosine;
-				endY = startY + num * Direction.Sine;
+				endX = startX + length * Direction.Cosine;
+				endY = startY + length * Direction.Sine;
 			}
 			OnChanged(sender, DisplayMode.All, stage);
 		}
@@ -751,12 +751,12 @@ namespace Licensing
 				endY = startY + length * Direction.Sine;
 				// Once rotated about the start, the line is moved so the end goes back to where it
 				// was before; this is the same as rotating about the end.
-				double num = previousEnd.X - EndX;
-				double num2 = previousEnd.Y - EndY;
-				StartX += num;
-				StartY += num2;
-				EndX += num;
-				EndY += num2;
+				double shiftX = previousEnd.X - EndX;
+				double shiftY = previousEnd.Y - EndY;
+				StartX += shiftX;
+				StartY += shiftY;
+				EndX += shiftX;
+				EndY += shiftY;
 			}
 			OnChanged(sender, DisplayMode.All, stage);
 		}
