@@ -150,19 +150,19 @@ namespace Licensing
 					return this.aWeighting;
 				}
 				this.aWeighting = new double[ContextB.BandCount];
-				for (int num = 0; num < ContextB.BandCount; num++)
+				for (int band = 0; band < ContextB.BandCount; band++)
 				{
-					double num2 = ContextB.FrequencyOfBand(num);
-					double num3 = num2 * num2;
-					double num4 = num3 * num3;
+					double frequency = ContextB.FrequencyOfBand(band);
+					double f2 = frequency * frequency;
+					double f4 = f2 * f2;
 					// Standard A-weighting magnitude: f^4 times 12194^2 over
 					// (f^2+20.6^2)(f^2+12194^2)·sqrt(f^2+107.7^2)·sqrt(f^2+737.9^2), here written
 					// with squared poles, so the constants are the squares of those four corner
 					// frequencies.
-					this.aWeighting[num] = 148840000.0 * num4 / ((num3 + 424.36000000000007) * (num3 + 148840000.0) * Math.Sqrt(num3 + 11599.29) * Math.Sqrt(num3 + 544496.4099999999));
+					this.aWeighting[band] = 148840000.0 * f4 / ((f2 + 424.36000000000007) * (f2 + 148840000.0) * Math.Sqrt(f2 + 11599.29) * Math.Sqrt(f2 + 544496.4099999999));
 					// Converting to dB and adding 2.0 normalises the curve to about 0 dB at 1 kHz;
 					// the raw magnitude there is roughly -2 dB.
-					this.aWeighting[num] = DecibelConverter.AmplitudeToDb(this.aWeighting[num]) + 2.0;
+					this.aWeighting[band] = DecibelConverter.AmplitudeToDb(this.aWeighting[band]) + 2.0;
 				}
 				return this.aWeighting;
 			}
@@ -572,11 +572,11 @@ namespace Licensing
 			}
 			set
 			{
-				double num = earHeightSitting;
+				double previous = earHeightSitting;
 				// Ear heights are clamped at 0; zones are updated and the event raised only when
 				// the stored value actually changes.
 				earHeightSitting = Math.Max(0.0, value);
-				if (num != earHeightSitting)
+				if (previous != earHeightSitting)
 				{
 					ApplyEarHeight(Anchor.Start, earHeightSitting);
 					EventRaiser.Raise(EarHeightUpdated);
@@ -592,9 +592,9 @@ namespace Licensing
 			}
 			set
 			{
-				double num = earHeightStanding;
+				double previous = earHeightStanding;
 				earHeightStanding = Math.Max(0.0, value);
-				if (num != earHeightStanding)
+				if (previous != earHeightStanding)
 				{
 					ApplyEarHeight(Anchor.Middle, earHeightStanding);
 					EventRaiser.Raise(EarHeightUpdated);
@@ -610,9 +610,9 @@ namespace Licensing
 			}
 			set
 			{
-				double num = earHeightCustom;
+				double previous = earHeightCustom;
 				earHeightCustom = Math.Max(0.0, value);
-				if (num != earHeightCustom)
+				if (previous != earHeightCustom)
 				{
 					ApplyEarHeight(Anchor.End, earHeightCustom);
 					EventRaiser.Raise(EarHeightUpdated);
@@ -638,24 +638,24 @@ namespace Licensing
 
 		public List<ICanvasItem> GetAllObjects()
 		{
-			List<ICanvasItem> list = new List<ICanvasItem>();
+			List<ICanvasItem> items = new List<ICanvasItem>();
 			for (int i = 0; i < AudienceZoneManager.Strokes.Count; i++)
 			{
-				list.Add((ICanvasItem)AudienceZoneManager.Strokes[i]);
+				items.Add((ICanvasItem)AudienceZoneManager.Strokes[i]);
 			}
 			for (int j = 0; j < SoundSourcesManager.Count; j++)
 			{
-				list.Add((ICanvasItem)SoundSourcesManager.Items[j]);
+				items.Add((ICanvasItem)SoundSourcesManager.Items[j]);
 			}
 			for (int k = 0; k < SectionPlaneManager.Count; k++)
 			{
-				list.Add((ICanvasItem)SectionPlaneManager.Planes[k]);
+				items.Add((ICanvasItem)SectionPlaneManager.Planes[k]);
 			}
 			for (int l = 0; l < ReceiverManager.Count; l++)
 			{
-				list.Add((ICanvasItem)ReceiverManager.Receivers[l]);
+				items.Add((ICanvasItem)ReceiverManager.Receivers[l]);
 			}
-			return list;
+			return items;
 		}
 
 		public RectangleF GetBounds()
@@ -762,11 +762,11 @@ namespace Licensing
 			// A count of -1 means no mapping entry was saved; audienceAreas then keeps its
 			// previous list. Guids that no longer match an area are skipped, so the list can end
 			// up shorter than the count.
-			int num = SettingsExtensions.Read(store, key, "MappingAudienceAreas.Count", -1);
-			if (num >= 0)
+			int areaCount = SettingsExtensions.Read(store, key, "MappingAudienceAreas.Count", -1);
+			if (areaCount >= 0)
 			{
 				this.audienceAreas = new List<IShapeModel>();
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < areaCount; i++)
 				{
 					Guid guid = new Guid(SettingsExtensions.Read(store, key, "MappingAudienceAreas[" + i.ToString() + "].Guid", ""));
 					IShapeModel shape = this.AudienceZoneManager.FindAreaById(guid);
@@ -780,10 +780,10 @@ namespace Licensing
 			this.soundSourcesManager.Load(store, string.Format("{0}.{1}", key, "SoundSourcesManager"));
 			this.sectionPlaneManager.Load(store, string.Format("{0}.{1}", key, "SectionPlaneManager"));
 			this.receiverManager.Load(store, string.Format("{0}.{1}", key, "ReceiverManager"));
-			// num2 is 1 if any zone receiver carries number 0, else 0; adding it to every zone
+			// numberShift is 1 if any zone receiver carries number 0, else 0; adding it to every zone
 			// receiver shifts the numbering so that none stays at 0 before they are added to the
 			// receiver list.
-			int num2 = Enumerable.Any<AudienceZone>(this.AudienceZones, (AudienceZone x) => Enumerable.Any<IShapeModel>(x.Geometry.Areas, (IShapeModel y) => Enumerable.Any<NumberedPoint>(y.Receivers, (NumberedPoint z) => z.Number == 0))) ? 1 : 0;
+			int numberShift = Enumerable.Any<AudienceZone>(this.AudienceZones, (AudienceZone x) => Enumerable.Any<IShapeModel>(x.Geometry.Areas, (IShapeModel y) => Enumerable.Any<NumberedPoint>(y.Receivers, (NumberedPoint z) => z.Number == 0))) ? 1 : 0;
 			// Zone receivers are added to the receiver list only after the receiver manager was
 			// cleared and loaded, so they appear after the stand-alone receivers. A copy of the
 			// zones is enumerated, because the receiver list's listeners (the object list) sort them.
@@ -793,22 +793,22 @@ namespace Licensing
 				{
 					foreach (NumberedPoint current2 in current.Geometry.GetArea(j).Receivers)
 					{
-						current2.Number += num2;
+						current2.Number += numberShift;
 						this.receiverManager.Add(current2);
 					}
 				}
 			}
 			// Unlike the areas, a missing sound source mapping sets soundSources to null, which
 			// HasSoundSources and Save treat as "no mapping".
-			int num3 = SettingsExtensions.Read(store, key, "MappingSoundsources.Count", -1);
-			if (num3 < 0)
+			int sourceCount = SettingsExtensions.Read(store, key, "MappingSoundsources.Count", -1);
+			if (sourceCount < 0)
 			{
 				this.soundSources = null;
 			}
 			else
 			{
 				this.soundSources = new List<ISoundSourceItem>();
-				for (int k = 0; k < num3; k++)
+				for (int k = 0; k < sourceCount; k++)
 				{
 					Guid guid2 = new Guid(SettingsExtensions.Read(store, key, "MappingSoundsources[" + k.ToString() + "].Guid", ""));
 					ISoundSourceItem item = this.SoundSourcesManager.FindItem(guid2);
@@ -917,26 +917,26 @@ namespace Licensing
 		/// </summary>
 		public void ResolveNoiseLevels(NumberedPoint point)
 		{
-			bool flag = true;
-			bool flag2;
+			bool firstClash = true;
+			bool clash;
 			do
 			{
-				flag2 = false;
+				clash = false;
 				if (!this.Receivers.All((NumberedPoint el) => el.Number != point.Number))
 				{
-					if (flag)
+					if (firstClash)
 					{
 						point.Number = 1;
-						flag = false;
+						firstClash = false;
 					}
 					else
 					{
 						point.Number++;
 					}
-					flag2 = true;
+					clash = true;
 				}
 			}
-			while (flag2);
+			while (clash);
 			this.receiverManager.Add(point);
 		}
 
@@ -947,12 +947,12 @@ namespace Licensing
 
 		public List<Sample> GetSoundSourceFrames(double x1, double y1, double x2, double y2, ViewFlags2 flags, double step)
 		{
-			List<Sample> list = new List<Sample>();
+			List<Sample> hits = new List<Sample>();
 			foreach (AudienceZone current in this.AudienceZones)
 			{
-				list.AddRange(current.GetHitsInRange(x1, y1, x2, y2, flags, step));
+				hits.AddRange(current.GetHitsInRange(x1, y1, x2, y2, flags, step));
 			}
-			return list;
+			return hits;
 		}
 
 		/// <summary>
@@ -1073,93 +1073,93 @@ namespace Licensing
 		{
 			// The selected item, if it is in the list, is moved to the end; the Ordered variants
 			// below instead move it to the front.
-			List<AudienceZone> list = Enumerable.ToList<AudienceZone>(Enumerable.Where<AudienceZone>(this.audienceZoneManager.Strokes, (AudienceZone x) => !x.Equals(this.Selected)));
+			List<AudienceZone> ordered = Enumerable.ToList<AudienceZone>(Enumerable.Where<AudienceZone>(this.audienceZoneManager.Strokes, (AudienceZone x) => !x.Equals(this.Selected)));
 			if (this.Selected is AudienceZone)
 			{
-				list.Add(this.Selected as AudienceZone);
+				ordered.Add(this.Selected as AudienceZone);
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<LineElement> GetSelectableSectionPlanes()
 		{
-			List<LineElement> list = Enumerable.ToList<LineElement>(Enumerable.Where<LineElement>(this.sectionPlaneManager.Planes, (LineElement x) => !x.Equals(this.Selected)));
+			List<LineElement> ordered = Enumerable.ToList<LineElement>(Enumerable.Where<LineElement>(this.sectionPlaneManager.Planes, (LineElement x) => !x.Equals(this.Selected)));
 			if (this.Selected is LineElement)
 			{
-				list.Add(this.Selected as LineElement);
+				ordered.Add(this.Selected as LineElement);
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<ISoundSourceItem> GetSelectableSoundSources()
 		{
-			List<ISoundSourceItem> list = Enumerable.ToList<ISoundSourceItem>(Enumerable.Where<ISoundSourceItem>(this.soundSourcesManager.Items, (ISoundSourceItem x) => !x.Equals(this.Selected)));
+			List<ISoundSourceItem> ordered = Enumerable.ToList<ISoundSourceItem>(Enumerable.Where<ISoundSourceItem>(this.soundSourcesManager.Items, (ISoundSourceItem x) => !x.Equals(this.Selected)));
 			if (this.Selected is ISoundSourceItem)
 			{
-				list.Add(this.Selected as ISoundSourceItem);
+				ordered.Add(this.Selected as ISoundSourceItem);
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<ISoundSourceItem> GetSoundSourcesOrdered()
 		{
-			List<ISoundSourceItem> list = new List<ISoundSourceItem>();
+			List<ISoundSourceItem> ordered = new List<ISoundSourceItem>();
 			foreach (ISoundSourceItem current in this.soundSourcesManager.Items)
 			{
 				if (current.Equals(this.Selected))
 				{
-					list.Insert(0, current);
+					ordered.Insert(0, current);
 				}
 				else
 				{
-					list.Add(current);
+					ordered.Add(current);
 				}
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<LineElement> GetSectionPlanesOrdered()
 		{
-			List<LineElement> list = new List<LineElement>();
+			List<LineElement> ordered = new List<LineElement>();
 			foreach (LineElement current in this.sectionPlaneManager.Planes)
 			{
 				if (current.Equals(this.Selected))
 				{
-					list.Insert(0, current);
+					ordered.Insert(0, current);
 				}
 				else
 				{
-					list.Add(current);
+					ordered.Add(current);
 				}
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<NumberedPoint> GetReceiversOrdered()
 		{
-			List<NumberedPoint> list = new List<NumberedPoint>();
+			List<NumberedPoint> ordered = new List<NumberedPoint>();
 			foreach (NumberedPoint current in this.receiverManager.Receivers)
 			{
 				if (current.Equals(this.Selected))
 				{
-					list.Insert(0, current);
+					ordered.Insert(0, current);
 				}
 				else
 				{
-					list.Add(current);
+					ordered.Add(current);
 				}
 			}
-			return list;
+			return ordered;
 		}
 
 		public List<NumberedPoint> GetSelectableReceivers()
 		{
-			List<NumberedPoint> list = Enumerable.ToList<NumberedPoint>(Enumerable.Where<NumberedPoint>(this.receiverManager.Receivers, (NumberedPoint x) => !x.Equals(this.Selected)));
+			List<NumberedPoint> ordered = Enumerable.ToList<NumberedPoint>(Enumerable.Where<NumberedPoint>(this.receiverManager.Receivers, (NumberedPoint x) => !x.Equals(this.Selected)));
 			if (this.Selected is NumberedPoint)
 			{
-				list.Add(this.Selected as NumberedPoint);
+				ordered.Add(this.Selected as NumberedPoint);
 			}
-			return list;
+			return ordered;
 		}
 
 		public void RemoveSectionPlane(LineElement plane)
@@ -1176,7 +1176,7 @@ namespace Licensing
 		{
 			if (this.Selected is AudienceZone)
 			{
-				int num = this.AudienceZones.IndexOf(this.SelectedZone);
+				int index = this.AudienceZones.IndexOf(this.SelectedZone);
 				// Receivers of every area in the zone are removed from the receiver list before
 				// the zone itself is removed.
 				int i = 0;
@@ -1189,10 +1189,10 @@ namespace Licensing
 					i++;
 				}
 				this.audienceZoneManager.RemoveZone(this.Selected as AudienceZone);
-				num = Math.Min(this.AudienceZones.Count - 1, num);
-				if (num > -1)
+				index = Math.Min(this.AudienceZones.Count - 1, index);
+				if (index > -1)
 				{
-					this.SetSelected(this, this.AudienceZones[num]);
+					this.SetSelected(this, this.AudienceZones[index]);
 					return;
 				}
 				if (this.SectionPlanes.Count > 0)
@@ -1215,12 +1215,12 @@ namespace Licensing
 			}
 			else if (this.Selected is ISoundSourceItem)
 			{
-				int num2 = this.SoundSourceItems.IndexOf(this.SelectedSoundSource);
+				int index = this.SoundSourceItems.IndexOf(this.SelectedSoundSource);
 				this.RemoveSoundSource(this.SelectedSoundSource);
-				num2 = Math.Min(this.SoundSourceItems.Count - 1, num2);
-				if (num2 > -1)
+				index = Math.Min(this.SoundSourceItems.Count - 1, index);
+				if (index > -1)
 				{
-					this.SetSelected(this, this.SoundSourceItems[num2]);
+					this.SetSelected(this, this.SoundSourceItems[index]);
 					return;
 				}
 				if (this.Receivers.Count > 0)
@@ -1243,12 +1243,12 @@ namespace Licensing
 			}
 			else if (this.Selected is LineElement)
 			{
-				int num3 = this.SectionPlanes.IndexOf(this.SelectedSectionPlane);
+				int index = this.SectionPlanes.IndexOf(this.SelectedSectionPlane);
 				this.sectionPlaneManager.Remove(this.SelectedSectionPlane);
-				num3 = Math.Min(this.SectionPlanes.Count - 1, num3);
-				if (num3 > -1)
+				index = Math.Min(this.SectionPlanes.Count - 1, index);
+				if (index > -1)
 				{
-					this.SetSelected(this, this.SectionPlanes[num3]);
+					this.SetSelected(this, this.SectionPlanes[index]);
 					return;
 				}
 				if (this.SoundSourceItems.Count > 0)
@@ -1273,12 +1273,12 @@ namespace Licensing
 			{
 				if (this.Selected is NumberedPoint)
 				{
-					int num4 = this.Receivers.IndexOf(this.SelectedReceiver);
+					int index = this.Receivers.IndexOf(this.SelectedReceiver);
 					this.receiverManager.Remove(this.SelectedReceiver);
-					num4 = Math.Min(this.Receivers.Count - 1, num4);
-					if (num4 > -1)
+					index = Math.Min(this.Receivers.Count - 1, index);
+					if (index > -1)
 					{
-						this.SetSelected(this, this.Receivers[num4]);
+						this.SetSelected(this, this.Receivers[index]);
 						return;
 					}
 					if (this.AudienceZones.Count > 0)
