@@ -516,7 +516,7 @@ namespace Licensing
         /// The corner under the start point is then pinned to it, and which corner that is depends
         /// on the drag direction.
         /// </summary>
-        public override void ApplyDrag(PointF start, PointF end, PointConstraint constraint, bool flag)
+        public override void ApplyDrag(PointF start, PointF end, PointConstraint constraint, bool snap)
         {
             BaseX = (start.X + end.X) / 2f;
             BaseY = (start.Y + end.Y) / 2f;
@@ -714,15 +714,15 @@ namespace Licensing
             rotationHandle.Distance = 15d;
         }
 
-        protected override void ApplyResize(object sender, double x, double y, bool flag, PointConstraint constraint)
+        protected override void ApplyResize(object sender, double x, double y, bool snap, PointConstraint constraint)
         {
             // Only runs if a drag actually moved a handle. It replays the last position as a Drag,
             // commits, and then reports FinishedDragging.
             if (!double.IsNaN(initialWidth))
             {
-                HandleDragMove(sender, x, y, flag, constraint, ProjectChangedStage.Drag);
+                HandleDragMove(sender, x, y, snap, constraint, ProjectChangedStage.Drag);
                 Geometry.UpdateVisibility(this, false);
-                HandleDragMove(sender, x, y, flag, constraint, ProjectChangedStage.FinishedDragging);
+                HandleDragMove(sender, x, y, snap, constraint, ProjectChangedStage.FinishedDragging);
             }
 
             // Clears the captured state, so the next drag records fresh starting values.
@@ -735,7 +735,7 @@ namespace Licensing
             Layer = null;
         }
 
-        protected override void HandleDragMove(object sender, double x, double y, bool flag, PointConstraint constraint, ProjectChangedStage stage)
+        protected override void HandleDragMove(object sender, double x, double y, bool snap, PointConstraint constraint, ProjectChangedStage stage)
         {
             // The final stage carries no Dragging flag, so listeners can tell a finished change
             // from a live one.
@@ -780,55 +780,55 @@ namespace Licensing
 
             if (sender.Equals(bodyHandle))
             {
-                DragBody(x, y, flag, constraint, stage, changeType);
+                DragBody(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(topEdgeHandle))
             {
-                DragTopEdge(x, y, flag, constraint, stage, changeType);
+                DragTopEdge(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(bottomEdgeHandle))
             {
-                DragBottomEdge(x, y, flag, constraint, stage, changeType);
+                DragBottomEdge(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(leftEdgeHandle))
             {
-                DragLeftEdge(x, y, flag, constraint, stage, changeType);
+                DragLeftEdge(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(cornerHandle))
             {
-                DragCorner(x, y, flag, constraint, stage, changeType);
+                DragCorner(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(topLeftCornerHandle))
             {
-                DragTopLeftCorner(x, y, flag, constraint, stage, changeType);
+                DragTopLeftCorner(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(topRightCornerHandle))
             {
-                DragTopRightCorner(x, y, flag, constraint, stage, changeType);
+                DragTopRightCorner(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(bottomRightCornerHandle))
             {
-                DragBottomRightCorner(x, y, flag, constraint, stage, changeType);
+                DragBottomRightCorner(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
             if (sender.Equals(bottomLeftCornerHandle))
             {
-                DragBottomLeftCorner(x, y, flag, constraint, stage, changeType);
+                DragBottomLeftCorner(x, y, snap, constraint, stage, changeType);
                 return;
             }
 
@@ -838,7 +838,7 @@ namespace Licensing
                 return;
             }
 
-            base.HandleDragMove(sender, x, y, flag, constraint, stage);
+            base.HandleDragMove(sender, x, y, snap, constraint, stage);
             // Only the pivot handle, handled by the base class, also changes Orientation. The
             // rotation handle is then realigned and the change reported.
             if (sender != (object)RotationHandle)
