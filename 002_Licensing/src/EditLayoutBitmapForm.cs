@@ -226,8 +226,8 @@ namespace Licensing
                     this.overlay.SetRealPosition(this.targetRectangle.X, this.targetRectangle.Y);
                     // The smaller side ratio is used. Example: a 20×10 target and a 40×40 real
                     // size give min(0.5, 0.25) = 0.25.
-                    float num = Math.Min(this.targetRectangle.Width / this.overlay.CoveredArea.Width, this.targetRectangle.Height / this.overlay.CoveredArea.Height);
-                    this.overlay.Distance *= num;
+                    float ratio = Math.Min(this.targetRectangle.Width / this.overlay.CoveredArea.Width, this.targetRectangle.Height / this.overlay.CoveredArea.Height);
+                    this.overlay.Distance *= ratio;
                 }
                 this.UpdateControls();
             }
@@ -292,38 +292,38 @@ namespace Licensing
             e.Graphics.TranslateTransform(0f, (float)this.Overlay.Image.Height / this.scale);
             e.Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
             e.Graphics.ScaleTransform(1f / this.scale, 1f / this.scale);
-            // Elements[0] is 1/scale because the flip only affects Y, so num is one screen pixel
+            // Elements[0] is 1/scale because the flip only affects Y, so onePixel is one screen pixel
             // in image units. Multiplying by it keeps pen widths and handle size constant on
-            // screen. Example: at scale 2, num2 = 14 image units, which is 7 screen pixels.
-            float num = 1f / e.Graphics.Transform.Elements[0];
-            float num2 = (float)HandleSize * num;
+            // screen. Example: at scale 2, halfHandle = 14 image units, which is 7 screen pixels.
+            float onePixel = 1f / e.Graphics.Transform.Elements[0];
+            float halfHandle = (float)HandleSize * onePixel;
             using (SolidBrush solidBrush = new SolidBrush(Color.Red))
             {
-                using (Pen pen = new Pen(Color.Black, num))
+                using (Pen pen = new Pen(Color.Black, onePixel))
                 {
                     // A wide black line under a thin white one keeps the reference line visible on
                     // both light and dark images.
-                    pen.Width = 3f * num;
+                    pen.Width = 3f * onePixel;
                     e.Graphics.DrawLine(pen, this.Overlay.PointA, this.Overlay.PointB);
-                    pen.Width = num;
+                    pen.Width = onePixel;
                     pen.Color = Color.White;
                     e.Graphics.DrawLine(pen, this.Overlay.PointA, this.Overlay.PointB);
                     pen.Color = Color.Black;
-                    e.Graphics.FillRectangle(solidBrush, this.Overlay.PointA.X - num2, this.Overlay.PointA.Y - num2, 2f * num2, 2f * num2);
-                    e.Graphics.DrawRectangle(pen, this.Overlay.PointA.X - num2, this.Overlay.PointA.Y - num2, 2f * num2, 2f * num2);
+                    e.Graphics.FillRectangle(solidBrush, this.Overlay.PointA.X - halfHandle, this.Overlay.PointA.Y - halfHandle, 2f * halfHandle, 2f * halfHandle);
+                    e.Graphics.DrawRectangle(pen, this.Overlay.PointA.X - halfHandle, this.Overlay.PointA.Y - halfHandle, 2f * halfHandle, 2f * halfHandle);
                     // The container restores the transform afterwards. Inside it, the label is
                     // scaled back to screen size and flipped again so the text is not mirrored.
                     GraphicsContainer gcon = e.Graphics.BeginContainer();
                     e.Graphics.TranslateTransform(this.Overlay.PointA.X, (float)this.Overlay.PointA.Y);
-                    e.Graphics.ScaleTransform(num, num);
+                    e.Graphics.ScaleTransform(onePixel, onePixel);
                     e.Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
                     e.Graphics.DrawString("A", this.Font, Brushes.White, 0f, 0f, Static.StringFormatCenterBottom);
                     e.Graphics.EndContainer(gcon);
-                    e.Graphics.FillRectangle(solidBrush, this.Overlay.PointB.X - num2, this.Overlay.PointB.Y - num2, 2f * num2, 2f * num2);
-                    e.Graphics.DrawRectangle(pen, this.Overlay.PointB.X - num2, this.Overlay.PointB.Y - num2, 2f * num2, 2f * num2);
+                    e.Graphics.FillRectangle(solidBrush, this.Overlay.PointB.X - halfHandle, this.Overlay.PointB.Y - halfHandle, 2f * halfHandle, 2f * halfHandle);
+                    e.Graphics.DrawRectangle(pen, this.Overlay.PointB.X - halfHandle, this.Overlay.PointB.Y - halfHandle, 2f * halfHandle, 2f * halfHandle);
                     GraphicsContainer gcon2 = e.Graphics.BeginContainer();
                     e.Graphics.TranslateTransform(this.Overlay.PointB.X, (float)this.Overlay.PointB.Y);
-                    e.Graphics.ScaleTransform(num, num);
+                    e.Graphics.ScaleTransform(onePixel, onePixel);
                     e.Graphics.MultiplyTransform(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
                     e.Graphics.DrawString("B", this.Font, Brushes.White, 0f, 0f, Static.StringFormatCenterBottom);
                     e.Graphics.EndContainer(gcon2);
@@ -358,12 +358,12 @@ namespace Licensing
             matrix.Translate((float)this.imageLeft, (float)this.imageTop + (float)this.Overlay.Image.Height / this.scale);
             matrix.Multiply(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
             matrix.Scale(1f / this.scale, 1f / this.scale);
-            PointF[] array = new PointF[]
+            PointF[] points = new PointF[]
             {
                 new PointF((float)point.X, (float)point.Y)
             };
-            matrix.TransformPoints(array);
-            return array[0];
+            matrix.TransformPoints(points);
+            return points[0];
         }
 
         private PointF ToImage(Point point)
@@ -372,19 +372,19 @@ namespace Licensing
             matrix.Translate((float)this.imageLeft, (float)this.imageTop + (float)this.Overlay.Image.Height / this.scale);
             matrix.Multiply(new Matrix(1f, 0f, 0f, -1f, 0f, 0f));
             matrix.Scale(1f / this.scale, 1f / this.scale);
-            PointF[] array = new PointF[]
+            PointF[] points = new PointF[]
             {
                 new PointF((float)point.X, (float)point.Y)
             };
             // Inverse of ToScreen, turning panel pixels back into image pixels with Y up.
             matrix.Invert();
-            matrix.TransformPoints(array);
-            return array[0];
+            matrix.TransformPoints(points);
+            return points[0];
         }
 
         private int HitTestPoints(MouseEventArgs e)
         {
-            PointF[] array = new PointF[]
+            PointF[] points = new PointF[]
             {
                 this.ToScreen(this.Overlay.PointA),
                 this.ToScreen(this.Overlay.PointB)
@@ -392,7 +392,7 @@ namespace Licensing
             // A is tested first, so it wins when the two handles overlap.
             for (int i = 0; i < 2; i++)
             {
-                if (e.X - HandleSize <= array[i].X && e.X + HandleSize >= array[i].X && e.Y - HandleSize <= array[i].Y && e.Y + HandleSize >= array[i].Y)
+                if (e.X - HandleSize <= points[i].X && e.X + HandleSize >= points[i].X && e.Y - HandleSize <= points[i].Y && e.Y + HandleSize >= points[i].Y)
                 {
                     return i;
                 }
@@ -411,10 +411,10 @@ namespace Licensing
                 // Points are stored as whole image pixels, so the position is rounded after
                 // removing the grab offset.
                 Point point = new Point((int)Math.Round((double)(pointF.X - this.dragOffset.X)), (int)Math.Round((double)(pointF.Y - this.dragOffset.Y)));
-                int num = this.draggedPoint;
-                if (num != 0)
+                int dragged = this.draggedPoint;
+                if (dragged != 0)
                 {
-                    if (num == 1)
+                    if (dragged == 1)
                     {
                         this.Overlay.SetPointB(point.X, point.Y);
                     }
@@ -429,8 +429,8 @@ namespace Licensing
                 this.UpdateControls();
                 return;
             }
-            int num2 = this.HitTestPoints(e);
-            this.panelImage.Cursor = ((num2 >= 0) ? Cursors.Hand : Cursors.Cross);
+            int hit = this.HitTestPoints(e);
+            this.panelImage.Cursor = ((hit >= 0) ? Cursors.Hand : Cursors.Cross);
         }
 
         private void panelImage_MouseDown(object sender, MouseEventArgs e)
@@ -468,7 +468,7 @@ namespace Licensing
             // 200×200 panel and center (500, 300) give a source at (400, 600).
             Rectangle rectangle = new Rectangle(point.X - this.panelZoom.Width / 2, this.overlay.Image.Height - point.Y - this.panelZoom.Height / 2, this.panelZoom.Width, this.panelZoom.Height);
             e.Graphics.DrawImage(this.overlay.Image, this.panelZoom.ClientRectangle, rectangle, GraphicsUnit.Pixel);
-            Point[] array = new Point[]
+            Point[] handlePoints = new Point[]
             {
                 this.overlay.PointA,
                 this.overlay.PointB
@@ -476,7 +476,7 @@ namespace Licensing
             // Converts the rectangle back to Y-up coordinates to test the points. In the example
             // above, Y becomes 1000 − 600 − 200 = 200.
             rectangle.Location = new Point(rectangle.X, this.overlay.Image.Height - rectangle.Y - rectangle.Height);
-            foreach (Point point2 in array)
+            foreach (Point point2 in handlePoints)
             {
                 // The 10 px margin also marks points whose 20 px marker only partly overlaps the
                 // view.
