@@ -20,8 +20,8 @@ namespace Licensing {
 			ActionButton disconnect=new ActionButton("Disconnect", ActionKind.RightClick);
 			// Only these two ids are kept, so any other button id counts as Connect in the
 			// handlers.
-			highlightButtonId=highlightOrConnect.Id.mnhe;
-			disconnectButtonId=disconnect.Id.mnhe;
+			highlightButtonId=highlightOrConnect.Id.Value;
+			disconnectButtonId=disconnect.Id.Value;
 			// The cell spans 0.8 units centred on (column, -row), so rows run downward with a 0.2
 			// gap. For example, row 2, column 3 spans x 2.6..3.4 and y -2.4..-1.6.
 			Paths.BoundingBox bounds=new Paths.BoundingBox(new EventRunner.Point2D(-0.4+column, -0.4-row), new EventRunner.Point2D(0.4+column, 0.4-row));
@@ -40,7 +40,7 @@ namespace Licensing {
 
 		public void OnPressed(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// Disconnect moves down. Connect and Highlight or Connect both move up.
-			if(id.mnhe==disconnectButtonId)
+			if(id.Value==disconnectButtonId)
 				mover.MoveDown(row, column);
 			else
 				mover.MoveUp(row, column);
@@ -49,7 +49,7 @@ namespace Licensing {
 		public void OnReleased(EventRunner.ObjectId id, EventRunner.Point2D point) { }
 		public void OnLeft(EventRunner.ObjectId id, EventRunner.Point2D point) {
 			// Only the highlight button clears, and only if this cell holds the highlight.
-			if(id.mnhe==highlightButtonId)
+			if(id.Value==highlightButtonId)
 				positionSetter.ClearHighlight(row, column);
 		}
 		public void OnEntered(EventRunner.ObjectId id, EventRunner.Point2D point) {

@@ -685,7 +685,7 @@ namespace Licensing
             {
                 foreach (NumberedPoint item in soundScene.Receivers)
                 {
-                    if (item.Store.mnhe == selectionTracker.CurrentId)
+                    if (item.Store.Value == selectionTracker.CurrentId)
                     {
                         iterator = item.Number;
                     }

@@ -620,9 +620,9 @@ namespace Licensing {
         /// <exception cref="System.ArgumentException">The menu item.</exception>
         public override void OnActivated(EventRunner.ObjectId pointInfo) {
             // The click is matched to an item by comparing identifiers.
-            if (pointInfo.mnhe == this.savetoclipboardMenuItem.Origin.mnhe) {
+            if (pointInfo.Value == this.savetoclipboardMenuItem.Origin.Value) {
                 this.boundaries.CopyToClipboard();
-            } else if (pointInfo.mnhe == this.saveToFileMenuItem.Origin.mnhe) {
+            } else if (pointInfo.Value == this.saveToFileMenuItem.Origin.Value) {
                 this.boundaries.SaveToFile();
             } else {
                 // A click on any other menu item throws, so every item added to this menu needs a

@@ -82,7 +82,7 @@ namespace Licensing
 
 		public List<s4si.TransferFunction> Criteria => items;
 
-		public ulong Key => id.mnhe;
+		public ulong Key => id.Value;
 
 		public EventRunner.ObjectId Id => id;
 

@@ -203,7 +203,7 @@ namespace Licensing
 
                 foreach (var sample in this.samples) {
                     var point = (sample.Tag as IExecutableNode).Tag as NumberedPoint;
-                    if (null != point && !this.hiddenIds.Contains(point.Store.mnhe)) {
+                    if (null != point && !this.hiddenIds.Contains(point.Store.Value)) {
                         for (int band = 0; band < this.BandLevels[point].Length; band++) {
                             lowerLimit = Math.Min(lowerLimit, this.BandLevels[point][band] - (null == reference ? 0D : this.BandLevels[reference][band]));
                             upperLimit = Math.Max(upperLimit, this.BandLevels[point][band] - (null == reference ? 0D : this.BandLevels[reference][band]));
@@ -330,7 +330,7 @@ namespace Licensing
 
             for (int index = 0; index < this.samples.Count; index++) {
                 var receiver = (this.samples[index].Tag as IExecutableNode).Tag as NumberedPoint;
-                if (null != receiver && !this.hiddenIds.Contains(receiver.Store.mnhe)) {
+                if (null != receiver && !this.hiddenIds.Contains(receiver.Store.Value)) {
                     using (var pen = new Pen(SeriesPenFactory.GetReceiverColor(receiver.Number, true, false, false))) {
                             // Cancels the chart's world-to-pixel scale so lines stay one pixel
                             // wide.

@@ -24,8 +24,8 @@ namespace Licensing
         /// <param name="node">The point whose assignment is removed.</param>
         public void ClearLabel(IExecutableNode node)
         {
-            // First throws when no receiver matches the node's mnhe.
-            documentState.ReceiverManager.Receivers.First(point => node.Header.mnhe == point.Store.mnhe).Model = null;
+            // First throws when no receiver matches the node's id Value.
+            documentState.ReceiverManager.Receivers.First(point => node.Header.Value == point.Store.Value).Model = null;
         }
 
         /// <summary>
@@ -33,9 +33,9 @@ namespace Licensing
         /// </summary>
         public void SetLabel(IExecutableNode node, IEditableItem target)
         {
-            var point = documentState.ReceiverManager.Receivers.First(candidate => node.Header.mnhe == candidate.Store.mnhe);
-            // The lookup goes across all zones' areas by mnhe; First throws when no area matches.
-            var shape = documentState.AudienceZoneManager.Strokes.SelectMany(zone => zone.Geometry.Areas, (zone, area) => new { zone, area }).Where(entry => entry.area.Store.mnhe == target.Header.mnhe).Select(entry => entry.area).First();
+            var point = documentState.ReceiverManager.Receivers.First(candidate => node.Header.Value == candidate.Store.Value);
+            // The lookup goes across all zones' areas by id Value; First throws when no area matches.
+            var shape = documentState.AudienceZoneManager.Strokes.SelectMany(zone => zone.Geometry.Areas, (zone, area) => new { zone, area }).Where(entry => entry.area.Store.Value == target.Header.Value).Select(entry => entry.area).First();
             point.Model = shape;
         }
     }

@@ -29,7 +29,7 @@ IList<ObjectId> keys = project.Keys;
 IList<Input> inputs = sources[0].UnderlyingProcessor.InputPorts;
 for (int index = 0; index < keys.Count; index++)
 {
-if (keys[index].mnhe == input.Item1.mnhe)
+if (keys[index].Value == input.Item1.Value)
 {
 return ComputeLevels(inputs.Count, spectrum, index, sources, receivers, project.Parent, channelGroups.Scope.Baseline);
 }

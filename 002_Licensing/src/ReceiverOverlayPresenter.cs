@@ -224,13 +224,13 @@ namespace Licensing
                 System.Drawing.Color color = SeriesPenFactory.GetReceiverColor(args.Point.Number, false, false, false);
                 bool visible = args.Point.IsVisible;
 
-                FlagStyle flag = new FlagStyle(args.Point.Store.mnhe, args.Point.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
+                FlagStyle flag = new FlagStyle(args.Point.Store.Value, args.Point.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
 
                 view.gceo(flag, visible);
             }
             else if (args.Point != null)
             {
-                view.gcep(args.Point.Store.mnhe);
+                view.gcep(args.Point.Store.Value);
             }
             else
             {
@@ -253,7 +253,7 @@ namespace Licensing
             // Pushes the visibility of every receiver, whichever object changed.
             foreach (NumberedPoint receiver in scene.Receivers)
             {
-                view.gces(receiver.Store.mnhe, receiver.IsVisible);
+                view.gces(receiver.Store.Value, receiver.IsVisible);
             }
         }
 

@@ -217,23 +217,23 @@ namespace Licensing
             {
                 // If the current zone is the changed one, the tracker falls back to the selected
                 // state.
-                if (this.currentId == eventArgs.Point.Store.mnhe)
+                if (this.currentId == eventArgs.Point.Store.Value)
                 {
                     isSelectedChanged = this.isSelected == false;
                     this.isSelected = true;   
                 }
 
-                if (this.selectedIds.Contains(eventArgs.Point.Store.mnhe))
+                if (this.selectedIds.Contains(eventArgs.Point.Store.Value))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(eventArgs.Point.Store.mnhe);
+                    this.selectedIds.Remove(eventArgs.Point.Store.Value);
                 }
 
                 var notAllRemoved = false;
                 // Sets notAllRemoved when at least one receiver is missing from selectedIds.
                 for (var zoneIndex = 0; zoneIndex < this.zones.Receivers.Count; zoneIndex++)
                 {
-                    if (!this.selectedIds.Contains(this.zones.Receivers[zoneIndex].Store.mnhe))
+                    if (!this.selectedIds.Contains(this.zones.Receivers[zoneIndex].Store.Value))
                     {
                         notAllRemoved = true;
                     }
@@ -241,10 +241,10 @@ namespace Licensing
 
                 // If every receiver is in the additional selection, the first receiver is removed
                 // from it, so at least one receiver stays out of the list.
-                if (!notAllRemoved && this.selectedIds.Contains(this.zones.Receivers[0].Store.mnhe))
+                if (!notAllRemoved && this.selectedIds.Contains(this.zones.Receivers[0].Store.Value))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(this.zones.Receivers[0].Store.mnhe);
+                    this.selectedIds.Remove(this.zones.Receivers[0].Store.Value);
                 }
             }
 
@@ -292,14 +292,14 @@ namespace Licensing
                     handleChanged = true;
                     // Assigns the field directly, so CurrentId's own notification is skipped;
                     // Changed is raised once below instead.
-                    this.currentId = this.zones.Receivers[0].Store.mnhe;
+                    this.currentId = this.zones.Receivers[0].Store.Value;
                 }
             }
             else
             {
                 // The current zone was the changed one, so the current id moves to the first
                 // receiver.
-                if (this.currentId == eventArgs.Point.Store.mnhe)
+                if (this.currentId == eventArgs.Point.Store.Value)
                 {
                     // Always true here, because the empty case was handled above; the else branch
                     // does not run.
@@ -309,7 +309,7 @@ namespace Licensing
                         this.isSelected = false;
 
                         handleChanged = true;
-                        this.currentId = this.zones.Receivers[0].Store.mnhe;
+                        this.currentId = this.zones.Receivers[0].Store.Value;
                     }
                     else
                     {
@@ -318,16 +318,16 @@ namespace Licensing
                     }
                 }
 
-                if (this.selectedIds.Contains(eventArgs.Point.Store.mnhe))
+                if (this.selectedIds.Contains(eventArgs.Point.Store.Value))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(eventArgs.Point.Store.mnhe);
+                    this.selectedIds.Remove(eventArgs.Point.Store.Value);
                 }
 
                 var notAllRemoved = false;
                 for (var zoneIndex = 0; zoneIndex < this.zones.Receivers.Count; zoneIndex++)
                 {
-                    if (!this.selectedIds.Contains(this.zones.Receivers[zoneIndex].Store.mnhe))
+                    if (!this.selectedIds.Contains(this.zones.Receivers[zoneIndex].Store.Value))
                     {
                         notAllRemoved = true;
                     }
@@ -335,10 +335,10 @@ namespace Licensing
 
                 // Same rule as for the back case: the first receiver never stays in the additional
                 // selection when every receiver is in it.
-                if (!notAllRemoved && this.selectedIds.Contains(this.zones.Receivers[0].Store.mnhe))
+                if (!notAllRemoved && this.selectedIds.Contains(this.zones.Receivers[0].Store.Value))
                 {
                     otherChanged = true;
-                    this.selectedIds.Remove(this.zones.Receivers[0].Store.mnhe);
+                    this.selectedIds.Remove(this.zones.Receivers[0].Store.Value);
                 }
             }
 

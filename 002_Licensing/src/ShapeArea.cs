@@ -36,7 +36,7 @@ namespace Licensing
 
          // The name uses the same "zone geometry - shape label" form as the optimizer target
          // names.
-         this.key = shape.Store.mnhe;
+         this.key = shape.Store.Value;
          this.name = zone.PositionX + " - " + shape.Label;          
       }
 

@@ -480,7 +480,7 @@ namespace Licensing
                 int index = other.filterSets.IndexOf(other.activeFilterSet);
                 if (index > -1)
                 {
-                    ulong activeId = filterSets[index].Id.mnhe;
+                    ulong activeId = filterSets[index].Id.Value;
                     SelectFilterSet(activeId);
                     SetMode(other.mode);
                 }

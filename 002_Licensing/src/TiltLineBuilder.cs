@@ -270,7 +270,7 @@ namespace Licensing
                 // are not an AreaComparer throws here.
                 foreach (ulong id in intersected)
                 {
-                    if (id == (sample.Tag as AreaComparer).Store.mnhe)
+                    if (id == (sample.Tag as AreaComparer).Store.Value)
                     {
                         selectedPoints.Add(sample);
                     }
@@ -423,7 +423,7 @@ namespace Licensing
                 {
                     get
                     {
-                        return this.receiver.Store.mnhe;
+                        return this.receiver.Store.Value;
                     }
                 }
             }

@@ -179,7 +179,7 @@ namespace Licensing
 			var targetPosition = scene.Receivers[0];
 			foreach (var pdPosition in scene.Receivers)
 			{
-				if (pdPosition.Store.mnhe == selectionTracker.CurrentId)
+				if (pdPosition.Store.Value == selectionTracker.CurrentId)
 				    targetPosition = pdPosition;
 			}
 			this.chart.SelectedPoint = targetPosition;

@@ -35,7 +35,7 @@ namespace s4dti
 		{
 			get
 			{
-				return (long)this.token.mnhe;
+				return (long)this.token.Value;
 			}
 		}
 		public IStateColors Fill

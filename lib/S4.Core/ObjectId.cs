@@ -16,7 +16,7 @@ namespace S4.Core
         /// <summary>
         /// The number of this identity; no two instances share it.
         /// </summary>
-        public ulong mnhe => value;
+        public ulong Value => value;
 
         /// <summary>
         /// The number as text: the key under which stores and plugin registries find the object.

@@ -13,14 +13,14 @@ namespace s4lo
         internal bool TryGet(IPersistable item, out KeyPath path)
         {
             path = null;
-            return item.Id != null && written.TryGetValue(item.Id.mnhe, out path);
+            return item.Id != null && written.TryGetValue(item.Id.Value, out path);
         }
 
         internal void Add(IPersistable item, KeyPath path)
         {
             if (item.Id != null)
             {
-                written.Add(item.Id.mnhe, path);
+                written.Add(item.Id.Value, path);
             }
         }
     }

@@ -24,7 +24,7 @@ namespace DspConfiguration {
             // Create a channel block for every channel schema
             this.channelCountSchemas = new List<ChannelBlock>();
             // Each block gets a fresh identifier number as its channel number.
-            foreach(ChannelBlock channelSchemaToAdd in from schema in resourceConfiguration.ChannelSchemas select new ChannelBlock((int)new Identifier().mnhe, schema)){
+            foreach(ChannelBlock channelSchemaToAdd in from schema in resourceConfiguration.ChannelSchemas select new ChannelBlock((int)new Identifier().Value, schema)){
                 this.channelCountSchemas.Add(channelSchemaToAdd);
             }
 
@@ -37,7 +37,7 @@ namespace DspConfiguration {
             for(int i=0; i<remaining; i++){
                 // Throws InvalidOperationException if the processor has no channel schemas but
                 // ChannelCount is above zero.
-                ChannelBlock channelSchemaToAdd = new ChannelBlock((int)new Identifier().mnhe, resourceConfiguration.ChannelSchemas.First());
+                ChannelBlock channelSchemaToAdd = new ChannelBlock((int)new Identifier().Value, resourceConfiguration.ChannelSchemas.First());
                 this.channelCountSchemas.Add(channelSchemaToAdd);
             }
         }    
