@@ -328,8 +328,8 @@ namespace Tests
             var low = new MarkerTool(new Point2D(1, 1), 0.5);
             var high = new MarkerTool(new Point2D(1, 0), 0.5);
             var turned = new ToolNode(high) { Level = 1 };
-            turned.Layout.wnhp.ljxh = new Point2D(1, 0);
-            turned.Layout.wnhp.ocyl = System.Math.PI / 2;
+            turned.Layout.Frame.Offset = new Point2D(1, 0);
+            turned.Layout.Frame.Angle = System.Math.PI / 2;
             var tools = new VisualCollection();
             tools.AddNodes(new[] { new ToolNode(low), turned });
             PointerInfo input = tools;

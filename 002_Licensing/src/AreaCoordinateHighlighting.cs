@@ -410,7 +410,7 @@ namespace Licensing {
             startZIndicator.EndPoint = area.StartPoint;
             startDistanceIndicator.StartPoint = reference;
             startDistanceIndicator.EndPoint = area.StartPoint;
-            startAngleSymbol.Layout.wnhp.ljxh = reference;
+            startAngleSymbol.Layout.Frame.Offset = reference;
             startAngleSymbol.AngleRadians = startAngle;
             endXIndicator.StartPoint = new EventRunner.Point2D(0d, area.EndPoint.Y);
             endXIndicator.EndPoint = area.EndPoint;
@@ -418,7 +418,7 @@ namespace Licensing {
             endZIndicator.EndPoint = area.EndPoint;
             endDistanceIndicator.StartPoint = reference;
             endDistanceIndicator.EndPoint = area.EndPoint;
-            endAngleSymbol.Layout.wnhp.ljxh = reference;
+            endAngleSymbol.Layout.Frame.Offset = reference;
             endAngleSymbol.AngleRadians = endAngle;
             // The length arrow is pushed sideways, at right angles to the area, by 0.006 times
             // ScaleX. With ScaleX 1 and a level area, the offset is (0, -0.006), so the arrow lies
@@ -428,7 +428,7 @@ namespace Licensing {
             areaLengthIndicator.EndPoint = area.EndPoint + offset;
             // The area angle symbol sits at the start point, so its angle is measured from the
             // horizontal there, not from the reference point.
-            areaAngleSymbol.Layout.wnhp.ljxh = area.StartPoint;
+            areaAngleSymbol.Layout.Frame.Offset = area.StartPoint;
             areaAngleSymbol.AngleRadians = areaAngle;
         }
 
@@ -738,7 +738,7 @@ namespace Licensing {
         private void OnAmountChanged(double amount) => UpdatePosition();
 
         private void UpdatePosition() {
-            base.Layout.wnhp.ljxh = new EventRunner.Point2D(0d, referencePoint.Amount);
+            base.Layout.Frame.Offset = new EventRunner.Point2D(0d, referencePoint.Amount);
         }
 
         private void OnThemeChanged(System.Collections.Generic.List<long> changedIds) => Rebuild();

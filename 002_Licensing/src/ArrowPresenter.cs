@@ -103,7 +103,7 @@ namespace Licensing
             // The anchor pairs the y of one section corner with the z of the other.
             Point2D a = new Point2D(this.shownSection.Bounds.Min.X,
                 this.shownSection.Bounds.Max.Y);
-            this.Layout.wnhp.ljxh = a;
+            this.Layout.Frame.Offset = a;
         }
     }
 }

@@ -288,8 +288,8 @@ namespace Licensing
         private void UpdateHandlePositions()
         {
             // Depends on the order in which CreateSubVisualizations added the children.
-            m_subVisualizations[0].Layout.wnhp.ljxh = m_area.StartPoint;
-            m_subVisualizations[1].Layout.wnhp.ljxh = m_area.EndPoint;
+            m_subVisualizations[0].Layout.Frame.Offset = m_area.StartPoint;
+            m_subVisualizations[1].Layout.Frame.Offset = m_area.EndPoint;
         }
 
         private bool IsHighlighted()

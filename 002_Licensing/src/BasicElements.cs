@@ -47,7 +47,7 @@ namespace Licensing
         /// </summary>
         private void Refresh()
             {
-            Layout.wnhp.ljxh = entry.Target;
+            Layout.Frame.Offset = entry.Target;
             EventRaiser.Raise(Changed, this);
             }
 

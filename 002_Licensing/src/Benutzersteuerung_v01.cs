@@ -223,7 +223,7 @@ namespace Licensing
             // The body's local origin is transformed into world space and then projected onto the
             // plan.
             var location = this.position.Location.ProjectToPlane(this.body.Inverse(s4co.Point3D.Zero()));
-            this.Layout.wnhp.ljxh = location;
+            this.Layout.Frame.Offset = location;
         }
     }
 
@@ -650,7 +650,7 @@ namespace Licensing
             // or half a step for negative x. With step 10, x = 23 gives 20 + 15 = 35, and x = -23
             // gives -20 + 5 = -15. A step of 0 gives NaN.
             var position = new s4co.Point2D(x - x % this.step + this.step * (1d + 0.5 * System.Math.Sign(x)), y);
-            this.Layout.wnhp.ljxh = position;
+            this.Layout.Frame.Offset = position;
         }
 
         private void UpdateBox()

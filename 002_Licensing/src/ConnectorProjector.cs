@@ -48,7 +48,7 @@ namespace Licensing {
             // the two lists in step, or the instance stays reachable from the sources.
             barriers.SegmentsChanged += this.Recalculate;
             projection.Moved += this.Recalculate;
-            parentPosition.wnhp.Changed += this.Recalculate;
+            parentPosition.Frame.Changed += this.Recalculate;
             // The segment is computed once here, so Transform has a segment before any source
             // raises an event.
             this.Recalculate();
@@ -195,7 +195,7 @@ namespace Licensing {
             // The handlers are detached in the same set as they were attached in the constructor.
             this.barriers.SegmentsChanged -= this.Recalculate;
             this.projection.Moved -= this.Recalculate;
-            this.parentPosition.wnhp.Changed -= this.Recalculate;
+            this.parentPosition.Frame.Changed -= this.Recalculate;
         }
 
         /// <summary>Gets a value indicating whether this instance is disposed.</summary>
@@ -410,8 +410,8 @@ namespace Licensing {
         private void UpdateCursor(EventRunner.Point2D position) {
             // Pivot and pointer go through the same mapping, so the direction is measured in a
             // single frame.
-            EventRunner.Point2D unitVector = this.parentPosition.pcfp().Unmap(this.pivot);
-            EventRunner.Point2D direction = this.parentPosition.pcfp().Unmap(position) - unitVector;
+            EventRunner.Point2D unitVector = this.parentPosition.WorldMapping().Unmap(this.pivot);
+            EventRunner.Point2D direction = this.parentPosition.WorldMapping().Unmap(position) - unitVector;
             // Angle of the drag direction. GetCursor turns it into a cursor.
             double angle = global::Geometry.Angle2.Atan2(direction.X, direction.Y);
             base.Presenter.ViewMode = ConnectorDragBehavior.GetCursor(angle);
@@ -1064,7 +1064,7 @@ namespace Licensing {
         private void UpdateLayout() {
             // The layout origin is the scene point mapped through the indicator location.
             // Listeners are notified after it is set.
-            this.Layout.wnhp.ljxh = this.indicator.Location.ProjectToPlane(this.suspender.Position.Origin);
+            this.Layout.Frame.Offset = this.indicator.Location.ProjectToPlane(this.suspender.Position.Origin);
             EventRunner.EventRaiser.Raise<s4dtd.IGridNode>(this.setParentPositionToNotifier, this);
         }
     }
@@ -1097,7 +1097,7 @@ namespace Licensing {
         public EventRunner.Point3D CalculateOffset(EventRunner.Point2D position) {
             // Both points go through the same two mappings, so the offset is a plain difference. A
             // start mapped to (1,2,0) and a position mapped to (4,6,0) give (3,4,0).
-            return this.indicator.Location.ToWorldPoint(this.parentOperator.pcfp().Unmap(position)) - this.indicator.Location.ToWorldPoint(this.parentOperator.pcfp().Unmap(this.parameter));
+            return this.indicator.Location.ToWorldPoint(this.parentOperator.WorldMapping().Unmap(position)) - this.indicator.Location.ToWorldPoint(this.parentOperator.WorldMapping().Unmap(this.parameter));
         }
     }
 }

@@ -118,12 +118,12 @@ namespace Licensing
 				var second = GeometryExtensions2.Rotate(end, -angle) + center;
 				// Clipping happens in the local engine's space, so points are converted there and
 				// converted back afterwards.
-				first = this.local.pcfp().Unmap(first);
-				second = this.local.pcfp().Unmap(second);
+				first = this.local.WorldMapping().Unmap(first);
+				second = this.local.WorldMapping().Unmap(second);
 				var segment = new Paths.Interval(first, second);
 				segment = PointSnapExtensions.ClampToSegments(this.barriers, segment);
-				first = this.local.pcfp().Map(segment.Start);
-				second = this.local.pcfp().Map(segment.End);
+				first = this.local.WorldMapping().Map(segment.Start);
+				second = this.local.WorldMapping().Map(segment.End);
 				var line = new s4dtd.LineShape(new[] { first, second }, this.lineColor) { Width = 1d };
 				segments.Add(line);
 			}

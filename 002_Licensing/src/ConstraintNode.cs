@@ -232,7 +232,7 @@ namespace Licensing {
         private void UpdateLocation() {
             Point3D location = ground.Body.Inverse(Point3D.Zero());
             Point2D locationGround = teamData.Location.ProjectToPlane(location);
-            bounds.wnhp.ljxh = locationGround;
+            bounds.Frame.Offset = locationGround;
             EventRaiser.Raise<IGridNode>(invalidated, this);
         }
     }

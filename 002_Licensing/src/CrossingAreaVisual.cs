@@ -81,7 +81,7 @@ namespace Licensing
         /// </summary>
         private void updateReferencePosition()
         {
-            base.Layout.wnhp.ljxh = m_miniSpeakerLine.Target;
+            base.Layout.Frame.Offset = m_miniSpeakerLine.Target;
         }
 
         /// <summary>

@@ -209,9 +209,9 @@ namespace Licensing
         private void UpdateCursor(EventRunner.Point2D mouse, EventRunner.Point2D anchor)
         {
             var point =
-                layout.pcfp().Map(anchor);
+                layout.WorldMapping().Map(anchor);
             var difference =
-                layout.pcfp().Map(mouse) - point;
+                layout.WorldMapping().Map(mouse) - point;
             // The angle of the drag vector from the X axis, in [0, 2π).
             var angle =
                 global::Geometry.Angle2.Atan2(difference.X,

@@ -88,8 +88,8 @@ namespace Licensing
 
         private void OnEditChanged(IGridNode changedEdit)
         {
-            Layout.wnhp.ljxh = _edit.Layout.wnhp.ljxh;
-            Layout.wnhp.ocyl = _edit.Layout.wnhp.ocyl;
+            Layout.Frame.Offset = _edit.Layout.Frame.Offset;
+            Layout.Frame.Angle = _edit.Layout.Frame.Angle;
         }
 
         private void CreatePrimitives(IGridNode edit)

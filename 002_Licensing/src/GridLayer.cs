@@ -43,7 +43,7 @@ namespace Licensing
 
 			// The cross is drawn at the layer's local position, so (minX, minY) is where the
 			// origin marker appears until MoveOrigin is called.
-			Layout.wnhp.ljxh = new Point2D(minX, minY);
+			Layout.Frame.Offset = new Point2D(minX, minY);
 
 			// Pixel units for the points and the image sizes: the cross keeps its screen size.
 			PointUnit = s4dtg.Alignment2.Pixel;
@@ -59,7 +59,7 @@ namespace Licensing
 
 		public void MoveOrigin(double x, double y)
 		{
-			Layout.wnhp.ljxh = new Point2D(x, y);
+			Layout.Frame.Offset = new Point2D(x, y);
 		}
 
 		/// <summary>

@@ -73,7 +73,7 @@ namespace Licensing
             else
                 this.images[0] = image;
 
-            this.Layout.wnhp.ljxh = state.Bounds.Min;
+            this.Layout.Frame.Offset = state.Bounds.Min;
 
             this.OnContentChanged();
         }

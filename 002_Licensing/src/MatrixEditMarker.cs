@@ -74,7 +74,7 @@ namespace Licensing
 		{
 			// The circle geometry never changes, and only the transform offset is moved. This
 			// keeps SetCell cheap.
-			base.Layout.wnhp.ljxh = GetPosition();
+			base.Layout.Frame.Offset = GetPosition();
 		}
 
 		private global::S4.Core.Point2D GetPosition()

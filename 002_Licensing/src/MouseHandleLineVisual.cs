@@ -46,7 +46,7 @@ namespace Licensing
 			this.pointOfInterest.StateChanged += this.OnStateChanged;
 			this.plane.Moved += this.UpdateLine;
 			this.draggedObject.ValueChanged += this.OnDraggedObjectChanged;
-			this.target.wnhp.Changed += this.UpdateLine;
+			this.target.Frame.Changed += this.UpdateLine;
 			this.theme.ThemeChanged += this.OnThemeChanged;
 			this.theme.ThemeIdsChanged += this.OnThemeColorsChanged;
 			// Visibility is set before the line so that UpdateLine sees the current state.
@@ -71,7 +71,7 @@ namespace Licensing
 			this.pointOfInterest.Body.Changed -= this.UpdateLine;
 			this.pointOfInterest.StateChanged -= this.OnStateChanged;
 			this.plane.Moved -= this.UpdateLine;
-			this.target.wnhp.Changed -= this.UpdateLine;
+			this.target.Frame.Changed -= this.UpdateLine;
 			this.draggedObject.ValueChanged -= this.OnDraggedObjectChanged;
 			this.barriers.SegmentsChanged -= this.UpdateLine;
 			this.theme.ThemeChanged -= this.OnThemeChanged;
@@ -109,14 +109,14 @@ namespace Licensing
 			// Extending the indcator to the end of the plane.
 			var p2 = pointOfInterest + direction * 200d;
 			// mouse coordinates
-			pointOfInterest = this.target.pcfp().Unmap(pointOfInterest);
-			p2 = this.target.pcfp().Unmap(p2);
+			pointOfInterest = this.target.WorldMapping().Unmap(pointOfInterest);
+			p2 = this.target.WorldMapping().Unmap(p2);
 			// Considering obstacles.
 			var s = new Paths.Interval(pointOfInterest, p2);
 			s = PointSnapExtensions.ClampToSegments(this.barriers, s);
 			IList<EventRunner.Point2D> points = new List<EventRunner.Point2D>();
-			points.Add(this.target.pcfp().Map(s.Start));
-			points.Add(this.target.pcfp().Map(s.End));
+			points.Add(this.target.WorldMapping().Map(s.Start));
+			points.Add(this.target.WorldMapping().Map(s.End));
 			// Handle state is updated before the width is chosen, since the width depends on it.
 			UpdateHandleState();
 			// A dragged object gets a line two pixels wide; otherwise it is one pixel.

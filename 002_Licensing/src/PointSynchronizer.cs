@@ -42,7 +42,7 @@ namespace Licensing
 		{
 			EventRunner.Point3D point = this.source.Inverse(EventRunner.Point3D.Zero());
 			EventRunner.Point2D screenPoint = this.projection.Location.ProjectToPlane(point);
-			this.target.wnhp.ljxh = screenPoint;
+			this.target.Frame.Offset = screenPoint;
 		}
 	}
 }

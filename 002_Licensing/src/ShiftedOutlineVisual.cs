@@ -139,7 +139,7 @@ namespace Licensing
         private void UpdatePosition()
         {
             var toWorld = projection.Location.ProjectToPlane(source.Body.Inverse(EventRunner.Point3D.Zero()));
-            Layout.wnhp.ljxh = toWorld;
+            Layout.Frame.Offset = toWorld;
         }
 
         private void RebuildOutlines()

@@ -187,7 +187,7 @@ namespace Licensing
 		{
 			// The frame is rotated clockwise before being turned into a transform. Only the matrix
 			// part of the result is used.
-			this.Layout.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Orientation)).Item1;
+			this.Layout.Frame.Angle = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(this.SoundSource.Layout.Orientation)).Item1;
 		}
 
 		#endregion

@@ -138,7 +138,7 @@ namespace Licensing
 		/// </summary>
 		private void UpdateOrientation()
 		{
-			Layout.wnhp.ocyl = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
+			Layout.Frame.Angle = Paths.OrientationMath.ToEulerAngles(GeometryExtensions.RotateFrameCw(SoundSource.Layout.Orientation)).Item1;
 		}
 
 		/// <summary>

@@ -172,7 +172,7 @@ namespace Licensing
         private void UpdatePosition()
         {
             var toWorld = this.projectionPlane.Location.ProjectToPlane(this.flagging.Body.Inverse(EventRunner.Point3D.Zero()));
-            this.Layout.wnhp.ljxh = toWorld;
+            this.Layout.Frame.Offset = toWorld;
 
             var lhs = GetAxis(projectionPlane.Location);
             var rhs = this.lastDirection;
@@ -185,7 +185,7 @@ namespace Licensing
             if (l > 1E-4)
                 l *= projectionPlane.Location.Normal * offsetZoom;
 
-            this.Layout.wnhp.ocyl = l;
+            this.Layout.Frame.Angle = l;
         }
 
         private Paths.Interval ProjectCell(Paths.Body cell)

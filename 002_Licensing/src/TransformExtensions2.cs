@@ -6,12 +6,12 @@ namespace Licensing
     {
         public static Interval TransformSegment(this LayoutEngine transform, Interval segment)
         {
-            return new Interval(transform.pcfp().Map(segment.Start), transform.pcfp().Map(segment.End));
+            return new Interval(transform.WorldMapping().Map(segment.Start), transform.WorldMapping().Map(segment.End));
         }
 
         public static Interval InverseTransformSegment(this LayoutEngine transform, Interval segment)
         {
-            return new Interval(transform.pcfp().Unmap(segment.Start), transform.pcfp().Unmap(segment.End));
+            return new Interval(transform.WorldMapping().Unmap(segment.Start), transform.WorldMapping().Unmap(segment.End));
         }
     }
 }

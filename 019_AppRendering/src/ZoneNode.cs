@@ -26,7 +26,7 @@ internal class ZoneNode
         this.node = node;
         if (parent == null)
         {
-            Reach = node.Layout.pcfp();
+            Reach = node.Layout.WorldMapping();
             // A child is enabled only if every ancestor is enabled too.
             Enabled = node.IsEnabled;
         }
@@ -34,7 +34,7 @@ internal class ZoneNode
         {
             this.parent = parent;
             this.parent.AddChild(this);
-            Reach = node.Layout.pcfp(this.parent.Reach);
+            Reach = node.Layout.WorldMapping(this.parent.Reach);
             Enabled = this.parent.Enabled && node.IsEnabled;
         }
     }
@@ -69,9 +69,9 @@ internal class ZoneNode
     public void Refresh()
     {
         if (parent != null)
-            Reach = node.Layout.pcfp(parent.Reach);
+            Reach = node.Layout.WorldMapping(parent.Reach);
         else
-            Reach = node.Layout.pcfp();
+            Reach = node.Layout.WorldMapping();
 
         foreach (ZoneNode child in children) child.Refresh();
     }

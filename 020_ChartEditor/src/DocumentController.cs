@@ -363,7 +363,7 @@ namespace ChartEditor
             _isClosed = _data.lezc;
             if (parentCache == null)
             {
-                _transform = data.Layout.pcfp();
+                _transform = data.Layout.WorldMapping();
                 _isClickable = data.IsVisible;
             }
             else
@@ -372,7 +372,7 @@ namespace ChartEditor
                 // The node is added to the parent's children before RebuildAll. The transform is
                 // worked out first, because RebuildPoints reads _transform.
                 _parent.AddChild(this);
-                _transform = data.Layout.pcfp(parentCache._transform);
+                _transform = data.Layout.WorldMapping(parentCache._transform);
                 _isClickable = data.IsVisible && _parent.IsClickable;
             }
             RebuildAll();
@@ -453,7 +453,7 @@ namespace ChartEditor
         /// </summary>
         public void RecomputeTransform()
         {
-            _transform = _parent != null ? _data.Layout.pcfp(_parent._transform) : _data.Layout.pcfp();
+            _transform = _parent != null ? _data.Layout.WorldMapping(_parent._transform) : _data.Layout.WorldMapping();
             foreach (var c in _children)
                 c.RecomputeTransform();
         }

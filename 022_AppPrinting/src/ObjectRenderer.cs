@@ -275,10 +275,10 @@ namespace App.Printing
                 // Rotation is applied only for texts flagged Rotates and when the angle is not zero.
                 // The angle is in radians and is negated into degrees, so 0.5 becomes about
                 // -28.6°.
-                if (text.Rotates && Math.Abs(visualObject.Data.Layout.wnhp.ocyl) > double.Epsilon)
+                if (text.Rotates && Math.Abs(visualObject.Data.Layout.Frame.Angle) > double.Epsilon)
                 {
                     Matrix rotation = new Matrix();
-                    rotation.RotateAt((float)((0.0 - visualObject.Data.Layout.wnhp.ocyl) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
+                    rotation.RotateAt((float)((0.0 - visualObject.Data.Layout.Frame.Angle) / Math.PI * 180.0), new PointF((float)position.X, (float)position.Y));
                     // The rotation matrix replaces the existing transform entirely rather than
                     // being composed with it.
                     graphics.Transform = rotation;

@@ -4,8 +4,8 @@ using S4.Core;
 namespace Geometry
 {
     /// <summary>
-    /// Where a scene node stands in its parent: a shift (ljxh) and a turn in radians (ocyl); each set
-    /// raises Changed (002 moves and turns its visuals through it, 022 turns texts by ocyl).
+    /// Where a scene node stands in its parent: a shift (Offset) and a turn in radians (Angle); each set
+    /// raises Changed (002 moves and turns its visuals through it, 022 turns texts by Angle).
     /// </summary>
     public class Frame2D : IMapping
     {
@@ -13,13 +13,13 @@ namespace Geometry
 
         private double angle;
 
-        public Point2D ljxh
+        public Point2D Offset
         {
             get { return shift; }
             set { shift = value; Changed?.Invoke(); }
         }
 
-        public double ocyl
+        public double Angle
         {
             get { return angle; }
             set { angle = value; Changed?.Invoke(); }

@@ -3,21 +3,21 @@ using System;
 namespace Geometry
 {
     /// <summary>
-    /// A scene node's placement (002's Paths.LayoutEngine, a node's Layout): its frame wnhp, and the
-    /// mapping from the node's points to world points, alone (pcfp()) or below a parent's (pcfp(parent)).
+    /// A scene node's placement (002's Paths.LayoutEngine, a node's Layout): its frame Frame, and the
+    /// mapping from the node's points to world points, alone (WorldMapping()) or below a parent's (WorldMapping(parent)).
     /// </summary>
     public class LayoutEngine
     {
-        public Frame2D wnhp { get; } = new Frame2D();
+        public Frame2D Frame { get; } = new Frame2D();
 
-        public IMapping pcfp()
+        public IMapping WorldMapping()
         {
-            return new ChainedMapping(null, wnhp);
+            return new ChainedMapping(null, Frame);
         }
 
-        public IMapping pcfp(IMapping parent)
+        public IMapping WorldMapping(IMapping parent)
         {
-            return new ChainedMapping(parent, wnhp);
+            return new ChainedMapping(parent, Frame);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace s4dtd
         protected VisualBase()
         {
             PointUnit = Alignment2.Data;
-            layout.wnhp.Changed += () => LayoutChanged?.Invoke(this);
+            layout.Frame.Changed += () => LayoutChanged?.Invoke(this);
         }
 
         public ObjectId Id => id;
