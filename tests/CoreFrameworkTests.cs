@@ -63,9 +63,9 @@ namespace Tests
             {
                 var getter = new Geometry.RegistryValueGetter();
 
-                Assert.Equal(path, getter.pywg(keyName, "Program Path").Value);
-                Assert.True(getter.pywg(keyName, "Executable Path").IsEmpty);
-                Assert.True(getter.pywg(keyName + @"\Missing", "Program Path").IsEmpty);
+                Assert.Equal(path, getter.GetValue(keyName, "Program Path").Value);
+                Assert.True(getter.GetValue(keyName, "Executable Path").IsEmpty);
+                Assert.True(getter.GetValue(keyName + @"\Missing", "Program Path").IsEmpty);
             }
             finally
             {

@@ -194,8 +194,8 @@ namespace Tests
             Registry.SetValue(Key, "ExecutablePath", program);
             Registry.SetValue(Key, "AppData Path", Path.Combine(root, "data"));
             var registry = new RegistryValueGetter();
-            var executable = registry.pywg(Key, "ExecutablePath").Value;
-            var config = new LocalServerConfigFactory().Create(Path.GetDirectoryName(executable), Path.GetFileName(executable), registry.pywg(Key, "AppData Path").Value);
+            var executable = registry.GetValue(Key, "ExecutablePath").Value;
+            var config = new LocalServerConfigFactory().Create(Path.GetDirectoryName(executable), Path.GetFileName(executable), registry.GetValue(Key, "AppData Path").Value);
             server = new LocalServerFactory().Create(config);
             owned.Add(server);
 

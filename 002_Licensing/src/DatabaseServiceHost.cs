@@ -142,7 +142,7 @@ namespace Licensing
         {
             // A full executable path takes precedence. Without it the directory comes from
             // "Program Path" and the file name is fixed.
-            var executablePath = this.getValueFromRegistry.pywg(
+            var executablePath = this.getValueFromRegistry.GetValue(
                 ServiceRegistryKey,
                 ExecutablePathValue);
 
@@ -155,7 +155,7 @@ namespace Licensing
             }
             else
             {
-                directoryPath = this.getValueFromRegistry.pywg(
+                directoryPath = this.getValueFromRegistry.GetValue(
                     ServiceRegistryKey,
                     ProgramPathValue).
                     Value;
@@ -163,7 +163,7 @@ namespace Licensing
             }
 
             // Read without a presence check; its value is used as is.
-            var appDataPath = this.getValueFromRegistry.pywg(
+            var appDataPath = this.getValueFromRegistry.GetValue(
                 ServiceRegistryKey,
                 AppDataPathValue);
 

@@ -10,7 +10,7 @@ namespace Geometry
     public class RegistryValueGetter
     {
         /// <param name="keyName">The full key name, starting with the root (HKEY_LOCAL_MACHINE\...).</param>
-        public Optional<string> pywg(string keyName, string valueName)
+        public Optional<string> GetValue(string keyName, string valueName)
         {
             object value = Registry.GetValue(keyName, valueName, null);
             return value == null ? Optional<string>.None() : Optional<string>.Some(value.ToString());
