@@ -74,8 +74,8 @@ namespace Tests
 
             public void OnPressed(EventClickMouseButton button)
             {
-                var xs = Enumerable.Range(0, area.oiaf).Select(i => area[i].X).ToList();
-                var ys = Enumerable.Range(0, area.oiaf).Select(i => area[i].Y).ToList();
+                var xs = Enumerable.Range(0, area.Count).Select(i => area[i].X).ToList();
+                var ys = Enumerable.Range(0, area.Count).Select(i => area[i].Y).ToList();
                 scene.Select(button == EventClickMouseButton.Left && World.X >= xs.Min() && World.X <= xs.Max() && World.Y >= ys.Min() && World.Y <= ys.Max());
             }
 

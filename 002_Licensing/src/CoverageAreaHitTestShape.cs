@@ -29,7 +29,7 @@ namespace Licensing
           {
                // A zero point means a hit; a miss returns (2, 0).
                Paths.PathGeometry outline = this.coverageArea.Origin;
-               if( Paths.GeometryMath.IsPointInPolygon( new System.Drawing.PointF( (float)point.X, (float)point.Y), Enumerable.Range( 0, outline.oiaf).Select( i => new System.Drawing.PointF( (float)outline[i].X, (float)outline[i].Y)).ToArray()))
+               if( Paths.GeometryMath.IsPointInPolygon( new System.Drawing.PointF( (float)point.X, (float)point.Y), Enumerable.Range( 0, outline.Count).Select( i => new System.Drawing.PointF( (float)outline[i].X, (float)outline[i].Y)).ToArray()))
                     return Point2D.Zero();
                return new Point2D( 2.0, 0.0);
           }

@@ -227,7 +227,7 @@ namespace Licensing
 			{
 				// Snapping puts the point at the nearest plane's height plus the area's listening
 				// height.
-				return site.wijf(result.Distance + result.Area.Length);
+				return site.WithZ(result.Distance + result.Area.Length);
 			}
 			return site;
 		}

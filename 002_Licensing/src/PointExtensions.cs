@@ -14,7 +14,7 @@ namespace Licensing
         /// </summary>
         public static IEnumerable<PointF> ToPoints( this PathGeometry path )
         {
-            for ( int i = 0; i < path.oiaf; ++i )
+            for ( int i = 0; i < path.Count; ++i )
             {
                 Point2D point = path[ i ];
 

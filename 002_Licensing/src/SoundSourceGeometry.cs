@@ -67,7 +67,7 @@ namespace Licensing
                 {
                     distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
-                list.Add(new PlacementResult(projection.Inverse(projectedPoints[i].wijf(heights[i])), distance));
+                list.Add(new PlacementResult(projection.Inverse(projectedPoints[i].WithZ(heights[i])), distance));
             }
             return list;
         }
@@ -125,9 +125,9 @@ namespace Licensing
             // coordinates.
             this.triangles = Enumerable.ToList<Triangle2D>(Enumerable.Select<CurveSegment, Triangle2D>(curves, curve => new Triangle2D(new Vector2[]
             {
-                new Vector2(curve.uoos[0].X, curve.uoos[0].Y),
-                new Vector2(curve.uoos[1].X, curve.uoos[1].Y),
-                new Vector2(curve.uoos[2].X, curve.uoos[2].Y)
+                new Vector2(curve.Corners[0].X, curve.Corners[0].Y),
+                new Vector2(curve.Corners[1].X, curve.Corners[1].Y),
+                new Vector2(curve.Corners[2].X, curve.Corners[2].Y)
             })));
             this.edges.Clear();
             // Every triangle adds its three closed edges: 0-1, 1-2 and 2-0.
@@ -138,7 +138,7 @@ namespace Licensing
                     this.edges.Add(new Interval(triangle[i], triangle[(i + 1) % 3]));
                 }
             }
-            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.uoos), vertex => projection.Inverse(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
+            this.bounds = new ViewBounds(Enumerable.Select<Point3D, Point2D>(Enumerable.Select<Point3D, Point3D>(Enumerable.SelectMany<CurveSegment, Point3D>(curves, curve => curve.Corners), vertex => projection.Inverse(vertex)), vertex => new Point2D(vertex.X, vertex.Y)));
             this.isUpToDate = true;
         }
         private List<double> ComputeHeights(List<Point3D> projectedPoints)

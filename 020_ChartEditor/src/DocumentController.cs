@@ -393,17 +393,17 @@ namespace ChartEditor
 
             _areas.Clear();
             foreach (var l in _data.Areas)
-                if (l.Area.oiaf >= 3)
+                if (l.Area.Count >= 3)
                     _areas.Add(l.Clone());
 
             _arrows.Clear();
             foreach (var l in _data.Arrows)
-                if (l.Corners.oiaf >= 2)
+                if (l.Corners.Count >= 2)
                     _arrows.Add(l.Clone());
 
             _gradients.Clear();
             foreach (var l in _data.Gradients)
-                if (l.Area.oiaf >= 3)
+                if (l.Area.Count >= 3)
                     _gradients.Add(l.Clone());
         }
 

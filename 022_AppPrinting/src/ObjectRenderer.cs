@@ -194,9 +194,9 @@ namespace App.Printing
                 pen.DashStyle = ObjectRenderer.ToDashStyle(lineStyle);
                 // The array is one slot larger so the first corner can be repeated at the end,
                 // which closes the outline before CloseFigure is called.
-                PointF[] screenPoints = new PointF[corners.oiaf + 1];
-                byte[] pointTypes = new byte[corners.oiaf + 1];
-                for (int i = 0; i < corners.oiaf; i++)
+                PointF[] screenPoints = new PointF[corners.Count + 1];
+                byte[] pointTypes = new byte[corners.Count + 1];
+                for (int i = 0; i < corners.Count; i++)
                 {
                     Vector corner = corners[i];
                     Vector screenPoint = ObjectRenderer.TransformPoint(visualObject, this.layoutContext, corner);
@@ -205,8 +205,8 @@ namespace App.Printing
                 }
                 // This reads screenPoints[0], so a polygon with zero corners throws
                 // IndexOutOfRangeException here.
-                screenPoints[corners.oiaf] = new PointF(screenPoints[0].X, screenPoints[0].Y);
-                pointTypes[corners.oiaf] = 1;
+                screenPoints[corners.Count] = new PointF(screenPoints[0].X, screenPoints[0].Y);
+                pointTypes[corners.Count] = 1;
                 // Coordinates beyond ±1e9 are skipped rather than handed to GDI+.
                 if (ObjectRenderer.IsDrawable(screenPoints))
                 {
@@ -363,8 +363,8 @@ namespace App.Printing
 
         private static PointF[] TransformPoints(IMapping container, Alignment2 coordinateSystem, ITransformable layoutContext, PathGeometry corners)
         {
-            PointF[] array = new PointF[corners.oiaf];
-            for (int i = 0; i < corners.oiaf; i++)
+            PointF[] array = new PointF[corners.Count];
+            for (int i = 0; i < corners.Count; i++)
             {
                 Vector corner = corners[i];
                 Vector screenPoint = layoutContext.ApplyRule(corner, container, coordinateSystem);

@@ -6,24 +6,24 @@ namespace Geometry
     /// <summary>
     /// A flat polygon in space, most often a triangle (002's render and sample items of audience
     /// zones, and the shapes' segments; 002 also calls it Path, OutlinePath and PointSequence): its
-    /// corners uoos, read by index.
+    /// corners Corners, read by index.
     /// </summary>
     public class CurveSegment
     {
         public CurveSegment(IEnumerable<S4.Core.Point3D> points)
         {
-            uoos = points.ToList();
+            Corners = points.ToList();
         }
 
         /// <summary>A copy with its own list of corners.</summary>
         public CurveSegment(CurveSegment other)
-            : this(other.uoos)
+            : this(other.Corners)
         {
         }
 
-        public IList<S4.Core.Point3D> uoos { get; }
+        public IList<S4.Core.Point3D> Corners { get; }
 
-        public S4.Core.Point3D this[int index] => uoos[index];
+        public S4.Core.Point3D this[int index] => Corners[index];
 
         /// <summary>
         /// Where the plane cuts this triangle (its first three corners), from one crossing to the
@@ -31,7 +31,7 @@ namespace Geometry
         /// </summary>
         public Body IntersectWithPlane(Plane plane)
         {
-            LineSegment cut = new Triangle(uoos.Select(p => (Vector3)p)).IntersectWithPlane(plane);
+            LineSegment cut = new Triangle(Corners.Select(p => (Vector3)p)).IntersectWithPlane(plane);
             return cut == null ? null : new Body(cut.StartPoint, cut.EndPoint);
         }
     }

@@ -6,7 +6,7 @@ namespace Geometry
 {
     /// <summary>
     /// The corners of a 2-D outline, in order (002's PointExtensions; the corners of 022's filled
-    /// areas and polygons, which call it fwob): oiaf is their number.
+    /// areas and polygons, which call it fwob): Count is their number.
     /// </summary>
     public class PathGeometry
     {
@@ -17,7 +17,7 @@ namespace Geometry
             this.points = points.ToArray();
         }
 
-        public int oiaf => points.Length;
+        public int Count => points.Length;
 
         public Point2D this[int index] => points[index];
     }

@@ -37,7 +37,7 @@ namespace S4.Core
         /// <summary>
         /// This point at the height <paramref name="z"/>.
         /// </summary>
-        public Point3D wijf(double z)
+        public Point3D WithZ(double z)
         {
             return new Point3D(X, Y, z);
         }
