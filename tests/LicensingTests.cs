@@ -55,7 +55,7 @@ namespace Tests
             string config = "<metadata><plugins><plugin file=\"probe.dll\" version=\"1.2\"><name value=\"Probe\" /><exceptionsFromNecessityForGll /></plugin></plugins></metadata>";
             eaba.License system = GllDataTests.ReadDefinition("Plugin=config.xml;" + Convert.ToBase64String(Encoding.UTF8.GetBytes(config)) + "\nPlugin=probe.dll;" + Convert.ToBase64String(plugin) + "\n");
 
-            using (var loader = new PluginCacheLoader(new Geometry.wvpr(), new System.IO.Abstractions.FileSystem()))
+            using (var loader = new PluginCacheLoader(new Geometry.TempDirectoryProvider(), new System.IO.Abstractions.FileSystem()))
             {
                 var reader = new SignedPluginMetadataReader(new Modules(), new Signing.Sha512Hasher(), new Signing.PayloadComposer(), new BRASATRA.Cryptography.DigitalSigningNg(), loader);
                 PluginRegistration registration = reader.ReadSignedPluginMetadata(system).Single();

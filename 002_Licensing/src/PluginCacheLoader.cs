@@ -15,12 +15,12 @@ namespace Licensing
     [Export]
     internal class PluginCacheLoader : IDataLoader, IDisposable
     {
-        private readonly Validation.wvpr directoryProvider;
+        private readonly Validation.TempDirectoryProvider directoryProvider;
         private readonly IFileSystem fileSystem;
         private readonly DirectoryInfo cacheDirectory;
 
         public PluginCacheLoader(
-            Validation.wvpr pluginExtractor,
+            Validation.TempDirectoryProvider pluginExtractor,
             IFileSystem fileSystem
         )
         {
@@ -29,13 +29,13 @@ namespace Licensing
             // The cache directory is obtained once for the loader's lifetime. Dispose hands it
             // back to the same provider.
             cacheDirectory = pluginExtractor.
-                efbb(
+                CreateDirectory(
                 );
         }
 
         public void Dispose()
         {
-            directoryProvider.efbc(
+            directoryProvider.DeleteDirectory(
                 cacheDirectory
             );
         }

@@ -225,7 +225,7 @@ namespace AudioCoverage
             container.Register(Component.For<IScopeBuilderAlt>().ImplementedBy<Box2DCaseVisuFactory>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ParentLoggerKey)).LifestyleSingleton());
             container.Register(Component.For<IScopeBuilder>().ImplementedBy<BoxVisualFactory>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ParentLoggerKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<System.IO.Abstractions.IFileSystem, System.IO.Abstractions.FileSystem>(container);
-            ContainerExtensions.RegisterSingleton<Validation.wvpr, Validation.wvpr>(container);
+            ContainerExtensions.RegisterSingleton<Validation.TempDirectoryProvider, Validation.TempDirectoryProvider>(container);
             ContainerExtensions.RegisterSingleton<Validation.IValidator, Validation.Validator>(container);
             container.Register(Component.For<IPickable>().ImplementedBy<SelectedSourceFinder>().DependsOn(Dependency.OnComponent(typeof(IValueHolder3), ComponentKeys.ServiceLocatorKey)).LifestyleSingleton());
             ContainerExtensions.RegisterSingleton<ISelectable, SourceTypeFilter>(container);
