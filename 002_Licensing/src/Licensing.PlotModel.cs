@@ -16,7 +16,7 @@ public AnchorFrame Position { get { return (position); } }
 private event Action changed;
 public event Action Changed { add { Action o_, oldValue, newValue; o_ = changed; do { oldValue = o_; newValue = (Action)Delegate.Combine(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref changed, newValue, oldValue); } while(o_ != oldValue); } remove { Action o_, oldValue, newValue; o_ = changed; do { oldValue = o_; newValue = (Action)Delegate.Remove(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref changed, newValue, oldValue); } while(o_ != oldValue); } }
 public PlotModel() {
-DataCursor cursor = new DataCursor(new Point3D(0, 1, 0), 0);
+Plane cursor = new Plane(new Point3D(0, 1, 0), 0);
 lineGeometry = new Bounds(cursor);
 position = new ViewBounds(new Point2D(0, 0), new Point2D(20, 10));
 }

@@ -100,7 +100,7 @@ namespace Licensing {
                 normal = -normal;
                 distance = -distance;
             }
-            var plane = new DataCursor(normal,distance);
+            var plane = new Plane(normal,distance);
             this.frame = new Bounds(plane,origin,xAxis,zAxis);
             // Raised on every source change, even when the frame came out the same.
             this.OnFrameChanged();

@@ -12,7 +12,7 @@ namespace Licensing
 	{
 		public ProjectionPlane2(IPanelModel panel)
 		{
-			DataCursor cursor = new DataCursor(Point3D.Zero(), panel.Left, panel.Right);
+			Plane cursor = new Plane(Point3D.Zero(), panel.Left, panel.Right);
 			// Location is built once here; later panel changes do not reach it.
 			this.location = new Bounds(cursor, Point3D.Zero(), panel.Left, panel.Right);
 		}

@@ -19,7 +19,7 @@ namespace Licensing
             xEnd = constraint.Offset(xEnd);
             yEnd = constraint.Offset(yEnd);
 
-            var cursor = new DataCursor(origin, xEnd - origin, yEnd - origin);
+            var cursor = new Plane(origin, xEnd - origin, yEnd - origin);
 
             return new Bounds(cursor, origin, xEnd - origin, yEnd - origin);
         }

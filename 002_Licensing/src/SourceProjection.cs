@@ -86,7 +86,7 @@ namespace Licensing {
             if ((xAxis - this.lastXAxis).Length > 1e-9 || (yAxis - this.lastYAxis).Length > 1e-9) {
                 this.lastXAxis = xAxis;
                 this.lastYAxis = yAxis;
-                var cursor = new DataCursor(Point3D.Zero(),xAxis,yAxis);
+                var cursor = new Plane(Point3D.Zero(),xAxis,yAxis);
                 this.location = new Bounds(cursor,Point3D.Zero(),xAxis,yAxis);
                 this.OnMoved();
             }

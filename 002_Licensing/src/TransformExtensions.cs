@@ -19,7 +19,7 @@ namespace Licensing
             EventRunner.Point3D axisB = ((Paths.IScene)source).Forward(frame.ToWorldPoint(b)) - origin;
             EventRunner.Point3D axisC = ((Paths.IScene)source).Forward(frame.ToWorldPoint(c)) - origin;
             // The first axis passed is the one from c, the second the one from b.
-            return new Bounds(new DataCursor(origin, axisC, axisB), origin, axisC, axisB);
+            return new Bounds(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Licensing
             EventRunner.Point3D start = frame.ToWorldPoint(a);
             EventRunner.Point3D axisB = frame.ToWorldPoint(b) - start;
             EventRunner.Point3D axisC = frame.ToWorldPoint(c) - start;
-            return new Bounds(new DataCursor(origin, axisC, axisB), origin, axisC, axisB);
+            return new Bounds(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
         }
 
         /// <summary>
