@@ -423,7 +423,7 @@ namespace Licensing
             DetachRotationHandler();
             if (updatePosition)
             {
-                layout.Position.CopyFrom(new PositionConstraint(sources.GetItems().First().Position.RotateQuarterCcw().ToVector()));
+                layout.Position.CopyFrom(new Translation(sources.GetItems().First().Position.RotateQuarterCcw().ToVector()));
             }
             if (updateOrientation)
             {

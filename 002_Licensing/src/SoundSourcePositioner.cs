@@ -43,7 +43,7 @@ namespace Licensing
 
         private void ApplyPosition(Point3D offset)
         {
-            this.soundSource.Layout.UpdatePosition(new PositionConstraint(offset));
+            this.soundSource.Layout.UpdatePosition(new Translation(offset));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Licensing
 			// The position is taken once at construction; later changes to point.Unit do not move
 			// the connector.
 			connector = new ConnectorSource( new DirectionConstraint(),
-				new PositionConstraint( new Point3D( this.point.Unit.X, 0.0, this.point.Unit.Y ) ) );
+				new Translation( new Point3D( this.point.Unit.X, 0.0, this.point.Unit.Y ) ) );
 		}
 		public IScene Origin
 		{

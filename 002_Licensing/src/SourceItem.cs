@@ -60,7 +60,7 @@ namespace Licensing
             if (_sample.Definition.IsVisible != _isVisible) { _isVisible = _sample.Definition.IsVisible; RaiseStateChanged(Severity2.High); }
         }
 
-        private void UpdatePosition() { _body.Position.CopyFrom(new PositionConstraint(_sample.Position.ToRotatedVector())); }
+        private void UpdatePosition() { _body.Position.CopyFrom(new Paths.Translation(_sample.Position.ToRotatedVector())); }
         private void UpdateOrientation() { _body.Orientation.Assign(_sample.Orientation.ToFrame().RotateFrameCcw()); }
         /// <summary>
         /// On bolj the collector is replaced before the events fire, so listeners already read the

@@ -57,7 +57,7 @@ namespace Licensing
             // The point's 2D unit is placed in the plane whose second coordinate is zero. Unit (x,
             // y) becomes (x, 0, y).
             scene.Position.CopyFrom(
-                new PositionConstraint(
+                new Translation(
                     new Point3D(point.Unit.X, 0d, point.Unit.Y)));
         }
         private void UpdateDirectionConstraint()

@@ -110,7 +110,7 @@ namespace Licensing
                     = new ConnectorSource 
                       (
                        matrix2,
-                       new PositionConstraint( origin )
+                       new Translation( origin )
                       );
 
                 int pointCount = loudspeaker.Output.Kind.Points.Count;
@@ -193,7 +193,7 @@ namespace Licensing
                 rotation.Compose( transform.Orientation );
 
                 ConnectorSource elementTransform = new ConnectorSource( rotation, 
-                                                                        new PositionConstraint( origin ) );
+                                                                        new Translation( origin ) );
 
                 int pointCount = flownArray.Definition.Outline.Points.Count;
 
@@ -230,7 +230,7 @@ namespace Licensing
             {
                 Point3D         origin          = transform.Inverse( GeometryExtensions.ToVector( sample.Position ) );
                 ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
-                                                                       new PositionConstraint( origin ) );
+                                                                       new Translation( origin ) );
 
                 for ( int i = 0; i < sample.Definition.Outline.Points.Count; ++i )
                 {
@@ -250,8 +250,8 @@ namespace Licensing
             var positionOfPatch = source.End;
             var offset          = source.Start;
 
-            PositionConstraint translationOfPoints
-                = new PositionConstraint( new Point3D( positionOfPatch.X, positionOfPatch.Y, positionOfPatch.Z ) );
+            Translation translationOfPoints
+                = new Translation( new Point3D( positionOfPatch.X, positionOfPatch.Y, positionOfPatch.Z ) );
 
             return new ConnectorSource
                 (

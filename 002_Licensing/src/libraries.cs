@@ -1032,7 +1032,7 @@ namespace Licensing
 			var rotation =
 				new global::Geometry.RotationPlacement
 				(
-					new global::Geometry.PositionSystem(new PositionConstraint(center)),
+					new global::Geometry.PositionSystem(new Paths.Translation(center)),
 					new DirectionConstraint
 					(
 						new global::Geometry.Vector3(0, 0, -1),
@@ -1052,7 +1052,7 @@ namespace Licensing
 			// shifts by (0, 0, 0.5) and MoveZNegative by (0, 0, -0.5).
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(
@@ -1068,7 +1068,7 @@ namespace Licensing
 		{
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(
@@ -1084,7 +1084,7 @@ namespace Licensing
 		{
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(
@@ -1100,7 +1100,7 @@ namespace Licensing
 		{
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(
@@ -1116,7 +1116,7 @@ namespace Licensing
 		{
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(
@@ -1132,7 +1132,7 @@ namespace Licensing
 		{
 			Move
 			(
-				new PositionConstraint
+				new Paths.Translation
 				(
 					new global::Geometry.Vector3
 					(

@@ -271,7 +271,7 @@ namespace AudioCoverage
                 // Unsubscribes while copying, so the incoming value is not pushed straight back to
                 // the target through PushPosition.
                 UnsubscribePosition();
-                layout.Position.CopyFrom(new PositionConstraint(GeometryExtensions.ToRotatedVector(placements.GetItems().First().Position)));
+                layout.Position.CopyFrom(new Paths.Translation(GeometryExtensions.ToRotatedVector(placements.GetItems().First().Position)));
                 SubscribePosition();
             }
 
