@@ -21,7 +21,6 @@ global using ArgumentChecks = Geometry.ArgumentGuard; // 013 calls 014's Argumen
 global using Canvas2D = s4dtd;
 global using ThemeManager = s4dti.ThemeManager; // 002 calls the theme manager unqualified (Startup, MainForm and others)
 global using ConnectorSource = Geometry.PositionOrientation2; // 002's name of 014's pose (041's RigidTransform)
-global using DirectionConstraint = Geometry.Rotation; // 002's name of a pose's turn
 global using Bounds = Geometry.PlaneWithCoordinateSystem; // 002's name of 014's plane with axes (041's Frame)
 global using DataCursor = Geometry.Plane; // 002's name of 014's plane (041's OrientedFrame)
 global using s4gvm = Equalizer.Model;

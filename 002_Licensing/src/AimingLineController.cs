@@ -83,7 +83,7 @@ namespace Licensing
                 a);
             // The rotation is about the z axis, and the anchor sits at the Secondary point's y and
             // z, placed in the plane where z is 0.
-            this.connector.Orientation.Assign(new DirectionConstraint(new Point3D(0.0d,
+            this.connector.Orientation.Assign(new Rotation(new Point3D(0.0d,
                 0.0d,
                 1.0d),
                 b));

@@ -151,7 +151,7 @@ namespace Licensing
                             angles,
                             a => new {
                                 Angle = a,
-                                Radius = new DirectionConstraint(connector.Size,
+                                Radius = new Paths.Rotation(connector.Size,
                                                               a) }),
                         av => new {
                             av,

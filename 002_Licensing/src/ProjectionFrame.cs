@@ -84,7 +84,7 @@ namespace Licensing {
             var orientation = GeometryExtensions.RotateFrameCw(this.source.Orientation);
             var angles = Paths.OrientationMath.ToEulerAngles(orientation);
             var rotationAngle = angles.Item1;
-            var rotation = new DirectionConstraint(new Point3D(0,0,1),rotationAngle);
+            var rotation = new Rotation(new Point3D(0,0,1),rotationAngle);
             var origin = this.source.Inverse(Point3D.Zero()).WithZ(0);
             var rotated = rotation.Offset(this.anchor).WithZ(0);
             // If the rotated anchor has no horizontal component, normalizing it has no defined

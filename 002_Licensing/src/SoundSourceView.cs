@@ -20,7 +20,7 @@ namespace Licensing
 			this.element = element;
 			// The position is taken once at construction; later changes to point.Unit do not move
 			// the connector.
-			connector = new ConnectorSource( new DirectionConstraint(),
+			connector = new ConnectorSource( new Rotation(),
 				new Translation( new Point3D( this.point.Unit.X, 0.0, this.point.Unit.Y ) ) );
 		}
 		public IScene Origin

@@ -176,8 +176,8 @@ namespace Licensing
 
             var lhs = GetAxis(projectionPlane.Location);
             var rhs = this.lastDirection;
-            var offset = DirectionConstraint.FromVectors(lhs, rhs);
-            var offsetProj = new DirectionConstraint(flagging.Body.Orientation.Position, flagging.Body.Orientation.Weight);
+            var offset = Paths.Rotation.FromVectors(lhs, rhs);
+            var offsetProj = new Paths.Rotation(flagging.Body.Orientation.Position, flagging.Body.Orientation.Weight);
             offsetProj.Compose(offset);
 
             var offsetZoom = offsetProj.Position;

@@ -93,7 +93,7 @@ namespace Licensing
 		private void Rotate(double angle)
 		{
 			// Rotates about the plane normal as projected into layout space.
-			DirectionConstraint constraint = new DirectionConstraint(Paths.ShapeExtensions.GetOffsetFromOrigin(panel.Layout, Offset), angle);
+			Rotation constraint = new Rotation(Paths.ShapeExtensions.GetOffsetFromOrigin(panel.Layout, Offset), angle);
 			panel.Layout.UpdateOrientation(constraint);
 		}
 		public event System.Action Moved

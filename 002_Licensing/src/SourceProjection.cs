@@ -66,16 +66,16 @@ namespace Licensing {
             // The source's forward axis with Z dropped. A source aimed straight up or down gives a
             // near-zero vector, and the default constraint is then kept.
             var direction = ShapeExtensions.GetDirectionFromOrigin(this.source,new Point3D(1,0,0)).WithZ(0);
-            var constraint = new DirectionConstraint();
+            var constraint = new Rotation();
             if (direction.Length > 1e-10) {
-                constraint = DirectionConstraint.FromVectors(normal,direction);
+                constraint = Rotation.FromVectors(normal,direction);
                 // Brings the angle into [0, 2π); for example, -0.5 becomes 5.78.
                 var angle = constraint.Weight+6.283185307179586;
                 angle%=6.283185307179586;
                 // If the angle lies strictly between π/2 and 3π/2, the source faces away from the
                 // normal, so the opposite normal is used. This keeps the rotation within ±90°.
                 if (angle > 1.5707963267948966 && angle < 4.71238898038469) {
-                    constraint = DirectionConstraint.FromVectors(-normal,direction);
+                    constraint = Rotation.FromVectors(-normal,direction);
                 }
             }
             var frame = ShapeExtensions.TranslateTriangle(ShapeExtensions.MapTriangle(this.source,ShapeTransformExtensions.GetBoundingParallelogram(constraint,this.plane.Location)),Point3D.Zero());

@@ -65,7 +65,7 @@ namespace Licensing
             // The direction axis is fixed at (0, -1, 0), and the point's X is passed as the angle
             // in radians.
             scene.Orientation.Assign(
-                new DirectionConstraint(new Point3D(0d, -1d, 0d), point.X));
+                new Rotation(new Point3D(0d, -1d, 0d), point.X));
         }
 
         #endregion

@@ -99,8 +99,8 @@ namespace Licensing
 
                 currentElevation += sizeOfTheLys.Value;
 
-                DirectionConstraint matrix2
-                    = new DirectionConstraint( new Point3D( 0.0, 1.0, 0.0 )
+                Rotation matrix2
+                    = new Rotation( new Point3D( 0.0, 1.0, 0.0 )
                                              , currentElevation );
                 // Composes the element tilt with the system rotation, so the tilt is applied in
                 // the system frame rather than world axes.
@@ -221,7 +221,7 @@ namespace Licensing
 
         /// <summary>
         /// Each sample is only translated to its transformed position; the default
-        /// DirectionConstraint adds no rotation of its own.
+        /// Rotation adds no rotation of its own.
         /// </summary>
         private static IEnumerable<Point3D> GetSamplePoints( IEnumerable<TimedSample> samples
                                                            , IScene        transform )
@@ -229,7 +229,7 @@ namespace Licensing
             foreach ( TimedSample sample in samples )
             {
                 Point3D         origin          = transform.Inverse( GeometryExtensions.ToVector( sample.Position ) );
-                ConnectorSource sampleTransform = new ConnectorSource( new DirectionConstraint(), 
+                ConnectorSource sampleTransform = new ConnectorSource( new Rotation(), 
                                                                        new Translation( origin ) );
 
                 for ( int i = 0; i < sample.Definition.Outline.Points.Count; ++i )

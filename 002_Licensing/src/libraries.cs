@@ -1033,7 +1033,7 @@ namespace Licensing
 				new global::Geometry.RotationPlacement
 				(
 					new global::Geometry.PositionSystem(new Paths.Translation(center)),
-					new DirectionConstraint
+					new Paths.Rotation
 					(
 						new global::Geometry.Vector3(0, 0, -1),
 						angle
