@@ -13,7 +13,7 @@ namespace Licensing
     {
         private readonly IScalable scalable;
         private readonly IPresetSource presetSource;
-        private readonly ConnectorSource connector = new ConnectorSource();
+        private readonly PositionOrientation2 connector = new PositionOrientation2();
         private readonly ViewBounds viewBounds = new ViewBounds(default(Point2D), default(Point2D));
         private ProjectionFrame projectionFrame;
 

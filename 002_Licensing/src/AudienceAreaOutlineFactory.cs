@@ -20,7 +20,7 @@ namespace Licensing
             m_historyFactory = historyFactory;
         }
 
-        public IExtendedHandle Create(IEditableItem editedAreaModel, ConnectorSource connectorSource)
+        public IExtendedHandle Create(IEditableItem editedAreaModel, PositionOrientation2 connectorSource)
         {
             Validation.ArgumentGuard.ThrowIfNull(editedAreaModel);
             Validation.ArgumentGuard.ThrowIfNull(connectorSource);

@@ -19,7 +19,7 @@ namespace Licensing
         private readonly List<IChartElement> visus = new List<IChartElement>();
         private IFrameSource element;
         private LayoutEngine parentPosition;
-        private ConnectorSource parent3DPosition;
+        private PositionOrientation2 parent3DPosition;
         private IScopeBuilder aimingLineVisuFactory;
         private IScopeBuilderAlt box2DCaseVisuFactory;
         private IPartBuilder projectionPlaneFactory;
@@ -27,7 +27,7 @@ namespace Licensing
         private int layer;
         public CompositeVisual(IFrameSource element,
             LayoutEngine parentPosition,
-            ConnectorSource parent3DPosition,
+            PositionOrientation2 parent3DPosition,
             IScopeBuilder aimingLineVisuFactory,
             IScopeBuilderAlt box2DCaseVisuFactory,
             IPartBuilder tiltedInnerProjectionPlaneFactory,
@@ -83,7 +83,7 @@ namespace Licensing
         /// </summary>
         private void Initialize(IFrameSource element,
             LayoutEngine parentPosition,
-            ConnectorSource parent3DPosition,
+            PositionOrientation2 parent3DPosition,
             IScopeBuilder aimingLineVisuFactory,
             IScopeBuilderAlt box2DCaseVisuFactory,
             IPartBuilder tiltedInnerProjectionPlaneFactory,

@@ -18,8 +18,8 @@ namespace Licensing
         public void Execute() { throw new NotSupportedException(); }
         private readonly Point3D footer = new Point3D(1, 0, 0);
         public Point3D Footer { get { return footer; } }
-        private readonly ConnectorSource body = new ConnectorSource();
-        public ConnectorSource Body { get { return body; } }
+        private readonly PositionOrientation2 body = new PositionOrientation2();
+        public PositionOrientation2 Body { get { return body; } }
         public bool IsReady { get { return isReady; } }
 
         public DraggableItem()

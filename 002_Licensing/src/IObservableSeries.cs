@@ -31,7 +31,7 @@ namespace Licensing
     internal interface IExecutableNode : ITaggable
     {
         ObjectId Header { get; }
-        ConnectorSource Body { get; }
+        PositionOrientation2 Body { get; }
         Point3D Footer { get; }
         bool IsReady { get; }
         int Priority { get; }
@@ -74,7 +74,7 @@ namespace Licensing
     internal interface IGroupNode2 : ITaggable
     {
         ObjectId Header { get; }
-        ConnectorSource Body { get; }
+        PositionOrientation2 Body { get; }
         System.Collections.Generic.ICollection<IEditableItem> Members { get; }
         double Weight { get; }
         Point3D Anchor { get; }
@@ -120,7 +120,7 @@ namespace Licensing
 
     internal interface IPanelModel : ITaggable, IKeyHolder
     {
-        ConnectorSource Layout { get; }
+        PositionOrientation2 Layout { get; }
         System.Collections.Generic.IEnumerable<IFrameSource> Frames { get; }
         System.Collections.Generic.IEnumerable<IFrameEntry> Entries { get; }
         System.Collections.Generic.IEnumerable<IPlacement> Groups { get; }

@@ -28,7 +28,7 @@ namespace Licensing
 			}
 		}
 
-		public ConnectorSource Model
+		public PositionOrientation2 Model
 		{
 			get
 			{
@@ -36,7 +36,7 @@ namespace Licensing
 				// read, so it reflects the latest Rotate or RefreshSystem call.
 				s4ge.Rotation pr = VectorConversions.ToRotation(splayableSystem.Orientation);
 				s4ge.Translation ps = new s4ge.Translation(VectorConversions.ToGeometryVector(splayableSystem.Position));
-				return new ConnectorSource(pr, ps);
+				return new PositionOrientation2(pr, ps);
 			}
 		}
 
@@ -177,7 +177,7 @@ namespace Licensing
 
 		public string DisplayName => displayName;
 
-		public ConnectorSource Layout => editor.Layout;
+		public PositionOrientation2 Layout => editor.Layout;
 
 		/// <summary>
 		/// Always reports Mechanical, whatever the wrapped editor or source array holds.

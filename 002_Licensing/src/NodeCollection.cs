@@ -76,7 +76,7 @@ namespace Licensing
 			}
 		}
 
-		public ConnectorSource Model
+		public PositionOrientation2 Model
 		{
 			get
 			{

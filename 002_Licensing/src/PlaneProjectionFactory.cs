@@ -13,7 +13,7 @@ namespace Licensing
 			this.projectionPlane = projectionPlane;
 		}
 
-		public IProjectionModel CreateProjectionModel(ConnectorSource source)
+		public IProjectionModel CreateProjectionModel(PositionOrientation2 source)
 		{
 			return new SourceProjection(source, this.projectionPlane);
 		}

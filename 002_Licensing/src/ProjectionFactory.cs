@@ -10,7 +10,7 @@ namespace Licensing
 	[System.ComponentModel.Composition.Export]
 	internal class ProjectionFactory : IPartFactory
 	{
-		public IProjectionModel CreateProjection(IPositionable projectionPlane, ConnectorSource source, Point3D position)
+		public IProjectionModel CreateProjection(IPositionable projectionPlane, PositionOrientation2 source, Point3D position)
 		{
 			return new PlaneProjectedSystem(projectionPlane, source, position);
 		}

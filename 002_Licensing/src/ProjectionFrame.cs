@@ -11,7 +11,7 @@ namespace Licensing {
     internal class ProjectionFrame : IDisposable {
         private readonly Point3D anchor;
         private readonly Point3D up;
-        private readonly ConnectorSource source;
+        private readonly PositionOrientation2 source;
         private Bounds frame;
         private Action frameChanged;
         /// <summary>
@@ -19,7 +19,7 @@ namespace Licensing {
         /// </summary>
         private bool disposed = false;
 
-        public ProjectionFrame(ConnectorSource source, Point3D anchor, Point3D up) {
+        public ProjectionFrame(PositionOrientation2 source, Point3D anchor, Point3D up) {
             this.anchor = anchor;
             this.up = up;
             this.source = source;

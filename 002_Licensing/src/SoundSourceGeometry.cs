@@ -52,7 +52,7 @@ namespace Licensing
         public IEnumerable<PlacementResult> TransformPoints(IEnumerable<Point2D> points)
         {
             this.EnsureUpToDate();
-            ConnectorSource projection = this.GetProjection();
+            PositionOrientation2 projection = this.GetProjection();
             List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.Forward(new Point3D(point.X, point.Y, 0.0))));
             // Heights are read from the zone and area, so they are worked out on the GUI thread.
             List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
@@ -120,7 +120,7 @@ namespace Licensing
                 return;
             }
             List<CurveSegment> curves = this.RunOnGui<List<CurveSegment>>(new Func<List<CurveSegment>>(this.CopyCurves));
-            ConnectorSource projection = this.GetProjection();
+            PositionOrientation2 projection = this.GetProjection();
             // Each curve is taken as a triangle made from its first three points, in plane x/y
             // coordinates.
             this.triangles = Enumerable.ToList<Triangle2D>(Enumerable.Select<CurveSegment, Triangle2D>(curves, curve => new Triangle2D(new Vector2[]
@@ -151,9 +151,9 @@ namespace Licensing
             }
             return Enumerable.ToList<double>(Enumerable.Select<Point3D, double>(projectedPoints, point => this.zone.ComputeWeight(this.area, point.X, point.Y) + this.area.Length));
         }
-        private ConnectorSource GetProjection()
+        private PositionOrientation2 GetProjection()
         {
-            return this.RunOnGui<ConnectorSource>(new Func<ConnectorSource>(this.CreateProjection));
+            return this.RunOnGui<PositionOrientation2>(new Func<PositionOrientation2>(this.CreateProjection));
         }
         private T RunOnGui<T>(Func<T> action)
         {
@@ -179,9 +179,9 @@ namespace Licensing
             // Copies each curve so the caller works on data apart from the live area children.
             return Enumerable.ToList<CurveSegment>(Enumerable.Select<CurveSegment, CurveSegment>(this.area.Children, curve => new CurveSegment(curve)));
         }
-        private ConnectorSource CreateProjection()
+        private PositionOrientation2 CreateProjection()
         {
-            return new ConnectorSource(this.zone.Body.Orientation, this.zone.Body.Position);
+            return new PositionOrientation2(this.zone.Body.Orientation, this.zone.Body.Position);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Licensing {
         private readonly IDeltaApplier heightAdjuster;
         private readonly IEnumerable<SnapCandidate> candidates;
         private readonly Paths.BoundingBox3D ownBox;
-        private readonly ConnectorSource connector;
+        private readonly Paths.PositionOrientation2 connector;
 
         public SoundSourceSnapper( IPanelModel soundSource, IObservableSeries<IPanelModel> soundSources, IDisplayInfoFactory displayInfoFactory, IDeltaApplierFactory deltaApplierFactory ) {
             this.soundSource = soundSource;
@@ -24,7 +24,7 @@ namespace Licensing {
             // The candidate boxes are captured once here, so sources moved after construction are
             // still matched at their old boxes.
             this.candidates = others.Select( this.CreateCandidate ).ToList();
-            this.connector = new ConnectorSource( soundSource.Layout.Orientation, soundSource.Layout.Position );
+            this.connector = new Paths.PositionOrientation2( soundSource.Layout.Orientation, soundSource.Layout.Position );
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Licensing
 	{
 		private readonly IPoint point;
 		private readonly IRefreshable4 element;
-		private readonly ConnectorSource connector;
+		private readonly PositionOrientation2 connector;
 		public SoundSourceView( IPoint point, IRefreshable4 element )
 		{
 			CheckElement( element );
@@ -20,7 +20,7 @@ namespace Licensing
 			this.element = element;
 			// The position is taken once at construction; later changes to point.Unit do not move
 			// the connector.
-			connector = new ConnectorSource( new Rotation(),
+			connector = new PositionOrientation2( new Rotation(),
 				new Translation( new Point3D( this.point.Unit.X, 0.0, this.point.Unit.Y ) ) );
 		}
 		public IScene Origin

@@ -16,7 +16,7 @@ namespace Licensing
         /// <param name="portmap">The portmap.</param>
         /// <param name="perspective">The perspective.</param>
         public SoundSourceVisualFactory(IScopeBuilder soundSourceVisuFactory, IScopeBuilderAlt soundSource2DVisuFactory,
-            IPartBuilder soundSource3DVisuFactory, Paths.LayoutEngine portmap, ConnectorSource perspective)
+            IPartBuilder soundSource3DVisuFactory, Paths.LayoutEngine portmap, Paths.PositionOrientation2 perspective)
         {
             this.soundSourceVisuFactory = soundSourceVisuFactory;
             this.soundSource2DVisuFactory = soundSource2DVisuFactory;
@@ -40,6 +40,6 @@ namespace Licensing
 
         private readonly Paths.LayoutEngine portmap;
 
-        private readonly ConnectorSource perspective;
+        private readonly Paths.PositionOrientation2 perspective;
     }
 }

@@ -17,7 +17,7 @@ namespace Licensing
         private bool _isVisible;
         private Action<Severity2> _stateChanged;
         private Action _refreshed;
-        private readonly ConnectorSource _body = new ConnectorSource();
+        private readonly Paths.PositionOrientation2 _body = new Paths.PositionOrientation2();
 
         public SourceItem(s4sogll.TimedSample sample, bool keepVisibility)
         {

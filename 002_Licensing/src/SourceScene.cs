@@ -31,7 +31,7 @@ namespace Licensing
         private Action<Severity2> stateChanged;
         private Action refreshed;
 
-        private readonly ConnectorSource scene = new ConnectorSource();
+        private readonly PositionOrientation2 scene = new PositionOrientation2();
 
         public SourceScene(
             IPoint point)

@@ -73,7 +73,7 @@ namespace Licensing
         /// </summary>
         public static IEnumerable<Point3D> EnumerateOutlinePoints( IEditableSoundSource source )
         {
-            ConnectorSource transformationMatrix = CreateConnector( source );
+            PositionOrientation2 transformationMatrix = CreateConnector( source );
 
             foreach ( Point3D point in source.Track.Current.Anchors
                                              .Select( vector => new s3.Point3D( vector.X, vector.Y, vector.Z ) )
@@ -106,8 +106,8 @@ namespace Licensing
                 // the system frame rather than world axes.
                 matrix2.Compose( transformationMatrix.Orientation );
 
-                ConnectorSource transformationMatrix2
-                    = new ConnectorSource 
+                PositionOrientation2 transformationMatrix2
+                    = new PositionOrientation2 
                       (
                        matrix2,
                        new Translation( origin )
@@ -165,7 +165,7 @@ namespace Licensing
         /// anchor point.
         /// </summary>
         private static IEnumerable<Point3D> GetLineArrayPoints( LinearraySource lineArray
-                                                              , ConnectorSource transform )
+                                                              , PositionOrientation2 transform )
         {
             ItemCollection loudspeakers = lineArray.Definition.Layout.Rigging.Frame.Outline.Points;
 
@@ -192,7 +192,7 @@ namespace Licensing
 
                 rotation.Compose( transform.Orientation );
 
-                ConnectorSource elementTransform = new ConnectorSource( rotation, 
+                PositionOrientation2 elementTransform = new PositionOrientation2( rotation, 
                                                                         new Translation( origin ) );
 
                 int pointCount = flownArray.Definition.Outline.Points.Count;
@@ -229,7 +229,7 @@ namespace Licensing
             foreach ( TimedSample sample in samples )
             {
                 Point3D         origin          = transform.Inverse( GeometryExtensions.ToVector( sample.Position ) );
-                ConnectorSource sampleTransform = new ConnectorSource( new Rotation(), 
+                PositionOrientation2 sampleTransform = new PositionOrientation2( new Rotation(), 
                                                                        new Translation( origin ) );
 
                 for ( int i = 0; i < sample.Definition.Outline.Points.Count; ++i )
@@ -245,7 +245,7 @@ namespace Licensing
         /// Translation comes from End and rotation from the three components of Start, passed in
         /// grdi, grdk, grdj order; keep that order when editing.
         /// </summary>
-        private static ConnectorSource CreateConnector( ISoundSourceItem source )
+        private static PositionOrientation2 CreateConnector( ISoundSourceItem source )
         {
             var positionOfPatch = source.End;
             var offset          = source.Start;
@@ -253,7 +253,7 @@ namespace Licensing
             Translation translationOfPoints
                 = new Translation( new Point3D( positionOfPatch.X, positionOfPatch.Y, positionOfPatch.Z ) );
 
-            return new ConnectorSource
+            return new PositionOrientation2
                 (
                  GeometryExtensions.RotateFrameCcw( GeometryExtensions.ToFrame
                                 (

@@ -4,7 +4,7 @@ namespace Geometry
 {
     /// <summary>
     /// A body's pose in space as 002 reads it (a frame source's Body, a scene's origin; 014's
-    /// PositionOrientation2, which 002 calls ConnectorSource): its shift and turn, the mapping of its
+    /// PositionOrientation2): its shift and turn, the mapping of its
     /// points to the parent's (Inverse) and back (Forward), and Changed when it moves.
     /// </summary>
     public interface IScene : ITransformable
