@@ -37,5 +37,3 @@ global using MessageIcon = FileDialogs.MessageIconKind; // 002's name of a messa
 global using MessageButtons = FileDialogs.MessageButtonsKind; // 002's name of a message box's buttons
 global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
 global using Vector32 = Geometry.Point3D; // 002's name of 024's point (qrpm/qrpn/qrpo are X/Y/Z; issue 23)
-global using DataSource = Geometry.IScene; // 002's name of a body's pose (PositionOrientation2 implements it; ymyp/ymyo Inverse/Forward: a local point to the parent and back, yhww Changed)
-global using IDataSourceEvents = Geometry.IScene; // the same pose, cast to for its events and mapping

@@ -18,7 +18,7 @@ namespace Licensing
 				.Frames
 				.SelectMany(element => element.Cells, (element, line) => new {Element = element, Line = line})
 				.SelectMany(pair => new[] {pair.Line.Start, pair.Line.End}, (pair, point) => new {Source = pair, Object = point})
-				.Select(pair => new {Source = pair, World = ((IDataSourceEvents)pair.Source.Element.Body).Inverse(pair.Object)})
+				.Select(pair => new {Source = pair, World = ((IScene)pair.Source.Element.Body).Inverse(pair.Object)})
 				.Select(pair => new {Source = pair, World = panel.Layout.Inverse(pair.World)})
 				.Select(pair => (Point2D)bounds.ProjectToPlane(pair.World))
 				.ToArray();

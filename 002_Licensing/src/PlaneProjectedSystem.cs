@@ -11,21 +11,21 @@ namespace Licensing {
     internal class PlaneProjectedSystem : IProjectionModel, IPositionable, IDisposable {
         private readonly IPositionable plane;
         private Bounds location;
-        private readonly DataSource innerSystem;
+        private readonly IScene innerSystem;
         private readonly Point3D offset;
         private Action moved;
 
-        public PlaneProjectedSystem(IPositionable plane, DataSource innerSystem, Point3D offset) {
+        public PlaneProjectedSystem(IPositionable plane, IScene innerSystem, Point3D offset) {
             PlaneProjectedSystem.Validate(plane, innerSystem);
             this.plane = plane;
             this.innerSystem = innerSystem;
             this.offset = offset;
-            ((IDataSourceEvents)this.innerSystem).Changed += this.Update;
+            this.innerSystem.Changed += this.Update;
             this.plane.Moved += this.Update;
             this.Update();
         }
 
-        private static void Validate(IPositionable plane, DataSource innerSystem) {
+        private static void Validate(IPositionable plane, IScene innerSystem) {
             if (plane == null) {
                 throw new ArgumentNullException("plane");
             }
@@ -92,7 +92,7 @@ namespace Licensing {
         /// Detaches both handlers so the plane and the system no longer keep this object alive.
         /// </summary>
         public void Dispose() {
-            ((IDataSourceEvents)this.innerSystem).Changed -= this.Update;
+            this.innerSystem.Changed -= this.Update;
             this.plane.Moved -= this.Update;
         }
     }
