@@ -31,7 +31,7 @@ namespace Licensing
             this.UpdateOrientation();
             this.UpdateSize();
         }
-        public Bounds LineGeometry => this.projectionFrame.Frame;
+        public PlaneWithCoordinateSystem LineGeometry => this.projectionFrame.Frame;
         public AnchorFrame Position => this.viewBounds;
         public event Action Changed;
         public void Dispose()

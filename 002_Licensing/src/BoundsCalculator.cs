@@ -10,7 +10,7 @@ namespace Licensing
 	/// </summary>
 	internal static class BoundsCalculator
 	{
-		internal static BoundingBox ComputeBounds(IPanelModel panel, Bounds bounds)
+		internal static BoundingBox ComputeBounds(IPanelModel panel, PlaneWithCoordinateSystem bounds)
 		{
 			// Each cell's two end points are moved into the element's body space, then into the
 			// panel layout space, then projected to 2D.

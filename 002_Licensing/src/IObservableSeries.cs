@@ -78,7 +78,7 @@ namespace Licensing
         System.Collections.Generic.ICollection<IEditableItem> Members { get; }
         double Weight { get; }
         Point3D Anchor { get; }
-        Bounds Bounds { get; }
+        PlaneWithCoordinateSystem Bounds { get; }
         System.Collections.Generic.ICollection<CurveSegment> Children { get; }
         string Name { get; set; }
         IDelayHandler Options { get; }
@@ -142,7 +142,7 @@ namespace Licensing
 
     internal interface IPositionable
     {
-        Bounds Location { get; }
+        PlaneWithCoordinateSystem Location { get; }
         event System.Action Moved;
     }
 

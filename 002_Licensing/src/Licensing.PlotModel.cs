@@ -9,15 +9,15 @@ namespace Licensing {
 /// origin.
 /// </summary>
 internal class PlotModel: IScope2, IDisposable {
-private Bounds lineGeometry;
-public Bounds LineGeometry { get { return (lineGeometry); } }
+private PlaneWithCoordinateSystem lineGeometry;
+public PlaneWithCoordinateSystem LineGeometry { get { return (lineGeometry); } }
 private ViewBounds position;
 public AnchorFrame Position { get { return (position); } }
 private event Action changed;
 public event Action Changed { add { Action o_, oldValue, newValue; o_ = changed; do { oldValue = o_; newValue = (Action)Delegate.Combine(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref changed, newValue, oldValue); } while(o_ != oldValue); } remove { Action o_, oldValue, newValue; o_ = changed; do { oldValue = o_; newValue = (Action)Delegate.Remove(oldValue, value); o_ = System.Threading.Interlocked.CompareExchange(ref changed, newValue, oldValue); } while(o_ != oldValue); } }
 public PlotModel() {
 Plane cursor = new Plane(new Point3D(0, 1, 0), 0);
-lineGeometry = new Bounds(cursor);
+lineGeometry = new PlaneWithCoordinateSystem(cursor);
 position = new ViewBounds(new Point2D(0, 0), new Point2D(20, 10));
 }
 /// <summary>

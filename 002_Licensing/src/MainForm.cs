@@ -1702,7 +1702,7 @@ namespace Licensing
         {
             Control canvas = (Control)sender;
             global::Geometry.ViewBounds shown = _context.GridVisualizerFactory.Viewport;
-            Bounds plane = _container.GetContainer().Resolve<IPositionable>().Location;
+            Paths.PlaneWithCoordinateSystem plane = _container.GetContainer().Resolve<IPositionable>().Location;
             Func<IPanelModel, List<PointF>> pixels = panel => panel.Frames.SelectMany(frame => frame.Cells.SelectMany(cell => new[] { cell.Start, cell.End })
                 .Select(end => plane.ProjectToPlane(panel.Layout.Inverse(frame.Body.Inverse(end))))).Select(p => new PointF((float)((p.X - shown.Min.X) / shown.Width * canvas.Width), (float)((shown.Max.Y - p.Y) / shown.Height * canvas.Height))).ToList();
             IPanelModel hit = e.Button != MouseButtons.Left ? null : _context.PageSources.Items.LastOrDefault(panel =>

@@ -10,7 +10,7 @@ namespace Licensing {
     /// </summary>
     internal class PlaneProjectedSystem : IProjectionModel, IPositionable, IDisposable {
         private readonly IPositionable plane;
-        private Bounds location;
+        private PlaneWithCoordinateSystem location;
         private readonly IScene innerSystem;
         private readonly Point3D offset;
         private Action moved;
@@ -82,7 +82,7 @@ namespace Licensing {
             }
         }
 
-        public Bounds Location {
+        public PlaneWithCoordinateSystem Location {
             get {
                 return this.location;
             }

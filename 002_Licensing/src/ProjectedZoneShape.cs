@@ -55,7 +55,7 @@ namespace Licensing {
             }
         }
 
-        public Bounds LineGeometry {
+        public PlaneWithCoordinateSystem LineGeometry {
             get {
                 return frame.Frame;
             }

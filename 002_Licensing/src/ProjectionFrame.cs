@@ -12,7 +12,7 @@ namespace Licensing {
         private readonly Point3D anchor;
         private readonly Point3D up;
         private readonly PositionOrientation2 source;
-        private Bounds frame;
+        private PlaneWithCoordinateSystem frame;
         private Action frameChanged;
         /// <summary>
         /// Guards Dispose so that repeated calls detach the handler only once.
@@ -54,7 +54,7 @@ namespace Licensing {
             }
         }
 
-        public Bounds Frame {
+        public PlaneWithCoordinateSystem Frame {
             get {
                 return frame;
             }
@@ -101,7 +101,7 @@ namespace Licensing {
                 distance = -distance;
             }
             var plane = new Plane(normal,distance);
-            this.frame = new Bounds(plane,origin,xAxis,zAxis);
+            this.frame = new PlaneWithCoordinateSystem(plane,origin,xAxis,zAxis);
             // Raised on every source change, even when the frame came out the same.
             this.OnFrameChanged();
         }

@@ -30,7 +30,7 @@ namespace Licensing
 			this.scope.Position.Changed += this.Update;
 		}
 
-		private Bounds Plane
+		private PlaneWithCoordinateSystem Plane
 		{
 			get
 			{
@@ -98,7 +98,7 @@ namespace Licensing
 
 		private readonly IScope2 scope;
 
-		private Bounds plane;
+		private PlaneWithCoordinateSystem plane;
 
 		private AnchorFrame projection;
 

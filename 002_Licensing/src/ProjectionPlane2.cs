@@ -14,10 +14,10 @@ namespace Licensing
 		{
 			Plane cursor = new Plane(Point3D.Zero(), panel.Left, panel.Right);
 			// Location is built once here; later panel changes do not reach it.
-			this.location = new Bounds(cursor, Point3D.Zero(), panel.Left, panel.Right);
+			this.location = new PlaneWithCoordinateSystem(cursor, Point3D.Zero(), panel.Left, panel.Right);
 		}
 
-		public Bounds Location
+		public PlaneWithCoordinateSystem Location
 		{
 			get
 			{
@@ -56,7 +56,7 @@ namespace Licensing
 			}
 		}
 
-		private readonly Bounds location;
+		private readonly PlaneWithCoordinateSystem location;
 
 		private System.Action moved;
 	}

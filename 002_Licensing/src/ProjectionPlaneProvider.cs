@@ -39,9 +39,9 @@ namespace Licensing
         {
             // The plane spans the x and y axes through the origin. Its cursor point sits at z =
             // -1.
-            Location = new Bounds(new Plane(new s4co.Point3D(0, 0, -1), 0), new s4co.Point3D(0, 0, 0), new s4co.Point3D(1, 0, 0), new s4co.Point3D(0, 1, 0));
+            Location = new PlaneWithCoordinateSystem(new Plane(new s4co.Point3D(0, 0, -1), 0), new s4co.Point3D(0, 0, 0), new s4co.Point3D(1, 0, 0), new s4co.Point3D(0, 1, 0));
         }
-        public Bounds Location { get; private set; }
+        public PlaneWithCoordinateSystem Location { get; private set; }
 
 		public event Action Moved;
 	}

@@ -8,7 +8,7 @@ namespace Licensing
         /// Projects three corners of the bounds through the constraint, so the result is a
         /// parallelogram and not necessarily a rectangle.
         /// </summary>
-        public static Bounds GetBoundingParallelogram(this Rotation constraint, Bounds bounds)
+        public static PlaneWithCoordinateSystem GetBoundingParallelogram(this Rotation constraint, PlaneWithCoordinateSystem bounds)
         {
             var origin = bounds.Origin;
             var xEnd = bounds.ToWorldPoint(new s4co.Point2D(1, 0));
@@ -21,7 +21,7 @@ namespace Licensing
 
             var cursor = new Plane(origin, xEnd - origin, yEnd - origin);
 
-            return new Bounds(cursor, origin, xEnd - origin, yEnd - origin);
+            return new PlaneWithCoordinateSystem(cursor, origin, xEnd - origin, yEnd - origin);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Licensing {
             this.Update();
         }
 
-        public Bounds LineGeometry {
+        public PlaneWithCoordinateSystem LineGeometry {
             get {
                 return frame.Frame;
             }

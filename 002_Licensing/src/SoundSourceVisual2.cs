@@ -149,7 +149,7 @@ namespace Licensing
             this.UpdatePosition();
         }
 
-        private static EventRunner.Point3D GetAxis(Bounds bounds)
+        private static EventRunner.Point3D GetAxis(Paths.PlaneWithCoordinateSystem bounds)
         {
             return bounds.ToWorldPoint(new EventRunner.Point2D(1.0, 0.0)) - bounds.ToWorldPoint(EventRunner.Point2D.Zero());
         }

@@ -11,7 +11,7 @@ namespace Licensing {
     internal class SourceProjection : IProjectionModel, IPositionable, IDisposable {
         private readonly IScene source;
         private readonly IPositionable plane;
-        private Bounds location;
+        private PlaneWithCoordinateSystem location;
         private Action moved;
         private Point3D lastXAxis = Point3D.Zero();
         private Point3D lastYAxis = Point3D.Zero();
@@ -24,7 +24,7 @@ namespace Licensing {
             this.Update();
         }
 
-        public Bounds Location {
+        public PlaneWithCoordinateSystem Location {
             get {
                 return this.location;
             }
@@ -87,7 +87,7 @@ namespace Licensing {
                 this.lastXAxis = xAxis;
                 this.lastYAxis = yAxis;
                 var cursor = new Plane(Point3D.Zero(),xAxis,yAxis);
-                this.location = new Bounds(cursor,Point3D.Zero(),xAxis,yAxis);
+                this.location = new PlaneWithCoordinateSystem(cursor,Point3D.Zero(),xAxis,yAxis);
                 this.OnMoved();
             }
         }

@@ -8,7 +8,7 @@ namespace Licensing
     // Provides frame transformation extensions used anywhere in the namespace
     internal static class TransformExtensions
     {
-        public static Bounds TransformByMatrix(this Paths.IScene source, Bounds frame)
+        public static Paths.PlaneWithCoordinateSystem TransformByMatrix(this Paths.IScene source, Paths.PlaneWithCoordinateSystem frame)
         {
             // The unit points in the 2D frame: a at the origin, b one step along the second axis,
             // c one step along the first.
@@ -19,25 +19,25 @@ namespace Licensing
             EventRunner.Point3D axisB = ((Paths.IScene)source).Forward(frame.ToWorldPoint(b)) - origin;
             EventRunner.Point3D axisC = ((Paths.IScene)source).Forward(frame.ToWorldPoint(c)) - origin;
             // The first axis passed is the one from c, the second the one from b.
-            return new Bounds(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
+            return new Paths.PlaneWithCoordinateSystem(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
         }
 
         /// <summary>
         /// Keeps the frame's axes but moves its origin to the given point.
         /// </summary>
-        public static Bounds TranslateFrame(this Bounds frame, EventRunner.Point3D origin)
+        public static Paths.PlaneWithCoordinateSystem TranslateFrame(this Paths.PlaneWithCoordinateSystem frame, EventRunner.Point3D origin)
         {
             EventRunner.Point2D a = EventRunner.Point2D.Zero(), b = new EventRunner.Point2D(0d, 1d), c = new EventRunner.Point2D(1d, 0d);
             EventRunner.Point3D start = frame.ToWorldPoint(a);
             EventRunner.Point3D axisB = frame.ToWorldPoint(b) - start;
             EventRunner.Point3D axisC = frame.ToWorldPoint(c) - start;
-            return new Bounds(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
+            return new Paths.PlaneWithCoordinateSystem(new Paths.Plane(origin, axisC, axisB), origin, axisC, axisB);
         }
 
         /// <summary>
         /// Maps both body end points through the frame.
         /// </summary>
-        public static Paths.Interval MapFramePoints(this Bounds frame, Paths.Body body)
+        public static Paths.Interval MapFramePoints(this Paths.PlaneWithCoordinateSystem frame, Paths.Body body)
         {
             return new Paths.Interval(frame.ProjectToPlane(body.Start), frame.ProjectToPlane(body.End));
         }
