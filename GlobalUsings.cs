@@ -36,4 +36,3 @@ global using MessageDialog = FileDialogs.MessageBoxDialogBase; // 002's name of 
 global using MessageIcon = FileDialogs.MessageIconKind; // 002's name of a message box icon (Error = Critical)
 global using MessageButtons = FileDialogs.MessageButtonsKind; // 002's name of a message box's buttons
 global using s4fsg = SpeakerProfiles; // 002's name of 026, the GLL format spec (its tmke is IFlagProvider: xjpr FlagName, tdqz CreateFlag)
-global using Vector32 = Geometry.Point3D; // 002's name of 024's point (qrpm/qrpn/qrpo are X/Y/Z; issue 23)

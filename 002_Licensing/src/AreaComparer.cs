@@ -457,7 +457,7 @@ namespace Licensing
                     double x = x1 + (x2 - x1) * s / length, y = y1 + (y2 - y1) * s / length;
                     if (Contains(x, y))
                     {
-                        result.Add(new Sample(new Vector32(x, y, GetHeight(x, y, true)), flags, this));
+                        result.Add(new Sample(new Paths.Point3D(x, y, GetHeight(x, y, true)), flags, this));
                     }
                 }
             }
@@ -609,7 +609,7 @@ namespace Licensing
                 {
                     if (Contains(x, y))
                     {
-                        result.Add(new Sample(new Vector32(x, y, GetHeight(x, y, true)), flags, this));
+                        result.Add(new Sample(new Paths.Point3D(x, y, GetHeight(x, y, true)), flags, this));
                     }
                 }
             }
@@ -623,7 +623,7 @@ namespace Licensing
                     for (int k = 0; k < steps; k++)
                     {
                         double x = outline[j].X + edgeX * k / steps, y = outline[j].Y + edgeY * k / steps;
-                        result.Add(new Sample(new Vector32(x, y, GetHeight(x, y, true)), flags, this));
+                        result.Add(new Sample(new Paths.Point3D(x, y, GetHeight(x, y, true)), flags, this));
                     }
                 }
             }

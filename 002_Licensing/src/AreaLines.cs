@@ -166,7 +166,7 @@ namespace Licensing
 			Point3D position = this.projectionPlane.Location.ToWorldPoint(point);
 			// The sample is raised by the area's Length along world Z after the plane transform.
 			position += new Point3D(0.0, 0.0, this.audienceArea.Length);
-			Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), flags, tag);
+			Sample sample = new Sample(new Paths.Point3D(position.X, position.Y, position.Z), flags, tag);
 			this.lines.Add(sample);
 		}
 

@@ -157,7 +157,7 @@ namespace Licensing
 				bool withinLimit = !(results[i].Distance > limit);
 				if (withinLimit)
 				{
-					samples.Add(new Sample(new Vector32(results[i].Location.X, results[i].Location.Y, results[i].Location.Z), cellFlags[i], null));
+					samples.Add(new Sample(new Paths.Point3D(results[i].Location.X, results[i].Location.Y, results[i].Location.Z), cellFlags[i], null));
 				}
 			}
 			return samples;

@@ -56,13 +56,13 @@ namespace Licensing
                get
                {
                     EnsureInitialized( "Position");
-                    Vector32 position = this.lines.Single().Position;
+                    Paths.Point3D position = this.lines.Single().Position;
                     return new Point3D( position.X, position.Y, position.Z);
                }
                set
                {
                     // Every new sample uses the flags given at construction.
-                    var sample = new Sample( new Vector32( value.X, value.Y, value.Z), this.flags, null);
+                    var sample = new Sample( new Paths.Point3D( value.X, value.Y, value.Z), this.flags, null);
                     this.Lines = new Sample[]{ sample};
                }
           }

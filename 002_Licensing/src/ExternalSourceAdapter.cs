@@ -763,7 +763,7 @@ namespace Licensing {
                 switch(Owner.SystemType) {
                     case SystemDefinitionType.Loudspeaker: {
                         TimedSample element = loudspeaker.Definition.Sample;
-                        List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element.Definition.Outline);
+                        List<Paths.Point3D> degcoords = MeshPathBuilder.BuildWallNodes(element.Definition.Outline);
                         s3.Point3D ori = element.Position;
                         // Rotation values are radians. Dividing by 2π and multiplying by 360 gives
                         // degrees; for example π/2 becomes 90°.
@@ -784,7 +784,7 @@ namespace Licensing {
                     case SystemDefinitionType.Cluster:
                         for(int i=0;i<cluster.Definition.Elements.Count;i++) {
                             TimedSample element2 = cluster.Definition.Elements[i];
-                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
+                            List<Paths.Point3D> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
                             s3.Point3D ori = element2.Position;
                             Angle2 rot2d = new Angle2(element2.Orientation[0]/ 2d / System.Math.PI * 360d);
                             Angle2 rot3d = new Angle2(element2.Orientation[1]/ 2d / System.Math.PI * 360d);
@@ -814,7 +814,7 @@ namespace Licensing {
                         }
                         for(int i=0;i<linearray.Definition.Layout.Elements.Count;i++) {
                             TimedSample element2 = linearray.Definition.Layout.Elements[i];
-                            List<Vector32> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
+                            List<Paths.Point3D> degcoords = MeshPathBuilder.BuildWallNodes(element2.Definition.Outline);
                             s3.Point3D ori = element2.Position;
                             Angle2 rot2d = new Angle2(element2.Orientation[0]/ 2d / System.Math.PI * 360d);
                             Angle2 rot3d = new Angle2(element2.Orientation[1]/ 2d / System.Math.PI * 360d);

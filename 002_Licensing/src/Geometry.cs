@@ -17,11 +17,11 @@ namespace Licensing
         /// <param name="first">Point P1</param>
         /// <param name="second">Point P2</param>
         /// <returns>Distance between P1 and P2</returns>
-        public static double Distance(Vector32 first, Vector32 second)
+        public static double Distance(Paths.Point3D first, Paths.Point3D second)
         {
             // Squared components are summed directly; for example (3,4,0) minus the origin gives
             // the square root of 9+16+0, which is 5.
-            Vector32 difference = first - second;
+            Paths.Point3D difference = first - second;
             return System.Math.Sqrt(difference.X * difference.X + difference.Y * difference.Y + difference.Z * difference.Z);
         }
 
@@ -389,7 +389,7 @@ namespace Licensing
         /// <param name="axis">Axis unit</param>
         /// <param name="rotation">Rotation unit</param>
         /// <returns>The rotated point</returns>
-        public static Vector32 TransformOffset(Vector32 point, Angle2 axis, Angle2 rotation)
+        public static Paths.Point3D TransformOffset(Paths.Point3D point, Angle2 axis, Angle2 rotation)
         {
             // Only the along-axis distance and the height are rotated. The offset across the axis
             // is kept by subtracting the projected part and adding back the rotated part.
@@ -398,7 +398,7 @@ namespace Licensing
             // Z.
             double[] rotated = Geometry.RotateVector(projected.X, point.Z, rotation);
 
-            return new Vector32(
+            return new Paths.Point3D(
                 rotated[0] * axis.Cosine + point.X - projected.X * axis.Cosine,
                 rotated[0] * axis.Sine + point.Y - projected.X * axis.Sine,
                 rotated[1]);

@@ -14,7 +14,7 @@ namespace Licensing
 
         private Dictionary<ISoundSourceItem, double> channelValues;
 
-        private Vector32 position;
+        private Paths.Point3D position;
 
         private object tag;
 
@@ -32,7 +32,7 @@ namespace Licensing
         /// <param name="resolution">Resolution (same in x, y and z room direction)</param>
         /// <param name="tag">A tag, usually a source data object, a layer object for layers and null for background</param>
         /// <exception cref="ArgumentNullException">If the position is null</exception>
-        public Sample(Vector32 position, ViewFlags2 resolution, object tag = null)
+        public Sample(Paths.Point3D position, ViewFlags2 resolution, object tag = null)
         {
             if (position == null)
             {
@@ -105,7 +105,7 @@ namespace Licensing
         /// <summary>
         /// The position of the point
         /// </summary>
-        public Vector32 Position
+        public Paths.Point3D Position
         {
             get
             {

@@ -344,7 +344,7 @@ namespace Licensing
 
                 cachedPaths = base.BuildPaths(xscreen, yscreen, spinfo);
 
-                List<Vector32> planes = MeshPathBuilder.BuildWallNodes(SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh);
+                List<Paths.Point3D> planes = MeshPathBuilder.BuildWallNodes(SystemItem.SystemData.Content.ArrayTypes.Find(Title).Mesh);
                 GraphicsPath resultGp = new GraphicsPath();
 
                 List<GraphicsPath> gps = new List<GraphicsPath>(MeshPathBuilder.BuildTransformedSegments(planes, End, Start.Horizontal.Radians,

@@ -90,7 +90,7 @@ internal class SourceArray
             // The position is only written while its Length is below 1e10; Changed is raised either way.
             if (value.Length < 1e10)
             {
-                soundSource.End = new Vector32(value.X, value.Y, value.Z);
+                soundSource.End = new Paths.Point3D(value.X, value.Y, value.Z);
             }
             EventRaiser.Raise(Changed, nameof(Position));
         }
@@ -159,7 +159,7 @@ internal class SourceArray
             double delta = centered ? spacing * (boxCount - 1) * 0.5 : -spacing * (boxCount - 1) * 0.5;
             var offset = new Point3D(-delta * Math.Sin(theta), delta * Math.Cos(theta), 0);
 
-            soundSource.End = new Vector32(soundSource.End.X + offset.X, soundSource.End.Y + offset.Y, soundSource.End.Z);
+            soundSource.End = new Paths.Point3D(soundSource.End.X + offset.X, soundSource.End.Y + offset.Y, soundSource.End.Z);
 
             UpdatePositions();
 

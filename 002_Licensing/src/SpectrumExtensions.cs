@@ -141,7 +141,7 @@ namespace Licensing
             return samples.Select(sample => ToPoint(sample.Position));
         }
 
-        private static Point3D ToPoint(Vector32 vector)
+        private static Point3D ToPoint(Paths.Point3D vector)
         {
             return new Point3D(vector.X, vector.Y, vector.Z);
         }

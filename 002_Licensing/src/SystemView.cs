@@ -137,7 +137,7 @@ namespace Licensing
             for (int i = 0; i < count; i++)
             {
                 ItemEntry item = SystemData.Content.Frames[i];
-                List<Vector32> list = item.PinPoints.Select(ToPoint).ToList();
+                List<Paths.Point3D> list = item.PinPoints.Select(ToPoint).ToList();
 
                 GroupShape shape = new GroupShape(item.Name, item.Title, item.IsFlown, ToPoint(item.End), ToPoint(item.Start), item.Length, list, item.Mesh);
 
@@ -158,9 +158,9 @@ namespace Licensing
             return index < 0 ? -1 : SystemData.Limits[index].Value;
         }
 
-        private static Vector32 ToPoint(s3.Point3D point)
+        private static Paths.Point3D ToPoint(s3.Point3D point)
         {
-            return new Vector32(point[0], point[1], point[2]);
+            return new Paths.Point3D(point[0], point[1], point[2]);
         }
 
         private void BuildOutputs()

@@ -325,7 +325,7 @@ namespace Licensing
             foreach (IExecutableNode receiver in receivers.Items)
             {
                 global::Geometry.Vector3 position = receiver.Body.Inverse(global::Geometry.Vector3.Zero());
-                Sample sample = new Sample(new Vector32(position.X, position.Y, position.Z), ViewFlags2.OptionE, receiver);
+                Sample sample = new Sample(new Paths.Point3D(position.X, position.Y, position.Z), ViewFlags2.OptionE, receiver);
                 // Each point starts with an empty ValueStore.
                 sample.ComparisonData = new ValueStore();
                 points.Add(sample);

@@ -18,9 +18,9 @@ namespace Licensing
         /// </summary>
         /// <param name="mesh">Mesh</param>
         /// <returns>Point 1 and point 2 of each edge.</returns>
-        public static List<Vector32> BuildWallNodes (Mesh mesh)
+        public static List<Paths.Point3D> BuildWallNodes (Mesh mesh)
         {
-            List<Vector32> nodes = new List<Vector32> ();
+            List<Paths.Point3D> nodes = new List<Paths.Point3D> ();
             if (mesh == null)
             {
                 return nodes;
@@ -34,8 +34,8 @@ namespace Licensing
                 // The first loop emits every edge as a start/end pair with x = -y and z kept. The
                 // second coordinate is mirrored by the sign of each end's id, so a negative id
                 // flips it.
-                nodes.Add (new Vector32 (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? 1 : -1) * first.Position[0], first.Position[2]));
-                nodes.Add (new Vector32 (-second.Position[1], (edges[System.Math.Abs (i)].Points[1] > 0 ? 1 : -1) * second.Position[0], second.Position[2]));
+                nodes.Add (new Paths.Point3D (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? 1 : -1) * first.Position[0], first.Position[2]));
+                nodes.Add (new Paths.Point3D (-second.Position[1], (edges[System.Math.Abs (i)].Points[1] > 0 ? 1 : -1) * second.Position[0], second.Position[2]));
             }
 
             // Flagged edges are emitted a second time with the opposite sign on the second
@@ -47,10 +47,10 @@ namespace Licensing
                 {
                     ItemLayer first = mesh.Points[System.Math.Abs (edges[i].Points[0]) - 1];
                     ItemLayer second = mesh.Points[System.Math.Abs (edges[i].Points[1]) - 1];
-                    nodes.Add (new Vector32 (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * first.Position[0], first.Position[2]));
+                    nodes.Add (new Paths.Point3D (-first.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * first.Position[0], first.Position[2]));
                     // Both ends take their mirror sign from end 0 here, unlike the first loop,
                     // which uses each end's own sign.
-                    nodes.Add (new Vector32 (-second.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * second.Position[0], second.Position[2]));
+                    nodes.Add (new Paths.Point3D (-second.Position[1], (edges[System.Math.Abs (i)].Points[0] > 0 ? -1 : 1) * second.Position[0], second.Position[2]));
                 }
             }
 
@@ -288,7 +288,7 @@ namespace Licensing
         /// </summary>
         /// <param name="points">Point pairs of the line elements</param>
         /// <param name="origin">Observation point</param>
-        public static IEnumerable<GraphicsPath> BuildTransformedSegments (List<Vector32> points, Vector32 origin, double zAngle, double yAngle, double xAngle,
+        public static IEnumerable<GraphicsPath> BuildTransformedSegments (List<Paths.Point3D> points, Paths.Point3D origin, double zAngle, double yAngle, double xAngle,
             double projectionRight, double projectionLeft, Angle2 projectionAngle)
         {
             List<GraphicsPath> paths = new List<GraphicsPath> ();
@@ -340,7 +340,7 @@ namespace Licensing
         /// <param name="offset">Offset</param>
         /// <param name="splitAngle">Split angle</param>
         /// <param name="viewAngle">Viewing direction angle</param>
-        public static List<GraphicsPath> BuildOffsetPaths (List<Vector32> points, s3.Point3D origin, Angle2 tiltAngle, Angle2 yawAngle, Vector32 offset,
+        public static List<GraphicsPath> BuildOffsetPaths (List<Paths.Point3D> points, s3.Point3D origin, Angle2 tiltAngle, Angle2 yawAngle, Paths.Point3D offset,
             Angle2 splitAngle, Angle2 viewAngle, double projectionRight, double projectionLeft, Angle2 projectionAngle)
         {
             List<GraphicsPath> paths = new List<GraphicsPath> ();
@@ -349,8 +349,8 @@ namespace Licensing
 
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Vector32 start = Geometry.TransformOffset (points[i], Angle2.Zero, yawAngle);
-                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, yawAngle);
+                Paths.Point3D start = Geometry.TransformOffset (points[i], Angle2.Zero, yawAngle);
+                Paths.Point3D end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, yawAngle);
 
                 // The origin is applied in the same swapped form as the outline: its second
                 // component is subtracted from x, and its first is added to y.
@@ -383,7 +383,7 @@ namespace Licensing
         /// <param name="origin">Origin</param>
         /// <param name="rotation">Rotation in the plane</param>
         /// <param name="offsetAngle">Angle applied to each point first</param>
-        public static List<GraphicsPath> BuildTranslatedPaths (List<Vector32> points, Vector32 origin, Angle2 rotation, Angle2 offsetAngle, double projectionRight, double projectionLeft,
+        public static List<GraphicsPath> BuildTranslatedPaths (List<Paths.Point3D> points, Paths.Point3D origin, Angle2 rotation, Angle2 offsetAngle, double projectionRight, double projectionLeft,
             Angle2 projectionAngle)
         {
             List<GraphicsPath> paths = new List<GraphicsPath> ();
@@ -391,8 +391,8 @@ namespace Licensing
 
             for (int i = 0; i < points.Count - 1; i += 2)
             {
-                Vector32 start = Geometry.TransformOffset (points[i], Angle2.Zero, offsetAngle);
-                Vector32 end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, offsetAngle);
+                Paths.Point3D start = Geometry.TransformOffset (points[i], Angle2.Zero, offsetAngle);
+                Paths.Point3D end = Geometry.TransformOffset (points[i + 1], Angle2.Zero, offsetAngle);
 
                 double[] rotatedStart = Geometry.RotateVector (start.X, start.Y, rotation);
                 double[] rotatedEnd = Geometry.RotateVector (end.X, end.Y, rotation);
@@ -613,8 +613,8 @@ namespace Licensing
                     // point i itself. A point can therefore be remapped more than once, and the
                     // last close representative wins. For example, with points 0, 1 and 2 all
                     // within tolerance, pointMap ends as {0, 0, 0}.
-                    if (Geometry.Distance (new Vector32 (mesh.Points[pointMap[i]].Position[0], mesh.Points[pointMap[i]].Position[1], mesh.Points[pointMap[i]].Position[2]),
-                        new Vector32 (mesh.Points[j].Position[0], mesh.Points[j].Position[1], mesh.Points[j].Position[2])) < tolerance)
+                    if (Geometry.Distance (new Paths.Point3D (mesh.Points[pointMap[i]].Position[0], mesh.Points[pointMap[i]].Position[1], mesh.Points[pointMap[i]].Position[2]),
+                        new Paths.Point3D (mesh.Points[j].Position[0], mesh.Points[j].Position[1], mesh.Points[j].Position[2])) < tolerance)
                     {
                         pointMap[j] = pointMap[i];
                     }
