@@ -34,14 +34,14 @@ namespace Geometry
             // A zero angle at start means the ray runs straight through origin, and an angle of π
             // straight away from it; either way it stays on that line and the triangle below is
             // degenerate.
-            if (startAngle < 1e-07 || startAngle > 3.141592653589793 - 1e-07)
+            if (startAngle < 1e-07 || startAngle > System.Math.PI - 1e-07)
             {
                 return Geometry.Vector2.SignedAngle(direction, target - origin);
             }
             // Law of sines: the angle at the hit point opposite the known side from origin to
             // start.
             double targetAngle = System.Math.Asin(startDistance * System.Math.Sin(startAngle) / targetDistance);
-            double originAngle = 3.141592653589793 - startAngle - targetAngle;
+            double originAngle = System.Math.PI - startAngle - targetAngle;
             // Law of sines again gives how far to travel from start along direction.
             double travel = System.Math.Sin(originAngle) * targetDistance / System.Math.Sin(startAngle);
             var hitPoint = start + direction.Normalized() * travel;

@@ -89,7 +89,7 @@ namespace Geometry
             {
                 // The radians-to-degrees conversion, for example 0.0872665 rad gives about 5.0
                 // degrees.
-                list.Add(current.AngleToNextElement.Value * 180.0 / 3.1415926535897931);
+                list.Add(current.AngleToNextElement.Value * 180.0 / Math.PI);
                 // Every angle change reruns the whole Update, which detaches and reattaches all
                 // handlers and rebuilds the list.
                 current.AngleChanged += this.Update;

@@ -71,7 +71,7 @@ namespace Geometry
             // Law of cosines gives the angle at p2, between sides p2-p1 (num1) and p2-p3 (num3). A
             // zero-length side gives NaN, and rounding can push the cosine just past ±1, which
             // also gives NaN.
-            return 57.29577951308232 * Math.Acos((num3 * num3 + num1 * num1 - num2 * num2) / (2 * num1 * num3));
+            return RadiansToDegrees * Math.Acos((num3 * num3 + num1 * num1 - num2 * num2) / (2 * num1 * num3));
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Geometry
             {
                 if (y == 0)
                 {
-                    angle = x < 0 ? 3.141592653589793 : 0;
+                    angle = x < 0 ? Math.PI : 0;
                 }
                 else if (x > 0)
                 {
@@ -193,11 +193,11 @@ namespace Geometry
                 }
                 else if (y > 0)
                 {
-                    angle = 3.141592653589793 + Math.Atan(y / x);
+                    angle = Math.PI + Math.Atan(y / x);
                 }
                 else
                 {
-                    angle = -3.141592653589793 + Math.Atan(y / x);
+                    angle = -Math.PI + Math.Atan(y / x);
                 }
             }
             else if (y != 0)
@@ -219,14 +219,14 @@ namespace Geometry
         /// </summary>
         public static bool AreSegmentsParallel(PointF a, PointF b, PointF c, PointF d, double toleranceDegrees)
         {
-            double num1 = toleranceDegrees * 3.141592653589793 / 180;
+            double num1 = toleranceDegrees * Math.PI / 180;
             double num2 = Math.Atan2(b.Y - a.Y, b.X - a.X);
             double num3 = Math.Atan2(d.Y - c.Y, d.X - c.X);
             // Atan2 results lie in (−π, π], so opposite directions differ by about ±π. Those two
             // cases are tested next, which makes the test ignore segment direction.
             if (Math.Abs(num2 - num3) < num1) return true;
-            if (Math.Abs(num2 - num3 - 3.141592653589793) < num1) return true;
-            return Math.Abs(num2 - num3 + 3.141592653589793) < num1;
+            if (Math.Abs(num2 - num3 - Math.PI) < num1) return true;
+            return Math.Abs(num2 - num3 + Math.PI) < num1;
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace Geometry
             num = Math.Min(1.0, num);
             num = Math.Max(-1.0, num);
             // The tilt in degrees, from -90 to 90. For example, a dot product of 0.5 gives 30.
-            double value = Math.Asin(num) * 180.0 / 3.1415926535897931;
+            double value = Math.Asin(num) * 180.0 / Math.PI;
             // Changes of 0.0001 degree or less are ignored, so ScalarChanged is raised only on a
             // real change. Because Scalar starts at 0, a tilt of 0 at construction raises no
             // event.
