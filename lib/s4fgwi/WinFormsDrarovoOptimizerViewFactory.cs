@@ -3,9 +3,9 @@ namespace s4fgwi
     /// <summary>
     /// Makes the view of the Paused mode's optimisation window (OptimizationRunner's other model).
     /// </summary>
-    public class ColorSchemes : s4fgi.IDrarovoOptimizerViewFactory
+    public class WinFormsDrarovoOptimizerViewFactory : s4fgi.IDrarovoOptimizerViewFactory
     {
-        public static readonly ColorSchemes Default = new ColorSchemes();
+        public static readonly WinFormsDrarovoOptimizerViewFactory Default = new WinFormsDrarovoOptimizerViewFactory();
 
         public s4fgi.IOptimizerView CreateView()
         {
