@@ -496,7 +496,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IMoveSourcesViewFactory, s4fgwi.WinFormsMoveSourcesViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.ISubArrayEditorViewFactory, s4fgwi.WinFormsSubArrayEditorViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFilterSetsViewFactory, s4fgwi.WinFormsFilterSetsViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.IFirOptimizerViewFactory, s4fgwi.GuiDefaults>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IFirOptimizerViewFactory, s4fgwi.WinFormsFirOptimizerViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IDrarovoOptimizerViewFactory, s4fgwi.WinFormsDrarovoOptimizerViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IMatrixEditorViewFactory, s4fgwi.ServerViewHost>(container);
             // Each toolbar binding gets a toolbar of its own.

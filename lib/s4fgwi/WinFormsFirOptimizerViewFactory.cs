@@ -3,9 +3,9 @@ namespace s4fgwi
     /// <summary>
     /// Makes the view of the FIRmaker optimisation window (OptimizationRunner's FIR model).
     /// </summary>
-    public class GuiDefaults : s4fgi.IFirOptimizerViewFactory
+    public class WinFormsFirOptimizerViewFactory : s4fgi.IFirOptimizerViewFactory
     {
-        public static readonly GuiDefaults Instance = new GuiDefaults();
+        public static readonly WinFormsFirOptimizerViewFactory Instance = new WinFormsFirOptimizerViewFactory();
 
         public s4fgi.IOptimizerView CreateView()
         {
