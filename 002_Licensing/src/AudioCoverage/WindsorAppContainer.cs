@@ -498,7 +498,7 @@ namespace AudioCoverage
             ContainerExtensions.RegisterSingleton<s4fgi.IFilterSetsViewFactory, s4fgwi.WinFormsFilterSetsViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IFirOptimizerViewFactory, s4fgwi.WinFormsFirOptimizerViewFactory>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.IDrarovoOptimizerViewFactory, s4fgwi.WinFormsDrarovoOptimizerViewFactory>(container);
-            ContainerExtensions.RegisterSingleton<s4fgi.IMatrixEditorViewFactory, s4fgwi.ServerViewHost>(container);
+            ContainerExtensions.RegisterSingleton<s4fgi.IMatrixEditorViewFactory, s4fgwi.WinFormsMatrixEditorViewFactory>(container);
             // Each toolbar binding gets a toolbar of its own.
             ContainerExtensions.RegisterTransient<s4fgi.IToolbarView, s4fgwi.ToolbarView>(container);
             ContainerExtensions.RegisterSingleton<s4fgi.DefaultViewFactory, s4fgwi.WinFormsDefaultViewFactory>(container);

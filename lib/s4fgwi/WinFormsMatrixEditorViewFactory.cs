@@ -3,7 +3,7 @@ namespace s4fgwi
     /// <summary>
     /// Makes the input/output matrix editor of an optimisation, drawn on a chart of its own.
     /// </summary>
-    public class ServerViewHost : s4fgi.IMatrixEditorViewFactory
+    public class WinFormsMatrixEditorViewFactory : s4fgi.IMatrixEditorViewFactory
     {
         public s4fgi.IMatrixEditorView CreateView()
         {
