@@ -731,7 +731,7 @@ namespace Licensing
                     _context.FileSystem,
                     _context.LocaleInfo,
                     _context.DataValidation),
-                new ProgressDialogPresenter(new s4fgwi.EventSequence(), progress),
+                new ProgressDialogPresenter(new s4fgwi.ProgressDialog(), progress),
                 progress,
                 new s4fgwi.WinFormsGuiFramework(),
                 _context.SheetIndex,

@@ -15,7 +15,7 @@ namespace s4fgwi
         public PrimaryService()
         {
             creators.Add(typeof(s4fgi.GuiFramework), () => framework ?? (framework = new WinFormsGuiFramework()));
-            creators.Add(typeof(s4fgi.IProgressView), () => new EventSequence());
+            creators.Add(typeof(s4fgi.IProgressView), () => new ProgressDialog());
             creators.Add(typeof(s4fgi.IToolState), () => new ToolState());
             creators.Add(typeof(s4fgi.SummationView), () => new SummationOptionsView());
             creators.Add(typeof(s4fgi.grdh), () => new FilterHostWindow("Filter", "Filter"));

@@ -5,7 +5,7 @@ namespace s4fgwi
     {
         public s4fgi.IProgressView CreateView()
         {
-            return new EventSequence();
+            return new ProgressDialog();
         }
     }
 }

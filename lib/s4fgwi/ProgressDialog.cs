@@ -8,11 +8,11 @@ namespace s4fgwi
     /// The Windows Forms progress dialog (s4fgi.IProgressView): a modal window with a bar that counts
     /// completed steps up to the total. The count may be set from any thread.
     /// </summary>
-    public class EventSequence : Form, s4fgi.IProgressView
+    public class ProgressDialog : Form, s4fgi.IProgressView
     {
         private readonly ProgressBar bar;
 
-        public EventSequence()
+        public ProgressDialog()
         {
             FormBorderStyle = FormBorderStyle.FixedDialog;
             ControlBox = false;
