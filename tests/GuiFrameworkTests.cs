@@ -33,7 +33,7 @@ namespace Tests
         [Fact]
         public void GuiFactoryGivesOneFrameworkAndDockWindowsHoldingTheirView()
         {
-            s4fgi.GuiFactory factory = new s4fgwi.PrimaryService();
+            s4fgi.GuiFactory factory = new s4fgwi.WinFormsGuiFactory();
             Assert.Same(factory.Resolve(typeof(s4fgi.GuiFramework)), factory.Resolve(typeof(s4fgi.GuiFramework)));
             Assert.Throws<System.ArgumentException>(() => factory.Resolve(typeof(string)));
 

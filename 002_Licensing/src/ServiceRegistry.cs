@@ -7,7 +7,7 @@ namespace Licensing
 	internal static class ServiceLocator
 	{
 		private static readonly s4fgi.GuiFactory firstService =
-			new s4fgwi.PrimaryService();
+			new s4fgwi.WinFormsGuiFactory();
 		private static readonly s4gvg.ISecondaryService secondService =
 			new s4gvwi.SecondaryService();
 		private static readonly s4gi.DialogFactoryBase thirdService =

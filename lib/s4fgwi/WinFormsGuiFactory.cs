@@ -7,12 +7,12 @@ namespace s4fgwi
     /// The Windows Forms GUI factory: one GUI framework for the program, a new object for every
     /// other view it knows, and dock windows for filter hosts.
     /// </summary>
-    public class PrimaryService : s4fgi.GuiFactory
+    public class WinFormsGuiFactory : s4fgi.GuiFactory
     {
         private readonly Dictionary<Type, Func<object>> creators = new Dictionary<Type, Func<object>>();
         private s4fgi.GuiFramework framework;
 
-        public PrimaryService()
+        public WinFormsGuiFactory()
         {
             creators.Add(typeof(s4fgi.GuiFramework), () => framework ?? (framework = new WinFormsGuiFramework()));
             creators.Add(typeof(s4fgi.IProgressView), () => new ProgressDialog());
