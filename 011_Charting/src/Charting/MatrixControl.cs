@@ -427,13 +427,13 @@ namespace Charting
         /// </summary>
         public void Suspend()
         {
-            sqdo_lockcount++;
+            suspendCount++;
         }
         public void Resume()
         {
             // The counter is clamped at zero, so an extra Resume cannot let a later Suspend go
             // without effect.
-            sqdo_lockcount = Math.Max(sqdo_lockcount - 1, 0);
+            suspendCount = Math.Max(suspendCount - 1, 0);
         }
 
         /// <summary>
@@ -657,7 +657,7 @@ namespace Charting
         #endregion
 
         #region "Prozeduren"
-        private bool IsSuspended { get { return this.sqdo_lockcount != 0; } }
+        private bool IsSuspended { get { return this.suspendCount != 0; } }
 
         private void DrawCheckBox(Graphics Grafik, int row, int column)
         {
@@ -1540,7 +1540,7 @@ namespace Charting
 
         private bool allowRowColToggle = true;
 
-        private int sqdo_lockcount;
+        private int suspendCount;
 
         private ContentAlignment contentAlignment = ContentAlignment.MiddleCenter;
         /// <summary>Verschiebung der Matrix durch die Ausrichtung.</summary>
