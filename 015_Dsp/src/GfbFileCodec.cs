@@ -445,7 +445,7 @@ namespace s3
 			// The scale is chosen by sample count alone, so the two band counts must differ.
 			var freqs = samples == logFreqs.BandCount ? logFreqs : logFreqs2;
 			double[] fg = new double[samples];
-			double[] fptz = new double[samples];
+			double[] phases = new double[samples];
 			for (int i = 0; i < samples; i++)
 			{
 				log = log + "Reading Sample " + Convert.ToString(i + 1) + '\r';
@@ -457,9 +457,9 @@ namespace s3
 				// Column 2 (frequency) is not read; values are placed on the chosen scale's
 				// nominal bands in order.
 				fg[i] = reader.Tokens.GetDouble(3);
-				fptz[i] = reader.Tokens.GetDouble(4) * (Math.PI / 180);
+				phases[i] = reader.Tokens.GetDouble(4) * (Math.PI / 180);
 			}
-			generator = new ResponseGenerator(); generator.Curve.AssignCartesian(freqs, fg, fptz, 0);
+			generator = new ResponseGenerator(); generator.Curve.AssignCartesian(freqs, fg, phases, 0);
 			return ParseMode.Strict;
 		}
 		private static ParseMode ReadDesign(KeyReader reader, out string message, out FilterDesign design)
