@@ -193,9 +193,9 @@ namespace s3 {
 		/// range after limiting overflows in the unchecked cast.
 		/// </summary>
 		public void SetSamples(double[] samples) {
-			double num = 0.0;
+			double value = 0.0;
 			// A Scale of 0 gives an infinite factor here.
-			double num2 = 1.0 / sampleFormat.Scale;
+			double inverseScale = 1.0 / sampleFormat.Scale;
 			switch (sampleFormat.Type) {
 				case SampleType.Int16:
 					// The Int16 and Double arrays are reused when the length matches; the Int32
@@ -205,36 +205,36 @@ namespace s3 {
 					}
 					
 					for (int i = 0; i < int16Samples.Length; i++) {
-						num = samples[i];
+						value = samples[i];
 						if (!sampleFormat.Periodic) {
-							if (num < sampleFormat.Minimum) {
-								num = sampleFormat.Minimum;
+							if (value < sampleFormat.Minimum) {
+								value = sampleFormat.Minimum;
 							} else {
-								if (num > sampleFormat.Maximum) {
-									num = sampleFormat.Maximum;
+								if (value > sampleFormat.Maximum) {
+									value = sampleFormat.Maximum;
 								}
 							}
 						} else {
-							if (num >= sampleFormat.Maximum || num <= sampleFormat.Minimum) {
+							if (value >= sampleFormat.Maximum || value <= sampleFormat.Minimum) {
 								// Wraps into one period of width 2·Maximum centred on zero. With
 								// Maximum π, an input of 4.0 becomes 4.0 − 2π ≈ −2.283.
-								num -= 2.0 * sampleFormat.Maximum * Math.Round(num / (2.0 * sampleFormat.Maximum));
+								value -= 2.0 * sampleFormat.Maximum * Math.Round(value / (2.0 * sampleFormat.Maximum));
 							}
 						}
 						
-						int16Samples[i] = (short)Math.Round(num2 * num);
+						int16Samples[i] = (short)Math.Round(inverseScale * value);
 					}
 					break;
 				case SampleType.Int32:
 					int32Samples = new int[samples.Length];
 					for (int j = 0; j < int32Samples.Length; j++) {
-						int32Samples[j] = (int)Math.Round(num2 * this.Limit(samples[j]));
+						int32Samples[j] = (int)Math.Round(inverseScale * this.Limit(samples[j]));
 					}
 					break;
 				case SampleType.Single:
 					singleSamples = new float[samples.Length];
 					for (int k = 0; k < singleSamples.Length; k++) {
-						singleSamples[k] = (float)(num2 * this.Limit(samples[k]));
+						singleSamples[k] = (float)(inverseScale * this.Limit(samples[k]));
 					}
 					break;
 				case SampleType.Double: {
@@ -245,27 +245,27 @@ namespace s3 {
 						double maximum = sampleFormat.Maximum;
 						if (!sampleFormat.Periodic) {
 							for (int l = 0; l < doubleSamples.Length; l++) {
-								num = samples[l];
-								if (num < minimum) {
-									num = minimum;
+								value = samples[l];
+								if (value < minimum) {
+									value = minimum;
 								} else {
-									if (num > maximum) {
-										num = maximum;
+									if (value > maximum) {
+										value = maximum;
 									}
 								}
-								doubleSamples[l] = num2 * num;
+								doubleSamples[l] = inverseScale * value;
 							}
 						} else {
 							// The period and its reciprocal are precomputed so the loop multiplies
 							// rather than divides.
-							double num3 = 2.0 * maximum;
-							double num4 = 1.0 / (2.0 * maximum);
+							double period = 2.0 * maximum;
+							double inversePeriod = 1.0 / (2.0 * maximum);
 							for (int m = 0; m < doubleSamples.Length; m++) {
-								num = samples[m];
-								if (num >= maximum || num <= minimum) {
-									num -= num3 * Math.Round(num * num4);
+								value = samples[m];
+								if (value >= maximum || value <= minimum) {
+									value -= period * Math.Round(value * inversePeriod);
 								}
-								doubleSamples[m] = num2 * num;
+								doubleSamples[m] = inverseScale * value;
 							}
 						}
 						break;
@@ -412,27 +412,27 @@ namespace s3 {
 						break;
 					}
 				case SampleType.Double: {
-						double num = 0.0;
-						double num2 = 1.0 / sampleFormat.Scale;
+						double value = 0.0;
+						double inverseScale = 1.0 / sampleFormat.Scale;
 						for (int j = 0; j < doubleSamples.Length; j++) {
 							// Converts to real units before the factor and limit are applied, then
 							// divides by Scale again when storing.
-							num = doubleSamples[j] * sampleFormat.Scale * factor;
+							value = doubleSamples[j] * sampleFormat.Scale * factor;
 							if (!sampleFormat.Periodic) {
-								if (num < sampleFormat.Minimum) {
-									num = sampleFormat.Minimum;
+								if (value < sampleFormat.Minimum) {
+									value = sampleFormat.Minimum;
 								} else {
-									if (num > sampleFormat.Maximum) {
-										num = sampleFormat.Maximum;
+									if (value > sampleFormat.Maximum) {
+										value = sampleFormat.Maximum;
 									}
 								}
 							} else {
-								if (num >= sampleFormat.Maximum || num <= sampleFormat.Minimum) {
-									num -= 2.0 * sampleFormat.Maximum * Math.Round(num / (2.0 * sampleFormat.Maximum));
+								if (value >= sampleFormat.Maximum || value <= sampleFormat.Minimum) {
+									value -= 2.0 * sampleFormat.Maximum * Math.Round(value / (2.0 * sampleFormat.Maximum));
 								}
 							}
 							
-							doubleSamples[j] = num2 * num;
+							doubleSamples[j] = inverseScale * value;
 						}
 						this.extremaDirty = true;
 						break;
@@ -452,12 +452,12 @@ namespace s3 {
 			// 0.
 			writer.WriteInt16(0);
 			writer.WriteInt16(0);
-			int num = 0;
+			int encoding = 0;
 			
 			switch (sampleFormat.Type) {
 				case SampleType.Int16:
-					num = 1;
-					writer.WriteInt32(num);
+					encoding = 1;
+					writer.WriteInt32(encoding);
 					writer.WriteInt32(int16Samples.Length);
 					short[] array;
 					ByteCodec.Compress(int16Samples, true, 8, out array);
@@ -467,21 +467,21 @@ namespace s3 {
 					}
 					break;
 				case SampleType.Int32:
-					writer.WriteInt32(num);
+					writer.WriteInt32(encoding);
 					writer.WriteInt32(int32Samples.Length);
 					for (int j = 0; j < int32Samples.Length; j++) {
 						writer.WriteInt32(int32Samples[j]);
 					}
 					break;
 				case SampleType.Single:
-					writer.WriteInt32(num);
+					writer.WriteInt32(encoding);
 					writer.WriteInt32(singleSamples.Length);
 					for (int k = 0; k < singleSamples.Length; k++) {
 						writer.WriteSingle(singleSamples[k]);
 					}
 					break;
 				case SampleType.Double:
-					writer.WriteInt32(num);
+					writer.WriteInt32(encoding);
 					writer.WriteInt32(doubleSamples.Length);
 					for (int l = 0; l < doubleSamples.Length; l++) {
 						writer.WriteDouble(doubleSamples[l]);
@@ -497,79 +497,79 @@ namespace s3 {
 		/// reader is left at the block's end.
 		/// </summary>
 		public int Read(IBinaryReader reader) {
-			long num = reader.GetPosition();
-			int num2 = reader.ReadInt32();
-			if (num2 <= 0) {
+			long startPos = reader.GetPosition();
+			int boxLen = reader.ReadInt32();
+			if (boxLen <= 0) {
 				return -1;
 			}
-			short num3 = reader.ReadInt16();
-			if (num3 < 0 || num3 > 0) {
-				reader.SetPosition(num + num2);
+			short version = reader.ReadInt16();
+			if (version < 0 || version > 0) {
+				reader.SetPosition(startPos + boxLen);
 				return -1;
 			}
 			
-			short num4 = reader.ReadInt16();
+			short reserved16 = reader.ReadInt16();
 			// A negative second Int16 skips the payload, yet the call still returns 0 and marks
 			// the extrema dirty.
-			if (num4 >= 0) {
-				int num5 = reader.ReadInt32();
-				int num6 = reader.ReadInt32();
-				long blockEnd = num + num2;
+			if (reserved16 >= 0) {
+				int encoding = reader.ReadInt32();
+				int count = reader.ReadInt32();
+				long blockEnd = startPos + boxLen;
 				switch (sampleFormat.Type) {
 					case SampleType.Int16:
 						// An unknown code for Int16 leaves the samples unchanged.
-						switch (num5) {
+						switch (encoding) {
 							case 0:
-								if (!FitsInBlock(reader, blockEnd, num6, 2)) {
+								if (!FitsInBlock(reader, blockEnd, count, 2)) {
 									reader.SetPosition(blockEnd);
 									return -1;
 								}
-								int16Samples = new short[num6];
-								for (int i = 0; i < num6; i++) {
+								int16Samples = new short[count];
+								for (int i = 0; i < count; i++) {
 									int16Samples[i] = reader.ReadInt16();
 								}
 								break;
 							case 1: {
-									int num7 = reader.ReadInt32();
-									if (num6 < 0 || !FitsInBlock(reader, blockEnd, num7, 2)) {
+									int packedLength = reader.ReadInt32();
+									if (count < 0 || !FitsInBlock(reader, blockEnd, packedLength, 2)) {
 										reader.SetPosition(blockEnd);
 										return -1;
 									}
 									// The packed word count is read as bytes, two per word, and
-									// decoded to exactly num6 samples.
-									byte[] packed = reader.ReadBytes(2 * num7);
-									ByteCodec.Decompress(packed, num6, true, 8, out int16Samples);
+									// decoded to exactly count samples.
+									byte[] packed = reader.ReadBytes(2 * packedLength);
+									ByteCodec.Decompress(packed, count, true, 8, out int16Samples);
 									break;
 								}
 						}
 						break;
 					case SampleType.Int32:
-						if (!FitsInBlock(reader, blockEnd, num6, 4)) {
+						if (!FitsInBlock(reader, blockEnd, count, 4)) {
 							reader.SetPosition(blockEnd);
 							return -1;
 						}
-						int32Samples = new int[num6];
-						for (int j = 0; j < num6; j++) {
+						int32Samples = new int[count];
+						for (int j = 0; j < count; j++) {
 							int32Samples[j] = reader.ReadInt32();
 						}
 						break;
 					case SampleType.Single:
-						if (!FitsInBlock(reader, blockEnd, num6, 4)) {
+						if (!FitsInBlock(reader, blockEnd, count, 4)) {
 							reader.SetPosition(blockEnd);
 							return -1;
 						}
-						singleSamples = new float[num6];
-						for (int k = 0; k < num6; k++) {
+						singleSamples = new float[count];
+						for (int k = 0; k < count; k++) {
 							singleSamples[k] = reader.ReadSingle();
 						}
 						break;
 					case SampleType.Double:
-						if (!FitsInBlock(reader, blockEnd, num6, 8)) {
+						if (!FitsInBlock(reader, blockEnd, count, 8)) {
 							reader.SetPosition(blockEnd);
 							return -1;
 						}
-						doubleSamples = new double[num6];
-						for (int l = 0; l < num6; l++) {
+						doubleSamples = new double[count];
+						for (int l = 0; l < count; l++) {
 							doubleSamples[l] = reader.ReadDouble();
 						}
 						break;
@@ -577,7 +577,7 @@ namespace s3 {
 			}
 			
 			this.extremaDirty = true;
-			reader.SetPosition(num + num2);
+			reader.SetPosition(startPos + boxLen);
 			return 0;
 		}
 		/// <summary>
