@@ -53,16 +53,16 @@ namespace s3 {
 		/// </summary>
 		public static bool Compare (FloatSignal signal, CompactFrequencyResponse reference, bool option) {
 			SampledScale di_sstep;
-			double[] array;
-			double[] array2;
-			double num;
-			signal.ExtractParts(out di_sstep, out array, out array2, out num);
+			double[] magnitudes;
+			double[] phases;
+			double offset;
+			signal.ExtractParts(out di_sstep, out magnitudes, out phases, out offset);
 			
 			SampledScale di_tstep;
-			double[] array3;
-			double[] array4;
-			double num2;
-			reference.Get(out di_tstep, out array3, out array4, out num2);
+			double[] referenceMagnitudes;
+			double[] referenceLimits;
+			double referenceDelay;
+			reference.Get(out di_tstep, out referenceMagnitudes, out referenceLimits, out referenceDelay);
 			
 			return true;
 		}
@@ -76,18 +76,18 @@ namespace s3 {
 			FloatSignal signal = new FloatSignal(scale.Clone2());
 			CompactFrequencyResponse reference = new CompactFrequencyResponse(scale.Clone2());
 			
-			double[] array = new double[scale.BandCount];
-			double[] array2 = new double[scale.BandCount];
+			double[] magnitudes = new double[scale.BandCount];
+			double[] phases = new double[scale.BandCount];
 			for (int i = 0; i < scale.BandCount; i++) {
-				array[i] = i;
-				array2[i] = i * 0.1;
+				magnitudes[i] = i;
+				phases[i] = i * 0.1;
 			}
 			
-			double num = 0.0;
+			double delay = 0.0;
 			
-			signal.ImportParts(scale.Clone2(), array, array2, num);
+			signal.ImportParts(scale.Clone2(), magnitudes, phases, delay);
 			
-			reference.Set(scale.Clone2(), array, array2, num);
+			reference.Set(scale.Clone2(), magnitudes, phases, delay);
 			
 			FloatSignal copy = signal.Clone11();
 			CompactFrequencyResponse referenceCopy = reference.Clone();
@@ -120,7 +120,7 @@ namespace s3 {
 			}
 			
 			double di_phaseatzero = 0.0;
-			double num = 1.0;
+			double gain = 1.0;
 			SignalData data = (SignalData)source;
 			reference = new CompactFrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
@@ -128,24 +128,24 @@ namespace s3 {
 				return;
 			}
 			
-			double[] array;
-			double[] array2;
-			data.ToPolar(out array, out array2);
+			double[] magnitudes;
+			double[] phases;
+			data.ToPolar(out magnitudes, out phases);
 			
-			int num2 = array.Length;
-			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
+			int binCount = magnitudes.Length;
+			double binSpacing = data.SampleRateHz / 2.0 / (binCount - 1);
 			
-			VectorMath.ScaleVector(array, num);
+			VectorMath.ScaleVector(magnitudes, gain);
 			
-			for (int i = 0; i < array2.Length; i++) {
-				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+			for (int i = 0; i < phases.Length; i++) {
+				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
 			}
 			
-			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
 			FloatSignal signal = new FloatSignal(reference.Axis.Clone2());
 			// Passes false where ShortSignal passes true for the same call.
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 		}
 	}
 }

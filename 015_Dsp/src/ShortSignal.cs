@@ -84,12 +84,12 @@ namespace s3 {
 			reference.Get(out di_tstep, out di_amplspectrum, out di_frequencies, out di_frequencystep);
 			
 			for (int i = 0; i < di_tstep.BandCount; i++) {
-				double num;
-				double num2;
-				reference.SampleAt(di_tstep.OctaveOfPosition(i), out num, out num2);
-				double num3;
-				double num4;
-				signal.SampleBoth(di_sstep.OctaveOfPosition(i), out num3, out num4);
+				double referenceMag;
+				double referencePhase;
+				reference.SampleAt(di_tstep.OctaveOfPosition(i), out referenceMag, out referencePhase);
+				double signalMag;
+				double signalPhase;
+				signal.SampleBoth(di_sstep.OctaveOfPosition(i), out signalMag, out signalPhase);
 			}
 			
 			return true;
@@ -105,18 +105,18 @@ namespace s3 {
 			ShortSignal signal = new ShortSignal(scale.Clone2());
 			FrequencyResponse reference = new FrequencyResponse(scale.Clone2());
 			
-			double[] array = new double[scale.BandCount];
-			double[] array2 = new double[scale.BandCount];
+			double[] magnitudes = new double[scale.BandCount];
+			double[] phases = new double[scale.BandCount];
 			for (int i = 0; i < scale.BandCount; i++) {
-				array[i] = i;
-				array2[i] = i * 0.1;
+				magnitudes[i] = i;
+				phases[i] = i * 0.1;
 			}
 			
-			double num = 0.5;
+			double delay = 0.5;
 			
-			signal.ImportParts(scale.Clone2(), array, array2, num);
+			signal.ImportParts(scale.Clone2(), magnitudes, phases, delay);
 			
-			reference.Set(scale.Clone2(), array, array2, num);
+			reference.Set(scale.Clone2(), magnitudes, phases, delay);
 			
 			signal.Finish();
 			reference.WrapPhase();
@@ -178,7 +178,7 @@ namespace s3 {
 			}
 			
 			double di_phaseatzero = 0.0;
-			double num = 1.0;
+			double gain = 1.0;
 			SignalData data = (SignalData)source;
 			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
@@ -186,28 +186,28 @@ namespace s3 {
 				return;
 			}
 			
-			double[] array;
-			double[] array2;
-			data.ToPolar(out array, out array2);
+			double[] magnitudes;
+			double[] phases;
+			data.ToPolar(out magnitudes, out phases);
 			
-			int num2 = array.Length;
+			int binCount = magnitudes.Length;
 			// Bin spacing is half the sample rate spread over the n−1 gaps; for example a rate of
 			// 48000 with 1025 bins gives 24000/1024 = 23.4375.
-			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
+			double binSpacing = data.SampleRateHz / 2.0 / (binCount - 1);
 			
-			VectorMath.ScaleVector(array, num);
+			VectorMath.ScaleVector(magnitudes, gain);
 			
-			for (int i = 0; i < array2.Length; i++) {
+			for (int i = 0; i < phases.Length; i++) {
 				// With di_phaseatzero equal to 0 the added term is zero, so this only wraps the
 				// phase into ±π.
-				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
 			}
 			
-			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
 			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
 			// Copies are passed so the reference and the signal do not share arrays.
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
 		}
 		
@@ -223,7 +223,7 @@ namespace s3 {
 			}
 
 			double di_phaseatzero = 0.0;
-			double num = 1.0;
+			double gain = 1.0;
 			SignalData data = (SignalData)source;
 			reference = new FrequencyResponse(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			result = WaveformFactory.ConvertToSampled(ref data, out output);
@@ -231,23 +231,23 @@ namespace s3 {
 				return null;
 			}
 			
-			double[] array;
-			double[] array2;
-			data.ToPolar(out array, out array2);
+			double[] magnitudes;
+			double[] phases;
+			data.ToPolar(out magnitudes, out phases);
 			
-			int num2 = array.Length;
-			double num3 = data.SampleRateHz / 2.0 / (num2 - 1);
+			int binCount = magnitudes.Length;
+			double binSpacing = data.SampleRateHz / 2.0 / (binCount - 1);
 			
-			VectorMath.ScaleVector(array, num);
+			VectorMath.ScaleVector(magnitudes, gain);
 			
-			for (int i = 0; i < array2.Length; i++) {
-				array2[i] = MathUtil.Wrap(array2[i] + i * num3 * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+			for (int i = 0; i < phases.Length; i++) {
+				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
 			}
 			
-			reference.FromTimeSeries((double[])array.Clone(), (double[])array2.Clone(), num3);
+			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
 			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
-			signal.Reconstruct((double[])array.Clone(), (double[])array2.Clone(), num3, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			return signal;
 		}
 		
@@ -265,16 +265,16 @@ namespace s3 {
 			ShortSignal second = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			
 			SampledScale di_sstep;
-			double[] array;
-			double[] array2;
-			double num;
-			first.ExtractParts(out di_sstep, out array, out array2, out num);
+			double[] firstMagnitudes;
+			double[] firstPhases;
+			double firstOffset;
+			first.ExtractParts(out di_sstep, out firstMagnitudes, out firstPhases, out firstOffset);
 			
 			SampledScale di_sstep2;
-			double[] array3;
-			double[] array4;
-			double num2;
-			second.ExtractParts(out di_sstep2, out array3, out array4, out num2);
+			double[] secondMagnitudes;
+			double[] secondPhases;
+			double secondOffset;
+			second.ExtractParts(out di_sstep2, out secondMagnitudes, out secondPhases, out secondOffset);
 		}
 		
 		/// <summary>
@@ -291,16 +291,16 @@ namespace s3 {
 			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
 			SampledScale di_sstep;
-			double[] array;
-			double[] array2;
-			double num;
-			first.ExtractParts(out di_sstep, out array, out array2, out num);
+			double[] firstMagnitudes;
+			double[] firstPhases;
+			double firstOffset;
+			first.ExtractParts(out di_sstep, out firstMagnitudes, out firstPhases, out firstOffset);
 			
 			SampledScale di_tstep;
-			double[] array3;
-			double[] array4;
-			double num2;
-			second.ExtractParts(out di_tstep, out array3, out array4, out num2);
+			double[] secondMagnitudes;
+			double[] secondPhases;
+			double secondOffset;
+			second.ExtractParts(out di_tstep, out secondMagnitudes, out secondPhases, out secondOffset);
 		}
 	}
 }
