@@ -183,29 +183,29 @@ namespace s3
 			string str = "";
 			str = KeyText(FieldLabel.FilterKey) + ", " + TextHelper.Quote(filter.Caption) + ", " + TextHelper.Quote(filter.Name);
 			writer.WriteLine(Indent(indent) + str);
-			string str2 = "";
+			string kindLabel = "";
 
 			switch ((filter).Kind)
 
 			{
 			case FilterKind.IirFilter:
 
-				str2 = KeyText(FieldLabel.IirFilterLabel);
+				kindLabel = KeyText(FieldLabel.IirFilterLabel);
 				break;
 			case FilterKind.ThirdOctaveSpectrum:
 
-				str2 = KeyText(FieldLabel.ThirdOctaveSpectrumLabel);
+				kindLabel = KeyText(FieldLabel.ThirdOctaveSpectrumLabel);
 				// A curve on the metric log scale is labelled as 1/3rd spectrum; any other scale
 				// is labelled Log Spectrum, which only files with version 1.02 may be read back
 				// with.
 				if (!((FrequencyResponse2)((ResponseGenerator)filter).Curve).Frequencies.MatchesScale(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric)))
 				{
-					str2 = KeyText(FieldLabel.LogSpectrumLabel);
+					kindLabel = KeyText(FieldLabel.LogSpectrumLabel);
 				}
 				break;
 			case FilterKind.FirFilter:
 
-				str2 = KeyText(FieldLabel.FirFilterLabel);
+				kindLabel = KeyText(FieldLabel.FirFilterLabel);
 				break;
 			default:
 
@@ -213,7 +213,7 @@ namespace s3
 				// written, so the output is left partial.
 				return ParseMode.Lenient;
 			}
-			str = KeyText(FieldLabel.FilterKindKey) + ", " + str2;
+			str = KeyText(FieldLabel.FilterKindKey) + ", " + kindLabel;
 			writer.WriteLine(Indent(indent + 1) + str);
 			str = KeyText(FieldLabel.BypassKey) + ", " + TextHelper.Quote((filter).IsBypassed ? "Yes" : "No");
 			writer.WriteLine(Indent(indent + 1) + str);
@@ -702,31 +702,31 @@ namespace s3
 				message = str + " - " + message;
 				return ParseMode.Lenient;
 			}
-			string str2 = reader.Tokens.GetText(2);
-			if (str2 == KeyText(FieldLabel.IirFilterLabel, false))
+			string kindText = reader.Tokens.GetText(2);
+			if (kindText == KeyText(FieldLabel.IirFilterLabel, false))
 			{
 
 				filterType = FilterKind.IirFilter;
 			}
-			else if (str2 == KeyText(FieldLabel.ThirdOctaveSpectrumLabel, false))
+			else if (kindText == KeyText(FieldLabel.ThirdOctaveSpectrumLabel, false))
 			{
 
 				interpolate = true;
 				filterType = FilterKind.ThirdOctaveSpectrum;
 			}
-			else if (str2 == KeyText(FieldLabel.LogSpectrumLabel, false) & allowLogSpectrum)
+			else if (kindText == KeyText(FieldLabel.LogSpectrumLabel, false) & allowLogSpectrum)
 			{
 
 				filterType = FilterKind.ThirdOctaveSpectrum;
 			}
-			else if (str2 == KeyText(FieldLabel.FirFilterLabel, false))
+			else if (kindText == KeyText(FieldLabel.FirFilterLabel, false))
 			{
 
 				filterType = FilterKind.FirFilter;
 			}
 			else
 			{
-				message = str + " - Unknown kind of filter: " + str2;
+				message = str + " - Unknown kind of filter: " + kindText;
 				return ParseMode.Lenient;
 			}
 			if (!reader.ExpectKey(KeyText(FieldLabel.BypassKey, false), 2, out message))
@@ -839,10 +839,10 @@ namespace s3
 
 		public static ParseMode LoadFilterBank(string path, out MixerChannel channel, out ConfigEntry entry)
 		{
-			using (StreamReader str = new StreamReader(path))
+			using (StreamReader streamReader = new StreamReader(path))
 			{
-				ParseMode returnValue = ParseFilterBank(str, out channel, out entry);
-				str.Close();
+				ParseMode returnValue = ParseFilterBank(streamReader, out channel, out entry);
+				streamReader.Close();
 				return returnValue;
 			}
 		}
@@ -850,50 +850,50 @@ namespace s3
 		public static ParseMode ParseFilterBank(KeyReader reader, out MixerChannel channel, out ConfigEntry entry)
 		{
 			string str = null;
-			string str2 = null;
-			string str3 = null;
+			string message = null;
+			string log = null;
 			bool success = false;
 			string filePath = "";
 			channel = new MixerChannel();
 			// This loop runs exactly once, so break can act as an early exit to the error report
-			// with str2 holding the cause.
+			// with message holding the cause.
 			for (int i1 = -1; i1 < 0; i1++)
 			{
 
-				str3 = "Reading GFB Header" + '\r';
-				if (!reader.ExpectKey(KeyText(FieldLabel.GfbKey, false), 1, out str2))
+				log = "Reading GFB Header" + '\r';
+				if (!reader.ExpectKey(KeyText(FieldLabel.GfbKey, false), 1, out message))
 				{
 					break;
 				}
-				if (!reader.ExpectKey(KeyText(FieldLabel.FormatKey, false), 2, out str2))
+				if (!reader.ExpectKey(KeyText(FieldLabel.FormatKey, false), 2, out message))
 				{
 					break;
 				}
 				if (reader.Tokens.GetText(2) != "General Lspk")
 				{
-					str2 = "The file uses an unknown format. The format key expected is General Lspk.";
+					message = "The file uses an unknown format. The format key expected is General Lspk.";
 					break;
 				}
-				if (!reader.ExpectKey(KeyText(FieldLabel.FormatVersionKey, false), 2, out str2))
+				if (!reader.ExpectKey(KeyText(FieldLabel.FormatVersionKey, false), 2, out message))
 				{
 					break;
 				}
 				string formatVersion = reader.Tokens.GetText(2);
 				if (formatVersion != "1.0" && formatVersion != "1.01" && formatVersion != "1.02")
 				{
-					str2 = "The file uses an unknown format version. Please make sure that the file is compatible and that the latest software version is installed.";
+					message = "The file uses an unknown format version. Please make sure that the file is compatible and that the latest software version is installed.";
 					break;
 				}
 				bool version102 = formatVersion == "1.02";
 
-				string str5 = "Reading Filter Bank";
-				if (!reader.ExpectKey(KeyText(FieldLabel.BypassKey, false), 2, out str2))
+				string stage = "Reading Filter Bank";
+				if (!reader.ExpectKey(KeyText(FieldLabel.BypassKey, false), 2, out message))
 				{
-					str2 = str5 + " - " + str2;
+					message = stage + " - " + message;
 					break;
 				}
 				channel.IsEnabled = reader.Tokens.GetText(2).ToLower() == "yes";
-				string[] array = new string[]
+				string[] keys = new string[]
 				{
 					KeyText(FieldLabel.MuteInputKey, false),
 					KeyText(FieldLabel.GainKey, false)
@@ -905,40 +905,40 @@ namespace s3
 				};
 				// Mute Input is optional: index 0 means it was found and Gain must follow, index 1
 				// means Gain came directly, and -1 means neither was found.
-				int num = reader.ExpectKeys(array, numParams, out str2);
-				if (num == -1)
+				int keyIndex = reader.ExpectKeys(keys, numParams, out message);
+				if (keyIndex == -1)
 				{
-					str2 = str5 + " - " + str2;
+					message = stage + " - " + message;
 					break;
 				}
-				if (num == 0)
+				if (keyIndex == 0)
 				{
 					channel.IsLooping = (reader.Tokens.GetText(2).ToLower() == "yes");
-					if (!reader.ExpectKey(KeyText(FieldLabel.GainKey, false), 2, out str2))
+					if (!reader.ExpectKey(KeyText(FieldLabel.GainKey, false), 2, out message))
 					{
-						str2 = str5 + " - " + str2;
+						message = stage + " - " + message;
 						break;
 					}
 				}
 				channel.Gain = reader.Tokens.GetDouble(2);
-				if (!reader.ExpectKey(KeyText(FieldLabel.DelayKey, false), 2, out str2))
+				if (!reader.ExpectKey(KeyText(FieldLabel.DelayKey, false), 2, out message))
 				{
-					str2 = str5 + " - " + str2;
+					message = stage + " - " + message;
 					break;
 				}
 				channel.Balance = reader.Tokens.GetDouble(2) / 1000;
-				if (!reader.ExpectKey(KeyText(FieldLabel.InvertPolarityKey, false), 2, out str2))
+				if (!reader.ExpectKey(KeyText(FieldLabel.InvertPolarityKey, false), 2, out message))
 				{
-					str2 = str5 + " - " + str2;
+					message = stage + " - " + message;
 					break;
 				}
 				channel.UseFinish = (reader.Tokens.GetText(2).ToLower() == "yes");
-				str3 += "Reading Filter Set" + '\r';
+				log += "Reading Filter Set" + '\r';
 
 				ItemCollection tmp = null;
-				if (ReadFilters(reader, version102, out str2, ref str3, out tmp) == ParseMode.Lenient)
+				if (ReadFilters(reader, version102, out message, ref log, out tmp) == ParseMode.Lenient)
 				{
-					str2 = str5 + " - " + str2;
+					message = stage + " - " + message;
 					break;
 				}
 				channel.Filters = tmp;
@@ -951,7 +951,7 @@ namespace s3
 			else
 			{
 				str = "Could not read file: " + '\r' + "The files uses an unknown format. The parser stopped at line position: " + Convert.ToString(reader.LineNumber);
-				str = str + '\r' + '\r' + str2 + '\r';
+				str = str + '\r' + '\r' + message + '\r';
 
 				// On failure the channel is set to null, so callers must check the result before
 				// using it.
@@ -959,14 +959,14 @@ namespace s3
 
 			}
 			// The returned mode is the entry's mode: Strict on success and Lenient on any failure.
-			entry = new ConfigEntry(success ? ParseMode.Strict : ParseMode.Lenient, str3, str, filePath);
+			entry = new ConfigEntry(success ? ParseMode.Strict : ParseMode.Lenient, log, str, filePath);
 			return entry.Mode;
 		}
 
 		public static ParseMode ParseFilterBank(StreamReader streamReader, out MixerChannel channel, out ConfigEntry entry)
 		{
-			KeyReader str = new KeyReader(streamReader);
-			return ParseFilterBank(str, out channel, out entry);
+			KeyReader reader = new KeyReader(streamReader);
+			return ParseFilterBank(reader, out channel, out entry);
 		}
 	}
 }
