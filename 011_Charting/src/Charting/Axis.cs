@@ -113,19 +113,19 @@ namespace Charting {
         /// gap and narrows the layout. Any other AxisKind value leaves the layout unchanged.
         /// </summary>
         internal void ApplyExpansion(float requiredRange) {
-            float num2 = requiredRange - this.Range;
+            float gap = requiredRange - this.Range;
             switch (this.expansion) {
                 case AxisKind.Primary:
-                    this.UpdateLayoutMinimum(this.MinimumValue - (((float)0.5F) * num2));
-                    this.UpdateLayoutMaximum(this.MaximumValue + (((float)0.5F) * num2));
+                    this.UpdateLayoutMinimum(this.MinimumValue - (((float)0.5F) * gap));
+                    this.UpdateLayoutMaximum(this.MaximumValue + (((float)0.5F) * gap));
                     break;
 
                 case AxisKind.Secondary:
-                    this.UpdateLayoutMinimum(this.MinimumValue - num2);
+                    this.UpdateLayoutMinimum(this.MinimumValue - gap);
                     break;
 
                 case AxisKind.Tertiary:
-                    this.UpdateLayoutMaximum(this.MaximumValue + num2);
+                    this.UpdateLayoutMaximum(this.MaximumValue + gap);
                     break;
             }
         }

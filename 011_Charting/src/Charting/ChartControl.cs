@@ -539,8 +539,8 @@ namespace Charting
             }
             set
             {
-                bool flag = this.title != value;
-                if (flag)
+                bool changed = this.title != value;
+                if (changed)
                 {
                     this.title = value;
                     base.Invalidate();
@@ -1123,18 +1123,18 @@ namespace Charting
 
         private bool HasLayers()
         {
-            bool flag;
+            bool hasLayers;
             object syncRoot;
             Monitor.Enter(syncRoot = this.syncRoot);
             try
             {
-                flag = this.layers.Count > 0;
+                hasLayers = this.layers.Count > 0;
             }
             finally
             {
                 Monitor.Exit(syncRoot);
             }
-            return flag;
+            return hasLayers;
         }
 
         private void ClearLayers()

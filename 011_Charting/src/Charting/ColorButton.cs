@@ -132,18 +132,18 @@ namespace Charting
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            int num = 0;
+            int pressOffset = 0;
             // While the mouse is held, the button looks pressed only when the cursor is over it,
             // as a standard button does.
             if (this.pickerOpen || (mouseDown && RectangleToScreen(ClientRectangle).Contains(Cursor.Position)))
             {
                 ControlPaint.DrawButton(e.Graphics, ClientRectangle, ButtonState.Pushed);
                 // When pressed, the swatch and arrow move one pixel down and right.
-                num = 1;
+                pressOffset = 1;
             }
             // The swatch keeps a 5 pixel margin and leaves 24 pixels on the right for the
             // separator and arrow; on an 80x24 button it is 56x13 at (5,5).
-            Rectangle rectangle = new Rectangle(ClientRectangle.Left + 5 + num, ClientRectangle.Top + 5 + num, ClientRectangle.Width - 24, ClientRectangle.Height - 11);
+            Rectangle rectangle = new Rectangle(ClientRectangle.Left + 5 + pressOffset, ClientRectangle.Top + 5 + pressOffset, ClientRectangle.Width - 24, ClientRectangle.Height - 11);
             Pen pen = new Pen(SystemColors.ControlDark);
             using (pen)
             {
@@ -172,7 +172,7 @@ namespace Charting
             {
                 // The arrow is drawn 9 to 13 pixels right of the swatch as three rows narrowing to
                 // a point.
-                Point point = new Point(rectangle.Right, (ClientRectangle.Height + num) / 2);
+                Point point = new Point(rectangle.Right, (ClientRectangle.Height + pressOffset) / 2);
                 e.Graphics.DrawLine(pen3, point.X + 9, point.Y - 1, point.X + 13, point.Y - 1);
                 e.Graphics.DrawLine(pen3, point.X + 10, point.Y, point.X + 12, point.Y);
                 e.Graphics.DrawLine(pen3, point.X + 11, point.Y, point.X + 11, point.Y + 1);
