@@ -132,9 +132,9 @@ namespace Charting
 			this.orientation = orientation;
 		}
 
-		public AngularAxis(S3.GUI.GeoOrientation orientation, S3.GUI.PolarDirection direction, S3.GUI.ChartIntervals intervals, bool wrapNegative, bool signedLabels, string text1,
-			string text2, string text3, int length1, int length2, int length3, bool enabled)
-			: base(text1, text2, text3, length1, length2, length3, enabled)
+		public AngularAxis(S3.GUI.GeoOrientation orientation, S3.GUI.PolarDirection direction, S3.GUI.ChartIntervals intervals, bool wrapNegative, bool signedLabels, string suffix,
+			string prefix, string minLabelWidthText, int majorTickLength, int mediumTickLength, int minorTickLength, bool showGridLines)
+			: base(suffix, prefix, minLabelWidthText, majorTickLength, mediumTickLength, minorTickLength, showGridLines)
 		{
 			this.direction = direction;
 			this.orientation = orientation;
@@ -326,9 +326,9 @@ namespace Charting
 			this.labelAxes = labelAxes;
 		}
 
-		public RadialAxis(float centerValue, float outerValue, System.Windows.Forms.AnchorStyles labelAxes, string text1,
-			string text2, string text3, int length1, int length2, int length3, bool enabled)
-			: base(text1, text2, text3, length1, length2, length3, enabled)
+		public RadialAxis(float centerValue, float outerValue, System.Windows.Forms.AnchorStyles labelAxes, string suffix,
+			string prefix, string minLabelWidthText, int majorTickLength, int mediumTickLength, int minorTickLength, bool showGridLines)
+			: base(suffix, prefix, minLabelWidthText, majorTickLength, mediumTickLength, minorTickLength, showGridLines)
 		{
 			this.centerValue = centerValue;
 			this.outerValue = outerValue;
