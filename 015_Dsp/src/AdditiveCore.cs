@@ -52,7 +52,7 @@ namespace s3
         /// </summary>
         public void ApplyResponse(SignalTransform transform)
         {
-            ResponseBase response = new ResponseBase(Spec.Kind, Spec.Samples.GetFormat(), Scale.Clone2());
+            ResponseBase response = new ResponseBase(Spec.Kind, Spec.Samples.GetFormat(), Scale.Duplicate());
             transform.PlotTo(response);
             AddTo(response);
         }
@@ -76,7 +76,7 @@ namespace s3
 
         public void ApplyResponseSubtracted(SignalTransform transform)
         {
-            ResponseBase response = new ResponseBase(Spec.Kind, Spec.Samples.GetFormat(), Scale.Clone2());
+            ResponseBase response = new ResponseBase(Spec.Kind, Spec.Samples.GetFormat(), Scale.Duplicate());
             transform.PlotTo(response);
             this.SubtractFrom(response);
         }

@@ -291,7 +291,7 @@ namespace s3
 		/// <param name="limit">Limit, result</param>
 		public void AverageOverBand(double ifreq, double bandwidththz, out double level, out double limit)
 		{
-            SampledScale axis = freqAxis.Clone2();
+            SampledScale axis = freqAxis.Duplicate();
 
 			double flowHZ = axis.PositionOfOctave(ifreq - 0.5*bandwidththz);
 			int ifirst = (int)Math.Round(flowHZ);

@@ -90,7 +90,7 @@ namespace s3
 				// A nonzero result means the response failed; a fresh signal on the same scale is
 				// subtracted instead.
 				if (WaveformFactory.ComputeResponse(state, 1, 0, out output, out entry) != 0)
-					output = new ShortSignal(scale.Clone2());
+					output = new ShortSignal(scale.Duplicate());
 
 				result.Subtract(output);
 			}

@@ -113,7 +113,7 @@ namespace s3
 
 		protected ShortSignal CreateOutput(SampledScale scale)
 		{
-			ShortSignal result = new ShortSignal(scale.Clone2());
+			ShortSignal result = new ShortSignal(scale.Duplicate());
 
 			// The output signal starts offset by startFrequency and set to endFrequency.
 			result.AddOffset(startFrequency);

@@ -73,8 +73,8 @@ namespace s3 {
 		/// </summary>
 		public static void RunSelfTest() {
 			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
-			FloatSignal signal = new FloatSignal(scale.Clone2());
-			CompactFrequencyResponse reference = new CompactFrequencyResponse(scale.Clone2());
+			FloatSignal signal = new FloatSignal(scale.Duplicate());
+			CompactFrequencyResponse reference = new CompactFrequencyResponse(scale.Duplicate());
 			
 			double[] magnitudes = new double[scale.BandCount];
 			double[] phases = new double[scale.BandCount];
@@ -85,9 +85,9 @@ namespace s3 {
 			
 			double delay = 0.0;
 			
-			signal.ImportParts(scale.Clone2(), magnitudes, phases, delay);
+			signal.ImportParts(scale.Duplicate(), magnitudes, phases, delay);
 			
-			reference.Set(scale.Clone2(), magnitudes, phases, delay);
+			reference.Set(scale.Duplicate(), magnitudes, phases, delay);
 			
 			FloatSignal copy = signal.Clone11();
 			CompactFrequencyResponse referenceCopy = reference.Clone();
@@ -143,7 +143,7 @@ namespace s3 {
 			
 			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
-			FloatSignal signal = new FloatSignal(reference.Axis.Clone2());
+			FloatSignal signal = new FloatSignal(reference.Axis.Duplicate());
 			// Passes false where ShortSignal passes true for the same call.
 			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, false, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 		}

@@ -86,7 +86,7 @@ namespace s3
 		{
             // The axis is cloned, and the 0.01 and 0.001 factors match the storage scales that Set
             // uses.
-            axis = this.freqAxis.Clone2();
+            axis = this.freqAxis.Duplicate();
 			mag = new double[this.magnitudes.Length];
 			phs = new double[this.phases.Length];
 
@@ -495,7 +495,7 @@ namespace s3
                 aLogResp.Get(out axis, out magnit2, out psi2, out mg2);
 			else
 			{
-                FrequencyResponse respInterp = aLogResp.Resample(freqAxis.Clone2());
+                FrequencyResponse respInterp = aLogResp.Resample(freqAxis.Duplicate());
                 respInterp.Get(out axis, out magnit2, out psi2, out mg2);
 			}
 
@@ -600,7 +600,7 @@ namespace s3
             if (axis.MatchesScale(this.freqAxis))
 				return Clone();
 
-			FrequencyResponse respOtemp = new FrequencyResponse(axis.Clone2());
+			FrequencyResponse respOtemp = new FrequencyResponse(axis.Duplicate());
 
 			double[] mags;
 			double[] psis;
@@ -670,7 +670,7 @@ namespace s3
 		/// <param name="phase">Phase, in radians</param>
 		public void AverageOverBand(double fc, double erb, out double mag, out double phase)
 		{
-            SampledScale ax = this.freqAxis.Clone2();
+            SampledScale ax = this.freqAxis.Duplicate();
 
             double rawFirstBin = ax.PositionOfOctave( fc - 0.5*erb);
             int idxFirstBin = (int) Math.Round( rawFirstBin );

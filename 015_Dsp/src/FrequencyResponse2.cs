@@ -57,7 +57,7 @@ namespace s3
             // The format is cloned so the target never shares sample storage with this object.
             target.Format = format.Clone();
             target.delay = delay;
-            target.frequencies = frequencies.Clone2();
+            target.frequencies = frequencies.Duplicate();
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace s3
         {
             // The scale is cloned so the caller may change the returned scale without touching
             // this spectrum; the arrays come from ToArray.
-            scale = frequencies.Clone2();
+            scale = frequencies.Duplicate();
             format.First.ToArray(out first);
             format.Second.ToArray(out second);
             offset = delay;
@@ -887,7 +887,7 @@ namespace s3
         protected void ResampleWith(ResampleMethod method, FrequencyResponse2 target)
         {
             // The target scale is cloned because AssignCartesian stores the scale by reference.
-            SampledScale targetScale = target.Frequencies.Clone2();
+            SampledScale targetScale = target.Frequencies.Duplicate();
             double[] resampledFirst, resampledSecond, first, second;
             double offset;
             SampledScale sourceScale;
@@ -1222,7 +1222,7 @@ namespace s3
                     {
                         // The resampled copy takes the target's format and the requested scale.
                         aligned[i] = target.CreateCopy();
-                        aligned[i].ResampleTo(scale.Clone2());
+                        aligned[i].ResampleTo(scale.Duplicate());
                         spectra[i].ResampleWith(ResampleMethod.Linear, aligned[i]);
                     }
 
@@ -1236,7 +1236,7 @@ namespace s3
                             if (!scale.MatchesScale(factors[i, j].Frequencies))
                             {
                                 alignedFactors[i, j] = target.CreateCopy();
-                                alignedFactors[i, j].ResampleTo(scale.Clone2());
+                                alignedFactors[i, j].ResampleTo(scale.Duplicate());
                                 factors[i, j].ResampleWith(ResampleMethod.Linear, alignedFactors[i, j]);
                             }
                             // A spectrum's total delay includes the delays of all its factors,
@@ -1271,7 +1271,7 @@ namespace s3
                 // share its band count.
                 if (aligned.Length != 0) 
                 {
-                    partScale = aligned[0].Frequencies.Clone2();
+                    partScale = aligned[0].Frequencies.Duplicate();
                     first = new double[aligned[0].Frequencies.BandCount];
                     second = new double[aligned[0].Frequencies.BandCount];
                     factorFirst = new double[aligned[0].Frequencies.BandCount];
@@ -1334,7 +1334,7 @@ namespace s3
             }
             // This object is both the first input and the target, so the first-input conversion is
             // skipped and the result overwrites it.
-            CombineAll(all, null, null, operation, format.Mode, frequencies.Clone2(), this);
+            CombineAll(all, null, null, operation, format.Mode, frequencies.Duplicate(), this);
         }
 
         /// <summary>

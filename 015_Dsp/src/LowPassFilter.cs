@@ -61,7 +61,7 @@ namespace s3
         /// </summary>
         public LowPassFilter Scale(double factor)
         {
-            LowPassFilter result = new LowPassFilter(((FrequencyResponse2)(this)).Frequencies.Clone2());
+            LowPassFilter result = new LowPassFilter(((FrequencyResponse2)(this)).Frequencies.Duplicate());
             ResampleInto(FrequencyResponse2.ResampleMethod.Linear, factor, ((FrequencyResponse2)(result)));
             return result;
         }
@@ -119,7 +119,7 @@ namespace s3
 
         public HighPassFilter Scale(double factor)
         {
-            HighPassFilter result = new HighPassFilter(((FrequencyResponse2)(this)).Frequencies.Clone2());
+            HighPassFilter result = new HighPassFilter(((FrequencyResponse2)(this)).Frequencies.Duplicate());
             ResampleInto(FrequencyResponse2.ResampleMethod.Linear, factor, ((FrequencyResponse2)(result)));
             return result;
         }
@@ -147,7 +147,7 @@ namespace s3
             double[] magnitudes = new double[1];
             double[] phases = new double[1];
             HighPassFilter first = new HighPassFilter(axis);
-            first.AssignCartesian(axis.Clone2(), magnitudes, phases, delay);
+            first.AssignCartesian(axis.Duplicate(), magnitudes, phases, delay);
 
             // define transform 2
             double secondDelay = 0;
@@ -155,7 +155,7 @@ namespace s3
             double[] secondPhases = new double[] {
                     Math.PI};
             HighPassFilter second = new HighPassFilter(axis);
-            second.AssignCartesian(axis.Clone2(), secondMagnitudes, secondPhases, secondDelay);
+            second.AssignCartesian(axis.Duplicate(), secondMagnitudes, secondPhases, secondDelay);
             first.Subtract(second);
 
             // The out parameters overwrite axis and the local arrays with the result of the

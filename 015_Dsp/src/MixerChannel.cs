@@ -61,12 +61,12 @@ public class MixerChannel : IBinarySerializable, IReadable, IWritable, IObjectPr
 	public ShortSignal Render(SampledScale scale) {
 		ShortSignal result = null;
 		if(IsSilent(true))
-			result = new ShortSignal(scale.Clone2());
+			result = new ShortSignal(scale.Duplicate());
 		else if(isLooping) {
-			result = new ShortSignal(scale.Clone2());
+			result = new ShortSignal(scale.Duplicate());
 			result.SetValue(SilenceLevel);
 		} else {
-			result = new ShortSignal(scale.Clone2());
+			result = new ShortSignal(scale.Duplicate());
 			// Filter outputs are subtracted one by one from the starting signal before finishing,
 			// offset and gain are applied, in that order.
 			for(var i = 0; i < filters.Count; i++)

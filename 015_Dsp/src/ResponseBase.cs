@@ -108,13 +108,13 @@ namespace s3
         }
 
         /// <summary>
-        /// The spec is cloned and the scale is copied with Clone2, so the target shares no state
+        /// The spec is cloned and the scale is copied with Duplicate, so the target shares no state
         /// with this object.
         /// </summary>
         public void CopyTo(ResponseCore target)
         {
             target.Spec = this.spec.Clone();
-            target.scale = this.scale.Clone2();
+            target.scale = this.scale.Duplicate();
         }
 
         public ResponseCore Clone()
@@ -149,7 +149,7 @@ namespace s3
         /// </summary>
         protected void GetData(out SampledScale axis, out double[] values)
         {
-            axis = this.scale.Clone2();
+            axis = this.scale.Duplicate();
             this.spec.Samples.ToArray(out values);
         }
 
@@ -458,7 +458,7 @@ namespace s3
         protected void Integrate(double center, double bandwidth, ScaleSpec.ScaleKind kind, out double result)
         {
             SampledScale axis;
-            axis = this.scale.Clone2();
+            axis = this.scale.Duplicate();
             double lowerPosition;
             lowerPosition = axis.PositionOfOctave((center - 0.5 * bandwidth));
             int first;

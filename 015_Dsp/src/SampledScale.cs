@@ -16,7 +16,7 @@ public class SampledScale : OctaveScale, IReadable, IWritable
         base.CopyTo(target);
         target.bandCount = this.bandCount;
     }
-    public SampledScale Clone2()
+    public SampledScale Duplicate()
     {
         return new SampledScale(this.BaseFrequency, this.BandsPerOctave, this.bandCount);
     }

@@ -51,7 +51,7 @@ namespace s3 {
 		}
 
 		public ShortSignal Resample (double factor) {
-			ShortSignal result = new ShortSignal(Frequencies.Clone2());
+			ShortSignal result = new ShortSignal(Frequencies.Duplicate());
 			
 			ResampleInto(FrequencyResponse2.ResampleMethod.Linear, factor, result);
 			
@@ -102,8 +102,8 @@ namespace s3 {
 		/// </summary>
 		public static void RunSelfTest() {
 			SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
-			ShortSignal signal = new ShortSignal(scale.Clone2());
-			FrequencyResponse reference = new FrequencyResponse(scale.Clone2());
+			ShortSignal signal = new ShortSignal(scale.Duplicate());
+			FrequencyResponse reference = new FrequencyResponse(scale.Duplicate());
 			
 			double[] magnitudes = new double[scale.BandCount];
 			double[] phases = new double[scale.BandCount];
@@ -114,9 +114,9 @@ namespace s3 {
 			
 			double delay = 0.5;
 			
-			signal.ImportParts(scale.Clone2(), magnitudes, phases, delay);
+			signal.ImportParts(scale.Duplicate(), magnitudes, phases, delay);
 			
-			reference.Set(scale.Clone2(), magnitudes, phases, delay);
+			reference.Set(scale.Duplicate(), magnitudes, phases, delay);
 			
 			signal.Finish();
 			reference.WrapPhase();
@@ -205,7 +205,7 @@ namespace s3 {
 			
 			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
-			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
+			ShortSignal signal = new ShortSignal(reference.Axis.Duplicate());
 			// Copies are passed so the reference and the signal do not share arrays.
 			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
@@ -246,7 +246,7 @@ namespace s3 {
 			
 			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
 			
-			ShortSignal signal = new ShortSignal(reference.Axis.Clone2());
+			ShortSignal signal = new ShortSignal(reference.Axis.Duplicate());
 			signal.Reconstruct((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing, true, LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			return signal;
 		}

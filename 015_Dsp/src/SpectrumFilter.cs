@@ -53,8 +53,8 @@ public class SpectrumFilter : FilterBase, INamedElement, INamed, IBinarySerializ
             magnitudes[i] = response[i].Decibels;
             phases[i] = response[i].Phase;
         }
-        ShortSignal filterResponse = new ShortSignal(scale.Clone2());
-        filterResponse.AssignCartesian(scale.Clone2(), magnitudes, phases, 0);
+        ShortSignal filterResponse = new ShortSignal(scale.Duplicate());
+        filterResponse.AssignCartesian(scale.Duplicate(), magnitudes, phases, 0);
         output.Subtract(filterResponse);
         return output;
     }
