@@ -34,7 +34,7 @@ namespace s3 {
 			CopyTo((SignalTransform)target);
 		}
 		
-		public FloatSignal Clone11() {
+		public FloatSignal Duplicate() {
 			FloatSignal result = new FloatSignal();
 			CopyTo(result);
 			return result;
@@ -89,7 +89,7 @@ namespace s3 {
 			
 			reference.Set(scale.Duplicate(), magnitudes, phases, delay);
 			
-			FloatSignal copy = signal.Clone11();
+			FloatSignal copy = signal.Duplicate();
 			CompactFrequencyResponse referenceCopy = reference.Clone();
 			FloatSignal resampled = signal.ResampleTo3(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			CompactFrequencyResponse referenceResampled = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));

@@ -14,7 +14,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
     {
         ResponseFilter copy = new ResponseFilter();
         CopyTo(copy);
-        copy.Curve = curve.Clone10();
+        copy.Curve = curve.Duplicate();
         return copy;
     }
     public ShortSignal Curve { get { return curve; } set { curve = value; } }

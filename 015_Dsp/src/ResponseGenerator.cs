@@ -27,7 +27,7 @@ public class ResponseGenerator : FilterBase
         // one.
         ResponseGenerator copy = new ResponseGenerator();
         CopyTo(copy);
-        copy.Curve = curve.Clone10();
+        copy.Curve = curve.Duplicate();
         return copy;
     }
     public ShortSignal Curve { get { return curve; } set { curve = value; } }

@@ -38,7 +38,7 @@ namespace s3 {
 			CopyTo((SignalTransform)target);
 		}
 		
-		public ShortSignal Clone10() {
+		public ShortSignal Duplicate() {
 			ShortSignal result = new ShortSignal();
 			CopyTo(result);
 			return result;
@@ -128,7 +128,7 @@ namespace s3 {
 			signal.AddOffset(0.01);
 			reference.ShiftDelay(0.01);
 			
-			ShortSignal copy = signal.Clone10();
+			ShortSignal copy = signal.Duplicate();
 			FrequencyResponse referenceCopy = reference.Clone();
 			ShortSignal resampled = copy.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			FrequencyResponse referenceResampled = referenceCopy.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
@@ -137,7 +137,7 @@ namespace s3 {
 			copy.Add(resampled);
 			referenceCopy.Cascade(referenceResampled);
 			
-			copy = signal.Clone10();
+			copy = signal.Duplicate();
 			FrequencyResponse referenceCopy2 = reference.Clone();
 			// This resamples the original signal, not the copy, so the Multiply below acts on the
 			// copy.
