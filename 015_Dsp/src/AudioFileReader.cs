@@ -381,7 +381,7 @@ namespace s3
                 // Log data is resampled onto the standard log resolution, and samplingFrequency
                 // and resolution are not used.
                 SampledScale scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave);
-                response = ((ShortSignal)source).ResampleTo2(scale);
+                response = ((ShortSignal)source).Resample(scale);
             }
             else if (WaveformFactory.ComputeResponse((SignalData)source, samplingFrequency, resolution,
                 out response, out error) == ParseMode.Lenient)

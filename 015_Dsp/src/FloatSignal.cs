@@ -40,7 +40,7 @@ namespace s3 {
 			return result;
 		}
 		
-		public FloatSignal ResampleTo3 (SampledScale axis) {
+		public FloatSignal Resample (SampledScale axis) {
 			FloatSignal result = new FloatSignal(axis);
 			
 			ResampleWith(FrequencyResponse2.ResampleMethod.Linear, result);
@@ -91,7 +91,7 @@ namespace s3 {
 			
 			FloatSignal copy = signal.Duplicate();
 			CompactFrequencyResponse referenceCopy = reference.Clone();
-			FloatSignal resampled = signal.ResampleTo3(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+			FloatSignal resampled = signal.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			CompactFrequencyResponse referenceResampled = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			
 			BufferWriter buffer = new BufferWriter();

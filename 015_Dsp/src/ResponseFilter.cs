@@ -26,7 +26,7 @@ public class ResponseFilter : FilterBase, INamedElement, INamed, IBinarySerializ
         {
             return output;
         }
-        ShortSignal response = curve.ResampleTo2(scale);
+        ShortSignal response = curve.Resample(scale);
         output.Subtract(response);
         return output;
     }

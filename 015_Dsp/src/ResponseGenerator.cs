@@ -39,7 +39,7 @@ public class ResponseGenerator : FilterBase
         {
             return output;
         }
-        ShortSignal response = curve.ResampleTo2(scale);
+        ShortSignal response = curve.Resample(scale);
         output.Subtract(response);
         return output;
     }

@@ -58,7 +58,7 @@ namespace s3 {
 			return result;
 		}
 		
-		public ShortSignal ResampleTo2 (SampledScale axis) {
+		public ShortSignal Resample (SampledScale axis) {
 			ShortSignal result = new ShortSignal(axis);
 			
 			ResampleWith(FrequencyResponse2.ResampleMethod.Linear, result);
@@ -130,7 +130,7 @@ namespace s3 {
 			
 			ShortSignal copy = signal.Duplicate();
 			FrequencyResponse referenceCopy = reference.Clone();
-			ShortSignal resampled = copy.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal resampled = copy.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			FrequencyResponse referenceResampled = referenceCopy.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			resampled.AddOffset(0.01);
 			referenceResampled.ShiftDelay(0.01);
@@ -141,7 +141,7 @@ namespace s3 {
 			FrequencyResponse referenceCopy2 = reference.Clone();
 			// This resamples the original signal, not the copy, so the Multiply below acts on the
 			// copy.
-			ShortSignal resampled2 = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
+			ShortSignal resampled2 = signal.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			FrequencyResponse referenceResampled2 = reference.WithAxis(LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave));
 			resampled2.AddOffset(0.01);
 			referenceResampled2.ShiftDelay(0.01);
@@ -261,8 +261,8 @@ namespace s3 {
 				return;
 			}
 			
-			ShortSignal first = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
-			ShortSignal second = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal first = signal.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal second = signal.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
 			
 			SampledScale di_sstep;
 			double[] firstMagnitudes;
@@ -286,9 +286,9 @@ namespace s3 {
 			if (signal == null) {
 				return;
 			}
-			ShortSignal metric = signal.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
-			ShortSignal first = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
-			ShortSignal second = metric.ResampleTo2(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			ShortSignal metric = signal.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.Metric));
+			ShortSignal first = metric.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
+			ShortSignal second = metric.Resample(LogScaleFactory.Create(LogScaleFactory.LogResolution.TwentyFourthOctave));
 			
 			SampledScale di_sstep;
 			double[] firstMagnitudes;
