@@ -121,7 +121,7 @@ public class PolarCurve:IReceiver
 			points[index]=new Point3D();
 			// Steps divide a full turn without repeating the start, so 4 radii sit at 0, π/2, π
 			// and 3π/2; y is always 0.
-			double angle = index*2*3.141592653589793/count;
+			double angle = index*2*Math.PI/count;
 			points[index][0]=radii[index]*Math.Sin(angle);
 			points[index][1]=0;
 			points[index][2]=radii[index]*Math.Cos(angle);

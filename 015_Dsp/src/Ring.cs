@@ -94,7 +94,7 @@ public class Ring:IReceiver, IVisitor
 		{
 			// The 2π terms cancel, so angle = start + index/(pointCount-1)·(end-start); with 0..π
 			// and 3 points that is 0, π/2 and π.
-			angle=(startAngle+(index)/((double)(pointCount-1))*2*3.141592653589793*(endAngle-startAngle)
+			angle=(startAngle+(index)/((double)(pointCount-1))*2*Math.PI*(endAngle-startAngle)
 				/6.283185307179586);
 			outline[index]=new Point3D(radius*Math.Cos(angle),0,radius*Math.Sin(angle));
 		}
@@ -108,7 +108,7 @@ public class Ring:IReceiver, IVisitor
 				// = 0.
 				if(markerCount>1)
 				{
-					angle+=(index)/((double)(markerCount-1))*2*3.141592653589793*
+					angle+=(index)/((double)(markerCount-1))*2*Math.PI*
 						(endAngle-startAngle)
 						/6.283185307179586;
 				}

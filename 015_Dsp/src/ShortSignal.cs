@@ -200,7 +200,7 @@ namespace s3 {
 			for (int i = 0; i < phases.Length; i++) {
 				// With di_phaseatzero equal to 0 the added term is zero, so this only wraps the
 				// phase into ±π.
-				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * Math.PI * di_phaseatzero, Math.PI);
 			}
 			
 			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);
@@ -241,7 +241,7 @@ namespace s3 {
 			VectorMath.ScaleVector(magnitudes, gain);
 			
 			for (int i = 0; i < phases.Length; i++) {
-				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * 3.1415926535897931 * di_phaseatzero, Math.PI);
+				phases[i] = MathUtil.Wrap(phases[i] + i * binSpacing * 2.0 * Math.PI * di_phaseatzero, Math.PI);
 			}
 			
 			reference.FromTimeSeries((double[])magnitudes.Clone(), (double[])phases.Clone(), binSpacing);

@@ -473,20 +473,20 @@ namespace s3
 							{
 								phi = 6.283185307179586 - phi;
 							}
-							else if (phi >= 3.141592653589793)
+							else if (phi >= Math.PI)
 							{
-								phi -= 3.141592653589793;
+								phi -= Math.PI;
 							}
 							else if (phi >= 1.5707963267948966)
 							{
-								phi = 3.141592653589793 - phi;
+								phi = Math.PI - phi;
 							}
 							break;
 						}
 					// Mirrors [PI, 2*PI) onto (0, PI].
 					case GridSymmetry.Vertical:
 						{
-							if (phi >= 3.141592653589793)
+							if (phi >= Math.PI)
 							{
 								phi = 6.283185307179586 - phi;
 							}
@@ -507,7 +507,7 @@ namespace s3
 								{
 									phi = -phi;
 								}
-								else if (phi >= 3.141592653589793)
+								else if (phi >= Math.PI)
 								{
 									phi = 6.283185307179586 - phi;
 								}

@@ -142,10 +142,10 @@ public class SurfaceGrid:IReceiver
 				vertices[row,column]=new Point3D();
 				// Rows cover a full turn without repeating 2π, so the last row does not land on
 				// the first; with 4 rows theta is 0, π/2, π and 3π/2.
-				double theta = row*2*3.141592653589793/rows;
+				double theta = row*2*Math.PI/rows;
 				// Columns run from pole to pole inclusive, so both poles get a point; a single
 				// column divides by zero.
-				double phi = column*3.141592653589793/(columns-1);
+				double phi = column*Math.PI/(columns-1);
 				double radius = heights[row,column];
 				vertices[row,column][0]=radius*Math.Cos(theta)*Math.Sin(phi);
 				vertices[row,column][1]=-radius*Math.Cos(phi);
