@@ -44,10 +44,10 @@ namespace Licensing
 
 			if (choiceChecker.HasMultipleElementGroups(configuration))
 			{
-				view.kowt(inputConfigurationsEditor.SelectedValue);
+				view.SetConfigurationEditor(inputConfigurationsEditor.SelectedValue);
 			}
 
-			view.abqt += OnViewPropertyChanged;
+			view.PropertyEdited += OnViewPropertyChanged;
 			this.subArray.StatusChanged += OnModelPropertyChanged;
 
 			// Static events: without Dispose the controller stays reachable from these globals.
@@ -59,7 +59,7 @@ namespace Licensing
 
 		public void Dispose()
 		{
-			view.abqt -= OnViewPropertyChanged;
+			view.PropertyEdited -= OnViewPropertyChanged;
 			subArray.StatusChanged -= OnModelPropertyChanged;
 
 			Persistence2.Units.UnitSystemChanged -= OnUnitsChanged;
@@ -93,7 +93,7 @@ namespace Licensing
 		{
 			UpdatePoints();
 
-			view.kowr();
+			view.RefreshLengths();
 		}
 
 		/// <summary>
@@ -118,33 +118,33 @@ namespace Licensing
 
 		private void LoadAll()
 		{
-			view.kows(MainForm.Settings2.ExpertMode);
+			view.SetExpertMode(MainForm.Settings2.ExpertMode);
 
-			view.kowo(subArray.Title);
+			view.SetTitle(subArray.Title);
 
-			view.wpaq = subArray.Name;
+			view.Label = subArray.Name;
 
-			view.wpau = subArray.Enabled ? s4fgi.grcw.jxpd : s4fgi.grcw.jxpe;
-			view.wpas = ToDisplayUnits(subArray.Value2);
+			view.SetupType = subArray.Enabled ? s4fgi.SetupType.jxpd : s4fgi.SetupType.jxpe;
+			view.Position = ToDisplayUnits(subArray.Value2);
 
-			view.wpat = subArray.Weight;
+			view.HorizontalAngle = subArray.Weight;
 
-			view.wpav = subArray.Rank;
-			view.wpaw = subArray.Gain;
+			view.BoxCount = subArray.Rank;
+			view.CoverageAngle = subArray.Gain;
 
-			view.wpax = subArray.Offset;
+			view.Spacing = subArray.Offset;
 
-			view.kowp(spacingCalculator.ComputeElementSpacing(subArray));
+			view.SetFrequencyLimit(spacingCalculator.ComputeElementSpacing(subArray));
 
 			// Total width is spacing times the number of gaps; e.g. 5 boxes at 0.3 spacing gives
 			// 1.2.
-			view.wpay = subArray.Offset * (subArray.Rank - 1);
+			view.TotalWidth = subArray.Offset * (subArray.Rank - 1);
 
-			view.wpar = subArray.StackCount;
+			view.Stack = subArray.StackCount;
 
 			UpdatePoints();
 
-			view.kowr();
+			view.RefreshLengths();
 		}
 
 		private void OnModelPropertyChanged(string propertyName)
@@ -211,7 +211,7 @@ namespace Licensing
 		{
 			if (e.PropertyName == "ExpertMode")
 			{
-				view.kows(MainForm.Settings2.ExpertMode);
+				view.SetExpertMode(MainForm.Settings2.ExpertMode);
 			}
 		}
 
@@ -231,93 +231,93 @@ namespace Licensing
                 result.Add(new LevelSetting(i + 1, points[i], distances[i], distances[i] + xpos));
 			}
 
-			view.kowq(result);
+			view.SetElements(result);
 		}
 
 		private void ShowPosition()
 		{
-			view.wpas = ToDisplayUnits(subArray.Value2);
+			view.Position = ToDisplayUnits(subArray.Value2);
 		}
 
 		private void ShowHorizontalAngle()
 		{
-			view.wpat = subArray.Weight;
+			view.HorizontalAngle = subArray.Weight;
 		}
 
 		private void ShowBoxCount()
 		{
-			view.wpav = subArray.Rank;
+			view.BoxCount = subArray.Rank;
 
-			view.wpay = subArray.Offset * (subArray.Rank - 1);
+			view.TotalWidth = subArray.Offset * (subArray.Rank - 1);
 
 			UpdatePoints();
 		}
 
 		private void ShowOpeningAngle()
 		{
-			view.wpaw = subArray.Gain;
+			view.CoverageAngle = subArray.Gain;
 
 			UpdatePoints();
 		}
 
 		private void ShowCentered()
 		{
-			view.wpau = subArray.Enabled ? s4fgi.grcw.jxpd : s4fgi.grcw.jxpe;
+			view.SetupType = subArray.Enabled ? s4fgi.SetupType.jxpd : s4fgi.SetupType.jxpe;
 
 			UpdatePoints();
 		}
 
 		private void ShowSpacing()
 		{
-			view.wpax = subArray.Offset;
+			view.Spacing = subArray.Offset;
 
-			view.wpay = subArray.Offset * (subArray.Rank - 1);
+			view.TotalWidth = subArray.Offset * (subArray.Rank - 1);
 
-			view.kowp(spacingCalculator.ComputeElementSpacing(subArray));
+			view.SetFrequencyLimit(spacingCalculator.ComputeElementSpacing(subArray));
 
 			UpdatePoints();
 		}
 
 		private void ShowStack()
 		{
-			view.wpar = subArray.StackCount;
+			view.Stack = subArray.StackCount;
 
 			UpdatePoints();
 		}
 
 		private void ApplyLabel()
 		{
-			subArray.Name = view.wpaq;
+			subArray.Name = view.Label;
 		}
 
 		private void ApplyPosition()
 		{
-			subArray.Value2 = FromDisplayUnits(view.wpas);
+			subArray.Value2 = FromDisplayUnits(view.Position);
 		}
 
 		private void ApplyHorizontalAngle()
 		{
-			subArray.Weight = view.wpat;
+			subArray.Weight = view.HorizontalAngle;
 		}
 
 		private void ApplySetupType()
 		{
-			subArray.Enabled = view.wpau == s4fgi.grcw.jxpd;
+			subArray.Enabled = view.SetupType == s4fgi.SetupType.jxpd;
 		}
 
 		private void ApplyBoxCount()
 		{
-			subArray.Rank = view.wpav;
+			subArray.Rank = view.BoxCount;
 		}
 
 		private void ApplyCoverageAngle()
 		{
-			subArray.Gain = view.wpaw;
+			subArray.Gain = view.CoverageAngle;
 		}
 
 		private void ApplySpacing()
 		{
-			subArray.Offset = view.wpax;
+			subArray.Offset = view.Spacing;
 		}
 
 		private void ApplyTotalWidth()
@@ -326,18 +326,18 @@ namespace Licensing
 			// avoiding division by zero.
 			if (subArray.Rank == 1)
 			{
-				view.wpay = 0;
+				view.TotalWidth = 0;
 
 				return;
 			}
 
 			// Inverse of the width formula: 1.2 over 5 boxes gives spacing 0.3.
-			subArray.Offset = view.wpay / (subArray.Rank - 1);
+			subArray.Offset = view.TotalWidth / (subArray.Rank - 1);
 		}
 
 		private void ApplyStack()
 		{
-			subArray.StackCount = view.wpar;
+			subArray.StackCount = view.Stack;
 		}
 	}
 }

@@ -4,21 +4,21 @@ namespace s4fgi
 {
     public interface ISubArrayEditorView
     {
-        event Action<string> abqt;
-        void kowt(object value);
-        void kowr();
-        void kows(object value);
-        void kowo(object value);
-        void kowp(object value);
-        void kowq(object value);
-        string wpaq { get; set; }
-        grcw wpau { get; set; }
-        S4.Core.Point3D wpas { get; set; }
-        double wpat { get; set; }
-        int wpav { get; set; }
-        double wpaw { get; set; }
-        double wpax { get; set; }
-        double wpay { get; set; }
-        int wpar { get; set; }
+        event Action<string> PropertyEdited;
+        void SetConfigurationEditor(object value);
+        void RefreshLengths();
+        void SetExpertMode(object value);
+        void SetTitle(object value);
+        void SetFrequencyLimit(object value);
+        void SetElements(object value);
+        string Label { get; set; }
+        SetupType SetupType { get; set; }
+        S4.Core.Point3D Position { get; set; }
+        double HorizontalAngle { get; set; }
+        int BoxCount { get; set; }
+        double CoverageAngle { get; set; }
+        double Spacing { get; set; }
+        double TotalWidth { get; set; }
+        int Stack { get; set; }
     }
 }

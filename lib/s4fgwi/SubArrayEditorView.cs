@@ -6,11 +6,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The sub-array editor (s4fgi.ISubArrayEditorView): its title (kowo), label (wpaq), whether it is centred (wpau), position
-    /// (wpas), horizontal angle (wpat), box count (wpav), coverage angle (wpaw), spacing (wpax), total width (wpay),
-    /// stack (wpar), the frequency limit of the spacing (kowp), the input configuration editor (kowt) and the table
-    /// of elements (kowq, shown in expert mode: kows). Lengths are held in metres and shown in the current unit
-    /// system; kowr shows them again after the unit changed. A user edit raises abqt with the property's name;
+    /// The sub-array editor (s4fgi.ISubArrayEditorView): its title (SetTitle), label (Label), whether it is centred (SetupType), position
+    /// (Position), horizontal angle (HorizontalAngle), box count (BoxCount), coverage angle (CoverageAngle), spacing (Spacing), total width (TotalWidth),
+    /// stack (Stack), the frequency limit of the spacing (SetFrequencyLimit), the input configuration editor (SetConfigurationEditor) and the table
+    /// of elements (SetElements, shown in expert mode: SetExpertMode). Lengths are held in metres and shown in the current unit
+    /// system; RefreshLengths shows them again after the unit changed. A user edit raises PropertyEdited with the property's name;
     /// setting a value from code raises nothing.
     /// </summary>
     public class SubArrayEditorView : UserControl, s4fgi.ISubArrayEditorView
@@ -79,10 +79,10 @@ namespace s4fgwi
             Controls.Add(rows);
         }
 
-        public event Action<string> abqt;
+        public event Action<string> PropertyEdited;
 
         /// <summary>The input configuration editor, shown where the sub-array has configurations to choose from.</summary>
-        public void kowt(object value)
+        public void SetConfigurationEditor(object value)
         {
             Control editor = (Control)value;
             editor.Dock = DockStyle.Fill;
@@ -91,7 +91,7 @@ namespace s4fgwi
         }
 
         /// <summary>Shows the lengths and their unit again in the current unit system.</summary>
-        public void kowr()
+        public void RefreshLengths()
         {
             Show(() =>
             {
@@ -108,89 +108,89 @@ namespace s4fgwi
         }
 
         /// <summary>Whether expert mode is on: the element table is shown only then.</summary>
-        public void kows(object value)
+        public void SetExpertMode(object value)
         {
             elements.Visible = (bool)value;
         }
 
-        public void kowo(object value)
+        public void SetTitle(object value)
         {
             title.Text = Convert.ToString(value);
         }
 
         /// <summary>The approximate frequency limit in Hz that the spacing allows.</summary>
-        public void kowp(object value)
+        public void SetFrequencyLimit(object value)
         {
             frequencyLimit.Text = string.Format("~{0:0} Hz", value);
         }
 
         /// <summary>The elements, one row each.</summary>
-        public void kowq(object value)
+        public void SetElements(object value)
         {
             elements.DataSource = ((IEnumerable<s4fgi.PointBase>)value).ToList();
         }
 
-        public string wpaq
+        public string Label
         {
             get => label.Text;
             set => Show(() => label.Text = value);
         }
 
-        public s4fgi.grcw wpau
+        public s4fgi.SetupType SetupType
         {
-            get => centered.Checked ? s4fgi.grcw.jxpd : s4fgi.grcw.jxpe;
-            set => Show(() => centered.Checked = value == s4fgi.grcw.jxpd);
+            get => centered.Checked ? s4fgi.SetupType.jxpd : s4fgi.SetupType.jxpe;
+            set => Show(() => centered.Checked = value == s4fgi.SetupType.jxpd);
         }
 
-        public S4.Core.Point3D wpas
+        public S4.Core.Point3D Position
         {
             get => position;
             set
             {
                 position = value;
-                kowr();
+                RefreshLengths();
             }
         }
 
-        public double wpat
+        public double HorizontalAngle
         {
             get => (double)horizontalAngle.Value;
             set => Show(() => Set(horizontalAngle, value));
         }
 
-        public int wpav
+        public int BoxCount
         {
             get => (int)boxCount.Value;
             set => Show(() => Set(boxCount, value));
         }
 
-        public double wpaw
+        public double CoverageAngle
         {
             get => (double)coverageAngle.Value;
             set => Show(() => Set(coverageAngle, value));
         }
 
-        public double wpax
+        public double Spacing
         {
             get => spacingValue;
             set
             {
                 spacingValue = value;
-                kowr();
+                RefreshLengths();
             }
         }
 
-        public double wpay
+        public double TotalWidth
         {
             get => totalWidthValue;
             set
             {
                 totalWidthValue = value;
-                kowr();
+                RefreshLengths();
             }
         }
 
-        public int wpar
+        public int Stack
         {
             get => (int)stack.Value;
             set => Show(() => Set(stack, value));
@@ -198,7 +198,7 @@ namespace s4fgwi
 
         private void Edited(string propertyName)
         {
-            if (!updating) abqt?.Invoke(propertyName);
+            if (!updating) PropertyEdited?.Invoke(propertyName);
         }
 
         private void Show(Action action)

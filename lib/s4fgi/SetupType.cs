@@ -1,6 +1,6 @@
 namespace s4fgi
 {
-    public enum grcw
+    public enum SetupType
     {
         jxpd,
         jxpe,
