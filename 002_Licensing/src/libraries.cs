@@ -530,25 +530,25 @@ namespace Licensing
 				CreatePageOfItemQuery(),
 				queryResultController.GetView());
 
-			view.rxap(searchTermBoxController.CurrentValue);
-			view.rxaq(manufacturerFilterController.View);
-			view.rxar(queryResultController.ViewModel);
+			view.SetSearchBox(searchTermBoxController.CurrentValue);
+			view.SetManufacturerFilter(manufacturerFilterController.View);
+			view.SetResults(queryResultController.ViewModel);
 
 			hostController = modalHostControllerFactory.Create(new s4gco.ModalHostSettings
 				(
 					BRASATRA.Focus.Strings.ExportRemoveSystemDefinitionsViewTitle,
-					view.ublb,
+					view.ViewHost,
 					"ManageSystemDefinitions",
 					false
 				));
 
 			hostController.Closed += Close;
 
-			view.ewxd += ExportSelected;
+			view.ExportRequested += ExportSelected;
 
-			view.ewxc += RemoveSelected;
+			view.RemoveRequested += RemoveSelected;
 
-			view.ewxe += Close;
+			view.CloseRequested += Close;
 
 			UpdateButtons();
 		}
@@ -580,14 +580,14 @@ namespace Licensing
 			// re-run on every selection change.
 			if (((s4synui.IItemCollection)queryModel.Selection).SelectedItems.Any())
 			{
-				view.rxau();
+				view.EnableExport();
 
-				view.rxas();
+				view.EnableRemove();
 				return;
 			}
-			view.rxav();
+			view.DisableExport();
 
-			view.rxat();
+			view.DisableRemove();
 		}
 
 		private void RemoveSelected()

@@ -4,16 +4,16 @@ namespace s4fgi
 {
     public interface IManageSystemDefinitionsView
     {
-        event Action ewxd;
-        event Action ewxc;
-        event Action ewxe;
-        void rxap(object value);
-        void rxaq(object value);
-        void rxar(object value);
-        void rxau();
-        void rxas();
-        void rxav();
-        void rxat();
-        object ublb { get; }
+        event Action ExportRequested;
+        event Action RemoveRequested;
+        event Action CloseRequested;
+        void SetSearchBox(object value);
+        void SetManufacturerFilter(object value);
+        void SetResults(object value);
+        void EnableExport();
+        void EnableRemove();
+        void DisableExport();
+        void DisableRemove();
+        object ViewHost { get; }
     }
 }

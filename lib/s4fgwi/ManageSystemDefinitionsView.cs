@@ -4,9 +4,9 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The dialog content for exporting and removing system definitions (s4fgi.IManageSystemDefinitionsView): the search box (rxap) and the
-    /// manufacturer filter (rxaq) above the result list (rxar), and the Export (ewxd), Remove (ewxc) and Close (ewxe)
-    /// buttons. rxau/rxav enable and disable Export, rxas/rxat Remove; ublb is the whole.
+    /// The dialog content for exporting and removing system definitions (s4fgi.IManageSystemDefinitionsView): the search box (SetSearchBox) and the
+    /// manufacturer filter (SetManufacturerFilter) above the result list (SetResults), and the Export (ExportRequested), Remove (RemoveRequested) and Close (CloseRequested)
+    /// buttons. EnableExport/DisableExport enable and disable Export, EnableRemove/DisableRemove Remove; ViewHost is the whole.
     /// </summary>
     public class ManageSystemDefinitionsView : UserControl, s4fgi.IManageSystemDefinitionsView
     {
@@ -20,11 +20,11 @@ namespace s4fgwi
         {
             Size = new System.Drawing.Size(700, 450);
             export = new Button { Text = "Export", AutoSize = true };
-            export.Click += (sender, e) => ewxd?.Invoke();
+            export.Click += (sender, e) => ExportRequested?.Invoke();
             remove = new Button { Text = "Remove", AutoSize = true };
-            remove.Click += (sender, e) => ewxc?.Invoke();
+            remove.Click += (sender, e) => RemoveRequested?.Invoke();
             var close = new Button { Text = "Close", AutoSize = true };
-            close.Click += (sender, e) => ewxe?.Invoke();
+            close.Click += (sender, e) => CloseRequested?.Invoke();
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34, FlowDirection = FlowDirection.RightToLeft };
             buttons.Controls.AddRange(new Control[] { close, remove, export });
             Controls.Add(results);
@@ -33,45 +33,45 @@ namespace s4fgwi
             Controls.Add(buttons);
         }
 
-        public event Action ewxd;
+        public event Action ExportRequested;
 
-        public event Action ewxc;
+        public event Action RemoveRequested;
 
-        public event Action ewxe;
+        public event Action CloseRequested;
 
-        public object ublb => this;
+        public object ViewHost => this;
 
-        public void rxap(object value)
+        public void SetSearchBox(object value)
         {
             Host(search, value);
         }
 
-        public void rxaq(object value)
+        public void SetManufacturerFilter(object value)
         {
             Host(filter, value);
         }
 
-        public void rxar(object value)
+        public void SetResults(object value)
         {
             Host(results, value);
         }
 
-        public void rxas()
+        public void EnableRemove()
         {
             remove.Enabled = true;
         }
 
-        public void rxat()
+        public void DisableRemove()
         {
             remove.Enabled = false;
         }
 
-        public void rxau()
+        public void EnableExport()
         {
             export.Enabled = true;
         }
 
-        public void rxav()
+        public void DisableExport()
         {
             export.Enabled = false;
         }
