@@ -977,17 +977,17 @@ namespace Licensing
 
 			this.moveDeltas.MoveChanged += UpdateViewMoveDelta;
 			this.moveDeltas.RotationChanged += UpdateViewRotationDelta;
-			view.tebb += RaiseChanged;
-			view.tebi += UpdateMoveDelta;
-			view.tebl += UpdateRotationDelta;
-			view.tebc += MoveXPositive;
-			view.tebd += MoveYPositive;
-			view.tebe += MoveZPositive;
-			view.tebf += MoveXNegative;
-			view.tebg += MoveYNegative;
-			view.tebh += MoveZNegative;
-			view.tebj += RotatePositive;
-			view.tebk += RotateNegative;
+			view.CloseRequested += RaiseChanged;
+			view.MoveStepEdited += UpdateMoveDelta;
+			view.RotationStepEdited += UpdateRotationDelta;
+			view.MoveXPositiveRequested += MoveXPositive;
+			view.MoveYPositiveRequested += MoveYPositive;
+			view.MoveZPositiveRequested += MoveZPositive;
+			view.MoveXNegativeRequested += MoveXNegative;
+			view.MoveYNegativeRequested += MoveYNegative;
+			view.MoveZNegativeRequested += MoveZNegative;
+			view.RotatePositiveRequested += RotatePositive;
+			view.RotateNegativeRequested += RotateNegative;
 
 			// The view is filled with the current steps once, because the Changed events of
 			// moveDeltas fire only on later changes.
@@ -1004,7 +1004,7 @@ namespace Licensing
 
 		public object GetView()
 		{
-			return view.esit();
+			return view.GetView();
 		}
 
 		private void RotatePositive()
@@ -1162,22 +1162,22 @@ namespace Licensing
 
 		private void UpdateViewMoveDelta()
 		{
-			view.lcgn = moveDeltas.Width;
+			view.MoveStep = moveDeltas.Width;
 		}
 
 		private void UpdateViewRotationDelta()
 		{
-			view.lcgo = moveDeltas.Height;
+			view.RotationStep = moveDeltas.Height;
 		}
 
 		private void UpdateMoveDelta()
 		{
-			moveDeltas.Width = view.lcgn;
+			moveDeltas.Width = view.MoveStep;
 		}
 
 		private void UpdateRotationDelta()
 		{
-			moveDeltas.Height = view.lcgo;
+			moveDeltas.Height = view.RotationStep;
 		}
 
 		public void Dispose()

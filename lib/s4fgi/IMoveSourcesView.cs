@@ -4,19 +4,19 @@ namespace s4fgi
 {
     public interface IMoveSourcesView : IDisposable
     {
-        event Action tebb;
-        event Action tebi;
-        event Action tebl;
-        event Action tebc;
-        event Action tebd;
-        event Action tebe;
-        event Action tebf;
-        event Action tebg;
-        event Action tebh;
-        event Action tebj;
-        event Action tebk;
-        object esit();
-        double lcgn { get; set; }
-        double lcgo { get; set; }
+        event Action CloseRequested;
+        event Action MoveStepEdited;
+        event Action RotationStepEdited;
+        event Action MoveXPositiveRequested;
+        event Action MoveYPositiveRequested;
+        event Action MoveZPositiveRequested;
+        event Action MoveXNegativeRequested;
+        event Action MoveYNegativeRequested;
+        event Action MoveZNegativeRequested;
+        event Action RotatePositiveRequested;
+        event Action RotateNegativeRequested;
+        object GetView();
+        double MoveStep { get; set; }
+        double RotationStep { get; set; }
     }
 }

@@ -4,9 +4,9 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The window content that moves and turns the active sound sources (s4fgi.IMoveSourcesView): the move step (lcgn, edited:
-    /// tebi) and the rotation step (lcgo in radians, shown in degrees; edited: tebl), a button per direction (tebc/tebd/tebe +X/+Y/+Z,
-    /// tebf/tebg/tebh -X/-Y/-Z, tebj/tebk turn +/-) and Close (tebb). Setting a step from code raises nothing.
+    /// The window content that moves and turns the active sound sources (s4fgi.IMoveSourcesView): the move step (MoveStep, edited:
+    /// MoveStepEdited) and the rotation step (RotationStep in radians, shown in degrees; edited: RotationStepEdited), a button per direction (MoveXPositiveRequested/MoveYPositiveRequested/MoveZPositiveRequested +X/+Y/+Z,
+    /// MoveXNegativeRequested/MoveYNegativeRequested/MoveZNegativeRequested -X/-Y/-Z, RotatePositiveRequested/RotateNegativeRequested turn +/-) and Close (CloseRequested). Setting a step from code raises nothing.
     /// </summary>
     public class MoveSourcesView : UserControl, s4fgi.IMoveSourcesView
     {
@@ -16,55 +16,55 @@ namespace s4fgwi
 
         public MoveSourcesView()
         {
-            moveStep.ValueChanged += (sender, e) => Edited(tebi);
-            rotationStep.ValueChanged += (sender, e) => Edited(tebl);
+            moveStep.ValueChanged += (sender, e) => Edited(MoveStepEdited);
+            rotationStep.ValueChanged += (sender, e) => Edited(RotationStepEdited);
             // A refused entry leaves the box's text as typed (or empty): on leaving, the step that is kept is shown.
             foreach (var box in new[] { moveStep, rotationStep })
                 box.Leave += (sender, e) => box.Text = box.Value.ToString("F" + box.DecimalPlaces);
             var panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, AutoSize = true };
             panel.Controls.Add(Row(new Label { Text = "Step", AutoSize = true }, moveStep,
-                Button("+X", () => tebc), Button("+Y", () => tebd), Button("+Z", () => tebe),
-                Button("-X", () => tebf), Button("-Y", () => tebg), Button("-Z", () => tebh)));
-            panel.Controls.Add(Row(new Label { Text = "Angle", AutoSize = true }, rotationStep, Button("Turn +", () => tebj), Button("Turn -", () => tebk)));
-            panel.Controls.Add(Button("Close", () => tebb));
+                Button("+X", () => MoveXPositiveRequested), Button("+Y", () => MoveYPositiveRequested), Button("+Z", () => MoveZPositiveRequested),
+                Button("-X", () => MoveXNegativeRequested), Button("-Y", () => MoveYNegativeRequested), Button("-Z", () => MoveZNegativeRequested)));
+            panel.Controls.Add(Row(new Label { Text = "Angle", AutoSize = true }, rotationStep, Button("Turn +", () => RotatePositiveRequested), Button("Turn -", () => RotateNegativeRequested)));
+            panel.Controls.Add(Button("Close", () => CloseRequested));
             Controls.Add(panel);
             Size = panel.PreferredSize;
         }
 
-        public event Action tebb;
+        public event Action CloseRequested;
 
-        public event Action tebi;
+        public event Action MoveStepEdited;
 
-        public event Action tebl;
+        public event Action RotationStepEdited;
 
-        public event Action tebc;
+        public event Action MoveXPositiveRequested;
 
-        public event Action tebd;
+        public event Action MoveYPositiveRequested;
 
-        public event Action tebe;
+        public event Action MoveZPositiveRequested;
 
-        public event Action tebf;
+        public event Action MoveXNegativeRequested;
 
-        public event Action tebg;
+        public event Action MoveYNegativeRequested;
 
-        public event Action tebh;
+        public event Action MoveZNegativeRequested;
 
-        public event Action tebj;
+        public event Action RotatePositiveRequested;
 
-        public event Action tebk;
+        public event Action RotateNegativeRequested;
 
-        public object esit()
+        public object GetView()
         {
             return this;
         }
 
-        public double lcgn
+        public double MoveStep
         {
             get => (double)moveStep.Value;
             set => Show(moveStep, value);
         }
 
-        public double lcgo
+        public double RotationStep
         {
             get => (double)rotationStep.Value * Math.PI / 180;
             set => Show(rotationStep, value * 180 / Math.PI);
