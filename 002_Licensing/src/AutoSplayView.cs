@@ -6,11 +6,11 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The auto-splay window of a line array (Licensing.TiltLineBuilder): the cabinets (eggu) with the first and last
-    /// one of the range to splay (eggv, eggw), the receiver sites in front of the array (eggx, Licensing.IReceiverSite)
-    /// with the chosen receivers (eggy), the strategy (eghb), whether the tilt is kept (eggz, the box "Optimise the tilt" unticked) and may be
-    /// changed (egha), and whether the strategy and target sections are open (eghd, eghe). Apply raises omci, Close
-    /// omcj; yqqh shows the window and yqqi hides it. It stands in 002 beside TiltLineBuilder, whose receiver sites it lists.
+    /// The auto-splay window of a line array (Licensing.TiltLineBuilder): the cabinets (CabinetNames) with the first and last
+    /// one of the range to splay (FirstCabinet, LastCabinet), the receiver sites in front of the array (ReceiverSites, Licensing.IReceiverSite)
+    /// with the chosen receivers (SelectedReceivers), the strategy (Strategy), whether the tilt is kept (KeepTilt, the box "Optimise the tilt" unticked) and may be
+    /// changed (TiltEditable), and whether the strategy and target sections are open (StrategySectionExpanded, TargetAreasSectionExpanded). Apply raises ApplyRequested, Close
+    /// CloseRequested; ShowWindow shows the window and HideWindow hides it. It stands in 002 beside TiltLineBuilder, whose receiver sites it lists.
     /// </summary>
     public class AutoSplayView : Form, s4fgi.ChartViewModel
     {
@@ -33,14 +33,14 @@ namespace s4fgwi
             ClientSize = new System.Drawing.Size(340, 350);
             Button applyButton = new Button { Text = "Apply", Left = 174, Top = 315, Width = 75 };
             Button closeButton = new Button { Text = "Close", Left = 255, Top = 315, Width = 75 };
-            applyButton.Click += (sender, e) => omci?.Invoke();
-            closeButton.Click += (sender, e) => omcj?.Invoke();
+            applyButton.Click += (sender, e) => ApplyRequested?.Invoke();
+            closeButton.Click += (sender, e) => CloseRequested?.Invoke();
             // Closing the window by its frame hides it like Close; the builder decides what happens next.
             FormClosing += (sender, e) =>
             {
                 if (e.CloseReason != CloseReason.UserClosing) return;
                 e.Cancel = true;
-                omcj?.Invoke();
+                CloseRequested?.Invoke();
             };
             strategyBox.Items.AddRange(Enum.GetValues(typeof(s4fgi.AutoSplayStrategy)).Cast<object>().ToArray());
             strategySection.CheckedChanged += (sender, e) => strategyBox.Visible = tiltBox.Visible = strategySection.Checked;
@@ -53,21 +53,21 @@ namespace s4fgwi
             });
         }
 
-        public event Action omci;
+        public event Action ApplyRequested;
 
-        public event Action omcj;
+        public event Action CloseRequested;
 
-        public void yqqi()
+        public void HideWindow()
         {
             Hide();
         }
 
-        public void yqqh()
+        public void ShowWindow()
         {
             Show();
         }
 
-        public List<string> eggu
+        public List<string> CabinetNames
         {
             get { return speakerNames; }
             set
@@ -83,7 +83,7 @@ namespace s4fgwi
         /// <summary>
         /// The index of the first cabinet; -1 when none is chosen.
         /// </summary>
-        public int eggv
+        public int FirstCabinet
         {
             get { return firstBox.SelectedIndex; }
             set { firstBox.SelectedIndex = value < firstBox.Items.Count ? value : -1; }
@@ -92,13 +92,13 @@ namespace s4fgwi
         /// <summary>
         /// The index of the last cabinet; -1 when none is chosen.
         /// </summary>
-        public int eggw
+        public int LastCabinet
         {
             get { return lastBox.SelectedIndex; }
             set { lastBox.SelectedIndex = value < lastBox.Items.Count ? value : -1; }
         }
 
-        public object eggx
+        public object ReceiverSites
         {
             get { return sites; }
             set
@@ -111,7 +111,7 @@ namespace s4fgwi
         /// <summary>
         /// The ids of the checked receivers.
         /// </summary>
-        public IList<ulong> eggy
+        public IList<ulong> SelectedReceivers
         {
             get { return receiverList.CheckedIndices.Cast<int>().Select(index => receiverIds[index]).ToList(); }
             set
@@ -121,7 +121,7 @@ namespace s4fgwi
             }
         }
 
-        public s4fgi.AutoSplayStrategy eghb
+        public s4fgi.AutoSplayStrategy Strategy
         {
             get { return strategyBox.SelectedItem == null ? s4fgi.AutoSplayStrategy.Standard : (s4fgi.AutoSplayStrategy)strategyBox.SelectedItem; }
             set { strategyBox.SelectedItem = value; }
@@ -129,25 +129,25 @@ namespace s4fgwi
 
         public bool eghc { get; set; }
 
-        public bool eghd
+        public bool StrategySectionExpanded
         {
             get { return strategySection.Checked; }
             set { strategySection.Checked = value; strategyBox.Visible = tiltBox.Visible = value; }
         }
 
-        public bool eghe
+        public bool TargetAreasSectionExpanded
         {
             get { return targetSection.Checked; }
             set { targetSection.Checked = value; receiverList.Visible = value; }
         }
 
-        public bool eggz
+        public bool KeepTilt
         {
             get { return !tiltBox.Checked; }
             set { tiltBox.Checked = !value; }
         }
 
-        public bool egha
+        public bool TiltEditable
         {
             get { return tiltBox.Enabled; }
             set { tiltBox.Enabled = value; }

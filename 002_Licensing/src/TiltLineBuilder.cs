@@ -38,12 +38,12 @@ namespace Licensing
             this.lineArray = lineArray;
             this.settings = settings;
 
-            this.viewModel = viewFactory.uemx();
+            this.viewModel = viewFactory.CreateView();
 
             List<string> speakerNames = GetSpeakerNames();
             int speakerCount = speakerNames.Count;
 
-            this.viewModel.eggu = speakerNames;
+            this.viewModel.CabinetNames = speakerNames;
 
             int selectedCabinet;
 
@@ -64,12 +64,12 @@ namespace Licensing
             // array with one cabinet gives -1.
             int selectedSpeaker = new[] { this.settings.FirstBox, speakerCount - 2, selectedCabinet }.Min();
 
-            this.viewModel.eggv = selectedSpeaker;
+            this.viewModel.FirstCabinet = selectedSpeaker;
 
-            this.viewModel.eggw = selectedCabinet;
+            this.viewModel.LastCabinet = selectedCabinet;
 
             List<IReceiverSite> receivingPosSets = GetReceiverSites();
-            this.viewModel.eggx = receivingPosSets;
+            this.viewModel.ReceiverSites = receivingPosSets;
 
             List<ulong> frontSideReceivers = new List<ulong>();
             List<ulong> backSideReceivers = new List<ulong>();
@@ -87,24 +87,24 @@ namespace Licensing
             }
 
             // When none of the stored receivers still exist, all receivers are selected.
-            this.viewModel.eggy = frontSideReceivers.Count > 0 ? frontSideReceivers : backSideReceivers;
+            this.viewModel.SelectedReceivers = frontSideReceivers.Count > 0 ? frontSideReceivers : backSideReceivers;
 
-            this.viewModel.eghb = this.settings.Strategy;
+            this.viewModel.Strategy = this.settings.Strategy;
             this.viewModel.eghc = false;
 
             // Tilt handling is applied after the system kind has been set on the view model.
             ApplySkin();
 
-            this.viewModel.eghd = this.settings.StrategySectionExpanded;
-            this.viewModel.eghe = this.settings.TargetAreasSectionExpanded;
+            this.viewModel.StrategySectionExpanded = this.settings.StrategySectionExpanded;
+            this.viewModel.TargetAreasSectionExpanded = this.settings.TargetAreasSectionExpanded;
 
-            this.viewModel.omci += OnApply;
-            this.viewModel.omcj += Hide;
+            this.viewModel.ApplyRequested += OnApply;
+            this.viewModel.CloseRequested += Hide;
         }
 
         private void Hide()
         {
-            this.viewModel.yqqi();
+            this.viewModel.HideWindow();
         }
 
         private void ApplySkin()
@@ -135,32 +135,32 @@ namespace Licensing
             switch (this.settings.TiltMode)
             {
                 case ArrayLayoutState.TiltOption.Relative:
-                    this.viewModel.eggz = false;
+                    this.viewModel.KeepTilt = false;
                     break;
 
                 case ArrayLayoutState.TiltOption.Fixed:
-                    this.viewModel.eggz = true;
+                    this.viewModel.KeepTilt = true;
                     break;
 
                 case ArrayLayoutState.TiltOption.None:
-                    this.viewModel.eggz = show;
+                    this.viewModel.KeepTilt = show;
                     break;
             }
 
             // Only the optional modes let the user change the tilt.
-            this.viewModel.egha = true;
+            this.viewModel.TiltEditable = true;
         }
 
         private void DisableTilt()
         {
-            this.viewModel.eggz = false;
-            this.viewModel.egha = false;
+            this.viewModel.KeepTilt = false;
+            this.viewModel.TiltEditable = false;
         }
 
         private void EnableTilt()
         {
-            this.viewModel.eggz = true;
-            this.viewModel.egha = false;
+            this.viewModel.KeepTilt = true;
+            this.viewModel.TiltEditable = false;
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace Licensing
 
         public void Show()
         {
-            this.viewModel.yqqh();
+            this.viewModel.ShowWindow();
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Licensing
 
             List<Sample> points = this.project.GetSoundSourceFrames(x1, y1, x2_02, y2_02, ViewFlags2.OptionE, MainForm.Settings2.HighestLevelInterval);
 
-            IList<ulong> intersected = this.viewModel.eggy;
+            IList<ulong> intersected = this.viewModel.SelectedReceivers;
 
             List<Sample> selectedPoints = new List<Sample>();
 
@@ -286,20 +286,20 @@ namespace Licensing
             SaveSettings();
             List<Sample> points = GetSelectedSamples();
 
-            PathResampler job = new PathResampler(new ResampleOptions(this.lineArray, points.ConvertAll(sample => new global::Geometry.Vector3(sample.Position.X, sample.Position.Y, sample.Position.Z)), this.viewModel.eggv, this.viewModel.eggw, SystemKindMap.ToSystemKind(this.viewModel.eghb), this.viewModel.eggz, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.OptionE)));
+            PathResampler job = new PathResampler(new ResampleOptions(this.lineArray, points.ConvertAll(sample => new global::Geometry.Vector3(sample.Position.X, sample.Position.Y, sample.Position.Z)), this.viewModel.FirstCabinet, this.viewModel.LastCabinet, SystemKindMap.ToSystemKind(this.viewModel.Strategy), this.viewModel.KeepTilt, MainForm.Settings2.HighestLevelInterval * SpectrumExtensions.GetStepCount(ViewFlags2.OptionE)));
 
             // The wait cursor is not reset if Resample throws.
             Cursor.Current = Cursors.WaitCursor;
             job.Resample();
             Cursor.Current = Cursors.Default;
 
-            this.viewModel.yqqi();
+            this.viewModel.HideWindow();
         }
 
         private void SaveSettings()
         {
-            this.settings.FirstBox = this.viewModel.eggv;
-            this.settings.LastBox = this.viewModel.eggw;
+            this.settings.FirstBox = this.viewModel.FirstCabinet;
+            this.settings.LastBox = this.viewModel.LastCabinet;
 
             // count all cabinets
             int speakerCount = 0;
@@ -318,11 +318,11 @@ namespace Licensing
             }
 
             // check if the selected cab is the last cab
-            this.settings.IsActive = this.viewModel.eggw == speakerCount - 1;
+            this.settings.IsActive = this.viewModel.LastCabinet == speakerCount - 1;
 
-            this.settings.Strategy = this.viewModel.eghb;
+            this.settings.Strategy = this.viewModel.Strategy;
 
-            if (this.viewModel.eggz)
+            if (this.viewModel.KeepTilt)
             {
                 // A chosen tilt is stored as Fixed, otherwise as Relative; None is never written
                 // back.
@@ -333,11 +333,11 @@ namespace Licensing
                 this.settings.TiltMode = ArrayLayoutState.TiltOption.Relative;
             }
 
-            this.settings.StrategySectionExpanded = this.viewModel.eghd;
-            this.settings.TargetAreasSectionExpanded = this.viewModel.eghe;
+            this.settings.StrategySectionExpanded = this.viewModel.StrategySectionExpanded;
+            this.settings.TargetAreasSectionExpanded = this.viewModel.TargetAreasSectionExpanded;
 
             // A copy is stored, so later edits in the view model do not reach the saved settings.
-            this.settings.SelectedAreas = new List<ulong>(this.viewModel.eggy);
+            this.settings.SelectedAreas = new List<ulong>(this.viewModel.SelectedReceivers);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace s4fgwi
     /// </summary>
     public class WinFormsAutoSplayViewFactory : s4fgi.AutoSplayViewFactory
     {
-        public s4fgi.ChartViewModel uemx()
+        public s4fgi.ChartViewModel CreateView()
         {
             return new AutoSplayView();
         }

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface AutoSplayViewFactory
     {
-        ChartViewModel uemx();
+        ChartViewModel CreateView();
     }
 }

@@ -4,20 +4,20 @@ namespace s4fgi
 {
     public interface ChartViewModel
     {
-        event Action omci;
-        event Action omcj;
-        void yqqi();
-        void yqqh();
-        System.Collections.Generic.List<string> eggu { get; set; }
-        int eggv { get; set; }
-        int eggw { get; set; }
-        object eggx { get; set; }
-        System.Collections.Generic.IList<ulong> eggy { get; set; }
-        AutoSplayStrategy eghb { get; set; }
+        event Action ApplyRequested;
+        event Action CloseRequested;
+        void HideWindow();
+        void ShowWindow();
+        System.Collections.Generic.List<string> CabinetNames { get; set; }
+        int FirstCabinet { get; set; }
+        int LastCabinet { get; set; }
+        object ReceiverSites { get; set; }
+        System.Collections.Generic.IList<ulong> SelectedReceivers { get; set; }
+        AutoSplayStrategy Strategy { get; set; }
         bool eghc { get; set; }
-        bool eghd { get; set; }
-        bool eghe { get; set; }
-        bool eggz { get; set; }
-        bool egha { get; set; }
+        bool StrategySectionExpanded { get; set; }
+        bool TargetAreasSectionExpanded { get; set; }
+        bool KeepTilt { get; set; }
+        bool TiltEditable { get; set; }
     }
 }
