@@ -17,7 +17,7 @@ namespace Licensing
 
 			UpdateSource();
 
-			this.chart.gxpn += OnSourceChanged;
+			this.chart.ValueChanged += OnSourceChanged;
 			this.envelope.ReleaseChanged += OnReleaseChanged;
 		}
 
@@ -28,7 +28,7 @@ namespace Licensing
 
 		public void Detach()
 		{
-			chart.gxpn -= OnSourceChanged;
+			chart.ValueChanged -= OnSourceChanged;
 			envelope.ReleaseChanged -= OnReleaseChanged;
 		}
 
@@ -36,7 +36,7 @@ namespace Licensing
 		{
 			// Model writes come only from the view's change event; the reverse path runs on
 			// ReleaseChanged.
-			envelope.Loop = chart.dooj;
+			envelope.Loop = chart.Value;
 		}
 
 		private void OnReleaseChanged()
@@ -46,7 +46,7 @@ namespace Licensing
 
 		private void UpdateSource()
 		{
-			chart.dooj = envelope.Loop;
+			chart.Value = envelope.Loop;
 		}
 	}
 }

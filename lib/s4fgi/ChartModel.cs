@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface ChartModel
     {
-        event Action gxpn;
-        bool dooj { get; set; }
+        event Action ValueChanged;
+        bool Value { get; set; }
     }
 }

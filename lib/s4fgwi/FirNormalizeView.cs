@@ -5,7 +5,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The normalise box of the FIR generation settings dialog (s4fgi.ChartModel, which the GUI factory hands out):
-    /// dooj is whether it is checked, gxpn is raised when that changes.
+    /// Value is whether it is checked, ValueChanged is raised when that changes.
     /// </summary>
     public class FirNormalizeView : CheckBox, s4fgi.ChartModel
     {
@@ -13,12 +13,12 @@ namespace s4fgwi
         {
             Text = "Normalize";
             AutoSize = true;
-            CheckedChanged += (sender, e) => gxpn?.Invoke();
+            CheckedChanged += (sender, e) => ValueChanged?.Invoke();
         }
 
-        public event Action gxpn;
+        public event Action ValueChanged;
 
-        public bool dooj
+        public bool Value
         {
             get { return Checked; }
             set { Checked = value; }
