@@ -88,10 +88,10 @@ namespace Licensing
             IGainHandle a = mappingCalculationProgressFactory.CreateGain();
             IBoxed b = mappingCalculationProgressBarControllerFactory.CreateProgressBar(a);
             this.mappingCalculationChain = mappingCalculationChainFactory.Begin(a);
-            gui.cqst(visualizer.GetViewModel());
-            gui.cqsu(primaryToolbarController.Get());
-            gui.cqsv(secondaryToolbarController.Get());
-            gui.cqsw(b.ProgressView);
+            gui.SetChart(visualizer.GetViewModel());
+            gui.SetPrimaryToolbar(primaryToolbarController.Get());
+            gui.SetSecondaryToolbar(secondaryToolbarController.Get());
+            gui.SetProgressView(b.ProgressView);
             // Elements and editor modes must be on the grid before the first sync calls below.
             this.Initialize(visus,
                 editors.Select(editor => editor.Mode()));
@@ -115,7 +115,7 @@ namespace Licensing
             this.visualizer.Viewport.Changed -= this.OnShownSectionChanged;
             this.visualizer.Refreshed -= this.OnScalingChanged;
         }
-        public object Content => this.gui.cqsx();
+        public object Content => this.gui.GetView();
         private void UpdateScreenRatio()
         {
             // The shown width and height are multiplied by the grid's two scale values, and the

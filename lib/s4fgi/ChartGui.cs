@@ -4,10 +4,10 @@ namespace s4fgi
 {
     public interface ChartGui
     {
-        void cqst(object value);
-        void cqsu(object value);
-        void cqsv(object value);
-        void cqsw(object value);
-        object cqsx();
+        void SetChart(object value);
+        void SetPrimaryToolbar(object value);
+        void SetSecondaryToolbar(object value);
+        void SetProgressView(object value);
+        object GetView();
     }
 }

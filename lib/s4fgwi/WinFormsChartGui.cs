@@ -3,8 +3,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// A chart with its two toolbars above it and its progress bar below: cqst the chart view,
-    /// cqsu and cqsv the primary and secondary toolbar, cqsw the progress view; cqsx is the whole.
+    /// A chart with its two toolbars above it and its progress bar below: SetChart the chart view,
+    /// SetPrimaryToolbar and SetSecondaryToolbar the primary and secondary toolbar, SetProgressView the progress view; GetView is the whole.
     /// </summary>
     public class WinFormsChartGui : UserControl, s4fgi.ChartGui
     {
@@ -13,31 +13,31 @@ namespace s4fgwi
         private Control secondaryToolbar;
         private Control progress;
 
-        public void cqst(object value)
+        public void SetChart(object value)
         {
             chart = Replace(chart, value, DockStyle.Fill);
             Arrange();
         }
 
-        public void cqsu(object value)
+        public void SetPrimaryToolbar(object value)
         {
             primaryToolbar = Replace(primaryToolbar, value, DockStyle.Top);
             Arrange();
         }
 
-        public void cqsv(object value)
+        public void SetSecondaryToolbar(object value)
         {
             secondaryToolbar = Replace(secondaryToolbar, value, DockStyle.Top);
             Arrange();
         }
 
-        public void cqsw(object value)
+        public void SetProgressView(object value)
         {
             progress = Replace(progress, value, DockStyle.Bottom);
             Arrange();
         }
 
-        public object cqsx()
+        public object GetView()
         {
             return this;
         }
