@@ -18,13 +18,13 @@ namespace Licensing
             this.panelController = panelController;
             // These handlers are never removed, so the element source keeps the panel controller
             // alive as long as it lives.
-            this.elementSource.pkom += this.panelController.ZoomIn;
-            this.elementSource.pkon += this.panelController.ZoomOut;
-            this.elementSource.pkoo += this.panelController.Reset;
+            this.elementSource.ZoomInRequested += this.panelController.ZoomIn;
+            this.elementSource.ZoomOutRequested += this.panelController.ZoomOut;
+            this.elementSource.ResetZoomRequested += this.panelController.Reset;
         }
         public IEnumerable<object> GetItems()
         {
-            return this.elementSource.seef();
+            return this.elementSource.GetItems();
         }
     }
 }

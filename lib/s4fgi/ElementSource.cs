@@ -4,9 +4,9 @@ namespace s4fgi
 {
     public interface ElementSource
     {
-        event Action pkom;
-        event Action pkon;
-        event Action pkoo;
-        System.Collections.Generic.IEnumerable<object> seef();
+        event Action ZoomInRequested;
+        event Action ZoomOutRequested;
+        event Action ResetZoomRequested;
+        System.Collections.Generic.IEnumerable<object> GetItems();
     }
 }

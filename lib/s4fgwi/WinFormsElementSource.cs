@@ -13,22 +13,22 @@ namespace s4fgwi
         {
             items = new ToolStripItem[]
             {
-                new ToolStripButton("Zoom in", null, (sender, e) => pkom?.Invoke()),
-                new ToolStripButton("Zoom out", null, (sender, e) => pkon?.Invoke()),
-                new ToolStripButton("Reset zoom", null, (sender, e) => pkoo?.Invoke()),
+                new ToolStripButton("Zoom in", null, (sender, e) => ZoomInRequested?.Invoke()),
+                new ToolStripButton("Zoom out", null, (sender, e) => ZoomOutRequested?.Invoke()),
+                new ToolStripButton("Reset zoom", null, (sender, e) => ResetZoomRequested?.Invoke()),
             };
         }
 
         /// <summary>Zoom in.</summary>
-        public event Action pkom;
+        public event Action ZoomInRequested;
 
         /// <summary>Zoom out.</summary>
-        public event Action pkon;
+        public event Action ZoomOutRequested;
 
         /// <summary>Back to the whole extent.</summary>
-        public event Action pkoo;
+        public event Action ResetZoomRequested;
 
-        public IEnumerable<object> seef()
+        public IEnumerable<object> GetItems()
         {
             return items;
         }
