@@ -22,11 +22,11 @@ namespace Licensing
             this.configService = ServiceLocator.GetContainer().Resolve(typeof(IElementConfigView)) as IElementConfigView;
             // Pushes the element's name and input config into the service under this view model's
             // index so the panel starts in sync.
-            this.ConfigService.cpvy(this.index, this.element.Name);
-            this.ConfigService.cpvx(this.element.Clock);
+            this.ConfigService.SetLabel(this.index, this.element.Name);
+            this.ConfigService.SetInputConfiguration(this.element.Clock);
             // A name edit coming back from the panel is written to the element inside an undoable
             // action, so it can be reverted.
-            ConfigService.pjiy += OnConfigNameChanged;
+            ConfigService.ConfigurationChosen += OnConfigNameChanged;
         }
 
         private void OnConfigNameChanged(string name)
@@ -58,8 +58,8 @@ namespace Licensing
             this.element.ElementChanged -= this.OnElementChanged;
             this.element = element;
             this.element.ElementChanged += this.OnElementChanged;
-            this.ConfigService.cpvy(this.index, this.element.Name);
-            this.ConfigService.cpvx(this.element.Clock);
+            this.ConfigService.SetLabel(this.index, this.element.Name);
+            this.ConfigService.SetInputConfiguration(this.element.Clock);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Licensing
         /// </summary>
         public void Detach()
         {
-            this.ConfigService.pjiy -= this.OnConfigNameChanged;
+            this.ConfigService.ConfigurationChosen -= this.OnConfigNameChanged;
             this.element.ElementChanged -= this.OnElementChanged;
         }
 
@@ -79,13 +79,13 @@ namespace Licensing
         {
             if (property == BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty.BoxTypeLabel)
             {
-                this.ConfigService.cpvy(this.index, this.element.Name);
+                this.ConfigService.SetLabel(this.index, this.element.Name);
                 return;
             }
 
             if (property == BRASATRA.Focus.Model.SoundSources.Linearray.ElementProperty.InputConfig)
             {
-                this.ConfigService.cpvx(this.element.Clock);
+                this.ConfigService.SetInputConfiguration(this.element.Clock);
                 return;
             }
         }

@@ -4,8 +4,8 @@ namespace s4fgi
 {
     public interface IElementConfigView
     {
-        event Action<string> pjiy;
-        void cpvy(int index, string name);
-        void cpvx(ISpeakerViewModel element);
+        event Action<string> ConfigurationChosen;
+        void SetLabel(int index, string name);
+        void SetInputConfiguration(ISpeakerViewModel element);
     }
 }

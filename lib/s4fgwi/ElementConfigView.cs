@@ -6,9 +6,9 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// One box of a line array in its panel (s4fgi.IElementConfigView): its number and name (cpvy) and its input configuration
-    /// (cpvx), chosen from the configurations of its box type; the shown one follows the box's (its Notified). Choosing
-    /// one raises pjiy with its key; setting them from code raises nothing.
+    /// One box of a line array in its panel (s4fgi.IElementConfigView): its number and name (SetLabel) and its input configuration
+    /// (SetInputConfiguration), chosen from the configurations of its box type; the shown one follows the box's (its Notified). Choosing
+    /// one raises ConfigurationChosen with its key; setting them from code raises nothing.
     /// </summary>
     public class ElementConfigView : UserControl, s4fgi.IElementConfigView
     {
@@ -20,7 +20,7 @@ namespace s4fgwi
 
         public ElementConfigView()
         {
-            configuration.SelectedIndexChanged += (sender, e) => { if (!updating && configuration.SelectedIndex >= 0) pjiy?.Invoke(configurations[configuration.SelectedIndex].Key); };
+            configuration.SelectedIndexChanged += (sender, e) => { if (!updating && configuration.SelectedIndex >= 0) ConfigurationChosen?.Invoke(configurations[configuration.SelectedIndex].Key); };
             var row = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Dock = DockStyle.Fill };
             row.Controls.Add(name);
             row.Controls.Add(configuration);
@@ -29,14 +29,14 @@ namespace s4fgwi
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
         }
 
-        public event Action<string> pjiy;
+        public event Action<string> ConfigurationChosen;
 
-        public void cpvy(int index, string name)
+        public void SetLabel(int index, string name)
         {
             this.name.Text = (index + 1) + ": " + name;
         }
 
-        public void cpvx(s4fgi.ISpeakerViewModel element)
+        public void SetInputConfiguration(s4fgi.ISpeakerViewModel element)
         {
             if (this.element != null)
                 this.element.Notified -= OnNotified;
