@@ -24,12 +24,12 @@ namespace Licensing
             this.undoRedoHandler = undoRedoHandler;
             this.editorView = editorViewFactory.CreateEditor();
 
-            this.editorView.qjis = this.inputFilterSettings.Name;
+            this.editorView.Caption = this.inputFilterSettings.Name;
 
-            this.editorView.aeil(this.Items.Select(item => item.Label));
+            this.editorView.SetItems(this.Items.Select(item => item.Label));
             this.UpdateSelection();
             this.inputFilterSettings.Modified += this.UpdateSelection;
-            this.editorView.fyjn += this.OnSelectionChanged;
+            this.editorView.SelectionChanged += this.OnSelectionChanged;
         }
 
         private System.Collections.Generic.List<ILabelled> Items
@@ -45,21 +45,21 @@ namespace Licensing
         {
             get
             {
-                return this.editorView.aeim();
+                return this.editorView.GetView();
             }
         }
 
         public void Dispose()
         {
             this.inputFilterSettings.Modified -= this.UpdateSelection;
-            this.editorView.fyjn -= this.OnSelectionChanged;
+            this.editorView.SelectionChanged -= this.OnSelectionChanged;
         }
 
         private void OnSelectionChanged()
         {
             // The view's selected index is used directly on the child list, so it must point to a
             // current child.
-            var selected = this.Items[this.editorView.qjit];
+            var selected = this.Items[this.editorView.SelectedIndex];
             if (this.inputFilterSettings.Parent != selected)
             {
                 this.inputFilterSettings.Parent = selected;
@@ -73,7 +73,7 @@ namespace Licensing
             // With no parent set, the view's selection is left as it is.
             if (this.inputFilterSettings.Parent != null)
             {
-                this.editorView.qjit = this.Items.IndexOf(this.inputFilterSettings.Parent);
+                this.editorView.SelectedIndex = this.Items.IndexOf(this.inputFilterSettings.Parent);
             }
         }
     }

@@ -4,10 +4,10 @@ namespace s4fgi
 {
     public interface IFilterSettingsEditor
     {
-        event Action fyjn;
-        void aeil(object value);
-        object aeim();
-        string qjis { get; set; }
-        int qjit { get; set; }
+        event Action SelectionChanged;
+        void SetItems(object value);
+        object GetView();
+        string Caption { get; set; }
+        int SelectedIndex { get; set; }
     }
 }

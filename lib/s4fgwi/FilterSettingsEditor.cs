@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// An input filter settings choice (s4fgi.IFilterSettingsEditor): its name (qjis) beside a drop-down of the items (aeil) whose
-    /// chosen index is qjit. A choice by the user raises fyjn; setting qjit from code does not.
+    /// An input filter settings choice (s4fgi.IFilterSettingsEditor): its name (Caption) beside a drop-down of the items (SetItems) whose
+    /// chosen index is SelectedIndex. A choice by the user raises SelectionChanged; setting SelectedIndex from code does not.
     /// </summary>
     public class FilterSettingsEditor : UserControl, s4fgi.IFilterSettingsEditor
     {
@@ -21,17 +21,17 @@ namespace s4fgwi
             choices = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
             choices.SelectedIndexChanged += (sender, e) =>
             {
-                if (!updating) fyjn?.Invoke();
+                if (!updating) SelectionChanged?.Invoke();
             };
             name = new Label { Dock = DockStyle.Left, Width = 120, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
             Controls.Add(choices);
             Controls.Add(name);
         }
 
-        public event Action fyjn;
+        public event Action SelectionChanged;
 
         /// <summary>The item labels, in the order of their indices.</summary>
-        public void aeil(object value)
+        public void SetItems(object value)
         {
             updating = true;
             choices.Items.Clear();
@@ -39,18 +39,18 @@ namespace s4fgwi
             updating = false;
         }
 
-        public object aeim()
+        public object GetView()
         {
             return this;
         }
 
-        public string qjis
+        public string Caption
         {
             get => name.Text;
             set => name.Text = value;
         }
 
-        public int qjit
+        public int SelectedIndex
         {
             get => choices.SelectedIndex;
             set
