@@ -75,7 +75,7 @@ namespace Licensing
         private void UpdateStartupAvailability()
         {
             // Startup is allowed only while the precondition state is idle.
-            this.view.kkrf = this.preconditionState.State == FlowKind.Idle;
+            this.view.StartupEnabled = this.preconditionState.State == FlowKind.Idle;
         }
 
         private void SynchronizeElements()
@@ -93,7 +93,7 @@ namespace Licensing
                 {
                     var viewModel = new ElementViewModel(element, i, this.undoRedoHandler);
                     this.elements.Add(viewModel);
-                    this.view.uvxw(viewModel.ConfigService);
+                    this.view.AddElementView(viewModel.ConfigService);
                 }
                 i++;
             }
@@ -102,26 +102,26 @@ namespace Licensing
             // valid; each is taken off the view and detached.
             for (var j = this.elements.Count - 1; j >= i; j--)
             {
-                this.view.uvxx(this.elements[j].ConfigService);
+                this.view.RemoveElementView(this.elements[j].ConfigService);
                 this.elements[j].Detach();
                 this.elements.RemoveAt(j);
             }
 
             if (this.linearray.Track.Style.IsActive)
             {
-                this.view.uvxz();
+                this.view.ListTopDown();
             }
             else
             {
-                this.view.uvxy();
+                this.view.ListBottomUp();
             }
         }
 
         private void CreateView()
         {
             this.view = this.guiFactory.CreateView();
-            this.view.lguk += this.OnStartupRequested;
-            this.view.lgul += this.OnUnlockRequested;
+            this.view.StartupRequested += this.OnStartupRequested;
+            this.view.UnlockRequested += this.OnUnlockRequested;
         }
 
         private void OnUnlockRequested()

@@ -4,12 +4,12 @@ namespace s4fgi
 {
     public interface ILinearrayView
     {
-        event Action lguk;
-        event Action lgul;
-        void uvxw(object value);
-        void uvxx(object value);
-        void uvxz();
-        void uvxy();
-        bool kkrf { get; set; }
+        event Action StartupRequested;
+        event Action UnlockRequested;
+        void AddElementView(object value);
+        void RemoveElementView(object value);
+        void ListTopDown();
+        void ListBottomUp();
+        bool StartupEnabled { get; set; }
     }
 }

@@ -4,10 +4,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The boxes of a line array (s4fgi.ILinearrayView): one entry per box (its s4fgi.IElementConfigView view, added by uvxw and taken off by
-    /// uvxx), "Unlock", which raises lgul, and the IIR optimization's start, which raises lguk and is enabled while
-    /// kkrf is set. As the rigging panel lists them, a flown array's boxes (uvxz) are listed from the top down, a
-    /// stacked one's (uvxy) from the bottom up.
+    /// The boxes of a line array (s4fgi.ILinearrayView): one entry per box (its s4fgi.IElementConfigView view, added by AddElementView and taken off by
+    /// RemoveElementView), "Unlock", which raises UnlockRequested, and the IIR optimization's start, which raises StartupRequested and is enabled while
+    /// StartupEnabled is set. As the rigging panel lists them, a flown array's boxes (ListTopDown) are listed from the top down, a
+    /// stacked one's (ListBottomUp) from the bottom up.
     /// </summary>
     public class LinearrayView : UserControl, s4fgi.ILinearrayView
     {
@@ -17,8 +17,8 @@ namespace s4fgwi
 
         public LinearrayView()
         {
-            unlock.Click += (sender, e) => lgul?.Invoke();
-            start.Click += (sender, e) => lguk?.Invoke();
+            unlock.Click += (sender, e) => UnlockRequested?.Invoke();
+            start.Click += (sender, e) => StartupRequested?.Invoke();
             var buttons = new FlowLayoutPanel { AutoSize = true, Dock = DockStyle.Top };
             buttons.Controls.Add(unlock);
             buttons.Controls.Add(start);
@@ -30,32 +30,32 @@ namespace s4fgwi
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
         }
 
-        public event Action lguk;
+        public event Action StartupRequested;
 
-        public event Action lgul;
+        public event Action UnlockRequested;
 
-        public bool kkrf
+        public bool StartupEnabled
         {
             get => start.Enabled;
             set => start.Enabled = value;
         }
 
-        public void uvxw(object value)
+        public void AddElementView(object value)
         {
             elements.Controls.Add((Control)value);
         }
 
-        public void uvxx(object value)
+        public void RemoveElementView(object value)
         {
             elements.Controls.Remove((Control)value);
         }
 
-        public void uvxz()
+        public void ListTopDown()
         {
             elements.FlowDirection = FlowDirection.TopDown;
         }
 
-        public void uvxy()
+        public void ListBottomUp()
         {
             elements.FlowDirection = FlowDirection.BottomUp;
         }
