@@ -32,13 +32,13 @@ namespace Licensing
             this.valueBox = valueBox;
             this.itemBox = itemBox;
 
-			this.ruler.vevd(this.valueBox.GetSourceObject());
+			this.ruler.SetGainField(this.valueBox.GetSourceObject());
 
 			// The item box is attached to the ruler only when asked, but it is still detached in
 			// Finish either way.
 			if (includeItem)
 			{
-				this.ruler.veve(this.itemBox.GetSourceObject());
+				this.ruler.SetNormalizeBox(this.itemBox.GetSourceObject());
 			}
 
 			UpdateRuler();
@@ -60,7 +60,7 @@ namespace Licensing
 
 		public void Reset()
 		{
-			ruler.vevc();
+			ruler.ShowEditor();
 		}
 
 		private void UpdateRuler()
@@ -71,30 +71,30 @@ namespace Licensing
 
 		private void UpdateShape()
 		{
-			ruler.qfpf = envelope.Shape.Hertz;
+			ruler.SampleRate = envelope.Shape.Hertz;
 		}
 
 		private void UpdateSteps()
 		{
-			ruler.qfpg = envelope.Steps;
+			ruler.Length = envelope.Steps;
 		}
 
 		private void SubscribeRuler()
 		{
-			ruler.qbqw += OnPrimaryChosen;
-			ruler.qbqx += OnSecondaryChosen;
+			ruler.Accepted += OnPrimaryChosen;
+			ruler.Cancelled += OnSecondaryChosen;
 
-			ruler.qbqu += OnShapeEdited;
-            ruler.qbqv += OnStepsEdited;
+			ruler.SampleRateEdited += OnShapeEdited;
+            ruler.LengthEdited += OnStepsEdited;
         }
 
 		private void UnsubscribeRuler()
 		{
-			ruler.qbqw -= OnPrimaryChosen;
-            ruler.qbqx -= OnSecondaryChosen;
+			ruler.Accepted -= OnPrimaryChosen;
+            ruler.Cancelled -= OnSecondaryChosen;
 
-            ruler.qbqu -= OnShapeEdited;
-            ruler.qbqv -= OnStepsEdited;
+            ruler.SampleRateEdited -= OnShapeEdited;
+            ruler.LengthEdited -= OnStepsEdited;
         }
 
 		private void SubscribeEnvelope()
@@ -127,12 +127,12 @@ namespace Licensing
 		{
 			// A new shape object is built from the ruler value rather than mutating the current
 			// one.
-			envelope.Shape = new s4si.SampleRate(System.Convert.ToDouble(ruler.qfpf));
+			envelope.Shape = new s4si.SampleRate(System.Convert.ToDouble(ruler.SampleRate));
 		}
 
 		private void OnStepsEdited()
 		{
-			envelope.Steps = ruler.qfpg;
+			envelope.Steps = ruler.Length;
 		}
 
 		private void OnShapeChanged()
@@ -156,7 +156,7 @@ namespace Licensing
 			valueBox.Detach();
 			itemBox.Detach();
 
-			ruler.vevf();
+			ruler.CloseEditor();
 		}
 	}
 }

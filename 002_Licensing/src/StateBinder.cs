@@ -32,11 +32,11 @@ namespace Licensing
 			this.valueBox = valueBox;
 			this.itemBox = itemBox;
 
-			stepper.bdpf(this.valueBox.GetSourceObject());
+			stepper.SetGainField(this.valueBox.GetSourceObject());
 
 			if (includeItem)
 			{
-				stepper.bdpg(this.itemBox.GetSourceObject());
+				stepper.SetNormalizeBox(this.itemBox.GetSourceObject());
 			}
 
 			Subscribe();
@@ -50,19 +50,19 @@ namespace Licensing
 
 		public void Reset()
 		{
-			stepper.bdpe();
+			stepper.ShowEditor();
 		}
 
 		private void Subscribe()
 		{
-			stepper.jkkr += OnForward;
-			stepper.jkks += OnBackward;
+			stepper.Accepted += OnForward;
+			stepper.Cancelled += OnBackward;
 		}
 
 		private void Unsubscribe()
 		{
-			stepper.jkkr -= OnForward;
-			stepper.jkks -= OnBackward;
+			stepper.Accepted -= OnForward;
+			stepper.Cancelled -= OnBackward;
 		}
 
 		private void OnForward()
@@ -88,7 +88,7 @@ namespace Licensing
 			valueBox.Detach();
 			itemBox.Detach();
 			
-			stepper.bdph();
+			stepper.CloseEditor();
 		}
 	}
 }

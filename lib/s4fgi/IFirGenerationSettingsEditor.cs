@@ -4,11 +4,11 @@ namespace s4fgi
 {
     public interface IFirGenerationSettingsEditor
     {
-        event Action jkkr;
-        event Action jkks;
-        void bdpf(object value);
-        void bdpg(object value);
-        void bdpe();
-        void bdph();
+        event Action Accepted;
+        event Action Cancelled;
+        void SetGainField(object value);
+        void SetNormalizeBox(object value);
+        void ShowEditor();
+        void CloseEditor();
     }
 }

@@ -4,15 +4,15 @@ namespace s4fgi
 {
     public interface RulerModel
     {
-        event Action qbqw;
-        event Action qbqx;
-        event Action qbqu;
-        event Action qbqv;
-        void vevd(object value);
-        void veve(object value);
-        void vevc();
-        void vevf();
-        object qfpf { get; set; }
-        int qfpg { get; set; }
+        event Action Accepted;
+        event Action Cancelled;
+        event Action SampleRateEdited;
+        event Action LengthEdited;
+        void SetGainField(object value);
+        void SetNormalizeBox(object value);
+        void ShowEditor();
+        void CloseEditor();
+        object SampleRate { get; set; }
+        int Length { get; set; }
     }
 }

@@ -5,9 +5,9 @@ namespace s4fgwi
 {
     /// <summary>
     /// The FIR export's settings dialog (s4fgi.RulerModel, which the GUI factory hands out; FileExportController shows
-    /// it through ModeBinder): the FIR generation settings dialog with the sample rate (qfpf, qbqu raised when it is
-    /// edited) and the FIR length (qfpg, qbqv). vevd hosts the gain factor field, veve the normalise box, vevc shows
-    /// it (OK raises qbqw, anything else qbqx), vevf closes it.
+    /// it through ModeBinder): the FIR generation settings dialog with the sample rate (SampleRate, SampleRateEdited raised when it is
+    /// edited) and the FIR length (Length, LengthEdited); the members it shares with that dialog (SetGainField, SetNormalizeBox,
+    /// ShowEditor, Accepted, Cancelled, CloseEditor) are the dialog's own.
     /// </summary>
     public class FirExportSettingsEditor : FirGenerationSettingsEditor, s4fgi.RulerModel
     {
@@ -21,48 +21,24 @@ namespace s4fgwi
             ((Control)AcceptButton).Top = ((Control)CancelButton).Top = 130;
             Controls.AddRange(new Control[] { new Label { Text = "Sample rate", Left = 10, Top = 72, AutoSize = true }, sampleRate,
                 new Label { Text = "FIR length", Left = 10, Top = 102, AutoSize = true }, length });
-            sampleRate.ValueChanged += (sender, e) => qbqu?.Invoke();
-            length.ValueChanged += (sender, e) => qbqv?.Invoke();
+            sampleRate.ValueChanged += (sender, e) => SampleRateEdited?.Invoke();
+            length.ValueChanged += (sender, e) => LengthEdited?.Invoke();
         }
 
-        public event Action qbqw { add { jkkr += value; } remove { jkkr -= value; } }
+        public event Action SampleRateEdited;
 
-        public event Action qbqx { add { jkks += value; } remove { jkks -= value; } }
+        public event Action LengthEdited;
 
-        public event Action qbqu;
-
-        public event Action qbqv;
-
-        public object qfpf
+        public object SampleRate
         {
             get { return sampleRate.Value; }
             set { sampleRate.Value = Convert.ToDecimal(value); }
         }
 
-        public int qfpg
+        public int Length
         {
             get { return (int)length.Value; }
             set { length.Value = value; }
-        }
-
-        public void vevd(object value)
-        {
-            bdpf(value);
-        }
-
-        public void veve(object value)
-        {
-            bdpg(value);
-        }
-
-        public void vevc()
-        {
-            bdpe();
-        }
-
-        public void vevf()
-        {
-            bdph();
         }
     }
 }

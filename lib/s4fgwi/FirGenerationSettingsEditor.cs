@@ -5,8 +5,8 @@ namespace s4fgwi
 {
     /// <summary>
     /// The reduced FIR generation settings dialog that FirBatchSender and ArmoniaTransmitter show (through
-    /// StateBinder) before they design and send FIRs: it hosts the gain factor field (bdpf) and, where normalisation
-    /// applies, the normalise box (bdpg). bdpe shows it; OK raises jkkr, anything else jkks; bdph closes it.
+    /// StateBinder) before they design and send FIRs: it hosts the gain factor field (SetGainField) and, where normalisation
+    /// applies, the normalise box (SetNormalizeBox). ShowEditor shows it; OK raises Accepted, anything else Cancelled; CloseEditor closes it.
     /// </summary>
     public class FirGenerationSettingsEditor : Form, s4fgi.IFirGenerationSettingsEditor
     {
@@ -24,33 +24,33 @@ namespace s4fgwi
             CancelButton = cancel;
         }
 
-        public event Action jkkr;
+        public event Action Accepted;
 
-        public event Action jkks;
+        public event Action Cancelled;
 
-        public void bdpf(object value)
+        public void SetGainField(object value)
         {
             Host((Control)value, 100, 10);
         }
 
-        public void bdpg(object value)
+        public void SetNormalizeBox(object value)
         {
             Host((Control)value, 10, 40);
         }
 
-        public void bdpe()
+        public void ShowEditor()
         {
             if (ShowDialog() == DialogResult.OK)
             {
-                jkkr?.Invoke();
+                Accepted?.Invoke();
             }
             else
             {
-                jkks?.Invoke();
+                Cancelled?.Invoke();
             }
         }
 
-        public void bdph()
+        public void CloseEditor()
         {
             Dispose();
         }
