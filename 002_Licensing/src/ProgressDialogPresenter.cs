@@ -15,22 +15,22 @@ namespace Licensing
 			this.progressDialog = progressDialog;
 			// The total is copied again in ShowProgress, because the model's total may change
 			// after construction.
-			this.progressDialog.conv = this.progress.TotalCount;
+			this.progressDialog.TotalCount = this.progress.TotalCount;
 			this.progress.ProgressChanged += this.OnProgressChanged;
 		}
 		public void ShowProgress()
 		{
-			this.progressDialog.conv = this.progress.TotalCount;
-			this.progressDialog.lwdy();
+			this.progressDialog.TotalCount = this.progress.TotalCount;
+			this.progressDialog.ShowProgress();
 		}
 		public void CloseProgress()
 		{
-			this.progressDialog.lwdz();
+			this.progressDialog.CloseProgress();
 		}
 		private void OnProgressChanged(int completedCount)
 		{
 			// Runs on whatever thread raises ProgressChanged.
-			this.progressDialog.conw = completedCount;
+			this.progressDialog.CompletedCount = completedCount;
 		}
 	}
 }

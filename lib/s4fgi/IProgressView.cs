@@ -4,9 +4,9 @@ namespace s4fgi
 {
     public interface IProgressView
     {
-        void lwdy();
-        void lwdz();
-        int conv { get; set; }
-        int conw { get; set; }
+        void ShowProgress();
+        void CloseProgress();
+        int TotalCount { get; set; }
+        int CompletedCount { get; set; }
     }
 }

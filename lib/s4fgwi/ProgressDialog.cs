@@ -24,26 +24,26 @@ namespace s4fgwi
         }
 
         /// <summary>The total number of steps.</summary>
-        public int conv
+        public int TotalCount
         {
             get { return bar.Maximum; }
             set { RunOnUi(() => bar.Maximum = value); }
         }
 
         /// <summary>The number of completed steps; values past the total show a full bar.</summary>
-        public int conw
+        public int CompletedCount
         {
             get { return bar.Value; }
             set { RunOnUi(() => bar.Value = Math.Max(bar.Minimum, Math.Min(bar.Maximum, value))); }
         }
 
-        /// <summary>Shows the dialog modally until lwdz closes it.</summary>
-        public void lwdy()
+        /// <summary>Shows the dialog modally until CloseProgress closes it.</summary>
+        public void ShowProgress()
         {
             ShowDialog();
         }
 
-        public void lwdz()
+        public void CloseProgress()
         {
             RunOnUi(Close);
         }
