@@ -27,12 +27,12 @@ namespace Licensing
 			UpdateColumns();
 			UpdateRows();
 			
-			editor.peps += OnRowsEdited;
-			editor.pept += OnReset;
+			editor.LastRowEdited += OnRowsEdited;
+			editor.ResetRequested += OnReset;
 
 			matrix.Changed += OnMatrixChanged;
 
-            chart = editor.xjld;
+            chart = editor.Chart;
 			chart.Anchor = (s4dtg.AlignmentKind)4;
 			chart.Background = (s4dtg.Brush)7;
 			
@@ -58,7 +58,7 @@ namespace Licensing
 
 		public object GetGraphData()
 		{
-			return editor.eobs();
+			return editor.GetView();
 		}
 
 		private void OnReset()
@@ -100,7 +100,7 @@ namespace Licensing
 			int columnCount = matrix.OutputCount;
 
 			// Column labels are "1".."n"; an output count of 0 gives no columns.
-			editor.xjlb = System.Linq
+			editor.ColumnLabels = System.Linq
 			                  .Enumerable.Range(1, columnCount)
 			                  .Cast<int>()
 			                  .Select(number => number.ToString());
@@ -110,12 +110,12 @@ namespace Licensing
 		{
 			// The editor holds the last row index, so it is one less than the input count;
 			// OnRowsEdited adds the one back.
-			editor.xjlc = matrix.InputCount - 1;
+			editor.LastRow = matrix.InputCount - 1;
 		}
 
 		private void OnRowsEdited(int value)
 		{
-			matrix.InputCount = editor.xjlc + 1;
+			matrix.InputCount = editor.LastRow + 1;
 		}
 	}
 }

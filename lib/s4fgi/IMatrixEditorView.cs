@@ -4,11 +4,11 @@ namespace s4fgi
 {
     public interface IMatrixEditorView
     {
-        event Action<int> peps;
-        event Action pept;
-        object eobs();
-        s4dtg.IGridVisualizerFactory xjld { get; }
-        System.Collections.Generic.IEnumerable<string> xjlb { get; set; }
-        int xjlc { get; set; }
+        event Action<int> LastRowEdited;
+        event Action ResetRequested;
+        object GetView();
+        s4dtg.IGridVisualizerFactory Chart { get; }
+        System.Collections.Generic.IEnumerable<string> ColumnLabels { get; set; }
+        int LastRow { get; set; }
     }
 }

@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The input/output matrix editor: the last input row's index (xjlc, edited by the user: peps),
-    /// the output column labels (xjlb), a reset (pept) and the chart the matrix is drawn on (xjld).
+    /// The input/output matrix editor: the last input row's index (LastRow, edited by the user: LastRowEdited),
+    /// the output column labels (ColumnLabels), a reset (ResetRequested) and the chart the matrix is drawn on (Chart).
     /// </summary>
     public class MatrixEditorView : UserControl, s4fgi.IMatrixEditorView
     {
@@ -18,16 +18,16 @@ namespace s4fgwi
 
         public MatrixEditorView(s4dtg.IGridVisualizerFactory chart)
         {
-            xjld = chart;
+            Chart = chart;
             Control chartControl = (Control)chart.GetViewModel();
             chartControl.Dock = DockStyle.Fill;
             rowBox = new NumericUpDown { Minimum = 0, Maximum = 1000, Left = 0, Top = 0, Width = 70 };
             rowBox.ValueChanged += (sender, e) =>
             {
-                if (!updating) peps?.Invoke((int)rowBox.Value);
+                if (!updating) LastRowEdited?.Invoke((int)rowBox.Value);
             };
             Button resetButton = new Button { Text = "Reset", Left = 80, Top = 0, AutoSize = true };
-            resetButton.Click += (sender, e) => pept?.Invoke();
+            resetButton.Click += (sender, e) => ResetRequested?.Invoke();
             columnLabel = new Label { Left = 170, Top = 4, AutoSize = true };
             Panel bar = new Panel { Dock = DockStyle.Top, Height = rowBox.Height + 4 };
             bar.Controls.Add(rowBox);
@@ -37,13 +37,13 @@ namespace s4fgwi
             Controls.Add(bar);
         }
 
-        public event Action<int> peps;
+        public event Action<int> LastRowEdited;
 
-        public event Action pept;
+        public event Action ResetRequested;
 
-        public s4dtg.IGridVisualizerFactory xjld { get; }
+        public s4dtg.IGridVisualizerFactory Chart { get; }
 
-        public IEnumerable<string> xjlb
+        public IEnumerable<string> ColumnLabels
         {
             get => columns;
             set
@@ -54,9 +54,9 @@ namespace s4fgwi
         }
 
         /// <summary>
-        /// Setting the value from code raises no peps.
+        /// Setting the value from code raises no LastRowEdited.
         /// </summary>
-        public int xjlc
+        public int LastRow
         {
             get => (int)rowBox.Value;
             set
@@ -67,7 +67,7 @@ namespace s4fgwi
             }
         }
 
-        public object eobs()
+        public object GetView()
         {
             return this;
         }
