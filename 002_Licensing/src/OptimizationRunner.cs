@@ -53,11 +53,11 @@ namespace Licensing
 				throw new System.Exception ("Cannot start optimization without license");
 			}
 
-			optimizerModel.kqxw = GetNextOptimizationName ();
+			optimizerModel.OptimizationName = GetNextOptimizationName ();
 
 			s4siso.IOptimizationFactory optimizationFactory;
 			IObjectBox objectBox = objectBoxFactory.Create (item.Session);
-			optimizerModel.hvue (objectBox.GetGraphData ());
+			optimizerModel.SetGraphView (objectBox.GetGraphData ());
 
 			ICacheEntry cacheEntry = cacheProvider.GetEntry ();
 
@@ -186,7 +186,7 @@ namespace Licensing
 			}
 
 			OptimizerSettings importSettings = new OptimizerSettings (settings);
-			resultSet = item.Session.Import (optimizerModel.kqxw, beams, importSettings);
+			resultSet = item.Session.Import (optimizerModel.OptimizationName, beams, importSettings);
 			resultMode = SoundSourceNetwork.FilterMode.ActiveFilterSet;
 		}
 

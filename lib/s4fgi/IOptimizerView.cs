@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IOptimizerView
     {
-        void hvue(object value);
-        string kqxw { get; set; }
+        void SetGraphView(object value);
+        string OptimizationName { get; set; }
     }
 }

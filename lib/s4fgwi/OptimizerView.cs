@@ -3,8 +3,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// An optimisation window's content: the name of the optimisation (kqxw) above the view of its
-    /// graph data (hvue, the matrix editor).
+    /// An optimisation window's content: the name of the optimisation (OptimizationName) above the view of its
+    /// graph data (SetGraphView, the matrix editor).
     /// </summary>
     public class OptimizerView : UserControl, s4fgi.IOptimizerView
     {
@@ -19,13 +19,13 @@ namespace s4fgwi
             Height = 400;
         }
 
-        public string kqxw
+        public string OptimizationName
         {
             get => nameBox.Text;
             set => nameBox.Text = value;
         }
 
-        public void hvue(object value)
+        public void SetGraphView(object value)
         {
             if (graph != null)
             {
