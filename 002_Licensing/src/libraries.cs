@@ -746,7 +746,7 @@ namespace Licensing
 
 		public object ViewData
 		{
-			get { return view.ouuy; }
+			get { return view.ViewHost; }
 		}
 
 		public void Dispose()
@@ -758,7 +758,7 @@ namespace Licensing
 		{
 			// Messages are ordered by descending Severity value, so their order follows the
 			// numeric order of the Severity enum.
-			view.ouux = messagesProvider.Items
+			view.Messages = messagesProvider.Items
 				.OrderByDescending(message => message.Severity)
 				.Select(ToMessageItem)
 				.ToList();

@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface IProjectMessagesView
     {
-        object ouuy { get; }
-        System.Collections.Generic.IList<MessageLine> ouux { get; set; }
+        object ViewHost { get; }
+        System.Collections.Generic.IList<MessageLine> Messages { get; set; }
     }
 }

@@ -20,9 +20,9 @@ namespace s4fgwi
             Controls.Add(list);
         }
 
-        public object ouuy => this;
+        public object ViewHost => this;
 
-        public IList<s4fgi.MessageLine> ouux
+        public IList<s4fgi.MessageLine> Messages
         {
             get => messages;
             set
