@@ -133,16 +133,16 @@ namespace Licensing
             set { this.targetRectangle = value; }
         }
 
-        public event Action gvml;
+        public event Action Cancelled;
 
-        public event Action gvmk;
+        public event Action Finished;
 
         /// <summary>
         /// The side view's layout image goes in as the renderable holds it: the image, its opacity
         /// as a fraction, its height in metres, where point A stands and the two pixel points; a
         /// new image is fitted into the section from the origin to its upper corner.
         /// </summary>
-        public void snky(Bitmap image, double width, double height, S4.Core.Point2D sectionMax, S4.Core.Point2D foreground, S4.Core.Point2D background, S4.Core.Point2D border)
+        public void SetImage(Bitmap image, double width, double height, S4.Core.Point2D sectionMax, S4.Core.Point2D foreground, S4.Core.Point2D background, S4.Core.Point2D border)
         {
             this.TargetRectangle = new RectangleF(0f, 0f, (float)sectionMax.X, (float)sectionMax.Y);
             ImageOverlay edited = new ImageOverlay();
@@ -161,30 +161,30 @@ namespace Licensing
         /// <summary>
         /// Shows the dialog; OK reports finished, anything else cancelled.
         /// </summary>
-        public void snkz()
+        public void ShowEditor()
         {
-            Action done = this.ShowDialog() == DialogResult.OK ? this.gvmk : this.gvml;
+            Action done = this.ShowDialog() == DialogResult.OK ? this.Finished : this.Cancelled;
             done?.Invoke();
         }
 
-        public void snla()
+        public void CloseEditor()
         {
             this.Dispose();
         }
 
-        public bool qsod => this.DialogResult == DialogResult.OK && !this.overlay.IsEmpty;
+        public bool HasImage => this.DialogResult == DialogResult.OK && !this.overlay.IsEmpty;
 
-        public Bitmap qsoe => this.overlay.Image;
+        public Bitmap Image => this.overlay.Image;
 
-        public double qsof => this.overlay.Opacity / 100.0;
+        public double ImageScale => this.overlay.Opacity / 100.0;
 
-        public double qsog => this.overlay.CoveredArea.Height;
+        public double HeightMeters => this.overlay.CoveredArea.Height;
 
-        public S4.Core.Point2D qsoh => new S4.Core.Point2D(this.overlay.RealPositionPointA.X, this.overlay.RealPositionPointA.Y);
+        public S4.Core.Point2D Position => new S4.Core.Point2D(this.overlay.RealPositionPointA.X, this.overlay.RealPositionPointA.Y);
 
-        public S4.Core.Point2D qsob => new S4.Core.Point2D(this.overlay.PointA.X, this.overlay.PointA.Y);
+        public S4.Core.Point2D PointA => new S4.Core.Point2D(this.overlay.PointA.X, this.overlay.PointA.Y);
 
-        public S4.Core.Point2D qsoc => new S4.Core.Point2D(this.overlay.PointB.X, this.overlay.PointB.Y);
+        public S4.Core.Point2D PointB => new S4.Core.Point2D(this.overlay.PointB.X, this.overlay.PointB.Y);
 
         private void SetStartPosition()
         {

@@ -19,9 +19,9 @@ namespace Licensing
             // The 'as' cast gives null if the factory returns another type, and the next line
             // would then throw.
             this.ui = guiFactory.Resolve(typeof(MappingCalculationUi)) as MappingCalculationUi;
-            this.ui.gvml += this.OnCancelled;
-            this.ui.gvmk += this.OnFinished;
-            this.ui.snky(this.renderable.Image,
+            this.ui.Cancelled += this.OnCancelled;
+            this.ui.Finished += this.OnFinished;
+            this.ui.SetImage(this.renderable.Image,
                 this.renderable.Width,
                 this.renderable.Height,
                 shownSection.Bounds.Max,
@@ -31,33 +31,33 @@ namespace Licensing
         }
         public void Start()
         {
-            this.ui.snkz();
+            this.ui.ShowEditor();
         }
         public event Action Completed;
         public event Action Failed;
         private void OnCancelled()
         {
             // A cancel tears the UI down but raises neither Completed nor Failed.
-            this.ui.snla();
+            this.ui.CloseEditor();
         }
         private void OnFinished()
         {
             // On success the results are drawn before the UI is torn down and Completed is raised.
             // Otherwise only Failed is raised.
-            if (this.ui.qsod)
+            if (this.ui.HasImage)
             {
-                this.renderable.Draw(this.ui.qsoe,
-                    this.ui.qsof,
-                    this.ui.qsog,
-                    this.ui.qsoh,
-                    this.ui.qsob,
-                    this.ui.qsoc);
-                this.ui.snla();
+                this.renderable.Draw(this.ui.Image,
+                    this.ui.ImageScale,
+                    this.ui.HeightMeters,
+                    this.ui.Position,
+                    this.ui.PointA,
+                    this.ui.PointB);
+                this.ui.CloseEditor();
                 this.RaiseCompleted();
             }
             else
             {
-                this.ui.snla();
+                this.ui.CloseEditor();
                 this.RaiseFailed();
             }
         }
