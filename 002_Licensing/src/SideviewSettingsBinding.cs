@@ -20,28 +20,28 @@ namespace Licensing
 			notifier = changeNotifier;
 			// The legend state is copied into the view before the toggle handler is attached, so
 			// the first setting is not written back.
-			view.vnfm(viewPort.SideViewLabel);
-			view.ddct = legendState.ColorLegendOpen;
-			view.odfk += OnMoved;
+			view.SetLegend(viewPort.SideViewLabel);
+			view.LegendOpen = legendState.ColorLegendOpen;
+			view.OptionsRequested += OnMoved;
 			// The ready flag is set once here and then follows StateChanged.
 			UpdateReady();
 			readySource.StateChanged += OnReadyChanged;
-			view.odfj += OnColorLegendToggled;
+			view.LegendToggled += OnColorLegendToggled;
 		}
 
 		public object GetValue()
 		{
-			return view.vnfl();
+			return view.GetView();
 		}
 
 		private void OnColorLegendToggled()
 		{
-			legendState.ColorLegendOpen = view.ddct;
+			legendState.ColorLegendOpen = view.LegendOpen;
 		}
 
 		private void OnReadyChanged()
 		{
-			view.ddcu = readySource.IsReady;
+			view.ResultsReady = readySource.IsReady;
 		}
 
 		private void OnMoved()
@@ -51,7 +51,7 @@ namespace Licensing
 
 		private void UpdateReady()
 		{
-			view.ddcu = readySource.IsReady;
+			view.ResultsReady = readySource.IsReady;
 		}
 	}
 

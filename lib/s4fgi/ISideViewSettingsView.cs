@@ -4,11 +4,11 @@ namespace s4fgi
 {
     public interface ISideViewSettingsView
     {
-        event Action odfk;
-        event Action odfj;
-        void vnfm(object value);
-        object vnfl();
-        bool ddct { get; set; }
-        bool ddcu { get; set; }
+        event Action OptionsRequested;
+        event Action LegendToggled;
+        void SetLegend(object value);
+        object GetView();
+        bool LegendOpen { get; set; }
+        bool ResultsReady { get; set; }
     }
 }

@@ -4,9 +4,9 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The side view's colour legend (vnfm hands the legend control) under a "Color legend" check box
-    /// (ddct; a click raises odfj). The legend shows while it is open and the results are ready (ddcu).
-    /// odfk asks for the side view's page of the options (its "Options..." link).
+    /// The side view's colour legend (SetLegend hands the legend control) under a "Color legend" check box
+    /// (LegendOpen; a click raises LegendToggled). The legend shows while it is open and the results are ready (ResultsReady).
+    /// OptionsRequested asks for the side view's page of the options (its "Options..." link).
     /// </summary>
     public class SideViewSettingsView : UserControl, s4fgi.ISideViewSettingsView
     {
@@ -18,18 +18,18 @@ namespace s4fgwi
         {
             Width = 120;
             legendOpen = new CheckBox { Text = "Color legend", Dock = DockStyle.Top, AutoSize = true };
-            legendOpen.Click += (sender, e) => { UpdateLegend(); odfj?.Invoke(); };
+            legendOpen.Click += (sender, e) => { UpdateLegend(); LegendToggled?.Invoke(); };
             var options = new LinkLabel { Text = "Options...", Dock = DockStyle.Top, AutoSize = true };
-            options.LinkClicked += (sender, e) => odfk?.Invoke();
+            options.LinkClicked += (sender, e) => OptionsRequested?.Invoke();
             Controls.Add(legendOpen);
             Controls.Add(options);
         }
 
-        public event Action odfk;
+        public event Action OptionsRequested;
 
-        public event Action odfj;
+        public event Action LegendToggled;
 
-        public void vnfm(object value)
+        public void SetLegend(object value)
         {
             if (legend != null) Controls.Remove(legend);
             legend = (Control)value;
@@ -39,18 +39,18 @@ namespace s4fgwi
             UpdateLegend();
         }
 
-        public object vnfl()
+        public object GetView()
         {
             return this;
         }
 
-        public bool ddct
+        public bool LegendOpen
         {
             get { return legendOpen.Checked; }
             set { legendOpen.Checked = value; UpdateLegend(); }
         }
 
-        public bool ddcu
+        public bool ResultsReady
         {
             get { return ready; }
             set { ready = value; UpdateLegend(); }
