@@ -31,8 +31,8 @@ namespace Licensing
             // ui is stored only after this subscription; a ValueChanged raised before then would
             // reach UpdateEmptyState with ui still null.
             this.selectedObject.ValueChanged += this.OnSelectedObjectChanged;
-            ui.tory(colorLegendController.GetValue());
-            ui.torx(frameController.Fetch());
+            ui.SetLegend(colorLegendController.GetValue());
+            ui.SetFrame(frameController.Fetch());
             this.ui = ui;
             this.UpdateEmptyState();
         }
@@ -61,7 +61,7 @@ namespace Licensing
         private void UpdateEmptyState()
         {
             // The empty state is on exactly when the selected value is null.
-            this.ui.torz(this.selectedObject.Value == null);
+            this.ui.SetEmpty(this.selectedObject.Value == null);
         }
     }
 }

@@ -4,8 +4,8 @@ namespace s4fgi
 {
     public interface LegendUi
     {
-        void tory(object value);
-        void torx(object value);
-        void torz(object value);
+        void SetLegend(object value);
+        void SetFrame(object value);
+        void SetEmpty(object value);
     }
 }
