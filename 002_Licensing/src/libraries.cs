@@ -266,13 +266,13 @@ namespace Licensing
 				from item in importers
 				select new s4fgi.SystemDefinitionRow
 				{
-					fhep = item.BundleName,
-					fheq = item.Vendor,
-					fher = item.BundleId,
-					fhes = item.Description,
-					fhet = item.Thumbnail,
-					fheu = item.IsBundleCompatible,
-					fhev = item.HasFocusCompatibilityV3,
+					BundleName = item.BundleName,
+					Vendor = item.Vendor,
+					BundleId = item.BundleId,
+					Description = item.Description,
+					Thumbnail = item.Thumbnail,
+					IsBundleCompatible = item.IsBundleCompatible,
+					HasFocusCompatibilityV3 = item.HasFocusCompatibilityV3,
 				};
 
 			view = viewFactory.CreateView(items);

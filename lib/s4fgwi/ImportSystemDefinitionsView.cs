@@ -27,8 +27,8 @@ namespace s4fgwi
             list.Columns.Add("Description", 260);
             foreach (var item in items)
             {
-                var row = new ListViewItem(new[] { item.fhep, item.fheq, item.fhes }) { Tag = item };
-                var thumbnail = item.fhet as Image;
+                var row = new ListViewItem(new[] { item.BundleName, item.Vendor, item.Description }) { Tag = item };
+                var thumbnail = item.Thumbnail as Image;
                 if (thumbnail != null)
                 {
                     list.SmallImageList.Images.Add(thumbnail);
@@ -82,13 +82,13 @@ namespace s4fgwi
             {
                 return;
             }
-            ImportRequested?.Invoke(((s4fgi.SystemDefinitionRow)row.Tag).fhep);
+            ImportRequested?.Invoke(((s4fgi.SystemDefinitionRow)row.Tag).BundleName);
             list.Items.Remove(row);
         }
 
         private static bool IsImportable(s4fgi.SystemDefinitionRow item)
         {
-            return item.fheu && item.fhev;
+            return item.IsBundleCompatible && item.HasFocusCompatibilityV3;
         }
     }
 }
