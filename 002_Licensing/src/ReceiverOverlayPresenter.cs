@@ -63,21 +63,21 @@ namespace Licensing
             // presenter gets whatever instance the locator returns.
             view = (OverlayView)ServiceLocator.GetContainer().Resolve(typeof(OverlayView));
 
-            view.uqkj = ThemeManager.CurrentTheme.GetColor("Receiver_FlagOutlineColor");
-            view.uqkk = ThemeManager.CurrentTheme.GetColor("Receiver_CrossColor");
-            view.uqkl = ThemeManager.CurrentTheme.GetColor("Receiver_CircleColor");
-            view.uqkm = ThemeManager.CurrentTheme.GetColor("Receiver_NumberColor");
+            view.OutlinePaint = ThemeManager.CurrentTheme.GetColor("Receiver_FlagOutlineColor");
+            view.CrossPaint = ThemeManager.CurrentTheme.GetColor("Receiver_CrossColor");
+            view.CirclePaint = ThemeManager.CurrentTheme.GetColor("Receiver_CircleColor");
+            view.NumberPaint = ThemeManager.CurrentTheme.GetColor("Receiver_NumberColor");
 
-            view.uqkn = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
-            view.uqko = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
+            view.ForegroundPaint = ThemeManager.CurrentTheme.GetColor("Charts_ForegroundColor");
+            view.BackgroundPaint = ThemeManager.CurrentTheme.GetColor("Charts_BackroundColor");
 
             // Overlay starts enabled only when the scene has sound sources and receivers; a null
             // source list counts as none.
-            view.uqkf = this.scene.SoundSources != null && this.scene.SoundSources.Count > 0 &&
+            view.OverlayVisible = this.scene.SoundSources != null && this.scene.SoundSources.Count > 0 &&
                         this.scene.Receivers.Count > 0;
 
-            view.qgee += OnReceiverClicked;
-            view.qgef += OnReceiverToggled;
+            view.ReceiverClicked += OnReceiverClicked;
+            view.ReceiverToggled += OnReceiverToggled;
         }
 
         private event Action InvalidatedInternal
@@ -203,7 +203,7 @@ namespace Licensing
         private void OnScenePropertyChanged(object sender, ProjectChangedEventArgs2 args)
         {
             // Like the constructor, a null source list counts as none.
-            view.uqkf = scene.SoundSources != null && scene.SoundSources.Count > 0 && scene.Receivers.Count > 0;
+            view.OverlayVisible = scene.SoundSources != null && scene.SoundSources.Count > 0 && scene.Receivers.Count > 0;
         }
 
         /// <summary>
@@ -226,20 +226,20 @@ namespace Licensing
 
                 FlagStyle flag = new FlagStyle(args.Point.Store.Value, args.Point.Number, new Tuple<int, int, int>(color.R, color.G, color.B));
 
-                view.gceo(flag, visible);
+                view.SetFlag(flag, visible);
             }
             else if (args.Point != null)
             {
-                view.gcep(args.Point.Store.Value);
+                view.RemoveFlag(args.Point.Store.Value);
             }
             else
             {
-                view.gceq();
+                view.ClearFlags();
             }
 
             // After a zone change the overlay needs more than one receiver, a stricter test than
             // in the constructor and the property handler.
-            view.uqkf = scene.SoundSources != null && scene.SoundSources.Count > 0 &&
+            view.OverlayVisible = scene.SoundSources != null && scene.SoundSources.Count > 0 &&
                         scene.Receivers.Count > 1;
         }
 
@@ -253,7 +253,7 @@ namespace Licensing
             // Pushes the visibility of every receiver, whichever object changed.
             foreach (NumberedPoint receiver in scene.Receivers)
             {
-                view.gces(receiver.Store.Value, receiver.IsVisible);
+                view.SetFlagVisible(receiver.Store.Value, receiver.IsVisible);
             }
         }
 
@@ -262,8 +262,8 @@ namespace Licensing
         /// </summary>
         private void OnSelectionChanged()
         {
-            view.uqkg = selection.CurrentId;
-            view.uqkh = selection.CurrentId;
+            view.CurrentReceiver = selection.CurrentId;
+            view.HighlightedReceiver = selection.CurrentId;
         }
 
         /// <summary>
@@ -271,7 +271,7 @@ namespace Licensing
         /// </summary>
         private void OnSelectionCleared()
         {
-            view.gcer(selection.SelectedIds);
+            view.SetSelection(selection.SelectedIds);
         }
 
         /// <summary>

@@ -4,22 +4,22 @@ namespace s4fgi
 {
     public interface OverlayView
     {
-        event Action<ulong> qgee;
-        event Action<ulong> qgef;
-        void gceo(object value0, object value1);
-        void gcep(object value);
-        void gceq();
-        void gces(object value0, object value1);
-        void gcer(object value);
+        event Action<ulong> ReceiverClicked;
+        event Action<ulong> ReceiverToggled;
+        void SetFlag(object value0, object value1);
+        void RemoveFlag(object value);
+        void ClearFlags();
+        void SetFlagVisible(object value0, object value1);
+        void SetSelection(object value);
         object Position { get; set; }
-        object uqkj { get; set; }
-        object uqkk { get; set; }
-        object uqkl { get; set; }
-        object uqkm { get; set; }
-        object uqkn { get; set; }
-        object uqko { get; set; }
-        object uqkf { get; set; }
-        object uqkg { get; set; }
-        object uqkh { get; set; }
+        object OutlinePaint { get; set; }
+        object CrossPaint { get; set; }
+        object CirclePaint { get; set; }
+        object NumberPaint { get; set; }
+        object ForegroundPaint { get; set; }
+        object BackgroundPaint { get; set; }
+        object OverlayVisible { get; set; }
+        object CurrentReceiver { get; set; }
+        object HighlightedReceiver { get; set; }
     }
 }

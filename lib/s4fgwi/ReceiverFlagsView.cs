@@ -8,11 +8,11 @@ namespace s4fgwi
 {
     /// <summary>
     /// The receiver flags drawn over a chart's top right corner (002's ReceiverOverlayPresenter drives
-    /// it): one numbered flag per receiver (gceo adds or updates, gcep removes, gceq clears, gces shows
-    /// or crosses out), the current receiver circled (uqkg), the highlighted one framed (uqkh) and the
-    /// extra selection (gcer) underlined. Position is the top right point; a click raises qgee, a
-    /// Ctrl+click qgef. uqkj..uqko are the outline, cross, circle, number, foreground and background
-    /// paints; uqkf shows or hides the overlay.
+    /// it): one numbered flag per receiver (SetFlag adds or updates, RemoveFlag removes, ClearFlags clears, SetFlagVisible shows
+    /// or crosses out), the current receiver circled (CurrentReceiver), the highlighted one framed (HighlightedReceiver) and the
+    /// extra selection (SetSelection) underlined. Position is the top right point; a click raises ReceiverClicked, a
+    /// Ctrl+click ReceiverToggled. OutlinePaint..BackgroundPaint are the outline, cross, circle, number, foreground and background
+    /// paints; OverlayVisible shows or hides the overlay.
     /// </summary>
     public class ReceiverFlagsView : UserControl, s4fgi.OverlayView
     {
@@ -32,11 +32,11 @@ namespace s4fgwi
             PlaceFlags();
         }
 
-        public event Action<ulong> qgee;
+        public event Action<ulong> ReceiverClicked;
 
-        public event Action<ulong> qgef;
+        public event Action<ulong> ReceiverToggled;
 
-        public void gceo(object value0, object value1)
+        public void SetFlag(object value0, object value1)
         {
             var flag = (s4fgi.FlagStyle)value0;
             int index = flags.FindIndex(f => f.Id == flag.Id);
@@ -45,27 +45,27 @@ namespace s4fgwi
             PlaceFlags();
         }
 
-        public void gcep(object value)
+        public void RemoveFlag(object value)
         {
             flags.RemoveAll(f => f.Id == (ulong)value);
             visible.Remove((ulong)value);
             PlaceFlags();
         }
 
-        public void gceq()
+        public void ClearFlags()
         {
             flags.Clear();
             visible.Clear();
             PlaceFlags();
         }
 
-        public void gces(object value0, object value1)
+        public void SetFlagVisible(object value0, object value1)
         {
             visible[(ulong)value0] = (bool)value1;
             Invalidate();
         }
 
-        public void gcer(object value)
+        public void SetSelection(object value)
         {
             selected = new List<ulong>((IEnumerable<ulong>)value);
             Invalidate();
@@ -77,27 +77,27 @@ namespace s4fgwi
             set { position = (Tuple<int, int>)value; PlaceFlags(); }
         }
 
-        public object uqkj { get { return outline; } set { outline = value; Invalidate(); } }
+        public object OutlinePaint { get { return outline; } set { outline = value; Invalidate(); } }
 
-        public object uqkk { get { return cross; } set { cross = value; Invalidate(); } }
+        public object CrossPaint { get { return cross; } set { cross = value; Invalidate(); } }
 
-        public object uqkl { get { return circle; } set { circle = value; Invalidate(); } }
+        public object CirclePaint { get { return circle; } set { circle = value; Invalidate(); } }
 
-        public object uqkm { get { return number; } set { number = value; Invalidate(); } }
+        public object NumberPaint { get { return number; } set { number = value; Invalidate(); } }
 
-        public object uqkn { get { return foreground; } set { foreground = value; Invalidate(); } }
+        public object ForegroundPaint { get { return foreground; } set { foreground = value; Invalidate(); } }
 
-        public object uqko
+        public object BackgroundPaint
         {
             get { return background; }
             set { background = value; BackColor = ColorOf(value); }
         }
 
-        public object uqkf { get { return Visible; } set { Visible = (bool)value; } }
+        public object OverlayVisible { get { return Visible; } set { Visible = (bool)value; } }
 
-        public object uqkg { get { return current; } set { current = value; Invalidate(); } }
+        public object CurrentReceiver { get { return current; } set { current = value; Invalidate(); } }
 
-        public object uqkh { get { return highlighted; } set { highlighted = value; Invalidate(); } }
+        public object HighlightedReceiver { get { return highlighted; } set { highlighted = value; Invalidate(); } }
 
         private void PlaceFlags()
         {
@@ -149,7 +149,7 @@ namespace s4fgwi
             int index = (e.X - 2) / FlagSize;
             if (e.X < 2 || index >= flags.Count) return;
             ulong id = flags[index].Id;
-            if ((ModifierKeys & Keys.Control) != 0) qgef?.Invoke(id); else qgee?.Invoke(id);
+            if ((ModifierKeys & Keys.Control) != 0) ReceiverToggled?.Invoke(id); else ReceiverClicked?.Invoke(id);
         }
     }
 }
