@@ -28,7 +28,7 @@ namespace Licensing
             // during construction is still applied.
             this.boundsProvider.Bounds.Changed += UpdateBounds;
             this.rendererView = rendererView;
-            this.rendererView.spwq(this.handle.Content);
+            this.rendererView.SetView(this.handle.Content);
 
             this.deviceSource = deviceSource;
             this.deviceSource.Host.Changed += UpdateLength;
@@ -47,12 +47,12 @@ namespace Licensing
 
         public object Fetch()
         {
-            return rendererView.spwr();
+            return rendererView.GetView();
         }
 
         private void UpdateCount()
         {
-            counter.Count = this.rendererView.dvuq;
+            counter.Count = this.rendererView.ShownRulerWidth;
         }
 
         private void OnSettingsPropertyChanged(object sender, PropertyChangedEventArgs args)
@@ -65,14 +65,14 @@ namespace Licensing
         {
             if (MainForm.Settings2.ShowSideRuler)
             {
-                this.rendererView.spwm();
+                this.rendererView.ShowRuler();
                 // The count is refreshed in both branches because switching the ruler on or off
                 // changes it.
                 UpdateCount();
             }
             else
             {
-                this.rendererView.spwn();
+                this.rendererView.HideRuler();
                 UpdateCount();
             }
         }
@@ -80,7 +80,7 @@ namespace Licensing
         private void UpdateBounds()
         {
             ViewBounds bounds = this.boundsProvider.Bounds;
-            this.rendererView.spwp(bounds.Min.X, bounds.Min.Y, bounds.Max.X, bounds.Max.Y);
+            this.rendererView.SetWorldBounds(bounds.Min.X, bounds.Min.Y, bounds.Max.X, bounds.Max.Y);
         }
 
         private void UpdateLength()
@@ -88,7 +88,7 @@ namespace Licensing
             // One metre in the current length unit.
             double length = this.deviceSource.Host.FromSi("Length", 1.0);
 
-            this.rendererView.spwo(length);
+            this.rendererView.SetUnitPerMetre(length);
         }
 
         /// <summary>

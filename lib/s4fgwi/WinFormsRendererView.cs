@@ -6,10 +6,10 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// A view (spwq) with a height ruler on its left (shown by spwm, hidden by spwn). The ruler spans
-    /// the visible world bounds (spwp, in metres) over the height of the view's canvas (its part that
-    /// fills it, below its toolbars) and labels them in the length unit that spwo gives as the value of
-    /// one metre. dvuq is the width the ruler takes, 0 while it is hidden.
+    /// A view (SetView) with a height ruler on its left (shown by ShowRuler, hidden by HideRuler). The ruler spans
+    /// the visible world bounds (SetWorldBounds, in metres) over the height of the view's canvas (its part that
+    /// fills it, below its toolbars) and labels them in the length unit that SetUnitPerMetre gives as the value of
+    /// one metre. ShownRulerWidth is the width the ruler takes, 0 while it is hidden.
     /// </summary>
     public class WinFormsRendererView : UserControl, s4fgi.RendererView
     {
@@ -22,12 +22,12 @@ namespace s4fgwi
             Controls.Add(ruler);
         }
 
-        public int dvuq
+        public int ShownRulerWidth
         {
             get { return ruler.Visible ? RulerWidth : 0; }
         }
 
-        public void spwq(object value)
+        public void SetView(object value)
         {
             if (content != null) Controls.Remove(content);
             content = (Control)value;
@@ -37,29 +37,29 @@ namespace s4fgwi
             ruler.Canvas = content.Controls.Cast<Control>().FirstOrDefault(control => control.Dock == DockStyle.Fill) ?? content;
         }
 
-        public object spwr()
+        public object GetView()
         {
             return this;
         }
 
-        public void spwm()
+        public void ShowRuler()
         {
             ruler.Visible = true;
         }
 
-        public void spwn()
+        public void HideRuler()
         {
             ruler.Visible = false;
         }
 
-        public void spwp(object value0, object value1, object value2, object value3)
+        public void SetWorldBounds(object value0, object value1, object value2, object value3)
         {
             ruler.Low = Convert.ToDouble(value1);
             ruler.High = Convert.ToDouble(value3);
             ruler.Invalidate();
         }
 
-        public void spwo(object value)
+        public void SetUnitPerMetre(object value)
         {
             ruler.UnitsPerMetre = Convert.ToDouble(value);
             ruler.Invalidate();
