@@ -7,7 +7,7 @@ namespace Licensing
     internal partial class SelectionSyncController : IObjectSource
     {
         /// <summary>
-        /// The chosen state lives in both the view's tvre flag and the IsPaused flag of
+        /// The chosen state lives in both the view's Locked flag and the IsPaused flag of
         /// lockableSelection; each change on one side is copied to the other.
         /// </summary>
         private readonly SelectionView selectionView;
@@ -26,19 +26,19 @@ namespace Licensing
             ArgumentGuard.ThrowIfNullNamed(viewFactory, nameof(viewFactory));
             ArgumentGuard.ThrowIfNullNamed(labelService, nameof(labelService));
             this.lockableSelection = lockableSelection;
-            this.selectionView = viewFactory.cfbi();
+            this.selectionView = viewFactory.CreateSelectionView();
             this.labelService = labelService;
             // The view starts from the current paused state, because the handlers below fire only
             // on later changes.
-            this.selectionView.tvre = this.lockableSelection.IsPaused;
+            this.selectionView.Locked = this.lockableSelection.IsPaused;
             // Value and paused changes both refresh the same view flag.
             this.lockableSelection.ValueChanged += value => this.UpdateView();
             this.lockableSelection.PausedChanged += this.UpdateView;
-            this.selectionView.hsru += this.UpdateSelection;
+            this.selectionView.Toggled += this.UpdateSelection;
         }
         public IEnumerable<object> GetItems()
         {
-            return this.selectionView.sdoc();
+            return this.selectionView.GetItems();
         }
         private IKeyedBinding CreateLabel(object item)
         {
@@ -46,13 +46,13 @@ namespace Licensing
         }
         private void UpdateView()
         {
-            this.selectionView.tvre = this.lockableSelection.IsPaused;
+            this.selectionView.Locked = this.lockableSelection.IsPaused;
         }
         private void UpdateSelection()
         {
             // Writes back to IsPaused; if that raises PausedChanged, UpdateView only copies the
             // same value into the view again.
-            this.lockableSelection.IsPaused = this.selectionView.tvre;
+            this.lockableSelection.IsPaused = this.selectionView.Locked;
         }
     }
 }

@@ -4,8 +4,8 @@ namespace s4fgi
 {
     public interface SelectionView
     {
-        event Action hsru;
-        System.Collections.Generic.IEnumerable<object> sdoc();
-        bool tvre { get; set; }
+        event Action Toggled;
+        System.Collections.Generic.IEnumerable<object> GetItems();
+        bool Locked { get; set; }
     }
 }

@@ -4,6 +4,6 @@ namespace s4fgi
 {
     public interface ViewFactory
     {
-        SelectionView cfbi();
+        SelectionView CreateSelectionView();
     }
 }

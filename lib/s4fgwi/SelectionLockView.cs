@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The toolbar toggle that holds the selection (tvre is its checked state); a click raises hsru,
-    /// setting tvre from code only moves the button.
+    /// The toolbar toggle that holds the selection (Locked is its checked state); a click raises Toggled,
+    /// setting Locked from code only moves the button.
     /// </summary>
     public class SelectionLockView : s4fgi.SelectionView
     {
@@ -15,18 +15,18 @@ namespace s4fgwi
         public SelectionLockView()
         {
             button = new ToolStripButton("Lock selection") { CheckOnClick = true };
-            button.Click += (sender, e) => hsru?.Invoke();
+            button.Click += (sender, e) => Toggled?.Invoke();
         }
 
-        public event Action hsru;
+        public event Action Toggled;
 
-        public bool tvre
+        public bool Locked
         {
             get { return button.Checked; }
             set { button.Checked = value; }
         }
 
-        public IEnumerable<object> sdoc()
+        public IEnumerable<object> GetItems()
         {
             return new object[] { button };
         }
