@@ -19,7 +19,7 @@ namespace Licensing
 
 			UpdateSource();
 
-			this.steering.fhix += OnSourceChanged;
+			this.steering.GainChanged += OnSourceChanged;
 			this.envelope.AttackChanged += OnAttackChanged;
 		}
 
@@ -30,7 +30,7 @@ namespace Licensing
 
 		public void Detach()
 		{
-			steering.fhix -= OnSourceChanged;
+			steering.GainChanged -= OnSourceChanged;
 			envelope.AttackChanged -= OnAttackChanged;
 		}
 
@@ -38,7 +38,7 @@ namespace Licensing
 		{
 			// View edits write to the model, whose change event writes the same value back to the
 			// view.
-			envelope.Attack = steering.aely;
+			envelope.Attack = steering.Gain;
 		}
 
 		private void OnAttackChanged()
@@ -48,7 +48,7 @@ namespace Licensing
 
 		private void UpdateSource()
 		{
-			steering.aely = envelope.Attack;
+			steering.Gain = envelope.Attack;
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace s4fgi
 {
     public interface SteeringModel
     {
-        event Action fhix;
-        double aely { get; set; }
+        event Action GainChanged;
+        double Gain { get; set; }
     }
 }

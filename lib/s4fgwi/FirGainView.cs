@@ -5,7 +5,7 @@ namespace s4fgwi
 {
     /// <summary>
     /// The gain factor field of the FIR generation settings dialog (s4fgi.SteeringModel, which the GUI factory hands
-    /// out): aely is its value, fhix is raised when it changes.
+    /// out): Gain is its value, GainChanged is raised when it changes.
     /// </summary>
     public class FirGainView : NumericUpDown, s4fgi.SteeringModel
     {
@@ -15,12 +15,12 @@ namespace s4fgwi
             Increment = 0.1m;
             Minimum = 0;
             Maximum = 1000;
-            ValueChanged += (sender, e) => fhix?.Invoke();
+            ValueChanged += (sender, e) => GainChanged?.Invoke();
         }
 
-        public event Action fhix;
+        public event Action GainChanged;
 
-        public double aely
+        public double Gain
         {
             get { return (double)Value; }
             set { Value = Math.Max(Minimum, Math.Min(Maximum, (decimal)value)); }
