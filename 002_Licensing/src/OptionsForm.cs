@@ -364,12 +364,12 @@ namespace Licensing
 
 		public void SetModelEnabled(bool value)
 		{
-			(summationPresenter.GetView() as s4fgi.SummationView).kpep(value);
+			(summationPresenter.GetView() as s4fgi.SummationView).SetComplexSummation(value);
 		}
 
 		public void SetModelValue(double value)
 		{
-			(summationPresenter.GetView() as s4fgi.SummationView).kpeo(value);
+			(summationPresenter.GetView() as s4fgi.SummationView).SetLimitFrequency(value);
 		}
 
 		public void SetSideOriginVisible(bool value)

@@ -19,15 +19,15 @@ namespace Licensing
 			this.controllerCache = controllerCache;
 			// Only the view is filled from settings here, not the cache, so saving before any edit
 			// writes the cache's own values back.
-			this.summationOptionsView.kpep(this.summationSettings.SoundPressureSummationComplexEnabled);
-			this.summationOptionsView.affd += this.OnSummationValueChanged;
-			this.summationOptionsView.affe += this.OnSummationEnabledChanged;
+			this.summationOptionsView.SetComplexSummation(this.summationSettings.SoundPressureSummationComplexEnabled);
+			this.summationOptionsView.LimitFrequencyChanged += this.OnSummationValueChanged;
+			this.summationOptionsView.ComplexSummationChanged += this.OnSummationEnabledChanged;
 			// The standard octave band centre frequencies from 31.5 Hz to 16 kHz, offered as limit
 			// frequency choices.
-			this.summationOptionsView.kpeq(new global::System.Collections.Generic.List<double>(){31.5, 63d, 125d, 250d, 500d, 1000d, 2000d, 4000d, 8000d, 16000d});
+			this.summationOptionsView.SetFrequencies(new global::System.Collections.Generic.List<double>(){31.5, 63d, 125d, 250d, 500d, 1000d, 2000d, 4000d, 8000d, 16000d});
 			// The stored frequency is set after the list is filled, so that it can be matched to
 			// an entry.
-			this.summationOptionsView.kpeo(this.summationSettings.SoundPressureSummationLimitFrequency);
+			this.summationOptionsView.SetLimitFrequency(this.summationSettings.SoundPressureSummationLimitFrequency);
 		}
 		private static void ValidateArguments(global::s4fgi.SummationView summationOptionsView, global::Licensing.IValueSource summationSettings, global::Licensing.IRatedSettings controllerCache)
 		{

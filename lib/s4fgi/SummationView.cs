@@ -4,10 +4,10 @@ namespace s4fgi
 {
     public interface SummationView
     {
-        event Action<double> affd;
-        event Action<bool> affe;
-        void kpep(object value);
-        void kpeq(object value);
-        void kpeo(object value);
+        event Action<double> LimitFrequencyChanged;
+        event Action<bool> ComplexSummationChanged;
+        void SetComplexSummation(object value);
+        void SetFrequencies(object value);
+        void SetLimitFrequency(object value);
     }
 }

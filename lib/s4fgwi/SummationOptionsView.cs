@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace s4fgwi
 {
     /// <summary>
-    /// The options page's sound pressure summation: whether complex summation is on (kpep) and up to which limit
-    /// frequency (kpeq the frequencies offered, kpeo the chosen one). The user's changes raise affe and affd.
+    /// The options page's sound pressure summation: whether complex summation is on (SetComplexSummation) and up to which limit
+    /// frequency (SetFrequencies the frequencies offered, SetLimitFrequency the chosen one). The user's changes raise ComplexSummationChanged and LimitFrequencyChanged.
     /// </summary>
     public class SummationOptionsView : UserControl, s4fgi.SummationView
     {
@@ -21,11 +21,11 @@ namespace s4fgwi
             enabledBox.CheckedChanged += (sender, e) =>
             {
                 frequencyBox.Enabled = enabledBox.Checked;
-                affe?.Invoke(enabledBox.Checked);
+                ComplexSummationChanged?.Invoke(enabledBox.Checked);
             };
             frequencyBox.SelectedIndexChanged += (sender, e) =>
             {
-                if (frequencyBox.SelectedItem != null) affd?.Invoke((double)frequencyBox.SelectedItem);
+                if (frequencyBox.SelectedItem != null) LimitFrequencyChanged?.Invoke((double)frequencyBox.SelectedItem);
             };
             Controls.Add(enabledBox);
             Controls.Add(frequencyBox);
@@ -33,17 +33,17 @@ namespace s4fgwi
             Dock = DockStyle.Top;
         }
 
-        public event Action<double> affd;
+        public event Action<double> LimitFrequencyChanged;
 
-        public event Action<bool> affe;
+        public event Action<bool> ComplexSummationChanged;
 
-        public void kpep(object value)
+        public void SetComplexSummation(object value)
         {
             enabledBox.Checked = (bool)value;
             frequencyBox.Enabled = enabledBox.Checked;
         }
 
-        public void kpeq(object value)
+        public void SetFrequencies(object value)
         {
             frequencyBox.Items.Clear();
             frequencyBox.Items.AddRange(((IEnumerable<double>)value).Cast<object>().ToArray());
@@ -52,7 +52,7 @@ namespace s4fgwi
         /// <summary>
         /// Selects the offered frequency nearest to the given one.
         /// </summary>
-        public void kpeo(object value)
+        public void SetLimitFrequency(object value)
         {
             double frequency = Convert.ToDouble(value);
             if (frequencyBox.Items.Count == 0) return;
