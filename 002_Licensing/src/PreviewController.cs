@@ -12,7 +12,7 @@ namespace Licensing
 	{
 		private readonly SoundScene scene;
 
-		private readonly s4fgi.grdh view;
+		private readonly s4fgi.ISelectedSourceFilterView view;
 
 		private ISoundSourceItem selectedSource;
 
@@ -23,7 +23,7 @@ namespace Licensing
 		public PreviewController(SoundScene scene)
 		{
 			this.scene = scene;
-			view = (s4fgi.grdh)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.grdh));
+			view = (s4fgi.ISelectedSourceFilterView)ServiceLocator.GetContainer().Resolve(typeof(s4fgi.ISelectedSourceFilterView));
 
             // Subscribed here and removed only in Detach; callers must call Detach or the scene
             // keeps this controller alive.
@@ -32,7 +32,7 @@ namespace Licensing
 
 		public object ReadState()
 		{
-			return this.view.nair();
+			return this.view.GetView();
 		}
 
 		public void Detach()
@@ -88,7 +88,7 @@ namespace Licensing
 
 				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
 
-				view.naiq(filterPanel.tlxw());
+				view.SetContent(filterPanel.tlxw());
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace Licensing
 
 			if (selectedSource == null)
 			{
-				view.evui = true;
+				view.IsEmpty = true;
 
 				if (filterPanel != null)
 				{
@@ -126,7 +126,7 @@ namespace Licensing
 			}
 			else
 			{
-				view.evui = false;
+				view.IsEmpty = false;
 
 				s4gvm.FilterContext context = null;
 
@@ -139,7 +139,7 @@ namespace Licensing
 
 				filterPanel = new s4gveq.FilterPanel(selectedSource.Session.Timeline, ServiceLocator.GetUnitSettings(), ServiceLocator.GetCurrent(), ThemeManager.CurrentTheme, new s4gveq.FilterDefaults(), context, false);
 
-				view.naiq(filterPanel.tlxw());
+				view.SetContent(filterPanel.tlxw());
 			}
 		}
 	}

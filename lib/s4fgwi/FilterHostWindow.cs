@@ -9,7 +9,7 @@ namespace s4fgwi
     /// filter): titled with its label and kept in saved layouts under its key; File > Export picture
     /// draws its view.
     /// </summary>
-    public class FilterHostWindow : DockContent, s4fgi.FilterHost, s4fgi.grdh, Licensing.IImageSource
+    public class FilterHostWindow : DockContent, s4fgi.FilterHost, s4fgi.ISelectedSourceFilterView, Licensing.IImageSource
     {
         private readonly string key;
 
@@ -40,12 +40,8 @@ namespace s4fgwi
             return this;
         }
 
-        public object nair() => GetView();
-
-        public void naiq(object view) => SetContent(view);
-
         /// <summary>Whether the window shows no view (nothing selected): setting it empties the window.</summary>
-        public bool evui
+        public bool IsEmpty
         {
             get { return Controls.Count == 0; }
             set { if (value) Controls.Clear(); }

@@ -18,7 +18,7 @@ namespace s4fgwi
             creators.Add(typeof(s4fgi.IProgressView), () => new ProgressDialog());
             creators.Add(typeof(s4fgi.IToolState), () => new ToolState());
             creators.Add(typeof(s4fgi.SummationView), () => new SummationOptionsView());
-            creators.Add(typeof(s4fgi.grdh), () => new FilterHostWindow("Filter", "Filter"));
+            creators.Add(typeof(s4fgi.ISelectedSourceFilterView), () => new FilterHostWindow("Filter", "Filter"));
             creators.Add(typeof(s4fgi.SteeringModel), () => new FirGainView());
             creators.Add(typeof(s4fgi.ChartModel), () => new FirNormalizeView());
             creators.Add(typeof(s4fgi.RulerModel), () => new FirExportSettingsEditor());
