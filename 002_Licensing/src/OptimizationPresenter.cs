@@ -9,14 +9,14 @@ namespace Licensing
     internal class OptimizationPresenter
     {
         private readonly bool settingsReplaceAvailable;
-        private readonly grde view;
+        private readonly ICopyFlagsView view;
         private readonly IExtendedFlagSet flags;
         private readonly IBatchWriter batchWriter;
         private readonly ISnapshot snapshot;
         private readonly IEnumerable<ISnapshotWriter> targets;
         private readonly IExtendedFlagSet defaults;
 
-        internal OptimizationPresenter(gret viewFactory, ISnapshot snapshot, IEnumerable<ISnapshotWriter> targets, IExtendedFlagSet flags, ISnapshotFactory snapshotFactory, IBatchWriter batchWriter, bool settingsReplaceAvailable)
+        internal OptimizationPresenter(ICopyFlagsViewFactory viewFactory, ISnapshot snapshot, IEnumerable<ISnapshotWriter> targets, IExtendedFlagSet flags, ISnapshotFactory snapshotFactory, IBatchWriter batchWriter, bool settingsReplaceAvailable)
         {
             this.defaults = snapshotFactory.CreateDefault();
             this.flags = flags;
@@ -25,62 +25,62 @@ namespace Licensing
             this.targets = targets;
             this.settingsReplaceAvailable = settingsReplaceAvailable;
 
-            this.view = viewFactory.apqt();
-            this.view.wrki += OnApply;
-            this.view.wrkj += OnSelectionChanged;
-            this.view.wrkk += ResetToDefaults;
-            this.view.wrkl += Close;
+            this.view = viewFactory.CreateView();
+            this.view.ApplyRequested += OnApply;
+            this.view.SelectionChanged += OnSelectionChanged;
+            this.view.ResetRequested += ResetToDefaults;
+            this.view.CloseRequested += Close;
 
             // The replace option is shown only when available; the flag is otherwise neither shown
             // nor stored.
-            if (this.settingsReplaceAvailable) this.view.ikng();
-            else this.view.iknh();
+            if (this.settingsReplaceAvailable) this.view.ShowReplaceOption();
+            else this.view.HideReplaceOption();
 
-            if (OptimizationStateEvaluator.RequiresAttention(this.flags, this.settingsReplaceAvailable)) this.view.ikni();
-            else this.view.iknj();
+            if (OptimizationStateEvaluator.RequiresAttention(this.flags, this.settingsReplaceAvailable)) this.view.ShowAttention();
+            else this.view.HideAttention();
 
-            this.view.jyud = this.flags.IsVisible;
-            this.view.jyue = this.flags.CopyAttributeB;
-            this.view.jyuf = this.flags.CopyAttributeC;
-            this.view.jyug = this.flags.CopyPositionX;
-            this.view.jyuh = this.flags.CopyPositionY;
-            this.view.jyui = this.flags.IsSelected;
-            this.view.jyuj = this.flags.TloEnabled;
-            this.view.jyuk = this.flags.TltpEnabled;
-            this.view.jyul = this.flags.TltqEnabled;
-            this.view.jyum = this.flags.TltrEnabled;
-            this.view.jyuo = this.flags.TltsEnabled;
-            if (this.settingsReplaceAvailable) this.view.jyun = this.flags.TlttEnabled;
-            this.view.jyup = this.flags.TltuEnabled;
+            this.view.IsVisible = this.flags.IsVisible;
+            this.view.CopyAttributeB = this.flags.CopyAttributeB;
+            this.view.CopyAttributeC = this.flags.CopyAttributeC;
+            this.view.CopyPositionX = this.flags.CopyPositionX;
+            this.view.CopyPositionY = this.flags.CopyPositionY;
+            this.view.IsSelected = this.flags.IsSelected;
+            this.view.TloEnabled = this.flags.TloEnabled;
+            this.view.TltpEnabled = this.flags.TltpEnabled;
+            this.view.TltqEnabled = this.flags.TltqEnabled;
+            this.view.TltrEnabled = this.flags.TltrEnabled;
+            this.view.TltsEnabled = this.flags.TltsEnabled;
+            if (this.settingsReplaceAvailable) this.view.TlttEnabled = this.flags.TlttEnabled;
+            this.view.TltuEnabled = this.flags.TltuEnabled;
         }
 
         public void Refresh()
         {
-            this.view.iknk();
+            this.view.RefreshView();
         }
 
         private void ResetToDefaults()
         {
-            this.view.jyud = this.defaults.IsVisible;
-            this.view.jyue = this.defaults.CopyAttributeB;
-            this.view.jyuf = this.defaults.CopyAttributeC;
-            this.view.jyug = this.defaults.CopyPositionX;
-            this.view.jyuh = this.defaults.CopyPositionY;
-            this.view.jyui = this.defaults.IsSelected;
-            this.view.jyuj = this.defaults.TloEnabled;
-            this.view.jyuk = this.defaults.TltpEnabled;
-            this.view.jyul = this.defaults.TltqEnabled;
-            this.view.jyum = this.defaults.TltrEnabled;
+            this.view.IsVisible = this.defaults.IsVisible;
+            this.view.CopyAttributeB = this.defaults.CopyAttributeB;
+            this.view.CopyAttributeC = this.defaults.CopyAttributeC;
+            this.view.CopyPositionX = this.defaults.CopyPositionX;
+            this.view.CopyPositionY = this.defaults.CopyPositionY;
+            this.view.IsSelected = this.defaults.IsSelected;
+            this.view.TloEnabled = this.defaults.TloEnabled;
+            this.view.TltpEnabled = this.defaults.TltpEnabled;
+            this.view.TltqEnabled = this.defaults.TltqEnabled;
+            this.view.TltrEnabled = this.defaults.TltrEnabled;
             // Unlike the constructor and StoreFlags, this writes the replace flag even when
             // replace is unavailable; it is not stored later.
-            this.view.jyun = this.defaults.TlttEnabled;
-            this.view.jyuo = this.defaults.TltsEnabled;
-            this.view.jyup = this.defaults.TltuEnabled;
+            this.view.TlttEnabled = this.defaults.TlttEnabled;
+            this.view.TltsEnabled = this.defaults.TltsEnabled;
+            this.view.TltuEnabled = this.defaults.TltuEnabled;
         }
 
         private void Close()
         {
-            this.view.iknl();
+            this.view.CloseView();
         }
 
         private void OnApply()
@@ -96,31 +96,31 @@ namespace Licensing
         {
             // Evaluates the flags currently shown in the view, so the indicator updates before
             // anything is stored.
-            if (OptimizationStateEvaluator.RequiresAttention(new FlagSet2(this.view.jyud, this.view.jyue, this.view.jyuf, this.view.jyug, this.view.jyuh, this.view.jyui, this.view.jyuj, this.view.jyuk, this.view.jyul, this.view.jyum, this.view.jyun, this.view.jyuo, this.view.jyup), this.settingsReplaceAvailable))
+            if (OptimizationStateEvaluator.RequiresAttention(new FlagSet2(this.view.IsVisible, this.view.CopyAttributeB, this.view.CopyAttributeC, this.view.CopyPositionX, this.view.CopyPositionY, this.view.IsSelected, this.view.TloEnabled, this.view.TltpEnabled, this.view.TltqEnabled, this.view.TltrEnabled, this.view.TlttEnabled, this.view.TltsEnabled, this.view.TltuEnabled), this.settingsReplaceAvailable))
             {
-                this.view.ikni();
+                this.view.ShowAttention();
             }
             else
             {
-                this.view.iknj();
+                this.view.HideAttention();
             }
         }
 
         private void StoreFlags()
         {
-            this.flags.IsVisible = this.view.jyud;
-            this.flags.CopyAttributeB = this.view.jyue;
-            this.flags.CopyAttributeC = this.view.jyuf;
-            this.flags.CopyPositionX = this.view.jyug;
-            this.flags.CopyPositionY = this.view.jyuh;
-            this.flags.IsSelected = this.view.jyui;
-            this.flags.TloEnabled = this.view.jyuj;
-            this.flags.TltpEnabled = this.view.jyuk;
-            this.flags.TltqEnabled = this.view.jyul;
-            this.flags.TltrEnabled = this.view.jyum;
-            if (this.settingsReplaceAvailable) this.flags.TlttEnabled = this.view.jyun;
-            this.flags.TltsEnabled = this.view.jyuo;
-            this.flags.TltuEnabled = this.view.jyup;
+            this.flags.IsVisible = this.view.IsVisible;
+            this.flags.CopyAttributeB = this.view.CopyAttributeB;
+            this.flags.CopyAttributeC = this.view.CopyAttributeC;
+            this.flags.CopyPositionX = this.view.CopyPositionX;
+            this.flags.CopyPositionY = this.view.CopyPositionY;
+            this.flags.IsSelected = this.view.IsSelected;
+            this.flags.TloEnabled = this.view.TloEnabled;
+            this.flags.TltpEnabled = this.view.TltpEnabled;
+            this.flags.TltqEnabled = this.view.TltqEnabled;
+            this.flags.TltrEnabled = this.view.TltrEnabled;
+            if (this.settingsReplaceAvailable) this.flags.TlttEnabled = this.view.TlttEnabled;
+            this.flags.TltsEnabled = this.view.TltsEnabled;
+            this.flags.TltuEnabled = this.view.TltuEnabled;
         }
     }
 }

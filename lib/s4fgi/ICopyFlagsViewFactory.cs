@@ -1,0 +1,9 @@
+using System;
+
+namespace s4fgi
+{
+    public interface ICopyFlagsViewFactory
+    {
+        ICopyFlagsView CreateView();
+    }
+}

@@ -1,9 +1,0 @@
-using System;
-
-namespace s4fgi
-{
-    public interface gret
-    {
-        grde apqt();
-    }
-}
