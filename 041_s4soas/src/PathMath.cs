@@ -23,29 +23,29 @@ namespace s4soas
 		internal static Frame ComputeStartFrame(this ISearchContext context, int firstIndex, int lastIndex)
 		{
 			Point3 direction = default(Point3);
-			int num = 0;
+			int elementIndex = 0;
 			foreach (ICandidate candidate in context.Candidates)
 			{
-				if (num > lastIndex)
+				if (elementIndex > lastIndex)
 				{
 					break;
 				}
 				ICandidate node = candidate;
 				TransformAccumulator accumulator = new TransformAccumulator();
 				accumulator.AddChild(context.Model);
-				while (node != null && num <= lastIndex)
+				while (node != null && elementIndex <= lastIndex)
 				{
 					accumulator.AddChild(node.Weight);
 					accumulator.AddChild(node.Cost);
 					Point3 point = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
 					// Only the x component is tested, so an exit pointing straight along y is
 					// skipped.
-					if (point.X != 0.0 && num >= firstIndex)
+					if (point.X != 0.0 && elementIndex >= firstIndex)
 					{
 						direction = point;
 						break;
 					}
-					num++;
+					elementIndex++;
 					node = node.Parent;
 				}
 				if (direction.X != 0.0)
@@ -76,17 +76,17 @@ namespace s4soas
 		{
 			Point3 origin = context.Model.Inverse(default(Point3));
 			Point3 axis = horizon.ToWorldPoint(new Vector2(1.0, 0.0)) - horizon.ToWorldPoint(default(Vector2));
-			List<Point3> list = new List<Point3>();
+			List<Point3> pointsAhead = new List<Point3>();
 			foreach (Point3 point in points)
 			{
 				// Only the point's x and y are used; points exactly on the plane through the
 				// origin are kept.
 				if (!((new Point3(point.X, point.Y, 0.0) - origin) * axis < 0.0))
 				{
-					list.Add(point);
+					pointsAhead.Add(point);
 				}
 			}
-			return list;
+			return pointsAhead;
 		}
 
 		/// <summary>
@@ -124,23 +124,23 @@ namespace s4soas
 		/// <returns>True si un changement a été effectué.</returns>
 		internal static bool SnapNodes(this ISearchContext context, int changingIndex)
 		{
-			bool flag = false;
-			double num = 0.0;
-			int num2 = 0;
+			bool changed = false;
+			double step = 0.0;
+			int elementIndex = 0;
 			foreach (ICandidate candidate in context.Candidates)
 			{
 				ICandidate node = candidate;
-				if (flag)
+				if (changed)
 				{
-					double num3 = node.Coefficients[node.Index] + num;
-					double num4 = double.MaxValue;
+					double targetCoefficient = node.Coefficients[node.Index] + step;
+					double bestDistance = double.MaxValue;
 					int index = -1;
 					for (int i = 0; i < node.Coefficients.Count; i++)
 					{
-						double num5 = Math.Abs(node.Coefficients[i] - num3);
-						if (num5 < num4)
+						double distance = Math.Abs(node.Coefficients[i] - targetCoefficient);
+						if (distance < bestDistance)
 						{
-							num4 = num5;
+							bestDistance = distance;
 							index = i;
 						}
 					}
@@ -148,17 +148,17 @@ namespace s4soas
 				}
 				while (node != null)
 				{
-					if (num2 == changingIndex && node.Index < node.Coefficients.Count - 1)
+					if (elementIndex == changingIndex && node.Index < node.Coefficients.Count - 1)
 					{
-						flag = true;
-						num = node.Coefficients[node.Index + 1] - node.Coefficients[node.Index];
+						changed = true;
+						step = node.Coefficients[node.Index + 1] - node.Coefficients[node.Index];
 						node.Index++;
 					}
-					num2++;
+					elementIndex++;
 					node = node.Parent;
 				}
 			}
-			return flag;
+			return changed;
 		}
 
 		#region calcul d'angle
@@ -171,15 +171,15 @@ namespace s4soas
 		/// <returns>La différence en valeur absolue des deux angles.</returns>
 		internal static double AngleDifference(double angle0, double angle1)
 		{
-			double num = Math.Abs(angle0 - angle1);
+			double difference = Math.Abs(angle0 - angle1);
 			// Folds into [0, π]: angles 350° and 10° give 20°, not 340°.
-			num %= 6.283185307179586;
-			if (num > 3.1415926535897931)
+			difference %= 6.283185307179586;
+			if (difference > 3.1415926535897931)
 			{
-				num = 6.2831853071795862 - num;
+				difference = 6.2831853071795862 - difference;
 			}
 			// une différence est toujours positive et inférieure à pi
-			return num;
+			return difference;
 		}
 
 		#endregion
@@ -191,15 +191,15 @@ namespace s4soas
 		/// <returns>Retourne une collection à plat des éléments.</returns>
 		internal static IEnumerable<ICandidate> FlattenNodes(this ISearchContext context)
 		{
-			List<ICandidate> list = new List<ICandidate>();
+			List<ICandidate> nodes = new List<ICandidate>();
 			foreach (ICandidate candidate in context.Candidates)
 			{
 				for (ICandidate node = candidate; node != null; node = node.Parent)
 				{
-					list.Add(node);
+					nodes.Add(node);
 				}
 			}
-			return list;
+			return nodes;
 		}
 
 		/// <summary>
@@ -213,15 +213,15 @@ namespace s4soas
 		/// <returns>Somme des carrés des erreurs de direction.</returns>
 		internal static double ComputeError(this ISearchContext context, Frame horizon, List<Vector2> validPlaces, int firstTrackIndex, int lastTrackIndex)
 		{
-			double num = 0.0;
-			int num2 = 0;
+			double errorSum = 0.0;
+			int elementIndex = 0;
 			List<Vector2>.Enumerator enumerator = validPlaces.GetEnumerator();
 			// validPlaces must hold at least one entry per element in the range; the enumerator
 			// advances only for indexed elements.
 			enumerator.MoveNext();
 			foreach (ICandidate candidate in context.Candidates)
 			{
-				if (num2 > lastTrackIndex)
+				if (elementIndex > lastTrackIndex)
 				{
 					break;
 				}
@@ -232,23 +232,23 @@ namespace s4soas
 				{
 					accumulator.AddChild(node.Weight);
 					accumulator.AddChild(node.Cost);
-					if (num2 >= firstTrackIndex)
+					if (elementIndex >= firstTrackIndex)
 					{
 						Point3 origin = accumulator.Inverse(new Point3(0.0, 0.0, 0.0));
 						Point3 upper = accumulator.Inverse(node.UpperBound);
 						Point3 lower = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
 						Point3 offset = accumulator.Inverse(node.Offset) - accumulator.Inverse(Point3.Zero());
-						double num3 = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
-						double num4 = PathMath.AngleDifference(0.0, num3);
-						num += num4 * num4;
+						double angle = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
+						double error = PathMath.AngleDifference(0.0, angle);
+						errorSum += error * error;
 						enumerator.MoveNext();
 					}
-					num2++;
+					elementIndex++;
 					node = node.Parent;
 				}
-				while (node != null && num2 <= lastTrackIndex);
+				while (node != null && elementIndex <= lastTrackIndex);
 			}
-			return num;
+			return errorSum;
 		}
 
 		/// <summary>
@@ -270,39 +270,39 @@ namespace s4soas
 			Vector2 exit = horizon.ProjectToPlane(exitDirection) - horizon.ProjectToPlane(Point3.Zero());
 			// The sign depends on whether the rotation axis points along the frame's normal, so
 			// the angle turns in the same sense as the element.
-			double num = ((rotationAxis * xAxis.Cross(yAxis) > 0.0) ? 1.0 : -1.0);
+			double sign = ((rotationAxis * xAxis.Cross(yAxis) > 0.0) ? 1.0 : -1.0);
 			Vector2 vector = wantedDirection - origin;
-			double num2 = vector.Length();
+			double targetDistance = vector.Length();
 			vector = position - origin;
-			double num3 = vector.Length();
+			double positionDistance = vector.Length();
 			// When the element sits at the origin, or its exit points straight back to or away from
 			// the origin, the triangle degenerates and the plain angle between exit and target is used.
-			if (num3 < 1E-07)
+			if (positionDistance < 1E-07)
 			{
-				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+				return PathMath.SignedAngle(wantedDirection, sign, exit, origin);
 			}
 			vector = origin - position;
-			double num4 = Math.Acos(Math.Max(-1.0, Math.Min(1.0, exit * vector / (exit.Length() * vector.Length()))));
-			if (num4 < 1E-07 || num4 > Math.PI - 1E-07)
+			double angleAtPosition = Math.Acos(Math.Max(-1.0, Math.Min(1.0, exit * vector / (exit.Length() * vector.Length()))));
+			if (angleAtPosition < 1E-07 || angleAtPosition > Math.PI - 1E-07)
 			{
-				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+				return PathMath.SignedAngle(wantedDirection, sign, exit, origin);
 			}
-			double num5 = num3 * Math.Sin(num4) / num2;
+			double sinAngleAtAim = positionDistance * Math.Sin(angleAtPosition) / targetDistance;
 			// A sine outside [-1, 1] means the ray never reaches that distance, so Asin would give
 			// NaN.
-			if (num5 > 1.0)
+			if (sinAngleAtAim > 1.0)
 			{
-				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+				return PathMath.SignedAngle(wantedDirection, sign, exit, origin);
 			}
-			if (num5 < -1.0)
+			if (sinAngleAtAim < -1.0)
 			{
-				return PathMath.SignedAngle(wantedDirection, num, exit, origin);
+				return PathMath.SignedAngle(wantedDirection, sign, exit, origin);
 			}
-			double num6 = Math.Asin(num5);
-			double num7 = Math.Sin(Math.PI - num4 - num6) * num2 / Math.Sin(num4);
-			Vector2 aimed = position + exit.Normalized() * num7 - origin;
+			double angleAtAim = Math.Asin(sinAngleAtAim);
+			double distanceAlongExit = Math.Sin(Math.PI - angleAtPosition - angleAtAim) * targetDistance / Math.Sin(angleAtPosition);
+			Vector2 aimed = position + exit.Normalized() * distanceAlongExit - origin;
 			vector = wantedDirection - origin;
-			return num * Vector2.SignedAngle(aimed, vector);
+			return sign * Vector2.SignedAngle(aimed, vector);
 		}
 
 		/// <summary>
