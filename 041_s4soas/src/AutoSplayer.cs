@@ -189,7 +189,7 @@ namespace s4soas
 				TransformAccumulator accumulator = new TransformAccumulator();
 				ICandidate candidate = null;
 				int walked = 0;
-				foreach (ICandidate candidate2 in shiftedPath.Candidates)
+				foreach (ICandidate chainHead in shiftedPath.Candidates)
 				{
 					// The walk stops once the element at FirstIndex has been reached; candidate is
 					// left pointing at that element.
@@ -197,7 +197,7 @@ namespace s4soas
 					{
 						break;
 					}
-					candidate = candidate2;
+					candidate = chainHead;
 					accumulator.AddChild(shiftedPath.Model);
 					while (walked <= startIndex)
 					{
@@ -244,58 +244,58 @@ namespace s4soas
 		{
 			// Returns exactly amount points along one chain, or amount points including the end
 			// point when isChainClosed is set.
-			List<Vector2> list = new List<Vector2>();
-			int num = 0;
+			List<Vector2> placedPoints = new List<Vector2>();
+			int placed = 0;
 			if (isChainClosed)
 			{
-				list.Add(isLooping ? convexHull[0] : convexHull.Last<Vector2>());
-				num++;   
+				placedPoints.Add(isLooping ? convexHull[0] : convexHull.Last<Vector2>());
+				placed++;   
 			}
-			double num2 = FanArea(startPoint, convexHull);
-			double num3;
-			double num4;
+			double fanArea = FanArea(startPoint, convexHull);
+			double areaPerPoint;
+			double runningArea;
 
 			// For a degenerate fan or too few vertices, points are spaced evenly along the
 			// straight line from first to last vertex, at fractions k/(n+1) for the n points still
 			// to place, so neither end is reached.
-			if (num2 < 1E-07 || convexHull.Length <= amount)
+			if (fanArea < 1E-07 || convexHull.Length <= amount)
 			{
 				Vector2 step = convexHull[convexHull.Length - 1] - convexHull[0];
-				for (int i = num; i < amount; i++)
+				for (int i = placed; i < amount; i++)
 				{
-					list.Add(convexHull[0] + step * (((double)(i - num) + 1.0) / ((double)(amount - num) + 1.0)));
+					placedPoints.Add(convexHull[0] + step * (((double)(i - placed) + 1.0) / ((double)(amount - placed) + 1.0)));
 				}
-				return list;
+				return placedPoints;
 			}
 			else
 			{
 				// Area per point; a closed chain counts half a slot less, since its end point
 				// already takes one place.
-				num3 = num2 / ((double)amount - (isChainClosed ? 0.5 : 0.0));
+				areaPerPoint = fanArea / ((double)amount - (isChainClosed ? 0.5 : 0.0));
 				// Starting at half a slot centres each point in its share of area; a closed chain
 				// starts a full slot ahead because its first share is already used.
-				num4 = num3 / 2.0;
+				runningArea = areaPerPoint / 2.0;
 				if (isChainClosed)
 				{
-					num4 *= 2.0;
+					runningArea *= 2.0;
 				}
 				int i = (isLooping ? 0 : convexHull.Length - 1);
-				while (num < amount)
+				while (placed < amount)
 				{
 					// Walks the hull forward or backward and accumulates triangle areas; a point
 					// is emitted on a vertex each time the running area crosses the next multiple
 					// of the slot.
-					num4 += TriangleArea(convexHull[i] - startPoint, convexHull[i + (isLooping ? 1 : -1)] - startPoint);
+					runningArea += TriangleArea(convexHull[i] - startPoint, convexHull[i + (isLooping ? 1 : -1)] - startPoint);
 					i += (isLooping ? 1 : -1);
 					// Several points may land on one vertex when a single triangle spans more than
 					// one slot.
-					while (num4 >= (double)(num + 1) * num3)
+					while (runningArea >= (double)(placed + 1) * areaPerPoint)
 					{
-						list.Add(convexHull[i]);
-						num++;
+						placedPoints.Add(convexHull[i]);
+						placed++;
 					}
 				}
-				return list;
+				return placedPoints;
 			}
 		}
 
@@ -313,15 +313,15 @@ namespace s4soas
 			PathResampler.ResampleState state = new PathResampler.ResampleState();
 			// Areas and angles are measured from the array origin projected into the frame plane.
 			state.origin = samples.ProjectToPlane(listen.Model.Inverse(default(Point3)));
-			List<List<Vector2>> list = new List<List<Vector2>>();
-			List<Vector2> list2 = new List<Vector2>();
+			List<List<Vector2>> chains = new List<List<Vector2>>();
+			List<Vector2> chain = new List<Vector2>();
 			IEnumerator<Point3> enumerator = startPoints.GetEnumerator();
 
 			// startPoints must have at least two entries; Resample returns before this otherwise.
 			enumerator.MoveNext();
 			Point3 point = enumerator.Current;
 			Vector2 item = samples.ProjectToPlane(point);
-			list2.Add(item);
+			chain.Add(item);
 			Point3 previous = enumerator.Current;
 			while (enumerator.MoveNext())
 			{
@@ -334,24 +334,24 @@ namespace s4soas
 				{
 					// A chain shorter than two points has no area and is dropped, except the final
 					// one, which is always added.
-					if (list2.Count >= 2)
+					if (chain.Count >= 2)
 					{
-						list.Add(list2);
+						chains.Add(chain);
 					}
-					list2 = new List<Vector2>();
-					list2.Add(item);
+					chain = new List<Vector2>();
+					chain.Add(item);
 				}
 				else
 				{
-					list2.Add(item);
+					chain.Add(item);
 				}
 				previous = enumerator.Current;
 			}
-			list.Add(list2);
-			List<double> list3 = (from convexHull in list
+			chains.Add(chain);
+			List<double> areas = (from convexHull in chains
 				select state.ComputeArea(convexHull)).ToList<double>();
 			state.totalArea = 0.0;
-			list3.ForEach(state.AddArea);
+			areas.ForEach(state.AddArea);
 			// With no area, no targets are returned and Resample exits.
 			if (state.totalArea < double.Epsilon)
 			{
@@ -361,61 +361,61 @@ namespace s4soas
 			// Largest-remainder apportionment: with areas 5, 3, 2 and 4 positions, each slot is
 			// 2.5, so the floors give 2, 1, 0 and the one spare position goes to the largest
 			// remainder (0.5 for area 3), giving 2, 2, 0.
-			double num = state.totalArea / (double)positionsBetween;
-			int[] array = new int[list3.Count];
-			List<Tuple<int, double>> list4 = new List<Tuple<int, double>>();
-			int num2 = 0;
-			for (int i = 0; i < list3.Count; i++)
+			double areaPerPosition = state.totalArea / (double)positionsBetween;
+			int[] counts = new int[areas.Count];
+			List<Tuple<int, double>> remainders = new List<Tuple<int, double>>();
+			int assigned = 0;
+			for (int i = 0; i < areas.Count; i++)
 			{
-				double num3 = list3[i];
-				array[i] = (int)Math.Floor(num3 / num);
-				num2 += array[i];
-				num3 -= num * (double)array[i];
-				list4.Add(new Tuple<int, double>(i, num3));
+				double area = areas[i];
+				counts[i] = (int)Math.Floor(area / areaPerPosition);
+				assigned += counts[i];
+				area -= areaPerPosition * (double)counts[i];
+				remainders.Add(new Tuple<int, double>(i, area));
 			}
 			// la liste des surfaces restantes est triée, le reste le plus grand en premier
-			list4.Sort((Tuple<int, double> o1, Tuple<int, double> o2) => o2.Item2.CompareTo(o1.Item2));
-			for (int j = 0; j < positionsBetween - num2; j++)
+			remainders.Sort((Tuple<int, double> o1, Tuple<int, double> o2) => o2.Item2.CompareTo(o1.Item2));
+			for (int j = 0; j < positionsBetween - assigned; j++)
 			{
-				array[list4[j].Item1]++;
+				counts[remainders[j].Item1]++;
 			}
 			// Unit frame direction of world Z, used to rank chain ends by how high they point.
 			state.direction = samples.ProjectToPlane(new Point3(0.0, 0.0, 1.0)) - samples.ProjectToPlane(Point3.Zero());
 			// normalisation du vecteur
 			state.direction = state.direction.Normalized();
 			// Starting below -1 ensures a normalised dot product always wins on the first chain.
-			double num4 = -1.1;
-			int num5 = -1;
-			bool flag = true;
+			double bestAlignment = -1.1;
+			int closedChainIndex = -1;
+			bool walkFromStart = true;
 			// Finds the chain end pointing most along that direction; that chain gets closed,
-			// starting from its first vertex when flag is true or from its last when false.
-			for (int k = 0; k < list.Count; k++)
+			// starting from its first vertex when walkFromStart is true or from its last when false.
+			for (int k = 0; k < chains.Count; k++)
 			{
-				Vector2 vector = list[k][0] - state.origin;
+				Vector2 vector = chains[k][0] - state.origin;
 				vector = vector.Normalized();
-				if (vector * state.direction > num4)
+				if (vector * state.direction > bestAlignment)
 				{
-					flag = true;
-					num4 = vector * state.direction;
-					num5 = k;
+					walkFromStart = true;
+					bestAlignment = vector * state.direction;
+					closedChainIndex = k;
 				}
-				vector = list[k].Last<Vector2>() - state.origin;
+				vector = chains[k].Last<Vector2>() - state.origin;
 				vector = vector.Normalized();
-				if (vector * state.direction > num4)
+				if (vector * state.direction > bestAlignment)
 				{
-					flag = false;
-					num4 = vector * state.direction;
-					num5 = k;
+					walkFromStart = false;
+					bestAlignment = vector * state.direction;
+					closedChainIndex = k;
 				}
 			}
-			List<Vector2> list5 = new List<Vector2>();
-			for (int l = 0; l < list.Count; l++)
+			List<Vector2> targets = new List<Vector2>();
+			for (int l = 0; l < chains.Count; l++)
 			{
-				list5.AddRange(this.DistributeOnChain(state.origin, list[l].ToArray(), array[l], l == num5, flag));
+				targets.AddRange(this.DistributeOnChain(state.origin, chains[l].ToArray(), counts[l], l == closedChainIndex, walkFromStart));
 			}
 			// Final order is by decreasing alignment with the ranking direction.
-			list5.Sort(state.CompareByAngle);
-			return list5;
+			targets.Sort(state.CompareByAngle);
+			return targets;
 		}
 
 		/// <summary>
@@ -438,13 +438,13 @@ namespace s4soas
 		/// <returns>La surface totale.</returns>
 		private static double FanArea(Vector2 A, Vector2[] vectices)
 		{
-			double num = 0.0;
+			double area = 0.0;
 			// With fewer than two vertices this returns 0.
 			for (int i = 0; i < vectices.Length - 1; i++)
 			{
-				num += PathResampler.TriangleArea(vectices[i] - A, vectices[i + 1] - A);
+				area += PathResampler.TriangleArea(vectices[i] - A, vectices[i + 1] - A);
 			}
-			return num;
+			return area;
 		}
 
 		#region classes privées
@@ -487,8 +487,8 @@ namespace s4soas
 			{
 				// Arguments are swapped in the comparison, so the sort is descending.
 				Vector2 vector = second - origin;
-				double num = vector.Normalized() * direction;
-				return num.CompareTo((first - origin).Normalized() * direction);
+				double secondAlignment = vector.Normalized() * direction;
+				return secondAlignment.CompareTo((first - origin).Normalized() * direction);
 			}
 		}
 
