@@ -223,31 +223,31 @@ namespace s4soas
 			searchContext.path = listen;
 			searchContext.startIndex = firstTrackIndex;
 			searchContext.endIndex = lastTrackIndex;
-			IEnumerable<double> enumerable = this.CollectCoefficients(searchContext.path, searchContext.startIndex, searchContext.endIndex);
-			ICandidate[] array = PathMath.FlattenNodes(searchContext.path).ToArray<ICandidate>();
-			double num = double.MaxValue;
-			List<int> list = new List<int>();
-			foreach (int[] indexSelectionned in from step in enumerable
+			IEnumerable<double> steps = this.CollectCoefficients(searchContext.path, searchContext.startIndex, searchContext.endIndex);
+			ICandidate[] nodes = PathMath.FlattenNodes(searchContext.path).ToArray<ICandidate>();
+			double bestError = double.MaxValue;
+			List<int> bestIndices = new List<int>();
+			foreach (int[] indexSelectionned in from step in steps
 												select searchContext.ToIndexArray(step))
 			{
-				for (int num2 = searchContext.startIndex; num2 <= searchContext.endIndex; num2++)
+				for (int elementIndex = searchContext.startIndex; elementIndex <= searchContext.endIndex; elementIndex++)
 				{
 					// Indices into the flattened list; these match the ranges only when the range
 					// stays within the first chain or earlier chains are fully counted.
-					array[num2].Index = indexSelectionned[num2 - searchContext.startIndex];
+					nodes[elementIndex].Index = indexSelectionned[elementIndex - searchContext.startIndex];
 				}
-				double num3 = PathMath.ComputeError(searchContext.path, horizon, validPlaces, searchContext.startIndex, searchContext.endIndex);
-				if (num3 < num)
+				double error = PathMath.ComputeError(searchContext.path, horizon, validPlaces, searchContext.startIndex, searchContext.endIndex);
+				if (error < bestError)
 				{
-					num = num3;
-					list = indexSelectionned.ToList<int>();
+					bestError = error;
+					bestIndices = indexSelectionned.ToList<int>();
 				}
 			}
 			// If no trial was run the list is empty and this loop throws when the range is not
 			// empty.
 			for (int i = searchContext.startIndex; i <= searchContext.endIndex; i++)
 			{
-				array[i].Index = list[i - searchContext.startIndex];
+				nodes[i].Index = bestIndices[i - searchContext.startIndex];
 			}
 		}
 
@@ -269,40 +269,40 @@ namespace s4soas
 
 		private IEnumerable<int> ComputeIndices(ISearchContext path, double step, int startIndex, int endIndex)
 		{
-			List<int> list = new List<int>();
-			int num = 0;
-			ICandidate[] array = path.Candidates.ToArray<ICandidate>();
-			foreach (ICandidate candidate in array)
+			List<int> indices = new List<int>();
+			int elementIndex = 0;
+			ICandidate[] chainHeads = path.Candidates.ToArray<ICandidate>();
+			foreach (ICandidate candidate in chainHeads)
 			{
 				ICandidate node = candidate;
-				double num2 = 0.0;
+				double cumulativeAngle = 0.0;
 				do
 				{
 					// Target cumulative angle for the n-th element of the range is n times step,
 					// so a step of 2 aims for 2, 4, 6...
-					double num3 = (double)(num - startIndex + 1) * step;
-					double num4 = double.MaxValue;
-					int item = -1;
+					double targetAngle = (double)(elementIndex - startIndex + 1) * step;
+					double bestDistance = double.MaxValue;
+					int bestIndex = -1;
 					for (int j = 0; j < node.Coefficients.Count; j++)
 					{
-						double num5 = Math.Abs(num2 + node.Coefficients[j] - num3);
-						if (num5 < num4)
+						double distance = Math.Abs(cumulativeAngle + node.Coefficients[j] - targetAngle);
+						if (distance < bestDistance)
 						{
-							num4 = num5;
-							item = j;
+							bestDistance = distance;
+							bestIndex = j;
 						}
 					}
-					if (num >= startIndex)
+					if (elementIndex >= startIndex)
 					{
-						list.Add(item);
-						num2 += node.Coefficients[item];
+						indices.Add(bestIndex);
+						cumulativeAngle += node.Coefficients[bestIndex];
 					}
-					num++;
+					elementIndex++;
 					node = node.Parent;
 				}
-				while (node != null && num <= endIndex);
+				while (node != null && elementIndex <= endIndex);
 			}
-			return list;
+			return indices;
 		}
 
 		private sealed class SearchContext
@@ -356,12 +356,12 @@ namespace s4soas
 		/// <param name="lastTrackIndex">Index du dernier élément.</param>
 		public void Optimize(ISearchContext listen, List<Vector2> validPlaces, Frame horizon, int firstTrackIndex, int lastTrackIndex)
 		{
-			int num = 0;
+			int elementIndex = 0;
 			List<Vector2>.Enumerator enumerator = validPlaces.GetEnumerator();
 			enumerator.MoveNext();
 			for (int i = 0; i < listen.Candidates.Count; i++)
 			{
-				if (num > lastTrackIndex)
+				if (elementIndex > lastTrackIndex)
 				{
 					break;
 				}
@@ -373,30 +373,30 @@ namespace s4soas
 					accumulator.AddChild(node.Weight);
 					accumulator.AddChild(node.Cost);
 
-					if (num >= firstTrackIndex)
+					if (elementIndex >= firstTrackIndex)
 					{
 						Point3 origin = accumulator.Inverse(new Point3(0.0, 0.0, 0.0));
 						Point3 upper = accumulator.Inverse(node.UpperBound);
 						Point3 lower = accumulator.Inverse(node.LowerBound) - accumulator.Inverse(Point3.Zero());
 						Point3 offset = accumulator.Inverse(node.Offset) - accumulator.Inverse(Point3.Zero());
-						double num2 = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
-						int num3 = 0;
+						double offsetAngle = PathMath.ComputeOffsetAngle(origin, upper, lower, offset, horizon, enumerator.Current);
+						int bestIndex = 0;
 						IList<double> coefficients = node.Coefficients;
 						int index = node.Index;
-						double num4 = coefficients[index];
+						double currentCoefficient = coefficients[index];
 						// Choices are measured relative to the current coefficient, since the
 						// offset angle is computed with it in place.
-						double num5 = PathMath.AngleDifference(coefficients[0] - num4, num2);
+						double bestDifference = PathMath.AngleDifference(coefficients[0] - currentCoefficient, offsetAngle);
 						for (int j = 1; j < coefficients.Count; j++)
 						{
-							double num6 = PathMath.AngleDifference(coefficients[j] - num4, num2);
-							if (num6 < num5)
+							double difference = PathMath.AngleDifference(coefficients[j] - currentCoefficient, offsetAngle);
+							if (difference < bestDifference)
 							{
-								num5 = num6;
-								num3 = j;
+								bestDifference = difference;
+								bestIndex = j;
 							}
 						}
-						node.Index = num3;
+						node.Index = bestIndex;
 						// The last two transforms are removed and reapplied with the new index, so
 						// the following elements build on the chosen angle.
 						accumulator.RemoveLastChild();
@@ -405,10 +405,10 @@ namespace s4soas
 						accumulator.AddChild(node.Cost);
 						enumerator.MoveNext();
 					}
-					num++;
+					elementIndex++;
 					node = node.Parent;
 				}
-				while (node != null && num <= lastTrackIndex);
+				while (node != null && elementIndex <= lastTrackIndex);
 			}
 		}
 
