@@ -320,13 +320,13 @@ namespace s4soas
 			// startPoints must have at least two entries; Resample returns before this otherwise.
 			enumerator.MoveNext();
 			Point3 point = enumerator.Current;
-			Vector2 item = samples.ProjectToPlane(point);
-			chain.Add(item);
+			Vector2 projected = samples.ProjectToPlane(point);
+			chain.Add(projected);
 			Point3 previous = enumerator.Current;
 			while (enumerator.MoveNext())
 			{
 				point = enumerator.Current;
-				item = samples.ProjectToPlane(point);
+				projected = samples.ProjectToPlane(point);
 				Point3 gap = previous - enumerator.Current;
 				// A chain only continues while consecutive points stay within 2^bestCenter of each
 				// other.
@@ -339,11 +339,11 @@ namespace s4soas
 						chains.Add(chain);
 					}
 					chain = new List<Vector2>();
-					chain.Add(item);
+					chain.Add(projected);
 				}
 				else
 				{
-					chain.Add(item);
+					chain.Add(projected);
 				}
 				previous = enumerator.Current;
 			}

@@ -55,8 +55,8 @@ namespace s4soas
 			}
 			if (direction.X == 0.0 && direction.Y == 0.0)
 			{
-				double item = AngleHelper.ToEulerAngles(context.Model.Orientation).Item1;
-				direction = new Point3(Math.Cos(item), Math.Sin(item), 0.0);
+				double heading = AngleHelper.ToEulerAngles(context.Model.Orientation).Item1;
+				direction = new Point3(Math.Cos(heading), Math.Sin(heading), 0.0);
 			}
 			// The flattened direction keeps the frame level even when the element points up or
 			// down.
