@@ -20,15 +20,15 @@ namespace Geometry
         /// </summary>
         public static double PointLineDistance3D(double x1, double y1, double z1, double x2, double y2, double z2, double x3, double y3, double z3)
         {
-            // num1 is |p1−p3|², num2 is |p2−p1|², num3 is their dot product. For p1=(0,0,0),
+            // |p1−p3|², |p2−p1|² and the dot product of p1−p3 and p2−p1. For p1=(0,0,0),
             // p2=(2,0,0), p3=(1,1,0): (2·4 − (−2)²)/4 = 1, so the distance is 1.
-            double num1 = (x1 - x3) * (x1 - x3) + (y1 - y3) * (y1 - y3) + (z1 - z3) * (z1 - z3);
-            double num2 = (x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1) + (z2 - z1) * (z2 - z1);
-            double num3 = (x1 - x3) * (x2 - x1) + (y1 - y3) * (y2 - y1) + (z1 - z3) * (z2 - z1);
+            double pointOffsetSquared = (x1 - x3) * (x1 - x3) + (y1 - y3) * (y1 - y3) + (z1 - z3) * (z1 - z3);
+            double lineLengthSquared = (x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1) + (z2 - z1) * (z2 - z1);
+            double dotProduct = (x1 - x3) * (x2 - x1) + (y1 - y3) * (y2 - y1) + (z1 - z3) * (z2 - z1);
             // Lagrange's identity gives |AP|²|AB|² − (AP·AB)² = |AP × AB|², so dividing by |AB|²
             // and taking the root is the distance to the infinite line. When p1 equals p2 the
             // divisor is 0 and the result is NaN.
-            return Math.Sqrt((num1 * num2 - num3 * num3) / num2);
+            return Math.Sqrt((pointOffsetSquared * lineLengthSquared - dotProduct * dotProduct) / lineLengthSquared);
         }
 
         /// <summary>
@@ -46,32 +46,32 @@ namespace Geometry
 
         public static double TetrahedronVolume(double x1, double y1, double z1, double x2, double y2, double z2, double x3, double y3, double z3, double x4, double y4, double z4)
         {
-            double num1 = x2 - x1;
-            double num2 = y2 - y1;
-            double num3 = z2 - z1;
-            double num4 = x3 - x1;
-            double num5 = y3 - y1;
-            double num6 = z3 - z1;
-            double num7 = x4 - x1;
-            double num8 = y4 - y1;
-            double num9 = z4 - z1;
-            double num10 = num2 * num6 - num3 * num5;
-            double num11 = num3 * num4 - num1 * num6;
-            double num12 = num1 * num5 - num2 * num4;
+            double abX = x2 - x1;
+            double abY = y2 - y1;
+            double abZ = z2 - z1;
+            double acX = x3 - x1;
+            double acY = y3 - y1;
+            double acZ = z3 - z1;
+            double adX = x4 - x1;
+            double adY = y4 - y1;
+            double adZ = z4 - z1;
+            double crossX = abY * acZ - abZ * acY;
+            double crossY = abZ * acX - abX * acZ;
+            double crossZ = abX * acY - abY * acX;
             // This is the absolute scalar triple product, the volume of the parallelepiped. It is
             // six times the tetrahedron volume; the division by 6 is not done here.
-            return Math.Abs(num7 * num10 + num8 * num11 + num9 * num12);
+            return Math.Abs(adX * crossX + adY * crossY + adZ * crossZ);
         }
 
         public static double TriangleAngleDegrees(double x1, double y1, double z1, double x2, double y2, double z2, double x3, double y3, double z3)
         {
-            double num1 = Math.Sqrt((x1 - x2) * (x1 - x2) + (y1 - y2) * (y1 - y2) + (z1 - z2) * (z1 - z2));
-            double num2 = Math.Sqrt((x1 - x3) * (x1 - x3) + (y1 - y3) * (y1 - y3) + (z1 - z3) * (z1 - z3));
-            double num3 = Math.Sqrt((x2 - x3) * (x2 - x3) + (y2 - y3) * (y2 - y3) + (z2 - z3) * (z2 - z3));
-            // Law of cosines gives the angle at p2, between sides p2-p1 (num1) and p2-p3 (num3). A
+            double side12 = Math.Sqrt((x1 - x2) * (x1 - x2) + (y1 - y2) * (y1 - y2) + (z1 - z2) * (z1 - z2));
+            double side13 = Math.Sqrt((x1 - x3) * (x1 - x3) + (y1 - y3) * (y1 - y3) + (z1 - z3) * (z1 - z3));
+            double side23 = Math.Sqrt((x2 - x3) * (x2 - x3) + (y2 - y3) * (y2 - y3) + (z2 - z3) * (z2 - z3));
+            // Law of cosines gives the angle at p2, between sides p2-p1 and p2-p3. A
             // zero-length side gives NaN, and rounding can push the cosine just past ±1, which
             // also gives NaN.
-            return RadiansToDegrees * Math.Acos((num3 * num3 + num1 * num1 - num2 * num2) / (2 * num1 * num3));
+            return RadiansToDegrees * Math.Acos((side23 * side23 + side12 * side12 - side13 * side13) / (2 * side12 * side23));
         }
 
         /// <summary>
@@ -88,18 +88,18 @@ namespace Geometry
         /// </summary>
         public static PointF ClosestOffsetToSegment(PointF p, PointF c, PointF d)
         {
-            double num1 = d.X - c.X;
-            double num2 = d.Y - c.Y;
-            double num3 = p.X - c.X;
-            double num4 = p.Y - c.Y;
+            double segmentX = d.X - c.X;
+            double segmentY = d.Y - c.Y;
+            double offsetX = p.X - c.X;
+            double offsetY = p.Y - c.Y;
             // A degenerate segment is a single point, c.
-            if (num1 == 0 && num2 == 0) return new PointF((float) num3, (float) num4);
-            // num5 is where p projects onto c-d, as a fraction of its length. Values below 0 clamp
+            if (segmentX == 0 && segmentY == 0) return new PointF((float) offsetX, (float) offsetY);
+            // fraction is where p projects onto c-d, as a share of its length. Values below 0 clamp
             // to c and values above 1 clamp to d.
-            double num5 = (num3 * num1 + num4 * num2) / (num1 * num1 + num2 * num2);
-            if (num5 < 0) return new PointF((float) num3, (float) num4);
-            if (num5 > 1) return new PointF(p.X - d.X, p.Y - d.Y);
-            return new PointF((float) (num3 - num5 * num1), (float) (num4 - num5 * num2));
+            double fraction = (offsetX * segmentX + offsetY * segmentY) / (segmentX * segmentX + segmentY * segmentY);
+            if (fraction < 0) return new PointF((float) offsetX, (float) offsetY);
+            if (fraction > 1) return new PointF(p.X - d.X, p.Y - d.Y);
+            return new PointF((float) (offsetX - fraction * segmentX), (float) (offsetY - fraction * segmentY));
         }
 
         /// <summary>
@@ -117,32 +117,32 @@ namespace Geometry
             double t = GeometryMath.ProjectionParameter(c.X, c.Y, a.X, a.Y, b.X, b.Y);
             if (t >= 0 && t <= 1)
             {
-                float num1 = a.X + (b.X - a.X) * (float) t;
-                float num2 = a.Y + (b.Y - a.Y) * (float) t;
-                return new PointF(c.X - num1, c.Y - num2);
+                float footX = a.X + (b.X - a.X) * (float) t;
+                float footY = a.Y + (b.Y - a.Y) * (float) t;
+                return new PointF(c.X - footX, c.Y - footY);
             }
             t = GeometryMath.ProjectionParameter(d.X, d.Y, a.X, a.Y, b.X, b.Y);
             if (t >= 0 && t <= 1)
             {
-                float num3 = a.X + (b.X - a.X) * (float) t;
-                float num4 = a.Y + (b.Y - a.Y) * (float) t;
-                return new PointF(d.X - num3, d.Y - num4);
+                float footX = a.X + (b.X - a.X) * (float) t;
+                float footY = a.Y + (b.Y - a.Y) * (float) t;
+                return new PointF(d.X - footX, d.Y - footY);
             }
             t = GeometryMath.ProjectionParameter(a.X, a.Y, c.X, c.Y, d.X, d.Y);
             if (t >= 0 && t <= 1)
             {
-                float num5 = c.X + (d.X - c.X) * (float) t;
-                float num6 = c.Y + (d.Y - c.Y) * (float) t;
+                float footX = c.X + (d.X - c.X) * (float) t;
+                float footY = c.Y + (d.Y - c.Y) * (float) t;
                 // Here the projection runs onto c-d, so the subtraction is reversed to keep the
                 // a-b to c-d direction.
-                return new PointF(num5 - a.X, num6 - a.Y);
+                return new PointF(footX - a.X, footY - a.Y);
             }
             t = GeometryMath.ProjectionParameter(b.X, b.Y, c.X, c.Y, d.X, d.Y);
             if (t >= 0 && t <= 1)
             {
-                float num7 = c.X + (d.X - c.X) * (float) t;
-                float num8 = c.Y + (d.Y - c.Y) * (float) t;
-                return new PointF(num7 - b.X, num8 - b.Y);
+                float footX = c.X + (d.X - c.X) * (float) t;
+                float footY = c.Y + (d.Y - c.Y) * (float) t;
+                return new PointF(footX - b.X, footY - b.Y);
             }
             return new PointF(float.NaN, float.NaN);
         }
@@ -161,11 +161,11 @@ namespace Geometry
                 // The half-open test (≤ below, < above) counts a vertex that two edges share only
                 // once. A horizontal edge never passes it, so the division below never sees equal
                 // Y values.
-                bool flag1 = PolyPoints[i].Y <= P.Y && P.Y < PolyPoints[j].Y;
-                bool flag2 = PolyPoints[j].Y <= P.Y && P.Y < PolyPoints[i].Y;
+                bool crossesUpward = PolyPoints[i].Y <= P.Y && P.Y < PolyPoints[j].Y;
+                bool crossesDownward = PolyPoints[j].Y <= P.Y && P.Y < PolyPoints[i].Y;
                 // Ray casting to +X: the flag flips for each edge crossed left of its intersection
                 // point. An odd count means inside.
-                if ((flag1 || flag2) && P.X < (PolyPoints[j].X - PolyPoints[i].X) * (P.Y - PolyPoints[i].Y) / (PolyPoints[j].Y - PolyPoints[i].Y) + PolyPoints[i].X)
+                if ((crossesUpward || crossesDownward) && P.X < (PolyPoints[j].X - PolyPoints[i].X) * (P.Y - PolyPoints[i].Y) / (PolyPoints[j].Y - PolyPoints[i].Y) + PolyPoints[i].X)
                 {
                     inside = !inside;
                 }
@@ -219,14 +219,14 @@ namespace Geometry
         /// </summary>
         public static bool AreSegmentsParallel(PointF a, PointF b, PointF c, PointF d, double toleranceDegrees)
         {
-            double num1 = toleranceDegrees * Math.PI / 180;
-            double num2 = Math.Atan2(b.Y - a.Y, b.X - a.X);
-            double num3 = Math.Atan2(d.Y - c.Y, d.X - c.X);
+            double toleranceRadians = toleranceDegrees * Math.PI / 180;
+            double angleAB = Math.Atan2(b.Y - a.Y, b.X - a.X);
+            double angleCD = Math.Atan2(d.Y - c.Y, d.X - c.X);
             // Atan2 results lie in (−π, π], so opposite directions differ by about ±π. Those two
             // cases are tested next, which makes the test ignore segment direction.
-            if (Math.Abs(num2 - num3) < num1) return true;
-            if (Math.Abs(num2 - num3 - Math.PI) < num1) return true;
-            return Math.Abs(num2 - num3 + Math.PI) < num1;
+            if (Math.Abs(angleAB - angleCD) < toleranceRadians) return true;
+            if (Math.Abs(angleAB - angleCD - Math.PI) < toleranceRadians) return true;
+            return Math.Abs(angleAB - angleCD + Math.PI) < toleranceRadians;
         }
 
         /// <summary>
@@ -235,12 +235,12 @@ namespace Geometry
         /// </summary>
         public static double ProjectionParameter(double Px, double Py, double x1, double y1, double x2, double y2)
         {
-            double num1 = x2 - x1;
-            double num2 = y2 - y1;
-            double num3 = num1 * num1 + num2 * num2;
+            double dx = x2 - x1;
+            double dy = y2 - y1;
+            double lengthSquared = dx * dx + dy * dy;
             // Returns 0 at (x1,y1) and 1 at (x2,y2). For example, P=(1,5) on the line (0,0)-(2,0)
             // gives 0.5. Equal endpoints divide by zero.
-            return ((Py - y1) * num2 + (Px - x1) * num1) / num3;
+            return ((Py - y1) * dy + (Px - x1) * dx) / lengthSquared;
         }
 
         /// <summary>
