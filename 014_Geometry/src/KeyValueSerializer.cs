@@ -16,14 +16,14 @@ namespace Geometry
         internal static System.Collections.Generic.Dictionary<CacheKey, byte[]> ReadCompactBytesMap(byte[] data)
         {
             System.Collections.Generic.Dictionary<CacheKey, byte[]> dictionary = new Dictionary<CacheKey, byte[]>();
-            long num = 0;
+            long position = 0;
             // Entries repeat until the data ends: a text key, then a one-byte length and up to 255
             // value bytes. A truncated tail throws from Array.Copy. A key that appears twice makes
             // Dictionary.Add throw.
-            while (num < data.Length)
+            while (position < data.Length)
             {
-                CacheKey key = KeyValueSerializer.ReadKey(data, ref num);
-                byte[] value = KeyValueSerializer.ReadShortBytes(data, ref num);
+                CacheKey key = KeyValueSerializer.ReadKey(data, ref position);
+                byte[] value = KeyValueSerializer.ReadShortBytes(data, ref position);
                 dictionary.Add(key, value);
             }
             return dictionary;
@@ -35,12 +35,12 @@ namespace Geometry
         internal static System.Collections.Generic.Dictionary<CacheKey, byte[]> ReadBytesMap(byte[] data)
         {
             System.Collections.Generic.Dictionary<CacheKey, byte[]> dictionary = new Dictionary<CacheKey, byte[]>();
-            long num = 0;
-            while (num < data.Length)
+            long position = 0;
+            while (position < data.Length)
             {
-                CacheKey key = KeyValueSerializer.ReadKey(data, ref num);
+                CacheKey key = KeyValueSerializer.ReadKey(data, ref position);
                 // Values here carry a four-byte length prefix, unlike ReadCompactBytesMap.
-                byte[] value = KeyValueSerializer.ReadLongBytes(data, ref num);
+                byte[] value = KeyValueSerializer.ReadLongBytes(data, ref position);
                 dictionary.Add(key, value);
             }
             return dictionary;
@@ -52,11 +52,11 @@ namespace Geometry
         internal static System.Collections.Generic.Dictionary<CacheKey, string> ReadStringMap(byte[] data)
         {
             System.Collections.Generic.Dictionary<CacheKey, string> dictionary = new Dictionary<CacheKey, string>();
-            long num = 0;
-            while (num < data.Length)
+            long position = 0;
+            while (position < data.Length)
             {
-                CacheKey key = KeyValueSerializer.ReadKey(data, ref num);
-                string value = KeyValueSerializer.ReadText(data, ref num);
+                CacheKey key = KeyValueSerializer.ReadKey(data, ref position);
+                string value = KeyValueSerializer.ReadText(data, ref position);
                 dictionary.Add(key, value);
             }
             return dictionary;
@@ -68,11 +68,11 @@ namespace Geometry
         internal static System.Collections.Generic.Dictionary<CacheKey, long> ReadLongMap(byte[] data)
         {
             System.Collections.Generic.Dictionary<CacheKey, long> dictionary = new Dictionary<CacheKey, long>();
-            long num = 0;
-            while (num < data.Length)
+            long position = 0;
+            while (position < data.Length)
             {
-                CacheKey key = KeyValueSerializer.ReadKey(data, ref num);
-                long value = KeyValueSerializer.ReadLong(data, ref num);
+                CacheKey key = KeyValueSerializer.ReadKey(data, ref position);
+                long value = KeyValueSerializer.ReadLong(data, ref position);
                 dictionary.Add(key, value);
             }
             return dictionary;
