@@ -30,20 +30,20 @@ namespace Geometry
             {
                 throw new System.ArgumentException("First box position not supported yet.");
             }
-            int num;
+            int pickPoints;
             // Low resolution is passed to the analyser as 1, and every other level is passed as 2.
             if (resolution != ResolutionLevel.Low)
             {
-                num = 2;
+                pickPoints = 2;
             }
             else
             {
-                num = 1;
+                pickPoints = 1;
             }
             FrameAnalyzer analyzer = new FrameAnalyzer();
             // The box count is passed separately from the arrays and always equals their length,
             // because the count check has already run.
-            Coordinates coordinates = analyzer.Analyze(boxes.Count<string>(), boxes.ToArray<string>(), splayAngles.ToArray<double>(), 1, load, num, 1.0);
+            Coordinates coordinates = analyzer.Analyze(boxes.Count<string>(), boxes.ToArray<string>(), splayAngles.ToArray<double>(), 1, load, pickPoints, 1.0);
             return new Position(coordinates);
         }
     }
