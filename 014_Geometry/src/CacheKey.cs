@@ -16,7 +16,7 @@ namespace Geometry
         /// </summary>
         private CacheKey(string serialized, bool parsed)
         {
-            int num = 0;
+            int partStart = 0;
             for (int i = 0; i < serialized.Length; i++)
             {
                 // A trailing '#' with nothing after it stays inside the last part.
@@ -24,13 +24,13 @@ namespace Geometry
                 {
                     if (serialized[i + 1] == 'K')
                     {
-                        AddPart(new KeyPart(serialized.Substring(num, i - num)));
-                        num = i + 2;
+                        AddPart(new KeyPart(serialized.Substring(partStart, i - partStart)));
+                        partStart = i + 2;
                     }
                     i++;
                 }
             }
-            AddPart(new KeyPart(serialized.Substring(num, serialized.Length - num)));
+            AddPart(new KeyPart(serialized.Substring(partStart, serialized.Length - partStart)));
         }
 
         public CacheKey(string name)
