@@ -75,18 +75,18 @@ namespace Geometry
             double z = this.positionOrientation.Orientation.Z;
             DualNumber quaternion = new DualNumber(w, x, y, z);
             Rotation rotation = new Rotation(quaternion);
-            Vector3 v = new Vector3(this.positionOrientation.Front.X, this.positionOrientation.Front.Y, this.positionOrientation.Front.Z).Normalized();
-            Vector3 v2 = new Vector3(this.positionOrientation.Up.X, this.positionOrientation.Up.Y, this.positionOrientation.Up.Z).Normalized();
+            Vector3 front = new Vector3(this.positionOrientation.Front.X, this.positionOrientation.Front.Y, this.positionOrientation.Front.Z).Normalized();
+            Vector3 up = new Vector3(this.positionOrientation.Up.X, this.positionOrientation.Up.Y, this.positionOrientation.Up.Z).Normalized();
             // Rotates the normalized front vector. Its dot product with the normalized up vector
             // is the sine of the tilt above the horizontal plane.
-            Vector3 v3 = rotation.Offset(v);
-            double num = v3 * v2;
+            Vector3 rotatedFront = rotation.Offset(front);
+            double tiltSine = rotatedFront * up;
             // Rounding can push the dot product of unit vectors slightly past ±1, and Asin would
             // then return NaN.
-            num = Math.Min(1.0, num);
-            num = Math.Max(-1.0, num);
+            tiltSine = Math.Min(1.0, tiltSine);
+            tiltSine = Math.Max(-1.0, tiltSine);
             // The tilt in degrees, from -90 to 90. For example, a dot product of 0.5 gives 30.
-            double value = Math.Asin(num) * 180.0 / Math.PI;
+            double value = Math.Asin(tiltSine) * 180.0 / Math.PI;
             // Changes of 0.0001 degree or less are ignored, so ScalarChanged is raised only on a
             // real change. Because Scalar starts at 0, a tilt of 0 at construction raises no
             // event.
