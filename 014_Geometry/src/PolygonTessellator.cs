@@ -27,16 +27,16 @@ namespace Geometry
 			ContourVertex[] vertices = tess.Vertices;
 			// Output vertices can differ from the input ones, because the tessellator may merge
 			// vertices or add new ones where edges cross.
-			List<Vector2> list = vertices.Select((ContourVertex vertex) => new Vector2(vertex.Position.X, vertex.Position.Y)).ToList();
-			IntTriple[] array = new IntTriple[tess.ElementCount];
+			List<Vector2> points = vertices.Select((ContourVertex vertex) => new Vector2(vertex.Position.X, vertex.Position.Y)).ToList();
+			IntTriple[] triangles = new IntTriple[tess.ElementCount];
 			for (int i = 0; i < tess.ElementCount; i++)
 			{
 				int vert = tess.Elements[i * 3];
 				int vert2 = tess.Elements[i * 3 + 1];
 				int vert3 = tess.Elements[i * 3 + 2];
-				array[i] = new IntTriple(vert, vert2, vert3);
+				triangles[i] = new IntTriple(vert, vert2, vert3);
 			}
-			return new ShapeData(list, array);
+			return new ShapeData(points, triangles);
 		}
 
 		/// <summary>
@@ -44,16 +44,16 @@ namespace Geometry
 		/// </summary>
 		private static ContourVertex[] ToContour(Polygon polygon)
 		{
-			ContourVertex[] array = new ContourVertex[polygon.Count];
+			ContourVertex[] contour = new ContourVertex[polygon.Count];
 			for (int i = 0; i < polygon.Count; i++)
 			{
-				array[i].Position = new Vec3
+				contour[i].Position = new Vec3
 				{
 					X = polygon[i].X,
 					Y = polygon[i].Y
 				};
 			}
-			return array;
+			return contour;
 		}
 	}
 }
