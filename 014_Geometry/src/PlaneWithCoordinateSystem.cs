@@ -69,9 +69,9 @@ namespace Geometry
             get
             {
                 Vector3 origin = Origin;
-                double num = origin.Dot(Normal);
+                double signedDistance = origin.Dot(Normal);
                 // Flips the normal so that the distance is never negative.
-                return new Plane(Normal * ((num > 0.0) ? 1 : (-1)), Math.Abs(num));
+                return new Plane(Normal * ((signedDistance > 0.0) ? 1 : (-1)), Math.Abs(signedDistance));
             }
         }
 
