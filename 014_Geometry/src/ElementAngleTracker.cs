@@ -84,19 +84,19 @@ namespace Geometry
 
         private void CollectAngles()
         {
-            List<double> list = new List<double>();
+            List<double> angles = new List<double>();
             foreach (IElement current in this.elements)
             {
                 // The radians-to-degrees conversion, for example 0.0872665 rad gives about 5.0
                 // degrees.
-                list.Add(current.AngleToNextElement.Value * 180.0 / Math.PI);
+                angles.Add(current.AngleToNextElement.Value * 180.0 / Math.PI);
                 // Every angle change reruns the whole Update, which detaches and reattaches all
                 // handlers and rebuilds the list.
                 current.AngleChanged += this.Update;
             }
             // A new list replaces Values each time, so a sequence a caller already holds is never
             // changed afterwards.
-            this.Values = list;
+            this.Values = angles;
         }
 
         private void LoadElements()
