@@ -32,16 +32,16 @@ namespace Geometry
                 }
             }
 
-            private LinkedList<ulong> list;
+            private LinkedList<ulong> handles;
             public LinkedList<ulong> Handles
             {
                 get
                 {
-                    return list;
+                    return handles;
                 }
                 private set
                 {
-                    list = value;
+                    handles = value;
                 }
             }
 
@@ -223,16 +223,16 @@ namespace Geometry
                 }
             }
 
-            private LinkedList<ulong> list;
+            private LinkedList<ulong> handles;
             public LinkedList<ulong> Handles
             {
                 get
                 {
-                    return list;
+                    return handles;
                 }
                 private set
                 {
-                    list = value;
+                    handles = value;
                 }
             }
 
@@ -401,16 +401,16 @@ namespace Geometry
                 }
             }
 
-            private LinkedList<ulong> list;
+            private LinkedList<ulong> handles;
             public LinkedList<ulong> Handles
             {
                 get
                 {
-                    return list;
+                    return handles;
                 }
                 private set
                 {
-                    list = value;
+                    handles = value;
                 }
             }
 
@@ -574,16 +574,16 @@ namespace Geometry
                 }
             }
 
-            private LinkedList<ulong> list;
+            private LinkedList<ulong> handles;
             public LinkedList<ulong> Handles
             {
                 get
                 {
-                    return list;
+                    return handles;
                 }
                 private set
                 {
-                    list = value;
+                    handles = value;
                 }
             }
 
@@ -747,16 +747,16 @@ namespace Geometry
                 }
             }
 
-            private LinkedList<ulong> list;
+            private LinkedList<ulong> handles;
             public LinkedList<ulong> Handles
             {
                 get
                 {
-                    return list;
+                    return handles;
                 }
                 private set
                 {
-                    list = value;
+                    handles = value;
                 }
             }
 
