@@ -79,8 +79,8 @@ namespace Geometry
         /// </summary>
         public static float PointSegmentDistance(PointF p, PointF c, PointF d)
         {
-            PointF pointF = GeometryMath.ClosestOffsetToSegment(p, c, d);
-            return (float) Math.Sqrt((double) (pointF.X * pointF.X + pointF.Y * pointF.Y));
+            PointF offset = GeometryMath.ClosestOffsetToSegment(p, c, d);
+            return (float) Math.Sqrt((double) (offset.X * offset.X + offset.Y * offset.Y));
         }
 
         /// <summary>
