@@ -85,14 +85,14 @@ namespace Geometry
         private void CollectAngles()
         {
             List<double> angles = new List<double>();
-            foreach (IElement current in this.elements)
+            foreach (IElement element in this.elements)
             {
                 // The radians-to-degrees conversion, for example 0.0872665 rad gives about 5.0
                 // degrees.
-                angles.Add(current.AngleToNextElement.Value * 180.0 / Math.PI);
+                angles.Add(element.AngleToNextElement.Value * 180.0 / Math.PI);
                 // Every angle change reruns the whole Update, which detaches and reattaches all
                 // handlers and rebuilds the list.
-                current.AngleChanged += this.Update;
+                element.AngleChanged += this.Update;
             }
             // A new list replaces Values each time, so a sequence a caller already holds is never
             // changed afterwards.
@@ -113,9 +113,9 @@ namespace Geometry
 
         private void Unsubscribe()
         {
-            foreach (IElement current in this.elements)
+            foreach (IElement element in this.elements)
             {
-                current.AngleChanged -= this.Update;
+                element.AngleChanged -= this.Update;
             }
         }
     }
