@@ -17,9 +17,9 @@ namespace Geometry
 				NoEmptyPolygons = true
 			};
 			tess.AddContour(ToContour(outline));
-			foreach (Polygon item in holes)
+			foreach (Polygon hole in holes)
 			{
-				tess.AddContour(ToContour(item));
+				tess.AddContour(ToContour(hole));
 			}
 			// Polygon size 3 makes every element a triangle, so Elements holds ElementCount * 3
 			// indices.
