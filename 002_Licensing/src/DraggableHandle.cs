@@ -383,13 +383,13 @@ namespace Licensing
         {
             if (this.IsDragging)
             {
-                var num = x - this.OffsetX;
-                var num2 = y - this.OffsetY;
-                if (num != this.X || num2 != this.Y)
+                var newX = x - this.OffsetX;
+                var newY = y - this.OffsetY;
+                if (newX != this.X || newY != this.Y)
                 {
                     this.IsDirty = true;
-                    this.X = num;
-                    this.Y = num2;
+                    this.X = newX;
+                    this.Y = newY;
                     // The release update raises DragEnded instead of Moved, so listeners never see
                     // both for the same final position.
                     if (!released && this.moved != null)
@@ -434,25 +434,25 @@ namespace Licensing
         /// </summary>
         public virtual System.Windows.Forms.Cursor GetCursor(double x, double y, double tolerance, bool shiftDown)
         {
-            var num = this.X - x;
-            var num2 = this.Y - y;
-            var num3 = Math.Sqrt(num * num + num2 * num2);
+            var dx = this.X - x;
+            var dy = this.Y - y;
+            var distance = Math.Sqrt(dx * dx + dy * dy);
             if (this.snapEnabled && this.angleSnap)
             {
                 // Example: a value of 100 gives 100/45 ≈ 2.22, which rounds to 2 and selects
                 // SizeNS.
-                var num4 = Math.Round(this.Rotation.Degrees / 45.0);
-                if (num4 == 0.0 || num4 == 4.0 || num4 == -4.0)
+                var octant = Math.Round(this.Rotation.Degrees / 45.0);
+                if (octant == 0.0 || octant == 4.0 || octant == -4.0)
                 {
                     return System.Windows.Forms.Cursors.SizeWE;
                 }
 
-                if (num4 == 1.0 || num4 == -3.0)
+                if (octant == 1.0 || octant == -3.0)
                 {
                     return System.Windows.Forms.Cursors.SizeNESW;
                 }
 
-                if (num4 == 2.0 || num4 == -2.0)
+                if (octant == 2.0 || octant == -2.0)
                 {
                     return System.Windows.Forms.Cursors.SizeNS;
                 }
@@ -461,7 +461,7 @@ namespace Licensing
             }
             else
             {
-                if (num3 <= tolerance && this.snapEnabled)
+                if (distance <= tolerance && this.snapEnabled)
                 {
                     return System.Windows.Forms.Cursors.Cross;
                 }
