@@ -115,8 +115,8 @@ namespace Licensing
                 return;
             }
 
-            var num = x - this.OffsetX;
-            var num2 = y - base.OffsetY;
+            var newX = x - this.OffsetX;
+            var newY = y - base.OffsetY;
 
             // Dirty means the pointer left the press point, not that the position changed.
             if (x != this.dragStartX || y != this.dragStartY)
@@ -124,8 +124,8 @@ namespace Licensing
                 this.IsDirty = true;
             }
 
-            this.X = num;
-            this.Y = num2;
+            this.X = newX;
+            this.Y = newY;
 
             if (!released && this.IsDirty)
             {
@@ -148,9 +148,9 @@ namespace Licensing
         /// </summary>
         public override void MoveBy(double x, double y, double doubleClickConst)
         {
-            var num = this.X - x;
-            var num2 = this.Y - y;
-            if (System.Math.Sqrt(num * num + num2 * num2) < doubleClickConst && this.snapEnabled)
+            var dx = this.X - x;
+            var dy = this.Y - y;
+            if (System.Math.Sqrt(dx * dx + dy * dy) < doubleClickConst && this.snapEnabled)
             {
                 base.MoveBy(x, y, doubleClickConst);
                 return;
@@ -169,25 +169,25 @@ namespace Licensing
         /// </summary>
         public override Cursor GetCursor(double x, double y, double tolerance, bool shiftDown)
         {
-            var num = this.X - x;
-            var num2 = this.Y - y;
-            if (System.Math.Sqrt(num * num + num2 * num2) < tolerance && this.snapEnabled)
+            var dx = this.X - x;
+            var dy = this.Y - y;
+            if (System.Math.Sqrt(dx * dx + dy * dy) < tolerance && this.snapEnabled)
             {
                 return base.GetCursor(x, y, tolerance, shiftDown);
             }
 
-            var num3 = System.Math.Round(System.Math.Atan2(this.Y - this.CenterY, this.X - this.CenterX) * 4.0 / System.Math.PI);
-            if (num3 == 0.0 || num3 == 4.0 || num3 == -4.0)
+            var octant = System.Math.Round(System.Math.Atan2(this.Y - this.CenterY, this.X - this.CenterX) * 4.0 / System.Math.PI);
+            if (octant == 0.0 || octant == 4.0 || octant == -4.0)
             {
                 return Cursors.SizeNS;
             }
 
-            if (num3 == 1.0 || num3 == -3.0)
+            if (octant == 1.0 || octant == -3.0)
             {
                 return Cursors.SizeNWSE;
             }
 
-            if (num3 == 2.0 || num3 == -2.0)
+            if (octant == 2.0 || octant == -2.0)
             {
                 return Cursors.SizeWE;
             }
