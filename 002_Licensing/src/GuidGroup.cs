@@ -46,27 +46,27 @@ namespace Licensing
 					{
 						continue;
 					}
-					bool flag = true;
+					bool allFound = true;
 					for (int j = 0; j < groups[i].Guids.Count; j++)
 					{
-						bool flag2 = false;
+						bool found = false;
 						// For each group id this does a linear search, so the cost is groups × ids
 						// × items. Duplicate ids can make unequal sets match.
 						for (int k = 0; k < items.Count; k++)
 						{
 							if (groups[i].Guids[j] == items[k].Identifier)
 							{
-								flag2 = true;
+								found = true;
 								break;
 							}
 						}
-						if (!flag2)
+						if (!found)
 						{
-							flag = false;
+							allFound = false;
 							break;
 						}
 					}
-					if (flag)
+					if (allFound)
 					{
 						return groups[i];
 					}
@@ -90,17 +90,17 @@ namespace Licensing
 		/// </summary>
 		public bool RetainItems(List<ISoundSourceItem> items)
 		{
-			List<Guid> list = new List<Guid>();
+			List<Guid> itemIds = new List<Guid>();
 			for (int i = 0; i < items.Count; i++)
 			{
-				list.Add(items[i].Identifier);
+				itemIds.Add(items[i].Identifier);
 			}
 			bool result = false;
-			for (int num = guids.Count - 1; num >= 0; num--)
+			for (int index = guids.Count - 1; index >= 0; index--)
 			{
-				if (!list.Contains(guids[num]))
+				if (!itemIds.Contains(guids[index]))
 				{
-					guids.RemoveAt(num);
+					guids.RemoveAt(index);
 					result = true;
 				}
 			}
@@ -135,8 +135,8 @@ namespace Licensing
 			guids.Clear();
 			// Each id is stored as text under an indexed key, so Count must agree with Save. Empty
 			// or missing ids are skipped, so fewer than Count may load.
-			int num = store.GetValue(key + ".Count", 0);
-			for (int i = 0; i < num; i++)
+			int count = store.GetValue(key + ".Count", 0);
+			for (int i = 0; i < count; i++)
 			{
 				// The Guid constructor throws on text that is not a valid GUID.
 				Guid item = new Guid(store.GetValue(key + ".Guid[" + i + "]", Guid.Empty.ToString()));
