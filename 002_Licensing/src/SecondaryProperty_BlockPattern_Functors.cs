@@ -13,7 +13,7 @@ namespace Licensing
 
 		public abstract double Distance(System.Collections.Generic.List<Persistence2.Segment> segments, Alignment2 alignment);
 
-		public abstract double Angle(System.Collections.Generic.List<Persistence2.Segment> segments, bool flag, Alignment2 alignment);
+		public abstract double Angle(System.Collections.Generic.List<Persistence2.Segment> segments, bool normalize, Alignment2 alignment);
 
 		public abstract Angle2 Vector(System.Collections.Generic.List<Persistence2.Segment> segments, Alignment2 alignment);
 
@@ -40,11 +40,11 @@ namespace Licensing
 			return 0.0;
 		}
 
-		public static double EvaluateFlagged(PointConstraint constraint, Persistence2.Segment[] segments, bool flag, Alignment2 alignment)
+		public static double EvaluateFlagged(PointConstraint constraint, Persistence2.Segment[] segments, bool normalize, Alignment2 alignment)
 		{
 			if (constraint != null)
 			{
-				return constraint.Angle(new System.Collections.Generic.List<Persistence2.Segment>(segments), flag, alignment);
+				return constraint.Angle(new System.Collections.Generic.List<Persistence2.Segment>(segments), normalize, alignment);
 			}
 			return 0.0;
 		}
@@ -88,30 +88,30 @@ namespace Licensing
 
 		public override double Distance(System.Collections.Generic.List<Persistence2.Segment> segments, Alignment2 alignment)
 		{
-			double num = double.NaN;
+			double result = double.NaN;
 			// NaN means "no answer"; the first non-NaN result is used, and 0 when no rule answers
 			// or the list is empty.
-			for (int i = 0; double.IsNaN(num) && i < constraints.Count; num = constraints[i].Distance(segments, alignment), i++)
+			for (int i = 0; double.IsNaN(result) && i < constraints.Count; result = constraints[i].Distance(segments, alignment), i++)
 			{
 			}
-			if (double.IsNaN(num))
+			if (double.IsNaN(result))
 			{
-				num = 0.0;
+				result = 0.0;
 			}
-			return num;
+			return result;
 		}
 
-		public override double Angle(System.Collections.Generic.List<Persistence2.Segment> segments, bool flag, Alignment2 alignment)
+		public override double Angle(System.Collections.Generic.List<Persistence2.Segment> segments, bool normalize, Alignment2 alignment)
 		{
-			double num = double.NaN;
-			for (int i = 0; double.IsNaN(num) && i < constraints.Count; num = constraints[i].Angle(segments, flag, alignment), i++)
+			double result = double.NaN;
+			for (int i = 0; double.IsNaN(result) && i < constraints.Count; result = constraints[i].Angle(segments, normalize, alignment), i++)
 			{
 			}
-			if (double.IsNaN(num))
+			if (double.IsNaN(result))
 			{
-				num = 0.0;
+				result = 0.0;
 			}
-			return num;
+			return result;
 		}
 
 		public override Angle2 Vector(System.Collections.Generic.List<Persistence2.Segment> segments, Alignment2 alignment)
