@@ -143,9 +143,9 @@ namespace Licensing {
           // Height is interpolated linearly along depth from start to end height, plus the zone's
           // Area term. If the start and end distances are equal the division yields NaN, and 0 is
           // returned instead.
-          double num = Model.StartHeight + (Depth * (Model.EndHeight - Model.StartHeight)) / (Model.EndDistance - Model.StartDistance) + Model.Area;
-          if (!double.IsNaN(num)) {
-            return num;
+          double height = Model.StartHeight + (Depth * (Model.EndHeight - Model.StartHeight)) / (Model.EndDistance - Model.StartDistance) + Model.Area;
+          if (!double.IsNaN(height)) {
+            return height;
           }
           return 0.0;
         }
@@ -376,16 +376,16 @@ namespace Licensing {
     }
 
     public List<GraphicsPath> CreateCross(double size) {
-      var list = new List<GraphicsPath>();
+      var paths = new List<GraphicsPath>();
       var graphicsPath = new GraphicsPath();
       graphicsPath.AddLine((float)(OriginX - size / 2.0), (float)(OriginY - size / 2.0), (float)(OriginX + size / 2.0),
         (float)(OriginY + size / 2.0));
       var graphicsPath2 = new GraphicsPath();
       graphicsPath2.AddLine((float)(OriginX - size / 2.0), (float)(OriginY + size / 2.0), (float)(OriginX + size / 2.0),
         (float)(OriginY - size / 2.0));
-      list.Add(graphicsPath);
-      list.Add(graphicsPath2);
-      return list;
+      paths.Add(graphicsPath);
+      paths.Add(graphicsPath2);
+      return paths;
     }
 
     public GraphicsPath CreateCircle(double radius) {
@@ -433,12 +433,12 @@ namespace Licensing {
     }
 
     public GraphicsPath CreateLeader(RectangleF bounds) {
-      float num = bounds.Width + bounds.Height;
+      float length = bounds.Width + bounds.Height;
       var  graphicsPath = new GraphicsPath();
       // The line runs opposite the aiming direction for the width plus the height of the bounds,
       // so it always reaches the bounds edge before clipping. Its clipped end becomes the endpoint
       // handle's position.
-      graphicsPath.AddLine(Position, new PointF((float)(OriginX - num * angle.Cosine), (float)(OriginY - num * angle.Sine)));
+      graphicsPath.AddLine(Position, new PointF((float)(OriginX - length * angle.Cosine), (float)(OriginY - length * angle.Sine)));
       GraphicsPath graphicsPath2 = Geometry.AdjustPathEndpoints(graphicsPath, bounds, true);
       endpoint.X = graphicsPath2.GetLastPoint().X;
       endpoint.Y = graphicsPath2.GetLastPoint().Y;
@@ -454,11 +454,11 @@ namespace Licensing {
     /// from where the point is drawn.
     /// </summary>
     public override List<DraggableHandle> GetHandles() {
-      var list = new List<DraggableHandle>();
+      var handles = new List<DraggableHandle>();
       SyncHandles();
-      list.Add(Anchor);
-      list.Add(endpoint);
-      return list;
+      handles.Add(Anchor);
+      handles.Add(endpoint);
+      return handles;
     }
 
     /// <summary>
@@ -553,7 +553,7 @@ namespace Licensing {
         double distance = Math.Sqrt(dx * dx + dy * dy);
         // The constant converts radians to degrees, so the heading can be taken relative to the
         // zone direction in degrees.
-        var  relative = new Angle2(heading * 57.29577951308232 - zone.Orientation.Degrees);
+        var  relative = new Angle2(heading * global::Geometry.GeometryMath.RadiansToDegrees - zone.Orientation.Degrees);
         Depth = distance * relative.Cosine - start;
         Lateral  = distance * relative.Sine;
         return;
@@ -561,7 +561,7 @@ namespace Licensing {
 
       double arcX = x - zone.PositionX;
       double arcY = y - zone.PositionY;
-      double bearing = 57.29577951308232 * global::Geometry.GeometryMath.PositiveAngle(arcX, arcY);
+      double bearing = global::Geometry.GeometryMath.RadiansToDegrees * global::Geometry.GeometryMath.PositiveAngle(arcX, arcY);
       double radius = Math.Sqrt(arcX * arcX + arcY * arcY);
       // The offset must be set before depth, because the depth setter reapplies lateral, and that
       // check depends on the zone type.
