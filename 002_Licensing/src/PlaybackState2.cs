@@ -236,33 +236,33 @@ namespace Licensing
 		/// </summary>
 		private EventRunner.Point2D Snap(EventRunner.Point2D center)
 		{
-			EventRunner.Point2D a = (item.EndPoint - item.StartPoint)*0.5;
-			EventRunner.Point2D a2 = center - a;
-			EventRunner.Point2D a3 = center + a;
-			EventRunner.Point2D a4 = transform.WrapPoint(a2);
-			EventRunner.Point2D a5 = transform.WrapPoint(a3);
-			double num = (a4 - a2).Length;
-			double length = (a5 - a3).Length;
+			EventRunner.Point2D halfSpan = (item.EndPoint - item.StartPoint)*0.5;
+			EventRunner.Point2D start = center - halfSpan;
+			EventRunner.Point2D end = center + halfSpan;
+			EventRunner.Point2D snappedStart = transform.WrapPoint(start);
+			EventRunner.Point2D snappedEnd = transform.WrapPoint(end);
+			double startShift = (snappedStart - start).Length;
+			double endShift = (snappedEnd - end).Length;
 			EventRunner.Point2D result;
-			if (num <= Tolerance && length <= Tolerance)
+			if (startShift <= Tolerance && endShift <= Tolerance)
 			{
 				result = center;
 			}
-			else if (num > Tolerance && length <= Tolerance)
+			else if (startShift > Tolerance && endShift <= Tolerance)
 			{
-				result = a4 + a;
+				result = snappedStart + halfSpan;
 			}
-			else if (num <= Tolerance && length > Tolerance)
+			else if (startShift <= Tolerance && endShift > Tolerance)
 			{
-				result = a5 - a;
+				result = snappedEnd - halfSpan;
 			}
-			else if (num < length)
+			else if (startShift < endShift)
 			{
-				result = a4 + a;
+				result = snappedStart + halfSpan;
 			}
 			else
 			{
-				result = a5 - a;
+				result = snappedEnd - halfSpan;
 			}
 			return result;
 		}
@@ -507,7 +507,7 @@ namespace Licensing
 
 		private void AddItem(IEditableItem item)
 		{
-			List<s4dtd.ICellBehavior> list = new List<s4dtd.ICellBehavior>
+			List<s4dtd.ICellBehavior> itemBehaviors = new List<s4dtd.ICellBehavior>
 			{
 				styleProvider.CreateDragTool(item),
 				styleProvider.CreateResizeTool(item),
@@ -515,8 +515,8 @@ namespace Licensing
 			};
 			// Dictionary.Add throws if the same item is added twice, so the group must not report
 			// a member twice.
-			behaviors.Add(item, list);
-			foreach (s4dtd.ICellBehavior behavior in list)
+			behaviors.Add(item, itemBehaviors);
+			foreach (s4dtd.ICellBehavior behavior in itemBehaviors)
 			{
 				handles.Add(behavior);
 			}
@@ -525,11 +525,11 @@ namespace Licensing
 		private void RemoveItem(IEditableItem item)
 		{
 			// The indexer throws KeyNotFoundException for an item that was never added.
-			List<s4dtd.ICellBehavior> list = behaviors[item];
+			List<s4dtd.ICellBehavior> itemBehaviors = behaviors[item];
 			behaviors.Remove(item);
 			// Behaviors removed here are disposed here, since Dispose only reaches behaviors still
 			// in handles.
-			foreach (s4dtd.ICellBehavior behavior in list)
+			foreach (s4dtd.ICellBehavior behavior in itemBehaviors)
 			{
 				handles.Remove(behavior);
 				if (behavior is DisposableResource)
@@ -578,7 +578,7 @@ namespace Licensing
 		/// </summary>
 		private readonly VenueStateSet states;
 
-		private readonly ToggleableItem flag;
+		private readonly ToggleableItem toggleable;
 
 		private readonly CoverageGroupManager groupManager;
 
@@ -592,10 +592,10 @@ namespace Licensing
 
 		private TreeNode2 node;
 
-		public InsertItemState(VenueStateSet states, ToggleableItem flag, CoverageGroupManager groupManager, s4fgi.IToolState toolState, ISegmentFinder segmentFinder, IObservableSeries<IGroupNode2> series, s4dtd.IVisualCollection visuals)
+		public InsertItemState(VenueStateSet states, ToggleableItem toggleable, CoverageGroupManager groupManager, s4fgi.IToolState toolState, ISegmentFinder segmentFinder, IObservableSeries<IGroupNode2> series, s4dtd.IVisualCollection visuals)
 		{
 			this.states = states;
-			this.flag = flag;
+			this.toggleable = toggleable;
 			this.groupManager = groupManager;
 			this.toolState = toolState;
 			this.segmentFinder = segmentFinder;
@@ -609,9 +609,9 @@ namespace Licensing
 		public override void Enter()
 		{
 			// Hides the toggle item and the coverage groups while inserting. Idle restores both.
-			flag.IsEnabled = false;
+			toggleable.IsEnabled = false;
 			groupManager.IsVisible = false;
-			List<s4dtd.IGridNode> list = new List<s4dtd.IGridNode>();
+			List<s4dtd.IGridNode> nodes = new List<s4dtd.IGridNode>();
 			// First() throws InvalidOperationException when the series is empty. This state
 			// assumes at least one group exists.
 			IHoverSegment segment = segmentFinder.CreateView(series.Items.First());
@@ -619,8 +619,8 @@ namespace Licensing
 			segment.Committed += this.Finish;
 			// The node is kept so Finish can remove exactly this visual by its metadata.
 			node = new TreeNode2(0, segment);
-			list.Add(node);
-			visuals.AddNodes(list);
+			nodes.Add(node);
+			visuals.AddNodes(nodes);
 		}
 
 		public override void EndInsertAudienceArea()
@@ -853,16 +853,16 @@ namespace Licensing
 
 		private readonly VenueStateSet states;
 
-		private readonly ToggleableItem flag;
+		private readonly ToggleableItem toggleable;
 
 		private readonly s4fgi.IToolState toolState;
 
-		public IdleVenueState(IStateHolder stateHolder, CoverageGroupManager groupManager, VenueStateSet states, ToggleableItem flag, s4fgi.IToolState toolState)
+		public IdleVenueState(IStateHolder stateHolder, CoverageGroupManager groupManager, VenueStateSet states, ToggleableItem toggleable, s4fgi.IToolState toolState)
 		{
 			this.stateHolder = stateHolder;
 			this.groupManager = groupManager;
 			this.states = states;
-			this.flag = flag;
+			this.toggleable = toggleable;
 			this.toolState = toolState;
 		}
 
@@ -871,7 +871,7 @@ namespace Licensing
 		/// </summary>
 		public override void Enter()
 		{
-			flag.IsEnabled = true;
+			toggleable.IsEnabled = true;
 			groupManager.IsVisible = true;
 			toolState.IsSelecting = false;
 			// Subscribes before Evaluate, which may leave right away. Leave unsubscribes again, so
