@@ -45,22 +45,22 @@ namespace Licensing
         {
             // Keys prefix the source and target with their lengths, so different parts never
             // share one cache entry.
-            string text = PatchKey(source, target, name);
+            string key = PatchKey(source, target, name);
 
             // A key not yet cached is searched once; the search caches even an empty result, so a
             // miss is not repeated.
-            if (!patchCache.ContainsKey(text) && !CollectPatches(source, target, name))
+            if (!patchCache.ContainsKey(key) && !CollectPatches(source, target, name))
             {
                 return null;
             }
 
-            List<CurveTable> list = patchCache[text];
-            if (list.Count <= 0)
+            List<CurveTable> tables = patchCache[key];
+            if (tables.Count <= 0)
             {
                 return null;
             }
 
-            return list[0];
+            return tables[0];
         }
 
         private static string PatchKey(string source, string target, string name)
@@ -72,14 +72,14 @@ namespace Licensing
 
         private bool CollectPatches(string source, string target, string name)
         {
-            string text = PatchKey(source, target, name);
+            string key = PatchKey(source, target, name);
 
-            if (patchCache.ContainsKey(text))
+            if (patchCache.ContainsKey(key))
             {
-                return patchCache[text].Count > 0;
+                return patchCache[key].Count > 0;
             }
 
-            List<CurveTable> list = new List<CurveTable>();
+            List<CurveTable> tables = new List<CurveTable>();
 
             foreach (CurveTable table in patchTable.Values)
             {
@@ -91,14 +91,14 @@ namespace Licensing
                     {
                         if (string.IsNullOrEmpty(target) || !(target != table.Target))
                         {
-                            list.Add(table);
+                            tables.Add(table);
                         }
                     }
                 }
             }
 
-            patchCache.Add(text, list);
-            return patchCache[text].Count > 0;
+            patchCache.Add(key, tables);
+            return patchCache[key].Count > 0;
         }
 
         private void BuildPatchTable()
@@ -110,14 +110,14 @@ namespace Licensing
             {
                 SplayTable entry = SystemData.Content.SplayTables[i];
 
-                Persistence2.LabeledValue[] array = new Persistence2.LabeledValue[entry.Angles.Count];
+                Persistence2.LabeledValue[] angles = new Persistence2.LabeledValue[entry.Angles.Count];
 
-                for (int j = 0; j < array.Length; j++)
+                for (int j = 0; j < angles.Length; j++)
                 {
-                    array[j] = new Persistence2.LabeledValue(entry.Angles[j].Angle, entry.Angles[j].Label);
+                    angles[j] = new Persistence2.LabeledValue(entry.Angles[j].Angle, entry.Angles[j].Label);
                 }
 
-                CurveTable table = new CurveTable(entry.Source, entry.Target, array, entry.Name);
+                CurveTable table = new CurveTable(entry.Source, entry.Target, angles, entry.Name);
 
                 string key = string.Join("|", entry.Source, entry.Target, entry.Name);
 
@@ -137,9 +137,9 @@ namespace Licensing
             for (int i = 0; i < count; i++)
             {
                 ItemEntry item = SystemData.Content.Frames[i];
-                List<Paths.Point3D> list = item.PinPoints.Select(ToPoint).ToList();
+                List<Paths.Point3D> pinPoints = item.PinPoints.Select(ToPoint).ToList();
 
-                GroupShape shape = new GroupShape(item.Name, item.Title, item.IsFlown, ToPoint(item.End), ToPoint(item.Start), item.Length, list, item.Mesh);
+                GroupShape shape = new GroupShape(item.Name, item.Title, item.IsFlown, ToPoint(item.End), ToPoint(item.Start), item.Length, pinPoints, item.Mesh);
 
                 // The frame's box-count limits; a frame without one keeps the shape's defaults.
                 shape.Index = GetLimit(item.Name, ElementEntry.LimitKind.MaxBoxes);
@@ -266,7 +266,7 @@ namespace Licensing
             {
                 bool insertedFirst = false;
                 bool preferred = false;
-                List<BoxShape> list = new List<BoxShape>();
+                List<BoxShape> matches = new List<BoxShape>();
                 foreach (BoxShape value in Outputs.Values)
                 {
                     if ((source == "" || CollectPatches(source, value.Name, name)) && (target == "" || CollectPatches(value.Name, target, name)))
@@ -277,7 +277,7 @@ namespace Licensing
                         {
                             if (((source == "") && (target == value.Name)) || ((target == "") && (source == value.Name)))
                             {
-                                list.Insert(0, value);
+                                matches.Insert(0, value);
                                 preferred = true;
                                 insertedFirst = true;
                                 continue;
@@ -287,16 +287,16 @@ namespace Licensing
                         // keep their enumeration order.
                         if (!insertedFirst && CollectPatches(value.Name, value.Name, name))
                         {
-                            list.Insert(0, value);
+                            matches.Insert(0, value);
                             insertedFirst = true;
                         }
                         else
                         {
-                            list.Add(value);
+                            matches.Add(value);
                         }
                     }
                 }
-                matchCache.Add(key, list);
+                matchCache.Add(key, matches);
             }
             return matchCache[key];
         }
@@ -389,15 +389,15 @@ namespace Licensing
 
         public virtual List<NodeConnection> GetNodeConnections(string name)
         {
-            List<NodeConnection> list = new List<NodeConnection>();
+            List<NodeConnection> connections = new List<NodeConnection>();
             ArrayTypeDefinition definition = SystemData.Content.ArrayTypes.Find(name);
 
             for (int i = 0; i < definition.Connections.Count; i++)
             {
-                list.Add(definition.Connections[i]);
+                connections.Add(definition.Connections[i]);
             }
 
-            return list;
+            return connections;
         }
 
         public virtual ParameterList ResolveSettings(string name, string connection, int slot)
@@ -423,7 +423,7 @@ namespace Licensing
                 return multipleSourceCache[name];
             }
 
-            bool flag = false;
+            bool hasMultiple = false;
             ArrayTypeDefinition definition = SystemData.Content.ArrayTypes.Find(name);
 
             // Several connections always count as multiple sources; a single one counts only when
@@ -444,21 +444,21 @@ namespace Licensing
 
                             if (entry != null && entry.Parameters.Count > 1)
                             {
-                                flag = true;
+                                hasMultiple = true;
                                 break;
                             }
                         }
                         break;
                     }
                 default:
-                    flag = true;
+                    hasMultiple = true;
                     break;
             }
 
             // An existing key makes Add throw; this is ignored and the cached value is returned.
             try
             {
-                multipleSourceCache.Add(name, flag);
+                multipleSourceCache.Add(name, hasMultiple);
             }
             catch { }
 
