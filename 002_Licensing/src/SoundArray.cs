@@ -782,17 +782,17 @@ namespace Licensing {
 
         private string GetUniqueLabel(ISoundSourceItem item)
         {
-            var num = 0;
-            string text;
+            var suffix = 0;
+            string label;
             do
             {
                 // Tries the plain label first, then "Label 1", "Label 2" and so on, e.g. with
                 // "Main" and "Main 1" taken the result is "Main 2".
-                text = num == 0 ? item.Label : $"{item.Label} {num}";
-                num++;
+                label = suffix == 0 ? item.Label : $"{item.Label} {suffix}";
+                suffix++;
             }
-            while(FindByLabel(text) != null);
-            return text;
+            while(FindByLabel(label) != null);
+            return label;
         }
 
         private void TransferLabel(ISoundSourceItem source, ISoundSourceItem target)
