@@ -867,13 +867,13 @@ namespace Licensing {
                     }
                     return new List<GraphicsPath>();
                 case SystemDefinitionType.Cluster:
-                    IList<TimedSample> list;
-                    list=cluster.Definition.Elements;
-                    return GetSelectedPaths(offsetX,offsetY,list);
+                    IList<TimedSample> clusterElements;
+                    clusterElements=cluster.Definition.Elements;
+                    return GetSelectedPaths(offsetX,offsetY,clusterElements);
                 case SystemDefinitionType.Linearray:
-                    IList<TimedSample> list2;
-                    list2=linearray.Definition.Layout.Elements;
-                    return GetSelectedPaths(offsetX,offsetY,list2);
+                    IList<TimedSample> arrayElements;
+                    arrayElements=linearray.Definition.Layout.Elements;
+                    return GetSelectedPaths(offsetX,offsetY,arrayElements);
                 default:
                     return new List<GraphicsPath>();
             }
@@ -948,11 +948,11 @@ namespace Licensing {
                     return new List<GraphicsPath>();
                 case SystemDefinitionType.Cluster:
                     List<GraphicsPath> paths=new List<GraphicsPath>();
-                    IList<TimedSample> list;
-                    list=cluster.Definition.Elements;
-                    for(int i=0;i<list.Count;i++) {
+                    IList<TimedSample> clusterElements;
+                    clusterElements=cluster.Definition.Elements;
+                    for(int i=0;i<clusterElements.Count;i++) {
                         if(i!=selectedElement) {
-                            TimedSample seldiarr = list[i];
+                            TimedSample seldiarr = clusterElements[i];
                             Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
                             foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                                 paths.Add((GraphicsPath)path.Clone());
@@ -969,16 +969,16 @@ namespace Licensing {
                     return paths;
                 case SystemDefinitionType.Linearray:
                     List<GraphicsPath> paths2=new List<GraphicsPath>();
-                    IList<TimedSample> list2;
+                    IList<TimedSample> arrayElements;
                     // The frame outline is always included, because selection only ever refers to
                     // elements.
                     foreach(GraphicsPath path in MeshPathBuilder.BuildOutlinePaths(linearray.Definition.Layout.Rigging.Frame.Outline)) {
                         paths2.Add((GraphicsPath)path.Clone());
                     }
-                    list2=linearray.Definition.Layout.Elements;
-                    for(int i=0;i<list2.Count;i++) {
+                    arrayElements=linearray.Definition.Layout.Elements;
+                    for(int i=0;i<arrayElements.Count;i++) {
                         if(i!=selectedElement) {
-                            TimedSample seldiarr = list2[i];
+                            TimedSample seldiarr = arrayElements[i];
                             Angle2 rot3d = new Angle2(seldiarr.Orientation[1]/ 2d / System.Math.PI * 360d);
                             foreach(GraphicsPath path in MeshPathBuilder.GetTransformedOutline(seldiarr.Definition.Outline,seldiarr.Position,rot3d)) {
                                 paths2.Add((GraphicsPath)path.Clone());
