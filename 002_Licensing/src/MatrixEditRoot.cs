@@ -64,23 +64,23 @@ namespace Licensing
 
 		private void UpdateLabels()
 		{
-			System.Collections.Generic.List<IChartElement> list = new System.Collections.Generic.List<IChartElement>();
-			System.Collections.Generic.List<IChartElement> list2 = new System.Collections.Generic.List<IChartElement>();
+			System.Collections.Generic.List<IChartElement> added = new System.Collections.Generic.List<IChartElement>();
+			System.Collections.Generic.List<IChartElement> removed = new System.Collections.Generic.List<IChartElement>();
 			int inputCount = matrix.InputCount;
 			if (inputCount != inputLabels.Count)
 			{
 				while (inputCount < inputLabels.Count)
 				{
-					list2.Add(inputLabels.Last());
+					removed.Add(inputLabels.Last());
 					inputLabels.RemoveAt(inputLabels.Count - 1);
 				}
 				while (inputCount > inputLabels.Count)
 				{
 					// Input labels are numbered from 1 and placed at rows from 0, so the third
 					// label is "FIR 3" on row 2.
-					ColumnLabel item = new("FIR " + (inputLabels.Count + 1), inputLabels.Count, themes);
-					inputLabels.Add(item);
-					list.Add(item);
+					ColumnLabel inputLabel = new("FIR " + (inputLabels.Count + 1), inputLabels.Count, themes);
+					inputLabels.Add(inputLabel);
+					added.Add(inputLabel);
 				}
 			}
 			int outputCount = matrix.OutputCount;
@@ -88,7 +88,7 @@ namespace Licensing
 			{
 				while (outputCount < outputLabels.Count)
 				{
-					list2.Add(outputLabels.Last());
+					removed.Add(outputLabels.Last());
 					outputLabels.RemoveAt(outputLabels.Count - 1);
 				}
 				while (outputCount > outputLabels.Count)
@@ -105,18 +105,18 @@ namespace Licensing
 					{
 						label = "Out";
 					}
-					RowLabel item2 = new(label, outputLabels.Count, themes);
-					outputLabels.Add(item2);
-					list.Add(item2);
+					RowLabel outputLabel = new(label, outputLabels.Count, themes);
+					outputLabels.Add(outputLabel);
+					added.Add(outputLabel);
 				}
 			}
-			ApplyChanges(list, list2);
+			ApplyChanges(added, removed);
 		}
 
 		private void UpdateCells()
 		{
-			System.Collections.Generic.List<IChartElement> list = new();
-			System.Collections.Generic.List<IChartElement> list2 = new();
+			System.Collections.Generic.List<IChartElement> added = new();
+			System.Collections.Generic.List<IChartElement> removed = new();
 			// This uses one list of cells per input, holding one cell per connection in the order
 			// GetConnections returns. Existing cells are moved into place rather than rebuilt,
 			// extra cells are dropped, and missing ones are added.
@@ -128,35 +128,35 @@ namespace Licensing
 				{
 					cells.Add(new System.Collections.Generic.List<MatrixEditCell>());
 				}
-				System.Collections.Generic.ICollection<int> collection = matrix.GetConnections(c);
-				for (int s = 0; s < collection.Count; s++)
+				System.Collections.Generic.ICollection<int> connections = matrix.GetConnections(c);
+				for (int s = 0; s < connections.Count; s++)
 				{
 					if (cells[c].Count <= s)
 					{
 						// Connection cells are drawn on layer 10, above the grid lines on layer 1.
 						// Their colour comes from the segment colour for input c.
-						MatrixEditCell item = new(c, collection.ElementAt(s), 10, ThemeManager.GetOrCreateSegment(c, themes));
+						MatrixEditCell item = new(c, connections.ElementAt(s), 10, ThemeManager.GetOrCreateSegment(c, themes));
 						cells[c].Add(item);
-						list.Add(item);
+						added.Add(item);
 					}
 					else
 					{
-						cells[c][s].SetPosition(c, collection.ElementAt(s));
+						cells[c][s].SetPosition(c, connections.ElementAt(s));
 					}
 				}
-				while (cells[c].Count > collection.Count)
+				while (cells[c].Count > connections.Count)
 				{
-					list2.Add(cells[c].Last());
+					removed.Add(cells[c].Last());
 					cells[c].RemoveAt(cells[c].Count - 1);
 				}
 			}
 			// Any inputs that no longer exist give up all their cells at once.
 			while (cells.Count > matrix.InputCount)
 			{
-				list2.AddRange(cells.Last());
+				removed.AddRange(cells.Last());
 				cells.RemoveAt(cells.Count - 1);
 			}
-			ApplyChanges(list, list2);
+			ApplyChanges(added, removed);
 		}
 
 		/// <summary>
