@@ -28,11 +28,11 @@ namespace Licensing
 		/// </summary>
 		public OrderedFlagUpdates(IEnumerable<IAttributeSource> input){
 			ArgumentGuard.ThrowIfNullNamed(input, "input");
-			IAttributeSource[] array=input.ToArray<IAttributeSource>();
-			bool isEmpty=!array.Any<IAttributeSource>();
+			IAttributeSource[] inputUpdates=input.ToArray<IAttributeSource>();
+			bool isEmpty=!inputUpdates.Any<IAttributeSource>();
 			if(!isEmpty){
-				this.AddIndependentUpdates(array);
-				this.AddDependentUpdates(array);
+				this.AddIndependentUpdates(inputUpdates);
+				this.AddDependentUpdates(inputUpdates);
 			}
 		}
 
@@ -45,14 +45,14 @@ namespace Licensing
 		}
 
 		private void AddIndependentUpdates(IEnumerable<IAttributeSource> input){
-			IAttributeSource[] array=input.Where(update => !update.Dependencies.Except(OrderedFlagUpdates.IgnoredDependencies).Any<string>()).ToArray<IAttributeSource>();
-			bool isEmpty=!array.Any<IAttributeSource>();
+			IAttributeSource[] independent=input.Where(update => !update.Dependencies.Except(OrderedFlagUpdates.IgnoredDependencies).Any<string>()).ToArray<IAttributeSource>();
+			bool isEmpty=!independent.Any<IAttributeSource>();
 			if(isEmpty){
 				// If nothing is independent, no ordering is possible. This is either a cycle or a
 				// reference to a missing update.
 				throw new ArgumentException("Dependencies missing or circular dependency in update operations.");
 			}
-			this.updates.AddRange(array);
+			this.updates.AddRange(independent);
 		}
 
 		/// <summary>
@@ -61,21 +61,21 @@ namespace Licensing
 		/// then B is added in pass one and C in pass two.
 		/// </summary>
 		private void AddDependentUpdates(IEnumerable<IAttributeSource> input){
-			List<IAttributeSource> list=input.Except(this.updates).ToList<IAttributeSource>();
+			List<IAttributeSource> remaining=input.Except(this.updates).ToList<IAttributeSource>();
 			bool stalled=false;
-			while(list.Any<IAttributeSource>() && !stalled){
-				int count=list.Count;
+			while(remaining.Any<IAttributeSource>() && !stalled){
+				int count=remaining.Count;
 				// The loop goes over a snapshot, so removing items from the list during the pass
 				// is allowed. Updates added earlier in the same pass already count for later ones.
-				foreach(IAttributeSource item in from update in list.ToArray<IAttributeSource>()where this.HasResolvedDependencies(update)select update){
+				foreach(IAttributeSource item in from update in remaining.ToArray<IAttributeSource>()where this.HasResolvedDependencies(update)select update){
 					this.updates.Add(item);
-					list.Remove(item);
+					remaining.Remove(item);
 				}
-				stalled=(count==list.Count);
+				stalled=(count==remaining.Count);
 			}
 			bool completed=!stalled;
 			if(!completed){
-				throw new ArgumentException(list.Select(update => update.Name).Aggregate("The following flag update operations are missing dependencies:\r\n", (text, name) => text+"\r\n"+name));
+				throw new ArgumentException(remaining.Select(update => update.Name).Aggregate("The following flag update operations are missing dependencies:\r\n", (text, name) => text+"\r\n"+name));
 			}
 		}
 
