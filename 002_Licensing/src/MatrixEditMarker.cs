@@ -35,17 +35,17 @@ namespace Licensing
 			layerIndex = layer;
 			row = channelindex;
 			column = soundsourceindex;
-			System.Collections.Generic.List<global::S4.Core.Point2D> list = new();
-			for (int num = 0; num < SegmentCount; num++)
+			System.Collections.Generic.List<global::S4.Core.Point2D> outline = new();
+			for (int segment = 0; segment < SegmentCount; segment++)
 			{
 				// This steps through 30 points at 12 degrees each. Sin gives x and Cos gives y, so
 				// the outline starts at the top and goes clockwise.
-				double num2 = (double)num * 360.0 / 30.0 * (Math.PI / 180.0);
-				list.Add(new global::S4.Core.Point2D(0.2 * Math.Sin(num2), 0.2 * Math.Cos(num2)));
+				double angle = (double)segment * 360.0 / 30.0 * (Math.PI / 180.0);
+				outline.Add(new global::S4.Core.Point2D(0.2 * Math.Sin(angle), 0.2 * Math.Cos(angle)));
 			}
 			shapes = new System.Collections.Generic.List<IAreaShape>
 			{
-				new ArcShape(colortheme, new global::Geometry.PathGeometry(list))
+				new ArcShape(colortheme, new global::Geometry.PathGeometry(outline))
 			};
 			UpdatePosition();
 		}
