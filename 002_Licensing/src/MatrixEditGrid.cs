@@ -49,20 +49,20 @@ namespace Licensing
 		/// </summary>
 		public void Update(int channelcount, int soundsourcecount)
 		{
-			System.Collections.Generic.List<IChartElement> list = new System.Collections.Generic.List<IChartElement>();
-			System.Collections.Generic.List<IChartElement> list2 = new System.Collections.Generic.List<IChartElement>();
-			UpdateRowLines(channelcount, soundsourcecount, list, list2);
-			UpdateColumnLines(channelcount, soundsourcecount, list, list2);
-			OnChildrenRemoved(list2);
-			foreach (IChartElement item in list2)
+			System.Collections.Generic.List<IChartElement> added = new System.Collections.Generic.List<IChartElement>();
+			System.Collections.Generic.List<IChartElement> removed = new System.Collections.Generic.List<IChartElement>();
+			UpdateRowLines(channelcount, soundsourcecount, added, removed);
+			UpdateColumnLines(channelcount, soundsourcecount, added, removed);
+			OnChildrenRemoved(removed);
+			foreach (IChartElement item in removed)
 			{
 				children.Remove(item);
 			}
-			foreach (IChartElement item2 in list)
+			foreach (IChartElement item2 in added)
 			{
 				children.Add(item2);
 			}
-			OnChildrenAdded(list);
+			OnChildrenAdded(added);
 		}
 
 		private void UpdateRowLines(int rowCount, int columnCount, System.Collections.Generic.List<IChartElement> added, System.Collections.Generic.List<IChartElement> removed)
