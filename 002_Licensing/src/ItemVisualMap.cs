@@ -52,14 +52,14 @@ namespace Licensing
 
         private void OnItemsRemoved(System.Collections.Generic.IEnumerable<TItem> items)
         {
-            System.Collections.Generic.List<s4dtd.IGridNode> list = new System.Collections.Generic.List<s4dtd.IGridNode>();
+            System.Collections.Generic.List<s4dtd.IGridNode> removedNodes = new System.Collections.Generic.List<s4dtd.IGridNode>();
             foreach (TItem key in items)
             {
-                list.Add(viewModels[key]);
+                removedNodes.Add(viewModels[key]);
             }
             // Listeners are told about the removal while the view models are still alive, and
             // disposal happens only afterwards.
-            this.RaiseChildrenRemoved(list);
+            this.RaiseChildrenRemoved(removedNodes);
             foreach (TItem key2 in items)
             {
                 ((System.IDisposable)(viewModels[key2] as ISession2)).Dispose();
@@ -69,15 +69,15 @@ namespace Licensing
 
         private void OnItemsAdded(System.Collections.Generic.IEnumerable<TItem> items)
         {
-            System.Collections.Generic.List<s4dtd.IGridNode> list = new System.Collections.Generic.List<s4dtd.IGridNode>();
+            System.Collections.Generic.List<s4dtd.IGridNode> addedNodes = new System.Collections.Generic.List<s4dtd.IGridNode>();
             foreach (TItem item in items)
             {
                 s4dtd.IGridNode m = viewModelFactory.CreateViewModel(item);
-                list.Add(m);
+                addedNodes.Add(m);
                 viewModels.Add(item, m);
             }
             // Raised once per batch, after all the view models are stored.
-            this.RaiseChildrenAdded(list);
+            this.RaiseChildrenAdded(addedNodes);
         }
 
         private void RaiseChildrenAdded(System.Collections.Generic.List<s4dtd.IGridNode> children)
