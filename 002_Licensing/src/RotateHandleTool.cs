@@ -256,13 +256,13 @@ namespace Licensing
 		{
 			// Moving to the same or larger coordinate than the press point keeps the free end on
 			// EndPoint; moving the other way switches it to StartPoint.
-			bool flag = site.X >= previousSite.X;
-			if (flag != alongX)
+			bool forward = site.X >= previousSite.X;
+			if (forward != alongX)
 			{
 				// On a switch the fixed end is re-seeded 2 units from the press point, keeping the
 				// pair HandleDistance apart. Example: press at (5, 3) and move back: StartPoint
 				// becomes (3, 3) and EndPoint stays at (5, 3) until the next move.
-				alongX = flag;
+				alongX = forward;
 				if (alongX)
 				{
 					handleGroup.EndPoint = previousSite + new Point2D(2.0, 0.0);
