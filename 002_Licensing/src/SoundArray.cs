@@ -679,9 +679,9 @@ namespace Licensing {
 
         private string GetDatabaseIdFromEnclosure(Persistence2.IValueStore store, string prefix, int index)
         {
-            var text = string.Format("{0}.SoundSource[{1}]", prefix, index);
-            var text2 = string.Format("{0}.SystemDefinitionInfoMD5", text);
-            var checksum = store.GetValue(text2, string.Empty);
+            var sourceKey = string.Format("{0}.SoundSource[{1}]", prefix, index);
+            var checksumKey = string.Format("{0}.SystemDefinitionInfoMD5", sourceKey);
+            var checksum = store.GetValue(checksumKey, string.Empty);
             // An empty or unmatched checksum yields an empty id, which then finds no definition
             // and the system is reported as not loaded.
             var enclosureIndex = FindEnclosureIndex(store, checksum);
