@@ -49,25 +49,25 @@ namespace Licensing
         /// </summary>
         internal void Export()
         {
-            List<s4si.TransferFunction> list = ComputeSpectra();
+            List<s4si.TransferFunction> spectra = ComputeSpectra();
             if (pipeline.Validate())
             {
                 ShowGainWarning();
             }
-            byte[] array = CreateXglcData(list);
-            SaveToFile(array, configName);
+            byte[] data = CreateXglcData(spectra);
+            SaveToFile(data, configName);
         }
 
         private void SaveToFile(byte[] data, string fileName)
         {
             ISaveFileDialog dialog = fileDialogFactory.CreateSaveFileDialog();
-            FileType[] array = new FileType[2]
+            FileType[] fileTypes = new FileType[2]
             {
                 new FileType(new string[1] { "xglc" }, BRASATRA.Focus.Strings.TextGllConfigurationFiles),
                 new FileType(new string[1] { "*" }, "")
             };
-            dialog.SetFileTypes(array);
-            dialog.SelectFileType(array.First());
+            dialog.SetFileTypes(fileTypes);
+            dialog.SelectFileType(fileTypes.First());
             dialog.SetAddExtension(false);
             dialog.SetTitle(BRASATRA.Focus.Strings.TextSaveXglcConfigTo);
             // Strips every character that is not a word character or hyphen, so "Main L/R" becomes
