@@ -691,18 +691,18 @@ namespace Licensing
 		/// </summary>
 		public double GetMaxRadius()
 		{
-			double value = audienceZoneManager.GetMaxMeasure();
-			double value2 = soundSourcesManager.GetZoom();
-			double value3 = receiverManager.GetMaximum();
-			if (double.IsNaN(value))
+			double zoneMeasure = audienceZoneManager.GetMaxMeasure();
+			double sourceZoom = soundSourcesManager.GetZoom();
+			double receiverMaximum = receiverManager.GetMaximum();
+			if (double.IsNaN(zoneMeasure))
 			{
-				return value2;
+				return sourceZoom;
 			}
-			if (double.IsNaN(value2))
+			if (double.IsNaN(sourceZoom))
 			{
-				return value;
+				return zoneMeasure;
 			}
-			return Math.Max(Math.Max(value, value2), value3);
+			return Math.Max(Math.Max(zoneMeasure, sourceZoom), receiverMaximum);
 		}
 
 		public void Load(Persistence2.IValueStore store, string key)
