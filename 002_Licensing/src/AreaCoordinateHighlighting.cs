@@ -751,7 +751,7 @@ namespace Licensing {
             // Sin is used for x and cos for y, so the points start at the top, (0, 0.0008), and go
             // round clockwise.
             for (index = 0; index < 32; index++) {
-                points.Add(new EventRunner.Point2D(0.0008 * System.Math.Sin(index / 32d * 2d * 3.141592653589793), 0.0008 * System.Math.Cos(index / 32d * 2d * 3.141592653589793)));
+                points.Add(new EventRunner.Point2D(0.0008 * System.Math.Sin(index / 32d * 2d * System.Math.PI), 0.0008 * System.Math.Cos(index / 32d * 2d * System.Math.PI)));
             }
 
             geometry = new Paths.PathGeometry(points);

@@ -17,7 +17,7 @@ namespace Licensing
 		{
 			IPaint fontTheme = theme.GetColor("MatrixEdit_Label");
 			PointUnit = s4dtg.Alignment2.Data;
-			Layout.Frame.Angle = 1.5707963267948966;
+			Layout.Frame.Angle = global::Geometry.GeometryMath.HalfPi;
 			labels = new System.Collections.Generic.List<ILabel>
 			{
 				new TextLabel(label, new global::S4.Core.Point2D(0.6, -column), fontTheme, 0.5, LabelPosition.ncora, true, Justification.SansSerif, false, false, 0)

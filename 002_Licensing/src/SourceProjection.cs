@@ -70,11 +70,11 @@ namespace Licensing {
             if (direction.Length > 1e-10) {
                 constraint = Rotation.FromVectors(normal,direction);
                 // Brings the angle into [0, 2π); for example, -0.5 becomes 5.78.
-                var angle = constraint.Weight+6.283185307179586;
-                angle%=6.283185307179586;
+                var angle = constraint.Weight+GeometryMath.TwoPi;
+                angle%=GeometryMath.TwoPi;
                 // If the angle lies strictly between π/2 and 3π/2, the source faces away from the
                 // normal, so the opposite normal is used. This keeps the rotation within ±90°.
-                if (angle > 1.5707963267948966 && angle < 4.71238898038469) {
+                if (angle > GeometryMath.HalfPi && angle < 4.71238898038469) {
                     constraint = Rotation.FromVectors(-normal,direction);
                 }
             }
