@@ -412,17 +412,17 @@ namespace Licensing
 
         private void OnSamplesChanged(IEnumerable<Tuple<s4sogll.TimedSample, PropertyChangedEventArgs>> changes)
         {
-            var flag = false;
+            var positionsChanged = false;
 
             foreach (var change in changes)
             {
                 if (change.Item2.PropertyName == "PositionInSoundsystemCoordinates")
                 {
-                    flag = true;
+                    positionsChanged = true;
                 }
             }
 
-            if (flag)
+            if (positionsChanged)
             {
                 OnPropertyChanged("BoxPositions");
             }
