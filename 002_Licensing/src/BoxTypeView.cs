@@ -76,14 +76,14 @@ namespace Licensing
 
         private string GetAvailableNames()
         {
-            var list = "";
+            var names = "";
             for (var i = 0; i < _typesBox.Items.Count; i++)
             {
-                list += _typesBox.Items[i].ToString();
-                if (i < _typesBox.Items.Count - 1) { list += ", "; }
+                names += _typesBox.Items[i].ToString();
+                if (i < _typesBox.Items.Count - 1) { names += ", "; }
             }
 
-            return list;
+            return names;
         }
 
         private void UpdateTypes()
