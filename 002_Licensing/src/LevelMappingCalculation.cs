@@ -445,11 +445,11 @@ namespace Licensing
 			// Picks the result frequency nearest the threshold; on a tie the earlier index is kept
 			// because the comparison is strict.
 			var frequencyPoints = resultFrequenciesDataObject.Source;
-			var num = double.MaxValue;
+			var smallestDistance = double.MaxValue;
 			for (var i = 0; i < frequencyPoints.Count; i++)
-				if (Math.Abs(frequencyPoints[i] - soundPressureSummationSettingsDataObject.Threshold) < num)
+				if (Math.Abs(frequencyPoints[i] - soundPressureSummationSettingsDataObject.Threshold) < smallestDistance)
 				{
-					num = Math.Abs(frequencyPoints[i] - soundPressureSummationSettingsDataObject.Threshold);
+					smallestDistance = Math.Abs(frequencyPoints[i] - soundPressureSummationSettingsDataObject.Threshold);
 					onAxisFrequencyIndex = i;
 				}
 		}
