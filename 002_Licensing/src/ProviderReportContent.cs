@@ -107,10 +107,10 @@ namespace Licensing
         {
             // Both sides share one container with a 0.5 ratio.
             ReportImageBlock multicolumnContainer = new ReportImageBlock(0.5);
-            int num = 0;
+            int columnIndex = 0;
             foreach (IReportColumn column in rotulaMulticolumn.Columns)
             {
-                if (num % 2 == 0)
+                if (columnIndex % 2 == 0)
                 {
                     this.Dump(multicolumnContainer.LeftColumn, column);
                 }
@@ -118,7 +118,7 @@ namespace Licensing
                 {
                     this.Dump(multicolumnContainer.RightColumn, column);
                 }
-                num++;
+                columnIndex++;
             }
             reportContent.Add(multicolumnContainer);
         }
