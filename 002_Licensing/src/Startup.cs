@@ -60,7 +60,7 @@ namespace Licensing
 				MainForm.Settings2.Save();
 				Startup.SettingsResetPending = false;
 			}
-			bool flag = true;
+			bool mainWindowCreated = true;
 			try
 			{
 				// A DatabaseServiceException from building the main form skips Application.Run,
@@ -69,9 +69,9 @@ namespace Licensing
 			}
 			catch (DatabaseServiceException)
 			{
-				flag = false;
+				mainWindowCreated = false;
 			}
-			if (flag)
+			if (mainWindowCreated)
 			{
 				Application.Run(StaticState.MainWindow);
 				StaticState.ResetAll();
