@@ -605,14 +605,14 @@ namespace Licensing
 				{
 					p.ScaleTransform(1f / e.Canvas.Transform.Elements[0], 1 / e.Canvas.Transform.Elements[3]);
 
-					int num = 0;
+					int row = 0;
 
 					foreach (var s in sortedSources)
 					{
-						num++;
-						// Draws a guide line on row num from the left edge of the time axis to the
+						row++;
+						// Draws a guide line on that row from the left edge of the time axis to the
 						// source's arrival.
-						e.Canvas.DrawLine(p, this.XAxis.LayoutMinimumValue, num, (float)(arrivalTimes[s] - timeOffset), num);
+						e.Canvas.DrawLine(p, this.XAxis.LayoutMinimumValue, row, (float)(arrivalTimes[s] - timeOffset), row);
 					}
 				}
 			}
