@@ -48,14 +48,14 @@ namespace Licensing
 
         public virtual IEnumerable<NodeConnection> GetNodeConnections(string name)
         {
-            List<NodeConnection> list = new List<NodeConnection>();
+            List<NodeConnection> connections = new List<NodeConnection>();
             ArrayTypeDefinition definition = systemData.Content.ArrayTypes.Find(name);
             for (int i = 0; i < definition.Connections.Count; i++)
             {
-                list.Add(definition.Connections[i]);
+                connections.Add(definition.Connections[i]);
             }
 
-            return list;
+            return connections;
         }
 
         /// <summary>
