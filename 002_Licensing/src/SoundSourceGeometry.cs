@@ -56,7 +56,7 @@ namespace Licensing
             List<Point3D> projectedPoints = Enumerable.ToList<Point3D>(Enumerable.Select<Point2D, Point3D>(points, point => projection.Forward(new Point3D(point.X, point.Y, 0.0))));
             // Heights are read from the zone and area, so they are worked out on the GUI thread.
             List<double> heights = this.RunOnGui<List<double>>(() => this.ComputeHeights(projectedPoints));
-            List<PlacementResult> list = new List<PlacementResult>();
+            List<PlacementResult> placements = new List<PlacementResult>();
             for (int i = 0; i < projectedPoints.Count; i++)
             {
                 double distance = 0.0;
@@ -67,9 +67,9 @@ namespace Licensing
                 {
                     distance = Enumerable.Min<Interval>(this.edges, edge => edge.DistanceTo(locationOnPlane));
                 }
-                list.Add(new PlacementResult(projection.Inverse(projectedPoints[i].WithZ(heights[i])), distance));
+                placements.Add(new PlacementResult(projection.Inverse(projectedPoints[i].WithZ(heights[i])), distance));
             }
-            return list;
+            return placements;
         }
         public SoundSourceGeometry(IEditableItem area, IGroupNode2 zone, GuiFramework guiFramework) : base(DataObjectType.AsyncStream)
         {
