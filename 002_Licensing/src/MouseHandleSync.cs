@@ -145,7 +145,7 @@ namespace Licensing
         private void AddNew()
         {
             // 新しく Mouse Handle が追加されていたら
-            var list = new List<PairedItem>();
+            var pairs = new List<PairedItem>();
             for (int i = items.Count; i < mouseHandles.GetMouseHandleCount(); i++)
             {
                 // 新しく増えた Mouse Handle に対してひも GUI を追加する
@@ -171,11 +171,11 @@ namespace Licensing
                 items.Add(pair);
                 points.Add(stringLine);
 
-                list.Add(pair);
+                pairs.Add(pair);
             }
 
             // Raised even when nothing was added, with an empty list.
-            OnItemsAdded(list);
+            OnItemsAdded(pairs);
         }
 
         // 削除されていたら消す
