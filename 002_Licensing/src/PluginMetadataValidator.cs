@@ -62,9 +62,9 @@ namespace Licensing
                     else{
                         // Optional modules may come from any mode's scope or from the default
                         // scopes.
-                        var list=this.pluginModules.ChannelScopes.SelectMany(entry => entry.Value).ToList<string>();
-                        list.AddRange(this.pluginModules.DefaultScopes);
-                        result=metadata.OptionalModules.All<string>(module => list.Contains(module));
+                        var knownScopes=this.pluginModules.ChannelScopes.SelectMany(entry => entry.Value).ToList<string>();
+                        knownScopes.AddRange(this.pluginModules.DefaultScopes);
+                        result=metadata.OptionalModules.All<string>(module => knownScopes.Contains(module));
                     }
                 }
             }
