@@ -46,21 +46,21 @@ namespace Licensing
       this.assemblyPath = assemblyPath;
       // The loaded file is always the same directory and base name with a .dll extension, whatever
       // extension the given path has.
-      string a = PathHelper.GetDirectory(assemblyPath) + PathHelper.GetFileNameWithoutExtension(assemblyPath) + ".dll";
-      string b = PathHelper.GetFileNameWithoutExtension(assemblyPath);
+      string dllPath = PathHelper.GetDirectory(assemblyPath) + PathHelper.GetFileNameWithoutExtension(assemblyPath) + ".dll";
+      string domainName = PathHelper.GetFileNameWithoutExtension(assemblyPath);
       // The plugin's own folder becomes the domain's base, so its dependencies resolve from there.
-      AppDomainSetup c = new AppDomainSetup { ApplicationBase = PathHelper.GetDirectory(assemblyPath), ApplicationName = b };
+      AppDomainSetup setup = new AppDomainSetup { ApplicationBase = PathHelper.GetDirectory(assemblyPath), ApplicationName = domainName };
       // The new domain gets unrestricted permissions, so this separates loading and unloading, not
       // rights.
-      PermissionSet d = new PermissionSet(PermissionState.Unrestricted);
-      appDomain = AppDomain.CreateDomain(b, AppDomain.CurrentDomain.Evidence, c, d);
+      PermissionSet permissions = new PermissionSet(PermissionState.Unrestricted);
+      appDomain = AppDomain.CreateDomain(domainName, AppDomain.CurrentDomain.Evidence, setup, permissions);
       // The loader type is created inside the new domain and reached through a remoting proxy.
       loader = (ProxyAssemblyLoader)this.appDomain.CreateInstanceFromAndUnwrap(typeof(ProxyAssemblyLoader).Assembly.Location, typeof(ProxyAssemblyLoader).FullName);
       // The loader is tracked like any other proxy, so Dispose releases it too.
       this.RegisterProxy(new LeaseSponsor(this.loader, this));
       // Points the loader at the host's directory for resolving host assemblies.
       this.loader.ExtraSearchPath = PathHelper.GetDirectory(Assembly.GetExecutingAssembly().Location);
-      this.loader.ScanAssembly(a);
+      this.loader.ScanAssembly(dllPath);
     }
 
     /// <summary>Path to the .NET source assembly. All instances are in a different AppDomain.</summary>
@@ -111,9 +111,9 @@ namespace Licensing
     public bool TryLoadTypes(IEnumerable<Type> types)
     {
       // The answer comes back through an out parameter from the remote loader.
-      bool a;
-      this.loader.HasImplementation(types, out a);
-      return a;
+      bool implemented;
+      this.loader.HasImplementation(types, out implemented);
+      return implemented;
     }
 
     /// <summary>Create a new instance of the referenced assembly and provide specified interfaces (access to types within the
@@ -123,13 +123,13 @@ namespace Licensing
     /// +<returns>The list of interfaces provided.</returns>
     public IEnumerable<Object> GetInstances(IEnumerable<Type> types, object state)
     {
-      var a = this.loader.CreateProxies(types);
-      if (a == null)
+      var remoteInstances = this.loader.CreateProxies(types);
+      if (remoteInstances == null)
       {
         throw new InvalidOperationException("No type in the assembly implements the requested interfaces.");
       }
       // ToList runs the wrapping now, so every proxy is registered before the caller enumerates.
-      return a.ToList().ConvertAll(instance => this.WrapInstance(instance, state));
+      return remoteInstances.ToList().ConvertAll(instance => this.WrapInstance(instance, state));
     }
 
     /// <summary>Register proxy and clean up upon destruction of the proxy.</summary>
