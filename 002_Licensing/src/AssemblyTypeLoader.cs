@@ -28,11 +28,11 @@ namespace Licensing
       // An existing copy is reused unless the source assembly was written after it.
       if (!copy.Exists || copy.LastWriteTimeUtc < File.GetLastWriteTimeUtc(AssemblyPath))
       {
-        var a = AssemblyDefinition.ReadAssembly(AssemblyPath);
+        var assembly = AssemblyDefinition.ReadAssembly(AssemblyPath);
         // Giving the copy a different assembly name lets it load next to an assembly that has the
         // original name.
-        a.Name.Name = copy.Name;
-        a.Write(copy.FullName);
+        assembly.Name.Name = copy.Name;
+        assembly.Write(copy.FullName);
       }
     }
 
@@ -40,10 +40,10 @@ namespace Licensing
     /// +<returns>Equivalent filename.</returns>
     private FileInfo GetCopyFileInfo()
     {
-      FileInfo a = new FileInfo(AssemblyPath);
+      FileInfo original = new FileInfo(AssemblyPath);
       // Prefixes the file name with the path's hash code, for example "123456789Plugin.dll" next
       // to "Plugin.dll"; the hash is not stable across runtimes, so copies can pile up.
-      return new FileInfo(a.DirectoryName + Path.DirectorySeparatorChar + AssemblyPath.GetHashCode() + a.Name);
+      return new FileInfo(original.DirectoryName + Path.DirectorySeparatorChar + AssemblyPath.GetHashCode() + original.Name);
     }
 
     /// <summary>List all types in the assembly that implement all specified interfaces.</summary>
@@ -83,19 +83,19 @@ namespace Licensing
     public IEnumerable<object> GetInstances(IEnumerable<Type> types, object state)
     {
       // First throws when no type matches, so callers should check TryLoadTypes first.
-      TypeDefinition a = this.FindTypes(types).First();
+      TypeDefinition type = this.FindTypes(types).First();
 
-      var b = this.CreateInstance(a.FullName);
+      var instance = this.CreateInstance(type.FullName);
       // The same single object is returned once per requested interface, so the count matches what
       // the callers expect.
-      return Enumerable.Repeat(b, types.Count());
+      return Enumerable.Repeat(instance, types.Count());
     }
 
     private object CreateInstance(String typeName)
     {
-      FileInfo a = this.GetCopyFileInfo();
-      this.WriteRenamedCopy(a);
-      return Activator.CreateInstance(Assembly.LoadFrom(a.FullName).GetType(typeName));
+      FileInfo copy = this.GetCopyFileInfo();
+      this.WriteRenamedCopy(copy);
+      return Activator.CreateInstance(Assembly.LoadFrom(copy.FullName).GetType(typeName));
     }
   }
 }
