@@ -85,13 +85,13 @@ namespace Licensing
             this.actualScreenRatioOutput = actualScreenRatioOutput;
             // A single gain handle is shared by the progress bar and the calculation chain, so the
             // bar shows the chain's progress.
-            IGainHandle a = mappingCalculationProgressFactory.CreateGain();
-            IBoxed b = mappingCalculationProgressBarControllerFactory.CreateProgressBar(a);
-            this.mappingCalculationChain = mappingCalculationChainFactory.Begin(a);
+            IGainHandle gain = mappingCalculationProgressFactory.CreateGain();
+            IBoxed progressBar = mappingCalculationProgressBarControllerFactory.CreateProgressBar(gain);
+            this.mappingCalculationChain = mappingCalculationChainFactory.Begin(gain);
             gui.SetChart(visualizer.GetViewModel());
             gui.SetPrimaryToolbar(primaryToolbarController.Get());
             gui.SetSecondaryToolbar(secondaryToolbarController.Get());
-            gui.SetProgressView(b.ProgressView);
+            gui.SetProgressView(progressBar.ProgressView);
             // Elements and editor modes must be on the grid before the first sync calls below.
             this.Initialize(visus,
                 editors.Select(editor => editor.Mode()));
@@ -122,11 +122,11 @@ namespace Licensing
             // aspect ratio is their quotient. With a 10 by 5 section and scales of 2 and 1 the
             // ratio is 20/5 = 4. A zero height gives infinity or NaN, because this is double
             // division.
-            double a = this.visualizer.Viewport.Max.X - this.visualizer.Viewport.Min.X;
-            double b = this.visualizer.Viewport.Max.Y - this.visualizer.Viewport.Min.Y;
-            a *= this.visualizer.Right;
-            b *= this.visualizer.Bottom;
-            this.actualScreenRatioOutput.Scale = a / b;
+            double width = this.visualizer.Viewport.Max.X - this.visualizer.Viewport.Min.X;
+            double height = this.visualizer.Viewport.Max.Y - this.visualizer.Viewport.Min.Y;
+            width *= this.visualizer.Right;
+            height *= this.visualizer.Bottom;
+            this.actualScreenRatioOutput.Scale = width / height;
         }
         private void Initialize(IEnumerable<IChartElement> visus,
             IEnumerable<PointerInfo> editors)
@@ -136,9 +136,9 @@ namespace Licensing
             {
                 this.visualizer.ReplaceNodes(visus);
             }
-            foreach (PointerInfo b in editors)
+            foreach (PointerInfo editor in editors)
             {
-                this.visualizer.AddElement(b);
+                this.visualizer.AddElement(editor);
             }
 
             this.visualizer.AutoRefresh = true;
