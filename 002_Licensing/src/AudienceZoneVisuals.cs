@@ -99,13 +99,13 @@ namespace Licensing
             selectedObject.ValueChanged -= new System.Action<object>(this.OnSelectedObjectChanged);
             // Every visual created here is owned and disposed by this object, including the
             // per-area ones still in the sets.
-            foreach (IExtendedHandle c in unselectedZoneVisuals)
+            foreach (IExtendedHandle visual in unselectedZoneVisuals)
             {
-                ((System.IDisposable)c).Dispose();
+                ((System.IDisposable)visual).Dispose();
             }
-            foreach (IExtendedHandle b in selectedZoneVisuals)
+            foreach (IExtendedHandle visual in selectedZoneVisuals)
             {
-                ((System.IDisposable)b).Dispose();
+                ((System.IDisposable)visual).Dispose();
             }
         }
         public override System.Collections.Generic.ICollection<s4dtg.IChartElement> Children
@@ -149,16 +149,16 @@ namespace Licensing
 
         private static void ResumeAll(System.Collections.Generic.HashSet<IExtendedHandle> handles)
         {
-            foreach (IExtendedHandle b in handles)
+            foreach (IExtendedHandle handle in handles)
             {
-                b.Resume();
+                handle.Resume();
             }
         }
         private static void SuspendAll(System.Collections.Generic.HashSet<IExtendedHandle> handles)
         {
-            foreach (IExtendedHandle b in handles)
+            foreach (IExtendedHandle handle in handles)
             {
-                b.Suspend();
+                handle.Suspend();
             }
         }
         /// <summary>
@@ -177,23 +177,23 @@ namespace Licensing
         /// </summary>
         private void OnAreasAdded(System.Collections.Generic.IEnumerable<IEditableItem> areas)
         {
-            System.Collections.Generic.List<s4dtg.IChartElement> c = new System.Collections.Generic.List<s4dtg.IChartElement>();
-            foreach (IEditableItem b in areas)
+            System.Collections.Generic.List<s4dtg.IChartElement> added = new System.Collections.Generic.List<s4dtg.IChartElement>();
+            foreach (IEditableItem area in areas)
             {
-                IExtendedHandle selectedVisual = audienceAreaInSelectedZoneVisuFactory.Create(audienceZone.Options, b);
-                IExtendedHandle unselectedVisual = audienceAreaInUnselectedZoneVisuFactory.Create(b, audienceZone.Body);
-                c.Add((s4dtg.IChartElement)selectedVisual);
-                c.Add((s4dtg.IChartElement)unselectedVisual);
-                selectedZoneAreaVisuals.Add(b.Header, selectedVisual);
+                IExtendedHandle selectedVisual = audienceAreaInSelectedZoneVisuFactory.Create(audienceZone.Options, area);
+                IExtendedHandle unselectedVisual = audienceAreaInUnselectedZoneVisuFactory.Create(area, audienceZone.Body);
+                added.Add((s4dtg.IChartElement)selectedVisual);
+                added.Add((s4dtg.IChartElement)unselectedVisual);
+                selectedZoneAreaVisuals.Add(area.Header, selectedVisual);
                 selectedZoneVisuals.Add(selectedVisual);
-                unselectedZoneAreaVisuals.Add(b.Header, unselectedVisual);
+                unselectedZoneAreaVisuals.Add(area.Header, unselectedVisual);
                 unselectedZoneVisuals.Add(unselectedVisual);
             }
             // New visuals start without a selection state, so they are set to match the current
             // selection before being published.
             UpdateSelection();
             CollateVisuals();
-            base.OnChildrenAdded(c);
+            base.OnChildrenAdded(added);
         }
         /// <summary>
         /// Removes the visu elements that handle the removed audience areas.
@@ -204,23 +204,23 @@ namespace Licensing
             // Removed elements are collected before being taken out of the maps, so the base can
             // still be told which elements went. A Header that is not in the maps throws
             // KeyNotFoundException.
-            System.Collections.Generic.List<s4dtg.IChartElement> c = new System.Collections.Generic.List<s4dtg.IChartElement>();
-            foreach (IEditableItem b in areas)
+            System.Collections.Generic.List<s4dtg.IChartElement> removed = new System.Collections.Generic.List<s4dtg.IChartElement>();
+            foreach (IEditableItem area in areas)
             {
-                ((System.IDisposable)selectedZoneAreaVisuals[b.Header]).Dispose();
-                ((System.IDisposable)unselectedZoneAreaVisuals[b.Header]).Dispose();
-                c.Add((s4dtg.IChartElement)selectedZoneAreaVisuals[b.Header]);
-                c.Add((s4dtg.IChartElement)unselectedZoneAreaVisuals[b.Header]);
-                selectedZoneVisuals.Remove(selectedZoneAreaVisuals[b.Header]);
-                unselectedZoneVisuals.Remove(unselectedZoneAreaVisuals[b.Header]);
-                selectedZoneAreaVisuals.Remove(b.Header);
-                unselectedZoneAreaVisuals.Remove(b.Header);
+                ((System.IDisposable)selectedZoneAreaVisuals[area.Header]).Dispose();
+                ((System.IDisposable)unselectedZoneAreaVisuals[area.Header]).Dispose();
+                removed.Add((s4dtg.IChartElement)selectedZoneAreaVisuals[area.Header]);
+                removed.Add((s4dtg.IChartElement)unselectedZoneAreaVisuals[area.Header]);
+                selectedZoneVisuals.Remove(selectedZoneAreaVisuals[area.Header]);
+                unselectedZoneVisuals.Remove(unselectedZoneAreaVisuals[area.Header]);
+                selectedZoneAreaVisuals.Remove(area.Header);
+                unselectedZoneAreaVisuals.Remove(area.Header);
             }
             CollateVisuals();
-            base.OnChildrenRemoved(c);
+            base.OnChildrenRemoved(removed);
             // Elements that also implement IBackground have already been disposed above, so they
             // receive a second Dispose call.
-            foreach (IBackground background in c.OfType<IBackground>())
+            foreach (IBackground background in removed.OfType<IBackground>())
             {
                 ((System.IDisposable)background).Dispose();
             }
