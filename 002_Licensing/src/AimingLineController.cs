@@ -69,8 +69,8 @@ namespace Licensing
         {
             // The length of the vector from Primary to Secondary becomes the x size of the view
             // bounds, and the current scale factor becomes its y size.
-            double a = (this.presetSource.Secondary - this.presetSource.Primary).Length;
-            this.viewBounds.Set(this.viewBounds.Min, new Point2D(a,
+            double length = (this.presetSource.Secondary - this.presetSource.Primary).Length;
+            this.viewBounds.Set(this.viewBounds.Min, new Point2D(length,
                 this.scalable.Factor));
         }
         private void UpdateOrientation()
@@ -78,15 +78,15 @@ namespace Licensing
             // The angle comes from Atan2 of the z difference over the y difference, both taken as
             // Primary minus Secondary. For a difference of (1, 1) it is about 0.785 rad, or 45
             // degrees.
-            double a = this.presetSource.Primary.X - this.presetSource.Secondary.X;
-            double b = Math.Atan2(this.presetSource.Primary.Y - this.presetSource.Secondary.Y,
-                a);
+            double dx = this.presetSource.Primary.X - this.presetSource.Secondary.X;
+            double angle = Math.Atan2(this.presetSource.Primary.Y - this.presetSource.Secondary.Y,
+                dx);
             // The rotation is about the z axis, and the anchor sits at the Secondary point's y and
             // z, placed in the plane where z is 0.
             this.connector.Orientation.Assign(new Rotation(new Point3D(0.0d,
                 0.0d,
                 1.0d),
-                b));
+                angle));
             this.connector.Position.Origin = new Point3D(this.presetSource.Secondary.X,
                 this.presetSource.Secondary.Y,
                 0.0d);
