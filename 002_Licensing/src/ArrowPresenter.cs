@@ -74,7 +74,7 @@ namespace Licensing
             // adding more.
             this.arrows.Clear();
             this.segments.Clear();
-            ArrowShape a = new ArrowShape(new PathGeometry(new List<Point2D>
+            ArrowShape arrow = new ArrowShape(new PathGeometry(new List<Point2D>
                 {
                     new Point2D(0.0d,
                         0.0d) + this.offset,
@@ -85,8 +85,8 @@ namespace Licensing
                 }),
                 new SolidColorPaint(this.backgroundColor.Fill[s4dr.HighlightState.None]),
                 this.outlineColor);
-            this.arrows.Add(a);
-            LineShape b =
+            this.arrows.Add(arrow);
+            LineShape segment =
                 new LineShape(new List<Point2D>
                 {
                     new Point2D(ArrowPresenter.ArrowLength,
@@ -94,16 +94,16 @@ namespace Licensing
                     new Point2D(0.006d,
                         0.0d) + this.offset
                 }, this.outlineColor);
-            this.segments.Add(b);
+            this.segments.Add(segment);
             // Called once both lists are filled again.
             this.OnContentChanged();
         }
         private void UpdatePosition()
         {
             // The anchor pairs the y of one section corner with the z of the other.
-            Point2D a = new Point2D(this.shownSection.Bounds.Min.X,
+            Point2D anchor = new Point2D(this.shownSection.Bounds.Min.X,
                 this.shownSection.Bounds.Max.Y);
-            this.Layout.Frame.Offset = a;
+            this.Layout.Frame.Offset = anchor;
         }
     }
 }
