@@ -60,11 +60,11 @@ namespace Licensing
             // Compared by reference, so an equal but distinct element does not count as selected;
             // -1 means no match and no box is bold.
             var n = IndexOf(_soundSource.SourceModel.Definition.Elements, _selectedElement.Value);
-            var b = _boxId == n;
+            var selected = _boxId == n;
             // The font is replaced only when the selection state flips, avoiding a new Font on
             // every change.
-            if (_isSelected == b) { return; }
-            _isSelected = b;
+            if (_isSelected == selected) { return; }
+            _isSelected = selected;
             var previousFont = _ownedFont;
             _ownedFont = _isSelected
                 ? new Font(_numberLabel.Font, FontStyle.Bold)
