@@ -63,10 +63,10 @@ namespace Licensing
             Bitmap ret = new Bitmap(width, height);
             ViewOptions drawInfo = new ViewOptions(width, height, visualizerFactory.AutoRefresh, visualizerFactory.SelectedIds, new BoundingBox(view.Min, view.Max), new RenderStyle(0, 0, 0, 0), visualizerFactory.Background, visualizerFactory.Right, visualizerFactory.Bottom, AlignmentKind.Uniform, visualizerFactory.Palette, s4dtg.Brush.BottomLeft);
             using (Graphics g = Graphics.FromImage(ret))
-            using (System.Drawing.Brush b = new SolidBrush(background))
+            using (System.Drawing.Brush brush = new SolidBrush(background))
             {
                 // Background is filled first so the draw action paints over it.
-                g.FillRectangle(b, 0, 0, width, height);
+                g.FillRectangle(brush, 0, 0, width, height);
                 DrawAction(elements, g, drawInfo);
                 // Width and height minus one keep the one-pixel border inside the bitmap.
                 g.DrawRectangle(Pens.Black, 0, 0, width - 1, height - 1);
