@@ -263,10 +263,10 @@ namespace Licensing
                     return;
                 }
 
-                SolidBrush b;
+                SolidBrush brush;
                 using (var pen = new Pen(Color.Black))
                 {
-                    using (b = new SolidBrush(Color.White))
+                    using (brush = new SolidBrush(Color.White))
                     {
                         for (int i = this.distribution.Start; i <= this.distribution.Stop; i++)
                         {
@@ -279,16 +279,16 @@ namespace Licensing
                             // by the map's Offset.
                             if (MainForm.Settings2.MappingSettingsRelative)
                             {
-                                b.Color = this.colorMapping.GetColor(i * this.distribution.Delay + this.colorMapping.Offset);
+                                brush.Color = this.colorMapping.GetColor(i * this.distribution.Delay + this.colorMapping.Offset);
                             }
                             else
                             {
-                                b.Color = this.colorMapping.GetColor(i * this.distribution.Delay);
+                                brush.Color = this.colorMapping.GetColor(i * this.distribution.Delay);
                             }
 
                             // The transform may flip the y direction, so the corner is the minimum
                             // of the two points and the size is their absolute difference.
-                            e.Canvas.FillRectangle(b, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
+                            e.Canvas.FillRectangle(brush, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
                             e.Canvas.DrawRectangle(pen, Math.Min(p0.X, p1.X), Math.Min(p0.Y, p1.Y), Math.Abs(p0.X - p1.X), Math.Abs(p0.Y - p1.Y));
                         }
 
