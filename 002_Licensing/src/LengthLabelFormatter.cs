@@ -64,19 +64,19 @@ namespace Licensing
 
         public string FormatCoordinates(s4co.Point2D point)
         {
-            var a = deviceSource.Host.FormatWithSymbol("Length", point.X);
-            var b = deviceSource.Host.FormatWithSymbol("Length", point.Y);
+            var x = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var y = deviceSource.Host.FormatWithSymbol("Length", point.Y);
 
-            return string.Format(xyPositionFormat, a, b);
+            return string.Format(xyPositionFormat, x, y);
         }
 
         public string FormatPoint(s4co.Point3D point)
         {
-            var a = deviceSource.Host.FormatWithSymbol("Length", point.X);
-            var b = deviceSource.Host.FormatWithSymbol("Length", point.Y);
-            var c = deviceSource.Host.FormatWithSymbol("Length", point.Z);
+            var x = deviceSource.Host.FormatWithSymbol("Length", point.X);
+            var y = deviceSource.Host.FormatWithSymbol("Length", point.Y);
+            var z = deviceSource.Host.FormatWithSymbol("Length", point.Z);
 
-            return string.Format(positionFormat, a, b, c);
+            return string.Format(positionFormat, x, y, z);
         }
     }
 }
