@@ -65,11 +65,11 @@ namespace Licensing
                 {
                     // Class widths are kept as whole tenths, so Bins 0.5 maps to the entry 5. A
                     // width not in the list gives -1, which leaves nothing selected.
-                    int a = (comboBoxClassWidth.Tag as List<int>).IndexOf((int)Math.Round(histogram.Delay * 10));
+                    int classIndex = (comboBoxClassWidth.Tag as List<int>).IndexOf((int)Math.Round(histogram.Delay * 10));
 
-                    if (comboBoxClassWidth.SelectedIndex != a)
+                    if (comboBoxClassWidth.SelectedIndex != classIndex)
                     {
-                        comboBoxClassWidth.SelectedIndex = a;
+                        comboBoxClassWidth.SelectedIndex = classIndex;
                     }
                 }
                 panelDistributionData.Invalidate();
