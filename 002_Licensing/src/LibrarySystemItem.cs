@@ -22,11 +22,11 @@ namespace Licensing
                     return displayColor;
                 }
 
-                Color a = Color.FromArgb(SystemData.BackgroundColor);
+                Color background = Color.FromArgb(SystemData.BackgroundColor);
 
                 // Unlike the other items, the library color is always made opaque, even when RGB
                 // is zero.
-                displayColor = Color.FromArgb(0xff, a.R, a.G, a.B);
+                displayColor = Color.FromArgb(0xff, background.R, background.G, background.B);
 
                 return displayColor;
             }
