@@ -149,5 +149,17 @@ namespace Tests
             spectrum.SetRange(5f, 5f);
             Assert.Throws<ArgumentException>(() => spectrum.GetColor(5f));
         }
+
+        [Fact]
+        public void EditingOneSpectrumsBlendLeavesTheNextSpectrumsColours()
+        {
+            var edited = new ColorSpectrum();
+            edited.ColorBlend.Colors[0] = Color.Green;
+            edited.ColorBlend.Positions[1] = 0.5f;
+
+            var fresh = new ColorSpectrum();
+            Assert.Equal(Color.FromArgb(0, 0, 128), fresh.GetColor(0f));
+            Assert.Equal(Color.FromArgb(0, 0, 255), fresh.GetColor(20f));
+        }
     }
 }

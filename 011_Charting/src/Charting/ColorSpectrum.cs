@@ -86,14 +86,14 @@ namespace Charting
         /// </summary>
         public void ResetColors(bool invert)
         {
-            // The non-inverted branch shares the static DefaultPositions and DefaultColors arrays
-            // with the blend, so editing the blend's arrays in place also edits the defaults for
-            // every later reset.
+            // The non-inverted branch gives the blend copies of the static DefaultPositions and
+            // DefaultColors arrays, so editing the blend's arrays in place leaves the defaults as
+            // they are for every later reset.
             if (!invert)
             {
                 _ColorBlend = new ColorBlend(DefaultPositions.Length);
-                _ColorBlend.Positions = DefaultPositions;
-                _ColorBlend.Colors = DefaultColors;
+                _ColorBlend.Positions = (float[])DefaultPositions.Clone();
+                _ColorBlend.Colors = (Color[])DefaultColors.Clone();
             }
             else
             {
