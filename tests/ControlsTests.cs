@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Drawing;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
@@ -15,6 +16,11 @@ namespace Tests
         {
             public void Type(string text) { base.Text = text; OnKeyDown(new KeyEventArgs(Keys.Enter)); }
             public void TabThrough() => OnLeave(EventArgs.Empty);
+        }
+
+        private class PaintingParent : Control
+        {
+            public void PaintChild(Control child, PaintEventArgs e) => InvokePaint(child, e);
         }
 
         private class TypedUnitBox : UnitTextBox
@@ -124,6 +130,17 @@ namespace Tests
             Assert.Equal(uiThreadId, ranOn);
             UiDispatcher.RunOnUi(loop.Stop);
             Assert.True(ui.Join(10000));
+        }
+
+        [Fact]
+        public void EllipseIndicatorLeavesTheParentsGraphicsUsableAfterPainting()
+        {
+            using (var bitmap = new Bitmap(62, 17))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                new PaintingParent().PaintChild(new EllipseIndicator { HexRadius = 5 }, new PaintEventArgs(graphics, new Rectangle(0, 0, 62, 17)));
+                graphics.FillRectangle(Brushes.White, 0, 0, 1, 1);
+            }
         }
     }
 }

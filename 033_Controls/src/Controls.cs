@@ -684,9 +684,6 @@ namespace S4.GUI.WinForms.ExtendedControls
             // paint the label
             Color paint = (m_paintLeft ? ColourLeft : ColourRight);
             _thisPaint.DrawLabel(e.Graphics, paint, this.Text);
-
-            // dispose the graphic object
-            e.Graphics.Dispose();
         }
     }
 
