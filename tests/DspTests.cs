@@ -183,6 +183,28 @@ namespace Tests
         }
 
         [Fact]
+        public void PackedArraysWhoseCountExceedsTheirDataAreRejected()
+        {
+            var scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave);
+            var axis = new BufferWriter();
+            scale.Write(axis);
+            var response = new BufferWriter();
+            new FrequencyResponse(scale).Write(response);
+            response.SetPosition(8 + axis.ToBytes().Length + 4); // the magnitudes' original count
+            response.WriteInt32(1000000);
+            response.SetPosition(0);
+            Assert.Equal(-1, new FrequencyResponse(scale).Read(response));
+
+            var format = new Waveform.SampleFormat(Waveform.SampleType.Int16);
+            var samples = new BufferWriter();
+            new Waveform(format, 4).Write(samples);
+            samples.SetPosition(12); // the sample count
+            samples.WriteInt32(1000000);
+            samples.SetPosition(0);
+            Assert.Equal(-1, new Waveform(format, 0).Read(samples));
+        }
+
+        [Fact]
         public void AirAbsorptionFollowsTemperatureAndHumidity()
         {
             var scale = LogScaleFactory.Create(LogScaleFactory.LogResolution.Octave);

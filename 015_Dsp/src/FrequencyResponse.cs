@@ -915,13 +915,13 @@ namespace s3
 
                             // read count Int32
                             int magCnt = fp.ReadInt32();
-                            if (magLen < 0 || magCnt < 0 || magCnt > MaxElements(fp, startPos + lenBox, sizeof(short)))
+                            if (magLen < 0 || magCnt < 0 || magCnt > MaxElements(fp, startPos + lenBox, sizeof(short)) || magLen > 2 * magCnt)
                             {
                                 fp.SetPosition(startPos + lenBox);
                                 return -1;
                             }
                             // The bytes are read as 2 per compressed short, matching what Write
-                            // emits.
+                            // emits; each value takes at least one byte.
                             byte[] magCpr = fp.ReadBytes(2 * magCnt);
                             ByteCodec.Decompress(magCpr, magLen, true, 8, out magnitudes);
 

@@ -531,12 +531,12 @@ namespace s3 {
 								break;
 							case 1: {
 									int packedLength = reader.ReadInt32();
-									if (count < 0 || !FitsInBlock(reader, blockEnd, packedLength, 2)) {
+									if (count < 0 || !FitsInBlock(reader, blockEnd, packedLength, 2) || count > 2 * packedLength) {
 										reader.SetPosition(blockEnd);
 										return -1;
 									}
 									// The packed word count is read as bytes, two per word, and
-									// decoded to exactly count samples.
+									// decoded to exactly count samples of at least a byte each.
 									byte[] packed = reader.ReadBytes(2 * packedLength);
 									ByteCodec.Decompress(packed, count, true, 8, out int16Samples);
 									break;
