@@ -290,6 +290,14 @@ namespace Tests
         }
 
         [Fact]
+        public void BesselJ0IsTheZerothOrderOnBothBranches()
+        {
+            Assert.Equal(1, BesselFunctions.BesselJ0(0), 7);
+            Assert.Equal(0.7651976866, BesselFunctions.BesselJ0(1), 7);
+            Assert.Equal(-0.2459357645, BesselFunctions.BesselJ0(-10), 7);
+        }
+
+        [Fact]
         public void AudioFileReaderReportsMissingFilesAndLibrary()
         {
             string path = Path.GetTempFileName();
