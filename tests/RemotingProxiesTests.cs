@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Lifetime;
 using BELREREX.ExLicencing;
 using BELREREX.ExLicencing.Definitions;
 using BRASATRA.SoundSources;
@@ -84,6 +85,8 @@ public class Source : ILibrary, IConfiguration, IMessages {
                 var library = new LibraryProxy((ILibrary)remote[0]);
                 var configuration = new ConfigurationProxy((IConfiguration)remote[1]);
                 var messages = new MessagesProxy((IMessages)remote[2]);
+                // The configuration proxy crossed the domain with the 30-second lease its constructor set up.
+                Assert.Equal(TimeSpan.FromSeconds(30), ((ILease)remote[1].GetLifetimeService()).InitialLeaseTime);
 
                 Assert.Equal(domain.FriendlyName, library.GetSystemName());
                 Assert.NotEqual(AppDomain.CurrentDomain.FriendlyName, library.GetSystemName());

@@ -19,11 +19,13 @@ public class ConfigurationProxy : System.MarshalByRefObject,
     private readonly System.TimeSpan leaseTime =
             System.TimeSpan.FromSeconds(30);
 
+    private readonly ILease lease;
+
     public ConfigurationProxy(IConfiguration reference)
     {
         // The lease must be configured before the object is marshaled; after that, the settings
         // can no longer be changed.
-        ILease lease =
+        this.lease =
             (ILease)GetLifetimeService();
 
         // Falls back to creating the lease when none has been set up yet.
@@ -49,6 +51,15 @@ public class ConfigurationProxy : System.MarshalByRefObject,
         // to cross the boundary.
         this.configuration.GllConfigurationChanged +=
             new GllConfigurationChangedEvent(this.OnGllConfigurationChanged);
+    }
+
+    /// <summary>
+    /// Marshaling takes the lease from here, so the proxy crosses with the one set up in the
+    /// constructor instead of a fresh default one.
+    /// </summary>
+    public override object InitializeLifetimeService()
+    {
+        return this.lease ?? base.InitializeLifetimeService();
     }
 
     private
