@@ -84,6 +84,7 @@ namespace Tests
             var vectors = new List<SignalVector> { new SignalVector(Grid) };
             var coarse = new FilterProcessor(Tf(Grid, 1, Complex.FromPolarCoordinates(1, 3), 1));
             Assert.Throws<Exception>(() => coarse.ProcessComplex(vectors, new List<SignalVector> { new SignalVector(Grid) }));
+            Assert.Throws<Exception>(() => coarse.ProcessComplex(vectors, new List<SignalVector> { new SignalVector(Grid) }));
             var fine = new FilterProcessor(Tf(Grid, 2, Complex.FromPolarCoordinates(2, 1), Complex.FromPolarCoordinates(2, 2)));
             var output = new List<SignalVector> { new SignalVector(Grid) };
             vectors[0][2] = new Phasor(new GainValue(3), new Phase(1));

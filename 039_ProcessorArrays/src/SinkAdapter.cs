@@ -605,10 +605,11 @@ namespace ProcessorArrays {
                     return false;
                 }
                 if (this.spectrum == null) {
-                    this.spectrum = this.transferFunction.Unwrap(out var unwrapError);
+                    var unwrapped = this.transferFunction.Unwrap(out var unwrapError);
                     if (unwrapError > 0.0) {
                         throw new Exception("Filter was initialized with wrapped spectrum. Unwraping not possible due to low resolution. If you still want to use the filter with unwrapped signals either increase resolution of the TF or initialize the filter with an unwrapped tf! (Then you can control the unwrapping error yourself. This class defaults to zero error tolerance!)");
                     }
+                    this.spectrum = unwrapped;
                 }
                 outputSignals[0].CopyFrom(inputSignals[0]);
                 outputSignals[0].Multiply(this.spectrum);
