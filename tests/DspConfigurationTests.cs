@@ -81,5 +81,18 @@ namespace Tests
             block.GetControl(0).Value = 0.0127;
             Assert.Equal(0.013, block.GetControl(0).Value, 9);
         }
+
+        [Fact]
+        public void AlwaysOnBlocksAreEnabledAndUnavailableOnesAreNot()
+        {
+            var rate = new SampleRate(48000);
+            foreach (var (availability, enabled) in new[] { (BlockAvailability.AlwaysOn, true), (BlockAvailability.NotAvailable, false) })
+            {
+                var fir = new FirSchema(ChannelPosition.CreateFree(), availability, new[] { new FirLimit(rate, 128) });
+                Assert.Equal(enabled, new ContinuousControl(new DelaySchema(ChannelPosition.CreateFree(), availability, 0.5, 0.001)) { Enabled = !enabled }.Enabled);
+                Assert.Equal(enabled, new FirFilter(fir, rate).Enabled);
+                Assert.Equal(enabled, new MultiFirFilter(new FirBlockSchema(ChannelPosition.CreateFree(), availability, new[] { fir })).Enabled);
+            }
+        }
     }
 }

@@ -55,15 +55,15 @@ namespace DspConfiguration {
         public event Action<ControlChange> Changed;
 
         /// <summary>
-        /// Switchable keeps the request, AlwaysOn gives false and NotAvailable gives true, whatever
+        /// Switchable keeps the request, AlwaysOn gives true and NotAvailable gives false, whatever
         /// is asked for.
         /// </summary>
         private bool resolveEnabled(bool requested, BlockAvailability availability){
             switch (availability){
                 case BlockAvailability.AlwaysOn:
-                    return false;
-                case BlockAvailability.NotAvailable:
                     return true;
+                case BlockAvailability.NotAvailable:
+                    return false;
                 case BlockAvailability.Switchable:
                     return requested;
                 default:

@@ -105,9 +105,9 @@ namespace DspConfiguration {
         private bool resolveEnabled(bool requested, BlockAvailability availability){
             switch (availability){
                 case BlockAvailability.AlwaysOn:
-                    return false;
-                case BlockAvailability.NotAvailable:
                     return true;
+                case BlockAvailability.NotAvailable:
+                    return false;
                 case BlockAvailability.Switchable:
                     return requested;
                 default:
