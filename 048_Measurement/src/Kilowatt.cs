@@ -2,5 +2,5 @@ namespace Measurement {
     /// <summary>
     /// WattUnit scaled by 1000, with the prefix "k".
     /// </summary>
-    public class KiloTon : PrefixedUnit<KiloPrefix, WattUnit> { }
+    public class Kilowatt : PrefixedUnit<KiloPrefix, WattUnit> { }
 }

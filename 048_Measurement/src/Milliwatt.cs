@@ -2,5 +2,5 @@ namespace Measurement {
     /// <summary>
     /// WattUnit scaled by 0.001, with the prefix "m".
     /// </summary>
-    public class MilliTon : PrefixedUnit<MilliPrefix, WattUnit> { }
+    public class Milliwatt : PrefixedUnit<MilliPrefix, WattUnit> { }
 }
