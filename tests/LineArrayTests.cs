@@ -583,12 +583,13 @@ namespace Tests
             plugin.InjectModel<BRASATRA.Plugin.Units.IUnitSystem>(new UnitSystemAdapter(new Measurement.UnitManager()));
             plugin.InjectModel<BRASATRA.Plugin.PositionOrientation.IPositionOrientation>(new PositionOrientationAdapter(panel));
             plugin.InjectModel(mechanics);
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
-            var done = new System.Threading.ManualResetEventSlim();
-            var notifications = plugin.GetModel<BRASATRA.Plugin.Notifications.INotifications>();
-            notifications.ItemsChanged += () => { if (notifications.Items.Last().Message == IXVALIN.Statics.Properties.Resources.Disclaimer) done.Set(); };
+            var ui = new StaticsPluginTests.QueuedContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(ui);
             plugin.InjectModel(new LineArraySuspensionFactory().CreateSuspension(array));
-            Assert.True(done.Wait(10000));
+            var notifications = plugin.GetModel<BRASATRA.Plugin.Notifications.INotifications>();
+            Assert.True(ui.Posted.TryTake(out Action showResult, 10000));
+            showResult();
+            Assert.Equal(IXVALIN.Statics.Properties.Resources.Disclaimer, notifications.Items.Last().Message);
 
             Assert.True(mechanics.IsFlown);
             // The frame and each box but the last have an angle to the next one: one a box.

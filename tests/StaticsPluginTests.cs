@@ -75,7 +75,7 @@ namespace Tests
             public void RaiseFlown() => IsFlownChanged();
         }
 
-        private class QueuedContext : SynchronizationContext
+        internal class QueuedContext : SynchronizationContext
         {
             public readonly System.Collections.Concurrent.BlockingCollection<Action> Posted = new System.Collections.Concurrent.BlockingCollection<Action>();
             public override void Post(SendOrPostCallback d, object state) => Posted.Add(() => d(state));
@@ -90,12 +90,15 @@ namespace Tests
             plugin.InjectModel<IUnitSystem>(model);
             plugin.InjectModel<IPositionOrientation>(model);
             plugin.InjectModel<ILineArrayMechanics>(model);
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            var done = new ManualResetEventSlim();
-            var notifications = plugin.GetModel<INotifications>();
-            notifications.ItemsChanged += () => { if (notifications.Items.Last().Message == Resources.Disclaimer) done.Set(); };
+            // Three of the four dependencies are still too few.
+            Assert.Throws<InvalidOperationException>(() => plugin.GetModel<INotifications>());
+            var ui = new QueuedContext();
+            SynchronizationContext.SetSynchronizationContext(ui);
             plugin.InjectModel<ILineArraySuspension>(model);
-            Assert.True(done.Wait(10000));
+            var notifications = plugin.GetModel<INotifications>();
+            Assert.True(ui.Posted.TryTake(out Action showResult, 10000));
+            showResult();
+            Assert.Equal(Resources.Disclaimer, notifications.Items.Last().Message);
 
             var expected = SplayCalculator.Calculate(Enumerable.Repeat("HDL50-A", 4), Enumerable.Repeat(0.05 * 180 / Math.PI, 4), InterpolationMode.Default, 0, ResolutionLevel.High, SmoothingMode.None);
             var items = notifications.Items.ToList();

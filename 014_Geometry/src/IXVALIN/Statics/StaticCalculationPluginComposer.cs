@@ -13,7 +13,7 @@ namespace IXVALIN.Statics
     public class StaticCalculationPluginComposer : IPluginInstance
     {
         /// <summary>
-        /// Cleared by the first InjectModel call, whether or not all dependencies are present yet.
+        /// Cleared once all four dependencies are injected and the notifier is initialised.
         /// </summary>
         private bool _isUninitialized = true;
         private readonly StaticNotifier _notifications;
@@ -118,9 +118,8 @@ namespace IXVALIN.Statics
                 // The UiScheduler is created here, so it captures the synchronization context of
                 // the thread that makes the final injection.
                 _notifications.Initialize(_unitSystem, _positionOrientation, _lineArrayMechanics, _elementAngleTracker, _lineArraySuspension, new CalculationStarter(), new UiScheduler());
+                _isUninitialized = false;
             }
-
-            _isUninitialized = false;
         }
 
         private static void ThrowUnkonwnPluginModule<T>() where T : class
