@@ -110,5 +110,12 @@ namespace Tests
         {
             Assert.Equal(Math.PI / 2, AngleCalculator.Compute(new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 0), new Vector2(0, 5)), 9);
         }
+
+        // The corner tetrahedron of a 2 x 3 x 4 box takes a sixth of the box.
+        [Fact]
+        public void TetrahedronVolumeIsASixthOfItsBox()
+        {
+            Assert.Equal(4.0, GeometryMath.TetrahedronVolume(0, 0, 0, 2, 0, 0, 0, 3, 0, 0, 0, 4), 12);
+        }
     }
 }

@@ -158,11 +158,11 @@ namespace Licensing
             var c = new eaba.ItemLayer((Math.Sign(pl2.Points[0]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl2.Points[0]) - 1].Name, Math.Sign(pl2.Points[0]) * this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][0], this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][1], this.mesh.Points[Math.Abs(pl2.Points[0]) - 1][2]);
             var d = new eaba.ItemLayer((Math.Sign(pl2.Points[1]) < 0 ? "-" : "") + this.mesh.Points[Math.Abs(pl2.Points[1]) - 1].Name, Math.Sign(pl2.Points[1]) * this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][0], this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][1], this.mesh.Points[Math.Abs(pl2.Points[1]) - 1][2]);
             // All four edge endpoints must stay within the threshold of the plane through the
-            // three corners.
-            return global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], a[0], a[1], a[2]) < threshold
-                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], b[0], b[1], b[2]) < threshold
-                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], c[0], c[1], c[2]) < threshold
-                && global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], d[0], d[1], d[2]) < threshold;
+            // three corners, measured by the parallelepiped volume, six times the tetrahedron's.
+            return 6 * global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], a[0], a[1], a[2]) < threshold
+                && 6 * global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], b[0], b[1], b[2]) < threshold
+                && 6 * global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], c[0], c[1], c[2]) < threshold
+                && 6 * global::Geometry.GeometryMath.TetrahedronVolume(this.cornerA[0], this.cornerA[1], this.cornerA[2], this.cornerB[0], this.cornerB[1], this.cornerB[2], this.cornerC[0], this.cornerC[1], this.cornerC[2], d[0], d[1], d[2]) < threshold;
         }
 
         // Collection Methods

@@ -58,9 +58,9 @@ namespace Geometry
             double crossX = abY * acZ - abZ * acY;
             double crossY = abZ * acX - abX * acZ;
             double crossZ = abX * acY - abY * acX;
-            // This is the absolute scalar triple product, the volume of the parallelepiped. It is
-            // six times the tetrahedron volume; the division by 6 is not done here.
-            return Math.Abs(adX * crossX + adY * crossY + adZ * crossZ);
+            // The absolute scalar triple product is the volume of the parallelepiped, six times
+            // the tetrahedron volume.
+            return Math.Abs(adX * crossX + adY * crossY + adZ * crossZ) / 6;
         }
 
         public static double TriangleAngleDegrees(double x1, double y1, double z1, double x2, double y2, double z2, double x3, double y3, double z3)
