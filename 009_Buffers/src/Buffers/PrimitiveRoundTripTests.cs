@@ -37,6 +37,17 @@ namespace Buffers
          bool[] boolArray2 = new bool[2];
          // "BoolArray 2" is never set, so this reads a missing key with a two-element default.
          boolArray2 = store2.GetBoolArray("BoolArray 2", boolArray2);
+
+         // Every value must come back as it was set, and the missing key must keep its default.
+         if (!store2.GetBool("Bool", false) || !System.Linq.Enumerable.SequenceEqual(boolArray, new bool[] {true, false, true, false}) || boolArray2.Length != 2
+            || store2.GetByte("TestUByte", 0) != 255 || store2.GetSByte("TestSByte", 0) != -128
+            || store2.GetUShort("TestUInt16", 0) != 65535 || store2.GetShort("TestSInt16", 0) != -32768
+            || store2.GetUInt("TestUInt32", 0) != 4294967295 || store2.GetInt("TestSInt32", 0) != -2147483648
+            || store2.GetULong("TestUInt64", 0) != 18446744073709551615 || store2.GetLong("TestSInt64", 0) != -9223372036854775808
+            || store2.GetFloat("TestFloat", 0) != 0.34F || store2.GetDouble("TestDouble", 0) != 0.123456789
+            || store2.GetDecimal("TestDecimal", 0) != 0.123456789012345m || store2.GetChar("TestChar", ' ') != 'z'
+            || store2.GetString("String", null) != "Test")
+            throw new System.IO.InvalidDataException("A value changed in the round trip.");
       }
    }
 }
