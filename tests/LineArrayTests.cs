@@ -580,7 +580,7 @@ namespace Tests
             IMechanicsModel model = new LineArrayFilterFactory(new LineArrayInputFactory(), new Messages()).CreateFilter(panel, array.Track.Style);
             BRASATRA.Plugin.LineArrayMechanics.ILineArrayMechanics mechanics = new LineArrayMechanicsFactory().CreateMechanics(model);
             var plugin = new IXVALIN.Statics.StaticCalculationPluginComposer();
-            plugin.InjectModel<BRASATRA.Plugin.Units.IUnitSystem>(new UnitSystemAdapter(new Measurement.UnitManager()));
+            new ElementProcessingModule(new UnitSystemSelector(new Measurement.UnitManager()), new ProcessingModuleFactory()).ApplyConfiguration(new PluginRegistration("", plugin, new string[0], true), (IEditableDocument)null);
             plugin.InjectModel<BRASATRA.Plugin.PositionOrientation.IPositionOrientation>(new PositionOrientationAdapter(panel));
             plugin.InjectModel(mechanics);
             var ui = new StaticsPluginTests.QueuedContext();

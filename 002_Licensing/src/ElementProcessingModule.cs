@@ -44,11 +44,12 @@ namespace Licensing
         public PluginInstanceModuleType ModuleType => PluginInstanceModuleType.Default;
 
         /// <summary>
-        /// Hands the plugin a processing module bound to the device source's host.
+        /// Hands the plugin a processing module bound to the device source's host, as the unit
+        /// system that plugins take.
         /// </summary>
         private void ApplyToModule(PluginRegistration registration, ISoundSourceItem item)
         {
-            registration.PluginInstance.InjectModel(projectLoader.CreateProcessingModule(deviceSource.Host));
+            registration.PluginInstance.InjectModel((BRASATRA.Plugin.Units.IUnitSystem)projectLoader.CreateProcessingModule(deviceSource.Host));
         }
     }
 }
