@@ -83,6 +83,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ProcessorSchemaGivesItsChannelLimitAlsoAfterLoading()
+        {
+            DriverInitializer.Initialize();
+            var store = new BinaryStore();
+            ColorServices.Write(new ProcessorSchema(7, 4, new ChannelSchema[0], "out", new string[0]), store, "p", new SaveState());
+            Assert.Equal(4, ((ProcessorSchema)ColorServices.Read(store, "p", new LoadState())).MaxChannelCount);
+        }
+
+        [Fact]
         public void AlwaysOnBlocksAreEnabledAndUnavailableOnesAreNot()
         {
             var rate = new SampleRate(48000);

@@ -61,14 +61,13 @@ namespace DspConfiguration
         }
 
         /// <summary>
-        /// Returns platformResourceId, not maxChannelCount; the channel limit is exposed through
-        /// ChannelCount.
+        /// The channel limit, the same value as ChannelCount.
         /// </summary>
         public int MaxChannelCount
         {
             get
             {
-                return platformResourceId;
+                return maxChannelCount;
             }
         }
 
