@@ -86,6 +86,9 @@ namespace Tests
             try
             {
                 Assert.Throws<EndpointNotFoundException>(() => new SchemaRepository(new ArmoniaClientFactory()).GetDspSchemas().ToList());
+                // A host that cannot be made gives its own error.
+                Registry.SetValue(Key, "Armonia Service Address", "no address");
+                Assert.Throws<UriFormatException>(() => new SchemaRepository(new ArmoniaClientFactory()).GetDspSchemas().ToList());
             }
             finally
             {

@@ -83,7 +83,8 @@ namespace ArmoniaClient {
                 checkForErrors(doSomething(service.WcfService));
             }
             finally {
-                service.Open();
+                // Open ends the channel (see ServiceChannel); with no host made there is none to end.
+                service?.Open();
                 SynchronizationContext.SetSynchronizationContext(context);
             }
         }
