@@ -161,6 +161,18 @@ namespace Tests
             Assert.Equal(new[] { "LF1_HF10", "LF1_HF10" }, dsp.Filters.Values);
         }
 
+        // The Rdnet set has HF 30 above HF 20; the local set ends at HF 20.
+        [Fact]
+        public void HighFrequencyLiftUpIsOfferedWhileTheSelectedSetHasAFilterAbove()
+        {
+            var (_, _, dsp, _, panel) = Create(1);
+            panel.HighFrequencyUp.Execute(null);
+            Assert.Equal("LF1_HF20", dsp.Filters[0]);
+            Assert.True(panel.HighFrequencyLiftUpEnabled);
+            panel.FilterSetTypeIsLocal = true;
+            Assert.False(panel.HighFrequencyLiftUpEnabled);
+        }
+
         [Fact]
         public void PersistentDataRestoresTheFiltersOfAsManyBoxes()
         {

@@ -102,9 +102,9 @@ namespace IxvalinFilters
         }
 
 		private int ActiveFilterSetCount() {
-			// The size depends on the selected set. The Local set uses RdnetMap and every other
-			// set uses HighFrequencyMap.
-			return _model.SelectedSet.SelectedFilterSet == IXVALIN.Filters.Model.FilterSetTypes.Local ? _indexToRdnetDisplayNameMap.RdnetMap.Count : _indexToRdnetDisplayNameMap.HighFrequencyMap.Count;
+			// The size depends on the selected set. The Rdnet set uses RdnetMap and every other
+			// set uses HighFrequencyMap, as the lift operation does.
+			return _model.SelectedSet.SelectedFilterSet == IXVALIN.Filters.Model.FilterSetTypes.Rdnet ? _indexToRdnetDisplayNameMap.RdnetMap.Count : _indexToRdnetDisplayNameMap.HighFrequencyMap.Count;
 		}
 
         public void Dispose()
