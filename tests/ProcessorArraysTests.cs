@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using System.Threading.Tasks;
+using BRASATRA.ObjectModel.Interfaces;
 using ProcessorArrays;
 using s4lo;
 using Signals;
@@ -111,6 +113,28 @@ namespace Tests
             Assert.Equal(2, outputs[1][1].Real);
             Assert.Equal(0, outputs[2][2].Real);
             Assert.False(matrix.ProcessComplex(new List<ComplexSignal> { Signal(1, 2, 3) }, outputs));
+        }
+
+        [Fact]
+        public void SinkOfSeveralBuffersFollowsABufferThatGrew()
+        {
+            var gains = new ProcessorArrayFactory().GetProcessorList<ChangeableGain>();
+            for (var i = 0; i < 3; i++) gains.AddProcessor(new ChangeableGain { GainValue = new GainValue(2) });
+            var first = new SignalBuffer(1, false, Grid);
+            var output = new SignalBuffer(3, true, Grid);
+            var sink = new ProcessorSink(new ProcessorConnector(gains, DataObjectType.AsyncStream), new[] { first, new SignalBuffer(1, false, Grid) }, output);
+            try
+            {
+                first.Resize(2);
+                first.Values[1][0] = 5;
+                first.Pause();
+                Assert.True(Task.Run(sink.Wait).Wait(10000));
+                Assert.Equal(10, output.Values[1][0].Real);
+            }
+            finally
+            {
+                Assert.True(sink.HaltAsync().Wait(10000));
+            }
         }
 
         [Fact]

@@ -46,9 +46,8 @@ namespace ProcessorArrays {
         }
 
         /// <summary>
-        /// inputSignals is sized here from the buffers' current values. ProcessMultipleInputs
-        /// overwrites by position, so a buffer that later holds more values than at construction
-        /// makes that method index past the end.
+        /// inputSignals is filled here from the buffers' current values; ProcessMultipleInputs
+        /// fills it again on every update, so a buffer may later hold more or fewer values.
         /// </summary>
         public ProcessorSink(ProcessorConnector connector, IList<SignalBuffer> inputs, SignalBuffer output) : base(output) {
             this.mode = InputMode.Multiple;
@@ -111,12 +110,9 @@ namespace ProcessorArrays {
         /// for example by SignalBuffer.Resize.
         /// </summary>
         private void ProcessMultipleInputs() {
-            int index = 0;
+            this.inputSignals.Clear();
             foreach (var buffer in this.inputBuffers) {
-                foreach (var signal in buffer.Values) {
-                    this.inputSignals[index] = signal;
-                    index++;
-                }
+                this.inputSignals.AddRange(buffer.Values);
             }
             this.connector.Ports.ProcessComplex(this.inputSignals, this.outputBuffer.Values);
         }
