@@ -284,8 +284,8 @@ namespace s3
                     imag = new double[real.Length];
                 }
 
-                // Check if magnitude is in dB and if not, convert.
-                if (!IsDecibelChannel(inputQuantity))
+                // Check if magnitude is in dB and if not, convert; complex data is in dB already.
+                if (!IsDecibelChannel(inputQuantity) && !(hasPhase && layout == DataLayout.Complex))
                 {
                     // The formula 10*log10(x^2) equals 20*log10(|x|), so the sign does not matter.
                     // For example, 0.1 becomes -20 dB. A zero value gives negative infinity.
