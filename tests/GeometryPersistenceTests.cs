@@ -40,6 +40,27 @@ namespace Tests
             }
         }
 
+        // A single string's record has a one-byte length, so one longer than that is refused instead of stored with a
+        // wrapped length; the store still saves and reads back what it holds.
+        [Fact]
+        public void HybridStoreRefusesAStringLongerThanItsLengthByte()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                var store = new HybridStore(path, HybridStore.OpenMode.Reset, true);
+                store.WritePrimitive(new CacheKey("Name"), "abc");
+                Assert.Throws<Exception>(() => store.WritePrimitive(new CacheKey("Long"), new string('a', 300)));
+                store.Persist();
+                new HybridStore(path, HybridStore.OpenMode.Load, true).ReadPrimitive(new CacheKey("Name"), out string name, "");
+                Assert.Equal("abc", name);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void BinaryStoreRoundTripAndMissingKeys()
         {

@@ -263,7 +263,11 @@ namespace Geometry {
 			var result = new List<Byte>();
 			var bytes = ByteConverter.StringToBytes( value );
 
-			// As in WriteChar, this length prefix is one byte wide.
+			// As in WriteChar, this length prefix is one byte wide, so a longer record is refused
+			// rather than stored with a wrapped length that the reader would misparse.
+			if (bytes.Length > Byte.MaxValue) {
+				throw new Exception( "A string to be saved must encode to at most 255 bytes." );
+			}
 			result.Add( (Byte)bytes.Length );
 			result.AddRange( bytes );
 
