@@ -297,6 +297,22 @@ namespace Tests
             Assert.Equal(-0.2459357645, BesselFunctions.BesselJ0(-10), 7);
         }
 
+        // The legend's colour bar is solid: 4 pixels a plot unit, so outlined strips would leave white rows between them.
+        [Fact]
+        public void ColorLegendPaintsASolidBar()
+        {
+            using (var bitmap = new System.Drawing.Bitmap(100, 200))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8))
+            {
+                graphics.Clear(System.Drawing.Color.White);
+                var canvas = new GdiCanvas(graphics, new LinearMapping(0, 25, 0, 100), new LinearMapping(0, 50, 200, -200));
+                new ColorLegend(new ColorScale("lo", "hi", 0, 1) { Start = 0, End = 1 }, font, new Bounds(0, 0, 25, 50), 10).Paint(canvas, null);
+                for (int y = 60; y < 140; y++)
+                    Assert.NotEqual(System.Drawing.Color.White.ToArgb(), bitmap.GetPixel(20, y).ToArgb());
+            }
+        }
+
         [Fact]
         public void AudioFileReaderReportsMissingFilesAndLibrary()
         {

@@ -47,7 +47,8 @@ public class ColorLegend:IPainter
 				((double)(steps-1))*(scale.End-scale.Start));
 			double low=(index-.5)/((double)(steps-1))*bar.Height+bar.Top;
 			double high=(index+.5)/((double)(steps-1))*bar.Height+bar.Top;
-			context.DrawEllipse(color,bar.Left,low,bar.Right,high);
+			using(System.Drawing.SolidBrush brush=new System.Drawing.SolidBrush(color.Color))
+				context.FillEllipse(brush,bar.Left,low,bar.Right,high);
 		}
 		// Draw border
 		color=new RgbColor(System.Drawing.Color.Black);
