@@ -111,6 +111,16 @@ namespace Tests
             Assert.Equal(Math.PI / 2, AngleCalculator.Compute(new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 0), new Vector2(0, 5)), 9);
         }
 
+        // Changing the angle that Zero, RightAngle or StraightAngle gave changes no later caller's.
+        [Fact]
+        public void SharedAnglesStayWhatTheyAreAfterACallerChangesOne()
+        {
+            Angle2.Zero.Add(new Angle2(30));
+            Angle2.RightAngle.Negate();
+            Angle2.StraightAngle.Scale(0.5);
+            Assert.Equal(new[] { 0.0, 90, 180 }, new[] { Angle2.Zero.Degrees, Angle2.RightAngle.Degrees, Angle2.StraightAngle.Degrees });
+        }
+
         // The corner tetrahedron of a 2 x 3 x 4 box takes a sixth of the box.
         [Fact]
         public void TetrahedronVolumeIsASixthOfItsBox()

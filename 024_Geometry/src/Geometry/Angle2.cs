@@ -22,8 +22,8 @@ namespace Geometry
         private static Angle2 straightAngle;
 
         /// <summary>
-        /// These shared instances can be changed through Degrees, Add and the other mutators, and
-        /// any such change is seen by every caller of Zero, RightAngle and StraightAngle.
+        /// Zero, RightAngle and StraightAngle hand out copies of these instances, so a caller that
+        /// changes the angle it got changes no other caller's.
         /// </summary>
         static Angle2()
         {
@@ -83,10 +83,10 @@ namespace Geometry
 
         public bool IsEmpty { get { return isEmpty; } set { isEmpty = value; } }
         /// <summary>Gets an angle of 0.</summary>
-        public static Angle2 Zero { get { return zero; } private set { zero = value; } }
+        public static Angle2 Zero { get { return zero.Copy(); } private set { zero = value; } }
 
         /// <summary>Gets an angle of 90 degrees.</summary>
-        public static Angle2 RightAngle { get { return rightAngle; } private set { rightAngle = value; } }
+        public static Angle2 RightAngle { get { return rightAngle.Copy(); } private set { rightAngle = value; } }
 
         /// <summary>
         /// string.Format without a provider formats the number in the current culture and shows the
@@ -98,7 +98,7 @@ namespace Geometry
         }
 
         /// <summary>Gets an angle of 180 degrees.</summary>
-        public static Angle2 StraightAngle { get { return straightAngle; } private set { straightAngle = value; } }
+        public static Angle2 StraightAngle { get { return straightAngle.Copy(); } private set { straightAngle = value; } }
 
         /// <summary>
         ///     Gets an equivalent angle but guaranteed to be non-negative.
