@@ -62,6 +62,22 @@ namespace Tests
             Assert.Equal(ThemeLoader.LoadFile(ShippedTheme("Dark", "Theme.yaml")).Colors["Charts_BackroundColor"], background.Color);
         }
 
+        [Fact]
+        public void SwitchingThemesChangesTheSharedGradientAndImagePaints()
+        {
+            var manager = new ThemeManager();
+            manager.AddTheme(ThemeLoader.LoadFile(WriteTheme("name: A\nimages:\n  I: i.gif\ngradients:\n  G:\n    0: 0xFF000000\n    1: 0xFF000000\n")));
+            ThemeLoader second = ThemeLoader.LoadFile(WriteTheme("name: B\nimages:\n  I: i.gif\ngradients:\n  G:\n    0: 0xFFFFFFFF\n    1: 0xFFFFFFFF\n"));
+            manager.AddTheme(second);
+            manager.ActivateTheme("A");
+            IGradientPaint gradient = manager.GetGradient("G");
+            IImagePaint image = manager.GetImage("I");
+
+            manager.ActivateTheme("B");
+            Assert.Equal(Color.White.ToArgb(), gradient.Gradient.ColorAt(0.5).ToArgb());
+            Assert.Same(second.Images["I"], image.Image);
+        }
+
         [Theory]
         [InlineData("Default")]
         [InlineData("Dark")]

@@ -224,8 +224,8 @@ namespace s4dti
 		private void ApplyTheme(ThemeLoader theme)
 		{
 			activeTheme = theme;
-			// Only colour and fill paints are updated in place; a cached name missing from the new
-			// theme keeps its old value.
+			// Cached paints are updated in place; a cached name missing from the new theme keeps
+			// its old value.
 			foreach (KeyValuePair<string, MutableSolidPaint> item in colorPaints)
 			{
 				if (theme.Colors.TryGetValue(item.Key, out var color))
@@ -238,6 +238,34 @@ namespace s4dti
 				if (theme.HiColors.TryGetValue(item2.Key, out var fill))
 				{
 					item2.Value.SetFill(fill);
+				}
+			}
+			foreach (KeyValuePair<string, GradientPaint> item3 in gradientPaints)
+			{
+				if (theme.Gradients.TryGetValue(item3.Key, out var gradient))
+				{
+					item3.Value.SetGradient(gradient);
+				}
+			}
+			foreach (KeyValuePair<string, HiGradientPaint> item4 in hiGradientPaints)
+			{
+				if (theme.HiGradients.TryGetValue(item4.Key, out var hiGradient))
+				{
+					item4.Value.SetHiGradient(hiGradient);
+				}
+			}
+			foreach (KeyValuePair<string, ImagePaint> item5 in imagePaints)
+			{
+				if (theme.Images.TryGetValue(item5.Key, out var image))
+				{
+					item5.Value.SetImage(image);
+				}
+			}
+			foreach (KeyValuePair<string, HiImagePaint> item6 in hiImagePaints)
+			{
+				if (theme.HiImages.TryGetValue(item6.Key, out var hiImage))
+				{
+					item6.Value.SetHiImage(hiImage);
 				}
 			}
 		}
