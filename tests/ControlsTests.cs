@@ -128,6 +128,9 @@ namespace Tests
             UiDispatcher.RunOnUi(() => { ranOn = Thread.CurrentThread.ManagedThreadId; ran.Set(); });
             Assert.True(ran.WaitOne(10000));
             Assert.Equal(uiThreadId, ranOn);
+            var release = new ManualResetEvent(false);
+            Assert.Throws<TimeoutException>(() => UiDispatcher.RunOnUiForResultWaitTimed(() => release.WaitOne(5000), 50));
+            release.Set();
             UiDispatcher.RunOnUi(loop.Stop);
             Assert.True(ui.Join(10000));
         }

@@ -98,10 +98,10 @@ namespace S4.GUI.WinForms.ExtendedControls
         {
             Task<T> task = new Task<T>(function);
             task.Start(m_TaskScheduler);
-            // Task.Result blocks until the task completes, so after a timeout this call still
-            // waits for the function. The timeout therefore does not bound the total time spent
-            // here.
-            task.Wait(timeOut);
+            // When the timeout expires, the function stays queued and may still run on the UI
+            // thread later; the caller gets a TimeoutException instead of a result.
+            if (!task.Wait(timeOut))
+                throw new TimeoutException();
             return task.Result;
         }
     }
