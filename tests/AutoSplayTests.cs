@@ -124,6 +124,16 @@ namespace Tests
             Assert.Equal(3, Enum.GetValues(typeof(SolverKind)).Cast<SolverKind>().Select(k => factory.GetStrategy(k).GetType()).Distinct().Count());
         }
 
+        [Fact]
+        public void SnapPassesOverALaterHeadWithoutAngles()
+        {
+            // The second chain head has no angles, so its Index is -1.
+            var array = new LineArray(MakeArray(2).Candidates[0], new Box(new List<double>(), null) { Index = -1 });
+            Assert.True(PathMath.SnapNodes(array, 0));
+            Assert.Equal(1, array.Candidates[0].Index);
+            Assert.Equal(-1, array.Candidates[1].Index);
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("Mesh=top;0 0 0,0.5 0 0,0.5 0 -0.4;1 2,2 3,3 1\n")]

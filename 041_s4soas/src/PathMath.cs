@@ -130,7 +130,8 @@ namespace s4soas
 			foreach (ICandidate candidate in context.Candidates)
 			{
 				ICandidate node = candidate;
-				if (changed)
+				// A head with no coefficients has Index -1 and nothing to snap to.
+				if (changed && node.Index >= 0)
 				{
 					double targetCoefficient = node.Coefficients[node.Index] + step;
 					double bestDistance = double.MaxValue;
