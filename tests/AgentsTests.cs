@@ -91,6 +91,35 @@ namespace Tests
             Assert.IsType<AgentException>(error.GetBaseException());
         }
 
+        private class Node : LockedCloneable, INodeObservable
+        {
+            public IEnumerable<Type> GetChildTypes() => new[] { typeof(Node) };
+            public IEnumerable<INodeObservable> GetChildren() => new INodeObservable[0];
+            public event NodeChangedHandler ChildAdded { add { } remove { } }
+            public event NodeChangedHandler ChildRemoved { add { } remove { } }
+            public event NodePropertyChangedHandler ChildPropertyChanged { add { } remove { } }
+            protected override void LockForCloneImpl() { }
+            protected override void UnlockAfterCloneImpl() { }
+            protected override object GetEmptyClone() => new Node();
+            protected override void FillEmptyClone(object clone, IDictionary<Shared.CloneKey, object> cloneMap) { }
+        }
+
+        [Fact]
+        public void ClonedTrackerListsAndRemovesTheClonesOfItsObjects()
+        {
+            var tracker = new ChangeTracker();
+            var node = new Node();
+            tracker.NotifyAdded(node);
+            tracker.Begin();
+            var clone = (ChangeTracker)tracker.Execute(new Dictionary<Shared.CloneKey, object>());
+            tracker.End();
+            var copy = Assert.Single(clone.GetTrackedObjects());
+            Assert.NotSame(node, copy);
+            clone.NotifyRemoved(copy);
+            Assert.Empty(clone.GetTrackedObjects());
+            Assert.Same(node, Assert.Single(tracker.GetTrackedObjects()));
+        }
+
         [Fact]
         public void ManualDataObjectOpensRunsAndClosesAgain()
         {

@@ -514,6 +514,9 @@ namespace Agents {
 		}
 		protected override void FillEmptyClone(Object target, IDictionary<CloneKey, Object> cloneMap) {
 			var sci = (ChangeTracker)target;
+			// The root takes the cloned children before its events are hooked, so they are not
+			// registered twice; their counts are copied below.
+			sci.root.CreateAddSubscription(this.root.GetChildren().Select((item) => (INodeObservable)((item as IExecutable).Execute(cloneMap)))).Activate();
 			sci.root.ChildAdded += sci.OnChildAdded;
 			sci.root.ChildRemoved += sci.OnChildRemoved;
 			foreach (var set in this.objectsByType) {
