@@ -121,6 +121,25 @@ namespace Tests
         }
 
         [Fact]
+        public void WeakPairMapDropsDeadEntriesWhilePutsOnlyRenewKnownConsumers()
+        {
+            var map = new WeakPairMap<object, object>();
+            object a = new object(), b = new object(), product = new object();
+            map.Put(a, product);
+            map.Put(b, product);
+            var put = new System.Threading.Thread(() => map.Put(new object(), new object()));
+            put.Start();
+            put.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            for (int i = 0; i < 3; i++)
+                map.Put(a, product);
+            var buckets = (System.Collections.IDictionary)typeof(WeakPairMap<object, object>).GetField("buckets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(map);
+            Assert.Equal(2, buckets.Count);
+            Assert.Same(product, map.Get(b).Value);
+        }
+
+        [Fact]
         public void ManualDataObjectOpensRunsAndClosesAgain()
         {
             var item = new ProcessorConnector(new ChangeableGain(), DataObjectType.ManualRefresh);

@@ -18,6 +18,8 @@ namespace Agents {
         /// </summary>
         private readonly Dictionary<int, HashSet<KeyValuePair<WeakReference, WeakReference>>> buckets = new();
 
+        private int putsSincePurge;
+
         /// <summary>
         /// Adds an association. When the consumer gets disposed by the GC, 
         /// the product goes to the garbage collector together with the link object.
@@ -39,10 +41,10 @@ namespace Agents {
         }
 
         private void PurgeIfDue() {
-            var count = buckets.Count;
-            // True when the bucket count is a power of two (1, 2, 4, 8...) or zero, so purges grow
-            // rarer as the map fills.
-            if ((count & count - 1) == 0) {
+            // Purges once there have been as many Puts since the last purge as there are buckets,
+            // so purges grow rarer as the map fills and still run when Puts only renew entries.
+            if (++putsSincePurge >= buckets.Count) {
+                putsSincePurge = 0;
                 Purge();
             }
         }
