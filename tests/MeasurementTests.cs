@@ -20,6 +20,17 @@ namespace Tests
         }
 
         [Fact]
+        public void UnitManagerRefusesASystemLackingACurrentMeasure()
+        {
+            var factory = new UnitSystemFactory();
+            var units = new UnitManager();
+            units.SetUnitSystem(factory.CreateEurope());
+            var error = Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => units.SetUnitSystem(factory.CreateEuropeSmall()));
+            Assert.Equal(UnitManager.IncompatibleUnitSystemMessage, error.Message);
+            Assert.Equal(UnitSystemFactory.EuropeSystem, units.Name);
+        }
+
+        [Fact]
         public void FeetAndInchesFormatsAndParsesBack()
         {
             var unit = new FeetAndInches();

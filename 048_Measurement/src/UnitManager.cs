@@ -26,9 +26,10 @@ namespace Measurement {
     public event Action Changed;
     public void SetUnitSystem(UnitSystem unitSystem) {
       try {
-        // A KeyNotFoundException from the comparison is rethrown with
-        // IncompatibleUnitSystemMessage.
-        currentSystem.IsEquivalentTo(unitSystem);
+        // A system that lacks a measure of the current one fails the comparison, and the
+        // KeyNotFoundException is rethrown with IncompatibleUnitSystemMessage.
+        if (!currentSystem.IsEquivalentTo(unitSystem))
+          throw new KeyNotFoundException();
       }
       catch (KeyNotFoundException) {
         throw new KeyNotFoundException(IncompatibleUnitSystemMessage);

@@ -56,7 +56,10 @@ namespace Measurement {
       units[measureId] = unit;
     }
 
-    public bool IsEquivalentTo(UnitSystem other) => new HashSet<string>(units.Keys).SetEquals(other.units.Keys);
+    /// <summary>
+    /// True when other has every measure id of this system, so an empty system fits any.
+    /// </summary>
+    public bool IsEquivalentTo(UnitSystem other) => new HashSet<string>(units.Keys).IsSubsetOf(other.units.Keys);
 
     public bool Contains(string measureId) => units.ContainsKey(measureId);
 
