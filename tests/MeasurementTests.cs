@@ -31,6 +31,12 @@ namespace Tests
         }
 
         [Fact]
+        public void TemperatureGradientUnitsUseTheDegreeSizeWithoutTheScaleOffset()
+        {
+            Assert.Equal(2, new CelsiusSecondPerMetre().ToSi(2), 12);
+        }
+
+        [Fact]
         public void FeetAndInchesFormatsAndParsesBack()
         {
             var unit = new FeetAndInches();

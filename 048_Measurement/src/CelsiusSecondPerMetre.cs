@@ -1,6 +1,6 @@
 namespace Measurement {
     /// <summary>
-    /// Celsius times second, divided by metre.
+    /// Celsius interval times second, divided by metre; the factor is 1.
     /// </summary>
-    public class CelsiusSecondPerMetre : RatioUnit<TwoUnitProduct<Celsius, SecondUnit>, SingleUnitProduct<Metre>> { }
+    public class CelsiusSecondPerMetre : RatioUnit<TwoUnitProduct<CelsiusInterval, SecondUnit>, SingleUnitProduct<Metre>> { }
 }
