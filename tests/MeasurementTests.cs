@@ -34,6 +34,8 @@ namespace Tests
         public void TemperatureGradientUnitsUseTheDegreeSizeWithoutTheScaleOffset()
         {
             Assert.Equal(2, new CelsiusSecondPerMetre().ToSi(2), 12);
+            Assert.Equal(1 / 1.8 / 0.3048, new FahrenheitPerFoot().ToSi(1), 12);
+            Assert.Equal(1 / 1.8 / 0.3048, new FahrenheitSecondPerFoot().ToSi(1), 12);
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 namespace Measurement {
     /// <summary>
-    /// Fahrenheit divided by foot.
+    /// Fahrenheit interval divided by foot.
     /// </summary>
-    public class FahrenheitPerFoot : RatioUnit<SingleUnitProduct<Fahrenheit>, SingleUnitProduct<Foot>> { }
+    public class FahrenheitPerFoot : RatioUnit<SingleUnitProduct<FahrenheitInterval>, SingleUnitProduct<Foot>> { }
 }

@@ -1,6 +1,6 @@
 namespace Measurement {
     /// <summary>
-    /// Fahrenheit times second, divided by foot.
+    /// Fahrenheit interval times second, divided by foot.
     /// </summary>
-    public class FahrenheitSecondPerFoot : RatioUnit<TwoUnitProduct<Fahrenheit, SecondUnit>, SingleUnitProduct<Foot>> { }
+    public class FahrenheitSecondPerFoot : RatioUnit<TwoUnitProduct<FahrenheitInterval, SecondUnit>, SingleUnitProduct<Foot>> { }
 }
