@@ -580,7 +580,8 @@ namespace Tests
             IMechanicsModel model = new LineArrayFilterFactory(new LineArrayInputFactory(), new Messages()).CreateFilter(panel, array.Track.Style);
             BRASATRA.Plugin.LineArrayMechanics.ILineArrayMechanics mechanics = new LineArrayMechanicsFactory().CreateMechanics(model);
             var plugin = new IXVALIN.Statics.StaticCalculationPluginComposer();
-            new ElementProcessingModule(new UnitSystemSelector(new Measurement.UnitManager()), new ProcessingModuleFactory()).ApplyConfiguration(new PluginRegistration("", plugin, new string[0], true), (IEditableDocument)null);
+            var selector = new UnitSystemSelector(new Measurement.UnitManager());
+            new ElementProcessingModule(selector, new ProcessingModuleFactory()).ApplyConfiguration(new PluginRegistration("", plugin, new string[0], true), (IEditableDocument)null);
             plugin.InjectModel<BRASATRA.Plugin.PositionOrientation.IPositionOrientation>(new PositionOrientationAdapter(panel));
             plugin.InjectModel(mechanics);
             var ui = new StaticsPluginTests.QueuedContext();
@@ -598,6 +599,10 @@ namespace Tests
                 Geometry.InterpolationMode.Default, 0, Geometry.ResolutionLevel.Low, Geometry.SmoothingMode.None);
             // One pick point: the safety factor of the array's boxes and splays, then the disclaimer.
             Assert.Contains(expected.X.ToString("0.00"), notifications.Items.First().Message);
+            // The selector listens to the shared settings: unhook it, or a later test's unit switch recalculates here
+            // and waits for a result that only this test's queue would run.
+            MainForm.Settings2.PropertyChanged -= (System.ComponentModel.PropertyChangedEventHandler)typeof(UnitSystemSelector)
+                .GetMethod("HandleUnitsChanged", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(System.ComponentModel.PropertyChangedEventHandler), selector);
         }
 
         [Fact]
